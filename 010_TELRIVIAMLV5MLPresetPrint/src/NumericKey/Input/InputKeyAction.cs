@@ -1,0 +1,59 @@
+using TELRIVIA.MLV5.Common.NumericKey.UI.View;
+using TELRIVIA.MLV5.Controls;
+using System;
+using System.Windows;
+using System.Windows.Threading;
+
+namespace TELRIVIA.MLV5.MLPresetPrint.NumericKey.Input
+{
+    /// <summary>
+    /// テンキー入力アクションの制御クラス（キー入力）
+    /// </summary>
+    public class InputKeyAction : INumericKeyInputAction<string>
+    {
+        #region Private Methods
+        /// <summary>
+        /// 入力対象がテンキーのキー入力処理可能なコントロールか確認する。
+        /// </summary>
+        /// <param name="target">入力対象</param>
+        /// <returns>判定結果</returns>
+        private Boolean VerifyTargetIfProcessableByNumericKey(FrameworkElement target)
+        {
+            if (target == null)
+            {
+                return false;
+            }
+            // The same control can only accept keypad input when it belongs to the view type
+            // currently shown, so a hidden list or page grid never matches.
+            switch (MLPresetPrint.Manager.Preset.PresetDataViewModel.DataViewType)
+            {
+                //リスト表示の場合
+                case Common.Preset.EnumDataView.List:
+                    // 印刷データ一覧
+                    if (target == MLPresetPrint.Manager.Preset.DataListView.grdCtrl)
+                        return true;
+                    // Either the grid control or its view may hold focus, so both are accepted.
+                    if (target == MLPresetPrint.Manager.Preset.DataListView.grdView)
+                        return true;
+                    break;
+                // ページ内容
+                case Common.Preset.EnumDataView.Page:
+                    // 検索
+                    if (target == MLPresetPrint.Manager.Preset.DataPageView.popCallKey)
+                        return true;
+                    // 検索キー
+                    if (target == MLPresetPrint.Manager.Preset.DataPageView.popSearchKey)
+                        return true;
+                    // 印刷データ一覧
+                    if (target == MLPresetPrint.Manager.Preset.DataPageView.grdCtrl)
+                        return true;
+                    if (target == MLPresetPrint.Manager.Preset.DataPageView.grdView)
+                        return true;
+                    break;
+            }
+            // Null targets and any unlisted view type fall through to false.
+            return false;
+        }
+        #endregion Private Methods
+    }
+}

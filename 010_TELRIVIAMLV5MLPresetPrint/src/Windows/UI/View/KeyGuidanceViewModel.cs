@@ -1,0 +1,417 @@
+using System.Windows.Input;
+using TELRIVIA.MLV5.Common.Windows;
+using TELRIVIA.MLV5.Common.Windows.UI.View;
+using TELRIVIA.MLV5.MLPresetPrint.Windows.UI;
+
+namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI.View
+{
+    public partial class KeyGuidanceViewModel : KeyGuidanceViewModelBase
+    {
+		#region メンバー変数...
+		/// <summary>
+		/// Built lazily on first read by the Initialize methods. The property returns whatever
+		/// those methods leave here.
+		/// </summary>
+		private EnumKeyOperation[] m_oFunctionKeysDefaultOperation;
+		protected EnumKeyOperation[] m_oShiftFunctionKeysDefaultOperation;
+		#endregion ..メンバー変数
+
+		#region プロパティ...
+		/// <summary>
+		/// 標準ファンクションキーのオペレーション配列
+		/// </summary>
+		protected override EnumKeyOperation[] FunctionKeysDefaultOperation
+		{
+			get
+			{
+				// Filled on first access. If the initializer leaves the field null, the next read
+				// runs it again.
+				if (null == m_oFunctionKeysDefaultOperation)
+				{
+					InitializeFunctionKeysDefaultOperation();
+				}
+
+				return m_oFunctionKeysDefaultOperation;
+			}
+		}
+
+		/// <summary>
+		/// シフトファンクションキーのオペレーション配列
+		/// </summary>
+		protected override EnumKeyOperation[] ShiftFunctionKeysDefaultOperation
+		{
+			get
+			{
+				if (null == m_oShiftFunctionKeysDefaultOperation)
+				{
+					InitializeShiftFunctionKeysDefaultOperation();
+				}
+
+				return m_oShiftFunctionKeysDefaultOperation;
+			}
+		}
+		#endregion ..プロパティ
+
+		/// <summary>
+		/// コマンド取得
+		/// </summary>
+		/// <param name="eKeyOperation">キー操作</param>
+		/// <returns>ICommandクラス</returns>
+		protected override ICommand GetCommand(EnumKeyOperation eKeyOperation)
+		{
+			switch (eKeyOperation)
+			{
+				case EnumKeyOperation.HELP:
+					return GetHelpCommand();
+				case EnumKeyOperation.INITIALIZE:
+					break;
+				case EnumKeyOperation.PRINT_CALL:
+					return GetPrintCallCommand();
+				case EnumKeyOperation.PRINT_RESERVE:
+					return GetPrintReservationCommand();
+				case EnumKeyOperation.PREVIEW:
+					return GetPreviewCommand();
+				case EnumKeyOperation.COMMIT_PRESET_DATA:
+					return GetCommitPresetDataCommand();
+				case EnumKeyOperation.CALL_PRESET_DATA:
+					return GetCallPresetDataCommand();
+				case EnumKeyOperation.CHANGE_VIEW_TYPE:
+					return GetChangeViewTypeCommand();
+				case EnumKeyOperation.NEXT_PAGE:
+					return GetNextPageCommand();
+				case EnumKeyOperation.SET_SEQUENCE:
+					return GetSequenceSettingCommand();
+				case EnumKeyOperation.SET_LAYOUT_PRINT_ACTION:
+					return GetOperationSettingCommand();
+				case EnumKeyOperation.APP_END:
+					return GetApplicationEndCommand();
+				case EnumKeyOperation.PRINTER_SELECT:
+					return GetSelectPrinterCommand();
+				case EnumKeyOperation.DELETE_PRESET_DATA:
+					return GetDeletePresetDataCommand();
+				case EnumKeyOperation.PREV_PAGE:
+					return GetPreviousPageCommand();
+				case EnumKeyOperation.SET_PRINT_ADJUST:
+					return GetPrintSettingCommand();
+				case EnumKeyOperation.SET_SORT_PRINT_ACTION:
+					return GetSortOperationSettingCommand();
+			}
+
+			return null;
+		}
+
+		/// <summary>
+		/// ウィンドウメイン画面のビューモデルの有効性判定
+		/// </summary>
+		/// <returns>ウィンドウメイン画面のビューモデルの有効性判定</returns>
+		private bool IsValidWindowsMainViewModel()
+		{
+			// Both checks run before any ribbon command object is touched, so the caller gets null
+			// instead of an exception while the window is still being built.
+			if (Manager.Window == null)
+			{
+				return false;
+			}
+			if (Manager.Window.MainViewModel == null)
+			{
+				return false;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// プリセットデータビューモデルの有効性判定
+		/// </summary>
+		/// <returns>プリセットデータビューモデルの有効性判定</returns>
+		private bool IsValidPresetDataViewModel()
+		{
+			if (Manager.Preset == null)
+			{
+				return false;
+			}
+			if (Manager.Preset.PresetDataViewModel == null)
+			{
+				return false;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// ヘルプコマンドを取得
+		/// </summary>
+		/// <returns>ヘルプコマンド</returns>
+		private ICommand GetHelpCommand()
+		{
+			if (!IsValidWindowsMainViewModel())
+			{
+				return null;
+			}
+
+			if (Manager.Window.MainViewModel.FileCommand == null)
+			{
+				return null;
+			}
+
+			return Manager.Window.MainViewModel.FileCommand.AppShowHelpCommand;
+		}
+
+		/// <summary>
+		/// 印刷コマンドを取得（コール）
+		/// </summary>
+		/// <returns>印刷コマンド（コール）</returns>
+		private ICommand GetPrintCallCommand()
+		{
+			if (!IsValidWindowsMainViewModel())
+			{
+				return null;
+			}
+
+			if (Manager.Window.MainViewModel.HomeCommand == null)
+			{
+				return null;
+			}
+
+			return Manager.Window.MainViewModel.HomeCommand.PrintCallCommand;
+		}
+
+		/// <summary>
+		/// 印刷コマンドを取得（予約）
+		/// </summary>
+		/// <returns>印刷コマンド（予約）</returns>
+		private ICommand GetPrintReservationCommand()
+		{
+			if (!IsValidWindowsMainViewModel())
+			{
+				return null;
+			}
+
+			if (Manager.Window.MainViewModel.HomeCommand == null)
+			{
+				return null;
+			}
+
+			return Manager.Window.MainViewModel.HomeCommand.PrintReservationCommand;
+		}
+
+		/// <summary>
+		/// プレビューコマンド
+		/// </summary>
+		/// <returns>プレビューコマンド</returns>
+		private ICommand GetPreviewCommand()
+		{
+			if (!IsValidWindowsMainViewModel())
+			{
+				return null;
+			}
+
+			// Checks EditCommand but then reads HomeCommand, so a null HomeCommand here throws
+			// instead of returning null.
+			if (Manager.Window.MainViewModel.EditCommand == null)
+			{
+				return null;
+			}
+
+			return Manager.Window.MainViewModel.HomeCommand.PreviewManualCommand;
+		}
+
+		/// <summary>
+		/// 反映コマンド
+		/// </summary>
+		/// <returns>反映コマンド</returns>
+		private ICommand GetCommitPresetDataCommand()
+		{
+			// The preset commands come from Manager.Preset, not from the main window, so they are
+			// available even when no main window view model exists.
+			if (!IsValidPresetDataViewModel())
+			{
+				return null;
+			}
+
+			return Manager.Preset.PresetDataViewModel.CommitCommand;
+		}
+
+		/// <summary>
+		/// 呼出コマンド
+		/// </summary>
+		/// <returns>呼出コマンド</returns>
+		private ICommand GetCallPresetDataCommand()
+		{
+			if (!IsValidPresetDataViewModel())
+			{
+				return null;
+			}
+
+			return Manager.Preset.PresetDataViewModel.CallCommand;
+		}
+
+		/// <summary>
+		/// ビュー変更コマンド
+		/// </summary>
+		/// <returns>ビュー変更コマンド</returns>
+		private ICommand GetChangeViewTypeCommand()
+		{
+			if (!IsValidPresetDataViewModel())
+			{
+				return null;
+			}
+
+			return Manager.Preset.PresetDataViewModel.ChangeViewCommand;
+		}
+
+		/// <summary>
+		/// 次へコマンド
+		/// </summary>
+		/// <returns>次へコマンド</returns>
+		private ICommand GetNextPageCommand()
+		{
+			if (!IsValidPresetDataViewModel())
+			{
+				return null;
+			}
+
+			return Manager.Preset.PresetDataViewModel.NextPageCommand;
+		}
+
+		/// <summary>
+		/// 印刷順選択コマンド
+		/// </summary>
+		/// <returns>印刷順選択コマンド</returns>
+		private ICommand GetSequenceSettingCommand()
+		{
+			if (!IsValidWindowsMainViewModel())
+			{
+				return null;
+			}
+
+			if (Manager.Window.MainViewModel.HomeCommand == null)
+			{
+				return null;
+			}
+
+			return Manager.Window.MainViewModel.HomeCommand.SetSequenceCommand;
+		}
+
+		/// <summary>
+		/// 印刷動作選択コマンド
+		/// </summary>
+		/// <returns>印刷動作選択コマンド</returns>
+		private ICommand GetOperationSettingCommand()
+		{
+			if (!IsValidWindowsMainViewModel())
+			{
+				return null;
+			}
+
+			if (Manager.Window.MainViewModel.HomeCommand == null)
+			{
+				return null;
+			}
+
+			return Manager.Window.MainViewModel.HomeCommand.SetLayoutPrintActionCommand;
+		}
+
+		/// <summary>
+		/// アプリケーション終了コマンド
+		/// </summary>
+		/// <returns>アプリケーション終了コマンド</returns>
+		private ICommand GetApplicationEndCommand()
+		{
+			if (!IsValidWindowsMainViewModel())
+			{
+				return null;
+			}
+
+			if (Manager.Window.MainViewModel.FileCommand == null)
+			{
+				return null;
+			}
+
+			return Manager.Window.MainViewModel.FileCommand.AppExitCommand;
+		}
+
+		/// <summary>
+		/// プリンタ選択コマンド
+		/// </summary>
+		/// <returns>プリンタ選択コマンド</returns>
+		private ICommand GetSelectPrinterCommand()
+		{
+			if (!IsValidWindowsMainViewModel())
+			{
+				return null;
+			}
+
+			if (Manager.Window.MainViewModel.HomeCommand == null)
+			{
+				return null;
+			}
+
+			return Manager.Window.MainViewModel.HomeCommand.SelectPrinterCommand;
+		}
+
+		/// <summary>
+		/// 呼出解説削除コマンド
+		/// </summary>
+		/// <returns>呼出解説削除コマンド</returns>
+		private ICommand GetDeletePresetDataCommand()
+		{
+			if (!IsValidPresetDataViewModel())
+			{
+				return null;
+			}
+
+			return Manager.Preset.PresetDataViewModel.DeleteCommand;
+		}
+
+		/// <summary>
+		/// 前へコマンド
+		/// </summary>
+		/// <returns>前へコマンド</returns>
+		private ICommand GetPreviousPageCommand()
+		{
+			if (!IsValidPresetDataViewModel())
+			{
+				return null;
+			}
+
+			return Manager.Preset.PresetDataViewModel.PrevPageCommand;
+		}
+
+		/// <summary>
+		/// 印刷調整設定コマンド
+		/// </summary>
+		/// <returns>印刷調整設定コマンド</returns>
+		private ICommand GetPrintSettingCommand()
+		{
+			if (!IsValidWindowsMainViewModel())
+			{
+				return null;
+			}
+
+			if (Manager.Window.MainViewModel.HomeCommand == null)
+			{
+				return null;
+			}
+
+			return Manager.Window.MainViewModel.HomeCommand.SetPrintAdjustCommand;
+		}
+
+		/// <summary>
+		/// ソート別印刷動作選択コマンド
+		/// </summary>
+		/// <returns>ソート別印刷動作選択コマンド</returns>
+		private ICommand GetSortOperationSettingCommand()
+		{
+			if (!IsValidWindowsMainViewModel())
+			{
+				return null;
+			}
+
+			if (Manager.Window.MainViewModel.HomeCommand == null)
+			{
+				return null;
+			}
+
+			return Manager.Window.MainViewModel.HomeCommand.SetSortPrintActionCommand;
+		}
+	}
+}

@@ -1,0 +1,32 @@
+namespace TELRIVIA.MLV5.Common.App
+{
+    /// <summary>
+    /// サーバー種類
+    /// </summary>
+    public enum EnumServerType
+    {
+        /// <summary>
+        /// SAS
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumServerType.SAS")]
+        SAS = 0,
+        
+        /// <summary>
+        /// 共有フォルダー
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumServerType.SharedFolder")]
+        SharedFolder = 1,
+
+        /// <summary>
+        /// FTP
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumServerType.FTP")]
+        FTP = 2,
+
+        /// <summary>
+        /// WebDAV
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumServerType.WebDAV")]
+        WebDAV = 3,
+    }
+}

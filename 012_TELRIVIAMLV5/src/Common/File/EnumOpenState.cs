@@ -1,0 +1,28 @@
+namespace TELRIVIA.MLV5.Common.File
+{
+    /// <summary>
+    /// Open mode of current file
+    /// </summary>
+    public enum EnumOpenState
+    {
+        /// <summary>
+        /// Closed
+        /// </summary>
+        Closed,
+
+        /// <summary>
+        /// Create
+        /// </summary>
+        CreateNew,
+
+        /// <summary>
+        /// Opened edit mode
+        /// </summary>
+        OpenedEditOK,
+
+        /// <summary>
+        /// Open refer only mode
+        /// </summary>
+        OpenedReferOnly
+    }
+}

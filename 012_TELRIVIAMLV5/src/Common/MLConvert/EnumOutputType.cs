@@ -1,0 +1,20 @@
+using TELRIVIA.MLV5.Common.Infrastructure;
+
+namespace TELRIVIA.MLV5.Common.MLConvert;
+
+/// <summary>
+/// 出力先種別 ENUM値を保持するEnumクラス
+/// </summary>        
+public enum EnumOutputType
+{
+    /// <summary>
+    /// インストールフォルダ配下のファイル
+    /// </summary>
+    [DisplayStringAttribute(ResourceKey="EnumOutputType.DefaultFolder")]
+    DefaultFolder,
+    /// <summary>
+    /// 指定フォルダ
+    /// </summary>
+    [DisplayStringAttribute(ResourceKey="EnumOutputType.AssignedFolder")]
+    AssignedFolder
+}

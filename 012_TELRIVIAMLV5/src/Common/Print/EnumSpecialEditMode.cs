@@ -1,0 +1,15 @@
+using System;
+
+namespace TELRIVIA.MLV5.Common.Print
+{
+    /// <summary>
+    /// 特殊編集　モード The ENUM Value Enum class that holds
+    /// </summary>
+    public enum EnumSpecialEditMode
+    {
+        /// <summary>科学式</summary>
+        Expresion = 0,
+        /// <summary>その他</summary>
+        Other = 1
+    }
+}

@@ -1,0 +1,13 @@
+namespace TELRIVIA.MLV5.Common.Transfer
+{
+    /// <summary>
+    /// Info is the first member and so the default value 0.
+    /// </summary>
+    public enum SASLogLevel
+    {
+        Info,
+        Warn,
+        Error,
+        Trace
+    }
+}

@@ -1,0 +1,602 @@
+using Telrivia.MultiLabelist.LayoutFile;
+using Telrivia.MultiLabelist.PrinterFile;
+using System;
+using System.Linq;
+using TELRIVIA.MLV5.Common.Printer;
+using TELRIVIA.MLV5.Common.Design;
+using System.Windows.Media.Imaging;
+using System.Windows;
+
+namespace TELRIVIA.MLV5.MLConvert.MLConvert
+{
+	public partial class MLFileConverter
+	{
+		/// <summary>
+		/// バーコードの変換（Data.Barcode.DesignObjectクラスのPasteDataプロパティには、固定文字列はマルチまたは、固定文字列を格納する）
+		/// </summary>
+		/// <param name="oLayoutBarcode">ロケーション情報</param>
+		/// <returns> バーコードコンバートクラス </returns>
+		private TELRIVIA.MLV5.Common.Design.Data.Barcode ConvertDesignObjectBarcode(LayoutBarcode oLayoutBarcode)
+		{
+			// バーコードの初期情報を設定
+			TELRIVIA.MLV5.Common.Design.Data.Barcode oTarget;
+			oTarget = new TELRIVIA.MLV5.Common.Design.Data.Barcode();
+			// MLV5 デザインオブジェクト  
+			oTarget.Name = string.Empty;
+			oTarget.Rotation = this.ConvertRotation(oLayoutBarcode.Rotation);
+			oTarget.PrintColor = this.ConvertPrintColor(oLayoutBarcode.PrintColor);
+			oTarget.PrintMode = this.ConvertPrintMode(oLayoutBarcode.Printable);
+			oTarget.CanMouseOperation = oLayoutBarcode.MouseUnlock;
+			// MLV5 バーコード  
+			oTarget.DataType = ConvertDataType(oLayoutBarcode.DataType);
+			oTarget.PasteData = oLayoutBarcode.FixedString;
+			oTarget.VariableReference = TELRIVIA.MLV5.Common.Variable.EnumVariableReference.Address;
+			oTarget.VariableNumber = new TELRIVIA.MLV5.Common.Variable.Data.VariableNumber();
+			oTarget.VariablePrefix = string.Empty;
+			oTarget.VariableSuffix = string.Empty;
+			oTarget.IsRemoveTrailingSpaces = oLayoutBarcode.IsVariableLength;
+			// The Kind number is looked up in the printer's barcode table three times, here, in
+			// the next line and at the character-set switch. A kind that is not in the table
+			// throws before conversion goes further.
+			oTarget.BarcodeType = this.ConvertSymbolTypes(oLayoutBarcode.Kind);
+			oTarget.AddCharDescription = ConvertAddCharDescription(oLayoutBarcode.Kind);
+			// Height is stored in millimetres in the source and converted to dots for the target
+			// printer's resolution.
+			oTarget.BarHeight = m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutBarcode.Height);
+			oTarget.Magnification = oLayoutBarcode.ScaleFactor;
+			oTarget.BarRatio = ConvertBarRatio(oLayoutBarcode.BarRatioType);
+			// Expanded-stacked symbols get 22 segments when the source count is 0; every other
+			// symbol keeps the source value unchanged, including 0.
+			if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Gs1_databar_expanded_stacked_cc || oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Gs1_databar_expanded_stacked)
+			{
+				if (oLayoutBarcode.SegmentCount == 0)
+				{
+					oTarget.Segment = 22;
+				}
+				else
+				{
+					oTarget.Segment = oLayoutBarcode.SegmentCount;
+				}
+			}
+			else
+			{
+				oTarget.Segment = oLayoutBarcode.SegmentCount;
+			}
+			ConvertPosition(oLayoutBarcode, oTarget);
+			// Print-condition settings are converted through a DesignObject local because the
+			// method takes a ref of the base type. oTarget itself is not reassigned, so any
+			// replacement made through the ref is not seen here.
+			if (oTarget.PrintMode == EnumPrintMode.PrintConditionSettings)
+			{
+				TELRIVIA.MLV5.Common.Design.Data.DesignObject oDesignObject = oTarget;
+				ConvertPrintConditionSettings(oLayoutBarcode, ref oDesignObject);
+			}
+
+			// 入力データ種類を変換
+			if (oTarget.DataType == EnumDataType.Variable)
+			{
+				// 変数番号情報
+				switch (oLayoutBarcode.InputType)
+				{
+					case LayoutInputTypes.LD:
+						// 変数タイプ
+						oTarget.VariableReference = ConvertVariableReference(oLayoutBarcode.VariableType);
+						// 変数番号
+						oTarget.VariableNumber = ConvertVariableNumber(oLayoutBarcode.VariableType, oLayoutBarcode.VariableNo);
+						break;
+
+					case LayoutInputTypes.LN:
+						// 変数タイプ
+						oTarget.VariableReference = TELRIVIA.MLV5.Common.Variable.EnumVariableReference.Address;
+						// 変数番号
+						oTarget.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.User, GetLayoutNameNo());
+						break;
+
+					case LayoutInputTypes.TP:
+						// 変数タイプ
+						oTarget.VariableReference = TELRIVIA.MLV5.Common.Variable.EnumVariableReference.Address;
+						// 変数番号
+						oTarget.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.User, GetTotalSheetCountNo());
+						break;
+				}
+			}
+
+			var oCharDescriptionTypeSettings = new Common.Design.Data.CharDescriptionTypeSettings();
+			// Type settings are converted only for description positions other than none and top.
+			// For those two, the default instance is kept, so no font lookup runs and no
+			// font-not-found exception can be thrown.
+			switch (oTarget.AddCharDescription)
+			{
+				case TELRIVIA.MLV5.Common.Design.EnumAddCharDescription.NoDescription:
+				case TELRIVIA.MLV5.Common.Design.EnumAddCharDescription.TopDescription:
+					//文字を付けない場合、また、上部の場合は、設定は利用しない。
+					break;
+				default:
+					//上記以外の場合、設定変換を行う。
+					ConvertCharDescriptionTypeSettings(oLayoutBarcode, ref oCharDescriptionTypeSettings);
+					break;
+			}
+			oTarget.CharDescriptionTypeSettings = oCharDescriptionTypeSettings;
+
+			//マルチの文字フォントと変換先のフォント設定。
+			var oCharDescriptionFontSettings = Common.Design.Data.CharDescriptionFontSettings.CreateDefaultDataInstance(
+				m_oPrinter.PrinterInfo.Device.Dpm
+			);
+			ConvertCharDescriptionFontSettings(oLayoutBarcode, ref oCharDescriptionFontSettings);
+			oTarget.CharDescriptionFontSettings = oCharDescriptionFontSettings;
+
+			oTarget.NarrowSpace = oLayoutBarcode.NarrowSpace;
+			oTarget.WideSpace = oLayoutBarcode.WideSpace;
+			oTarget.NarrowBar = oLayoutBarcode.NarrowBar;
+			oTarget.WideBar = oLayoutBarcode.WideBar;
+			// Only the Code 128 source kinds set a character set. Every other kind leaves CharSet
+			// at the value the new Barcode gives it.
+			switch (GetBarcodeTypes(oLayoutBarcode.Kind))
+			{
+				case BarcodeTypes.Set_A:
+					oTarget.CharSet = EnumCharSet.SetA;
+					break;
+				case BarcodeTypes.Set_B:
+					oTarget.CharSet = EnumCharSet.SetB;
+					break;
+				case BarcodeTypes.Set_C:
+					oTarget.CharSet = EnumCharSet.SetC;
+					break;
+				case BarcodeTypes.Code_128:
+					oTarget.CharSet = EnumCharSet.Neutral;
+					break;
+			}
+
+			// 自動CD
+			if (oLayoutBarcode.AutoCheckDigit == false)
+			{
+				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.NoCheck;
+			}
+			else
+			{
+				oTarget.CheckDigitType = ConvertCheckDigitType(oLayoutBarcode.CheckDigitSettings.CheckDigitType);
+				TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings oCdAutomaticSettings = new TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings();
+				ConvertCdAutomaticSettings(oLayoutBarcode.CheckDigitSettings, ref oCdAutomaticSettings);
+				oTarget.CdAutomaticSettings = oCdAutomaticSettings;
+			}
+
+
+			// A fixed JAN13/EAN13 with 12 digits, no check digit and no automatic check digit is
+			// switched to automatic calculation, which gives the full 13 digits, and a warning is
+			// logged. The branches that follow do the same for JAN8/EAN8 with 7 digits, UPC-A with
+			// 11 and UPC-E with 11. Only fixed data is tested, because variable data has no length
+			// known at conversion time.
+			if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Jan13_Ean13 && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.NoCheck
+					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Fixed && oTarget.PasteData.Length == 12)
+			{
+				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.Auto;
+				// A fresh settings object replaces any earlier one; only its CheckDigitType is
+				// copied from the target, and the other members keep their defaults.
+				oTarget.CdAutomaticSettings = new TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings();
+				oTarget.CdAutomaticSettings.CheckDigitType = oTarget.CheckDigitType;
+
+				OutputWarningLog(GetString("W_AddCdAutomaticSettings.log"));
+			}
+			else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Jan8_Ean8 && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.NoCheck
+					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Fixed && oTarget.PasteData.Length == 7)
+			{
+				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.Auto;
+				oTarget.CdAutomaticSettings = new TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings();
+				oTarget.CdAutomaticSettings.CheckDigitType = oTarget.CheckDigitType;
+
+				OutputWarningLog(GetString("W_AddCdAutomaticSettings.log"));
+			}
+			else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Upc_a && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.NoCheck
+					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Fixed && oTarget.PasteData.Length == 11)
+			{
+				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.Auto;
+				oTarget.CdAutomaticSettings = new TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings();
+				oTarget.CdAutomaticSettings.CheckDigitType = oTarget.CheckDigitType;
+
+				OutputWarningLog(GetString("W_AddCdAutomaticSettings.log"));
+			}
+			else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Upc_e && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.NoCheck
+					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Fixed && oTarget.PasteData.Length == 11)
+			{
+				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.Auto;
+				oTarget.CdAutomaticSettings = new TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings();
+				oTarget.CdAutomaticSettings.CheckDigitType = oTarget.CheckDigitType;
+
+				OutputWarningLog(GetString("W_AddCdAutomaticSettings.log"));
+			}
+
+
+			if (oLayoutBarcode.AutoStartStopBehavior == AutoStartStopBehaviors.Use)
+			{
+				if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Nw_7 ||
+					oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Codabar ||
+					oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Abc_codabar)
+				{
+					oTarget.StartChar = ConvertCodarbarStartStop(oLayoutBarcode.AutoStartCharacter);
+					// A warning is logged only when the source had a character and the conversion
+					// returned none. An empty source character gives no warning.
+					if (!string.IsNullOrEmpty(oLayoutBarcode.AutoStartCharacter) && string.IsNullOrEmpty(oTarget.StartChar))
+					{
+						// スタートキャラクタ変換エラーメッセージ
+						if (m_oLogoutItemInfo.LayoutObjectDataTypes == DataTypes.Fixed)
+						{
+							OutputWarningLog(GetString("W_BarcodeTypeStartCharFixed.log"));
+						}
+						else
+						{
+							// 指定された変数名を含むメッセージ
+							OutputWarningLog(string.Format(GetString("W_BarcodeTypeStartCharVariable.log"), m_oLogoutItemInfo.LayoutObjectVariableName));
+						}
+					}
+					oTarget.StopChar = ConvertCodarbarStartStop(oLayoutBarcode.AutoStopCharacter);
+					if (!string.IsNullOrEmpty(oLayoutBarcode.AutoStopCharacter) && string.IsNullOrEmpty(oTarget.StopChar))
+					{
+						if (m_oLogoutItemInfo.LayoutObjectDataTypes == DataTypes.Fixed)
+						{
+							OutputWarningLog(GetString("W_BarcodeTypeStopCharFixed.log"));
+						}
+						else
+						{
+							OutputWarningLog(string.Format(GetString("W_BarcodeTypeStopCharVariable.log"), m_oLogoutItemInfo.LayoutObjectVariableName));
+						}
+					}
+				}
+				else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Code_39_std)
+				{
+					// For Code 39 only "*" is kept as a start or stop character. Any other
+					// non-empty value is cleared and a warning is logged. An empty value is kept
+					// without a warning.
+					string[] StartStopSymbolsCode39 = { "*" };
+					oTarget.StartChar = oLayoutBarcode.AutoStartCharacter;
+					if (!string.IsNullOrEmpty(oTarget.StartChar) && !StartStopSymbolsCode39.Contains(oTarget.StartChar))
+					{
+						oTarget.StartChar = string.Empty;
+						if (m_oLogoutItemInfo.LayoutObjectDataTypes == DataTypes.Fixed)
+						{
+							OutputWarningLog(GetString("W_BarcodeTypeStartCharFixed.log"));
+						}
+						else
+						{
+							OutputWarningLog(string.Format(GetString("W_BarcodeTypeStartCharVariable.log"), m_oLogoutItemInfo.LayoutObjectVariableName));
+						}
+					}
+					oTarget.StopChar = oLayoutBarcode.AutoStopCharacter;
+					if (!string.IsNullOrEmpty(oTarget.StopChar) && !StartStopSymbolsCode39.Contains(oTarget.StopChar))
+					{
+						oTarget.StopChar = string.Empty;
+						// Only the Fixed case logs a plain message; the variable case formats the
+						// message with the layout object's variable name so the log shows which
+						// variable lost its stop character.
+						if (m_oLogoutItemInfo.LayoutObjectDataTypes == DataTypes.Fixed)
+						{
+							OutputWarningLog(GetString("W_BarcodeTypeStopCharFixed.log"));
+						}
+						else
+						{
+							OutputWarningLog(string.Format(GetString("W_BarcodeTypeStopCharVariable.log"), m_oLogoutItemInfo.LayoutObjectVariableName));
+						}
+					}
+				}
+				else
+				{
+					// Symbols other than NW-7, Codabar and Code 39 cannot carry an automatic
+					// start/stop character. Both characters are cleared and one combined warning
+					// is logged.
+					oTarget.StartChar = string.Empty;
+					oTarget.StopChar = string.Empty;
+					if (m_oLogoutItemInfo.LayoutObjectDataTypes == DataTypes.Fixed)
+					{
+						OutputWarningLog(GetString("W_BarcodeTypeStartStopCharFixed.log"));
+					}
+					else
+					{
+						OutputWarningLog(string.Format(GetString("W_BarcodeTypeStartStopCharVariable.log"), m_oLogoutItemInfo.LayoutObjectVariableName));
+					}
+				}
+			}
+			else
+			{
+				// When automatic start/stop is not used, both characters are always empty, even if
+				// the source file held values.
+				oTarget.StartChar = string.Empty;
+				oTarget.StopChar = string.Empty;
+			}
+
+			return oTarget;
+		}
+
+		/// <summary>
+		/// Returns the barcode type of the first printer barcode entry whose No equals nKind.
+		/// Throws InvalidBarcodeTypes when no entry matches.
+		/// </summary>
+		private BarcodeTypes GetBarcodeTypes(int nKind)
+		{
+			PrinterBarcode oPrinterBarcode = null;
+			foreach (var oWork in m_oPrinterObject.Barcodes.Items)
+			{
+				if (oWork.No == nKind)
+				{
+					oPrinterBarcode = oWork;
+					break;
+				}
+			}
+			if (oPrinterBarcode == null)
+			{
+				throw new MLConverterErrorException("MLConverterErrorException.InvalidBarcodeTypes");
+			}
+			return oPrinterBarcode.BarcodeType;
+		}
+
+		/// <summary>
+		/// バーコードシンボル種類を変換
+		/// </summary>
+		/// <param name="nKind">バーコードの種類</param>
+		/// <returns>変換するバーコードシンボル種類</returns>
+		private EnumSymbolTypes ConvertSymbolTypes(int nKind)
+		{
+			switch (this.GetBarcodeTypes(nKind))
+			{
+				case BarcodeTypes.Jan13_Ean13:
+				case BarcodeTypes.Jan13_Ean13_Top:
+				case BarcodeTypes.Jan13_Ean13_Bottom:
+					return EnumSymbolTypes.Jan13_Ean13;
+
+				case BarcodeTypes.Jan8_Ean8:
+				case BarcodeTypes.Jan8_Ean8_Top:
+				case BarcodeTypes.Jan8_Ean8_Bottom:
+					return EnumSymbolTypes.Jan8_Ean8;
+
+				case BarcodeTypes.NW_7:
+					return EnumSymbolTypes.Nw_7;
+
+				case BarcodeTypes.Code_39_std:
+					return EnumSymbolTypes.Code_39_std;
+
+				case BarcodeTypes.Interleave_2_of5:
+					return EnumSymbolTypes.Itf;
+
+				case BarcodeTypes.Matrix_2_of5:
+					return EnumSymbolTypes.Matrix_2_of5;
+
+				case BarcodeTypes.Code_93:
+					return EnumSymbolTypes.Code_93;
+
+				case BarcodeTypes.Codabar:
+					return EnumSymbolTypes.Codabar;
+
+				case BarcodeTypes.Codabar_Abc:
+					return EnumSymbolTypes.Abc_codabar;
+
+				case BarcodeTypes.Jan14_Ean14:
+					return EnumSymbolTypes.Jan14_Ean14;
+
+				case BarcodeTypes.Code_128:
+					return EnumSymbolTypes.Code_128;
+
+				case BarcodeTypes.Set_A:
+					return EnumSymbolTypes.Code_128;
+
+				case BarcodeTypes.Set_B:
+					return EnumSymbolTypes.Code_128;
+
+				case BarcodeTypes.Set_C:
+					return EnumSymbolTypes.Code_128;
+
+				case BarcodeTypes.Code_2_of5:
+					throw new MLConverterErrorException("MLConverterErrorException.ConvertSymbolTypesMsi"); // 指定されたバーコードの種類は定義されていません。
+
+				case BarcodeTypes.Code_2_of5K:
+					return EnumSymbolTypes.Code_2_of5;
+
+				case BarcodeTypes.Code_2_of5SJ:
+					return EnumSymbolTypes.Code_2_of5_sj;
+
+				case BarcodeTypes.Code_2_of5CD:
+				// EcoCode and LapidCode share the Code_2_of5_cd symbol. They differ only in how
+				// the description text is added.
+				case BarcodeTypes.EcoCode:
+				case BarcodeTypes.LapidCode:
+					return EnumSymbolTypes.Code_2_of5_cd;
+
+				case BarcodeTypes.Code_2_of5Index:
+					throw new MLConverterErrorException("MLConverterErrorException.ConvertSymbolTypesCode11"); // 指定されたバーコードの種類は定義されていません。
+
+				case BarcodeTypes.UPCA_UCCEC1:
+				case BarcodeTypes.UPCA_UCCEC1_Top:
+				case BarcodeTypes.UPCA_UCCEC1_Bottom:
+					return EnumSymbolTypes.Upc_a;
+
+				case BarcodeTypes.UPCE_UCCEC1:
+				case BarcodeTypes.UPCE_UCCEC1_Top:
+				case BarcodeTypes.UPCE_UCCEC1_Bottom:
+					return EnumSymbolTypes.Upc_e;
+
+				case BarcodeTypes.Ean_128:
+					return EnumSymbolTypes.Ean_128;
+
+				case BarcodeTypes.GS1_DATABAR_OMNI_CC:
+					return EnumSymbolTypes.Rss_14_cc;
+
+				case BarcodeTypes.GS1_DATABAR_OMNI:
+					return EnumSymbolTypes.Rss_14;
+
+				case BarcodeTypes.GS1_DATABAR_TRUNCATED_CC:
+					return EnumSymbolTypes.Rss_14_truncated_cc;
+
+				case BarcodeTypes.GS1_DATABAR_TRUNCATED:
+					return EnumSymbolTypes.Rss_14_truncated;
+
+				case BarcodeTypes.GS1_DATABAR_STACKED_CC:
+					return EnumSymbolTypes.Rss_14_stacked_cc;
+
+				case BarcodeTypes.GS1_DATABAR_STACKED:
+					return EnumSymbolTypes.Rss_14_stacked;
+
+				case BarcodeTypes.GS1_DATABAR_STACKEDOMNI_CC:
+					return EnumSymbolTypes.Rss_14_stacked_omnidirectional_cc;
+
+				case BarcodeTypes.GS1_DATABAR_STACKEDOMNI:
+					return EnumSymbolTypes.Rss_14_stacked_omnidirectional;
+
+				case BarcodeTypes.GS1_DATABAR_LIM_CC:
+					return EnumSymbolTypes.Rss_14_lim_cc;
+
+				case BarcodeTypes.GS1_DATABAR_LIM:
+					return EnumSymbolTypes.Rss_14_lim;
+
+				case BarcodeTypes.JAN13_CC:
+					return EnumSymbolTypes.Jan13_Ean13_cc;
+
+				case BarcodeTypes.JAN8_CC:
+					return EnumSymbolTypes.Jan8_Ean8_cc;
+
+				case BarcodeTypes.UPCA_CC:
+					return EnumSymbolTypes.Upc_a_cc;
+
+				case BarcodeTypes.UPCE_CC:
+					return EnumSymbolTypes.Upc_e_cc;
+
+				case BarcodeTypes.GS1_128_CC_AB:
+					return EnumSymbolTypes.Gs1_128_cc_ab;
+
+				case BarcodeTypes.GS1_128_CC_C:
+					return EnumSymbolTypes.Gs1_128_cc_c;
+
+				case BarcodeTypes.GS1_DATABAR_EXP_CC:
+					return EnumSymbolTypes.Gs1_databar_expanded_cc;
+
+				case BarcodeTypes.GS1_DATABAR_EXP:
+					return EnumSymbolTypes.Gs1_databar_expanded;
+
+				case BarcodeTypes.GS1_DATABAR_EXP_STACKED_CC:
+					return EnumSymbolTypes.Gs1_databar_expanded_stacked_cc;
+
+				case BarcodeTypes.GS1_DATABAR_EXP_STACKED:
+					return EnumSymbolTypes.Gs1_databar_expanded_stacked;
+
+				case BarcodeTypes.Pdf_417:
+					return EnumSymbolTypes.Pdf_417;
+
+				case BarcodeTypes.Mic_pdf_417:
+					return EnumSymbolTypes.Micro_pdf_417;
+
+				case BarcodeTypes.QR_Model2:
+					return EnumSymbolTypes.Qr_model2;
+
+				case BarcodeTypes.MICRO_QR_CODE:
+					return EnumSymbolTypes.Micro_qr_code;
+
+				case BarcodeTypes.VeryCode:
+					throw new MLConverterErrorException("MLConverterErrorException.ConvertSymbolTypesVeryCode");
+
+				case BarcodeTypes.Data_Matrix_ECCxx:
+					return EnumSymbolTypes.Data_matrix_eecxxx;
+
+				case BarcodeTypes.Maxi_code:
+					return EnumSymbolTypes.Maxi_code;
+
+				case BarcodeTypes.AZTEC_CODE:
+					return EnumSymbolTypes.Aztec_code;
+
+				case BarcodeTypes.JAPANESEPOST:
+					return EnumSymbolTypes.Postnet_japan_pdr;
+
+				case BarcodeTypes.POSTNET:
+					return EnumSymbolTypes.Postnet;
+
+				default:
+					throw new MLConverterErrorException("MLConverterErrorException.ConvertSymbolTypes"); // 指定されたバーコードの種類は定義されていません。
+			}
+		}
+
+		/// <summary>
+		/// 文字を付け（追加文字の付け方）を変換
+		/// </summary>
+		/// <param name="nKind">バーコードの種類</param>
+		/// <returns>バーコードの文字を付ける（追加文字の付け方）変換</returns>
+		private TELRIVIA.MLV5.Common.Design.EnumAddCharDescription ConvertAddCharDescription(int nKind)
+		{
+			switch (this.GetBarcodeTypes(nKind))
+			{
+				case BarcodeTypes.Jan13_Ean13_Bottom:
+				case BarcodeTypes.Jan8_Ean8_Bottom:
+				case BarcodeTypes.UPCA_UCCEC1_Bottom:
+				case BarcodeTypes.UPCE_UCCEC1_Bottom:
+					return EnumAddCharDescription.BottomDescription;
+
+				case BarcodeTypes.Jan13_Ean13_Top:
+				case BarcodeTypes.Jan8_Ean8_Top:
+				case BarcodeTypes.UPCA_UCCEC1_Top:
+				case BarcodeTypes.UPCE_UCCEC1_Top:
+					return EnumAddCharDescription.TopDescription;
+
+				case BarcodeTypes.EcoCode:
+					return EnumAddCharDescription.BelowInsertAndInput;
+
+				case BarcodeTypes.LapidCode:
+					return EnumAddCharDescription.ReloadData;
+
+				default:
+					return EnumAddCharDescription.NoDescription;
+			}
+		}
+
+		/// <summary>
+		/// 文字列（かんたんマルチの文字フォント）の設定を変換
+		/// </summary>
+		/// <param name="oLayoutBarcode">ロケーション情報</param>
+		/// <param name="oSettings">プリンタのフォント情報</param>
+		private void ConvertCharDescriptionTypeSettings(LayoutBarcode oLayoutBarcode, ref Common.Design.Data.CharDescriptionTypeSettings oSettings)
+		{
+			// 変換するフォント情報（かんたんマルチの文字フォント情報、中身としては、フォントの種類、サイズ、名前のIDを持っているもの
+			Common.Printer.Font oNewPrinterFont;
+			PrinterFont oOldPrinterFont;
+			//かんたんマルチのフラッシュメモリ内部にある文字フォント情報でフォント番号を探し、
+			//Fontクラスのフォント情報を返却する。
+			if (!FindPinterFont(oLayoutBarcode.DescriptionFontKind, out oOldPrinterFont, out oNewPrinterFont))
+			{
+				throw new MLConverterErrorException("MLConverterErrorException.ConvertCharDescriptionTypeSettings"); // 文字の説明（変数/日時/計数器）に設定するフォントが見つかりません。
+			}
+			//プリンターに登録されているフォントで、文字フォントと一致するものが存在するかを調べる。一致しなければエラー
+			bool bResult = m_oPrinter.PrinterInfo.DescriptionFonts.Any(oElement => oElement.FontBasic.Model == oNewPrinterFont.FontBasic.Model);
+			if (!bResult)
+			{
+				throw new MLConverterErrorException("MLConverterErrorException.ConvertCharDescriptionTypeSettings"); // 文字の説明（変数/日時/計数器）に設定するフォントが見つかりません。
+			}
+
+			//かんたんマルチのフォント情報と一致するフォント名を文字の種類に代入する。
+			oSettings.CharType = oNewPrinterFont.FontBasic.Model;
+		}
+
+		/// <summary>
+		/// 文字列（かんたんマルチの文字フォント）の設定を変換
+		/// </summary>
+		/// <param name="oLayoutBarcode">ロケーション情報</param>
+		/// <param name="oSettings">プリンタから入手したフォント情報</param>
+		private void ConvertCharDescriptionFontSettings(LayoutBarcode oLayoutBarcode, ref TELRIVIA.MLV5.Common.Design.Data.CharDescriptionFontSettings oSettings)
+		{
+		}
+
+		/// <summary>
+		/// バー細／太比の指定タイプを変換する
+		/// </summary>
+		/// <param name="eBarRatioTypes">変換元のバー細／太比の指定タイプ</param>
+		/// <returns>バー細／太比の指定タイプ</returns>
+		private static EnumBarRatio ConvertBarRatio(BarRatioTypes eBarRatioTypes)
+		{
+			switch (eBarRatioTypes)
+			{
+				case BarRatioTypes.BarRatio2To1:
+					return EnumBarRatio.TwoToOne;
+				case BarRatioTypes.BarRatio2To5To1:
+					return EnumBarRatio.TwoDotFiveToOne;
+				case BarRatioTypes.BarRatio3To1:
+					return EnumBarRatio.ThreeToOne;
+				case BarRatioTypes.BarRatioFixedInGS1Databar:
+				case BarRatioTypes.BarRatioFixedInSymbolSettings:
+					return EnumBarRatio.ZeroFixed;
+				default: throw new MLConverterErrorException("MLConverterErrorException.ConvertBarRatio"); // 指定されたバー細／太比の指定を設定する定義された値がありません
+			}
+		}
+	}
+}

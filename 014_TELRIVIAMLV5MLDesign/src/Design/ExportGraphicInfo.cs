@@ -1,0 +1,13 @@
+using TELRIVIA.MLV5.Common.Graphic.Data;
+
+namespace TELRIVIA.MLV5.MLDesign.Design
+{
+	/// <summary>
+	/// Pairs an exported local graphic with its shared counterpart.
+	/// </summary>
+	public class ExportGraphicInfo
+	{
+		public Graphic Local { get; set; }
+		public Graphic Global { get; set; }
+	}
+}

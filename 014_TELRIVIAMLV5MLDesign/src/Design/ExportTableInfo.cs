@@ -1,0 +1,13 @@
+using TELRIVIA.MLV5.Common.Table.Data;
+
+namespace TELRIVIA.MLV5.MLDesign.Design
+{
+	/// <summary>
+	/// Pairs an exported local table with its shared counterpart.
+	/// </summary>
+	public class ExportTableInfo
+	{
+		public Table Local { get; set; }
+		public Table Global { get; set; }
+	}
+}

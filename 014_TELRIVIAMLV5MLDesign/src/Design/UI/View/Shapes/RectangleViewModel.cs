@@ -1,0 +1,31 @@
+using TELRIVIA.MLV5.Common.Variable.Data;
+using TELRIVIA.MLV5.Common.Design;
+using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
+using TELRIVIA.MLV5.Common.Printer;
+
+namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
+{
+    /// <summary>
+    /// Design-time view model for a rectangle; color-variable and print-condition checks are
+    /// delegated to Manager.Design.
+    /// </summary>
+    public class RectangleViewModel : TELRIVIA.MLV5.Common.Design.UI.View.Shapes.RectangleViewModelBase
+    {
+        public RectangleViewModel(global::TELRIVIA.MLV5.Common.Design.Data.Rectangle oObjectData)
+            : base(oObjectData)
+        {
+            // Marks the shape as editable in the designer.
+            this.IsEditMode = true;
+        }
+
+        public override bool CheckColorVariable(out string sError)
+        {
+            return Manager.Design.CheckColorVariable(this.MyData, out sError);
+        }
+
+        public override bool CheckPrintCondition(out string sError)
+        {
+            return Manager.Design.CheckPrintCondition(this.MyData, out sError);
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using TELRIVIA.MLV5.Common.Variable.Data;
+using TELRIVIA.MLV5.Common.Design;
+using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
+using TELRIVIA.MLV5.Common.Printer;
+
+namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
+{
+    /// <summary>
+    /// Design-time view model for a red area. Only the print condition is checked here.
+    /// </summary>
+    public class RedAreaViewModel : TELRIVIA.MLV5.Common.Design.UI.View.Shapes.RedAreaViewModelBase
+    {
+        public RedAreaViewModel(global::TELRIVIA.MLV5.Common.Design.Data.RedArea oObjectData)
+            : base(oObjectData)
+        {
+            // Marks the shape as editable in the designer.
+            this.IsEditMode = true;
+        }
+
+
+        public override bool CheckPrintCondition(out string sError)
+        {
+            return Manager.Design.CheckPrintCondition(this.MyData, out sError);
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using DevExpress.Xpf.Grid;
+using TELRIVIA.MLV5.Common.Variable;
+using TELRIVIA.MLV5.Common.Variable.Data;
+using System;
+using System.Windows.Data;
+using System.Windows.Markup;
+using System.Windows.Media;
+
+namespace TELRIVIA.MLV5.MLDesign.Variable.UI.View
+{
+    /// <summary>
+    /// Gives a row its background from its parent variable's type, so child rows of DateTime and
+    /// Price variables stand out.
+    /// </summary>
+    public class ColorValueConverter : MarkupExtension, IMultiValueConverter
+    {
+        public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // Assumes values[0] is always a RowData; any other binding source makes rowData null
+            // and the next line throws.
+            RowData rowData = values[0] as RowData;
+            VariableItem rowVar = rowData.Row as VariableItem;
+            if (rowVar != null && rowVar.IsChild)
+            {
+                //親を探す
+                VariableItem parent = Manager.Variable.GetVariables().GetParentVariables(rowVar.Number);
+                //項目なら親のタイプで色分け
+                if (parent != null)
+                {
+                    if (parent.Type == EnumVariableType.DateTime)
+                        return new SolidColorBrush(Color.FromArgb(255, 255, 255, 208));
+                    else if (parent.Type == EnumVariableType.Price)
+                        return new SolidColorBrush(Color.FromArgb(255, 255, 208, 255));
+                }
+            }
+            // White is used for parent rows, for orphans, and for parents of any type other than
+            // DateTime or Price.
+            return new SolidColorBrush(Color.FromArgb(255, 255, 255, 255));
+        }
+
+        /// <summary>
+        /// The row colour is display-only, so there is nothing to convert back.
+        /// </summary>
+        public object[] ConvertBack(object value, Type[] targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Returning itself lets the converter be used inline in XAML without being declared as a
+        /// resource.
+        /// </summary>
+        public override object ProvideValue(IServiceProvider serviceProvider)
+        {
+            return this;
+        }
+    }
+}

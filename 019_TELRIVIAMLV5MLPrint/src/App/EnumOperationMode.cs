@@ -1,0 +1,23 @@
+namespace TELRIVIA.MLV5.MLPrint.App
+{
+    /// <summary>
+    /// オペレーションモードを表す列挙型
+    /// </summary>
+    public enum EnumOperationMode
+    {
+        /// <summary>
+        /// 未起動(ファイルが開く前)を表す値
+        /// </summary>
+        Closed = 0,
+
+        /// <summary>
+        /// (ラベル)レイアウトモードを表す値
+        /// </summary>
+        PrintLayout = 1,
+
+        /// <summary>
+        /// (ラベル)並び替えモードを表す値
+        /// </summary>
+        PrintSort = 2,
+    }
+}
