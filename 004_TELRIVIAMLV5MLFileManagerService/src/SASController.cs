@@ -1482,7 +1482,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                     return;
                 }
 
-                var mqttSetting = new MqttTransportSettings(TransportType.Mqtt_WebSocket_Only);
+                var mqttSetting = new MqttTransportSettings(Microsoft.Azure.Devices.Client.TransportType.Mqtt_WebSocket_Only);
                 mqttSetting.Proxy = GetWebClient().Proxy;
                 _sasDeviceClient = DeviceClient.CreateFromConnectionString(_sasConnectionString, new ITransportSettings[] { mqttSetting }, null);
                 _sasDeviceClient.OperationTimeoutInMilliseconds = 10000;

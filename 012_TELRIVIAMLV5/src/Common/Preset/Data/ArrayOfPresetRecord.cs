@@ -58,7 +58,7 @@ namespace TELRIVIA.MLV5.Common.Preset.Data
 			// list.
 			ArrayOfPresetRecord oItems = new ArrayOfPresetRecord();
 			string FilePath = System.IO.Path.Combine(UnzipFolderPath, Const.FileName);
-			using (var oReader = new GalnoraCommonLib.AddsUtility.CustomStreamReader(FilePath, PresetRecordBase.FileEncoding))
+			using (var oReader = new CustomStreamReader(FilePath, PresetRecordBase.FileEncoding))
 			{
 				oReader.DelimiteredCharacter = PresetRecordBase.DelimitedCharForFile;		// 区切り文字
 				oReader.QuotedCharacter = PresetRecordBase.QuotedChar;						// 引用符文字
