@@ -12,8 +12,12 @@ namespace TELRIVIA.MLV5.Authenticate
     /// <summary>
     /// 本製品の認証設定を実装する。
     /// </summary>
+    /// <remarks>
+    /// A plain object rather than a DependencyObject: nothing uses its dependency properties, and
+    /// Mono's DependencyObject cannot be hashed, which the XmlSerializer does when saving.
+    /// </remarks>
     [Serializable]
-    public sealed class LicenseSettings : DependencyObject, INotifyPropertyChanged, ICloneable
+    public sealed class LicenseSettings : INotifyPropertyChanged, ICloneable
     {
         #region コンストラクタ
 
@@ -427,6 +431,16 @@ namespace TELRIVIA.MLV5.Authenticate
 
         #region 入出力メソッド
 
+        /// <summary>
+        /// Full path of the licence file (%ProgramData%\TELRIVIA\MLV6.Environment.lic). The tests
+        /// point it at a temporary folder.
+        /// </summary>
+        internal static String FilePath
+        {
+            get { return PrivateConst.FilePath; }
+            set { PrivateConst.FilePath = value; }
+        }
+
         public static bool Exists()
         {
             return File.Exists(PrivateConst.FilePath);
@@ -528,10 +542,14 @@ namespace TELRIVIA.MLV5.Authenticate
                     xdoc.Save(sw);
                 }
 
-                AddFileSecurity(PrivateConst.FilePath,
-                                "Users",
-                                FileSystemRights.FullControl,
-                                AccessControlType.Allow);
+                // File access rules exist on Windows only (Mono elsewhere has none).
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                {
+                    AddFileSecurity(PrivateConst.FilePath,
+                                    "Users",
+                                    FileSystemRights.FullControl,
+                                    AccessControlType.Allow);
+                }
             }
         }
 
@@ -541,7 +559,7 @@ namespace TELRIVIA.MLV5.Authenticate
 
         private class PrivateConst
         {
-            public static readonly String FilePath;
+            public static String FilePath;
             public static readonly String SignatureKeyContainerName;
             public static readonly int ApplicationFileVersion;
             public static readonly int EvaluationDayPeriod;
