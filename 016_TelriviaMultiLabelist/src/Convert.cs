@@ -9,7 +9,7 @@ namespace Telrivia.MultiLabelist
 	/// <summary>
 	/// Conversions between native layout engine values and .NET types.
 	/// </summary>
-	internal abstract class Convert
+	internal abstract partial class Convert
 	{
 		[DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
 		public static extern bool DeleteObject(IntPtr hObject);

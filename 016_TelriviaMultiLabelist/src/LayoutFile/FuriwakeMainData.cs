@@ -251,7 +251,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                                 if( __element == null ){
                                     // The factory may return null. In that case nothing is cached,
                                     // and null is added to the result.
-                                    __element = LayoutData.CreateInputObject(pElement);
+                                    __element = LayoutData.CreateInputObject((CObject*)pElement);
                                     if(__element != null)
                                         _inputObjects.Add(__element);
                                 }

@@ -143,6 +143,16 @@ namespace Telrivia.MultiLabelist.LayoutFile
         private FontEx _font;
         private BitmapEx _bitmapData;
 
+        unsafe public System.Drawing.Size CommandSize
+        {
+            get
+            {
+                CInputCommand* pObject = (CInputCommand*)this.Pointer;
+                if (pObject == null) throw new NullReferenceException();
+                return Convert.ToSize(&(pObject->m_CommandSize));
+            }
+        }
+
         unsafe internal CInputCommand* Pointer { get { return (CInputCommand*) base.Pointer; } }
 
         [HandleProcessCorruptedStateExceptions]

@@ -1641,6 +1641,32 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			}
 		}
 
+		public unsafe System.Drawing.Size InputAreaSize
+		{
+			get
+			{
+				CInputEdit* pointer = (CInputEdit*)base.Pointer;
+				if (pointer == null)
+				{
+					throw new NullReferenceException();
+				}
+				return Convert.ToSize(&pointer->InputAreaSize);
+			}
+		}
+
+		public unsafe System.Drawing.Size TableViewAreaSize
+		{
+			get
+			{
+				CInputEdit* pointer = (CInputEdit*)base.Pointer;
+				if (pointer == null)
+				{
+					throw new NullReferenceException();
+				}
+				return Convert.ToSize(&pointer->TableViewAreaSize);
+			}
+		}
+
 		/// <summary>
 		/// Returns the base pointer typed as CInputEdit. Unlike the public getters, it does not
 		/// throw when the pointer is null.

@@ -1,6 +1,7 @@
 namespace Telrivia.MultiLabelist.LayoutFile
 {
 	using System;
+	using Convert = Telrivia.MultiLabelist.Convert;
 	using System.Runtime.InteropServices;
 	using System.Runtime.CompilerServices;
 	using System.Runtime.ExceptionServices;
@@ -54,6 +55,18 @@ namespace Telrivia.MultiLabelist.LayoutFile
 					_bitmapData = new BitmapEx((CBitmapEx*)((byte*)pNative + 36));
 				}
 				return _bitmapData;
+			}
+		}
+		public unsafe System.Drawing.Size GraphicSize
+		{
+			get
+			{
+				CInputGraphic* pNative = (CInputGraphic*)base.Pointer;
+				if (pNative == null)
+				{
+					throw new NullReferenceException();
+				}
+				return Convert.ToSize(&pNative->GraphicSize);
 			}
 		}
 		internal unsafe CInputGraphic* Pointer

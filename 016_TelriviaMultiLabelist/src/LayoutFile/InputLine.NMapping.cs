@@ -1,6 +1,7 @@
 namespace Telrivia.MultiLabelist.LayoutFile
 {
 	using System;
+	using Convert = Telrivia.MultiLabelist.Convert;
 	using System.Drawing;
 	
 	public partial class InputLine :
@@ -44,6 +45,18 @@ namespace Telrivia.MultiLabelist.LayoutFile
 				// The colour integer sits at offset 36; the bytes between 28 and 36 are not read
 				// here.
 				return Convert.ToColor((UInt32)(*(Int32*)((byte*)pNative + 36)));
+			}
+		}
+		public unsafe System.Drawing.Size LineSize
+		{
+			get
+			{
+				CInputLine* pNative = (CInputLine*)base.Pointer;
+				if (pNative == null)
+				{
+					throw new NullReferenceException();
+				}
+				return Convert.ToSize(&pNative->LineSize);
 			}
 		}
 		internal unsafe CInputLine* Pointer

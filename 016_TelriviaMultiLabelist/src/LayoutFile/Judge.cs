@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using static ModuleStatic;
 
 namespace Telrivia.MultiLabelist.LayoutFile
 {

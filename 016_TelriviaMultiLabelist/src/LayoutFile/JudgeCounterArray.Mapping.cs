@@ -7,8 +7,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		ObjectWrapper
 	{
 		/// <summary>
-		/// Stays null in the shown code; the dispose path still handles a filled list and null
-		/// entries.
+		/// Filled by Items on first read; the dispose path handles null entries.
 		/// </summary>
 		private List<JudgeCounter> _items;
 		

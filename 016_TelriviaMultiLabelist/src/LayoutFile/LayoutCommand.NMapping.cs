@@ -1,6 +1,7 @@
 namespace Telrivia.MultiLabelist.LayoutFile
 {
 	using System;
+	using Convert = Telrivia.MultiLabelist.Convert;
 	using System.Runtime.InteropServices;
 	
 	public partial class LayoutCommand :

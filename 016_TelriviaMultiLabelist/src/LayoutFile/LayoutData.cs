@@ -820,6 +820,19 @@ namespace Telrivia.MultiLabelist.LayoutFile {
             }
         }
 
+        /// <summary>
+        /// 用紙サイズを取得します。
+        /// </summary>
+        public System.Drawing.Size SheetSize {
+            get {
+                unsafe {
+                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+
+                    return Convert.ToSize(&__self->m_SheetSize);
+                }
+            }
+        }
+
         internal unsafe CLayoutData* Pointer {
             get {
                 return (CLayoutData*)base.Pointer;

@@ -429,8 +429,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         }
 
 		/// <summary>
-		/// Both child caches are released. _odbcFields is only initialised and released in the
-		/// shown code, so it stays null unless something else fills it.
+		/// Both child caches are released.
 		/// </summary>
 		private void _UnsafeDispose()
 		{
@@ -752,6 +751,26 @@ namespace Telrivia.MultiLabelist.LayoutFile
                 }
                 GC.KeepAlive(this);
                 return newList;
+            }
+        }
+
+        /// <summary>
+        /// The ODBC fields of the table, in native order; built on first read.
+        /// </summary>
+        public unsafe IList<FieldObject> OdbcFields
+        {
+            get
+            {
+                var _ = (CTableObject*) (this.Pointer);
+                if (_ == null)
+                    throw new NullReferenceException();
+                if (_odbcFields == null)
+                {
+                    _odbcFields = new List<FieldObject>();
+                    for (var node = _->m_OdbcFields.m_pNodeHead; node != null; node = node->pNext)
+                        _odbcFields.Add(node->data == null ? null : new FieldObject((CFieldObject*) node->data));
+                }
+                return _odbcFields;
             }
         }
 

@@ -13,7 +13,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		/// these common fields, which are all read live from native memory.
 		/// </summary>
 		internal unsafe LayoutObject( CLayoutObject *pLayoutObject )
-			: base( pLayoutObject )
+			: base( (CObject*)pLayoutObject )
 		{
 		}
 

@@ -14,7 +14,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		/// time of the call.
 		/// </summary>
 		internal unsafe LayoutPrintSettings( CLayoutPrnProp *pLayoutPrnProp )
-			: base( pLayoutPrnProp )
+			: base( (CObject*)pLayoutPrnProp )
 		{
 		}
 

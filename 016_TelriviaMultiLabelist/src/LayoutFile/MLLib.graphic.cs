@@ -287,6 +287,20 @@ namespace Telrivia.MultiLabelist.LayoutFile
             }
         }
 
+        public System.Drawing.Size GraphicSize
+        {
+            get
+            {
+                CLayoutGraphic* pNativeInstance = Pointer;
+                if ( pNativeInstance == null )
+                {
+                    throw new NullReferenceException();
+                }
+
+                return Convert.ToSize(&pNativeInstance->GraphicSize);
+            }
+        }
+
         internal CLayoutGraphic* Pointer
         {
             get

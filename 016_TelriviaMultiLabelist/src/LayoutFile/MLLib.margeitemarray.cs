@@ -13,7 +13,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
     ///
     /// <version>1.00.00</version>
     /// <since>1.02.00</since>
-    public unsafe class MergeItemArray : ObjectWrapper
+    public unsafe partial class MergeItemArray : ObjectWrapper
     {
         /// <summary>
         /// Cache of item wrappers owned by this array. Each element is disposed when the array is

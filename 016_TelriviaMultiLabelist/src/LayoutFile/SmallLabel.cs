@@ -11,7 +11,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		/// Like the other wrappers, this one reads through a native pointer it does not own.
 		/// </summary>
 		internal unsafe SmallLabel( CSmallLabel *pSmallLabel )
-			: base( pSmallLabel )
+			: base( (CObject*)pSmallLabel )
 		{
 		}
 
@@ -65,6 +65,20 @@ namespace Telrivia.MultiLabelist.LayoutFile
 
 				// The native count is read as uint, so it is never negative.
 				return( ( uint )( p->m_uiHorizontalSheetCount ) );
+			}
+		}
+
+		/// <summary>小ラベルのサイズを表します。</summary>
+		public unsafe System.Drawing.Size LabelSize
+		{
+			get
+			{
+				CSmallLabel* p = Pointer;
+				
+				if( p == null )
+					throw new NullReferenceException();
+
+				return Convert.ToSize( &p->m_LabelSize );
 			}
 		}
 

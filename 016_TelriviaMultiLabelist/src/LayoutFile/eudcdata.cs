@@ -27,7 +27,6 @@ namespace Telrivia.MultiLabelist.LayoutFile
         /// </summary>
         [CLSCompliant(false)]
         // [OPERATION] Constructor
-        [HandleProcessCorruptedStateExceptions]
         unsafe internal EudcData(CGaijiData* pGaijiData)
             : base((CObject*)pGaijiData)
         {

@@ -26,7 +26,6 @@ namespace Telrivia.MultiLabelist.LayoutFile
         /// </summary>
         [CLSCompliant(false)]
         // [OPERATION] Constructor
-        [HandleProcessCorruptedStateExceptions]
         unsafe internal FuriwakeLayoutData(CFuriwakeLayoutData* pFuriwakeLayoutData)
             : base((CObject*)pFuriwakeLayoutData)
         {

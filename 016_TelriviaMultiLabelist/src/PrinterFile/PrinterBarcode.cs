@@ -1,6 +1,7 @@
 namespace Telrivia.MultiLabelist.PrinterFile
 {
     using System;
+    using Convert = Telrivia.MultiLabelist.Convert;
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Diagnostics.CodeAnalysis;

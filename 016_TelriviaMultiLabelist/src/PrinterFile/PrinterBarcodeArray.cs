@@ -14,7 +14,7 @@ namespace Telrivia.MultiLabelist.PrinterFile
     /// <seealso cref="Telrivia.MultiLabelist.ObjectWrapper"/>
     /// <seealso cref="System.Collections.Generic.List&lt;T&gt;"/>
     /// <seealso cref="Telrivia.MultiLabelist.PrinterFile.PrinterBarcode"/>
-    public class PrinterBarcodeArray : ObjectWrapper
+    public partial class PrinterBarcodeArray : ObjectWrapper
     {
         /// <summary>
         /// Owns the element wrappers; they are disposed with this array on the explicit Dispose

@@ -1,6 +1,7 @@
 namespace Telrivia.MultiLabelist.PrinterFile
 {
     using System;
+    using Convert = Telrivia.MultiLabelist.Convert;
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
     using System.Diagnostics.CodeAnalysis;
@@ -399,6 +400,22 @@ namespace Telrivia.MultiLabelist.PrinterFile
                 
                 // The raw native number is returned unchanged.
                 return (Int32)pPrinterFont->MLProFontNo;
+            }
+        }
+
+        /// <summary>Gets the font size.</summary>
+        public unsafe System.Drawing.Size FontSize
+        {
+            get
+            {
+                CPrinterFont* pPrinterFont = (CPrinterFont*)(base.Pointer);
+                
+                if (pPrinterFont == null)
+                {
+                    throw new NullReferenceException();
+                }
+                
+                return Convert.ToSize(&(pPrinterFont->FontSize));
             }
         }
 

@@ -14,7 +14,7 @@ namespace Telrivia.MultiLabelist.PrinterFile
     /// <seealso cref="Telrivia.MultiLabelist.ObjectWrapper"/>
     /// <seealso cref="System.Collections.Generic.List&lt;T&gt;"/>
     /// <seealso cref="Telrivia.MultiLabelist.PrinterFile.PrinterFont"/>
-    public class PrinterFontArray : ObjectWrapper
+    public partial class PrinterFontArray : ObjectWrapper
     {
         /// <summary>
         /// Owns the font wrappers; they are disposed with this array on the explicit Dispose path

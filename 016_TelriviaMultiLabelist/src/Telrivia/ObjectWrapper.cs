@@ -40,6 +40,20 @@ namespace Telrivia
 				}
 			}
 
+			/// <summary>The same pointer as Pointer, for wrappers that hide Pointer with a typed one.</summary>
+			internal unsafe CObject* BasePointer => _object;
+
+			/// <summary>Wraps the elements of a native object array, in order.</summary>
+			internal static unsafe System.Collections.Generic.List<T> WrapElements<T>(CObArray* array, Func<IntPtr, T> wrap)
+			{
+				var list = new System.Collections.Generic.List<T>();
+				for (int i = 0; i < array->m_nSize; i++)
+				{
+					list.Add(wrap((IntPtr)array->m_pData[i]));
+				}
+				return list;
+			}
+
 			[HandleProcessCorruptedStateExceptions()]
 			protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 			{
