@@ -12,7 +12,11 @@ namespace LayoutFile
 	{
 		Including,
 		Excluding,
-		Invalidating
+		Invalidating,
+		// Further names the converter (MLConvert) reads.
+		Eq = 3,
+		Include,
+		None
 	};
 
 	public enum PrintModes
@@ -21,7 +25,13 @@ namespace LayoutFile
 		PageRange,
 		Page,
 		Row,
-		Search
+		Search,
+		// Further names the converter (MLConvert) reads.
+		Preview = 5,
+		PrintAndPreview,
+		Printing,
+		Repeat,
+		Reprint
 	};
 
 	public enum PositionTypes
@@ -39,20 +49,39 @@ namespace LayoutFile
 	public enum ReferenceLocationTypes
 	{
 		Local,
-		Global
+		Global,
+		// Further names the converter (MLConvert) reads.
+		AbsolutePath = 2,
+		CurrentFormat,
+		Fixed,
+		FormCommon,
+		InputVariable,
+		ItemIndependence,
+		Label,
+		Layout,
+		ReferenceLayout,
+		ReferenceLocationTypesFixed,
+		User,
+		サブフォルダ
 	};
 
 	public enum PrintDirections
 	{
 		Forward,
-		Backward
+		Backward,
+		// Further names the converter (MLConvert) reads.
+		Ascending = 2
 	};
 
 	public enum RedAreaTypes
 	{
 		Whole,
 		LeftSide,
-		RightSide
+		RightSide,
+		// Further names the converter (MLConvert) reads.
+		BlockLeft = 3,
+		HeadBlock,
+		RedArea
 	};
 
 	public enum LineTypes
@@ -60,7 +89,15 @@ namespace LayoutFile
 		Solid,
 		Dot,
 		Dash,
-		DashDot
+		DashDot,
+		// Further names the converter (MLConvert) reads.
+		Broken = 4,
+		CenterLine,
+		Dotted,
+		LedgeLine,
+		Normal,
+		PerfectCircle,
+		SmootDot
 	};
 
 	public enum LinePatterns
@@ -68,13 +105,20 @@ namespace LayoutFile
 		Black,
 		Gray1,
 		Gray2,
-		Gray3
+		Gray3,
+		// Further names the converter (MLConvert) reads.
+		Horizontal = 4,
+		Vertical,
+		White
 	};
 
 	public enum LineDirections
 	{
 		Vertical,
-		Horizontal
+		Horizontal,
+		// Further names the converter (MLConvert) reads.
+		HorizontalLine = 2,
+		VialLine
 	};
 
 	public enum ArcTypes
@@ -87,7 +131,17 @@ namespace LayoutFile
 		HalfRight,
 		HalfBottom,
 		HalfLeft,
-		HalfTop
+		HalfTop,
+		// Further names the converter (MLConvert) reads.
+		All = 9,
+		Bottom,
+		Left,
+		OpenBottom,
+		OpenLeft,
+		OpenRight,
+		OpenUP,
+		Right,
+		UP
 	};
 
 	public enum BitmapLoadTypes
@@ -101,13 +155,17 @@ namespace LayoutFile
 		Line,
 		Circle,
 		Triangle,
-		Oval
+		Oval,
+		// Further names the converter (MLConvert) reads.
+		Ledge = 4
 	};
 
 	public enum PrintColors
 	{
 		Black,
-		Red
+		Red,
+		// Further names the converter (MLConvert) reads.
+		Gray = 2
 	};
 
 	public enum ThermalActivityPatterns
@@ -135,13 +193,22 @@ namespace LayoutFile
 		/// The explicit 9 leaves 4 to 8 unnamed, so casting one of those numbers gives a value that
 		/// matches no member.
 		/// </summary>
-		Specified = 9
+		Specified = 9,
+		// Further names the converter (MLConvert) reads.
+		BarRatio2To1 = 10,
+		BarRatio2To5To1,
+		BarRatio3To1,
+		BarRatioFixedInGS1Databar,
+		BarRatioFixedInSymbolSettings
 	};
 
 	public enum CheckDigitComplementTypes
 	{
 		Complement,
-		NonComplement
+		NonComplement,
+		// Further names the converter (MLConvert) reads.
+		Add = 2,
+		Standard
 	};
 
 	public enum CheckDigitAdditionTypes
@@ -149,7 +216,16 @@ namespace LayoutFile
 		Division,
 		Bulk,
 		LastDigit,
-		Number
+		Number,
+		// Further names the converter (MLConvert) reads.
+		Add = 4,
+		EvenPlaceMultiply,
+		Ignore,
+		MeshCodeWeight,
+		Modulus,
+		OddPlaceMultiply,
+		OriginalWeight,
+		Subtract
 	};
 
 	public enum CheckDigitTypes
@@ -164,7 +240,30 @@ namespace LayoutFile
 		Check7,
 		Check9,
 		Special,
-		Parity
+		Parity,
+		// Further names the converter (MLConvert) reads.
+		ATypeAutomatic = 11,
+		BTypeAutomatic,
+		CTypeAutomatic,
+		CodabarAutomatic,
+		Code32Automatic,
+		Custom,
+		CustomInsert,
+		DecimalAutomatic,
+		EAN_JAN_7,
+		EAN_JAN_8,
+		GSTypeAutomatic,
+		None,
+		Original,
+		Original1,
+		Original2,
+		PZN,
+		TfGTIN_Modulus_10,
+		VariableLengthWeight10_Room11,
+		VariableLengthWeight10_Room11_CUST,
+		VariableLengthWeight2_Room10,
+		VariableLengthWeight3_Room10,
+		VariableLengthWeight3_Room10_ForIATA
 	};
 
 	public enum CheckDigitReplacementTypes
@@ -172,7 +271,16 @@ namespace LayoutFile
 		ReplaceBy0,
 		ReplaceBy1,
 		ErrorJudgment,
-		Other
+		Other,
+		// Further names the converter (MLConvert) reads.
+		NoLeftZeroSuppression = 4,
+		NonZeroSupression,
+		NotRepplaced,
+		OnlyInsert,
+		PostalAlgorithm,
+		WithoutCheckDigitCharacter,
+		ZeroSupression,
+		ZipNumber
 	};
 
 	public enum MaxiModes
@@ -184,13 +292,21 @@ namespace LayoutFile
 		DeliveryNumeric = 2,
 		DeliveryAlphaNumeric = 3,
 		Standard = 4,
-		Reader = 6
+		Reader = 6,
+		// The names the converter (MLConvert) reads these modes by.
+		Mode2 = DeliveryNumeric,
+		Mode3 = DeliveryAlphaNumeric,
+		Mode4 = Standard,
+		Mode6 = Reader
 	};
 
 	public enum CommandTypes
 	{
 		Text,
-		Graphic
+		Graphic,
+		// Further names the converter (MLConvert) reads.
+		Free = 2,
+		Image
 	};
 
 	public enum ModeTableTypes
@@ -202,13 +318,17 @@ namespace LayoutFile
 	public enum PitchTypes
 	{
 		Fixed,
-		Even
+		Even,
+		// Further names the converter (MLConvert) reads.
+		EqualInterval = 2
 	};
 
 	public enum CharacterTypes
 	{
 		SingleByte,
-		DoubleByte
+		DoubleByte,
+		// Further names the converter (MLConvert) reads.
+		SBC = 2
 	};
 
 	public enum SheetTypes
@@ -220,7 +340,16 @@ namespace LayoutFile
 		RAngleTag,
 		IMarkTag,
 		SingleThreadTag,
-		SingleTag
+		SingleTag,
+		// Further names the converter (MLConvert) reads.
+		BlackBarSensor = 8,
+		BlackLineSensor,
+		ConinuousSheet,
+		GapSensor,
+		Infraredsensor,
+		NonSensor,
+		NotchSensor,
+		ReflectiveSensor
 	};
 
 	public enum RfidInletTypes
@@ -232,7 +361,13 @@ namespace LayoutFile
 		/// <summary>
 		/// Fixed at 5, which leaves 4 unnamed.
 		/// </summary>
-		myd = 5
+		myd = 5,
+		// Further names the converter (MLConvert) reads.
+		Auto = 6,
+		Cell,
+		LabelTop,
+		None,
+		Other
 	};
 
 	public enum RotationTypes
@@ -240,7 +375,14 @@ namespace LayoutFile
 		Rotation0,
 		Rotation90,
 		Rotation180,
-		Rotation270
+		Rotation270,
+		// Further names the converter (MLConvert) reads.
+		rot0 = Rotation0,
+		rot90 = Rotation90,
+		rot180 = Rotation180,
+		rot270 = Rotation270,
+		ClockWise0 = 4,
+		ClockWise180
 	};
 
 	public enum PrinterDriverTypes
@@ -252,7 +394,10 @@ namespace LayoutFile
 	public enum DataFormatTypes
 	{
 		Normal,
-		Binary
+		Binary,
+		// Further names the converter (MLConvert) reads.
+		Ascii = 2,
+		Hexadecimal
 	};
 
 	public enum EditViewTypes
@@ -263,7 +408,14 @@ namespace LayoutFile
 		Calculation,
 		PriceExponent,
 		DateTime,
-		SheetCount
+		SheetCount,
+		// Further names the converter (MLConvert) reads.
+		Arithmetic = 7,
+		Date,
+		GapOut,
+		Hidden,
+		Normal,
+		PriceValidation
 	};
 
 	public enum EditViewPositions
@@ -295,7 +447,38 @@ namespace LayoutFile
 		/// </summary>
 		Ean128ApplicationIdentifier = 15,
 		Ean128Variable,
-		Ean128String
+		Ean128String,
+		// Further names the converter (MLConvert) reads.
+		AIVariable = 18,
+		Alias,
+		COM,
+		Calculate,
+		Companion,
+		Copy,
+		DBCopy,
+		DataString,
+		Database,
+		DateTimeCopy,
+		DateTimeCopyConstant,
+		Driver,
+		ExtendedInput,
+		ExternalDevice,
+		ForceInput,
+		Graphic,
+		IncrementCounter,
+		Line,
+		MPCCarriageShape,
+		Merge,
+		Parts,
+		PrintingTime,
+		Process,
+		Symbol,
+		System,
+		Template,
+		TimeSettings,
+		UnformattedInput,
+		User,
+		VoiceActor
 	};
 
 	public enum VariableCopyTypes
@@ -310,7 +493,14 @@ namespace LayoutFile
 		PriceCheck,
 		Exponent,
 		Arithmetic,
-		Special
+		Special,
+		// Further names the converter (MLConvert) reads.
+		AreaLineCount = 5,
+		AreaWordCount,
+		Normal,
+		PriceCheckCode,
+		PriceExponent,
+		Ruby
 	};
 
 	public enum VariableDivideTypes
@@ -318,7 +508,10 @@ namespace LayoutFile
 		None = 0,
 		Trim,
 		Alignment,
-		CrossCheck
+		CrossCheck,
+		// Further names the converter (MLConvert) reads.
+		Compare = 4,
+		RemoveChar
 	};
 
 	public enum SearchModes
@@ -331,7 +524,10 @@ namespace LayoutFile
 	{
 		FromHead = 0,
 		FromTailEnd,
-		Exact
+		Exact,
+		// Further names the converter (MLConvert) reads.
+		DoubleByte = 3,
+		SingleByte
 	};
 
 	public enum VariableInputTypes
@@ -342,7 +538,21 @@ namespace LayoutFile
 		Graphic,
 		Eudc,
 		Binary,
-		Data
+		Data,
+		// Further names the converter (MLConvert) reads.
+		Advanced = 7,
+		AlphaNumeric,
+		AutomaticSequence,
+		Cut,
+		FormattedAlphaNumeric,
+		FormattedKana,
+		JobInstructionDate,
+		Kanji,
+		Peel,
+		Sequence,
+		Shared,
+		Sheet,
+		SkipInput
 	};
 
 	public enum VariableDateTimeParts
@@ -354,13 +564,24 @@ namespace LayoutFile
 		Hour,
 		Minute,
 		DayOfWeek,
-		All
+		All,
+		// Further names the converter (MLConvert) reads.
+		Clock_year_month_day_IgnoreDelimiter = 8,
+		Date_Zero_Supplement,
+		Hour_Zero_Supplement,
+		Minu_Zero_supplement,
+		Month_Zero_Supplement,
+		Week_Numerical_value,
+		Year_Low,
+		Year_full
 	};
 
 	public enum VariableArithmeticDataTypes
 	{
 		Value,
-		Variable
+		Variable,
+		// Further names the converter (MLConvert) reads.
+		Constant = 2
 	};
 
 	public enum AlignmentTypes
@@ -368,7 +589,14 @@ namespace LayoutFile
 		None = 0,
 		Right,
 		Left,
-		Center
+		Center,
+		// Further names the converter (MLConvert) reads.
+		BothAlignment = 4,
+		CenterAlignmentType,
+		LeftAlignmentType,
+		NotAlignment,
+		RemoveAlignmentType,
+		RightAlignmentType
 	};
 
 	public enum ArithmeticRoundingPointTypes
@@ -376,7 +604,15 @@ namespace LayoutFile
 		OneDecimalPlace = 0,
 		OnesPlace,
 		TensPlace,
-		HundredsPlace
+		HundredsPlace,
+		// Further names the converter (MLConvert) reads.
+		Free = 4,
+		Hundred,
+		Hundreds,
+		Ones,
+		Ten,
+		Tens,
+		Unit
 	};
 
 	public enum TaxCalculationTypes
@@ -386,12 +622,21 @@ namespace LayoutFile
 		TaxExcludedPrice,
 		ExcludedTax,
 		IncludedTax,
+		// Further names the converter (MLConvert) reads.
+		NoCalculation = 5,
+		Nothing,
+		OnlyTax,
+		OnlyTaxInclude,
+		TaxExclude,
+		TaxInclude
 	};
 
 	public enum TaxRateTypes
 	{
 		TaxRate1,
-		TaxRate2
+		TaxRate2,
+		// Further names the converter (MLConvert) reads.
+		Tax1 = 2
 	};
 
 	public enum TaxRoundingTypes
@@ -399,7 +644,11 @@ namespace LayoutFile
 		RoundDown,
 		RoundUp,
 		RoundUpNearest,
-		RoundDownNearest
+		RoundDownNearest,
+		// Further names the converter (MLConvert) reads.
+		AddUp = 4,
+		BanquersRounding,
+		Omit
 	};
 
 	/// <summary>
@@ -412,19 +661,35 @@ namespace LayoutFile
 		OnesPlace,
 		TensPlace,
 		HundredsPlace,
-		ThousandsPlace
+		ThousandsPlace,
+		// Further names the converter (MLConvert) reads.
+		Hyaku = 5,
+		Ichi,
+		Man,
+		Sen,
+		Ten
 	};
 
 	public enum ExponentRoundingPriorityTypes
 	{
 		Exponent = 0,
-		Length
+		Length,
+		// Further names the converter (MLConvert) reads.
+		Continue = 2,
+		Round,
+		RoundDown,
+		Stop
 	};
 
 	public enum ExponentPositions
 	{
 		Head = 0,
-		TailEnd
+		TailEnd,
+		// Further names the converter (MLConvert) reads.
+		Comma = 2,
+		Exponent,
+		Maximum,
+		Minimum
 	};
 
 	/// <summary>
@@ -435,27 +700,39 @@ namespace LayoutFile
 	{
 		Input,
 		Fixed,
-		Variable
+		Variable,
+		// Further names the converter (MLConvert) reads.
+		FixedValue = 3,
+		InputVariable
 	};
 
 	public enum SheetCountCalc2Types
 	{
 		Fixed,
-		Variable
+		Variable,
+		// Further names the converter (MLConvert) reads.
+		FixedValue = 2
 	};
 
 	public enum CounterTypes
 	{
 		Command = 0,
 		Internal,
-		AnyString
+		AnyString,
+		// Further names the converter (MLConvert) reads.
+		Layout = 3,
+		Printer
 	};
 
 	public enum CounterSaveTypes
 	{
 		NoSave = 0,
 		Save,
-		Discriminant
+		Discriminant,
+		// Further names the converter (MLConvert) reads.
+		CounterValueOnly = 3,
+		None,
+		SpecifyValueUse
 	};
 
 	public enum CounterModes
@@ -463,7 +740,12 @@ namespace LayoutFile
 		SpecifiedSheetCount = 0,
 		Item,
 		Interlock,
-		Row
+		Row,
+		// Further names the converter (MLConvert) reads.
+		EachJudge = 4,
+		EachPrint,
+		JudgeNone,
+		PrinterSetupCounts
 	};
 
 	public enum CounterNotationSystemTypes
@@ -471,7 +753,12 @@ namespace LayoutFile
 		Base10 = 0,
 		Base16,
 		Base36,
-		BaseAny
+		BaseAny,
+		// Further names the converter (MLConvert) reads.
+		Alphabet = 4,
+		Decimal,
+		Hexadecimal,
+		Other
 	};
 
 	public enum PrintableTypes
@@ -483,19 +770,29 @@ namespace LayoutFile
 		Tax = -2,
 		Condition = -1,
 		Hide,
-		Printing
+		Printing,
+		// Further names the converter (MLConvert) reads.
+		Always = 2,
+		Masked,
+		No,
+		Yes
 	};
 
 	public enum DateTimeTypes
 	{
 		System = 0,
-		Base
+		Base,
+		// Further names the converter (MLConvert) reads.
+		Serial = 2,
+		WeekDay
 	};
 
 	public enum DateTimeErapseTypes
 	{
 		FixedValue = 0,
-		Reference
+		Reference,
+		// Further names the converter (MLConvert) reads.
+		Constant = 2
 	};
 
 	public enum DateTimeErapseParts
@@ -504,7 +801,9 @@ namespace LayoutFile
 		Month,
 		Day,
 		Hour,
-		Minute
+		Minute,
+		// Further names the converter (MLConvert) reads.
+		MIN = 5
 	};
 
 	public enum DateTimeParts
@@ -523,20 +822,29 @@ namespace LayoutFile
 	public enum ExternalFileModes
 	{
 		Automatic,
-		UserSpecified
+		UserSpecified,
+		// Further names the converter (MLConvert) reads.
+		Auto = 2,
+		Input
 	};
 
 	public enum GraphicDataTypes
 	{
 		Fixed = 0,
 		Variable,
-		Registered
+		Registered,
+		// Further names the converter (MLConvert) reads.
+		Call = 3,
+		File
 	};
 
 	public enum GraphicLoadTypes
 	{
 		Import,
-		FileName
+		FileName,
+		// Further names the converter (MLConvert) reads.
+		External = 2,
+		Internal
 	};
 
 	public enum GraphicSizeModes
@@ -544,13 +852,20 @@ namespace LayoutFile
 		SpecifiedSize,
 		OriginalSize,
 		SpecifiedRatio,
-		HighQualityOriginalSize
+		HighQualityOriginalSize,
+		// Further names the converter (MLConvert) reads.
+		Actual = 4,
+		Exactly,
+		FitScale,
+		Scale
 	};
 
 	public enum VariableGraphicTypes
 	{
 		Name,
-		FileName
+		FileName,
+		// Further names the converter (MLConvert) reads.
+		GraphicData = 2
 	};
 
 	public enum LayoutObjectTypes
@@ -564,14 +879,20 @@ namespace LayoutFile
 		Reverse,
 		Red,
 		Command,
-		DigitalMark
+		DigitalMark,
+		// Further names the converter (MLConvert) reads.
+		Text = 10
 	};
 
 	public enum PrintedStatusSaveModes
 	{
 		AllPrinted = 0,
 		NotPrinted,
-		Printed
+		Printed,
+		// Further names the converter (MLConvert) reads.
+		Cancel = 3,
+		End,
+		Print
 	};
 
 	public enum DigitalMarkKinds
@@ -589,7 +910,12 @@ namespace LayoutFile
 		Low_7,
 		Middle_15,
 		Quality_25,
-		High_30
+		High_30,
+		// Further names the converter (MLConvert) reads.
+		High = 4,
+		Low,
+		Maximum,
+		Normal
 	};
 
 	public enum QRConnectionModes
@@ -605,14 +931,23 @@ namespace LayoutFile
 		MedicalSerialNumber,
 		MeatStandardBase,
 		MeatStandardSub,
-		MeatStandardDetail
+		MeatStandardDetail,
+		// Further names the converter (MLConvert) reads.
+		A = 6,
+		B,
+		C,
+		D,
+		E
 	};
 
 	public enum InputAvailabilityTypes
 	{
 		Available = 0,
 		Unavailable,
-		Hidden
+		Hidden,
+		// Further names the converter (MLConvert) reads.
+		All = 3,
+		Printer
 	};
 
 	public enum LayoutInputTypes
@@ -620,7 +955,21 @@ namespace LayoutFile
 		Normal = 0,
 		LayoutName,
 		TotalSheetCount,
-		Special
+		Special,
+		// Further names the converter (MLConvert) reads.
+		LD = 4,
+		LN,
+		LayoutNameVariable,
+		Local,
+		NormalVariable,
+		PrintName,
+		RirekiLayout,
+		RirekiSheet,
+		TP,
+		TotalCount,
+		TotalLabels,
+		TotalSheetsCountVariable,
+		Variable
 	};
 
 	public enum InputObjectTypes
@@ -629,7 +978,11 @@ namespace LayoutFile
 		Font,
 		Line,
 		Graphic,
-		Command
+		Command,
+		// Further names the converter (MLConvert) reads.
+		Figure = 5,
+		Graphics,
+		InputEdit
 	};
 
 	public enum InputVariableTypes
@@ -644,7 +997,10 @@ namespace LayoutFile
 	{
 		Variable = 0,
 		FixedString,
-		ApplicationIdentifier
+		ApplicationIdentifier,
+		// Further names the converter (MLConvert) reads.
+		AISymbol = 3,
+		FixString
 	};
 
 	public enum InputLocationTypes
@@ -660,7 +1016,9 @@ namespace LayoutFile
 	public enum InputDataFormats
 	{
 		Binary,
-		Normal
+		Normal,
+		// Further names the converter (MLConvert) reads.
+		double_byte_kata_kanji = 2
 	};
 
 	public enum InputDataCheckTypes
@@ -680,13 +1038,33 @@ namespace LayoutFile
 		Complete,
 		Code39,
 		NW7,
-		Special
+		Special,
+		// Further names the converter (MLConvert) reads.
+		AllCheck = 16,
+		CheckDigit1PieceYama,
+		ChecktableCheck,
+		ExponentCheck,
+		None,
+		RequiredType0,
+		RequiredType1,
+		RequiredType2,
+		RequiredType3,
+		SpecialCheckData,
+		TypeCheckAlphabetKana,
+		TypeCheckAlphabetNumber,
+		TypeCheckKana,
+		TypeCheckNumber,
+		TypeCheckPrice,
+		UserDefinedCheck
 	};
 
 	public enum InputGraphicTypes
 	{
 		FileName = 0,
-		Import
+		Import,
+		// Further names the converter (MLConvert) reads.
+		Database = 2,
+		File
 	};
 
 	public enum InputLineTypes
@@ -704,7 +1082,13 @@ namespace LayoutFile
 	{
 		RoundDown,
 		RoundUp,
-		RoundUpNearest
+		RoundUpNearest,
+		// Further names the converter (MLConvert) reads.
+		Down = 3,
+		FourSetFiveEnter,
+		Round,
+		RoundOff,
+		Up
 	};
 
 	public enum CheckTableCells
@@ -713,13 +1097,25 @@ namespace LayoutFile
 		Condition2,
 		Condition3,
 		Condition4,
-		Condition5
+		Condition5,
+		// The names the converter (MLConvert) reads these cells by.
+		チェック1 = Condition1,
+		チェック2 = Condition2,
+		チェック3 = Condition3,
+		チェック4 = Condition4,
+		チェック5 = Condition5
 	};
 
 	public enum TableKeyTypes
 	{
 		String,
-		Number
+		Number,
+		// Further names the converter (MLConvert) reads.
+		Check = 2,
+		Input,
+		Value,
+		Variable,
+		Ｎｏ
 	};
 
 	public enum TableCells
@@ -728,20 +1124,33 @@ namespace LayoutFile
 		ConversionB,
 		ConversionC,
 		ConversionD,
-		ConversionE
+		ConversionE,
+		// The names the converter (MLConvert) reads these cells by.
+		データＡ = ConversionA,
+		データＢ = ConversionB,
+		データＣ = ConversionC,
+		データＤ = ConversionD,
+		データＥ = ConversionE
 	};
 
 	public enum TableViewTypes
 	{
 		None,
 		EditConversion,
-		InputConversion
+		InputConversion,
+		// Further names the converter (MLConvert) reads.
+		Dynamic = 3,
+		Static,
+		Table,
+		_NA
 	};
 
 	public enum HeadTailPrintModes
 	{
 		EveryPrintOperation,
-		EverySortCut
+		EverySortCut,
+		// Further names the converter (MLConvert) reads.
+		BothEnds = 2
 	};
 
 	/// <summary>
@@ -755,33 +1164,54 @@ namespace LayoutFile
 		Page,
 		Item,
 		PrintOperation,
-		Specified
+		Specified,
+		// Further names the converter (MLConvert) reads.
+		Center = 7,
+		LeftBackward,
+		LeftForward,
+		RightBackward,
+		RightForward,
+		TopBackward,
+		TopForward
 	};
 
 	public enum InputGridIntervals
 	{
 		NoGrid,
 		Interval8,
-		Interval16
+		Interval16,
+		// Further names the converter (MLConvert) reads.
+		Fine = 3,
+		None,
+		Normal
 	};
 
 	public enum AutoStartStopBehaviors
 	{
 		NoAddition,
-		Addition
+		Addition,
+		// Further names the converter (MLConvert) reads.
+		Applied = 2,
+		Use
 	};
 
 	public enum InputCheckModes
 	{
 		Printing,
-		Inputting
+		Inputting,
+		// Further names the converter (MLConvert) reads.
+		Execution = 2
 	};
 
 	public enum SheetPurposes
 	{
 		Normal,
 		Header,
-		Tail
+		Tail,
+		// Further names the converter (MLConvert) reads.
+		Global = 3,
+		MAIEGAMI,
+		None
 	};
 
 	public enum OutlineFontTypes
@@ -797,7 +1227,12 @@ namespace LayoutFile
 		Layout,
 		GlobalData,
 		GlobalTable,
-		GlobakCheck
+		GlobakCheck,
+		// Further names the converter (MLConvert) reads.
+		Global = 4,
+		GlobalCheckSheet,
+		LayoutHeadTail,
+		NORMAL
 	};
 
 	public enum OutlineFontShapes
@@ -811,13 +1246,26 @@ namespace LayoutFile
 		WhiteShadow,
 		Reverse,
 		Oblique,
-		WhiteShadowOblique
+		WhiteShadowOblique,
+		// Further names the converter (MLConvert) reads.
+		Bottom = 10,
+		Left,
+		LowerLeft,
+		LowerRight,
+		Original1,
+		Original2,
+		Right,
+		Upper,
+		UpperLeft,
+		UpperRight
 	};
 
 	public enum ZoomModes
 	{
 		Normal,
-		Real
+		Real,
+		// Further names the converter (MLConvert) reads.
+		Screen = 2
 	};
 
 	public enum ComparisonOperators
@@ -836,7 +1284,12 @@ namespace LayoutFile
 		Subtraction,
 		Multiplication,
 		Division,
-		Modulo
+		Modulo,
+		// Further names the converter (MLConvert) reads.
+		Mod = 5,
+		Remainder,
+		Subtract,
+		Surplus
 	};
 
 	public enum LogicalOperators
@@ -849,7 +1302,9 @@ namespace LayoutFile
 	{
 		None = 0,
 		Suffix,
-		Prefix
+		Prefix,
+		// Further names the converter (MLConvert) reads.
+		NotAdd = 3
 	};
 }
 }
