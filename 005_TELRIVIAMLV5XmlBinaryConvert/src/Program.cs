@@ -11,6 +11,7 @@ using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.XmlBinaryConvert.App;
+using StringResource = TELRIVIA.MLV5.XmlBinaryConvert.App.StringResource;
 
 namespace TELRIVIA.MLV5.XmlBinaryConvert
 {
