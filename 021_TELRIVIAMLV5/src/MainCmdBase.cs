@@ -8,7 +8,7 @@ namespace TELRIVIA.MLV5
     /// Base for command objects bound in WPF, giving both dependency properties and
     /// INotifyPropertyChanged.
     /// </summary>
-    public abstract class MainCmdBase : DependencyObject, INotifyPropertyChanged
+    public abstract partial class MainCmdBase : DependencyObject, INotifyPropertyChanged
     {
         #region 多重定義
         public event PropertyChangedEventHandler PropertyChanged;
