@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Win32APIs.GDI32;
+using static TELRIVIA.MLV5.Win32APIs.GDI32;
 using DevExpress.Xpf.Editors;
 
 namespace TELRIVIA.MLV5.Controls

@@ -3,7 +3,8 @@ using System.Windows;
 using System.Windows.Media;
 using System.Text;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.Win32APIs.GDI32;
+using static TELRIVIA.MLV5.Win32APIs.GDI32;
+using FontWeight = System.Windows.FontWeight;
 using TELRIVIA.MLV5.Common.App.Data;
 
 namespace TELRIVIA.MLV5.Controls

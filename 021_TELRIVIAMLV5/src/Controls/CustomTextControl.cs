@@ -1,7 +1,7 @@
 using DalleTro.FontInfo;
 using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Win32APIs;
-using TELRIVIA.MLV5.Win32APIs.GDI32;
+using static TELRIVIA.MLV5.Win32APIs.GDI32;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -13,7 +13,7 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App.Data;
 using LanbeVo.Designer.Drawing;
-using TELRIVIA.MLV5.Win32APIs.GDI32;
+using static TELRIVIA.MLV5.Win32APIs.GDI32;
 
 namespace TELRIVIA.MLV5.Common.Design.Data {
   /// <summary>バーコードオブジェクトを表すクラスです。</summary>

@@ -1,7 +1,7 @@
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Win32APIs;
-using TELRIVIA.MLV5.Win32APIs.GDI32;
+using static TELRIVIA.MLV5.Win32APIs.GDI32;
 using System;
 using System.Windows;
 using System.Xml.Serialization;
