@@ -6,6 +6,11 @@ namespace TELRIVIA.MLV5.Common.App
     public enum EnumServerType
     {
         /// <summary>
+        /// サーバーなし
+        /// </summary>
+        None = -1,
+
+        /// <summary>
         /// SAS
         /// </summary>
         [DisplayString(ResourceKey = "EnumServerType.SAS")]

@@ -58,6 +58,7 @@ namespace TELRIVIA.MLV5.Common.App
     /// </summary>
     public enum EnumServerType
     {
+        None = -1,
         [DisplayString(ResourceKey = "EnumServerType.SAS")]
         SAS,
         [DisplayString(ResourceKey = "EnumServerType.SharedFolder")]
