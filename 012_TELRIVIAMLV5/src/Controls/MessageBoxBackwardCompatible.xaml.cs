@@ -1,4 +1,4 @@
-using TELRIVIA.MLV5.Manager;
+using static TELRIVIA.MLV5.Manager;
 using DevExpress.Xpf.Core;
 using System.Collections.Generic;
 using System.Windows;

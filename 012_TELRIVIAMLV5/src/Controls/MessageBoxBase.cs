@@ -1,6 +1,6 @@
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
-using TELRIVIA.MLV5.Manager;
+using static TELRIVIA.MLV5.Manager;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;

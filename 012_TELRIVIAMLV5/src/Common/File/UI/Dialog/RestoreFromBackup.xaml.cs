@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows;
 using TELRIVIA.MLV5.Common.File.ViewModel.Dialog;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
+using static TELRIVIA.MLV5.Manager;
 
 namespace TELRIVIA.MLV5.Common.File.UI.Dialog
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using TELRIVIA.MLV5.Manager;
+using static TELRIVIA.MLV5.Manager;
 
 namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 {

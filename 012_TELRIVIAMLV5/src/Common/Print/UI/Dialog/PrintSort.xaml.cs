@@ -19,7 +19,7 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Printer.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
+using static TELRIVIA.MLV5.Manager;
 
 namespace TELRIVIA.MLV5.Common.Print.UI.Dialog
 {
