@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
-using TELRIVIA.MLV5.Common.App;
 
 namespace TELRIVIA.MLV5.Controls
 {
@@ -20,7 +19,7 @@ namespace TELRIVIA.MLV5.Controls
         {
             this.InitializeComponent();
 
-            this.Title = App.Name;
+            this.Title = Manager.App.Name;
             this.txtMsg.Text = sMessage;
             this.iconMsg.Source = GetIconSource(eImage);
             if (!string.IsNullOrEmpty(sStackTrace))

@@ -135,7 +135,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
         /// </summary>
         public static bool IsFileExists()
         {
-            return File.Exists(Const.FilePath);
+            return System.IO.File.Exists(Const.FilePath);
         }
 
         /// <summary>
