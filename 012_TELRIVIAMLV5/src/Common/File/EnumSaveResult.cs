@@ -23,6 +23,11 @@ namespace TELRIVIA.MLV5.Common.File
         /// <summary>
         /// File copy error
         /// </summary>
-        CopyError
+        CopyError,
+
+        /// <summary>
+        /// 保存成功（OK と同じ値）
+        /// </summary>
+        Success = OK
     }
 }

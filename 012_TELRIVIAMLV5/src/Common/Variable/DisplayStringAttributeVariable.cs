@@ -76,7 +76,7 @@ namespace TELRIVIA.MLV5.Common.Variable
         {
             // Passes this module's resource element, so the display strings come from the variable
             // dictionary rather than a shared one.
-            return TELRIVIA.MLV5.Common.DisplayStringAttribute.CreateStringsForEnum(m_oResource, oType);
+            return TELRIVIA.MLV5.DisplayStringAttribute.CreateStringsForEnum(m_oResource, oType);
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// <returns>表示文字列のリスト</returns>
         public static List<ComboBoxEditItem> CreateComboBoxEditItemsForEnum(Type oType)
         {
-            return TELRIVIA.MLV5.Common.DisplayStringAttribute.CreateComboBoxEditItemsForEnum(m_oResource, oType);
+            return TELRIVIA.MLV5.DisplayStringAttribute.CreateComboBoxEditItemsForEnum(m_oResource, oType);
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// <returns>変換文字に対応する列挙型の値。変換文字に一致する列挙型の値がない場合はnull</returns>
         public static object GetEnumValue(Type oType, string sDisplayString)
         {
-            return TELRIVIA.MLV5.Common.DisplayStringAttribute.GetEnumValue(m_oResource, oType, sDisplayString);
+            return TELRIVIA.MLV5.DisplayStringAttribute.GetEnumValue(m_oResource, oType, sDisplayString);
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// <returns>列挙型の表示文字列。変換文字に一致する値がない場合は空文字列</returns>
         public static string GetEnumDisplayString(Type oType, object oValue)
         {
-            return TELRIVIA.MLV5.Common.DisplayStringAttribute.GetEnumDisplayString(m_oResource, oType, oValue);
+            return TELRIVIA.MLV5.DisplayStringAttribute.GetEnumDisplayString(m_oResource, oType, oValue);
         }
     }
 }

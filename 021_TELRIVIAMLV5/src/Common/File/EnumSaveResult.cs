@@ -12,6 +12,8 @@ namespace TELRIVIA.MLV5.Common.File
 		/// <summary>保存でエラー</summary>
 		SaveError,
 		/// <summary>コピーでのエラー</summary>
-		CopyError
+		CopyError,
+		/// <summary>保存成功（OK と同じ値）</summary>
+		Success = OK
 	}
 }

@@ -212,7 +212,7 @@ namespace TELRIVIA.MLV5.Common.Preset.Data
 			FileVersion = ApplicationFileVersion;
 
 			string Message;
-			if (Common.File.Library.SaveFile(FilePath, this, out Message, FileShare.Read) != EnumResult.SUCCESS)
+			if (Common.File.Library.SaveFile(FilePath, this, out Message, FileShare.Read) != Common.File.EnumSaveResult.Success)
 			{
 				// Save reports failure only by throwing; the message comes from SaveFile.
 				throw new IOException(Message);
