@@ -172,7 +172,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
         /// true が返ると、ファイルが存在しています
         /// </returns>
         public static bool IsFileExists() {
-            return File.Exists(Const.FilePath);
+            return System.IO.File.Exists(Const.FilePath);
         }
 
         /// <summary>

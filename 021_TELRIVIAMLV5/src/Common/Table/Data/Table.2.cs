@@ -836,7 +836,7 @@ namespace TELRIVIA.MLV5.Common.Table.Data
                 }
                 //----------
                 // ファイルが存在するかどうか
-                if (!File.Exists(stableFileName))
+                if (!System.IO.File.Exists(stableFileName))
                 {
                     //----------
                     // 存在しない

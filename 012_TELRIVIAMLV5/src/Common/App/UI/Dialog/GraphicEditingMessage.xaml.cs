@@ -85,14 +85,14 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
 
             // System32 copy is preferred; the per-user WindowsApps alias is tried only when that
             // file is missing.
-            if (File.Exists(sMsPaintPath) == false)
+            if (System.IO.File.Exists(sMsPaintPath) == false)
             {
                 // ないなら WindowsApps フォルダをトライ
                 string sLocalApplicationData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
                 sLocalApplicationData = Path.Combine(sLocalApplicationData, @"Microsoft\WindowsApps");
                 sLocalApplicationData = Path.Combine(sLocalApplicationData, "mspaint.exe");
 
-                if (File.Exists(sLocalApplicationData))
+                if (System.IO.File.Exists(sLocalApplicationData))
                 {
                     sMsPaintPath = sLocalApplicationData;
                 }
@@ -101,7 +101,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             string arg = e.Argument as string;
             // A missing or null path opens the editor with no file rather than passing a bad
             // argument; the path is quoted so spaces survive, e.g. C:\My Pics\a.bmp.
-            if (File.Exists(arg) == true)
+            if (System.IO.File.Exists(arg) == true)
             {
                 arg = string.Format("\"{0}\"", arg);
             }
