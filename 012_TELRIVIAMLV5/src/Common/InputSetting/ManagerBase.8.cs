@@ -24,7 +24,7 @@ using MLCommon;
 
 namespace TELRIVIA.MLV5.Common.InputSetting
 {
-    public abstract class ManagerBase : Input.ManagerBase
+    public abstract partial class ManagerBase : Input.ManagerBase
     {
         /// <summary>
         /// <para>Get InputObject List.</para>

@@ -9,7 +9,7 @@ using TELRIVIA.MLV5.Common.Transfer.SasClp;
 
 namespace TELRIVIA.MLV5.Common.CloudPrinter
 {
-    public class SasClpAccess
+    public partial class SasClpAccess
     {
         private static SASTransferSettings _transferSettings = null;
         private static SasClpTransfer _sasCplTransfer = null;

@@ -54,7 +54,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
     /// 関数情報
     /// </summary>
     [Serializable]
-    public class FunctionInfo : MLDataBase
+    public partial class FunctionInfo : MLDataBase
     {
         #region フィールド
         /// <summary>
