@@ -9,6 +9,7 @@ using System.Linq;
 using System.Xml.Linq;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.App;
+using Library = TELRIVIA.MLV5.Common.Design.Library;
 
 namespace TELRIVIA.MLV5.Controls
 {

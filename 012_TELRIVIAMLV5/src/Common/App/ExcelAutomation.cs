@@ -16,6 +16,14 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.App.Data.ExcelSettings;
 using TELRIVIA.MLV5.Common.App.Data.ExcelSetings;
 using ExcelSettings = TELRIVIA.MLV5.Common.App.Data.ExcelSettings;
+using ConditionSettings = TELRIVIA.MLV5.Common.Input.Data.ConditionSettings;
+using EnumAlignmentEdit = TELRIVIA.MLV5.Common.Variable.EnumAlignmentEdit;
+using EnumCheckDigitType = TELRIVIA.MLV5.Common.Input.EnumCheckDigitType;
+using EnumCommaEdit = TELRIVIA.MLV5.Common.Variable.EnumCommaEdit;
+using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
+using EnumRotation = TELRIVIA.MLV5.Common.Design.EnumRotation;
+using Line = TELRIVIA.MLV5.Common.Design.Data.Line;
+using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
 
 namespace TELRIVIA.MLV5.Common.App
 {

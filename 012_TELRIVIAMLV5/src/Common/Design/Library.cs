@@ -25,6 +25,8 @@ using TELRIVIA.MLV5.Common.Variable;
 using System.Windows.Documents;
 using System.Reflection;
 using Fonts = TELRIVIA.MLV5.Common.Printer.Fonts;
+using InputSettings = TELRIVIA.MLV5.Common.Input.Data.InputSettings;
+using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
 
 namespace TELRIVIA.MLV5.Common.Design {
 	/// <summary>

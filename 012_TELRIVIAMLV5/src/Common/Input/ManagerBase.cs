@@ -20,6 +20,7 @@ namespace TELRIVIA.MLV5.Common.Input {
     using TELRIVIA.MLV5.Common.Variable.Data;
     using ExcelDataReader;
     using System.Data;
+    using InputSettings = TELRIVIA.MLV5.Common.Input.Data.InputSettings;
 
     public partial class ManagerBase : CommonManagerBase {
         #region Item

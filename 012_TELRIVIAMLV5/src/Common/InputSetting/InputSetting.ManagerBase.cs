@@ -7,6 +7,8 @@ namespace TELRIVIA.MLV5.Common.InputSetting
     using TELRIVIA.MLV5.Common.Input.Data;
     using TELRIVIA.MLV5.Common.Variable;
     using TELRIVIA.MLV5.Common.Variable.Data;
+    using ConditionSettings = TELRIVIA.MLV5.Common.Input.Data.ConditionSettings;
+    using InputSettings = TELRIVIA.MLV5.Common.Input.Data.InputSettings;
 
     public abstract partial class ManagerBase : TELRIVIA.MLV5.Common.Input.ManagerBase
     {

@@ -42,6 +42,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
 {
     using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
     using Button = TELRIVIA.MLV5.Common.Input.Data.Button;
+    using InputSettings = TELRIVIA.MLV5.Common.Input.Data.InputSettings;
 
     public abstract partial class ManagerBase : TELRIVIA.MLV5.Common.Input.ManagerBase
     {

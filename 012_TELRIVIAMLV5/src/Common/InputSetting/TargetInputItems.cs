@@ -15,6 +15,7 @@ using TELRIVIA.MLV5.Common.MemoryData;
 using TELRIVIA.MLV5.Common.MemoryData.UI.ViewControls;
 using TELRIVIA.MLV5.Common.Printer;
 using System.Windows;
+using InputSettings = TELRIVIA.MLV5.Common.Input.Data.InputSettings;
 
 namespace TELRIVIA.MLV5.Common.InputSetting
 {

@@ -10,6 +10,7 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Printer.Data;
+using Library = TELRIVIA.MLV5.Common.Design.Library;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

@@ -12,6 +12,8 @@ using TELRIVIA.MLV5.Common.Resource;
 using TELRIVIA.MLV5.Common.Dialog.Data;
 using TELRIVIA.MLV5.Common.Print.Model;
 using System.Windows;
+using Line = TELRIVIA.MLV5.Common.Design.Data.Line;
+using Rectangle = TELRIVIA.MLV5.Common.Design.Data.Rectangle;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

@@ -26,6 +26,10 @@ using Brushes = System.Windows.Media.Brushes;
 using Matrix = System.Drawing.Drawing2D.Matrix;
 using Rectangle = TELRIVIA.MLV5.Common.Design.Data.Rectangle;
 using Table = TELRIVIA.MLV5.Common.Design.Data.Table;
+using Circle = TELRIVIA.MLV5.Common.Design.Data.Circle;
+using Library = TELRIVIA.MLV5.Common.Design.Library;
+using Line = TELRIVIA.MLV5.Common.Design.Data.Line;
+using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

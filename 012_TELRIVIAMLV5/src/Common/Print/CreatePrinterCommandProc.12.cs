@@ -35,6 +35,10 @@ using System.Text;
 using System.Timers;
 using System.Windows;
 using System.Windows.Forms;
+using Circle = TELRIVIA.MLV5.Common.Design.Data.Circle;
+using Line = TELRIVIA.MLV5.Common.Design.Data.Line;
+using Rectangle = TELRIVIA.MLV5.Common.Design.Data.Rectangle;
+using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

@@ -17,6 +17,10 @@ using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.Graphic.Data;
 using MLEncoding = TELRIVIA.MLV5.Common.String.MLEncoding;
+using Circle = TELRIVIA.MLV5.Common.Design.Data.Circle;
+using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
+using Line = TELRIVIA.MLV5.Common.Design.Data.Line;
+using Rectangle = TELRIVIA.MLV5.Common.Design.Data.Rectangle;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

@@ -15,6 +15,7 @@ using System.Data.Odbc;
 using System.Linq;
 using System.Management;
 using System.Text;
+using EnumCommaEdit = TELRIVIA.MLV5.Common.Variable.EnumCommaEdit;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

@@ -12,6 +12,7 @@ using TELRIVIA.MLV5.Common.Input.Data;
 using System.IO;
 using TELRIVIA.MLV5.Common.App;
 using System.Linq;
+using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

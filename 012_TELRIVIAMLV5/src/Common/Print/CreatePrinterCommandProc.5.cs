@@ -14,6 +14,10 @@ using System.Collections.Generic;
 using System.IO.MemoryMappedFiles;
 using System.Linq;
 using System.Text;
+using Circle = TELRIVIA.MLV5.Common.Design.Data.Circle;
+using Line = TELRIVIA.MLV5.Common.Design.Data.Line;
+using Rectangle = TELRIVIA.MLV5.Common.Design.Data.Rectangle;
+using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

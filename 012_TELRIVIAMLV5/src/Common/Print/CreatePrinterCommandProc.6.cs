@@ -13,6 +13,9 @@ using TELRIVIA.MLV5.Common.Printer.Data;
 using TELRIVIA.MLV5.Common.Value.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
+using Circle = TELRIVIA.MLV5.Common.Design.Data.Circle;
+using Line = TELRIVIA.MLV5.Common.Design.Data.Line;
+using Rectangle = TELRIVIA.MLV5.Common.Design.Data.Rectangle;
 
 namespace TELRIVIA.MLV5.Common.Print {
     /// <summary>

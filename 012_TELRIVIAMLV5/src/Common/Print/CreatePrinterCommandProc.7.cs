@@ -34,6 +34,7 @@ using TELRIVIA.MLV5.Common.Verification;
 using TELRIVIA.MLV5.Plugin.Common.Design.Data;
 using TELRIVIA.MLV5.Plugin.Common.Design.IF;
 using WalkthroughCommon;
+using EnumCheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

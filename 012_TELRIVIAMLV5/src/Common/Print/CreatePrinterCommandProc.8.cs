@@ -13,6 +13,7 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Operate;
 using TELRIVIA.MLV5.MLComponents;
 using TELRIVIA.MLV5.MLWatch;
+using Library = TELRIVIA.MLV5.Common.Design.Library;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

@@ -28,6 +28,8 @@ using TELRIVIA.MLV5.Common.CloudPrinter;
 using TELRIVIA.MLV5.Common.Sort.Data;
 using System.IO;
 using System.Reflection;
+using ArrayOfCounterItem = TELRIVIA.MLV5.Common.Print.Data.ArrayOfCounterItem;
+using CounterItem = TELRIVIA.MLV5.Common.Print.Data.CounterItem;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

@@ -26,6 +26,9 @@ using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Authenticate;
 using System.Windows.Threading;
+using ArrayOfCounterItem = TELRIVIA.MLV5.Common.File.ArrayOfCounterItem;
+using CounterItem = TELRIVIA.MLV5.Common.Print.Data.CounterItem;
+using JudgeValue = TELRIVIA.MLV5.Common.Variable.Data.JudgeValue;
 
 
 namespace TELRIVIA.MLV5.Common.Print

@@ -16,6 +16,7 @@ using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Printer;
 using System.Diagnostics;
 using EnumComponentType = TELRIVIA.MLV5.MLWatchLibrary.EnumComponentType;
+using ManagerBase = TELRIVIA.MLV5.Common.Design.ManagerBase;
 
 namespace TELRIVIA.MLV5.Common.Component
 {

@@ -29,6 +29,8 @@ namespace TELRIVIA.MLV5.Common.File
     using TELRIVIA.MLV5.Common.Table.Data;
     using TELRIVIA.MLV5.Common.Variable;
     using TELRIVIA.MLV5.Common.Variable.Data;
+    using DisplaySettings = TELRIVIA.MLV5.Common.Input.Data.DisplaySettings;
+    using Table = TELRIVIA.MLV5.Common.Table.Data.Table;
 
     #endregion
 

@@ -19,6 +19,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using static TELRIVIA.MLV5.Common.Input.Data.InputData;
+using EnumDividePrintJob = TELRIVIA.MLV5.MLWatchLibrary.Application.EnumDividePrintJob;
 
 #endregion Using Directives
 

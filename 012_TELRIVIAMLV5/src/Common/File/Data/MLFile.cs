@@ -18,6 +18,7 @@ using TELRIVIA.MLV5.Common.Sort.Data;
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.Variable.Data;
+using InputSettings = TELRIVIA.MLV5.Common.Input.Data.InputSettings;
 
 namespace TELRIVIA.MLV5.Common.File.Data
 {

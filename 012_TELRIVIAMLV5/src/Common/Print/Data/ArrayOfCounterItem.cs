@@ -7,6 +7,7 @@ using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
+using InputSettings = TELRIVIA.MLV5.Common.Input.Data.InputSettings;
 
 namespace TELRIVIA.MLV5.Common.Print.Data
 {

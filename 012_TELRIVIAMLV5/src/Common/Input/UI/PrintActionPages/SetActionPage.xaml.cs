@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using static TELRIVIA.MLV5.Common.Input.Data.PrintSettings;
+using Image = System.Windows.Controls.Image;
 
 namespace TELRIVIA.MLV5.Common.Input.UI.PrintActionPages
 {

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using ConditionSettings = TELRIVIA.MLV5.Common.Input.Data.ConditionSettings;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
 {

@@ -12,6 +12,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
 
     using Polygon = System.Windows.Shapes.Polygon;
     using Shape = System.Windows.Shapes.Shape;
+    using Image = System.Windows.Controls.Image;
 
     public class ColumnControlBase : GridColumn, System.IDisposable
     {

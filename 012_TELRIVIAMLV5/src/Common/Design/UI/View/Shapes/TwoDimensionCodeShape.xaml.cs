@@ -21,6 +21,7 @@ using Color = System.Windows.Media.Color;
 using Image = System.Windows.Controls.Image;
 using PixelFormat = System.Drawing.Imaging.PixelFormat;
 using Size = System.Drawing.Size;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 {
