@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.ExtensionMethod;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

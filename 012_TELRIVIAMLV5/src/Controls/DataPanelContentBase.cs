@@ -3,11 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Common;
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.Design;
 using Microsoft.Win32;
-using TELRIVIA.MLV5.Common.Data.Code;
 
 namespace TELRIVIA.MLV5.Controls
 {

@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.Win32APIs.GDI32;
 using System;
 using System.Windows;
 using System.Windows.Media;

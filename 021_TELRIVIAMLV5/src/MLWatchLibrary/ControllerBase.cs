@@ -1,7 +1,6 @@
 using System;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Plugin;
 
 namespace TELRIVIA.MLV5.MLWatchLibrary
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Globalization;
-using TELRIVIA.MLV5.MLWatchLibrary.Remoting;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Plugin;
 
 namespace TELRIVIA.MLV5.MLWatchLibrary
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using TELRIVIA.MLV5.Common.Type;
 using TELRIVIA.MLV5.Common.Input.Data;
 
 namespace TELRIVIA.MLV5.Common.Input

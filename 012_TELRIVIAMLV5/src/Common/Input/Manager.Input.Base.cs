@@ -4,11 +4,9 @@ using System.Linq;
 
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Preset.Data;
-using TELRIVIA.MLV5.Common.Layout;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.GlobalData.Item;
 
 namespace TELRIVIA.MLV5.Common.Input
 {

@@ -1,17 +1,12 @@
-using TELRIVIA.MLV5.Common.Camera;
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Filter.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input.Data.InputData;
 using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Preset.Data;
-using TELRIVIA.MLV5.Common.SqlServer;
 using TELRIVIA.MLV5.Common.Table;
-using TELRIVIA.MLV5.Common.Timer;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;

@@ -12,14 +12,10 @@ using System.Windows.Media.Effects;
 
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Driver;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Logging;
-using TELRIVIA.MLV5.Common.Image;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Object.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.Table;

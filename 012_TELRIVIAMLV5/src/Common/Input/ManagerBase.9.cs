@@ -8,9 +8,6 @@ using System.Collections;
 
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.InputSetting.Core;
-using TELRIVIA.MLV5.Common.Input.Data.Element;
-using TELRIVIA.MLV5.Common.Input.Common;
 using System.Data.Common;
 using System.Windows.Threading;
 

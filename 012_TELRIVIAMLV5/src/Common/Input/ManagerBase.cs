@@ -6,16 +6,12 @@ namespace TELRIVIA.MLV5.Common.Input {
     using System.Windows;
     using System.ComponentModel;
     using TELRIVIA.MLV5.Common.App;
-    using TELRIVIA.MLV5.Common.Csv;
     using TELRIVIA.MLV5.Common.UndoRedo;
-    using TELRIVIA.MLV5.Common.UndoRedo.UI;
     using TELRIVIA.MLV5.Common.UndoRedo.Data;
     using TELRIVIA.MLV5.Common.File;
     using TELRIVIA.MLV5.Common.File.Data;
     using TELRIVIA.MLV5.Common.Input.Data;
     using TELRIVIA.MLV5.Common.Input.UI.Dialog;
-    using TELRIVIA.MLV5.Common.Sequence;
-    using TELRIVIA.MLV5.Common.SheetIF;
     using TELRIVIA.MLV5.Common.Variable;
     using TELRIVIA.MLV5.Common.Variable.Data;
     using ExcelDataReader;

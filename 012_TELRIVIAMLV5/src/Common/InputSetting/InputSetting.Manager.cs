@@ -10,7 +10,6 @@ using System.Windows.Input;
 using TELRIVIA.MLV5.Common.Input;
 using InputSettings = TELRIVIA.MLV5.Common.Input.InputSettings;
 using MessageBox = TELRIVIA.MLV5.Controls.MessageBoxBase;
-using VariableMessagePin = TELRIVIA.MLV5.Common.Input.Data.VariableMessagePin;
 
 namespace TELRIVIA.MLV5.Common.InputSetting
 {

@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TELRIVIA.MLV5.Common.Controls.UI;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Input.Printing;
 using TELRIVIA.MLV5.Common.InputSetting.UI.View;
-using TELRIVIA.MLV5.Common.LayoutInfo;
-using TELRIVIA.MLV5.Common.Printing.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
-using TELRIVIA.MLV5.Common.Utility;
 using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.Common.InputSetting

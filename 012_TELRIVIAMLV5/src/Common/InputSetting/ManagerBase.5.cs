@@ -10,7 +10,6 @@ using System.Windows.Media;
 using DevExpress.Data.Native;
 using DevExpress.Xpf.Grid;
 
-using MLog;
 
 using TELRIVIA.MLV5.Common.Dialog;
 using TELRIVIA.MLV5.Common.Input;

@@ -7,8 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using TELRIVIA.MLV5.Common.Language;
-using TELRIVIA.MLV5.Common.Language.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 

@@ -18,8 +18,6 @@ using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.CheckTable;
 using TELRIVIA.MLV5.Common.CheckTable.Data;
 using TELRIVIA.MLV5.Common.Printer.Data;
-using static MLCommon.Screen.ClfSearch;
-using MLCommon;
 #endregion
 
 namespace TELRIVIA.MLV5.Common.InputSetting

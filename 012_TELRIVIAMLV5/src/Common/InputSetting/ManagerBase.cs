@@ -6,25 +6,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using TELRIVIA.MLV5.Common.BarcodeCheckDigit.Data;
-using TELRIVIA.MLV5.Common.BarcodeCheckDigit.UI.View;
-using TELRIVIA.MLV5.Common.BarcodeCheckDigit.UI.ViewModel;
 using TELRIVIA.MLV5.Common.CheckTable.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Input.EventArgsHelper;
-using TELRIVIA.MLV5.Common.Input.UI.View.BaseWindow;
 using TELRIVIA.MLV5.Common.InputSetting.UI.View;
-using TELRIVIA.MLV5.Common.InputSetting.UI.View.SelectTabularView;
-using TELRIVIA.MLV5.Common.SequentialInputSettingItem.Data.Behavior;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
-using TELRIVIA.MLV5.Common.UtilityWrapper;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.CommonDrawing;
-using TELRIVIA.MLV5.CommonDrawing.UI.View.InputObject;
-using TELRIVIA.MLV5.Startup;
 
 namespace TELRIVIA.MLV5.Common.InputSetting
 {

@@ -4,7 +4,6 @@ using System.Text;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.Variable;
-using TELRIVIA.FM.EIXT;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

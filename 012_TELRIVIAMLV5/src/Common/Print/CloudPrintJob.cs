@@ -1,12 +1,10 @@
 using System.Net.Http;
 using System.Net.Http.Headers;
 
-using TELRIVIA.MLV5.Branding.Data;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Printer.Data;
-using TELRIVIA.MLV5.Common.Security;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

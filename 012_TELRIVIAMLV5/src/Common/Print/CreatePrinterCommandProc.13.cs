@@ -16,7 +16,6 @@ using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.Graphic.Data;
-using MLEncoding = TELRIVIA.MLV5.Common.String.MLEncoding;
 using Circle = TELRIVIA.MLV5.Common.Design.Data.Circle;
 using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
 using Line = TELRIVIA.MLV5.Common.Design.Data.Line;

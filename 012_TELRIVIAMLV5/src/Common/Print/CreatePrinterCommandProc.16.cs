@@ -4,26 +4,13 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Text;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Common.Command;
-using TELRIVIA.MLV5.Common.Command.Data;
-using TELRIVIA.MLV5.Common.Command.Sbpl;
 using TELRIVIA.MLV5.Common.Component;
-using TELRIVIA.MLV5.Common.Component.Data;
-using TELRIVIA.MLV5.Common.Database;
-using TELRIVIA.MLV5.Common.FTP;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.LabelSetting.Data;
-using TELRIVIA.MLV5.Common.Layout;
-using TELRIVIA.MLV5.Common.Lot;
-using TELRIVIA.MLV5.Common.Shape;
-using TELRIVIA.MLV5.Common.Shape.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.ZplPrinter;
-using TELRIVIA.MLV5.Common.ZplPrinter.Data;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

@@ -4,15 +4,8 @@ using System.Text;
 using System.Collections.Specialized;
 
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Data;
-using TELRIVIA.MLV5.Common.Data.Pinter;
-using TELRIVIA.MLV5.Common.VariableInputType;
-using TELRIVIA.MLV5.Common.Parameter;
-using TELRIVIA.MLV5.Common.VariableInputType.DateTimeType;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Template;
-using TELRIVIA.MLV5.Common.Server.Local;
 
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;

@@ -14,7 +14,6 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 
 using App_32 = TELRIVIA.MLV5.Common.App;
 using Input_32 = TELRIVIA.MLV5.Common.Input;
-using Pref_32 = TELRIVIA.MLV5.Common.Preferences;
 using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.Common.Print

@@ -5,7 +5,6 @@ using System.IO.MemoryMappedFiles;
 using System.Management;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Interface;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Input.Data;

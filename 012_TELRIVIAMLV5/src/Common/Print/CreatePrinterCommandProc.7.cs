@@ -26,14 +26,12 @@ using TELRIVIA.MLV5.Common.Network;
 using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Print.PrintProcedure;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.Printer.Device;
 using TELRIVIA.MLV5.Common.Printer.Enums;
 using TELRIVIA.MLV5.Common.Resource.Language;
 using TELRIVIA.MLV5.Common.Variable.Util;
 using TELRIVIA.MLV5.Common.Verification;
 using TELRIVIA.MLV5.Plugin.Common.Design.Data;
 using TELRIVIA.MLV5.Plugin.Common.Design.IF;
-using WalkthroughCommon;
 using EnumCheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType;
 
 namespace TELRIVIA.MLV5.Common.Print

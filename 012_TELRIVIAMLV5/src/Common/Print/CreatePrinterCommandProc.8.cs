@@ -10,9 +10,6 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Input;
-using TELRIVIA.MLV5.Common.Operate;
-using TELRIVIA.MLV5.MLComponents;
-using TELRIVIA.MLV5.MLWatch;
 using Library = TELRIVIA.MLV5.Common.Design.Library;
 
 namespace TELRIVIA.MLV5.Common.Print

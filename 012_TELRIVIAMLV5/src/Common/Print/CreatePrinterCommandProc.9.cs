@@ -12,12 +12,8 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Printer.OtherSettings;
 using System.IO;
-using TELRIVIA.MLV5.Common.Extra;
 
-using TELRIVIA.MLV5.Common.Printer.MarkJudgeSettings;
-using TELRIVIA.MLV5.Common.Events;
 using System.IO.MemoryMappedFiles;
 
 namespace TELRIVIA.MLV5.Common.Print

@@ -6,7 +6,6 @@ using System.Text;
 
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design.Data.Base;
-using SKyyComm;
 using LanbeVo;
 using LanbeVo.Designer;
 using LanbeVo.Designer.Drawing;

@@ -1,5 +1,4 @@
 using System;
-using TELRIVIA.MLV5.Common.Data;
 using System.Collections.Generic;
 
 namespace TELRIVIA.MLV5.Common.Print

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Mediation;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Template.Data.Base;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 

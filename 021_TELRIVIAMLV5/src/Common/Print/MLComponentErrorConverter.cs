@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.Const;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

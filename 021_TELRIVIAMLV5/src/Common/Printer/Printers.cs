@@ -7,7 +7,6 @@ using System.Collections.Generic;
 
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.File;
-using TELRIVIA.MLV5.Common.File.Xml;
 using TELRIVIA.MLV5.Common.Printer;
 
 namespace TELRIVIA.MLV5.Common.Printer

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using TELRIVIA.MLV5.Common.Database;
 using TELRIVIA.MLV5.Common.Printer;
 
 namespace TELRIVIA.MLV5.Common.Design.Data

@@ -1,8 +1,5 @@
 using System.Linq;
-using TELRIVIA.MLV5.Common.SymbolArgument;
-using TELRIVIA.MLV5.Common.Properties;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.ConfigXML;
 using System.Xml.Serialization;
 using System;
 using TELRIVIA.MLV5.Common.App;

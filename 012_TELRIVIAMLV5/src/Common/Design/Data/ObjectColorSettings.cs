@@ -5,9 +5,7 @@ using System.Xml.Serialization;
 
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Variable.VarCommon.Data;
 
-using TELRIVIA.MLV5.Common.Plugin;
 
 namespace TELRIVIA.MLV5.Common.Design.Data{
 	/// <summary>

@@ -1,5 +1,4 @@
 using System;
-using TELRIVIA.MLV5.Common.Driver;
 
 namespace TELRIVIA.MLV5.Common.Design.Data
 {

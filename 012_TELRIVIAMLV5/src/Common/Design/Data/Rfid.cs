@@ -11,7 +11,6 @@ using System.Windows.Controls;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Print;
 
-using TELRIVIA.MLV5.Common.Font.Data;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.Variable;
 

@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 
 using LanbeVo.Designer.Drawing;
 using TELRIVIA.MLV5.Common.Design.Data.Base;
-using TELRIVIA.MLV5.Common.Design.History.Base;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;

@@ -2,7 +2,6 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 {
 	using System;
 	using System.Xml.Serialization;
-	using TELRIVIA.MLV5.Common.IO;
 	using TELRIVIA.MLV5.Common.Variable;
 	using TELRIVIA.MLV5.Common.Variable.Data;
 	using TELRIVIA.MLV5.Common.Log;

@@ -3,7 +3,6 @@ using System.Windows;
 using Manager = TELRIVIA.MLV5.Common.App.Manager;
 using App = TELRIVIA.MLV5.Common.App;
 using GDI32 = TELRIVIA.MLV5.Win32APIs.GDI32;
-using Resource = TELRIVIA.MLV5.Common.Resource;
 namespace TELRIVIA.MLV5.Common.Design.Data
 {
     /// <summary>

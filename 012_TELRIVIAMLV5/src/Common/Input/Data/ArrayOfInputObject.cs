@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TELRIVIA.MLV5.Common.Data;
 
 namespace TELRIVIA.MLV5.Common.Input.Data {
     [Serializable]

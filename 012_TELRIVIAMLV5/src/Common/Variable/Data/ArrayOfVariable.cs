@@ -5,8 +5,6 @@ using System.Text;
 using System.Windows.Forms.VisualStyles;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Screen;
-using TELRIVIA.MLV5.Common.Screen.Data;
 
 namespace TELRIVIA.MLV5.Common.Variable.Data
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using TELRIVIA.MLV5.Common.Array;
 
 namespace TELRIVIA.MLV5.Common.Variable.Data
 {

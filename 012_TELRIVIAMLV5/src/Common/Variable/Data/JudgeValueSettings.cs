@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.Common.UserControl;
 using System;
 using System.Linq;
 using System.Windows.Forms.VisualStyles;

@@ -1,10 +1,8 @@
 using System;
 using System.Xml.Serialization;
 using System.Windows;
-using TELRIVIA.MLV5.Common.Function;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Variable;
-using TELRIVIA.MLV5.Common.Serial;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
 

@@ -1,7 +1,6 @@
 using System;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.Variable;
-using TELRIVIA.MLV5.Common.Database;
 
 namespace TELRIVIA.MLV5.Common.Input.Data
 {

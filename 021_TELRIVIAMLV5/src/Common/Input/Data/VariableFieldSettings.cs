@@ -1,5 +1,3 @@
-using TELRIVIA.MLV5.Common.Export;
-using TELRIVIA.MLV5.Utility;
 using System;
 using System.Xml.Schema;
 using System.Xml.Serialization;

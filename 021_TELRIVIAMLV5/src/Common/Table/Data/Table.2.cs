@@ -7,8 +7,6 @@ using System.Data.SqlClient;
 using System.IO;
 
 
-using TELRIVIA.MLV5.Common.Resources;
-using TELRIVIA.MLV5.Common.Xml;
 using TELRIVIA.MLV5.Common.Table.Data;
 
 namespace TELRIVIA.MLV5.Common.Table.Data

@@ -1,8 +1,6 @@
 using System.Net.Sockets;
 using System.Windows;
 
-using TELRIVIA.MLV5.MLWatchLibrary.Common;
-using TELRIVIA.MLV5.MLWatchLibrary.Common.Web;
 
 
 namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Response

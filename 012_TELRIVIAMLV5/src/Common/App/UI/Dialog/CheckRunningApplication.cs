@@ -11,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
 namespace TELRIVIA.MLV5.Common.App.UI.Dialog
 {
     /// <summary>ML 실행 확인 컨트롤</summary>

@@ -9,7 +9,6 @@ using System.Windows.Controls.Primitives;
 using DevExpress.Xpf.Core;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
 using System.Text;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Font;

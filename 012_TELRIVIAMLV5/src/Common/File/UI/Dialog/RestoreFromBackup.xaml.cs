@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using TELRIVIA.MLV5.Common.File.ViewModel.Dialog;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
 
 namespace TELRIVIA.MLV5.Common.File.UI.Dialog
 {

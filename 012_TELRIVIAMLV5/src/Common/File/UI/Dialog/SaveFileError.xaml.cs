@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using TELRIVIA.MLV5.Manager;
 
 namespace TELRIVIA.MLV5.Common.File.UI.Dialog
 {

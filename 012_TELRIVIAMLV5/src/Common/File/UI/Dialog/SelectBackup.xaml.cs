@@ -5,7 +5,6 @@ using System.Windows.Input;
 using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
 using System.IO;
 using System.Collections.Generic;
 using System.Windows.Controls;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using TELRIVIA.MLV5.Manager;
 
 namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 {

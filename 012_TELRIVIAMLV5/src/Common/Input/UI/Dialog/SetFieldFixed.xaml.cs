@@ -9,7 +9,6 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Controls.Const;
-using TELRIVIA.MLV5.Manager;
 
 namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 {

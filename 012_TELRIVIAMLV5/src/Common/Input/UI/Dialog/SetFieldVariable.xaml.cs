@@ -3,7 +3,6 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input.UI;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -12,7 +12,6 @@ using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Manager;
 
 namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 {

@@ -1,7 +1,6 @@
 using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
 using System;
 using System.Data;
 using System.Data.Odbc;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Windows;
 using TELRIVIA.MLV5.Common.Input.Data;
 namespace TELRIVIA.MLV5.Common.Input.UI.PrintActionPages
 {

@@ -16,7 +16,6 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Edit;
 using TELRIVIA.MLV5.Common.Edit.Data;
 using TELRIVIA.MLV5.Common.InputSetting.UI.Dialog;
-using TELRIVIA.MLV5.Manager;
 using TELRIVIA.MLV5.Manager.Resource;
 using TELRIVIA.MLV5.Common.Edit.UI;
 

@@ -14,7 +14,6 @@ using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 {

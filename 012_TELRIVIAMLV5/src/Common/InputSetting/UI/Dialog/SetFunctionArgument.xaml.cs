@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.Function;
-using TELRIVIA.MLV5.Manager;
 using TELRIVIA.MLV5.Manager.Resource;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog

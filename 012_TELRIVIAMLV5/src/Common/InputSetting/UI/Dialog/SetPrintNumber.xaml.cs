@@ -3,7 +3,6 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.InputSetting.UI.Controls;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
 using System;
 using System.Text;
 using System.Windows;

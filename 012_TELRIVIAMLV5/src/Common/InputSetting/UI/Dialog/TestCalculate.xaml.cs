@@ -9,7 +9,6 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Variable;
 using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Manager;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.InputSetting.UI.Controls;
 

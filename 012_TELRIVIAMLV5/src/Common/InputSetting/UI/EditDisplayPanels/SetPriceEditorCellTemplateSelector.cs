@@ -3,7 +3,6 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
     using System.Windows;
     using System.Windows.Controls;
     using DevExpress.Xpf.Grid;
-    using TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels.SetPrice;
 
     /// <summary>
     /// 価格設定用 セルタイプ選択処理

@@ -9,7 +9,6 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Input;
 
-using TELRIVIA.MLV5.Common.InputSetting.Data;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
 {

@@ -6,7 +6,6 @@ using TELRIVIA.MLV5.Common.MLConvert.Data;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
 
 namespace TELRIVIA.MLV5.Common.MLConvert.UI.Dialog
 {

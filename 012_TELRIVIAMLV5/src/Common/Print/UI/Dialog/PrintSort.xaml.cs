@@ -19,7 +19,6 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Printer.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
 
 namespace TELRIVIA.MLV5.Common.Print.UI.Dialog
 {

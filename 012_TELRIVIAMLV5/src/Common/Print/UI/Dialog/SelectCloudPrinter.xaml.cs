@@ -10,7 +10,6 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Core.Properties;
 using TELRIVIA.MLV5.Core.SAS;
 using TELRIVIA.MLV5.Environment;
-using TELRIVIA.MLV5.Manager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -13,7 +13,6 @@ using System.IO;
 
 
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;

@@ -10,7 +10,6 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Print.Data;
-using TELRIVIA.MLV5.Manager;
 
 namespace TELRIVIA.MLV5.Common.Print.UI.Dialog
 {

@@ -4,7 +4,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Editors;
-using TELRIVIA.MLV5.Manager;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Controls;

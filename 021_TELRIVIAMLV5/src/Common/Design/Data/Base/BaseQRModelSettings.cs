@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 
-using TELRIVIA.MLV5.Common.Resources.Strings;
 
 namespace TELRIVIA.MLV5.Common.Design.Data.Base
 {

@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using TELRIVIA.MLV5.Common.Design.UI.View.Controls.Foundation;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 
 

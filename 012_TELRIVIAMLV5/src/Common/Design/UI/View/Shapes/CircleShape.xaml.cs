@@ -9,7 +9,6 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Design.UI.ViewModel;
 using TELRIVIA.MLV3.Data;
 using TELRIVIA.MLV5.Common.Design.UI.ViewModel.Command;
-using TELRIVIA.MLV5.Common.Design.Data.Command;
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 {

@@ -7,7 +7,6 @@ using System.Windows.Controls.Primitives;
 using TELRIVIA.MLV5.Common.Design.UI.ViewModel;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Command;
-using TELRIVIA.MLV5.Common.Design.Data.Command;
 using TELRIVIA.MLV5.Common.Design.UI.ViewModel.Command;
 using TELRIVIA.MLV5.Controls;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.UI.Common;
 
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes

@@ -1,5 +1,4 @@
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.UI.Common;
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 {

@@ -1,6 +1,4 @@
-using TELRIVIA.MLV5.Common.Design.Common;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.MVVM;
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
     /// <summary>

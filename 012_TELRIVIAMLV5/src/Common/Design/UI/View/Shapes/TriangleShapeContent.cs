@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using TELRIVIA.MLV5.Common.Design.Common;
-using TELRIVIA.MLV5.Common.Design.MVVM;
 using TELRIVIA.MLV5.Common.Design.Data;
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {

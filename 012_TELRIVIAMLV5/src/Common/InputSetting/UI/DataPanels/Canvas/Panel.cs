@@ -1,8 +1,6 @@
 using System.Windows;
 
-using TELRIVIA.Common.Command;
 
-using TELRIVIA.MLV5.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 
