@@ -13,7 +13,7 @@ namespace TELRIVIA.MLV5.IMConvert
     {
         private class Const
         {
-            public const string ImageUri = "pack://application:,,,/PrinterConvert;component/Images/";
+            public const string ImageUri = "pack://application:,,,/IMConvert;component/Images/";
         }
 
 

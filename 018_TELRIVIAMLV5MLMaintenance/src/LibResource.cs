@@ -11,7 +11,7 @@ namespace TELRIVIA.MLV5.MLMaintenance {
         /// <summary>
         /// ResourceDictionaryの取得
         /// </summary>
-        /// <param name="sPath">相対パス（“/TELRIVIA.MLV5.MLMaintenance;component/Resources/ResourcesPath.xaml”フォーマットで入力する）</param>
+        /// <param name="sPath">相対パス（“/MLMaintenance;component/Resources/ResourcesPath.xaml”フォーマットで入力する）</param>
         /// <returns>作成したResourceDictionaryオブジェクト</returns>
         public static ResourceDictionary GetDictionary(string sPath) {
             try {
@@ -31,7 +31,7 @@ namespace TELRIVIA.MLV5.MLMaintenance {
             try {
                 // sImagePath is appended to the Images folder pack URI; a missing or invalid image
                 // gives null instead of an exception.
-                return new BitmapImage(new Uri("pack://application:,,,/TELRIVIA.MLV5.MLMaintenance;component/Images/" + sImagePath, UriKind.Absolute));
+                return new BitmapImage(new Uri("pack://application:,,,/MLMaintenance;component/Images/" + sImagePath, UriKind.Absolute));
             } catch {
                 return null;
             }
@@ -45,7 +45,7 @@ namespace TELRIVIA.MLV5.MLMaintenance {
             /// <summary>
             /// イメージシステムフォルダパス
             /// </summary>
-            public const string ImageUri = "pack://application:,,,/TELRIVIA.MLV5.MLMaintenance;component/Images/";
+            public const string ImageUri = "pack://application:,,,/MLMaintenance;component/Images/";
         }
         #endregion
     }

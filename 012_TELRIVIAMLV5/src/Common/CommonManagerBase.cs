@@ -264,7 +264,7 @@ namespace TELRIVIA.MLV5.Common
         /// </summary>
         /// <param name="sImagePath">イメージファイルパス（※1）</param>
         /// <remarks>
-        /// ※1： "/MLBase;component/Image/Common/Icon_hokan_32_32.png"
+        /// ※1： "/MLCommon;component/Image/Common/Icon_hokan_32_32.png"
         /// </remarks>
         public BitmapImage GetBitmapImage(string sImagePath)
         {
