@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLMaintenance.Manager;
-using CommonSTD.App.Manager;
 
 namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 {

@@ -6,7 +6,6 @@ using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLMaintenance.Manager;
-using CommonSTD.App.Manager;
 
 namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 {

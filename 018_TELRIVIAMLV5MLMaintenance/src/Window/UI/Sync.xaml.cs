@@ -1,7 +1,6 @@
 using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Controls;
-using CommonSTD.App.Manager;
 
 namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 {

@@ -1,4 +1,3 @@
-using BarLib;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;

@@ -1,4 +1,3 @@
-using LibMLUtil;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Common.UI.Controls;

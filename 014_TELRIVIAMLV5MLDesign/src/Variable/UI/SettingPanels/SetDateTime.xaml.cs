@@ -1,4 +1,3 @@
-using BasicFunction;
 using TELRIVIA.MLV5.Common.MLDataBase;
 using TELRIVIA.MLV5.Common.InputSetting;
 using TELRIVIA.MLV5.Common.Variable.Data;

@@ -1,4 +1,3 @@
-using BasicFunction;
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.InputSetting;
 using TELRIVIA.MLV5.Common.MLDataBase;

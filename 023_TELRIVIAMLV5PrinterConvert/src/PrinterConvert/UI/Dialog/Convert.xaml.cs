@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Data;
 using DevExpress.Xpf.Editors;
-using MLCommon;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.PrinterConvert.DB;

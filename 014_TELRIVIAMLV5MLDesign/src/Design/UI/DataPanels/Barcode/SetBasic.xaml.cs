@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Editors.Validation;
-using MLCommon;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
