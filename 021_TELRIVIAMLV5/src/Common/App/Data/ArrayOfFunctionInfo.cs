@@ -293,7 +293,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
             }
         }
         /// <summary>
-        /// Only listed in the report; Run uses ClassName alone to find the type.
+        /// Add-in library (file name beside MLCommon.dll) that MLFunctions loads ClassName from.
         /// </summary>
         public string LibraryName
         {
@@ -308,8 +308,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
             }
         }
         /// <summary>
-        /// Full type name resolved inside the executing assembly by Run, so the namespace must be
-        /// included.
+        /// Full type name inside the library, namespace included.
         /// </summary>
         public string ClassName
         {
@@ -431,32 +430,12 @@ namespace TELRIVIA.MLV5.Common.App.Data
         }
 
         /// <summary>
-        /// Creates a new instance of the named class for every call and hands the arguments to its
-        /// IMLFunction.Run; returns false without throwing when the type cannot be found or does
-        /// not implement the interface.
+        /// Runs the add-in class that MLFunctions.Initialize loaded under this entry's LibraryName and
+        /// ClassName; false when none was loaded under those names or the function fails.
         /// </summary>
         public bool Run(List<string> oArguments, out string sOutData)
         {
-            // Set first so sOutData holds an empty string on every early false return.
-            sOutData = string.Empty;
-
-            // 1.処理対象メソッドを受け取る場所を作る
-            Assembly fileAssembly = Assembly.GetExecutingAssembly();
-            if (fileAssembly == null) { return false; }
-
-            // 2.メソッドを呼び出すクラスのcType取得
-            Type fileType = fileAssembly.GetType(ClassName);
-            // GetType returns null for an unknown or empty name, which is handled as a normal
-            // failure.
-            if (fileType == null) { return false; }
-
-            // 3.クラスのインスタンスを作る
-            object fileInstance = Activator.CreateInstance(fileType);
-            if (fileInstance == null) { return false; }
-            // A class that exists but does not implement IMLFunction is rejected here and never
-            // run.
-            if (!(fileInstance is IMLFunction)) { return false; }
-            return (fileInstance as IMLFunction).Run(oArguments, out sOutData);
+            return MLFunctions.Run(LibraryName, ClassName, oArguments, out sOutData);
         }
 
         /// <summary>
