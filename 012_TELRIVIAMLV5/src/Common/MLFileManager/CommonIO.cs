@@ -88,7 +88,7 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
         /// </summary>
         /// <param name="targetFileFullPathWithExtension">The file to check</param>
         /// <returns>Return boolean (true: if the file is backup file, else: false)</returns>
-        public static bool IsFileBackupFile(string targetFileFullPathWithExtension)
+        public static bool IsFileBackupFile(this string targetFileFullPathWithExtension)
         {
             // Uses StartsWith on the extension, so ".bak" and ".bak1" both count as backup files.
             return Path.GetExtension(targetFileFullPathWithExtension).StartsWith(BACKUP_FILE_EXTENSION, StringComparison.InvariantCultureIgnoreCase);
@@ -147,7 +147,7 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
             return File.Exists(uploadFilePath);
         }
 
-        public static bool IsMarkedForUploadFlagFile(string targetFileFullPathWithExtension)
+        public static bool IsMarkedForUploadFlagFile(this string targetFileFullPathWithExtension)
         {
 			// Ordinal, case-sensitive compare, unlike the download and metadata checks.
 			return Path.GetExtension(targetFileFullPathWithExtension) == UPLOAD_EXTENSION;
@@ -174,7 +174,7 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
             return File.Exists(targetFileFullPathWithExtension + DELETE_EXTENSION);
         }
 
-        public static bool IsMarkedForDeletionFlagFile(string targetFileFullPathWithExtension)
+        public static bool IsMarkedForDeletionFlagFile(this string targetFileFullPathWithExtension)
         {
 			return Path.GetExtension(targetFileFullPathWithExtension) == DELETE_EXTENSION;
 		}
@@ -184,7 +184,7 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
         /// </summary>
         /// <param name="targetFileFullPathWithExtension">The file to check</param>
         /// <returns>Return boolean (true: if the file is marked for download, else: false)</returns>
-        public static bool IsFileMarkedForDownload(string targetFileFullPathWithExtension)
+        public static bool IsFileMarkedForDownload(this string targetFileFullPathWithExtension)
         {
             if (string.IsNullOrWhiteSpace(targetFileFullPathWithExtension))
             {
@@ -209,7 +209,7 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
         /// </summary>
         /// <param name="targetFileFullPathWithExtension">The file to check</param>
         /// <returns>Return boolean (true: if the file is dummy file, else: false)</returns>
-        public static bool IsFileDummyFile(string targetFileFullPathWithExtension)
+        public static bool IsFileDummyFile(this string targetFileFullPathWithExtension)
         {
             if (string.IsNullOrWhiteSpace(targetFileFullPathWithExtension))
             {
@@ -229,19 +229,19 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
                    IsFileMarkedForDownload(targetFileFullPathWithExtension);
         }
 
-        public static bool IsFileRelatedFilesFile(string targetFileFullPathWithExtension)
+        public static bool IsFileRelatedFilesFile(this string targetFileFullPathWithExtension)
         {
 			return Path.GetExtension(targetFileFullPathWithExtension) == RELATEDFILES_EXTENSION;
 		}
 
-		public static bool IsFileMetadataFile(string targetFileFullPathWithExtension)
+		public static bool IsFileMetadataFile(this string targetFileFullPathWithExtension)
         {
 			return string.Equals(Path.GetExtension(targetFileFullPathWithExtension), 
 				                 METADATA_EXTENSION,
 				                 StringComparison.InvariantCultureIgnoreCase);
 		}
 
-        public static bool IsFileMLFile(string targetFileFullPathWithExtension)
+        public static bool IsFileMLFile(this string targetFileFullPathWithExtension)
         {
             if (string.IsNullOrWhiteSpace(targetFileFullPathWithExtension))
             {

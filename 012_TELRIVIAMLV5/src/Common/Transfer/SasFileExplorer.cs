@@ -306,7 +306,7 @@ namespace TELRIVIA.MLV5.Common.Transfer
             }
             else
             {
-                status = System.IO.File.Exists(filePath) ? FileSyncStatus.CompleteOnline : FileSyncStatus.Pending;
+                status = System.IO.File.Exists(filePath) ? FileSyncStatus.Complete : FileSyncStatus.Pending;
             }
 
             return status;

@@ -1,4 +1,5 @@
 using TELRIVIA.MLV5.Common.App.Data;
+using TELRIVIA.MLV5.Common.Transfer.Sas;
 using TELRIVIA.MLV5.Common.Transfer.SasClp;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ using System.Threading;
 using TELRIVIA.MLV5.Common.Component;
 using TELRIVIA.MLV5.Common.CloudPrinter;
 using TELRIVIA.MLV5.Common.File;
-using TELRIVIA.MLV5.Common.Print.OutputCommand;
+using static TELRIVIA.MLV5.Common.Print.OutputCommand;
 using TELRIVIA.MLV5.Common.Transfer.Sas;
 using TELRIVIA.MLV5.Common.Transfer.SasClp;
 

@@ -5,7 +5,7 @@ namespace TELRIVIA.MLV5.Common.Transfer.Sas
     /// <summary>
     /// RequestSessionId and StatusKind are passed to the service as plain strings.
     /// </summary>
-    public class DownloadCompleteRequest : Request
+    public partial class DownloadCompleteRequest : Request
     {
         [JsonProperty("file_id")]
         public string FileId { get; set; }
