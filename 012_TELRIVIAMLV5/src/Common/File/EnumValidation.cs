@@ -1,21 +1,23 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace TELRIVIA.MLV5.Common.File
 {
-    /// <summary>Enumの入力チェッククラス</summary>
-    class EnumValidation
+    /// <summary>
+    /// 読み込んだデータの列挙値の検証
+    /// </summary>
+    public static class EnumValidation
     {
-        /// <summary>指定された値がEnumで定義済みかどうかをチェックする</summary>
-        /// <param name="eValue">入力値</param>
-        public static void DoValidateDefinedEnumValue(Enum eValue)
+        /// <summary>
+        /// 列挙型に定義されていない値なら例外にする（デシリアライズ直後の検査に使う）
+        /// </summary>
+        /// <exception cref="SerializationException">定義されていない値の場合</exception>
+        public static void DoValidateDefinedEnumValue<T>(T value) where T : struct
         {
-            // A null argument throws NullReferenceException at GetType. A flag combination that is
-            // not itself declared fails IsDefined.
-            if (Enum.IsDefined(eValue.GetType(), eValue))
-                return;
-
-            //例外を送出
-            throw new System.ComponentModel.InvalidEnumArgumentException();
+            if (!Enum.IsDefined(typeof(T), value))
+            {
+                throw new SerializationException(string.Format("'{0}' is not a defined value of {1}.", value, typeof(T).Name));
+            }
         }
     }
 }

@@ -80,8 +80,8 @@ namespace TELRIVIA.MLV5.Common.Printer
             var Commands = m_arrayCommand.Where((BaseCommand oItem) =>
                     {
                         // コンプリートコマンドか
-                        if ((eType != EnumBaseCommandType.Complete) ||
-                            ((eType == EnumBaseCommandType.Complete) && oItem.Standard) )
+                        if ((eType != EnumBaseCommandType.Standard) ||
+                            ((eType == EnumBaseCommandType.Standard) && oItem.Standard) )
                         {
                             // フォームオーバレイ読込コマンドか
                             if ((eType != EnumBaseCommandType.FormoverlayLoad) ||

@@ -195,8 +195,8 @@ namespace TELRIVIA.MLV5.Common.Printer
                     case EnumSymbolGroup.Composition:
                         switch(this.SymbolBasic.Type)
                         {
-                            case EnumSymbolTypes.PDF417:
-                            case EnumSymbolTypes.MicroPDF417:
+                            case EnumSymbolTypes.Pdf417:
+                            case EnumSymbolTypes.MicroPdf:
                                 return true;
                             default:
                                 return false;
