@@ -713,7 +713,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     // Binaryの場合
                     if (MicroPDFMode == EnumMicroPDFMode.Binary)
                     {
-                        return "binary";
+                        return Subkey.Binary;
                     }
                 }
                 throw new ArgumentException();

@@ -175,9 +175,9 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Dialog
             if (oCurrent != null)
             {
                 System.Drawing.Printing.PrinterSettings oPSettings =
-                    oCurrent.DesignSettings.LayoutDesignSettings.CreateOutputPrinterSettings(oCurrent.PrinterName, Printer.GetDriverName(oCurrent.PrinterName));
+                    oCurrent.DesignSettings.LayoutDesignSettings.CreateOutputPrinterSettings(oCurrent.PrinterName, Manager.Printer.GetDriverName(oCurrent.PrinterName));
 
-                this.m_oPrintTicket = Printer.ConvertPrinterSettingsToPrintTicker(oPSettings);
+                this.m_oPrintTicket = Manager.Printer.ConvertPrinterSettingsToPrintTicker(oPSettings);
             }
         }
 
@@ -209,7 +209,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Dialog
                 // 親ウインドウのハンドル
                 IntPtr iHnd = new WindowInteropHelper(Window.GetWindow(this)).Handle;
 
-                Printer.GetPrinterDriverProperties(iHnd, oCurrent.PrinterName, ref this.m_oPrintTicket);
+                Manager.Printer.GetPrinterDriverProperties(iHnd, oCurrent.PrinterName, ref this.m_oPrintTicket);
             }
         }
 
@@ -352,11 +352,11 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Dialog
             {
                 // 印刷設定情報
                 System.Drawing.Printing.PrinterSettings oPSettings =
-                    oParam.DesignSettings.CreateOutputPrinterSettings(oParam.PrinterName, Printer.GetDriverName(oParam.PrinterName));
+                    oParam.DesignSettings.CreateOutputPrinterSettings(oParam.PrinterName, Manager.Printer.GetDriverName(oParam.PrinterName));
 
                 // With no saved ticket, one is built from the layout's settings for the current
                 // printer and its driver.
-                this.m_oPrintTicket = Printer.ConvertPrinterSettingsToPrintTicker(oPSettings);
+                this.m_oPrintTicket = Manager.Printer.ConvertPrinterSettingsToPrintTicker(oPSettings);
             }
             else
             {
