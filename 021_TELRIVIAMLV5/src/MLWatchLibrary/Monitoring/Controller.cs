@@ -18,7 +18,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using static TELRIVIA.MLV5.Common.Input.Data.InputData;
+using TELRIVIA.MLV5.Common.Input.Data.InputData;
 
 #endregion Using Directives
 

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using FileData = TELRIVIA.MLV5.Common.File.Data;
-using InputData = TELRIVIA.MLV5.Common.Input.Data;
 using InputLib = TELRIVIA.MLV5.Common.Input.Library;
 using LibFile = TELRIVIA.MLV5.Common.File.Library;
 
