@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.ViewDotNET.Forms;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Settings;
@@ -10,11 +9,9 @@ using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.InputSetting.UI;
 using TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls;
-using TELRIVIA.MLV5.Common.Design.UI.Controls.Design;
-using TELRIVIA.MLV5.Common.MemoryData;
-using TELRIVIA.MLV5.Common.MemoryData.UI.ViewControls;
 using TELRIVIA.MLV5.Common.Printer;
 using System.Windows;
+using InputSettings = TELRIVIA.MLV5.Common.Input.Data.InputSettings;
 
 namespace TELRIVIA.MLV5.Common.InputSetting
 {
