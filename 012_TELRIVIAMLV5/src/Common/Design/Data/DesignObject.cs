@@ -1700,7 +1700,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                     Text oUnderlyingText = oUnderlyingObject as Text;
                     bool bNotVariableLabel = !oUnderlyingObject.IsPrintForVariableLabel; // 相対ObjectのTextがVariableLabelで使われているかどうか
                     //TextのDataTypeがTextの更に、PasteTextがブランクの時
-                    bool bBlankData = (((oUnderlyingText.DataType == EnumDataType.Text && string.IsNullOrEmpty(oUnameText.PasteText) == true))
+                    bool bBlankData = (((oUnderlyingText.DataType == EnumDataType.Paste && string.IsNullOrEmpty(oUnameText.PasteText) == true))
                         //TextのDataTypeがVariableの更に、PreviewObjectDataが空白の時
                         || (oUnderlyingText.DataType == EnumDataType.Variable && string.IsNullOrEmpty(oUnameText.PreviewObjectData) == true));
                     // ①Underlyingの_Data_が可変で空白データの時
