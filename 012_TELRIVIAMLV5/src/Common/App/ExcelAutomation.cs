@@ -24,6 +24,7 @@ using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
 using EnumRotation = TELRIVIA.MLV5.Common.Design.EnumRotation;
 using Line = TELRIVIA.MLV5.Common.Design.Data.Line;
 using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
+using WindowsFontSettings = TELRIVIA.MLV5.Common.Design.Data.WindowsFontSettings;
 
 namespace TELRIVIA.MLV5.Common.App
 {

@@ -27,6 +27,7 @@ using System.Reflection;
 using Fonts = TELRIVIA.MLV5.Common.Printer.Fonts;
 using InputSettings = TELRIVIA.MLV5.Common.Input.Data.InputSettings;
 using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
+using WindowsFontSettings = TELRIVIA.MLV5.Common.Design.Data.WindowsFontSettings;
 
 namespace TELRIVIA.MLV5.Common.Design {
 	/// <summary>

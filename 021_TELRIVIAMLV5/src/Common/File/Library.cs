@@ -31,6 +31,7 @@ namespace TELRIVIA.MLV5.Common.File
     using TELRIVIA.MLV5.Common.Variable.Data;
     using DisplaySettings = TELRIVIA.MLV5.Common.Input.Data.DisplaySettings;
     using Table = TELRIVIA.MLV5.Common.Table.Data.Table;
+    using WindowsFontSettings = TELRIVIA.MLV5.Common.Design.Data.WindowsFontSettings;
 
     #endregion
 

@@ -827,12 +827,12 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         /// <summary>
         /// WindowsGDILogFont FontのGDI LogFont構造体
         /// </summary>
-        LOGFONT m_oWindowsGDILogFont;
+        GDI32.LOGFONT m_oWindowsGDILogFont;
 
         /// <summary>
         /// WindowsGDILogFontのプロパティ
         /// </summary>
-        public LOGFONT WindowsGDILogFont
+        public GDI32.LOGFONT WindowsGDILogFont
         {
             get
             {
@@ -1127,9 +1127,9 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         /// ただし、LOGFONTの<replaceable>lfHeight[フォント高]</replaceable>は、<see cref="WindowsFontHeight"/>プロパティから再計算する。
         /// </summary>
         /// <returns>作ったLOGFONT</returns>
-        public LOGFONT GetWindowsGDILogFont()
+        public GDI32.LOGFONT GetWindowsGDILogFont()
         {
-            return new LOGFONT
+            return new GDI32.LOGFONT
             {
                 lfHeight = -(int)FontService.ToDotGDI(WindowsFontHeight, false),
                 lfWidth = (int)FontService.ToDotGDI(WindowsFontWidth, false),

@@ -1183,7 +1183,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
         /// <summary>DPMを交換された時の処理を実行する。
         /// </summary>
-        public override void ExchangeDpm(double nOldDpm, double nNewDpm, PrinterInfo oNewPrinterInfo, TELRIVIA.MLV5.Common.Printer.EnumDeviceType oDeviceType)
+        public override void ExchangeDpm(double nOldDpm, double nNewDpm, PrinterInfo oNewPrinterInfo, EnumDeviceType oDeviceType)
         {
             base.ExchangeDpm(nOldDpm, nNewDpm, oNewPrinterInfo, oDeviceType);
             switch (FontType)
@@ -1913,7 +1913,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
         /// <summary>絶対位置揃えよせの揃えの設定が可能かを取得する。
         /// </summary>
-        public bool IsEnabaleAlignGlyphSettings(TELRIVIA.MLV5.Common.Printer.EnumDeviceType eDeviceType)
+        public bool IsEnabaleAlignGlyphSettings(EnumDeviceType eDeviceType)
         {
             if (this.FontType != EnumFontType.Windows)
             {
@@ -1934,7 +1934,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         /// <summary>絶対位置揃えよせが可能かどうかの設定値を更新する。
         /// </summary>
         /// <param name="eDeviceType"></param>
-        public void UpdateAlignGlyphSettings(TELRIVIA.MLV5.Common.Printer.EnumDeviceType eDeviceType)
+        public void UpdateAlignGlyphSettings(EnumDeviceType eDeviceType)
         {
             if (this.FontType != EnumFontType.Windows)
             {
