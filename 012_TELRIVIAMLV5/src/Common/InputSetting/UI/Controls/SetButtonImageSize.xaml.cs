@@ -6,7 +6,7 @@ using System.Windows.Data;
 using System.Windows.Threading;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button.SetBasic;
+using static TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button.SetBasic;
 using DevExpress.Xpf.Editors;
 using DevExpress.XtraEditors.DXErrorProvider;
 using TELRIVIA.MLV5.Controls;
@@ -28,7 +28,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
                 public struct ItemName
                 {
                     public const string Height = @"ItemName.Height";
-                    public const string Width = @"ItemName.Height";
+                    public const string Width = @"ItemName.Width";
                     public const string MarginTop = @"ItemName.MarginTop";
                     public const string MarginBottom = @"ItemName.MarginBottom";
                     public const string MarginLeft = @"ItemName.MarginLeft";
@@ -473,7 +473,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             if ((MyData == null || MyData.ImageCustomSettings == null))
                 return;
 
-            if (LibUI.ValidateNumber(e.Value, null, null, spnWidth.MinValue, spnWidth.MaxValue, GetString(Const.ResourceKeys.ItemName.Height), out string sError) != EnumValidationResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnWidth.MinValue, spnWidth.MaxValue, GetString(Const.ResourceKeys.ItemName.Width), out string sError) != EnumValidationResult.Success)
             {
                 e.IsValid = false;
                 e.SetError(sError, ErrorType.Warning);
