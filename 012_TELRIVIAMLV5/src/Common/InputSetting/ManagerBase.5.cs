@@ -18,6 +18,7 @@ using TELRIVIA.MLV5.Common.InputSetting.UI.View;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 
 using static TELRIVIA.MLV5.Common.Grid.Manager.Grid.GridView.InputViewManager;
+using Data = TELRIVIA.MLV5.Common.Input.Data;
 
 
 namespace TELRIVIA.MLV5.Common.InputSetting

@@ -4,7 +4,6 @@ using System.Text;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Helper;
 using TELRIVIA.MLV5.Common.Printer;

@@ -147,7 +147,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data {
                 VariableLength = 6,
                 IsPrintNumber = true,
                 IsRow = true,
-                PrintNumberSettings = new TELRIVIA.MLV5.Common.InputSetting.Data.ExpressionSettings()
+                PrintNumberSettings = new TELRIVIA.MLV5.Common.Input.Data.ExpressionSettings()
             };
             //入力を編集するの列幅をセット
             TELRIVIA.MLV5.Common.InputSetting.ManagerBase.SetInputColumnSize(oTestPrintingNumberInput, false);
@@ -431,7 +431,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data {
                                           TELRIVIA.MLV5.Common.Variable.Data.ArrayOfVariable oGlobal) {
 
             // 入力項目を取得する
-            var oInputObjects = this.GetInputItems(TELRIVIA.MLV5.Common.Data.EnumGetInputItemsMask.All);
+            var oInputObjects = this.GetInputItems(TELRIVIA.MLV5.Common.Input.EnumGetInputItemsMask.All);
 
             if (oInputObjects == null) {
                 return;
@@ -479,7 +479,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data {
                             && !string.IsNullOrEmpty(sGlobalFile)
                             && !System.IO.Path.IsPathRooted(sGlobalFile)) {
                             // グローバルファイルでフルパスでない
-                            sGlobalFile = TELRIVIA.MLV5.Common.Data.LibString.GetRootedPathFromBasePath(sGlobalFilePath, sGlobalFile);
+                            sGlobalFile = TELRIVIA.MLV5.LibString.GetRootedPathFromBasePath(sGlobalFilePath, sGlobalFile);
                         }
                         oInputObject.TableDisplaySettings.GlobalTableFile = sGlobalFile;
                         oInputObject.TableDisplaySettings.TableCell = oVariableItem.EditParameter.TableConvertSettings.TableCell;

@@ -1,5 +1,4 @@
 using TELRIVIA.MLV5.Common.Constants;
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.Enums;
 using TELRIVIA.MLV5.Common.Design.UI.VM;

@@ -8,9 +8,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using TELRIVIA.MLV5.Data;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Data.LayoutDataBase;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Effects;
 

@@ -317,7 +317,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
         private Panel m_oParentPanel;
 
         // 更新前退避用
-        private Input.Data.Button m_oUndoBuffer = null;
+        private Common.Input.Data.Button m_oUndoBuffer = null;
 
         // ポップアップの初期化フラグ
         private bool m_bIsPopupDataInvalid = false;
@@ -422,9 +422,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
             set { SetValue(PanelTitleProperty, value); }
         }
 
-        private Input.Data.Button MyData
+        private Common.Input.Data.Button MyData
         {
-            get { return DataContext as Input.Data.Button; }
+            get { return DataContext as Common.Input.Data.Button; }
         }
 
         /// <summary>
@@ -726,11 +726,11 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
             // dereference ButtonImageSettings and ImageCustomSettings without checking for null.
             if (MyData.ButtonImageSettings == null)
             {
-                MyData.ButtonImageSettings = new Input.Data.ButtonImageSettings();
+                MyData.ButtonImageSettings = new Common.Input.Data.ButtonImageSettings();
             }
             if (MyData.ButtonImageSettings.ImageCustomSettings == null)
             {
-                MyData.ButtonImageSettings.ImageCustomSettings = new Input.Data.ImageCustomSettings();
+                MyData.ButtonImageSettings.ImageCustomSettings = new Common.Input.Data.ImageCustomSettings();
             }
 
             // SetHeightRange and SetWidthRange return early before Loaded. For the first context,
@@ -1722,7 +1722,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
             // Each Updating handler overwrites this single snapshot. NotifySourceDataChanged then
             // passes it as the state before the change, so every Updating call must be paired with
             // its Updated call and no other Updating may run between them.
-            m_oUndoBuffer = MyData.Clone() as Input.Data.Button;
+            m_oUndoBuffer = MyData.Clone() as Common.Input.Data.Button;
         }
 
         /// <summary>

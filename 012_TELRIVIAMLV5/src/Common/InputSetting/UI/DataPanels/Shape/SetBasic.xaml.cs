@@ -5,6 +5,7 @@ using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Controls;
+using Data = TELRIVIA.MLV5.Common.Input.Data;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Shape
 {

@@ -17,7 +17,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Text
         /// <summary>
         /// 데이터
         /// </summary>
-        private Input.Data.Text m_oData;
+        private Common.Input.Data.Text m_oData;
 
         /// <summary>
         /// 데이터 컨텍스트 변경 여부
@@ -31,7 +31,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Text
         /// <summary>
         /// 생성자
         /// </summary>
-        public Panel(Input.Data.Text oData)
+        public Panel(Common.Input.Data.Text oData)
         {
             //이벤트 등록
             DataContextChanged += Panel_DataContextChanged;
@@ -74,7 +74,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Text
         /// <summary>
         /// 데이터
         /// </summary>
-        public Input.Data.Text Data
+        public Common.Input.Data.Text Data
         {
             // Set once in the constructor; a later DataContext change does not update this field.
             get { return m_oData; }
