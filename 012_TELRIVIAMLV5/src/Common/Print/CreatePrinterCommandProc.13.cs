@@ -849,7 +849,7 @@ namespace TELRIVIA.MLV5.Common.Print
         /// </summary>
         /// <param name="sCode"></param>
         /// <param name="oArgs"></param>
-        void ShowError(string sCode, object[] oArgs)
+        void ShowError(string sCode, params object[] oArgs)
         {
             if (Manager.Error != null)
             {

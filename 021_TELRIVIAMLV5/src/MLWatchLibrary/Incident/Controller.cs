@@ -107,7 +107,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Incident
         /// <param name="IncidentKey">Incidentサフィックス</param>
         /// <param name="MessageArguments">メッセージ内引数</param>
         /// <returns>このアプリケーションの処理結果</returns>
-        public EnumResult OnOccured( EnumIncidentKeys IncidentKey, object[] MessageArguments )
+        public EnumResult OnOccured( EnumIncidentKeys IncidentKey, params object[] MessageArguments )
         {
             // インシデントメッセージを取得する
             string sMessage = string.Empty;

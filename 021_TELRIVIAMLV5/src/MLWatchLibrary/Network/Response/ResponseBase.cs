@@ -192,6 +192,11 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Response
             m_sMessage = global::TELRIVIA.MLV5.MLWatchLibrary.Network.Response.ResponseCode.GetMessage(FunctionType, Code, Params);
         }
 
+        internal void SetCode(EnumResponseCode ResponseCode, object[] Params)
+        {
+            SetCode((int)ResponseCode, Params);
+        }
+
         /// <summary>
         /// ログからレスポンスを設定する。
         /// </summary>
