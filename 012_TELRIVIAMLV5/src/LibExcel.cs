@@ -9,7 +9,7 @@ using Size = System.Windows.Size;
 
 namespace TELRIVIA.MLV5
 {
-    public sealed class LibExcel
+    public sealed partial class LibExcel
     {
         #region Properties
         /// <summary>

@@ -14,7 +14,6 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.App.Data.ExcelSettings;
-using TELRIVIA.MLV5.Common.App.Data.ExcelSetings;
 using ExcelSettings = TELRIVIA.MLV5.Common.App.Data.ExcelSettings;
 using ConditionSettings = TELRIVIA.MLV5.Common.Input.Data.ConditionSettings;
 using EnumAlignmentEdit = TELRIVIA.MLV5.Common.Variable.EnumAlignmentEdit;
@@ -1124,10 +1123,10 @@ namespace TELRIVIA.MLV5.Common.App
                     sBarHeight = oBarcode.BarHeight.ToString();
                     break;
                 case EnumCoordinateUnit.Mm:
-                    sBarHeight = Library.DotToMm(DotDensity, oBarcode.BarHeight).ToString("F4");
+                    sBarHeight = Design.Library.DotToMm(DotDensity, oBarcode.BarHeight).ToString("F4");
                     break;
                 case EnumCoordinateUnit.Inch:
-                    sBarHeight = Library.DotToInch(DotDensity, oBarcode.BarHeight).ToString("F4");
+                    sBarHeight = Design.Library.DotToInch(DotDensity, oBarcode.BarHeight).ToString("F4");
                     break;
                 default:
                     throw new ArgumentException();
@@ -1292,7 +1291,7 @@ namespace TELRIVIA.MLV5.Common.App
             {
                 throw new InvalidOperationException();
             }
-            Graphic oGraphic = Object as Graphic;
+            Design.Data.Graphic oGraphic = Object as Design.Data.Graphic;
             StringBuilder sRemarks = new StringBuilder();
             switch (oGraphic.GraphicType)
             {
@@ -1787,7 +1786,7 @@ namespace TELRIVIA.MLV5.Common.App
             string sSymbolType;
             switch (Variable.SymbolSettings.SymbolType)
             {
-                case EnumVariableSymbolType.AI:
+                case EnumSymbolType.AI:
                     sSymbolType = Manager.App.GetBaseString("ExcelFormat.RemarksVariableInfoSymbolAIValue");
                     break;
                 default:
@@ -1807,8 +1806,8 @@ namespace TELRIVIA.MLV5.Common.App
             StringBuilder sRemarks = new StringBuilder();
             switch (Variable.SystemSettings.SystemType)
             {
-                case EnumSystemType.PrintDate:
-                case EnumSystemType.PrintTime:
+                case EnumSystemType.PrintNumber:
+                case EnumSystemType.TotalPrintNumber:
                     sRemarks.Append(Manager.App.GetBaseString("ExcelFormat.RemarksVariableInfoSystemVariableValue",
                         DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumSystemType), Variable.SystemSettings.SystemType)));
                     AppendExcelFormatVariableInfoTableConvertValue(Variable.EditParameter.TableConvertSettings, ref sRemarks);
@@ -1874,9 +1873,10 @@ namespace TELRIVIA.MLV5.Common.App
         {
             switch (Settings)
             {
-                case EnumCommaEdit.Disable:
+                case EnumCommaEdit.None:
                     break;
-                case EnumCommaEdit.Enable:
+                case EnumCommaEdit.Half:
+                case EnumCommaEdit.Full:
                     Info.Append(" ");
                     Info.Append(Manager.App.GetBaseString("ExcelFormat.RemarksVariableInfoCommaValue"));
                     break;
@@ -2161,10 +2161,10 @@ namespace TELRIVIA.MLV5.Common.App
                     sCutPosition = CutPosition.ToString();
                     break;
                 case EnumCoordinateUnit.Mm:
-                    sCutPosition = Library.DotToMm(DotDensity, CutPosition).ToString("F4");
+                    sCutPosition = Design.Library.DotToMm(DotDensity, CutPosition).ToString("F4");
                     break;
                 case EnumCoordinateUnit.Inch:
-                    sCutPosition = Library.DotToInch(DotDensity, CutPosition).ToString("F4");
+                    sCutPosition = Design.Library.DotToInch(DotDensity, CutPosition).ToString("F4");
                     break;
                 default:
                     throw new ArgumentException();
@@ -2184,9 +2184,9 @@ namespace TELRIVIA.MLV5.Common.App
                 case EnumCoordinateUnit.Dot:
                     return Locate.ToString();
                 case EnumCoordinateUnit.Mm:
-                    return Library.DotToMm(DotDensity, Locate).ToString("F4");
+                    return Design.Library.DotToMm(DotDensity, Locate).ToString("F4");
                 case EnumCoordinateUnit.Inch:
-                    return Library.DotToInch(DotDensity, Locate).ToString("F4");
+                    return Design.Library.DotToInch(DotDensity, Locate).ToString("F4");
                 default:
                     throw new ArgumentException();
             }
@@ -2201,7 +2201,7 @@ namespace TELRIVIA.MLV5.Common.App
                 return Manager.App.GetBaseString("ExcelLocate.ExpandValueNone");
             }
             Text oText = Object as Text;
-            if (oText.FontType == EnumFontType.WindowsFont || oText.FontType == EnumFontType.WindowsGDI)
+            if (oText.FontType == EnumFontType.Windows || oText.FontType == EnumFontType.WindowsGDI)
             {
                 return Manager.App.GetBaseString("ExcelLocate.ExpandValueNone");
             }
@@ -2252,10 +2252,10 @@ namespace TELRIVIA.MLV5.Common.App
                                     sCharPitch = oSettings.FixedPitch.ToString();
                                     break;
                                 case EnumCoordinateUnit.Mm:
-                                    sCharPitch = Library.DotToMm(DotDensity, oSettings.FixedPitch).ToString("F4");
+                                    sCharPitch = Design.Library.DotToMm(DotDensity, oSettings.FixedPitch).ToString("F4");
                                     break;
                                 case EnumCoordinateUnit.Inch:
-                                    sCharPitch = Library.DotToInch(DotDensity, oSettings.FixedPitch).ToString("F4");
+                                    sCharPitch = Design.Library.DotToInch(DotDensity, oSettings.FixedPitch).ToString("F4");
                                     break;
                                 default:
                                     throw new ArgumentException();
@@ -2263,7 +2263,7 @@ namespace TELRIVIA.MLV5.Common.App
                             sCharPitchUnit = DisplayStringAttributeDesign.GetEnumDisplayString(typeof(EnumCoordinateUnit), Unit);
                         }
                     }
-                    else if (oText.FontType == EnumFontType.WindowsFont)
+                    else if (oText.FontType == EnumFontType.Windows)
                     {
                         WindowsFontSettings oSettings = oText.FontTypeSettings as WindowsFontSettings;
                         switch (Unit)
@@ -2272,10 +2272,10 @@ namespace TELRIVIA.MLV5.Common.App
                                 sCharPitch = oSettings.FixedPitch.ToString();
                                 break;
                             case EnumCoordinateUnit.Mm:
-                                sCharPitch = Library.DotToMm(DotDensity, oSettings.FixedPitch).ToString("F4");
+                                sCharPitch = Design.Library.DotToMm(DotDensity, oSettings.FixedPitch).ToString("F4");
                                 break;
                             case EnumCoordinateUnit.Inch:
-                                sCharPitch = Library.DotToInch(DotDensity, oSettings.FixedPitch).ToString("F4");
+                                sCharPitch = Design.Library.DotToInch(DotDensity, oSettings.FixedPitch).ToString("F4");
                                 break;
                             default:
                                 throw new ArgumentException();
@@ -2291,10 +2291,10 @@ namespace TELRIVIA.MLV5.Common.App
                                 sCharPitch = oSettings.FixedPitch.ToString();
                                 break;
                             case EnumCoordinateUnit.Mm:
-                                sCharPitch = Library.DotToMm(DotDensity, oSettings.FixedPitch).ToString("F4");
+                                sCharPitch = Design.Library.DotToMm(DotDensity, oSettings.FixedPitch).ToString("F4");
                                 break;
                             case EnumCoordinateUnit.Inch:
-                                sCharPitch = Library.DotToInch(DotDensity, oSettings.FixedPitch).ToString("F4");
+                                sCharPitch = Design.Library.DotToInch(DotDensity, oSettings.FixedPitch).ToString("F4");
                                 break;
                             default:
                                 throw new ArgumentException();
@@ -2315,10 +2315,10 @@ namespace TELRIVIA.MLV5.Common.App
                             sBarHeight = oBarcode.BarHeight.ToString();
                             break;
                         case EnumCoordinateUnit.Mm:
-                            sBarHeight = Library.DotToMm(DotDensity, oBarcode.BarHeight).ToString("F4");
+                            sBarHeight = Design.Library.DotToMm(DotDensity, oBarcode.BarHeight).ToString("F4");
                             break;
                         case EnumCoordinateUnit.Inch:
-                            sBarHeight = Library.DotToInch(DotDensity, oBarcode.BarHeight).ToString("F4");
+                            sBarHeight = Design.Library.DotToInch(DotDensity, oBarcode.BarHeight).ToString("F4");
                             break;
                         default:
                             throw new ArgumentException();
@@ -3057,8 +3057,8 @@ namespace TELRIVIA.MLV5.Common.App
             // Gives the sheet size in points, scaled like the image (times 1.1 for actual-size
             // printing). Example: a 50 mm sheet width at magnification 1 with actual size is about
             // 141.7 * 1.1 = 155.9 points.
-            Size szSheetSize = new Size(Library.MmToPoint(SheetSettings.SheetWidth) * (IsActualSizePrint ? (Magnification * 1.1) : Magnification),
-                Library.MmToPoint(SheetSettings.SheetHeight) * (IsActualSizePrint ? (Magnification * 1.1) : Magnification));
+            Size szSheetSize = new Size(Design.Library.MmToPoint(SheetSettings.SheetWidth) * (IsActualSizePrint ? (Magnification * 1.1) : Magnification),
+                Design.Library.MmToPoint(SheetSettings.SheetHeight) * (IsActualSizePrint ? (Magnification * 1.1) : Magnification));
             // When mirrored, the sheet origin marks the right edge, so the rectangle extends to
             // the left of it.
             Rect rcSheetRect = !IsMirrorRotation ? new Rect(ptSheetPoint, szSheetSize) : new Rect(ptSheetPoint.X - szSheetSize.Width, ptSheetPoint.Y, szSheetSize.Width, szSheetSize.Height);
@@ -3195,19 +3195,19 @@ namespace TELRIVIA.MLV5.Common.App
             Rect oResult;
             if (!IsMirrorRotation)
             {
-                oResult = new Rect((SheetRect.Left + Library.DotToPoint(DotDensity, rcActualSize.X)) * dMagnification,
-                    (SheetRect.Top + Library.DotToPoint(DotDensity, rcActualSize.Y)) * dMagnification,
-                    Library.DotToPoint(DotDensity, rcActualSize.Width) * dMagnification,
-                    Library.DotToPoint(DotDensity, rcActualSize.Height) * dMagnification);
+                oResult = new Rect((SheetRect.Left + Design.Library.DotToPoint(DotDensity, rcActualSize.X)) * dMagnification,
+                    (SheetRect.Top + Design.Library.DotToPoint(DotDensity, rcActualSize.Y)) * dMagnification,
+                    Design.Library.DotToPoint(DotDensity, rcActualSize.Width) * dMagnification,
+                    Design.Library.DotToPoint(DotDensity, rcActualSize.Height) * dMagnification);
             }
             else
             {
                 // When mirrored, X is measured back from the sheet's right edge, so an object at
                 // the left of the design appears at the right.
-                oResult = new Rect((SheetRect.Right - Library.DotToPoint(DotDensity, rcActualSize.X + rcActualSize.Width)) * dMagnification,
-                    (SheetRect.Top + Library.DotToPoint(DotDensity, rcActualSize.Y)) * dMagnification,
-                    Library.DotToPoint(DotDensity, rcActualSize.Width) * dMagnification,
-                    Library.DotToPoint(DotDensity, rcActualSize.Height) * dMagnification);
+                oResult = new Rect((SheetRect.Right - Design.Library.DotToPoint(DotDensity, rcActualSize.X + rcActualSize.Width)) * dMagnification,
+                    (SheetRect.Top + Design.Library.DotToPoint(DotDensity, rcActualSize.Y)) * dMagnification,
+                    Design.Library.DotToPoint(DotDensity, rcActualSize.Width) * dMagnification,
+                    Design.Library.DotToPoint(DotDensity, rcActualSize.Height) * dMagnification);
             }
             return oResult;
         }

@@ -37,7 +37,7 @@ namespace TELRIVIA.MLV5.Common.File
     /// <summary>
     /// ライブラリです。
     /// </summary>
-    public class Library
+    public partial class Library
     {
 
         #region file、コピー変更、Printer <--- MLS
@@ -4342,7 +4342,7 @@ namespace TELRIVIA.MLV5.Common.File
                 }
             }
 
-            if (oMLFile.FileType == EnumFileType.Normal)
+            if (oMLFile.FileType == EnumFileType.Layout)
             {
                 //プリンタ情報
                 ReplaceElement(oResDoc.Root, oNowDoc.Root, "DefaultPrinter");
@@ -4365,7 +4365,7 @@ namespace TELRIVIA.MLV5.Common.File
             }
 
             //デザイン
-            if (oMLFile.FileType == EnumFileType.Normal)
+            if (oMLFile.FileType == EnumFileType.Layout)
             {
                 //詳細設定部分
                 XElement oOrgEle = GetElement(oResDoc.Root, "DesignSettings");
@@ -4397,7 +4397,7 @@ namespace TELRIVIA.MLV5.Common.File
             }
 
             //入力
-            if (oMLFile.FileType == EnumFileType.Normal || oMLFile.FileType == EnumFileType.Sort)
+            if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.Sort)
             {
                 //その他
                 XElement oOrgEle = GetElement(oResDoc.Root, "InputSettings");
@@ -4432,19 +4432,19 @@ namespace TELRIVIA.MLV5.Common.File
             }
 
             //入力行情報
-            if (oMLFile.FileType == EnumFileType.Normal || oMLFile.FileType == EnumFileType.Sort)
+            if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.Sort)
             {
                 SetInputRowWidth(oNowDoc, oMLFile);
             }
 
             //入力オブジェクト拡大率
-            if (oMLFile.FileType == EnumFileType.Normal || oMLFile.FileType == EnumFileType.Sort)
+            if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.Sort)
             {
                 SetInputZoomRatio(oNowDoc, oMLFile);
             }
             
             //シーケンス変数の保存値を更新
-            if (oMLFile.FileType == EnumFileType.Normal || oMLFile.FileType == EnumFileType.Global)
+            if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.Global)
             {
                 // Sequence save values are written only for Normal and Global files. This method
                 // throws when the variable counts differ, which fails the whole partial save.
@@ -4488,7 +4488,7 @@ namespace TELRIVIA.MLV5.Common.File
         /// <param name="oNewDoc">保存するドキュメント</param>
         private static void SetTableDisplaySettings(XDocument oNowDoc, MLFile oMLFile, XDocument oNewDoc)
         {
-            if (oMLFile.FileType == EnumFileType.Normal || oMLFile.FileType == EnumFileType.Sort)
+            if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.Sort)
             {
                 string strPropertyName = "ObjectID";
 

@@ -36,6 +36,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
         private DefaultSetting m_oDefaultSetting = new DefaultSetting();
         private DebugSettings m_oDebugSettings = new DebugSettings();
         private BaseDateSetting m_oBaseDateSetting = new BaseDateSetting();
+        private SaveFileSettings m_oSaveFileSettings = new SaveFileSettings();
 
         #endregion
 
@@ -146,6 +147,15 @@ namespace TELRIVIA.MLV5.Common.App.Data
             set { m_oBaseDateSetting = value; base.NotifyPropertyChanged("BaseDateSetting"); }
         }
 
+        /// <summary>
+        /// ファイル保存設定
+        /// </summary>
+        public SaveFileSettings SaveFileSettings
+        {
+            get { return m_oSaveFileSettings; }
+            set { m_oSaveFileSettings = value; base.NotifyPropertyChanged("SaveFileSettings"); }
+        }
+
         #endregion
 
         #region 公開メソッド
@@ -231,6 +241,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
                 DefaultSetting = m_oDefaultSetting == null ? null : m_oDefaultSetting.Clone() as DefaultSetting,
                 DebugSettings = m_oDebugSettings == null ? null : m_oDebugSettings.Clone() as DebugSettings,
                 BaseDateSetting = m_oBaseDateSetting == null ? null : m_oBaseDateSetting.Clone() as BaseDateSetting,
+                SaveFileSettings = m_oSaveFileSettings == null ? null : m_oSaveFileSettings.Clone() as SaveFileSettings,
             };
         }
 
