@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Editors;
-using TELRIVIA.MLV5.Common.Disposable;
 
 namespace TELRIVIA.MLV5.Controls
 {

@@ -1,6 +1,5 @@
 using System.Windows.Data;
 using DevExpress.Xpf.Editors;
-using TELRIVIA.MLV5.Common.Disposable;
 
 namespace TELRIVIA.MLV5.Controls
 {

@@ -13,7 +13,7 @@ namespace TELRIVIA.MLV5.Controls
         #region MessageBox
         public static MessageBoxResult ShowNormalLevelMessage(
                string Text,
-               MessageBoxButton Button,
+               MessageBoxButton Button = MessageBoxButton.OK,
                MessageBoxResult? DefaultResult = null,
                string Caption = Const.AppName)
 
@@ -28,7 +28,7 @@ namespace TELRIVIA.MLV5.Controls
         }
         public static MessageBoxResult ShowInformationLevelMessage(
                 string Text,
-                MessageBoxButton Button,
+                MessageBoxButton Button = MessageBoxButton.OK,
                 MessageBoxResult? DefaultResult = null,
                 string Caption = Const.AppName)
 
@@ -41,7 +41,7 @@ namespace TELRIVIA.MLV5.Controls
         }
         public static MessageBoxResult ShowQuestionLevelMessage(
                       string Text,
-                      MessageBoxButton Button,
+                      MessageBoxButton Button = MessageBoxButton.YesNo,
                       MessageBoxResult? DefaultResult = null,
                       string Caption = Const.AppName)
 
@@ -54,7 +54,7 @@ namespace TELRIVIA.MLV5.Controls
         }
         public static MessageBoxResult ShowWarnningLevelMessage(
                       string Text,
-                      MessageBoxButton Button,
+                      MessageBoxButton Button = MessageBoxButton.OK,
                       MessageBoxResult? DefaultResult = null,
                       string Caption = Const.AppName)
 
@@ -67,7 +67,7 @@ namespace TELRIVIA.MLV5.Controls
         }
         public static MessageBoxResult ShowErrorLevelMessage(
                       string Text,
-                      MessageBoxButton Button,
+                      MessageBoxButton Button = MessageBoxButton.OK,
                       MessageBoxResult? DefaultResult = null,
                       string Caption = Const.AppName)
 

@@ -1,19 +1,16 @@
-using TELRIVIA.MLV5.Common.Logger;
 using TELRIVIA.MLV5.Controls;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using TELRIVIA.MLV5.Common.App;
+using TELRIVIA.MLV5.Common.Preview;
 using System.Windows.Media.Animation;
 using DevExpress.Xpf.Editors;
-using TELRIVIA.MLV5.Common.Dialog;
-using TELRIVIA.MLV5.Common.Extensions;
 using DevExpress.Xpf.Core;
 using System.Windows.Threading;
 using DevExpress.Xpf.Core.Native;
 using System.Dynamic;
-using TELRIVIA.MLV5.Common.Env;
 
 namespace TELRIVIA.MLV5.Common.Date.UI.View
 {
