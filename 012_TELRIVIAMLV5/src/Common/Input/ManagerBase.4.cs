@@ -12,16 +12,12 @@ using System.Text;
 
 
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Expansion;
-using TELRIVIA.MLV5.Common.Expansion.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input.Data.InputData;
 using TELRIVIA.MLV5.Common.Preset.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Variable.Functions;
-using TELRIVIA.MLV5.Common.Variable.Functions.Sequence;
 
 #endregion
 

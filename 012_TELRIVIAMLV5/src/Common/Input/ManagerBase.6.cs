@@ -13,13 +13,10 @@ namespace TELRIVIA.MLV5.Common.Input
 	using System.Windows.Controls;
 	using TELRIVIA.MLV5.Common.App;
 	using TELRIVIA.MLV5.Common.CheckTable;
-	using TELRIVIA.MLV5.Common.Database;
 	using TELRIVIA.MLV5.Common.File.Data;
-	using TELRIVIA.MLV5.Common.File.Folders;
 	using TELRIVIA.MLV5.Common.Input.Data;
 	using TELRIVIA.MLV5.Common.Preset.Data;
 	using TELRIVIA.MLV5.Common.Table;
-	using TELRIVIA.MLV5.Common.Table.File;
 	#endregion
 
 	public partial class ManagerBase : CommonManagerBase

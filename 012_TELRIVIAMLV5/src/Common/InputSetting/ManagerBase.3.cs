@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Input.Parser;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
-using TELRIVIA.MLV5.Common.User.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.InputSetting.UI.View;
 

@@ -11,13 +11,11 @@ using DevExpress.Data.Native;
 using DevExpress.Xpf.Grid;
 
 
-using TELRIVIA.MLV5.Common.Dialog;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.InputSetting.UI.View;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 
-using static TELRIVIA.MLV5.Common.Grid.Manager.Grid.GridView.InputViewManager;
 using Data = TELRIVIA.MLV5.Common.Input.Data;
 
 

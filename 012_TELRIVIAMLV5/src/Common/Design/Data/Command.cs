@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using TELRIVIA.MLV5.Common.Field;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;

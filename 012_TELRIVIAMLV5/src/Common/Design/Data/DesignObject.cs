@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.File;
-using TELRIVIA.MLV5.Common.Helper;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Variable;

@@ -13,7 +13,6 @@ using System.Drawing;
 using System.Xml.Serialization;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.Graphic.Data;
-using TELRIVIA.MLV5.Surface.File;
 
 namespace TELRIVIA.MLV5.Common.Design.Data
 {

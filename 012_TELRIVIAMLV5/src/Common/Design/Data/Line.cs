@@ -4,11 +4,9 @@ using System.Windows;
 using System.Windows.Media;
 using System.Xml.Serialization;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.Common.IO;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.PrintLib2.Device;
 
 namespace TELRIVIA.MLV5.Common.Design.Data
 {

@@ -1,5 +1,4 @@
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.Common.Device.Device;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;

@@ -3,7 +3,6 @@ using System.Windows.Media.Imaging;
 
 using System.Xml.Serialization;
 
-using TELRIVIA.ML.Lib;
 using TELRIVIA.MLV5.Common.Design.Data;
 
 namespace TELRIVIA.MLV5.Common.Design.Data

@@ -2,7 +2,6 @@ using System;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Xml.Serialization;
-using TELRIVIA.MLV5.Common.Database;
 using TELRIVIA.MLV5.Common.InputSetting;
 
 namespace TELRIVIA.MLV5.Common.Input.Data

@@ -10,9 +10,7 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Base.UI;
 using static TELRIVIA.MLV5.Common.App.ExcelSpecification;
-using TELRIVIA.MLV5.Common.App.Data.ExcelSetings;
 using TELRIVIA.MLV5.Common.File;
 namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 {

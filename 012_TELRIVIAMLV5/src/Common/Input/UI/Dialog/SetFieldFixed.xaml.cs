@@ -8,7 +8,6 @@ using System.Windows.Input;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Controls.Const;
 using static TELRIVIA.MLV5.Manager;
 
 namespace TELRIVIA.MLV5.Common.Input.UI.Dialog

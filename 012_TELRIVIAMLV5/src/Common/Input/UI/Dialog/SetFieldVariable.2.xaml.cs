@@ -1,7 +1,6 @@
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Utils;
-using TELRIVIA.MLV5.Common.Input.Common;
 using TELRIVIA.MLV5.Common.Input.Data;
 using System.Windows;
 using System.Windows.Controls;

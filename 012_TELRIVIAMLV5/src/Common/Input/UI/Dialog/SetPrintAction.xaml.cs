@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input.UI.PrintActionPages;
 using TELRIVIA.MLV5.Common.Printer;
 using static TELRIVIA.MLV5.Manager;
-using TELRIVIA.MLV5.Manager.File;
 
 namespace TELRIVIA.MLV5.Common.Input.UI.Dialog;
 

@@ -8,8 +8,6 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Interfaces;
-using TELRIVIA.MLV5.Windows;
 
 namespace TELRIVIA.MLV5.Common.Input.UI.ExDataPanels
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.ServiceModel.DataAccess;
 
 
 namespace TELRIVIA.MLV5.Common.Input.UI.ExDataPanels

@@ -6,9 +6,6 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Resources.Language;
-using TELRIVIA.MLV5.Common.Definition;
-using TELRIVIA.UtilityTools.LanguageResource;
 using DevExpress.Xpf.Editors;
 
 namespace TELRIVIA.MLV5.Common.Input.UI.PrintActionPages

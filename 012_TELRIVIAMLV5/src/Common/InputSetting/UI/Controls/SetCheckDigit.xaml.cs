@@ -17,7 +17,6 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Variable;
 
-using TELRIVIA.MLV5.Controls.Common;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Variable.Data;
 

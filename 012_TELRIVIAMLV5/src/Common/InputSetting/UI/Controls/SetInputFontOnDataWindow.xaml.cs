@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Input;
 using TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button;
 using TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Text;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.LibGlobal;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Input.SetBasic;
+using static TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Input.SetBasic;
 using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls

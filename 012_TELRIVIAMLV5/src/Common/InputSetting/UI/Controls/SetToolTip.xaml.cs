@@ -1,4 +1,4 @@
-using TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.CommonDetail;
+using static TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.CommonDetail;
 
 using System.Windows;
 using System.Windows.Threading;

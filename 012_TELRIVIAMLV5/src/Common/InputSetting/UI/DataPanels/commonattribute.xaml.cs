@@ -13,7 +13,6 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels
     using TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Line;
     using TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Shape;
     using TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Text;
-    using TELRIVIA.MLV5.Common.Utilities.Logger;
     using TELRIVIA.MLV5.Controls;
 
     /// <summary>

@@ -13,12 +13,8 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.Input;
-using TELRIVIA.MLV5.Common.Edit;
-using TELRIVIA.MLV5.Common.Edit.Data;
 using TELRIVIA.MLV5.Common.InputSetting.UI.Dialog;
 using static TELRIVIA.MLV5.Manager;
-using TELRIVIA.MLV5.Manager.Resource;
-using TELRIVIA.MLV5.Common.Edit.UI;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 {

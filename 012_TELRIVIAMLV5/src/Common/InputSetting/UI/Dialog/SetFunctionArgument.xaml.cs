@@ -7,9 +7,7 @@ using System.Windows.Documents;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Function;
 using static TELRIVIA.MLV5.Manager;
-using TELRIVIA.MLV5.Manager.Resource;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 {

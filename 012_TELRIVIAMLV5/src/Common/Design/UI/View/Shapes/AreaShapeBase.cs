@@ -12,7 +12,6 @@ using System.Windows.Media.Effects;
 using System.Windows.Shapes;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View.Controls;
-using TELRIVIA.MLV5.Common.Design.UI.ViewModel;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Effects;
 

@@ -12,7 +12,6 @@ using System.Windows.Media.Imaging;
 
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.UI.View.Sheets;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;

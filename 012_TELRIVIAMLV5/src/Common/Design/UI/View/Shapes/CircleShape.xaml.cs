@@ -6,9 +6,6 @@ using System.ComponentModel;
 using System.Windows.Threading;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Common.Design.UI.ViewModel;
-using TELRIVIA.MLV3.Data;
-using TELRIVIA.MLV5.Common.Design.UI.ViewModel.Command;
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 {

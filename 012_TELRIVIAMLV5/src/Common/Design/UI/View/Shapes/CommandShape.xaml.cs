@@ -4,10 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.ComponentModel;
 using System.Windows.Controls.Primitives;
-using TELRIVIA.MLV5.Common.Design.UI.ViewModel;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Command;
-using TELRIVIA.MLV5.Common.Design.UI.ViewModel.Command;
 using TELRIVIA.MLV5.Controls;
 
 

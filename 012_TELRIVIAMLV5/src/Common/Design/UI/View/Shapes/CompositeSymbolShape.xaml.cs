@@ -1,8 +1,4 @@
-using TELRIVIA.MLV5.Common.Constants;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.Enums;
-using TELRIVIA.MLV5.Common.Design.UI.VM;
-using TELRIVIA.MLV5.Common.Design.UI.xaml.AreaShape;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
 using LanbeVo.Designer.Drawing;

@@ -1,4 +1,3 @@
-using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.InputSetting;
 using System;

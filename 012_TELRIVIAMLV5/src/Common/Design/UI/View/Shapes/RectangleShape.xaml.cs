@@ -1,6 +1,4 @@
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.UI.ComponentModel;
-using TELRIVIA.MLV5.Common.Design.UI.ViewModel;
 using TELRIVIA.MLV5.Controls;
 using System;
 using System.ComponentModel;

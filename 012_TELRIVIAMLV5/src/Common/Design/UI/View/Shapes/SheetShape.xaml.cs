@@ -6,7 +6,6 @@ using System.Windows.Media;
 
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes.Primitives;
-using TELRIVIA.MLV5.Common.Extension;
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 {

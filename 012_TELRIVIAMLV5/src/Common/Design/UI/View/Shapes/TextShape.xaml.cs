@@ -9,7 +9,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.QueryDiagram;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using SD = System.Drawing;

@@ -11,7 +11,6 @@ using System.Windows.Media.Imaging;
 
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.Data.Base;
-using TELRIVIA.MLV5.Common.Design.UI.ViewModel;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
 using LanbeVo.Designer.Drawing;

@@ -14,11 +14,6 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Graphic;
 using TELRIVIA.MLV5.Common.Graphic.Data;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.NetWrap;
-using TELRIVIA.MLV5.Common.String;
-using TELRIVIA.MLV5.Common.Win32.Api;
-using TELRIVIA.MLV5.Common.XML;
-using TELRIVIA.MLV5.Common.UI.Data;
 using TELRIVIA.MLV5.Controls;
 namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.DataWindow;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.App;

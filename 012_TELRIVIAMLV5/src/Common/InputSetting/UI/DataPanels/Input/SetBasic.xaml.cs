@@ -4,7 +4,6 @@ using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.CheckTable;
 using TELRIVIA.MLV5.Common.CheckTable.Data;
-using TELRIVIA.MLV5.Common.Controls;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.InputSetting.UI.Controls;

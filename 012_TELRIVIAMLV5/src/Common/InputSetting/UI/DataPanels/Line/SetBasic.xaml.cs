@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DevExpress.XtraEditors.DXErrorProvider;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Input.Management;
 using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Line
