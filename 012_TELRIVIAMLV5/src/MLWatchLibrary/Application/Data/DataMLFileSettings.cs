@@ -13,14 +13,8 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
     /// 判定キーで選んだレイアウトの外部ファイル設定は、この形式と一致していなければならない。
     /// </summary>
     [Serializable]
-    public class DataMLFileSettings : MLDataBase
+    public class DataMLFileSettings : DataKeyPositionSettingsBase
     {
-        /// <summary>項目番号の最小値</summary>
-        public const int VariableFileFieldMinValue = 1;
-        /// <summary>開始位置の最小値</summary>
-        public const int FixedFileStartPositionMinValue = 1;
-        /// <summary>終了位置の最小値</summary>
-        public const int FixedFileEndPositionMinValue = 1;
         /// <summary>固定長ファイルの1レコードのバイト数の最小値</summary>
         public const int FixedFileRecordSizeMinValue = 1;
         /// <summary>固定長ファイルの1レコードのバイト数の最大値</summary>
@@ -28,19 +22,8 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
         /// <summary>区切り文字・囲み文字の最大文字数</summary>
         public const int VariableFileSeparatorMaxLength = 1;
 
-        private EnumExternalFileType m_eFileType = EnumExternalFileType.Variable;
         private VariableFileSettings m_oVariableFileSettings = new VariableFileSettings();
         private FixedFileSettings m_oFixedFileSettings = new FixedFileSettings { RecordSize = FixedFileRecordSizeMinValue };
-        private int m_nVariableFileFieldNumber = VariableFileFieldMinValue;
-        private int m_nFixedFileStartPosition = FixedFileStartPositionMinValue;
-        private int m_nFixedFileEndPosition = FixedFileEndPositionMinValue;
-
-        /// <summary>データファイルの種類</summary>
-        public EnumExternalFileType FileType
-        {
-            get { return m_eFileType; }
-            set { if (m_eFileType != value) { m_eFileType = value; NotifyPropertyChanged("FileType"); } }
-        }
 
         /// <summary>可変長ファイルの設定</summary>
         public VariableFileSettings VariableFileSettings
@@ -54,27 +37,6 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
         {
             get { return m_oFixedFileSettings; }
             set { if (m_oFixedFileSettings != value) { m_oFixedFileSettings = value; NotifyPropertyChanged("FixedFileSettings"); } }
-        }
-
-        /// <summary>判定キーの項目番号（可変長、1 から）</summary>
-        public int VariableFileFieldNumber
-        {
-            get { return m_nVariableFileFieldNumber; }
-            set { if (m_nVariableFileFieldNumber != value) { m_nVariableFileFieldNumber = value; NotifyPropertyChanged("VariableFileFieldNumber"); } }
-        }
-
-        /// <summary>判定キーの開始位置（固定長、1 から）</summary>
-        public int FixedFileStartPosition
-        {
-            get { return m_nFixedFileStartPosition; }
-            set { if (m_nFixedFileStartPosition != value) { m_nFixedFileStartPosition = value; NotifyPropertyChanged("FixedFileStartPosition"); } }
-        }
-
-        /// <summary>判定キーの終了位置（固定長、1 から、開始位置を含む）</summary>
-        public int FixedFileEndPosition
-        {
-            get { return m_nFixedFileEndPosition; }
-            set { if (m_nFixedFileEndPosition != value) { m_nFixedFileEndPosition = value; NotifyPropertyChanged("FixedFileEndPosition"); } }
         }
 
         /// <summary>項目番号の最大値</summary>
@@ -98,26 +60,26 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
         {
             oMessages = new List<string>();
             List<string> oResult;
-            if (!DoValidateFileType(m_eFileType, out oResult))
+            if (!DoValidateFileType(FileType, out oResult))
             {
                 oMessages.AddRange(oResult);
                 return false;
             }
-            switch (m_eFileType)
+            switch (FileType)
             {
                 case EnumExternalFileType.Variable:
-                    if (!DoValidateVariableFileSettingsEncodingType(m_eFileType, m_oVariableFileSettings.EncodingType, out oResult)) oMessages.AddRange(oResult);
-                    if (!DoValidateVariableFileSettingsFileFormat(m_eFileType, m_oVariableFileSettings.FileFormat, out oResult)) oMessages.AddRange(oResult);
-                    if (!DoValidateVariableFileSettingsSeparator(m_eFileType, m_oVariableFileSettings.FileFormat, m_oVariableFileSettings.Separator, out oResult)) oMessages.AddRange(oResult);
-                    if (!DoValidateVariableFileSettingsQuateMark(m_eFileType, m_oVariableFileSettings.IsRemoveQuateMark, m_oVariableFileSettings.QuateMark,
+                    if (!DoValidateVariableFileSettingsEncodingType(FileType, m_oVariableFileSettings.EncodingType, out oResult)) oMessages.AddRange(oResult);
+                    if (!DoValidateVariableFileSettingsFileFormat(FileType, m_oVariableFileSettings.FileFormat, out oResult)) oMessages.AddRange(oResult);
+                    if (!DoValidateVariableFileSettingsSeparator(FileType, m_oVariableFileSettings.FileFormat, m_oVariableFileSettings.Separator, out oResult)) oMessages.AddRange(oResult);
+                    if (!DoValidateVariableFileSettingsQuateMark(FileType, m_oVariableFileSettings.IsRemoveQuateMark, m_oVariableFileSettings.QuateMark,
                         m_oVariableFileSettings.FileFormat, m_oVariableFileSettings.Separator, out oResult)) oMessages.AddRange(oResult);
-                    if (!DoValidateVariableFileFieldNumber(m_eFileType, m_nVariableFileFieldNumber, out oResult)) oMessages.AddRange(oResult);
+                    if (!DoValidateVariableFileFieldNumber(FileType, VariableFileFieldNumber, out oResult)) oMessages.AddRange(oResult);
                     break;
                 case EnumExternalFileType.Fixed:
-                    if (!DoValidateFixedFileSettingsEncodingName(m_eFileType, m_oFixedFileSettings.EncodingName, out oResult)) oMessages.AddRange(oResult);
-                    if (!DoValidateFixedFileSettingsRecordSize(m_eFileType, m_oFixedFileSettings.RecordSize, out oResult)) oMessages.AddRange(oResult);
-                    if (!DoValidateFixedFileStartPosition(m_eFileType, m_nFixedFileStartPosition, m_nFixedFileEndPosition, m_oFixedFileSettings, out oResult)) oMessages.AddRange(oResult);
-                    if (!DoValidateFixedFileEndPosition(m_eFileType, m_nFixedFileEndPosition, m_oFixedFileSettings, out oResult)) oMessages.AddRange(oResult);
+                    if (!DoValidateFixedFileSettingsEncodingName(FileType, m_oFixedFileSettings.EncodingName, out oResult)) oMessages.AddRange(oResult);
+                    if (!DoValidateFixedFileSettingsRecordSize(FileType, m_oFixedFileSettings.RecordSize, out oResult)) oMessages.AddRange(oResult);
+                    if (!DoValidateFixedFileStartPosition(FileType, FixedFileStartPosition, FixedFileEndPosition, m_oFixedFileSettings, out oResult)) oMessages.AddRange(oResult);
+                    if (!DoValidateFixedFileEndPosition(FileType, FixedFileEndPosition, m_oFixedFileSettings, out oResult)) oMessages.AddRange(oResult);
                     break;
             }
             return oMessages.Count == 0;
@@ -254,12 +216,12 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
         public bool IsEqualMLFileExternalFileSettings(ExternalFileSettings MLFileExternalFileSettings, out List<string> oMessages)
         {
             oMessages = new List<string>();
-            if (MLFileExternalFileSettings == null || MLFileExternalFileSettings.FileType != m_eFileType)
+            if (MLFileExternalFileSettings == null || MLFileExternalFileSettings.FileType != FileType)
             {
                 oMessages.Add(InvalidMLWatchSettings.FolderSettingsFolderInfoDataFileTypeInconsistent);
                 return false;
             }
-            if (m_eFileType == EnumExternalFileType.Variable)
+            if (FileType == EnumExternalFileType.Variable)
             {
                 VariableFileSettings oLayout = MLFileExternalFileSettings.VariableFileSettings ?? new VariableFileSettings();
                 VariableFileSettings oData = m_oVariableFileSettings ?? new VariableFileSettings();
@@ -302,15 +264,13 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
 
         public override object Clone()
         {
-            return new DataMLFileSettings
+            var oClone = new DataMLFileSettings
             {
-                FileType = m_eFileType,
                 VariableFileSettings = m_oVariableFileSettings != null ? (VariableFileSettings)m_oVariableFileSettings.Clone() : null,
                 FixedFileSettings = m_oFixedFileSettings != null ? (FixedFileSettings)m_oFixedFileSettings.Clone() : null,
-                VariableFileFieldNumber = m_nVariableFileFieldNumber,
-                FixedFileStartPosition = m_nFixedFileStartPosition,
-                FixedFileEndPosition = m_nFixedFileEndPosition
             };
+            CopyPositionTo(oClone);
+            return oClone;
         }
     }
 }
