@@ -98,13 +98,13 @@ namespace TELRIVIA.MLV5.Common.File
                 switch (sPrinterModel)
                 {
                     case "LR4NX-FA 08":
-                        oPrinter = ManagerBase.GetPrinter("TELRIVIA CL4NX-J 203dpi");
+                        oPrinter = Common.Printer.ManagerBase.GetPrinter("TELRIVIA CL4NX-J 203dpi");
                         break;
                     case "LR4NX-FA 12":
-                        oPrinter = ManagerBase.GetPrinter("TELRIVIA CL4NX-J 305dpi");
+                        oPrinter = Common.Printer.ManagerBase.GetPrinter("TELRIVIA CL4NX-J 305dpi");
                         break;
                     case "LR4NX-FA 24":
-                        oPrinter = ManagerBase.GetPrinter("TELRIVIA CL4NX-J 609dpi");
+                        oPrinter = Common.Printer.ManagerBase.GetPrinter("TELRIVIA CL4NX-J 609dpi");
                         break;
                     default:
                         break;
@@ -119,34 +119,34 @@ namespace TELRIVIA.MLV5.Common.File
                     switch (sPrinterModel)
                     {
                         case "CL4-SXR-J TT203":
-                            oPrinter = ManagerBase.GetPrinter("TELRIVIA CL4NX-J 203dpi");
+                            oPrinter = Common.Printer.ManagerBase.GetPrinter("TELRIVIA CL4NX-J 203dpi");
                             break;
                         case "CL4-SXR-J TT305":
-                            oPrinter = ManagerBase.GetPrinter("TELRIVIA CL4NX-J 305dpi");
+                            oPrinter = Common.Printer.ManagerBase.GetPrinter("TELRIVIA CL4NX-J 305dpi");
                             break;
                         case "CL4-SXR-J TT609":
-                            oPrinter = ManagerBase.GetPrinter("TELRIVIA CL4NX-J 609dpi");
+                            oPrinter = Common.Printer.ManagerBase.GetPrinter("TELRIVIA CL4NX-J 609dpi");
                             break;
                         case "CL4-SXR TT203":
-                            oPrinter = ManagerBase.GetPrinter("TELRIVIA CL4NX 203dpi");
+                            oPrinter = Common.Printer.ManagerBase.GetPrinter("TELRIVIA CL4NX 203dpi");
                             break;
                         case "CL4-SXR TT305":
-                            oPrinter = ManagerBase.GetPrinter("TELRIVIA CL4NX 305dpi");
+                            oPrinter = Common.Printer.ManagerBase.GetPrinter("TELRIVIA CL4NX 305dpi");
                             break;
                         case "CL4-SXR TT609":
-                            oPrinter = ManagerBase.GetPrinter("TELRIVIA CL4NX 609dpi");
+                            oPrinter = Common.Printer.ManagerBase.GetPrinter("TELRIVIA CL4NX 609dpi");
                             break;
                         case "CL6-SXR-J TT203":
-                            oPrinter = ManagerBase.GetPrinter("TELRIVIA CL6NX-J 203dpi");
+                            oPrinter = Common.Printer.ManagerBase.GetPrinter("TELRIVIA CL6NX-J 203dpi");
                             break;
                         case "CL6-SXR-J TT305":
-                            oPrinter = ManagerBase.GetPrinter("TELRIVIA CL6NX-J 305dpi");
+                            oPrinter = Common.Printer.ManagerBase.GetPrinter("TELRIVIA CL6NX-J 305dpi");
                             break;
                         case "CL6-SXR TT203":
-                            oPrinter = ManagerBase.GetPrinter("TELRIVIA CL6NX 203dpi");
+                            oPrinter = Common.Printer.ManagerBase.GetPrinter("TELRIVIA CL6NX 203dpi");
                             break;
                         case "CL6-SXR TT305":
-                            oPrinter = ManagerBase.GetPrinter("TELRIVIA CL6NX 305dpi");
+                            oPrinter = Common.Printer.ManagerBase.GetPrinter("TELRIVIA CL6NX 305dpi");
                             break;
                         default:
                             break;
@@ -1530,7 +1530,7 @@ namespace TELRIVIA.MLV5.Common.File
         {
             if (oObject.ObjectType == EnumObjectType.Text)
             {
-                Design.Data.Text oText = oObject as Design.Data.Text;
+                Common.Design.Data.Text oText = oObject as Common.Design.Data.Text;
                 if (oText == null)
                 {
                     return;
@@ -2627,7 +2627,7 @@ namespace TELRIVIA.MLV5.Common.File
                         {
                             if(item.ObjectType == EnumObjectType.Text)
                             {
-                                Design.Data.Text oText = item as Design.Data.Text;
+                                Common.Design.Data.Text oText = item as Common.Design.Data.Text;
                                 if(oText != null && oText.FontType == EnumFontType.Windows)
                                 {
                                     WindowsFontSettings oFontSettings = oText.FontTypeSettings as WindowsFontSettings;
@@ -3794,7 +3794,7 @@ namespace TELRIVIA.MLV5.Common.File
                     {
                         if (oObj.ObjectType == EnumObjectType.Text)
                         {
-                            Design.Data.Text oText = oObj as Design.Data.Text;
+                            Common.Design.Data.Text oText = oObj as Common.Design.Data.Text;
                             if (oText != null)
                             {
                                 oText.UpdateAlignGlyphSettings(eDeviceType);
@@ -4149,7 +4149,7 @@ namespace TELRIVIA.MLV5.Common.File
                                                                      , oMLFile.DesignSettings.PrinterDpm
                                                                      , oMLFile.DesignSettings.PrinterBothSide
                                                                      , oConvertPrinter.PrinterInfo
-                                                                     , ManagerBase.GetFonts()
+                                                                     , Common.Printer.ManagerBase.GetFonts()
                                                                      , oMLFile.InputSettings
                                                                      , true
                                                                      , true
@@ -4784,7 +4784,7 @@ namespace TELRIVIA.MLV5.Common.File
             {
                 if (oObj.ObjectType == EnumObjectType.Text)
                 {
-                    Design.Data.Text oText = oObj as Design.Data.Text;
+                    Common.Design.Data.Text oText = oObj as Common.Design.Data.Text;
                     if (oText != null)
                     {
                         if (oText.FontType == EnumFontType.Printer)
@@ -4855,7 +4855,7 @@ namespace TELRIVIA.MLV5.Common.File
                                                                  , oMLFile.DesignSettings.PrinterDpm
                                                                  , oMLFile.DesignSettings.PrinterBothSide
                                                                  , oConvertPrinter.PrinterInfo
-                                                                 , ManagerBase.GetFonts()
+                                                                 , Common.Printer.ManagerBase.GetFonts()
                                                                  , oMLFile.InputSettings
                                                                  , true
                                                                  , true
@@ -5181,7 +5181,7 @@ namespace TELRIVIA.MLV5.Common.File
             if (oMLFile.DesignSettings.PrintDetailSettings.PaperFeedV < 0)
             {
                 // A negative feed is replaced by 1.5 mm converted to dots at the layout's dpm.
-                oMLFile.DesignSettings.PrintDetailSettings.PaperFeedV = Design.Library.MmToDot(oMLFile.DesignSettings.PrinterDpm, (decimal)1.5);
+                oMLFile.DesignSettings.PrintDetailSettings.PaperFeedV = Common.Design.Library.MmToDot(oMLFile.DesignSettings.PrinterDpm, (decimal)1.5);
             }
 
             if (oMLFile.DesignSettings.PrintDetailSettings.SheetDirection == EnumSheetDirection.Backward)
@@ -5390,7 +5390,7 @@ namespace TELRIVIA.MLV5.Common.File
                         oObj.IsIgnoreSerializationMLV6Ver8 = true;
                         if (oObj.ObjectType == EnumObjectType.Text)
                         {
-                            Design.Data.Text oText = oObj as Design.Data.Text;
+                            Common.Design.Data.Text oText = oObj as Common.Design.Data.Text;
                             if (oText != null && oText.FontType == EnumFontType.Printer)
                             {
                                 PrinterFontSettings oFontSettings = oText.FontTypeSettings as PrinterFontSettings;
@@ -5418,7 +5418,7 @@ namespace TELRIVIA.MLV5.Common.File
                         oObj.IsIgnoreSerializationMLV6Ver8 = true;
                         if (oObj.ObjectType == EnumObjectType.Text)
                         {
-                            Design.Data.Text oText = oObj as Design.Data.Text;
+                            Common.Design.Data.Text oText = oObj as Common.Design.Data.Text;
                             if (oText != null && oText.FontType == EnumFontType.Printer)
                             {
                                 PrinterFontSettings oFontSettings = oText.FontTypeSettings as PrinterFontSettings;

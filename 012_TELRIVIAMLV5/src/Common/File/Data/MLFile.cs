@@ -19,6 +19,7 @@ using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using InputSettings = TELRIVIA.MLV5.Common.Input.Data.InputSettings;
+using ArrayOfCheckTable = TELRIVIA.MLV5.Common.CheckTable.Data.ArrayOfCheckTable;
 
 namespace TELRIVIA.MLV5.Common.File.Data
 {
@@ -204,9 +205,9 @@ namespace TELRIVIA.MLV5.Common.File.Data
             this.m_sCreatorProductName = ApplicationCreatorProductNameMLV6;
             try
             {
-                if (TELRIVIA.MLV5.Common.Manager.App != null)
+                if (TELRIVIA.MLV5.Manager.App != null)
                 {
-                    this.m_sCreatorProductVersion = TELRIVIA.MLV5.Common.Manager.App.ProductVersion;
+                    this.m_sCreatorProductVersion = TELRIVIA.MLV5.Manager.App.ProductVersion;
                 }
             }
             catch
@@ -220,10 +221,10 @@ namespace TELRIVIA.MLV5.Common.File.Data
             this.m_sCodePageName = "Shift_JIS";
             // Falls back to Shift_JIS unless both the application and its maintenance settings are
             // present.
-            if (TELRIVIA.MLV5.Common.Manager.App != null &&
-                TELRIVIA.MLV5.Common.Manager.App.MaintenanceSettings != null)
+            if (TELRIVIA.MLV5.Manager.App != null &&
+                TELRIVIA.MLV5.Manager.App.MaintenanceSettings != null)
             {
-                this.m_sCodePageName = TELRIVIA.MLV5.Common.Manager.App.MaintenanceSettings.CodePageName;
+                this.m_sCodePageName = TELRIVIA.MLV5.Manager.App.MaintenanceSettings.CodePageName;
             }
 
             // システム初期値の作成
@@ -1711,7 +1712,7 @@ namespace TELRIVIA.MLV5.Common.File.Data
                             // The application path uses the path type derived from the button's
                             // start method, not the file-wide PathType. The button image below
                             // still follows the file setting.
-                            oInput.ApplicationName = ExchangePath(oInput.ApplicationName, sAfterFolder, Library.ChangeStartMethodToPathType(oInput.StartMethod));
+                            oInput.ApplicationName = ExchangePath(oInput.ApplicationName, sAfterFolder, Input.Library.ChangeStartMethodToPathType(oInput.StartMethod));
                             // ファイルボタンイメージパス
                             oInput.ButtonImageSettings.FileName = ExchangePath(oInput.ButtonImageSettings.FileName, sAfterFolder, this.FileInfoSettings.PathType);
                         }
@@ -2340,14 +2341,14 @@ namespace TELRIVIA.MLV5.Common.File.Data
 
             var ok = false;
 
-            // && binds tighter than ||, so this branch takes (Pset and Direct) or (Call and
+            // && binds tighter than ||, so this branch takes (Paste and Capture) or (Call and
             // Preset). Both get their default size from the paste pixel size, not from a
             // registered graphic. A Call graphic with any other CallType falls through to the
             // lookup branch below.
             foreach (var oGraphic in GraphicObjects)
             {
                 // 登録画像で直接指定
-                if (oGraphic.GraphicType == EnumGraphicType.Pset && oGraphic.EntryMethod == EnumGraphicEntryMethod.Direct
+                if (oGraphic.GraphicType == EnumGraphicType.Paste && oGraphic.EntryMethod == Design.EnumEntryMethod.Capture
                     // 呼出画像
                     // 貼り付け時の縦横のサイズ
                     || oGraphic.GraphicType == EnumGraphicType.Call && oGraphic.CallType == EnumCallType.Preset)
