@@ -579,6 +579,9 @@ namespace DevExpress.Xpf.Editors
 
         public void ClosePopup() { ClosePopup(PopupCloseMode.Normal); }
 
+        /// <summary>Closes the popup as cancelled (PopupClosed reports PopupCloseMode.Cancel).</summary>
+        public void CancelPopup() { ClosePopup(PopupCloseMode.Cancel); }
+
         private void ClosePopup(PopupCloseMode mode)
         {
             closeMode = mode;
