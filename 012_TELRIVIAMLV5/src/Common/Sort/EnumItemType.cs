@@ -1,5 +1,4 @@
 using System;
-using TELRIVIA.MLV5.Common.Infrastructure;
 
 namespace TELRIVIA.MLV5.Common.Sort
 {

@@ -12,13 +12,11 @@ using TELRIVIA.MLV5.Controls;
 using static TELRIVIA.MLV5.Manager;
 using System.Text;
 using TELRIVIA.MLV5.Common.File;
-using TELRIVIA.MLV5.Font;
 using TELRIVIA.MLV5.Common.App.Data;
 using System.Collections.Specialized;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.LayoutControl;
-using TELRIVIA.MLV5.Logging;
 using System.IO;
 
 namespace TELRIVIA.MLV5.Common.App.UI.Dialog
@@ -396,8 +394,8 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             var dialog = CustomOpenFolderDialog.Create(EnumFileDialogType.SelectFileSearchFolder);
             dialog.Title = GetString("searchFolder.Description");
             dialog.ShowNewFolderButton = false;
-            CommonDialogResult result = dialog.ShowDialog(Window.GetWindow(this));
-            if (result == CommonDialogResult.Ok)
+            EnumResult result = dialog.ShowDialog(Window.GetWindow(this));
+            if (result == EnumResult.OK)
             {
                 string dirPath = ((TELRIVIA.MLV5.Controls.CustomOpenFolderDialog)(dialog)).FilePath;
                 this.SearchModel.SearchFolder = dirPath;
@@ -438,8 +436,8 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                 var dialog = CustomSaveFileDialog.Create(EnumFileDialogType.SaveFileSearchResult);
                 dialog.Title = GetString("Dialog.Title");
                 dialog.Filter = GetString("Dialog.Filter");
-                CommonDialogResult result = dialog.ShowDialog(Window.GetWindow(this));
-                if (result == CommonDialogResult.Ok)
+                EnumResult result = dialog.ShowDialog(Window.GetWindow(this));
+                if (result == EnumResult.OK)
                 {
                     StringBuilder informationSb = new StringBuilder();
                     informationSb.AppendLine(GetString("FileSaveSearchSetting.Text"));
@@ -501,7 +499,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
 
                 StringBuilder sb = new StringBuilder();
                 sb.Append(GetString("E_SaveFile"));
-                sb.Append(Environment.NewLine);
+                sb.Append(System.Environment.NewLine);
                 sb.Append(ex.Message);
                 TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(sb.ToString(), MessageBoxButton.OK, null, "#AppName#");
                 return;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.Date.Data;
 using TELRIVIA.MLV5.Common.Date.UI.Dialog;
 using TELRIVIA.MLV5.Controls;

@@ -14,7 +14,6 @@ using TELRIVIA.MLV5.Controls;
 
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Preset.Data;
-using TELRIVIA.MLV5.Common.Preset.UI.ViewModel;
 
 namespace TELRIVIA.MLV5.Common.Preset.UI.View
 {
