@@ -8,7 +8,6 @@ using System.Windows.Media;
 using TELRIVIA.MLV5.Win32APIs;
 using System.Windows.Media.Imaging;
 using System.Text;
-using TELRIVIA.MLV5.IO;
 using DalleTro.FontInfo;
 
 namespace TELRIVIA.MLV5.Controls

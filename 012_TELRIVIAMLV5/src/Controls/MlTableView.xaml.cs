@@ -13,10 +13,7 @@ using DevExpress.Utils;
 using DevExpress.Utils.Localization;
 using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.Input;
-using TELRIVIA.MLV5.Common.InputSetting.Repository;
 using TELRIVIA.MLV5.Common.Log;
-using TELRIVIA.MLV5.Common.Log.ViewModel.File;
-using TELRIVIA.MLV5.ComBaseTool.Resource.Language;
 
 namespace TELRIVIA.MLV5.Controls
 {

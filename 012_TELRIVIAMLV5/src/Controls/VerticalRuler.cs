@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.Common.Common;
 
 namespace TELRIVIA.MLV5.Controls
 {

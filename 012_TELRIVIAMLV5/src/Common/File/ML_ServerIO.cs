@@ -1,6 +1,5 @@
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.MLFileManager;
-using TELRIVIA.MLV5.Common.Transfer.Core;
 using TELRIVIA.MLV5.Common.Transfer.Sas;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.Common.Transfer.Core;
 using TELRIVIA.MLV5.Common.Transfer.Sas;
 using TELRIVIA.MLV5.Common.Transfer.UI.Dialog;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Xml.Serialization;
+using TELRIVIA.MLV5.Common.File.Data;
 
 namespace TELRIVIA.MLV5.Common.Preset.Data
 {

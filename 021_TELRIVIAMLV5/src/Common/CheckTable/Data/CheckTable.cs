@@ -1,4 +1,5 @@
 using System;
+using TELRIVIA.MLV5.Common.Table.Data;
 
 namespace TELRIVIA.MLV5.Common.CheckTable.Data
 {

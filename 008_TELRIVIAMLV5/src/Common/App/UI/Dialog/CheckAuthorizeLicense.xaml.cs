@@ -3,8 +3,6 @@ using TELRIVIA.MLV5.Common.App.UI.Dialog;
 using TELRIVIA.MLV5.Common.Transfer.Error;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLWatchLibrary.Application;
-using TELRIVIA.MLV5.MLWatchUILibrary.Application;
-using TELRIVIA.MLV5.MLWatchUILibrary.Common.Common.App.UI.Dialog;
 using System;
 using System.Windows;
 using System.Windows.Controls;

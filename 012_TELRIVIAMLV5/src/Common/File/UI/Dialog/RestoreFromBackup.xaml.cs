@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using TELRIVIA.MLV5.Common.File.ViewModel.Dialog;
+using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Controls;
 using static TELRIVIA.MLV5.Manager;
 
