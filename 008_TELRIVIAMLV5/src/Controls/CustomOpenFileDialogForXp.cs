@@ -688,7 +688,7 @@ namespace TELRIVIA.MLV5.Controls
                     break;
 
                 case Const.WM_NOTIFY:
-                    if (this.CustomFuncion == EnumFileDialogCustomFuncion.Encode ||
+                    if (this.CustomFuncion == EnumFileDialogCustomFuncion.Encoding ||
                         this.CustomFuncion == EnumFileDialogCustomFuncion.ImageCompensation)
                     {
                         NMHDR nmhdr = new NMHDR();
@@ -700,7 +700,7 @@ namespace TELRIVIA.MLV5.Controls
                         nmhdr = (NMHDR)Marshal.PtrToStructure(new IntPtr(lParam), typeof(NMHDR));
                         if (nmhdr.Code == Const.CDN_FILEOK)
                         {
-                            if (this.CustomFuncion == EnumFileDialogCustomFuncion.Encode)
+                            if (this.CustomFuncion == EnumFileDialogCustomFuncion.Encoding)
                             {
                                 // The combo index maps straight to the enum value, so the order of
                                 // the added encoding strings must match EnumEncodingType.
@@ -745,7 +745,7 @@ namespace TELRIVIA.MLV5.Controls
                     break;
 
                 case Const.WM_INITDIALOG:
-                    if (this.CustomFuncion == EnumFileDialogCustomFuncion.Encode ||
+                    if (this.CustomFuncion == EnumFileDialogCustomFuncion.Encoding ||
                         this.CustomFuncion == EnumFileDialogCustomFuncion.ImageCompensation)
                     {
                         // hdlg is the hook's child dialog, so the visible dialog window is its
@@ -806,7 +806,7 @@ namespace TELRIVIA.MLV5.Controls
                                                       0, // form static
                                                       0 // param
                                                       );
-                        if (this.CustomFuncion == EnumFileDialogCustomFuncion.Encode)
+                        if (this.CustomFuncion == EnumFileDialogCustomFuncion.Encoding)
                         {
                             SetWindowText(iEncodeLabel, CustomFileDialogBase.EncodingControlString.Label);
                         }
@@ -850,7 +850,7 @@ namespace TELRIVIA.MLV5.Controls
                                                       0 // param
                                                       );
                         SendMessage(iComboHandle, Const.WM_SETFONT, iFont, 0);
-                        if (this.CustomFuncion == EnumFileDialogCustomFuncion.Encode)
+                        if (this.CustomFuncion == EnumFileDialogCustomFuncion.Encoding)
                         {
                             SendMessage(iComboHandle, Const.CB_ADDSTRING, 0, CustomFileDialogBase.EncodingControlString.Ansi);
                             SendMessage(iComboHandle, Const.CB_ADDSTRING, 0, CustomFileDialogBase.EncodingControlString.Unicode);

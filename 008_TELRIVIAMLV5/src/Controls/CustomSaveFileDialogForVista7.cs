@@ -282,7 +282,7 @@ namespace TELRIVIA.MLV5.Controls
         /// <summary>
         /// FileDialogを作成して表示
         /// </summary>
-        /// <returns>EnumResult.OK(OK)、EnumResult.CANCEL(NG)</returns>
+        /// <returns>EnumResult.OK(OK)、EnumResult.Cancel(NG)</returns>
         public override EnumResult ShowDialog(Window OwnerWindow)
         {
             //プロパティを設定してから表示する
@@ -307,7 +307,7 @@ namespace TELRIVIA.MLV5.Controls
                 }
             }
 
-            return EnumResult.CANCEL;
+            return EnumResult.Cancel;
         }
         #endregion
         #endregion
@@ -380,11 +380,11 @@ namespace TELRIVIA.MLV5.Controls
             //上書き確認
             FileDialog.OverwritePrompt = IsCheckOverWrite;
             //カスタムコントロール
-            if (CustomFuncion == EnumFileDialogCustomFuncion.ENCODING)
+            if (CustomFuncion == EnumFileDialogCustomFuncion.Encoding)
             {
                 AddEncodingControl(FileDialog);
             }
-            else if (CustomFuncion == EnumFileDialogCustomFuncion.IMAGE_COMPENSATION)
+            else if (CustomFuncion == EnumFileDialogCustomFuncion.ImageCompensation)
             {
                 AddImageCompensationControl(FileDialog);
             }
@@ -459,11 +459,11 @@ namespace TELRIVIA.MLV5.Controls
             FileName = FileDialog.FileName;
 
             //Customファンクションのプロパティを取得
-            if (CustomFuncion == EnumFileDialogCustomFuncion.ENCODING)
+            if (CustomFuncion == EnumFileDialogCustomFuncion.Encoding)
             {
                 EncodeType = GetSelectedEncodingType(FileDialog);
             }
-            else if (CustomFuncion == EnumFileDialogCustomFuncion.IMAGE_COMPENSATION)
+            else if (CustomFuncion == EnumFileDialogCustomFuncion.ImageCompensation)
             {
                 ImageCompensation = GetSelectedImageCompensation(FileDialog);
             }

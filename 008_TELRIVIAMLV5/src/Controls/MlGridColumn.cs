@@ -27,7 +27,7 @@ namespace TELRIVIA.MLV5.Controls
             = DependencyProperty.Register("MlSortOrder",
                                           typeof(EnumSortOrder),
                                           typeof(MlGridColumn),
-                                          new PropertyMetadata(EnumSortOrder.Default,
+                                          new PropertyMetadata(EnumSortOrder.None,
                                                                new PropertyChangedCallback(OnMlSortOrderChanged)));
         
         /* -------------------------------------------------- */

@@ -322,7 +322,7 @@ namespace TELRIVIA.MLV5.Controls
             }
         }
 
-        protected void HandleException(Exception oException, bool bShowMessage)
+        protected void HandleException(Exception oException, bool bShowMessage = true)
         {
             HandleException("", oException, bShowMessage);
         }

@@ -271,7 +271,7 @@ namespace TELRIVIA.MLV5.Common
             return LibResource.GetBitmapImage(sImagePath);
         }
 
-        public void HandleException(Exception oException, bool bShowMessage)
+        public void HandleException(Exception oException, bool bShowMessage = true)
         {
             HandleException("", oException, bShowMessage);
         }

@@ -111,7 +111,7 @@ namespace TELRIVIA.MLV5.Controls
         /// </summary>
         /// <param name="oException">例外</param>
         /// <param name="bShowMessage">メッセージを表示するか</param>
-        public void HandleException(Exception oException, bool bShowMessage)
+        public void HandleException(Exception oException, bool bShowMessage = true)
         {
             HandleException("", oException, bShowMessage);
         }

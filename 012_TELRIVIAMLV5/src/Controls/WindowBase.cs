@@ -279,7 +279,7 @@ namespace TELRIVIA.MLV5.Controls
             }
         }
 
-        protected void HandleException(Exception oException, bool bShowMessage)
+        protected void HandleException(Exception oException, bool bShowMessage = true)
         {
             this.HandleException("", oException, bShowMessage);
         }

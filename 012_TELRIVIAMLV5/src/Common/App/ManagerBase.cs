@@ -2069,7 +2069,7 @@ namespace TELRIVIA.MLV5.Common.App
                     HandleException(oSoftwareKeys.LastException, false);
                     // An exception recorded by the key object turns an otherwise OK result into
                     // SoftwareKeyLoadFailed. Failure codes that are already set are kept.
-                    eAuthResult = (eAuthResult != EnumLicenseAuthResult.OK) ? eAuthResult : EnumLicenseAuthResult.SoftwareKeyLoadFailed;
+                    eAuthResult = (eAuthResult != EnumLicenseAuthResult.OK) ? eAuthResult : EnumLicenseAuthResult.SoftwareKeyNotFailLoadLicense;
                 }
             }
             catch (Exception ex)
@@ -2153,7 +2153,7 @@ namespace TELRIVIA.MLV5.Common.App
                 if (oSoftwareKeys.LastException != null)
                 {
                     HandleException(oSoftwareKeys.LastException, false);
-                    eAuthResult = (eAuthResult != EnumLicenseAuthResult.OK) ? eAuthResult : EnumLicenseAuthResult.SoftwareKeyLoadFailed;
+                    eAuthResult = (eAuthResult != EnumLicenseAuthResult.OK) ? eAuthResult : EnumLicenseAuthResult.SoftwareKeyNotFailLoadLicense;
                 }
             }
             catch (Exception ex)

@@ -12,6 +12,8 @@ namespace TELRIVIA.MLV5.Common.Preset
         /// <summary>利用予定：新規編集終了</summary>
         Entry,
         /// <summary>利用予定：新規編集終了、編集中</summary>
-        EntryEditing
+        EntryEditing,
+        /// <summary>削除予定(保存時に除く)</summary>
+        Delete
     }
 }

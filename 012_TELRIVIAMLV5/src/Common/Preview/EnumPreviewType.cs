@@ -12,6 +12,9 @@ namespace TELRIVIA.MLV5.Common.Preview
         RealTime,
         /// <summary>マニュアルプレビュー</summary>
         [DisplayStringAttribute(ResourceKey="EnumPreviewType.Manual")]
-        Manual
+        Manual,
+        /// <summary>印刷履歴プレビュー</summary>
+        [DisplayStringAttribute(ResourceKey="EnumPreviewType.History")]
+        History
     }
 }

@@ -171,7 +171,7 @@ namespace TELRIVIA.MLV5.Common.Preset.Data
 				{
 					ObjectID = Item.ObjectID,
 					Name = Item.Name,
-					FieldType = (Item.IsPrintNumber ? EnumFieldType.PrintOrFormFeedQuantity : EnumFieldType.Normal),
+					FieldType = (Item.IsPrintNumber ? EnumFieldType.PrintQuantity : EnumFieldType.Input),
 					IsSearchKey = false,
 					IsVisible = true,
 					IsEditable = true,

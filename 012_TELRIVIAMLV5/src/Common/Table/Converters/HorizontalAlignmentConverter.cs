@@ -16,7 +16,7 @@ namespace TELRIVIA.MLV5.Common.Table.Converters
             HorizontalAlignment Result = HorizontalAlignment.Left;
 
             // 値取得
-            if ((value is EnumInputType) && ((EnumInputType)value == EnumInputType.Float))
+            if ((value is EnumInputType) && ((EnumInputType)value == EnumInputType.Numeric))
             {
                 // Float values align right so digits line up in the column.
                 Result = HorizontalAlignment.Right;

@@ -601,7 +601,7 @@ namespace TELRIVIA.MLV5.Common.Date.UI.View
             if (IsPasswordSet)
             {
                 // 正規のパスワードでなかった場合
-                if (new PromptPassword().ShowDialog(out Exception ex) != System.Windows.Forms.DialogResult.None)
+                if (new PromptPassword().ShowDialog(out Exception ex) != EnumResult.OK)
                 {
                     // 例外があった場合
                     if (ex != null)

@@ -56,7 +56,7 @@ namespace TELRIVIA.MLV5.Common.File.UI.Dialog
 
             // The help id is set only in the Design application. Elsewhere HelpId keeps its base
             // value.
-            if (Manager.App.ApplicationType == EnumApplicationType.Design)
+            if (Manager.App.ApplicationType == EnumApplicationType.MLDesign)
             {
                 base.HelpId = "MLDesign_Dialog_File_RestoreFromBackup";
             }

@@ -359,7 +359,7 @@ namespace TELRIVIA.MLV5.Common.Preset.UI.View
             try
             {
                 // プリセットデータファイルのフルパスを取得する
-                if (ViewModel.PresetMLFileType == EnumPresetMLFileList.PresetLayoutList)
+                if (ViewModel.PresetMLFileType == EnumPresetMLFileList.LayoutFiles)
                 {
                     sPresetDataFilePath = PresetDataFile.GetPresetLayoutFilePath(sMLFilePath);
                 }
@@ -369,7 +369,7 @@ namespace TELRIVIA.MLV5.Common.Preset.UI.View
                 }
 
                 // プリセットデータファイルを削除する
-                File.Delete(sPresetDataFilePath);
+                System.IO.File.Delete(sPresetDataFilePath);
             }
             catch (Exception ex)
             {
