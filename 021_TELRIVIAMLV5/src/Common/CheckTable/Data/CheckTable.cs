@@ -1,5 +1,4 @@
 using System;
-using TELRIVIA.MLV5.Common.Table.Data;
 
 namespace TELRIVIA.MLV5.Common.CheckTable.Data
 {
