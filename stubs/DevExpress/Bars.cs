@@ -139,6 +139,12 @@ namespace DevExpress.Xpf.Bars
     {
         public BarItemLinkCollection() { }
         internal BarItemLinkCollection(Action<object> add, Action<object> remove) : base(add, remove) { }
+
+        /// <summary>Shows <paramref name="item"/> here through a new link.</summary>
+        public void Add(BarItem item)
+        {
+            Add(item.CreateLink());
+        }
     }
 
     /// <summary>Links placed by customization.</summary>
@@ -165,8 +171,9 @@ namespace DevExpress.Xpf.Bars
         protected override void InsertItem(int index, object item)
         {
             base.InsertItem(index, item);
-            var link = item as BarItemLinkBase ?? (item as BarItem)?.CreateLink();
+            var link = item as BarItemLinkBase;
             if (link != null) links.Add(link);
+            else if (item is BarItem) links.Add((BarItem)item);
         }
     }
 

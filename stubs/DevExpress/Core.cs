@@ -281,11 +281,9 @@ namespace DevExpress.Xpf.Core.Serialization
 
 namespace DevExpress.Xpf.Controls
 {
-    using System.Collections;
-
     /// <summary>Gives the child items of an item of a hierarchical view.</summary>
     public interface IChildSelector
     {
-        IEnumerable SelectChildren(object item);
+        IEnumerable<object> SelectChildren(object item);
     }
 }

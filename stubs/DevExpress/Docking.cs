@@ -25,7 +25,6 @@ namespace DevExpress.Xpf.Layout.Core
 
 namespace DevExpress.Xpf.Docking.Base
 {
-    public enum DockHint { Center }
     public enum ClosedPanelsBarVisibility { Never }
 
     public delegate void ShowingDockHintsEventHandler(object sender, ShowingDockHintsEventArgs e);
@@ -75,6 +74,7 @@ namespace DevExpress.Xpf.Docking.Base
 namespace DevExpress.Xpf.Docking
 {
     public enum AutoHideType { Default, Left, Right, Top, Bottom }
+    public enum DockHint { Center }
     public enum FloatingMode { Window, Desktop }
     public enum MDIStyle { Tabbed }
     public enum ClosePageButtonShowMode { InActiveTabPageHeader, NoWhere }

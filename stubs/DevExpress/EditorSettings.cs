@@ -23,7 +23,7 @@ namespace DevExpress.Xpf.Editors.Settings
 
         public override BaseEdit CreateEditor() { return Apply(new TextEdit()); }
 
-        protected T Apply<T>(T editor) where T : TextEditBase
+        protected T Apply<T>(T editor) where T : TextEdit
         {
             editor.IsReadOnly = IsReadOnly;
             editor.NullText = NullText;

@@ -9,6 +9,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Globalization;
+using System.Linq;
 using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
@@ -158,7 +159,7 @@ namespace DevExpress.Xpf.Editors
         /// <summary>Shows the display text of the edit value; false if the editor has no text.</summary>
         protected virtual bool? RestoreDisplayText()
         {
-            var text = Editor as TextEditBase;
+            var text = Editor as TextEdit;
             if (text == null) return false;
             text.ShowDisplayText();
             return true;
@@ -260,6 +261,11 @@ namespace DevExpress.Xpf.Editors
             return new EditStrategyBase(this);
         }
 
+        /// <summary>Selects all of the editor's text (an editor without text has nothing to select).</summary>
+        public virtual void SelectAll()
+        {
+        }
+
         /// <summary>Raises Validate for the edit value and keeps the outcome in HasValidationError and ValidationError.</summary>
         public bool DoValidate()
         {
@@ -311,12 +317,36 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
-    /// <summary>An editor with text, caret, selection and a one-step undo: the text shows the edit value and typing into it sets the edit value.</summary>
-    public class TextEditBase : BaseEdit
+    /// <summary>A one- or many-line text editor with caret, selection, mask settings and a one-step undo: the text shows the edit value and typing into it sets the edit value.</summary>
+    public class TextEdit : BaseEdit
     {
-        public static readonly DependencyProperty TextProperty = Dp.Register<TextEditBase, string>("Text", string.Empty,
-            (d, e) => ((TextEditBase)d).OnTextChanged((string)e.OldValue, (string)e.NewValue), true);
-        public static readonly DependencyProperty MaxLengthProperty = Dp.Register<TextEditBase, int>("MaxLength");
+        public static readonly DependencyProperty AcceptsReturnProperty = Dp.Register<TextEdit, bool>("AcceptsReturn");
+        public static readonly DependencyProperty AcceptsTabProperty = Dp.Register<TextEdit, bool>("AcceptsTab");
+        public static readonly DependencyProperty TextWrappingProperty = Dp.Register<TextEdit, TextWrapping>("TextWrapping", TextWrapping.NoWrap);
+        public static readonly DependencyProperty VerticalScrollBarVisibilityProperty = Dp.Register<TextEdit, ScrollBarVisibility>("VerticalScrollBarVisibility", ScrollBarVisibility.Hidden);
+        public static readonly DependencyProperty MaskProperty = Dp.Register<TextEdit, string>("Mask");
+        public static readonly DependencyProperty MaskTypeProperty = Dp.Register<TextEdit, MaskType>("MaskType");
+        public static readonly DependencyProperty MaskUseAsDisplayFormatProperty = Dp.Register<TextEdit, bool>("MaskUseAsDisplayFormat");
+        public static readonly DependencyProperty SelectAllOnMouseUpProperty = Dp.Register<TextEdit, bool>("SelectAllOnMouseUp");
+        public static readonly DependencyProperty TextDecorationsProperty = Dp.Register<TextEdit, TextDecorationCollection>("TextDecorations");
+        public static readonly DependencyProperty UndoRedoModeProperty = Dp.Register<TextEdit, UndoRedoMode>("UndoRedoMode");
+        public static readonly DependencyProperty ValidationModeProperty = Dp.Register<TextEdit, ValidationMode>("ValidationMode");
+
+        public bool AcceptsReturn { get { return (bool)GetValue(AcceptsReturnProperty); } set { SetValue(AcceptsReturnProperty, value); } }
+        public bool AcceptsTab { get { return (bool)GetValue(AcceptsTabProperty); } set { SetValue(AcceptsTabProperty, value); } }
+        public TextWrapping TextWrapping { get { return (TextWrapping)GetValue(TextWrappingProperty); } set { SetValue(TextWrappingProperty, value); } }
+        public ScrollBarVisibility VerticalScrollBarVisibility { get { return (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); } set { SetValue(VerticalScrollBarVisibilityProperty, value); } }
+        public string Mask { get { return (string)GetValue(MaskProperty); } set { SetValue(MaskProperty, value); } }
+        public MaskType MaskType { get { return (MaskType)GetValue(MaskTypeProperty); } set { SetValue(MaskTypeProperty, value); } }
+        public bool MaskUseAsDisplayFormat { get { return (bool)GetValue(MaskUseAsDisplayFormatProperty); } set { SetValue(MaskUseAsDisplayFormatProperty, value); } }
+        public bool SelectAllOnMouseUp { get { return (bool)GetValue(SelectAllOnMouseUpProperty); } set { SetValue(SelectAllOnMouseUpProperty, value); } }
+        public TextDecorationCollection TextDecorations { get { return (TextDecorationCollection)GetValue(TextDecorationsProperty); } set { SetValue(TextDecorationsProperty, value); } }
+        public UndoRedoMode UndoRedoMode { get { return (UndoRedoMode)GetValue(UndoRedoModeProperty); } set { SetValue(UndoRedoModeProperty, value); } }
+        public ValidationMode ValidationMode { get { return (ValidationMode)GetValue(ValidationModeProperty); } set { SetValue(ValidationModeProperty, value); } }
+
+        public static readonly DependencyProperty TextProperty = Dp.Register<TextEdit, string>("Text", string.Empty,
+            (d, e) => ((TextEdit)d).OnTextChanged((string)e.OldValue, (string)e.NewValue), true);
+        public static readonly DependencyProperty MaxLengthProperty = Dp.Register<TextEdit, int>("MaxLength");
 
         private bool showingDisplayText;
 
@@ -369,7 +399,7 @@ namespace DevExpress.Xpf.Editors
             selectionLength = Math.Max(0, Math.Min(length, TextLength - selectionStart));
         }
 
-        public void SelectAll() { Select(0, TextLength); }
+        public override void SelectAll() { Select(0, TextLength); }
 
         public void Clear() { SetTextWithUndo(string.Empty); }
 
@@ -444,37 +474,8 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
-    /// <summary>A one- or many-line text editor with mask settings.</summary>
-    public class TextEdit : TextEditBase
-    {
-        public static readonly DependencyProperty AcceptsReturnProperty = Dp.Register<TextEdit, bool>("AcceptsReturn");
-        public static readonly DependencyProperty AcceptsTabProperty = Dp.Register<TextEdit, bool>("AcceptsTab");
-        public static readonly DependencyProperty TextWrappingProperty = Dp.Register<TextEdit, TextWrapping>("TextWrapping", TextWrapping.NoWrap);
-        public static readonly DependencyProperty VerticalScrollBarVisibilityProperty = Dp.Register<TextEdit, ScrollBarVisibility>("VerticalScrollBarVisibility", ScrollBarVisibility.Hidden);
-        public static readonly DependencyProperty MaskProperty = Dp.Register<TextEdit, string>("Mask");
-        public static readonly DependencyProperty MaskTypeProperty = Dp.Register<TextEdit, MaskType>("MaskType");
-        public static readonly DependencyProperty MaskUseAsDisplayFormatProperty = Dp.Register<TextEdit, bool>("MaskUseAsDisplayFormat");
-        public static readonly DependencyProperty SelectAllOnMouseUpProperty = Dp.Register<TextEdit, bool>("SelectAllOnMouseUp");
-        public static readonly DependencyProperty TextDecorationsProperty = Dp.Register<TextEdit, TextDecorationCollection>("TextDecorations");
-        public static readonly DependencyProperty UndoRedoModeProperty = Dp.Register<TextEdit, UndoRedoMode>("UndoRedoMode");
-        public static readonly DependencyProperty ValidationModeProperty = Dp.Register<TextEdit, ValidationMode>("ValidationMode");
-
-        public bool AcceptsReturn { get { return (bool)GetValue(AcceptsReturnProperty); } set { SetValue(AcceptsReturnProperty, value); } }
-        public bool AcceptsTab { get { return (bool)GetValue(AcceptsTabProperty); } set { SetValue(AcceptsTabProperty, value); } }
-        public TextWrapping TextWrapping { get { return (TextWrapping)GetValue(TextWrappingProperty); } set { SetValue(TextWrappingProperty, value); } }
-        public ScrollBarVisibility VerticalScrollBarVisibility { get { return (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); } set { SetValue(VerticalScrollBarVisibilityProperty, value); } }
-        public string Mask { get { return (string)GetValue(MaskProperty); } set { SetValue(MaskProperty, value); } }
-        public MaskType MaskType { get { return (MaskType)GetValue(MaskTypeProperty); } set { SetValue(MaskTypeProperty, value); } }
-        public bool MaskUseAsDisplayFormat { get { return (bool)GetValue(MaskUseAsDisplayFormatProperty); } set { SetValue(MaskUseAsDisplayFormatProperty, value); } }
-        public bool SelectAllOnMouseUp { get { return (bool)GetValue(SelectAllOnMouseUpProperty); } set { SetValue(SelectAllOnMouseUpProperty, value); } }
-        public TextDecorationCollection TextDecorations { get { return (TextDecorationCollection)GetValue(TextDecorationsProperty); } set { SetValue(TextDecorationsProperty, value); } }
-        public UndoRedoMode UndoRedoMode { get { return (UndoRedoMode)GetValue(UndoRedoModeProperty); } set { SetValue(UndoRedoModeProperty, value); } }
-        public ValidationMode ValidationMode { get { return (ValidationMode)GetValue(ValidationModeProperty); } set { SetValue(ValidationModeProperty, value); } }
-
-    }
-
     /// <summary>A password editor; Password and Text are the same string.</summary>
-    public class PasswordBoxEdit : TextEditBase
+    public class PasswordBoxEdit : TextEdit
     {
         public static readonly DependencyProperty PasswordProperty = Dp.Register<PasswordBoxEdit, string>("Password", string.Empty,
             (d, e) => ((PasswordBoxEdit)d).Text = (string)e.NewValue, true);
@@ -666,6 +667,9 @@ namespace DevExpress.Xpf.Editors
             (d, e) => ((ComboBoxEdit)d).OnItemsSourceChanged(e.OldValue, e.NewValue));
         public static readonly DependencyProperty DisplayMemberProperty = Dp.Register<ComboBoxEdit, string>("DisplayMember", null, (d, e) => ((ComboBoxEdit)d).OnDisplayTextChanged());
         public static readonly DependencyProperty ValueMemberProperty = Dp.Register<ComboBoxEdit, string>("ValueMember");
+        public static readonly DependencyProperty SelectedValuePathProperty = Dp.Register<ComboBoxEdit, string>("SelectedValuePath");
+        public static readonly DependencyProperty SelectedValueProperty = Dp.Register<ComboBoxEdit, object>("SelectedValue", null,
+            (d, e) => ((ComboBoxEdit)d).SelectedValueChanged(e.NewValue), true);
         public static readonly DependencyProperty SelectedItemProperty = Dp.Register<ComboBoxEdit, object>("SelectedItem", null,
             (d, e) => ((ComboBoxEdit)d).SelectedItemChanged(e.OldValue, e.NewValue), true);
         public static readonly DependencyProperty SelectedIndexProperty = Dp.Register<ComboBoxEdit, int>("SelectedIndex", -1,
@@ -687,6 +691,10 @@ namespace DevExpress.Xpf.Editors
         public object ItemsSource { get { return GetValue(ItemsSourceProperty); } set { SetValue(ItemsSourceProperty, value); } }
         public string DisplayMember { get { return (string)GetValue(DisplayMemberProperty); } set { SetValue(DisplayMemberProperty, value); } }
         public string ValueMember { get { return (string)GetValue(ValueMemberProperty); } set { SetValue(ValueMemberProperty, value); } }
+        /// <summary>The member of the selected item that SelectedValue gives (ValueMember when not set).</summary>
+        public string SelectedValuePath { get { return (string)GetValue(SelectedValuePathProperty); } set { SetValue(SelectedValuePathProperty, value); } }
+        /// <summary>The value of the selected item (by SelectedValuePath); setting it selects the item with that value.</summary>
+        public object SelectedValue { get { return GetValue(SelectedValueProperty); } set { SetValue(SelectedValueProperty, value); } }
         public object SelectedItem { get { return GetValue(SelectedItemProperty); } set { SetValue(SelectedItemProperty, value); } }
         public int SelectedIndex { get { return (int)GetValue(SelectedIndexProperty); } set { SetValue(SelectedIndexProperty, value); } }
 
@@ -734,6 +742,7 @@ namespace DevExpress.Xpf.Editors
                 {
                     SelectedIndex = ActualItems.IndexOf(newValue);
                     EditValue = newValue == null ? null : MemberValue(newValue, ValueMember);
+                    SelectedValue = newValue == null ? null : MemberValue(newValue, SelectedValuePath ?? ValueMember);
                 }
                 finally { syncing = false; }
             }
@@ -744,6 +753,13 @@ namespace DevExpress.Xpf.Editors
         {
             if (!syncing) SelectedItem = ListItemCollection.ItemAt(ActualItems, index);
             RaiseEvent(new RoutedEventArgs(SelectedIndexChangedEvent, this));
+        }
+
+        private void SelectedValueChanged(object value)
+        {
+            if (syncing) return;
+            string path = SelectedValuePath ?? ValueMember;
+            SelectedItem = ActualItems.FirstOrDefault(item => Equals(MemberValue(item, path), value));
         }
 
         protected override void OnEditValueChanged(object oldValue, object newValue)
@@ -768,6 +784,7 @@ namespace DevExpress.Xpf.Editors
                 }
                 SelectedItem = index >= 0 ? items[index] : null;
                 SelectedIndex = index;
+                SelectedValue = index >= 0 ? MemberValue(items[index], SelectedValuePath ?? ValueMember) : null;
             }
             finally { syncing = false; }
         }
