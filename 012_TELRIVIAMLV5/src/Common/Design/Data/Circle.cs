@@ -440,7 +440,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 			get
 			{
 				//発行モードがコマンドモードは不可
-				if (this.PrintMode != EnumDesignObjectPrintMode.Printing)
+				if (this.PrintMode != EnumPrintMode.Print)
 				{
 					return false;
 				}

@@ -485,7 +485,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 		[XmlIgnore]
 		public override bool CanFormOverLay {
 			get {
-				if (PrintMode != EnumPrintMode.Normal) {
+				if (PrintMode != EnumPrintMode.Print) {
 					return false;
 				} else {
 					return true;

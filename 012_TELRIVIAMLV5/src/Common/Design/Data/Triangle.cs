@@ -495,7 +495,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         public override bool CanFormOverLay
         {
             // Annotations can be drawn only while the object prints as a raster.
-            get { if (this.PrintMode != EnumPrintType.PrintRaster) { return false; } return true; }
+            get { if (this.PrintMode != EnumPrintMode.Print) { return false; } return true; }
         }
 
         #endregion

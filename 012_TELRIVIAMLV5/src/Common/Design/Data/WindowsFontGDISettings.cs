@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using Manager = TELRIVIA.MLV5.Common.App.Manager;
+using Manager = TELRIVIA.MLV5.Manager;
 using App = TELRIVIA.MLV5.Common.App;
 using GDI32 = TELRIVIA.MLV5.Win32APIs.GDI32;
 namespace TELRIVIA.MLV5.Common.Design.Data
