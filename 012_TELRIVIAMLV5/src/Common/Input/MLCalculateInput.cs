@@ -176,7 +176,7 @@ namespace TELRIVIA.MLV5.Common.Input
                 if (false == sValue.Equals(source) || 1 < Count)
                 {
                     string data = string.Empty;
-                    TELRIVIA.MLV5.Common.Library.TryParsePrintQuantity(sValue, out data);
+                    TELRIVIA.MLV5.Common.Input.Library.TryParsePrintQuantity(sValue, out data);
                     sValue = data;
                 }
             }
@@ -185,7 +185,7 @@ namespace TELRIVIA.MLV5.Common.Input
             if (m_bIsTryParseInputValue)
             {
                 string data = string.Empty;
-                TELRIVIA.MLV5.Common.Library.TryParsePrintQuantity(sValue, out data);
+                TELRIVIA.MLV5.Common.Input.Library.TryParsePrintQuantity(sValue, out data);
                 sValue = data;
             }
 

@@ -221,7 +221,7 @@ namespace TELRIVIA.MLV5.Common.Input
             /// [フォルダの存在チェック]
             string sErrorInfo;
             if (!Directory.Exists(sPageInfoFolder)) {
-                if (!Library.CreateFolder(sPageInfoFolder, out sErrorInfo))
+                if (!File.Library.CreateFolder(sPageInfoFolder, out sErrorInfo))
                     throw new InvalidOperationException(sErrorInfo);
             }
 
@@ -231,7 +231,7 @@ namespace TELRIVIA.MLV5.Common.Input
                 this.CreateHeaderFile(sHeaderFilePath, oFieldInfos, oPageInfo);
                 string sFilePath = Path.Combine(sPageInfoFolder, string.Format("Header_{0}.csv", nPageNumber));
                 if (System.IO.File.Exists(sFilePath)) {
-                    Library.DeleteFile(sFilePath);
+                    File.Library.DeleteFile(sFilePath);
                 }
                 // File.Move throws when the target exists, which is why the old file is deleted
                 // first.
@@ -242,7 +242,7 @@ namespace TELRIVIA.MLV5.Common.Input
                     this.CreateInputCheckHeaderFile(sInputCheckHeaderFilePath, oFieldInfos, oPageInfo);
                     string sInputCheckFilePath = Path.Combine(sPageInfoFolder, string.Format("InputCheckHeader_{0}.csv", nPageNumber));
                     if (System.IO.File.Exists(sInputCheckFilePath)) {
-                        Library.DeleteFile(sInputCheckFilePath);
+                        File.Library.DeleteFile(sInputCheckFilePath);
                     }
                     System.IO.File.Move(sInputCheckHeaderFilePath, sInputCheckFilePath);
                 }
@@ -274,7 +274,7 @@ namespace TELRIVIA.MLV5.Common.Input
                     //レコードNoごとの行情報が既に存在している場合は削除
                     string sNewFilePath = Path.Combine(sPageInfoFolder, string.Format("Row_{0}.csv", nPageNumber));
                     if (System.IO.File.Exists(sNewFilePath)) {
-                        Library.DeleteFile(sNewFilePath);
+                        File.Library.DeleteFile(sNewFilePath);
                     }
                     System.IO.File.Move(sRowDataFilePath, sNewFilePath);
                 }
@@ -299,7 +299,7 @@ namespace TELRIVIA.MLV5.Common.Input
                         //レコードNoごとの行情報が既に存在している場合は削除
                         string sNewInputCheckFilePath = Path.Combine(sPageInfoFolder, string.Format("InputCheckRow_{0}.csv", nPageNumber));
                         if (System.IO.File.Exists(sNewInputCheckFilePath)) {
-                            Library.DeleteFile(sNewInputCheckFilePath);
+                            File.Library.DeleteFile(sNewInputCheckFilePath);
                         }
                         System.IO.File.Move(sInputCheckRowDataFilePath, sNewInputCheckFilePath);
                     }
@@ -332,7 +332,7 @@ namespace TELRIVIA.MLV5.Common.Input
             /// [フォルダの存在チェック]
             string sErrorInfo;
             if (!Directory.Exists(sPageInfoFolder)) {
-                if (!Library.CreateFolder(sPageInfoFolder, out sErrorInfo))
+                if (!File.Library.CreateFolder(sPageInfoFolder, out sErrorInfo))
                     throw new InvalidOperationException(sErrorInfo);
             }
 
@@ -342,7 +342,7 @@ namespace TELRIVIA.MLV5.Common.Input
                 this.CreateInputCheckHeaderFile(sHeaderFilePath, oFieldInfos, oPageInfo); 
                 string sFilePath = Path.Combine(sPageInfoFolder, string.Format("InputCheckHeader_{0}.csv", nPageNumber));
                 if (System.IO.File.Exists(sFilePath)) {
-                    Library.DeleteFile(sFilePath);
+                    File.Library.DeleteFile(sFilePath);
                 }
                 System.IO.File.Move(sHeaderFilePath, sFilePath);
             }
@@ -367,7 +367,7 @@ namespace TELRIVIA.MLV5.Common.Input
                     //レコードNoごとの行情報が既に存在している場合は削除
                     string sNewFilePath = Path.Combine(sPageInfoFolder, string.Format("InputCheckRow_{0}.csv", nPageNumber));
                     if (System.IO.File.Exists(sNewFilePath)) {
-                        Library.DeleteFile(sNewFilePath);
+                        File.Library.DeleteFile(sNewFilePath);
                     }
                     System.IO.File.Move(sRowDataFilePath, sNewFilePath);
                 }

@@ -88,8 +88,8 @@ namespace TELRIVIA.MLV5.Common.Input
 			string sCopyFullPath = string.Empty;
 			try
 			{
-				sNewFolder = Library.GetNewTempFolder();
-				if (!Library.CreateFolder(sNewFolder, out sError))
+				sNewFolder = File.Library.GetNewTempFolder();
+				if (!File.Library.CreateFolder(sNewFolder, out sError))
 				{
 					throw new IOException(sError);
 				}
@@ -197,13 +197,13 @@ namespace TELRIVIA.MLV5.Common.Input
 				if (System.IO.File.Exists(sCopyFullPath))
 				{
 					// 一時ファイルを削除
-					Library.DeleteFile(sCopyFullPath);
+					File.Library.DeleteFile(sCopyFullPath);
 				}
 
 				if (!isWriteComplete && System.IO.Directory.Exists(sNewFolder))
 				{
 					// コピー中に処理を終了したときはフォルダおよびファイルを削除
-					Library.DeleteFolder(sNewFolder);
+					File.Library.DeleteFolder(sNewFolder);
 				}
 			}
 		}
@@ -221,8 +221,8 @@ namespace TELRIVIA.MLV5.Common.Input
 
 			try
 			{
-				sNewFolder = Library.GetNewTempFolder();
-				if (!Library.CreateFolder(sNewFolder, out sError))
+				sNewFolder = File.Library.GetNewTempFolder();
+				if (!File.Library.CreateFolder(sNewFolder, out sError))
 				{
 					throw new IOException(sError);
 				}
@@ -279,7 +279,7 @@ namespace TELRIVIA.MLV5.Common.Input
 				// フォルダ削除
 				if (System.IO.Directory.Exists(sNewFolder))
 				{
-					Library.DeleteFolder(sNewFolder);
+					File.Library.DeleteFolder(sNewFolder);
 				}
 			}
 		}
@@ -299,8 +299,8 @@ namespace TELRIVIA.MLV5.Common.Input
 			string sCopyFullPath = string.Empty;
 			try
 			{
-				sNewFolder = Library.GetNewTempFolder();
-				if (!Library.CreateFolder(sNewFolder, out sError))
+				sNewFolder = File.Library.GetNewTempFolder();
+				if (!File.Library.CreateFolder(sNewFolder, out sError))
 				{
 					throw new IOException(sError);
 				}
@@ -399,13 +399,13 @@ namespace TELRIVIA.MLV5.Common.Input
 				if (System.IO.File.Exists(sCopyFullPath))
 				{
 					// 一時ファイルを削除
-					Library.DeleteFile(sCopyFullPath);
+					File.Library.DeleteFile(sCopyFullPath);
 				}
 
 				if (!isWriteComplete && System.IO.Directory.Exists(sNewFolder))
 				{
 					// コピー中に処理を終了したときはフォルダおよびファイルを削除
-					Library.DeleteFolder(sNewFolder);
+					File.Library.DeleteFolder(sNewFolder);
 				}
 			}
 		}
@@ -422,8 +422,8 @@ namespace TELRIVIA.MLV5.Common.Input
 			string sTempFile = string.Empty;
 			try
 			{
-				sNewFolder = Library.GetNewTempFolder();
-				if (!Library.CreateFolder(sNewFolder, out sError))
+				sNewFolder = File.Library.GetNewTempFolder();
+				if (!File.Library.CreateFolder(sNewFolder, out sError))
 				{
 					throw new IOException(sError);
 				}
@@ -479,7 +479,7 @@ namespace TELRIVIA.MLV5.Common.Input
 			{
 				if (Directory.Exists(sNewFolder))
 				{
-					Library.DeleteFolder(sNewFolder);
+					File.Library.DeleteFolder(sNewFolder);
 				}
 			}
 		}
@@ -516,8 +516,8 @@ namespace TELRIVIA.MLV5.Common.Input
 				}
 
 				//出力ﾌｫﾙﾀﾞ作成
-				sNewDataFolder = Library.GetNewTempFolder();
-				if (!Library.CreateFolder(sNewDataFolder, out sError))
+				sNewDataFolder = File.Library.GetNewTempFolder();
+				if (!File.Library.CreateFolder(sNewDataFolder, out sError))
 				{
 					return EnumResult.Error;
 				}
@@ -693,7 +693,7 @@ namespace TELRIVIA.MLV5.Common.Input
 					//失敗したときはﾌｫﾙﾀﾞ削除
 					if (!string.IsNullOrEmpty(sNewDataFolder))
 					{
-						Library.DeleteFolder(sNewDataFolder);
+						File.Library.DeleteFolder(sNewDataFolder);
 					}
 				}
 				if (oReadDataTable != null)

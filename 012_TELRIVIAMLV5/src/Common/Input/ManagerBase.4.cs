@@ -82,8 +82,8 @@ namespace TELRIVIA.MLV5.Common.Input
 
                 StringBuilder oBuilder = null;
 
-                sNewDataFolder = Library.GetNewTempFolder();
-                if (!Library.CreateFolder(sNewDataFolder, out sError))
+                sNewDataFolder = File.Library.GetNewTempFolder();
+                if (!File.Library.CreateFolder(sNewDataFolder, out sError))
                 {
                     return EnumResult.Error;
                 }
@@ -358,7 +358,7 @@ namespace TELRIVIA.MLV5.Common.Input
                 // caller even then.
                 if (!IsCompleted && !string.IsNullOrEmpty(sNewDataFolder))
                 {
-                    Library.DeleteFolder(sNewDataFolder);
+                    File.Library.DeleteFolder(sNewDataFolder);
                 }
                 if (dtSource != null)
                 {

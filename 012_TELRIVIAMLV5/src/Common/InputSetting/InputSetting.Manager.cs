@@ -8,7 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Input;
 using TELRIVIA.MLV5.Common.Input;
-using InputSettings = TELRIVIA.MLV5.Common.Input.InputSettings;
+using InputSettings = TELRIVIA.MLV5.Common.Input.Data.InputSettings;
 using MessageBox = TELRIVIA.MLV5.Controls.MessageBoxBase;
 
 namespace TELRIVIA.MLV5.Common.InputSetting
@@ -206,7 +206,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                 InputSettings.InputObjects.RenumberZOrder();
                 // The grid rows are re-sorted after every InputOrder change, so the visual row
                 // order follows the new numbering.
-                MLV5.Common.Library.RowAreaSort(InputViewBase.grdCtrl);
+                MLV5.Common.InputSetting.Library.RowAreaSort(InputViewBase.grdCtrl);
 
                 SetHeaderAreaSize();
 
@@ -286,7 +286,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                         InputSettings.InputObjects.RenumberInputOrderDsc(oObject);
                     }
                 }
-                MLV5.Common.Library.RowAreaSort(InputViewBase.grdCtrl);
+                MLV5.Common.InputSetting.Library.RowAreaSort(InputViewBase.grdCtrl);
                 UndoObject.Commit(oUndo);
 
                 UpdateEdit();
@@ -381,7 +381,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     InputViewBase.CanSelectProcess = true;
                 }
                 InputSettings.InputObjects.RenumberZOrder();
-                MLV5.Common.Library.RowAreaSort(InputViewBase.grdCtrl);
+                MLV5.Common.InputSetting.Library.RowAreaSort(InputViewBase.grdCtrl);
 
                 SetHeaderAreaSize();
 

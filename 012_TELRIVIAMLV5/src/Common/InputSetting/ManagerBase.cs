@@ -35,7 +35,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
          // The shared manager is linked to this instance before the string resources are loaded.
          base.Manager.InputSetting = this;
          var element = new FrameworkElement();
-         element.Resources = TELRIVIA.MLV5.Common.LibResource.GetDictionary("Common/Input/String.xaml");
+         element.Resources = TELRIVIA.MLV5.LibResource.GetDictionary("Common/Input/String.xaml");
          SetRecource(element);
 
       }

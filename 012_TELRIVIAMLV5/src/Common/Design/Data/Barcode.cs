@@ -1747,7 +1747,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
                   // Gdi文字設定
                   oCustomTextControl.IsPrinterFont = false;
                   oCustomTextControl.IsDrawGDI = true;
-                  GDI32.LOGFONT lfWindowsGDIFont = this.CharDescriptionFontSettings.WindowsGDILogFont;
+                  Win32APIs.GDI32.LOGFONT lfWindowsGDIFont = this.CharDescriptionFontSettings.WindowsGDILogFont;
                   oCustomTextControl.GdiLogfont = lfWindowsGDIFont;
 
                   // UI表示時に使用するフォント設定

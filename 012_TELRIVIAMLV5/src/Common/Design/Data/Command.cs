@@ -774,7 +774,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
             // The file path is rewritten to a full path or a bare file name, as ePathType asks,
             // after the base object updates its own paths.
-            this.FileName = Library.ExchangePath(ePathType, FileName, sPreviousFolder, sAfterFolder);
+            this.FileName = File.Library.ExchangePath(ePathType, FileName, sPreviousFolder, sAfterFolder);
         }
 
         /// <summary>

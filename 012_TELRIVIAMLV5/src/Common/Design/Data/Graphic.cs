@@ -55,12 +55,12 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
             public struct AreaVerticalAlignment
             {
-                internal const Common.EnumAreaVerticalAlignment Default = Common.EnumAreaVerticalAlignment.Top;
+                internal const EnumAreaVerticalAlignment Default = EnumAreaVerticalAlignment.Top;
             }
 
             public struct AreaHorizontalAlignment
             {
-                internal const Common.EnumAreaHorizontalAlignment Default = Common.EnumAreaHorizontalAlignment.Left;
+                internal const EnumAreaHorizontalAlignment Default = EnumAreaHorizontalAlignment.Left;
             }
 
             internal struct GraphicType
@@ -972,7 +972,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                 {
                     return false;
                 }
-                if (this.PrintMode != Common.EnumPrintMode.Normal)
+                if (this.PrintMode != EnumPrintMode.Print)
                 {
                     return false;
                 }
@@ -1366,7 +1366,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                 // The print method is forced to Area before sizing, because
                 // SetSizeHeight/SetSizeWidth only couple width and height when the method is not
                 // Area.
-                PrintMethod = Common.EnumPrintMethod.Area;      // 領域
+                PrintMethod = EnumPrintMethod.Area;      // 領域
 
                 SetSizeParameter(oRect, eRotation, oPrinterInfo);
 
@@ -1428,7 +1428,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                         DefaultSize = new IntSize(oItem.SelectedRegisterdGraphic.PixelWidth, oItem.SelectedRegisterdGraphic.PixelHeight);
                         break;
                 }
-                PrintMethod = Common.EnumPrintMethod.Area;      // 領域
+                PrintMethod = EnumPrintMethod.Area;      // 領域
 
                 SetSizeParameter(oRect, eRotation, oPrinterInfo);
 
@@ -1470,7 +1470,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                 VariableReference = eVariableReference; // 参照タイプ
                 VariableNumber = oVariableNumber;           // 変数系統基礎
                 IsPathGraphicVariable = bIsPathGraphic;     // ファイルパス選択
-                PrintMethod = Common.EnumPrintMethod.Area;      // 領域
+                PrintMethod = EnumPrintMethod.Area;      // 領域
 
                 // oDefaultImageSource must not be null. A null here throws into the empty catch,
                 // which skips sizing and rotation, while the forced notification in finally still
@@ -2205,16 +2205,16 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             {
                 switch (eRotation)
                 {
-                    case Common.EnumRotation.Rotation0: // 上位置(0度)
+                    case EnumRotation.Rotation0: // 上位置(0度)
                         break;
-                    case Common.EnumRotation.Rotation90:  // 左位置(90度)
+                    case EnumRotation.Rotation90:  // 左位置(90度)
                         loc.Y = oRect.Bottom - afterSize.Height;
                         break;
-                    case Common.EnumRotation.Rotation180:  // 下位置(180度)
+                    case EnumRotation.Rotation180:  // 下位置(180度)
                         loc.X = oRect.Right - afterSize.Width;
                         loc.Y = oRect.Bottom - afterSize.Height;
                         break;
-                    case Common.EnumRotation.Rotation270: // 右位置(270度)
+                    case EnumRotation.Rotation270: // 右位置(270度)
                         loc.X = oRect.Right - afterSize.Width;
                         break;
                 }
@@ -2295,7 +2295,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             {
                 // Width follows height only when the print method is not Area. Example: a default
                 // of 100x50 and a new height of 80 give a width of 80*100/50 = 160, truncated.
-                if (PrintMethod != Common.EnumPrintMethod.Area && this.IsFinenessRatio && this.m_oDefaultSize.Height > 0)
+                if (PrintMethod != EnumPrintMethod.Area && this.IsFinenessRatio && this.m_oDefaultSize.Height > 0)
                 {
                     int nValue2 = this.m_nSizeHeight * this.m_oDefaultSize.Width / this.m_oDefaultSize.Height;
                     this.SetSizeWidth(nValue2, bUpdateRatio, false);
@@ -2336,7 +2336,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             {
                 // Height follows width only when the print method is not Area. Example: a default
                 // of 100x50 and a new width of 150 give a height of 150*50/100 = 75, truncated.
-                if (PrintMethod != Common.EnumPrintMethod.Area && this.IsFinenessRatio && this.m_oDefaultSize.Width > 0)
+                if (PrintMethod != EnumPrintMethod.Area && this.IsFinenessRatio && this.m_oDefaultSize.Width > 0)
                 {
                     int nValue2 = this.m_nSizeWidth * this.m_oDefaultSize.Height / this.m_oDefaultSize.Width;
                     this.SetSizeHeight(nValue2, bUpdateRatio, false);

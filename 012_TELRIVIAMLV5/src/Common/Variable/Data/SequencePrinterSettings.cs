@@ -1244,7 +1244,7 @@ namespace TELRIVIA.MLV5.Common.Variable.Data {
             // written when no file is loaded and the ignore flag is false, or when the loaded file
             // is at least version 7 in the MLV6 format. When a file is loaded, the flag has no
             // effect.
-            return ((m_bIsIgnoreSerializationMLV6Ver7 == false && TELRIVIA.MLV5.Common.App.Manager.File.MLFile == null) || ((TELRIVIA.MLV5.Common.App.Manager.File.MLFile != null && TELRIVIA.MLV5.Common.App.Manager.File.IsMLFileVersionAtLeast(7, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.MLV6) == true)));
+            return ((m_bIsIgnoreSerializationMLV6Ver7 == false && TELRIVIA.MLV5.Manager.File.MLFile == null) || ((TELRIVIA.MLV5.Manager.File.MLFile != null && TELRIVIA.MLV5.Manager.File.IsMLFileVersionAtLeast(7, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.MLV6) == true)));
         }
         
         /// <summary>

@@ -58,7 +58,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data
         /// <summary>
         /// フィールド可変対象取込選択
         /// </summary>
-        public TELRIVIA.MLV5.Common.Export.EnumExternalFileTargetSelection TargetSelection
+        public TELRIVIA.MLV5.Common.Input.EnumExternalFileTargetSelection TargetSelection
         {
             get
             {
@@ -77,7 +77,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data
         /// <summary>
         /// 条件式の条件
         /// </summary>
-        public TELRIVIA.MLV5.Common.Export.EnumExternalFileConditionType ConditionType
+        public TELRIVIA.MLV5.Common.Input.EnumExternalFileConditionType ConditionType
         {
             get
             {

@@ -52,7 +52,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
         {
             // Only rows comparing against an input item count, so a stale ObjectID left on a Fixed
             // row is ignored.
-            return this.Where(oItem => oItem != null && oItem.CompareTarget == EnumOdbcCompareTarget.InputItem && oItem.ObjectID == sObjectID).Count() > 0;
+            return this.Where(oItem => oItem != null && oItem.CompareTarget == EnumOdbcCompareTarget.Input && oItem.ObjectID == sObjectID).Count() > 0;
         }
 
         /// <summary>

@@ -52,7 +52,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                 {
                     // The compare-data cell follows the row's CompareTarget: an input-item picker
                     // when comparing against an input item, a free-text box otherwise.
-                    if (ct.CompareTarget == EnumOdbcCompareTarget.InputItem)
+                    if (ct.CompareTarget == EnumOdbcCompareTarget.Input)
                     {
                         return (fe.TryFindResource("drpInputItem") as DataTemplate);
                     }

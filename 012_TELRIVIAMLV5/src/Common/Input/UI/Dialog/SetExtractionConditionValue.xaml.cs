@@ -121,7 +121,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
         {
             try
             {
-                App.ShowHelp(this.HelpId);
+                Manager.App.ShowHelp(this.HelpId);
             }
             catch (Exception ex)
             {

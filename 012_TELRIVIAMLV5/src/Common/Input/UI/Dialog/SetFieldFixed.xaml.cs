@@ -1048,7 +1048,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
             {
                 if (oConditionItem != null)
                 {
-                    oConditionItem.CompareType = (EnumRelationalOperator)TELRIVIA.MLV5.Common.Input.Data.DisplayStringAttributeInput.GetEnumValue(typeof(EnumRelationalOperator), e.Value as string);
+                    oConditionItem.CompareType = (EnumRelationalOperator)TELRIVIA.MLV5.Common.Input.DisplayStringAttributeInput.GetEnumValue(typeof(EnumRelationalOperator), e.Value as string);
                 }
             }
             else if (e.Column.Name == this.clmExtCompareData.Name && e.IsGetData)
@@ -1389,7 +1389,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
             {
                 if (oConditionItem != null)
                 {
-                    oConditionItem.SortOrderType = (EnumSortOrderInput)TELRIVIA.MLV5.Common.Input.Data.DisplayStringAttributeInput.GetEnumValue(typeof(EnumSortOrderInput), e.Value as string);
+                    oConditionItem.SortOrderType = (EnumSortOrderInput)TELRIVIA.MLV5.Common.Input.DisplayStringAttributeInput.GetEnumValue(typeof(EnumSortOrderInput), e.Value as string);
                 }
             }
             else if (e.Column.Name == this.clmSrtDataType.Name && e.IsGetData)

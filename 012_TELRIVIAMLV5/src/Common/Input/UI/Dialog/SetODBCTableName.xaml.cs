@@ -109,7 +109,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
             {
                 // A failure to show help is passed to HandleException rather than escaping the
                 // click handler.
-                App.ShowHelp(this.HelpId);
+                Manager.App.ShowHelp(this.HelpId);
             }
             catch (Exception ex)
             {

@@ -633,7 +633,7 @@ public partial class SetPrintAction : TELRIVIA.MLV5.Controls.ThemedWindowBase
         {
             // HelpId can be empty for pages that have no help topic. Any failure to show help is
             // reported through HandleException rather than thrown.
-            App.ShowHelp(this.HelpId);
+            Manager.App.ShowHelp(this.HelpId);
         }
         catch(Exception oException)
         {

@@ -523,7 +523,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 
             // データ項目一覧
             InputNameItems = oInputObjects
-                .Where(oObj => oObj.InputObjectType == EnumInputObject.Input && !oObj.IsRow)
+                .Where(oObj => oObj.InputObjectType == InputSetting.EnumInputObjectType.Input && !oObj.IsRow)
                 .OrderBy(oObj => oObj.InputOrder)
                 .Select(oObj => new ComboBoxContent(oObj.ObjectID, oObj.Name))
                 .ToList();
@@ -679,7 +679,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
             {
                 foreach (EditConditionItem oItem in m_oConditionItems)
                 {
-                    if (oItem != null && oItem.CompareTarget == EnumOdbcCompareTarget.InputItem && !string.IsNullOrEmpty(oItem.ObjectID))
+                    if (oItem != null && oItem.CompareTarget == EnumOdbcCompareTarget.Input && !string.IsNullOrEmpty(oItem.ObjectID))
                     {
                         oAutoReadItems.Add(new ComboBoxEditItem
                         {
@@ -1177,7 +1177,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 
                     switch (oItem.CompareTarget)
                     {
-                        case EnumOdbcCompareTarget.InputItem:
+                        case EnumOdbcCompareTarget.Input:
 
                             if (m_oFieldItems.ContainsObjectID(oItem.ObjectID))
                             {
@@ -1841,7 +1841,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                 {
                     switch (oItem.CompareTarget)
                     {
-                        case EnumOdbcCompareTarget.InputItem:
+                        case EnumOdbcCompareTarget.Input:
                             e.Value = oItem.ItemName;
                             break;
                         case EnumOdbcCompareTarget.Fixed:
@@ -1856,7 +1856,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                 {
                     switch (oItem.CompareTarget)
                     {
-                        case EnumOdbcCompareTarget.InputItem:
+                        case EnumOdbcCompareTarget.Input:
 
                             if (grdViewExtract.ActiveEditor is ComboBoxEdit)
                             {
@@ -2664,7 +2664,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                         }
 
                         // 入力名
-                        if (oItem.CompareTarget == EnumOdbcCompareTarget.InputItem
+                        if (oItem.CompareTarget == EnumOdbcCompareTarget.Input
                         && !m_oFieldItems.ContainsObjectID(oItem.ObjectID))
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(

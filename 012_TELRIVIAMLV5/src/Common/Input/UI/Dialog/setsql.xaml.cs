@@ -625,7 +625,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
         {
             try
             {
-                App.ShowHelp(HelpId);
+                Manager.App.ShowHelp(HelpId);
             }
             catch (Exception oException)
             {

@@ -372,20 +372,20 @@ namespace TELRIVIA.MLV5.Common.Input.UI.ExDataPanels
 
 			Int32 nAutoLineCount = 0;
 
-			ApiResult enApiResult = Library.CalculateAutoSettingOfVariableFileSettings(oTemp
+			EnumResult enApiResult = Library.CalculateAutoSettingOfVariableFileSettings(oTemp
 				, out nAutoHeaderItemCount
 				, out nAutoLineItemCount
 				, out nAutoLineCount);
 
 			// On any failed detection step the handler returns early, leaving the Auto* values and
 			// the labels holding whatever the last successful run produced.
-			if (ApiResult.Success != enApiResult) {
+			if (EnumResult.OK != enApiResult) {
 				return;
 			}
 
 			enApiResult = Library.CalculateAutoSettingOfVariableFieldItems(oTemp);
 
-			if (ApiResult.Success != enApiResult) {
+			if (EnumResult.OK != enApiResult) {
 				return;
 			}
 
@@ -448,7 +448,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.ExDataPanels
 			// The separator is checked only for the Other format; the other formats carry a fixed
 			// separator, so any text entered here is accepted.
 			if (EnumVariableFileFormat.Other == this.MyData.VariableFileSettings.FileFormat
-				&& ApiResult.OK != LibUI.ValidateString(e.Value, true
+				&& EnumValidateResult.OK != LibUI.ValidateString(e.Value, true
 							, (int?)1, (int?)1, EnumValidateType.Half, this.GetString(Const.ResourceKeys.ItemName.SplitChar), out sErrMsg)
 			) {
 				e.IsValid = false;
@@ -511,7 +511,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.ExDataPanels
 			if (this.MyData.VariableFileSettings.IsRemoveQuateMark) {
 				String sErrMsg = null;
 
-				if (ApiResult.OK != LibUI.ValidateString(e.Value, true
+				if (EnumValidateResult.OK != LibUI.ValidateString(e.Value, true
 						, (int?)1, (int?)1, EnumValidateType.Half, this.GetString(Const.ResourceKeys.ItemName.SurroundChar), out sErrMsg)) {
 					e.IsValid = false;
 
@@ -606,7 +606,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.ExDataPanels
 
 			String sErrMsg = null;
 
-			if (ApiResult.OK != LibUI.ValidateNumber(
+			if (EnumValidateResult.OK != LibUI.ValidateNumber(
 					e.Value
 					,MIN_VALUE			
 					,MAX_VALUE			
@@ -642,7 +642,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.ExDataPanels
 
 			String sErrMsg = null;
 
-			if (ApiResult.OK != LibUI.ValidateNumber(
+			if (EnumValidateResult.OK != LibUI.ValidateNumber(
 					e.Value
 					,MIN_VALUE			
 					,MAX_VALUE			
@@ -677,7 +677,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.ExDataPanels
 
 			String sErrMsg = null;
 
-			if (ApiResult.OK != LibUI.ValidateNumber(
+			if (EnumValidateResult.OK != LibUI.ValidateNumber(
 					e.Value
 					,MIN_VALUE			
 					,MAX_VALUE			

@@ -303,7 +303,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.PrintActionPages
                     }
                 }
 
-                if (file.FileType != Input.Data.EnumFileType.HeadTail)
+                if (file.FileType != TELRIVIA.MLV5.EnumFileType.HeadTail)
                 {
                     e.IsValid = false;
                     this.m_sOldHeaderFilePathValidationError = GetString(Const.ResourceKeys.MessageBoxText.W_HeadFileType);
@@ -544,7 +544,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.PrintActionPages
                     }
                 }
 
-                if (file.FileType != Input.Data.EnumFileType.HeadTail)
+                if (file.FileType != TELRIVIA.MLV5.EnumFileType.HeadTail)
                 {
                     e.IsValid = false;
                     this.m_sOldTailFilePathValidationError = GetString(Const.ResourceKeys.MessageBoxText.W_TailFileType);

@@ -112,9 +112,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 					//表示形式プリセットを設定
 					if (MyData == null)
 						return;
-					if (App.CommonSettings != null && App.CommonSettings.DatePresetFormatInfos != null)
+					if (Manager.App.CommonSettings != null && Manager.App.CommonSettings.DatePresetFormatInfos != null)
 					{
-						foreach (DatePresetFormatInfo oItem in App.CommonSettings.DatePresetFormatInfos)
+						foreach (DatePresetFormatInfo oItem in Manager.App.CommonSettings.DatePresetFormatInfos)
 						{
 							// A preset is shown only if it allows the current format type; each
 							// nested check passes trivially for the other two types.
@@ -144,7 +144,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 						this.grdCtrl.ItemsSource = DateTimeFormat.DateTimeFormatInfos;
 					}
 
-					switch (App.ApplicationType)
+					switch (Manager.App.ApplicationType)
 					{
 						case EnumApplicationType.MLDesign:
 							// In MLDesign the EditDisplay type opens the input help topic and
@@ -182,7 +182,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 			}
 
 			//サンプル変換文字列
-			this.lblSample.Content = DateTimeFormat.GetValue(this.txtFormat.EditValue.ToString(), DateTime.Now, new MLEncoding(File.CodePageName), false);
+			this.lblSample.Content = DateTimeFormat.GetValue(this.txtFormat.EditValue.ToString(), DateTime.Now, new MLEncoding(Manager.File.CodePageName), false);
 		}
 
 		/// <summary>
@@ -286,7 +286,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 		{
 			try
 			{
-				App.ShowHelp(this.HelpId);
+				Manager.App.ShowHelp(this.HelpId);
 			}
 			catch (Exception ex)
 			{

@@ -32,7 +32,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 
 			// Unlisted application types leave HelpId unset, so the help button gets whatever
 			// default the base class holds.
-			switch (App.ApplicationType)
+			switch (Manager.App.ApplicationType)
 			{
 				case EnumApplicationType.MLDesign:
 					this.HelpId = "MLDesign_Dialog_Input_SetFont";
@@ -81,7 +81,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 			{
 				// Help failures are handled here so a missing help topic never takes down the
 				// dialog.
-				App.ShowHelp(this.HelpId);
+				Manager.App.ShowHelp(this.HelpId);
 			}
 			catch (Exception ex)
 			{

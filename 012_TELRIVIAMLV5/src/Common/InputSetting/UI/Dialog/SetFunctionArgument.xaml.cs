@@ -93,7 +93,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 
 			// Only MLDesign and MLSort get a help topic; other application types leave HelpId
 			// unchanged.
-			switch (App.ApplicationType)
+			switch (Manager.App.ApplicationType)
 			{
 				case EnumApplicationType.MLDesign:
 					this.HelpId = "MLDesign_Dialog_Input_SetFunctionArgument";
@@ -184,7 +184,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 		{
 			try
 			{
-				App.ShowHelp(this.HelpId);
+				Manager.App.ShowHelp(this.HelpId);
 			}
 			catch (Exception ex)
 			{

@@ -449,9 +449,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 						// CanCalculatePrintNumber passes, and the parsed count must lie between 1
 						// and 999999. Any failure shows "0" instead of error text. For example, a
 						// result of "12" shows 12, while "1000000" or "0" shows 0.
-						if (this.m_oExpressionSettings.CanCalculatePrintNumber(this.m_oMyKey as string, data, File.CodePageName) &&
+						if (this.m_oExpressionSettings.CanCalculatePrintNumber(this.m_oMyKey as string, data, Manager.File.CodePageName) &&
 							this.MLCalculateInput.Run(data, false, true, out strResult, out strError) &&
-							Library.TryParsePrintQuantity(strResult, out int iPrintQtyInput) &&
+							TELRIVIA.MLV5.Common.Input.Library.TryParsePrintQuantity(strResult, out int iPrintQtyInput) &&
 							iPrintQtyInput >= 1 && iPrintQtyInput <= 999999)
 						{
 							// 印刷枚数
@@ -524,9 +524,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 					{
 						// Same rule as the print-count test above: a count from 1 to 999999 is
 						// shown, and anything else shows "0".
-						if (this.m_oExpressionSettings.CanCalculatePrintNumber(this.m_oMyKey as string, data, File.CodePageName) &&
+						if (this.m_oExpressionSettings.CanCalculatePrintNumber(this.m_oMyKey as string, data, Manager.File.CodePageName) &&
 							this.MLCalculateInput.Run(data, false, true, out strResult, out strError) &&
-							Library.TryParsePrintQuantity(strResult, out int iPrintQtyInput) &&
+							TELRIVIA.MLV5.Common.Input.Library.TryParsePrintQuantity(strResult, out int iPrintQtyInput) &&
 							iPrintQtyInput >= 1 && iPrintQtyInput <= 999999)
 						{
 							// 印刷枚数

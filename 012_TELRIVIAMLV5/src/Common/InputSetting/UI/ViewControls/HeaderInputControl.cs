@@ -10,7 +10,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
         Input.Data.Input m_oInputObject = null;
         Input.Data.InputFontSettings m_oInputFontSettings = null;
         Input.Data.EditDisplaySettings m_oEditDisplaySettings = null;
-        Controls.CustomPopupBase popInput = null;
+        TELRIVIA.MLV5.Controls.CustomPopupBase popInput = null;
         #endregion
 
         #region Property
@@ -22,7 +22,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
         }
 
         /// <summary>入力欄</summary>
-        public Controls.CustomPopupBase InputField { get { return this.popInput; } }
+        public TELRIVIA.MLV5.Controls.CustomPopupBase InputField { get { return this.popInput; } }
         /// <summary>入力項目</summary>
         public Input.Data.Input InputItem { get { return this.m_oInputObject; } }
         #endregion
@@ -159,15 +159,15 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
         }
 
         /// <summary>入力欄を作成</summary>
-        Controls.CustomPopupBase CreateInputField(bool IsSetMask)
+        TELRIVIA.MLV5.Controls.CustomPopupBase CreateInputField(bool IsSetMask)
         {
-            Controls.CustomPopupBase custom;
+            TELRIVIA.MLV5.Controls.CustomPopupBase custom;
             // A masked field is used for date and time items; the choice is made once at
             // construction, so later changes to IsInputDateTime do not swap the field type.
             if (IsSetMask)
-                custom = new Controls.MaskedCustomPopupBase();
+                custom = new TELRIVIA.MLV5.Controls.MaskedCustomPopupBase();
             else
-                custom = new Controls.CustomPopupBase();
+                custom = new TELRIVIA.MLV5.Controls.CustomPopupBase();
             custom.Padding = new System.Windows.Thickness(0, 2, 0, 0);
             // The field starts disabled; only the MLPrint branch of the constructor enables it, so
             // in every other application it stays display only.
@@ -362,7 +362,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
         void InputField_GotFocus(object sender, System.Windows.RoutedEventArgs e)
         {
             // The field is recorded as the application's most recently focused element.
-            Manager.App.LastFocusedElement = sender as Controls.CustomPopupBase;
+            Manager.App.LastFocusedElement = sender as TELRIVIA.MLV5.Controls.CustomPopupBase;
         }
         #endregion
 

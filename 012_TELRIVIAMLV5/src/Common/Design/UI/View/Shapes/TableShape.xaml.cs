@@ -608,10 +608,10 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
         {
             System.Windows.Input.Cursor cursor = null;
 
-            TELRIVIA.MLV5.Common.Design.Data.EnumRotation enumRotation = this.ViewModel.MyData.Rotation;
+            TELRIVIA.MLV5.Common.Design.EnumRotation enumRotation = this.ViewModel.MyData.Rotation;
             // At 90 or 270 degrees the table is turned on screen, so a column line moves up and
             // down and gets the north-south cursor.
-            if (enumRotation == TELRIVIA.MLV5.Common.Design.Data.EnumRotation.Rotation90 || enumRotation == TELRIVIA.MLV5.Common.Design.Data.EnumRotation.Rotation270)
+            if (enumRotation == TELRIVIA.MLV5.Common.Design.EnumRotation.Rotation90 || enumRotation == TELRIVIA.MLV5.Common.Design.EnumRotation.Rotation270)
             {
                 cursor = System.Windows.Input.Cursors.SizeNS;
             }
@@ -631,10 +631,10 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
         {
             System.Windows.Input.Cursor cursor = null;
 
-            TELRIVIA.MLV5.Common.Design.Data.EnumRotation enumRotation = this.ViewModel.MyData.Rotation;
+            TELRIVIA.MLV5.Common.Design.EnumRotation enumRotation = this.ViewModel.MyData.Rotation;
             // The row-line cursor is swapped the same way as the column-line cursor under 90 or
             // 270 degree rotation.
-            if (enumRotation == TELRIVIA.MLV5.Common.Design.Data.EnumRotation.Rotation90 || enumRotation == TELRIVIA.MLV5.Common.Design.Data.EnumRotation.Rotation270)
+            if (enumRotation == TELRIVIA.MLV5.Common.Design.EnumRotation.Rotation90 || enumRotation == TELRIVIA.MLV5.Common.Design.EnumRotation.Rotation270)
             {
                 cursor = System.Windows.Input.Cursors.SizeWE;
             }

@@ -320,7 +320,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
 
             // GridのtoListItemの対応をとって値の取得
             int nIndex = grdCtrl.GetListIndexByRowHandle(nRowHandle);
-            Data.Graphic oGraphic = m_oGraphicList[nIndex];
+            TELRIVIA.MLV5.Common.Graphic.Data.Graphic oGraphic = m_oGraphicList[nIndex];
             if (oGraphic == null)
             {
                 return false;
@@ -419,7 +419,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
                         // ToList copies the ordered items before Sort changes m_oGraphicList.
                         // Otherwise the query would still be enumerating the list while it is
                         // being rewritten.
-                        bResult = m_oGraphicList.Sort(oResultList.ToList<Data.Graphic>(), out sMessage);
+                        bResult = m_oGraphicList.Sort(oResultList.ToList<TELRIVIA.MLV5.Common.Graphic.Data.Graphic>(), out sMessage);
                     }
                     else
                     {
@@ -428,7 +428,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
                             from oSorItem in m_oGraphicList
                             orderby oSorItem.Number descending
                             select oSorItem;
-                        bResult = m_oGraphicList.Sort(oResultList.ToList<Data.Graphic>(), out sMessage);
+                        bResult = m_oGraphicList.Sort(oResultList.ToList<TELRIVIA.MLV5.Common.Graphic.Data.Graphic>(), out sMessage);
                     }
                 }
                 else if (eNewKey == EnumGraphicListSortKey.Name)
@@ -441,7 +441,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
                             from oSorItem in m_oGraphicList
                             orderby oSorItem.Name
                             select oSorItem;
-                        bResult = m_oGraphicList.Sort(oResultList.ToList<Data.Graphic>(), out sMessage);
+                        bResult = m_oGraphicList.Sort(oResultList.ToList<TELRIVIA.MLV5.Common.Graphic.Data.Graphic>(), out sMessage);
                     }
                     else
                     {
@@ -450,7 +450,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
                             from oSorItem in m_oGraphicList
                             orderby oSorItem.Name descending
                             select oSorItem;
-                        bResult = m_oGraphicList.Sort(oResultList.ToList<Data.Graphic>(), out sMessage);
+                        bResult = m_oGraphicList.Sort(oResultList.ToList<TELRIVIA.MLV5.Common.Graphic.Data.Graphic>(), out sMessage);
                     }
                 }
                 // If eNewKey matches neither branch, true is returned and the list is unchanged.
@@ -560,7 +560,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
             bool bResult = false;
             try
             {
-                Data.Graphic oGraphic = null;
+                TELRIVIA.MLV5.Common.Graphic.Data.Graphic oGraphic = null;
                 // Graphicファイルに格納されているGraphic一覧
                 if (m_oGraphicList == null)
                 {

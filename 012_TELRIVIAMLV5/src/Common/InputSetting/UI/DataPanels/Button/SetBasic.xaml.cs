@@ -474,26 +474,26 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
             this.grpButton.Header = GetString("GrpButton.Header", this.PanelTitle);
 
             // 表示画面の変更
-            OperationItems = Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Input.EnumOperation));
+            OperationItems = Common.Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Common.Input.EnumOperation));
             // JudgeLayout stays in the list but is disabled and hidden outside MLSort, so existing
             // data that holds this value can still be shown.
             if (Manager.App.ApplicationType != EnumApplicationType.MLSort)
             {
-                LibUI.SetIsEnabledItemSource(this.OperationItems, Input.EnumOperation.JudgeLayout, false);
-                LibUI.SetVisibilityItemSource(this.OperationItems, Input.EnumOperation.JudgeLayout, Visibility.Collapsed);
+                LibUI.SetIsEnabledItemSource(this.OperationItems, Common.Input.EnumOperation.JudgeLayout, false);
+                LibUI.SetVisibilityItemSource(this.OperationItems, Common.Input.EnumOperation.JudgeLayout, Visibility.Collapsed);
             }
 
-            StartMethodItems = Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Input.EnumStartMethod));
+            StartMethodItems = Common.Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Common.Input.EnumStartMethod));
 
-            EntryMethodItems = Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Input.EnumEntryMethod));
+            EntryMethodItems = Common.Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Common.Input.EnumEntryMethod));
 
-            DataClearTargetItems = Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Input.EnumDataClearTarget));
+            DataClearTargetItems = Common.Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Common.Input.EnumDataClearTarget));
 
             // 入力方法はアプリケーション種別により固定
-            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, Input.EnumEntryMethod.Capture, (Manager.App.ApplicationType == EnumApplicationType.MLV5));
-            LibUI.SetVisibilityItemSource(this.EntryMethodItems, Input.EnumEntryMethod.Capture, (Manager.App.ApplicationType == EnumApplicationType.MLV5) ? Visibility.Visible : Visibility.Collapsed);
-            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, Input.EnumEntryMethod.File, (Manager.App.ApplicationType != EnumApplicationType.MLV5));
-            LibUI.SetVisibilityItemSource(this.EntryMethodItems, Input.EnumEntryMethod.File, (Manager.App.ApplicationType == EnumApplicationType.MLV5) ? Visibility.Collapsed : Visibility.Visible);
+            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.Capture, (Manager.App.ApplicationType == EnumApplicationType.MLV5));
+            LibUI.SetVisibilityItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.Capture, (Manager.App.ApplicationType == EnumApplicationType.MLV5) ? Visibility.Visible : Visibility.Collapsed);
+            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.File, (Manager.App.ApplicationType != EnumApplicationType.MLV5));
+            LibUI.SetVisibilityItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.File, (Manager.App.ApplicationType == EnumApplicationType.MLV5) ? Visibility.Collapsed : Visibility.Visible);
         }
 
         #endregion
@@ -518,9 +518,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
                     // Find returns null when the enum has no such item, and that null goes on to
                     // SetUIComponentEnabled. Any exception in this block is swallowed, so Loaded
                     // always reaches the finally block.
-                    ComboBoxEditItem cbeiExcelRead = this.OperationItems.Find(delegate (ComboBoxEditItem o) { return (o.Tag.Equals(Input.EnumOperation.ExcelRead)); });
-                    ComboBoxEditItem cbeiExcelSetting = this.OperationItems.Find(delegate (ComboBoxEditItem o) { return (o.Tag.Equals(Input.EnumOperation.ExcelSetting)); });
-                    ComboBoxEditItem cbeiDataClear = this.OperationItems.Find(delegate (ComboBoxEditItem o) { return (o.Tag.Equals(Input.EnumOperation.DataClear)); });
+                    ComboBoxEditItem cbeiExcelRead = this.OperationItems.Find(delegate (ComboBoxEditItem o) { return (o.Tag.Equals(Common.Input.EnumOperation.ExcelRead)); });
+                    ComboBoxEditItem cbeiExcelSetting = this.OperationItems.Find(delegate (ComboBoxEditItem o) { return (o.Tag.Equals(Common.Input.EnumOperation.ExcelSetting)); });
+                    ComboBoxEditItem cbeiDataClear = this.OperationItems.Find(delegate (ComboBoxEditItem o) { return (o.Tag.Equals(Common.Input.EnumOperation.DataClear)); });
                     // The Excel-read, Excel-setting and data-clear operations can be chosen only
                     // when the open file's format is at least the level this call checks.
                     // Otherwise they are turned off.
@@ -1517,7 +1517,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
                 // own file, which must remain.
                 if (bIsEntryMethodCapture)
                 {
-                    Library.DeleteFile(sfilePath);
+                    File.Library.DeleteFile(sfilePath);
                 }
             }
         }

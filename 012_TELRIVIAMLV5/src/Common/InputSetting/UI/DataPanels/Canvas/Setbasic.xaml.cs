@@ -547,7 +547,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Canvas
         {
             // Validation is skipped when there is no data or no open file. In that case e.IsValid
             // is left as the editor set it.
-            if (this.MyData == null || Manager.File.OpenState == App.EnumWorkingState.NoOpenFile)
+            if (this.MyData == null || Manager.File.OpenState == File.EnumOpenState.Closed)
             {
                 return;
             }

@@ -10,7 +10,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Text
     /// Settings panel for a text item: basic settings and common attributes are shown and expanded,
     /// the detail section is collapsed and empty.
     /// </summary>
-    public class Panel : Controls.DataPanelBase
+    public class Panel : TELRIVIA.MLV5.Controls.DataPanelBase
     {
         #region Fields
 

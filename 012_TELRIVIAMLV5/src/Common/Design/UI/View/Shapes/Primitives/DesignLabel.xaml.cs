@@ -207,7 +207,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes.Primitives
                                 }
 
                                 // ルート化されたパスにファイルが存在する場合のみ画像読み込み実施
-                                if (File.Exists(sRootedPath) == true)
+                                if (System.IO.File.Exists(sRootedPath) == true)
                                 {
                                     oImageSource = LibImage.GetBitmapSource(sRootedPath);
                                 }
