@@ -26,6 +26,7 @@ using WindowsFontTypeFaces = TELRIVIA.MLV5.Common.App.Data.WindowsFontTypeFaces;
 
 namespace TELRIVIA.MLV5.MLWatchLibrary.Application
 {
+	using String = System.String;
 	/// <summary>アプリケーションの機能を提供するクラスです。</summary>
 	public class Controller : ControllerBase
 	{
@@ -576,7 +577,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application
 
 			// オンライン認証情報が正常に取得出来た場合は、on認証とみなしてClpControllerを作成
 			if (oLicenseAuthenticationSettings.License == Common.App.Data.LicenseAuthenticationType.Online
-				&& oServerConnectionSettings.ServerType == Common.App.Data.LicenseCheckServerType.TELRIVIACloudPrintServer)
+				&& oServerConnectionSettings.ServerType == Common.App.EnumServerType.SAS)
 			{
 				this.SasClpManager = SasClpController.GetInstance;
 
@@ -796,10 +797,10 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application
 			// Any edition other than the four known ones maps to NotAllow.
 			switch (this.CommonSettings.Edition)
 			{
-				case Common.App.EnumEdition.Enterprise: return EnumOperateEdition.Enterprise;
-				case Common.App.EnumEdition.Plus: return EnumOperateEdition.Plus;
-				case Common.App.EnumEdition.Standard: return EnumOperateEdition.Standard;
-				case Common.App.EnumEdition.Lite: return EnumOperateEdition.Lite;
+				case EnumEdition.Enterprise: return EnumOperateEdition.Enterprise;
+				case EnumEdition.Plus: return EnumOperateEdition.Plus;
+				case EnumEdition.Standard: return EnumOperateEdition.Standard;
+				case EnumEdition.Lite: return EnumOperateEdition.Lite;
 				default: return EnumOperateEdition.NotAllow;
 			}
 		}
@@ -1131,7 +1132,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application
 
 				// Evaluation dates are taken only from a license that is not invalid and has an
 				// evaluation history.
-				if ((oSoftwareKeys.LicenseSettings != null) && (oSoftwareKeys.LicenseSettings.ActualStatus != TELRIVIA.MLV5.Authenticate.Status.STATUS_INVALID))
+				if ((oSoftwareKeys.LicenseSettings != null) && (oSoftwareKeys.LicenseSettings.ActualStatus != TELRIVIA.MLV5.Authenticate.Status.NonInitialized))
 				{
 					if (oSoftwareKeys.LicenseSettings.EvaluationHistory != null)
 					{

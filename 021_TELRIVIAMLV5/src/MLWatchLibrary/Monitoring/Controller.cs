@@ -1,7 +1,6 @@
 #region Using Directives
 
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input;
@@ -11,7 +10,6 @@ using TELRIVIA.MLV5.Common.Transfer.Error;
 using TELRIVIA.MLV5.MLWatchLibrary.Application;
 using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
 using TELRIVIA.MLV5.MLWatchLibrary.Incident;
-using TELRIVIA.MLV5.MLWatchLibrary.Properties;
 using TELRIVIA.MLV5.MLWatchLibrary.String;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.MLWatchLibrary.Network.Data;
 using TELRIVIA.MLV5.MLWatchLibrary.Incident;
-using TELRIVIA.MLV5.MLWatchLibrary.Transfer.Print;
 using TELRIVIA.MLV5.MLWatchLibrary.Network.Function;
 
 namespace TELRIVIA.MLV5.MLWatchLibrary.Network

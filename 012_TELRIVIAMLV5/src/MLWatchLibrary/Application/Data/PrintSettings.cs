@@ -20,7 +20,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
         public const string SpeedValuePrinterDpendent = "PRINTER";
         public const string OffsetValueLayoutDpendent = "LAYOUT";
 
-        /// <summary>オフセット（dot）の範囲</summary>
+        /// <summary>オフセット（mm）の範囲</summary>
         public const int OffsetMinValue = -9999;
         public const int OffsetMaxValue = 9999;
 

@@ -48,6 +48,12 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
             return eEventLevel == EnumLogLevel.Warning || m_eLogLevel == EnumLogLevel.Information;
         }
 
+        /// <summary>イベントログの種類のイベントを書くか（エラー・警告は常に、情報は Information レベルの時だけ）</summary>
+        public bool CanWriteEventLog(System.Diagnostics.EventLogEntryType eEntryType)
+        {
+            return CanWriteEventLog(eEntryType == System.Diagnostics.EventLogEntryType.Information ? EnumLogLevel.Information : EnumLogLevel.Warning);
+        }
+
         public bool DoValidate(EnumOperateEdition eOperateEdition)
         {
             ClearInvalidMessage();

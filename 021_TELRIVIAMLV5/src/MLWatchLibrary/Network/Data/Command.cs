@@ -23,7 +23,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Data
                     // Name pattern is ID as 8 hex digits, record number padded to 10 digits, then
                     // the total count, e.g. ID 0x1A, record 3 of 12 gives
                     // 0000001A_0000000003_12.mlcmd.
-                    sFileName = String.Format("{0:X8}_{1:D10}_{2:D}.mlcmd", ID, RecordNumber, RecordCount);
+                    sFileName = string.Format("{0:X8}_{1:D10}_{2:D}.mlcmd", ID, RecordNumber, RecordCount);
                     return Path.Combine(BaseFolder, sFileName);
 
                 //-------------------
@@ -31,7 +31,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Data
                 //-------------------
                 case EnumCommandType.FileEachRequested:
                     // Whole-request files use a fixed F2 suffix instead of record numbers.
-                    sFileName = String.Format("{0:X8}_{1}.mlcmd", ID, "F2");
+                    sFileName = string.Format("{0:X8}_{1}.mlcmd", ID, "F2");
                     return Path.Combine(BaseFolder, sFileName);
 
                 //-------------------
@@ -52,7 +52,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Data
             }
         }
 
-        static public void DeleteFiles(CancellationToken StopToken, Controller IncidentController, NetworkWatchSettings NetworkWatchSettings)
+        static public void DeleteFiles(CancellationToken StopToken, Incident.Controller IncidentController, NetworkWatchSettings NetworkWatchSettings)
         {
             try
             {

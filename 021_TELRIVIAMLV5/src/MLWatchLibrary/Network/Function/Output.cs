@@ -1,7 +1,6 @@
 using System;
 using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
 using TELRIVIA.MLV5.MLWatchLibrary.Incident;
-using TELRIVIA.MLV5.MLWatchLibrary.Log;
 using TELRIVIA.MLV5.MLWatchLibrary.Network.Data;
 using TELRIVIA.MLV5.MLWatchLibrary.Network.Response;
 using TELRIVIA.MLV5.MLWatchLibrary.Print.Processing;

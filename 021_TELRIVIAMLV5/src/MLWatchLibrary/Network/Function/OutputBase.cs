@@ -490,13 +490,13 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
                     return false;
                 }
 
-                if (oLayout == null || oLayout.FileType != FileData.EnumFileType.Layout)
+                if (oLayout == null || oLayout.FileType != EnumFileType.Layout)
                 {
                     Response.SetCode(11);
                     return false;
                 }
 
-                m_oInputItemHistorys = InputLib.CreateSortedPrintHistoryInputObjectIds(oLayout.InputSettings.InputObjects);
+                m_oInputItemHistorys = InputLib.CreateSortedPrintHistoryInputObjectIds(oLayout.InputSettings.InputObjects, null);
             }
             catch (Exception e)
             {

@@ -1,4 +1,4 @@
-namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Response
+namespace TELRIVIA.MLV5.MLWatchLibrary.Network
 {
     /// <summary>
     /// 共通のレスポンスコード（値は ResponseCode の定数と同じ）
@@ -6,36 +6,36 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Response
     internal enum EnumResponseCode
     {
         /// <summary>正常</summary>
-        Success = ResponseCode.Success,
+        Success = Response.ResponseCode.Success,
 
         /// <summary>機能コードが不明</summary>
-        InvalidCode = ResponseCode.RequestInvalidFormat,
+        InvalidCode = Response.ResponseCode.RequestInvalidFormat,
 
         /// <summary>メッセージの書式が不正</summary>
-        WrongMessageFormat = ResponseCode.RequestInvalidFormat,
+        WrongMessageFormat = Response.ResponseCode.RequestInvalidFormat,
 
         /// <summary>前の要求の処理中</summary>
-        AccessModeTimeOut = ResponseCode.DoWorkingBackgroundProcess,
+        AccessModeTimeOut = Response.ResponseCode.DoWorkingBackgroundProcess,
 
         /// <summary>印刷キューがいっぱい</summary>
-        Busy = ResponseCode.PrintQueueSizeOutOfRange,
+        Busy = Response.ResponseCode.PrintQueueSizeOutOfRange,
 
         /// <summary>識別番号の機能が要求と異なる</summary>
-        NotMatchPrintPatternName = ResponseCode.IdNumberInvalid,
+        NotMatchPrintPatternName = Response.ResponseCode.IdNumberInvalid,
 
         /// <summary>プリンタ名の指定がない</summary>
-        PrinterCaptionIsUndesignated = ResponseCode.PrinterCaptionNotAssigned,
+        PrinterCaptionIsUndesignated = Response.ResponseCode.PrinterCaptionNotAssigned,
 
         /// <summary>プリンタが登録されていない</summary>
-        PrinterCaptionIsNotRegistered = ResponseCode.PrinterCaptionNotExists,
+        PrinterCaptionIsNotRegistered = Response.ResponseCode.PrinterCaptionNotExists,
 
         /// <summary>プリンタ名が長すぎる</summary>
-        PrinterCaptionBufferOverflow = ResponseCode.PrinterCaptionOutOfRange,
+        PrinterCaptionBufferOverflow = Response.ResponseCode.PrinterCaptionOutOfRange,
 
         /// <summary>同時印刷のプリンタにカラープリンタが含まれる</summary>
-        PrinterCaptionContainColorPrinter = ResponseCode.LayoutNotAvailableColorMultiSession,
+        PrinterCaptionContainColorPrinter = Response.ResponseCode.LayoutNotAvailableColorMultiSession,
 
         /// <summary>トランザクションログがない</summary>
-        NoneLog = ResponseCode.TransactionLogNotExists
+        NoneLog = Response.ResponseCode.TransactionLogNotExists
     }
 }
