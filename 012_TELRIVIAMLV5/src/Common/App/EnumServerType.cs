@@ -33,5 +33,20 @@ namespace TELRIVIA.MLV5.Common.App
         /// </summary>
         [DisplayString(ResourceKey = "EnumServerType.WebDAV")]
         WebDAV = 3,
+
+        /// <summary>
+        /// ML サーバー（MLFileManager の FileIO が区別する種類）
+        /// </summary>
+        ML = 4,
+
+        /// <summary>
+        /// SAS のクラウドプリントサーバー
+        /// </summary>
+        SASCPS = 5,
+
+        /// <summary>
+        /// SAS のクラウドプリント配信サービス
+        /// </summary>
+        SASCPSDispatchService = 6,
     }
 }

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using TELRIVIA.MLV5.Common.Services;
 using TELRIVIA.MLV5.Common.Transfer.SasClp;
-using TELRIVIA.MLV5.Common.App.Control;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.App.Common;
 using System.Management;
 
 namespace TELRIVIA.MLV5.Common.CloudPrinter

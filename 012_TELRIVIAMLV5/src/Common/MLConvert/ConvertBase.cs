@@ -85,7 +85,7 @@ namespace TELRIVIA.MLV5.Common.MLConvert
             get
             {
                 // Search and Convert are the only busy states; every other status counts as idle.
-                if (this.Status == EnumStatus.Search || this.Status == EnumStatus.Convert)
+                if (this.Status == App.EnumStatus.Search || this.Status == App.EnumStatus.Convert)
                     return false;
 
                 return true;
@@ -128,7 +128,7 @@ namespace TELRIVIA.MLV5.Common.MLConvert
 
         public bool ConvertEndCanExecute()
         {
-            if (this.Status == EnumStatus.Convert)
+            if (this.Status == App.EnumStatus.Convert)
                 return true;
 
             return false;
@@ -184,11 +184,11 @@ namespace TELRIVIA.MLV5.Common.MLConvert
             // CancelConvert.
             if (e.Cancelled || e.Error != null)
             {
-                this.Status = EnumStatus.CancelConvert;
+                this.Status = App.EnumStatus.CancelConvert;
             }
             else
             {
-                this.Status = EnumStatus.AfterConvert;
+                this.Status = App.EnumStatus.AfterConvert;
             }
 
             // Refreshes all command states after the status change so start and end buttons match

@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.Common.Infrastructure;
 
 namespace TELRIVIA.MLV5.Common.MLConvert;
 

@@ -115,7 +115,7 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
             return base.Channel.LocalFoldersInitialized();
         }
 
-        public (bool initializeMainFolder, bool initializeWorkinprogressFolder, bool initializeProductionFolder, bool initializeReleaseFolder) ServerFoldersInitialized()
+        public (bool Layout, bool Material, bool Sort, bool LayoutTemplate) ServerFoldersInitialized()
         {
             return base.Channel.ServerFoldersInitialized();
         }

@@ -9,7 +9,6 @@ using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Frame.Service;
 using TELRIVIA.MLV5.Common.Frame.Service.Data;
 using TELRIVIA.MLV5.Common.Image.Data;
-using TELRIVIA.MLV5.Common.Language;
 using TELRIVIA.MLV5.Common.Language.Data;
 using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Printer;

@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.Common.Infrastructure;
 using System.Xml.Serialization;
 
 namespace TELRIVIA.MLV5.Common.Printer

@@ -337,7 +337,7 @@ namespace TELRIVIA.MLV5.Common.Transfer
             {
                 // AppendText creates the file if it is missing and places the stream position at
                 // the end. OutPut uses that position as the current file size.
-                m_oWriter = File.AppendText(DoGetLogFilePath(LogFolder, m_nCurrentFileNo));
+                m_oWriter = System.IO.File.AppendText(DoGetLogFilePath(LogFolder, m_nCurrentFileNo));
             }
         }
 
@@ -378,7 +378,7 @@ namespace TELRIVIA.MLV5.Common.Transfer
         {
             // If the INI file exists, any key missing from it falls back to the current in-memory
             // value. If the INI file is missing, it is created with the defaults 5 and 1.
-            if (File.Exists(LogIniFile))
+            if (System.IO.File.Exists(LogIniFile))
             {
                 m_nMaxFileNo = (int)LibIniFile.GetPrivateProfileInt(Const.IniSection, Const.IniKeyMaxFileNo, m_nMaxFileNo, LogIniFile);
                 m_nCurrentFileNo = (int)LibIniFile.GetPrivateProfileInt(Const.IniSection, Const.IniKeyCurrentFileNo, m_nCurrentFileNo, LogIniFile);

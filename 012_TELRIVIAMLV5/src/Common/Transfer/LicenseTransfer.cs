@@ -1,6 +1,5 @@
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Transfer.License;
-using TELRIVIA.MLV5.Common.Language;
 
 namespace TELRIVIA.MLV5.Common.Transfer
 {

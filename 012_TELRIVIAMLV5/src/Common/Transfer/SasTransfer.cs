@@ -74,7 +74,7 @@ namespace TELRIVIA.MLV5.Common.Transfer
             AuthenticateRequest request = new AuthenticateRequest();
             request.SetValues(this.mSASTransferSettings, this.mDeviceInfo);
             request.thread_id = threadId;
-            Authenticate wc = new Authenticate();
+            Sas.Authenticate wc = new Sas.Authenticate();
             wc.SetRequest(request);
             wc.ThreadId = threadId;
             AuthenticateResponse response = wc.Execute();

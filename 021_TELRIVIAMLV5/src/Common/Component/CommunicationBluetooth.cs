@@ -628,7 +628,7 @@ namespace TELRIVIA.MLV5.Common.Component
 				// Connects by the SPP service class with port 0, so the stack resolves the RFCOMM
 				// channel from the service.
 				SOCKADDR_BTH sockAddr = new SOCKADDR_BTH();
-				sockAddr.addressFamily = (short)AddressFamily.Bluetooth;
+				sockAddr.addressFamily = (short)32; // AF_BTH (System.Net.Sockets.AddressFamily has no Bluetooth member)
 				sockAddr.btAddr = nAddress;
 				sockAddr.serviceClassId = new Guid(UUID_SPP);
 				sockAddr.port = 0;

@@ -16,7 +16,7 @@ using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Printer;
 using System.Diagnostics;
 using EnumComponentType = TELRIVIA.MLV5.MLWatchLibrary.EnumComponentType;
-using ManagerBase = TELRIVIA.MLV5.Common.Design.ManagerBase;
+using ManagerBase = TELRIVIA.MLV5.Common.Printer.ManagerBase;
 
 namespace TELRIVIA.MLV5.Common.Component
 {
@@ -533,7 +533,7 @@ namespace TELRIVIA.MLV5.Common.Component
                 }
 
                 // A file that loads but is not a layout is rejected and not cached.
-                if (oLayoutFile.FileType != FileType.Layout)
+                if (oLayoutFile.FileType != EnumFileType.Layout)
                 {
                     return null;
                 }

@@ -427,7 +427,7 @@ namespace TELRIVIA.MLV5.Common.Transfer
         {
             if (m_oWriter == null)
             {
-                m_oWriter = File.AppendText(DoGetLogFilePath(LogFolder, m_nCurrentFileNo));
+                m_oWriter = System.IO.File.AppendText(DoGetLogFilePath(LogFolder, m_nCurrentFileNo));
             }
         }
 
@@ -466,7 +466,7 @@ namespace TELRIVIA.MLV5.Common.Transfer
         /// </summary>
         private static void ReadLogIniFile()
         {
-            if (File.Exists(LogIniFile))
+            if (System.IO.File.Exists(LogIniFile))
             {
                 m_nMaxFileNo = (int)LibIniFile.GetPrivateProfileInt(Const.IniSection, Const.IniKeyMaxFileNo, m_nMaxFileNo, LogIniFile);
                 m_nCurrentFileNo = (int)LibIniFile.GetPrivateProfileInt(Const.IniSection, Const.IniKeyCurrentFileNo, m_nCurrentFileNo, LogIniFile);

@@ -73,7 +73,7 @@ namespace TELRIVIA.MLV5.Common.MLFileManager.Data
             try
             {
                 string errorMessage;
-                if (Library.SaveFile(fs, this, out errorMessage) != EnumMLStatus.SUCCESS)
+                if (Library.SaveFile(fs, this, out errorMessage) != EnumSaveResult.OK)
                 {
                     throw new IOException(errorMessage);
                 }

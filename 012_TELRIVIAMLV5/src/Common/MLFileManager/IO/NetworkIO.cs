@@ -60,7 +60,7 @@ namespace TELRIVIA.MLV5.Common.MLFileManager.IO
 				}
                 var serverConnectionSettings = App.Data.ServerConnectionSettings.Load();
                 var webClient = GetWebClient(serverConnectionSettings.ProxyInfoSettings);
-                if (serverConnectionSettings.ServerType == App.ServerTypes.SAS)
+                if (serverConnectionSettings.ServerType == App.EnumServerType.SAS)
                 {
                     var sasConnectionSettings = serverConnectionSettings.ConnectionSettings as App.Data.SASConnectionSettings;
 

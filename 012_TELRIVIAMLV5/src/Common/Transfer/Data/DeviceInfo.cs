@@ -74,7 +74,7 @@ namespace TELRIVIA.MLV5.Common.Transfer.Data
         public void Save()
         {
             string sErrorMessage;
-            if (File.Library.SaveFile(FilePath, this, out sErrorMessage, FileShare.Read) != EnumResult.OK)
+            if (File.Library.SaveFile(FilePath, this, out sErrorMessage, FileShare.Read) != File.EnumSaveResult.OK)
             {
                 // A failed save is raised as an exception so the caller cannot keep running with
                 // an unsaved serial.

@@ -18,6 +18,13 @@ namespace TELRIVIA.MLV5.Common.Transfer.Sas
             this.DetailMessage = BuildDetailMessage(errorResponse);
         }
 
+        /// <summary>レスポンスの無い失敗（接続の取り合いなど、サーバーの応答を待たずに打ち切った時）</summary>
+        public SasException()
+            : base()
+        {
+            this.DetailMessage = string.Empty;
+        }
+
         /// <summary>エラー時の HTTP レスポンス</summary>
         public HttpWebResponse Response { get; private set; }
 

@@ -29,7 +29,7 @@ namespace TELRIVIA.MLV5.Common.MLConvert.UI.Dialog
             lstFile.SelectedIndex = 0;
             // HelpId is set only for MLDesign; other application types keep whatever HelpId the
             // base window provides.
-            if (App.ApplicationType == enumApplicationType.MLDesign)
+            if (Manager.App != null && Manager.App.ApplicationType == Common.App.EnumApplicationType.MLDesign)
             {
                 HelpId = "MLDesign_Dialog_File_SetOutPutFile";
             }
@@ -116,7 +116,7 @@ namespace TELRIVIA.MLV5.Common.MLConvert.UI.Dialog
         {
             try
             {
-                App.ShowHelp(HelpId);
+                Manager.App.ShowHelp(HelpId);
             }
             catch (Exception ex)
             {

@@ -16,7 +16,6 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.UI.View;
 using TELRIVIA.MLV5.Common.Design.UI.View.Controls;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Language;
 using TELRIVIA.MLV5.Common.Print;
 
 using TELRIVIA.MLV5.Controls;
