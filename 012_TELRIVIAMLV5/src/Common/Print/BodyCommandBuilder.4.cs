@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
 using System.Text;
-using TELRIVIA.MLV5.Common.Work.Work;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.Data.Base;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.Common.Work.Base;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

@@ -3,14 +3,10 @@ using System.Text;
 
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.ColorConverting;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Resource;
-using TELRIVIA.MLV5.Common.Dialog.Data;
-using TELRIVIA.MLV5.Common.Print.Model;
 using System.Windows;
 using Line = TELRIVIA.MLV5.Common.Design.Data.Line;
 using Rectangle = TELRIVIA.MLV5.Common.Design.Data.Rectangle;

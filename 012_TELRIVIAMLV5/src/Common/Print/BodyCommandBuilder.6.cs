@@ -9,12 +9,8 @@ using System.Linq.Expressions;
 using System.Data;
 using System.Data.Odbc;
 using ExcelDataReader;
-using TELRIVIA.MLV5.Common.Utility;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Command;
-using TELRIVIA.MLV5.Common.Database;
-using TELRIVIA.MLV5.Common.Database.Data;
 using TELRIVIA.MLV5.Common.Printer.Data;
 
 

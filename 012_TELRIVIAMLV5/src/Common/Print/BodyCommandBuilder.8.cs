@@ -6,13 +6,8 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Frame.Service;
-using TELRIVIA.MLV5.Common.Frame.Service.Data;
-using TELRIVIA.MLV5.Common.Image.Data;
-using TELRIVIA.MLV5.Common.Language.Data;
 using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.Product.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 

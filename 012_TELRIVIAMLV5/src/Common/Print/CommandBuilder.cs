@@ -4,16 +4,12 @@ using System.Linq;
 using System.Text;
 using System.Windows.Media.Imaging;
 
-using TELRIVIA.MLV5.Branding.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Files.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Graphic.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Printer.Data;
-using TELRIVIA.MLV5.Common.Printer.Data.SBPL;
-using TELRIVIA.MLV5.Common.Reading;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

@@ -17,7 +17,6 @@ using TELRIVIA.MLV5.Common.Design.UI.View;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Hardware;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using Point = System.Windows.Point;

@@ -11,7 +11,6 @@ using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.String;
 using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Table.Data;

@@ -1,6 +1,5 @@
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.DB;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File.Data;

@@ -9,25 +9,14 @@ using System.Xml.Serialization;
 
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Card.Data;
-using TELRIVIA.MLV5.Common.Counter;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Font;
-using TELRIVIA.MLV5.Common.Image;
-using TELRIVIA.MLV5.Common.Image.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Manage;
 using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.Printer.Util;
-using TELRIVIA.MLV5.Common.Script;
-using TELRIVIA.MLV5.Common.Sequence.Data;
-using TELRIVIA.MLV5.Common.Sequence.Util;
-using TELRIVIA.MLV5.Common.TabIndex;
 using TELRIVIA.MLV5.Common.Variable;
 
 namespace TELRIVIA.MLV5.Common.Print {

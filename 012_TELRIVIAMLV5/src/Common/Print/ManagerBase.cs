@@ -9,7 +9,6 @@ using System.Windows.Media.Effects;
 using System.Diagnostics;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Rfid;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common;

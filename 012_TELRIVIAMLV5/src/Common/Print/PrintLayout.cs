@@ -4,7 +4,6 @@ namespace TELRIVIA.MLV5.Common.Print
 	using TELRIVIA.MLV5.Common.App.Data;
 	using TELRIVIA.MLV5.Common.Design;
 	using TELRIVIA.MLV5.Common.File.Data;
-	using TELRIVIA.MLV5.Common.Hardware;
 	using TELRIVIA.MLV5.Common.Input;
 	using TELRIVIA.MLV5.Common.Input.Data;
 	using TELRIVIA.MLV5.Common.Input.Data.InputData;

@@ -21,7 +21,6 @@ using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Print.UI.Dialog;
 using TELRIVIA.MLV5.Common.Sort.Data;
-using TELRIVIA.MLV5.Common.StringResource;
 using TELRIVIA.MLV5.Controls;
 using ArrayOfCounterItem = TELRIVIA.MLV5.Common.File.ArrayOfCounterItem;
 using Library = TELRIVIA.MLV5.Common.App.Library;

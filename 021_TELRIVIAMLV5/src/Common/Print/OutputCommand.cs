@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Drawing.Printing;
 
-using TELRIVIA.MLV5.Const;
 using TELRIVIA.MLV5.Win32APIs;
 using TELRIVIA.MLV5.Common.File;
 

@@ -2,8 +2,6 @@ using DevExpress.Xpf.Bars;
 using Microsoft.Win32;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Preview.Data;
-using TELRIVIA.MLV5.Common.Preview.Process;
-using TELRIVIA.MLV5.Common.Preview.UI.View.Controls;
 using System.Drawing.Printing;
 using System.Windows;
 using System.Windows.Controls;

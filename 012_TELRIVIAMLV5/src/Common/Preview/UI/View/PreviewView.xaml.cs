@@ -10,7 +10,6 @@ using System.Windows.Media.Imaging;
 
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.App.Data.ExcelSetings;
 using static TELRIVIA.MLV5.Common.App.ExcelSpecification;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.UI.View;

@@ -1,6 +1,4 @@
 using TELRIVIA.MLV5.Common.Print.Data;
-using TELRIVIA.MLV5.Common.Print.ExtensionMethods;
-using TELRIVIA.MLV5.Common.Print.Table;
 using TELRIVIA.MLV5.Controls;
 using System;
 using System.Windows;

@@ -10,7 +10,6 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
     using System.Reflection;
     using System.IO;
     using System.Diagnostics;
-    using TELRIVIA.MLV5.MLWatchUILibrary.Common.Common.Print.UI.Controls.SettingPages;
     using TELRIVIA.MLV5.Common.Print.Data;
     using TELRIVIA.MLV5.Common.CloudPrinter;
     using TELRIVIA.MLV5.Common.Printer.Data;
