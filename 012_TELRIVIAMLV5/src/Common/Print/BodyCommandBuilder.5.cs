@@ -13,6 +13,8 @@ using Rectangle = TELRIVIA.MLV5.Common.Design.Data.Rectangle;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
+    using Graphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
+
 	/// <summary>
 	/// プリンタ向けのビルダ
 	/// </summary>

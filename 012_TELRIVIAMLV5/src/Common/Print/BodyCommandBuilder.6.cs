@@ -16,6 +16,8 @@ using TELRIVIA.MLV5.Common.Printer.Data;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
+    using Table = TELRIVIA.MLV5.Common.Design.Data.Table;
+
     public partial class BodyCommandBuilder:CommandBuilder
     {
         /// <summary>

@@ -285,7 +285,7 @@ namespace TELRIVIA.MLV5.Common.Print
         /// </summary>
         private byte[] CreateVerticalLineCommand(EnumRotation eRotation, IntPoint oBasePoint, IntRect oRect, EnumPrintColor ePrintColor, DesignSettings oDesignSettings, ref SBPLCacheData oSBPLCacheData)
         {
-            IntPoint oLocatePoint = this.TransformPoint(eRotation, oBasePoint, new IntPoint(oRect.X, oRect.Y));
+            IntPoint oLocatePoint = TransformPoint(eRotation, oBasePoint, new IntPoint(oRect.X, oRect.Y));
 
             // For a vertical line the rectangle width is the stroke thickness and the height is
             // the length.
@@ -332,7 +332,7 @@ namespace TELRIVIA.MLV5.Common.Print
         /// </summary>
         private byte[] CreateHorizontalLineCommand(EnumRotation eRotation, IntPoint oBasePoint, IntRect oRect, EnumPrintColor ePrintColor, DesignSettings oDesignSettings, ref SBPLCacheData oSBPLCacheData)
         {
-            IntPoint oLocatePoint = this.TransformPoint(eRotation, oBasePoint, new IntPoint(oRect.X, oRect.Y));
+            IntPoint oLocatePoint = TransformPoint(eRotation, oBasePoint, new IntPoint(oRect.X, oRect.Y));
 
             // For a horizontal line the rectangle height is the stroke thickness and the width is
             // the length. This is the reverse of the vertical overload.
@@ -443,7 +443,7 @@ namespace TELRIVIA.MLV5.Common.Print
             // The radius counted in nWidthAdd is added to Y and nHeightAdd to X, so the two names
             // run crosswise to the axes. With radius 20 and box (100, 50), an upper-right arc is
             // anchored at (100, 70) before the rotation transform is applied.
-            IntPoint oLocatePoint = this.TransformPoint(eRotation, new IntPoint(oBasePoint.X, oBasePoint.Y), new IntPoint(oRect.X + nHeightAdd, oRect.Y + nWidthAdd));
+            IntPoint oLocatePoint = TransformPoint(eRotation, new IntPoint(oBasePoint.X, oBasePoint.Y), new IntPoint(oRect.X + nHeightAdd, oRect.Y + nWidthAdd));
 
             return this.CreateArcCommand(eRotation, oLocatePoint.X, oLocatePoint.Y, nRadius, nBorderThickness, eArcType, ePrintColor, oDesignSettings, ref oSBPLCacheData);
         }

@@ -641,7 +641,7 @@ namespace TELRIVIA.MLV5.Common.Print
         /// </summary>
         /// <param name="sCode">メッセージコード</param>
         /// <param name="oArgs">文字列</param>
-        protected void ShowError(string sCode,object[] oArgs)
+        protected void ShowError(string sCode, params object[] oArgs)
         {
             // エラーメッセージ表示依頼
             if (Manager.Error != null)

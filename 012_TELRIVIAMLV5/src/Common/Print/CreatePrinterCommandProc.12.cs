@@ -31,6 +31,10 @@ using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
+    using Graphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
+    using Triangle = TELRIVIA.MLV5.Common.Design.Data.Triangle;
+    using Table = TELRIVIA.MLV5.Common.Design.Data.Table;
+
     /// <summary>
     /// レイアウト情報からプリンターコマンドを生成する機能を提供します。
     /// </summary>

@@ -22,6 +22,8 @@ using Rectangle = TELRIVIA.MLV5.Common.Design.Data.Rectangle;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
+    using Triangle = TELRIVIA.MLV5.Common.Design.Data.Triangle;
+
     public partial class CreatePrinterCommandProc
     {
         #region 定数

@@ -263,7 +263,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     return true;
                 }
             }
-            else if (eMode == EnumTableConvertMode.Calculate)
+            else if (eMode == EnumTableConvertMode.Expresion)
             {
                 if (oVariable.Type == EnumVariableType.Calculate)
                 {
@@ -431,7 +431,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     return true;
                 }
             }
-            else if (eMode == EnumSpecialEditMode.Calculate)
+            else if (eMode == EnumSpecialEditMode.Expresion)
             {
                 if (oVariable.Type == EnumVariableType.Calculate)
                 {

@@ -15,6 +15,8 @@ using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
+    using Graphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
+
     /// <summary>
     /// SDK印鑑情報データの作成
     /// </summary>

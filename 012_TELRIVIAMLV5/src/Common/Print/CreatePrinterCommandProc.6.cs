@@ -16,6 +16,9 @@ using Line = TELRIVIA.MLV5.Common.Design.Data.Line;
 using Rectangle = TELRIVIA.MLV5.Common.Design.Data.Rectangle;
 
 namespace TELRIVIA.MLV5.Common.Print {
+    using Triangle = TELRIVIA.MLV5.Common.Design.Data.Triangle;
+    using Table = TELRIVIA.MLV5.Common.Design.Data.Table;
+
     /// <summary>
     /// PrinterCommand作成クラス
     /// </summary>

@@ -666,10 +666,10 @@ namespace TELRIVIA.MLV5.Common.Print
 
                 // With Load, the front side is built against the stored overlay from the first
                 // page on.
-                EnumBaseCommandType eBaseCommandType = bIsADS ? EnumBaseCommandType.FrontSideADS : EnumBaseCommandType.FrontSide;
+                EnumBaseCommandType eBaseCommandType = bIsADS ? EnumBaseCommandType.Expanded : EnumBaseCommandType.FrontSide;
                 if (IsMLComponent && m_oMLComponentPrintInfo.FormoverlayType == MLComponentFormoverlayTypes.Load)
                 {
-                    eBaseCommandType = bIsADS ? EnumBaseCommandType.FrontSideFormOverlayADS : EnumBaseCommandType.FrontSideFormOverlay;
+                    eBaseCommandType = bIsADS ? EnumBaseCommandType.ExpandedLoad : EnumBaseCommandType.FormoverlayLoad;
                 }
 
                 // The flag is cleared so that ExecuteOnlyOnceGcCollect can run again during this
@@ -728,7 +728,7 @@ namespace TELRIVIA.MLV5.Common.Print
                             }
 
                             // Added because log trace
-                            eResult = CreateCommandFormat(oData, bIsADS ? EnumBaseCommandType.FormOverlayADS : EnumBaseCommandType.FormOverlay, IsLastPrintData(oCurrentMappedStream), ref oBaseCommandBuilder, ref oBodyCommandBuilder);
+                            eResult = CreateCommandFormat(oData, bIsADS ? EnumBaseCommandType.ExpandedSave : EnumBaseCommandType.FormoverlaySave, IsLastPrintData(oCurrentMappedStream), ref oBaseCommandBuilder, ref oBodyCommandBuilder);
                             if (eResult != EnumResult.OK)
                             {
                                 bIsCancel = true;
@@ -780,7 +780,7 @@ namespace TELRIVIA.MLV5.Common.Print
                             }
 
                             // From second page, In consideration of the background, and to perform printing once again
-                            eBaseCommandType = bIsADS ? EnumBaseCommandType.FrontSideFormOverlayADS : EnumBaseCommandType.FrontSideFormOverlay;
+                            eBaseCommandType = bIsADS ? EnumBaseCommandType.ExpandedLoad : EnumBaseCommandType.FormoverlayLoad;
                             bIsSaveCommand = true;
 
                             // A Save run produces only the overlay commands and returns before any

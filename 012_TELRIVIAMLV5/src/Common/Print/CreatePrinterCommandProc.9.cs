@@ -559,14 +559,11 @@ namespace TELRIVIA.MLV5.Common.Print
             if (RecordHead.HeadLayout > 0 || RecordHead.TailLayout > 0)
             {
                 //コマンドタイプ指定が標準時に、貼付レイアウト設定がされていたら
-                if (eBaseCommandType == EnumBaseCommandType.Standard ||
-                    eBaseCommandType == EnumBaseCommandType.DFI ||
-                    eBaseCommandType == EnumBaseCommandType.StandardMark)
+                if (eBaseCommandType == EnumBaseCommandType.Standard)
                 {
                     eBaseCommandType = EnumBaseCommandType.Standard;
                 }
-                else if (eBaseCommandType == EnumBaseCommandType.Expanded ||
-                         eBaseCommandType == EnumBaseCommandType.ExpandedMark)
+                else if (eBaseCommandType == EnumBaseCommandType.Expanded)
                 {
                     eBaseCommandType = EnumBaseCommandType.Expanded;
                 }

@@ -941,7 +941,7 @@ namespace TELRIVIA.MLV5.Common.Print {
 				oBodyCommandBuilder.IsPreviousCommandDiversion = this.m_bIsPreviousCommandDiversion;
 				oBodyCommandBuilder.IsWinFontGDIDrawing = this.m_bIsWinFontGDIDrawing;
 				bool bHasBackSide = HasBackDesign(oMLFile);
-				EnumBaseCommandType enumBaseCommandType = bHasBackSide ? EnumBaseCommandType.BackSide : EnumBaseCommandType.Recto;
+				EnumBaseCommandType enumBaseCommandType = bHasBackSide ? EnumBaseCommandType.BackSide : EnumBaseCommandType.FrontSide;
 
 				if(!BuildBodyCommands(nLayoutType, sPrintResultWord, enumBaseCommandType, sendTiming, ref oBodyCommandBuilder)){
 					return EnumResult.Error;

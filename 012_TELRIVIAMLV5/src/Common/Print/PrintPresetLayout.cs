@@ -23,7 +23,7 @@ using TELRIVIA.MLV5.Common.Print.UI.Dialog;
 using TELRIVIA.MLV5.Common.Sort.Data;
 using TELRIVIA.MLV5.Controls;
 using ArrayOfCounterItem = TELRIVIA.MLV5.Common.File.ArrayOfCounterItem;
-using Library = TELRIVIA.MLV5.Common.App.Library;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
