@@ -5,6 +5,7 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages;
 using TELRIVIA.MLV5.Controls;
+using TELRIVIA.MLV5.MLWatchUILibrary.Common.Common.Print.UI.Controls.SettingPages;
 using static TELRIVIA.MLV5.Manager;
 using System;
 using System.Collections.Generic;

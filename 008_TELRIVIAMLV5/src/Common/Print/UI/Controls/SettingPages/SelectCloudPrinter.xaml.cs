@@ -10,6 +10,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
     using System.Reflection;
     using System.IO;
     using System.Diagnostics;
+    using TELRIVIA.MLV5.MLWatchUILibrary.Common.Common.Print.UI.Controls.SettingPages;
     using TELRIVIA.MLV5.Common.Print.Data;
     using TELRIVIA.MLV5.Common.CloudPrinter;
     using TELRIVIA.MLV5.Common.Printer.Data;
@@ -1009,7 +1010,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
                 if (DeviceId < 0)
                 {
                     // パラメータが不正なので早期リターン
-                    return TELRIVIA.MLV5.EnumResult.ILLEGAL_PARAM;
+                    return TELRIVIA.MLV5.EnumResult.Error;
                 }
 
                 // カレントディレクトリからではスプーラアプリケーションが見つからないため、フルパスで指定する。
@@ -1027,12 +1028,12 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
                 p.Exited += this.OpenJobWindow_Exited;
                 p.EnableRaisingEvents = true;
                 p.Start();
-                return TELRIVIA.MLV5.EnumResult.SUCCESS;
+                return TELRIVIA.MLV5.EnumResult.OK;
             }
             catch (Exception ex)
             {
                 this.HandleException(ex, true);
-                return TELRIVIA.MLV5.EnumResult.ILLEGAL_PARAM;
+                return TELRIVIA.MLV5.EnumResult.Error;
             }
         }
 
@@ -1195,7 +1196,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
                 switch ((sSortColumnName))
                 {
                     case "grdColDeviceId":
-                        if (bAscending == TELRIVIA.MLV5.EnumSortOrder.ASCENDING)
+                        if (bAscending == TELRIVIA.MLV5.EnumSortOrder.Ascending)
                         {
                             _orderPrinters = _printers.OrderBy(oSortItem => oSortItem.DeviceId);
                         }
@@ -1205,7 +1206,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
                         }
                         break;
                     case "grdColPrinterName":
-                        if (bAscending == TELRIVIA.MLV5.EnumSortOrder.ASCENDING)
+                        if (bAscending == TELRIVIA.MLV5.EnumSortOrder.Ascending)
                         {
                             _orderPrinters = _printers.OrderBy(oSortItem => oSortItem.PrinterName);
                         }
@@ -1215,7 +1216,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
                         }
                         break;
                     case "grdColDeviceName":
-                        if (bAscending == TELRIVIA.MLV5.EnumSortOrder.ASCENDING)
+                        if (bAscending == TELRIVIA.MLV5.EnumSortOrder.Ascending)
                         {
                             _orderPrinters = _printers.OrderBy(oSortItem => oSortItem.DeviceName);
                         }
@@ -1225,7 +1226,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
                         }
                         break;
                     case "grdColGroupName":
-                        if (bAscending == TELRIVIA.MLV5.EnumSortOrder.ASCENDING)
+                        if (bAscending == TELRIVIA.MLV5.EnumSortOrder.Ascending)
                         {
                             _orderPrinters = _printers.OrderBy(oSortItem => oSortItem.GroupName);
                         }
@@ -1235,7 +1236,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
                         }
                         break;
                     case "grdColStatus":
-                        if (bAscending == TELRIVIA.MLV5.EnumSortOrder.ASCENDING)
+                        if (bAscending == TELRIVIA.MLV5.EnumSortOrder.Ascending)
                         {
                             _orderPrinters = _printers.OrderBy(oSortItem => oSortItem.Status);
                         }
@@ -1245,7 +1246,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
                         }
                         break;
                     case "grdColDeviceSerialNo":
-                        if (bAscending == TELRIVIA.MLV5.EnumSortOrder.ASCENDING)
+                        if (bAscending == TELRIVIA.MLV5.EnumSortOrder.Ascending)
                         {
                             _orderPrinters = _printers.OrderBy(oSortItem => oSortItem.DeviceSerialNo);
                         }
