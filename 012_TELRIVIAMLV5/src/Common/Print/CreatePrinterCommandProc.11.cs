@@ -17,7 +17,6 @@ using TELRIVIA.MLV5.Common.Design.UI.View;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Hardware;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using Point = System.Windows.Point;
@@ -33,6 +32,10 @@ using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
+    using Graphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
+    using Triangle = TELRIVIA.MLV5.Common.Design.Data.Triangle;
+    using Table = TELRIVIA.MLV5.Common.Design.Data.Table;
+
     public partial class CreatePrinterCommandProc
     {
         /// <summary>

@@ -1,6 +1,5 @@
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.DB;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File.Data;
@@ -21,6 +20,10 @@ using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
+    using Graphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
+    using Triangle = TELRIVIA.MLV5.Common.Design.Data.Triangle;
+    using Table = TELRIVIA.MLV5.Common.Design.Data.Table;
+
     /// <summary>
     /// 印刷データ作成クラス
     /// </summary>
