@@ -188,6 +188,46 @@ namespace TELRIVIA.MLV5
         OK = 0,
         Cancel = 1,
         Error = 2,
+        /// <summary>否定の結果（処理は行われたが条件を満たさない）。Error と分けて扱う呼び出し元がある</summary>
+        NG = 3,
+        /// <summary>中止（エラーを表示して打ち切った）。Cancel と分けて扱う呼び出し元がある</summary>
+        Abort = 4,
+
+        // Other names the callers use for the same results.
+        Success = OK,
+        Succeed = OK,
+        Ok = OK,
+        SUCCESS = OK,
+        RESULT_OK = OK,
+        RESULT_SUCCESS = OK,
+        Normal = OK,
+        NORMAL = OK,
+        Complete = OK,
+        Yes = OK,
+        Regist = OK,
+        NoWarning = OK,
+        CANCEL = Cancel,
+        RESULT_CANCEL = Cancel,
+        E_CANCEL = Cancel,
+        Error_Cancel = Cancel,
+        OK_Cancel = Cancel,
+        RequestCancel = Cancel,
+        Disable = Cancel,
+        Confirm = Cancel,
+        Warning = Cancel,
+        NG_Warning = Cancel,
+        NG_WarnngAbort = Cancel,
+        Failed = Error,
+        Fail = Error,
+        FAIL = Error,
+        Failure = Error,
+        Error_NG = Error,
+        RESULT_NG = Error,
+        RESULT_ERROR = Error,
+        Failed_Retry = Error,
+        ERROR_VERIFICATION = Error,
+        ILLEGAL_PARAM = Error,
+        B = Error,
     }
 
     /// <summary>
@@ -252,6 +292,19 @@ namespace TELRIVIA.MLV5
         MaxValueError = 7,
         NoExist = 8,
         OutOfDigitsAfterDecimalPoint = 9,
+        /// <summary>空で、空を許す検証だった</summary>
+        EmptyOK = 10,
+        /// <summary>検証しなかった</summary>
+        Skip = 11,
+
+        // Other names the callers use for OK.
+        Success = OK,
+        Valid = OK,
+        Pass = OK,
+        NoError = OK,
+        TRUE = OK,
+        Norm = OK,
+        Acceptable = OK,
     }
 
     public enum EnumValidateType

@@ -11,7 +11,7 @@ using System.Windows;
 
 namespace TELRIVIA.MLV5
 {
-    public sealed class LibUI
+    public sealed partial class LibUI
     {
         private class Const
         {

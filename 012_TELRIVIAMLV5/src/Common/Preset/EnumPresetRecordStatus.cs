@@ -12,6 +12,22 @@ namespace TELRIVIA.MLV5.Common.Preset
         /// <summary>利用予定：新規編集終了</summary>
         Entry,
         /// <summary>利用予定：新規編集終了、編集中</summary>
-        EntryEditing
+        EntryEditing,
+        /// <summary>削除予定（保存時に取り除く）</summary>
+        Delete,
+
+        // Other names the callers use for the same states.
+        NewRecord = New,
+        Created = New,
+        Added = New,
+        CREATE = New,
+        Editing = NewEditing,
+        CREATE_EDITING = NewEditing,
+        ImportAddedRecords = Entry,
+        Updated = Entry,
+        NORMAL = Entry,
+        EditedImportRecords = EntryEditing,
+        EDITING = EntryEditing,
+        Deleted = Delete
     }
 }

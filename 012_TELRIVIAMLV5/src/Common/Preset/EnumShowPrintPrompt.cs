@@ -14,6 +14,11 @@ namespace TELRIVIA.MLV5.Common.Preset
         /// 再印刷確認ダイアログを表示しない
         /// </summary>
         [DisplayStringAttribute(ResourceKey="EnumShowPrintPrompt.None")]
-        None
+        None,
+        /// <summary>
+        /// 常に印刷ダイアログを表示する
+        /// </summary>
+        [DisplayStringAttribute(ResourceKey="EnumShowPrintPrompt.Always")]
+        Always
     }
 }
