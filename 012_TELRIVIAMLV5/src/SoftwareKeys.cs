@@ -150,10 +150,10 @@ namespace TELRIVIA.MLV5
 
             this.LoadLicenseSettings(out bLoadFailed);
 
-            // ActualStatus is checked before the file's existence and the load result. A Deleted,
+            // ActualStatus is checked before the file's existence and the load result. An Activated,
             // Deactivated or Published status therefore decides the outcome even when the file is
-            // missing or failed to load. Deleted still yields the stored edition.
-            if (this.m_oLicenseSettings.ActualStatus == Status.Deleted)
+            // missing or failed to load. Activated yields the stored edition.
+            if (this.m_oLicenseSettings.ActualStatus == Status.Activated)
             {
                 EnumHaspEdition eEdition = GetLicenseSettingEdition();
 
@@ -208,7 +208,7 @@ namespace TELRIVIA.MLV5
 
                 return EnumHaspEdition.Error;
             }
-            else if (this.m_oLicenseSettings.Status == Status.None)
+            else if (this.m_oLicenseSettings.Status == Status.Initialized)
             {
                 if (bEvaluation)
                 {
@@ -241,7 +241,7 @@ namespace TELRIVIA.MLV5
                     }
                     else
                     {
-                        // No evaluation history under Status None means the trial has not started
+                        // No evaluation history under Status Initialized means the trial has not started
                         // yet.
                         eLicenseAuthResult = EnumLicenseAuthResult.SoftwareKeyInitialized;
                     }
@@ -351,10 +351,10 @@ namespace TELRIVIA.MLV5
                 LoadLicenseSettings(out bLoadFailed);
 
                 // This reloads the file on every read. Evaluation history only counts from file
-                // version 2, and a Deleted status never counts as evaluation mode.
+                // version 2, and an Activated status never counts as evaluation mode.
                 if (m_oLicenseSettings != null && m_oLicenseSettings.FileVersion >= 2 && m_oLicenseSettings.EvaluationHistory != null)
                 {
-                    if (m_oLicenseSettings.ActualStatus != Status.Deleted)
+                    if (m_oLicenseSettings.ActualStatus != Status.Activated)
                     {
                         bIsEvaluation = !m_oLicenseSettings.EvaluationHistory.IsExpired;
                     }

@@ -68,5 +68,12 @@ namespace TELRIVIA.MLV5.Common.App
         /// <summary>LicenseAuthentication</summary>
         [DisplayString(ResourceKey = "EnumApplicationType.LicenseAuthentication")]
         LicenseAuthentication,
+
+        // Application types the licence code names (no program of this product runs as one).
+        License,
+        AdminSetting,
+        PrinterSetting,
+        MultipleSerialNumberService,
+        MLProEditor,
     }
 }

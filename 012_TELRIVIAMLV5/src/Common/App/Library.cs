@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.App.Data.Log;
 
 namespace TELRIVIA.MLV5.Common.App

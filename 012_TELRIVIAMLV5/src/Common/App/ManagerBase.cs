@@ -742,9 +742,9 @@ namespace TELRIVIA.MLV5.Common.App
                 LoadStaticLicenseSettings();
                 bool value = false;
                 // Evaluation mode needs file version 2 or later, an evaluation history, and a
-                // status other than Other. Any missing piece gives false rather than an exception.
+                // status other than Activated. Any missing piece gives false rather than an exception.
                 if (m_oStaticLicenseSettings != null && m_oStaticLicenseSettings.FileVersion >= 2 && m_oStaticLicenseSettings.EvaluationHistory != null
-                     && m_oStaticLicenseSettings.ActualStatus != Status.Other)
+                     && m_oStaticLicenseSettings.ActualStatus != Status.Activated)
                     value = !m_oStaticLicenseSettings.EvaluationHistory.IsExpired;
                 return value;
             }
@@ -2068,8 +2068,8 @@ namespace TELRIVIA.MLV5.Common.App
                 {
                     HandleException(oSoftwareKeys.LastException, false);
                     // An exception recorded by the key object turns an otherwise OK result into
-                    // SoftwareKeyLoadFailed. Failure codes that are already set are kept.
-                    eAuthResult = (eAuthResult != EnumLicenseAuthResult.OK) ? eAuthResult : EnumLicenseAuthResult.SoftwareKeyLoadFailed;
+                    // SoftwareKeyNotFailLoadLicense. Failure codes that are already set are kept.
+                    eAuthResult = (eAuthResult != EnumLicenseAuthResult.OK) ? eAuthResult : EnumLicenseAuthResult.SoftwareKeyNotFailLoadLicense;
                 }
             }
             catch (Exception ex)
@@ -2153,7 +2153,7 @@ namespace TELRIVIA.MLV5.Common.App
                 if (oSoftwareKeys.LastException != null)
                 {
                     HandleException(oSoftwareKeys.LastException, false);
-                    eAuthResult = (eAuthResult != EnumLicenseAuthResult.OK) ? eAuthResult : EnumLicenseAuthResult.SoftwareKeyLoadFailed;
+                    eAuthResult = (eAuthResult != EnumLicenseAuthResult.OK) ? eAuthResult : EnumLicenseAuthResult.SoftwareKeyNotFailLoadLicense;
                 }
             }
             catch (Exception ex)
@@ -2200,7 +2200,7 @@ namespace TELRIVIA.MLV5.Common.App
                 return;
             }
 
-            if (oServerConnectionSettings.ServerType == ServerType.SAS)
+            if (oServerConnectionSettings.ServerType == EnumServerType.SAS)
             {
                 if (oServerConnectionSettings.ConnectionSettings is SASConnectionSettings)
                 {
@@ -2853,8 +2853,8 @@ namespace TELRIVIA.MLV5.Common.App
 
             // Settings are compared as serialized XML text, so any change in a serialized field
             // counts, and fields that are not serialized are ignored.
-            string s = MLV5.Common.App.Data.Serializer.LibString.ToXmlString(m_oMaintenanceSettings);
-            string s2 = MLV5.Common.App.Data.Serializer.LibString.ToXmlString(m_oOldMaintenanceSettings);
+            string s = LibString.ToXmlString(m_oMaintenanceSettings);
+            string s2 = LibString.ToXmlString(m_oOldMaintenanceSettings);
 
             if (!s.Equals(s2))
             {

@@ -23,6 +23,9 @@ namespace TELRIVIA.MLV5.Common.File
         /// <summary>
         /// Open refer only mode
         /// </summary>
-        OpenedReferOnly
+        OpenedReferOnly,
+
+        /// <summary>開いていない（Closed の別名）</summary>
+        NotOpen = Closed
     }
 }

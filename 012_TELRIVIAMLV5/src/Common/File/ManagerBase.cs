@@ -541,7 +541,7 @@ namespace TELRIVIA.MLV5.Common.File
 					return sFilePath;
 				}
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 				return null;
 			}
 		}
@@ -575,7 +575,7 @@ namespace TELRIVIA.MLV5.Common.File
 				// 相対パスの場合は全体パスに変換
 				return LibString.GetRootedPathFromBaseFolder(this.SavingFolder, sFilePath);
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 				return null;
 			}
 		}
@@ -599,7 +599,7 @@ namespace TELRIVIA.MLV5.Common.File
 				// 相対パスの場合は全体パスに変換
 				return LibString.GetRootedPathFromBaseFolder(sBasePath, sFilePath);
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 				return null;
 			}
 		}
@@ -714,7 +714,7 @@ namespace TELRIVIA.MLV5.Common.File
 				}
 				return string.Empty;
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 			}
 			return string.Empty;
 		}
@@ -751,7 +751,7 @@ namespace TELRIVIA.MLV5.Common.File
 				string sError;
 				return SaveInitialFolder(out sError);
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 			}
 			return false;
 		}
@@ -897,7 +897,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 			try {
 				var e = Library.SaveMLFilePartially(oFileStream, oMLFile, out sError);
-				if (e != EnumResult.OK) {
+				if (e != EnumSaveResult.OK) {
 					return EnumResult.Error;
 				}
 				return EnumResult.OK;
@@ -1760,7 +1760,7 @@ namespace TELRIVIA.MLV5.Common.File
 				}
 				return oItem;
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 			}
 			return null;
 		}
@@ -1962,7 +1962,7 @@ namespace TELRIVIA.MLV5.Common.File
 				}
 				return true;
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 				sError = eException.Message;
 				m_oInitialFolders = new ArrayOfInitialFolder();
 				return false;

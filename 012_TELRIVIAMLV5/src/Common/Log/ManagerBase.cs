@@ -397,7 +397,7 @@ namespace TELRIVIA.MLV5.Common.Log
 			{
 				// On failure the writer may still be set after a partial header, and later entries
 				// keep being written to it.
-				HandleException(oException);
+				HandleException(oException, true);
 			}
 		}
 
@@ -416,7 +416,7 @@ namespace TELRIVIA.MLV5.Common.Log
 					}
 					catch (Exception oException)
 					{
-						HandleException(oException);
+						HandleException(oException, true);
 					}
 				}
 			}

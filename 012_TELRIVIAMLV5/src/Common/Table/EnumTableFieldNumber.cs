@@ -29,6 +29,8 @@ namespace TELRIVIA.MLV5.Common.Table
         [DisplayStringAttribute(ResourceKey="EnumTableFieldNumber.ValueI")]
         ValueI,
         [DisplayStringAttribute(ResourceKey="EnumTableFieldNumber.ValueJ")]
-        ValueJ
+        ValueJ,
+        /// <summary>割り当てなし（検索・出力の対象にしない）</summary>
+        NoSet
     }
 }

@@ -41,12 +41,12 @@ namespace TELRIVIA.MLV5.Common.Table
                 {
                     oQueryString.Append(", ");
                 }
-                oQueryString.Append(Odbc.LibOdbc.ConvertFieldNameForQuery(listInputValuePrintFieldNames[nListIndex], sTableName, bIsExcel, sQuoteText));
+                oQueryString.Append(LibOdbc.ConvertFieldNameForQuery(listInputValuePrintFieldNames[nListIndex], sTableName, bIsExcel, sQuoteText));
             }
 
             // Set table name.
             oQueryString.Append(" FROM ");
-            oQueryString.Append(Odbc.LibOdbc.ConvertTableNameForQuery(sTableName, bIsExcel));
+            oQueryString.Append(LibOdbc.ConvertTableNameForQuery(sTableName, bIsExcel));
 
             // query string when the table is connected.
             oQueryString.Append(" WHERE ");
@@ -71,7 +71,7 @@ namespace TELRIVIA.MLV5.Common.Table
 
             if (listInputValueRangeFieldNames.Count < 1)
             {
-                oQueryString.Append(Odbc.LibOdbc.ConvertFieldNameForQuery(listInputValueKeyFieldNames[0], sTableName, bIsExcel, sQuoteText));
+                oQueryString.Append(LibOdbc.ConvertFieldNameForQuery(listInputValueKeyFieldNames[0], sTableName, bIsExcel, sQuoteText));
                 oQueryString.Append(" = ");
                 oQueryString.Append(sInputValueKey);
             }
@@ -79,13 +79,13 @@ namespace TELRIVIA.MLV5.Common.Table
             {
                 // A range field switches the condition to "key <= %1 AND %1 <= rangeEnd", for
                 // example "Low <= 5 AND 5 <= High".
-                oQueryString.Append(Odbc.LibOdbc.ConvertFieldNameForQuery(listInputValueKeyFieldNames[0], sTableName, bIsExcel, sQuoteText));
+                oQueryString.Append(LibOdbc.ConvertFieldNameForQuery(listInputValueKeyFieldNames[0], sTableName, bIsExcel, sQuoteText));
                 oQueryString.Append(" <= ");
                 oQueryString.Append(sInputValueKey);
                 oQueryString.Append(" AND ");
                 oQueryString.Append(sInputValueKey);
                 oQueryString.Append(" <= ");
-                oQueryString.Append(Odbc.LibOdbc.ConvertFieldNameForQuery(listInputValueRangeFieldNames[0], sTableName, bIsExcel, sQuoteText));
+                oQueryString.Append(LibOdbc.ConvertFieldNameForQuery(listInputValueRangeFieldNames[0], sTableName, bIsExcel, sQuoteText));
             }
 
             return oQueryString.ToString();
@@ -113,12 +113,12 @@ namespace TELRIVIA.MLV5.Common.Table
                 {
                     oQueryString.Append(", ");
                 }
-                oQueryString.Append(Odbc.LibOdbc.ConvertFieldNameForQuery(listFieldNames[nListIndex], sTableName, bIsExcel, sQuoteText));
+                oQueryString.Append(LibOdbc.ConvertFieldNameForQuery(listFieldNames[nListIndex], sTableName, bIsExcel, sQuoteText));
             }
 
             // Set table name.
             oQueryString.Append(" FROM ");
-            oQueryString.Append(Odbc.LibOdbc.ConvertTableNameForQuery(sTableName, bIsExcel));
+            oQueryString.Append(LibOdbc.ConvertTableNameForQuery(sTableName, bIsExcel));
 
             return oQueryString.ToString();
         }

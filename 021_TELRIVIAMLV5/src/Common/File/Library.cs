@@ -4708,7 +4708,7 @@ namespace TELRIVIA.MLV5.Common.File
             }
 
             List<string> lstValues = new List<string>();
-            foreach (CounterItem oCounterItem in oMLFileSettings.CounterItems)
+            foreach (Common.Print.Data.CounterItem oCounterItem in oMLFileSettings.CounterItems)
             {
                 lstValues.Add("\"" + oCounterItem.Name + "\":\"" + oCounterItem.Value + "\"");
             }

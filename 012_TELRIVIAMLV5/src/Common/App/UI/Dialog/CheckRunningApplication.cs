@@ -208,7 +208,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             }
             catch (Exception oException)
             {
-                this.HandleException(oException);
+                this.HandleException(oException, true);
             }
         }
         #endregion
@@ -227,7 +227,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             }
             catch (Exception oException)
             {
-                this.HandleException(oException);
+                this.HandleException(oException, true);
             }
         }
         #endregion

@@ -245,7 +245,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             }
             catch (Exception oException)
             {
-                HandleException(oException);
+                HandleException(oException, true);
             }
         }
 
@@ -298,7 +298,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
 			}
 			catch (Exception oException)
 			{
-				HandleException(oException);
+				HandleException(oException, true);
 			}
 		}
 
@@ -319,7 +319,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             }
             catch (Exception oException)
             {
-                HandleException(oException);
+                HandleException(oException, true);
             }
         }
 
@@ -414,7 +414,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
 			}
 			catch (Exception oException)
 			{
-				HandleException(oException);
+				HandleException(oException, true);
 			}
 		}
 

@@ -85,7 +85,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             }
             catch (Exception oException)
             {
-                HandleException(oException);
+                HandleException(oException, true);
             }
         }
 
@@ -122,7 +122,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
 			}
 			catch (Exception oException)
 			{
-				HandleException(oException);
+				HandleException(oException, true);
 			}
 		}
 
@@ -140,7 +140,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
 			}
 			catch (Exception oException)
 			{
-				HandleException(oException);
+				HandleException(oException, true);
 			}
 		}
 
@@ -159,7 +159,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
 			}
 			catch (Exception oException)
 			{
-				HandleException(oException);
+				HandleException(oException, true);
 			}
 		}
 

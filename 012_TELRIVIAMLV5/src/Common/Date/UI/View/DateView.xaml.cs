@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.Common.Logger;
 using TELRIVIA.MLV5.Controls;
 using System;
 using System.Windows;
@@ -7,13 +6,10 @@ using System.Windows.Media;
 using TELRIVIA.MLV5.Common.App;
 using System.Windows.Media.Animation;
 using DevExpress.Xpf.Editors;
-using TELRIVIA.MLV5.Common.Dialog;
-using TELRIVIA.MLV5.Common.Extensions;
 using DevExpress.Xpf.Core;
 using System.Windows.Threading;
 using DevExpress.Xpf.Core.Native;
 using System.Dynamic;
-using TELRIVIA.MLV5.Common.Env;
 
 namespace TELRIVIA.MLV5.Common.Date.UI.View
 {
@@ -196,7 +192,7 @@ namespace TELRIVIA.MLV5.Common.Date.UI.View
 
             if (Manager.App != null && Manager.App.ApplicationType == EnumApplicationType.MLPrint
                  && Manager.Preview != null && Manager.Preview.ViewModel != null
-                 && Manager.Preview.ViewModel.PreviewType == EnumPreviewType.History)
+                 && Manager.Preview.ViewModel.PreviewType == Preview.EnumPreviewType.History)
             {
                 // In the print application's history preview the date settings are still updated
                 // above, but the range warning is not raised.

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.Date.Data;
 using TELRIVIA.MLV5.Common.Date.UI.Dialog;
 using TELRIVIA.MLV5.Controls;
@@ -602,12 +601,12 @@ namespace TELRIVIA.MLV5.Common.Date.UI.View
             if (IsPasswordSet)
             {
                 // 正規のパスワードでなかった場合
-                if (new PromptPassword().ShowDialog(out Exception ex) != System.Windows.Forms.DialogResult.None)
+                if (new PromptPassword().ShowDialog(out Exception ex) != EnumResult.OK)
                 {
                     // 例外があった場合
                     if (ex != null)
                     {
-                        Manager.Date.HandleException(ex);
+                        Manager.Date.HandleException(ex, true);
                     }
 
                     return;
