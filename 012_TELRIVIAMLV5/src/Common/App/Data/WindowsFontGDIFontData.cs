@@ -1,30 +1,32 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 
-using GDI32 = TELRIVIA.MLV5.Win32APIs.GDI32;
+using TELRIVIA.MLV5.Win32APIs;
 
 namespace TELRIVIA.MLV5.Common.App.Data
 {
     /// <summary>
-    /// インストールされている Windows フォント(GDI)の一覧。
-    /// One instance per process. The list is filled by LoadSystemFontData from the fonts GDI
-    /// enumerated (FontService); a face reported in several character sets is kept once, with the
-    /// first character set reported. Face names are compared without regard to case, as GDI does.
+    /// 端末にインストールされている GDI フォント（EnumFontFamiliesEx で列挙）の一覧
     /// </summary>
     public class WindowsFontGDIFontData
     {
         private static readonly object m_oStaticLockObject = new object();
-
         private static WindowsFontGDIFontData m_oInstance;
 
-        private readonly Dictionary<string, GDI32.FontData> m_oFontData =
-            new Dictionary<string, GDI32.FontData>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>フェイス名ごとの最初に列挙されたフォント</summary>
+        private readonly Dictionary<string, GDI32.FontData> m_oFontData = new Dictionary<string, GDI32.FontData>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>列挙されたすべてのフォント（文字セット違いを含む）</summary>
+        private readonly List<GDI32.FontData> m_oAllFontData = new List<GDI32.FontData>();
 
         private WindowsFontGDIFontData()
         {
         }
 
-        /// <summary>ただ一つのインスタンス（初回に空で作られる）</summary>
+        /// <summary>
+        /// インスタンスを取得する（フォントは LoadSystemFontData で読み込む）
+        /// </summary>
         public static WindowsFontGDIFontData GetInstance()
         {
             lock (m_oStaticLockObject)
@@ -37,91 +39,88 @@ namespace TELRIVIA.MLV5.Common.App.Data
             }
         }
 
-        /// <summary>フェイス名ごとのフォント情報（読込前は空）</summary>
+        /// <summary>
+        /// フェイス名（大文字小文字を区別しない）ごとのフォント
+        /// </summary>
         public Dictionary<string, GDI32.FontData> FontData
         {
             get { return m_oFontData; }
         }
 
         /// <summary>
-        /// システムのフォント(GDI)を読み込む。読込済みのフェイスはそのまま残す。
+        /// 端末のフォントを列挙し直す
         /// </summary>
         public void LoadSystemFontData()
         {
             lock (m_oStaticLockObject)
             {
-                List<GDI32.FontData> lstFonts = FontService.GetAllGDIFonts();
-                if (lstFonts == null)
+                m_oFontData.Clear();
+                m_oAllFontData.Clear();
+
+                IntPtr hDC = NativeMethods.GetDC(IntPtr.Zero);
+                GDI32.LOGFONT oLogFont = new GDI32.LOGFONT { lfCharSet = GDI32.LogFontCharSet.DEFAULT_CHARSET, lfFaceName = string.Empty };
+                IntPtr pLogFont = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(GDI32.LOGFONT)));
+                try
                 {
-                    return;
-                }
-                foreach (GDI32.FontData oFont in lstFonts)
-                {
-                    string sFaceName = oFont.LogFont.elfLogFont.lfFaceName;
-                    if (string.IsNullOrEmpty(sFaceName) || m_oFontData.ContainsKey(sFaceName))
+                    Marshal.StructureToPtr(oLogFont, pLogFont, false);
+                    GDI32.EnumFontExDelegate oCallback = (ref GDI32.ENUMLOGFONTEX lpelfe, ref GDI32.NEWTEXTMETRICEX lpntme, uint nFontType, IntPtr lParam) =>
                     {
-                        continue;
-                    }
-                    m_oFontData.Add(sFaceName, oFont);
+                        GDI32.FontData oData = new GDI32.FontData { LogFont = lpelfe, TextMetric = lpntme, FontType = nFontType };
+                        m_oAllFontData.Add(oData);
+                        string sFaceName = (lpelfe.elfLogFont != null) ? lpelfe.elfLogFont.lfFaceName : null;
+                        if (!string.IsNullOrEmpty(sFaceName) && !m_oFontData.ContainsKey(sFaceName))
+                        {
+                            m_oFontData.Add(sFaceName, oData);
+                        }
+                        return 1;
+                    };
+                    GDI32.EnumFontFamiliesEx(hDC, pLogFont, oCallback, IntPtr.Zero, 0);
+                    GC.KeepAlive(oCallback);
+                }
+                finally
+                {
+                    Marshal.FreeHGlobal(pLogFont);
+                    NativeMethods.ReleaseDC(IntPtr.Zero, hDC);
                 }
             }
         }
 
         /// <summary>
-        /// フェイス名のフォントがインストールされているか。
+        /// インストールされているフォントか（フェイス名）
         /// </summary>
         public bool IsInstallFontData(string sFaceName)
         {
-            if (string.IsNullOrEmpty(sFaceName))
-            {
-                return false;
-            }
-            lock (m_oStaticLockObject)
-            {
-                return m_oFontData.ContainsKey(sFaceName);
-            }
+            return !string.IsNullOrEmpty(sFaceName) && m_oFontData.ContainsKey(sFaceName);
         }
 
         /// <summary>
-        /// フェイス名と文字セットからフォントを探す。DEFAULT_CHARSET はどの文字セットにも当たる。
-        /// The character set is looked for among every set GDI reported for the face, so a face
-        /// kept under another set in FontData is still found.
+        /// フェイス名と文字セット（DEFAULT_CHARSET はどれでも）でフォントを探す
         /// </summary>
-        /// <returns>見つかった場合 true</returns>
-        public bool FindFontData(string sFaceName, GDI32.LogFontCharSet eCharSet, out GDI32.ENUMLOGFONTEX tLogFont)
+        /// <returns>見つかったか</returns>
+        public bool FindFontData(string sFaceName, GDI32.LogFontCharSet eCharSet, out GDI32.ENUMLOGFONTEX oLogFont)
         {
-            tLogFont = default(GDI32.ENUMLOGFONTEX);
-            if (string.IsNullOrEmpty(sFaceName))
+            foreach (GDI32.FontData oData in m_oAllFontData)
             {
-                return false;
-            }
-            lock (m_oStaticLockObject)
-            {
-                GDI32.FontData oFont;
-                if (!m_oFontData.TryGetValue(sFaceName, out oFont))
+                GDI32.LOGFONT oItem = oData.LogFont.elfLogFont;
+                if (oItem != null
+                    && string.Equals(oItem.lfFaceName, sFaceName, StringComparison.OrdinalIgnoreCase)
+                    && (eCharSet == GDI32.LogFontCharSet.DEFAULT_CHARSET || oItem.lfCharSet == eCharSet))
                 {
-                    return false;
-                }
-                if (eCharSet == GDI32.LogFontCharSet.DEFAULT_CHARSET || oFont.LogFont.elfLogFont.lfCharSet == eCharSet)
-                {
-                    tLogFont = oFont.LogFont;
+                    oLogFont = oData.LogFont;
                     return true;
                 }
-                List<GDI32.FontData> lstFonts = FontService.GetAllGDIFonts();
-                if (lstFonts != null)
-                {
-                    foreach (GDI32.FontData oOther in lstFonts)
-                    {
-                        if (oOther.LogFont.elfLogFont.lfCharSet == eCharSet &&
-                            string.Equals(oOther.LogFont.elfLogFont.lfFaceName, sFaceName, StringComparison.OrdinalIgnoreCase))
-                        {
-                            tLogFont = oOther.LogFont;
-                            return true;
-                        }
-                    }
-                }
-                return false;
             }
+            oLogFont = default(GDI32.ENUMLOGFONTEX);
+            return false;
+        }
+
+        private static class NativeMethods
+        {
+            [DllImport("user32.dll")]
+            public static extern IntPtr GetDC(IntPtr hWnd);
+
+            [DllImport("user32.dll")]
+            public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
         }
     }
 }
