@@ -18,6 +18,7 @@ namespace TELRIVIA.MLV5
 
         private readonly Action<object> m_oExecute;
         private readonly Func<bool> m_oCanExecute;
+        private readonly Func<object, bool> m_oCanExecuteWithParameter;
         private readonly DependencyProperty[] m_arrDependencyProperty;
 
         #endregion
@@ -35,6 +36,18 @@ namespace TELRIVIA.MLV5
             m_oExecute = oExecute;
             m_oCanExecute = oCanExecute;
             m_arrDependencyProperty = arrDependencyProperty ?? new DependencyProperty[0];
+        }
+
+        /// <summary>
+        /// コンストラクタ(実行可否判定にもコマンドパラメータを渡す)
+        /// </summary>
+        /// <param name="oExecute">実行処理</param>
+        /// <param name="oCanExecute">実行可否判定</param>
+        /// <param name="arrDependencyProperty">実行可否の再評価を行う依存プロパティ</param>
+        public RibbonCommand(Action<object> oExecute, Func<object, bool> oCanExecute, params DependencyProperty[] arrDependencyProperty)
+            : this(oExecute, (Func<bool>)null, arrDependencyProperty)
+        {
+            m_oCanExecuteWithParameter = oCanExecute;
         }
 
         #endregion
@@ -57,6 +70,10 @@ namespace TELRIVIA.MLV5
             if (this.IsInvalid)
             {
                 return false;
+            }
+            if (m_oCanExecuteWithParameter != null)
+            {
+                return m_oCanExecuteWithParameter(oParameter);
             }
             return m_oCanExecute == null || m_oCanExecute();
         }

@@ -442,7 +442,7 @@ namespace TELRIVIA.MLV5.Controls
         {
             switch (m_oParameter.Unit)
             {
-                case EnumCoordinateUnit.Millimeter:
+                case EnumCoordinateUnit.Mm:
                     // Arrow steps per unit: 1 mm, 0.1 inch, 10 dots.
                     Increment = 1M;
                     break;
@@ -463,7 +463,7 @@ namespace TELRIVIA.MLV5.Controls
         {
             switch (m_oParameter.Unit)
             {
-                case EnumCoordinateUnit.Millimeter:
+                case EnumCoordinateUnit.Mm:
                 case EnumCoordinateUnit.Inch:
                     // 浮動少数モード
                     IsFloatValue = true;

@@ -248,7 +248,7 @@ namespace TELRIVIA.MLV5.Controls
 				string message;
 				// The selection was already stored in FileName and FileNames before this check, so
 				// they keep the rejected values if the user then cancels.
-				if (IsValidFileNames(out message) == EnumResult.OK)
+				if (IsValidFileNames(out message) == EnumValidateResult.OK)
 				{
 					// OKを返す
 					return EnumResult.OK;

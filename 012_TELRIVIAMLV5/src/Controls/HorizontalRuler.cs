@@ -276,7 +276,7 @@ namespace TELRIVIA.MLV5.Controls
                         // distance from the left edge to the first whole millimetre. For example,
                         // a start of 3.4 mm rounds up to sd = 4, leaving 0.6 mm scaled.
                         nInter = Library.MmToPixel(nSmallInterValue, Dpi) * (double)Scale;
-                        decimal d = Library.DotToMm(DotDensity, StartDot);
+                        decimal d = (decimal)Library.DotToMm(DotDensity, StartDot);
                         sd = Math.Ceiling(d);
                         nStart = Library.MmToPixel((sd - d) * Scale, Dpi);
                         ed = (decimal)Library.PixelToMm(nPoints, Dpi);

@@ -48,6 +48,14 @@ namespace TELRIVIA.MLV5.Common.Error.UI.View
 				// as zero errors and zero warnings.
 				return m_oErrors;
 			}
+			set
+			{
+				// The counts follow the collection: the handler moves to the new one.
+				if (m_oErrors != null) { m_oErrors.CollectionChanged -= Errors_CollectionChanged; }
+				m_oErrors = value;
+				if (m_oErrors != null) { m_oErrors.CollectionChanged += Errors_CollectionChanged; }
+				ShowCount();
+			}
 		}
 
 		/// <summary>
