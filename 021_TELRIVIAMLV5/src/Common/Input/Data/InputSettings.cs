@@ -16,7 +16,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data
     /// user resized anything.
     /// </summary>
     [Serializable]
-    public class PopUpLayoutSettings :MLDataBase
+    public partial class PopUpLayoutSettings :MLDataBase
     {
         public PopUpLayoutSettings()
         {
