@@ -318,7 +318,7 @@ namespace TELRIVIA.MLV5
                 sCheckDigit = sTarget.Substring(sTarget.Length - 1);
             }
             // Check digit Mod なバーコードのときは数字のみかチェック
-            if (oCheckDigitSettingsInput.CheckDigitType == EnumCheckDigitType.NONE
+            if (oCheckDigitSettingsInput.CheckDigitType == EnumCheckDigitType.JAN_EAN_MOD10
                 || oCheckDigitSettingsInput.CheckDigitType == EnumCheckDigitType.JAN_EAN_MOD11
                 || oCheckDigitSettingsInput.CheckDigitType == EnumCheckDigitType.UPC_E_MOD10
                 || oCheckDigitSettingsInput.CheckDigitType == EnumCheckDigitType.CODABAR_NW7_7DR
@@ -374,7 +374,7 @@ namespace TELRIVIA.MLV5
             sGlobalFilePath = string.Empty;
             ArrayOfCheckTable checkTables = null;
             //全体検索の場合はファイルを取得して確認
-            if (oCheckTableSettings.CheckTableReference == EnumCheckTableReference.Layout)
+            if (oCheckTableSettings.CheckTableReference == EnumCheckTableReference.Local)
                 checkTables = oLayoutFile.CheckTables;
             else
             {

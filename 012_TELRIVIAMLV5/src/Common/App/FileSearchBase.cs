@@ -650,7 +650,7 @@ namespace TELRIVIA.MLV5.Common.App
                 eSearchOption = SearchOption.AllDirectories;
             }
             // The enumeration is lazy, so cancellation can stop it part-way.
-            IEnumerable<string> file = Library.EnumerateFiles(this.SearchFolder, sFilter, eSearchOption);
+            IEnumerable<string> file = TELRIVIA.MLV5.Common.File.Library.EnumerateFiles(this.SearchFolder, sFilter, eSearchOption);
 
             foreach (string file1 in from f in file
                                      select f)

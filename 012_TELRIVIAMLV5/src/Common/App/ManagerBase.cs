@@ -2200,7 +2200,7 @@ namespace TELRIVIA.MLV5.Common.App
                 return;
             }
 
-            if (oServerConnectionSettings.ServerType == ServerType.SAS)
+            if (oServerConnectionSettings.ServerType == EnumServerType.SAS)
             {
                 if (oServerConnectionSettings.ConnectionSettings is SASConnectionSettings)
                 {

@@ -148,7 +148,7 @@ namespace TELRIVIA.MLV5.Common.File
             var oBackupMLFile = Library.LoadMLFile(sFilePath, out sInnerErrorMessage);
 
             var result = Library.SaveMLFile(oBackupFileStream, oBackupMLFile, out sCreateNewBackupError);
-            if(result != EnumResult.OK)
+            if(result != EnumSaveResult.OK)
             {
                 return EnumResult.Error;
             }

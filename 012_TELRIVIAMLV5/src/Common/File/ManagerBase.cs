@@ -897,7 +897,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 			try {
 				var e = Library.SaveMLFilePartially(oFileStream, oMLFile, out sError);
-				if (e != EnumResult.OK) {
+				if (e != EnumSaveResult.OK) {
 					return EnumResult.Error;
 				}
 				return EnumResult.OK;
@@ -1371,7 +1371,7 @@ namespace TELRIVIA.MLV5.Common.File
 				if (fileFromServer != null) {
 					//公用、設計用フォルダがサーバに無ければ、ローカルに用意してアップロードする
 					if (!(fileFromServer.Keys.Any(f => f.StartsWith("Public")))) {
-						var localImportFolder = System.IO.Path.Combine(CommonConst.FilePath.LocalData.MLFileManager.CacheBasePath, "Public");
+						var localImportFolder = System.IO.Path.Combine(Common.MLFileManager.CommonIO.CacheRootPath, "Public");
 						var dmyFile = System.IO.Path.Combine(localImportFolder, "dummy.file");
 						Common.MLFileManager.CommonIO.PopulateEmptyFolder(localImportFolder);
 						if (System.IO.File.Exists(dmyFile)) {
@@ -1380,7 +1380,7 @@ namespace TELRIVIA.MLV5.Common.File
 					}
 					// This does the same as above for the Design tree.
 					if (!(fileFromServer.Keys.Any(f => f.StartsWith("Design")))) {
-						var localImportFolder = System.IO.Path.Combine(CommonConst.FilePath.LocalData.MLFileManager.CacheBasePath, "Design");
+						var localImportFolder = System.IO.Path.Combine(Common.MLFileManager.CommonIO.CacheRootPath, "Design");
 						var dmyFile = System.IO.Path.Combine(localImportFolder, "dummy.file");
 						Common.MLFileManager.CommonIO.PopulateEmptyFolder(localImportFolder);
 						if (System.IO.File.Exists(dmyFile)) {
@@ -1528,7 +1528,7 @@ namespace TELRIVIA.MLV5.Common.File
 			if (this.MLFile != null && tempFileInfo != null) {
 				layoutFolder = tempFileInfo.Directory;
 			}
-			var dialog = new SASTransfer.UI.Dialog.SasDialog(SASTransfer.UI.Dialog.SasDialogType.Save, files, layoutFolder, System.IO.Path.GetFileName(filePath), isPublishFile, Manager.App.ApplicationType);
+			var dialog = new SASTransfer.UI.Dialog.SasDialog(SASTransfer.UI.Dialog.SasDialogType.Save, files, layoutFolder, System.IO.Path.GetFileName(filePath), isPublishFile, Manager.App.ApplicationType, false);
 			name = System.IO.Path.GetFileName(this.FilePath);
 			if (this.OpenState == EnumOpenState.CreateNew) {
 				// 新規作成の場合はデフォルトの名称をファイル名の先頭3要素とする
@@ -1861,6 +1861,29 @@ namespace TELRIVIA.MLV5.Common.File
 				return oInfo;
 			}
 			return null;
+		}
+
+		/// <summary>最近使ったファイルの情報を読み込みます。読めない場合は空の一覧になります。</summary>
+		/// <remarks>The list is read under the same mutex SaveRecentFiles holds, and every change to
+		/// it raises RecentFilesChanged.</remarks>
+		private void LoadRecentFiles()
+		{
+			ArrayOfString oRecentFiles = null;
+			string sFilePath = this.RecentFilePath;
+			if (!string.IsNullOrEmpty(sFilePath) && System.IO.File.Exists(sFilePath)) {
+				try {
+					m_oRecentFileMutexObject.WaitOne();
+					using (var oStream = new FileStream(sFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
+						oRecentFiles = new XmlSerializer(typeof(ArrayOfString)).Deserialize(oStream) as ArrayOfString;
+					}
+				} catch (Exception eException) {
+					this.HandleException(eException, false);
+				} finally {
+					m_oRecentFileMutexObject.ReleaseMutex();
+				}
+			}
+			m_oRecentFiles = oRecentFiles ?? new ArrayOfString();
+			m_oRecentFiles.CollectionChanged += this.RecentFiles_CollectionChanged;
 		}
 
 		/// <summary>最近使ったファイルの情報を保存します。保存に失敗した場合は false を返します。</summary>

@@ -4709,7 +4709,7 @@ namespace TELRIVIA.MLV5.Common.File
             }
 
             List<string> lstValues = new List<string>();
-            foreach (CounterItem oCounterItem in oMLFileSettings.CounterItems)
+            foreach (TELRIVIA.MLV5.Common.Print.Data.CounterItem oCounterItem in oMLFileSettings.CounterItems)
             {
                 lstValues.Add("\"" + oCounterItem.Name + "\":\"" + oCounterItem.Value + "\"");
             }

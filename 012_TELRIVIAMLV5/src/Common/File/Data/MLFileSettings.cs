@@ -155,7 +155,7 @@ namespace TELRIVIA.MLV5.Common.File.Data
 		/// <summary>
 		/// 連番設定
 		/// </summary>
-		public ArrayOfCounterItem CounterItems
+		public Print.Data.ArrayOfCounterItem CounterItems
 		{
 			get;
 			set;
@@ -188,12 +188,12 @@ namespace TELRIVIA.MLV5.Common.File.Data
 			}
 
 			var _filePath = GetFileSettingsPath(MLFilePath, loginId);
-			var cousnterItems = new ArrayOfCounterItem();
+			var cousnterItems = new Print.Data.ArrayOfCounterItem();
 			// Counters are built only when the file has save-sequence variables; otherwise an
 			// empty list is stored.
 			if (MLFile.Variables != null && MLFile.Variables.HasSaveSequenceItem())
 			{
-				cousnterItems = ArrayOfCounterItem.Create(_filePath, MLFile, original_file_object);
+				cousnterItems = Print.Data.ArrayOfCounterItem.Create(_filePath, MLFile, original_file_object);
 			}
 
 			DefaultPrinter = MLFile.DefaultPrinter;
@@ -235,7 +235,7 @@ namespace TELRIVIA.MLV5.Common.File.Data
 			}
 
 			//reference folder path
-			var cacheFolder = Path.Combine(ManagerBase.DataFolder, "Cache");
+			var cacheFolder = Path.Combine(App.ManagerBase.DataFolder, "Cache");
 			cacheFolder = MLFileManager.CommonIO.GetPathWithLongPathPrefix(cacheFolder);
 			// The cache root gets the long path prefix first so the prefix match works against
 			// prefixed paths; the compare ignores case.

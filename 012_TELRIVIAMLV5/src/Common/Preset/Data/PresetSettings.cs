@@ -513,7 +513,7 @@ namespace TELRIVIA.MLV5.Common.Preset.Data
 
             // A result other than OK becomes an IOException carrying the error message from
             // SaveFile.
-            if (TELRIVIA.MLV5.Common.File.Library.SaveFile(oStream, this, out sErrorMessage) != EnumResult.OK)
+            if (TELRIVIA.MLV5.Common.File.Library.SaveFile(oStream, this, out sErrorMessage) != TELRIVIA.MLV5.Common.File.EnumSaveResult.OK)
             {
                 throw new IOException(StringResource.MessageBoxText.GetSavePresetDataFailed(sErrorMessage));
             }

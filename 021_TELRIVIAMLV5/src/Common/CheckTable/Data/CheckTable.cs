@@ -238,7 +238,7 @@ namespace TELRIVIA.MLV5.Common.CheckTable.Data
                         switch (this.InputType)
                         {
                             #region NumberIndex
-                            case EnumInputType.NumberIndex:
+                            case EnumInputType.Numeric:
                                 {
                                     #region 範囲無し値
                                     // An empty Range means an exact comparison with Value. A

@@ -158,7 +158,7 @@ namespace TELRIVIA.MLV5.Common.File.UI.Dialog
 			SelectBackupParam newParam = new SelectBackupParam();
 			// The "*.*$" pattern picks backups whose name ends in "$", and the filter keeps only
 			// names containing a backup marker for one of the six known file types.
-			IEnumerable<string> aryFilePath = Directory.EnumerateFiles(ManagerBase.TempFolder, "*.*$", SearchOption.TopDirectoryOnly).Where(sFile =>
+			IEnumerable<string> aryFilePath = Directory.EnumerateFiles(App.ManagerBase.TempFolder, "*.*$", SearchOption.TopDirectoryOnly).Where(sFile =>
 				sFile.Contains(Library.GetCreateBackupFileName(EnumFileType.Layout))
 				|| sFile.Contains(Library.GetCreateBackupFileName(EnumFileType.HeadTail))
 				|| sFile.Contains(Library.GetCreateBackupFileName(EnumFileType.Global))
@@ -199,7 +199,7 @@ namespace TELRIVIA.MLV5.Common.File.UI.Dialog
 
 				// EnumerateFiles already yields paths under the temp folder; Combine returns the
 				// second path unchanged when it is rooted.
-				string sTempFilePathConstructedWithPrefix = Path.Combine(ManagerBase.TempFolder, sTempFilePath);
+				string sTempFilePathConstructedWithPrefix = Path.Combine(App.ManagerBase.TempFolder, sTempFilePath);
 
 				//テンポラリーファイルが開けるか
 				string sMsg;
