@@ -2853,8 +2853,8 @@ namespace TELRIVIA.MLV5.Common.App
 
             // Settings are compared as serialized XML text, so any change in a serialized field
             // counts, and fields that are not serialized are ignored.
-            string s = MLV5.Common.App.Data.Serializer.LibString.ToXmlString(m_oMaintenanceSettings);
-            string s2 = MLV5.Common.App.Data.Serializer.LibString.ToXmlString(m_oOldMaintenanceSettings);
+            string s = LibString.ToXmlString(m_oMaintenanceSettings);
+            string s2 = LibString.ToXmlString(m_oOldMaintenanceSettings);
 
             if (!s.Equals(s2))
             {
