@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

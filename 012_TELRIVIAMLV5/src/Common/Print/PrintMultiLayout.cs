@@ -16,7 +16,7 @@ using TELRIVIA.MLV5.Common.Sort.Data;
 using TELRIVIA.MLV5.Common.Log.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.MLFileManager;
-using StringResource = TELRIVIA.MLV5.Common.Resources.String;
+using StringResource = TELRIVIA.MLV5.Common.Print.StringResource;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.App;
