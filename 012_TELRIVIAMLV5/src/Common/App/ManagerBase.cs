@@ -742,9 +742,9 @@ namespace TELRIVIA.MLV5.Common.App
                 LoadStaticLicenseSettings();
                 bool value = false;
                 // Evaluation mode needs file version 2 or later, an evaluation history, and a
-                // status other than Other. Any missing piece gives false rather than an exception.
+                // status other than Activated. Any missing piece gives false rather than an exception.
                 if (m_oStaticLicenseSettings != null && m_oStaticLicenseSettings.FileVersion >= 2 && m_oStaticLicenseSettings.EvaluationHistory != null
-                     && m_oStaticLicenseSettings.ActualStatus != Status.Other)
+                     && m_oStaticLicenseSettings.ActualStatus != Status.Activated)
                     value = !m_oStaticLicenseSettings.EvaluationHistory.IsExpired;
                 return value;
             }

@@ -606,7 +606,7 @@ namespace TELRIVIA.MLV5.Common.Date.UI.View
                     // 例外があった場合
                     if (ex != null)
                     {
-                        Manager.Date.HandleException(ex);
+                        Manager.Date.HandleException(ex, true);
                     }
 
                     return;
