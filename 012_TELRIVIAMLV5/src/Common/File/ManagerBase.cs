@@ -519,7 +519,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 				// 新規作成中の場合は相対パス変換を行わない
 				switch (this.OpenState) {
-					case EnumOpenState.Closed:
+					case EnumOpenState.NotOpen:
 					case EnumOpenState.CreateNew:
 						return sFilePath;
 				}
@@ -567,7 +567,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 				// 新規作成中の場合は相対パス変換を行わない
 				switch (this.OpenState) {
-					case EnumOpenState.Closed:
+					case EnumOpenState.NotOpen:
 					case EnumOpenState.CreateNew:
 						return sFilePath;
 				}
@@ -628,7 +628,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 			// 新規作成中の場合は相対パス変換を行わない
 			switch (this.OpenState) {
-				case EnumOpenState.Closed:
+				case EnumOpenState.NotOpen:
 				case EnumOpenState.CreateNew:
 					return sFilePath;
 			}
@@ -653,7 +653,7 @@ namespace TELRIVIA.MLV5.Common.File
 			}
 
 			switch (this.OpenState) {
-				case EnumOpenState.Closed:
+				case EnumOpenState.NotOpen:
 				case EnumOpenState.CreateNew:
 					return sFilePath;
 			}
@@ -1371,7 +1371,7 @@ namespace TELRIVIA.MLV5.Common.File
 				if (fileFromServer != null) {
 					//公用、設計用フォルダがサーバに無ければ、ローカルに用意してアップロードする
 					if (!(fileFromServer.Keys.Any(f => f.StartsWith("Public")))) {
-						var localImportFolder = System.IO.Path.Combine(Common.MLFileManager.CommonIO.CacheRootPath, "Public");
+						var localImportFolder = System.IO.Path.Combine(CommonConst.FilePath.LocalData.MLFileManager.CacheBasePath, "Public");
 						var dmyFile = System.IO.Path.Combine(localImportFolder, "dummy.file");
 						Common.MLFileManager.CommonIO.PopulateEmptyFolder(localImportFolder);
 						if (System.IO.File.Exists(dmyFile)) {
@@ -1380,7 +1380,7 @@ namespace TELRIVIA.MLV5.Common.File
 					}
 					// This does the same as above for the Design tree.
 					if (!(fileFromServer.Keys.Any(f => f.StartsWith("Design")))) {
-						var localImportFolder = System.IO.Path.Combine(Common.MLFileManager.CommonIO.CacheRootPath, "Design");
+						var localImportFolder = System.IO.Path.Combine(CommonConst.FilePath.LocalData.MLFileManager.CacheBasePath, "Design");
 						var dmyFile = System.IO.Path.Combine(localImportFolder, "dummy.file");
 						Common.MLFileManager.CommonIO.PopulateEmptyFolder(localImportFolder);
 						if (System.IO.File.Exists(dmyFile)) {
@@ -1580,7 +1580,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 				FileInfoDisplayItem oItem = new FileInfoDisplayItem();
 				// New and unopened files show no name or path, only their type.
-				if (eOpenState == EnumOpenState.CreateNew || eOpenState == EnumOpenState.Closed) {
+				if (eOpenState == EnumOpenState.CreateNew || eOpenState == EnumOpenState.NotOpen) {
 					oItem.FileName = string.Empty;
 					oItem.FileType = Library.GetFileTypeName(oMLFile.FileType);
 					oItem.FilePath = string.Empty;
@@ -1861,29 +1861,6 @@ namespace TELRIVIA.MLV5.Common.File
 				return oInfo;
 			}
 			return null;
-		}
-
-		/// <summary>最近使ったファイルの情報を読み込みます。読めない場合は空の一覧になります。</summary>
-		/// <remarks>The list is read under the same mutex SaveRecentFiles holds, and every change to
-		/// it raises RecentFilesChanged.</remarks>
-		private void LoadRecentFiles()
-		{
-			ArrayOfString oRecentFiles = null;
-			string sFilePath = this.RecentFilePath;
-			if (!string.IsNullOrEmpty(sFilePath) && System.IO.File.Exists(sFilePath)) {
-				try {
-					m_oRecentFileMutexObject.WaitOne();
-					using (var oStream = new FileStream(sFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
-						oRecentFiles = new XmlSerializer(typeof(ArrayOfString)).Deserialize(oStream) as ArrayOfString;
-					}
-				} catch (Exception eException) {
-					this.HandleException(eException, false);
-				} finally {
-					m_oRecentFileMutexObject.ReleaseMutex();
-				}
-			}
-			m_oRecentFiles = oRecentFiles ?? new ArrayOfString();
-			m_oRecentFiles.CollectionChanged += this.RecentFiles_CollectionChanged;
 		}
 
 		/// <summary>最近使ったファイルの情報を保存します。保存に失敗した場合は false を返します。</summary>
