@@ -93,17 +93,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			m_oExportCheckTableInfos.Clear();
 
 			// ローカルの場合のみ
-			if (Manager.File.FileType != EnumFileType.データ作成外部)
+			if (MLDesign.Manager.File.FileType != EnumFileType.データ作成外部)
 			{
 				#region グラフィック
 
 				// ローカルファイルから取得
-				ArrayOfGraphic oLocalGraphics = Manager.Graphic.GetGraphics();
+				ArrayOfGraphic oLocalGraphics = MLDesign.Manager.Graphic.GetGraphics();
 				// A null collection means the local graphics could not be read, which is different
 				// from an empty one; it aborts the whole change.
 				if (oLocalGraphics == null)
 				{
-					sError = Manager.Design.GetString("ExportError.W_GetLocalGraphic");
+					sError = MLDesign.Manager.Design.GetString("ExportError.W_GetLocalGraphic");
 					return false;
 				}
 
@@ -113,7 +113,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 					Graphic oLocalGraphic = oLocalGraphics.GetGraphic(sTargetCallName);
 					if (oLocalGraphic == null)
 					{
-						sError = Manager.Design.GetBaseString("ExportError.W_GetTargetGraphic", sTargetCallName);
+						sError = MLDesign.Manager.Design.GetBaseString("ExportError.W_GetTargetGraphic", sTargetCallName);
 						return false;
 					}
 
@@ -129,15 +129,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			}
 
 			// ローカルの場合のみ
-			if (Manager.File.FileType != EnumFileType.データ作成外部)
+			if (MLDesign.Manager.File.FileType != EnumFileType.データ作成外部)
 			{
 				#region チェックテーブル
 
 				// ローカルファイルから取得
-				ArrayOfCheckTable oLocalCheckTables = Manager.CheckTable.GetCheckTables();
+				ArrayOfCheckTable oLocalCheckTables = MLDesign.Manager.CheckTable.GetCheckTables();
 				if (oLocalCheckTables == null)
 				{
-					sError = Manager.Design.GetString("ExportError.W_GetLocalCheckTable");
+					sError = MLDesign.Manager.Design.GetString("ExportError.W_GetLocalCheckTable");
 					return false;
 				}
 
@@ -147,7 +147,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 					CheckTable oLocalCheckTable = oLocalCheckTables.GetCheckTable(sTargetName);
 					if (oLocalCheckTable == null)
 					{
-						sError = Manager.Design.GetBaseString("ExportError.W_GetTargetCheckTable", sTargetName);
+						sError = MLDesign.Manager.Design.GetBaseString("ExportError.W_GetTargetCheckTable", sTargetName);
 						return false;
 					}
 
@@ -163,7 +163,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			}
 
 			// 変数
-			if (!Manager.Variable.ExportChangeTarget(this, out sError))
+			if (!MLDesign.Manager.Variable.ExportChangeTarget(this, out sError))
 			{
 				// The variable manager fills the variable export list from this object; when it
 				// fails, sError has already been set by it.
@@ -171,16 +171,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			}
 
 			// ローカル
-			if (Manager.File.FileType != EnumFileType.データ作成外部)
+			if (MLDesign.Manager.File.FileType != EnumFileType.データ作成外部)
 			{
 				// 入力
-				if (!Manager.Input.ExportChangeTarget(this, EnumVariableReference.Input, out sError))
+				if (!MLDesign.Manager.Input.ExportChangeTarget(this, EnumVariableReference.Input, out sError))
 				{
 					return false;
 				}
 
 				// トリガ信号
-				if (!Manager.Input.ExportChangeTarget(this, EnumVariableReference.TriggerSignal, out sError))
+				if (!MLDesign.Manager.Input.ExportChangeTarget(this, EnumVariableReference.TriggerSignal, out sError))
 				{
 					return false;
 				}
@@ -265,7 +265,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			if (!m_bReady)
 			{
 				// Nothing is changed in the global files when the instance is not ready.
-				sError = Manager.Design.GetString("ExportError.W_Run");
+				sError = MLDesign.Manager.Design.GetString("ExportError.W_Run");
 				return EnumResult.Error;
 			}
 
@@ -275,7 +275,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				// グローバルファイルが null
 				if (oGlobalFile == null)
 				{
-					sError = Manager.Design.GetString("ExportError.W_LoadGlobalFile");
+					sError = MLDesign.Manager.Design.GetString("ExportError.W_LoadGlobalFile");
 					return EnumResult.Error;
 				}
 
@@ -300,7 +300,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 						// name gets a different one.
 						if (!LibString.GetPasteName(oGlobalVariableNames, oExportVariableInfo.Global.Name, Const.VariableName.MaxLength, out sPasteName))
 						{
-							sError = Manager.Design.GetString("ExportError.W_GetVariableName");
+							sError = MLDesign.Manager.Design.GetString("ExportError.W_GetVariableName");
 							return EnumResult.Error;
 						}
 						oExportVariableInfo.Global.Name = sPasteName;
@@ -319,7 +319,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 						// グローバル変数番号
 						if (!LibNumber<int>.GetNewNumber(oGlobalVariableNumbers, 1, int.MaxValue - 1, nLastNumber, null, out nParentVariableNumber))
 						{
-							sError = Manager.Design.GetString("ExportError.W_GetVariableNumber");
+							sError = MLDesign.Manager.Design.GetString("ExportError.W_GetVariableNumber");
 							return EnumResult.Error;
 						}
 						nLastNumber = nParentVariableNumber;
@@ -341,7 +341,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				// グローバルファイルが null
 				if (oGlobalFile == null)
 				{
-					sError = Manager.Design.GetString("ExportError.W_LoadGlobalFile");
+					sError = MLDesign.Manager.Design.GetString("ExportError.W_LoadGlobalFile");
 					return EnumResult.Error;
 				}
 
@@ -358,7 +358,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 						string sPasteName;
 						if (!LibString.GetPasteName(oGlobalGraphicNames, oExportGraphicInfo.Global.Name, Const.GarphicName.MaxLength, out sPasteName))
 						{
-							sError = Manager.Design.GetString("ExportError.W_GetGraphicName");
+							sError = MLDesign.Manager.Design.GetString("ExportError.W_GetGraphicName");
 							return EnumResult.Error;
 						}
 						oExportGraphicInfo.Global.Name = sPasteName;
@@ -368,7 +368,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 					// グローバルグラフィック番号
 					if (!LibNumber<int>.GetNewNumber(oGlobalGraphicNumbers, out nGlobalNumber, Const.GarphicNumber.Min, Const.GarphicNumber.Max, Const.GarphicNumber.InvalidNumbers))
 					{
-						sError = Manager.Design.GetString("ExportError.W_GetGraphicNumber");
+						sError = MLDesign.Manager.Design.GetString("ExportError.W_GetGraphicNumber");
 						return EnumResult.Error;
 					}
 					oExportGraphicInfo.Global.Number = nGlobalNumber;
@@ -382,7 +382,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				// グローバルファイルが null
 				if (oGlobalTableFile == null)
 				{
-					sError = Manager.Design.GetString("ExportError.W_LoadGlobalTableFile");
+					sError = MLDesign.Manager.Design.GetString("ExportError.W_LoadGlobalTableFile");
 					return EnumResult.Error;
 				}
 
@@ -398,7 +398,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 						string sPasteName;
 						if (!LibString.GetPasteName(oGlobalTableName, oExportTableInfo.Global.Name, Const.TableName.MaxLength, out sPasteName))
 						{
-							sError = Manager.Design.GetString("ExportError.W_GetTableName");
+							sError = MLDesign.Manager.Design.GetString("ExportError.W_GetTableName");
 							return EnumResult.Error;
 						}
 						oExportTableInfo.Global.Name = sPasteName;
@@ -413,7 +413,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				// グローバルファイルが null
 				if (oGlobalCheckTableFile == null)
 				{
-					sError = Manager.Design.GetString("ExportError.W_LoadGlobalCheckTableFile");
+					sError = MLDesign.Manager.Design.GetString("ExportError.W_LoadGlobalCheckTableFile");
 					return EnumResult.Error;
 				}
 
@@ -429,7 +429,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 						string sPasteName;
 						if (!LibString.GetPasteName(oGlobalCheckTableName, oExportCheckTableInfo.Global.Name, Const.CheckTableName.MaxLength, out sPasteName))
 						{
-							sError = Manager.Design.GetString("ExportError.W_GetCheckTableName");
+							sError = MLDesign.Manager.Design.GetString("ExportError.W_GetCheckTableName");
 							return EnumResult.Error;
 						}
 						oExportCheckTableInfo.Global.Name = sPasteName;
@@ -440,37 +440,37 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
 			// 親変数数チェック
 			if ((oGlobalFile != null) && (m_oExportVariableInfos != null) && (m_oExportVariableInfos.Count > 0) &&
-				(oGlobalFile.Variables.GetParentVariableCount() + m_oExportVariableInfos.GetParentVariableCount() > Manager.Variable.MaxVariableCount))
+				(oGlobalFile.Variables.GetParentVariableCount() + m_oExportVariableInfos.GetParentVariableCount() > MLDesign.Manager.Variable.MaxVariableCount))
 			{
-				sError = Manager.Design.GetString("ExportError.W_MaxVariableCount");
+				sError = MLDesign.Manager.Design.GetString("ExportError.W_MaxVariableCount");
 				return EnumResult.Error;
 			}
 
 			// グラフィック数チェック
 			if ((oGlobalFile != null) && (m_oExportGraphicInfos != null) && (m_oExportGraphicInfos.Count > 0) &&
-			 (oGlobalFile.Graphics.Count() + m_oExportGraphicInfos.Count() > Manager.Graphic.MaxGraphicCount))
+			 (oGlobalFile.Graphics.Count() + m_oExportGraphicInfos.Count() > MLDesign.Manager.Graphic.MaxGraphicCount))
 			{
-				sError = Manager.Design.GetString("ExportError.W_MaxGraphicCount");
+				sError = MLDesign.Manager.Design.GetString("ExportError.W_MaxGraphicCount");
 				return EnumResult.Error;
 			}
 
 			// テーブル数チェック
 			if ((oGlobalTableFile != null) && (m_oExportTableInfos != null) && (m_oExportTableInfos.Count > 0) &&
-			 (oGlobalTableFile.Tables.Count() + m_oExportTableInfos.Count() > Manager.Table.MaxTableCount))
+			 (oGlobalTableFile.Tables.Count() + m_oExportTableInfos.Count() > MLDesign.Manager.Table.MaxTableCount))
 			{
-				sError = Manager.Design.GetString("ExportError.W_MaxTableCount");
+				sError = MLDesign.Manager.Design.GetString("ExportError.W_MaxTableCount");
 				return EnumResult.Error;
 			}
 
 			// チェックテーブル数チェック
-			if ((oGlobalCheckTableFile != null) && (m_oExportCheckTableInfos != null) && (m_oExportCheckTableInfos.Count > 0) && oGlobalCheckTableFile.CheckTables.Count() + m_oExportCheckTableInfos.Count() > Manager.CheckTable.MaxCheckTableCount)
+			if ((oGlobalCheckTableFile != null) && (m_oExportCheckTableInfos != null) && (m_oExportCheckTableInfos.Count > 0) && oGlobalCheckTableFile.CheckTables.Count() + m_oExportCheckTableInfos.Count() > MLDesign.Manager.CheckTable.MaxCheckTableCount)
 			{
-				sError = Manager.Design.GetString("ExportError.W_MaxCheckTableCount");
+				sError = MLDesign.Manager.Design.GetString("ExportError.W_MaxCheckTableCount");
 				return EnumResult.Error;
 			}
 
 			// 変数準備
-			Manager.Variable.SetExportResult(this);
+			MLDesign.Manager.Variable.SetExportResult(this);
 
 			// 結果変数生成
 			foreach (ExportVariableInfo oExportVariableInfo in m_oExportVariableInfos)
@@ -524,13 +524,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			}
 
 			// ローカル
-			if (Manager.File.FileType != EnumFileType.データ作成外部)
+			if (MLDesign.Manager.File.FileType != EnumFileType.データ作成外部)
 			{
 				// 入力
-				Manager.Input.SetExportResult(this, EnumVariableReference.Input);
+				MLDesign.Manager.Input.SetExportResult(this, EnumVariableReference.Input);
 
 				// トリガ信号
-				Manager.Input.SetExportResult(this, EnumVariableReference.TriggerSignal);
+				MLDesign.Manager.Input.SetExportResult(this, EnumVariableReference.TriggerSignal);
 			}
 
 			// Written last so the file only advances its last number once every step before has

@@ -12,7 +12,6 @@ namespace TELRIVIA.MLV5.MLDesign.File
     using TELRIVIA.MLV5.MLDesign.ControlIO;
     using TELRIVIA.MLV5.MLDesign.File.Data;
     using TELRIVIA.MLV5.MLDesign.File.UI;
-    using TELRIVIA.MLV5.MLDesign.Manager;
     using System;
     using System.IO;
     using System.Reflection;

@@ -18,7 +18,7 @@ using TELRIVIA.MLV5.Common.Transfer.Sas;
 using TELRIVIA.MLV5.Common.Transfer.UI.ViewModel;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.App.Data.Option;
+using static TELRIVIA.MLV5.MLDesign.App.Data.Option;
 using Library = TELRIVIA.MLV5.Common.File.Library;
 using DesignLibrary = TELRIVIA.MLV5.Common.Design.Library;
 using AppManagerBase = TELRIVIA.MLV5.Common.App.ManagerBase;

@@ -229,7 +229,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // Invoke runs synchronously on the main window's dispatcher, so handlers
                     // always run on the UI thread even when the setter is called elsewhere. The
                     // event fires only when the value actually changes.
-                    Manager.App.MainWindow.Dispatcher.Invoke((Action)(() =>
+                    MLDesign.Manager.App.MainWindow.Dispatcher.Invoke((Action)(() =>
                     {
                         // EditStatusChangedイベントを発生させる
                         EditStatusChanged?.Invoke(this, EventArgs.Empty);
@@ -267,7 +267,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     }
 
                     // ファイルオープン時に指定した全体情報ファイルパスを取得する
-                    var sGlobalPath = Manager.Design.GetGlobalInformationPath();
+                    var sGlobalPath = MLDesign.Manager.Design.GetGlobalInformationPath();
 
                     // 未設定の場合はない
                     if (string.IsNullOrEmpty(sGlobalPath))
@@ -338,9 +338,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                         {
                             // ホーム画面が作成されている場合のみ通知する
-                            if (Manager.Window.Main != null && Manager.Window.Main.ViewModel != null && Manager.Window.Main.ViewModel.HomeCommand != null)
+                            if (MLDesign.Manager.Window.Main != null && MLDesign.Manager.Window.Main.ViewModel != null && MLDesign.Manager.Window.Main.ViewModel.HomeCommand != null)
                             {
-                                Manager.Window.Main.ViewModel.HomeCommand.AllCommandCanExecute();
+                                MLDesign.Manager.Window.Main.ViewModel.HomeCommand.AllCommandCanExecute();
                             }
                         }));
                     }
@@ -384,30 +384,30 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         {
                             // Checked again when the posted action runs, because the file may have
                             // been closed or switched to another type in the meantime.
-                            if (Manager.File.IsOpened == true && Manager.File.FileType == EnumFileType.Layout)
+                            if (MLDesign.Manager.File.IsOpened == true && MLDesign.Manager.File.FileType == EnumFileType.Layout)
                             {
                                 // 共通のグラフィックのデフォルトサイズ計算
                                 MLFile.SetGraphicDefaultSize(m_oMLFile, m_oGlobalFile);
 
                                 // エディタに全体情報ファイルが変更されたことを通知
-                                Manager.Design.GlobalChanged();
+                                MLDesign.Manager.Design.GlobalChanged();
 
                                 // Clone the input objects before UpdateVariableSetting changes
                                 // them, so GlobalChanged can compare against the values as they
                                 // were before.
-                                var oOldArrayOfInputObject = Manager.Input.GetInputSettings().InputObjects.Clone() as ArrayOfInputObject;
+                                var oOldArrayOfInputObject = MLDesign.Manager.Input.GetInputSettings().InputObjects.Clone() as ArrayOfInputObject;
 
                                 // 全体変数または全体情報ファイルのファイル名が変わった場合は現在の設定を更新する
-                                Manager.Input.UpdateVariableSetting(m_oMLFile != null ? m_oMLFile.Variables : null, m_oGlobalFileStream != null ? m_oGlobalFileStream.Name : string.Empty, m_oGlobalFile != null ? m_oGlobalFile.Variables : null);
+                                MLDesign.Manager.Input.UpdateVariableSetting(m_oMLFile != null ? m_oMLFile.Variables : null, m_oGlobalFileStream != null ? m_oGlobalFileStream.Name : string.Empty, m_oGlobalFile != null ? m_oGlobalFile.Variables : null);
                                 
                                 // 全体情報の変数の値が変更されたかどうか
                                 if (isGlobalValueChanged == true)
                                 {
-                                    Manager.Input.GlobalChanged(oOldArrayOfInputObject);
+                                    MLDesign.Manager.Input.GlobalChanged(oOldArrayOfInputObject);
                                 }
                                 // Any change to the global file resets the stored test print
                                 // parameters.
-                                Manager.Print.ResetPreviousTestPrintParam();
+                                MLDesign.Manager.Print.ResetPreviousTestPrintParam();
                             }
                         }));
                     }
@@ -439,7 +439,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
         {
             get
             {
-                return Manager.App.OptionData != null && Manager.App.OptionData.AutoSave.AutoSave;
+                return MLDesign.Manager.App.OptionData != null && MLDesign.Manager.App.OptionData.AutoSave.AutoSave;
             }
         }
 
@@ -450,9 +450,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
         {
             get
             {
-                if (Manager.App.OptionData != null)
+                if (MLDesign.Manager.App.OptionData != null)
                 {
-                    return Manager.App.OptionData.AutoSave.AutoSaveInterval;
+                    return MLDesign.Manager.App.OptionData.AutoSave.AutoSaveInterval;
                 }
                 // -1 means there is no option data to read an interval from.
                 return -1;
@@ -472,7 +472,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 try
                 {
                     // SAS接続設定の場合
-                    if (Manager.App.ServerConnectionSettings.ConnectionSettings is SASConnectionSettings sasSettings)
+                    if (MLDesign.Manager.App.ServerConnectionSettings.ConnectionSettings is SASConnectionSettings sasSettings)
                     {
                         loginId = sasSettings.LoginId;
                     }
@@ -576,7 +576,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
         {
             get
             {
-                return Manager.App.IsBasicMode;
+                return MLDesign.Manager.App.IsBasicMode;
             }
         }
 
@@ -619,13 +619,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
         public void InitializeEvents()
         {
             // アプリケーションの設定（共通）が変更された時に発生するイベント
-            Manager.App.OptionChanged += new App.Manager.OptionChangedEventHandler(App_OptionChanged);
+            MLDesign.Manager.App.OptionChanged += new App.Manager.OptionChangedEventHandler(App_OptionChanged);
 
             // 元に戻すイベント
-            Manager.Edit.Undo += new UndoRedo.UndoEventHandler(UndoRedo_Undo);
+            MLDesign.Manager.Edit.Undo += new UndoRedo.UndoEventHandler(UndoRedo_Undo);
 
             // やり直しイベント
-            Manager.Edit.Redo += new UndoRedo.RedoEventHandler(UndoRedo_Redo);
+            MLDesign.Manager.Edit.Redo += new UndoRedo.RedoEventHandler(UndoRedo_Redo);
         }
         #endregion
 
@@ -687,7 +687,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         }
 
                         // 起動時の設定データを取得する
-                        Option oOption = Manager.App.OptionData;
+                        Option oOption = MLDesign.Manager.App.OptionData;
                         if (oOption == null)
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_GetOptionData"), MessageBoxButton.OK, null, "#AppName#");
@@ -698,7 +698,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         // activation state.
                         Activation(false);
 
-                        if (!Manager.App.CanStartUpEdition(out sError))
+                        if (!MLDesign.Manager.App.CanStartUpEdition(out sError))
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(sError, MessageBoxButton.OK, null, "#AppName#");
                             return EnumResult.Error;
@@ -724,7 +724,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         LoadReferFiles();
 
                         // 元に戻す情報バッファをクリアする
-                        Manager.Edit.ClearBuffer();
+                        MLDesign.Manager.Edit.ClearBuffer();
 
                         // 作成イベントを発生させる
                         NotifyCreated(EnumFileType.Layout, oNewMLFileHead);
@@ -769,12 +769,12 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
             try
             {
-                if (Manager.Design != null && Manager.Design.Settings != null)
+                if (MLDesign.Manager.Design != null && MLDesign.Manager.Design.Settings != null)
                 {
-                    DeviceType = Manager.Design.Settings.DeviceType;
+                    DeviceType = MLDesign.Manager.Design.Settings.DeviceType;
                 }
                 // The printer driver stays disabled while the sample is chosen and opened.
-                Manager.Printer.EnablePrinterDriver = false;
+                MLDesign.Manager.Printer.EnablePrinterDriver = false;
 
                 lock (m_oAutoSave.LockObject)
                 {
@@ -828,7 +828,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             }
             finally
             {
-                Manager.Printer.EnablePrinterDriver = DeviceType != default(EnumDeviceType);
+                MLDesign.Manager.Printer.EnablePrinterDriver = DeviceType != default(EnumDeviceType);
             }
         }
 
@@ -852,7 +852,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     m_oAutoSave.Wait();
 
                     // サンディエゴ対応(CompactEditionの場合は、Layout作成→HeadTail作成のルートは使用不可に)
-                    if (Manager.App.IsCompactEdition == true)
+                    if (MLDesign.Manager.App.IsCompactEdition == true)
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_Compact"), MessageBoxButton.OK, null, "#AppName#");
                         return EnumResult.Error;
@@ -964,14 +964,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     Activation(false);
                 }
 
-                if (!Manager.App.CanStartUpEdition(out sError))
+                if (!MLDesign.Manager.App.CanStartUpEdition(out sError))
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(sError, MessageBoxButton.OK, null, "#AppName#");
 
                     return EnumResult.Error;
                 }
                 // サンディエゴ対応(CompactEditionの場合は、Layout作成→HeadTail作成のルートは使用不可に)
-                if (Manager.App.IsCompactEdition == true)
+                if (MLDesign.Manager.App.IsCompactEdition == true)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_Compact"), MessageBoxButton.OK, null, "#AppName#");
                     return EnumResult.Error;
@@ -998,9 +998,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     else
                     {
                         // Notice: 読み込んだタイミングで、プリンタドライバを有効にすると、TBのみ動くが、PBのレイアウト情報になってしまう
-                        if (oTempLayoutMLFileHead.DesignSettings.DeviceType == EnumDeviceType.TB && !Manager.Printer.EnablePrinterDriver)
+                        if (oTempLayoutMLFileHead.DesignSettings.DeviceType == EnumDeviceType.TB && !MLDesign.Manager.Printer.EnablePrinterDriver)
                         {
-                            Manager.Printer.EnablePrinterDriver = true;
+                            MLDesign.Manager.Printer.EnablePrinterDriver = true;
                         }
                     }
                     Library.CloseMLFile(oTempLayoutStream);
@@ -1028,7 +1028,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 else
                 {
                     // 起動時の設定データを取得する
-                    Option oOption = Manager.App.OptionData;
+                    Option oOption = MLDesign.Manager.App.OptionData;
                     if (oOption == null)
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_GetOptionData"), MessageBoxButton.OK, null, "#AppName#");
@@ -1086,7 +1086,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 LoadReferFiles();
 
                 // 元に戻す情報バッファをクリアする
-                Manager.Edit.ClearBuffer();
+                MLDesign.Manager.Edit.ClearBuffer();
 
                 // 作成イベントを発生させる
                 NotifyCreated(eFileType, (oNewMLFileHead ?? oTempLayoutMLFileHead));
@@ -1138,7 +1138,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     if (IsOpened)
                     {
                         // サンディエゴ対応(CompactEditionの場合は、Global作成は使用不可に)
-                        if (Manager.App.IsCompactEdition == true)
+                        if (MLDesign.Manager.App.IsCompactEdition == true)
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_Compact"), MessageBoxButton.OK, null, "#AppName#");
                             return EnumResult.Error;
@@ -1160,13 +1160,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                         string sError = null;
 
-                        if (!Manager.App.CanStartUpEdition(out sError))
+                        if (!MLDesign.Manager.App.CanStartUpEdition(out sError))
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(sError, MessageBoxButton.OK, null, "#AppName#");
                             return EnumResult.Error;
                         }
                         // サンディエゴ対応(CompactEditionの場合は、Global作成は使用不可に)
-                        if (Manager.App.IsCompactEdition == true)
+                        if (MLDesign.Manager.App.IsCompactEdition == true)
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_Compact"), MessageBoxButton.OK, null, "#AppName#");
                             return EnumResult.Error;
@@ -1184,7 +1184,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         // リファ―ファイルを開く
                         LoadReferFiles();
 
-                        Manager.Edit.ClearBuffer();
+                        MLDesign.Manager.Edit.ClearBuffer();
 
                         // Signal creation before the editor is added below, so the add goes into a
                         // registered document.
@@ -1194,14 +1194,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                         // Depending on the startup setting, the new global file starts with one
                         // variable or one graphic already added. Any other setting adds nothing.
-                        switch (Manager.App.StartUpGlobalType)
+                        switch (MLDesign.Manager.App.StartUpGlobalType)
                         {
                             case EnumGlobalWindowType.Variable:
-                                Manager.Variable.AddVariable();
+                                MLDesign.Manager.Variable.AddVariable();
                                 break;
                             case EnumGlobalWindowType.Graphic:
                                 Common.Graphic.Data.Graphic oNewGraphic;
-                                Manager.Graphic.AddGraphic(out oNewGraphic);
+                                MLDesign.Manager.Graphic.AddGraphic(out oNewGraphic);
                                 break;
                         }
 
@@ -1238,7 +1238,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     if (IsOpened)
                     {
                         // サンディエゴ対応(CompactEditionの場合は、Global Table作成は使用不可に)
-                        if (Manager.App.IsCompactEdition == true)
+                        if (MLDesign.Manager.App.IsCompactEdition == true)
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_Compact"), MessageBoxButton.OK, null, "#AppName#");
                             return EnumResult.Error;
@@ -1260,14 +1260,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                         string sError = null;
 
-                        if (!Manager.App.CanStartUpEdition(out sError))
+                        if (!MLDesign.Manager.App.CanStartUpEdition(out sError))
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(sError, MessageBoxButton.OK, null, "#AppName#");
                             return EnumResult.Error;
                         }
 
                         // サンディエゴ対応(CompactEditionの場合は、Global Table作成は使用不可に)
-                        if (Manager.App.IsCompactEdition == true)
+                        if (MLDesign.Manager.App.IsCompactEdition == true)
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_Compact"), MessageBoxButton.OK, null, "#AppName#");
                             return EnumResult.Error;
@@ -1285,7 +1285,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         // リファ―ファイルを開く
                         LoadReferFiles();
 
-                        Manager.Edit.ClearBuffer();
+                        MLDesign.Manager.Edit.ClearBuffer();
 
                         NotifyCreated(EnumFileType.GlobalTable, oMLFileHead);
 
@@ -1294,7 +1294,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         Common.Table.Data.Table oTable = null;
                         // A new shared-table file always starts with one empty table, added after
                         // auto save has started.
-                        Manager.Table.AddTable(out oTable);
+                        MLDesign.Manager.Table.AddTable(out oTable);
 
                         return EnumResult.OK;
                     }

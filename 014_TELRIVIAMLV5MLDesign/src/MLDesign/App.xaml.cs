@@ -6,6 +6,7 @@ using TELRIVIA.MLV5.Common.CloudPrinter;
 using TELRIVIA.MLV5.Common.Transfer;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign;
+using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Globalization;
 using System.IO;

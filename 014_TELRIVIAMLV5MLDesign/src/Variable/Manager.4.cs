@@ -11,7 +11,7 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Print.UI.Dialog;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog.SetInputBatch;
+using static TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog.SetInputBatch;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.View;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable {

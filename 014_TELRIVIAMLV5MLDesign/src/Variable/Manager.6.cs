@@ -7,7 +7,6 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 	using Common.UndoRedo.Data;
 	using Common.Variable;
 	using Common.Variable.Data;
-	using MLDesign.Manager;
 	using System;
 	using System.Collections.Generic;
 	using System.Windows.Markup;

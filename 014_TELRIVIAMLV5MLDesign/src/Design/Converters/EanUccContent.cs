@@ -6,6 +6,7 @@ using TELRIVIA.MLV5.Common.App.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.Converters
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// EAN_UCCデータを出力するクラス
     /// </summary>

@@ -12,6 +12,7 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.Converters
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 数値を変換するクラス
     /// <remarks>

@@ -1,7 +1,6 @@
 using TELRIVIA.MLV5.Common.Library;
 using TELRIVIA.MLV5.Common.PipeCommunication;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -13,6 +12,7 @@ using System.Windows.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.File.UI
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// MLV4形式のファイル変換ログを表示するウィンドウを提供します。
     /// </summary>

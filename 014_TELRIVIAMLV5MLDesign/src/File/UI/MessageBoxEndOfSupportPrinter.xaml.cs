@@ -1,9 +1,9 @@
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System.Windows;
 
 namespace TELRIVIA.MLV5.MLDesign.File.UI
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// ラベルファイルを開く メッセージボックスを提供します。
     /// </summary>

@@ -7,6 +7,7 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     ///     値変換のコンバータクラス(変数の加減算時刻用)
     /// </summary>

@@ -11,6 +11,7 @@ using TELRIVIA.MLV5.Common.Input.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     ///     値変換のコンバータクラス(変数の詳細用)
     /// </summary>

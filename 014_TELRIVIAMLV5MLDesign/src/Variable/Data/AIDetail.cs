@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.Data
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 一括置換用AI情報リスト
     /// </summary>

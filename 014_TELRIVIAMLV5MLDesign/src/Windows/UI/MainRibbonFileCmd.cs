@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 
 namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     using App = TELRIVIA.MLV5.Common.App;
     using MLFileManager = TELRIVIA.MLV5.Common.MLFileManager;
     using CommonFile = TELRIVIA.MLV5.Common.File;

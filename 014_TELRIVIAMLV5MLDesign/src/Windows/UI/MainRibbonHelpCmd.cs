@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Windows;
 using TELRIVIA.MLV5.Common.App.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
     /// <summary>

@@ -1,10 +1,10 @@
 using System;
 using System.Windows;
 using TELRIVIA.MLV5.MLDesign.File;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// MainRibbonのＨＯＭＥタブのボタンの実行コマンド
 	/// </summary>

@@ -1,12 +1,11 @@
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Docking;
 using System.Windows.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign.Windows.UI;
 using TELRIVIA.MLV5.Common.ViewModel;
 using DevExpress.Xpf.Docking.Base;
 using DevExpress.Xpf.Bars;
-using TELRIVIA.MLV5.MLDesign.Design.Manager;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 {
     /// <summary>

@@ -10,6 +10,7 @@ using Action = System.Action;
 
 namespace TELRIVIA.MLV5.MLDesign.App.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>オプションパレットウィンドウ</summary>
     public partial class Option : TELRIVIA.MLV5.Controls.ThemedWindowBase
     {

@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Common.CheckTable;
 using TELRIVIA.MLV5.Common.CheckTable.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {

@@ -15,10 +15,10 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
 using DevExpress.XtraEditors.DXErrorProvider;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     using CheckTable = TELRIVIA.MLV5.Common.CheckTable.Data.CheckTable;
 
     /// <summary>

@@ -11,11 +11,11 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// CheckTable設定ダイアログ
     /// </summary>

@@ -1,5 +1,7 @@
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog;
 
+using Manager = TELRIVIA.MLV5.MLDesign.Manager;
+
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +14,6 @@ using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.CheckTable.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using UI;
 
 /// <summary>

@@ -11,6 +11,7 @@ using TELRIVIA.MLV5.Utility;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
     {
         #region property

@@ -12,7 +12,6 @@ using TELRIVIA.MLV5.Utilities;
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.MLDesign.Properties;
 
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {

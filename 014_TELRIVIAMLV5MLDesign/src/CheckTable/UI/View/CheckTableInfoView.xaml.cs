@@ -14,6 +14,7 @@ using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.View
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// メニュー入力テーブル情報ビュー
 	/// </summary>

@@ -23,11 +23,11 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.Variable.Data.Element;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 #nullable disable
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
 {
+  using Manager = TELRIVIA.MLV5.MLDesign.Manager;
   public partial class LayoutParam : LingualUserControl
   {
     private List<SheetItem> m_oSheetItems = new List<SheetItem>();

@@ -6,13 +6,14 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Manager;
+using static TELRIVIA.MLV5.Manager;
 using DevExpress.Xpf.Grid;
 using System.Windows.Threading;
 using RegistEanUcc = TELRIVIA.MLV5.MLDesign.Design.UI.Dialog.RegistEanUcc;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SelectAI : LingualUserControl, IPopupContent
     {
         /// <summary>定数クラス</summary>

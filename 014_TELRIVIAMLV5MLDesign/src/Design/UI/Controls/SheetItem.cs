@@ -8,6 +8,7 @@ using TELRIVIA.MLV5.Common.CommonSettings.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// A paper choice for a list, built either from a printer template with a sensor type or from a
     /// driver paper entry; the second constructor marks the item as a Control device.

@@ -20,7 +20,7 @@ using System.Windows.Media.Imaging;
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 {
     using TELRIVIA.MLV5.Common.Creation;
-    using TELRIVIA.MLV5.MLDesign.Manager;
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     using System.Text;
     using System.Windows.Controls;
 

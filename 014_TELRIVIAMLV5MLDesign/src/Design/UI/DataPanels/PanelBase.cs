@@ -6,10 +6,10 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 物品・機能に紐づくデータパネルの基底クラスです。
     /// </summary>

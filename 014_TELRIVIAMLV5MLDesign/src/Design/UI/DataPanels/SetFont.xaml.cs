@@ -11,13 +11,14 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Converters;
-using TELRIVIA.MLV5.MLDesign.Design.Manager;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetFont.xaml の相互作用ロジック
     /// </summary>
@@ -26,7 +27,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         /// <summary>
         /// Undoバッファ
         /// </summary>
-        private Manager.DesignUndoBufferInfo m_oUndoBufferReady = null;
+        private Design.Manager.DesignUndoBufferInfo m_oUndoBufferReady = null;
 
         /// <summary>
         /// 自身からのイベントか

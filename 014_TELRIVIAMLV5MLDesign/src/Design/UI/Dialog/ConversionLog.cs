@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,6 +8,7 @@ using TELRIVIA.MLV5.Common.Design.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// ConversionLog.xaml の相互作用ロジック
     /// </summary>

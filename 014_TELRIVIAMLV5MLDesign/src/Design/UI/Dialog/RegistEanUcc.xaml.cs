@@ -10,6 +10,7 @@ using TELRIVIA.MLV5.Common.App.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class RegistEanUcc : TELRIVIA.MLV5.Controls.ThemedWindowBase
     {
         /// <summary>

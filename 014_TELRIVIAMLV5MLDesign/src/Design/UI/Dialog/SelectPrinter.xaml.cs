@@ -19,6 +19,7 @@ using TELRIVIA.MLV5.Controls;
 using System.Drawing.Printing;
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SelectPrinter.xaml the visual logical
     /// </summary>

@@ -12,7 +12,6 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.Win32APIs;
 using TELRIVIA.MLV5.Win32APIs.GDI32;
 
@@ -21,6 +20,7 @@ using FontWeight = TELRIVIA.MLV5.Win32APIs.GDI32.FontWeight;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetCharDescriptionFont.xaml の相互作用ロジック
     /// </summary>

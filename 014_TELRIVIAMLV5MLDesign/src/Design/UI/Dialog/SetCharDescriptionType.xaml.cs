@@ -10,6 +10,7 @@ using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary> 
     /// Description
     ///     印字項目の文字列設定ダイアログクラス

@@ -1,5 +1,4 @@
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,6 +8,7 @@ using System.ComponentModel;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetGraphicAdjust.xaml の相互作用ロジック
     /// </summary>

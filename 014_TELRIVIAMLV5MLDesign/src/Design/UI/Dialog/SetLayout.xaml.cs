@@ -8,6 +8,7 @@ using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetLayout.xaml the visual logical
     /// </summary>

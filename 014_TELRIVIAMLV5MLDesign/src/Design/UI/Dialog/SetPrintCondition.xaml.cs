@@ -23,6 +23,7 @@ using System.Windows.Markup;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog 
 { 
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary> 
     /// 印字条件をセットするダイアログ 
     /// </summary> 

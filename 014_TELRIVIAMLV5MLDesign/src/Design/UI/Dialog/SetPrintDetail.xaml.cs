@@ -6,6 +6,7 @@ using TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetPrintDetail
         : Controls.ThemedWindowBase
     {

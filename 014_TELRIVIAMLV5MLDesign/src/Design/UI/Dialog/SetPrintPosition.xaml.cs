@@ -5,14 +5,13 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetPrintPosition : ThemedWindowBase
     {
         public static readonly DependencyProperty UnderlyingObjecProperty = DependencyProperty.Register(
@@ -231,13 +230,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             }
         }
 
-        private Manager.DesignUndoBufferInfo OnUpdatingData()
+        private Design.Manager.DesignUndoBufferInfo OnUpdatingData()
 
         {
             // These are the flags this dialog's edits are recorded under: underlying object,
             // distance, correction position and object update. The first argument is passed as
             // false.
-            return new Manager.DesignUndoBufferInfo(
+            return new Design.Manager.DesignUndoBufferInfo(
                 false,
                 EnumOperationMode.SetUnderlyingObject
                 | EnumOperationMode.SetDistanceFromObject

@@ -11,12 +11,11 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Design.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetPrnFont.xaml の相互作用ロジック
     /// </summary>

@@ -4,8 +4,6 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Common.UI;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +11,7 @@ using System.Windows;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// フォント設定画面
     /// </summary>

@@ -1,5 +1,6 @@
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -20,12 +20,12 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using ConstMLDesign = TELRIVIA.MLV5.MLDesign.Common.Const;
 using ConstCommon = TELRIVIA.MLV5.Common.Const;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SymbolWizard.xaml の相互作用ロジック
     /// </summary>
@@ -74,12 +74,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// <summary>
         /// 元に戻す／やり直す用のバッファ（デザイナーオブジェクト）
         /// </summary>
-        Manager.DesignUndoBufferInfo m_oUndoBufferInfo;
+        Design.Manager.DesignUndoBufferInfo m_oUndoBufferInfo;
 
         /// <summary>
         /// 元に戻す／やり直す用のバッファ（ＲＦＩＤ）
         /// </summary>
-        Manager.DesignUndoBufferInfo m_oUndoBufferInfoRFID;
+        Design.Manager.DesignUndoBufferInfo m_oUndoBufferInfoRFID;
 
         /// <summary>
         /// 現在の画面ＩＤ
@@ -139,7 +139,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// </summary>
         /// <param name="oUndoBufferInfo">元に戻す／やり直し用バッファ</param>
         /// <param name="oUndoBufferInfoRFID">元に戻す／やり直し用バッファ（RFID）</param>
-        public SymbolWizard(Manager.DesignUndoBufferInfo oUndoBufferInfo, Manager.DesignUndoBufferInfo oUndoBufferInfoRFID)
+        public SymbolWizard(Design.Manager.DesignUndoBufferInfo oUndoBufferInfo, Design.Manager.DesignUndoBufferInfo oUndoBufferInfoRFID)
         {
             // Loads the window content first, because MovePage below writes to btnBack, btnNext,
             // usrPageContent and ctlContent.

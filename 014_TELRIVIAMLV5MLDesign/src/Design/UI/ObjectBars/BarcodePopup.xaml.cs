@@ -7,6 +7,7 @@ using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.ObjectBars
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     #region Barcode Popup
 
     /// <summary>Barcode 오브젝트 Popup 입니다.</summary>

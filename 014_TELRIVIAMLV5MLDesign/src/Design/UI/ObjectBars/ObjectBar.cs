@@ -7,6 +7,7 @@ using System.Windows.Input;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.ObjectBars
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// オブジェクトバー、ポップアップの親クラス
     /// </summary>

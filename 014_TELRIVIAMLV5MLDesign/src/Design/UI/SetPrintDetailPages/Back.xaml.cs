@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Common;
 using TELRIVIA.MLV5.MLDesign.DevExpressExtension;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -13,11 +13,11 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using DesignLibrary = TELRIVIA.MLV5.Common.Design.Library;
 using FileLibrary = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class Front {
         // == Properties, Indexers ==========
 

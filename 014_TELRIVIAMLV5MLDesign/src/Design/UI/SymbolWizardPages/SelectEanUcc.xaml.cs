@@ -2,7 +2,6 @@ using TELRIVIA.MLV5.Common.App.Data;
 
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 using System;
 using System.Linq;
@@ -11,6 +10,7 @@ using System.Windows.Input;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 合成シンボル構成選択ページ
     /// </summary>

@@ -6,10 +6,10 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// SetBasic.xaml の相互作用ロジック
 	/// </summary>

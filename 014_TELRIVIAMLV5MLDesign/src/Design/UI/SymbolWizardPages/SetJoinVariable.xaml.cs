@@ -5,7 +5,6 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 using System.Linq;
 using System.Windows;

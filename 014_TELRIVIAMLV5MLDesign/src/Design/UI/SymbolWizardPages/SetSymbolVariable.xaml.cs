@@ -5,10 +5,10 @@ using System.Windows.Input;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// SetSymbolVariable.xaml の相互作用ロジック
 	/// </summary>
@@ -101,7 +101,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
         /// <param name="oVariableItem">[OUT]作成した変数アイテム</param>
         /// <param name="sError">[OUT]エラーが発生した場合のメッセージ</param>
         /// <returns>正常に変数名が作成されたなら true そうでなければfalse</returns>
-        public bool CreateSymbolVariable(EnumSymbolTypes eSymbolType, Manager.DesignUndoBufferInfo oUndoBufferInfo, out VariableItem oVariableItem, out string sError)
+        public bool CreateSymbolVariable(EnumSymbolTypes eSymbolType, Design.Manager.DesignUndoBufferInfo oUndoBufferInfo, out VariableItem oVariableItem, out string sError)
         {
             // Only the ticked rows are passed, in their current grid order. That order is the AI
             // order the new variable is built with.

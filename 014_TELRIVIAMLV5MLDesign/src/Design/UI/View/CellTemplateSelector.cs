@@ -9,6 +9,7 @@ using System.Xml;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// データグリッドのデータテンプレートを動的に切り替える
 	/// </summary>

@@ -10,6 +10,7 @@ using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 配置関係です。
     /// </summary>
@@ -30,7 +31,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // Regist stores the positions from before the change.
                 this.CommandExecuteStart(true);
 
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 // Every selected shape, group members included, is stored together with its index
@@ -143,7 +144,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -227,7 +228,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                 // This command records its undo step under Resize mode, while the other arrange
                 // commands here record under Arrange.
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Resize);
+                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Resize);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -336,7 +337,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -458,7 +459,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -578,7 +579,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)

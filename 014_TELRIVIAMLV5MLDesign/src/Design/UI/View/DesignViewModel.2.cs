@@ -36,6 +36,7 @@ using System.Windows.Resources;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+  using Manager = TELRIVIA.MLV5.MLDesign.Manager;
   /// <summary>
   /// 帳票デザイン画面用のコマンド定義を行う
   /// </summary>
@@ -67,7 +68,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         }
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.UnGroup);
+        Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.UnGroup);
 
         // グループについて、シェイプ配列内のすべてのグループを追加する
         foreach (SelectGroupItem item in this.SelectedGroupObjects)
@@ -725,7 +726,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         CommandExecuteStart(disableToolControl: true);
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
+        Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
         int n = -1;
 
         // シェイプ配列のすべてのオブジェクトを検査
@@ -820,7 +821,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         CommandExecuteStart(disableToolControl: true);
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
+        Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
         // The loop below matches the right-rotation handler; see the notes there about the undo
         // flag, related objects and the -1 index.
         int n = -1;
@@ -905,7 +906,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         CommandExecuteStart(disableToolControl: true);
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
+        Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
         // Same capture sequence as the 90-degree handlers; only the rotation call below differs.
         int n = -1;
 

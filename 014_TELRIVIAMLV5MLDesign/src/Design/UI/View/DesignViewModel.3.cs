@@ -12,7 +12,6 @@ using TELRIVIA.MLV5.Controls;
 
 using TELRIVIA.MLV5.MLDesign.Design.Printer.View;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DevEvent;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign.Variable;
 using TELRIVIA.MLV5.MLDesign.VariableSetting;
 
@@ -26,6 +25,7 @@ using TELRIVIA.MLV5.MLDesign.Manager.DataSourceImport.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>設計画面ビューモデル</summary>
 	public partial class DesignViewModel : ViewModelBase
 	{
@@ -37,7 +37,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			DesignObject oDataRef = null;
 			// One undo entry is reserved up front for the insert. Some cases below replace it with
 			// a fresh one before they fill it.
-			Manager.DesignUndoBufferInfo oRefUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Insert);
+			Design.Manager.DesignUndoBufferInfo oRefUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Insert);
 
 			IntRect oDrawArea = new IntRect(oStartPos, oEndPos);
 
@@ -361,7 +361,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					DesignObject oNewObject;
 					// A second undo entry is used when the wizard edits an existing item, as
 					// opposed to inserting a new one.
-					Manager.DesignUndoBufferInfo oRefUser = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.GraphicWizardAlert);
+					Design.Manager.DesignUndoBufferInfo oRefUser = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.GraphicWizardAlert);
 					if (Manager.Design.SetSymbolWizard(out oNewObject, oRefUndoInfo, oRefUser) == EnumResult.OK)
 					{
 						if (oNewObject is Barcode)
@@ -507,7 +507,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			// path after this point except the early return must reach that call.
 			Manager.Design.StartObjectsEditing(IsFrontSheet); //レイアウトの状態変更の場合、チェックを外す。
 
-			Manager.DesignUndoBufferInfo oUndoInfo = null;
+			Design.Manager.DesignUndoBufferInfo oUndoInfo = null;
 			if (AreaChangeMode == EnumAreaChangeMode.MoveToOutArea)
 			{
 				oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.RemoveToAreaOutside);

@@ -28,6 +28,7 @@ using TELRIVIA.MLV5.MLDesign.Management;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class DesignViewModel : ViewModelBase
     {
         #region Public Methods
@@ -44,7 +45,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // The undo buffer is opened before any coordinates change, and each entry is added
             // before its X and Y are overwritten.
-            Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Move);
+            Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Move);
 
             IntRect oNewMoveRect = oMoveRect;
             ArrayOfDesignObject oMoveObjects = new ArrayOfDesignObject();
@@ -183,7 +184,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             Manager.Design.CompleteObjectsEditing(IsFrontSheet, true);
 
             //Undoバッファ
-            Manager.DesignUndoBufferInfo oUndoBuffer;
+            Design.Manager.DesignUndoBufferInfo oUndoBuffer;
 
             if (AreaChangeMode == EnumAreaChangeMode.MoveToOutArea)
             {
@@ -311,7 +312,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             Manager.Design.CompleteObjectsEditing(IsFrontSheet, true);
 
-            Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMove);
+            Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMove);
 
             int nCreateIndex = -1;
             foreach (DesignObject oObject in oCopyObjects)
@@ -371,7 +372,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     return;
             }
 
-            Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.AssignVariable);
+            Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.AssignVariable);
 
             oAssginObject.UndoRedoRelativeRelationObject = false;
             // The target and its related objects are recorded before any assignment alters them.
@@ -477,7 +478,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // A single buffer is shared by every dropped variable, and Regist is called once per
             // object created or changed.
-            Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMoveSize);
+            Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMoveSize);
 
             foreach (VariableItem oVariable in oVariableDrop.VariableItemList)
             {

@@ -15,6 +15,7 @@ using System.Windows.Media.Imaging;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+  using Manager = TELRIVIA.MLV5.MLDesign.Manager;
   public partial class DesignViewModel : ViewModelBase
   {
     #region SetToNewObject
@@ -31,7 +32,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       SelectedObjects.Clear();
 
       // Undo/Redo
-      Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDVARIABLE);
+      Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDVARIABLE);
 
       // オブジェクト登録
       DesignObject oInsertObject = null;
@@ -118,7 +119,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       SelectedObjects.Clear();
 
       // Undo/Redo
-      Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDGRAPHIC);
+      Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDGRAPHIC);
 
       // オブジェクト登録
       DesignObject oInsertObject = null;
@@ -168,7 +169,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
 
       // Undo/Redo
-      Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNGRAPHIC);
+      Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNGRAPHIC);
       // The target is stored in the undo entry as the primary object, and related objects are
       // flagged so undo and redo can tell them apart from it.
       oAssginObject.UndoRedoRelativeRelationObject = false;
@@ -220,7 +221,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       SelectedObjects.Clear();
 
       // Undo/Redo
-      Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDIMAGE);
+      Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDIMAGE);
 
       // オブジェクト登録
       foreach (string file in sFileList)
@@ -312,7 +313,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
 
       // Undo/Redo
-      Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNIMAGE);
+      Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNIMAGE);
       oAssginObject.UndoRedoRelativeRelationObject = false;
       oUndoInfo.Add(DesignObjects.IndexOf(oAssginObject), oAssginObject);
 

@@ -33,6 +33,7 @@ using System.Windows.Shapes;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public partial class DesignViewModel : ViewModelBase
 	{
 

@@ -9,8 +9,6 @@ using TELRIVIA.MLV5.Common.Design.UI.View;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Controls.View;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -20,6 +18,7 @@ using System.Windows;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// DesignのViewModelクラス
     /// </summary>

@@ -14,11 +14,11 @@ using static TELRIVIA.MLV5.Common.Design.UI.View.Shapes.ShapesFactory;
 using TELRIVIA.MLV5.MLDesign.Windows;
 using static TELRIVIA.MLV5.Common.Design.ML;
 using System.Windows.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.Common.Design;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public partial class DesignViewModel : ViewModelBase
 	{
 		#region Definition

@@ -16,6 +16,7 @@ using TELRIVIA.MLV5.MLDesign.Manager.Cmd;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public partial class DesignViewModel : ViewModelBase
 	{
 		#region 配置「縦を揃える」
@@ -25,7 +26,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.ArrangeAlignVertical);
+				Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.ArrangeAlignVertical);
 
 				int nPos = -1;
 				// Every selected shape and its related objects are buffered and registered before
@@ -172,7 +173,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
+				Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
 
 				int nPos = -1;
 				foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -248,7 +249,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
+				Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
 
 				int nPos = -1;
 				foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -334,7 +335,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
+				Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
 
 				int nPos = -1;
 				foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -589,7 +590,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
 				CommandExecuteStart(false);
 
-				Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.Group);
+				Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.Group);
 
 				// 下敷き警告
 				if (!ShowConfirmGroupUnderlyingObject()) return;

@@ -12,6 +12,7 @@ using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class DesignViewModel : ViewModelBase
     {
         public const int DragObjectDistance = 20;
@@ -669,7 +670,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 CommandExecuteStart();
 
                 // 変更前のデータを退避
-                Manager.DesignUndoBufferInfo oDesignUndoInfo = Manager.Design.UndoBufferInfo(base.IsFrontSheet, EnumOperationMode.ArrangeLocationAlignLeft);
+                Design.Manager.DesignUndoBufferInfo oDesignUndoInfo = Manager.Design.UndoBufferInfo(base.IsFrontSheet, EnumOperationMode.ArrangeLocationAlignLeft);
                 int nIndex = -1;
                 // Each shape's index in DesignObjects is recorded with its data, so undo can put
                 // the object back at the same position in the list. IndexOf gives -1 if the data

@@ -1,6 +1,5 @@
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign.Windows;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Controls;
@@ -18,6 +17,7 @@ using Window = System.Windows.Window;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// Table.xaml の相互作用ロジック
 	/// </summary>

@@ -21,6 +21,7 @@ using DesignLibrary = TELRIVIA.MLV5.Common.Design.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// テーブル画面のビューモデル
     /// </summary>

@@ -14,6 +14,7 @@ using System.Windows.Controls.Primitives;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     #region [ public Method : EditCut, EditCopy, EditPaste, EditDelete]
 
     public partial class ViewModelBase
@@ -50,7 +51,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // Undo is recorded before removal because IndexOf must return each object's current
             // stacking position. After removal it would return -1.
-            Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Cut );
+            Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Cut );
             foreach( DesignObject oCutObj in oCutObjects )
             {
                 if( AddRemovedObjectUndoInfo( oUndoInfo, oCutObj, oGroups ) )
@@ -268,7 +269,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // Paste undo is recorded after the objects are added, so IndexOf returns their new
             // stacking positions.
-            Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Paste );
+            Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Paste );
             foreach( DesignObject oUndoObj in oAllObjects )
             {
                 oUndoInfo.Add( DesignObjects.IndexOf( oUndoObj ), oUndoObj );
@@ -337,7 +338,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             bool bHasICChip = false;
             // As in EditCut, undo is recorded before removal so that the recorded indexes are
             // still valid.
-            Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Delete );
+            Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Delete );
             foreach( DesignObject oDeleteObj in oDeleteObjects )
             {
                 if( AddRemovedObjectUndoInfo( oUndoInfo, oDeleteObj, oGroups ) )
@@ -369,7 +370,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         /// 把要移除的对象（包括相对对象和所属的组）登记到撤销缓冲
         /// </summary>
         /// <returns>对象是否使用变量</returns>
-        private bool AddRemovedObjectUndoInfo( Manager.DesignUndoBufferInfo oUndoInfo, DesignObject oObject, ArrayOfDesignGroup oGroups )
+        private bool AddRemovedObjectUndoInfo( Design.Manager.DesignUndoBufferInfo oUndoInfo, DesignObject oObject, ArrayOfDesignGroup oGroups )
         {
             // The object itself is marked as a plain entry. Only the objects added by
             // AddRelativeUndoInfo are marked as relative.
@@ -400,7 +401,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         /// <summary>
         /// 把相对对象登记到撤销缓冲
         /// </summary>
-        private void AddRelativeUndoInfo( Manager.DesignUndoBufferInfo oUndoInfo, DesignObject oObject )
+        private void AddRelativeUndoInfo( Design.Manager.DesignUndoBufferInfo oUndoInfo, DesignObject oObject )
         {
             // Adds every object that has a relative-position relation to the given one, so undo
             // restores the whole relation.

@@ -25,6 +25,7 @@ using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     #region [ public Attribute ]
 
     public partial class ViewModelBase : DesignViewModelBase
@@ -955,7 +956,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         /// </summary>
         private void RegistArrangeUndoBuffer()
         {
-            Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Arrange );
+            Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Arrange );
             // Every object on the sheet is recorded, because a reorder can shift the index of any
             // of them.
             foreach( DesignObject oObj in DesignObjects )

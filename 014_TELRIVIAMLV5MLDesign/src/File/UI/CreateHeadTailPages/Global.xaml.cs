@@ -12,6 +12,7 @@ using TELRIVIA.MLV5.MLDesign.File.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.File.UI.CreateHeadTailPages
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// Global.xaml の相互作用ロジック
 	/// </summary>

@@ -11,7 +11,6 @@ using TELRIVIA.MLV5.Common.Unit;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign;
 using TELRIVIA.MLV5.MLDesign.AppService.ManagementParts;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign.Model;
 using TELRIVIA.MLV5.MLDesign.Views;
 using System;
@@ -24,6 +23,7 @@ using System.Windows.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.File.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>サンプルレイアウトからレイアウト作成画面</summary>
     public partial class CreateLayoutFromSample : ThemedWindowBase
     {

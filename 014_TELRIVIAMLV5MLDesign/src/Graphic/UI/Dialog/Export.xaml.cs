@@ -28,10 +28,10 @@ using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public partial class Export : ThemedWindowBase, IDisposable, IComponentConnector
 	{
 		public enum EnumExportObject

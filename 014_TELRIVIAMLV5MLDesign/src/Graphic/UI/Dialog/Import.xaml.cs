@@ -25,10 +25,10 @@ using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     using CheckTable = TELRIVIA.MLV5.Common.CheckTable.Data.CheckTable;
     using Graphic = TELRIVIA.MLV5.Common.Graphic.Data.Graphic;
     using Table = TELRIVIA.MLV5.Common.Table.Data.Table;

@@ -17,7 +17,6 @@ using TELRIVIA.MLV5.Common.MLDesign.Data;
 using TELRIVIA.MLV5.Common.Design;
 
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.Data;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;

@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Common.Path;
 using TELRIVIA.MLV5.Common.Graphic;
 using TELRIVIA.MLV5.Common.Graphic.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;

@@ -13,6 +13,7 @@ using TELRIVIA.MLV5.Common.Input;
 
 namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Test print settings for one layout. Only one instance exists, held in a static field and
     /// reused by Create, so values survive between dialog openings unless Create overwrites them.

@@ -16,6 +16,7 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.TemplateMaker;
 namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Preview controller for the test print dialog. Canvases, scroll area and zoom come from the
     /// dialog and its TestPrintParam data context.

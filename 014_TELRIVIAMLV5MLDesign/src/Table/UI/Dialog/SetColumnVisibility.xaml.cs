@@ -1,7 +1,6 @@
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using DevExpress.Xpf.Editors;
 using System;
 using System.Collections.Generic;

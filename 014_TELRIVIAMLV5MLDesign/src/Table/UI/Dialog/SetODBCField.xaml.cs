@@ -12,10 +12,10 @@ using TELRIVIA.MLV5.Common.Input.UI.Dialog;
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// DB 항목 설정 창 코드 비하인드 입니다.
     /// </summary>

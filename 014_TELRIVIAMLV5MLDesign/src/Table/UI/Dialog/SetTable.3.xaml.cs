@@ -22,11 +22,11 @@ using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign.UI;
 
 namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public partial class SetTable : ThemedWindowBase, IDialogUndoRedo
 	{
 		/// <summary>

@@ -4,7 +4,6 @@ using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Data;
 using System.IO;
@@ -13,6 +12,7 @@ using System.Windows.Input;
 
 namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetTable.xaml の相互作用ロジック
     /// </summary>

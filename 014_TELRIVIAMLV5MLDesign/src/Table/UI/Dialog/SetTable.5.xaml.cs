@@ -16,7 +16,6 @@ using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.UndoRedo;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
 using EnumMLFileFormat = TELRIVIA.MLV5.Common.App.EnumMLFileFormat;
 
 namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog

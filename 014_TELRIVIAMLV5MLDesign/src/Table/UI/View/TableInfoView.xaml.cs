@@ -2,7 +2,6 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -13,6 +12,7 @@ using TELRIVIA.MLV5.Common.Language;
 
 namespace TELRIVIA.MLV5.MLDesign.Table.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     using Table = TELRIVIA.MLV5.Common.Table.Data.Table;
 
     /// <summary>

@@ -13,6 +13,7 @@ using System.Windows.Media.Animation;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// SetCalculatePriceCd.xaml の相互作用ロジック
 	/// </summary>

@@ -7,11 +7,11 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Variable;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.Common.Variable.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// 算出価格比較変数 設定
 	/// </summary>

@@ -15,6 +15,7 @@ using TELRIVIA.MLV5.MLDesign.Variable.UI.Forms;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetCrossCheck.xaml の相互作用ロジック
     /// </summary>

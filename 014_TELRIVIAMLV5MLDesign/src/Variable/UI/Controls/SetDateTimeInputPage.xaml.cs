@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Common.InputSetting.UI.Dialog;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -18,6 +17,7 @@ using System.Windows.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {
+  using Manager = TELRIVIA.MLV5.MLDesign.Manager;
   public partial class SetDateTimeInputPage
   {
     #region DependencyProperties

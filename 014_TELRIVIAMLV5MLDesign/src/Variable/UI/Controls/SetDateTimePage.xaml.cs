@@ -4,7 +4,6 @@ using TELRIVIA.MLV5.Common.InputSetting;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -16,6 +15,7 @@ using TELRIVIA.MLV5.Common.InputSetting.UI.Dialog;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Interaction logic for SetDateTimePage.xaml
     /// </summary>

@@ -23,6 +23,7 @@ using TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// SetEditParameter.xaml の相互作用ロジック
 	/// </summary>

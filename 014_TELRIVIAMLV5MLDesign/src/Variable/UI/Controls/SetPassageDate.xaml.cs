@@ -4,7 +4,6 @@ using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Common;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -14,6 +13,7 @@ using System.Windows.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetPassageDate.xaml の相互作用ロジック
     /// </summary>

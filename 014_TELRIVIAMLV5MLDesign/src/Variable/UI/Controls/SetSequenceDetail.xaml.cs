@@ -7,7 +7,6 @@ using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using DevExpress.Xpf.Editors.Validation;
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common;

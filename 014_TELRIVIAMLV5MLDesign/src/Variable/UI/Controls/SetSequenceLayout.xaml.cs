@@ -13,7 +13,6 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Windows;
 using TELRIVIA.MLV5.Windows.Controls;
@@ -21,6 +20,7 @@ using TELRIVIA.MLV5.Common.App;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetSequenceLayout.xaml の相互作用ロジック
     /// </summary>

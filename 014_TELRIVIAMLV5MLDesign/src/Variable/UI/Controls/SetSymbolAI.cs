@@ -19,13 +19,12 @@ using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager.Resource;
 using TELRIVIA.MLV5.MLDesign.Variable.Data;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public partial class SetSymbolAI : LingualUserControl
 	{
 		public static RoutedCommand NewCommand = new RoutedCommand();

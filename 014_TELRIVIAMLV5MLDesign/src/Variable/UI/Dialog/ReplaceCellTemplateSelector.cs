@@ -15,8 +15,6 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.Component;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog

@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System.Collections.Generic;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog

@@ -9,11 +9,11 @@ using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using static TELRIVIA.MLV5.Controls.MessageBoxBase;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// 変数選択画面
 	/// </summary>

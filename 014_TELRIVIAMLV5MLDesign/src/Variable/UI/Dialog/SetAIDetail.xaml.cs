@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Linq;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign.Variable.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog

@@ -11,7 +11,6 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLCommon;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 {

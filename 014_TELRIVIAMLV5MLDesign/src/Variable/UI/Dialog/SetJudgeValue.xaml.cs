@@ -19,6 +19,7 @@ using TELRIVIA.MLV5.MLDesign;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 判別値設定ダイアログ
     /// </summary>

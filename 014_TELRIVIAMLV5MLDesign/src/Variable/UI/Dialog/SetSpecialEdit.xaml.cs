@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Windows;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using MessageBoxResult = System.Windows.MessageBoxResult;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog

@@ -14,12 +14,11 @@ using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
 using File = System.IO.File;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetTableConvert : ThemedWindowBase
     {
         #region DependencyProperty

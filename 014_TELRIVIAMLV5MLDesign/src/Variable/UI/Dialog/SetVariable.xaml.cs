@@ -22,6 +22,7 @@ using TELRIVIA.MLV5.Common.Variable.Data.RFID;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>変数設定ダイアログ</summary>
     public partial class SetVariable : ThemedWindowBase, IDialogUndoRedo
     {

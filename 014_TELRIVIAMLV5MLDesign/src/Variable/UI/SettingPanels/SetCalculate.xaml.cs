@@ -13,6 +13,7 @@ using System.Windows.Media;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetCalculate : LingualUserControl
     {
         public static readonly DependencyProperty CalculateTypeItemsProperty =

@@ -3,12 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>条件設定</summary>
     public partial class SetCondition : LingualUserControl
     {

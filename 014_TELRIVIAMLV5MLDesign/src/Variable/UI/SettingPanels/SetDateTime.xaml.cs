@@ -1,8 +1,7 @@
 using BasicFunction;
-using TELRIVIA.MLV5.Common.MLDataBase;
+using static TELRIVIA.MLV5.Common.MLDataBase;
 using TELRIVIA.MLV5.Common.InputSetting;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -4,13 +4,13 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 
 // 變數設定視窗右側
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 固定資料
     /// </summary>

@@ -13,6 +13,7 @@ using TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetRfid.xaml の相互作用ロジック
     /// </summary>

@@ -1,12 +1,11 @@
 using BasicFunction;
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.InputSetting;
-using TELRIVIA.MLV5.Common.MLDataBase;
+using static TELRIVIA.MLV5.Common.MLDataBase;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -16,6 +15,7 @@ using System.Windows.Controls.Primitives;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// シーケンス-データ設定画面
     /// </summary>

@@ -8,6 +8,7 @@ using System.Windows.Media;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Gives a row its background from its parent variable's type, so child rows of DateTime and
     /// Price variables stand out.

@@ -9,7 +9,6 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.Variable.Converters;
 using TELRIVIA.MLV5.MLDesign.Common;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.MLDesign.Variable.Converters;
 using TELRIVIA.MLV5.MLDesign.FooterModel.Model;
@@ -19,6 +18,7 @@ using DevExpress.Xpf.Grid;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// VariableInfoView.xaml の相互作用ロジック
     /// </summary>

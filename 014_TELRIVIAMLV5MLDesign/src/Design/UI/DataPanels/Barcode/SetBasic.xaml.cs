@@ -20,6 +20,7 @@ using System.Windows.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// バーコードオブジェクトの基本情報設定
     /// </summary>
@@ -1331,7 +1332,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                 return;
             }
 
-            Manager.DesignUndoBufferInfo poUndo = this.m_oParentPanel.DesignUndoBufferInfo;
+            Design.Manager.DesignUndoBufferInfo poUndo = this.m_oParentPanel.DesignUndoBufferInfo;
 
             // Switching to stored data does not report a design change here. Any other selection
             // reports one through the undo buffer's item.
@@ -1362,7 +1363,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                 return;
             }
 
-            Manager.DesignUndoBufferInfo poUndo = this.m_oParentPanel.UpdatingData();
+            Design.Manager.DesignUndoBufferInfo poUndo = this.m_oParentPanel.UpdatingData();
 
             //変数選択ダイアログに指定された初期値を決める
             EnumVariableReference? enmVariableReferrence = Manager.Variable.GetSelectVariableReferrence(this.MyData.VariableReference, this.MyData.VariableNumber);
@@ -1682,7 +1683,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
         {
             // The undo step is prepared before the dialog opens and registered only when
             // SetCharDescription returns OK.
-            Manager.DesignUndoBufferInfo poUndo = Manager.Design.RegistSelectedObjectUndoReady();
+            Design.Manager.DesignUndoBufferInfo poUndo = Manager.Design.RegistSelectedObjectUndoReady();
 
             //文字説明に入力可能な文字幅を計算、表示し、指定サイズ以上年文字は自動的に折り返す
             EnumResult enmRet = Manager.Design.SetCharDescription(this, this.MyData);
@@ -1867,7 +1868,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 
             // The undo step is prepared first and registered only after a successful ratio
             // adjustment.
-            Manager.DesignUndoBufferInfo poUndo = Manager.Design.RegistSelectedObjectUndoReady();
+            Design.Manager.DesignUndoBufferInfo poUndo = Manager.Design.RegistSelectedObjectUndoReady();
 
 
             //自動調整

@@ -5,11 +5,11 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetBasic : PanelContentBase
     {
         /// <summary>

@@ -1,11 +1,11 @@
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System.Windows;
 using System.Windows.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetColor.xaml の相互作用ロジック
     /// </summary>

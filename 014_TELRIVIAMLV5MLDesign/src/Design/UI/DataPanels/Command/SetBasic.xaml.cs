@@ -5,7 +5,6 @@ using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Converters;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign.Variable;
 using System;
 using System.Windows;
@@ -16,6 +15,7 @@ using SDevExpressEditors = DevExpress.Xpf.Editors;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetBasic
     {
         #region 定数
@@ -608,7 +608,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
             if (oEdit != null)
             {
                 // UNDOボタン、REDOボタン有効チェック用
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = this.m_oParentPanel.DesignUndoBufferInfo;
+                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = this.m_oParentPanel.DesignUndoBufferInfo;
                 // Design change is notified for every selection except EnumDataType.Fix. The
                 // comparison uses EnumDataType, not EnumCommandDataType.
                 if (!oEdit.SelectedValue.Equals(SDesign.EnumDataType.Fix))
@@ -631,7 +631,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
         {
             if (this.MyData == null) return;
 
-            Manager.DesignUndoBufferInfo oUndoBufferInfo = null;
+            Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = null;
             // The snapshot is taken before the dialog. It is registered only when a variable is
             // actually chosen, so cancelling the dialog leaves no undo entry.
             oUndoBufferInfo = this.m_oParentPanel.UpdatingData();

@@ -2,11 +2,11 @@ using System.ComponentModel;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
     {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Print attribute section for a grouped symbol; reads and writes go straight to the parent
     /// panel's current Data, not to a stored copy.

@@ -19,6 +19,7 @@ using TELRIVIA.MLV5.MLDesign.Variable;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// [複合シンボル] のデータ設定を行うパネルを検査する機能を提供します。
     /// </summary>
@@ -731,7 +732,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
             var editor = e.TargetObject as ComboBoxEditEx;
             if (editor != null)
             {
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = m_oParentPanel.DesignUndoBufferInfo;
+                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = m_oParentPanel.DesignUndoBufferInfo;
 
                 // 変数データから変数データ以外に変更した場合、編集ステップを登録する
                 if (!editor.SelectedValue.Equals(EnumDataType.Set))
@@ -762,7 +763,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
                 if (MyData == null) return;
 
                 // 条件変更をアンドゥバッファに登録
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = m_oParentPanel.UpdatingData();
+                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = m_oParentPanel.UpdatingData();
 
                 // 現在選択されている番号から、参照先の情報を取得する
                 SelectVariableItem oSelected;
@@ -822,7 +823,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
                 Manager.Design.Settings.Clone();
 
                 // 条件変更をアンドゥバッファに登録
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.RegistSelectedObjectUndoReady();
+                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.RegistSelectedObjectUndoReady();
 
                 // 現在選択されている番号から、参照先の情報を取得する
                 SelectVariableItem oSelected;

@@ -1,11 +1,11 @@
 using System.ComponentModel;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using DataGraphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
 
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
     {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Property panel for an image object: shows basic, detail and print attribute sections over
     /// one shared data object and brackets edits with an undo step.

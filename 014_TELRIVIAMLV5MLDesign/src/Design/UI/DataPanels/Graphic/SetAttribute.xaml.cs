@@ -6,6 +6,7 @@ using TELRIVIA.MLV5.MLDesign.LibManager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     ///
     /// </summary>
@@ -130,9 +131,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
         /// <summary>
         ///
         /// </summary>
-        protected override Manager.DesignUndoBufferInfo OnUpdatingData()
+        protected override Design.Manager.DesignUndoBufferInfo OnUpdatingData()
         {
-            Manager.DesignUndoBufferInfo oBufferInfo = null;
+            Design.Manager.DesignUndoBufferInfo oBufferInfo = null;
             // Outside the visual tree no undo buffer is prepared and null is returned.
             if(IsLoaded)
             {

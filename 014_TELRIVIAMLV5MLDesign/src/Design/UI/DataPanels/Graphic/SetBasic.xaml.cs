@@ -17,10 +17,10 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.MLDesign.Design;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetBasic.xaml の相互作用ロジック
     /// </summary>
@@ -862,7 +862,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
             {
                 // This handler takes the undo buffer from UpdatingData itself instead of going
                 // through SetBasicUpdating, so it can commit that buffer directly.
-                Manager.DesignUndoBufferInfo oBuffer = this.m_oParentPanel.UpdatingData();
+                Design.Manager.DesignUndoBufferInfo oBuffer = this.m_oParentPanel.UpdatingData();
 
                 SelectVariableItem oSelectVariableItem = null;
                 EnumResult eResult = Manager.Variable.SelectVariable(Manager.Variable.GetSelectVariableReferrence(this.MyData.VariableReference, this.MyData.VariableNumber), 

@@ -8,10 +8,10 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.UI;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Interaction logic for SetDetail.xaml
     /// </summary>

@@ -10,10 +10,10 @@ using TELRIVIA.MLV5.Common.Communication.LowLayer.Connect;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.MLDesign.LibManager;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// レイアウトページの実装コードを記述するクラス
     /// </summary>
@@ -37,7 +37,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
         /// <summary>
         /// 準備中のUndoバッファ
         /// </summary>
-        private Manager.DesignUndoBufferInfo m_oUndoBufferReady;
+        private Design.Manager.DesignUndoBufferInfo m_oUndoBufferReady;
 
         #endregion
 
@@ -225,7 +225,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
         /// Undoバッファを戻り値で返します（パネルが表示されていない場合はnullを返します）
         /// </summary>
         /// <returns></returns>
-        public Manager.DesignUndoBufferInfo UpdatingData()
+        public Design.Manager.DesignUndoBufferInfo UpdatingData()
         {
             // Returns null when the panel is not loaded or no document is set; callers must allow
             // for that.

@@ -21,6 +21,7 @@ using TELRIVIA.MLV5.Common.File;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     // 界面ロジック
     public partial class SetBasic : PanelContentBase
     {
@@ -918,7 +919,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
         /// <summary>
         /// 入力内容を更新します
         /// </summary>
-        private Manager.DesignUndoBufferInfo SetBasicUpdating()
+        private Design.Manager.DesignUndoBufferInfo SetBasicUpdating()
         {
             if (this.IsLoaded)
             {
@@ -955,7 +956,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                 return;
             }
 
-            Manager.DesignUndoBufferInfo oBufferInfo = this.SetBasicUpdating();
+            Design.Manager.DesignUndoBufferInfo oBufferInfo = this.SetBasicUpdating();
             // The old dpm is captured before the change, because the driver conversion needs the
             // source density.
             double dblDpm = this.MyData.PrinterDpm;

@@ -5,11 +5,11 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign.LibManager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 詳細ページにて詳細設定の実装コードを記述するクラス
     /// </summary>

@@ -2,12 +2,12 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Windows;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 「直線」クラスデータ編集画面クラス
     /// </summary>
@@ -21,7 +21,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
         /// <summary>
         /// 編集前後状態クラス
         /// </summary>
-        private Manager.DesignUndoBufferInfo m_oUndoBufferReady = null;
+        private Design.Manager.DesignUndoBufferInfo m_oUndoBufferReady = null;
 
         /// <summary>
         /// 「直線」クラスデータ編集画面クラスのデータを初期化します。
@@ -183,7 +183,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
         /// <summary>
         /// 編集開始前の前処理を行います。
         /// </summary>
-        public Manager.DesignUndoBufferInfo UpdatingData()
+        public Design.Manager.DesignUndoBufferInfo UpdatingData()
         {
             //UIが読み込まれていたら
             if (this.IsLoaded)

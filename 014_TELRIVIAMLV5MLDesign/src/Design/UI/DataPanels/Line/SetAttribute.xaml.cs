@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Color;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public class SetAttribute : CommonAttribute
     {
         #region ● 디자인

@@ -5,10 +5,10 @@ using TELRIVIA.MLV5.Common.Design;
 using DataLine = TELRIVIA.MLV5.Common.Design.Data.Line;
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// Class.SetBasic
 	/// </summary>

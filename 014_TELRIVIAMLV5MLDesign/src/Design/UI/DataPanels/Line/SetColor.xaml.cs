@@ -6,6 +6,7 @@ using System.Windows.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetColor.xaml에 대한 상호 작용 논리
     /// </summary>

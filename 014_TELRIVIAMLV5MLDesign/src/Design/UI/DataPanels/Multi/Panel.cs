@@ -6,13 +6,13 @@ using System.Windows.Controls;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign.Design.UI.MainWindow;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 複数オブジェクト選択時の設定パネル
     /// </summary>

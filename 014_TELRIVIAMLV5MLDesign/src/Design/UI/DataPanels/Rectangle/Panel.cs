@@ -7,11 +7,11 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign.Design.UI.MainWindow;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 四角形設定パネル
     /// </summary>

@@ -13,6 +13,7 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// プロパティータブ内の色設定用のコンテンツです。
     /// </summary>

@@ -6,6 +6,7 @@ using TELRIVIA.MLV5.Common.Design.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Reverse
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// 리버스 설정 페널
 	/// </summary>
@@ -21,7 +22,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Reverse
 		/// <summary>
 		/// 설정값 변경 처리 Undo 버퍼
 		/// </summary>
-		private Manager.DesignUndoBufferInfo m_oUndoBufferReady;
+		private Design.Manager.DesignUndoBufferInfo m_oUndoBufferReady;
 
 		#endregion 멤버 변수
 
@@ -149,7 +150,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Reverse
 		/// <summary>
 		/// 데이터 갱신 중 처리(설정값 변경 전)
 		/// </summary>
-		public Manager.DesignUndoBufferInfo UpdatingData()
+		public Design.Manager.DesignUndoBufferInfo UpdatingData()
 		{
 			// 사용자 컨트럴이 OnApplyTemplate되었으면
 			if( IsLoaded )

@@ -8,6 +8,7 @@ using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Reverse
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// 리버스 설정 기본(Basic) 사용자 컨트롤
 	/// </summary>

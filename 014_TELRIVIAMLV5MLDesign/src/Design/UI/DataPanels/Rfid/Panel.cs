@@ -9,11 +9,11 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Design.Logic;
 using TELRIVIA.MLV5.Design.Logic.Command;
 using TELRIVIA.MLV5.Design.Logic.COMMAND_ITEM;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign.Common.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// プロパティータブ内のRFIDタグ用のコンテンツです。
     /// </summary>

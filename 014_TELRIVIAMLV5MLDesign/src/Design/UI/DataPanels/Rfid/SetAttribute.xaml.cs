@@ -12,6 +12,7 @@ using TELRIVIA.MLV5.Common.Design.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetAttribute.xaml の相互作用ロジック
     /// </summary>
@@ -26,7 +27,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
         Panel m_oParentPanel;
         bool m_bDataContextChanged;
 
-        Manager.DesignUndoBufferInfo m_oUndoBufferReady = null;
+        Design.Manager.DesignUndoBufferInfo m_oUndoBufferReady = null;
 
         /// <summary>
         ///   コンストラクタ
@@ -229,7 +230,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
         /// <returns>ダイアログボックスのDialogResult結果</returns>
         /// <remarks>
         /// </remarks>
-        private EnumResult SetPrintConditionDialog(Manager.DesignUndoBufferInfo oUndo)
+        private EnumResult SetPrintConditionDialog(Design.Manager.DesignUndoBufferInfo oUndo)
         {
             // The dialog edits a local copy passed by ref, and the result is written back to
             // MyData only on OK, so Cancel leaves the stored settings as they were.
@@ -434,7 +435,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
         {
             // The undo snapshot is taken before the dialog opens so it holds the state from before
             // the edit. It is registered only on OK.
-            Manager.DesignUndoBufferInfo oUndo = MLDesign.Manager.Design.RegistSelectedObjectUndoReady();
+            Design.Manager.DesignUndoBufferInfo oUndo = MLDesign.Manager.Design.RegistSelectedObjectUndoReady();
 
             EnumResult oDialogResult = SetPrintConditionDialog(oUndo);
 

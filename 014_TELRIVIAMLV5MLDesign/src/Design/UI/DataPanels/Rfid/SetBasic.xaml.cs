@@ -5,8 +5,6 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
 using TELRIVIA.MLV5.MLDesign.Variable;
 using System;
 using System.Collections.Generic;
@@ -16,6 +14,7 @@ using System.Windows.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetBasic.xaml の相互作用ロジック
     /// </summary>
@@ -1122,7 +1121,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 // コンポーネントを操作する。
                 // UI 側では直接対象バッファを操作しない。
 
-                Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
+                Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
                 // A change to VARIABLE is not marked as edited here; for that case the design is
                 // marked changed only when a variable is actually picked in
                 // bteVariableName_DefaultButtonClick.
@@ -1146,7 +1145,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             // UpdatingData opens the undo entry before the dialog; it is closed by Regist only
             // when a variable is returned, and DesignChanged runs only when the number or
             // reference differs.
-            Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.UpdatingData();
+            Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.UpdatingData();
 
             // バッファを取得する
             SelectVariableItem item;
@@ -1548,7 +1547,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 // Any band change the binding pushes marks the design edited, whatever the new
                 // value.
-                Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
+                Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
 
                 // 値が変更したので編集済を入力する（特に処理は無し）
                 Manager.Input.DesignChanged(undoInfo.BufferItem);
@@ -1588,7 +1587,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 // コンポーネントを操作する。
                 // UI 側では直接対象バッファを操作しない。
-                Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
+                Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
 
                 // Only a VARIABLE data type marks the design changed on an IC chip change, because
                 // the chip decides which variable buttons stay enabled in ShowUpdateICChip.
@@ -1630,7 +1629,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 // コンポーネントを操作する。
                 // UI 側では直接対象バッファを操作しない。
 
-                Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
+                Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
                 // As in the HF handler, switching to VARIABLE defers marking the design changed
                 // until a variable is chosen with the EPC or USER button.
                 if (!drpDataTypeUHF.SelectedValue.Equals(EnumDataType.VARIABLE))
@@ -1657,7 +1656,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 return;
             }
 
-            Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.UpdatingData();
+            Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.UpdatingData();
 
             // バッファを取得する
             UHFSettings oUHFSettings = this.MyData.CommunicationBandSettings as UHFSettings;
@@ -1710,7 +1709,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             }
 
             // The flow matches the EPC button but applies to the USER variable fields.
-            Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.UpdatingData();
+            Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.UpdatingData();
 
             // バッファを取得する
             UHFSettings oUHFSettings = this.MyData.CommunicationBandSettings as UHFSettings;

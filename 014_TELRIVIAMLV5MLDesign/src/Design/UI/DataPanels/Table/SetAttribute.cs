@@ -4,10 +4,10 @@ using System.Windows.Controls;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public class SetAttribute : CommonAttribute
 	{
 		private Panel m_oParentPanel;
@@ -86,9 +86,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			m_oParentPanel.ShowDescription();
 		}
 
-		protected override Manager.DesignUndoBufferInfo OnUpdatingData()
+		protected override Design.Manager.DesignUndoBufferInfo OnUpdatingData()
 		{
-			Manager.DesignUndoBufferInfo result = null;
+			Design.Manager.DesignUndoBufferInfo result = null;
 			// Before the panel is loaded no undo entry is started and null is returned.
 			if (base.IsLoaded)
 			{

@@ -16,6 +16,7 @@ using Mathf = System.Math;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public partial class SetBasic : PanelContentBase
 	{
 		#region 宣言

@@ -5,10 +5,10 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetColor : PanelContentBase
     {
         private Panel m_oParentPanel;

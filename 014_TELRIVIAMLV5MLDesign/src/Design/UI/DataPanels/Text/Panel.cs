@@ -5,11 +5,11 @@ using System.ComponentModel;
 using System.Windows;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using System.Windows.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System.Text;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     //=================================================================================================================
     /// <summary>
     /// 右側の設計パネルとなる部分のクラスです。
@@ -25,7 +25,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
         /// Holds the undo step opened by UpdatingData until UpdatedData registers it; null means no
         /// step is open.
         /// </summary>
-        private Manager.DesignUndoBufferInfo m_oUndoBufferReady;     // アンドゥバッファ
+        private Design.Manager.DesignUndoBufferInfo m_oUndoBufferReady;     // アンドゥバッファ
         #endregion
 
         #region プロパティ
@@ -85,7 +85,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
         /// <summary>
         /// 直近のBasicのアンドゥバッファを取得します。
         /// </summary>
-        public Manager.DesignUndoBufferInfo DesignUndoBufferInfo
+        public Design.Manager.DesignUndoBufferInfo DesignUndoBufferInfo
         {
             get
             {
@@ -223,7 +223,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
         /// 何かしらの操作において、対象のビジネスオブジェクトのプロパティの値が変化するタイミングでコールされる
         /// </summary>
         /// <returns>アンドゥバッファに格納した値を返す</returns>
-        public Manager.DesignUndoBufferInfo UpdatingData()
+        public Design.Manager.DesignUndoBufferInfo UpdatingData()
         {
             // Before loading, no undo step is opened and the last stored step, possibly null, is
             // returned.

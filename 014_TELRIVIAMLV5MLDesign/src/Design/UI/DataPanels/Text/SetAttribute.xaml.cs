@@ -4,6 +4,7 @@ using TELRIVIA.MLV5.Common.Design.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Attribute panel for a text. It reads and writes print settings directly on the parent
     /// panel's current text.
@@ -95,9 +96,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
         /// 1.何かしらの画面操作が発生し、対象のオブジェクトのプロパティが変更することが予想されるときにコールされる
         ///   　→アンドゥバッファを登録する処理をコールする。
         /// </summary>
-        protected override Manager.DesignUndoBufferInfo OnUpdatingData()
+        protected override Design.Manager.DesignUndoBufferInfo OnUpdatingData()
         {
-            Manager.DesignUndoBufferInfo o = null;
+            Design.Manager.DesignUndoBufferInfo o = null;
             // Undo steps are recorded only while the control is in the visual tree, so set-up
             // before loading adds no undo entry; null is returned then.
             if (this.IsLoaded)

@@ -9,10 +9,10 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// テキストパネルの基本設定
 	/// </summary>

@@ -6,10 +6,10 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     //=================================================================================================================
     /// <summary>
     /// 文字の色を設定するパネルです。

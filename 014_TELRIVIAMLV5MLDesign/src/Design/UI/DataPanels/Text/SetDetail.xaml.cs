@@ -9,10 +9,10 @@ using System.Windows.Controls;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetDetail : PanelContentBase
     {
         public static readonly DependencyProperty CheckDigitTypeItemsProperty = DependencyProperty.Register("CheckDigitTypeItems", typeof(List<ComboBoxEditItem>), typeof(SetDetail), new PropertyMetadata(null));
@@ -269,7 +269,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
         {
             // The undo entry is prepared before the dialog and is registered only when the dialog
             // returns Regist, so a cancelled dialog records nothing.
-            Manager.DesignUndoBufferInfo _registResult = Manager.Design.RegistSelectedObjectUndoReady();
+            Design.Manager.DesignUndoBufferInfo _registResult = Manager.Design.RegistSelectedObjectUndoReady();
             TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings cdAutomaticSettings = MyData.CdAutomaticSettings;
             // The dialog is given the type chosen in the combo; it may change it, so both values
             // are written back.

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Windows;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.Common.Design.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle

@@ -4,6 +4,7 @@ using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 属性パネル
     /// </summary>
@@ -115,9 +116,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
         /// データの変更開始
         /// </summary>
         /// <returns>取り消しデータ</returns>
-        protected override Manager.DesignUndoBufferInfo OnUpdatingData()
+        protected override Design.Manager.DesignUndoBufferInfo OnUpdatingData()
         {
-            Manager.DesignUndoBufferInfo oUndoBufferInfo = null;
+            Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = null;
 
             // When the panel is not loaded, null is returned and no undo record is opened.
             if (this.IsLoaded)

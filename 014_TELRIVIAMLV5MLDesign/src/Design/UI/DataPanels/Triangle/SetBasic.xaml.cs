@@ -8,7 +8,6 @@ using DevExpress.Xpf.Editors.Settings;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using DevExpress.XtraEditors.DXErrorProvider;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
@@ -17,6 +16,7 @@ using ErrorEventArgs = System.IO.ErrorEventArgs;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 기본 정보 입력 사용자 컨트롤
     /// </summary>

@@ -1,5 +1,6 @@
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 色パネル
     /// </summary>

@@ -2,6 +2,7 @@ using System.ComponentModel;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// パネル
     /// </summary>
@@ -18,7 +19,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
         /// Set by UpdatingData and cleared by UpdatedData after Regist, so it is non-null only
         /// while an edit is open.
         /// </summary>
-        private Manager.DesignUndoBufferInfo m_oUndoBufferReady = null;
+        private Design.Manager.DesignUndoBufferInfo m_oUndoBufferReady = null;
         #endregion
 
         #region コンストラクタ
@@ -75,7 +76,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
         /// <summary>
         /// 取り消しデータ
         /// </summary>
-        public Manager.DesignUndoBufferInfo DesignUndoBufferInfo
+        public Design.Manager.DesignUndoBufferInfo DesignUndoBufferInfo
         {
             get
             {
@@ -326,7 +327,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
         /// データの変更開始
         /// </summary>
         /// <returns>取り消しデータ</returns>
-        public Manager.DesignUndoBufferInfo UpdatingData()
+        public Design.Manager.DesignUndoBufferInfo UpdatingData()
         {
             // When the panel is not loaded, no new undo record is made, and the previous
             // m_oUndoBufferReady, which may be null, is returned.

@@ -10,7 +10,7 @@ using TELRIVIA.MLV5.Common.Global.UI.HelpTips;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Design.DataType.Common;
 
-using TELRIVIA.MLV5.MLDesign.Design.Manager;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 {

@@ -20,6 +20,7 @@ using System.Windows.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 2次元コードの基本設定パネルクラス
     /// </summary>
@@ -699,7 +700,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             if (e.TargetObject is ComboBoxEditEx oView)
             {
                 // Undo/Redo バッファに追加
-                Manager.DesignUndoBufferInfo oUndoBuffer = this.m_oParentPanel.DesignUndoBufferInfo;
+                Design.Manager.DesignUndoBufferInfo oUndoBuffer = this.m_oParentPanel.DesignUndoBufferInfo;
 
                 // A Variable selection is not recorded here, because that change is recorded later
                 // when the variable name dialog confirms a selection
@@ -725,7 +726,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
             // The undo step is opened before the dialog, so a variable change made through it can
             // be recorded as a single entry.
-            Manager.DesignUndoBufferInfo oUndoBuffer = this.m_oParentPanel.UpdatingData();
+            Design.Manager.DesignUndoBufferInfo oUndoBuffer = this.m_oParentPanel.UpdatingData();
 
             SelectVariableItem oSelected;
             EnumVariableReference eReference = Manager.Variable.GetSelectVariableReferrence(this.MyData.VariableReference, this.MyData.VariableNumber);

@@ -20,7 +20,6 @@ using TELRIVIA.MLV5.Common.UI.View;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Dialogs;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using DevExpress.Xpf.Bars;
 using TELRIVIA.MLV5.Common.Design.UI.View;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
@@ -35,6 +34,7 @@ using System.Xml.Serialization;
 using TELRIVIA.MLV5.Common.Graphic;
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// DesignCanvas.xaml の相互作用ロジック
     /// </summary>

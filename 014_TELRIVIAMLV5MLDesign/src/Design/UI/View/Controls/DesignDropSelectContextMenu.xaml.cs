@@ -5,7 +5,6 @@ using System.Windows.Input;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.MLDesign.Common.Grobal;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System.ServiceModel;
 using TELRIVIA.MLV5.MLDesign.Service;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;

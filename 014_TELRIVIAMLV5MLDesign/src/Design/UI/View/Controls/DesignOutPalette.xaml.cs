@@ -5,7 +5,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
     using TELRIVIA.MLV5.Common.Variable.Data;
     using TELRIVIA.MLV5.Controls;
     using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
-    using TELRIVIA.MLV5.MLDesign.Manager;
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     using System;
     using System.Collections.Generic;
     using System.Collections.Specialized;

@@ -10,6 +10,7 @@ using System.Text;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Design-time view model for a barcode: paste-data validation, variable checks and retrieval
     /// of design values.

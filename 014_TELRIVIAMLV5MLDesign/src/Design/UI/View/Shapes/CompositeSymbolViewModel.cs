@@ -9,6 +9,7 @@ using System.Text;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Design-time view model for a composite symbol, which carries two data parts, each bound to
     /// its own variable.

@@ -11,6 +11,7 @@ using System.Windows.Media.Imaging;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Design-time view model for a graphic. It resolves the preview bitmap from a file, pasted
     /// pixels, a registered graphic or a variable.

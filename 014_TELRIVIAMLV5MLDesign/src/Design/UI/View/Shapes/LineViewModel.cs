@@ -3,6 +3,7 @@ using TELRIVIA.MLV5.Common.Printer;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Design-time view model for a line shape; color-variable and print-condition checks are
     /// delegated to Manager.Design.

@@ -9,6 +9,7 @@ using TELRIVIA.MLV5.Common.LabelSetting;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public class OutCommandShape : OutShapeBase
     {
         private PropertyChangedEventHandler m_oPropertyChangedHandler;

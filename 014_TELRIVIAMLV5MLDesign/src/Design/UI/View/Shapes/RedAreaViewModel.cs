@@ -5,6 +5,7 @@ using TELRIVIA.MLV5.Common.Printer;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Design-time view model for a red area. Only the print condition is checked here.
     /// </summary>

@@ -8,6 +8,7 @@ using TELRIVIA.MLV5.Common.Variable;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 2次元コードビューモデルを表すクラス
     /// </summary>

@@ -18,7 +18,6 @@ using TELRIVIA.MLV5.MLDesign.Design.UI;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
 {

@@ -4,6 +4,7 @@ using System.Windows;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// デザインパネル基底クラスです
     /// </summary>
@@ -22,7 +23,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
         /// <summary>
         /// UndoBuffer情報
         /// </summary>
-        private Manager.DesignUndoBufferInfo m_oUndoBufferReady;
+        private Design.Manager.DesignUndoBufferInfo m_oUndoBufferReady;
 
         #region コンストラクタ
 
