@@ -90,7 +90,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
         /// <summary>
         ///     変数のマネージャー クラス
         /// </summary>
-        Manager MyManager
+        Variable.Manager MyManager
         {
             // A new lookup of Manager.Variable runs on every access. The converter therefore holds
             // no state of its own and follows whatever manager is current at the time of the call.
