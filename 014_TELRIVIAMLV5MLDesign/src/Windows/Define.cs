@@ -29,5 +29,8 @@ namespace TELRIVIA.MLV5.MLDesign.Windows
         Input, // 発行　
         Table, // 表
         TableBack, // 裏表
+        None = -1, // アクティブな作業ウィンドウなし
+        DesignFront = Design, // 表デザイン (Design の別名)
+        Work = Design, // 作業ウィンドウ表面 (Design の別名)
     }
 }
