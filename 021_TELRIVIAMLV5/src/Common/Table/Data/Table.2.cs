@@ -7,8 +7,6 @@ using System.Data.SqlClient;
 using System.IO;
 
 
-using TELRIVIA.MLV5.Common.Resources;
-using TELRIVIA.MLV5.Common.Xml;
 using TELRIVIA.MLV5.Common.Table.Data;
 
 namespace TELRIVIA.MLV5.Common.Table.Data
@@ -836,7 +834,7 @@ namespace TELRIVIA.MLV5.Common.Table.Data
                 }
                 //----------
                 // ファイルが存在するかどうか
-                if (!File.Exists(stableFileName))
+                if (!System.IO.File.Exists(stableFileName))
                 {
                     //----------
                     // 存在しない
