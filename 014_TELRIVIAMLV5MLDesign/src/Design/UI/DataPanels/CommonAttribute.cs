@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media.Imaging;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 {

@@ -69,7 +69,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
         /// </summary>
         public bool CreateJoinVariable(
             EnumSymbolTypes eSymbolType,
-            MLDesign.Manager.DesignUndoBufferInfo oUndoBufferInfo,
+            Design.Manager.DesignUndoBufferInfo oUndoBufferInfo,
             out VariableItem oVariableItem,
             out string sError
             )

@@ -14,6 +14,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Window = System.Windows.Window;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {

@@ -6,6 +6,7 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode {
 	/// <summary>

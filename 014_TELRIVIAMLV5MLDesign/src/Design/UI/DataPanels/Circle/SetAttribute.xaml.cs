@@ -2,6 +2,7 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using System.Collections.Generic;
 using System.Windows;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
 {

@@ -10,6 +10,7 @@ using TELRIVIA.MLV5.Controls.ML;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command {
 	using Manager = TELRIVIA.MLV5.MLDesign.Manager;

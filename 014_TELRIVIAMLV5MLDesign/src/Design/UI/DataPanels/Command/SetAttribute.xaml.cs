@@ -119,7 +119,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
         /// <summary>
         /// 更新前処理
         /// </summary>
-        protected override MLDesign.Manager.DesignUndoBufferInfo OnUpdatingData()
+        protected override Design.Manager.DesignUndoBufferInfo OnUpdatingData()
         {
             Manager.DesignUndoBufferInfo oRet = null;
 

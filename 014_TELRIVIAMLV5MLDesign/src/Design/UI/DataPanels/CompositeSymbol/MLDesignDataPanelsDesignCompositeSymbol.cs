@@ -2,6 +2,7 @@ using System.ComponentModel;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using TELRIVIA.MLV5.Common;
 using DataGraphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic

@@ -8,6 +8,7 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.UI;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 {

@@ -10,6 +10,7 @@ using TELRIVIA.MLV5.Design.Logic;
 using TELRIVIA.MLV5.Design.Logic.Command;
 using TELRIVIA.MLV5.Design.Logic.COMMAND_ITEM;
 using TELRIVIA.MLV5.MLDesign.Common.Data;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 {

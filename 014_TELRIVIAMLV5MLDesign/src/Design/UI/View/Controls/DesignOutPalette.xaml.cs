@@ -6,6 +6,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
     using TELRIVIA.MLV5.Controls;
     using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
     using Manager = TELRIVIA.MLV5.MLDesign.Manager;
+    using static TELRIVIA.MLV5.MLDesign.Design.Manager;
     using System;
     using System.Collections.Generic;
     using System.Collections.Specialized;

@@ -18,6 +18,7 @@ using TELRIVIA.MLV5.MLDesign.Design.UI;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Dialog;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
 {
