@@ -43,26 +43,6 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
         #endregion
 
-        #region "依存関係プロパティ"
-
-        /// <summary>
-        /// The registered name "TypeItems" must match the CLR wrapper and any XAML binding path
-        /// exactly. The metadata gives no default value, so the list is null until it is assigned.
-        /// </summary>
-        public static readonly DependencyProperty TypeItemsProperty = DependencyProperty.Register("TypeItems", typeof(List<ComboBoxEditItem>), typeof(SetTable), new PropertyMetadata());
-        /// <summary>
-        /// The list for the input-format choices. Like TypeItems, it is null until assigned,
-        /// because the metadata gives no default value.
-        /// </summary>
-        public static readonly DependencyProperty InputTypeItemsProperty = DependencyProperty.Register("InputTypeItems", typeof(List<ComboBoxEditItem>), typeof(SetTable), new PropertyMetadata());
-        /// <summary>
-        /// Holds plain strings, not ComboBoxEditItem entries, unlike the two lists above. It is
-        /// also null until assigned.
-        /// </summary>
-        public static readonly DependencyProperty ConditionItemsProperty = DependencyProperty.Register("ConditionItems", typeof(List<String>), typeof(SetTable), new PropertyMetadata());
-
-        #endregion
-
         #region "定数定義"
 
         /// <summary>
