@@ -411,7 +411,7 @@ public partial class Manager : ManagerBase
     EnumConditionType? conditionType = conditionSettings.ConditionType;
     if (conditionType.HasValue)
     {
-      MLFileCheckTable mlFileCheckTable;
+      TELRIVIA.MLV5.Common.CheckTable.Data.CheckTable mlFileCheckTable;
       switch (conditionType.GetValueOrDefault())
       {
         case EnumConditionType.LocalCheckTable:

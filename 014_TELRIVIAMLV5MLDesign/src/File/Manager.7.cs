@@ -842,7 +842,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				{
 					// The auto-save lock is held and any running save is waited for, so auto-save
 					// cannot touch the current file while it is replaced.
-					lock (this.m_oAutoSave.LockObject())
+					lock (this.m_oAutoSave.LockObject)
 					{
 						this.m_oAutoSave.Wait();
 
