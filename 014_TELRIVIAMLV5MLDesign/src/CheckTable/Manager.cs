@@ -113,7 +113,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
             /// <summary>
             /// 項目の情報を取得または設定します。
             /// </summary>
-            public CheckTable.Data.CheckTable Data { get; set; }
+            public Common.CheckTable.Data.CheckTable Data { get; set; }
             #endregion
 
             #region メソッド
@@ -134,7 +134,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                 };
                 if (this.Data != null)
                 {
-                    oUndoObjectInfo.Data = this.Data.Clone() as CheckTable.Data.CheckTable;
+                    oUndoObjectInfo.Data = this.Data.Clone() as Common.CheckTable.Data.CheckTable;
                 }
                 else
                 {
@@ -152,7 +152,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
             /// <param name="sNewName">項目の名称（編集後）を取得または設定します。</param>
             /// <param name="oCheckTable">項目の情報を取得または設定します。</param>
             /// <returns>生成したUndo/Redo情報を返します。</returns>
-            public static UndoObjectInfo Create(EnumObjectEditType eType, int nIndex, string sOldName, string sNewName, CheckTable.Data.CheckTable oCheckTable)
+            public static UndoObjectInfo Create(EnumObjectEditType eType, int nIndex, string sOldName, string sNewName, Common.CheckTable.Data.CheckTable oCheckTable)
             {
                 UndoObjectInfo oUndoObjectInfo = new UndoObjectInfo()
                 {
@@ -166,7 +166,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                     // The table is cloned at the moment the entry is created, so the entry stores
                     // the state from that moment; null is kept as null, for entries that need only
                     // names.
-                    oUndoObjectInfo.Data = oCheckTable.Clone() as CheckTable.Data.CheckTable;
+                    oUndoObjectInfo.Data = oCheckTable.Clone() as Common.CheckTable.Data.CheckTable;
                 }
                 else
                 {
@@ -515,10 +515,10 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
         /// </summary>
         /// <param name="oCheckTable">作成したチェックテーブル情報を取得します。</param>
         /// <returns>操作結果を取得します。</returns>
-        public EnumResult AddCheckTable(out CheckTable.Data.CheckTable oCheckTable)
+        public EnumResult AddCheckTable(out Common.CheckTable.Data.CheckTable oCheckTable)
         {
             string sMessage = string.Empty;
-            oCheckTable = new CheckTable.Data.CheckTable();
+            oCheckTable = new Common.CheckTable.Data.CheckTable();
 
             if (!base.HasCheckTables)
             {
@@ -538,13 +538,13 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
             m_oDialogUndoRedoManager.Dialog = null;
             // The dialog's DataContext is taken as the result, because the dialog may have
             // replaced the object it was given.
-            if (lResult == EnumResult.OK && oDialog.DataContext is CheckTable.Data.CheckTable && oDialog.DataContext != null)
+            if (lResult == EnumResult.OK && oDialog.DataContext is Common.CheckTable.Data.CheckTable && oDialog.DataContext != null)
             {
                 //Undo情報
                 ArrayOfUndoObjectInfo oUndoObjectInfoUndoRedoInfos = new ArrayOfUndoObjectInfo();
                 List<string> checkTables = new List<string>();                                                //追加記録
                 //チェックテーブル情報登録
-                oCheckTable = oDialog.DataContext as CheckTable.Data.CheckTable;
+                oCheckTable = oDialog.DataContext as Common.CheckTable.Data.CheckTable;
                 checkTables.Add(oCheckTable.Name);
                 m_oCheckTableList.Add(oCheckTable);
 
@@ -581,7 +581,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
         /// <param name="oOldCheckTable">編集対象のチェックテーブルの情報を指定します。</param>
         /// <param name="oNewCheckTable">編集後のチェックテーブル情報を取得します。</param>
         /// <returns>操作結果を取得します。</returns>
-        public EnumResult UpdateCheckTable(CheckTable.Data.CheckTable oOldCheckTable, out CheckTable.Data.CheckTable oNewCheckTable)
+        public EnumResult UpdateCheckTable(Common.CheckTable.Data.CheckTable oOldCheckTable, out Common.CheckTable.Data.CheckTable oNewCheckTable)
         {
             string sMessage = string.Empty;
             oNewCheckTable = null;
@@ -601,12 +601,12 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
 
             m_oDialogUndoRedoManager.Dialog = null;
 
-            if (lResult == EnumResult.OK && oDialog.DataContext is CheckTable.Data.CheckTable && oDialog.DataContext != null)
+            if (lResult == EnumResult.OK && oDialog.DataContext is Common.CheckTable.Data.CheckTable && oDialog.DataContext != null)
             {
                 //Undo情報
                 ArrayOfUndoObjectInfo oUndoObjectInfoUndoRedoInfos = new ArrayOfUndoObjectInfo();
                 //チェックテーブル情報更新
-                oNewCheckTable = oDialog.DataContext as CheckTable.Data.CheckTable;
+                oNewCheckTable = oDialog.DataContext as Common.CheckTable.Data.CheckTable;
 
                 // The table is located by reference, so oOldCheckTable must be the same instance
                 // that is held in the list.
@@ -648,7 +648,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
         /// </summary>
         /// <param name="oCopyCheckTables">複製するチェックテーブル情報一覧を指定します。</param>
         /// <returns>操作結果を取得します。</returns>
-        public EnumResult CopyCheckTable(List<CheckTable.Data.CheckTable> oCopyCheckTables)
+        public EnumResult CopyCheckTable(List<Common.CheckTable.Data.CheckTable> oCopyCheckTables)
         {
             try
             {
@@ -668,7 +668,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
         /// </summary>
         /// <param name="oFocusedCheckTable">貼り付け先の基準になるチェックテーブルを指定します。</param>
         /// <returns>操作結果を取得します。</returns>
-        public EnumResult PasteCheckTable(CheckTable.Data.CheckTable oFocusedCheckTable)
+        public EnumResult PasteCheckTable(Common.CheckTable.Data.CheckTable oFocusedCheckTable)
         {
             if (!base.HasCheckTables)
             {
@@ -683,12 +683,12 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                 return EnumResult.Error;
             }
 
-            List<CheckTable.Data.CheckTable> pasteData;
+            List<Common.CheckTable.Data.CheckTable> pasteData;
             // Only data stored by CopyCheckTable as a list of check tables is accepted; any other
             // clipboard content is rejected with a message.
-            if (oClipboardData.GetDataPresent(typeof(List<CheckTable.Data.CheckTable>)))
+            if (oClipboardData.GetDataPresent(typeof(List<Common.CheckTable.Data.CheckTable>)))
             {
-                pasteData = oClipboardData.GetData(typeof(List<CheckTable.Data.CheckTable>)) as List<CheckTable.Data.CheckTable>;
+                pasteData = oClipboardData.GetData(typeof(List<Common.CheckTable.Data.CheckTable>)) as List<Common.CheckTable.Data.CheckTable>;
             }
             else
             {
@@ -711,7 +711,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
             // A pasted name that clashes gets a new name from GetPasteName, and that name is added
             // to the set. This way two pasted tables with the same name cannot end up with the
             // same new name.
-            foreach (CheckTable.Data.CheckTable checkTable in pasteData)
+            foreach (Common.CheckTable.Data.CheckTable checkTable in pasteData)
             {
                 if (names.Contains(checkTable.Name))
                 {
@@ -736,8 +736,8 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
             // list, IndexOf gives -1, and the index becomes 0, so the paste starts at the top.
             int nIndex = m_oCheckTableList.IndexOf(oFocusedCheckTable) + 1;
             //追加件数分ループする
-            CheckTable.Data.CheckTable oAddedRuleCheckTable = null;
-            foreach (CheckTable.Data.CheckTable checkTable in pasteData)
+            Common.CheckTable.Data.CheckTable oAddedRuleCheckTable = null;
+            foreach (Common.CheckTable.Data.CheckTable checkTable in pasteData)
             {
                 if (nIndex < 0)
                 {
@@ -773,7 +773,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
         /// </summary>
         /// <param name="oRemoveCheckTables">削除するチェックテーブルのリストを指定します。</param>
         /// <returns>操作結果を取得します。</returns>
-        public EnumResult RemoveCheckTable(List<CheckTable.Data.CheckTable> oRemoveCheckTables)
+        public EnumResult RemoveCheckTable(List<Common.CheckTable.Data.CheckTable> oRemoveCheckTables)
         {
             if (!base.HasCheckTables)
             {
@@ -789,7 +789,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
 
             // All targets are checked before anything is removed, so a single unknown table stops
             // the whole delete and leaves the list as it was.
-            foreach (CheckTable.Data.CheckTable oCheckTable in oRemoveCheckTables)
+            foreach (Common.CheckTable.Data.CheckTable oCheckTable in oRemoveCheckTables)
             {
                 if (!m_oCheckTableList.Contains(oCheckTable))
                 {
@@ -819,7 +819,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
             ArrayOfUndoObjectInfo oUndoObjectInfoUndoRedoInfos = new ArrayOfUndoObjectInfo();
 
             //表示フォーカス設定情報（削除選択したチェックテーブル情報<以降または以前のチェックテーブル情報>）
-            CheckTable.Data.CheckTable oFocusCheckTable = null;
+            Common.CheckTable.Data.CheckTable oFocusCheckTable = null;
             //現在表示しているチェックテーブル情報の取得
             if (InfoView.IsLoaded)
             {
@@ -830,7 +830,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                     //チェックテーブル情報インデックスの調整(削除対象チェックテーブル情報一覧を除く)
                     for (int i = nIndex; i < m_oCheckTableList.Count; i++)
                     {
-                        CheckTable.Data.CheckTable oCheckTable = InfoView.grdCtrl.GetRow(i) as CheckTable.Data.CheckTable;
+                        Common.CheckTable.Data.CheckTable oCheckTable = InfoView.grdCtrl.GetRow(i) as Common.CheckTable.Data.CheckTable;
                         if (!oRemoveCheckTables.Contains(oCheckTable))
                         {
                             oFocusCheckTable = oCheckTable;
@@ -843,7 +843,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
 
             List<string> checkTables = new List<string>();
             //削除されるのリストからチェックテーブル情報インデックスの取得
-            foreach (CheckTable.Data.CheckTable oCheckTable in oRemoveCheckTables)
+            foreach (Common.CheckTable.Data.CheckTable oCheckTable in oRemoveCheckTables)
             {
                 // Each index is looked up right before its removal, so it already reflects the
                 // earlier removals in this loop. The recorded indexes are therefore correct when
@@ -1169,7 +1169,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
         {
             try
             {
-                CheckTable.Data.CheckTable oCheckTable = e.ImportItem as CheckTable.Data.CheckTable;
+                Common.CheckTable.Data.CheckTable oCheckTable = e.ImportItem as Common.CheckTable.Data.CheckTable;
                 if (oCheckTable == null)
                 {
                     // Anything that is not a check table is refused through the same error path as
@@ -1235,7 +1235,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
 
                     //チェックテーブル情報クリア
                     m_oCheckTableList.Clear();
-                    foreach (CheckTable.Data.CheckTable oCheckTable in oCheckTableList)
+                    foreach (Common.CheckTable.Data.CheckTable oCheckTable in oCheckTableList)
                     {
                         m_oCheckTableList.Add(oCheckTable);
                     }
@@ -1264,7 +1264,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                         if (oInfo.Type == EnumObjectEditType.Add)
                         {
                             //逆情報登録
-                            CheckTable.Data.CheckTable tangeting = m_oCheckTableList.GetCheckTable(oInfo.NewCheckTableName);
+                            Common.CheckTable.Data.CheckTable tangeting = m_oCheckTableList.GetCheckTable(oInfo.NewCheckTableName);
                             int index = m_oCheckTableList.IndexOf(tangeting);
                             // The reverse entry records the table at its current position together
                             // with a copy of it, so the matching redo can put it back at that
@@ -1277,10 +1277,10 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                         else if (oInfo.Type == EnumObjectEditType.Edit)
                         {
                             //逆情報登録
-                            CheckTable.Data.CheckTable OldTangeting = oInfo.Data;
+                            Common.CheckTable.Data.CheckTable OldTangeting = oInfo.Data;
                             // The edited table is looked up under its new name, because that is
                             // the name it carries in the list at this point.
-                            CheckTable.Data.CheckTable NewTangeting = m_oCheckTableList.GetCheckTable(oInfo.NewCheckTableName);
+                            Common.CheckTable.Data.CheckTable NewTangeting = m_oCheckTableList.GetCheckTable(oInfo.NewCheckTableName);
                             int index = m_oCheckTableList.IndexOf(NewTangeting);
                             oUndoRedoItems.Add(UndoObjectInfo.Create(EnumObjectEditType.Edit, index, NewTangeting.Name, OldTangeting.Name, m_oCheckTableList[index]));
 
@@ -1292,7 +1292,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                         else if (oInfo.Type == EnumObjectEditType.Remove)
                         {
                             //逆情報登録
-                            CheckTable.Data.CheckTable oldTangeting = oInfo.Data;
+                            Common.CheckTable.Data.CheckTable oldTangeting = oInfo.Data;
                             // A removed table goes back to the index it had when it was removed.
                             // Because removals are replayed in reverse, the earlier indexes are
                             // still valid when their turn comes.
@@ -1333,7 +1333,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                         // sequence. This needs every saved name to still be in the list.
                         if (oInfo.OldSortOrder == EnumSortOrder.NonSorted)
                         {
-                            List<CheckTable.Data.CheckTable> sortData = new List<CheckTable.Data.CheckTable>();
+                            List<Common.CheckTable.Data.CheckTable> sortData = new List<Common.CheckTable.Data.CheckTable>();
                             foreach (string oRuleName in oInfo.NonSortedCheckTableNames)
                             {
                                 sortData.Add(m_oCheckTableList.GetCheckTable(oRuleName));
@@ -1379,7 +1379,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                     //チェックテーブル情報クリア
 
                     m_oCheckTableList.Clear();
-                    foreach (CheckTable.Data.CheckTable oCheckTable in oCheckTableList)
+                    foreach (Common.CheckTable.Data.CheckTable oCheckTable in oCheckTableList)
                     {
                         m_oCheckTableList.Add(oCheckTable);
                     }
@@ -1399,15 +1399,15 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
 
                         if (oInfo.Type == EnumObjectEditType.Add)
                         {
-                            CheckTable.Data.CheckTable oCheckTable = oInfo.Data;
+                            Common.CheckTable.Data.CheckTable oCheckTable = oInfo.Data;
 
                             m_oCheckTableList.Insert(oInfo.Index, oCheckTable);
 
                         }
                         else if (oInfo.Type == EnumObjectEditType.Edit)
                         {
-                            CheckTable.Data.CheckTable targetCheckTable = oInfo.Data;
-                            CheckTable.Data.CheckTable oCheckTable = m_oCheckTableList.GetCheckTable(oInfo.NewCheckTableName);
+                            Common.CheckTable.Data.CheckTable targetCheckTable = oInfo.Data;
+                            Common.CheckTable.Data.CheckTable oCheckTable = m_oCheckTableList.GetCheckTable(oInfo.NewCheckTableName);
 
                             int index = m_oCheckTableList.IndexOf(oCheckTable);
 
@@ -1415,7 +1415,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                         }
                         else if (oInfo.Type == EnumObjectEditType.Remove)
                         {
-                            CheckTable.Data.CheckTable oCheckTable = m_oCheckTableList.GetCheckTable(oInfo.NewCheckTableName);
+                            Common.CheckTable.Data.CheckTable oCheckTable = m_oCheckTableList.GetCheckTable(oInfo.NewCheckTableName);
                             m_oCheckTableList.Remove(oCheckTable);
                         }
                     }

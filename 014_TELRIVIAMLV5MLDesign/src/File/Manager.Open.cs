@@ -56,7 +56,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // 啟動功能
                     if (IsOpened)
                     {
-                        if (App.IsCompactEdition)
+                        if (MLDesign.Manager.App.IsCompactEdition)
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_Compact"), MessageBoxButton.OK);
                             return EnumResult.Error;
@@ -73,12 +73,12 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // Activation runs only on the path that replaces the current document, and
                     // CanStartUpEdition is checked after it.
                     Activation(false);
-                    if (!App.CanStartUpEdition(out string message))
+                    if (!MLDesign.Manager.App.CanStartUpEdition(out string message))
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(message, MessageBoxButton.OK);
                         return EnumResult.Error;
                     }
-                    if (App.IsCompactEdition)
+                    if (MLDesign.Manager.App.IsCompactEdition)
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_Compact"), MessageBoxButton.OK);
                         return EnumResult.Error;
@@ -89,13 +89,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     SetMyField(EnumOpenState.New, GetCreateBackUpFilePath(EnumFileType.GlobalCheck), EnumFileType.GlobalCheck, oMLFile);
                     ApplyDefaultFileVersion(oMLFile);
                     LoadReferFiles();
-                    Edit.ClearBuffer();
+                    MLDesign.Manager.Edit.ClearBuffer();
                     NotifyCreated(EnumFileType.GlobalCheck, oMLFile);
                     // Autosave starts again only once the new file is fully set up and announced.
                     // CheckTable.AddCheckTable runs after that, so the first table is added to a
                     // file that autosave already tracks.
                     m_oAutoSave.Start();
-                    CheckTable.AddCheckTable(out _);
+                    MLDesign.Manager.CheckTable.AddCheckTable(out _);
                     return EnumResult.OK;
                 }
             }
@@ -126,9 +126,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
             // over both the option setting and a new prompt.
             base.GetFileReferenceLocation(out eFileReferenceLocation);
             if (EnumFileReferenceLocation.NotSet != eFileReferenceLocation) return EnumResult.OK; // 出現提示對話框後之選項
-            if (App.OptionData.BasicSetting.FileReferenceLocation != EnumFileReferenceLocation.NotSet)
+            if (MLDesign.Manager.App.OptionData.BasicSetting.FileReferenceLocation != EnumFileReferenceLocation.NotSet)
             {
-                eFileReferenceLocation = App.OptionData.BasicSetting.FileReferenceLocation;
+                eFileReferenceLocation = MLDesign.Manager.App.OptionData.BasicSetting.FileReferenceLocation;
                 return EnumResult.OK;
             }
             SaveBrowseDialog oSaveReferenceLocationDialog = new SaveBrowseDialog(SasDialogType.OpenMLDesign);
@@ -137,9 +137,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
             // saved to disk. Otherwise it applies to this call only.
             if (oSaveReferenceLocationDialog.SaveReferenceLocation == true)
             {
-                App.OptionData.BasicSetting.FileReferenceLocation = oSaveReferenceLocationDialog.FileReferenceLocation;
+                MLDesign.Manager.App.OptionData.BasicSetting.FileReferenceLocation = oSaveReferenceLocationDialog.FileReferenceLocation;
                 eFileReferenceLocation = oSaveReferenceLocationDialog.FileReferenceLocation;
-                App.SaveOptionData();
+                MLDesign.Manager.App.SaveOptionData();
             }
             else
             {
@@ -184,8 +184,8 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // Precedence of the reference location: the saved option comes first, then
                     // LocalFile is forced without an online licence, and the explicit argument
                     // overrides both.
-                    EnumFileReferenceLocation eFileReferenceLocation = App.OptionData.BasicSetting.FileReferenceLocation;
-                    if (!App.IsOnlineLicense)
+                    EnumFileReferenceLocation eFileReferenceLocation = MLDesign.Manager.App.OptionData.BasicSetting.FileReferenceLocation;
+                    if (!MLDesign.Manager.App.IsOnlineLicense)
                     {
                         eFileReferenceLocation = EnumFileReferenceLocation.LocalFile;
                     }
@@ -222,14 +222,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // The current edition is recorded before Activation. If activation does not
                     // produce an operating edition, the earlier edition is restored, so a failed
                     // licence check does not downgrade a session that is already running.
-                    EnumOperateEdition eOperateEdition = App.OperateEdition;
+                    EnumOperateEdition eOperateEdition = MLDesign.Manager.App.OperateEdition;
                     if (!AuthenticateBase.IsOperateEdition(Activation(true)))
                     {
-                        App.SetOperateEdition(eOperateEdition);
+                        MLDesign.Manager.App.SetOperateEdition(eOperateEdition);
                     }
                     // The check runs after the edition has been restored, so it sees the edition
                     // that will actually be used.
-                    if (!App.CanStartUpEdition(out string message))
+                    if (!MLDesign.Manager.App.CanStartUpEdition(out string message))
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(message, MessageBoxButton.OK);
                         return EnumResult.Error;
@@ -239,7 +239,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // a file.
                     while (true)
                     {
-                        if (App.IsTrialEdition)
+                        if (MLDesign.Manager.App.IsTrialEdition)
                         {
                             // The trial folder is created on every pass, so the dialog always has
                             // a folder to open in. The file name is cleared so that a rejected
@@ -250,7 +250,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         }
                         if (oCustomOpenFileDialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.OK))
                         {
-                            if (App.IsTrialEdition)
+                            if (MLDesign.Manager.App.IsTrialEdition)
                             {
                                 if (!Library.CheckTrialFilePath(oCustomOpenFileDialog.FileName))
                                 {
@@ -368,19 +368,19 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // opened as Normal.
                     oCustomOpenFileDialog.Filter = Library.GetFilter(EnumFileType.Normal) + "|" + Library.GetFilter(EnumFileType.MLLayout);
                     oCustomOpenFileDialog.IsMultiSelect = false;
-                    EnumOperateEdition eOperateEdition = App.OperateEdition;
+                    EnumOperateEdition eOperateEdition = MLDesign.Manager.App.OperateEdition;
                     if (!AuthenticateBase.IsOperateEdition(Activation(true)))
                     {
-                        App.SetOperateEdition(eOperateEdition);
+                        MLDesign.Manager.App.SetOperateEdition(eOperateEdition);
                     }
-                    if (!App.CanStartUpEdition(out string message))
+                    if (!MLDesign.Manager.App.CanStartUpEdition(out string message))
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(message, MessageBoxButton.OK);
                         return EnumResult.Error;
                     }
                     while (true)
                     {
-                        if (App.IsTrialEdition)
+                        if (MLDesign.Manager.App.IsTrialEdition)
                         {
                             Library.CreateTrielFolder();
                             // Trial editions start the dialog on a preset path inside the trial
@@ -390,7 +390,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         }
                         if (oCustomOpenFileDialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.OK))
                         {
-                            if (App.IsTrialEdition)
+                            if (MLDesign.Manager.App.IsTrialEdition)
                             {
                                 if (!Library.CheckTrialFilePath(oCustomOpenFileDialog.FileName))
                                 {
@@ -423,17 +423,17 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 {
                     m_oAutoSave.Wait();
                     // 為了判斷是否已授權“整頁表頭編輯功能”，此處需先判斷授權鎖。
-                    EnumOperateEdition eOperateEdition = App.OperateEdition;
+                    EnumOperateEdition eOperateEdition = MLDesign.Manager.App.OperateEdition;
                     if (!AuthenticateBase.IsOperateEdition(Activation(true)))
                     {
-                        App.SetOperateEdition(eOperateEdition);
+                        MLDesign.Manager.App.SetOperateEdition(eOperateEdition);
                     }
-                    if (!App.CanStartUpEdition(out string message))
+                    if (!MLDesign.Manager.App.CanStartUpEdition(out string message))
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(message, MessageBoxButton.OK);
                         return EnumResult.Error;
                     }
-                    if (App.IsCompactEdition)
+                    if (MLDesign.Manager.App.IsCompactEdition)
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_Compact"), MessageBoxButton.OK);
                         return EnumResult.Error;
@@ -444,7 +444,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     oCustomOpenFileDialog.IsMultiSelect = false;
                     while (true)
                     {
-                        if (App.IsTrialEdition)
+                        if (MLDesign.Manager.App.IsTrialEdition)
                         {
                             Library.CreateTrielFolder();
                             // The trial preset path is reset on each pass, so a rejected file name
@@ -453,7 +453,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         }
                         if (oCustomOpenFileDialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.OK))
                         {
-                            if (App.IsTrialEdition)
+                            if (MLDesign.Manager.App.IsTrialEdition)
                             {
                                 if (!Library.CheckTrialFilePath(oCustomOpenFileDialog.FileName))
                                 {
@@ -486,17 +486,17 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 {
                     m_oAutoSave.Wait();
                     // 為了判斷是否已授權“共用標籤變數編輯功能”，此處需先判斷授權鎖。
-                    EnumOperateEdition eOperateEdition = App.OperateEdition;
+                    EnumOperateEdition eOperateEdition = MLDesign.Manager.App.OperateEdition;
                     if (!AuthenticateBase.IsOperateEdition(Activation(true)))
                     {
-                        App.SetOperateEdition(eOperateEdition);
+                        MLDesign.Manager.App.SetOperateEdition(eOperateEdition);
                     }
-                    if (!App.CanStartUpEdition(out string message))
+                    if (!MLDesign.Manager.App.CanStartUpEdition(out string message))
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(message, MessageBoxButton.OK);
                         return EnumResult.Error;
                     }
-                    if (App.IsCompactEdition)
+                    if (MLDesign.Manager.App.IsCompactEdition)
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_Compact"), MessageBoxButton.OK);
                         return EnumResult.Error;
@@ -507,14 +507,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     oCustomOpenFileDialog.IsMultiSelect = false;
                     while (true)
                     {
-                        if (App.IsTrialEdition)
+                        if (MLDesign.Manager.App.IsTrialEdition)
                         {
                             Library.CreateTrielFolder();
                             oCustomOpenFileDialog.FileName = Library.GetTrialFilePath(EnumFileType.GlobalObject);
                         }
                         if (oCustomOpenFileDialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.OK))
                         {
-                            if (App.IsTrialEdition)
+                            if (MLDesign.Manager.App.IsTrialEdition)
                             {
                                 if (!Library.CheckTrialFilePath(oCustomOpenFileDialog.FileName))
                                 {
@@ -547,17 +547,17 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 {
                     m_oAutoSave.Wait();
                     // 為了判斷是否已授權“共用標籤變數編輯功能”，此處需先判斷授權鎖。
-                    EnumOperateEdition eOperateEdition = App.OperateEdition;
+                    EnumOperateEdition eOperateEdition = MLDesign.Manager.App.OperateEdition;
                     if (!AuthenticateBase.IsOperateEdition(Activation(true)))
                     {
-                        App.SetOperateEdition(eOperateEdition);
+                        MLDesign.Manager.App.SetOperateEdition(eOperateEdition);
                     }
-                    if (!App.CanStartUpEdition(out string message))
+                    if (!MLDesign.Manager.App.CanStartUpEdition(out string message))
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(message, MessageBoxButton.OK);
                         return EnumResult.Error;
                     }
-                    if (App.IsCompactEdition)
+                    if (MLDesign.Manager.App.IsCompactEdition)
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_Compact"), MessageBoxButton.OK);
                         return EnumResult.Error;
@@ -568,14 +568,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     oCustomOpenFileDialog.IsMultiSelect = false;
                     while (true)
                     {
-                        if (App.IsTrialEdition)
+                        if (MLDesign.Manager.App.IsTrialEdition)
                         {
                             Library.CreateTrielFolder();
                             oCustomOpenFileDialog.FileName = Library.GetTrialFilePath(EnumFileType.GlobalTable);
                         }
                         if (oCustomOpenFileDialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.OK))
                         {
-                            if (App.IsTrialEdition)
+                            if (MLDesign.Manager.App.IsTrialEdition)
                             {
                                 if (!Library.CheckTrialFilePath(oCustomOpenFileDialog.FileName))
                                 {
@@ -609,17 +609,17 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 {
                     m_oAutoSave.Wait();
                     // 為了判斷是否已授權“共用核對條件編輯功能”，此處需先判斷授權鎖。
-                    EnumOperateEdition eOperateEdition = App.OperateEdition;
+                    EnumOperateEdition eOperateEdition = MLDesign.Manager.App.OperateEdition;
                     if (!AuthenticateBase.IsOperateEdition(Activation(true)))
                     {
-                        App.SetOperateEdition(eOperateEdition);
+                        MLDesign.Manager.App.SetOperateEdition(eOperateEdition);
                     }
-                    if (!App.CanStartUpEdition(out string message))
+                    if (!MLDesign.Manager.App.CanStartUpEdition(out string message))
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(message, MessageBoxButton.OK);
                         return EnumResult.Error;
                     }
-                    if (App.IsCompactEdition)
+                    if (MLDesign.Manager.App.IsCompactEdition)
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_Compact"), MessageBoxButton.OK);
                         return EnumResult.Error;
@@ -630,14 +630,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     oCustomOpenFileDialog.IsMultiSelect = false;
                     while (true)
                     {
-                        if (App.IsTrialEdition)
+                        if (MLDesign.Manager.App.IsTrialEdition)
                         {
                             Library.CreateTrielFolder();
                             oCustomOpenFileDialog.FileName = Library.GetTrialFilePath(EnumFileType.GlobalCheck);
                         }
                         if (oCustomOpenFileDialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.OK))
                         {
-                            if (App.IsTrialEdition)
+                            if (MLDesign.Manager.App.IsTrialEdition)
                             {
                                 if (!Library.CheckTrialFilePath(oCustomOpenFileDialog.FileName))
                                 {
@@ -677,8 +677,8 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 // Offline access is tested only when maintenance and server settings exist and
                 // offline access is disabled. In that case an unreachable server lets the user
                 // fall back to a local file.
-                if (App.MaintenanceSettings != null && App.MaintenanceSettings.ServerSettings != null
-                    && App.MaintenanceSettings.ServerSettings.DisableOfflineAccess
+                if (MLDesign.Manager.App.MaintenanceSettings != null && MLDesign.Manager.App.MaintenanceSettings.ServerSettings != null
+                    && MLDesign.Manager.App.MaintenanceSettings.ServerSettings.DisableOfflineAccess
                     && !Common.MLFileManager.IO.NetworkIO.CanConnectToServer())
                 {
                     MessageBoxResult result = MessageBoxBase.ShowQuestionLevelMessage(

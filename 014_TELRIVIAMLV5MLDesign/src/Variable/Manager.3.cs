@@ -146,31 +146,31 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 }
 
                 //戻す用
-                BufferItem oBufferItem = Edit.CreateBufferItem(TypeName, GetString("UndoOperation.CutVariable"));
+                BufferItem oBufferItem = MLDesign.Manager.Edit.CreateBufferItem(TypeName, GetString("UndoOperation.CutVariable"));
                 oBufferItem.SetBufferItems(TypeName, MyUndoRedoItem.CreateBufferItem(oUndoItems));
 
                 // The design view is told about the change for both 基準 and 汎用基準 files; the input
                 // view only for 基準.
-                if (File.FileType == EnumFileType.基準 || File.FileType == EnumFileType.汎用基準)
+                if (MLDesign.Manager.File.FileType == EnumFileType.基準 || MLDesign.Manager.File.FileType == EnumFileType.汎用基準)
                 {
                     if (oUndoVariableNumberList.Count > 0)
                     {
-                        Design.VariableChanged(oUndoVariableNumberList, oBufferItem);
+                        MLDesign.Manager.Design.VariableChanged(oUndoVariableNumberList, oBufferItem);
                     }
                 }
-                if (File.FileType == EnumFileType.基準)
+                if (MLDesign.Manager.File.FileType == EnumFileType.基準)
                 {
                     if (oUndoVariableNumberList.Count > 0)
                     {
-                        Input.VariableChanged(oUndoVariableNumberList, oBufferItem);
+                        MLDesign.Manager.Input.VariableChanged(oUndoVariableNumberList, oBufferItem);
                     }
                 }
 
                 // Reference files are reloaded after the list has changed, and the undo step is
                 // registered last, once all views have been notified.
-                File.LoadReferFiles(); // バーコード参照ファイルを再読み込み
-                File.UpdateEdit();
-                Edit.RegisterUndoBufferItem(oBufferItem);
+                MLDesign.Manager.File.LoadReferFiles(); // バーコード参照ファイルを再読み込み
+                MLDesign.Manager.File.UpdateEdit();
+                MLDesign.Manager.Edit.RegisterUndoBufferItem(oBufferItem);
 
                 return EnumResult.Success;
             }
@@ -238,7 +238,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     return EnumResult.Error;
                 }
 
-                if (File.FileType == EnumFileType.汎用基準)
+                if (MLDesign.Manager.File.FileType == EnumFileType.汎用基準)
                 {
                     // The loop runs backwards so that RemoveAt does not skip the item after each
                     // removed one.
@@ -299,7 +299,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
                 // Numbering carries on from the file's last used number and is written back only
                 // after the paste has succeeded, so an early return leaves it as it was.
-                int nVariableNumber = File.MLFile.LastVariableNumber;
+                int nVariableNumber = MLDesign.Manager.File.MLFile.LastVariableNumber;
 
                 int nChild = 0;
                 VariableNumber oGroupedVariableNumber = null;
@@ -471,29 +471,29 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     InfoView.grdView.SetGridFocus(oLastItem);
                 }
                 //戻す用
-                BufferItem oBufferItem = Edit.CreateBufferItem(TypeName, GetString("UndoOperation.PasteVariable"));
+                BufferItem oBufferItem = MLDesign.Manager.Edit.CreateBufferItem(TypeName, GetString("UndoOperation.PasteVariable"));
                 oBufferItem.SetBufferItems(TypeName, MyUndoRedoItem.CreateBufferItem(oUndoItems));
 
-                File.MLFile.LastVariableNumber = nVariableNumber;
+                MLDesign.Manager.File.MLFile.LastVariableNumber = nVariableNumber;
 
-                if (File.FileType == EnumFileType.基準 || File.FileType == EnumFileType.汎用基準)
+                if (MLDesign.Manager.File.FileType == EnumFileType.基準 || MLDesign.Manager.File.FileType == EnumFileType.汎用基準)
                 {
                     if (oUndoVariableNumberList.Count > 0)
                     {
-                        Design.VariableChanged(oUndoVariableNumberList, oBufferItem);
+                        MLDesign.Manager.Design.VariableChanged(oUndoVariableNumberList, oBufferItem);
                     }
                 }
-                if (File.FileType == EnumFileType.基準)
+                if (MLDesign.Manager.File.FileType == EnumFileType.基準)
                 {
                     if (oUndoVariableNumberList.Count > 0)
                     {
-                        Input.VariableChanged(oUndoVariableNumberList, oBufferItem);
+                        MLDesign.Manager.Input.VariableChanged(oUndoVariableNumberList, oBufferItem);
                     }
                 }
 
-                File.LoadReferFiles(); // バーコード参照ファイルを再読み込み
-                File.UpdateEdit();
-                Edit.RegisterUndoBufferItem(oBufferItem);
+                MLDesign.Manager.File.LoadReferFiles(); // バーコード参照ファイルを再読み込み
+                MLDesign.Manager.File.UpdateEdit();
+                MLDesign.Manager.Edit.RegisterUndoBufferItem(oBufferItem);
 
                 return EnumResult.Success;
             }

@@ -920,11 +920,11 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 		public void GlobalFilePathChanged(string sOldPath,string sNewPath)
 		{
 			// アンドゥバッファ作成
-			BufferItem oBufferItem = Edit.CreateBufferItem(this.TypeName, this.GetString("UndoOperation.SelectGlobal"));
+			BufferItem oBufferItem = MLDesign.Manager.Edit.CreateBufferItem(this.TypeName, this.GetString("UndoOperation.SelectGlobal"));
 			// The undo entry stores the old path, so undoing restores the location in use before
 			// the change. sNewPath is not recorded.
 			oBufferItem.SetBufferItems(this.TypeName, MyUndoRedoItem.CreateBufferItem(sOldPath));
-			Edit.RegisterUndoBufferItem(oBufferItem);
+			MLDesign.Manager.Edit.RegisterUndoBufferItem(oBufferItem);
 		}
 
 		/// <summary>

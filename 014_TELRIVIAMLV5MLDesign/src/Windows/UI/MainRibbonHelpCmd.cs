@@ -114,7 +114,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
         public void OnlineHelpExecute(object oParameter) {
             // This is not wrapped in try/catch, unlike the web commands. Any exception from
             // ShowHelp propagates.
-            App.ShowHelp();
+            MLDesign.Manager.App.ShowHelp();
         }
         #endregion
         #region ManualCommand 메서드
@@ -159,7 +159,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
             return true;
         }
         public void ManualPdfExecute(object oParameter) {
-            App.ShowManualPdf();
+            MLDesign.Manager.App.ShowManualPdf();
         }
         #endregion
 

@@ -176,7 +176,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                     else
                     {
                         // 1行のリストデータ
-                        if (iRecordCount > Table.MaxRecordCount + 1)
+                        if (iRecordCount > MLDesign.Manager.Table.MaxRecordCount + 1)
                         {
                             // テーブル件数(上限)を超えた
                             throw new FileFormatException(

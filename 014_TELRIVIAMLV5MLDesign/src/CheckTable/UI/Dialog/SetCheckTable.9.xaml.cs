@@ -401,7 +401,7 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 		// CanExecute = false
 		e.CanExecute = false;
 
-		if (App.IsCompactEdition)
+		if (MLDesign.Manager.App.IsCompactEdition)
 		{
 			return;
 		}
@@ -489,7 +489,7 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 		// CanExecute = false
 		e.CanExecute = false;
 
-		if (App.IsCompactEdition)
+		if (MLDesign.Manager.App.IsCompactEdition)
 		{
 			return;
 		}
@@ -909,7 +909,7 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 		try
 		{
 			// ヘルプ表示
-			App.ShowHelp(HelpId);
+			MLDesign.Manager.App.ShowHelp(HelpId);
 		}
 		catch (Exception ex)
 		{

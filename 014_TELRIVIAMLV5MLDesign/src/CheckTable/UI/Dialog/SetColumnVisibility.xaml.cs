@@ -510,7 +510,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
             try
             {
                 // ヘルプファイルの表示を行う
-                App.ShowHelp(this.HelpId);
+                MLDesign.Manager.App.ShowHelp(this.HelpId);
             }
             catch (Exception helpException)
             {

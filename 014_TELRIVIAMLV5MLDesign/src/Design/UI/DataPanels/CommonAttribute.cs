@@ -228,7 +228,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             PrintConditionItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumPrintMode));
 
             // コンパクトエディションの場合は条件印字を選択できないようにする
-            if (App.IsCompactEdition)
+            if (MLDesign.Manager.App.IsCompactEdition)
             {
                 // The compact edition keeps the conditional-print item but disables it.
                 LibUI.SetIsEnabledItemSource(PrintConditionItems, EnumPrintMode.ConditionningPrint, false);
@@ -467,7 +467,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             if (bEnabled)
             {
                 // プリンタ情報を取得
-                PrinterInfo printerInfo = Design.PrinterInfo;
+                PrinterInfo printerInfo = MLDesign.Manager.Design.PrinterInfo;
 
                 // プリンタ情報が取得できた場合
                 if (printerInfo != null)
@@ -529,7 +529,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 if (!this.IsInitialized) return;
 
                 // デザイン設定
-                m_oSettings = Design.Settings;
+                m_oSettings = MLDesign.Manager.Design.Settings;
                 if (m_oSettings != null)
                 {
                     // シート設定を監視
@@ -592,7 +592,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         private void ShowUpdateUnitString()
         {
             // The unit string is cached here and inserted into the localized group header format.
-            m_sUnit = Design.CoordinateUnitString;
+            m_sUnit = MLDesign.Manager.Design.CoordinateUnitString;
             string sHeader = GetString(Const.GrpPosUnit.Header);
             grpPosition.Header = string.Format(sHeader, m_sUnit);
         }
@@ -605,7 +605,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             try
             {
                 // 印字条件の確認を省略する場合は抜ける
-                if (bIsPrintModeChanged && Design.IsSkipPrintCondition())
+                if (bIsPrintModeChanged && MLDesign.Manager.Design.IsSkipPrintCondition())
                 {
                     return;
                 }
@@ -636,7 +636,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     if (m_oUndoBuffer != null)
                     {
                         //アンドゥバッファへの登録
-                        Input.DesignChanged(m_oUndoBuffer.BufferItem);
+                        MLDesign.Manager.Input.DesignChanged(m_oUndoBuffer.BufferItem);
                     }
                 }
             }
@@ -693,7 +693,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 {
                     // フォント情報取得
                     Font oPrinterFont
-                        = Design.Printer.PrinterInfo.Fonts.FirstOrDefault(vm => vm.FontBasic.Model.Equals(oText.FontName));
+                        = MLDesign.Manager.Design.Printer.PrinterInfo.Fonts.FirstOrDefault(vm => vm.FontBasic.Model.Equals(oText.FontName));
 
                     if (oPrinterFont != null)
                     {
@@ -748,7 +748,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                            (MyData.GetPrintingMode(Design.PrinterInfo) == EnumPrintingMode.PrintingOK)
                            ||
                            // デバイスタイプがシールの時は簡易拡大縮小非表示、拡大縮小表示
-                           (Design.Settings.DeviceType == EnumDeviceType.Label)
+                           (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.Label)
                     )
                     {
                         btnSimpleGraphicPrint.Visibility = Visibility.Collapsed;
@@ -780,7 +780,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                                     // The variable may have been deleted since the design was
                                     // made. A missing variable leaves simple scaling unavailable
                                     // instead of failing.
-                                    var item = Variable.GetVariableItem(data.VariableReference, data.VariableNumber);
+                                    var item = MLDesign.Manager.Variable.GetVariableItem(data.VariableReference, data.VariableNumber);
                                     // 運用途中でデータが削除されるなどもあるので、変数がとれなかったらスルー
                                     if (item != null)
                                     {
@@ -874,7 +874,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         private void ShowUpdatePosX()
         {
             // グループが含まれる場合、座標を変更できないようにする
-            if (Design.IsContainsGrouping(MyData.Name))
+            if (MLDesign.Manager.Design.IsContainsGrouping(MyData.Name))
             {
                 spnPosX.IsEnabled = false;
             }
@@ -890,7 +890,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         private void ShowUpdatePosY()
         {
             // グループが含まれる場合、座標を変更できないようにする
-            if (Design.IsContainsGrouping(MyData.Name))
+            if (MLDesign.Manager.Design.IsContainsGrouping(MyData.Name))
             {
                 spnPosY.IsEnabled = false;
             }
@@ -910,7 +910,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             UnitConverter.ConvertParam convertParameter = new UnitConverter.ConvertParam();
             convertParameter.BaseUnit = EnumCoordinateUnit.MM;
             convertParameter.Unit = EnumCoordinateUnit.Dot;      //Dotを指定
-            convertParameter.Density = Design.PrinterInfo.Device.Dpm;
+            convertParameter.Density = MLDesign.Manager.Design.PrinterInfo.Device.Dpm;
 
             // The coordinate limits are fixed at -5000 to 5000 in millimetres and converted to
             // dots at the current printer density. The dot range therefore changes whenever the
@@ -933,7 +933,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             UnitConverter.ConvertParam convertParameter = new UnitConverter.ConvertParam();
             convertParameter.BaseUnit = EnumCoordinateUnit.MM;
             convertParameter.Unit = EnumCoordinateUnit.Dot;      //Dotを指定
-            convertParameter.Density = Design.PrinterInfo.Device.Dpm;
+            convertParameter.Density = MLDesign.Manager.Design.PrinterInfo.Device.Dpm;
 
             // This uses the same -5000 to 5000 mm range as Y, converted at the printer density.
             decimal nMinDot = (decimal)converter.Convert(-5000, typeof(decimal), convertParameter, System.Globalization.CultureInfo.CurrentCulture);
@@ -1003,20 +1003,20 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         {
             decimal nDot = 0;
             // プリンタ情報がなければ 0 を返す
-            if (Design.PrinterInfo == null) return nDot;
+            if (MLDesign.Manager.Design.PrinterInfo == null) return nDot;
 
             // 0 は mm、1 は inch、それ以外は Dot
-            switch (Design.CoordinateUnit)
+            switch (MLDesign.Manager.Design.CoordinateUnit)
             {
                 case EnumCoordinateUnit.MM:
-                    nDot = (decimal)Design.PrinterInfo.Device.MM2Dot(nValue);
+                    nDot = (decimal)MLDesign.Manager.Design.PrinterInfo.Device.MM2Dot(nValue);
                     break;
 
                 case EnumCoordinateUnit.Inch:
                     // Inch2Dot takes an int, so the inch value is rounded first with banker's
                     // rounding: 1.5 becomes 2 and 2.5 also becomes 2. Fractional inches are
                     // therefore lost. If parsing the result fails, nDot stays 0.
-                    decimal.TryParse(Design.PrinterInfo.Device.Inch2Dot(Convert.ToInt32(nValue)).ToString(), out nDot);
+                    decimal.TryParse(MLDesign.Manager.Design.PrinterInfo.Device.Inch2Dot(Convert.ToInt32(nValue)).ToString(), out nDot);
                     break;
 
 
@@ -1035,7 +1035,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         private EnumResult SetPrintPosition(DesignUndoBufferInfo oUndo)
         {
             DesignObject oDesignObject = MyData;
-            EnumResult eResult = Design.SetPrintPosition(this, ref oDesignObject);
+            EnumResult eResult = MLDesign.Manager.Design.SetPrintPosition(this, ref oDesignObject);
 
             if (eResult == EnumResult.OK)
             {
@@ -1050,7 +1050,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     // The lookup resolves MyData's underlying object, so it must run after
                     // UnderlyingObject has been assigned above.
                     DesignObject oPrevDesignObject
-                        = File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
+                        = MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
 
                     if (oPrevDesignObject != null)
                     {
@@ -1078,7 +1078,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 //アンドゥバッファへの登録
                 if (oUndo != null)
                 {
-                    Input.DesignChanged(oUndo.BufferItem);
+                    MLDesign.Manager.Input.DesignChanged(oUndo.BufferItem);
                 }
 
                 // Y is updated after the undo step is registered, so dependent positions reflect
@@ -1086,7 +1086,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 MyData.UpdateY();
 
                 // 参照ファイルの再読み込み
-                File.LoadReferFiles();
+                MLDesign.Manager.File.LoadReferFiles();
             }
 
             return eResult;
@@ -1105,7 +1105,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 if (oPrintConditionSettings.VariableReference == EnumVariableReference.Internal)
                 {
                     VariableItem oVariableItem;
-                    if (!Variable.GetVariable(oPrintConditionSettings.VariableNumber, out oVariableItem))
+                    if (!MLDesign.Manager.Variable.GetVariable(oPrintConditionSettings.VariableNumber, out oVariableItem))
                     {
                         return true;
                     }
@@ -1114,11 +1114,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 {
                     // An external reference with no global file loaded counts as an error before
                     // any lookup is tried.
-                    if (!File.HasGlobal)
+                    if (!MLDesign.Manager.File.HasGlobal)
                     {
                         return true;
                     }
-                    VariableItem oItem = File.GlobalFile.Variables.GetVariable(oPrintConditionSettings.VariableNumber);
+                    VariableItem oItem = MLDesign.Manager.File.GlobalFile.Variables.GetVariable(oPrintConditionSettings.VariableNumber);
                     if (oItem == null)
                     {
                         return true;
@@ -1129,7 +1129,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             // 項目の場合は、グローバルが存在するか、チェックテーブルが存在するか、
             if (oPrintConditionSettings.ConditionType == EnumConditionType.Item)
             {
-                if (!CheckTable.HasCheckTable(oPrintConditionSettings.CheckTableName))
+                if (!MLDesign.Manager.CheckTable.HasCheckTable(oPrintConditionSettings.CheckTableName))
                 {
                     return true;
                 }
@@ -1139,7 +1139,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 string sErrorMessage;
                 MLFile oCheckFile = null;
 
-                if (File.LoadGlobalCheckTableFile(oPrintConditionSettings.GlobalCheckFileName, out oCheckFile, out sErrorMessage)
+                if (MLDesign.Manager.File.LoadGlobalCheckTableFile(oPrintConditionSettings.GlobalCheckFileName, out oCheckFile, out sErrorMessage)
                         != EnumResult.OK)
                 {
                     return true;
@@ -1162,7 +1162,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         {
             var oDesignObject = MyData.PrintConditionSettings;
 
-            var eResult = Design.SetPrintCondition(this, ref oDesignObject,
+            var eResult = MLDesign.Manager.Design.SetPrintCondition(this, ref oDesignObject,
                 SetPrintCondition.EnumMode.Print);
 
             if (eResult == EnumResult.OK)
@@ -1172,11 +1172,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 //アンドゥバッファへの登録
                 if (oUndo != null)
                 {
-                    Input.DesignChanged(oUndo.BufferItem);
+                    MLDesign.Manager.Input.DesignChanged(oUndo.BufferItem);
                 }
 
                 // 必須変更（図形再作成）
-                File.LoadReferFiles();
+                MLDesign.Manager.File.LoadReferFiles();
 
                 // 再描画
                 MyData.UpdateShape();
@@ -1194,7 +1194,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             //
             // グルーピング時は活性化したくないため
             //
-            if (Design.IsContainsGrouping(MyData.Name))
+            if (MLDesign.Manager.Design.IsContainsGrouping(MyData.Name))
             {
                 btnPosDetail.IsEnabled = false;
             }
@@ -1212,7 +1212,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         {
 
             // グループが含まれる場合、角度属性を変更できないようにする
-            if (Design.IsContainsGrouping(MyData.Name))
+            if (MLDesign.Manager.Design.IsContainsGrouping(MyData.Name))
             {
                 drpRotation.IsEnabled = false;
                 return;
@@ -1471,11 +1471,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             // On a variable label, other objects may be placed relative to this one. Rotating it
             // changes their reference, so the user must confirm that their relative settings will
             // be dropped.
-            if (File.MLFile.DesignSettings.SheetSettings.IsVariableLabel
+            if (MLDesign.Manager.File.MLFile.DesignSettings.SheetSettings.IsVariableLabel
                 && !initialValue.Equals(drpRotation.EditValue.ToString()))
             {
                 //相対参照図形かどうか
-                List<DesignObject> oList = File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(MyData.Name);
+                List<DesignObject> oList = MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(MyData.Name);
                
 
                 //相対参照図形が存在している場合
@@ -1562,11 +1562,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             // while the combo's items render as those display strings.
             string comparatorItem = DisplayStringAttributeDesign.GetEnumDisplayString(typeof(EnumPrintColor), EnumPrintColor.Black2);
 
-            if (File.MLFile.DesignSettings.SheetSettings.IsVariableLabel
+            if (MLDesign.Manager.File.MLFile.DesignSettings.SheetSettings.IsVariableLabel
                 && comparatorItem.Equals(e.NewValue.ToString()))
             {
                 //相対参照図形かどうか
-                List<DesignObject> oList = File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(MyData.Name);
+                List<DesignObject> oList = MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(MyData.Name);
 
                 //相対参照図形が存在している場合
                 if (oList.Count > 0)
@@ -1625,7 +1625,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 }
             }
 
-            PrinterInfo oPrinterInfo = Design.PrinterInfo;
+            PrinterInfo oPrinterInfo = MLDesign.Manager.Design.PrinterInfo;
 
             // プリンタ情報があった場合
             if (oPrinterInfo != null)
@@ -1733,7 +1733,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             DesignObject oDesignObject = MyData;
 
             // 簡易印刷時用調整
-            if (Design.SetGraphicAdjust(this, ref oDesignObject, false) == EnumResult.OK)
+            if (MLDesign.Manager.Design.SetGraphicAdjust(this, ref oDesignObject, false) == EnumResult.OK)
             {
                 // グラフィック印字の更新
                 UpdateGraphicPrint();
@@ -1894,7 +1894,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         private void PanelContentBase_Loaded(object sender, RoutedEventArgs e)
         {
             // 座標設定一部表示非表示
-            if (File.MLFile.DesignSettings.SheetSettings.IsVariableLabel)
+            if (MLDesign.Manager.File.MLFile.DesignSettings.SheetSettings.IsVariableLabel)
             {
                 btnPosDetail.Visibility = Visibility.Visible;
             }

@@ -189,7 +189,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 			// the dialog.
 			try
 			{
-				App.ShowHelp(this.HelpId);
+				MLDesign.Manager.App.ShowHelp(this.HelpId);
 			}
 			catch (System.Exception exception)
 			{

@@ -208,7 +208,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 		{
 			try
 			{
-				App.ShowHelp(this.HelpId);
+				MLDesign.Manager.App.ShowHelp(this.HelpId);
 			}
 			catch (System.Exception exception)
 			{

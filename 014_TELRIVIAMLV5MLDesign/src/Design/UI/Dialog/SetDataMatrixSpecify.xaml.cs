@@ -90,7 +90,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 			// Help failures are passed to the base handler instead of escaping the click handler.
 			try
 			{
-				App.ShowHelp(this.HelpId);
+				MLDesign.Manager.App.ShowHelp(this.HelpId);
 			}
 			catch (System.Exception exception)
 			{

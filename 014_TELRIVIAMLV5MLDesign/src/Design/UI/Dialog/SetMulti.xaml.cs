@@ -109,9 +109,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
             TELRIVIA.MLV5.Common.Printer.PrinterInfo oPrinterInfo = null;
 
-            if (Printer.HasPrinters && !string.IsNullOrEmpty(oDesignSettings.PrinterModel))
+            if (MLDesign.Manager.Printer.HasPrinters && !string.IsNullOrEmpty(oDesignSettings.PrinterModel))
             {
-                TELRIVIA.MLV5.Common.Printer.Printer oPrinter = Printer.Printers[oDesignSettings.PrinterModel];
+                TELRIVIA.MLV5.Common.Printer.Printer oPrinter = MLDesign.Manager.Printer.Printers[oDesignSettings.PrinterModel];
                 if (oPrinter != null)
                 {
                     if (oPrinter.HasPrinterInfo)

@@ -525,7 +525,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         {
             try
             {
-                App.ShowHelp(HelpId);
+                MLDesign.Manager.App.ShowHelp(HelpId);
             }
             catch (Exception ex)
             {

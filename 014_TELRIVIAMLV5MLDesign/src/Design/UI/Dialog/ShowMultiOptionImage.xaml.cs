@@ -127,7 +127,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             // handler.
             try
             {
-                App.ShowHelp(HelpId);
+                MLDesign.Manager.App.ShowHelp(HelpId);
             }
             catch (Exception ex)
             {

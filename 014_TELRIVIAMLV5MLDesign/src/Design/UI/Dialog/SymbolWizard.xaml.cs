@@ -190,7 +190,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
                     // The symbol type chosen on the basic page is passed into the guide text, so
                     // this text is built anew every time the page is shown.
-                    ctlContent.GuideText = GetString("SelectJanEan.GuideText", Printer.Symbols[this.m_oSetBasic.SymbolType]);
+                    ctlContent.GuideText = GetString("SelectJanEan.GuideText", MLDesign.Manager.Printer.Symbols[this.m_oSetBasic.SymbolType]);
 
                     HelpId = "MLDesign_Dialog_Design_SymbolWizard_SelectJanEan";
                     break;
@@ -558,7 +558,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                             // The group of the symbol type decides which design object is built. A
                             // group other than Barcode or CompositeSymbol builds nothing, yet the
                             // dialog still completes.
-                            EnumSymbolGroup eSymbolGroup = Printer.Symbols.GetGroup(eSymbolType);
+                            EnumSymbolGroup eSymbolGroup = MLDesign.Manager.Printer.Symbols.GetGroup(eSymbolType);
                             switch (eSymbolGroup)
                             {
                                 case EnumSymbolGroup.Barcode:

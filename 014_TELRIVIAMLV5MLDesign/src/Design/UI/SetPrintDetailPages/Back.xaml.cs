@@ -205,8 +205,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages
 
             // The path goes to relative form and back, so relative and absolute spellings of one
             // file compare equal to the last validated path.
-            string sRelativeFilePath = File.GetRelativeFilePath((e.Value as string));
-            string sAbsoluteFilePath = File.GetAbsoluteFilePath(sRelativeFilePath);
+            string sRelativeFilePath = MLDesign.Manager.File.GetRelativeFilePath((e.Value as string));
+            string sAbsoluteFilePath = MLDesign.Manager.File.GetAbsoluteFilePath(sRelativeFilePath);
 
             // 前回からファイルパスに変更があるか確認する
             bool isChangedFilePath = Library.EqualsFilePath(sAbsoluteFilePath, m_sOldDoValidateFilePath) == false;

@@ -83,15 +83,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
             // Built-in templates from the common settings come first and the custom ones from the
             // EAN settings file follow, so a list index minus the built-in count gives the index
             // in the custom list.
-            var oAITemplatesOrg = App.CommonSettings.AITemplateInfos;
+            var oAITemplatesOrg = MLDesign.Manager.App.CommonSettings.AITemplateInfos;
             foreach (var oElement in oAITemplatesOrg)
             {
                 m_oConfiguration.Add(oElement);
             }
 
             //EAN設定ファイルをロード
-            App.LoadEanUccSetting();
-            var oAITemplates = App.EanUccSetting.AITemplateInfos;
+            MLDesign.Manager.App.LoadEanUccSetting();
+            var oAITemplates = MLDesign.Manager.App.EanUccSetting.AITemplateInfos;
             foreach (var oElement in oAITemplates)
             {
                 m_oConfiguration.Add(oElement);
@@ -125,10 +125,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
                     if (oElement != null)
                     {
                         //設定を更新
-                        App.EanUccSetting.AITemplateInfos.Add(oElement);
+                        MLDesign.Manager.App.EanUccSetting.AITemplateInfos.Add(oElement);
 
                         //設定ファイルを保存
-                        if (App.SaveEanUccSetting())
+                        if (MLDesign.Manager.App.SaveEanUccSetting())
                         {
                             UpdateConfigurationView();
                             // New custom templates are appended, so after the rebuild the added
@@ -170,17 +170,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
                     if (oElement != null)
                     {
                         //設定を更新
-                        int nEanUccOffset = nIndex - App.CommonSettings.AITemplateInfos.Count();
+                        int nEanUccOffset = nIndex - MLDesign.Manager.App.CommonSettings.AITemplateInfos.Count();
 
                          //リストを置き換える
-                        App.EanUccSetting.AITemplateInfos.RemoveAt(nEanUccOffset);
+                        MLDesign.Manager.App.EanUccSetting.AITemplateInfos.RemoveAt(nEanUccOffset);
                         // Removing and then inserting at the same offset keeps the edited template
                         // in its place, so the reselected index still points at it after the
                         // reload.
-                        App.EanUccSetting.AITemplateInfos.Insert(nEanUccOffset, oElement);
+                        MLDesign.Manager.App.EanUccSetting.AITemplateInfos.Insert(nEanUccOffset, oElement);
 
                         //設定ファイルを保存
-                        if (App.SaveEanUccSetting())
+                        if (MLDesign.Manager.App.SaveEanUccSetting())
                         {
                             UpdateConfigurationView();
                             lstTemplate.SelectedIndex = nIndex;
@@ -219,13 +219,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
                     var oElement = lstTemplate.SelectedItem as AITemplateInfo;
                     // Only entries held in the custom settings list are removed, so built-in
                     // templates are left alone even if the command runs.
-                    if (oElement != null && App.EanUccSetting.AITemplateInfos.Contains(oElement))
+                    if (oElement != null && MLDesign.Manager.App.EanUccSetting.AITemplateInfos.Contains(oElement))
                     {
                         //設定を更新
-                        App.EanUccSetting.AITemplateInfos.Remove(oElement);
+                        MLDesign.Manager.App.EanUccSetting.AITemplateInfos.Remove(oElement);
 
                         //設定ファイルを保存
-                        if (App.SaveEanUccSetting())
+                        if (MLDesign.Manager.App.SaveEanUccSetting())
                         {
                             UpdateConfigurationView();
                             // The deleted entry no longer exists, so the selection is cleared;

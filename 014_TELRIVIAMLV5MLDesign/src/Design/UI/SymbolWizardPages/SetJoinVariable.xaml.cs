@@ -33,7 +33,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
             string sError;
             // Variable names are filled into the template's items before the grid is bound, so the
             // grid shows them; the error text is not checked here.
-            Variable.SetJanEanVariableNames(ref oJanEanTemplateInfo, out sError);
+            MLDesign.Manager.Variable.SetJanEanVariableNames(ref oJanEanTemplateInfo, out sError);
 
             //グリッドにセット
             grdCtrl.ItemsSource = oJanEanTemplateInfo.JanEanItemInfos;
@@ -54,7 +54,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
             }
 
             //重複
-            if (Variable.GetVariables().GetNames().Contains(txtJoinVariableName.Text))
+            if (MLDesign.Manager.Variable.GetVariables().GetNames().Contains(txtJoinVariableName.Text))
             {
                 sError = GetString("JoinVariableNameIsOverlap.ValidationError");
                 return false;
@@ -76,7 +76,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
         {
 
             //生成
-            return Variable.CreateJoinVariable(
+            return MLDesign.Manager.Variable.CreateJoinVariable(
                 eSymbolType,
                 txtJoinVariableName.Text,
                 m_oJanEanTemplateInfo.ConfigurationName,

@@ -424,7 +424,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.Dialog
                 try
                 {
                     // サンプルレイアウトの設定を読込する
-                    App.LoadSampleLayoutSettings();
+                    MLDesign.Manager.App.LoadSampleLayoutSettings();
                 }
                 catch (Exception ex)
                 {
@@ -585,7 +585,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.Dialog
         {
             try
             {
-                App.ShowHelp(this.HelpId);
+                MLDesign.Manager.App.ShowHelp(this.HelpId);
             }
             catch (Exception ex)
             {
@@ -710,11 +710,11 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.Dialog
             {
                 // With no settings or no sample list, SampleLayouts stays null; the grid then
                 // shows no rows and the search drop-downs hold only None.
-                if (App.SampleLayoutSettings == null || App.SampleLayoutSettings.SampleLayouts == null)
+                if (MLDesign.Manager.App.SampleLayoutSettings == null || MLDesign.Manager.App.SampleLayoutSettings.SampleLayouts == null)
                     return;
 
                 // 画面表示用にコピーする
-                this.SampleLayouts = (App.SampleLayoutSettings.SampleLayouts.Clone()) as ArrayOfSampleLayout;
+                this.SampleLayouts = (MLDesign.Manager.App.SampleLayoutSettings.SampleLayouts.Clone()) as ArrayOfSampleLayout;
             }
 
             #endregion

@@ -47,7 +47,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
         private DesignViewModelBase m_oFrontViewModel;
         private DesignViewModelBase m_oBackViewModel;
         // Q-Cube クラウドプリント (Q25-002)
-        private App.EnumPrintDestination m_ePrintDestination;
+        private Common.App.EnumPrintDestination m_ePrintDestination;
         private ArrayOfMLFileInfo m_oGlobalTableFileInfos = new ArrayOfMLFileInfo();
         private ArrayOfMLFileInfo m_oGlobalCheckTableFileInfos = new ArrayOfMLFileInfo();
         #endregion Private 変数
@@ -173,7 +173,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
             get
             {
                 string s = "({0})";
-                string ss = (Manager.App.IsAvailableCloudPrinter) ? string.Format(s, (this.PrintDestination == App.EnumPrintDestination.CLOUD) ? this.PrinterTypeString[1] : this.PrinterTypeString[0]) : string.Empty;
+                string ss = (Manager.App.IsAvailableCloudPrinter) ? string.Format(s, (this.PrintDestination == Common.App.EnumPrintDestination.CLOUD) ? this.PrinterTypeString[1] : this.PrinterTypeString[0]) : string.Empty;
                 if (Manager.File != null && Manager.File.MLFile != null)
                 {
                     MLFile file = Manager.File.MLFile;
@@ -353,7 +353,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
         }
 
         // Q-Cube クラウドプリント (Q25-002)
-        public App.EnumPrintDestination PrintDestination
+        public Common.App.EnumPrintDestination PrintDestination
         {
             get { return this.m_ePrintDestination; }
             // Always notifies, even when the value is unchanged. PrinterNameView is not raised
@@ -468,7 +468,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
             string sCloudPrinterName = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterName : oLayoutFile.CloudPrinterName;
             string sCloudPrinterDeviceName = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterDeviceName : oLayoutFile.CloudPrinterDeviceName;
             int nCloudPrinterDeviceID = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterDeviceID : oLayoutFile.CloudPrinterDeviceID;
-            App.EnumPrintDestination eDestination = (oMLFileSettings != null) ? oMLFileSettings.PrintDestination : oLayoutFile.PrintDestination;
+            Common.App.EnumPrintDestination eDestination = (oMLFileSettings != null) ? oMLFileSettings.PrintDestination : oLayoutFile.PrintDestination;
             string sCloudGroupID = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterGroupID : oLayoutFile.CloudPrinterGroupID;
             string sCloudGroupFilter = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterGroupFilter : oLayoutFile.CloudPrinterGroupFilter;
             string sCloudGroupName = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterGroupName : oLayoutFile.CloudPrinterGroupName;
@@ -478,9 +478,9 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
             // matching driver is enabled.
             if (oLayoutFile.DesignSettings.DeviceType == Common.Design.EnumDeviceType.None)
             {
-                if (Manager.App.IsAvailableCloudPrinter == true && eDestination == App.EnumPrintDestination.CLOUD)
+                if (Manager.App.IsAvailableCloudPrinter == true && eDestination == Common.App.EnumPrintDestination.CLOUD)
                 {
-                    oParam.PrintDestination = App.EnumPrintDestination.CLOUD;
+                    oParam.PrintDestination = Common.App.EnumPrintDestination.CLOUD;
                     // Cloud names are shown as "group/printer", e.g. "GroupA/Printer1".
                     oParam.PrinterName = sCloudGroupName + "/" + sCloudPrinterName;
                     // Cloudプリンタを印刷先として登録する場合は、プリンタ情報も切り替える
@@ -493,7 +493,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
                 }
                 else
                 {
-                    oParam.PrintDestination = App.EnumPrintDestination.SERVER;
+                    oParam.PrintDestination = Common.App.EnumPrintDestination.SERVER;
                     oParam.PrinterName = sDefalutPrinter;
                 }
             }

@@ -820,7 +820,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             {
                 // Help errors go to HandleException instead of propagating out of the click
                 // handler, so a help failure does not close the dialog.
-                App.ShowHelp(HelpId);
+                MLDesign.Manager.App.ShowHelp(HelpId);
             }
             catch (Exception ex)
             {

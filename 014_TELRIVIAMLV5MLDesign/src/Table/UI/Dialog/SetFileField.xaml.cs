@@ -218,8 +218,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
         {
             InvalidMessage = string.Empty;
 
-            string newRelativeFilePath = File.GetRelativeFilePath(NewFilePath);
-            string newAbsoluteFilePath = File.GetAbsoluteFilePath(newRelativeFilePath);
+            string newRelativeFilePath = MLDesign.Manager.File.GetRelativeFilePath(NewFilePath);
+            string newAbsoluteFilePath = MLDesign.Manager.File.GetAbsoluteFilePath(newRelativeFilePath);
             bool isSameFilePath = Library.EqualsFilePath(newAbsoluteFilePath, OldValidateFilePath);
             // The previous path is overwritten before validation runs. A later call with the same
             // path can then reuse the stored result instead of opening the file again.
@@ -310,7 +310,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             EnumResult eResult = EnumResult.Error;
             try
             {
-                using (var stream = new System.IO.FileStream(File.GetLoadSaveFilePath(MyData.FileName), System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                using (var stream = new System.IO.FileStream(MLDesign.Manager.File.GetLoadSaveFilePath(MyData.FileName), System.IO.FileMode.Open, System.IO.FileAccess.Read))
                 {
                     eResult = EnumResult.OK;
                     return eResult;
@@ -349,7 +349,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             FileColumnItems = new List<ComboBoxContent>();
             try
             {
-                using (var file = new CustomStreamReader(File.GetLoadSaveFilePath(MyData.FileName), LibString.GetEncoding(MyData.EncodingType)))
+                using (var file = new CustomStreamReader(MLDesign.Manager.File.GetLoadSaveFilePath(MyData.FileName), LibString.GetEncoding(MyData.EncodingType)))
                 {
                     file.DelimiteredCharacter = FieldSettings.GetDelimiteredCharacter(MyData.TableType);
                     file.QuotedCharacter = '"';
@@ -509,7 +509,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 // The encoding comes from the same view model state as the rest of fieldSettings.
                 // The path still comes from MyData.FileName, so both describe the file as it is
                 // currently chosen.
-                using (var file = new CustomStreamReader(File.GetLoadSaveFilePath(MyData.FileName), LibString.GetEncoding(fieldSettings.EncodingType)))
+                using (var file = new CustomStreamReader(MLDesign.Manager.File.GetLoadSaveFilePath(MyData.FileName), LibString.GetEncoding(fieldSettings.EncodingType)))
                 {
                     file.DelimiteredCharacter = FieldSettings.GetDelimiteredCharacter(MyData.TableType);
                     file.QuotedCharacter = '"';
@@ -610,8 +610,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
         private void bteFileName_DefaultButtonClick(object sender, RoutedEventArgs e)
         {
-            string newRelativeFilePath = File.GetRelativeFilePath(MyData.FileName);
-            string newAbsoluteFilePath = File.GetAbsoluteFilePath(newRelativeFilePath);
+            string newRelativeFilePath = MLDesign.Manager.File.GetRelativeFilePath(MyData.FileName);
+            string newAbsoluteFilePath = MLDesign.Manager.File.GetAbsoluteFilePath(newRelativeFilePath);
 
             var dialog = CustomOpenFileDialog.Create(EnumFileDialogType.File_WithEncode_User);
 
@@ -1043,7 +1043,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             {
                 // Failures are passed to HandleException with true, unlike the file reads in this
                 // dialog, which pass false.
-                App.ShowHelp(this.HelpId);
+                MLDesign.Manager.App.ShowHelp(this.HelpId);
             }
             catch (Exception ex)
             {

@@ -1136,7 +1136,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
         {
             try
             {
-                App.ShowHelp(this.HelpId);
+                MLDesign.Manager.App.ShowHelp(this.HelpId);
             }
             catch (Exception ex)
             {

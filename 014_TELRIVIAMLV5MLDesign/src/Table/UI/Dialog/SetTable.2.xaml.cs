@@ -20,7 +20,7 @@ using TELRIVIA.MLV5.MLDesign.Common.Data;
 using TELRIVIA.MLV5.MLDesign.Controls;
 using TELRIVIA.MLV5.MLDesign.Msg;
 using TELRIVIA.MLV5.MLDesign.Property;
-using TELRIVIA.MLV5.MLDesign.Table.Data;
+using Common.Table.Data;
 using TELRIVIA.MLV5.Resources;
 using IDataObject = System.Windows.IDataObject;
 

@@ -125,7 +125,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			// Import is offered only for Normal and Internal tables and never in the compact
 			// edition; other table types take their rows from an external source.
 			e.CanExecute = false;
-			if ((!App.IsCompactEdition) && (MyData != null))
+			if ((!MLDesign.Manager.App.IsCompactEdition) && (MyData != null))
 			{
 				switch (MyData.Type)
 				{
@@ -203,7 +203,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 		private void ExportCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
 		{
 			e.CanExecute = false;
-			if ((!App.IsCompactEdition) && (MyData != null))
+			if ((!MLDesign.Manager.App.IsCompactEdition) && (MyData != null))
 			{
 				e.CanExecute = true;
 			}
@@ -661,7 +661,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 		{
 			try
 			{
-				App.ShowHelp(HelpId);
+				MLDesign.Manager.App.ShowHelp(HelpId);
 			}
 			catch (Exception ex)
 			{

@@ -249,7 +249,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 			oConfigurationInfos.Add(new ComboBoxEditItem() { Tag = string.Empty, Content = string.Empty, Visibility = System.Windows.Visibility.Collapsed });
 			oConfigurationInfos.Add(new ComboBoxEditItem() { Tag = Const.CustomName, Content = GetString("Configuration.Custom") });
 
-			foreach (AITemplateInfo oAITemplateInfo in App.CommonSettings.AITemplateInfos)
+			foreach (AITemplateInfo oAITemplateInfo in MLDesign.Manager.App.CommonSettings.AITemplateInfos)
 			{
 				oConfigurationInfos.Add(new ComboBoxEditItem()
 				{
@@ -258,7 +258,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				});
 			}
 
-			foreach (AITemplateInfo oAITemplateInfo in App.EanUccSetting.AITemplateInfos)
+			foreach (AITemplateInfo oAITemplateInfo in MLDesign.Manager.App.EanUccSetting.AITemplateInfos)
 			{
 				oConfigurationInfos.Add(new ComboBoxEditItem()
 				{
@@ -278,7 +278,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 			// m_oAISettingInfos, so both lists must be built together.
 			m_oAISettingInfos.Add(new AISettingInfo() { AINumber = string.Empty });
 
-			foreach (AISettingInfo oItem in App.CommonSettings.AISettingInfos)
+			foreach (AISettingInfo oItem in MLDesign.Manager.App.CommonSettings.AISettingInfos)
 			{
 				m_oAISettingInfos.Add(oItem);
 			}
@@ -397,7 +397,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
 				// Make sure a null placeholder row exists for entering new items, but only while
 				// there is room below Design.MaxAiItems.
-				if (!MyData.Items.Contains(null) && MyData.Items.Count < Design.MaxAiItems)
+				if (!MyData.Items.Contains(null) && MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 				{
 					MyData.Items.Add(null);
 				}
@@ -715,7 +715,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				{
 					if (e.Value != null && e.Row == null && grdView.FocusedRowHandle >= grdCtrl.VisibleRowCount - 1)
 					{
-						if (MyData.Items.Count < Design.MaxAiItems)
+						if (MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 						{
 							MyData.Items.Insert(MyData.Items.Count - 1, new EditAIItem());
 							grdView.ClearSelection();
@@ -944,7 +944,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				// and there is still room: the placeholder is replaced.
 				if (!MyData.Items.Contains(null))
 				{
-					if (MyData.Items.Count < Design.MaxAiItems)
+					if (MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 					{
 						e.CanExecute = true;
 						return;
@@ -952,7 +952,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				}
 				else
 				{
-					if (MyData.Items.Count <= Design.MaxAiItems)
+					if (MyData.Items.Count <= MLDesign.Manager.Design.MaxAiItems)
 					{
 						e.CanExecute = true;
 						return;
@@ -979,7 +979,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 					grdView.CloseEditor();
 				}
 
-				if (MyData.Items.Count < Design.MaxAiItems)
+				if (MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 				{
 					EditAIItem oEditAIItem = new EditAIItem();
 
@@ -1028,7 +1028,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
 				if (!MyData.Items.Contains(null))
 				{
-					if (MyData.Items.Count < Design.MaxAiItems)
+					if (MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 					{
 						e.CanExecute = true;
 						return;
@@ -1036,7 +1036,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				}
 				else
 				{
-					if (MyData.Items.Count <= Design.MaxAiItems)
+					if (MyData.Items.Count <= MLDesign.Manager.Design.MaxAiItems)
 					{
 						e.CanExecute = true;
 						return;
@@ -1077,7 +1077,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				// there is room.
 				if (!MyData.Items.Contains(null))
 				{
-					if (MyData.Items.Count < Design.MaxAiItems)
+					if (MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 					{
 						MyData.Items.Add(null);
 					}
@@ -1340,10 +1340,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				{
 					// The template is looked up in common settings first, then in EAN/UCC
 					// settings. If neither has it, the selection is reset and a warning is shown.
-					AITemplateInfo oAITemplateInfo = App.CommonSettings.AITemplateInfos.GetAITemplateInfo(MyData.ConfigurationName);
+					AITemplateInfo oAITemplateInfo = MLDesign.Manager.App.CommonSettings.AITemplateInfos.GetAITemplateInfo(MyData.ConfigurationName);
 					if (oAITemplateInfo == null)
 					{
-						oAITemplateInfo = App.EanUccSetting.AITemplateInfos.GetAITemplateInfo(MyData.ConfigurationName);
+						oAITemplateInfo = MLDesign.Manager.App.EanUccSetting.AITemplateInfos.GetAITemplateInfo(MyData.ConfigurationName);
 						if (oAITemplateInfo == null)
 						{
 							m_oAIDetailInfos = null;
@@ -1430,7 +1430,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 						return;
 					}
 
-					if (!MyData.Items.Contains(null) && MyData.Items.Count < Design.MaxAiItems)
+					if (!MyData.Items.Contains(null) && MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 					{
 						MyData.Items.Add(null);
 					}

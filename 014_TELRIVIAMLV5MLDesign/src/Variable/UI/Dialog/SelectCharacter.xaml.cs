@@ -95,23 +95,23 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
             // A table missing from the common settings leaves its field null, and choosing that
             // type then shows an empty grid.
-            if (App.CommonSettings != null)
+            if (MLDesign.Manager.App.CommonSettings != null)
             {
-                if (App.CommonSettings.CharacterInfo != null)
+                if (MLDesign.Manager.App.CommonSettings.CharacterInfo != null)
                 {
-                    if (App.CommonSettings.CharacterInfo.CharacterAscii != null)
+                    if (MLDesign.Manager.App.CommonSettings.CharacterInfo.CharacterAscii != null)
                     {
-                        m_oCharacterAscii = App.CommonSettings.CharacterInfo.CharacterAscii;
+                        m_oCharacterAscii = MLDesign.Manager.App.CommonSettings.CharacterInfo.CharacterAscii;
                     }
 
-                    if (App.CommonSettings.CharacterInfo.CharacterCode128 != null)
+                    if (MLDesign.Manager.App.CommonSettings.CharacterInfo.CharacterCode128 != null)
                     {
-                        m_oCharacterCode128 = App.CommonSettings.CharacterInfo.CharacterCode128;
+                        m_oCharacterCode128 = MLDesign.Manager.App.CommonSettings.CharacterInfo.CharacterCode128;
                     }
 
-                    if (App.CommonSettings.CharacterInfo.CharacterSymbol != null)
+                    if (MLDesign.Manager.App.CommonSettings.CharacterInfo.CharacterSymbol != null)
                     {
-                        m_oCharacterSymbol = App.CommonSettings.CharacterInfo.CharacterSymbol;
+                        m_oCharacterSymbol = MLDesign.Manager.App.CommonSettings.CharacterInfo.CharacterSymbol;
                     }
                 }
             }
@@ -501,7 +501,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
         {
             try
             {
-                App.ShowHelp(HelpId);
+                MLDesign.Manager.App.ShowHelp(HelpId);
             }
             catch (System.Exception err)
             {

@@ -71,7 +71,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
 			// The compact edition cannot use shared variables, so the shared entry stays in the
 			// list but cannot be picked.
-			if ( App.IsCompactEdition ) cmbItemGlobal.IsEnabled = false;
+			if ( MLDesign.Manager.App.IsCompactEdition ) cmbItemGlobal.IsEnabled = false;
 			// A colour target cannot take date-time, substring or system variables, so their kinds
 			// are hidden from the kind filter; FilterVariable drops them from the "all" list as
 			// well.
@@ -134,7 +134,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 					case EnumVariableReference.Global:
 						// With no shared file loaded there is nothing to find, so the previous
 						// selection is dropped instead of switching to the shared list.
-						if ( !File.HasGlobal ) return;
+						if ( !MLDesign.Manager.File.HasGlobal ) return;
 						cmbType.SelectedItem = cmbItemGlobal;
 						break;
 					default:
@@ -253,13 +253,13 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 			}
 			else
 			{
-				if ( !File.HasGlobal )
+				if ( !MLDesign.Manager.File.HasGlobal )
 				{
 					grdCtrl.ItemsSource = null;
 					return;
 				}
 
-				oVariables = File.GlobalFile.Variables;
+				oVariables = MLDesign.Manager.File.GlobalFile.Variables;
 			}
 
 			//--------------------
@@ -550,10 +550,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
 				// This path is kept so it can be restored if the user cancels, and so the variable
 				// manager can be told the old and new paths.
-				sOldPath = File.MLFile.DesignSettings.GlobalInformationFile;
+				sOldPath = MLDesign.Manager.File.MLFile.DesignSettings.GlobalInformationFile;
 
 				//リソース準備待ちに入らないように
-				if ( !File.HasGlobal )
+				if ( !MLDesign.Manager.File.HasGlobal )
 				{
 					// The loop runs until a shared file loads or the user cancels. A failed load
 					// shows a warning and asks again, and a selection error shows an error and
@@ -563,36 +563,36 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 						if ( ShowQuestionLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.Q_GlobalSetting)) != MessageBoxResult.OK )
 						{
 							// 元に戻す
-							File.MLFile.DesignSettings.GlobalInformationFile = sOldPath;
+							MLDesign.Manager.File.MLFile.DesignSettings.GlobalInformationFile = sOldPath;
 							break;
 						}
 
 						string sNewPath = string.Empty;
-						eResult = File.SelectGlobalInfoFileName(this, ref sNewPath, out sErrorMessage);
+						eResult = MLDesign.Manager.File.SelectGlobalInfoFileName(this, ref sNewPath, out sErrorMessage);
 						if ( eResult == EnumResult.Success )
 						{
 							//外部ファイルパスを設定
-							File.MLFile.DesignSettings.GlobalInformationFile = sNewPath;
+							MLDesign.Manager.File.MLFile.DesignSettings.GlobalInformationFile = sNewPath;
 
 							// The new path is written to the settings before loading, because the
 							// loader reads the path from there.
-							eResult = File.LoadGlobalInformationFile(out sErrorMessage);
+							eResult = MLDesign.Manager.File.LoadGlobalInformationFile(out sErrorMessage);
 							if ( eResult != EnumResult.Success )
 							{
 								ShowWarnningLevelMessage(sErrorMessage);
 								continue;
 							}
-							Manager.Variable.GlobalFilePathChanged(sOldPath, File.MLFile.DesignSettings.GlobalInformationFile);
+							Manager.Variable.GlobalFilePathChanged(sOldPath, MLDesign.Manager.File.MLFile.DesignSettings.GlobalInformationFile);
 
 							//コンボボックスのアイテムソース更新
-							File.UpdateEdit();
+							MLDesign.Manager.File.UpdateEdit();
 
 							break;
 						}
 						else if ( eResult == EnumResult.Cancel )//キャンセルはループ抜け
 						{
 							// 元に戻す
-							File.MLFile.DesignSettings.GlobalInformationFile = sOldPath;
+							MLDesign.Manager.File.MLFile.DesignSettings.GlobalInformationFile = sOldPath;
 							break;
 						}
 						else//error
@@ -604,7 +604,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 				// If still no shared file is set, the combo box goes back to local. This is
 				// delayed so the change does not happen inside the current selection-changed
 				// event.
-				if ( !File.HasGlobal )
+				if ( !MLDesign.Manager.File.HasGlobal )
 				{
 					//参照先をローカルに戻す
 					DevExpress.Data.DelayedExecutionExtension.DelayedExecute(e.Source, new Action(() => {
@@ -714,7 +714,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 			try
 			{
 				//ヘルプ起動
-				App.ShowHelp(HelpId);
+				MLDesign.Manager.App.ShowHelp(HelpId);
 			}
 			catch ( Exception oException )
 			{

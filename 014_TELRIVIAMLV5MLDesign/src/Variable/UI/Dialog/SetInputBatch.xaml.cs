@@ -455,7 +455,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             }
             catch (Exception ex)
             {
-                App.OutputExceptionLog(ex);
+                MLDesign.Manager.App.OutputExceptionLog(ex);
                 MessageBoxBase.ShowErrorLevelMessage(GetString("Message.Ex_ImportFromFile"), MessageBoxButton.OK, null, "#AppName#");
             }
         }
@@ -572,7 +572,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
         {
             try
             {
-                App.ShowHelp(HelpId);
+                MLDesign.Manager.App.ShowHelp(HelpId);
             }
             catch (Exception ex)
             {

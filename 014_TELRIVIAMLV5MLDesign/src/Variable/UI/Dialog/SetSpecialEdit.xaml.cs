@@ -167,7 +167,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 		{
 			try
 			{
-				App.ShowHelp(this.HelpId);
+				MLDesign.Manager.App.ShowHelp(this.HelpId);
 			}
 			catch (Exception ex)
 			{

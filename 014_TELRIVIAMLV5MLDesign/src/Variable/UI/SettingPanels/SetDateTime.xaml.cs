@@ -87,7 +87,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             InitializeComponent();
 
             // In basic mode these edit options are switched off before any data is loaded.
-            if (App.IsBasicMode) // 小バイト以外なら設定を無効化させる
+            if (MLDesign.Manager.App.IsBasicMode) // 小バイト以外なら設定を無効化させる
             {
                 SetEditParameter.IsRemoveLineFeed = false;
                 SetEditParameter.IsRemoveCharacter = false;

@@ -185,7 +185,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             InitializeComponent();
 
             // In basic mode these edit options are switched off before any data is loaded.
-            if (App.IsBasicMode) // 小バイト以外なら設定を無効化させる
+            if (MLDesign.Manager.App.IsBasicMode) // 小バイト以外なら設定を無効化させる
             {
                 SetEditParameter.IsTableConvert = false;
                 SetEditParameter.IsRemoveLineFeed = false;
@@ -218,7 +218,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                         // The list must be assigned before the enable and visibility calls below,
                         // which change its items.
                         SequenceTypeItems = DisplayStringAttributeVariable.CreateComboBoxEditItemsForEnum(typeof(EnumSequenceType));
-                        if (App.IsBasicMode) // 小バイト以外なら設定を無効化させる
+                        if (MLDesign.Manager.App.IsBasicMode) // 小バイト以外なら設定を無効化させる
                         {
                             SequenceTypeItems.SetIsEnabledItemSource(EnumSequenceType.Printer, false);
                             SequenceTypeItems.SetIsEnabledItemSource(EnumSequenceType.Character, false);

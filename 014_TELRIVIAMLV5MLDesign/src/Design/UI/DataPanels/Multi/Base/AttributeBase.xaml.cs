@@ -759,7 +759,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                     break;
                 //チェック印字
                 case EnumConditionType.Check:
-                    if (CheckTable.HasCheckTable(oPrintConditionSettings.CheckTableName) == false)
+                    if (MLDesign.Manager.CheckTable.HasCheckTable(oPrintConditionSettings.CheckTableName) == false)
                     {
                         return true;
                     }
