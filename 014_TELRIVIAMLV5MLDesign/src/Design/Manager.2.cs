@@ -31,6 +31,7 @@ using MLDesign.View.UI.Design.Tool;
 using TELRIVIA.MLV5.Printer;
 using TELRIVIA.MLV5.Printer.Data;
 using TELRIVIA.MLV5.Printer.SDK;
+using ManagerBase = TELRIVIA.MLV5.Common.Design.ManagerBase;
 
 #nullable disable
 namespace TELRIVIA.MLV5.MLDesign.Design;

@@ -19,6 +19,7 @@ using System.Collections.Generic;
 using System.Drawing.Printing;
 using System.Linq;
 using System.Windows;
+using EnumOperationMode = TELRIVIA.MLV5.Common.Design.EnumOperationMode;
 
 namespace TELRIVIA.MLV5.MLDesign.Design
 {

@@ -24,6 +24,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
   using System.Collections.Generic;
   using System.Collections.Specialized;
   using System.Linq;
+  using ManagerBase = TELRIVIA.MLV5.Common.Design.ManagerBase;
 
 
   /// <summary>

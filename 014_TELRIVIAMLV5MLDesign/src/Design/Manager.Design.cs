@@ -28,6 +28,7 @@ using TELRIVIA.MLV5.MLDesign.Windows;
 using TELRIVIA.MLV5.MLDesign.UI.View;
 using TELRIVIA.MLV5.Common.UndoRedo;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
+using ManagerBase = TELRIVIA.MLV5.Common.Design.ManagerBase;
 
 namespace TELRIVIA.MLV5.MLDesign.Design
 {

@@ -10,6 +10,7 @@ using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.MLFileManager;
+using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;
 using MessageBoxBase = TELRIVIA.MLV5.Controls.MessageBoxBase;
 using MessageBoxButton = System.Windows.MessageBoxButton;
 

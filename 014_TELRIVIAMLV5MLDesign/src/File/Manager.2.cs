@@ -11,6 +11,7 @@ using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Transfer.UI.Dialog;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.File
 {

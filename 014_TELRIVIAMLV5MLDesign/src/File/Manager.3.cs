@@ -18,6 +18,8 @@ using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Common.Transfer.UI.ViewModel;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Controls.CommandPrompt;
+using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 using MLFileManager = TELRIVIA.MLV5.Common.MLFileManager;
 
 namespace TELRIVIA.MLV5.MLDesign.File

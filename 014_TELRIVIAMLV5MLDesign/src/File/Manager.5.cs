@@ -18,6 +18,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
     using System.Text;
     using System.Threading.Tasks;
     using System.Windows;
+    using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;
 
     public partial class Manager : ManagerBase
     {

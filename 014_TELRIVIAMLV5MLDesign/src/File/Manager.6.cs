@@ -26,6 +26,8 @@ namespace TELRIVIA.MLV5.MLDesign.File
     using TELRIVIA.MLV5.Common.MLFileManager.Data;
     using TELRIVIA.MLV5.Common.FontRecovery.UI.Dialog;
     using System.Xml.Serialization;
+    using StringResource = TELRIVIA.MLV5.Common.File.StringResource;
+    using Library = TELRIVIA.MLV5.Common.File.Library;
 
     public partial class Manager : TELRIVIA.MLV5.Common.File.ManagerBase
     {

@@ -19,6 +19,7 @@ using TELRIVIA.MLV5.Common.Transfer.UI.ViewModel;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using static TELRIVIA.MLV5.MLDesign.App.Data.Option;
+using Environment = System.Environment;
 using Library = TELRIVIA.MLV5.Common.File.Library;
 using DesignLibrary = TELRIVIA.MLV5.Common.Design.Library;
 using AppManagerBase = TELRIVIA.MLV5.Common.App.ManagerBase;

@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Windows;
+using Environment = System.Environment;
 using AppManagerBase = TELRIVIA.MLV5.Common.App.ManagerBase;
 using FMLibrary = TELRIVIA.MLV5.Common.File.Library;
 using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;

@@ -17,6 +17,8 @@ using TELRIVIA.MLV5.Common.Transfer.Sas;
 using TELRIVIA.MLV5.Common.Transfer.UI.Dialog;
 using TELRIVIA.MLV5.Common.Transfer.UI.ViewModel;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
+using Library = TELRIVIA.MLV5.Common.File.Library;
+using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;
 
 namespace TELRIVIA.MLV5.MLDesign.File
 {

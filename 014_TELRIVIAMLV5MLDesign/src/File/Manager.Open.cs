@@ -29,6 +29,8 @@ using TELRIVIA.MLV5.Common.Transfer.UI.ViewModel;
 using TELRIVIA.MLV5.Common.ComLink;
 using TELRIVIA.MLV5.Common.MLMsgController;
 using TELRIVIA.MLV5.MLDesign.Node.UI;
+using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.File
 {

@@ -29,6 +29,8 @@ using TELRIVIA.MLV5.MLDesign.File.UI;
 using TELRIVIA.MLV5.MLDesign.File.UI.Dialog;
 using TELRIVIA.MLV5.MLDesign.File.UI.Render;
 using TELRIVIA.MLV5.MLDesign.File.UI.Window;
+using Library = TELRIVIA.MLV5.Common.File.Library;
+using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;
 
 namespace TELRIVIA.MLV5.MLDesign.File
 {

@@ -13,6 +13,7 @@ using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog;
 using TELRIVIA.MLV5.MLDesign.Graphic.UI.View;
+using ManagerBase = TELRIVIA.MLV5.Common.Graphic.ManagerBase;
 using Data = TELRIVIA.MLV5.Common.Graphic.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Graphic

@@ -32,6 +32,9 @@ using TELRIVIA.MLV5.MLDesign.Design;
 using TELRIVIA.MLV5.MLDesign.File;
 using TELRIVIA.MLV5.MLDesign.Input.UI.View;
 using TELRIVIA.MLV5.MLDesign.Windows;
+using OdbcSettings = TELRIVIA.MLV5.Common.Input.Data.OdbcSettings;
+using Library = TELRIVIA.MLV5.Common.Input.Library;
+using DisplaySettings = TELRIVIA.MLV5.Common.Input.Data.DisplaySettings;
 
 namespace TELRIVIA.MLV5.MLDesign.Input
 {

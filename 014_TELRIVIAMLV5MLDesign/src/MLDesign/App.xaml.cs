@@ -16,6 +16,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
+using StaticConst = TELRIVIA.MLV5.Common.Transfer.StaticConst;
 
 namespace MLDesign
 {

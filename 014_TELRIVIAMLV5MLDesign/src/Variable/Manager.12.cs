@@ -19,6 +19,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
     using System.Collections.Generic;
     using System.Text;
     using System.Windows;
+    using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
     public partial class Manager : ManagerBase
     {

@@ -13,6 +13,7 @@ using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.UI;
+using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable
 {

@@ -31,6 +31,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 	using TELRIVIA.MLV5.MLDesign.Variable.Serialize;
 	using System.Net.NetworkInformation;
 	using TELRIVIA.MLV5.MLDesign.Variable.Collect;
+	using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
 	/// <summary>
 	/// 変数マネージャークラスです。

@@ -13,6 +13,7 @@ using TELRIVIA.MLV5.MLDesign.Print.UI.Dialog;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog;
 using static TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog.SetInputBatch;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.View;
+using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable {
     /// <summary>

@@ -10,6 +10,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 	using System;
 	using System.Collections.Generic;
 	using System.Windows.Markup;
+	using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 	
 	public partial class Manager : ManagerBase
 	{

@@ -16,6 +16,8 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Printer;
+using PriceRoundSettings = TELRIVIA.MLV5.Common.Variable.Data.PriceRoundSettings;
+using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable
 {

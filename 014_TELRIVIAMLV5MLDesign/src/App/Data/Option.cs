@@ -5,6 +5,8 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
+using Library = TELRIVIA.MLV5.Common.Design.Library;
+using EnumOperationMode = TELRIVIA.MLV5.Common.App.EnumOperationMode;
 
 namespace TELRIVIA.MLV5.MLDesign.App.Data
 {

@@ -8,6 +8,7 @@ using System.Windows.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
+using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
 
 
 namespace TELRIVIA.MLV5.MLDesign.Design.Converters

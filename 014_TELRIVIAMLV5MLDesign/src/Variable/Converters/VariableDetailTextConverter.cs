@@ -7,6 +7,8 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.MLDesign.Variable;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
+using InputSettings = TELRIVIA.MLV5.Common.Variable.Data.InputSettings;
+using ConditionSettings = TELRIVIA.MLV5.Common.Variable.Data.ConditionSettings;
 
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.Converters

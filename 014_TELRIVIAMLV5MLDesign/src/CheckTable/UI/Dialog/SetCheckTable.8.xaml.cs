@@ -12,6 +12,7 @@ using System.Windows.Media.Animation;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.MLDesign;
+using TextEditBase = TELRIVIA.MLV5.Controls.TextEditBase;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {

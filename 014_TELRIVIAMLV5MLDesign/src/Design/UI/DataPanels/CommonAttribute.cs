@@ -24,6 +24,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
     using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     using System.Text;
     using System.Windows.Controls;
+    using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
 
     /// <summary>
     /// [共通属性編集]

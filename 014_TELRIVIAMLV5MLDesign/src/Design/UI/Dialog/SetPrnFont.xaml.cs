@@ -12,6 +12,7 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
 using static TELRIVIA.MLV5.MLDesign.Design.Manager;
+using Library = TELRIVIA.MLV5.Common.Design.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {

@@ -25,6 +25,9 @@ using TELRIVIA.MLV5.MLDesign.Design.Pattern;
 using TELRIVIA.MLV5.MLDesign.Design.Pattern.DesignDocument.SP;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.MLDesign.Management;
+using EnumRotation = TELRIVIA.MLV5.Common.Design.EnumRotation;
+using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
+using EnumCheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {

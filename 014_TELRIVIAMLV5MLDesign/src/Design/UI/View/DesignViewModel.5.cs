@@ -12,6 +12,8 @@ using TELRIVIA.MLV5.Controls;
 using ReverseData = TELRIVIA.MLV5.Common.Design.Data.Reverse;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 using System.Windows.Media.Imaging;
+using EnumRotation = TELRIVIA.MLV5.Common.Design.EnumRotation;
+using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {

@@ -16,6 +16,7 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Windows;
+using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
 using Library = TELRIVIA.MLV5.Common.App.Library;
 using DesignLibrary = TELRIVIA.MLV5.Common.Design.Library;
 

@@ -11,6 +11,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using Library = TELRIVIA.MLV5.Common.Design.Library;
+using EnumOperationMode = TELRIVIA.MLV5.Common.Design.EnumOperationMode;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {

@@ -22,6 +22,9 @@ using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Control.Dialog;
 using System.Windows.Threading;
 using TELRIVIA.MLV5.Controls;
+using Library = TELRIVIA.MLV5.Common.Design.Library;
+using EnumRotation = TELRIVIA.MLV5.Common.Design.EnumRotation;
+using EnumOperationMode = TELRIVIA.MLV5.Common.Design.EnumOperationMode;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {

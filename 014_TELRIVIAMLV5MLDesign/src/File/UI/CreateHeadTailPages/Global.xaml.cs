@@ -9,6 +9,7 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.File.Data;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.File.UI.CreateHeadTailPages
 {

@@ -25,6 +25,7 @@ using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Controls;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 {

@@ -20,6 +20,9 @@ using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog;
+using Library = TELRIVIA.MLV5.Common.File.Library;
+using EnumCommaEdit = TELRIVIA.MLV5.Common.Variable.EnumCommaEdit;
+using EnumAlignmentEdit = TELRIVIA.MLV5.Common.Variable.EnumAlignmentEdit;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {

@@ -16,6 +16,7 @@ using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign;
+using TextEditBase = TELRIVIA.MLV5.Controls.TextEditBase;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 {

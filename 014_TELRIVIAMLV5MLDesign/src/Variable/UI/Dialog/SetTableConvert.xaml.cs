@@ -14,6 +14,7 @@ using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 using File = System.IO.File;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog

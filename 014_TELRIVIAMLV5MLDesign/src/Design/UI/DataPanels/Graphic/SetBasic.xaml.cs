@@ -17,6 +17,8 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.MLDesign.Design;
+using Library = TELRIVIA.MLV5.Common.File.Library;
+using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 {

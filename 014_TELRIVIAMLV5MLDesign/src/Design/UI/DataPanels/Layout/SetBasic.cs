@@ -18,6 +18,7 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.DocFramework;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.File;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
 {

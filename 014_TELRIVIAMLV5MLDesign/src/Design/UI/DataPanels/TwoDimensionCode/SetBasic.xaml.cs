@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 {

@@ -52,7 +52,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 
             bool result;
 
-            if (this.MyData.GraphicType == EnumGraphicType.Simple)
+            if (this.MyData.GraphicType == Common.Design.EnumGraphicType.Simple)
             {
                 switch (this.MyData.EntryMethod)
                 {
@@ -117,7 +117,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                         return true;
                 }
             }
-            if (this.MyData.GraphicType == EnumGraphicType.Graphic)
+            if (this.MyData.GraphicType == Common.Variable.EnumGraphicType.Graphic)
             {
                 if (string.IsNullOrEmpty(this.MyData.CallName))
                 {
@@ -205,7 +205,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
             }
             // Variable graphics produce no preview here. A true result only means the variable
             // exists and is a graphic input.
-            if (this.MyData.GraphicType == EnumGraphicType.Variable)
+            if (this.MyData.GraphicType == Common.Design.EnumGraphicType.Variable)
             {
                 if (!this.MyData.VariableNumber.IsValid)
                 {
