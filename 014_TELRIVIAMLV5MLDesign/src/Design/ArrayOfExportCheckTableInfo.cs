@@ -14,7 +14,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 		/// </summary>
 		/// <param name="oLocal">ローカル情報</param>
 		/// <returns>True: 保持</returns>
-		public bool HasLocal(CheckTable oLocal)
+		public bool HasLocal(Common.CheckTable.Data.CheckTable oLocal)
 		{
 			// Uses the Equals of CheckTable; an entry with a null Local throws here.
 			return this.Where(oItem => oItem.Local.Equals(oLocal)).Count() > 0;
@@ -25,7 +25,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 		/// </summary>
 		/// <param name="oLocal">ローカル情報</param>
 		/// <returns>グローバル情報</returns>
-		public CheckTable GetGlobal(CheckTable oLocal)
+		public Common.CheckTable.Data.CheckTable GetGlobal(Common.CheckTable.Data.CheckTable oLocal)
 		{
 			return this.Where(oItem => oItem.Local.Equals(oLocal)).Select(oItem => oItem.Global).FirstOrDefault();
 		}

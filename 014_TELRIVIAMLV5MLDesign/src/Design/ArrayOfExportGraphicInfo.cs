@@ -14,7 +14,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 		/// </summary>
 		/// <param name="oLocal">ローカル情報</param>
 		/// <returns>True: 保持</returns>
-		public bool HasLocal(Graphic oLocal)
+		public bool HasLocal(Common.Graphic.Data.Graphic oLocal)
 		{
 			// Uses the Equals of Graphic; an entry with a null Local throws here.
 			return this.Where(oItem => oItem.Local.Equals(oLocal)).Count() > 0;
@@ -25,7 +25,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 		/// </summary>
 		/// <param name="oLocal">ローカル情報</param>
 		/// <returns>グローバル情報</returns>
-		public Graphic GetGlobal(Graphic oLocal)
+		public Common.Graphic.Data.Graphic GetGlobal(Common.Graphic.Data.Graphic oLocal)
 		{
 			return this.Where(oItem => oItem.Local.Equals(oLocal)).Select(oItem => oItem.Global).FirstOrDefault();
 		}

@@ -14,7 +14,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 		/// </summary>
 		/// <param name="oLocal">ローカル情報</param>
 		/// <returns>True: 保持</returns>
-		public bool HasLocal(Table oLocal)
+		public bool HasLocal(Common.Table.Data.Table oLocal)
 		{
 			return this.Where(oItem => oItem.Local.Equals(oLocal)).Count() > 0;
 		}
@@ -24,7 +24,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 		/// </summary>
 		/// <param name="oLocal">ローカル情報</param>
 		/// <returns>グローバル情報</returns>
-		public Table GetGlobal(Table oLocal)
+		public Common.Table.Data.Table GetGlobal(Common.Table.Data.Table oLocal)
 		{
 			return this.Where(oItem => oItem.Local.Equals(oLocal)).Select(oItem => oItem.Global).FirstOrDefault();
 		}

@@ -7,7 +7,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 	/// </summary>
 	public class ExportCheckTableInfo
 	{
-		public CheckTable Local { get; set; }
-		public CheckTable Global { get; set; }
+		public Common.CheckTable.Data.CheckTable Local { get; set; }
+		public Common.CheckTable.Data.CheckTable Global { get; set; }
 	}
 }

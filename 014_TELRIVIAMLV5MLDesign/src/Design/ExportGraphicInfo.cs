@@ -7,7 +7,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 	/// </summary>
 	public class ExportGraphicInfo
 	{
-		public Graphic Local { get; set; }
-		public Graphic Global { get; set; }
+		public Common.Graphic.Data.Graphic Local { get; set; }
+		public Common.Graphic.Data.Graphic Global { get; set; }
 	}
 }

@@ -110,7 +110,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				// 取得
 				foreach (string sTargetCallName in oTargetGraphicCallNames)
 				{
-					Graphic oLocalGraphic = oLocalGraphics.GetGraphic(sTargetCallName);
+					Common.Graphic.Data.Graphic oLocalGraphic = oLocalGraphics.GetGraphic(sTargetCallName);
 					if (oLocalGraphic == null)
 					{
 						sError = MLDesign.Manager.Design.GetBaseString("ExportError.W_GetTargetGraphic", sTargetCallName);
@@ -144,7 +144,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				// 取得
 				foreach (string sTargetName in oTargetCheckTableNames)
 				{
-					CheckTable oLocalCheckTable = oLocalCheckTables.GetCheckTable(sTargetName);
+					Common.CheckTable.Data.CheckTable oLocalCheckTable = oLocalCheckTables.GetCheckTable(sTargetName);
 					if (oLocalCheckTable == null)
 					{
 						sError = MLDesign.Manager.Design.GetBaseString("ExportError.W_GetTargetCheckTable", sTargetName);
@@ -350,7 +350,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				foreach (ExportGraphicInfo oExportGraphicInfo in m_oExportGraphicInfos)
 				{
 					// グラフィック情報をクローン
-					oExportGraphicInfo.Global = (Graphic)oExportGraphicInfo.Local.Clone();
+					oExportGraphicInfo.Global = (Common.Graphic.Data.Graphic)oExportGraphicInfo.Local.Clone();
 
 					// グローバルグラフィック名
 					if (oGlobalGraphicNames.Contains(oExportGraphicInfo.Global.Name))
@@ -390,7 +390,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				foreach (ExportTableInfo oExportTableInfo in m_oExportTableInfos)
 				{
 					// テーブル情報をクローン
-					oExportTableInfo.Global = (Table)oExportTableInfo.Local.Clone();
+					oExportTableInfo.Global = (Common.Table.Data.Table)oExportTableInfo.Local.Clone();
 
 					// グローバルテーブル名
 					if (oGlobalTableName.Contains(oExportTableInfo.Global.Name))
@@ -421,7 +421,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				foreach (ExportCheckTableInfo oExportCheckTableInfo in m_oExportCheckTableInfos)
 				{
 					// チェックテーブル情報をクローン
-					oExportCheckTableInfo.Global = (CheckTable)oExportCheckTableInfo.Local.Clone();
+					oExportCheckTableInfo.Global = (Common.CheckTable.Data.CheckTable)oExportCheckTableInfo.Local.Clone();
 
 					// グローバルチェックテーブル名
 					if (oGlobalCheckTableName.Contains(oExportCheckTableInfo.Global.Name))

@@ -7,7 +7,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 	/// </summary>
 	public class ExportTableInfo
 	{
-		public Table Local { get; set; }
-		public Table Global { get; set; }
+		public Common.Table.Data.Table Local { get; set; }
+		public Common.Table.Data.Table Global { get; set; }
 	}
 }

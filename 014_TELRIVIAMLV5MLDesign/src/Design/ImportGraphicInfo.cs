@@ -7,9 +7,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 	public class ImportGraphicInfo
 	{
 		/// <summary>ローカル グラフィック</summary>
-		public Graphic Local { get; set; }
+		public Common.Graphic.Data.Graphic Local { get; set; }
 		/// <summary>グローバル グラフィック</summary>
-		public Graphic Global { get; set; }
+		public Common.Graphic.Data.Graphic Global { get; set; }
 	}
 
 	/// <summary>
@@ -18,7 +18,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 	public class ArrayOfImportGraphicInfo : List<ImportGraphicInfo>
 	{
 		/// <summary>指定グローバルが存在するかチェック</summary>
-		public bool HasGlobal(Graphic oGlobal)
+		public bool HasGlobal(Common.Graphic.Data.Graphic oGlobal)
 		{
 			return this
 				.Where(oItem => oItem.Global.Equals(oGlobal))
@@ -26,7 +26,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 		}
 
 		/// <summary>指定グローバルからローカルを取得</summary>
-		public Graphic GetLocal(Graphic oGlobal)
+		public Common.Graphic.Data.Graphic GetLocal(Common.Graphic.Data.Graphic oGlobal)
 		{
 			return this
 				.Where(oItem => oItem.Global.Equals(oGlobal))

@@ -18,10 +18,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design
     /// </summary>
     public class ImportCheckTableInfo
     {
-        public CheckTable Local { get; set; }
-        public CheckTable Global { get; set; }
+        public Common.CheckTable.Data.CheckTable Local { get; set; }
+        public Common.CheckTable.Data.CheckTable Global { get; set; }
         public string GlobalFileName { get; set; }
-        public ImportCheckTableInfo(CheckTable oLocal, CheckTable oGlobal, string sGlobalFileName)
+        public ImportCheckTableInfo(Common.CheckTable.Data.CheckTable oLocal, Common.CheckTable.Data.CheckTable oGlobal, string sGlobalFileName)
         {
             this.Local = oLocal;
             this.Global = oGlobal;
@@ -38,7 +38,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
         /// </summary>
         /// <param name="oGlobal">検索するテーブル情報(取込辞書の共用帳票テーブル名)。</param>
         /// <returns>検索に失敗した場合は false を返す。</returns>
-        public bool HasGlobal(CheckTable oGlobal)
+        public bool HasGlobal(Common.CheckTable.Data.CheckTable oGlobal)
         {
             // Matching uses the CheckTable's own Equals.
             return this.Where(oItem => oItem.Global.Equals(oGlobal)).Count() > 0;
@@ -48,7 +48,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
         /// </summary>
         /// <param name="oGlobal">検索するテーブル情報(共用帳票テーブル名)。</param>
         /// <returns>登録されたテーブルを返す。</returns>
-        public CheckTable GetLocal(CheckTable oGlobal)
+        public Common.CheckTable.Data.CheckTable GetLocal(Common.CheckTable.Data.CheckTable oGlobal)
         {
             return this.Where(oItem => oItem.Global.Equals(oGlobal)).Select(oItem => oItem.Local).FirstOrDefault();
         }
@@ -352,7 +352,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
             foreach (string sName in oTargetGraphicCallNames)
             {
-                Graphic oGraphic = oGlobalGraphic.GetGraphic(sName);
+                Common.Graphic.Data.Graphic oGraphic = oGlobalGraphic.GetGraphic(sName);
                 if (oGraphic == null)
                 {
                     sError = MLDesign.Manager.Design.GetString(Const.ResourceKeys.ImportError.W_GetTargetGraphic, sName);
@@ -378,7 +378,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                     sError = MLDesign.Manager.Design.GetString(Const.ResourceKeys.ImportError.W_GetGlobalCheckTable);
                     return false;
                 }
-                CheckTable oCheckTable = oGlobalCheckTableFile.CheckTables.GetCheckTable(oKey.TableName);
+                Common.CheckTable.Data.CheckTable oCheckTable = oGlobalCheckTableFile.CheckTables.GetCheckTable(oKey.TableName);
                 if (oCheckTable == null)
                 {
                     sError = MLDesign.Manager.Design.GetString(Const.ResourceKeys.ImportError.W_GetTargetCheckTable, oKey.TableName);
@@ -567,7 +567,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                 int iNumber;
                 foreach (ImportGraphicInfo oInfo in m_oImportGraphicInfos)
                 {
-                    oInfo.Local = (Graphic)oInfo.Global.Clone();
+                    oInfo.Local = (Common.Graphic.Data.Graphic)oInfo.Global.Clone();
                     if (oGraphicNames.Contains(oInfo.Local.Name))
                     {
                         string sPasteName;
@@ -599,7 +599,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
             {
                 foreach (ImportTableInfo oInfo in m_oImportTableInfos)
                 {
-                    oInfo.Local = (Table)oInfo.Global.Clone();
+                    oInfo.Local = (Common.Table.Data.Table)oInfo.Global.Clone();
                     if (oTableNames.Contains(oInfo.Local.Name))
                     {
                         string sPasteName;
@@ -620,7 +620,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
             {
                 foreach (ImportCheckTableInfo oInfo in m_oImportCheckTableInfos)
                 {
-                    oInfo.Local = (CheckTable)oInfo.Global.Clone();
+                    oInfo.Local = (Common.CheckTable.Data.CheckTable)oInfo.Global.Clone();
                     if (oCheckTableNames.Contains(oInfo.Local.Name))
                     {
                         string sPasteName;

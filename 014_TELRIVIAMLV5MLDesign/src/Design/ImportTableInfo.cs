@@ -12,7 +12,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 	/// </summary>
 	public class ImportTableInfo
 	{
-		public ImportTableInfo(Table oLocal, Table oGlobal, string sGlobalFileName)
+		public ImportTableInfo(Common.Table.Data.Table oLocal, Common.Table.Data.Table oGlobal, string sGlobalFileName)
 		{
 			Local = oLocal;
 			Global = oGlobal;
@@ -20,9 +20,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 		}
 
 		/// <summary>ローカル テーブル</summary>
-		public Table Local { get; set; }
+		public Common.Table.Data.Table Local { get; set; }
 		/// <summary>グローバル テーブル</summary>
-		public Table Global { get; set; }
+		public Common.Table.Data.Table Global { get; set; }
 		/// <summary>グローバルテーブル.DATファイルのファイル名</summary>
 		public string GlobalFileName { get; set; }
 	}
@@ -30,7 +30,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 	public class ArrayOfImportTableInfo : List<ImportTableInfo>
 	{
 		/// <summary>指定グローバルが存在するかチェック</summary>
-		public bool HasGlobal(Table oGlobal)
+		public bool HasGlobal(Common.Table.Data.Table oGlobal)
 		{
 			// Every entry needs a non-null Global for the comparison to work.
 			return this
@@ -39,7 +39,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 		}
 
 		/// <summary>指定グローバルからローカルを取得</summary>
-		public Table GetLocal(Table oGlobal)
+		public Common.Table.Data.Table GetLocal(Common.Table.Data.Table oGlobal)
 		{
 			return this
 				.Where(oItem => oItem.Global.Equals(oGlobal))

@@ -234,7 +234,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                                             // if that dialog returns OK.
                                             if (Settings.DeviceType == EnumDeviceType.GP)
                                             {
-                                                Graphic oTemp = new Graphic();
+                                                Common.Design.Data.Graphic oTemp = new Common.Design.Data.Graphic();
                                                 oTemp.FileName = sFilePath;
                                                 DesignObject oObject = oTemp;
 
@@ -289,7 +289,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
                                             if (Settings.DeviceType == EnumDeviceType.GP)
                                             {
-                                                Graphic oTempGraphic = new Graphic();
+                                                Common.Design.Data.Graphic oTempGraphic = new Common.Design.Data.Graphic();
                                                 oTempGraphic.FileName = sFilePath;
                                                 DesignObject oObject = oTempGraphic;
 
@@ -347,9 +347,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
             // Only full-grayscale graphics are tested. Every other object or conversion method
             // returns false.
-            if (oObject is Graphic)
+            if (oObject is Common.Design.Data.Graphic)
             {
-                Graphic oGraphic = oObject as Graphic;
+                Common.Design.Data.Graphic oGraphic = oObject as Common.Design.Data.Graphic;
                 if (oGraphic.ConvertMethod == EnumConvertMethod.FullGrayscale)
                 {
                     try

@@ -154,23 +154,23 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                 // The "as Graphic" casts run only after the ObjectType check passes, so they are
                 // applied only to graphic objects. Matching is by exact, case-sensitive CallName
                 // and only for graphics called by name.
-                foreach (DesignObject oItem in DesignFrontView.ViewModel.DesignObjects.Where(p => p.ObjectType.Equals(EnumObjectType.Graphic) && (p as Graphic).CallType.Equals(EnumCallType.Name) && (p as Graphic).CallName.Equals(sOldName)))
+                foreach (DesignObject oItem in DesignFrontView.ViewModel.DesignObjects.Where(p => p.ObjectType.Equals(EnumObjectType.Graphic) && (p as Common.Design.Data.Graphic).CallType.Equals(EnumCallType.Name) && (p as Common.Design.Data.Graphic).CallName.Equals(sOldName)))
                 {
                     // Snapshot before the change so undo brings back the old CallName.
                     if (oBufferItem != null) { oUndoFront.Add(DesignFrontView.ViewModel.DesignObjects.IndexOf(oItem), oItem); }
                     // The front sheet accepts an empty new name and only skips null, while the
                     // back sheet below skips empty as well, so an empty rename is applied on the
                     // front only.
-                    if ((sNewName != null) && oItem is Graphic) { (oItem as Graphic).CallName = sNewName; }
+                    if ((sNewName != null) && oItem is Common.Design.Data.Graphic) { (oItem as Common.Design.Data.Graphic).CallName = sNewName; }
                     oItem.UpdateShape();
                     // GraphicChanged runs after the name change so the object reloads the graphic
                     // under its new name.
                     oItem.GraphicChanged();
                 }
-                foreach (DesignObject oItem in DesignBackView.ViewModel.DesignObjects.Where(p => p.ObjectType.Equals(EnumObjectType.Graphic) && (p as Graphic).CallType.Equals(EnumCallType.Name) && (p as Graphic).CallName.Equals(sOldName)))
+                foreach (DesignObject oItem in DesignBackView.ViewModel.DesignObjects.Where(p => p.ObjectType.Equals(EnumObjectType.Graphic) && (p as Common.Design.Data.Graphic).CallType.Equals(EnumCallType.Name) && (p as Common.Design.Data.Graphic).CallName.Equals(sOldName)))
                 {
                     if (oBufferItem != null) { oUndoBack.Add(DesignBackView.ViewModel.DesignObjects.IndexOf(oItem), oItem); }
-                    if (!LibString.IsEmpty(sNewName) && (oItem is Graphic)) { (oItem as Graphic).CallName = sNewName; }
+                    if (!LibString.IsEmpty(sNewName) && (oItem is Common.Design.Data.Graphic)) { (oItem as Common.Design.Data.Graphic).CallName = sNewName; }
                     oItem.UpdateShape();
                     oItem.GraphicChanged();
                 }

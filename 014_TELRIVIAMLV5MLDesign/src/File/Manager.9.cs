@@ -463,7 +463,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     {
                         // The printer model picks the template list; the one whose Id matches the
                         // sheet type says whether an RFID object is wanted.
-                        Printer oPrinter = MLDesign.Manager.Printer.Printers[oMLFile.DesignSettings.PrinterModel];
+                        Common.Printer.Printer oPrinter = MLDesign.Manager.Printer.Printers[oMLFile.DesignSettings.PrinterModel];
                         if (oPrinter != null && oPrinter.HasPrinterInfo && oPrinter.PrinterInfo.Templates != null)
                         {
                             foreach (Templates template in oPrinter.PrinterInfo.Templates)

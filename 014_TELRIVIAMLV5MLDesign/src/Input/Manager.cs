@@ -709,7 +709,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                             }
                             // The table is looked up by name; if it is missing, null is passed on
                             // to the import list unchanged.
-                            Table oTable = oGlobalTableFile.Tables.GetTable(oInput.TableDisplaySettings.TableName);
+                            Common.Table.Data.Table oTable = oGlobalTableFile.Tables.GetTable(oInput.TableDisplaySettings.TableName);
                             if (!oImportInfo.ImportTableInfos.HasGlobal(oTable))
                             {
                                 oImportInfo.ImportTableInfos.Add(new ImportTableInfo(null, oTable, MLDesign.Manager.File.GetLoadSaveFilePath(oInput.TableDisplaySettings.GlobalTableFile)));
@@ -730,7 +730,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                                 {
                                     return false;
                                 }
-                                CheckTable oCheckTable = oGlobalCheckTableFile.CheckTables.GetCheckTable(oOtherCheckTypeSettings.CheckTableName);
+                                Common.CheckTable.Data.CheckTable oCheckTable = oGlobalCheckTableFile.CheckTables.GetCheckTable(oOtherCheckTypeSettings.CheckTableName);
                                 if (!oImportInfo.ImportCheckTableInfos.HasGlobal(oCheckTable))
                                 {
                                     oImportInfo.ImportCheckTableInfos.Add(new ImportCheckTableInfo(null, oCheckTable, MLDesign.Manager.File.GetLoadSaveFilePath(oOtherCheckTypeSettings.GlobalCheckTableFile)));
@@ -963,7 +963,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                         //テーブルを取得
                         if (oInput.TableDisplaySettings.IsTableDisplay && oInput.TableDisplaySettings.TableReference == EnumTableReference.Local)
                         {
-                            Table oTable = oTables.GetTable(oInput.TableDisplaySettings.TableName);
+                            Common.Table.Data.Table oTable = oTables.GetTable(oInput.TableDisplaySettings.TableName);
                             // Each local table and check table is added to the export list only
                             // once even if several fields use it.
                             if (!oExportInfo.ExportTableInfos.HasLocal(oTable))
@@ -978,7 +978,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                             CheckTableSettings oOtherCheckTypeSettings = (CheckTableSettings)oInput.InputCheckSettings.OtherCheckTypeSettings;
                             if (oOtherCheckTypeSettings.CheckTableReference == EnumCheckTableReference.Local)
                             {
-                                CheckTable oCheckTable = oCheckTables.GetCheckTable(oOtherCheckTypeSettings.CheckTableName);
+                                Common.CheckTable.Data.CheckTable oCheckTable = oCheckTables.GetCheckTable(oOtherCheckTypeSettings.CheckTableName);
                                 if (!oExportInfo.ExportCheckTableInfos.HasLocal(oCheckTable))
                                 {
                                     oExportInfo.ExportCheckTableInfos.Add(new ExportCheckTableInfo() { Local = oCheckTable, Global = null });

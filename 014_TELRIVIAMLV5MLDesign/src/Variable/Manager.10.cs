@@ -133,7 +133,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
             // Without a printer there is no code page to convert text into bytes, so the method
             // returns false and oValue stays null.
-            Printer oPrinter = TELRIVIA.MLV5.MLDesign.Manager.Design.Printer;
+            Common.Printer.Printer oPrinter = TELRIVIA.MLV5.MLDesign.Manager.Design.Printer;
             if (oPrinter == null) return false;
 
             ArrayOfVariable oArrVariable = GetVariables(eVariableReference);
@@ -375,7 +375,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 			oValue = null;
             sAINum = null; 
 
-            Printer oPrinter = TELRIVIA.MLV5.MLDesign.Manager.Design.Printer;
+            Common.Printer.Printer oPrinter = TELRIVIA.MLV5.MLDesign.Manager.Design.Printer;
 			if (oPrinter == null) return false;
 
 			ArrayOfVariable oArrVariable = GetVariables(eVariableReference);
@@ -458,7 +458,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
         {
             oValue = null;
 
-            Printer oPrinter = TELRIVIA.MLV5.MLDesign.Manager.Design.Printer;
+            Common.Printer.Printer oPrinter = TELRIVIA.MLV5.MLDesign.Manager.Design.Printer;
             if (oPrinter == null) return false;
 
             ArrayOfVariable oArrVariable = GetVariables(eVariableReference);

@@ -668,9 +668,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             }
 
             // テキストのみの処理
-            if (MyData != null && MyData is Text)
+            if (MyData != null && MyData is Common.Design.Data.Text)
             {
-                Text oText = MyData as Text;
+                Common.Design.Data.Text oText = MyData as Common.Design.Data.Text;
 
                 // ESCフォントの場合
                 if (oText.FontType == EnumFontType.ESCFont)
@@ -763,9 +763,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                         //グラフィック
                         //
 
-                        if (!(MyData is Text) && MyData is Graphic)
+                        if (!(MyData is Common.Design.Data.Text) && MyData is Common.Design.Data.Graphic)
                         {
-                            Graphic data = MyData as Graphic;
+                            Common.Design.Data.Graphic data = MyData as Common.Design.Data.Graphic;
 
                             if (data != null && data.ActualConvertMethod == EnumConvertMethod.M)
                             {

@@ -1242,7 +1242,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             {
                 var oDeviceType = Manager.Design.Settings.DeviceType;
 
-                foreach (Text  oText in MyData.SourceDatasOnlyText)
+                foreach (Common.Design.Data.Text  oText in MyData.SourceDatasOnlyText)
                 {
                     // Glyph alignment depends on the font and the device, so it is recalculated
                     // for every text after a successful apply.

@@ -230,7 +230,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
             if (oDesignObject.ObjectType == EnumObjectType.Graphic)
             {
-                var oGraphic = oDesignObject as Graphic;
+                var oGraphic = oDesignObject as Common.Design.Data.Graphic;
 
                 if (oGraphic != null)
                 {
@@ -311,7 +311,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// </summary>
         /// <param name="oGraphic">グラフィック</param>
         /// <param name="oStrings">同梱先情報格納先</param>
-        private void FormatCallNameString(Graphic oGraphic, ref List<string> oStrings)
+        private void FormatCallNameString(Common.Design.Data.Graphic oGraphic, ref List<string> oStrings)
         {
             if (oGraphic != null &&
                 !String.IsNullOrEmpty(oGraphic.CallName) &&

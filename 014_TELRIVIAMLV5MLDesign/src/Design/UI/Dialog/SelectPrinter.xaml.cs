@@ -175,7 +175,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             if (string.IsNullOrWhiteSpace(this.m_oSettings.PrinterModel)) { return; }
 
             // get current printer
-            Printer oPrinter = Manager.Printer.Printers[this.m_oSettings.PrinterModel];
+            Common.Printer.Printer oPrinter = Manager.Printer.Printers[this.m_oSettings.PrinterModel];
 
             // check
             if (oPrinter == null || !oPrinter.HasPrinterInfo) { return; }
@@ -244,7 +244,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 sSearchName = this.txtSearchName.EditValue.ToString();
 
             #region There is no printer
-            Printer[] aPrinters = null;
+            Common.Printer.Printer[] aPrinters = null;
 
             // check printer count
             if (!Manager.Printer.HasPrinters)
@@ -303,7 +303,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             #region all
             if (this.drpItemAll.Equals(drpItem))
             {
-                IEnumerable<Printer> enmrPrinters = aPrinters.Where(oItem =>
+                IEnumerable<Common.Printer.Printer> enmrPrinters = aPrinters.Where(oItem =>
                 {
                     // IndexOf(string) is case-sensitive and culture-sensitive, so "abc" does not
                     // match "ABC".
@@ -313,7 +313,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 // limit by issue version.
                 enmrPrinters = Manager.Printer.Printers.GetPrintersLimitedByFileVersion(enmrPrinters.ToArray(), eFileFormat, iFileVersionMajor);
 
-                foreach (Printer oPrinter in enmrPrinters)
+                foreach (Common.Printer.Printer oPrinter in enmrPrinters)
                 {
                     oList.Add(new SearchResultItem(oPrinter));
                 }
@@ -324,13 +324,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             else if (this.drpItemDomestic.Equals(drpItem))
             {
                 // Domestic mode starts from the Ja lists rather than aPrinters.
-                Printer[] aSpecificPrinters;
+                Common.Printer.Printer[] aSpecificPrinters;
                 if (Manager.App.OptionData.BasicSetting.DisplayEndOfSupportPrinterModel || Manager.App.TemporaryEnableEndOfSupportPrinter)
                     aSpecificPrinters = Manager.Printer.Printers.JaPrinters;
                 else
                     aSpecificPrinters = Manager.Printer.Printers.JaNonEndOfSupportPrinters;
 
-                IEnumerable<Printer> enmrPrinters = aSpecificPrinters.Where<Printer>(oItem =>
+                IEnumerable<Common.Printer.Printer> enmrPrinters = aSpecificPrinters.Where<Common.Printer.Printer>(oItem =>
                 {
                     return (!(oItem.BasicInfo.Name.ToString().IndexOf(sSearchName) == -1));
                 });
@@ -338,7 +338,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 // limit by issue version.
                 enmrPrinters = Manager.Printer.Printers.GetPrintersLimitedByFileVersion(enmrPrinters.ToArray(), eFileFormat, iFileVersionMajor);
 
-                foreach (Printer oPrinter in enmrPrinters)
+                foreach (Common.Printer.Printer oPrinter in enmrPrinters)
                 {
                     oList.Add(new SearchResultItem(oPrinter));
                 }
@@ -348,13 +348,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             else
             {
                 // Any selection other than All or Domestic falls through to the overseas lists.
-                Printer[] aSpecificPrinters;
+                Common.Printer.Printer[] aSpecificPrinters;
                 if (Manager.App.OptionData.BasicSetting.DisplayEndOfSupportPrinterModel || Manager.App.TemporaryEnableEndOfSupportPrinter)
                     aSpecificPrinters = Manager.Printer.Printers.ForeignPrinters;
                 else
                     aSpecificPrinters = Manager.Printer.Printers.ForeignNonEndOfSupportPrinters;
 
-                IEnumerable<Printer> enmrPrinters = aSpecificPrinters.Where(oItem =>
+                IEnumerable<Common.Printer.Printer> enmrPrinters = aSpecificPrinters.Where(oItem =>
                 {
                     return (!(oItem.BasicInfo.Name.ToString().IndexOf(sSearchName) == -1));
                 });
@@ -362,7 +362,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 // limit by issue version.
                 enmrPrinters = Manager.Printer.Printers.GetPrintersLimitedByFileVersion(enmrPrinters.ToArray(), eFileFormat, iFileVersionMajor);
 
-                foreach (Printer oPrinter in enmrPrinters)
+                foreach (Common.Printer.Printer oPrinter in enmrPrinters)
                 {
                     oList.Add(new SearchResultItem(oPrinter));
                 }
@@ -429,7 +429,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                             // 25.4 = 7.99.
                             double dBDpm = Math.Round(Convert.ToDouble(oPrinterSettings.DefaultPageSettings.PrinterResolution.X) / 25.4, 2);
 
-                            Printer oPrinter = Manager.Printer.Printers[oParam.PrinterName];
+                            Common.Printer.Printer oPrinter = Manager.Printer.Printers[oParam.PrinterName];
                             if (oPrinter != null)
                             {
                                 // Dpm is set before the MM2Dot calls so the area conversion uses
@@ -575,12 +575,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// <summary>
         /// printer
         /// </summary>
-        public Printer Printer { get; private set; }
+        public Common.Printer.Printer Printer { get; private set; }
 
         /// <summary>
         /// constructor
         /// </summary>
-        public SearchResultItem(Printer oPrinter)
+        public SearchResultItem(Common.Printer.Printer oPrinter)
         {
             // A null name leaves ModelName null; an empty description hides the line but keeps its
             // space (Hidden, not Collapsed).

@@ -55,12 +55,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
         #region Property
 
-        public Graphic MyData
+        public Common.Design.Data.Graphic MyData
         {
             get
             {
                 // Null unless DataContext is a Graphic.
-                if (this.DataContext is Graphic) { return this.DataContext as Graphic; }
+                if (this.DataContext is Common.Design.Data.Graphic) { return this.DataContext as Common.Design.Data.Graphic; }
 
                 return null;
             }

@@ -292,7 +292,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					List<VariableItem> oDelVariableList7;
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Graphic_Input, out oVarRef7, out oDelVariableList7, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						Graphic oGraphic = DesignViewModel.CreateNewGraphicInput(oDrawArea, eRotation, EnumVariableReference.None, oVarRef7.Number);
+						Common.Design.Data.Graphic oGraphic = DesignViewModel.CreateNewGraphicInput(oDrawArea, eRotation, EnumVariableReference.None, oVarRef7.Number);
 						oDataRef = DesignViewModel.AssignVariableToGraphic(oGraphic, EnumVariableReference.None, oVarRef7);
 					}
 					break;

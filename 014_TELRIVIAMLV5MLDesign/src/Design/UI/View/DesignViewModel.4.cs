@@ -130,7 +130,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     oAreaObject.IsCreating = true;
 
                     // カラー図形、簡易インポートのチェック
-                    if (oAreaObject is Graphic && !bIsLargeImage)
+                    if (oAreaObject is Common.Design.Data.Graphic && !bIsLargeImage)
                     {
                         // カラー図形、簡易インポートのチェック
                         bIsLargeImage = Manager.Design.CheckLargeImage(oAreaObject);
@@ -359,7 +359,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     if ((oAssginObject as CompositeSymbol).DataType == EnumDataType.Data) bCheckAssign = true;
                     break;
                 case EnumObjectType.Graphic:
-                    if ((oAssginObject as Graphic).GraphicType == EnumGraphicType.Normal) bCheckAssign = true;
+                    if ((oAssginObject as Common.Design.Data.Graphic).GraphicType == EnumGraphicType.Normal) bCheckAssign = true;
                     break;
                 case EnumObjectType.Command:
                     if (!(oAssginObject as Command).IsDataVariable) bCheckAssign = true;
@@ -422,7 +422,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     }
                     break;
                 case EnumObjectType.Graphic:
-                    oNewObject = AssignVariableToGraphic(oAssginObject as Graphic, eVariableReference, oVariable);
+                    oNewObject = AssignVariableToGraphic(oAssginObject as Common.Design.Data.Graphic, eVariableReference, oVariable);
                     break;
                 case EnumObjectType.Command:
                     oNewObject = AssignVariableToCommand(oAssginObject as Command, eVariableReference, oVariable);
@@ -493,7 +493,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                         // graphic. Any other solid string becomes text.
                         if (oVariable.InputSettings.InputType == EnumVariableInputType.UserGraphicSelection)
                         {
-                            Graphic oGraphic = CreateNewGraphicInput(oDotRect, eRotation, oVariableDrop.VariableReference, oVariable.Number);
+                            Common.Design.Data.Graphic oGraphic = CreateNewGraphicInput(oDotRect, eRotation, oVariableDrop.VariableReference, oVariable.Number);
 
                             oCreateObject = AssignVariableToGraphic(oGraphic, oVariableDrop.VariableReference, oVariable);
                         }

@@ -1651,7 +1651,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                     if (SourceDesignObject.ObjectType == EnumObjectType.Graphic)
                     {
-                        var oGraphic = SourceDesignObject as Graphic;
+                        var oGraphic = SourceDesignObject as Common.Design.Data.Graphic;
                         if (oGraphic.GraphicType == EnumGraphicType.Call && oGraphic.CallType == EnumCallType.UseCall)
                         {
                             bCallGraphic = true;
@@ -1722,7 +1722,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                             // Call graphics show their own invalid-call text. Other objects fall
                             // through to the invalid reference text.
-                            if (SourceDesignObject.ObjectType == EnumObjectType.Graphic && ((SourceDesignObject as Graphic).GraphicType == EnumGraphicType.Call))
+                            if (SourceDesignObject.ObjectType == EnumObjectType.Graphic && ((SourceDesignObject as Common.Design.Data.Graphic).GraphicType == EnumGraphicType.Call))
                             {
                                 oData = Manager.Design.GetBaseString("ObjectData.InvalidCall");
                             }

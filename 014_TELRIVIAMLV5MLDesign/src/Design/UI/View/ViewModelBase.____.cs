@@ -129,7 +129,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 oAllObjects.Add( oPasteObj );
                 // Once one large image is found, no further objects are checked.
-                if( oPasteObj is Graphic && !bHasLargeImage )
+                if( oPasteObj is Common.Design.Data.Graphic && !bHasLargeImage )
                     bHasLargeImage = Manager.Design.CheckLargeImage( oPasteObj );
             }
             if( oPasteGroupObjects != null )
@@ -137,7 +137,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 foreach( DesignObject oPasteGroupObj in oPasteGroupObjects )
                 {
                     oAllObjects.Add( oPasteGroupObj );
-                    if( oPasteGroupObj is Graphic && !bHasLargeImage )
+                    if( oPasteGroupObj is Common.Design.Data.Graphic && !bHasLargeImage )
                         bHasLargeImage = Manager.Design.CheckLargeImage( oPasteGroupObj );
                 }
             }
@@ -252,7 +252,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     if( oImageShape != null )
                         MoveToCenter( oImageShape, EnumCenterMoveType.Center, IntRect.Empty );
 
-                    Graphic oGraphic = oImageObj as Graphic;
+                    Common.Design.Data.Graphic oGraphic = oImageObj as Common.Design.Data.Graphic;
                     if( oGraphic != null )
                     {
                         // The file name is cleared once the image has been created.

@@ -211,10 +211,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         /// <summary>
         /// 根据剪贴板的图像生成新的图形对象
         /// </summary>
-        public Graphic CreateNewGraphicPaste( IntRect oDotRect, EnumRotation eRotation, string sFileName, EnumConvertMethod eConvertMethod, string sName = "", List<string> oExcludeNameList = null, BitmapSource oBitmapSource = null, int nSimpleGraphicAdjust = 128 )
+        public Common.Design.Data.Graphic CreateNewGraphicPaste( IntRect oDotRect, EnumRotation eRotation, string sFileName, EnumConvertMethod eConvertMethod, string sName = "", List<string> oExcludeNameList = null, BitmapSource oBitmapSource = null, int nSimpleGraphicAdjust = 128 )
         {
             // IsCreating stays true until the paste completes, when EditPaste resets it.
-            Graphic oGraphic = new Graphic();
+            Common.Design.Data.Graphic oGraphic = new Common.Design.Data.Graphic();
             oGraphic.SimpleGraphicAdjust = nSimpleGraphicAdjust;
             oGraphic.IsCreating = true;
             if( sName == "" )
@@ -601,7 +601,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                         // other than OK stops the loop, and the method then returns false.
                         if( Settings.DeviceType == EnumDeviceType.Printer )
                         {
-                            Graphic oGraphic = new Graphic();
+                            Common.Design.Data.Graphic oGraphic = new Common.Design.Data.Graphic();
                             oGraphic.FileName = sFile;
                             DesignObject oAdjustObj = oGraphic;
                             if( Manager.Design.SetGraphicAdjust( Application.Current.MainWindow, ref oAdjustObj, true ) != EnumResult.OK )

@@ -13,13 +13,13 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
         private string m_sTestPrintEditValue = string.Empty;
         private string m_sHasInputError = "0";
 
-        public TestPrintItem(Input oInput)
+        public TestPrintItem(Common.Input.Data.Input oInput)
         {
             Input = oInput;
         }
 
         /// <summary>入力オブジェクト</summary>
-        public Input Input { get; private set; }
+        public Common.Input.Data.Input Input { get; private set; }
 
         /// <summary>項目名</summary>
         public string Name

@@ -30,7 +30,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
         private string m_sLayoutPath;
         private MLFile m_oLayoutFile;
         private MLFile m_oGlobalFile;
-        private List<Input> m_oInputItems;
+        private List<Common.Input.Data.Input> m_oInputItems;
         private bool m_bIsRun;
         private bool m_bIsEditDisp;
         private bool m_bIsInputChk;
@@ -92,7 +92,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
                 }
             }
         }
-        public List<Input> InputItems
+        public List<Common.Input.Data.Input> InputItems
         {
             get { return m_oInputItems; }
             set
@@ -534,10 +534,10 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
                 oParam.m_oInputItems = oLayoutFile.InputSettings.InputObjects
                                         .Where(oItem => oItem.InputObjectType == Common.InputSetting.EnumInputObjectType.Input)
                                         .OrderBy(oItem => oItem.InputOrder)
-                                        .Select(oItem => oItem as Input)
-                                        .ToList<Input>();
+                                        .Select(oItem => oItem as Common.Input.Data.Input)
+                                        .ToList<Common.Input.Data.Input>();
 
-                foreach (Input oInputItem in oParam.m_oInputItems)
+                foreach (Common.Input.Data.Input oInputItem in oParam.m_oInputItems)
                 {
                     oParam.m_oTestPrintItems.Add(new TestPrintItem(oInputItem));
                 }

@@ -160,7 +160,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
                 if (oTables != null)
                 {
-                    foreach (Table oTable in oTables)
+                    foreach (Common.Table.Data.Table oTable in oTables)
                     {
                         ComboBoxEditItem oItem = new ComboBoxEditItem() { Tag = oTable.Name, Content = oTable.Name };
 
@@ -518,7 +518,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                             cmbTableName.Focus();
                             return;
                         }
-                        Table oTable = this.m_oLocalTables.GetTable(MyData.TableName);
+                        Common.Table.Data.Table oTable = this.m_oLocalTables.GetTable(MyData.TableName);
                         if (oTable == null)
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_TableName"));
@@ -534,7 +534,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                             cmbTableName.Focus();
                             return;
                         }
-                        Table oTable = this.m_oGlobalTables.GetTable(MyData.TableName);
+                        Common.Table.Data.Table oTable = this.m_oGlobalTables.GetTable(MyData.TableName);
                         if (oTable == null)
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_TableName"));

@@ -358,7 +358,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             {
                 if (this.MyData.DeviceType == EnumDeviceType.THERMAL_TRANS)
                 {
-                    Printer oPrinter = Manager.Printer.Printers[this.MyData.PrinterModel];
+                    Common.Printer.Printer oPrinter = Manager.Printer.Printers[this.MyData.PrinterModel];
                     if (oPrinter != null && oPrinter.HasPrinterInfo)
                     {
                         // 定形紙の情報を登録します
@@ -591,7 +591,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             if (Manager.Printer.HasPrinters
                 && !string.IsNullOrEmpty(this.MyData.PrinterModel))
             {
-                Printer oPrinter = Manager.Printer.Printers[this.MyData.PrinterModel];
+                Common.Printer.Printer oPrinter = Manager.Printer.Printers[this.MyData.PrinterModel];
                 if (oPrinter != null && oPrinter.HasPrinterInfo)
                 {
                     // 可変長ラベルが選択されているかを判定します
@@ -790,7 +790,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                 decimal decMax = 0;
                 decimal decWidthMax = 0;
 
-                Printer oPrinter = Manager.Printer.Printers[this.MyData.PrinterModel];
+                Common.Printer.Printer oPrinter = Manager.Printer.Printers[this.MyData.PrinterModel];
                 if (oPrinter != null && oPrinter.HasPrinterInfo)
                 {
                     // The maximum depends on whether print-area expansion is on, so this must be

@@ -424,7 +424,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 oItems.Add(oItem);
 
                 //大きい画像かどうかを判断するため。
-                if (oItem is Graphic && bIsLargeImage == false)
+                if (oItem is Common.Design.Data.Graphic && bIsLargeImage == false)
                 {
                     bIsLargeImage = TELRIVIA.MLV5.MLDesign.Manager.Design.CheckLargeImage(oItem);
                 }
@@ -437,7 +437,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     oItems.Add(oItem);
 
                     //大きい画像かどうかを判断するため。
-                    if (oItem is Graphic && bIsLargeImage == false)
+                    if (oItem is Common.Design.Data.Graphic && bIsLargeImage == false)
                     {
                         bIsLargeImage = TELRIVIA.MLV5.MLDesign.Manager.Design.CheckLargeImage(oItem);
                     }
@@ -508,9 +508,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
 
                 // A system clipboard image has no source file, so the file name is cleared. The
                 // large-image check is done again after that.
-                if (bFromSystemClipborad && oItem is Graphic)
+                if (bFromSystemClipborad && oItem is Common.Design.Data.Graphic)
                 {
-                    (oItem as Graphic).FileName = "";
+                    (oItem as Common.Design.Data.Graphic).FileName = "";
                     oItem.IsCreating = false;
                     if (bIsLargeImage == false)
                     {
