@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 
 //社内標準ユーティリティの利用
-using TELRIVIA.CommonModule;
 
 //ライブラリ(合成機能等)のEntryPoint
 using TELRIVIA.MLV5.Common;

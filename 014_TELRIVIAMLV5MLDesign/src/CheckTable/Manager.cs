@@ -4,24 +4,19 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.CheckTable;
 using TELRIVIA.MLV5.Common.CheckTable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Common;
 using System.Windows;
 
 using System.IO;
 using TELRIVIA.MLV5.Common.File.Data;
 using System.Windows.Controls;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
-using TELRIVIA.MLV5.Common.MLException;
 using System.Windows.Input;
 using DevExpress.Xpf.LayoutControl;
 using DevExpress.Xpf.Docking;
 using System.Linq;
-using TELRIVIA.MLV5.Common.CheckTable.UI.UnitControl;
-using TELRIVIA.MLV5.MLDesign.Common.UI.Dialog.UnitControl;
 using TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog;
 using TELRIVIA.MLV5.MLDesign.CheckTable.UI.View;
 using DevExpress.Xpf.Grid;
-using TELRIVIA.MLV5.MLDesign.CheckTable.UI.Control;
 using TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable

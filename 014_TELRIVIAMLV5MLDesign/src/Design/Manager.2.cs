@@ -16,21 +16,11 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.GlobalInfoFile;
-using TELRIVIA.MLV5.Common.GlobalInfoFile.Data;
-using TELRIVIA.MLV5.Common.MLData;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.MLDesign.View.UI.Design;
-using TELRIVIA.MLV5.MLDesign.View.UI.Printer;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View;
-using MLDesign.View.UI.Design;
-using MLDesign.View.UI.Design.Tool;
-using TELRIVIA.MLV5.Printer;
-using TELRIVIA.MLV5.Printer.Data;
-using TELRIVIA.MLV5.Printer.SDK;
 using ManagerBase = TELRIVIA.MLV5.Common.Design.ManagerBase;
 
 #nullable disable

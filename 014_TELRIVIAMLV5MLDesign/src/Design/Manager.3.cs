@@ -12,7 +12,6 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Work.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Dialog;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View;

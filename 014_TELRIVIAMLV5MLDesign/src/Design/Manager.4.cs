@@ -5,7 +5,6 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.Data.Base;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Common.File;
-using TELRIVIA.MLV5.Common.Group;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Common.Variable;

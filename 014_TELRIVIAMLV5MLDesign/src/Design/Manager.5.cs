@@ -1,21 +1,13 @@
 namespace TELRIVIA.MLV5.MLDesign.Design
 {
   using TELRIVIA.MLV5.Common;
-  using TELRIVIA.MLV5.Common.Data;
-  using TELRIVIA.MLV5.Common.Dialog;
-  using TELRIVIA.MLV5.Common.Dialog.Buttons;
-  using TELRIVIA.MLV5.Common.Dialog.Messages;
   using TELRIVIA.MLV5.Common.Design;
   using TELRIVIA.MLV5.Common.Design.Data;
   using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
-  using TELRIVIA.MLV5.Common.Document;
   using TELRIVIA.MLV5.Common.Design.UI.View;
   using TELRIVIA.MLV5.Common.File;
   using TELRIVIA.MLV5.Common.File.Data;
-  using TELRIVIA.MLV5.Common.Language;
   using TELRIVIA.MLV5.Common.Printer;
-  using TELRIVIA.MLV5.Customs.Common.Document.Command;
-  using TELRIVIA.MLV5.Customs.Common.Document.PrintSetting;
   using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels;
   using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid;
   using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode;

@@ -8,23 +8,14 @@ using System.Windows.Threading;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.Output;
 using TELRIVIA.MLV5.Common.UndoRedo;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 
 using DevExpress.Xpf.Core;
-using TELRIVIA.MLV5.MLDesign.Design.UI.ViewModel;
 using System.Printing;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View;
-using TELRIVIA.MLV5.Common.Define;
-using TELRIVIA.MLV5.MLDesign.Project.Common.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes.Data;
-using TELRIVIA.MLV5.MLDesign.Design.UI.View.Data;
-using TELRIVIA.MLV5.Common.Manager.TXM;
 using TELRIVIA.MLV5.MLDesign.Windows;
-using TELRIVIA.MLV5.MLDesign.Project.Common.Output;
-using TELRIVIA.MLV5.Common.Language;
 
 namespace TELRIVIA.MLV5.MLDesign.Design
 {

@@ -1,9 +1,6 @@
 using System.Windows;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Graphic.Data;
-using TELRIVIA.MLV5.Common.Location;
-using TELRIVIA.MLV5.Common.Resize;
-using TELRIVIA.MLV5.Common.Resize.Data;
 using TELRIVIA.MLV5.Common.UndoRedo;
 using TELRIVIA.MLV5.Controls;
 

@@ -13,7 +13,6 @@ using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Controls.Value;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
 using MLCommon = TELRIVIA.MLV5.Common;
 

@@ -7,9 +7,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
     using TELRIVIA.MLV5.Common.MLConvert;
     using TELRIVIA.MLV5.Common.MLConvert.UI.Dialog;
     using TELRIVIA.MLV5.Common.MLFileManager;
-    using TELRIVIA.MLV5.Common.MLInterface.Data.Environment;
     using TELRIVIA.MLV5.Controls;
-    using TELRIVIA.MLV5.MLDesign.ControlIO;
     using TELRIVIA.MLV5.MLDesign.File.Data;
     using TELRIVIA.MLV5.MLDesign.File.UI;
     using System;

@@ -15,7 +15,6 @@ namespace TELRIVIA.MLV5.MLDesign.File
     using TELRIVIA.MLV5.Common.App;
     using TELRIVIA.MLV5.Common.Design;
     using TELRIVIA.MLV5.Common.Design.Data;
-    using TELRIVIA.MLV5.Common.Entity;
     using TELRIVIA.MLV5.Common.File;
     using TELRIVIA.MLV5.Common.File.Data;
     using TELRIVIA.MLV5.Common.Input.Data;

@@ -11,24 +11,18 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.App.UI.Dialog;
-using TELRIVIA.MLV5.Common.App.UI.Window;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.File.UI.Dialog;
-using TELRIVIA.MLV5.Common.File.UI.Setting;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Transfer;
 using TELRIVIA.MLV5.Common.Transfer.Sas;
-using TELRIVIA.MLV5.Common.Type;
 using TELRIVIA.MLV5.MLDesign.App.Data;
 using TELRIVIA.MLV5.MLDesign.File.Data;
 using TELRIVIA.MLV5.MLDesign.File.UI;
 using TELRIVIA.MLV5.MLDesign.File.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.File.UI.Render;
-using TELRIVIA.MLV5.MLDesign.File.UI.Window;
 using Library = TELRIVIA.MLV5.Common.File.Library;
 using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;
 
@@ -624,10 +618,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
             MLDesign.Manager.App.OptionChanged += new App.Manager.OptionChangedEventHandler(App_OptionChanged);
 
             // 元に戻すイベント
-            MLDesign.Manager.Edit.Undo += new UndoRedo.UndoEventHandler(UndoRedo_Undo);
+            MLDesign.Manager.Edit.Undo += new Common.UndoRedo.UndoEventHandler(UndoRedo_Undo);
 
             // やり直しイベント
-            MLDesign.Manager.Edit.Redo += new UndoRedo.RedoEventHandler(UndoRedo_Redo);
+            MLDesign.Manager.Edit.Redo += new Common.UndoRedo.RedoEventHandler(UndoRedo_Redo);
         }
         #endregion
 

@@ -4,15 +4,12 @@ using System.Linq;
 using System.Text;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.Message;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Design;
 
 
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Variable.ALS;
-using TELRIVIA.MLV5.Common.Control;
 using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable

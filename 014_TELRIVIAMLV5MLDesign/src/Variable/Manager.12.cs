@@ -3,16 +3,11 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
     using TELRIVIA.MLV5.Common;
     using TELRIVIA.MLV5.Common.App;
     using TELRIVIA.MLV5.Common.App.Data;
-    using TELRIVIA.MLV5.Common.Command;
-    using TELRIVIA.MLV5.Common.Command.Variable;
     using TELRIVIA.MLV5.Common.File;
     using TELRIVIA.MLV5.Common.File.Data;
     using TELRIVIA.MLV5.Common.Printer;
     using TELRIVIA.MLV5.Common.Variable;
     using TELRIVIA.MLV5.Common.Variable.Data;
-    using TELRIVIA.MLV5.Common.Variable.UI.Data;
-    using TELRIVIA.MLV5.Common.Variable.UI.View;
-    using TELRIVIA.MLV5.MLDesign.Controller;
     using TELRIVIA.MLV5.MLDesign.Design;
     using TELRIVIA.MLV5.MLDesign.Variable.UI.View;
     using System;

@@ -7,12 +7,10 @@ using TELRIVIA.MLV5.MLDesign.Variable.UI.View;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Resource.Message;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.Table;
-using TELRIVIA.MLV5.Common.UI;
 using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable

@@ -9,28 +9,16 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 	using System.ServiceModel.Description;
 	using System.Windows;
 	using TELRIVIA.MLV5.Common;
-	using TELRIVIA.MLV5.Common.Language;
-	using TELRIVIA.MLV5.Common.InterProc;
-	using TELRIVIA.MLV5.Common.CommandLine;
 	using TELRIVIA.MLV5.Common.UndoRedo.Data;
 	using TELRIVIA.MLV5.Common.Variable;
 	using TELRIVIA.MLV5.Common.Variable.Data;
 	using TELRIVIA.MLV5.Common.Input;
 	using TELRIVIA.MLV5.Common.Input.Data;
-	using TELRIVIA.MLV5.Common.printHead.Data;
-	using TELRIVIA.MLV5.Common.printHead.FineAdjust;
-	using TELRIVIA.MLV5.Printer;
-	using TELRIVIA.MLV5.LibPrint;
-	using TELRIVIA.MLV5.LibPrint.Common;
 	using TELRIVIA.MLV5.Controls;
-	using TELRIVIA.MLV5.Controls.AutoComplete;
-	using TELRIVIA.MLV5.MLDesign.DrawLibrary;
 	using TELRIVIA.MLV5.MLDesign.Variable.UI.View;
 	using TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog;
 	using manager = TELRIVIA.MLV5.MLDesign.Manager;
-	using TELRIVIA.MLV5.MLDesign.Variable.Serialize;
 	using System.Net.NetworkInformation;
-	using TELRIVIA.MLV5.MLDesign.Variable.Collect;
 	using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
 	/// <summary>

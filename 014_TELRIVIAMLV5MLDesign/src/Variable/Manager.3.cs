@@ -12,10 +12,7 @@ using TELRIVIA.MLV5.Controls;
 using static TELRIVIA.MLV5.MLDesign.Manager;
 
 using TELRIVIA.MLV5.MLDesign.Variable.UI.View;
-using TELRIVIA.MLV5.MLDesign.Variable.UI.ViewModel;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.MLDesign.EngineeringSettingForm;
-using TELRIVIA.MLV5.MLDesign.Variable.POPForms;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable
 {

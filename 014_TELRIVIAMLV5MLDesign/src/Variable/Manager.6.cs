@@ -2,8 +2,6 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 {
 	using Common.Input;
 	using Common.Input.Data;
-	using Common.Parameter;
-	using Common.Parameter.Data;
 	using Common.UndoRedo.Data;
 	using Common.Variable;
 	using Common.Variable.Data;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Data;
 
-using TELRIVIA.MLV5.Common.Interface;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.UndoRedo;

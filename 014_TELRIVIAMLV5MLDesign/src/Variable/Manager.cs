@@ -5,27 +5,13 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using TELRIVIA.MLV5.MLDesign;
-using TELRIVIA.MLV5.MLDesign.Controls;
-using TELRIVIA.MLV5.MLDesign.Module.Data;
-using TELRIVIA.MLV5.MLDesign.Module.PrintLog.Data;
-using TELRIVIA.MLV5.MLDesign.SmartFormat.Data;
-using TELRIVIA.MLV5.MLDesign.Tableau;
-using TELRIVIA.MLV5.MLDesign.Tableau.Plugin.Data;
-using TELRIVIA.MLV5.MLDesign.SunriseWeb.Plugin.Data;
-using TELRIVIA.MLV5.MLDesign.SamplingInspection;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.UndoRedo;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
-using TELRIVIA.MLV5.Common.Str;
-using TELRIVIA.MLV5.Common.String;
-using TELRIVIA.MLV5.Common.Xml;
-using TELRIVIA.MLV5.Common.Feature;
 using TELRIVIA.MLV5.Common.Table.Data;
-using TELRIVIA.MLV5.Common.Parallel.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Controls.Dialog;
 using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable

@@ -2,12 +2,8 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Common.Command;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Variable.Dynamic;
-using TELRIVIA.MLV5.Common.Variable.Moving;
-using TELRIVIA.MLV5.Common.XTreeView;
 using Expression= TELRIVIA.MLV5.Common.Command.Expression;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable

@@ -1,5 +1,3 @@
-using TELRIVIA.MLV5.Common.Library;
-using TELRIVIA.MLV5.Common.PipeCommunication;
 using TELRIVIA.MLV5.Controls;
 using System;
 using System.ComponentModel;

@@ -2,7 +2,6 @@ using DevExpress.Mvvm;
 using DevExpress.Xpf.Docking;
 using System.Windows.Controls;
 using TELRIVIA.MLV5.MLDesign.Windows.UI;
-using TELRIVIA.MLV5.Common.ViewModel;
 using DevExpress.Xpf.Docking.Base;
 using DevExpress.Xpf.Bars;
 using static TELRIVIA.MLV5.MLDesign.Design.Manager;

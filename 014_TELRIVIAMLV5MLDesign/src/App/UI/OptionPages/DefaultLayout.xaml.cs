@@ -5,8 +5,6 @@ using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.UI.Design;
-using TELRIVIA.MLV5.Common.UI.Design.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.App;
 using TELRIVIA.MLV5.MLDesign.App.Data;

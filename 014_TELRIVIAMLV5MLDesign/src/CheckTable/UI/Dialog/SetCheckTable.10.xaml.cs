@@ -7,18 +7,12 @@ using System.Windows.Input;
 using DevExpress.Data;
 using DevExpress.Xpf.Grid;
 
-using TELRIVIA.MLV5.API;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Properties;
-using TELRIVIA.MLV5.Common.View;
-using TELRIVIA.MLV5.Common.Data;
-using TELRIVIA.MLV5.Common.Image;
 using TELRIVIA.MLV5.Common.CheckTable;
 using TELRIVIA.MLV5.Common.CheckTable.Data;
-using TELRIVIA.MLV5.Common.CheckTable.Service;
-using TELRIVIA.MLV5.Common.BarcodeAdmin.Data;
-using TELRIVIA.MLV5.Common.BarcodeAdmin.Service;
+using ColumnSelection = TELRIVIA.MLV5.Common.Table.Data.ColumnSelection;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {

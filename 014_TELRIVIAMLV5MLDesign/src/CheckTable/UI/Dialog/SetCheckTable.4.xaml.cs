@@ -17,8 +17,6 @@ using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.CheckTable;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.CheckTable.UI.Common;
-using TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dockable;
 using CheckTableData = TELRIVIA.MLV5.Common.CheckTable.Data;
 
 

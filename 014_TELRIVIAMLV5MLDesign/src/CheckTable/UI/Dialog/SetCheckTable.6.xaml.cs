@@ -2,12 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.MLDesign.CheckTable.BL;
-using TELRIVIA.MLV5.MLDesign.CheckTable.Model;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Common.UI;
-using TELRIVIA.MLV5.Printer;
-using TELRIVIA.MLV5.Common.Extension;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {

@@ -15,6 +15,7 @@ using TELRIVIA.MLV5.Common.CheckTable.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
 using UI;
+using ColumnSelection = TELRIVIA.MLV5.Common.Table.Data.ColumnSelection;
 
 /// <summary>
 ///	特殊検査チェック条件設定ダイアログ(SetCheckTable.xaml)を実装した

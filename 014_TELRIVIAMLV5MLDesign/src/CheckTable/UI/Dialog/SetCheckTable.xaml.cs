@@ -7,7 +7,6 @@ using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.CheckTable;
 using TELRIVIA.MLV5.Common.CheckTable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Utility;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {

@@ -8,9 +8,8 @@ using System.Windows;
 using System.Windows.Input;
 
 using TELRIVIA.MLV5.Common.CheckTable.Data;
-using TELRIVIA.MLV5.Utilities;
 using DevExpress.Xpf.Editors;
-using TELRIVIA.MLV5.MLDesign.Properties;
+using ColumnSelection = TELRIVIA.MLV5.Common.Table.Data.ColumnSelection;
 
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog

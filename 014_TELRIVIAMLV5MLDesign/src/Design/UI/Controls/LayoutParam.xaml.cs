@@ -21,7 +21,6 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Variable.Data.Element;
 using TELRIVIA.MLV5.Controls;
 
 #nullable disable

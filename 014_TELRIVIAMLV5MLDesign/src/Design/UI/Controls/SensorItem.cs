@@ -3,7 +3,6 @@ using System;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.CommonSettings.Data;
 
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls

@@ -9,7 +9,6 @@ using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Design.UI.Object;
 using TELRIVIA.MLV5.MLDesign.File;
 using System;
 using System.Collections.Generic;
@@ -20,7 +19,6 @@ using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 {
-    using TELRIVIA.MLV5.Common.Creation;
     using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     using System.Text;
     using System.Windows.Controls;

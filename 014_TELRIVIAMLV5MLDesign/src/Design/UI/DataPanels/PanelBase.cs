@@ -5,7 +5,6 @@ using System.Windows;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Common.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 {

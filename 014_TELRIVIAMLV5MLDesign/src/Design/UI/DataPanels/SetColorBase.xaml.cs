@@ -6,7 +6,6 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Common.Logger;
 using TELRIVIA.MLV5.MLDesign;
 using TELRIVIA.MLV5.MLDesign.Variable;
 using TELRIVIA.MLV5.Common.Input;

@@ -10,9 +10,6 @@ using System.Windows.Media.Animation;
 
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Output;
-using TELRIVIA.MLV5.Common.PreferencesFile;
-using TELRIVIA.MLV5.Common.Resources;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;

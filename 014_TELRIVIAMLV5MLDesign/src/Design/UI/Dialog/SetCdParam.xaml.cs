@@ -8,7 +8,6 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Printing;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Control;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.Converters;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.Common.Finalize;
 
 using TELRIVIA.MLV5.Controls;
 

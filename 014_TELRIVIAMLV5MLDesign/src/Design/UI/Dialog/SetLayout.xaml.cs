@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.Layout;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Controls;
 

@@ -3,7 +3,6 @@ using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Common.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,8 +11,6 @@ using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Compat;
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;

@@ -1,6 +1,5 @@
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Validation;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
 {

@@ -10,10 +10,7 @@ using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 
 using TELRIVIA.MLV5.Controls;
 
-using MLDesign.Manager.Design.Printer.View;
-using TELRIVIA.MLV5.MLDesign.Design.UI.DevEvent;
 using TELRIVIA.MLV5.MLDesign.Variable;
-using TELRIVIA.MLV5.MLDesign.VariableSetting;
 
 using TELRIVIA.MLV5.Common.Graphic.Data;
 using TELRIVIA.MLV5.Common.Printer;

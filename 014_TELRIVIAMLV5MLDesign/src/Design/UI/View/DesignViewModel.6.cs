@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using TELRIVIA.MLV5.Windows;
 using System.Linq;
 using System.Text;
 using System.Collections.Generic;

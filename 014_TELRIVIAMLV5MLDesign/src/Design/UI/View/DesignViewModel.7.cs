@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Common.Design.UI;
 using TELRIVIA.MLV5.Common.Design.UI.View;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Controls.View;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

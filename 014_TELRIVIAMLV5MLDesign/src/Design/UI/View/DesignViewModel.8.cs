@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Bars;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.MLDesign.Design.UI.ViewModel;
 using static TELRIVIA.MLV5.Common.Design.UI.View.Shapes.ShapesFactory;
 using TELRIVIA.MLV5.MLDesign.Windows;
 using static TELRIVIA.MLV5.Common.Design.ML;

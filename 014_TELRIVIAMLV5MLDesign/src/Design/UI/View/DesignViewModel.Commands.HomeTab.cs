@@ -7,7 +7,6 @@ using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.LayoutControl;
 using DevExpress.Xpf.Ribbon;
 
-using TELRIVIA.MLV5.Common.Control;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;

@@ -3,7 +3,6 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Design.UI.Control.Shapes;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 using System;
 using System.Collections.Generic;

@@ -12,12 +12,9 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.Graphic;
 using TELRIVIA.MLV5.Common.Graphic.Data;
-using TELRIVIA.MLV5.Common.Library;
-using TELRIVIA.MLV5.Common.MLDesign.Data;
 using TELRIVIA.MLV5.Common.Design;
 
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Data;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using DevExpress.Data.Filtering;

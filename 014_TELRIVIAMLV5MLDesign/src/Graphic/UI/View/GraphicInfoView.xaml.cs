@@ -4,14 +4,12 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Controls;
 using System.Collections.Generic;
-using TELRIVIA.MLV5.Common.Path;
 using TELRIVIA.MLV5.Common.Graphic;
 using TELRIVIA.MLV5.Common.Graphic.Data;
 using TELRIVIA.MLV5.Controls;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
-using TELRIVIA.MLV5.Operation;
 
 namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.View
 {

@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View;
-using TELRIVIA.MLV5.Common.PrinterSetting;
 using TELRIVIA.MLV5.Common.Input;
 
 namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using TELRIVIA.MLV5.Common.Utility;
-using TELRIVIA.MLV5.Common.Utility.Helper.UI;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Print;
@@ -10,10 +8,8 @@ using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.UI.View;
 using TELRIVIA.MLV5.Common.Design.UI.View.Controls;
-using TELRIVIA.MLV5.Common.Design.UI.View.Control.DesignObject;
 using TELRIVIA.MLV5.Common.InputSetting;
 using TELRIVIA.MLV5.Common.Input;
-using TELRIVIA.MLV5.Common.TemplateMaker;
 namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
 {
     using Manager = TELRIVIA.MLV5.MLDesign.Manager;

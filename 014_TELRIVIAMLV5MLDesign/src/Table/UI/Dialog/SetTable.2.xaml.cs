@@ -15,13 +15,6 @@ using TELRIVIA.MLV5.Common.MLConvert;
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Common;
-using TELRIVIA.MLV5.MLDesign.Common.Data;
-using TELRIVIA.MLV5.MLDesign.Controls;
-using TELRIVIA.MLV5.MLDesign.Msg;
-using TELRIVIA.MLV5.MLDesign.Property;
-using Common.Table.Data;
-using TELRIVIA.MLV5.Resources;
 using IDataObject = System.Windows.IDataObject;
 
 namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog;

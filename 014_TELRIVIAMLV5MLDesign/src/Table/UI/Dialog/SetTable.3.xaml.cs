@@ -17,12 +17,10 @@ using System.Windows.Input;
 using DevExpress.Xpf.Grid;
 
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Common.Library;
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.UI;
 
 namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 {

@@ -16,7 +16,6 @@ using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Property;
 
 namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 {

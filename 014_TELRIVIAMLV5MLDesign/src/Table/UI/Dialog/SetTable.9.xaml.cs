@@ -9,7 +9,6 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
     using TELRIVIA.MLV5.Common.UndoRedo.Data;
     using TELRIVIA.MLV5.Controls;
     using TELRIVIA.MLV5.Common.Table;
-    using TELRIVIA.MLV5.Common.Table.DataSource;
 
     /// <summary>
     /// テーブルデータ編集ダイアログ

@@ -8,13 +8,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Common.Logger;
-using TELRIVIA.MLV5.Common.IO;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Printer.Data;
 using TELRIVIA.MLV5.Common.UndoRedo;
-using TELRIVIA.MLV5.Common.UndoRedo.Action;
-using TELRIVIA.MLV5.Common.UndoRedo.Service;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Grid;
-using TELRIVIA.MLV5.Common.Language;
 
 namespace TELRIVIA.MLV5.MLDesign.Table.UI.View
 {

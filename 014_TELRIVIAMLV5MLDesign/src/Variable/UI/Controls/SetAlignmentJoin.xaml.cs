@@ -7,7 +7,6 @@ using System.Windows.Data;
 using DevExpress.Xpf.Editors;
 using DevExpress.XtraEditors.DXErrorProvider;
 
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;

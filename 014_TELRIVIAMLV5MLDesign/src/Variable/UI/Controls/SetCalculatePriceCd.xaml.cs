@@ -1,7 +1,5 @@
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Common.UI.Controls;
-using TELRIVIA.MLV5.Rfc;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -10,8 +10,6 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.MLDesign.Variable.UI.Manager;
-using TELRIVIA.MLV5.MLDesign.Variable.UI.Forms;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {

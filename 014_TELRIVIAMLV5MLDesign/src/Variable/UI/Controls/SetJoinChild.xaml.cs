@@ -12,7 +12,6 @@ using DevExpress.Xpf.Bars;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Controls.Extensions;
 using SMC = TELRIVIA.MLV5.Controls;
 using SMV = TELRIVIA.MLV5.MLDesign.Variable;
 using SMV_UI = TELRIVIA.MLV5.MLDesign.Variable.UI;

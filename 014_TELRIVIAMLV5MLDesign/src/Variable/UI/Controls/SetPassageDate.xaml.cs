@@ -3,7 +3,6 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Common;
 using System;
 using System.Linq;
 using System.Collections.Generic;

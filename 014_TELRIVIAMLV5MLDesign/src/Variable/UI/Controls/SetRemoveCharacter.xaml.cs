@@ -6,8 +6,6 @@ using DevExpress.Xpf.Editors;
 using DevExpress.XtraEditors.DXErrorProvider;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Variable.UI.Enums;
-using TELRIVIA.MLV5.SFCL40.BaseLib;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
     {

@@ -14,8 +14,6 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Windows;
-using TELRIVIA.MLV5.Windows.Controls;
 using TELRIVIA.MLV5.Common.App;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls

@@ -7,7 +7,6 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Ribbon;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Barcode;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Graphic;
@@ -15,7 +14,6 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Variable.UI.Component;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 {

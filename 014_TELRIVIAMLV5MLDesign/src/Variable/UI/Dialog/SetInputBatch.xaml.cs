@@ -10,7 +10,6 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLCommon;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Barcode.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Printer;

@@ -10,7 +10,6 @@ using System.IO;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Variable.Data.Symbol;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels;
@@ -18,7 +17,6 @@ using System.Windows.Media;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 using DevExpress.Xpf.Editors.Settings;
-using TELRIVIA.MLV5.Common.Variable.Data.RFID;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 {

@@ -5,7 +5,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 {

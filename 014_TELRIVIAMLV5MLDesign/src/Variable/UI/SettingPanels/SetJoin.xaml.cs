@@ -6,11 +6,6 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.Controls;
 using TELRIVIA.MLV5.Common.Variable;
-using TELRIVIA.MLV5.Common.Variable.PreDefVar;
-using TELRIVIA.MLV5.Data.Database;
-using TELRIVIA.MLV5.View;
-using TELRIVIA.MLV5.Data.MLMessage;
-using TELRIVIA.MLV5.Data;
 using DevExpress.Xpf.Grid;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels

@@ -4,7 +4,6 @@ using static TELRIVIA.MLV5.Common.MLDataBase;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Controls;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,7 +1,6 @@
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 
-using TELRIVIA.MLV5.Controls.ML;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;

@@ -5,11 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Common.Communication;
-using TELRIVIA.MLV5.Common.Communication.LowLayer.Connect;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.MLDesign.LibManager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Color;
 using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line

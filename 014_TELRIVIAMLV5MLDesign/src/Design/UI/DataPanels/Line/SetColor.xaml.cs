@@ -1,6 +1,5 @@
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Color;
 using System.Windows;
 using System.Windows.Controls;
 

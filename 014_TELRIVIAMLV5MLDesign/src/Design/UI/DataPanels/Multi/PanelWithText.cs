@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.MLDesign.Design.UI.MainWindow;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Data;
 

@@ -1,11 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Properties;
-using TELRIVIA.MLV5.MLDesign.Common.Data;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Design.UI.DataPanels;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Resources;

@@ -6,7 +6,6 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.UI.Resource;
 using Data = TELRIVIA.MLV5.Common.Design.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.RedArea

@@ -4,11 +4,7 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Component;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.UI.DataPanels;
-using TELRIVIA.MLV5.Common.Global.UI.FieldControls;
-using TELRIVIA.MLV5.Common.Global.UI.HelpTips;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
-using TELRIVIA.MLV5.MLDesign.Design.DataType.Common;
 
 using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using TELRIVIA.MLV5.Common.Design.Data;
+using TELRIVIA.MLV5.Common.Design.Data.Base;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 {

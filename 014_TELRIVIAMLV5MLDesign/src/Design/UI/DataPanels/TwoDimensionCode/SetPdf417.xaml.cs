@@ -6,7 +6,6 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.MLDesign.Design.UI.AlertDetails;
 using TELRIVIA.MLV5.Common.App;
 
 

@@ -3,10 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.MLDesign.Common.Grobal;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using System.ServiceModel;
-using TELRIVIA.MLV5.MLDesign.Service;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Common.Design.UI;
 

@@ -3,9 +3,7 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.UI;
-using TELRIVIA.MLV5.Common.Design.UI.Dialog;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.Common.LabelSetting;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 {

@@ -9,8 +9,6 @@ using MLDesignManager = TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Versioning_S;
-using TELRIVIA.MLV5.Config.Device;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
