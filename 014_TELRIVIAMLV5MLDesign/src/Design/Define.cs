@@ -90,6 +90,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design
         MoveToDesignArea = 2,
         /// <summary>デザインエリアへ移動（コンテキスト）</summary>
         MoveToDesignAreaContext = 3,
+        /// <summary>エリア内で移動（エリア変更なし）</summary>
+        MoveWithinArea = None,
     }
 
     #endregion

@@ -262,7 +262,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				MLFile oMLFile = TELRIVIA.MLV5.Common.File.Library.LoadMLFile(AppManager.File.GetAbsoluteFilePath(sRelativeFilePath), out sError);
 				// A file that loads but is not of the Global type is rejected too. The generic
 				// mismatch message is used only when the loader gave no error text of its own.
-				if (oMLFile == null || oMLFile.FileType != TELRIVIA.MLV5.Common.File.EnumFileType.Global)
+				if (oMLFile == null || oMLFile.FileType != TELRIVIA.MLV5.EnumFileType.Global)
 				{
 					if (string.IsNullOrEmpty(sError))
 					{
@@ -414,7 +414,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 		/// </summary>
 		/// <param name="sName">オブジェクト名</param>
 		/// <returns></returns>
-		public TELRIVIA.MLV5.MLDesign.Design.Data.EnumExistsResult IsExistsObjectName(string sName, out string sMessage)
+		public TELRIVIA.MLV5.EnumExistsResult IsExistsObjectName(string sName, out string sMessage)
 		{
 			sMessage = string.Empty;
 			// Without settings, uniqueness cannot be checked, so ERROR is returned and no message

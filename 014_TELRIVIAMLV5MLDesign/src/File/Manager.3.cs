@@ -147,7 +147,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // stay as they are.
                     await Task.Run(() =>
                         {
-                            result = this.Open(oRestoreFromBackupDialog.SelectedBackupFilePath, this.FileType, true, false, false, false, ignoreLastReadWriteTimeCheck: true);
+                            result = this.Open(oRestoreFromBackupDialog.SelectedBackupFilePath, this.FileType, true, false, false, false, bRestoreFromBackup: true);
                         });
                     if (result != EnumResult.OK)
                     {

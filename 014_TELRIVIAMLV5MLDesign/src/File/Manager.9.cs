@@ -497,7 +497,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                                     // isNoMsgBox keeps the insert silent, since it runs as part of
                                     // loading the file and not a user action.
-                                    MLDesign.Manager.Design.InsertRFIDObject(oMLFile.DesignSettings.SheetSettings, isNoMsgBox: true, enumICChip: enumICChip);
+                                    MLDesign.Manager.Design.InsertRFIDObject(oMLFile.DesignSettings.SheetSettings, bIsCreateLayout: true, eICChip: enumICChip);
 
                                     if (MLDesign.Manager.Design.DesignFrontView != null)
                                     {

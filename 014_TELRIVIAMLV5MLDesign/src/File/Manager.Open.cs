@@ -12,7 +12,6 @@ using TELRIVIA.MLV5.Common.Transfer.UI.Dialog;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App.Data;
 using static TELRIVIA.MLV5.MLDesign.Manager;
-using static TELRIVIA.MLV5.Common.UtilService;
 using TELRIVIA.MLV5.Common.Transfer.UI.ViewModel;
 using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;
 using Library = TELRIVIA.MLV5.Common.File.Library;
@@ -315,7 +314,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     string sMessage = string.Empty;
                     switch (eGlobalWindowType)
                     {
-                        case EnumGlobalWindowType.Text:
+                        case EnumGlobalWindowType.Variable:
                             eResult = StartMLDesign(EnumStartMLDesignType.ListVariable, sFilePath, null, string.Empty, out sMessage);
                             break;
                         case EnumGlobalWindowType.Graphic:

@@ -861,12 +861,12 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     if (IsOpened == true && (FileType == EnumFileType.Layout || FileType == EnumFileType.Graphic))
                     {
                         isConditionSetting = true;
-                        param = new CreateHeadTailParameter(IsConditionSetting: true, GlobalFilePath: MLFile.DesignSettings.GlobalInformationFile);
+                        param = new CreateHeadTailParameter(IsLayoutOpened: true, sFileName: MLFile.DesignSettings.GlobalInformationFile);
                     }
                     else
                     {
                         isConditionSetting = false;
-                        param = new CreateHeadTailParameter(IsConditionSetting: false, GlobalFilePath: string.Empty);
+                        param = new CreateHeadTailParameter(IsLayoutOpened: false, sFileName: string.Empty);
                     }
 
                     var view = new CreateHeadTail

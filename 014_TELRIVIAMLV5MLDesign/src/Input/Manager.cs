@@ -1299,7 +1299,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                 {
                     bInputActive = oItem.IsInputActive;
                     //印刷動作設定
-                    if (oItem.Type == EnumBufferType.PrintOperation)
+                    if (oItem.Type == EnumBufferType.PrintOperationSettings)
                     {
                         if (oItem.Data is PrintOperationSettings)
                         {
@@ -1312,7 +1312,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                         }
                     }
                     //外部ファイル設定
-                    else if (oItem.Type == EnumBufferType.ExternalFile)
+                    else if (oItem.Type == EnumBufferType.ExternalFileSettings)
                     {
                         if (oItem.Data is ExternalFileSettings)
                         {
@@ -1323,7 +1323,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //ODBC設定
-                    else if (oItem.Type == EnumBufferType.Odbc)
+                    else if (oItem.Type == EnumBufferType.OdbcSettings)
                     {
                         if (oItem.Data is OdbcSettings)
                         {
@@ -1334,7 +1334,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //表示設定
-                    else if (oItem.Type == EnumBufferType.Display)
+                    else if (oItem.Type == EnumBufferType.DisplaySettings)
                     {
                         m_bUpdateDataWindow = true;
                         if (oItem.Data is DisplaySettings)
@@ -1350,7 +1350,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //挿入オブジェクト
-                    else if (oItem.Type == EnumBufferType.Object)
+                    else if (oItem.Type == EnumBufferType.AllObject)
                     {
                         m_bUpdateDataWindow = true;
                         if (oItem.Data is ArrayOfInputObject)
@@ -1419,7 +1419,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                                     }
                                 }
                                 //修正された
-                                else if (oUndoInfo.Type == EnumObjectEditType.Correct)
+                                else if (oUndoInfo.Type == EnumObjectEditType.Edit)
                                 {
                                     //オブジェクト修正のため、再修正
                                     //修正するInputObjectを取得（オブジェクトIDで）
@@ -1429,12 +1429,12 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                                     if (nCorrectIndex >= 0)
                                     {
                                         oEditInfo.Add(
-                                            UndoObjectInfo.Create(EnumObjectEditType.Correct, nCorrectIndex, InputSettings.InputObjects[nCorrectIndex]));
+                                            UndoObjectInfo.Create(EnumObjectEditType.Edit, nCorrectIndex, InputSettings.InputObjects[nCorrectIndex]));
                                         InputSettings.InputObjects[nCorrectIndex] = oCorrectInfo;
                                     }
                                 }
                                 //削除された
-                                else if (oUndoInfo.Type == EnumObjectEditType.Delete)
+                                else if (oUndoInfo.Type == EnumObjectEditType.Remove)
                                 {
                                     //オブジェクト削除のため、再挿入
                                     InputObject oInsertInfo = (InputObject)oUndoInfo.InputObject.Clone();
@@ -1443,7 +1443,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                                     // back from that index after the insert so redo removes that
                                     // object.
                                     InputSettings.InputObjects.Insert(oUndoInfo.Index, oInsertInfo);
-                                    oEditInfo.Add(UndoObjectInfo.Create(EnumObjectEditType.Delete, oUndoInfo.Index, InputSettings.InputObjects[oUndoInfo.Index]));
+                                    oEditInfo.Add(UndoObjectInfo.Create(EnumObjectEditType.Remove, oUndoInfo.Index, InputSettings.InputObjects[oUndoInfo.Index]));
                                 }
                             }
                             // The redo entry holds the edits just applied, in the order they were
@@ -1534,7 +1534,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                 {
                     bInputActive = oItem.IsInputActive;
                     //印刷動作設定
-                    if (oItem.Type == EnumBufferType.PrintOperation)
+                    if (oItem.Type == EnumBufferType.PrintOperationSettings)
                     {
                         if (oItem.Data is PrintOperationSettings)
                         {
@@ -1544,7 +1544,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //外部ファイル設定
-                    else if (oItem.Type == EnumBufferType.ExternalFile)
+                    else if (oItem.Type == EnumBufferType.ExternalFileSettings)
                     {
                         if (oItem.Data is ExternalFileSettings)
                         {
@@ -1554,7 +1554,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //ODBC設定
-                    else if (oItem.Type == EnumBufferType.Odbc)
+                    else if (oItem.Type == EnumBufferType.OdbcSettings)
                     {
                         if (oItem.Data is OdbcSettings)
                         {
@@ -1564,7 +1564,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //表示設定
-                    else if (oItem.Type == EnumBufferType.Display)
+                    else if (oItem.Type == EnumBufferType.DisplaySettings)
                     {
                         m_bUpdateDataWindow = true;
                         if (oItem.Data is DisplaySettings)
@@ -1578,7 +1578,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //挿入オブジェクト
-                    else if (oItem.Type == EnumBufferType.Object)
+                    else if (oItem.Type == EnumBufferType.AllObject)
                     {
                         m_bUpdateDataWindow = true;
                         if (oItem.Data is ArrayOfInputObject)
@@ -1617,7 +1617,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                                     InputSettings.InputObjects.Insert(oUndoInfo.Index, oDelInfo);
                                 }
                                 //修正された
-                                else if (oUndoInfo.Type == EnumObjectEditType.Correct)
+                                else if (oUndoInfo.Type == EnumObjectEditType.Edit)
                                 {
                                     //オブジェクト修正のため、再修正
 
@@ -1630,7 +1630,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                                     }
                                 }
                                 //削除された
-                                else if (oUndoInfo.Type == EnumObjectEditType.Delete)
+                                else if (oUndoInfo.Type == EnumObjectEditType.Remove)
                                 {
                                     //オブジェクト削除
 

@@ -23,6 +23,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
         CompositeSymbol_Input,
         Graphic_Input,
         Color,
+        /// <summary>固定文字</summary>
+        Fix,
     }
     #endregion
 }

@@ -31,7 +31,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
             {
                 if (HasVariables == false)
                 {
-                    MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_VariableListOperation"), MessageBoxButton.OK, owner: "#AppName#");
+                    MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_VariableListOperation"), MessageBoxButton.OK, Caption: "#AppName#");
                     return EnumResult.Failure;
                 }
 
@@ -41,7 +41,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                 {
                     if (m_oVariables.Contains(oVariable) == false)
                     {
-                        MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_RemoveNotFound"), MessageBoxButton.OK, owner: "#AppName#");
+                        MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_RemoveNotFound"), MessageBoxButton.OK, Caption: "#AppName#");
                         return EnumResult.Failure;
                     }
                 }
@@ -52,20 +52,20 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                 // non-empty input, depending on what GetChildItems returns.
                 if (oRemoveVariables.Count == 0)
                 {
-                    MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_RemoveNotFound"), MessageBoxButton.OK, owner: "#AppName#");
+                    MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_RemoveNotFound"), MessageBoxButton.OK, Caption: "#AppName#");
                     return EnumResult.Failure;
                 }
                 // The info message only tells the user that linked sub-fields are included. The
                 // removal continues either way.
                 if (bChild)
                 {
-                    MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.I_RemoveChild"), MessageBoxButton.OK, owner: "#AppName#");
+                    MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.I_RemoveChild"), MessageBoxButton.OK, Caption: "#AppName#");
                 }
                 // The prompt is worded by the final count, which includes linked sub-fields, not
                 // just the items the user picked.
                 if (oRemoveVariables.Count == 1)
                 {
-                    if (MessageBoxBase.ShowQuestionLevelMessage(GetString("MessageBoxText.Q_RemoveSingle", oRemoveVariables[0].Name), MessageBoxButton.OKCancel, owner: "#AppName#") == MessageBoxResult.Cancel)
+                    if (MessageBoxBase.ShowQuestionLevelMessage(GetString("MessageBoxText.Q_RemoveSingle", oRemoveVariables[0].Name), MessageBoxButton.OKCancel, Caption: "#AppName#") == MessageBoxResult.Cancel)
                     {
                         return EnumResult.Cancel;
                     }
@@ -74,7 +74,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                 {
                     if (MessageBoxBase.ShowQuestionLevelMessage(
                         GetString("MessageBoxText.Q_RemoveMultiple", oRemoveVariables.Count.ToString()), 
-                        MessageBoxButton.OKCancel, owner: "#AppName#") == MessageBoxResult.Cancel)
+                        MessageBoxButton.OKCancel, Caption: "#AppName#") == MessageBoxResult.Cancel)
                     {
                         return EnumResult.Cancel;
                     }

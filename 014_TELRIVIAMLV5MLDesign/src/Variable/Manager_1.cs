@@ -4,7 +4,6 @@ using System.Windows;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using Expression= TELRIVIA.MLV5.Common.Command.Expression;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable
 {

@@ -127,7 +127,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
             // it. A missing browser or a bad URL throws, and the exception is swallowed so the
             // ribbon click never reaches the user as an error.
             try {
-                Process.Start(App.WebManualURL);
+                Process.Start(MLDesign.Manager.App.WebManualURL);
             }
             catch {
                 
@@ -146,7 +146,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
         /// </summary>
         public void ManualWebExecute(object oParameter) {
             try {
-                Process.Start(App.WebManualURL);
+                Process.Start(MLDesign.Manager.App.WebManualURL);
             }
             catch {
 
@@ -186,7 +186,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
             // Failures are ignored here too. The download site is best effort, like the manual
             // pages.
             try {
-                Process.Start(App.DownloadSiteURL);
+                Process.Start(MLDesign.Manager.App.DownloadSiteURL);
             }
             catch {
                 

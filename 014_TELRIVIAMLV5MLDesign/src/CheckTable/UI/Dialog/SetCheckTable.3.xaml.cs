@@ -180,7 +180,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                         {
                             // テーブル件数(上限)を超えた
                             throw new FileFormatException(
-                                GetString("MessageBoxText.W_OverMaxRecord", Table.MaxRecordCount));
+                                GetString("MessageBoxText.W_OverMaxRecord", MLDesign.Manager.Table.MaxRecordCount));
                         }
                         oDataRows.Add(ParseChackTableRowItem(oStream.ReadFields()));
                     }

@@ -178,7 +178,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 }
 
                 // An empty name is stored in the field but applied nowhere and not notified.
-                if (!TELRIVIA.MLV5.Common.LibString.IsEmpty(m_oWinFontName.ToString()))
+                if (!TELRIVIA.MLV5.LibString.IsEmpty(m_oWinFontName.ToString()))
                 {
                     // A mixed (null) bold or italic state is looked up as false.
                     bool bIsBold = IsWinBold.HasValue ? (bool)IsWinBold : false;
@@ -290,7 +290,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     return;
                 }
 
-                if (!TELRIVIA.MLV5.Common.LibString.IsEmpty(m_oWinGDIFontName.ToString()))
+                if (!TELRIVIA.MLV5.LibString.IsEmpty(m_oWinGDIFontName.ToString()))
                 {
                     // GDI と Desgin 間で、フォント名が違う場合があるため対応をいれた
                     if (!TELRIVIA.MLV5.Common.App.Data.WindowsFontGDIFontData.GetInstance().IsInstallFontData(m_oWinGDIFontName.ToString()))
@@ -392,7 +392,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     return;
                 }
 
-                if (!TELRIVIA.MLV5.Common.LibString.IsEmpty(m_oPrtFontName.ToString()))
+                if (!TELRIVIA.MLV5.LibString.IsEmpty(m_oPrtFontName.ToString()))
                 {
                     TELRIVIA.MLV5.Common.Design.Data.PrinterFontSettings oPrinterFontSettings = TargetData.FontTypeSettings as TELRIVIA.MLV5.Common.Design.Data.PrinterFontSettings;
 
@@ -1132,7 +1132,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         /// <param name="oUpdateText">更新対象</param>
         private void UpdateWindowsFont(TELRIVIA.MLV5.Common.Design.Data.Text oUpdateText, string sWin32FamilyName, bool bIsBold, bool bIsItalic, bool bUpdateBoldItalic)
         {
-            TELRIVIA.MLV5.Common.Design.Data.FontTypeSetting oFontTypeSetting = oUpdateText.FontTypeSettings;
+            object oFontTypeSetting = oUpdateText.FontTypeSettings;
             TELRIVIA.MLV5.Common.App.Data.TypeFaceItem oTypeFaceItem = TELRIVIA.MLV5.Common.App.Data.WindowsFontTypeFaces.GetInstance().GetTypeFaceFromWin32Family(sWin32FamilyName, bIsBold, bIsItalic);
             // If no typeface matches the family, bold and italic, the text keeps its font.
             if (oTypeFaceItem != null)
@@ -1213,7 +1213,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 
         private void UpdateWindowsFontGDI(TELRIVIA.MLV5.Common.Design.Data.Text oUpdateText, string sWin32FamilyName, bool bIsBold, bool bIsItalic, bool bUpdateBoldItalic)
         {
-            TELRIVIA.MLV5.Common.Design.Data.FontTypeSetting oFontTypeSetting = oUpdateText.FontTypeSettings;
+            object oFontTypeSetting = oUpdateText.FontTypeSettings;
             TELRIVIA.MLV5.Win32APIs.GDI32.ENUMLOGFONTEX oENumLogFontEx;
 
             // The face is searched with DEFAULT_CHARSET. If it is not found, the text is left

@@ -8,7 +8,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
     using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetPrintDetail
-        : Controls.ThemedWindowBase
+        : MLV5.Controls.ThemedWindowBase
     {
         #region 定数
 

@@ -293,7 +293,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// </summary>
         private void ShowMLPROCompatibilityWarningMessage()
         {
-            Controls.MessageBoxBase.ShowWarnningLevelMessage(Manager.Design.GetString(@"MessageBoxText.W_MLPROCompatibility"), MessageBoxButton.OK, null, @"#AppName#");
+            MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(Manager.Design.GetString(@"MessageBoxText.W_MLPROCompatibility"), MessageBoxButton.OK, null, @"#AppName#");
         }
 
         #endregion 非公開メソッド
@@ -420,7 +420,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             string zError;
             if (!this.Validate(out zError))
             {
-                Controls.MessageBoxBase.ShowWarnningLevelMessage(zError, MessageBoxButton.OK, null, @"#AppName#");
+                MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(zError, MessageBoxButton.OK, null, @"#AppName#");
                 return;
             }
 
@@ -677,14 +677,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             string sError;
             if (!this.Validate(out sError))
             {
-                Controls.MessageBoxBase.ShowWarnningLevelMessage(sError, MessageBoxButton.OK, null, @"#AppName#");
+                MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(sError, MessageBoxButton.OK, null, @"#AppName#");
                 return;
             }
 
             //フォントサイズに小数点以下の値は、四捨五入せず、切り捨て表示する。
             if (!this.ValidateFontSize(out sError))
             {
-                if (Controls.MessageBoxBase.ShowWarnningLevelMessage(sError, MessageBoxButton.OKCancel, null, @"#AppName#") == System.Windows.MessageBoxResult.Cancel)
+                if (MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(sError, MessageBoxButton.OKCancel, null, @"#AppName#") == System.Windows.MessageBoxResult.Cancel)
                 {
                     return;
                 }
@@ -789,7 +789,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             catch (Exception ex)
             {
                 // ReSharper disable once RedundantArgumentName
-                this.HandleException(ex, showMessageBox: true);
+                this.HandleException(ex, bShowMessage: true);
                 return;
             }
             finally
@@ -858,7 +858,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             catch (Exception ex)
             {
                 // ReSharper disable once RedundantArgumentName
-                this.HandleException(ex, showMessageBox: true);
+                this.HandleException(ex, bShowMessage: true);
             }
         }
 

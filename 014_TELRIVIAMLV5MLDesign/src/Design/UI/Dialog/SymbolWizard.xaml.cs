@@ -18,8 +18,6 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages;
-using ConstMLDesign = TELRIVIA.MLV5.MLDesign.Common.Const;
-using ConstCommon = TELRIVIA.MLV5.Common.Const;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {

@@ -414,11 +414,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.ObjectBars
 
             // The selected item may be the ListBoxEditItem wrapper or the ObjectBarItem itself, so
             // both forms are resolved to the ObjectBarItem.
-            Controls.ObjectBarItem oObjectBarItem = null;
+            MLV5.Controls.ObjectBarItem oObjectBarItem = null;
             if (this.lstObjects.SelectedItem is ListBoxEditItem)
-                oObjectBarItem = (this.lstObjects.SelectedItem as ListBoxEditItem).Content as Controls.ObjectBarItem;
-            if (this.lstObjects.SelectedItem is Controls.ObjectBarItem)
-                oObjectBarItem = this.lstObjects.SelectedItem as Controls.ObjectBarItem;
+                oObjectBarItem = (this.lstObjects.SelectedItem as ListBoxEditItem).Content as MLV5.Controls.ObjectBarItem;
+            if (this.lstObjects.SelectedItem is MLV5.Controls.ObjectBarItem)
+                oObjectBarItem = this.lstObjects.SelectedItem as MLV5.Controls.ObjectBarItem;
             if (oObjectBarItem == null || !oObjectBarItem.IsEnabled) return;
             // A collapsed PopupVisibility, for example on FormE files, means no popup can be
             // opened from the keyboard either.

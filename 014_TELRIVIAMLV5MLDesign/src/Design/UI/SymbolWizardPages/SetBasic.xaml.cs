@@ -13,7 +13,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
 	/// <summary>
 	/// SetBasic.xaml の相互作用ロジック
 	/// </summary>
-	public partial class SetBasic : Controls.LingualUserControl
+	public partial class SetBasic : MLV5.Controls.LingualUserControl
 	{
         /// <summary>
         /// One entry of the symbol-type drop-down. It holds either a printer symbol type or an RFID

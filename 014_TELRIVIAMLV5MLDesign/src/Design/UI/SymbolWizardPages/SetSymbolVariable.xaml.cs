@@ -12,7 +12,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
 	/// <summary>
 	/// SetSymbolVariable.xaml の相互作用ロジック
 	/// </summary>
-	public partial class SetSymbolVariable : Controls.LingualUserControl
+	public partial class SetSymbolVariable : MLV5.Controls.LingualUserControl
 	{
         /// <summary>上へ移動コマンド</summary>
         public static RoutedCommand MoveUpCommand = new RoutedCommand();

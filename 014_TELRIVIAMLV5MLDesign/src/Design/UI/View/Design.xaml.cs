@@ -59,7 +59,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             this.ViewModel.PrinterChanged += ViewModel_PrinterChanged;
 
             // 編集オブジェクトリスト作成イベント登録
-            Manager.Design.EditingObjectsCompleted += new Design.Manager.EditingObjectsEventHandler(this.Design_EditingObjectsCompleted);
+            Manager.Design.EditingObjectsCompleted += new MLDesign.Design.Manager.EditingObjectsEventHandler(this.Design_EditingObjectsCompleted);
         }
         #endregion
 
@@ -816,7 +816,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         /// </summary>
         /// <param name="sender">イベントの発生元</param>
         /// <param name="e">イベント情報</param>
-        private void Design_EditingObjectsCompleted(object sender, Design.Manager.EditObjectsEventArgs e)
+        private void Design_EditingObjectsCompleted(object sender, MLDesign.Design.Manager.EditObjectsEventArgs e)
         {
             if (this.ViewModel == null)
                 return;

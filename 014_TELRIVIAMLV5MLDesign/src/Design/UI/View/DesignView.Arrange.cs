@@ -31,7 +31,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // Regist stores the positions from before the change.
                 this.CommandExecuteStart(true);
 
-                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 // Every selected shape, group members included, is stored together with its index
@@ -144,7 +144,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -228,7 +228,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                 // This command records its undo step under Resize mode, while the other arrange
                 // commands here record under Arrange.
-                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Resize);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Resize);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -337,7 +337,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -459,7 +459,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -579,7 +579,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)

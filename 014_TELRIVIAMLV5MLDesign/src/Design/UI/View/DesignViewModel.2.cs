@@ -39,7 +39,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // Defaults to the current group selection; an ArrayOfSelectGroup passed as the parameter
         // replaces it with a copy, so later edits to SelectedGroupObjects do not change the loop
@@ -56,7 +56,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         }
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.UnGroup);
+        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.UnGroup);
 
         // グループについて、シェイプ配列内のすべてのグループを追加する
         foreach (SelectGroupItem item in this.SelectedGroupObjects)
@@ -149,7 +149,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -173,13 +173,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
       
         this.DisplaySettings.ZoomUp();
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -203,13 +203,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
         
         this.DisplaySettings.ZoomDown();
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -230,7 +230,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // When fit-to-sheet is active, leaving it for a fixed ratio counts as an edit; choosing a
         // fixed ratio while already at a fixed ratio does not.
@@ -242,7 +242,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -263,7 +263,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (this.DisplaySettings.AdjustScreen == true)
         {
@@ -273,7 +273,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -294,7 +294,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (this.DisplaySettings.AdjustScreen == true)
         {
@@ -304,7 +304,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -325,7 +325,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (this.DisplaySettings.AdjustScreen == true)
         {
@@ -335,7 +335,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -356,7 +356,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (this.DisplaySettings.AdjustScreen == true)
         {
@@ -366,7 +366,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -387,7 +387,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // Marks an edit only when fit-to-sheet was off, so repeating the command changes nothing.
         if (this.DisplaySettings.AdjustScreen == false)
@@ -399,7 +399,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -411,7 +411,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // The document counts as edited only when the display item dialog reports Success.
         EnumResult eResult = Manager.Design.SetDisplayItem(this.IsBackSheet);
@@ -421,7 +421,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -442,7 +442,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (HasSettings)
         {
@@ -469,7 +469,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -514,7 +514,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (DisplaySettings != null)
         {
@@ -524,7 +524,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -547,7 +547,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (DisplaySettings != null)
         {
@@ -557,7 +557,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -581,7 +581,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (DisplaySettings != null)
         {
@@ -591,7 +591,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -615,7 +615,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (DisplaySettings != null)
         {
@@ -625,7 +625,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -637,13 +637,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         SelectProperty();
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -673,11 +673,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: false);
+        CommandExecuteStart(bCloseContextMenu: false);
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -711,10 +711,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
+        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
         int n = -1;
 
         // シェイプ配列のすべてのオブジェクトを検査
@@ -774,7 +774,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -806,10 +806,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
+        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
         // The loop below matches the right-rotation handler; see the notes there about the undo
         // flag, related objects and the -1 index.
         int n = -1;
@@ -859,7 +859,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -891,10 +891,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
+        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
         // Same capture sequence as the 90-degree handlers; only the rotation call below differs.
         int n = -1;
 
@@ -943,7 +943,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 

@@ -18,7 +18,7 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.MLDesign.Printer;
 using DevExpress.Xpf.LayoutControl;
 using static System.Windows.Visibility;
-using TELRIVIA.MLV5.MLDesign.Manager.DataSourceImport.Data;
+using TELRIVIA.MLV5.Common.Variable;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
@@ -34,7 +34,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			DesignObject oDataRef = null;
 			// One undo entry is reserved up front for the insert. Some cases below replace it with
 			// a fresh one before they fill it.
-			Design.Manager.DesignUndoBufferInfo oRefUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Insert);
+			MLDesign.Design.Manager.DesignUndoBufferInfo oRefUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Insert);
 
 			IntRect oDrawArea = new IntRect(oStartPos, oEndPos);
 
@@ -46,7 +46,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				// テキスト貼付（貼り付け）
 				//--------------
 				case EnumMouseClickMode.InsertTextPaste:
-					oDataRef = DesignViewModel.CreateNewText(oDrawArea, eRotation);
+					oDataRef = CreateNewText(oDrawArea, eRotation);
 					break;
 				//--------------
 				// テキスト入力
@@ -58,7 +58,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					// item. If creation fails, no shape is made at all.
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Text_Input, out oVarRef, out oDelVariableList, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						Text oText = DesignViewModel.CreateNewText(oDrawArea, eRotation);
+						Text oText = CreateNewText(oDrawArea, eRotation);
 						oDataRef = DesignViewModel.AssignVariableToText(oText, EnumVariableReference.None, oVarRef);
 					}
 					break;
@@ -70,7 +70,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					List<VariableItem> oDelVariableList2;
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Text_Sequence, out oVarRef2, out oDelVariableList2, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						Text oText = DesignViewModel.CreateNewText(oDrawArea, eRotation);
+						Text oText = CreateNewText(oDrawArea, eRotation);
 						oDataRef = DesignViewModel.AssignVariableToText(oText, EnumVariableReference.None, oVarRef2);
 					}
 					break;
@@ -82,7 +82,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					List<VariableItem> oDelVariableList3;
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Text_DateTime, out oVarRef3, out oDelVariableList3, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						Text oText = DesignViewModel.CreateNewText(oDrawArea, eRotation);
+						Text oText = CreateNewText(oDrawArea, eRotation);
 						oDataRef = DesignViewModel.AssignVariableToText(oText, EnumVariableReference.None, oVarRef3);
 					}
 					break;
@@ -90,7 +90,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				// バーコード貼付
 				//--------------
 				case EnumMouseClickMode.InsertBarcodePaste:
-					oDataRef = DesignViewModel.CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Code39);
+					oDataRef = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Code39);
 					break;
 				//--------------
 				// バーコード入力
@@ -100,7 +100,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					List<VariableItem> oDelVariableList4;
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Barcode_Input, out oVarRef4, out oDelVariableList4, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						Barcode oBarcode = DesignViewModel.CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Code39);
+						Barcode oBarcode = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Code39);
 						oDataRef = DesignViewModel.AssignVariableToBarcode(oBarcode, EnumVariableReference.None, oVarRef4);
 					}
 					break;
@@ -113,7 +113,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Barcode_Gs1Databar, out oVarRef5, out oDelVariableList5,
 						oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						Barcode oBarcode = DesignViewModel.CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.GS1DATABAR);
+						Barcode oBarcode = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.GS1DATABAR);
 						oDataRef = AssignVariableToBarcode(oBarcode, EnumVariableReference.None, oVarRef5);
 					}
 					break;
@@ -125,7 +125,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					List<VariableItem> oGs1128DelVariableList;
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Barcode_Gs1128, out oGs1128VariableRef, out oGs1128DelVariableList, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						Barcode oGs1128Ref = DesignViewModel.CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.GS1128);
+						Barcode oGs1128Ref = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.GS1128);
 						oDataRef = DesignViewModel.AssignVariableToBarcode(oGs1128Ref, EnumVariableReference.None, oGs1128VariableRef);
 					}
 					break;
@@ -137,7 +137,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					List<VariableItem> oCodeDelVariableList;
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Barcode_Code128, out oCodeVariableRef, out oCodeDelVariableList, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						Barcode oCodeRef = DesignViewModel.CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Code128);
+						Barcode oCodeRef = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Code128);
 						oDataRef = DesignViewModel.AssignVariableToBarcode(oCodeRef, EnumVariableReference.None, oCodeVariableRef);
 					}
 					break;
@@ -145,7 +145,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				// 二次元コード貼付
 				//--------------
 				case EnumMouseClickMode.InsertTwoDimensionCodePaste:
-					oDataRef = DesignViewModel.CreateNewTwoDimensionCode(oDrawArea, eRotation, EnumSymbolTypes.QRCODE);
+					oDataRef = CreateNewTwoDimensionCode(oDrawArea, eRotation, EnumSymbolTypes.QRCODE);
 					break;
 				//--------------
 				// 二次元コード入力
@@ -155,7 +155,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					List<VariableItem> oDelVariableList6;
 					if (Manager.Variable.AddVariable(EnumVariableAddType.TwoDimensionCode_Input, out oVarRef6, out oDelVariableList6, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						TwoDimensionCode oTwoDimensionCode = DesignViewModel.CreateNewTwoDimensionCode(oDrawArea, eRotation, EnumSymbolTypes.QRCODE);
+						TwoDimensionCode oTwoDimensionCode = CreateNewTwoDimensionCode(oDrawArea, eRotation, EnumSymbolTypes.QRCODE);
 						oDataRef = DesignViewModel.AssignVariableToTwoDimensionCode(oTwoDimensionCode, EnumVariableReference.None, oVarRef6);
 					}
 					break;
@@ -163,7 +163,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				// 合成シンボル貼付
 				//--------------
 				case EnumMouseClickMode.InsertCompositeSymbolPaste:
-					oDataRef = DesignViewModel.CreateNewCompositeSymbol(oDrawArea, eRotation, EnumSymbolTypes.PDF417);
+					oDataRef = CreateNewCompositeSymbol(oDrawArea, eRotation, EnumSymbolTypes.PDF417);
 					break;
 				//--------------
 				// 合成シンボル入力
@@ -171,7 +171,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				case EnumMouseClickMode.InsertCompositeSymbolInput:
 					// The symbol is created before the questions are asked. If neither variable is
 					// obtained, it is dropped without being added.
-					CompositeSymbol oCompositeSymbol = DesignViewModel.CreateNewCompositeSymbol(oDrawArea, eRotation, EnumSymbolTypes.PDF417);
+					CompositeSymbol oCompositeSymbol = CreateNewCompositeSymbol(oDrawArea, eRotation, EnumSymbolTypes.PDF417);
 					List<VariableItem> oDelVariableList8;
 					VariableItem oVarRef8 = null;
 					VariableItem oVarRef9 = null;
@@ -235,7 +235,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Design.SelectPasteGraphicFile(Application.Current.MainWindow,
 						ref sPath, ref eCM, out bitsPerPixel) == EnumResult.OK)
 					{
-						oDataRef = DesignViewModel.CreateNewGraphicPaste(
+						oDataRef = CreateNewGraphicPaste(
 											oDrawArea,
 											eRotation,
 											sPath,
@@ -264,7 +264,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					SelectGraphicItem oGraphicItem;
 					if (Manager.Graphic.SelectGraphic(null, null, out oGraphicItem) == EnumResult.OK)
 					{
-						oDataRef = DesignViewModel.CreateNewGraphicCall(oDrawArea, eRotation, oGraphicItem, "");
+						oDataRef = CreateNewGraphicCall(oDrawArea, eRotation, oGraphicItem, "");
 						// The undo layout is recorded only when the global information file went
 						// from one non-empty value to another or to empty, or from empty to a set
 						// value.
@@ -289,7 +289,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					List<VariableItem> oDelVariableList7;
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Graphic_Input, out oVarRef7, out oDelVariableList7, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						Common.Design.Data.Graphic oGraphic = DesignViewModel.CreateNewGraphicInput(oDrawArea, eRotation, EnumVariableReference.None, oVarRef7.Number);
+						Common.Design.Data.Graphic oGraphic = CreateNewGraphicInput(oDrawArea, eRotation, EnumVariableReference.None, oVarRef7.Number);
 						oDataRef = DesignViewModel.AssignVariableToGraphic(oGraphic, EnumVariableReference.None, oVarRef7);
 					}
 					break;
@@ -299,56 +299,56 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				case EnumMouseClickMode.InsertLine:
 					// A line keeps its two end points, unlike other shapes, which use the
 					// normalized rectangle.
-					oDataRef = DesignViewModel.CreateNewLine(oStartPos, oEndPos, eRotation);
+					oDataRef = CreateNewLine(oStartPos, oEndPos, eRotation);
 					break;
 				//--------------
 				// 四角
 				//--------------
 				case EnumMouseClickMode.InsertRectangle:
-					oDataRef = DesignViewModel.CreateNewRectangle(oDrawArea, eRotation);
+					oDataRef = CreateNewRectangle(oDrawArea, eRotation);
 					break;
 				//--------------
 				// 三角
 				//--------------
 				case EnumMouseClickMode.InsertTriangle:
-					oDataRef = DesignViewModel.CreateNewTriangle(oDrawArea, eRotation);
+					oDataRef = CreateNewTriangle(oDrawArea, eRotation);
 					break;
 				//--------------
 				// 円
 				//--------------
 				case EnumMouseClickMode.InsertCircle:
-					oDataRef = DesignViewModel.CreateNewCircle(oDrawArea, eRotation);
+					oDataRef = CreateNewCircle(oDrawArea, eRotation);
 					break;
 				//--------------
 				// 表罫線
 				//--------------
 				case EnumMouseClickMode.InsertTable:
-					oDataRef = DesignViewModel.CreateNewTable(oDrawArea, eRotation);
+					oDataRef = CreateNewTable(oDrawArea, eRotation);
 					break;
 				//--------------
 				// リバース
 				//--------------
 				case EnumMouseClickMode.InsertReverse:
-					oDataRef = DesignViewModel.CreateNewReverse(oDrawArea, eRotation);
+					oDataRef = CreateNewReverse(oDrawArea, eRotation);
 					break;
 				//--------------
 				// 赤エリア
 				//--------------
 				case EnumMouseClickMode.InsertRedArea:
-					oDataRef = DesignViewModel.CreateNewRedArea(oDrawArea);
+					oDataRef = CreateNewRedArea(oDrawArea);
 					break;
 				//--------------
 				// 命令
 				//--------------
 				case EnumMouseClickMode.InsertCommand:
-					oDataRef = DesignViewModel.CreateNewCommand(oDrawArea, eRotation, true);
+					oDataRef = CreateNewCommand(oDrawArea, eRotation, true);
 					break;
 				//--------------
 				// ICチップ
 				//--------------
 				case EnumMouseClickMode.InsertRfid:
 					// An RFID item ignores the drawn area and rotation.
-					oDataRef = DesignViewModel.CreateNewRfid(null, false, EnumICChip.NoneChip);
+					oDataRef = CreateNewRfid(null, false, EnumICChip.None);
 					break;
 				//--------------
 				// シンボルウィザード
@@ -358,7 +358,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					DesignObject oNewObject;
 					// A second undo entry is used when the wizard edits an existing item, as
 					// opposed to inserting a new one.
-					Design.Manager.DesignUndoBufferInfo oRefUser = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.GraphicWizardAlert);
+					MLDesign.Design.Manager.DesignUndoBufferInfo oRefUser = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.GraphicWizardAlert);
 					if (Manager.Design.SetSymbolWizard(out oNewObject, oRefUndoInfo, oRefUser) == EnumResult.OK)
 					{
 						if (oNewObject is Barcode)
@@ -415,7 +415,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 								//----------
 								// 挿入
 								//----------
-								oDataRef = DesignViewModel.CreateNewRfid(null, false, EnumICChip.NoneChip);
+								oDataRef = CreateNewRfid(null, false, EnumICChip.None);
 								(oDataRef as Rfid).Name = newRfId.Name;
 								(oDataRef as Rfid).CommunicationBand = newRfId.CommunicationBand;
 								(oDataRef as Rfid).CommunicationBandSettings = newRfId.CommunicationBandSettings;
@@ -504,7 +504,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			// path after this point except the early return must reach that call.
 			Manager.Design.StartObjectsEditing(IsFrontSheet); //レイアウトの状態変更の場合、チェックを外す。
 
-			Design.Manager.DesignUndoBufferInfo oUndoInfo = null;
+			MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = null;
 			if (AreaChangeMode == EnumAreaChangeMode.MoveToOutArea)
 			{
 				oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.RemoveToAreaOutside);

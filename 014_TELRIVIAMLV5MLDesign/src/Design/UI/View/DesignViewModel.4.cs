@@ -37,7 +37,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // The undo buffer is opened before any coordinates change, and each entry is added
             // before its X and Y are overwritten.
-            Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Move);
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Move);
 
             IntRect oNewMoveRect = oMoveRect;
             ArrayOfDesignObject oMoveObjects = new ArrayOfDesignObject();
@@ -176,7 +176,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             Manager.Design.CompleteObjectsEditing(IsFrontSheet, true);
 
             //Undoバッファ
-            Design.Manager.DesignUndoBufferInfo oUndoBuffer;
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer;
 
             if (AreaChangeMode == EnumAreaChangeMode.MoveToOutArea)
             {
@@ -304,7 +304,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             Manager.Design.CompleteObjectsEditing(IsFrontSheet, true);
 
-            Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMove);
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMove);
 
             int nCreateIndex = -1;
             foreach (DesignObject oObject in oCopyObjects)
@@ -364,7 +364,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     return;
             }
 
-            Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.AssignVariable);
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.AssignVariable);
 
             oAssginObject.UndoRedoRelativeRelationObject = false;
             // The target and its related objects are recorded before any assignment alters them.
@@ -470,7 +470,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // A single buffer is shared by every dropped variable, and Regist is called once per
             // object created or changed.
-            Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMoveSize);
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMoveSize);
 
             foreach (VariableItem oVariable in oVariableDrop.VariableItemList)
             {

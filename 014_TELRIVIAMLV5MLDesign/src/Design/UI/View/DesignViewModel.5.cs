@@ -34,7 +34,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       SelectedObjects.Clear();
 
       // Undo/Redo
-      Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDVARIABLE);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDVARIABLE);
 
       // オブジェクト登録
       DesignObject oInsertObject = null;
@@ -121,7 +121,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       SelectedObjects.Clear();
 
       // Undo/Redo
-      Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDGRAPHIC);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDGRAPHIC);
 
       // オブジェクト登録
       DesignObject oInsertObject = null;
@@ -171,7 +171,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
 
       // Undo/Redo
-      Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNGRAPHIC);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNGRAPHIC);
       // The target is stored in the undo entry as the primary object, and related objects are
       // flagged so undo and redo can tell them apart from it.
       oAssginObject.UndoRedoRelativeRelationObject = false;
@@ -223,7 +223,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       SelectedObjects.Clear();
 
       // Undo/Redo
-      Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDIMAGE);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDIMAGE);
 
       // オブジェクト登録
       foreach (string file in sFileList)
@@ -315,7 +315,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
 
       // Undo/Redo
-      Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNIMAGE);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNIMAGE);
       oAssginObject.UndoRedoRelativeRelationObject = false;
       oUndoInfo.Add(DesignObjects.IndexOf(oAssginObject), oAssginObject);
 
@@ -563,6 +563,90 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       {
         return null;
       }
+    }
+    public RedArea CreateNewRedArea(IntRect oDotRect)
+    {
+      var oNewRedArea = RedArea.CreateDefaultDataInstance(oDotRect);
+
+      oNewRedArea.IsCreating = true;
+      oNewRedArea.Name = Manager.Design.GetCreatedNewName(oNewRedArea.NameString);
+
+      return oNewRedArea;
+    }
+    public TELRIVIA.MLV5.Common.Design.Data.Command CreateNewCommand(IntRect oDotRect, EnumRotation eRotation, bool bIsDesignArea)
+    {
+      var oNewCommand = new TELRIVIA.MLV5.Common.Design.Data.Command();
+
+      oNewCommand.IsCreating = true;
+      oNewCommand.Name = Manager.Design.GetCreatedNewName(oNewCommand.NameString);
+      // A command placed on the sheet takes the drawn area; one outside the sheet keeps its default place.
+      oNewCommand.IsDesignArea = bIsDesignArea;
+      if (bIsDesignArea)
+      {
+        oNewCommand.AreaShapeRect = oDotRect;
+        oNewCommand.Rotation = eRotation;
+      }
+
+      return oNewCommand;
+    }
+    public Rfid CreateNewRfid(IntRect? oDotRect, bool bPlaceOnSheet, EnumICChip eICChip)
+    {
+      var oNewRfid = new Rfid();
+
+      oNewRfid.IsCreating = true;
+      oNewRfid.Name = Manager.Design.GetCreatedNewName(oNewRfid.NameString);
+      oNewRfid.PlaceOnSheet = bPlaceOnSheet;
+      if (oDotRect.HasValue)
+      {
+        oNewRfid.AreaShapeRect = oDotRect.Value;
+      }
+      // The IC chip belongs to the UHF settings, which a new RFID object always holds.
+      (oNewRfid.CommunicationBandSettings as UHFSettings).ICChip = eICChip;
+
+      return oNewRfid;
+    }
+
+    /// <summary>
+    /// RFID領域を挿入する（表面に RFID オブジェクトがなければ 1 つ追加する）
+    /// </summary>
+    /// <param name="oSheetSettings">RFID 付加を指定した用紙設定（呼び出し側で AddRFIDObj を確認済み）</param>
+    /// <param name="bIsCreateLayout">レイアウト作成・読込中の挿入（アンドゥ登録なし）</param>
+    /// <param name="eICChip">ICチップ</param>
+    public void InsertRFIDObject(SheetSettings oSheetSettings, bool bIsCreateLayout, EnumICChip eICChip)
+    {
+      if (DesignObjects == null || DesignObjects.GetFirstDesignObject(EnumObjectType.Rfid) != null)
+      {
+        return;
+      }
+
+      Rfid oNewRfid = CreateNewRfid(null, false, eICChip);
+      oNewRfid.IsCreating = false;
+      if (bIsCreateLayout)
+      {
+        DesignObjects.Add(oNewRfid);
+        return;
+      }
+
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Insert);
+      DesignObjects.Add(oNewRfid);
+      oUndoInfo.Add(DesignObjects.IndexOf(oNewRfid), oNewRfid);
+      oUndoInfo.Regist();
+    }
+
+    /// <summary>
+    /// オブジェクトリストの変更を反映する（オブジェクト有無のコマンド状態を更新する）
+    /// </summary>
+    public void CheckObjectChanged()
+    {
+      IsObject = HasObject;
+    }
+
+    /// <summary>
+    /// 表示項目設定の変更をシェイプに反映する
+    /// </summary>
+    public void RefreshDisplaySettings()
+    {
+      RefreshShapes();
     }
 
     #endregion

@@ -17,9 +17,7 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 using ecl = TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using emg = TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
-using mdm = TELRIVIA.MLV5.Common.MLDataModules;
 using msb = TELRIVIA.MLV5.Common.Printer;
-using mwcontrols = TELRIVIA.MLV5.MLDesign.Design.Tools.Windows.Controls;
 using mColor = System.Drawing.Color;
 using mImage = System.Drawing.Image;
 using TELRIVIA.MLV5.Common.Design.Data;
@@ -93,11 +91,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					// recorded before the move and the same delta is applied to the end. For
 					// example, a start of (10,20) moved to (15,28) shifts an end of (50,20) to
 					// (55,28).
-					var oStartPoint = new TELRIVIA.MLV5.Common.Params.IntPoint(oLine.X, oLine.Y);
+					var oStartPoint = new TELRIVIA.MLV5.IntPoint(oLine.X, oLine.Y);
 					oLine.Location = oBaseShape.GetPointAfterMove(oVector);
 					// Computed from the clone after Location is set, so the delta is whatever
 					// GetPointAfterMove produced, not the raw vector.
-					var oAmountToMove = new TELRIVIA.MLV5.Common.Params.IntPoint(oLine.X - oStartPoint.X, oLine.Y - oStartPoint.Y);
+					var oAmountToMove = new TELRIVIA.MLV5.IntPoint(oLine.X - oStartPoint.X, oLine.Y - oStartPoint.Y);
 					oLine.EndX += oAmountToMove.X;
 					oLine.EndY += oAmountToMove.Y;
 					return oLine;

@@ -9,9 +9,7 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Bars;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Common;
-using static TELRIVIA.MLV5.Common.Design.UI.View.Shapes.ShapesFactory;
 using TELRIVIA.MLV5.MLDesign.Windows;
-using static TELRIVIA.MLV5.Common.Design.ML;
 using System.Windows.Data;
 using TELRIVIA.MLV5.Common.Design;
 

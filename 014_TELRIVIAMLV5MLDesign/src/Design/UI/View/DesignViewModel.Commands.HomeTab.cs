@@ -11,7 +11,6 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.MLDesign.Manager.Cmd;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
@@ -25,7 +24,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.ArrangeAlignVertical);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.ArrangeAlignVertical);
 
 				int nPos = -1;
 				// Every selected shape and its related objects are buffered and registered before
@@ -172,7 +171,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
 
 				int nPos = -1;
 				foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -248,7 +247,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
 
 				int nPos = -1;
 				foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -334,7 +333,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
 
 				int nPos = -1;
 				foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -589,7 +588,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
 				CommandExecuteStart(false);
 
-				Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.Group);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.Group);
 
 				// 下敷き警告
 				if (!ShowConfirmGroupUnderlyingObject()) return;

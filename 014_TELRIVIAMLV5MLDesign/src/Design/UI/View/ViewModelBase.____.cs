@@ -52,7 +52,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // Undo is recorded before removal because IndexOf must return each object's current
             // stacking position. After removal it would return -1.
-            Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Cut );
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Cut );
             foreach( DesignObject oCutObj in oCutObjects )
             {
                 if( AddRemovedObjectUndoInfo( oUndoInfo, oCutObj, oGroups ) )
@@ -270,7 +270,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // Paste undo is recorded after the objects are added, so IndexOf returns their new
             // stacking positions.
-            Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Paste );
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Paste );
             foreach( DesignObject oUndoObj in oAllObjects )
             {
                 oUndoInfo.Add( DesignObjects.IndexOf( oUndoObj ), oUndoObj );
@@ -339,7 +339,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             bool bHasICChip = false;
             // As in EditCut, undo is recorded before removal so that the recorded indexes are
             // still valid.
-            Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Delete );
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Delete );
             foreach( DesignObject oDeleteObj in oDeleteObjects )
             {
                 if( AddRemovedObjectUndoInfo( oUndoInfo, oDeleteObj, oGroups ) )
@@ -371,7 +371,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         /// 把要移除的对象（包括相对对象和所属的组）登记到撤销缓冲
         /// </summary>
         /// <returns>对象是否使用变量</returns>
-        private bool AddRemovedObjectUndoInfo( Design.Manager.DesignUndoBufferInfo oUndoInfo, DesignObject oObject, ArrayOfDesignGroup oGroups )
+        private bool AddRemovedObjectUndoInfo( MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo, DesignObject oObject, ArrayOfDesignGroup oGroups )
         {
             // The object itself is marked as a plain entry. Only the objects added by
             // AddRelativeUndoInfo are marked as relative.
@@ -402,7 +402,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         /// <summary>
         /// 把相对对象登记到撤销缓冲
         /// </summary>
-        private void AddRelativeUndoInfo( Design.Manager.DesignUndoBufferInfo oUndoInfo, DesignObject oObject )
+        private void AddRelativeUndoInfo( MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo, DesignObject oObject )
         {
             // Adds every object that has a relative-position relation to the given one, so undo
             // restores the whole relation.

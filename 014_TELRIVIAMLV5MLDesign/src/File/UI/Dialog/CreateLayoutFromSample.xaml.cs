@@ -425,7 +425,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.Dialog
                     // 起動には問題ないので続行する
                     MessageBoxBase.ShowWarnningLevelMessage(
                         this.GetString(Const.ResourceKeys.MessageBoxText.W_CreateSampleLayoutList, ex.Message),
-                        title: "#AppName#");
+                        Caption: "#AppName#");
                 }
                 #endregion
 
@@ -445,7 +445,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.Dialog
                 }
                 catch (Exception ex)
                 {
-                    MessageBoxBase.ShowWarnningLevelMessage(ex.Message, title: "#AppName#");
+                    MessageBoxBase.ShowWarnningLevelMessage(ex.Message, Caption: "#AppName#");
                 }
                 finally
                 {
@@ -650,7 +650,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.Dialog
             }
             catch (Exception ex)
             {
-                MessageBoxBase.ShowWarnningLevelMessage(ex.Message, title: "#AppName#");
+                MessageBoxBase.ShowWarnningLevelMessage(ex.Message, Caption: "#AppName#");
             }
         }
 

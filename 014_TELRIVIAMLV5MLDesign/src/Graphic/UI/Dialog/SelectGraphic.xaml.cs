@@ -19,7 +19,7 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using DevExpress.Data.Filtering;
 using System.Windows.Threading;
-using EnumDisplayType = TELRIVIA.MLV5.Common.Graphic.EnumDisplayType;
+using EnumDisplayType = TELRIVIA.MLV5.Common.Design.EnumDisplayType;
 
 namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
     /// <summary>

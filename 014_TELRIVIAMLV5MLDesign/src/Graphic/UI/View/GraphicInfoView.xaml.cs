@@ -133,7 +133,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.View
                 "DisplayType",
                 typeof(EnumDisplayType),
                 typeof(GraphicInfoView),
-                new PropertyMetadata(EnumDisplayType.List, DisplayTypePropertyChanged)
+                new PropertyMetadata(EnumDisplayType.Detail, DisplayTypePropertyChanged)
                 );
 
         /// <summary>
@@ -506,7 +506,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.View
         {
             switch (DisplayType)
             {
-                case EnumDisplayType.List:
+                case EnumDisplayType.Detail:
                     // The side preview pane is shown only in list view. Card view already draws
                     // each graphic, so the pane is collapsed there.
                     scrPreview.Visibility = Visibility.Visible;
@@ -514,7 +514,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.View
                     // back and forth keeps the same view instances and their event handlers.
                     grdCtrl.View = (MlTableView)grdCtrl.FindResource("TableView");
                     break;
-                case EnumDisplayType.Preview:
+                case EnumDisplayType.Icon:
                     scrPreview.Visibility = Visibility.Collapsed;
                     grdCtrl.View = (MlCardView)grdCtrl.FindResource("CardView");
                     break;
@@ -1016,11 +1016,11 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.View
 
             switch (DisplayType)
             {
-                case EnumDisplayType.List:
-                    DisplayType = EnumDisplayType.Preview;
+                case EnumDisplayType.Detail:
+                    DisplayType = EnumDisplayType.Icon;
                     break;
-                case EnumDisplayType.Preview:
-                    DisplayType = EnumDisplayType.List;
+                case EnumDisplayType.Icon:
+                    DisplayType = EnumDisplayType.Detail;
                     break;
                 default:
                     // DisplayType only takes the two values handled above. Any other value fails

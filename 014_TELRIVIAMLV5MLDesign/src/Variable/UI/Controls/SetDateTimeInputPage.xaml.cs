@@ -135,7 +135,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
       {
         MessageBoxBase.ShowWarnningLevelMessage(
            this.GetString(Const.ResourceKeys.MessageBoxText.W_FormatEmpty),
-           title: "#AppName#");
+           Caption: "#AppName#");
         this.betFormat.Focus();
         return true;
       }
@@ -143,7 +143,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
       {
         MessageBoxBase.ShowWarnningLevelMessage(
            this.GetString(Const.ResourceKeys.MessageBoxText.W_FormatCount),
-           title: "#AppName#");
+           Caption: "#AppName#");
         this.betFormat.Focus();
         return true;
       }
@@ -151,7 +151,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
       {
         MessageBoxBase.ShowWarnningLevelMessage(
            this.GetString(Const.ResourceKeys.MessageBoxText.W_FormatInvalid),
-           title: "#AppName#");
+           Caption: "#AppName#");
         this.betFormat.Focus();
         return true;
       }
@@ -159,7 +159,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
       {
         MessageBoxBase.ShowWarnningLevelMessage(
            this.GetString(Const.ResourceKeys.MessageBoxText.W_InputFormat),
-           title: "#AppName#");
+           Caption: "#AppName#");
         this.betFormat.Focus();
         return true;
       }
@@ -172,7 +172,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
         {
           MessageBoxBase.ShowWarnningLevelMessage(
              this.GetString(Const.ResourceKeys.MessageBoxText.W_IncreaseVariableYearWeek),
-             title: "#AppName#");
+             Caption: "#AppName#");
           return true;
         }
         VariableItem item;
@@ -180,14 +180,14 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
         {
           MessageBoxBase.ShowWarnningLevelMessage(
              this.GetString(Const.ResourceKeys.MessageBoxText.W_IncreaseVariable),
-             title: "#AppName#");
+             Caption: "#AppName#");
           return true;
         }
         if (item.Type != EnumVariableType.DateTime)
         {
           MessageBoxBase.ShowWarnningLevelMessage(
              this.GetString(Const.ResourceKeys.MessageBoxText.W_IncreaseVariable),
-             title: "#AppName#");
+             Caption: "#AppName#");
           return true;
         }
         // The linked variable must begin exactly one level above this format's highest level, so
@@ -198,7 +198,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
         {
           MessageBoxBase.ShowWarnningLevelMessage(
              this.GetString(Const.ResourceKeys.MessageBoxText.W_IncreaseVariable),
-             title: "#AppName#");
+             Caption: "#AppName#");
           return true;
         }
       }
@@ -342,7 +342,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
       catch (Exception ex)
       {
         this.HandleException(ex,
-                             isShowMsg: true);
+                             bShowMessage: true);
       }
     }
 
@@ -410,7 +410,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
       catch (Exception ex)
       {
         this.HandleException(ex,
-                             isShowMsg: true);
+                             bShowMessage: true);
       }
     }
 
@@ -424,7 +424,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
         {
           MessageBoxBase.ShowWarnningLevelMessage(
              this.popPassageDate.PopupContentError,
-             title: "#AppName#");
+             Caption: "#AppName#");
           this.m_bPassageDateInValid = true;
           this.popPassageDate.ShowPopup();
           return;
@@ -444,7 +444,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
       catch (Exception ex)
       {
         this.HandleException(ex,
-                             isShowMsg: true);
+                             bShowMessage: true);
       }
     }
 

@@ -1830,7 +1830,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
         private void btnMagnificationWarning_Click(object sender, RoutedEventArgs e)
         {
             //倍率の変更を推奨
-            Controls.MessageBoxBase.ShowWarnningLevelMessage(Manager.Design.GetString("MessageBoxText.W_UnreadableMagnification"), MessageBoxButton.OK, null, "#AppName#");
+            MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(Manager.Design.GetString("MessageBoxText.W_UnreadableMagnification"), MessageBoxButton.OK, null, "#AppName#");
         }
 
         #endregion

@@ -7,7 +7,7 @@ using System.Windows.Documents;
 
 using DevExpress.Xpf.Editors;
 
-using LibUI = TELRIVIA.MLV5.MLDesign.Common.LibUI;
+using LibUI = TELRIVIA.MLV5.LibUI;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.RedArea
 {

@@ -11,7 +11,7 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table.Data;
 
-using LibUI = TELRIVIA.MLV5.Common.UI.Library;
+using LibUI = TELRIVIA.MLV5.LibUI;
 using Mathf = System.Math;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table

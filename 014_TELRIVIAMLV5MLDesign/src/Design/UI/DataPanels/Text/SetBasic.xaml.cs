@@ -1180,7 +1180,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 					if ((MessageBoxBase.ShowWarnningLevelMessage(
 							string.Format(GetString(Const.Message.HasAreaDefinitionWarn.RelativeSettingsText), MyData.Name),
 							MessageBoxButton.OKCancel,
-							AppPath: "#AppName#") == MessageBoxResult.OK))
+							Caption: "#AppName#") == MessageBoxResult.OK))
 					{
 						// 以降の処理は、テキストの下に配置されているオブジェクトを考慮
 						foreach (var designObject in oDesignObjects)

@@ -143,8 +143,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             InitializeComponent();
             this.SnapsToDevicePixels = true;
 
-            Manager.Design.EditingObjectsStarted += new TELRIVIA.MLV5.MLDesign.Manager.EditingObjectsEventHandler(Design_EditingObjectsStarted);
-            Manager.Design.EditingObjectsCompleted += new TELRIVIA.MLV5.MLDesign.Manager.EditingObjectsEventHandler(Design_EditingObjectsCompleted);
+            Manager.Design.EditingObjectsStarted += new TELRIVIA.MLV5.MLDesign.Design.Manager.EditingObjectsEventHandler(Design_EditingObjectsStarted);
+            Manager.Design.EditingObjectsCompleted += new TELRIVIA.MLV5.MLDesign.Design.Manager.EditingObjectsEventHandler(Design_EditingObjectsCompleted);
 
             // One dashed adorner is reused for every selection rectangle.
             m_oSelectingAreaAdorner = new FrameAdorner(this.cnvArea, EnumFrameAdorner.LineDash3px);
@@ -1250,7 +1250,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             }
 
             // 印刷モードで起動させないためにここで印刷モードを編集に変更しておく
-            if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode != EnumMouseClickMode.Design)
+            if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode != EnumMouseClickMode.Select)
             {
                 TELRIVIA.MLV5.MLDesign.Manager.Design.ChangeSelectObjectBar();
             }
@@ -2250,7 +2250,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
 
             // In design mode the cursor shows whether a move is possible. In insert mode it shows
             // a cross only inside the printable area.
-            if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode == EnumMouseClickMode.Design)
+            if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode == EnumMouseClickMode.Select)
             {
                 var oMouseBasePoint = GetBasePixelPoint(oMousePosition);
                 if (this.GetShapesOnMousePoint(oMouseBasePoint, true).HasShape)
@@ -2834,7 +2834,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         /// </summary>
         /// <param name="sender">呼び出し元オブジェクト</param>
         /// <param name="e">イベント情報</param>
-        private void Design_EditingObjectsStarted(object sender, TELRIVIA.MLV5.MLDesign.Manager.EditObjectsEventArgs e)
+        private void Design_EditingObjectsStarted(object sender, TELRIVIA.MLV5.MLDesign.Design.Manager.EditObjectsEventArgs e)
         {
             if (ViewModel == null)
             {
@@ -2863,7 +2863,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         /// </summary>
         /// <param name="sender">呼び出し元オブジェクト</param>
         /// <param name="e">イベント情報</param>
-        private void Design_EditingObjectsCompleted(object sender, TELRIVIA.MLV5.MLDesign.Manager.EditObjectsEventArgs e)
+        private void Design_EditingObjectsCompleted(object sender, TELRIVIA.MLV5.MLDesign.Design.Manager.EditObjectsEventArgs e)
         {
             if (ViewModel == null)
             {
@@ -3531,7 +3531,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
 
             
                 // 挿入モードの場合は、オブジェクト挿入を開始する
-                if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode != EnumMouseClickMode.Design)
+                if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode != EnumMouseClickMode.Select)
                 {
                     if (e.ChangedButton == MouseButton.Left)
                     {
@@ -4116,7 +4116,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         private void cnvArea_MouseEnter(object sender, MouseEventArgs e)
         {
             // フォーカスの切れたコントロールにフォーカスを当てる
-            if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode != EnumMouseClickMode.Design)
+            if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode != EnumMouseClickMode.Select)
             {
                 // 編集可能な文字列変更テキストボックスが起動中の場合は、文字列変更テキストボックスにフォーカスをあてたままにするため、フォーカスは当てない
                 if (MouseOpeMode == EnumMouseOpeMode.EditingText)

@@ -191,7 +191,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         private Command CreateNewCommand()
         {
             Command oCommand = new Command();
-            oCommand.Name = Design.GetCreatedNewName(oCommand.NameString, null, true, "{0}-{1}");
+            oCommand.Name = Manager.Design.GetCreatedNewName(oCommand.NameString, null, true, "{0}-{1}");
             oCommand.IsDesignArea = false;
 
             return oCommand;
@@ -200,7 +200,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         private Rfid CreateNewRfid()
         {
             Rfid oRfid = new Rfid();
-            oRfid.Name = Design.GetCreatedNewName(oRfid.NameString, null, true, "{0}-{1}");
+            oRfid.Name = Manager.Design.GetCreatedNewName(oRfid.NameString, null, true, "{0}-{1}");
 
             oRfid.DataType = 0;
 
@@ -213,7 +213,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
 
             // Only the Command and Rfid insert modes create an object. In any other mode nothing
             // is inserted, but the selection is still cleared.
-            switch (Design.MouseClickMode)
+            switch (Manager.Design.MouseClickMode)
             {
                 // 新規登録に該当するオブジェクトを絞り込む
                 case EnumMouseClickMode.InsertCommand:
@@ -231,7 +231,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             if (oNewObject != null)
             {
                 // 表裏の許可設定をチェック
-                if (Design.CanAddObject(this.ViewModel.IsBackSheet, oNewObject) == false)
+                if (Manager.Design.CanAddObject(this.ViewModel.IsBackSheet, oNewObject) == false)
                 {
                     // 表裏許可されていなければ中断
                     return;
@@ -242,7 +242,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 if (oUndoBuffer == null)
                 {
                     oUndoBuffer =
-                        Design.UndoBufferInfo(this.ViewModel.IsFrontSheet, EnumOperationMode.add);
+                        Manager.Design.UndoBufferInfo(this.ViewModel.IsFrontSheet, EnumOperationMode.add);
                 }
                 // The undo entry records the index the object actually took in DesignObjects, so
                 // that undo can remove it from that position.
@@ -445,7 +445,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             this.m_oMouseDownPoint = e.GetPosition(this.dxlcLayout);
             this.m_bMouseDown = true;
 
-            if (Design.MouseClickMode != EnumMouseClickMode.Select)
+            if (Manager.Design.MouseClickMode != EnumMouseClickMode.Select)
             {
                 if (e.ChangedButton == MouseButton.Left)
                 {
@@ -556,7 +556,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                         this.InsertShape();
 
                         // オブジェクトの選択用バーに切り替える
-                        Design.ChangeSelectObjectBar();
+                        Manager.Design.ChangeSelectObjectBar();
                     }
                     break;
             }
@@ -738,7 +738,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             {
                 // When no button is held in Select mode, the cursor shows SizeAll over a shape as
                 // a hover hint.
-                if (Design.MouseClickMode == EnumMouseClickMode.Select)
+                if (Manager.Design.MouseClickMode == EnumMouseClickMode.Select)
                 {
                     if (this.GetShape(oMovePoint) == null)
                     {
