@@ -371,7 +371,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				else
 				{
 					SelectPrinterParam oDateContext = SelectPrinterParam.CreatePrinterDriver(
-						oSettings.PrinterModel, oSettings.Clone() as DesignSettings);
+						oSettings.PrinterModel, oSettings.Clone() as DesignSettings, string.Empty, string.Empty, 0, EnumPrintDestination.LocalPrinter, string.Empty, string.Empty, string.Empty);
 					// With no installed printer to offer, a warning is shown and Error is returned
 					// without opening the dialog. oPrinterInfo stays null.
 					if (oDateContext.PrinterItems == null)

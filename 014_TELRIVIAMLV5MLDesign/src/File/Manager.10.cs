@@ -421,7 +421,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         // The open dialog starts at the remembered server directory. The save
                         // dialog below starts at the current file's directory instead.
                         oSasDialog = new SasDialog(SasDialogType.SasOpenFile, eArgs.SasFiles,
-                            TELRIVIA.MLV5.MLDesign.Manager.App.ServerDialogSettings.InitialDirectory, sSasHomeFolder, eArgs.IsPublishFile, TELRIVIA.MLV5.MLDesign.Manager.App.ApplicationType);
+                            TELRIVIA.MLV5.MLDesign.Manager.App.ServerDialogSettings.InitialDirectory, sSasHomeFolder, eArgs.IsPublishFile, TELRIVIA.MLV5.MLDesign.Manager.App.ApplicationType, false);
 
                         oSasDialog.ShowDialog();
 
@@ -459,7 +459,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                         // ２．SAS ファイルの保存ダイアログを開く
                         oSasDialog = new SasDialog(SasDialogType.SasSaveFile, eArgs.SasFiles,
-                            sSaveDirectory, Path.GetFileName(m_sFilePath), eArgs.IsPublishFile, TELRIVIA.MLV5.MLDesign.Manager.App.ApplicationType);
+                            sSaveDirectory, Path.GetFileName(m_sFilePath), eArgs.IsPublishFile, TELRIVIA.MLV5.MLDesign.Manager.App.ApplicationType, false);
 
                         // グラフィック一覧の場合
                         var fileNameFromSys = Path.GetFileName(this.FilePath);

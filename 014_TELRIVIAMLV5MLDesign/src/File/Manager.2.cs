@@ -87,9 +87,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // latest is re-saved in the newest version of the same format. This applies
                     // only to MLV5 files; new files and files created as new always keep their
                     // chosen output version.
-                    if (!IsOpenedAsCreateNew && OpenState != EnumOpenState.CreatedNew && fileVersionInfo.LatestFileVersion != fileVersionInfo.FileVersion)
+                    if (!IsOpenedAsCreateNew && OpenState != EnumOpenState.CreatedNew && fileVersionInfo.nApplicationFileVersion != fileVersionInfo.nMVFileVersion)
                     {
-                        if(fileVersionInfo.FileFormat == EnumMLFileFormat.MLV5)
+                        if(fileVersionInfo.eMLFileFormat == EnumMLFileFormat.MLV5)
                         {
                             bIsSaveAsLatestMLV5FileVersion = true;
                             MLDesign.Manager.File.IsSaveAsLatestMLV5FileVersion = true;

@@ -377,7 +377,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         // switches are left out completely.
                         if (oParam != null)
                         {
-                            if (oParam.CreateHeadTailCondition == EnumHeadTailCreateCondition.NonGlobal)
+                            if (oParam.CreateHeadTailCondition == EnumCreateHeadTailCondition.Layout)
                             {
                                 // Example: sTempPath C:\a b\t.tmp gives /hl:"C:\a b\t.tmp". The
                                 // quotes keep paths with spaces as one argument.

@@ -30,6 +30,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
     public partial class Manager : TELRIVIA.MLV5.Common.File.ManagerBase
     {
+        /// <summary>現在のファイルが、そのファイル形式で基準のバージョン以上であるか確認します。</summary>
+        /// <param name="nFileVersion">基準とするレイアウトファイルのバージョン。</param>
+        public bool IsMLFileVersionAtLeast(int nFileVersion)
+        {
+            return IsMLFileVersionAtLeast(nFileVersion, MLFile.FileInfoSettings.FileFormat);
+        }
+
         /// <summary>
         /// Opens a layout file into this manager and returns OK, Cancel or Error. Cancel means the
         /// user declined or nothing needed doing, and Error means a message was shown or

@@ -723,7 +723,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
 										// A failed refresh only warns. The older cached copy is
 										// still opened below.
-										if (!this.FileDownload(oSvcClient, selectedSasFileViewModel, remoteFilePath).Result)
+										if (!oSvcClient.DownloadFile(selectedSasFileViewModel, remoteFilePath))
 										{
 											MessageBoxBase.ShowWarnningLevelMessage(
 												GetString("MessageBoxText.W_FileDownloadFailed"),

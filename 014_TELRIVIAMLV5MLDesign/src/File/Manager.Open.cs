@@ -680,7 +680,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 }
                 // Only the item and the path are used. An empty path means the user cancelled the
                 // server browser.
-                var (SasItem, OpenFilePath, _, _) = OpenFileOnServer(eFileType);
+                var (SasItem, OpenFilePath, _, _) = OpenFileOnServer(eFileType, false);
                 if (string.IsNullOrWhiteSpace(OpenFilePath))
                 {
                     return EnumResult.Cancel;

@@ -292,7 +292,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     }
 
                     // 全体情報ファイルが存在しない場合は、なしとする
-                    if (!File.Exists(sGlobalPath))
+                    if (!System.IO.File.Exists(sGlobalPath))
                     {
                         return false;
                     }
@@ -882,7 +882,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         return EnumResult.Cancel;
                     }
 
-                    if (param.CreateHeadTailCondition == CreateHeadTailCondition.FromCurrentLayout)
+                    if (param.CreateHeadTailCondition == EnumCreateHeadTailCondition.Layout)
                     {
                         // レイアウトファイルの一時保存先のパスを生成する
                         sTempLayoutPath = Common.App.ManagerBase.TempFile;
@@ -976,7 +976,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 EnumFileType eFileType = EnumFileType.HeadTail;
                 MLFile oNewMLFileHead = null;
 
-                if (oParam.CreateHeadTailCondition == CreateHeadTailCondition.FromCurrentLayout)
+                if (oParam.CreateHeadTailCondition == EnumCreateHeadTailCondition.Layout)
                 {
                     oTempLayoutStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Load, out sError);
                     if (oTempLayoutStream == null)

@@ -449,7 +449,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
             // value leave them as they are.
             switch (oVariableItem.EditParameterType)
             {
-                case 1:
+                case EnumEditParameterType.None:
                     {
                         oVariableItem.EditParameter.TableConvertSettings.IsEnabled = false;
                         oVariableItem.EditParameter.RemoveLineFeed = false;
@@ -464,7 +464,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     }
                     break;
 
-                case 2:
+                case EnumEditParameterType.Table:
                     {
                         oVariableItem.EditParameter.RemoveLineFeed = false;
                         oVariableItem.EditParameter.RemoveCharacterSettings.IsEnabled = false;
@@ -478,7 +478,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     }
                     break;
 
-                case 3:
+                case EnumEditParameterType.Binary:
                     {
                         oVariableItem.EditParameter.RemoveLineFeed = false;
                         oVariableItem.EditParameter.RemoveCharacterSettings.IsEnabled = false;

@@ -82,7 +82,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					CreateLimit = iCreateLimit,
 					DataContext = oNewItem,
 				};
-				EnumResult oResult = oSetVarialbeDialog.ShowDialog(out _);
+				EnumResult oResult = oSetVarialbeDialog.ShowDialog(out string _);
 				// Detaches the closed dialog from the shared undo manager so later undo actions do
 				// not reach it.
 				oDialogUndoRedoManager.Dialog = null;
@@ -529,7 +529,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					CreateLimit = iCreateLimit,
 					DataContext = oNewItem,
 				};
-				EnumResult oResult = oSetVarialbeDialog.ShowDialog(out _);
+				EnumResult oResult = oSetVarialbeDialog.ShowDialog(out string _);
 				oDialogUndoRedoManager.Dialog = null;
 				if (oResult == EnumResult.OK)
 				{

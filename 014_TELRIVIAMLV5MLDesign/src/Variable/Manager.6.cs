@@ -927,6 +927,15 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 		}
 
 		/// <summary>
+		/// 繰り上げ先に指定できる変数かチェック（入力する日時変数。階層は呼び出し側で比較）
+		/// </summary>
+		private bool ValidateIncreaseVariable(VariableItem oVariable)
+		{
+			return oVariable != null && oVariable.Type == EnumVariableType.DateTime &&
+				oVariable.DateTimeSettings != null && oVariable.DateTimeSettings.IsInput;
+		}
+
+		/// <summary>
 		/// DateTime/参照　の参照先変数チェック
 		/// </summary>
 		public bool ValidateDateTimeReferencedVariable(VariableItem oVariable)

@@ -48,7 +48,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 			// A new collection is built on each call, so changes to it do not affect the stored
 			// variables.
 			ObservableCollection<VariableItem> arrList = new ObservableCollection<VariableItem>();
-			foreach (VariableItem oItem in GetAllVariableItem(EnumStatus.Normal))
+			foreach (VariableItem oItem in m_oVariables)
 			{
 				if (!oItem.IsInputItem) { continue; }
 
@@ -78,7 +78,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 		public ObservableCollection<VariableItem> GetAllNowTimeWeekAfterVariableItem(int nLevel, VariableNumber bSelfNumber, EnumSetVariableType eSetVariableType)
 		{
 			ObservableCollection<VariableItem> arrList = new ObservableCollection<VariableItem>();
-			foreach (VariableItem oItem in GetAllVariableItem(EnumStatus.Normal))
+			foreach (VariableItem oItem in m_oVariables)
 			{
 				// Child items are left out of this list, unlike the input-item list.
 				if (oItem.IsChild) { continue; }

@@ -9,6 +9,7 @@ using TELRIVIA.MLV5.Common.Printer;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.Converters
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 用紙の一覧を取得するクラス
     /// </summary>

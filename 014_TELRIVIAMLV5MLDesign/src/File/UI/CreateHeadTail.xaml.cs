@@ -185,7 +185,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI
 
                         if (MyData != null )
                         {
-                            if (MyData.CreateHeadTailCondition == Forms_Gui.Desktop.Plugin.EnumPdfInputFile.FilePath)
+                            if (MyData.CreateHeadTailCondition == EnumCreateHeadTailCondition.Layout)
                             {
 
                                 m_oGlobal.dxebedFilePath.Text = MyData.GlobalFilePath;

@@ -118,7 +118,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI
                     // and both-side flag; only after it returns are those fields overwritten with
                     // the new device's values.
                     Manager.Design.ConvertLayoutParameter(this.m_oMLFile.DesignSettings, this.m_oMLFile.DesignSettings.PrinterDpm,
-                                                            this.m_oMLFile.DesignSettings.PrinterBothSide, oPrinterInfo);
+                                                            this.m_oMLFile.DesignSettings.PrinterBothSide, oPrinterInfo, arrayOfVariable, false);
 
                     this.m_oMLFile.DesignSettings.PrinterModel = oPrinterInfo.Device.Model;
                     this.m_oMLFile.DesignSettings.PrinterDpm = oPrinterInfo.Device.Dpm;

@@ -174,7 +174,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
         }
         public void SupportExecute(object oParameter) {
             // This opens a fresh modal dialog on every click and blocks until it is closed.
-            new SupportInformation().ShowDialog();
+            new Common.App.UI.Dialog.SupportInformation().ShowDialog();
         }
         #endregion
         #region DownloadCommand 메서드

@@ -12,7 +12,7 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Properties;
 using TELRIVIA.MLV5.Common.CheckTable;
 using TELRIVIA.MLV5.Common.CheckTable.Data;
-using ColumnSelection = TELRIVIA.MLV5.Common.Table.Data.ColumnSelection;
+using ColumnSelection = TELRIVIA.MLV5.Common.CheckTable.Data.ColumnSelection;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {

@@ -15,7 +15,7 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
 using DevExpress.XtraEditors.DXErrorProvider;
-using ColumnSelection = TELRIVIA.MLV5.Common.Table.Data.ColumnSelection;
+using ColumnSelection = TELRIVIA.MLV5.Common.CheckTable.Data.ColumnSelection;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {

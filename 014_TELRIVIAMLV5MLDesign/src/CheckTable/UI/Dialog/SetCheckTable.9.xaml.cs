@@ -15,7 +15,7 @@ using TELRIVIA.MLV5.Common.CheckTable.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
 using UI;
-using ColumnSelection = TELRIVIA.MLV5.Common.Table.Data.ColumnSelection;
+using ColumnSelection = TELRIVIA.MLV5.Common.CheckTable.Data.ColumnSelection;
 
 /// <summary>
 ///	特殊検査チェック条件設定ダイアログ(SetCheckTable.xaml)を実装した
@@ -1036,6 +1036,70 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 
 					case EnumBufferType.Sort:
 						ExecuteUndoSort((oWork.Data as ArrayOfUndoSortInfo)!.Clone(), oRedoItem);
+						break;
+				}
+			}
+		}
+		finally
+		{
+			// 検査データの"↓"行を追加
+			AddNullRowToCheckTableData();
+
+			// Undo/Redo処理終了
+			m_bUndoRedoRun = false;
+		}
+	}
+
+	/// <summary>
+	/// Redo処理をおこないます。
+	/// </summary>
+	/// <param name="oBufferItem">Redo実行のための値</param>
+	/// <param name="nRedoLoop">Redo繰り返し回数</param>
+	/// <param name="nRedoCountt">Redo実行回数</param>
+	public void Redo(BufferItem oBufferItem, int nRedoLoop, int nRedoCountt)
+	{
+		// Undo/Redo処理中
+		m_bUndoRedoRun = true;
+
+		try
+		{
+			// 検査データの"↓"行を削除
+			DeleteNullRowFromCheckTableData();
+
+			foreach (MyUndoRedoItem oWork in oBufferItem.GetFunctionItems(TypeName)!)
+			{
+				switch (oWork.Type)
+				{
+					case EnumBufferType.All:
+						ExecuteRedoAll(oWork.Data as ArrayOfUndoAllInfo, oBufferItem);
+						break;
+
+					case EnumBufferType.Name:
+						ExecuteRedoTableName(oWork.Data as ArrayOfUndoCheckTableNameInfo, oBufferItem);
+						break;
+
+					case EnumBufferType.InputType:
+						ExecuteRedoInputType(oWork.Data as ArrayOfUndoInputTypeInfo, oBufferItem);
+						break;
+
+					case EnumBufferType.IsEndCharWhiteSpaceTrimmable:
+						ExecuteRedoIsEndCharWhiteSpaceTrimmable(oWork.Data as ArrayOfUndoIsEndCharWhiteSpaceTrimmableInfo);
+						break;
+
+					case EnumBufferType.DataRows:
+						ExecuteRedoDataRows(oWork.Data as ArrayOfUndoDataRowsInfo, oBufferItem);
+						break;
+
+					case EnumBufferType.DataRowItem:
+						ExecuteRedoDataRowItem(oWork.Data as ArrayOfUndoDataRowItemInfo, oBufferItem);
+						break;
+
+					case EnumBufferType.ColumnVisibility:
+						ExecuteRedoColumnVisibility(oWork.Data as ArrayOfUndoColumnVisibilityInfo);
+						break;
+
+					case EnumBufferType.Sort:
+						ExecuteRedoSort(oWork.Data as ArrayOfUndoSortInfo, oBufferItem);
 						break;
 				}
 			}

@@ -9,7 +9,7 @@ using System.Windows.Input;
 
 using TELRIVIA.MLV5.Common.CheckTable.Data;
 using DevExpress.Xpf.Editors;
-using ColumnSelection = TELRIVIA.MLV5.Common.Table.Data.ColumnSelection;
+using ColumnSelection = TELRIVIA.MLV5.Common.CheckTable.Data.ColumnSelection;
 
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog

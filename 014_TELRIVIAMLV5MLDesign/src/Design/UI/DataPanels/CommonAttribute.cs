@@ -324,7 +324,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             {
                 // A fully printable object gets the OK icon. Every other printing mode gets the
                 // GOK icon.
-                if (MyData.GetPrintingMode(Design.PrinterInfo) == EnumPrintingMode.PrintingOK)
+                if (MyData.GetPrintingMode(Manager.Design.PrinterInfo) == EnumPrintingMode.PrintingOK)
                 {
                     return Const.Icon.Print.OK;
                 }
@@ -744,7 +744,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     // image are hidden.
                     if (
                            // 全通過の時は簡易拡大縮小非表示、拡大縮小表示
-                           (MyData.GetPrintingMode(Design.PrinterInfo) == EnumPrintingMode.PrintingOK)
+                           (MyData.GetPrintingMode(Manager.Design.PrinterInfo) == EnumPrintingMode.PrintingOK)
                            ||
                            // デバイスタイプがシールの時は簡易拡大縮小非表示、拡大縮小表示
                            (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.Label)
@@ -919,7 +919,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             decimal nMaxDot = (decimal)converter.Convert(5000, typeof(decimal), convertParameter, System.Globalization.CultureInfo.CurrentCulture);
 
             // プロパティ範囲セットは座標変更関数を呼び出して行う        
-            spnPosY.SetDotRange(Design.CoordinateUnit, convertParameter.Density, nMinDot, nMaxDot);
+            spnPosY.SetDotRange(Manager.Design.CoordinateUnit, convertParameter.Density, nMinDot, nMaxDot);
         }
 
         /// <summary>
@@ -939,7 +939,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             decimal nMaxDot = (decimal)converter.Convert(5000, typeof(decimal), convertParameter, System.Globalization.CultureInfo.CurrentCulture);
 
             // プロパティ範囲セットは座標変更関数を呼び出して行う        
-            spnPosX.SetDotRange(Design.CoordinateUnit, convertParameter.Density, nMinDot, nMaxDot);
+            spnPosX.SetDotRange(Manager.Design.CoordinateUnit, convertParameter.Density, nMinDot, nMaxDot);
         }
 
         /// <summary>
@@ -1058,7 +1058,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                         // old position, and then turned back on.
                         MyData.IsCalDistanceFromObj = false;
                         MyData.DistanceFromObject = oDesignObject.DistanceFromObject;
-                        MyData.SetRelativeYDot(oPrevDesignObject);
+                        MyData.SetRelativeYDot(oPrevDesignObject, false);
                         MyData.IsCalDistanceFromObj = true;
                     }
                     else

@@ -1138,8 +1138,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             if (oTypeFaceItem != null)
             {
                 System.Windows.FontStyle fontStyle = oTypeFaceItem.Typeface.Style;
-                System.Windows.FontWeight fontWeight = oTypeFaceItem.FontWeight;
-                System.Windows.FontStretch fontStretch = oTypeFaceItem.FontStretch;
+                int fontWeight = oTypeFaceItem.FontWeight;
+                int fontStretch = oTypeFaceItem.FontStretch;
 
                 oUpdateText.SetWindowsFont(oTypeFaceItem.FontFamilyName
                                            , oTypeFaceItem.FontFamilyNameCulture

@@ -12,10 +12,11 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Win32APIs;
-using TELRIVIA.MLV5.Win32APIs.GDI32;
+using static TELRIVIA.MLV5.Win32APIs.GDI32;
 
 using Button = System.Windows.Controls.Button;
 using FontWeight = TELRIVIA.MLV5.Win32APIs.GDI32.FontWeight;
+using LOGFONT = TELRIVIA.MLV5.Win32APIs.GDI32.LOGFONT;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
@@ -1234,7 +1235,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 {
                     hwndOwner = hWnd,
                     lStructSize = Marshal.SizeOf(typeof(CHOOSEFONT)),
-                    Flags = (uint)ChooseFontFlags.CF_SCREENFONTS | (uint)ChooseFontFlags.CF_INITTOLOGFONTSTRUCT | (uint)ChooseFontFlags.CF_NOVERTFONTS,
+                    Flags = (int)CHOOSEFONTFLAGS.CF_SCREENFONTS | (int)CHOOSEFONTFLAGS.CF_INITTOLOGFONTSTRUCT | (int)CHOOSEFONTFLAGS.CF_NOVERTFONTS,
                     lpLogFont = hFont,
                 };
 

@@ -40,7 +40,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             Title = GetString("Window.Title");
             List<ComboBoxEditItem> oItems = new List<ComboBoxEditItem> { new ComboBoxEditItem { Tag = string.Empty, Content = GetString("UnderlyingObjectItems.Unset") } };
             List<DesignObject> oSelected = Manager.Design.SelectedObjects.Cast<DesignObject>().ToList();
-            foreach (DesignObject oObject in MLFile.DesignSettings.FrontSettings.DesignObjects.GetCanSetAsUnderlyingObjects(oSelected))
+            foreach (DesignObject oObject in MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetCanSetAsUnderlyingObjects(oSelected))
             {
                 oItems.Add(new ComboBoxEditItem { Tag = oObject.Name, Content = oObject.Name });
             }

@@ -182,7 +182,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
                 // 設定可能なオブジェクト
                 List<DesignObject> oUnderlyingObjects =
-                    MLFile.DesignSettings.FrontSettings.DesignObjects.GetCanSetAsUnderlyingObjects(oSetObjects);
+                    MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetCanSetAsUnderlyingObjects(oSetObjects);
 
                 // "Unset" always comes first. Its empty Tag matches the IsNullOrEmpty test on
                 // UnderlyingObject, which is how "no underlying object" is detected elsewhere in
@@ -339,7 +339,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 CoordinateSpinEdit oCoordinateSpinEdit = sender as CoordinateSpinEdit;
 
                 DesignObject oUnderlyingObject =
-                    MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
+                    MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
 
                 // 設定後のY座標を応用して距離設定を修正
                 if (oUnderlyingObject != null)
@@ -420,7 +420,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             {
                 // アンダーレイオブジェクトからの距離を再設定
                 DesignObject oUnderlyingObject =
-                    MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
+                    MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
 
                 // When a different underlying object is chosen, the distance is recalculated from
                 // the current position rather than the position being moved. This leaves Y where
@@ -489,7 +489,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             OnUpdatingData();
 
             DesignObject oUnderlyingObject =
-                    MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
+                    MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
 
             // 設定後の距離を応用してY座標を修正
             if (oUnderlyingObject != null)

@@ -338,7 +338,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                     }
                     // On file formats older than V5R9 the italic toggle is left to
                     // SetUIComponentEnabled, not to printer support.
-                    if (!MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.V5R9, false))
+                    if (!MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.V5R9, false))
                     {
                         Manager.App.SetUIComponentEnabled(tglFontItalic, 1, EnumMLFileFormat.V5R9, false);
                     }
@@ -830,7 +830,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                                     // MLFile.DesignSettings.FrontSettings.DesignObjects, not in
                                     // the DesignObjects property, and it runs once per
                                     // PrinterFontSettings element.
-                                    foreach (DesignObject oObjecToInit in MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(oTargetObj.Name))
+                                    foreach (DesignObject oObjecToInit in MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(oTargetObj.Name))
                                     {
                                         oObjecToInit.InitRelativeSettings();
                                     }

@@ -396,7 +396,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                             //「相対原点設定」
                             foreach (var oText in m_oTargetInitRelativeSettings)
                             {
-                                foreach (var oChildText in MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(oText.Name))
+                                foreach (var oChildText in MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(oText.Name))
                                 {
                                     oChildText.InitRelativeSettings();
                                 }

@@ -18,6 +18,8 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages;
+using TELRIVIA.MLV5.Common.Design;
+using Library = TELRIVIA.MLV5.Common.Variable.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {

@@ -21,6 +21,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Resources;
+using TELRIVIA.MLV5.Common.Graphic;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {

@@ -129,7 +129,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       {
         // Graphics registered internally are called with the INTERNAL call type; every other
         // registration kind maps to PROFILE.
-        SelectGraphicItem oGraphicItem = new SelectGraphicItem((oGraphicDrop.GraphicRegistration == Common.Graphic.EnumGraphicRegistration.INTERNAL) ? EnumCallType.INTERNAL : EnumCallType.PROFILE, oItem);
+        SelectGraphicItem oGraphicItem = new SelectGraphicItem((oGraphicDrop.GraphicRegistration == Common.Graphic.EnumGraphicRegistration.INTERNAL) ? EnumCallType.INTERNAL : EnumCallType.PROFILE, oItem, false);
         oInsertObject = CreateNewGraphicCall(oDotRect, eRotation, oGraphicItem, oItem.Name);
         // CreateNewGraphicCall returns null after showing a read error, and that graphic is then
         // skipped while the rest of the drop continues.
@@ -195,7 +195,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
 
       EnumCallType eCallType = oDropGraphic.GraphicRegistration == Common.Graphic.EnumGraphicRegistration.INTERNAL ? Common.Design.EnumCallType.INTERNAL : Common.Design.EnumCallType.PROFILE;
-      SelectGraphicItem oGraphicItem = new SelectGraphicItem(eCallType, oItem);
+      SelectGraphicItem oGraphicItem = new SelectGraphicItem(eCallType, oItem, false);
       // The old type is kept because leaving INPUT changes the input definitions, and the input
       // manager must be told before Regist.
       EnumGraphicType eOldGraphicType = oGraphic.GraphicType;

@@ -32,10 +32,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         private bool ShowConfirmRotateUnderlyingObject()
         {
             // 可変ラベルデータの場合のみ確認
-            if (MLFile.DesignSettings.SheetSettings.IsVariableLabel)
+            if (MLDesign.Manager.File.MLFile.DesignSettings.SheetSettings.IsVariableLabel)
             {
                 // Only objects on the front settings are searched for linked formats.
-                ArrayOfDesignObject objs = MLFile.DesignSettings.FrontSettings.DesignObjects;
+                ArrayOfDesignObject objs = MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects;
 
                 List<AreaShapeBase> lstTrg = new List<AreaShapeBase>();
                 List<string> lstName = new List<string>();
@@ -84,9 +84,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         private bool ShowConfirmGroupUnderlyingObject()
         {
             // 可変ラベルデータの場合のみ確認
-            if (MLFile.DesignSettings.SheetSettings.IsVariableLabel)
+            if (MLDesign.Manager.File.MLFile.DesignSettings.SheetSettings.IsVariableLabel)
             {
-                ArrayOfDesignObject objs = MLFile.DesignSettings.FrontSettings.DesignObjects;
+                ArrayOfDesignObject objs = MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects;
 
                 List<AreaShapeBase> lstTrg = new List<AreaShapeBase>();
                 // 配置オブジェクトが存在するか
@@ -548,7 +548,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             //シートオブジェクトと配置外オブジェクトを分ける
                             if (oObj.PlaceOnSheet == true)
                             {
-                                var shape = GetAreaShape(oObj);
+                                var shape = AreaShapes.GetShapeEqualsData(oObj);
                                 if (shape != null)
                                 {
                                     AreaSelectedShapes.Add(shape);
@@ -556,7 +556,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             else
                             {
-                                var shape = GetOutShape(oObj);
+                                var shape = OutShapes.GetShapeEqualsData(oObj);
                                 if (shape != null)
                                 {
                                     OutSelectedShapes.Add(shape);
@@ -678,7 +678,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                         //シートオブジェクトと配置外オブジェクトを分ける
                         if (obj.PlaceOnSheet == true)
                         {
-                            var shape = GetAreaShape(obj);
+                            var shape = AreaShapes.GetShapeEqualsData(obj);
                             if (shape != null)
                             {
                                 AreaSelectedShapes.Add(shape);
@@ -686,7 +686,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                         }
                         else
                         {
-                            var shape = GetOutShape(obj);
+                            var shape = OutShapes.GetShapeEqualsData(obj);
                             if (shape != null)
                             {
                                 OutSelectedShapes.Add(shape);

@@ -156,9 +156,9 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.CreateHeadTailPages
 			else if (location == EnumFileReferenceLocation.Server)
 			{
 				var ret = Manager.File.OpenFromServer(EnumFileType.ManagerInformation, false, false);
-				if (ret.res == EnumResult.OK)
+				if (ret.Item1 == EnumResult.OK)
 				{
-					dxebedFilePath.EditValue = ret.filePath;
+					dxebedFilePath.EditValue = ret.Item2;
 					dxebedFilePath.UpdateSource(false, false);
 				}
 			}

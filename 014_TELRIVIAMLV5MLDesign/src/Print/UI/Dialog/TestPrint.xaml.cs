@@ -71,11 +71,11 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
                 MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_NoPrinter"));
                 return;
             }
-            string sDataFolder = LibFile.GetNewTempFolder();
+            string sDataFolder = Common.App.ManagerBase.TempFile;
             try
             {
                 // 入れた値を1ページ1行の入力データにして印刷する
-                LibFile.CreateFolder(sDataFolder);
+                System.IO.Directory.CreateDirectory(sDataFolder);
                 Manager.Input.SavePageInfoFile(sDataFolder, 1, MyData.FieldInfos, MyData.CreatePageInfoWithValue());
                 PrintTargetInfo oTarget = new PrintTargetInfo(sDataFolder) { TotalPrintNumber = 1 };
                 oTarget.Pages.Add(new PrintTargetPageInfo(1, new List<PrintTargetRowInfo> { new PrintTargetRowInfo(1, 1) }, 1));
@@ -99,7 +99,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
             finally
             {
                 MyData.IsRun = false;
-                LibFile.DeleteFolder(sDataFolder);
+                if (System.IO.Directory.Exists(sDataFolder)) { System.IO.Directory.Delete(sDataFolder, true); }
             }
         }
     }

@@ -427,7 +427,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
                     IsAutoZoom = true,
                     m_nZoomRatio = 100,
                 };
-                m_oTestPrintParam.FrontViewModel = new DesignViewModelBase(Manager.Printer, true);
+                m_oTestPrintParam.FrontViewModel = new DesignViewModelBase(Manager.Printer, true, false);
                 m_oTestPrintParam.BackViewModel = new DesignViewModelBase(Manager.Printer, true, true);
             }
             else

@@ -17,6 +17,7 @@ using TELRIVIA.MLV5.Common.UndoRedo;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
 using EnumMLFileFormat = TELRIVIA.MLV5.Common.App.EnumMLFileFormat;
+using TELRIVIA.MLV5.Common.App;
 
 namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 {
@@ -763,7 +764,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 // The Excel table type needs a file of format version 3 or later in xml. Both the
                 // combo item and the menu item are switched together so they always agree. Nothing
                 // changes if the type list has no Excel entry.
-                if (MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.xml))
+                if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.xml))
                 {
                     if (excelItem != null)
                     {

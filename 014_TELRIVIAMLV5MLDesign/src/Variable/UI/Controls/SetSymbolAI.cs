@@ -180,7 +180,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
 					// Fixed text is checked against the current group's AI using the file's code
 					// page. A fixed row placed before any AI row skips this check.
-					if (oAIEditItemBarcode != null && !oAIEditItemBarcode.AISetting.AISettingInfo.CheckType(oAIEditItem.Fix.FixSettings.FixedData, File.CodePageName))
+					if (oAIEditItemBarcode != null && !oAIEditItemBarcode.AISetting.AISettingInfo.CheckType(oAIEditItem.Fix.FixSettings.FixedData, Manager.File.CodePageName))
 					{
 						MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_AIFormat", new object[] {
 							oAIEditItemBarcode.AISetting.AISettingInfo.AINumber
@@ -192,7 +192,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
 					// Length is counted in encoded bytes, not characters, so multibyte text counts
 					// more than once.
-					MLEncoding enc = new MLEncoding(File.CodePageName);
+					MLEncoding enc = new MLEncoding(Manager.File.CodePageName);
 					iBarcodeLength += enc.LenB(oAIEditItem.Fix.FixSettings.FixedData);
 					break;
 
@@ -587,7 +587,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 							oEditAIItem.Fix = new VariableItem(EnumVariableType.FixedChild);
 						}
 						oEditAIItem.Fix.FixSettings.FixedData = (string)e.Value;
-						MLEncoding enc = new MLEncoding(File.CodePageName);
+						MLEncoding enc = new MLEncoding(Manager.File.CodePageName);
 						// Fixed length is stored as the byte count in the file's code page, the
 						// same measure ShowMessageBox uses.
 						oEditAIItem.Fix.Length = enc.LenB(oEditAIItem.Fix.FixSettings.FixedData);
@@ -630,7 +630,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 						}
 						else
 						{
-							MLEncoding enc = new MLEncoding(File.CodePageName);
+							MLEncoding enc = new MLEncoding(Manager.File.CodePageName);
 							e.Value = enc.LenB(oEditAIItem.Fix.FixSettings.FixedData);
 						}
 						break;

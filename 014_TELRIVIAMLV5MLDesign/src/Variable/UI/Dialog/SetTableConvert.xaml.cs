@@ -126,7 +126,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             {
                 string sPath = Manager.File.GetLoadSaveFilePath(this.MyData.GlobalTableFile);
                 oFile = Manager.File.GetReferFile(sPath);
-                if (oFile == null && File.Exists(sPath))
+                if (oFile == null && System.IO.File.Exists(sPath))
                 {
                     string sErrorMessage = null;
                     // The load error message is dropped; a failed load just yields null and the

@@ -17,6 +17,8 @@ using System.Windows.Media;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 using DevExpress.Xpf.Editors.Settings;
+using TELRIVIA.MLV5.Common.File;
+using Library = TELRIVIA.MLV5.Common.Variable.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 {

@@ -18,6 +18,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
     /// </summary>
     public partial class SetDetail : PanelContentBase
     {
+        /// <summary>DesignSettings のプロパティ名</summary>
+        private class DesignSettingsPropertyName : DesignSettings.PropertyName { }
+
+        /// <summary>Graphic が変更を通知するプロパティ名</summary>
+        private class GraphicPropertyName : DesignObject.BasePropertyName
+        {
+            public const string PrintMethod = "PrintMethod";
+            public const string IsFinenessRatio = "IsFinenessRatio";
+            public const string ConvertMethod = "ConvertMethod";
+        }
+
         #region Constructor
 
         /// <summary>

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using TELRIVIA.MLV5.Common.App;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 {
@@ -329,9 +330,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
         /// <summary>
         /// このユーザーコントロールに対するオブジェクト
         /// </summary>
-        public Data.Rfid MyData
+        public Common.Design.Data.Rfid MyData
         {
-            get { return this.DataContext as Data.Rfid; }
+            get { return this.DataContext as Common.Design.Data.Rfid; }
 
             set
             {
@@ -508,7 +509,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             bool bIsEnabled = false;
 
             // ファイルバージョンが対応している場合は有効にする
-            if (MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false))
+            if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false))
             {
                 bIsEnabled = true;
             }
@@ -564,7 +565,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
             // BIN input is offered only from RFID file version 6; older files get the list without
             // BIN.
-            if (MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false))
+            if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false))
             {
                 bIsBin = true;
             }
@@ -706,7 +707,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             bool bUHFSupport = Manager.Design.PrinterInfo.RfidCommand.UHFSupport;
             // bIsHF is true when the file version is below 1, meaning the file was made before UHF
             // existed in this format.
-            bool bIsHF = !MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.RFID, false);
+            bool bIsHF = !MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.RFID, false);
 
             // 特別なフィルタ処理を行う場合のみ、描画する項目を非表示にしている。
             List<ComboBoxEditItem> oItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumCommunicationBand));
@@ -883,7 +884,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     // Initial display counts the stored value; later updates count the live
                     // EditText instead, because the binding only pushes to the source on
                     // LostFocus.
-                    nLen = new MLEncoding(File.CodePageName).LenB(oUHFSettings.PasteDataEPC);
+                    nLen = new MLEncoding(Manager.File.CodePageName).LenB(oUHFSettings.PasteDataEPC);
                 }
             }
             // 通常時
@@ -893,7 +894,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 {
                     // LenB counts in the file's code page, so the label shows bytes rather than
                     // characters for multi-byte text.
-                    nLen = new MLEncoding(File.CodePageName).LenB(this.txtPasteDataEPC.EditText.ToString());
+                    nLen = new MLEncoding(Manager.File.CodePageName).LenB(this.txtPasteDataEPC.EditText.ToString());
                 }
             }
 
@@ -926,7 +927,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 if (!string.IsNullOrEmpty(oUHFSettings.PasteDataUSER))
                 {
-                    nLen = new MLEncoding(File.CodePageName).LenB(oUHFSettings.PasteDataUSER);
+                    nLen = new MLEncoding(Manager.File.CodePageName).LenB(oUHFSettings.PasteDataUSER);
                 }
             }
             // 通常時
@@ -934,7 +935,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 if (this.txtPasteDataUSER.EditText != null)
                 {
-                    nLen = new MLEncoding(File.CodePageName).LenB(this.txtPasteDataUSER.EditText.ToString());
+                    nLen = new MLEncoding(Manager.File.CodePageName).LenB(this.txtPasteDataUSER.EditText.ToString());
                 }
             }
 
@@ -1194,13 +1195,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     // The validation mode follows the HF input format, but HEX only from file
                     // version 5 and BIN only from version 6; anything else uses Single with a
                     // length of 0 to 9999.
-                    if (MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
+                    if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.HEX)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.HEX, GetString(Const.ValidateToolTip.PasteData), out sDesignPasteData);
                     }
-                    else if (MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
+                    else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.BIN)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
@@ -1265,7 +1266,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     string sDesignVariablePrefix;
                     EnumValidateResult enumValidateResult;
 
-                    if (MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
+                    if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.HEX)
                     {
                         // The maximum length depends on the format: MaxDataBytesHEX for HEX,
@@ -1274,7 +1275,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariablePrefix.Length.Min, this.MyData.MaxDataBytesHEX,
                                                                                                                     EnumValidateType.HEX, GetString(Const.ValidateToolTip.VariablePrefix), out sDesignVariablePrefix);
                     }
-                    else if (MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
+                    else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.BIN)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariablePrefix.Length.Min, this.MyData.MaxDataBytesBinary,
@@ -1339,7 +1340,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     string sDesignVariableSuffix;
                     EnumValidateResult enumValidateResult;
 
-                    if (MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
+                    if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.HEX)
                     {
                         // Same limits as the prefix: the suffix maximum comes from the data object
@@ -1347,7 +1348,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariableSuffix.Length.Min, this.MyData.MaxDataBytesHEX,
                                                                                                                     EnumValidateType.HEX, GetString(Const.ValidateToolTip.VariableSuffix), out sDesignVariableSuffix);
                     }
-                    else if (MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
+                    else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.BIN)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariableSuffix.Length.Min, this.MyData.MaxDataBytesBinary,
@@ -1776,7 +1777,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.Single, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
                     }
-                    else if (oUHFSettings.InputFormat == EnumInputFormat.BIN && MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
+                    else if (oUHFSettings.InputFormat == EnumInputFormat.BIN && MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.HEXString, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
@@ -1865,7 +1866,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.Single, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);
                     }
-                    else if (oUHFSettings.InputFormat == EnumInputFormat.BIN && MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
+                    else if (oUHFSettings.InputFormat == EnumInputFormat.BIN && MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.HEXString, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);

@@ -439,8 +439,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 					ShowUpdatePrinter();
 					ShowUpdateUnit();
 					break;
-				case nameof(Manager.Design.PrinterModel):
-				case nameof(Manager.Design.PrinterDpm):
+				case nameof(Manager.Design.Settings.PrinterModel):
+				case nameof(Manager.Design.Settings.PrinterDpm):
 					ShowUpdatePrinter();
 					break;
 				case nameof(Manager.Design.CoordinateUnit):
@@ -1171,9 +1171,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 		{
 			// The warning applies only to variable labels that have objects placed under this text
 			// on the front side.
-			if (MLFile.DesignSettings.SheetSettings.IsVariableLabel)
+			if (MLDesign.Manager.File.MLFile.DesignSettings.SheetSettings.IsVariableLabel)
 			{
-				var oDesignObjects = MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(MyData.Name);
+				var oDesignObjects = MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(MyData.Name);
 				if (oDesignObjects.Count > 0)
 				{
 					// テキストの下に配置されているオブジェクトがある場合

@@ -836,7 +836,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             oShapeRect.Union(oSheetRect);
 
             // 可変長ラベル系デザインの場合は、シート用紙の長さを最適な長さにして表示する
-            TELRIVIA.MLV5.MLDesign.Manager.Design.OptimizeVariableSheetHeight(TELRIVIA.MLV5.MLDesign.Manager.File.MLFile);
+            TELRIVIA.MLV5.MLDesign.Manager.Design.OptimizeVariableSheetHeight(TELRIVIA.MLV5.MLDesign.Manager.File.MLFile, false);
 
             // A forced update redraws even when the bounds have not changed, for example after a
             // rotation or zoom change.
@@ -1474,7 +1474,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 var oAdornerLayer = AdornerLayer.GetAdornerLayer(cnvArea);
                 if (oAdornerLayer != null)
                 {
-                    oGroupAdorner = new FrameAdorner(cnvArea);
+                    oGroupAdorner = new FrameAdorner(cnvArea, EnumFrameAdorner.GroupSelected);
                     oAdornerLayer.Add(oGroupAdorner);
                     m_oGroupAdornerList.Add(nGroupID, oGroupAdorner);
                 }
@@ -1927,7 +1927,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 switch (ViewModel.Rotation)
                 {
                     case EnumRotation.Rotate0:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom);
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
                     case EnumRotation.Rotate90:
@@ -1935,7 +1935,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                         break;
 
                     case EnumRotation.Rotate180:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom);
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
                     case EnumRotation.Rotate270:
@@ -2074,7 +2074,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                         break;
 
                     case EnumRotation.Rotate90:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom);
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
                     case EnumRotation.Rotate180:
@@ -2082,7 +2082,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                         break;
 
                     case EnumRotation.Rotate270:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom);
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom, null);
                         break;
                 }
             }
@@ -2212,7 +2212,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 switch (ViewModel.Rotation)
                 {
                     case EnumRotation.Rotate0:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom);
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
                     case EnumRotation.Rotate90:
@@ -2220,7 +2220,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                         break;
 
                     case EnumRotation.Rotate180:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom);
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
                     case EnumRotation.Rotate270:
@@ -2408,7 +2408,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                         break;
 
                     case EnumRotation.Rotate90:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom);
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
                     case EnumRotation.Rotate180:
@@ -2416,7 +2416,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                         break;
 
                     case EnumRotation.Rotate270:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom);
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom, null);
                         break;
                 }
             }
@@ -2945,7 +2945,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         private void SheetSettings_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             ViewModel.RefreshShapes();
-            TELRIVIA.MLV5.MLDesign.Manager.Design.OptimizeVariableSheetHeight(TELRIVIA.MLV5.MLDesign.Manager.File.MLFile);
+            TELRIVIA.MLV5.MLDesign.Manager.Design.OptimizeVariableSheetHeight(TELRIVIA.MLV5.MLDesign.Manager.File.MLFile, false);
         }
 
         /// <summary>

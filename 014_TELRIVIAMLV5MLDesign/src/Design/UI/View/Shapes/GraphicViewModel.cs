@@ -295,7 +295,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
             sBitmapError = string.Empty;
 
             BitmapSource bmp = null;
-            if (!File.Exists(sFileFullPath))
+            if (!System.IO.File.Exists(sFileFullPath))
             {
                 sBitmapError = Manager.Design.GetString("ErrorTip.FileNotExists");
 

@@ -5,6 +5,7 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
+using TELRIVIA.MLV5.Common.Design;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 {

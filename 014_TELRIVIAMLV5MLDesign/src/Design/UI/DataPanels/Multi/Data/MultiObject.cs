@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
 
@@ -42,6 +43,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Data
 
         /// <summary>選択の共通の印字条件(印字条件ダイアログで決めたもの。未設定は null)</summary>
         public PrintConditionSettings MultiPrintConditionSettings { get; set; }
+
+        /// <summary>選択の共通の印字状態(混在のときは null)</summary>
+        public EnumPrintMode? MultiCondition
+        {
+            get
+            {
+                List<DesignObject> oList = m_oDesignObjects == null ? new List<DesignObject>() : m_oDesignObjects.Cast<DesignObject>().ToList();
+                if (oList.Count == 0 || oList.Any(o => o.PrintMode != oList[0].PrintMode)) { return null; }
+                return oList[0].PrintMode;
+            }
+        }
 
         /// <summary>選択の文字色(テキストを含むとき)または線色</summary>
         public ObjectColorSettings MultiColor
