@@ -519,7 +519,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 				// 新規作成中の場合は相対パス変換を行わない
 				switch (this.OpenState) {
-					case EnumOpenState.Closed:
+					case EnumOpenState.NotOpen:
 					case EnumOpenState.CreateNew:
 						return sFilePath;
 				}
@@ -541,7 +541,7 @@ namespace TELRIVIA.MLV5.Common.File
 					return sFilePath;
 				}
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 				return null;
 			}
 		}
@@ -567,7 +567,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 				// 新規作成中の場合は相対パス変換を行わない
 				switch (this.OpenState) {
-					case EnumOpenState.Closed:
+					case EnumOpenState.NotOpen:
 					case EnumOpenState.CreateNew:
 						return sFilePath;
 				}
@@ -575,7 +575,7 @@ namespace TELRIVIA.MLV5.Common.File
 				// 相対パスの場合は全体パスに変換
 				return LibString.GetRootedPathFromBaseFolder(this.SavingFolder, sFilePath);
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 				return null;
 			}
 		}
@@ -599,7 +599,7 @@ namespace TELRIVIA.MLV5.Common.File
 				// 相対パスの場合は全体パスに変換
 				return LibString.GetRootedPathFromBaseFolder(sBasePath, sFilePath);
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 				return null;
 			}
 		}
@@ -628,7 +628,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 			// 新規作成中の場合は相対パス変換を行わない
 			switch (this.OpenState) {
-				case EnumOpenState.Closed:
+				case EnumOpenState.NotOpen:
 				case EnumOpenState.CreateNew:
 					return sFilePath;
 			}
@@ -653,7 +653,7 @@ namespace TELRIVIA.MLV5.Common.File
 			}
 
 			switch (this.OpenState) {
-				case EnumOpenState.Closed:
+				case EnumOpenState.NotOpen:
 				case EnumOpenState.CreateNew:
 					return sFilePath;
 			}
@@ -714,7 +714,7 @@ namespace TELRIVIA.MLV5.Common.File
 				}
 				return string.Empty;
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 			}
 			return string.Empty;
 		}
@@ -751,7 +751,7 @@ namespace TELRIVIA.MLV5.Common.File
 				string sError;
 				return SaveInitialFolder(out sError);
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 			}
 			return false;
 		}
@@ -897,7 +897,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 			try {
 				var e = Library.SaveMLFilePartially(oFileStream, oMLFile, out sError);
-				if (e != EnumResult.OK) {
+				if (e != EnumSaveResult.OK) {
 					return EnumResult.Error;
 				}
 				return EnumResult.OK;
@@ -1528,7 +1528,7 @@ namespace TELRIVIA.MLV5.Common.File
 			if (this.MLFile != null && tempFileInfo != null) {
 				layoutFolder = tempFileInfo.Directory;
 			}
-			var dialog = new SASTransfer.UI.Dialog.SasDialog(SASTransfer.UI.Dialog.SasDialogType.Save, files, layoutFolder, System.IO.Path.GetFileName(filePath), isPublishFile, Manager.App.ApplicationType);
+			var dialog = new SASTransfer.UI.Dialog.SasDialog(SASTransfer.UI.Dialog.SasDialogType.Save, files, layoutFolder, System.IO.Path.GetFileName(filePath), isPublishFile, Manager.App.ApplicationType, false);
 			name = System.IO.Path.GetFileName(this.FilePath);
 			if (this.OpenState == EnumOpenState.CreateNew) {
 				// 新規作成の場合はデフォルトの名称をファイル名の先頭3要素とする
@@ -1580,7 +1580,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 				FileInfoDisplayItem oItem = new FileInfoDisplayItem();
 				// New and unopened files show no name or path, only their type.
-				if (eOpenState == EnumOpenState.CreateNew || eOpenState == EnumOpenState.Closed) {
+				if (eOpenState == EnumOpenState.CreateNew || eOpenState == EnumOpenState.NotOpen) {
 					oItem.FileName = string.Empty;
 					oItem.FileType = Library.GetFileTypeName(oMLFile.FileType);
 					oItem.FilePath = string.Empty;
@@ -1760,7 +1760,7 @@ namespace TELRIVIA.MLV5.Common.File
 				}
 				return oItem;
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 			}
 			return null;
 		}
@@ -1962,7 +1962,7 @@ namespace TELRIVIA.MLV5.Common.File
 				}
 				return true;
 			} catch (Exception eException) {
-				this.HandleException(eException);
+				this.HandleException(eException, true);
 				sError = eException.Message;
 				m_oInitialFolders = new ArrayOfInitialFolder();
 				return false;

@@ -193,7 +193,7 @@ namespace TELRIVIA.MLV5.Common.Date.UI.View
 
             if (Manager.App != null && Manager.App.ApplicationType == EnumApplicationType.MLPrint
                  && Manager.Preview != null && Manager.Preview.ViewModel != null
-                 && Manager.Preview.ViewModel.PreviewType == EnumPreviewType.History)
+                 && Manager.Preview.ViewModel.PreviewType == Preview.EnumPreviewType.History)
             {
                 // In the print application's history preview the date settings are still updated
                 // above, but the range warning is not raised.
