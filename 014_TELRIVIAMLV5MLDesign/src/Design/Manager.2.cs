@@ -203,7 +203,7 @@ public partial class Manager : ManagerBase
     }
     // The RFID total adds both sheets whatever bIsBackSheet is. For example, one RFID on the back
     // plus one new RFID gives 2, which is over the limit of 1.
-    if (oAddObjects.GetCount(EnumObjectType.RFID) <= 0 || this.Settings.FrontSettings.DesignObjects.GetCount(EnumObjectType.RFID) + this.Settings.BackSettings.DesignObjects.GetCount(EnumObjectType.RFID) + oAddObjects.GetCount(EnumObjectType.RFID) <= 1)
+    if (oAddObjects.GetCount(EnumObjectType.Rfid) <= 0 || this.Settings.FrontSettings.DesignObjects.GetCount(EnumObjectType.Rfid) + this.Settings.BackSettings.DesignObjects.GetCount(EnumObjectType.Rfid) + oAddObjects.GetCount(EnumObjectType.Rfid) <= 1)
       return true;
     MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageText.AddObject.W_RfidLimitOver"), MessageBoxButton.OK, new MessageBoxResult?(), "#AppName#");
     return false;
@@ -227,7 +227,7 @@ public partial class Manager : ManagerBase
       MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageText.AddObject.W_ObjectLimitOver"), MessageBoxButton.OK, new MessageBoxResult?(), "#AppName#");
       return false;
     }
-    return oAddObjects.GetCount(EnumObjectType.RFID) <= 0 || this.Settings.FrontSettings.DesignObjects.GetCount(EnumObjectType.RFID) + this.Settings.BackSettings.DesignObjects.GetCount(EnumObjectType.RFID) + oAddObjects.GetCount(EnumObjectType.RFID) <= 1;
+    return oAddObjects.GetCount(EnumObjectType.Rfid) <= 0 || this.Settings.FrontSettings.DesignObjects.GetCount(EnumObjectType.Rfid) + this.Settings.BackSettings.DesignObjects.GetCount(EnumObjectType.Rfid) + oAddObjects.GetCount(EnumObjectType.Rfid) <= 1;
   }
 
   public bool CanAddRFIDVariableObject(bool bIsBackSheet, DesignObject oAddObject)
@@ -248,7 +248,7 @@ public partial class Manager : ManagerBase
       MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageText.AddObject.W_ObjectLimitOver"), MessageBoxButton.OK, new MessageBoxResult?(), "#AppName#");
       return false;
     }
-    return oAddObjects.GetCount(EnumObjectType.RFID) <= 0 || this.Settings.FrontSettings.DesignObjects.GetCount(EnumObjectType.RFID) + this.Settings.BackSettings.DesignObjects.GetCount(EnumObjectType.RFID) + oAddObjects.GetCount(EnumObjectType.RFID) <= 1;
+    return oAddObjects.GetCount(EnumObjectType.Rfid) <= 0 || this.Settings.FrontSettings.DesignObjects.GetCount(EnumObjectType.Rfid) + this.Settings.BackSettings.DesignObjects.GetCount(EnumObjectType.Rfid) + oAddObjects.GetCount(EnumObjectType.Rfid) <= 1;
   }
 
   /// <summary>
@@ -628,9 +628,9 @@ public partial class Manager : ManagerBase
         bool bIsStupid2 = false;
         // Objects are converted from the source printer's dot density to the current printer. The
         // out flags are not used after this.
-        this.ConvertDesignObjects(designClipboard1.DesignObjects, printer.PrinterInfo.Device.Dpm, printerInfo1, (ArrayOfDesignObject) null, out bIsStupid1);
+        this.ConvertDesignObjects(designClipboard1.DesignObjects, printer.PrinterInfo.Device.Dpm, printerInfo1, (List<string>) null, out bIsStupid1);
         oDesignObjects = designClipboard1.DesignObjects;
-        this.ConvertDesignObjects(designClipboard1.GroupingDesignObjects, printer.PrinterInfo.Device.Dpm, printerInfo1, (ArrayOfDesignObject) null, out bIsStupid2);
+        this.ConvertDesignObjects(designClipboard1.GroupingDesignObjects, printer.PrinterInfo.Device.Dpm, printerInfo1, (List<string>) null, out bIsStupid2);
         oGroupDesignObjects = designClipboard1.GroupingDesignObjects;
       }
       oGroups = designClipboard1.DesignGroups;

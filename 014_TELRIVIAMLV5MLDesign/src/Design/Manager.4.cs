@@ -959,17 +959,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                             oTargetAreaShape.UpdateRotate0();
                             break;
                         }
-                    case EnumRotation.Turn90:
+                    case EnumRotation.Rotation90:
                         {
                             oTargetAreaShape.UpdateRotate90();
                             break;
                         }
-                    case EnumRotation.Turn180:
+                    case EnumRotation.Rotation180:
                         {
                             oTargetAreaShape.UpdateRotate180();
                             break;
                         }
-                    case EnumRotation.Turn270:
+                    case EnumRotation.Rotation270:
                         {
                             oTargetAreaShape.UpdateRotate270();
                             break;

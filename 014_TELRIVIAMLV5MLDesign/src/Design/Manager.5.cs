@@ -264,7 +264,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
           && m_oRfidDataPanel.Basic != null
           && m_oRfidDataPanel.Basic.MyData != null
           && (m_oRfidDataPanel.Basic.MyData.CommunicationBand == EnumCommunicationBand.HF
-              && m_oRfidDataPanel.Basic.MyData.InletType == EnumInletType.ICODE_SLIX2))
+              && m_oRfidDataPanel.Basic.MyData.InletType == EnumInletType.I_CODE_SLIX2))
       {
         bResult = true;
       }
@@ -289,14 +289,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design
         // for UHF it is on the UHF band settings. Any other band returns false.
         if (m_oRfidDataPanel.Basic.MyData.CommunicationBand == EnumCommunicationBand.HF)
         {
-          if (m_oRfidDataPanel.Basic.MyData.InputFormat == EnumInputFormat.Binary)
+          if (m_oRfidDataPanel.Basic.MyData.InputFormat == EnumInputFormat.BINARY)
           {
             return true;
           }
         }
         else if (m_oRfidDataPanel.Basic.MyData.CommunicationBand == EnumCommunicationBand.UHF
                  && m_oRfidDataPanel.Basic.MyData.CommunicationBandSettings is UHFSettings
-                 && (m_oRfidDataPanel.Basic.MyData.CommunicationBandSettings as UHFSettings).InputFormat == EnumInputFormat.Binary)
+                 && (m_oRfidDataPanel.Basic.MyData.CommunicationBandSettings as UHFSettings).InputFormat == EnumInputFormat.BINARY)
         {
           return true;
         }

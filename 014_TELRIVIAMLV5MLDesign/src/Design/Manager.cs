@@ -421,7 +421,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			// is set.
 			if (Settings == null)
 			{
-				return EnumExistsResult.ERROR;
+				return EnumExistsResult.Error;
 			}
 			// Names must be unique across both sides of the label, not just the side being edited.
 			if (Settings.FrontSettings.DesignObjects.ContainsName(sName) ||
@@ -525,7 +525,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 					{
 						// Each panel type is created on first use and reused afterward. Show
 						// refreshes it with the selected object.
-						case EnumObjectType.TEXT:   // テキストの場合
+						case EnumObjectType.Text:   // テキストの場合
 							if (m_oTextDataPanel == null)
 							{
 								m_oTextDataPanel = new UI.DataPanels.Text.Panel(); // TextDataPanel.xaml
@@ -534,7 +534,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							AppManager.Window.DataPanel = m_oTextDataPanel;
 							AppManager.Window.DataPanel.ShowDescription();
 							break;
-						case EnumObjectType.BARCODE:    // バーコードの場合
+						case EnumObjectType.Barcode:    // バーコードの場合
 							if (m_oBarcodeDataPanel == null)
 							{
 								m_oBarcodeDataPanel = new UI.DataPanels.Barcode.Panel();  // BarcodeDataPanel.xaml
@@ -555,7 +555,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							AppManager.Window.DataPanel.ShowDescription();
 
 							break;
-						case EnumObjectType.COMPOSITESYMBOL: // 複合シンボルの場合
+						case EnumObjectType.CompositeSymbol: // 複合シンボルの場合
 							if (m_oCompositeSymbolDataPanel == null)
 							{
 								m_oCompositeSymbolDataPanel = new UI.DataPanels.CompositeSymbol.Panel(); // CompositeSymbolDataPanel.xaml
@@ -565,7 +565,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							AppManager.Window.DataPanel = m_oCompositeSymbolDataPanel;
 							AppManager.Window.DataPanel.ShowDescription();
 							break;
-						case EnumObjectType.GRAPHIC:    // グラフィックの場合
+						case EnumObjectType.Graphic:    // グラフィックの場合
 							if (m_oGraphicDataPanel == null)
 							{
 								m_oGraphicDataPanel = new UI.DataPanels.Graphic.Panel();  // GraphicDataPanel.xaml
@@ -575,7 +575,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							AppManager.Window.DataPanel = m_oGraphicDataPanel;
 							AppManager.Window.DataPanel.ShowDescription();
 							break;
-						case EnumObjectType.LINE:   // 線の場合
+						case EnumObjectType.Line:   // 線の場合
 							if (m_oLineDataPanel == null)
 							{
 								m_oLineDataPanel = new UI.DataPanels.Line.Panel();    // LineDataPanel.xaml
@@ -585,7 +585,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							AppManager.Window.DataPanel = m_oLineDataPanel;
 							AppManager.Window.DataPanel.ShowDescription();
 							break;
-						case EnumObjectType.RECTANGLE:    // 四角形の場合
+						case EnumObjectType.Rectangle:    // 四角形の場合
 							if (m_oRectangleDataPanel == null)
 							{
 								m_oRectangleDataPanel = new UI.DataPanels.Rectangle.Panel();  // RectangleDataPanel.xaml
@@ -596,7 +596,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							AppManager.Window.DataPanel.ShowDescription();
 
 							break;
-						case EnumObjectType.TRIANGLE:   // 三角形の場合
+						case EnumObjectType.Triangle:   // 三角形の場合
 							if (m_oTriangleDataPanel == null)
 							{
 								m_oTriangleDataPanel = new UI.DataPanels.Triangle.Panel();    // TriangleDataPanel.xaml
@@ -606,7 +606,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							AppManager.Window.DataPanel = m_oTriangleDataPanel;
 							AppManager.Window.DataPanel.ShowDescription();
 							break;
-						case EnumObjectType.CIRCLE:    // 円の場合
+						case EnumObjectType.Circle:    // 円の場合
 							if (m_oCircleDataPanel == null)
 							{
 								m_oCircleDataPanel = new UI.DataPanels.Circle.Panel();    // CircleDataPanel.xaml
@@ -616,7 +616,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							AppManager.Window.DataPanel = m_oCircleDataPanel;
 							AppManager.Window.DataPanel.ShowDescription();
 							break;
-						case EnumObjectType.TABLE:    // 表の場合
+						case EnumObjectType.Table:    // 表の場合
 							if (m_oTableDataPanel == null)
 							{
 								m_oTableDataPanel = new UI.DataPanels.Table.Panel();  // TableDataPanel.xaml
@@ -626,7 +626,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							AppManager.Window.DataPanel = m_oTableDataPanel;
 							AppManager.Window.DataPanel.ShowDescription();
 							break;
-						case EnumObjectType.REVERSE:    // 反転エリアの場合
+						case EnumObjectType.Reverse:    // 反転エリアの場合
 							if (m_oReverseDataPanel == null)
 							{
 								m_oReverseDataPanel = new UI.DataPanels.Reverse.Panel();  // ReverseDataPanel.xaml
@@ -636,7 +636,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							AppManager.Window.DataPanel = m_oReverseDataPanel;
 							AppManager.Window.DataPanel.ShowDescription();
 							break;
-						case EnumObjectType.COMMAND:    // コマンドの場合
+						case EnumObjectType.Command:    // コマンドの場合
 							if (m_oCommandDataPanel == null)
 							{
 								m_oCommandDataPanel = new UI.DataPanels.Command.Panel();  // CommandDataPanel.xaml
@@ -646,7 +646,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							AppManager.Window.DataPanel = m_oCommandDataPanel;
 							AppManager.Window.DataPanel.ShowDescription();
 							break;
-						case EnumObjectType.REDAREA:    // 赤エリアの場合
+						case EnumObjectType.RedArea:    // 赤エリアの場合
 							if (m_oRedAreaDataPanel == null)
 							{
 								m_oRedAreaDataPanel = new UI.DataPanels.RedArea.Panel();  // RedAreaDataPanel.xaml
@@ -656,7 +656,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							AppManager.Window.DataPanel = m_oRedAreaDataPanel;
 							AppManager.Window.DataPanel.ShowDescription();
 							break;
-						case EnumObjectType.RFID:
+						case EnumObjectType.Rfid:
 							if (m_oRfidDataPanel == null)
 							{
 								m_oRfidDataPanel = new UI.DataPanels.Rfid.Panel();  // RFIDDataPanel.xaml
@@ -676,7 +676,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 					bool bIsIncludeObjectType_Text = false;
 					foreach (DesignObject value in oObjects)
 					{
-						if (value.ObjectType == EnumObjectType.TEXT)
+						if (value.ObjectType == EnumObjectType.Text)
 						{
 							bIsIncludeObjectType_Text = true;
 							break;
@@ -765,6 +765,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 		#endregion
 
 		#region パブリック/プロテクト メソッド
+
+		/// <summary>例外をログに出力し、キーに対応するメッセージを表示する</summary>
+		private void HandleException(string sTextKey, Exception oException)
+		{
+			HandleException(sTextKey, oException, true);
+		}
 
 		public bool IsContainsGrouping(string sObjectName)
 		{

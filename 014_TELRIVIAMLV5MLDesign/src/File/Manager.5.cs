@@ -40,7 +40,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 oGlobalFile.UpdatePathSetting(this.Folder, Path.GetDirectoryName(oFileStream.Name));
 
                 EnumSaveResult res = Library.SaveMLFile(oFileStream, oGlobalFile, out sError);
-                if (res != EnumSaveResult.Ok)
+                if (res != EnumSaveResult.OK)
                 {
                     sError = string.Format(GetString("MessageBoxText.W_SaveGlobalTableFile"), sError);
                     return EnumResult.Failed;
@@ -183,7 +183,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 oGlobalTableFile.UpdatePathSetting(this.Folder, Path.GetDirectoryName(oFileStream.Name));
 
                 EnumSaveResult res = Library.SaveMLFile(oFileStream, oGlobalTableFile, out sError);
-                if (res != EnumSaveResult.Ok)
+                if (res != EnumSaveResult.OK)
                 {
                     sError = string.Format(GetString("MessageBoxText.W_SaveGlobalTableFile"), sError);
                     return EnumResult.Failed;
@@ -313,7 +313,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 oGlobalCheckTableFile.UpdatePathSetting(this.Folder, Path.GetDirectoryName(oFileStream.Name));
                     
                 EnumSaveResult res = Library.SaveMLFile(oFileStream, oGlobalCheckTableFile, out sError);
-                if (res != EnumSaveResult.Ok)
+                if (res != EnumSaveResult.OK)
                 {
                     sError = string.Format(GetString("MessageBoxText.W_SaveGlobalCheckTableFile"), sError);
                     return EnumResult.Failed;

@@ -444,7 +444,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             else
 			{
                 // Color layouts are always measured in mm, whatever unit the defaults hold.
-                oMLFile.DesignSettings.CoordinateUnit = EnumCoordinateUnit.mm;
+                oMLFile.DesignSettings.CoordinateUnit = EnumCoordinateUnit.Mm;
                 if (LibString.IsEmpty(sModel))
                 {
                     // プリンタ未設定

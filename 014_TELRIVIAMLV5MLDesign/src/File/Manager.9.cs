@@ -491,7 +491,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                             break;
                                         case EnumRFIDICChipTypes.None:
                                         default:
-                                            enumICChip = EnumICChip.NONE;
+                                            enumICChip = EnumICChip.None;
                                             break;
                                     }
 

@@ -433,7 +433,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 oVariableItem.AISettingInfo = null;
             }
 
-            if (EnumVariableType.Rfid != oVariableItem.Type)
+            if (EnumVariableType.RFID != oVariableItem.Type)
             {
                 oVariableItem.RfidSettings = null;
             }

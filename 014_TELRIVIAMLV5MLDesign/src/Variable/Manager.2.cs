@@ -229,7 +229,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									bool bUsedCalculate = false;
 									foreach (MLCalculateOperator oEOpe in oVariable.CalculateSettings.ExpressionSettings.Operators)
 									{
-										if (oEOpe.TokenClass == EnumTokenClass.Variable)
+										if (oEOpe.TokenClass == EnumTokenClass.VARIABLE)
 										{
 											if (oEOpe.Key.Equals(oNewVariable.Number))
 											{
@@ -253,7 +253,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									bool bUsedCondition = false;
 									foreach (MLCalculateOperator oEOpe in oVariable.ConditionSettings.Condition.Operators)
 									{
-										if (oEOpe.TokenClass == EnumTokenClass.Variable)
+										if (oEOpe.TokenClass == EnumTokenClass.VARIABLE)
 										{
 											if (oEOpe.Key.Equals(oNewVariable.Number))
 											{
@@ -278,7 +278,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								// references the edited variable or any parent updated above. For
 								// example, SGTIN with AI lengths 2 and 2 and variables of length
 								// 14 and 10 gives 28.
-								case EnumVariableType.Rfid:
+								case EnumVariableType.RFID:
 									{
 										bReCalc = false;
 										iLength = oVariable.Length;

@@ -309,7 +309,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 // produces reflects the new numbers.
                                 foreach (Common.Input.Data.MLCalculateOperator oOperator in oImportVariable.Local.CalculateSettings.ExpressionSettings.Operators)
                                 {
-                                    if (oOperator.TokenClass == Common.Input.EnumTokenClass.Variable)
+                                    if (oOperator.TokenClass == Common.Input.EnumTokenClass.VARIABLE)
                                     {
                                         VariableNumber oCorspondingNumber = oImportInfo.ImportVariableInfos.GetLocalNumber(oOperator.Key as VariableNumber);
                                         oOperator.Key = oCorspondingNumber.Clone() as VariableNumber;
@@ -353,7 +353,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     case EnumVariableType.Condition:
                         foreach (Common.Input.Data.MLCalculateOperator oOperator in oImportVariable.Local.ConditionSettings.Condition.Operators)
                         {
-                            if (oOperator.TokenClass == Common.Input.EnumTokenClass.Variable)
+                            if (oOperator.TokenClass == Common.Input.EnumTokenClass.VARIABLE)
                             {
                                 VariableNumber oCorspondingNumber = oImportInfo.ImportVariableInfos.GetLocalNumber(oOperator.Key as VariableNumber);
                                 oOperator.Key = oCorspondingNumber.Clone() as VariableNumber;
@@ -380,7 +380,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         break;
                     #endregion
                     #region Rfid
-                    case EnumVariableType.Rfid:
+                    case EnumVariableType.RFID:
                         switch (oImportVariable.Local.RfidSettings.RFIDConfiguration)
                         {
                             #region GS1 SGTIN

@@ -197,7 +197,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						break;
 					}
 
-					case EnumVariableType.Rfid: // RFID
+					case EnumVariableType.RFID: // RFID
 					{
 						switch (oExportVariableInfo.Global.RfidSettings.RFIDConfiguration) {
 							case EnumRFIDConfiguration.SGTIN: // SGTIN
@@ -363,7 +363,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				oSubVariableItems.Add(oVariable);
 
 				// AI変数生成
-				var oNestedVariable = new VariableItem(EnumVariableType.Ai) { Name = oAISettingInfo.Class, Length = oAISettingInfo.AILength, AISettingInfo = oAISettingInfo.Clone() as AISettingInfo };
+				var oNestedVariable = new VariableItem(EnumVariableType.AI) { Name = oAISettingInfo.Class, Length = oAISettingInfo.AILength, AISettingInfo = oAISettingInfo.Clone() as AISettingInfo };
 				nAIVariableTotalLength += oNestedVariable.Length;
 				oNestVariableItems.Add(oNestedVariable);
 

@@ -35,8 +35,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
             // Defaults of FIX and LOCAL mean a missing binding shows no variable name.
             EnumDataType eDataType = EnumDataType.FIX;
             EnumCommandDataType eCommandDataType = EnumCommandDataType.FIX;
-            EnumCallType eCallType = EnumCallType.LOCAL;
-            EnumVariableReference eVariableReference = EnumVariableReference.LOCAL;
+            EnumCallType eCallType = EnumCallType.Local;
+            EnumVariableReference eVariableReference = EnumVariableReference.Local;
             VariableNumber oVariableNumber = null;
             string sVariableName = string.Empty;
 
@@ -73,7 +73,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
             }
 
             // A barcode always shows its variable, even when both data types are FIX.
-            if (eDataType == EnumDataType.VARIABLE || eCommandDataType == EnumCommandDataType.VARIABLE || eGraphicType == EnumGraphicType.BARCODE)
+            if (eDataType == EnumDataType.Variable || eCommandDataType == EnumCommandDataType.Variable || eGraphicType == EnumGraphicType.BARCODE)
             {
                 // A variable number of zero or below, or an invalid one, counts as no variable and
                 // leaves the text empty.
@@ -81,12 +81,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
                 {
                     switch (eVariableReference)
                     {
-                        case EnumVariableReference.LOCAL:
+                        case EnumVariableReference.Local:
                             // A local variable shows the name passed in as a string; a global one
                             // is looked up by number in the global file.
                             VariableName = sVariableName;
                             break;
-                        case EnumVariableReference.GLOBAL:
+                        case EnumVariableReference.Global:
                             VariableName = GetGlobalVariableName(oVariableNumber);
                             break;
                         default:
@@ -129,10 +129,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
 
             switch (oVariableReference)
             {
-                case EnumVariableReference.LOCAL:
+                case EnumVariableReference.Local:
                     sTemplate = Manager.Design.GetBaseString("VariableType.Local");
                     break;
-                case EnumVariableReference.GLOBAL:
+                case EnumVariableReference.Global:
                     sTemplate = Manager.Design.GetBaseString("VariableType.Global");
                     break;
                 default:
@@ -155,11 +155,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
         {
             switch (CallType)
             {
-                case EnumCallType.PRESET:
+                case EnumCallType.Preset:
                     return Manager.Design.GetBaseString("GraphicCallType.Preset", CallName);
-                case EnumCallType.LOCAL:
+                case EnumCallType.Local:
                     return Manager.Design.GetBaseString("GraphicCallType.Local", CallName);
-                case EnumCallType.GLOBAL:
+                case EnumCallType.Global:
                     return Manager.Design.GetBaseString("GraphicCallType.Global", CallName);
                 default:
                     return string.Empty;

@@ -479,7 +479,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
                         // shows its number rather than a glyph.
                         switch (oCharacterSettings.CharacterType)
                         {
-                            case EnumCharacterType.ASCII:
+                            case EnumCharacterType.Ascii:
                                 strSettingChar = oCharacterSettings.CharacterAscii.Char;
                                 break;
                             case EnumCharacterType.Code128:

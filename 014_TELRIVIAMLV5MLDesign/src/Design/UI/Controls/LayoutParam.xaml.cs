@@ -212,7 +212,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           // For labels in printer mode, the left and right label gaps are taken off the usable
           // width. For example, a 1000-dot width with gaps of 20 and 30 leaves 950 dots.
-          if ((this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.PRINTER) && selectedItem.SheetType == EnumSheetType.LABEL)
+          if ((this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.PRINTER) && selectedItem.SheetType == EnumSheetType.Label)
           {
             num1 = (decimal) sheetSizeMax.Height;
             num2 = (decimal) (sheetSizeMax.Width - this.m_oDesignSettings.PrintDetailSettings.LabelGapL - this.m_oDesignSettings.PrintDetailSettings.LabelGapR);
@@ -309,8 +309,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       binding1.Mode = BindingMode.OneWay;
       binding1.Converter = (IValueConverter) new UnitConverter();
       UnitConverter.ConvertParam convertParam1 = new UnitConverter.ConvertParam();
-      convertParam1.BaseUnit = EnumCoordinateUnit.mm;
-      convertParam1.Unit = EnumCoordinateUnit.inch;
+      convertParam1.BaseUnit = EnumCoordinateUnit.Mm;
+      convertParam1.Unit = EnumCoordinateUnit.Inch;
       convertParam1.StringFormat = this.GetString("SizeHinch.Content");
       convertParam1.Density = Manager.Design.DotDensity;
       binding1.ConverterParameter = (object) convertParam1;
@@ -319,8 +319,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       binding2.Mode = BindingMode.OneWay;
       binding2.Converter = (IValueConverter) new UnitConverter();
       UnitConverter.ConvertParam convertParam2 = new UnitConverter.ConvertParam();
-      convertParam2.BaseUnit = EnumCoordinateUnit.mm;
-      convertParam2.Unit = EnumCoordinateUnit.inch;
+      convertParam2.BaseUnit = EnumCoordinateUnit.Mm;
+      convertParam2.Unit = EnumCoordinateUnit.Inch;
       convertParam2.StringFormat = this.GetString("SizeWinch.Content");
       convertParam2.Density = Manager.Design.DotDensity;
       binding2.ConverterParameter = (object) convertParam2;
@@ -344,9 +344,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
           if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.PRINTER)
           {
             if (oPrinter.PrinterInfo.Sensor.LabelSupport)
-              this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.IMARK_LABEL, (Templates) null, this.IsEditOptionMode));
+              this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.IMarkLabel, (Templates) null, this.IsEditOptionMode));
             if (oPrinter.PrinterInfo.Sensor.TagSupport)
-              this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.CENTER_HOLE_TAG, (Templates) null, this.IsEditOptionMode));
+              this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.CenterHoleTag, (Templates) null, this.IsEditOptionMode));
             // Variable journal sheets need an ML_V5 file of version 8 or later. In option edit
             // mode this comes from FormatFileVersionData and stays false if that is null;
             // otherwise it comes from the open file.
@@ -354,40 +354,40 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
             if (this.IsEditOptionMode)
             {
               if (this.FormatFileVersionData != null)
-                flag = this.FormatFileVersionData.FileFormat == EnumMLFileFormat.ML_V5 && (int) this.FormatFileVersionData.MLFileVersion >= 8;
+                flag = this.FormatFileVersionData.FileFormat == EnumMLFileFormat.MLV5 && (int) this.FormatFileVersionData.MLFileVersion >= 8;
             }
             else
-              flag = Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.ML_V5, false);
+              flag = Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.MLV5, false);
             // Variable sheets are left out while multiple-label layout is on, and each one is
             // offered only when the printer gives a positive minimum height for it.
             if (flag && oPrinter.PrinterInfo.Sensor.JournalLabel && oPrinter.PrinterInfo.Area.VariableLabel && !this.m_oDesignSettings.MultipleSettings.IsMultiple)
             {
               if (oPrinter.PrinterInfo.Area.VariableNonSeparateMinHeight > 0)
-                this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.JOURNAL_LABEL, (Templates) null, this.IsEditOptionMode, 60));
+                this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.JournalLabel, (Templates) null, this.IsEditOptionMode, 60));
               if (oPrinter.PrinterInfo.Area.VariableJournalMinHeight > 0)
-                this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.JOURNAL_LABEL, (Templates) null, this.IsEditOptionMode, 61));
+                this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.JournalLabel, (Templates) null, this.IsEditOptionMode, 61));
             }
             if (oPrinter.PrinterInfo.Templates != null)
               this.m_oSheetItems.AddRange(oPrinter.PrinterInfo.Templates.Where<Templates>((Func<Templates, bool>) (oElement =>
               {
                 bool flag1 = false;
-                if (oElement.Type == EnumSensorTypes.CENTER_HOLE_TAG && oPrinter.PrinterInfo.Sensor.CenterHoleTag)
+                if (oElement.Type == EnumSensorTypes.CenterHoleTag && oPrinter.PrinterInfo.Sensor.CenterHoleTag)
                   flag1 = true;
-                else if (oElement.Type == EnumSensorTypes.GAP_LABEL && oPrinter.PrinterInfo.Sensor.GapLabel)
+                else if (oElement.Type == EnumSensorTypes.GapLabel && oPrinter.PrinterInfo.Sensor.GapLabel)
                   flag1 = true;
-                else if (oElement.Type == EnumSensorTypes.IMARK_LABEL && oPrinter.PrinterInfo.Sensor.IMarkLabel)
+                else if (oElement.Type == EnumSensorTypes.IMarkLabel && oPrinter.PrinterInfo.Sensor.IMarkLabel)
                   flag1 = true;
-                else if (oElement.Type == EnumSensorTypes.IMARK_TAG && oPrinter.PrinterInfo.Sensor.IMarkTag)
+                else if (oElement.Type == EnumSensorTypes.IMarkTag && oPrinter.PrinterInfo.Sensor.IMarkTag)
                   flag1 = true;
-                else if (oElement.Type == EnumSensorTypes.ROUND_RECT_TAG && oPrinter.PrinterInfo.Sensor.RoundRectTag)
+                else if (oElement.Type == EnumSensorTypes.RoundRectTag && oPrinter.PrinterInfo.Sensor.RoundRectTag)
                   flag1 = true;
-                else if (oElement.Type == EnumSensorTypes.SIDE_HOLE_TAG && oPrinter.PrinterInfo.Sensor.SideHoleTag)
+                else if (oElement.Type == EnumSensorTypes.SideHoleTag && oPrinter.PrinterInfo.Sensor.SideHoleTag)
                   flag1 = true;
-                else if (oElement.Type == EnumSensorTypes.GAP_LABEL2 && oPrinter.PrinterInfo.Sensor.GapLabel2)
+                else if (oElement.Type == EnumSensorTypes.GapLabel2 && oPrinter.PrinterInfo.Sensor.GapLabel2)
                   flag1 = true;
-                else if (oElement.Type == EnumSensorTypes.GAP_LABEL3 && oPrinter.PrinterInfo.Sensor.GapLabel3)
+                else if (oElement.Type == EnumSensorTypes.GapLabel3 && oPrinter.PrinterInfo.Sensor.GapLabel3)
                   flag1 = true;
-                else if (oElement.Type == EnumSensorTypes.GAP_LABEL4 && oPrinter.PrinterInfo.Sensor.GapLabel4)
+                else if (oElement.Type == EnumSensorTypes.GapLabel4 && oPrinter.PrinterInfo.Sensor.GapLabel4)
                   flag1 = true;
                 EnumMLFileFormat fileFormat;
                 EnumMLFileVersion mlFileVersion;
@@ -510,22 +510,22 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
             selectedItem = (SheetItem) null;
           if (printer.PrinterInfo.Sensor.JournalLabel && selectedItem != null && SheetSettings.IsVariableLabelId(selectedItem.Id))
           {
-            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.JOURNAL_LABEL));
+            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.JournalLabel));
           }
           else
           {
             if (printer.PrinterInfo.Sensor.IMarkLabel)
-              this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.IMARK_LABEL));
+              this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.IMarkLabel));
             if (printer.PrinterInfo.Sensor.GapLabel)
-              this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GAP_LABEL));
+              this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GapLabel));
             if (printer.PrinterInfo.Sensor.CenterHoleTag)
-              this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.CENTER_HOLE_TAG));
+              this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.CenterHoleTag));
             if (printer.PrinterInfo.Sensor.SideHoleTag)
-              this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.SIDE_HOLE_TAG));
+              this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.SideHoleTag));
             if (printer.PrinterInfo.Sensor.IMarkTag)
-              this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.IMARK_TAG));
+              this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.IMarkTag));
             if (printer.PrinterInfo.Sensor.RoundRectTag)
-              this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.ROUND_RECT_TAG));
+              this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.RoundRectTag));
             // The extra gap sensors are offered in option edit mode unless
             // IsOptionSensorTypeCompatible is set, or otherwise when the ML_V5 file version is 2
             // or later.
@@ -535,16 +535,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
               if (!this.IsOptionSensorTypeCompatible)
                 flag = true;
             }
-            else if (Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.ML_V5))
+            else if (Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.MLV5))
               flag = true;
             if (flag)
             {
               if (printer.PrinterInfo.Sensor.GapLabel2)
-                this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GAP_LABEL2));
+                this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GapLabel2));
               if (printer.PrinterInfo.Sensor.GapLabel3)
-                this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GAP_LABEL3));
+                this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GapLabel3));
               if (printer.PrinterInfo.Sensor.GapLabel4)
-                this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GAP_LABEL4));
+                this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GapLabel4));
             }
           }
         }
@@ -642,121 +642,121 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
     {
       if (!(this.drpSheetType.SelectedItem is SheetItem selectedItem))
         return;
-      if (selectedItem.Id == 0 && selectedItem.SheetType == EnumSheetType.LABEL)
+      if (selectedItem.Id == 0 && selectedItem.SheetType == EnumSheetType.Label)
       {
         foreach (SensorItem mOSensorItem in this.m_oSensorItems)
         {
-          if (mOSensorItem.SheetType == EnumSheetType.LABEL)
+          if (mOSensorItem.SheetType == EnumSheetType.Label)
           {
             this.drpSensorType.SelectedItem = (object) mOSensorItem;
             break;
           }
         }
       }
-      else if (selectedItem.Id == 0 && selectedItem.SheetType == EnumSheetType.TAG)
+      else if (selectedItem.Id == 0 && selectedItem.SheetType == EnumSheetType.Tag)
       {
         foreach (SensorItem mOSensorItem in this.m_oSensorItems)
         {
-          if (mOSensorItem.SheetType == EnumSheetType.TAG)
+          if (mOSensorItem.SheetType == EnumSheetType.Tag)
           {
             this.drpSensorType.SelectedItem = (object) mOSensorItem;
             break;
           }
         }
       }
-      else if (SheetSettings.IsVariableLabelId(selectedItem.Id) && selectedItem.Type == EnumSensorTypes.JOURNAL_LABEL)
+      else if (SheetSettings.IsVariableLabelId(selectedItem.Id) && selectedItem.Type == EnumSensorTypes.JournalLabel)
       {
         foreach (SensorItem mOSensorItem in this.m_oSensorItems)
         {
-          if (mOSensorItem.Type == EnumSensorTypes.JOURNAL_LABEL)
+          if (mOSensorItem.Type == EnumSensorTypes.JournalLabel)
           {
             this.drpSensorType.SelectedItem = (object) mOSensorItem;
             break;
           }
         }
       }
-      else if (selectedItem.Type == EnumSensorTypes.IMARK_LABEL)
+      else if (selectedItem.Type == EnumSensorTypes.IMarkLabel)
       {
         foreach (SensorItem mOSensorItem in this.m_oSensorItems)
         {
-          if (mOSensorItem.Type == EnumSensorTypes.IMARK_LABEL)
+          if (mOSensorItem.Type == EnumSensorTypes.IMarkLabel)
           {
             this.drpSensorType.SelectedItem = (object) mOSensorItem;
             break;
           }
         }
       }
-      else if (selectedItem.Type == EnumSensorTypes.GAP_LABEL)
+      else if (selectedItem.Type == EnumSensorTypes.GapLabel)
       {
         foreach (SensorItem mOSensorItem in this.m_oSensorItems)
         {
-          if (mOSensorItem.Type == EnumSensorTypes.GAP_LABEL)
+          if (mOSensorItem.Type == EnumSensorTypes.GapLabel)
           {
             this.drpSensorType.SelectedItem = (object) mOSensorItem;
             break;
           }
         }
       }
-      else if (selectedItem.Type == EnumSensorTypes.CENTER_HOLE_TAG)
+      else if (selectedItem.Type == EnumSensorTypes.CenterHoleTag)
       {
         foreach (SensorItem mOSensorItem in this.m_oSensorItems)
         {
-          if (mOSensorItem.Type == EnumSensorTypes.CENTER_HOLE_TAG)
+          if (mOSensorItem.Type == EnumSensorTypes.CenterHoleTag)
           {
             this.drpSensorType.SelectedItem = (object) mOSensorItem;
             break;
           }
         }
       }
-      else if (selectedItem.Type == EnumSensorTypes.SIDE_HOLE_TAG)
+      else if (selectedItem.Type == EnumSensorTypes.SideHoleTag)
       {
         foreach (SensorItem mOSensorItem in this.m_oSensorItems)
         {
-          if (mOSensorItem.Type == EnumSensorTypes.SIDE_HOLE_TAG)
+          if (mOSensorItem.Type == EnumSensorTypes.SideHoleTag)
           {
             this.drpSensorType.SelectedItem = (object) mOSensorItem;
             break;
           }
         }
       }
-      else if (selectedItem.Type == EnumSensorTypes.IMARK_TAG)
+      else if (selectedItem.Type == EnumSensorTypes.IMarkTag)
       {
         foreach (SensorItem mOSensorItem in this.m_oSensorItems)
         {
-          if (mOSensorItem.Type == EnumSensorTypes.IMARK_TAG)
+          if (mOSensorItem.Type == EnumSensorTypes.IMarkTag)
           {
             this.drpSensorType.SelectedItem = (object) mOSensorItem;
             break;
           }
         }
       }
-      else if (selectedItem.Type == EnumSensorTypes.ROUND_RECT_TAG)
+      else if (selectedItem.Type == EnumSensorTypes.RoundRectTag)
       {
         foreach (SensorItem mOSensorItem in this.m_oSensorItems)
         {
-          if (mOSensorItem.Type == EnumSensorTypes.ROUND_RECT_TAG)
+          if (mOSensorItem.Type == EnumSensorTypes.RoundRectTag)
           {
             this.drpSensorType.SelectedItem = (object) mOSensorItem;
             break;
           }
         }
       }
-      else if (selectedItem.Type == EnumSensorTypes.GAP_LABEL2)
+      else if (selectedItem.Type == EnumSensorTypes.GapLabel2)
       {
         foreach (SensorItem mOSensorItem in this.m_oSensorItems)
         {
-          if (mOSensorItem.Type == EnumSensorTypes.GAP_LABEL2)
+          if (mOSensorItem.Type == EnumSensorTypes.GapLabel2)
           {
             this.drpSensorType.SelectedItem = (object) mOSensorItem;
             break;
           }
         }
       }
-      else if (selectedItem.Type == EnumSensorTypes.GAP_LABEL3)
+      else if (selectedItem.Type == EnumSensorTypes.GapLabel3)
       {
         foreach (SensorItem mOSensorItem in this.m_oSensorItems)
         {
-          if (mOSensorItem.Type == EnumSensorTypes.GAP_LABEL3)
+          if (mOSensorItem.Type == EnumSensorTypes.GapLabel3)
           {
             this.drpSensorType.SelectedItem = (object) mOSensorItem;
             break;
@@ -765,11 +765,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       }
       else
       {
-        if (selectedItem.Type != EnumSensorTypes.GAP_LABEL4)
+        if (selectedItem.Type != EnumSensorTypes.GapLabel4)
           return;
         foreach (SensorItem mOSensorItem in this.m_oSensorItems)
         {
-          if (mOSensorItem.Type == EnumSensorTypes.GAP_LABEL4)
+          if (mOSensorItem.Type == EnumSensorTypes.GapLabel4)
           {
             this.drpSensorType.SelectedItem = (object) mOSensorItem;
             break;
@@ -787,11 +787,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
     {
       if (!(this.drpSensorType.SelectedItem is SensorItem selectedItem))
         return;
-      if (selectedItem.SheetType == EnumSheetType.LABEL)
+      if (selectedItem.SheetType == EnumSheetType.Label)
       {
         foreach (SheetItem mOSheetItem in this.m_oSheetItems)
         {
-          if (mOSheetItem.Id == 0 && mOSheetItem.SheetType == EnumSheetType.LABEL)
+          if (mOSheetItem.Id == 0 && mOSheetItem.SheetType == EnumSheetType.Label)
           {
             this.drpSheetType.SelectedItem = (object) mOSheetItem;
             this.SetValidationRange();
@@ -804,11 +804,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       }
       else
       {
-        if (selectedItem.SheetType != EnumSheetType.TAG)
+        if (selectedItem.SheetType != EnumSheetType.Tag)
           return;
         foreach (SheetItem mOSheetItem in this.m_oSheetItems)
         {
-          if (mOSheetItem.Id == 0 && mOSheetItem.SheetType == EnumSheetType.TAG)
+          if (mOSheetItem.Id == 0 && mOSheetItem.SheetType == EnumSheetType.Tag)
           {
             this.drpSheetType.SelectedItem = (object) mOSheetItem;
             this.SetValidationRange();
@@ -905,7 +905,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
           // settings into the layout. Weighing sheets keep their cut position.
           if (selectedItem.Id != 0 && selectedItem.Template != null)
           {
-            if (selectedItem.SheetType == EnumSheetType.LABEL)
+            if (selectedItem.SheetType == EnumSheetType.Label)
             {
               this.m_oDesignSettings.PrintDetailSettings.LabelGapV = selectedItem.Template.GapHeight;
               this.m_oDesignSettings.PrintDetailSettings.LabelGapL = selectedItem.Template.GapLeft;
@@ -924,7 +924,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
           {
             this.spnSizeH.IsEnabled = true;
             this.spnSizeW.IsEnabled = true;
-            if (selectedItem.SheetType == EnumSheetType.LABEL && selectedItem.Id != 0 && selectedItem.Template != null)
+            if (selectedItem.SheetType == EnumSheetType.Label && selectedItem.Id != 0 && selectedItem.Template != null)
             {
               // A label template bigger than the printer allows is refused. The reset to the
               // generic label is deferred so that it does not change the selection while this
@@ -936,7 +936,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
                 {
                   foreach (SheetItem mOSheetItem in this.m_oSheetItems)
                   {
-                    if (mOSheetItem.Id == 0 && mOSheetItem.SheetType == EnumSheetType.LABEL)
+                    if (mOSheetItem.Id == 0 && mOSheetItem.SheetType == EnumSheetType.Label)
                     {
                       this.drpSheetType.SelectedItem = (object) mOSheetItem;
                       break;
@@ -1076,7 +1076,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         if (this.bteGlobalInfoFile.Visibility != Visibility.Visible)
           return;
         string Explanation;
-        EnumValidateResult enumValidateResult = LibUI.ValidateString((object) path, false, new int?(0), new int?(this.bteGlobalInfoFile.MaxLength), EnumValidateType.FILENAME | EnumValidateType.REQUIRED | EnumValidateType.FILENAME_RULE, this.GetString("ItemName.FileName"), out Explanation);
+        EnumValidateResult enumValidateResult = LibUI.ValidateString((object) path, false, new int?(0), new int?(this.bteGlobalInfoFile.MaxLength), EnumValidateType.FileName | EnumValidateType.REQUIRED | EnumValidateType.FILENAME_RULE, this.GetString("ItemName.FileName"), out Explanation);
         if (enumValidateResult == EnumValidateResult.OK)
         {
           if (flag)

@@ -907,7 +907,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             //コンバーターを呼び出し単位変更を行う
             UnitConverter converter = new UnitConverter();
             UnitConverter.ConvertParam convertParameter = new UnitConverter.ConvertParam();
-            convertParameter.BaseUnit = EnumCoordinateUnit.MM;
+            convertParameter.BaseUnit = EnumCoordinateUnit.Mm;
             convertParameter.Unit = EnumCoordinateUnit.Dot;      //Dotを指定
             convertParameter.Density = MLDesign.Manager.Design.PrinterInfo.Device.Dpm;
 
@@ -930,7 +930,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             //コンバーターを呼び出し単位変更を行う
             UnitConverter converter = new UnitConverter();
             UnitConverter.ConvertParam convertParameter = new UnitConverter.ConvertParam();
-            convertParameter.BaseUnit = EnumCoordinateUnit.MM;
+            convertParameter.BaseUnit = EnumCoordinateUnit.Mm;
             convertParameter.Unit = EnumCoordinateUnit.Dot;      //Dotを指定
             convertParameter.Density = MLDesign.Manager.Design.PrinterInfo.Device.Dpm;
 
@@ -1007,7 +1007,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             // 0 は mm、1 は inch、それ以外は Dot
             switch (MLDesign.Manager.Design.CoordinateUnit)
             {
-                case EnumCoordinateUnit.MM:
+                case EnumCoordinateUnit.Mm:
                     nDot = (decimal)MLDesign.Manager.Design.PrinterInfo.Device.MM2Dot(nValue);
                     break;
 

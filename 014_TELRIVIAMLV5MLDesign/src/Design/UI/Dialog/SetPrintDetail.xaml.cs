@@ -41,7 +41,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         private string m_sPrinterModel = string.Empty;
 
         /// <summary>座標単位</summary>
-        private Common.Design.EnumCoordinateUnit m_eUnit = Common.Design.EnumCoordinateUnit.mm;
+        private Common.Design.EnumCoordinateUnit m_eUnit = Common.Design.EnumCoordinateUnit.Mm;
 
         /// <summary>
         /// フォーマットファイルのバージョン情報

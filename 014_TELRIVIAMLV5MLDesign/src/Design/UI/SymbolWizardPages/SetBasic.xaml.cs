@@ -92,15 +92,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
             }
 
             // GS1-DataMatrix
-            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.GS1DataMatrix)))
+            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.Gs1_DataMatrix)))
             {
-                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.GS1DataMatrix, AddCharDescriptionType = EnumAddCharDescription.Under });
+                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.Gs1_DataMatrix, AddCharDescriptionType = EnumAddCharDescription.Under });
             }
 
             // GS1-QRCode
-            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.GS1QRCode)))
+            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.Gs1_QrCode)))
             {
-                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.GS1QRCode, AddCharDescriptionType = EnumAddCharDescription.Under });
+                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.Gs1_QrCode, AddCharDescriptionType = EnumAddCharDescription.Under });
             }
 
             // Composite Symbology/Codabar

@@ -57,10 +57,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 								// 座標単位
 								switch (Manager.Design.CoordinateUnit)
 								{
-									case EnumCoordinateUnit.MM:
+									case EnumCoordinateUnit.Mm:
 										return parent.TryFindResource("XPosEditMm") as DataTemplate;
 
-									case EnumCoordinateUnit.INCH:
+									case EnumCoordinateUnit.Inch:
 										return parent.TryFindResource("XPosEditInch") as DataTemplate;
 
 									// Any unit other than MM or INCH falls back to the dot
@@ -90,10 +90,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 								// 座標単位
 								switch (Manager.Design.CoordinateUnit)
 								{
-									case EnumCoordinateUnit.MM:
+									case EnumCoordinateUnit.Mm:
 										return parent.TryFindResource("YPosEditMm") as DataTemplate;
 
-									case EnumCoordinateUnit.INCH:
+									case EnumCoordinateUnit.Inch:
 										return parent.TryFindResource("YPosEditInch") as DataTemplate;
 
 									default:
@@ -111,10 +111,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
 							switch (viewModelItem.SourceDesignObject.DataReferenceType)
 							{
-								case EnumDataReferenceType.LOCAL:
+								case EnumDataReferenceType.Local:
 									return parent.TryFindResource("DataLocal") as DataTemplate;
 
-								case EnumDataReferenceType.GLOBAL:
+								case EnumDataReferenceType.Global:
 									return parent.TryFindResource("DataGlobal") as DataTemplate;
 
 								// 上記以外

@@ -414,19 +414,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             // Each press turns the sheet a further 90 degrees, wrapping from 270 back to 0.
             switch (this.ViewModel.DisplaySettings.SheetRotation)
             {
-                case EnumRotation.Angle0:
+                case EnumRotation.Rotation0:
                     this.ViewModel.DesignAngle90Execute(null);
                     break;
 
-                case EnumRotation.Angle90:
+                case EnumRotation.Rotation90:
                     this.ViewModel.DesignAngle180Execute(null);
                     break;
 
-                case EnumRotation.Angle180:
+                case EnumRotation.Rotation180:
                     this.ViewModel.DesignAngle270Execute(null);
                     break;
 
-                case EnumRotation.Angle270:
+                case EnumRotation.Rotation270:
                     this.ViewModel.DesignAngle0Execute(null);
                     break;
             }
@@ -536,19 +536,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // 画像
                 switch (eRotation)
                 {
-                    case EnumRotation.Angle0:
+                    case EnumRotation.Rotation0:
                         sBaseUri += "SheetAngle0_24.png";
                         break;
 
-                    case EnumRotation.Angle90:
+                    case EnumRotation.Rotation90:
                         sBaseUri += "SheetAngle90_24.png";
                         break;
 
-                    case EnumRotation.Angle180:
+                    case EnumRotation.Rotation180:
                         sBaseUri += "SheetAngle180_24.png";
                         break;
 
-                    case EnumRotation.Angle270:
+                    case EnumRotation.Rotation270:
                         sBaseUri += "SheetAngle270_24.png";
                         break;
 

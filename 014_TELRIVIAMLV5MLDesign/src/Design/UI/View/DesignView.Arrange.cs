@@ -62,7 +62,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // top.
                 switch (this.DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         {
                             this.m_oAreaSelectedShapes.AlignRight(oRect);
                             // Each group is moved as a whole. Its own rectangle is passed in with
@@ -76,7 +76,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         {
                             this.m_oAreaSelectedShapes.AlignBottom(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)
@@ -87,7 +87,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         {
                             this.m_oAreaSelectedShapes.AlignLeft(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)
@@ -98,7 +98,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         {
                             this.m_oAreaSelectedShapes.AlignTop(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)
@@ -168,8 +168,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // at 90 and 270 degrees.
                 switch (this.DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
                         {
                             this.m_oAreaSelectedShapes.AlignCenterX(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)
@@ -180,8 +180,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
                         {
                             this.m_oAreaSelectedShapes.AlignCenterY(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)
@@ -287,12 +287,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                 switch (this.DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
                         AlignEvenX(oGroup);
                         break;
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
                         AlignEvenY(oGroup);
                         break;
                 }
@@ -379,7 +379,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // at 270.
                 switch (DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         {
                             this.m_oAreaSelectedShapes.AlignTop(oRect);
 
@@ -391,7 +391,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         {
                             this.m_oAreaSelectedShapes.AlignRight(oRect);
 
@@ -403,7 +403,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         {
                             this.m_oAreaSelectedShapes.AlignBottom(oRect);
 
@@ -415,7 +415,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         {
                             this.m_oAreaSelectedShapes.AlignLeft(oRect);
 
@@ -499,7 +499,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // right at 270.
                 switch (DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         {
                             this.m_oAreaSelectedShapes.AlignBottom(oRect);
 
@@ -511,7 +511,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         {
                             this.m_oAreaSelectedShapes.AlignLeft(oRect);
 
@@ -523,7 +523,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         {
                             this.m_oAreaSelectedShapes.AlignTop(oRect);
 
@@ -535,7 +535,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         {
                             this.m_oAreaSelectedShapes.AlignRight(oRect);
 
@@ -619,8 +619,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // at 90 and 270 degrees.
                 switch (DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
                         {
                             this.m_oAreaSelectedShapes.AlignCenterY(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)
@@ -631,8 +631,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
                         {
                             this.m_oAreaSelectedShapes.AlignCenterX(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)

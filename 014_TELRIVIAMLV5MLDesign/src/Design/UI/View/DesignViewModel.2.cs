@@ -449,7 +449,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         {
           switch (Settings.CoordinateUnit)
           {
-            case EnumCoordinateUnit.MM:
+            case EnumCoordinateUnit.Mm:
               // The unit cycles MM to Dot to Inch to MM for thermal devices; other devices skip
               // Dot and cycle MM to Inch to MM.
               Settings.CoordinateUnit = Settings.DeviceType == EnumDeviceType.Thermal ? EnumCoordinateUnit.Dot : EnumCoordinateUnit.Inch;
@@ -460,7 +460,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
               Settings.CoordinateUnit = EnumCoordinateUnit.Inch;
               break;
             case EnumCoordinateUnit.Inch:
-              Settings.CoordinateUnit = EnumCoordinateUnit.MM;
+              Settings.CoordinateUnit = EnumCoordinateUnit.Mm;
               break;
           }
           // Marks the document edited only when Settings exist; otherwise the command does
@@ -519,7 +519,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
         if (DisplaySettings != null)
         {
-          DisplaySettings.SheetRotation = EnumRotation.R0;
+          DisplaySettings.SheetRotation = EnumRotation.Rotation0;
           Manager.File.UpdateEdit();
         }
       }
@@ -552,7 +552,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
         if (DisplaySettings != null)
         {
-          DisplaySettings.SheetRotation = EnumRotation.R90;
+          DisplaySettings.SheetRotation = EnumRotation.Rotation90;
           Manager.File.UpdateEdit();
         }
       }
@@ -586,7 +586,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
         if (DisplaySettings != null)
         {
-          DisplaySettings.SheetRotation = EnumRotation.R180;
+          DisplaySettings.SheetRotation = EnumRotation.Rotation180;
           Manager.File.UpdateEdit();
         }
       }
@@ -620,7 +620,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
         if (DisplaySettings != null)
         {
-          DisplaySettings.SheetRotation = EnumRotation.R270;
+          DisplaySettings.SheetRotation = EnumRotation.Rotation270;
           Manager.File.UpdateEdit();
         }
       }

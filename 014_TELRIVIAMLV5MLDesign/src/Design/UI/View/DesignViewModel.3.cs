@@ -125,7 +125,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					List<VariableItem> oGs1128DelVariableList;
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Barcode_Gs1128, out oGs1128VariableRef, out oGs1128DelVariableList, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						Barcode oGs1128Ref = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.GS1128);
+						Barcode oGs1128Ref = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Gs1_128);
 						oDataRef = DesignViewModel.AssignVariableToBarcode(oGs1128Ref, EnumVariableReference.None, oGs1128VariableRef);
 					}
 					break;
@@ -163,7 +163,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				// 合成シンボル貼付
 				//--------------
 				case EnumMouseClickMode.InsertCompositeSymbolPaste:
-					oDataRef = CreateNewCompositeSymbol(oDrawArea, eRotation, EnumSymbolTypes.PDF417);
+					oDataRef = CreateNewCompositeSymbol(oDrawArea, eRotation, EnumSymbolTypes.Pdf417);
 					break;
 				//--------------
 				// 合成シンボル入力
@@ -171,7 +171,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				case EnumMouseClickMode.InsertCompositeSymbolInput:
 					// The symbol is created before the questions are asked. If neither variable is
 					// obtained, it is dropped without being added.
-					CompositeSymbol oCompositeSymbol = CreateNewCompositeSymbol(oDrawArea, eRotation, EnumSymbolTypes.PDF417);
+					CompositeSymbol oCompositeSymbol = CreateNewCompositeSymbol(oDrawArea, eRotation, EnumSymbolTypes.Pdf417);
 					List<VariableItem> oDelVariableList8;
 					VariableItem oVarRef8 = null;
 					VariableItem oVarRef9 = null;

@@ -566,7 +566,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             oCreateObject = AssignVariableToBarcode(oTempBarcode, oVariableDrop.VariableReference, oVariable);
                         }
                         break;
-                    case EnumVariableType.Rfid:
+                    case EnumVariableType.RFID:
                         // The new RFID object is built first so that CanAddRFIDVariableObject can
                         // judge it.
                         oCreateObject = AssignVariableToRfidUHF(CreateNewRfid(null, false, EnumICChip.None), oVariableDrop.VariableReference, oVariable);

@@ -42,22 +42,22 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       {
         switch (eObjectType)
         {
-          case EnumObjectType.TEXT:
+          case EnumObjectType.Text:
             TELRIVIA.MLV5.Common.Design.Data.Text oNewText = CreateNewText(oDotRect, eRotation);
             oInsertObject = AssignVariableToText(oNewText, oVariableDrop.VariableReference, oItem);
             break;
 
-          case EnumObjectType.BARCODE:
+          case EnumObjectType.Barcode:
             TELRIVIA.MLV5.Common.Design.Data.Barcode oNewBarcode = CreateNewBarcode(oDotRect, eRotation);
             oInsertObject = AssignVariableToBarcode(oNewBarcode, oVariableDrop.VariableReference, oItem);
             break;
 
-          case EnumObjectType.TWODIMENSIONCODE:
+          case EnumObjectType.TwoDimensionCode:
             TELRIVIA.MLV5.Common.Design.Data.TwoDimensionCode oNewTwoDimensionCode = CreateNewTwoDimensionCode(oDotRect, eRotation);
             oInsertObject = AssignVariableToTwoDimensionCode(oNewTwoDimensionCode, oVariableDrop.VariableReference, oItem);
             break;
 
-          case EnumObjectType.COMPOSITESYMBOL:
+          case EnumObjectType.CompositeSymbol:
             TELRIVIA.MLV5.Common.Design.Data.CompositeSymbol oNewCompositeSymbol = CreateNewCompositeSymbol(oDotRect, eRotation);
             // The dialog decides which half of the composite symbol the variable feeds: Yes passes
             // it as the first item argument and No as the second. Cancel assigns nothing in this
@@ -75,14 +75,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             }
             break;
 
-          case EnumObjectType.GRAPHIC:
+          case EnumObjectType.Graphic:
             // Graphic items get the variable number at creation because CreateNewGraphicInput uses
             // it to decide whether the variable is a path graphic.
             Common.Design.Data.Graphic oNewGraphic = CreateNewGraphicInput(oDotRect, eRotation, oVariableDrop.VariableReference, oItem.Number);
             oInsertObject = AssignVariableToGraphic(oNewGraphic, oVariableDrop.VariableReference, oItem);
             break;
 
-          case EnumObjectType.COMMAND:
+          case EnumObjectType.Command:
             // The third argument is passed as true only on this drop path.
             TELRIVIA.MLV5.Common.Design.Data.Command oNewCommand = CreateNewCommand(oDotRect, eRotation, true);
             oInsertObject = AssignVariableToCommand(oNewCommand, oVariableDrop.VariableReference, oItem);
@@ -161,7 +161,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
       // Replacing a graphic that is not already a PATH graphic asks for confirmation first, and
       // anything but OK leaves the object untouched.
-      if (oGraphic.GraphicType != EnumGraphicType.PATH)
+      if (oGraphic.GraphicType != EnumGraphicType.Path)
       {
         MessageBoxResult resultWarningMessage = MessageBoxBase.ShowQuestionLevelMessage(Manager.Design.GetString("MessageText.Q_CheckAssignGraphic", oGraphic.Name, oItem.Name), MessageBoxButton.OKCancel, null, "#AppName#");
         if (resultWarningMessage != MessageBoxResult.OK)
@@ -199,11 +199,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       // The old type is kept because leaving INPUT changes the input definitions, and the input
       // manager must be told before Regist.
       EnumGraphicType eOldGraphicType = oGraphic.GraphicType;
-      oGraphic.GraphicType = EnumGraphicType.PATH;
+      oGraphic.GraphicType = EnumGraphicType.Path;
       oGraphic.CallType = eCallType;
       oGraphic.CallName = oGraphicItem.SelectedRegisterdGraphic.Name;
 
-      if (eOldGraphicType == EnumGraphicType.INPUT)
+      if (eOldGraphicType == EnumGraphicType.Input)
       {
         Manager.Input.DesignChanged(oUndoInfo.BufferItem);
       }
@@ -342,7 +342,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
       oGraphic.UpdateGraphicData(sFileName);
 
-      if (eOldGraphicType == EnumGraphicType.INPUT)
+      if (eOldGraphicType == EnumGraphicType.Input)
       {
         Manager.Input.DesignChanged(oUndoInfo.BufferItem);
       }

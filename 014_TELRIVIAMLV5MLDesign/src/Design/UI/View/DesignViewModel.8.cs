@@ -165,10 +165,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				{
 					switch (m_eRotation)
 					{
-						case EnumRotation.Degree0:	return m_nDotY;
-						case EnumRotation.Degree90: return m_nDotY - m_nDotWidth;
-						case EnumRotation.Degree180: return m_nDotY - m_nDotHeight;
-						case EnumRotation.Degree270: return m_nDotY;
+						case EnumRotation.Rotation0:	return m_nDotY;
+						case EnumRotation.Rotation90: return m_nDotY - m_nDotWidth;
+						case EnumRotation.Rotation180: return m_nDotY - m_nDotHeight;
+						case EnumRotation.Rotation270: return m_nDotY;
 						// Rotations outside the four cases give zero, which would pull the item to
 						// the origin during alignment.
 						default: return 0;
@@ -181,10 +181,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				{
 					switch (m_eRotation)
 					{
-						case EnumRotation.Degree0: return m_nDotY + m_nDotHeight;
-						case EnumRotation.Degree90: return m_nDotY;
-						case EnumRotation.Degree180: return m_nDotY;
-						case EnumRotation.Degree270: return m_nDotY + m_nDotWidth;
+						case EnumRotation.Rotation0: return m_nDotY + m_nDotHeight;
+						case EnumRotation.Rotation90: return m_nDotY;
+						case EnumRotation.Rotation180: return m_nDotY;
+						case EnumRotation.Rotation270: return m_nDotY + m_nDotWidth;
 						default: return 0;
 					}
 				}
@@ -195,10 +195,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				{
 					switch (m_eRotation)
 					{
-						case EnumRotation.Degree0: return m_nDotX + m_nDotWidth;
-						case EnumRotation.Degree90: return m_nDotX + m_nDotHeight;
-						case EnumRotation.Degree180: return m_nDotX;
-						case EnumRotation.Degree270: return m_nDotX;
+						case EnumRotation.Rotation0: return m_nDotX + m_nDotWidth;
+						case EnumRotation.Rotation90: return m_nDotX + m_nDotHeight;
+						case EnumRotation.Rotation180: return m_nDotX;
+						case EnumRotation.Rotation270: return m_nDotX;
 						default: return 0;
 					}
 				}
@@ -213,10 +213,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				{
 					switch (m_eRotation)
 					{
-						case EnumRotation.Degree0: return m_nDotX;
-						case EnumRotation.Degree90: return m_nDotX;
-						case EnumRotation.Degree180: return m_nDotX - m_nDotWidth;
-						case EnumRotation.Degree270: return m_nDotX - m_nDotHeight;
+						case EnumRotation.Rotation0: return m_nDotX;
+						case EnumRotation.Rotation90: return m_nDotX;
+						case EnumRotation.Rotation180: return m_nDotX - m_nDotWidth;
+						case EnumRotation.Rotation270: return m_nDotX - m_nDotHeight;
 						default: return 0;
 					}
 				}

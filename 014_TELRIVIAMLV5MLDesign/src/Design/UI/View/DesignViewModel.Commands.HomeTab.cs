@@ -102,11 +102,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					// alignment works on Y. At 90 and 270 degrees the axes swap, so X is evened
 					// instead. Any other rotation value leaves the shapes unmoved.
 					case Common.Design.EnumRotation.None:
-					case Common.Design.EnumRotation.Revolve180:
+					case Common.Design.EnumRotation.Rotation180:
 						AlignEvenY(oAreaRect);
 						break;
-					case Common.Design.EnumRotation.Revolve90:
-					case Common.Design.EnumRotation.Revolve270:
+					case Common.Design.EnumRotation.Rotation90:
+					case Common.Design.EnumRotation.Rotation270:
 						AlignEvenX(oAreaRect);
 						break;
 				}

@@ -703,7 +703,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // committed in the finally block.
                 switch (base.DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         m_oAreaSelectedShapes.AlignLeft(oSelectRect);
                         // Each selected group is moved as a whole, using its own bounding
                         // rectangle. The members keep their offsets inside the group, so the group
@@ -715,7 +715,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             arrayGroupShapes.AlignLeft(oSelectRect, oRect);
                         }
                         break;
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         m_oAreaSelectedShapes.AlignTop(oSelectRect);
                         foreach (int nGroupID in this.SelectedGroupObjects.Keys)
                         {
@@ -724,7 +724,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             arrayGroupShapes.AlignTop(oSelectRect, oRect);
                         }
                         break;
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         m_oAreaSelectedShapes.AlignRight(oSelectRect);
                         foreach (int nGroupID in this.SelectedGroupObjects.Keys)
                         {
@@ -733,7 +733,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             arrayGroupShapes.AlignRight(oSelectRect, oRect);
                         }
                         break;
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         m_oAreaSelectedShapes.AlignBottom(oSelectRect);
                         foreach (int nGroupID in this.SelectedGroupObjects.Keys)
                         {

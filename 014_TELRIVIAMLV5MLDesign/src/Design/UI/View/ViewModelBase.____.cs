@@ -345,7 +345,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 if( AddRemovedObjectUndoInfo( oUndoInfo, oDeleteObj, oGroups ) )
                     bHasVariable = true;
                 // RFID objects are noted so that ChangeICChip runs once after they are gone.
-                if( oDeleteObj.ObjectType == EnumObjectType.RFID )
+                if( oDeleteObj.ObjectType == EnumObjectType.Rfid )
                     bHasICChip = true;
             }
             foreach( DesignGroupItem oGroupItem in oGroups )

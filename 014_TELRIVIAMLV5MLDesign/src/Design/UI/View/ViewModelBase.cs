@@ -928,16 +928,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             // 270 maps to 90.
             switch( Manager.Design.GetSheetRotation( IsBackSheet ) )
             {
-                case EnumRotation.Rotate0:
-                    return EnumRotation.Rotate0;
-                case EnumRotation.Rotate90:
-                    return EnumRotation.Rotate270;
-                case EnumRotation.Rotate180:
-                    return EnumRotation.Rotate180;
-                case EnumRotation.Rotate270:
-                    return EnumRotation.Rotate90;
+                case EnumRotation.Rotation0:
+                    return EnumRotation.Rotation0;
+                case EnumRotation.Rotation90:
+                    return EnumRotation.Rotation270;
+                case EnumRotation.Rotation180:
+                    return EnumRotation.Rotation180;
+                case EnumRotation.Rotation270:
+                    return EnumRotation.Rotation90;
                 default:
-                    return EnumRotation.Rotate0;
+                    return EnumRotation.Rotation0;
             }
         }
 

@@ -1550,7 +1550,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 					switch (this.ExportObject)
 					{
 					case Export.EnumExportObject.Table:
-						if (mLFile is null || mLFile.FileType != EnumFileType.GLOBAL_TABLE)
+						if (mLFile is null || mLFile.FileType != EnumFileType.GlobalTable)
 						{
 							e.IsValid = false;
 							this.m_sOldFilePathValidationError = base.GetString("Validate.InvalidGlobalTable");
@@ -1558,7 +1558,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 						}
 						break;
 					case Export.EnumExportObject.CheckTable:
-						if (mLFile is null || mLFile.FileType != EnumFileType.GLOBAL_CHECKTABLE)
+						if (mLFile is null || mLFile.FileType != EnumFileType.GlobalCheckTable)
 						{
 							e.IsValid = false;
 							this.m_sOldFilePathValidationError = base.GetString("Validate.InvalidGlobalCheckTable");
@@ -1615,7 +1615,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 				{
 					CustomOpenFileDialog customOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.TABLE);
 					customOpenFileDialog.Title = base.GetString("FileDialog.Table.Title");
-					customOpenFileDialog.Filter = Library.GetFilter(EnumFileType.GLOBAL_TABLE);
+					customOpenFileDialog.Filter = Library.GetFilter(EnumFileType.GlobalTable);
 					// Existence checks are off so that a new file name can be chosen.
 					// ShowMessageBox asks before creating it.
 					customOpenFileDialog.IsCheckFileExists = false;
@@ -1631,7 +1631,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 				{
 						// The server picker returns a local path for the chosen file. Nothing
 						// changes if the user cancels.
-						var (result, fileName, _, _) = Manager.File.OpenFromServer(EnumFileType.GLOBAL_TABLE, false, false);
+						var (result, fileName, _, _) = Manager.File.OpenFromServer(EnumFileType.GlobalTable, false, false);
 						if (result == EnumResult.OK)
 						{
 							this.bteExportFile.EditValue = fileName;
@@ -1646,7 +1646,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 				{
 					CustomOpenFileDialog customOpenFileDialog2 = CustomOpenFileDialog.Create(EnumFileDialogType.CHECKTABLE);
 					customOpenFileDialog2.Title = base.GetString("FileDialog.CheckTable.Title");
-					customOpenFileDialog2.Filter = Library.GetFilter(EnumFileType.GLOBAL_CHECKTABLE);
+					customOpenFileDialog2.Filter = Library.GetFilter(EnumFileType.GlobalCheckTable);
 					customOpenFileDialog2.IsCheckFileExists = false;
 					customOpenFileDialog2.IsCheckCreateFile = false;
 					if (customOpenFileDialog2.ShowDialog(this) == EnumResult.OK)
@@ -1658,7 +1658,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 				}
 				else if (location == EnumFileReferenceLocation.Server)
 				{
-						var (result, fileName, _, _) = Manager.File.OpenFromServer(EnumFileType.GLOBAL_CHECKTABLE, false, false);
+						var (result, fileName, _, _) = Manager.File.OpenFromServer(EnumFileType.GlobalCheckTable, false, false);
 						if (result == EnumResult.OK)
 						{
 							this.bteExportFile.EditValue = fileName;

@@ -345,7 +345,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 //{0} 필드는(은) 최소 1개 이상 선택되어야 합니다.
                 sMessage = this.GetString(
                     Const.ResourceKeys.MessageBoxText.W_DbFieldNoValues,
-                    DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.Value_A), DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.Volatility));
+                    DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.ValueA), DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.Volatility));
                 return true;
             }
             return false;

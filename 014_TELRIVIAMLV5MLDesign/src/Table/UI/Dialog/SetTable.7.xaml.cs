@@ -412,7 +412,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			this.Focus();
 			switch (MyData.Type)
 			{
-				case EnumTableType.ODBC:
+				case EnumTableType.Odbc:
 					{
 						// Settings and rows are backed up before the settings dialog opens,
 						// because accepting it may change both. An undo entry is registered only
@@ -497,7 +497,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 				{
 					case EnumTableType.Text:
 					case EnumTableType.LibMsAccess:
-					case EnumTableType.ODBC:
+					case EnumTableType.Odbc:
 					case EnumTableType.Excel:
 						e.CanExecute = true;
 						break;
@@ -586,7 +586,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			// ﾃﾞｰﾀ成型
 			switch (MyData.Type)
 			{
-				case EnumTableType.ODBC:
+				case EnumTableType.Odbc:
 					// For tables backed by an external source the in-memory rows are discarded on
 					// OK, so only the settings are kept. For ODBC the query text is also rebuilt
 					// from the current field settings.

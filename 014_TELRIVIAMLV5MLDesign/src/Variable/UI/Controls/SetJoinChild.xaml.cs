@@ -150,7 +150,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                                 return true;
                             }
                             break;
-                        case EnumJoinValueType.VARIABLE:
+                        case EnumJoinValueType.Variable:
                             if (oData.Variable == null)
                             {
                                 MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_VariableEmpty), MessageBoxButton.OK);
@@ -159,7 +159,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                                 return true;
                             }
                             break;
-                        case EnumJoinValueType.CHARACTER:
+                        case EnumJoinValueType.Character:
                             if (oData.Character == null)
                             {
                                 MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_CharacterEmpty), MessageBoxButton.OK);
@@ -378,7 +378,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                     if (!(e.Value is string))
                         return;
                     if (oData.Fix == null)
-                        oData.Fix = new VariableItem(EnumVariableType.FIX);
+                        oData.Fix = new VariableItem(EnumVariableType.Fix);
                     if (oData.Fix.FixSettings == null)
                         oData.Fix.FixSettings = new FixSettings();
 
@@ -387,7 +387,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                     MLEncoding oMLEncoding = new MLEncoding(TELRIVIA.MLV5.MLDesign.Manager.File.CodePageName);
                     oData.Fix.Length = oMLEncoding.LenB(oData.Fix.FixSettings.FixedData);
                 }
-                else if (oData.ValueType == EnumJoinValueType.VARIABLE)
+                else if (oData.ValueType == EnumJoinValueType.Variable)
                 {
                     // The VARIABLE combo shows only names, so the chosen variable is looked up by
                     // SelectedIndex in VariableItems. This relies on VariableStringItems being
@@ -430,18 +430,18 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                                 e.Value = string.Empty;
                         }
                         break;
-                    case EnumJoinValueType.VARIABLE:
+                    case EnumJoinValueType.Variable:
                         if (oData.Variable == null)
                             break;
                         switch (oData.Variable.Type)
                         {
-                            case EnumVariableType.INPUT:
+                            case EnumVariableType.Input:
                                 e.Value = string.Format(this.GetString(Const.ResourceKeys.Attribute.InputFormat), DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumVariableType), oData.Variable.Type), DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumVariableInputType), oData.Variable.InputSettings.InputType));
                                 break;
-                            case EnumVariableType.FIX:
+                            case EnumVariableType.Fix:
                                 e.Value = string.Format(this.GetString(Const.ResourceKeys.Attribute.FixFormat), DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumVariableType), oData.Variable.Type), DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumFixedDataType), oData.Variable.FixSettings.DataType), oData.Variable.FixSettings.FixedData);
                                 break;
-                            case EnumVariableType.COPY:
+                            case EnumVariableType.Copy:
                                 string sName;
                                 if (!TELRIVIA.MLV5.MLDesign.Manager.Variable.GetVariableName(oData.Variable.CopySettings.CopyVariable, out sName))
                                 {
@@ -449,10 +449,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                                 }
                                 e.Value = string.Format(this.GetString(Const.ResourceKeys.Attribute.CopyFormat), DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumVariableType), oData.Variable.Type), DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumCopyTiming), oData.Variable.CopySettings.Timing), sName);
                                 break;
-                            case EnumVariableType.SEQUENCE:
+                            case EnumVariableType.Sequence:
                                 e.Value = string.Format(this.GetString(Const.ResourceKeys.Attribute.SequenceFormat), DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumVariableType), oData.Variable.Type), DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumSequenceType), oData.Variable.SequenceSettings.SequenceType));
                                 break;
-                            case EnumVariableType.DATETIME:
+                            case EnumVariableType.DateTime:
                                 string sDateTimeDescription = null;
                                 if (oData.Variable.DateTimeSettings.IsInput)
                                 {
@@ -464,13 +464,13 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                                 }
                                 e.Value = string.Format(this.GetString(Const.ResourceKeys.Attribute.DateTimeFormat), DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumVariableType), oData.Variable.Type), sDateTimeDescription);
                                 break;
-                            case EnumVariableType.CALCULATE:
+                            case EnumVariableType.Calculate:
                                 e.Value = string.Format(this.GetString(Const.ResourceKeys.Attribute.CalculateFormat),  DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumVariableType), oData.Variable.Type), DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumCalculateType), oData.Variable.CalculateSettings.CalculateType));
                                 break;
                             case EnumVariableType.USER_INPUT:
                                 e.Value = string.Empty;
                                 break;
-                            case EnumVariableType.SYSTEM:
+                            case EnumVariableType.System:
                                 e.Value = string.Format(this.GetString(Const.ResourceKeys.Attribute.SystemFormat), DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumVariableType), oData.Variable.Type), DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumSystemType), oData.Variable.SystemSettings.SystemType));
                                 break;
                             default:
@@ -478,7 +478,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                                 break;
                         }
                         break;
-                    case EnumJoinValueType.CHARACTER:
+                    case EnumJoinValueType.Character:
                         if (oData.Character != null && oData.Character.CharacterSettings != null)
                         {
                             e.Value = DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumCharacterType), oData.Character.CharacterSettings.CharacterType);
@@ -527,7 +527,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 (e.Editor as DevExpress.Xpf.Editors.ComboBoxEdit).ItemsSource = this.JoinValueTypeItems;
             }
             else if (e.Column.Name == this.colData.Name && e.Row is EditJoinItem &&
-                    (e.Row as EditJoinItem).ValueType == EnumJoinValueType.VARIABLE && e.Editor is DevExpress.Xpf.Editors.ComboBoxEdit)
+                    (e.Row as EditJoinItem).ValueType == EnumJoinValueType.Variable && e.Editor is DevExpress.Xpf.Editors.ComboBoxEdit)
             {
                 (e.Editor as DevExpress.Xpf.Editors.ComboBoxEdit).ItemsSource = this.VariableStringItems;
             }
@@ -584,7 +584,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                         grdView.PostEditor();//変更データをグリッドに表示するため
                         grdCtrl.RefreshData();
                     }
-                    else if (e.Column == this.colData && e.Row is EditJoinItem && (e.Row as EditJoinItem).ValueType == EnumJoinValueType.VARIABLE)
+                    else if (e.Column == this.colData && e.Row is EditJoinItem && (e.Row as EditJoinItem).ValueType == EnumJoinValueType.Variable)
                     {
                         grdView.PostEditor();//変更データをグリッドに表示するため
                         grdCtrl.RefreshData();
@@ -978,7 +978,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 EditJoinItem oJoinItem = this.grdView.FocusedRow as EditJoinItem;
                 if (oJoinItem.Character == null)
                 {
-                    oJoinItem.Character = new VariableItem(EnumVariableType.CHARACTER);
+                    oJoinItem.Character = new VariableItem(EnumVariableType.Character);
                 }
 
                 if (oJoinItem.Character.CharacterSettings == null)

@@ -311,7 +311,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                         // Checked only while the check box is on: with removal off, any text is
                         // accepted. When on, the value must be a required string of 1 to 2
                         // characters, so an empty entry or three characters fails.
-                        if (LibUI.ValidateString( e.Value, true, 1, 2, EnumValidateType.NONE, base.GetString( Const.ResourceKeys.ItemName.RemoveChar ), out sMessage ) != EnumValidateResult.OK)
+                        if (LibUI.ValidateString( e.Value, true, 1, 2, EnumValidateType.None, base.GetString( Const.ResourceKeys.ItemName.RemoveChar ), out sMessage ) != EnumValidateResult.OK)
                             {
                             e.IsValid = false;
                             e.SetError( sMessage, ErrorType.Warning );

@@ -192,7 +192,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 true,  // 必須入力ﾁｪｯｸ(true):実施する, (false):実施しない
                 1,  // 指定文字数以下か?(null:ﾁｪｯｸしない)
                 null,  // 指定文字数以上か?(null:ﾁｪｯｸしない)
-                EnumValidateType.SEQUENCE_CHAR,  // 文字ﾊﾞﾘﾃﾞｰｼｮﾝ種別
+                EnumValidateType.SequenceChar,  // 文字ﾊﾞﾘﾃﾞｰｼｮﾝ種別
                 this.GetString(Const.ResourceKeys.ItemName.SequenceCharText),  // 項目名
                 out string errMessage);  // ﾃｷｽﾄﾎﾞｯｸｽにｾｯﾄするｴﾗｰﾒｯｾｰｼﾞ
             // ONLY_WARNING is treated as valid, so only results other than OK and ONLY_WARNING

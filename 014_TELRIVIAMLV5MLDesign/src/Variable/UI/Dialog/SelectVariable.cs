@@ -347,7 +347,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 				}
 				else if ( this.cmbItemRfid.Equals(oClass) )
 				{
-					eType = EnumVariableType.Rfid;
+					eType = EnumVariableType.RFID;
 				}
 
 
@@ -359,7 +359,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 				bool bIsEnableRFIDVariable = this.IsEnableRFIDVariable();
 				// When RFID variables are not allowed, picking the RFID kind shows an empty list
 				// rather than an error.
-				if ( eType == EnumVariableType.Rfid && !bIsEnableRFIDVariable )
+				if ( eType == EnumVariableType.RFID && !bIsEnableRFIDVariable )
 				{
 					//無効状態ならばスルー
 				}
@@ -438,7 +438,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 				foreach ( VariableItem oVariable in oVariables )
 				{
 					//RFID用変数のみ以外を絞り込む
-					if ( oVariable.Type != EnumVariableType.Rfid ) oResults.Add(oVariable);
+					if ( oVariable.Type != EnumVariableType.RFID ) oResults.Add(oVariable);
 				}
 			}
 			return oResults;

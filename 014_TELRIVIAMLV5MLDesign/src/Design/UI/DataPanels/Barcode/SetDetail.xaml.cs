@@ -374,7 +374,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 
 				#region CODE 39
 
-				case EnumSymbolTypes.CODE_39:
+				case EnumSymbolTypes.Code39:
 				{
 					grdStartChar.Visibility = Visibility.Visible;
 					grdStopChar.Visibility = Visibility.Visible;

@@ -334,7 +334,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
         // 単位を表示します
         private void ShowUpdateUnit()
         {
-            string sUnit = GetString("LblUnit.Content", Manager.Design.GetCoordinateUnitString(EnumCoordinateUnit.INCH));
+            string sUnit = GetString("LblUnit.Content", Manager.Design.GetCoordinateUnitString(EnumCoordinateUnit.Inch));
             this.lblSheetHeightInchUnit.Content = sUnit;
             this.lblSheetWidthInchUnit.Content = sUnit;
 
@@ -362,11 +362,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         // 定形紙の情報を登録します
                         if (oPrinter.PrinterInfo.Sensor.LabelSupport)
                         {
-                            this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.IMARK_LABEL, null));
+                            this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.IMarkLabel, null));
                         }
                         if (oPrinter.PrinterInfo.Sensor.TagSupport)
                         {
-                            this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.CENTERHOLE_TAG, null));
+                            this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.CenterHoleTag, null));
                         }
                         // Journal (variable-length) entries are offered only for file format
                         // version 8 or later, for printers with both journal-label and
@@ -380,11 +380,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         {
                             if (oPrinter.PrinterInfo.Area.VariableNonSeparateMinHeight > 0)
                             {
-                                this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.JOURNAL_LABEL, null, false, 60));
+                                this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.JournalLabel, null, false, 60));
                             }
                             if (oPrinter.PrinterInfo.Area.VariableJournalMinHeight > 0)
                             {
-                                this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.JOURNAL_LABEL, null, false, 61));
+                                this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.JournalLabel, null, false, 61));
                             }
                         }
 
@@ -399,63 +399,63 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                                 oElement =>
                                 {
                                     Boolean result = false;
-                                    if (oElement.Type == EnumSensorTypes.CENTERHOLE_TAG)
+                                    if (oElement.Type == EnumSensorTypes.CenterHoleTag)
                                     {
                                         if (oPrinter.PrinterInfo.Sensor.CenterHoleTag)
                                         {
                                             result = true;
                                         }
                                     }
-                                    else if (oElement.Type == EnumSensorTypes.GAP_LABEL)
+                                    else if (oElement.Type == EnumSensorTypes.GapLabel)
                                     {
                                         if (oPrinter.PrinterInfo.Sensor.GapLabel)
                                         {
                                             result = true;
                                         }
                                     }
-                                    else if (oElement.Type == EnumSensorTypes.IMARK_LABEL)
+                                    else if (oElement.Type == EnumSensorTypes.IMarkLabel)
                                     {
                                         if (oPrinter.PrinterInfo.Sensor.IMarkLabel)
                                         {
                                             result = true;
                                         }
                                     }
-                                    else if (oElement.Type == EnumSensorTypes.IMARK_TAG)
+                                    else if (oElement.Type == EnumSensorTypes.IMarkTag)
                                     {
                                         if (oPrinter.PrinterInfo.Sensor.IMarkTag)
                                         {
                                             result = true;
                                         }
                                     }
-                                    else if (oElement.Type == EnumSensorTypes.ROUNDRECT_TAG)
+                                    else if (oElement.Type == EnumSensorTypes.RoundRectTag)
                                     {
                                         if (oPrinter.PrinterInfo.Sensor.RoundRectTag)
                                         {
                                             result = true;
                                         }
                                     }
-                                    else if (oElement.Type == EnumSensorTypes.SIDEHOLE_TAG)
+                                    else if (oElement.Type == EnumSensorTypes.SideHoleTag)
                                     {
                                         if (oPrinter.PrinterInfo.Sensor.SideHoleTag)
                                         {
                                             result = true;
                                         }
                                     }
-                                    else if (oElement.Type == EnumSensorTypes.GAP_LABEL2)
+                                    else if (oElement.Type == EnumSensorTypes.GapLabel2)
                                     {
                                         if (oPrinter.PrinterInfo.Sensor.GapLabel2)
                                         {
                                             result = true;
                                         }
                                     }
-                                    else if (oElement.Type == EnumSensorTypes.GAP_LABEL3)
+                                    else if (oElement.Type == EnumSensorTypes.GapLabel3)
                                     {
                                         if (oPrinter.PrinterInfo.Sensor.GapLabel3)
                                         {
                                             result = true;
                                         }
                                     }
-                                    else if (oElement.Type == EnumSensorTypes.GAP_LABEL4)
+                                    else if (oElement.Type == EnumSensorTypes.GapLabel4)
                                     {
                                         if (oPrinter.PrinterInfo.Sensor.GapLabel4)
                                         {
@@ -535,7 +535,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                     {
                         oFirstRollItem = oSheet;
                     }
-                    else if (oSheet.Id == 0 && this.MyData.SheetSettings.SheetType == EnumSheetType.JOURNAL && oFirstRollItem == null)
+                    else if (oSheet.Id == 0 && this.MyData.SheetSettings.SheetType == EnumSheetType.Journal && oFirstRollItem == null)
                         oFirstRollItem = oSheet;  // あとで一連続紙があるかもしれないので
                     else continue;
                 }
@@ -596,7 +596,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                     SheetItem oSheet = (this.drpSheetType.SelectedItem as SheetItem);
                     if (oPrinter.PrinterInfo.Sensor.JournalLabel && oSheet != null && SheetSettings.IsVariableLabelId(oSheet.Id))
                     {
-                        this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.JOURNAL_LABEL));
+                        this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.JournalLabel));
                     }
                     else 
                     {
@@ -604,28 +604,28 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
 
                         if (oPrinter.PrinterInfo.Sensor.IMarkLabel)
                         {
-                            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.IMARK_LABEL));
+                            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.IMarkLabel));
                         }
                         if (oPrinter.PrinterInfo.Sensor.GapLabel)
                         {
-                            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GAP_LABEL));
+                            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GapLabel));
                         }
 
                         if (oPrinter.PrinterInfo.Sensor.CenterHoleTag)
                         {
-                            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.CENTERHOLE_TAG));
+                            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.CenterHoleTag));
                         }
                         if (oPrinter.PrinterInfo.Sensor.SideHoleTag)
                         {
-                            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.SIDEHOLE_TAG));
+                            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.SideHoleTag));
                         }
                         if (oPrinter.PrinterInfo.Sensor.IMarkTag)
                         {
-                            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.IMARK_TAG));
+                            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.IMarkTag));
                         }
                         if (oPrinter.PrinterInfo.Sensor.RoundRectTag)
                         {
-                            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.ROUNDRECT_TAG));
+                            this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.RoundRectTag));
                         }
 
                         // ファイルバージョンが２以上であり
@@ -633,15 +633,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         {
                             if (oPrinter.PrinterInfo.Sensor.GapLabel2)
                             {
-                                this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GAP_LABEL2));
+                                this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GapLabel2));
                             }
                             if (oPrinter.PrinterInfo.Sensor.GapLabel3)
                             {
-                                this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GAP_LABEL3));
+                                this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GapLabel3));
                             }
                             if (oPrinter.PrinterInfo.Sensor.GapLabel4)
                             {
-                                this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GAP_LABEL4));
+                                this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.GapLabel4));
                             }
                         }
                     }
@@ -1422,11 +1422,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                     }
                 }
                 // 可変長ラベルを選択
-                else if (SheetSettings.IsVariableLabelId(oItem.Id) && oItem.Type == EnumSensorTypes.JOURNAL_LABEL)
+                else if (SheetSettings.IsVariableLabelId(oItem.Id) && oItem.Type == EnumSensorTypes.JournalLabel)
                 {
                     foreach (SensorItem oSensor in this.m_oSensorItems)
                     {
-                        if (oSensor.Type == EnumSensorTypes.JOURNAL_LABEL)
+                        if (oSensor.Type == EnumSensorTypes.JournalLabel)
                         {
                             this.drpSensorType.SelectedItem = oSensor;
                             this.MyData.SheetSettings.SensorType = oSensor.Type;
@@ -1434,11 +1434,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         }
                     }
                 }
-                else if (oItem.Type == EnumSensorTypes.IMARK_LABEL)
+                else if (oItem.Type == EnumSensorTypes.IMarkLabel)
                 {
                     foreach (SensorItem oSensor in this.m_oSensorItems)
                     {
-                        if (oSensor.Type == EnumSensorTypes.IMARK_LABEL)
+                        if (oSensor.Type == EnumSensorTypes.IMarkLabel)
                         {
                             this.drpSensorType.SelectedItem = oSensor;
                             this.MyData.SheetSettings.SensorType = oSensor.Type;
@@ -1446,11 +1446,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         }
                     }
                 }
-                else if (oItem.Type == EnumSensorTypes.GAP_LABEL)
+                else if (oItem.Type == EnumSensorTypes.GapLabel)
                 {
                     foreach (SensorItem oSensor in this.m_oSensorItems)
                     {
-                        if (oSensor.Type == EnumSensorTypes.GAP_LABEL)
+                        if (oSensor.Type == EnumSensorTypes.GapLabel)
                         {
                             this.drpSensorType.SelectedItem = oSensor;
                             this.MyData.SheetSettings.SensorType = oSensor.Type;
@@ -1458,11 +1458,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         }
                     }
                 }
-                else if (oItem.Type == EnumSensorTypes.CENTERHOLE_TAG)
+                else if (oItem.Type == EnumSensorTypes.CenterHoleTag)
                 {
                     foreach (SensorItem oSensor in this.m_oSensorItems)
                     {
-                        if (oSensor.Type == EnumSensorTypes.CENTERHOLE_TAG)
+                        if (oSensor.Type == EnumSensorTypes.CenterHoleTag)
                         {
                             this.drpSensorType.SelectedItem = oSensor;
                             this.MyData.SheetSettings.SensorType = oSensor.Type;
@@ -1470,11 +1470,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         }
                     }
                 }
-                else if (oItem.Type == EnumSensorTypes.SIDEHOLE_TAG)
+                else if (oItem.Type == EnumSensorTypes.SideHoleTag)
                 {
                     foreach (SensorItem oSensor in this.m_oSensorItems)
                     {
-                        if (oSensor.Type == EnumSensorTypes.SIDEHOLE_TAG)
+                        if (oSensor.Type == EnumSensorTypes.SideHoleTag)
                         {
                             this.drpSensorType.SelectedItem = oSensor;
                             this.MyData.SheetSettings.SensorType = oSensor.Type;
@@ -1482,11 +1482,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         }
                     }
                 }
-                else if (oItem.Type == EnumSensorTypes.IMARK_TAG)
+                else if (oItem.Type == EnumSensorTypes.IMarkTag)
                 {
                     foreach (SensorItem oSensor in this.m_oSensorItems)
                     {
-                        if (oSensor.Type == EnumSensorTypes.IMARK_TAG)
+                        if (oSensor.Type == EnumSensorTypes.IMarkTag)
                         {
                             this.drpSensorType.SelectedItem = oSensor;
                             this.MyData.SheetSettings.SensorType = oSensor.Type;
@@ -1494,11 +1494,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         }
                     }
                 }
-                else if (oItem.Type == EnumSensorTypes.ROUNDRECT_TAG)
+                else if (oItem.Type == EnumSensorTypes.RoundRectTag)
                 {
                     foreach (SensorItem oSensor in this.m_oSensorItems)
                     {
-                        if (oSensor.Type == EnumSensorTypes.ROUNDRECT_TAG)
+                        if (oSensor.Type == EnumSensorTypes.RoundRectTag)
                         {
                             this.drpSensorType.SelectedItem = oSensor;
                             this.MyData.SheetSettings.SensorType = oSensor.Type;
@@ -1506,11 +1506,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         }
                     }
                 }
-                else if (oItem.Type == EnumSensorTypes.GAP_LABEL2)
+                else if (oItem.Type == EnumSensorTypes.GapLabel2)
                 {
                     foreach (SensorItem oSensor in this.m_oSensorItems)
                     {
-                        if (oSensor.Type == EnumSensorTypes.GAP_LABEL2)
+                        if (oSensor.Type == EnumSensorTypes.GapLabel2)
                         {
                             this.drpSensorType.SelectedItem = oSensor;
                             this.MyData.SheetSettings.SensorType = oSensor.Type;
@@ -1518,11 +1518,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         }
                     }
                 }
-                else if (oItem.Type == EnumSensorTypes.GAP_LABEL3)
+                else if (oItem.Type == EnumSensorTypes.GapLabel3)
                 {
                     foreach (SensorItem oSensor in this.m_oSensorItems)
                     {
-                        if (oSensor.Type == EnumSensorTypes.GAP_LABEL3)
+                        if (oSensor.Type == EnumSensorTypes.GapLabel3)
                         {
                             this.drpSensorType.SelectedItem = oSensor;
                             this.MyData.SheetSettings.SensorType = oSensor.Type;
@@ -1530,11 +1530,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         }
                     }
                 }
-                else if (oItem.Type == EnumSensorTypes.GAP_LABEL4)
+                else if (oItem.Type == EnumSensorTypes.GapLabel4)
                 {
                     foreach (SensorItem oSensor in this.m_oSensorItems)
                     {
-                        if (oSensor.Type == EnumSensorTypes.GAP_LABEL4)
+                        if (oSensor.Type == EnumSensorTypes.GapLabel4)
                         {
                             this.drpSensorType.SelectedItem = oSensor;
                             this.MyData.SheetSettings.SensorType = oSensor.Type;
@@ -1833,7 +1833,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                 string sMessage = "";
 
                 switch (LibUI.ValidateString(sAbsoluteName, false, null, null,
-                    EnumValidateType.FILE_NAME, GetString("GlobalInfoFile.ValidateToolTip"), out sMessage))
+                    EnumValidateType.FileName, GetString("GlobalInfoFile.ValidateToolTip"), out sMessage))
                 {
                     case EnumValidateResult.NG:
                         e.IsValid = false;

@@ -476,7 +476,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 			string sErrMsg;
 			// The name must be 1 to 128 characters long; a failure is shown as a warning that
 			// blocks the value.
-			if (LibUI.ValidateString(e.Value, false, Const.ObjectName.Length.Min, Const.ObjectName.Length.Max, EnumValidateType.NONE, this.GetString(Const.ValidateToolTip.ObjectName), out sErrMsg) != EnumValidateResult.OK)
+			if (LibUI.ValidateString(e.Value, false, Const.ObjectName.Length.Min, Const.ObjectName.Length.Max, EnumValidateType.None, this.GetString(Const.ValidateToolTip.ObjectName), out sErrMsg) != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sErrMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);

@@ -130,7 +130,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             this.Detail.MyData = m_oData;
 
             // 通信タイプに応じて詳細設定の表示・非表示を切り替え
-            if (m_oData.CommunicationBand == EnumCommunicationBand.Uhf)
+            if (m_oData.CommunicationBand == EnumCommunicationBand.UHF)
             {
                 // UHF通信の場合は詳細設定を表示
                 this.DetailVisibility = System.Windows.Visibility.Visible;
@@ -213,7 +213,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 // This must follow the same band rule as Show, so that the detail section looks
                 // the same whether the band was set before or after the tag was shown.
-                if (this.Data.CommunicationBand == EnumCommunicationBand.Uhf)
+                if (this.Data.CommunicationBand == EnumCommunicationBand.UHF)
                 {
                     // UHF通信の場合は詳細設定を表示
                     this.DetailVisibility = System.Windows.Visibility.Visible;

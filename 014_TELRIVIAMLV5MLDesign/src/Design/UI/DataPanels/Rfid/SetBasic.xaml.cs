@@ -368,7 +368,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 case "DataType":    // データタイプ
                     // データタイプが貼付の場合可変番号を 0 にする
-                    if (this.MyData.DataType == EnumDataType.PASTE && this.MyData.VariableNumber != null)
+                    if (this.MyData.DataType == EnumDataType.Paste && this.MyData.VariableNumber != null)
                     {
                         this.MyData.VariableNumber.Number = 0;
                     }
@@ -483,7 +483,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
             switch (this.MyData.DataType)
             {
-                case EnumDataType.PASTE:    // 貼付
+                case EnumDataType.Paste:    // 貼付
                     // 貼付用項目を表示する
                     this.grdPaste.Visibility = Visibility.Visible;
 
@@ -491,7 +491,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     this.grdVariable.Visibility = Visibility.Collapsed;
                     break;
 
-                case EnumDataType.VARIABLE: // 可変
+                case EnumDataType.Variable: // 可変
                     // 貼付用項目を非表示にする
                     this.grdPaste.Visibility = Visibility.Collapsed;
 
@@ -628,11 +628,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
                     // 貼付用項目を表示する
                     // ※通信方式が UHF で作成時にこの表示を通ることがある
-                    this.grdPaste.Visibility = (this.MyData.DataType == EnumDataType.VARIABLE) ? Visibility.Collapsed : Visibility.Visible;
+                    this.grdPaste.Visibility = (this.MyData.DataType == EnumDataType.Variable) ? Visibility.Collapsed : Visibility.Visible;
 
                     // 可変用項目を表示する
                     // ※データタイプが PASTE で作成時にこの表示を通ることがある
-                    this.grdVariable.Visibility = (this.MyData.DataType == EnumDataType.PASTE) ? Visibility.Collapsed : Visibility.Visible;
+                    this.grdVariable.Visibility = (this.MyData.DataType == EnumDataType.Paste) ? Visibility.Collapsed : Visibility.Visible;
                     this.grdPasteUHF.Visibility = Visibility.Collapsed;
                     this.grdVariableUHF.Visibility = Visibility.Collapsed;
                     break;
@@ -669,8 +669,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 this.lblICChip.Visibility = Visibility.Visible;
                 this.drpICChip.Visibility = Visibility.Visible;
                 this.grpDataUHF.Visibility = Visibility.Visible;
-                this.grdPasteUHF.Visibility = (oUHFSettings.DataTypeUHF == EnumDataType.VARIABLE) ? Visibility.Collapsed : Visibility.Visible;
-                this.grdVariableUHF.Visibility = (oUHFSettings.DataTypeUHF == EnumDataType.PASTE) ? Visibility.Collapsed : Visibility.Visible;
+                this.grdPasteUHF.Visibility = (oUHFSettings.DataTypeUHF == EnumDataType.Variable) ? Visibility.Collapsed : Visibility.Visible;
+                this.grdVariableUHF.Visibility = (oUHFSettings.DataTypeUHF == EnumDataType.Paste) ? Visibility.Collapsed : Visibility.Visible;
             }
             else
             {
@@ -835,7 +835,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
             switch (oUHFSettings.DataTypeUHF)
             {
-                case EnumDataType.PASTE:    // 貼付
+                case EnumDataType.Paste:    // 貼付
                     // 貼付用項目を表示する
                     this.grdPasteUHF.Visibility = Visibility.Visible;
 
@@ -843,7 +843,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     this.grdVariableUHF.Visibility = Visibility.Collapsed;
                     break;
 
-                case EnumDataType.VARIABLE: // 可変
+                case EnumDataType.Variable: // 可変
                     // 貼付用項目を非表示にする
                     this.grdPasteUHF.Visibility = Visibility.Collapsed;
 
@@ -1126,7 +1126,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 // A change to VARIABLE is not marked as edited here; for that case the design is
                 // marked changed only when a variable is actually picked in
                 // bteVariableName_DefaultButtonClick.
-                if (!drpDataType.SelectedValue.Equals(EnumDataType.VARIABLE))
+                if (!drpDataType.SelectedValue.Equals(EnumDataType.Variable))
                 {
                     Manager.Input.DesignChanged(undoInfo.BufferItem);
                 }
@@ -1199,7 +1199,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         this.MyData.InputFormat == EnumInputFormat.HEX)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
-                                                                                                            EnumValidateType.HEX, GetString(Const.ValidateToolTip.PasteData), out sDesignPasteData);
+                                                                                                            EnumValidateType.Hex, GetString(Const.ValidateToolTip.PasteData), out sDesignPasteData);
                     }
                     else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.BIN)
@@ -1273,7 +1273,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         // MaxDataBytesBinary for BIN and MaxDataBytes otherwise; the minimum is 0,
                         // so empty is allowed.
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariablePrefix.Length.Min, this.MyData.MaxDataBytesHEX,
-                                                                                                                    EnumValidateType.HEX, GetString(Const.ValidateToolTip.VariablePrefix), out sDesignVariablePrefix);
+                                                                                                                    EnumValidateType.Hex, GetString(Const.ValidateToolTip.VariablePrefix), out sDesignVariablePrefix);
                     }
                     else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.BIN)
@@ -1346,7 +1346,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         // Same limits as the prefix: the suffix maximum comes from the data object
                         // for each format, with a minimum of 0.
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariableSuffix.Length.Min, this.MyData.MaxDataBytesHEX,
-                                                                                                                    EnumValidateType.HEX, GetString(Const.ValidateToolTip.VariableSuffix), out sDesignVariableSuffix);
+                                                                                                                    EnumValidateType.Hex, GetString(Const.ValidateToolTip.VariableSuffix), out sDesignVariableSuffix);
                     }
                     else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.BIN)
@@ -1594,7 +1594,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 // the chip decides which variable buttons stay enabled in ShowUpdateICChip.
                 if (this.MyData != null &&
                     this.MyData.CommunicationBandSettings is UHFSettings &&
-                    (this.MyData.CommunicationBandSettings as UHFSettings).DataTypeUHF == EnumDataType.VARIABLE)
+                    (this.MyData.CommunicationBandSettings as UHFSettings).DataTypeUHF == EnumDataType.Variable)
                 {
                     Manager.Input.DesignChanged(undoInfo.BufferItem);
                 }
@@ -1633,7 +1633,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
                 // As in the HF handler, switching to VARIABLE defers marking the design changed
                 // until a variable is chosen with the EPC or USER button.
-                if (!drpDataTypeUHF.SelectedValue.Equals(EnumDataType.VARIABLE))
+                if (!drpDataTypeUHF.SelectedValue.Equals(EnumDataType.Variable))
                 {
                     Manager.Input.DesignChanged(undoInfo.BufferItem);
                 }
@@ -1785,7 +1785,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     else
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
-                                                                               EnumValidateType.HEX, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
+                                                                               EnumValidateType.Hex, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
                     }
 
                     // EPC のデータ長を更新する
@@ -1874,7 +1874,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     else
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
-                                                                               EnumValidateType.HEX, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);
+                                                                               EnumValidateType.Hex, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);
                     }
 
                     // USER のデータ長を更新する
@@ -2129,11 +2129,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         VariableNumber oVariableNumberUSER = oUHFSettings.VariableNumberUSER;
 
                         // Null numbers are skipped; only an existing VariableNumber is cleared.
-                        if (oUHFSettings.DataTypeUHF == EnumDataType.PASTE && oVariableNumberEPC != null)
+                        if (oUHFSettings.DataTypeUHF == EnumDataType.Paste && oVariableNumberEPC != null)
                         {
                             oVariableNumberEPC.Number = 0;
                         }
-                        if (oUHFSettings.DataTypeUHF == EnumDataType.PASTE && oVariableNumberUSER != null)
+                        if (oUHFSettings.DataTypeUHF == EnumDataType.Paste && oVariableNumberUSER != null)
                         {
                             oVariableNumberUSER.Number = 0;
                         }

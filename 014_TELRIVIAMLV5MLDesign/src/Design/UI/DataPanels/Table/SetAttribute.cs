@@ -19,7 +19,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 		public SetAttribute(Panel oParentPanel) : base((DesignObject)oParentPanel.Data, new List<EnumPrintColor>
 		{
 			EnumPrintColor.WHITE,
-			EnumPrintColor.BLACK,
+			EnumPrintColor.Black,
 			EnumPrintColor.NONE
 		})
 		{
@@ -133,7 +133,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			{
 				// Reverse is enabled only for square corners: radius 0 enables it, any other value
 				// disables it.
-				UpdatePrintColorEnabled(EnumPrintColor.REVERSE, table.CornerRadius == 0);
+				UpdatePrintColorEnabled(EnumPrintColor.Reverse, table.CornerRadius == 0);
 			}
 		}
 	}

@@ -605,15 +605,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 				switch (MyData.Rotation)
 				{
 					// 90°、270°回転時
-					case EnumRotation._90:
-					case EnumRotation._270:
+					case EnumRotation.Rotation90:
+					case EnumRotation.Rotation270:
 						// 最大値Height＝プリンタ設定値Width
 						maxHeight = (decimal)oPrinterInfo.Area.Width;
 						// 最大値Width＝プリンタ設定値Height
 						maxWidth = (decimal)oPrinterInfo.Area.Height;
 						break;
 					// 0°、180°回転時
-					case EnumRotation._0:
+					case EnumRotation.Rotation0:
 					default:
 						// 最大値Height＝プリンタ設定値Height
 						maxHeight = (decimal)oPrinterInfo.Area.Height;

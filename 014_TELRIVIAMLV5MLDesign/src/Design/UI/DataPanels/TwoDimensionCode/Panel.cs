@@ -186,7 +186,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 // the settings and DetailContent unchanged.
                 switch (eType)
                 {
-                    case Common.Printer.EnumSymbolTypes.PDF417:
+                    case Common.Printer.EnumSymbolTypes.Pdf417:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.PDF417Settings))
                         {
@@ -219,7 +219,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetDataMatrix(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.GS1DataMatrix:
+                    case Common.Printer.EnumSymbolTypes.Gs1_DataMatrix:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.GS1DataMatrixSettings))
                         {
@@ -232,7 +232,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetDataMatrix(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.QRCodeModel1:
+                    case Common.Printer.EnumSymbolTypes.QrCode_Model1:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.QRModelOneSettings))
                         {
@@ -242,7 +242,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetQR(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.QRCodeModel2:
+                    case Common.Printer.EnumSymbolTypes.QrCode_Model2:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.QRModelTwoSettings))
                         {
@@ -262,7 +262,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetQR(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.SecurityQR:
+                    case Common.Printer.EnumSymbolTypes.SecurityQr:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.SecurityQRSettings))
                         {
@@ -274,7 +274,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetQR(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.MAXICode:
+                    case Common.Printer.EnumSymbolTypes.MaxiCode:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.MAXICodeSettings))
                         {
@@ -293,7 +293,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetQR(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.RMQR:
+                    case Common.Printer.EnumSymbolTypes.RmQr:
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.RMQRSettings))
                         {
                             this.Data.TwoDimensionCodeSettings = new Common.Design.Data.RMQRSettings();

@@ -524,7 +524,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             // rMQR、SUPERCODEを表示できない。
 
             // rMQR、SUPERCODEを表示できない。
-            oComboBoxFilter = (o) => o.SymbolBasic.Type != EnumSymbolTypes.rMQR; // ※ID-P5740 Start/End
+            oComboBoxFilter = (o) => o.SymbolBasic.Type != EnumSymbolTypes.RmQr; // ※ID-P5740 Start/End
 
             // フィルタをパネルの　2次元フォーマットタイプif に適用
             if (oComboBoxFilter != null)

@@ -270,7 +270,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.ErrorCorrectionLevelItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumMicroQRErrorCorrectionLevel));
                     }
                     break;
-                case EnumSymbolTypes.RMQR:
+                case EnumSymbolTypes.RmQr:
                     {
                         this.ErrorCorrectionLevelItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumRMQRErrorCorrectionLevel));
                     }
@@ -291,7 +291,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             #region # 登錄符號大小
             switch (MyData.TwoDimensionCodeType)
             {
-                case EnumSymbolTypes.QRCodeModel1:
+                case EnumSymbolTypes.QrCode_Model1:
                     {
                         this.VersionItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumModel1Version));
                         break;
@@ -301,7 +301,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.VersionItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumMicroVersion));
                         break;
                     }
-                case EnumSymbolTypes.RMQR:
+                case EnumSymbolTypes.RmQr:
                     {
                         this.VersionItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumRMQRVersion));
                         break;
@@ -382,8 +382,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 bool bCanChangeVersion = oPrinterInfo.SymbolCommand.QRCodeVersionSupport;
                 switch (MyData.TwoDimensionCodeType)
                 {
-                    case EnumSymbolTypes.QRCodeModel1:
-                    case EnumSymbolTypes.QRCodeModel2:
+                    case EnumSymbolTypes.QrCode_Model1:
+                    case EnumSymbolTypes.QrCode_Model2:
                     case EnumSymbolTypes.MicroQRCode:
                         this.lblEncryptionKey.Visibility = Visibility.Collapsed;
                         this.txtEncryptionKey.Visibility = Visibility.Collapsed;
@@ -420,7 +420,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.lblRowFixed.Visibility = Visibility.Collapsed;
                         this.drpRowFixed.Visibility = Visibility.Collapsed;
                         break;
-                    case EnumSymbolTypes.RMQR:
+                    case EnumSymbolTypes.RmQr:
                         this.lblEncryptionKey.Visibility = Visibility.Collapsed;
                         this.txtEncryptionKey.Visibility = Visibility.Collapsed;
                         this.lblSeparatorSymbol.Visibility = Visibility.Collapsed;
@@ -443,7 +443,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 // reports. This must come after the switch above so that it overrides it.
                 if (Manager.Design.Settings.DeviceType == EnumDeviceType.Reader)
                 {
-                    if (MyData.TwoDimensionCodeType == EnumSymbolTypes.QRCodeModel2 ||
+                    if (MyData.TwoDimensionCodeType == EnumSymbolTypes.QrCode_Model2 ||
                             MyData.TwoDimensionCodeType == EnumSymbolTypes.GS1QRCodeModel2)
                     {
                         this.lblVersion.IsEnabled = true;
@@ -457,7 +457,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
                 // Only Model 2 and GS1 show the size in millimetres, and ShowUpdateCellSize
                 // returns early for any other type.
-                if (MyData.TwoDimensionCodeType == EnumSymbolTypes.QRCodeModel2 || 
+                if (MyData.TwoDimensionCodeType == EnumSymbolTypes.QrCode_Model2 || 
                     MyData.TwoDimensionCodeType == EnumSymbolTypes.GS1QRCodeModel2)
                 {
                     this.ShowUpdateCellSize();
@@ -505,7 +505,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
             double mm = 0;
 
-            if (MyData.TwoDimensionCodeType == EnumSymbolTypes.QRCodeModel2)
+            if (MyData.TwoDimensionCodeType == EnumSymbolTypes.QrCode_Model2)
             {
                 var settings = MyData.TwoDimensionCodeSettings as QRModelTwoSettings;
                 if (settings != null)
@@ -751,10 +751,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             int iCellSizeMax = 99;
             switch (this.MyData.TwoDimensionCodeType)
             {
-                case EnumSymbolTypes.QRCodeModel1:
+                case EnumSymbolTypes.QrCode_Model1:
                     iCellSizeMax = 99;
                     break;
-                case EnumSymbolTypes.QRCodeModel2:
+                case EnumSymbolTypes.QrCode_Model2:
                     iCellSizeMax = 99;
                     break;
                 case EnumSymbolTypes.MicroQRCode:
@@ -766,7 +766,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 case EnumSymbolTypes.GS1QRCodeModel2:
                     iCellSizeMax = 99;
                     break;
-                case EnumSymbolTypes.RMQR:
+                case EnumSymbolTypes.RmQr:
                     iCellSizeMax = 99;
                     break;
                 default:
@@ -781,8 +781,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 // RMQR is not in this switch, so its limit stays at 99 here.
                 switch (this.MyData.TwoDimensionCodeType)
                 {
-                    case EnumSymbolTypes.QRCodeModel1:
-                    case EnumSymbolTypes.QRCodeModel2:
+                    case EnumSymbolTypes.QrCode_Model1:
+                    case EnumSymbolTypes.QrCode_Model2:
                     case EnumSymbolTypes.GS1QRCodeModel2:
                     case EnumSymbolTypes.MicroQRCode:
                         iCellSizeMax = oPrinterInfo.SymbolCommand.TwoDCodeQRCodeCellSizeMax;
@@ -847,7 +847,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
                 // The RMQR clamp also requires an MLV file of at least version 4. The type check
                 // and the settings check must both hold.
-                if (Manager.File.IsMLFileVersionAtLeast(4, EnumMLFileFormat.MLV) && this.MyData.TwoDimensionCodeType == EnumSymbolTypes.RMQR &&
+                if (Manager.File.IsMLFileVersionAtLeast(4, EnumMLFileFormat.MLV) && this.MyData.TwoDimensionCodeType == EnumSymbolTypes.RmQr &&
                     (this.MyData.TwoDimensionCodeSettings is RMQRSettings))
                 {
                     RMQRSettings settings = this.MyData.TwoDimensionCodeSettings as RMQRSettings;
@@ -1051,13 +1051,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
                     switch (m_oParentPanel.Data.TwoDimensionCodeType)
                     {
-                        case EnumSymbolTypes.QRCodeModel1:
+                        case EnumSymbolTypes.QrCode_Model1:
                             value1 = 1;
                             // The ternary reads oPrinterInfo only when canUseFWFunction is true,
                             // and canUseFWFunction already includes the null check.
                             value2 = canUseFWFunction ? oPrinterInfo.SymbolCommand.TwoDCodeQRCodeCellSizeMax : 99;
                             break;
-                        case EnumSymbolTypes.QRCodeModel2:
+                        case EnumSymbolTypes.QrCode_Model2:
                             value1 = 1;
                             value2 = canUseFWFunction ? oPrinterInfo.SymbolCommand.TwoDCodeQRCodeCellSizeMax : 99;
                             break;
@@ -1073,7 +1073,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                             value1 = 1;
                             value2 = canUseFWFunction ? oPrinterInfo.SymbolCommand.TwoDCodeQRCodeCellSizeMax : 99;
                             break;
-                        case EnumSymbolTypes.RMQR:
+                        case EnumSymbolTypes.RmQr:
                             value1 = 1;
                             value2 = canUseFWFunction ? oPrinterInfo.SymbolCommand.TwoDCodeQRCodeCellSizeMax : 99;
                             break;
@@ -1168,11 +1168,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
                     switch (this.m_oParentPanel.Data.TwoDimensionCodeType)
                     {
-                        case EnumSymbolTypes.QRCodeModel1:
-                        case EnumSymbolTypes.QRCodeModel2:
+                        case EnumSymbolTypes.QrCode_Model1:
+                        case EnumSymbolTypes.QrCode_Model2:
                         case EnumSymbolTypes.MicroQRCode:
                         case EnumSymbolTypes.GS1QRCodeModel2:
-                        case EnumSymbolTypes.RMQR:
+                        case EnumSymbolTypes.RmQr:
                             // For these types the key field is collapsed, so validation returns
                             // without touching e.IsValid.
                             return;
@@ -1228,11 +1228,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
                     switch (this.m_oParentPanel.Data.TwoDimensionCodeType)
                     {
-                        case EnumSymbolTypes.QRCodeModel1:
-                        case EnumSymbolTypes.QRCodeModel2:
+                        case EnumSymbolTypes.QrCode_Model1:
+                        case EnumSymbolTypes.QrCode_Model2:
                         case EnumSymbolTypes.MicroQRCode:
                         case EnumSymbolTypes.GS1QRCodeModel2:
-                        case EnumSymbolTypes.RMQR:
+                        case EnumSymbolTypes.RmQr:
                             // The separator field is shown only for Security, so the other types
                             // skip validation.
                             return;

@@ -257,7 +257,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 double nValue_Y = 0;
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         // With auto zoom the canvas is centred by its margin, so the margin is
                         // taken off the offset before scaling. Without auto zoom the margin is
                         // always zero.
@@ -272,7 +272,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     // At 90 degrees the canvas is turned by 270, so the horizontal offset maps to
                     // the dot Y axis and the remaining vertical scroll, measured from the bottom,
                     // maps to the dot X axis. The pixel origin axes are therefore swapped here.
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         // 現在のスクロール可能量高さから縦スクロールオフセット量を引いて
                         // オフセット量に対応するデザインエリアの残りの高さのピクセル数を算出
                         if (IsAutoZoom)
@@ -286,7 +286,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                             ViewModel.GetDotX(-ViewModel.PixelOriginY + ((scvArea.HorizontalOffset - nValue_X) / nScale)),
                             ViewModel.GetDotY(-ViewModel.PixelOriginX + ((scvArea.ScrollableHeight - scvArea.VerticalOffset - nVerticalScrollbarWidth - nValue_Y) / nScale)));
 
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         if (IsAutoZoom)
                         {// ０４ 自動ズーム機能追加 : ViewPortalの位置を自動ズームの位置に調整
                             nValue_X = cnvArea.Margin.Left;
@@ -298,7 +298,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                         return GetBaseDotPoint(((scvArea.ScrollableWidth - scvArea.HorizontalOffset - nHorizontalScrollbarHeight - nValue_X) / nScale),
                                                 ((scvArea.ScrollableHeight - scvArea.VerticalOffset - nVerticalScrollbarWidth - nValue_Y) / nScale));
 
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         if (IsAutoZoom)
                         {// ０４ 自動ズーム機能追加 : ViewPortalの位置を自動ズームの位置に調整
                             nValue_X = cnvArea.Margin.Left;
@@ -799,14 +799,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             switch (ViewModel.Rotation)
             {
                 // 四方向のうち、横向きに表示される状態
-                case EnumRotation.Rotate0:
-                case EnumRotation.Rotate180:
+                case EnumRotation.Rotation0:
+                case EnumRotation.Rotation180:
                     nZoomX = (scvArea.ActualWidth / nSheetWidth);
                     nZoomY = (scvArea.ActualHeight / nSheetHeight);
                     break;
                 // 縦向きに表示される状態
-                case EnumRotation.Rotate90:
-                case EnumRotation.Rotate270:
+                case EnumRotation.Rotation90:
+                case EnumRotation.Rotation270:
                     // At 90 and 270 degrees the sheet width lies along the viewport height, so the
                     // two viewport dimensions are swapped.
                     nZoomX = (scvArea.ActualHeight / nSheetWidth);
@@ -878,7 +878,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             // シートサイズが小さく、ラベルが配置されていない場合を基準として再描画
             switch (ViewModel.Rotation)
             {
-                case EnumRotation.Rotate0:
+                case EnumRotation.Rotation0:
 
                     cnvArea.Rotate.Angle = 0;
                     cnvArea.Translate.X = 0;
@@ -900,7 +900,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     }
                     break;
 
-                case EnumRotation.Rotate90:
+                case EnumRotation.Rotation90:
 
                     // The canvas turns the opposite way to the design rotation (90 becomes 270),
                     // and the translation moves the turned content back into view. For example,
@@ -924,7 +924,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     }
                     break;
 
-                case EnumRotation.Rotate180:
+                case EnumRotation.Rotation180:
 
                     cnvArea.Rotate.Angle = 180;
                     cnvArea.Translate.X = nWidth;
@@ -942,7 +942,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     }
                     break;
 
-                case EnumRotation.Rotate270:
+                case EnumRotation.Rotation270:
 
                     cnvArea.Rotate.Angle = 90;
                     cnvArea.Translate.X = nWidth;
@@ -1028,16 +1028,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 回転に応じて、左右に出来上がる枠の大きさを変化させる
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
                         // The free space left after the sheet and its border is split evenly
                         // between the two sides, which centres the sheet horizontally.
                         nWidthMargin = (nWidth - oSheetRect.Width * Scale - nHorizontalMargin) / 2;
                         nWidthMargin = (nWidth - oSheetRect.Width * Scale - nHorizontalMargin) / 2;
                         break;
 
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
                         // At quarter turns the sheet height runs across the screen, so the height
                         // and the vertical border are used for the horizontal centring.
                         nWidthMargin = (nWidth - oSheetRect.Height * Scale - nVerticalMargin) / 2;
@@ -1064,13 +1064,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 回転に応じて、上下に出来上がる枠の大きさを変化させる
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
                         nHeightMargin = (nHeight - oSheetRect.Height * Scale - nVerticalMargin) / 2;
                         break;
 
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
                         nHeightMargin = (nHeight - oSheetRect.Width * Scale - nHorizontalMargin) / 2;
                         break;
                 }
@@ -1100,7 +1100,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             switch (ViewModel.Rotation)
             {
                 // ０度切替時
-                case EnumRotation.Rotate0:
+                case EnumRotation.Rotation0:
                     // 自動ズームでない場合のみ、スクロールを移動する
                     if (IsAutoZoom == false)
                     {
@@ -1110,7 +1110,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     break;
 
                 // ９０度切替時
-                case EnumRotation.Rotate90:
+                case EnumRotation.Rotation90:
                     // 自動ズームでない場合のみ、スクロールを移動する
                     if (IsAutoZoom == false)
                     {
@@ -1120,7 +1120,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     break;
 
                 // １８０度切替時
-                case EnumRotation.Rotate180:
+                case EnumRotation.Rotation180:
                     // 自動ズームでない場合のみ、スクロールを移動する
                     if (IsAutoZoom == false)
                     {
@@ -1130,7 +1130,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     break;
 
                 // ２７０度切替時
-                case EnumRotation.Rotate270:
+                case EnumRotation.Rotation270:
                     // 自動ズームでない場合のみ、スクロールを移動する
                     if (IsAutoZoom == false)
                     {
@@ -1148,19 +1148,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             // therefore come out upright relative to the rotated view.
             switch (ViewModel.Rotation)
             {
-                case EnumRotation.Rotate0:
-                    return EnumRotation.Rotate0;
+                case EnumRotation.Rotation0:
+                    return EnumRotation.Rotation0;
 
-                case EnumRotation.Rotate90:
-                    return EnumRotation.Rotate270;
+                case EnumRotation.Rotation90:
+                    return EnumRotation.Rotation270;
 
-                case EnumRotation.Rotate180:
-                    return EnumRotation.Rotate180;
+                case EnumRotation.Rotation180:
+                    return EnumRotation.Rotation180;
 
-                case EnumRotation.Rotate270:
-                    return EnumRotation.Rotate90;
+                case EnumRotation.Rotation270:
+                    return EnumRotation.Rotation90;
             }
-            return EnumRotation.Rotate0;
+            return EnumRotation.Rotation0;
         }
 
         /// <summary>
@@ -1189,7 +1189,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             // the matching branch of ScrollDotPoint, but in pixels and without the scale.
             switch (ViewModel.Rotation)
             {
-                case EnumRotation.Rotate0:
+                case EnumRotation.Rotation0:
                     if (IsAutoZoom)
                     { // ０４ 自動ズーム機能追加 : ViewPortalの位置を自動ズームの位置に調整
                         nLeft = cnvArea.Margin.Left;
@@ -1199,7 +1199,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     // 100 pixels to the left on screen.
                     return new Vector(-scvArea.HorizontalOffset + nLeft, -scvArea.VerticalOffset + nTop);
 
-                case EnumRotation.Rotate90:
+                case EnumRotation.Rotation90:
                     if (IsAutoZoom)
                     { // ０４ 自動ズーム機能追加 : ViewPortalの位置を自動ズームの位置に調整
                         nLeft = cnvArea.Margin.Left;
@@ -1207,7 +1207,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     }
                     return new Vector(-scvArea.HorizontalOffset + nLeft, scvArea.ScrollableHeight - scvArea.VerticalOffset - nTop - nVerticalScrollbarWidth);
 
-                case EnumRotation.Rotate180:
+                case EnumRotation.Rotation180:
                     if (IsAutoZoom)
                     { // ０４ 自動ズーム機能追加 : ViewPortalの位置を自動ズームの位置に調整
                         nLeft = cnvArea.Margin.Left;
@@ -1215,7 +1215,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     }
                     return new Vector(scvArea.ScrollableWidth - scvArea.HorizontalOffset - nLeft - nHorizontalScrollbarHeight, scvArea.ScrollableHeight - scvArea.VerticalOffset - nTop - nVerticalScrollbarWidth);
 
-                case EnumRotation.Rotate270:
+                case EnumRotation.Rotation270:
                     if (IsAutoZoom)
                     { // ０４ 自動ズーム機能追加 : ViewPortalの位置を自動ズームの位置に調整
                         nLeft = cnvArea.Margin.Left;
@@ -1902,8 +1902,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、縦向きに表示される状態である場合は関連シェイプを追従させる
                 switch(ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
                             GetDirection(EnumMoveDirection.Left), 1,oFollowRelationsShape);
@@ -1912,7 +1912,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     default:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
-                            GetDirection(EnumMoveDirection.Left), 1);
+                            GetDirection(EnumMoveDirection.Left), 1, null);
 
                         break;
                 }
@@ -1926,19 +1926,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、縦向きに表示される状態である場合は出力方向に対して垂直位置に移動することとなるため、ズームファクタを切り替える
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveUpAdjustGrid(nGridVerticalZoom,oFollowRelationsShape);
                         break;
 
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveDownAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
                 }
@@ -2048,15 +2048,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、横向きに表示される状態である場合は関連シェイプを追従させる
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
                             GetDirection(EnumMoveDirection.Up), 1,oFollowRelationsShape);
                         break;
                     default:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
-                            GetDirection(EnumMoveDirection.Up), 1);
+                            GetDirection(EnumMoveDirection.Up), 1, null);
                         break;
                 }
             }
@@ -2069,19 +2069,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、縦向きに表示される状態である場合は出力方向に対して垂直位置に移動することとなるため、ズームファクタを切り替える
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveUpAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
 
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveDownAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
 
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom, null);
                         break;
                 }
@@ -2187,8 +2187,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、縦向きに表示される状態である場合は関連シェイプを追従させる
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
                             GetDirection(EnumMoveDirection.Right), 1,oFollowRelationsShape);
@@ -2197,7 +2197,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     default:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
-                            GetDirection(EnumMoveDirection.Right), 1);
+                            GetDirection(EnumMoveDirection.Right), 1, null);
 
                         break;
                 }
@@ -2211,19 +2211,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、縦向きに表示される状態である場合は出力方向に対して垂直位置に移動することとなるため、ズームファクタを切り替える
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveDownAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
 
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveUpAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
                 }
@@ -2379,8 +2379,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、横向きに表示される状態である場合は関連シェイプを追従させる
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
                             GetDirection(EnumMoveDirection.Down), 1,oFollowRelationsShape);
@@ -2389,7 +2389,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     default:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
-                            GetDirection(EnumMoveDirection.Down), 1);
+                            GetDirection(EnumMoveDirection.Down), 1, null);
 
                         break;
                 }
@@ -2403,19 +2403,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、縦向きに表示される状態である場合は出力方向に対して垂直位置に移動することとなるため、ズームファクタを切り替える
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveDownAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
 
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveUpAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
 
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom, null);
                         break;
                 }
@@ -2441,7 +2441,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         /// <param name="nOffset">移動幅</param>
         private void ExecuteMove(EnumMoveDirection eMoveDirection0, int nOffset)
         {
-            m_oSelectedShapes.Move(GetDirection(eMoveDirection0), nOffset);
+            m_oSelectedShapes.Move(GetDirection(eMoveDirection0), nOffset, null);
         }
 
         /// <summary>
@@ -2456,12 +2456,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             switch (ViewModel.Rotation)
             {
                 // 0 degr
-                case EnumRotation.Rotate0:
+                case EnumRotation.Rotation0:
                 default:
                     return eDirection0;
 
                 // 90 degr
-                case EnumRotation.Rotate90:
+                case EnumRotation.Rotation90:
                     switch (eDirection0)
                     {
                         case EnumMoveDirection.Left:
@@ -2479,7 +2479,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     break;
 
                 // 180 degr
-                case EnumRotation.Rotate180:
+                case EnumRotation.Rotation180:
                     switch (eDirection0)
                     {
                         case EnumMoveDirection.Left:
@@ -2497,7 +2497,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     break;
 
                 // 270 degr
-                case EnumRotation.Rotate270:
+                case EnumRotation.Rotation270:
                     switch (eDirection0)
                     {
                         case EnumMoveDirection.Left:

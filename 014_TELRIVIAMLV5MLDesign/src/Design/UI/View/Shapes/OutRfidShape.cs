@@ -134,11 +134,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                             var intDataLength = oEncoding.LenB(sPasteData);
                             int intMaxDataBytes = 0;
 
-                            if (bVersion5 && this.ViewModel.MyData.InputFormat == EnumInputFormat.Hex)
+                            if (bVersion5 && this.ViewModel.MyData.InputFormat == EnumInputFormat.HEX)
                             {
                                 intMaxDataBytes = this.ViewModel.MyData.MaxDataBytesHEX;
                             }
-                            else if (bVersion6 && this.ViewModel.MyData.InputFormat == EnumInputFormat.Binary)
+                            else if (bVersion6 && this.ViewModel.MyData.InputFormat == EnumInputFormat.BINARY)
                             {
                                 intMaxDataBytes = this.ViewModel.MyData.MaxDataBytesBinary;
                             }
@@ -190,11 +190,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                                         // suffix gives 13.
                                         int intMaxDataBytes = 0;
 
-                                        if (bVersion5 && this.ViewModel.MyData.InputFormat == EnumInputFormat.Hex)
+                                        if (bVersion5 && this.ViewModel.MyData.InputFormat == EnumInputFormat.HEX)
                                         {
                                             intMaxDataBytes = this.ViewModel.MyData.MaxDataBytesHEX;
                                         }
-                                        else if (bVersion6 && this.ViewModel.MyData.InputFormat == EnumInputFormat.Binary)
+                                        else if (bVersion6 && this.ViewModel.MyData.InputFormat == EnumInputFormat.BINARY)
                                         {
                                             intMaxDataBytes = this.ViewModel.MyData.MaxDataBytesBinary;
                                         }
@@ -237,11 +237,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                                             var intGlobalDataLength = oGlobalVariable.Length + oEncoding.LenB(this.ViewModel.MyData.VariablePrefix) + oEncoding.LenB(this.ViewModel.MyData.VariableSuffix);
                                             int intMaxDataBytes = 0;
 
-                                            if (bVersion5 && this.ViewModel.MyData.InputFormat == EnumInputFormat.Hex)
+                                            if (bVersion5 && this.ViewModel.MyData.InputFormat == EnumInputFormat.HEX)
                                             {
                                                 intMaxDataBytes = this.ViewModel.MyData.MaxDataBytesHEX;
                                             }
-                                            else if (bVersion6 && this.ViewModel.MyData.InputFormat == EnumInputFormat.Binary)
+                                            else if (bVersion6 && this.ViewModel.MyData.InputFormat == EnumInputFormat.BINARY)
                                             {
                                                 intMaxDataBytes = this.ViewModel.MyData.MaxDataBytesBinary;
                                             }
@@ -326,10 +326,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                                         int MLUHFdata;
                                         switch (uhf.InputFormat)
                                         {
-                                            case EnumInputFormat.Hex:
+                                            case EnumInputFormat.HEX:
                                                 MLUHFdata = 4;
                                                 break;
-                                            case EnumInputFormat.Binary:
+                                            case EnumInputFormat.BINARY:
                                                 MLUHFdata = 16;
                                                 break;
                                             default:
@@ -350,10 +350,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                                         int rfidData;
                                         switch (uhf.InputFormat)
                                         {
-                                            case EnumInputFormat.Hex:
+                                            case EnumInputFormat.HEX:
                                                 rfidData = 8;
                                                 break;
-                                            case EnumInputFormat.Binary:
+                                            case EnumInputFormat.BINARY:
                                                 rfidData = 32;
                                                 break;
                                             default:
@@ -411,10 +411,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                                             int MLUHFdata;
                                             switch (uhf.InputFormat)
                                             {
-                                                case EnumInputFormat.Hex:
+                                                case EnumInputFormat.HEX:
                                                     MLUHFdata = 4;
                                                     break;
-                                                case EnumInputFormat.Binary:
+                                                case EnumInputFormat.BINARY:
                                                     MLUHFdata = 16;
                                                     break;
                                                 default:

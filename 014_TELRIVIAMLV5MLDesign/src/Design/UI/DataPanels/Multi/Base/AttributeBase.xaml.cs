@@ -456,7 +456,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
             var oConvertParam = new Common.Converters.UnitConverter.ConvertParam();
 
             oConvertParam.BaseUnit = EnumCoordinateUnit.Dot;
-            oConvertParam.Unit = EnumCoordinateUnit.MM;
+            oConvertParam.Unit = EnumCoordinateUnit.Mm;
             oConvertParam.Density = MLDesignManager.Design.PrinterInfo.Device.Dpm;
 
             //最小有効範囲
@@ -479,7 +479,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
             var oConvertParam = new Common.Converters.UnitConverter.ConvertParam();
 
             oConvertParam.BaseUnit = EnumCoordinateUnit.Dot;
-            oConvertParam.Unit = EnumCoordinateUnit.MM;
+            oConvertParam.Unit = EnumCoordinateUnit.Mm;
             oConvertParam.Density = MLDesignManager.Design.PrinterInfo.Device.Dpm;
 
             //最小有効範囲
@@ -978,7 +978,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
             this.SetUpdating();
 
             //「回転」が「0度」から変更された場合
-            string rotation0Name = DisplayStringAttributeDesign.GetEnumDisplayString(typeof(EnumRotation), EnumRotation.Rotate0);
+            string rotation0Name = DisplayStringAttributeDesign.GetEnumDisplayString(typeof(EnumRotation), EnumRotation.Rotation0);
             if (MLDesignManager.File.MLFile.DesignSettings.SheetSettings.IsVariableLabel &&
                 (rotation0Name.Equals(this.drpRotation.EditValue.ToString()) == false))
             {
