@@ -6,6 +6,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
     using TELRIVIA.MLV5.Common.File.Data;
     using TELRIVIA.MLV5.Common.MLConvert;
     using TELRIVIA.MLV5.Common.MLConvert.UI.Dialog;
+    using EnumFileType = TELRIVIA.MLV5.EnumFileType;
     using TELRIVIA.MLV5.Common.MLFileManager;
     using TELRIVIA.MLV5.Controls;
     using TELRIVIA.MLV5.MLDesign.File.Data;

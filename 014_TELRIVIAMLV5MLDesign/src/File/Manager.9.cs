@@ -535,7 +535,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
         {
             foreach (MyUndoRedoItem oItem in oUndoItem.GetFunctionItems(this.TypeName))
             {
-                if (oItem.Type == MyUndoRedoItem.EnumType.FILE_DATA &&
+                if (oItem.Type == EnumBufferType.FileInfoSettings &&
                     this.MLFile != null &&
                     oItem.Data is FileInfoSettings)
                 {
@@ -554,7 +554,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
         {
             foreach (MyUndoRedoItem oItem in oBufferItem.GetFunctionItems(this.TypeName))
             {
-                if (oItem.Type == MyUndoRedoItem.EnumType.FILE_DATA &&
+                if (oItem.Type == EnumBufferType.FileInfoSettings &&
                     this.MLFile != null &&
                     oItem.Data is FileInfoSettings)
                 {

@@ -295,9 +295,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     // GDI と Desgin 間で、フォント名が違う場合があるため対応をいれた
                     if (!TELRIVIA.MLV5.Common.App.Data.WindowsFontGDIFontData.GetInstance().IsInstallFontData(m_oWinGDIFontName.ToString()))
                     {
-                        if (MLDesign.Manager.FontService.IsExistLocaleFontName(m_oWinGDIFontName.ToString()))
+                        if (TELRIVIA.MLV5.FontService.IsExistLocaleFontName(m_oWinGDIFontName.ToString()))
                         {
-                            m_oWinGDIFontName = MLDesign.Manager.FontService.GetDictFontConvert()[m_oWinGDIFontName.ToString()];
+                            m_oWinGDIFontName = TELRIVIA.MLV5.FontService.GetDictFontConvert()[m_oWinGDIFontName.ToString()];
                         }
                         else
                         {
@@ -1179,7 +1179,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     // A negative lfHeight asks GDI for character height rather than cell height.
                     // The dot value is rounded half up before it is negated. For example, 23.6
                     // becomes (int)(-24.1), which is -24, and 23.4 becomes -23.
-                    oWindowsFontSettigns.LFHeight =(int) ((TELRIVIA.MLV5.MLDesign.Manager.FontService.ToDotGDI(dHeight) + 0.5) * -1);
+                    oWindowsFontSettigns.LFHeight =(int) ((TELRIVIA.MLV5.FontService.ToDotGDI(dHeight) + 0.5) * -1);
                     oWindowsFontSettigns.FontHeight = dHeight;
                 }
                 else if (sPropertyName == "FontWidth")
@@ -1195,7 +1195,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                         oWindowsFontSettigns.IsAutoFontWidth = false;
                         // The dot width is rounded half up. For example, 11.5 becomes (int)12.0,
                         // which is 12.
-                        oWindowsFontSettigns.LFWidth = (int)(TELRIVIA.MLV5.MLDesign.Manager.FontService.ToDotGDI((oUpdateText.FontTypeSettings as TELRIVIA.MLV5.Common.Design.Data.WindowsFontGDISettings).FontWidth) + 0.5);
+                        oWindowsFontSettigns.LFWidth = (int)(TELRIVIA.MLV5.FontService.ToDotGDI((oUpdateText.FontTypeSettings as TELRIVIA.MLV5.Common.Design.Data.WindowsFontGDISettings).FontWidth) + 0.5);
                     }
 
                     oWindowsFontSettigns.FontWidth = (oUpdateText.FontTypeSettings as TELRIVIA.MLV5.Common.Design.Data.WindowsFontGDISettings).FontWidth;

@@ -685,7 +685,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
                 bool bAvailable;
                 if (m_oFormatFileVersionData != null) {
                     bAvailable = (m_oFormatFileVersionData.FileFormat == EnumMLFileFormat.format2
-                        && m_oFormatFileVersionData.MLFileVersion >= 8);   
+                        && (int)m_oFormatFileVersionData.MLFileVersion >= 8);   
                 }else {
                     // With no version data this reads Manager.File.MLFile directly and expects a
                     // file to be open.
@@ -727,7 +727,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
             bool bAvailable;
             if (m_oFormatFileVersionData != null) {
                 bAvailable = (m_oFormatFileVersionData.FileFormat == EnumMLFileFormat.format2
-                     && m_oFormatFileVersionData.MLFileVersion >= 8);
+                     && (int)m_oFormatFileVersionData.MLFileVersion >= 8);
             } else {
                 bAvailable = Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.format2);
             }

@@ -1451,6 +1451,23 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 		public class EditParameterItem
 		{
 			/// <summary>
+			/// 編集パラメータの番号（Const.EditParameterIndex と同じ値）
+			/// </summary>
+			public enum EnumEditParameterNumber
+			{
+				CsvTsvConvert = 0,
+				RemoveLineFeed = 1,
+				RemoveCharacter = 2,
+				Tax = 3,
+				Comma = 4,
+				PriceSymbol = 5,
+				AddChar = 6,
+				AlignmentJoin = 7,
+				Replace = 8,
+				ZeroFilling = 9,
+			}
+
+			/// <summary>
 			/// Number matches an EditParameterIndex constant and is what the cell-template triggers
 			/// compare.
 			/// </summary>

@@ -1003,7 +1003,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                             e.Value,
                             false,
                             1
-                            ,Const.ResourceKeys.VariableName.MaxLength,
+                            ,Const.VariableName.MaxLength,
                             EnumValidateType.NotWhiteSpace,
                             GetString(Const.ResourceKeys.ItemName.Name), out strErrorContent))
                 {

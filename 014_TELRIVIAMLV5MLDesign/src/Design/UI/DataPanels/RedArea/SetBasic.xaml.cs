@@ -203,9 +203,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.RedArea
 							false,
 							Const.ObjectName.Length.Min,
 							Const.ObjectName.Length.Max,
-							LibUI.EnumValidateType.NONE,
+							EnumValidateType.NONE,
 							GetString( Const.ValidateToolTip.ObjectName ),
-							out sErrorMessage ) != LibUI.EnumValidateResult.OK )
+							out sErrorMessage ) != EnumValidateResult.OK )
 					{
 						e.IsValid = false;
 						e.SetError( sErrorMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning );
@@ -225,7 +225,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.RedArea
 						e.IsValid = true;
 						return;
 					}
-					else if( TELRIVIA.MLV5.MLDesign.Manager.Design.IsExistsObjectName( e.Value.ToString(), out sErrorMessage ) == LibUI.EnumExistsResult.YES )
+					else if( TELRIVIA.MLV5.MLDesign.Manager.Design.IsExistsObjectName( e.Value.ToString(), out sErrorMessage ) == EnumExistsResult.YES )
 					{
 						e.IsValid = false;
 						e.SetError( sErrorMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning );
@@ -286,7 +286,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.RedArea
 							decMin,
 							decMax,
 							GetString( Const.ValidateToolTip.Height ),
-							out errorMessage ) != LibUI.EnumValidateResult.OK )
+							out errorMessage ) != EnumValidateResult.OK )
 					{
 						e.IsValid = false;
 						e.SetError( errorMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning );
