@@ -20,7 +20,6 @@ namespace DevExpress.Xpf.Core
     public enum ControlBoxButtons { None = 0, Close = 1, CloseButton = Close }
 
     /// <summary>A WPF window with header items and a choice of title-bar buttons.</summary>
-    [ContentProperty("Content")]
     public class ThemedWindow : Window
     {
         public static readonly DependencyProperty ControlBoxButtonSetProperty = DependencyProperty.Register(
@@ -149,15 +148,28 @@ namespace DevExpress.Xpf.Core
             DependencyObject owner = null, SplashScreenClosingMode closingMode = SplashScreenClosingMode.Default)
             where T : Window, ISplashScreen, new()
         {
+            Exception failure = null;
             using (var shown = new ManualResetEventSlim())
             {
                 var thread = new Thread(() =>
                 {
-                    var splash = new T { WindowStartupLocation = startupLocation };
-                    splash.Closed += (s, e) => Dispatcher.CurrentDispatcher.BeginInvokeShutdown(DispatcherPriority.Background);
-                    lock (sync) window = splash;
-                    splash.Show();
-                    shown.Set();
+                    T splash;
+                    try
+                    {
+                        splash = new T { WindowStartupLocation = startupLocation };
+                        splash.Closed += (s, e) => Dispatcher.CurrentDispatcher.BeginInvokeShutdown(DispatcherPriority.Background);
+                        lock (sync) window = splash;
+                        splash.Show();
+                    }
+                    catch (Exception e)
+                    {
+                        failure = e;
+                        return;
+                    }
+                    finally
+                    {
+                        shown.Set();
+                    }
                     Dispatcher.Run();
                     lock (sync) if (window == splash) window = null;
                 });
@@ -166,6 +178,17 @@ namespace DevExpress.Xpf.Core
                 thread.Start();
                 shown.Wait();
             }
+            if (failure != null)
+            {
+                lock (sync) window = null;
+                throw new InvalidOperationException("The splash screen could not be shown.", failure);
+            }
+        }
+
+        /// <summary>The splash-screen window now shown, if any.</summary>
+        internal static Window ActiveWindow
+        {
+            get { lock (sync) return window; }
         }
 
         public static void Close()
@@ -186,7 +209,11 @@ namespace DevExpress.Xpf.Core
     {
         public static IEnumerable<object> ActiveSplashScreens
         {
-            get { return DXSplashScreen.IsActive ? new object[] { typeof(DXSplashScreen) } : new object[0]; }
+            get
+            {
+                Window splash = DXSplashScreen.ActiveWindow;
+                return splash != null ? new object[] { splash } : new object[0];
+            }
         }
 
         public static void CloseAll(bool closeImmediately)

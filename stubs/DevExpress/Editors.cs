@@ -838,7 +838,7 @@ namespace DevExpress.Xpf.Editors
     public class SpinEdit : ButtonEdit
     {
         public static readonly DependencyProperty ValueProperty = Dp.Register<SpinEdit, decimal>("Value", 0m,
-            (d, e) => ((SpinEdit)d).EditValue = e.NewValue, true);
+            (d, e) => ((SpinEdit)d).OnValueChanged((decimal)e.NewValue), true);
         public static readonly DependencyProperty MinValueProperty = Dp.Register<SpinEdit, decimal?>("MinValue");
         public static readonly DependencyProperty MaxValueProperty = Dp.Register<SpinEdit, decimal?>("MaxValue", null,
             (d, e) => ((SpinEdit)d).OnMaxValueChanged((decimal?)e.NewValue));
@@ -870,12 +870,24 @@ namespace DevExpress.Xpf.Editors
         {
         }
 
+        private void OnValueChanged(decimal value)
+        {
+            decimal? number = ToDecimal(EditValue);
+            if (number != value) EditValue = value;
+        }
+
         protected override void OnEditValueChanged(object oldValue, object newValue)
         {
-            decimal number;
-            if (newValue != null && decimal.TryParse(Convert.ToString(newValue, CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out number) && number != Value)
-                Value = number;
+            decimal? number = ToDecimal(newValue);
+            if (number.HasValue && number.Value != Value) Value = number.Value;
             base.OnEditValueChanged(oldValue, newValue);
+        }
+
+        private static decimal? ToDecimal(object value)
+        {
+            decimal number;
+            return value != null && decimal.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out number)
+                ? number : (decimal?)null;
         }
 
         internal override object ParseEditValue(string text)

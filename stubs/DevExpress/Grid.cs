@@ -201,8 +201,9 @@ namespace DevExpress.Xpf.Grid
         public static readonly DependencyProperty CellTemplateSelectorProperty = Dp.Register<ColumnBase, DataTemplateSelector>("CellTemplateSelector");
         public static readonly DependencyProperty EditTemplateProperty = Dp.Register<ColumnBase, ControlTemplate>("EditTemplate");
         public static readonly DependencyProperty DisplayTemplateProperty = Dp.Register<ColumnBase, ControlTemplate>("DisplayTemplate");
-        public static readonly DependencyProperty CellStyleProperty = Dp.Register<ColumnBase, Style>("CellStyle");
         private static readonly DependencyPropertyKey ActualCellStylePropertyKey = Dp.RegisterReadOnly<ColumnBase, Style>("ActualCellStyle");
+        public static readonly DependencyProperty CellStyleProperty = Dp.Register<ColumnBase, Style>("CellStyle", null,
+            (d, e) => d.SetValue(ActualCellStylePropertyKey, e.NewValue));
         public static readonly DependencyProperty ActualCellStyleProperty = ActualCellStylePropertyKey.DependencyProperty;
         public static readonly DependencyProperty AutoFilterValueProperty = Dp.Register<ColumnBase, object>("AutoFilterValue");
         public static readonly DependencyProperty AutoFilterRowCellStyleProperty = Dp.Register<ColumnBase, Style>("AutoFilterRowCellStyle");
@@ -227,7 +228,7 @@ namespace DevExpress.Xpf.Grid
         public DataTemplateSelector CellTemplateSelector { get { return (DataTemplateSelector)GetValue(CellTemplateSelectorProperty); } set { SetValue(CellTemplateSelectorProperty, value); } }
         public ControlTemplate EditTemplate { get { return (ControlTemplate)GetValue(EditTemplateProperty); } set { SetValue(EditTemplateProperty, value); } }
         public ControlTemplate DisplayTemplate { get { return (ControlTemplate)GetValue(DisplayTemplateProperty); } set { SetValue(DisplayTemplateProperty, value); } }
-        public Style CellStyle { get { return (Style)GetValue(CellStyleProperty); } set { SetValue(CellStyleProperty, value); SetValue(ActualCellStylePropertyKey, value); } }
+        public Style CellStyle { get { return (Style)GetValue(CellStyleProperty); } set { SetValue(CellStyleProperty, value); } }
         public Style ActualCellStyle { get { return (Style)GetValue(ActualCellStyleProperty); } }
         public object AutoFilterValue { get { return GetValue(AutoFilterValueProperty); } set { SetValue(AutoFilterValueProperty, value); } }
         public Style AutoFilterRowCellStyle { get { return (Style)GetValue(AutoFilterRowCellStyleProperty); } set { SetValue(AutoFilterRowCellStyleProperty, value); } }
