@@ -30,6 +30,7 @@ using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
 using WindowsFontSettings = TELRIVIA.MLV5.Common.Design.Data.WindowsFontSettings;
 
 namespace TELRIVIA.MLV5.Common.Design {
+    using Graphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
 	/// <summary>
 	/// Static helpers that adapt a label layout to a new printer or printer driver. They convert
 	/// between dots, mm, inches, pixels and points, map rotation and alignment, and check the
@@ -1934,7 +1935,7 @@ namespace TELRIVIA.MLV5.Common.Design {
 				oDesignSettings.CoordinateUnit = EnumCoordinateUnit.Mm;
 			}
 
-			if (oDesignSettings.FrontDisplaySettings.ItemSettings.OutsidePalleteVisibility != EnumOutsidePaletteVisibility.Hide) {
+			if (oDesignSettings.FrontDisplaySettings.ItemSettings.OutsidePalleteVisibility != EnumOutsidePaletteVisibility.Collapsed) {
 				oDesignSettings.FrontDisplaySettings.ItemSettings.OutsidePalleteVisibility = EnumOutsidePaletteVisibility.Collapsed;
 			}
 			if (oDesignSettings.FrontDisplaySettings.SheetRotation != EnumRotation.Rotation0) {
@@ -2062,7 +2063,7 @@ namespace TELRIVIA.MLV5.Common.Design {
 
 				// Graphics are re-read at the new dpm with the requested method; FullColor maps to
 				// no conversion. NoCapture leaves graphics untouched.
-				if (oGraphic != null && oRecaptureMethod != EnumRecaptureMethod.NoCapture) {
+				if (oGraphic != null && oRecaptureMethod != EnumRecaptureMethod.None) {
 					EnumConvertMethod oBackupConvertMethod = oGraphic.ConvertMethod;
 					if (oRecaptureMethod == EnumRecaptureMethod.Simple) {
 						oGraphic.ConvertMethod = EnumConvertMethod.Simple;
@@ -2072,7 +2073,7 @@ namespace TELRIVIA.MLV5.Common.Design {
 						oGraphic.ConvertMethod = EnumConvertMethod.None;
 					}
 
-					if (oGraphic.GraphicType == EnumGraphicType.Bitmap) {
+					if (oGraphic.GraphicType == EnumGraphicType.Paste) {
 						string strImagePath = oGraphic.FileName;
 						// 相対パスの場合は絶対パスに変換する
 						if (System.IO.Path.IsPathRooted(strImagePath) == false) {
@@ -2323,7 +2324,7 @@ namespace TELRIVIA.MLV5.Common.Design {
 					oGraphic.ConvertMethod =  EnumConvertMethod.Simple;
 
 					// 現在の画像を二値化する
-					if (oGraphic.GraphicType == EnumGraphicType.Bitmap && oGraphic.EntryMethod == EnumGraphicEntryMethod.AddToMLFile) {
+					if (oGraphic.GraphicType == EnumGraphicType.Paste && oGraphic.EntryMethod == EnumGraphicEntryMethod.AddToMLFile) {
 						// Embedded full-colour bitmaps are converted to 1 bpp, with 128 as the
 						// threshold value.
 						BitmapSource oBitmapSource = LibImage.GetBitmapSourceFrom32bppPixels(oGraphic.PastePixelWidth, oGraphic.PastePixelHeight, oGraphic.GraphicData, true);

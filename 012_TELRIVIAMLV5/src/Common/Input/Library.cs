@@ -235,7 +235,7 @@ namespace TELRIVIA.MLV5.Common.Input {
                 out EnumInvalidConditionItem eEnumInvalidConditionItem, out ConditionItem oInvalidItem) {
             oInvalidItem = null;
             eEnumInvalidConditionItem = EnumInvalidConditionItem.NullObject;
-            if (oVariableFileSettings.VariableFieldSettings.TargetSelection != EnumExternalFileTargetSelection.None &&
+            if (oVariableFileSettings.VariableFieldSettings.TargetSelection != EnumExternalFileTargetSelection.All &&
                     oVariableFileSettings.VariableFieldSettings.ConditionItems.Count > 0) {
                 for (int nIndex = 0; nIndex < oVariableFileSettings.VariableFieldSettings.ConditionItems.Count; nIndex++) {
                     ConditionItem oConditionItem = oVariableFileSettings.VariableFieldSettings.ConditionItems[nIndex];
@@ -453,7 +453,7 @@ namespace TELRIVIA.MLV5.Common.Input {
                 out EnumInvalidConditionItem eEnumInvalidConditionItem, out ConditionItem oInvalidItem) {
             oInvalidItem = null;
             eEnumInvalidConditionItem = EnumInvalidConditionItem.NullObject;
-            if (oFixedFileSettings.FixedFieldSettings.TargetSelection != EnumExternalFileTargetSelection.None &&
+            if (oFixedFileSettings.FixedFieldSettings.TargetSelection != EnumExternalFileTargetSelection.All &&
                     oFixedFileSettings.FixedFieldSettings.ConditionItems.Count > 0) {
                 for (int nIndex = 0; nIndex < oFixedFileSettings.FixedFieldSettings.ConditionItems.Count; nIndex++) {
                     ConditionItem oConditionItem = oFixedFileSettings.FixedFieldSettings.ConditionItems[nIndex];

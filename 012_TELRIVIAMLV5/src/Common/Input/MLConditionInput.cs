@@ -11,7 +11,7 @@ namespace TELRIVIA.MLV5.Common.Input
     {
         private List<Input.Data.Input> m_oInputs = null;
         private ArrayOfInputValueItem m_oInputValueItems = null;
-        private EnumCompareType m_eCompareType = EnumCompareType.Range;
+        private EnumCompareType m_eCompareType = EnumCompareType.Numeric;
 
         /// <summary>
         /// コンストラクタ
@@ -198,7 +198,7 @@ namespace TELRIVIA.MLV5.Common.Input
                                             , bool bIsNumeric)
         {
             MLEncoding oMLEncoding = new MLEncoding(this.m_sCodePageName);
-            bool bIsRangeCompare = (EnumCompareType.Range == m_eCompareType);
+            bool bIsRangeCompare = (EnumCompareType.Numeric == m_eCompareType);
 
             // Only the first value whose ObjectID matches the key is used; later duplicates are
             // ignored because the loop returns on its first pass.

@@ -49,7 +49,7 @@ namespace TELRIVIA.MLV5.Common.Input
 						FieldInformation oSetTargetInputItemFieldInformation = PresetFieldSettings.FieldInformations.GetFieldInformation(oSetTargetInputItem.ObjectID);
 						switch (oNotifyingItem.Value.TargetType)
 						{
-							case EnumNotifyingTargetType.ConvertedValue:
+							case EnumNotifyingTargetType.InputValue:
 								// Only a direct-table target whose display uses a converted key is
 								// recomputed. Other ConvertedValue targets are neither refreshed
 								// nor notified further.

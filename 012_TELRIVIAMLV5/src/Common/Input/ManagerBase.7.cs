@@ -253,7 +253,7 @@ namespace TELRIVIA.MLV5.Common.Input
                 }
               }
             }
-            else if (rfid.CommunicationBand == EnumCommunicationBand.Standard && Manager.File.IsMLFileVersionAtLeast(5, App.EnumMLFileFormat.MLV6) && rfid.DataType == EnumDataType.Variable)
+            else if (rfid.CommunicationBand == EnumCommunicationBand.HF && Manager.File.IsMLFileVersionAtLeast(5, App.EnumMLFileFormat.MLV6) && rfid.DataType == EnumDataType.Variable)
             {
               string sCheckTarget = sTarget;
               if (!string.IsNullOrEmpty(sTarget))
@@ -296,7 +296,7 @@ namespace TELRIVIA.MLV5.Common.Input
       // The variable is looked up in the layout file or the global file, depending on the input's
       // reference. gs1Variables stays null when the variable is absent, and then all GS1 and
       // filter checks are skipped.
-      if (oInput.VariableReference == EnumVariableReference.Layout)
+      if (oInput.VariableReference == EnumVariableReference.Local)
       {
         if (oLayoutFile.Variables != null && oLayoutFile.Variables.Count > 0 && (variableFromNumber = oLayoutFile.Variables.GetVariable(oInput.VariableNumber)) != null)
         {

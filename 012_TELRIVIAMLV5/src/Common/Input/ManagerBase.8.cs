@@ -1098,7 +1098,7 @@ namespace TELRIVIA.MLV5.Common.Input
             // テーブル化された文字列に変換する
             EnumSearchResult nResult = oMLEdit.GetTableValue(TableKeyValue, oTableDisplaySettings, LayoutPath, oLayoutFile, out sResult);
 
-            if (nResult == EnumSearchResult.ExactMatch)
+            if (nResult == EnumSearchResult.Match)
             {
                 if (bIsModifyLength ==true)
                 {

@@ -7,6 +7,7 @@ namespace TELRIVIA.MLV5.Common.Input {
     using System.ComponentModel;
     using TELRIVIA.MLV5.Common.App;
     using TELRIVIA.MLV5.Common.UndoRedo;
+    using Manager = TELRIVIA.MLV5.Manager;
     using TELRIVIA.MLV5.Common.UndoRedo.Data;
     using TELRIVIA.MLV5.Common.File;
     using TELRIVIA.MLV5.Common.File.Data;

@@ -57,7 +57,7 @@ namespace TELRIVIA.MLV5.Common.Input
         {
             // This is true for every type other than SpecifyDateTime, including unnamed enum
             // values.
-            get { return (ReplaceType != EnumReplaceType.SpecifyDateTime) ? true : false; }
+            get { return (ReplaceType != EnumReplaceType.None) ? true : false; }
         }
 
         public override object Clone()

@@ -193,7 +193,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                 if (bAll == true && oInput.InputCheckSettings.IsInputCheck == false)
                 {
                     // 入力制限の変更
-                    if (oVariableItem.Type == EnumVariableType.Const &&
+                    if (oVariableItem.Type == EnumVariableType.Input &&
                         oVariableItem.InputSettings.InputType == EnumVariableInputType.Hex)
                     {
                         bEditChange = true;
@@ -202,7 +202,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     // 連番の印刷枚数の変更
                     if (oVariableItem.Type == EnumVariableType.Sequence)
                     {
-                        if (oVariableItem.SequenceSettings.SequenceType == EnumSequenceType.Itself ||
+                        if (oVariableItem.SequenceSettings.SequenceType == EnumSequenceType.Layout ||
                             oVariableItem.SequenceSettings.SequenceType == EnumSequenceType.Printer)
                         {
                             bEditChange = true;
@@ -368,7 +368,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                         // check set before it.
                         var oInputCheckSettings = oInput.InputCheckSettings.Clone() as InputCheckSettings;
                         // 入力制限の反映
-                        if (oVariableItem.Type == EnumVariableType.Const &&
+                        if (oVariableItem.Type == EnumVariableType.Input &&
                             oVariableItem.InputSettings.InputType == EnumVariableInputType.Hex)
                         {
                             oInputCheckSettings.InputTypeCheck = EnumInputTypeCheck.Hex;
@@ -376,7 +376,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                         // 連番の印刷数の反映
                         if (oVariableItem.Type == EnumVariableType.Sequence)
                         {
-                            if (oVariableItem.SequenceSettings.SequenceType == EnumSequenceType.Itself ||
+                            if (oVariableItem.SequenceSettings.SequenceType == EnumSequenceType.Layout ||
                                 oVariableItem.SequenceSettings.SequenceType == EnumSequenceType.Printer)
                             {
                                 oInputCheckSettings.InputTypeCheck = EnumInputTypeCheck.Numeric;

@@ -9,6 +9,7 @@ using TELRIVIA.MLV5.Common.InputSetting.UI.View;
 
 namespace TELRIVIA.MLV5.Common.InputSetting
 {
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
     /// <summary>
     /// 入力画面編集程制御マネージャークラス
     /// </summary>

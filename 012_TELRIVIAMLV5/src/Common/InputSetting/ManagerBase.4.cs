@@ -51,7 +51,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     oInudtObj.RotatedLeft = nMax - oInudtObj.RotatedWidth;
 
                     // ヘッダーエリアの場合、移動履歴作成処理
-                    if ((int)oInudtObj.InputObjectType == (int)EnumInputObjectType.Header)
+                    if (!oInudtObj.IsRow)
                     {
                         // Header-type objects also go through ArrangeHeaderInputObject. The as
                         // cast gives null if the object is not an Input.
@@ -142,7 +142,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                             + (int)Math.Round(dblDefineMargine * i++, MidpointRounding.ToEven) + nAddTotal;
 
                         // ヘッダーエリアの場合、移動履歴作成処理
-                        if ((int)oInudtObj.InputObjectType == (int)EnumInputObjectType.Header)
+                        if (!oInudtObj.IsRow)
                         {
                             ArrangeHeaderInputObject(oInudtObj as Input.Data.Input);
                         }
@@ -207,7 +207,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     oInudtObj.RotatedTop = nMin;
 
                     // ヘッダーエリアの場合、移動履歴作成処理
-                    if ((int)oInudtObj.InputObjectType == (int)EnumInputObjectType.Header)
+                    if (!oInudtObj.IsRow)
                     {
                         ArrangeHeaderInputObject(oInudtObj as Input.Data.Input);
                     }
@@ -281,7 +281,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     oCenInputObj.RotatedTop = sTop;
 
                     // ヘッダーエリアの場合、移動履歴作成処理
-                    if ((int)oCenInputObj.InputObjectType == (int)EnumInputObjectType.Header)
+                    if (!oCenInputObj.IsRow)
                     {
                         ArrangeHeaderInputObject(oCenInputObj as Input.Data.Input);
                     }
@@ -340,7 +340,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     oInudtObj.RotatedTop = nMax - oInudtObj.RotatedHeight;
 
                     // ヘッダーエリアの場合、移動履歴作成処理
-                    if ((int)oInudtObj.InputObjectType == (int)EnumInputObjectType.Header)
+                    if (!oInudtObj.IsRow)
                     {
                         ArrangeHeaderInputObject(oInudtObj as Input.Data.Input);
                     }
@@ -424,7 +424,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                             + (int)Math.Round(dblDefineMargine * i++, MidpointRounding.ToEven) + nAddTotal;
 
                         // ヘッダーエリアの場合、移動履歴作成処理
-                        if ((int)oInudtObj.InputObjectType == (int)EnumInputObjectType.Header)
+                        if (!oInudtObj.IsRow)
                         {
                             ArrangeHeaderInputObject(oInudtObj as Input.Data.Input);
                         }

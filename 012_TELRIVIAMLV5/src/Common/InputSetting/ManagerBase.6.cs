@@ -784,7 +784,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
 
         private bool IsValidButtonOperation(EnumFileType eFileType, EnumOperation eOperation)
         {
-            if (eFileType == EnumFileType.Main)
+            if (eFileType == EnumFileType.Layout)
             {
                 switch (eOperation)
                 {
@@ -968,7 +968,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
             else
             {
                 if (oVariableItem.EditParameter.TaxEditSettings.IsEnabled ||
-                    oVariableItem.EditParameter.CommaEdit != EnumCommaEdit.Default ||
+                    oVariableItem.EditParameter.CommaEdit != EnumCommaEdit.None ||
                     oVariableItem.EditParameter.PriceSymbolSettings.IsEnabled ||
                     oVariableItem.EditParameter.Alignment != EnumAlignment.None ||
                     oVariableItem.EditParameter.ZeroFilling)
@@ -980,7 +980,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                 if (oEditTypeSettings != null)
                 {
                     if (oEditTypeSettings.TaxEditSettings.IsEnabled ||
-                        oEditTypeSettings.CommaEdit != EnumCommaEdit.Default ||
+                        oEditTypeSettings.CommaEdit != EnumCommaEdit.None ||
                         oEditTypeSettings.PriceSymbolSettings.IsEnabled ||
                         oEditTypeSettings.Alignment != EnumAlignment.None ||
                         oEditTypeSettings.ZeroFilling)

@@ -465,14 +465,14 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     if (!oInput.InputCheckSettings.IsInputCheck)
                     {
                         //【文字種】
-                        if ((oVariableItem.Type == Variable.EnumVariableType.Text) && (oVariableItem.InputSettings.InputType == Variable.EnumVariableInputType.Hex))
+                        if ((oVariableItem.Type == Variable.EnumVariableType.Input) && (oVariableItem.InputSettings.InputType == Variable.EnumVariableInputType.Hex))
                         {
                             bChanged = true;
                         }
                         //【変数】採番
                         if (oVariableItem.Type == Variable.EnumVariableType.Sequence)
                         {
-                            if ((oVariableItem.SequenceSettings.SequenceType == Variable.EnumSequenceType.Numeric) ||
+                            if ((oVariableItem.SequenceSettings.SequenceType == Variable.EnumSequenceType.Layout) ||
                                 (oVariableItem.SequenceSettings.SequenceType == Variable.EnumSequenceType.Printer))
                             {
                                 bChanged = true;
@@ -618,14 +618,14 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     {
                         InputCheckSettings ics = oInput.InputCheckSettings.Clone() as InputCheckSettings;
                         //【文字種】
-                        if ((oVariableItem.Type == Variable.EnumVariableType.Text) && (oVariableItem.InputSettings.InputType == Variable.EnumVariableInputType.Hex))
+                        if ((oVariableItem.Type == Variable.EnumVariableType.Input) && (oVariableItem.InputSettings.InputType == Variable.EnumVariableInputType.Hex))
                         {
                             ics.InputTypeCheck = EnumInputTypeCheck.Hex;
                         }
                         //【変数】採番
                         if (oVariableItem.Type == Variable.EnumVariableType.Sequence)
                         {
-                            if ((oVariableItem.SequenceSettings.SequenceType == Variable.EnumSequenceType.Numeric) ||
+                            if ((oVariableItem.SequenceSettings.SequenceType == Variable.EnumSequenceType.Layout) ||
                                 (oVariableItem.SequenceSettings.SequenceType == Variable.EnumSequenceType.Printer))
                             {
                                 ics.InputTypeCheck = EnumInputTypeCheck.Numeric;

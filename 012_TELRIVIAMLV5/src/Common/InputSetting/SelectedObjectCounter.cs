@@ -92,7 +92,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                             // Objects that are not InputData, such as strings, count toward
                             // SelectedHeaderExceptForInputObject, so the two header counts add up
                             // to SelectedHeaderObject.
-                            if (oInputObject.InputObjectType == EnumInputObjectType.InputData)
+                            if (oInputObject.InputObjectType == EnumInputObjectType.Input)
                             {
                                 selectedHedaderInputObject++;
                                 if (!oInputObject.CanMouseOperation)

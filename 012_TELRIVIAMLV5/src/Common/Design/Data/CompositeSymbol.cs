@@ -675,7 +675,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                     return false;
                 }
 
-                if (this.PrintMode != EnumPrintMode.Normal)
+                if (this.PrintMode != EnumPrintMode.Print)
                 {
                     return false;
                 }

@@ -113,7 +113,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         private int m_nY = 0;
         private string m_sUnderlyingObject = string.Empty;
         private int m_nDistanceFromObject = 0;
-        private EnumRotation m_eRotation = EnumRotation.No;
+        private EnumRotation m_eRotation = EnumRotation.Rotation0;
         private EnumPrintColor m_ePrintColor;
         private EnumPrintMode m_ePrintMode;
         private PrintConditionSettings m_oPrintConditionSettings = new PrintConditionSettings();
@@ -1536,7 +1536,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
             // AI objects keep their data as text and only have the indicator rewritten. Every
             // other type goes through a byte conversion in its own encoding.
-            if (ObjectType == EnumObjectType.Ai)
+            if (ObjectType == EnumObjectType.Rfid)
             {
                 return TELRIVIA.MLV5.Common.Print.CommandBuilder.ReplaceAiIndicator(PreviewObjectData, IsQuoteAiIndicator);
             }
@@ -1562,7 +1562,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             if ((string.IsNullOrEmpty(PreviewObjectData) == true) || (PreviewDataEncoding == null))
                 return null;
 
-            if (ObjectType == EnumObjectType.Ai)
+            if (ObjectType == EnumObjectType.Rfid)
             {
                 // AI previews have no byte form. Callers must check ObjectType or use
                 // GetPreviewDataText.
@@ -1586,7 +1586,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             if ((string.IsNullOrEmpty(sData) == true) || (eEncoding == null))
                 return string.Empty;
 
-            if (ObjectType == EnumObjectType.Ai)
+            if (ObjectType == EnumObjectType.Rfid)
             {
                 return TELRIVIA.MLV5.Common.Print.CommandBuilder.ReplaceAiIndicator(sData, IsQuoteAiIndicator);
             }
@@ -1614,7 +1614,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             if ((string.IsNullOrEmpty(sData) == true) || (eEncoding == null))
                 return null;
 
-            if (ObjectType == EnumObjectType.Ai)
+            if (ObjectType == EnumObjectType.Rfid)
             {
                 // Like GetPreviewDataByte, this has no byte form for AI objects.
                 throw new InvalidOperationException();
@@ -1758,7 +1758,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             {
                 // A rotated, reversed or area-defined text has no simple height to stack below, so
                 // it cannot be used as an anchor.
-                if (oText.Rotation != EnumRotation.No || 
+                if (oText.Rotation != EnumRotation.Rotation0 || 
                     oText.PrintColor == EnumPrintColor.Reverse ||
                     oText.HasAreaDefinition)
                 {

@@ -615,10 +615,10 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
 			// For label printers on label sheets, the left, right and vertical gaps are added to
 			// the canvas in dots.
-			if (this.DeviceType == EnumDeviceType.lmsTthOrSv)
+			if (this.DeviceType == EnumDeviceType.TelriviaPrinter)
 			{
 				// ラベルプリンタ
-				if (this.m_oSheetSettings.SheetType == EnumSheetType.Lebels &&
+				if (this.m_oSheetSettings.SheetType == EnumSheetType.Label &&
 					this.m_oPrintDetailSettings != null)
 				{
 					oSize.Width += (this.m_oPrintDetailSettings.LabelGapL +
@@ -796,7 +796,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 		/// <param name="bIsPrint">印刷時かどうか</param>
 		public void UpdatePrinterDriver(PrinterSettings oPrinterSettings, string sDriverName, bool bIsPrint = false)
 		{
-			if (this.DeviceType == EnumDeviceType.lmsTthOrSv)
+			if (this.DeviceType == EnumDeviceType.TelriviaPrinter)
 			{
 				// ラベルプリンターの場合は処理しない
 				return;
@@ -951,7 +951,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 				nMaxWidth -= (decimal)Library.MmToDot(this.PrinterDpm, this.PrintDetailSettings.MarginLeft) + (decimal)Library.MmToDot(this.PrinterDpm, this.PrintDetailSettings.MarginRight);
 			}
 
-			if (this.MultipleSettings.Arrangement == EnumArrangement.Continuous)
+			if (this.MultipleSettings.Arrangement == EnumArrangement.Size)
 			{
 				//印字エリア設定可能数を設定
 				this.MultipleSettings.VerticalNumber = this.MultipleSettings.GetVerticalNumberAutoCalc((int)nMaxHeight);

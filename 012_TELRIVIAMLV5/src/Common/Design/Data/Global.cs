@@ -591,7 +591,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
 			// Internal, OCR-A, OCR-B and Kanji fonts scale by the FontWidth multiplier. All other
 			// types use FontOutlineWidth, which is already in dots.
-			if (oFont.FontBasic.Type == EnumFontTypes.Internal ||
+			if (oFont.FontBasic.Type == EnumFontTypes.Ank ||
 				oFont.FontBasic.Type == EnumFontTypes.OcrA ||
 				oFont.FontBasic.Type == EnumFontTypes.OcrB ||
 				oFont.FontBasic.Type == EnumFontTypes.Kanji)

@@ -1105,7 +1105,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
             switch (oDeviceType)
             {
-                case EnumDeviceType.MLV5:
+                case EnumDeviceType.TelriviaPrinter:
                     // For this device type the length is capped at the printable area height.
                     // Other device types are capped at Const.LineLength.Max mm converted to dots,
                     // so at 8 dots per mm the 1456 gives 11648 dots.
@@ -1122,7 +1122,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
             switch (oDeviceType)
             {
-                case EnumDeviceType.MLV5:
+                case EnumDeviceType.TelriviaPrinter:
                     this.StrokeThickness = Library.RoundRange(this.StrokeThickness, Const.StrokeThickness.Min, Const.StrokeThickness.Max);
                     break;
                 default:

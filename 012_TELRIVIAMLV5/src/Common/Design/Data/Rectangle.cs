@@ -680,7 +680,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 				nValue = Library.ExchangeDpm(this.BorderThicknessV, nOldDpm, nNewDpm);
 				// Zebra printers cap border thickness at 1 to 99 dots. Other devices cap it at 100
 				// mm converted to dots at the new density.
-				if (oDeviceType == EnumDeviceType.ZebraPrinter) {
+				if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
 					nValue = Library.RoundRange(nValue, 1, 99);
 				} else {
 					maxValue = Library.MmToDot(nNewDpm, (double)Const.BorderThicknessV.MmMax);
@@ -689,7 +689,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 				UpdateBorderThickness(nValue, EnumUpdateBorderThickness.EnumVertical);
 
 				nValue = Library.ExchangeDpm(this.BorderThicknessH, nOldDpm, nNewDpm);
-				if (oDeviceType == EnumDeviceType.ZebraPrinter) {
+				if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
 					nValue = Library.RoundRange(nValue, 1, 99);
 				} else {
 					maxValue = Library.MmToDot(nNewDpm, (double)Const.BorderThicknessH.MmMax);
@@ -699,7 +699,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 			} else {
 				int nValue = 0;
 				nValue = Library.ExchangeDpm(this.BorderThicknessV, nOldDpm, nNewDpm);
-				if (oDeviceType == EnumDeviceType.ZebraPrinter) {
+				if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
 					nValue = Library.RoundRange(nValue, 1, 99);
 				} else {
 					int nMaxValue = Library.MmToDot(nNewDpm, (Double)Const.BorderThicknessV.MmMax);
@@ -717,7 +717,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 			}
 			// On Zebra the upper bound is the new printer's area height. Elsewhere it is 1456 mm
 			// in dots. The minimum is 4 at 24 dots/mm and 2 otherwise.
-			if (oDeviceType == EnumDeviceType.ZebraPrinter) {
+			if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
 				this.Height = Library.RoundRange(this.Height, nMin, oNewPrinterInfo.Area.Height);
 			} else {
 				int nMaxValue = Library.MmToDot(nNewDpm, Const.Height.Max);
@@ -730,7 +730,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 			} else {
 				nMin = Const.Width.Min_8or12dot;
 			}
-			if (oDeviceType == EnumDeviceType.ZebraPrinter) {
+			if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
 				this.Width = Library.RoundRange(this.Width, nMin, oNewPrinterInfo.Area.Height);
 			} else {
 				int nMaxValue = Library.MmToDot(nNewDpm, Const.Width.Max);

@@ -276,7 +276,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             get
             {
                 // Form overlay is allowed only when the print mode is Component.
-                if(this.PrintMode != EnumPrintMode.Component){
+                if(this.PrintMode != EnumPrintMode.Print){
                     return false;           //無効
                 }else{
                     return true;            //有効

@@ -856,7 +856,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             get
             {
                 // A table printed as a raster image cannot be used as a form overlay.
-                if (this.PrintMode == EnumPrintMode.Raster)
+                if (this.PrintMode != EnumPrintMode.Print)
                 {
                     return false;
                 }

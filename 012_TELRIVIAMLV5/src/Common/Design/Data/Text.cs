@@ -1017,7 +1017,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             {
                 if (this.DataType != EnumDataType.Paste) { return false; }
                 // Only fixed text that is not partially printed can be overlaid on the form.
-                if (this.PrintMode == EnumPrintMode.Partial) { return false; }
+                if (this.PrintMode != EnumPrintMode.Print) { return false; }
                 return true;
             }
         }

@@ -563,7 +563,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 				// Only fixed pasted data printed in Draw mode can go into a form overlay, because
 				// variable data changes per label.
 				if ( this.DataType != EnumDataType.Paste) { return false; }
-				if ( this.PrintMode != EnumPrintMode.Draw ) { return false; }
+				if ( this.PrintMode != EnumPrintMode.Print ) { return false; }
 
 				return true;
 			} // end of get

@@ -139,8 +139,8 @@ namespace TELRIVIA.MLV5.Common.Graphic.Data
                 {
                     case Common.Design.EnumCallType.Preset:
                         return this.SelectedPresetGraphic != null;
-                    case Common.Design.EnumCallType.RegistGraphic:
-                    case Common.Design.EnumCallType.EditGraphic:
+                    case Common.Design.EnumCallType.Local:
+                    case Common.Design.EnumCallType.Global:
                         return this.SelectedRegisterdGraphic != null;
                     default:
                         throw new InvalidOperationException();

@@ -91,7 +91,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data {
 
             IEnumerable<Input> oList = this.Where(oObject => oObject is Input).Cast<Input>();
 
-            if (eMask == EnumGetInputItemsMask.Header) {
+            if (eMask == EnumGetInputItemsMask.Head) {
                 foreach (Input oItem in oList.Where(oItem => !oItem.IsRow)) {
                     oItems.Add(oItem);
                 }

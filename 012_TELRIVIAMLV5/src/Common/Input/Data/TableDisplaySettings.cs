@@ -44,7 +44,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data
         /// <summary>
         /// 一覧表示時:参照セル
         /// </summary>
-        private EnumTableCell m_nTableCell = EnumTableCell.Cell_0;
+        private EnumTableCell m_nTableCell = EnumTableCell.A;
 
         /// <summary>
         /// 一覧表示時：印字時のコード変換設定から変換を行うか否か

@@ -475,7 +475,7 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
         /// <summary>
 		/// 通過時間の設定方法
         /// </summary>
-        private EnumPassTimeType m_eType = EnumPassTimeType.Select;
+        private EnumPassTimeType m_eType = EnumPassTimeType.Fixed;
         /// <summary>
 		/// 通過時間の設定方法
         /// </summary>
@@ -824,7 +824,7 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
         /// <summary>
         /// 月末指定の対象月
         /// </summary>
-        private EnumTargetEndOfMonth m_eTargetEndOfMonth = EnumTargetEndOfMonth.NextMonth;
+        private EnumTargetEndOfMonth m_eTargetEndOfMonth = EnumTargetEndOfMonth.PreviousMonth;
         /// <summary>
         /// 月末指定の対象月
         /// </summary>
@@ -1113,7 +1113,7 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
                 int nAddDate;
                 int nAddHour;
                 int nAddMin;
-                if (this.Type == EnumPassTimeType.Select)
+                if (this.Type == EnumPassTimeType.Fixed)
                 {
                     // In Past direction every part of the fixed offset is negated together. The
                     // variable inputs are used with the sign they are parsed with.
@@ -1193,7 +1193,7 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
             }
 
             int nAddDay;
-            if (this.Type == EnumPassTimeType.Select)
+            if (this.Type == EnumPassTimeType.Fixed)
             {
                 // Day is used here without the past or future sign that AddPassTimeToDateTime
                 // applies. Only the day part matters for a weekday, so year, month, hour and
@@ -1246,7 +1246,7 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
             {
                 return true;
             }
-            if (this.Type == EnumPassTimeType.Select)
+            if (this.Type == EnumPassTimeType.Fixed)
             {
                 // This applies the same sign rule as AddPassTimeToDateTime, so validation checks
                 // the same value that would be used.
@@ -1314,7 +1314,7 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
             {
                 // With NextMonth the date is not advanced, so a date in March ends up on the last
                 // day of February after the step below.
-                case EnumTargetEndOfMonth.NextMonth:
+                case EnumTargetEndOfMonth.PreviousMonth:
                     break;
                 case EnumTargetEndOfMonth.CurrentMonth:
                     // With CurrentMonth the date is advanced to the first of the following month,

@@ -298,7 +298,7 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
                     // 条件判定
                     switch (oJudgeItem.Condition)
                     {
-                        case EnumJudgeCondition.Number:
+                        case EnumJudgeCondition.Numeric:
                         {
                             bool bIsNumber = LibString.CompareNumberEqual(sCompareData, sData, oByteEncoding, true, true);
                             if (!bIsNumber)

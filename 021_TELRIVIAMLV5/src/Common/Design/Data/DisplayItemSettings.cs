@@ -356,12 +356,12 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         /// <summary>
         /// 座標値の表示タイプ
         /// </summary>
-        private EnumDisplayPositionType m_eDisplayPositionType = EnumDisplayPositionType.Row;
+        private EnumDisplayPositionType m_eDisplayPositionType = EnumDisplayPositionType.Top;
 
         /// <summary>
         /// 表示範囲タイプ
         /// </summary>
-        private EnumDisplayRangeType m_eDisplayRangeType = EnumDisplayRangeType.HeaderPrint;
+        private EnumDisplayRangeType m_eDisplayRangeType = EnumDisplayRangeType.All;
         /// <summary>
         /// 表示テキスト文字数
         /// </summary>

@@ -11,7 +11,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
     /// ==================================================
     /// </summary>
     [Serializable]
-    public class PrintDetailSettings : MLDataBase
+    public partial class PrintDetailSettings : MLDataBase
     {
         #region メンバ変数
         // 印字スピード情報(プロパティを使用してください)
@@ -62,14 +62,14 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
         // 背景画像情報(プロパティを使用してください)
         private bool m_bHasBackgroundImage = false;
-        private EnumImageEntryMethod m_eImageEntryMethod = EnumImageEntryMethod.Pc;
+        private EnumImageEntryMethod m_eImageEntryMethod = EnumImageEntryMethod.Capture;
         private byte[] m_oImageData = null;
         private string m_sImageFileName = string.Empty;
         private int m_nImagePixelWidth = 0;
         private int m_nImagePixelHeight = 0;
 
         // EnumSheetDirection形式の値を直接使用する場合は、EnumSheetDirectionを参照すること
-        private EnumSheetDirection m_eSheetDirection = EnumSheetDirection.Standard;
+        private EnumSheetDirection m_eSheetDirection = EnumSheetDirection.Forward;
 
         // 右流し情報(プロパティを使用してください)
         private bool m_bIsRightFlow;
@@ -83,7 +83,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         private bool m_bIsMillarRotation = false;
 
         // プリンタ漢字コード
-        private EnumPrinterKanjiCode m_ePrinterKanjiCode = EnumPrinterKanjiCode.Shift_JIS;
+        private EnumPrinterKanjiCode m_ePrinterKanjiCode = EnumPrinterKanjiCode.S_JIS;
 
         // センサーのタイプ情報コマンドを送信する(プロパティを使用してください)
         private bool m_bIsSendSensorTypeCommand = true;
@@ -654,7 +654,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         {
             // The pixel data is only exposed while the entry method is Pc; for any other method
             // the getter returns null even though the field still holds the bytes.
-            get { return (this.ImageEntryMethod == EnumImageEntryMethod.Pc) ? this.m_oImageData : null; }
+            get { return (this.ImageEntryMethod == EnumImageEntryMethod.Capture) ? this.m_oImageData : null; }
             set
             {
                 if (value != this.m_oImageData)

@@ -51,7 +51,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
             // Only rows that compare against an input item count; a fixed-value row with the same
             // ObjectID is ignored.
             return this.Where(oItem => oItem != null
-                    && oItem.CompareTarget == EnumExcelCompareTarget.Item
+                    && oItem.CompareTarget == EnumExcelCompareTarget.Input
                     && oItem.ObjectID == sObjectID)
                 .Count() > 0;
         }

@@ -62,7 +62,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                             // dropdown for Item, a free-text box otherwise.
                             if (oConditionItem != null)
                             {
-                                if (oConditionItem.CompareTarget == EnumExcelCompareTarget.Item)
+                                if (oConditionItem.CompareTarget == EnumExcelCompareTarget.Input)
                                 {
                                     return oContainer.TryFindResource("drpInputItem") as DataTemplate;
                                 }

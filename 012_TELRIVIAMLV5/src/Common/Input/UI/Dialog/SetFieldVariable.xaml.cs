@@ -364,7 +364,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
             {
                 // 項目情報から不正項目を検索する
                 VariableFieldItem oInvalidFieldItem = null;
-                EnumInvalidVariableFieldItem eInvalidReson = EnumInvalidVariableFieldItem.None;
+                EnumInvalidVariableFieldItem eInvalidReson = EnumInvalidVariableFieldItem.NullObject;
                 // Field items are checked first. If they fail, the condition checks are skipped
                 // and only one warning is shown per OK press.
                 if (Library.IsInvalidSettingOfVariableFieldItems(this.MyData, out eInvalidReson, out oInvalidFieldItem))
@@ -399,7 +399,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                     DeleteNullRowFromConditionItems();
 
                     ConditionItem oInvalidConditionItem = null;
-                    EnumInvalidConditionItem eConditionInvalidReson = EnumInvalidConditionItem.None;
+                    EnumInvalidConditionItem eConditionInvalidReson = EnumInvalidConditionItem.NullObject;
                     if (Library.IsInvalidSettingOfVariableConditionItems(this.MyData, out eConditionInvalidReson, out oInvalidConditionItem))
                     {
                         // 警告を表示し、メソッドを抜ける

@@ -72,7 +72,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
                 }
             }
         }
-        private EnumNameDisplayPos m_eNameDisplayPos = EnumNameDisplayPos.None;        
+        private EnumNameDisplayPos m_eNameDisplayPos = EnumNameDisplayPos.Top;        
         /// <summary>
         /// This is the field-name position that the box position is compared against in the overlap
         /// check.

@@ -831,12 +831,12 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
                             foreach (var item in aItems)
                             {
 
-                                if(item.Type != Variable.EnumVariableType.Variable )
+                                if(item.Type != Variable.EnumVariableType.Input )
                                 {
                                     continue;
                                 }
 
-                                if(item.InputSettings.InputType != TELRIVIA.MLV5.Common.Variable.EnumVariableInputType.List)
+                                if(item.InputSettings.InputType != TELRIVIA.MLV5.Common.Variable.EnumVariableInputType.Char)
                                 {
                                     continue;
                                 }

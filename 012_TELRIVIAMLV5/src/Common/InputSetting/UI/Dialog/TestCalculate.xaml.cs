@@ -183,7 +183,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 					default:
 						switch (this.m_EditObjectType)
 						{
-							case EnumEditObjectType.PrintNumberParmaeterVariable:
+							case EnumEditObjectType.Variable:
 								this.ctlContent.GuideText = string.Format(this.GetString(Const.ResourceKeys.GuideText), this.GetString(Const.ResourceKeys.VariableHeader));
 								this.HelpId = "MLDesign_Dialog_Input_TestCalculate_Variable";
 								break;
@@ -213,7 +213,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 					default:
 						switch (this.m_EditObjectType)
 						{
-							case EnumEditObjectType.PrintNumberParmaeterVariable:
+							case EnumEditObjectType.Variable:
 								this.ctlContent.GuideText = string.Format(this.GetString(Const.ResourceKeys.GuideTextCondition), this.GetString(Const.ResourceKeys.VariableHeader));
 								this.HelpId = "MLDesign_Dialog_Input_TestCondition_Variable";
 								break;
@@ -245,7 +245,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 					if (this.m_oExpressionSettings != null)
 					{
 						// 変数の編集用引数
-						if (this.m_EditObjectType == EnumEditObjectType.PrintNumberParmaeterVariable)
+						if (this.m_EditObjectType == EnumEditObjectType.Variable)
 						{
 							this.colName.Header = this.GetString(Const.ResourceKeys.VariableHeader);
 
@@ -300,7 +300,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 					// 印字有無の条件式
 					else
 					{
-						if (this.m_EditObjectType == EnumEditObjectType.PrintNumberParmaeterVariable)
+						if (this.m_EditObjectType == EnumEditObjectType.Variable)
 						{
 							this.colName.Header = this.GetString(Const.ResourceKeys.VariableHeader);
 
@@ -396,7 +396,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 			if (this.m_oExpressionSettings != null)
 			{
 				// 変数の場合
-				if (this.m_EditObjectType == EnumEditObjectType.PrintNumberParmaeterVariable)
+				if (this.m_EditObjectType == EnumEditObjectType.Variable)
 				{
 					// The source is null when the sample rows could not be built; the test then
 					// does nothing.
@@ -480,7 +480,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 			else
 			{
 				// 変数の場合
-				if (this.m_EditObjectType == EnumEditObjectType.PrintNumberParmaeterVariable)
+				if (this.m_EditObjectType == EnumEditObjectType.Variable)
 				{
 					if (!(this.grdCtrl.ItemsSource is List<Variable.Data.TestCalculateItem>))
 					{

@@ -17,6 +17,7 @@ using TELRIVIA.MLV5.Common.InputSetting.UI.View;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
 {
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
     public class ColumnInputEditControl : ColumnControlBase, IInputViewControl, IInputColumnSelection
     {
         private GridControl m_oGrid;

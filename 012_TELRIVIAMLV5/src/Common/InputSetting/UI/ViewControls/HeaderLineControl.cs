@@ -213,7 +213,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
                 // The direction enums set the sign. The start moves toward the end: plus for
                 // left-to-right and top-to-bottom, minus for the reverse. NoTest keeps the base
                 // coordinate.
-                if (m_oInputObject.LineHorizontalDirection == EnumLineHorizontalDirection.NoTest)
+                if (m_oInputObject.LineHorizontalDirection == EnumLineHorizontalDirection.None)
                 {
                     m_oLine.X1 = m_oInputObject.BaseX1;
                 }
@@ -226,7 +226,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
                     m_oLine.X1 = m_oInputObject.BaseX1 - (nXAngle * nTriangleSize);
                 }
 
-                if (m_oInputObject.LineVerticalDirection == EnumLineVerticalDirection.NoTest)
+                if (m_oInputObject.LineVerticalDirection == EnumLineVerticalDirection.None)
                 {
                     m_oLine.Y1 = m_oInputObject.BaseY1;
                 }
@@ -256,7 +256,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
                 double nXAngle = Math.Abs(Math.Cos(nAngle / 180.0 * Math.PI)) % 90;
                 double nYAngle = Math.Abs(Math.Sin(nAngle / 180.0 * Math.PI)) % 90;
 
-                if (m_oInputObject.LineHorizontalDirection == EnumLineHorizontalDirection.NoTest)
+                if (m_oInputObject.LineHorizontalDirection == EnumLineHorizontalDirection.None)
                 {
                     m_oLine.X2 = m_oInputObject.BaseX2;
                 }
@@ -269,7 +269,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
                     m_oLine.X2 = m_oInputObject.BaseX2 + (nXAngle * nTriangleSize);
                 }
 
-                if (m_oInputObject.LineVerticalDirection == EnumLineVerticalDirection.NoTest)
+                if (m_oInputObject.LineVerticalDirection == EnumLineVerticalDirection.None)
                 {
                     m_oLine.Y2 = m_oInputObject.BaseY2;
                 }

@@ -12,6 +12,7 @@ using Printer = TELRIVIA.MLV5.Common.Printer.Printer;
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View
 {
+    using Graphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
 	/// <summary>
 	/// デザイン画面ビューのベースクラス
 	/// </summary>
@@ -407,14 +408,14 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View
 				int nF = 0, nK = 0;
 				// Only label printers get the head-based calculation below. Every other device
 				// type falls through to the margin subtraction at the end.
-				if (sets.DeviceType == EnumDeviceType.LabelPrinter)
+				if (sets.DeviceType == EnumDeviceType.TelriviaPrinter)
 				{
 					// ラベル発行機以外は切れ目の管理をする必要がない
 					nF = 0; 
 					nK = 0;
 					// Gaps are subtracted only for continuous sheets. Other sheet types keep nF
 					// and nK at 0.
-					if (sets.SheetSettings.SheetType == EnumSheetType.Continuous)
+					if (sets.SheetSettings.SheetType == EnumSheetType.Label)
 					{
 						nF = sets.PrintDetailSettings.LabelGapL;
 						nK = sets.PrintDetailSettings.LabelGapR;
@@ -429,7 +430,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View
 					// shifted by the left gap and clamped to 0..nWidth. The head-width reduction
 					// is taken off the top. For example, with MinusHeight 16 and nHeight 400, the
 					// rectangle starts at top 16 with height 384.
-					if (sets.PrintDetailSettings.SheetDirection == EnumSheetDirection.Lanscape2)
+					if (sets.PrintDetailSettings.SheetDirection == EnumSheetDirection.Backward)
 					{
 						x = Math.Max(0, baseRect.Left - nF);
 						var endX = Math.Min(nWidth, baseRect.Right - nF);

@@ -88,7 +88,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Controls{
 				Text oText = m_oShape.ObjectData as Text;
 				if(oText != null){
 					// 変数文字列で表示が空ならば表示しない
-					if(oText.DataType == EnumDataType.Var && oText.DisplayText.Length == 0) {
+					if(oText.DataType == EnumDataType.Variable && oText.DisplayText.Length == 0) {
 						return;
 					}
 				}

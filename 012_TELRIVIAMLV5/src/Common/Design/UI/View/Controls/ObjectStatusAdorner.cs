@@ -74,7 +74,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Controls{
 				Text oText = m_oShape.ObjectData as Text;
 				if (oText != null) {
 					// 変数文字列で編集中ならば表示しない
-					if (oText.DataType == EnumDataType.Var && m_bIsEditing) {
+					if (oText.DataType == EnumDataType.Variable && m_bIsEditing) {
 						return;
 					}
 				}

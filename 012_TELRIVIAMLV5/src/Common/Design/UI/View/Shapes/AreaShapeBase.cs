@@ -2091,9 +2091,9 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
             switch (ObjectData.ObjectType)
             {
                 case EnumObjectType.Line:
-                case EnumObjectType.Ellipse:
+                case EnumObjectType.Circle:
                 case EnumObjectType.Rectangle:
-                case EnumObjectType.Image:
+                case EnumObjectType.Graphic:
                     bIsObject = true;
                     break;
                 default:
@@ -3120,7 +3120,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
             // 印刷対象外
             if (m_oViewModel == null ||
                 m_oViewModel.Settings == null ||
-                m_oViewModel.Settings.DeviceType == EnumDeviceType.None)
+                m_oViewModel.Settings.DeviceType != EnumDeviceType.ColorPrinter)
             {
                 return true;
             }
@@ -3129,7 +3129,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
             switch (ShapeType)
             {
                 case EnumShapeType.Line:
-                case EnumShapeType.Ellipse:
+                case EnumShapeType.Circle:
                 case EnumShapeType.Rectangle:
                     bIsShapeRed = true;
                     break;
@@ -3151,7 +3151,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                     switch (oObject.ShapeType)
                     {
                         case EnumShapeType.Line:
-                        case EnumShapeType.Ellipse:
+                        case EnumShapeType.Circle:
                         case EnumShapeType.Rectangle:
                             bIsObjectRed = true;
                             break;

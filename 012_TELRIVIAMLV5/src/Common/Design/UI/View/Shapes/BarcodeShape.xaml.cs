@@ -1113,7 +1113,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                                 int nMaxZoom = cmd.BarcodeZoomMax;
                                 // On a non-colour printer device, the GS1 DataBar types use a
                                 // fixed cap of 12 instead of the printer's zoom limit.
-                                if (this.m_oViewModel.Settings.DeviceType == EnumDeviceType.Printer)
+                                if (this.m_oViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                                 {
                                     switch (this.ViewModel.MyData.BarcodeType)
                                     {
@@ -1319,7 +1319,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
             bool bMirrorReverse;
             System.Windows.Media.Color oForeColor;
             System.Windows.Media.Color oBackColor;
-            if (this.m_oViewModel.Settings.DeviceType == EnumDeviceType.Printer)
+            if (this.m_oViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.GetColor(error, this.ViewModel.MyData.HasGlobalDataReference, out oForeColor, out oBackColor, out _, out _, out bMirrorReverse);
             }
@@ -2998,8 +2998,8 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 case EnumSymbolTypes.Code128:
                     switch (ViewModel.MyData.CharSet)
                     {
-                        case EnumCharSet.Jis:
-                        case EnumCharSet.Auto:
+                        case EnumCharSet.CodeA:
+                        case EnumCharSet.CodeB:
                         default:
                             {
                                 int nLength = dataByteCount;

@@ -288,7 +288,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 // Mono printers take status colours from GetColor. Colour printers use the
                 // object's own print colours and show status apart, so the red colours here only
                 // copy the line and fill colours.
-                if (m_oViewModel.Settings.DeviceType == EnumDeviceType.MonoPrinter)
+                if (m_oViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {                  
                     this.GetColor(bHasError, ViewModel.MyData.HasGlobalDataReference, out shapeColor, out backgroundColor, out redColor, out redErrorColor, out bOverlayBack);
                 }

@@ -327,7 +327,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                         if (optimizeWidth && this.ViewModel.MyData.Magnification != oCompositeSymbol.BarWidth)
                         {
                             var compositeWidthMax = symbolCommand.BarcodeZoomMax;
-                            if (this.m_oViewModel.Settings.DeviceType == EnumDeviceType.Printer)
+                            if (this.m_oViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                             {
                                 //2次元コード部のサイズ拡大率は12以下であること（CX3シリーズの場合）
                                 var compositeType = this.ViewModel.MyData.CompositeType;
@@ -470,7 +470,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
             if (this.ViewModel.MyData.IsBeginingInit) return;
             var bOverlayRedIgnore = false;
             System.Windows.Media.Color oBarColor, oBackColor, oTextColor, oLineColor;
-            if (this.m_oViewModel.Settings.DeviceType == EnumDeviceType.Printer)
+            if (this.m_oViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.GetColor(error
                                 , this.ViewModel.MyData.HasGlobalDataReference

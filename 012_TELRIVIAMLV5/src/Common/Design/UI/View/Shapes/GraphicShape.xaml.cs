@@ -12,6 +12,7 @@ using TELRIVIA.MLV5.Controls;
 using Drawing = System.Drawing;
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
+    using Graphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
     public partial class GraphicShape : AreaShapeBase, IDisposable {
 
         # region Members
@@ -136,7 +137,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
                 Image oPrintImage;
                 // Only the Print method with the keep-ratio setting uses Uniform with alignment;
                 // every other case fills the whole grid and may distort the picture.
-                if (ObjectData.PrintMethod == EnumPrintMethod.Print && ObjectData.IsFinenessRatio) {
+                if (ObjectData.PrintMethod == EnumPrintMethod.Area && ObjectData.IsFinenessRatio) {
                     VerticalAlignment oPrintVerticalAlignment = VerticalAlignment.Top;
                     HorizontalAlignment oPrintHorizontalAlignment = HorizontalAlignment.Left;
                     // Alignment is worked out against the rotated and mirrored sheet, since the
@@ -335,7 +336,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
 
                 // Monochrome printers take the on, off and invert colours from GetColor; other
                 // devices use black on a transparent or white background, without inversion.
-                if (this.m_oViewModel.Settings.DeviceType == EnumDeviceType.MonoChromePrinter) {
+                if (this.m_oViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter) {
                     this.GetColor(bError, this.ViewModel.MyData.HasGlobalDataReference, out oOnColor, out oOffColor, out oColorInverted, out oColorChange, out bCheckInvert);
                 } else {
                     bCheckInvert = false;
@@ -345,7 +346,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
                     oColorInverted = Colors.Black;
                     // Standard conversion keeps the source image as is, so the off colour is
                     // transparent; other methods paint the background white.
-                    oOffColor = (this.ViewModel.MyData.ActualConvertMethod == EnumConvertMethod.Standard) ? Colors.Transparent : Colors.White;
+                    oOffColor = (this.ViewModel.MyData.ActualConvertMethod == EnumConvertMethod.None) ? Colors.Transparent : Colors.White;
                     oColorChange = Colors.Transparent;
 
                     this.DisplayColorObjectStatus(oEnumAttributeType, false, false);
@@ -362,7 +363,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
                     }
                 }
 
-                if (this.ViewModel.MyData.ActualConvertMethod == EnumConvertMethod.Standard) {
+                if (this.ViewModel.MyData.ActualConvertMethod == EnumConvertMethod.None) {
                     this.imgBaseContent.Source = this.m_oBitmap;
                 } else {
                     // The picture is converted again only after a new bitmap is loaded or when the
@@ -403,7 +404,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
                 this.m_bChangeColor = false;
 
                 // Check size
-                if (this.ViewModel.MyData.PrintMethod == EnumPrintMethod.Print && this.ViewModel.MyData.IsFinenessRatio) {
+                if (this.ViewModel.MyData.PrintMethod == EnumPrintMethod.Area && this.ViewModel.MyData.IsFinenessRatio) {
                     this.imgBaseContent.Stretch = System.Windows.Media.Stretch.Uniform;
                     switch (this.ViewModel.MyData.AreaVerticalAlignment) {
                         case EnumAreaVerticalAlignment.Top:
@@ -566,9 +567,9 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
             // The Printer method keeps the picture at its printer size, so resize handles are
             // turned off; the other methods allow full resize.
             switch (this.ViewModel.MyData.PrintMethod) {
-                case EnumPrintMethod.Fill:
-                case EnumPrintMethod.Invert:
-                case EnumPrintMethod.Print:
+                case EnumPrintMethod.Area:
+                case EnumPrintMethod.Size:
+                case EnumPrintMethod.Rate:
                     this.ResizeHandle = EnumResizeHandle.All;
                     break;
                 case EnumPrintMethod.Printer:
@@ -708,7 +709,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
                 IntSize oSize = this.ViewModel.MyData.AreaShapeSize;
                 int nWidth, nHeight;
                 // Check size
-                if (ViewModel.MyData.PrintMethod == EnumPrintMethod.Print && ViewModel.MyData.IsFinenessRatio) {
+                if (ViewModel.MyData.PrintMethod == EnumPrintMethod.Area && ViewModel.MyData.IsFinenessRatio) {
                     // Keep-ratio scales by the smaller factor so the picture fits inside the area.
                     // Example: a 200x100 bitmap in a 100x100 area gives ratio 0.5, so 100x50.
                     double dbRatio = Math.Min((double)oSize.Width / oBitmapSource.PixelWidth, (double)oSize.Height / oBitmapSource.PixelHeight);

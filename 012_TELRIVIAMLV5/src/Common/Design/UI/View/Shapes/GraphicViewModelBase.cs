@@ -8,6 +8,7 @@ using TELRIVIA.MLV5.Common.Design.Data;
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 {
+    using Graphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
 	public class GraphicViewModelBase : ShapesViewModelBase
 	{
 		public GraphicViewModelBase(Graphic oObjectData)

@@ -20,7 +20,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 		private Color m_oColor = Colors.Black;
 		private Color m_oOffColor = Colors.White;
 		private bool m_bReverse = false;
-		private EnumDeviceType m_oDeviceType = EnumDeviceType.PrintOnly;
+		private EnumDeviceType m_oDeviceType = EnumDeviceType.TelriviaPrinter;
 		private static Object m_oLockObject = new object();
 
 		#endregion
@@ -334,7 +334,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 Color oBackColorTemp, oLineColorTemp;
 
                 // 各オブジェクトを判別して、色を決定する
-                if (this.m_oViewModel.Settings.DeviceType == EnumDeviceType.PrintOnly)
+                if (this.m_oViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     this.GetColor(bIsError, this.ViewModel.MyData.HasGlobalDataReference, 
                         out oLineColor, out oBackColor, out oLineOffColor, out oBackOffColor, out bIsReverse);

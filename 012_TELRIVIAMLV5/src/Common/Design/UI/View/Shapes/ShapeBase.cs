@@ -120,8 +120,8 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
             {
                 switch (this.ShapeType)
                 {
-                    case EnumShapeType.Alert:       // 경보 팝업
-                    case EnumShapeType.Keypad:      // 키패드
+                    case EnumShapeType.OutCommand:       // 경보 팝업
+                    case EnumShapeType.OutRfid:      // 키패드
                         return false;
                 }
 

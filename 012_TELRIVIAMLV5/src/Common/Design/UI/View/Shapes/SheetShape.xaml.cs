@@ -128,12 +128,12 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 				double pixelWidth = 0.0;
 				double pixelHeight = 0.0;
 
-				if (DesignSettings.EnumDeviceType.ColorPrinter == this.m_oViewModel.Settings.DeviceType)
+				if (EnumDeviceType.ColorPrinter == this.m_oViewModel.Settings.DeviceType)
 				{// カラープリンタ
 					pixelWidth = Library.MmToPixel(this.m_oViewModel.Settings.SheetSettings.SheetWidth, LibImage.DpiX);
 					pixelHeight = Library.MmToPixel(this.m_oViewModel.Settings.SheetSettings.SheetHeight, LibImage.DpiY);
 
-					if (SheetSettings.EnumSheetType.Label == this.m_oViewModel.Settings.SheetSettings.SheetType)
+					if (EnumSheetType.Label == this.m_oViewModel.Settings.SheetSettings.SheetType)
 					{// 台紙用紙
 
 						// The gaps are in dots and are converted through Dpm before the screen DPI
@@ -220,7 +220,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 					nWidth = Library.MmToDot(this.m_oViewModel.Dpm, oSettings.SheetSettings.SheetWidth);
 					nHeight = Library.MmToDot(this.m_oViewModel.Dpm, oSettings.SheetSettings.SheetHeight);
 
-					if (oSettings.DeviceType == DesignSettings.EnumDeviceType.ColorPrinter)
+					if (oSettings.DeviceType == EnumDeviceType.ColorPrinter)
 					{// カラープリンタ
 						oRect = new IntRect(0, 0, nWidth, nHeight);
 					}
@@ -255,7 +255,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 				IntRect oRect = IntRect.Empty;
 
 
-				if (DesignSettings.EnumDeviceType.ColorPrinter == oSettings.DeviceType)
+				if (EnumDeviceType.ColorPrinter == oSettings.DeviceType)
 				{// カラープリンタ
 					oRect = new IntRect(0, 0, nWidth, nHeight);
 				}
@@ -737,7 +737,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 				if ( this.m_oSettings.SheetSettings != null &&
 					this.m_oSettings.SheetSettings.IsEnableVariableInvalidHeight == true &&
 					this.m_oSettings.PrintDetailSettings != null &&
-					this.m_oSettings.PrintDetailSettings.SheetDirection == DesignSettings.EnumSheetDirection.Backward &&
+					this.m_oSettings.PrintDetailSettings.SheetDirection == EnumSheetDirection.Backward &&
 					this.m_oViewModel != null && this.m_oViewModel.Printer != null )
 				{
 					Common.Printer.PrinterInfo oPrinter = this.m_oViewModel.Printer.PrinterInfo;
@@ -765,7 +765,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
             {
 				if ( this.m_oSettings == null || this.m_oSettings.SheetSettings == null ) return;
 
-				if ( this.m_oSettings.DeviceType == Data.DesignSettings.EnumDeviceType.ColorPrinter )
+				if ( this.m_oSettings.DeviceType == EnumDeviceType.ColorPrinter )
 				{
 					this.Width = Library.MmToPixel( this.m_oSettings.SheetSettings.SheetWidth, LibImage.DpiX );
 				}
@@ -792,12 +792,12 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
             {
 				if ( this.m_oSettings == null || this.m_oSettings.SheetSettings == null ) return;
 
-				if ( this.m_oSettings.DeviceType == Data.DesignSettings.EnumDeviceType.ColorPrinter )
+				if ( this.m_oSettings.DeviceType == EnumDeviceType.ColorPrinter )
 				{
 					decimal dSheetHeight = this.m_oSettings.SheetSettings.SheetHeight;
 
 					// 紙高さのPaperFeedV（ホール除去量）はジャーナルの時だけ加味する
-					if ( this.m_oSettings.SheetSettings.SheetType == SheetSettings.EnumSheetType.Journal )
+					if ( this.m_oSettings.SheetSettings.SheetType == EnumSheetType.Journal )
 					{
 						dSheetHeight += (decimal)Library.DotToMm( this.m_oViewModel.Dpm, this.m_oSettings.PrintDetailSettings.PaperFeedV );
 					}
@@ -828,8 +828,8 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 
 				double dot = this.m_oViewModel.Dpm;
 
-				if ( SheetSettings.EnumSheetType.Label == this.m_oSettings.SheetSettings.SheetType ||
-					Data.DesignSettings.EnumDeviceType.ColorPrinter == this.m_oSettings.DeviceType )
+				if ( EnumSheetType.Label == this.m_oSettings.SheetSettings.SheetType ||
+					EnumDeviceType.ColorPrinter == this.m_oSettings.DeviceType )
 				{// ラベル用紙
 					double nLineThickness = 1;
 					if (m_oDisplaySettings.ZoomScale > 0)
@@ -838,12 +838,12 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 					}
 					this.brdOutline.BorderThickness = new System.Windows.Thickness(nLineThickness);
 
-					if ( Data.DesignSettings.EnumDeviceType.ColorPrinter == this.m_oSettings.DeviceType )
+					if ( EnumDeviceType.ColorPrinter == this.m_oSettings.DeviceType )
 					{// カラープリンタ
 						this.m_nLabelGapVPixel = Library.DotToPixel( dot, this.m_oSettings.PrintDetailSettings.LabelGapV, LibImage.DpiY );
 						// On a backward-running sheet, the left and right gaps are swapped so the
 						// display matches the reversed feed.
-						if ( DesignSettings.EnumSheetDirection.Forward == this.m_oSettings.PrintDetailSettings.SheetDirection )
+						if ( EnumSheetDirection.Forward == this.m_oSettings.PrintDetailSettings.SheetDirection )
 						{
 							this.m_nLabelGapLPixel = Library.DotToPixel( dot, this.m_oSettings.PrintDetailSettings.LabelGapL, LibImage.DpiX );
 							this.m_nLabelGapRPixel = Library.DotToPixel( dot, this.m_oSettings.PrintDetailSettings.LabelGapR, LibImage.DpiX );
@@ -866,7 +866,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 					}
 					else
 					{// ラベルプリンタ
-						if ( DesignSettings.EnumSheetDirection.Forward == this.m_oSettings.PrintDetailSettings.SheetDirection )
+						if ( EnumSheetDirection.Forward == this.m_oSettings.PrintDetailSettings.SheetDirection )
 						{
 							this.m_nMarginTopPixel = Library.MmToPixel( this.m_oSettings.PrintDetailSettings.MarginTop, LibImage.DpiY );
 							this.m_nMarginBottomPixel = Library.MmToPixel( this.m_oSettings.PrintDetailSettings.MarginBottom, LibImage.DpiY );
@@ -1072,7 +1072,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 			try
 			{
 				if ( this.m_oSettings != null &&
-					this.m_oSettings.SheetSettings.SheetType == SheetSettings.EnumSheetType.Label &&
+					this.m_oSettings.SheetSettings.SheetType == EnumSheetType.Label &&
 					this.m_oDisplaySettings != null )
 				{// 台紙付きの時だけ枠線の太さを更新する
 					double nLineThickness = Const.BorderThickness;
@@ -1201,7 +1201,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 					return;
 				}
 				// カラーでは印刷不可能領域を表示しない
-				if ( this.m_oSettings.DeviceType == Data.DesignSettings.EnumDeviceType.ColorPrinter )
+				if ( this.m_oSettings.DeviceType == EnumDeviceType.ColorPrinter )
 				{
 					return;
 				}
@@ -1251,7 +1251,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 
 				// When the sheet runs backward, the invalid-area overlay is turned 180 degrees
 				// about its centre, so left and right edges swap to match the reversed feed.
-				if ( this.m_oSettings.PrintDetailSettings.SheetDirection == DesignSettings.EnumSheetDirection.Forward )
+				if ( this.m_oSettings.PrintDetailSettings.SheetDirection == EnumSheetDirection.Forward )
 				{
 					ctlRotate.Angle = 0.0;
 				}

@@ -43,7 +43,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
         private Color m_oOffColor = new Color();
         private bool m_bReverse = false;
         
-        private EnumDeviceType m_oDeviceType = EnumDeviceType.GeneralPurpose;
+        private EnumDeviceType m_oDeviceType = EnumDeviceType.TelriviaPrinter;
         
         private bool m_oIsLineMove = false;
         private EnumEditStatus m_oEditStatus = EnumEditStatus.None;
@@ -433,7 +433,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
             bool bIsObjectReverse = false;
 
             // GPの場合
-            if (m_oViewModel.Settings.DeviceType == EnumDeviceType.GeneralPurpose)
+            if (m_oViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 // 印刷色の取得
                 GetColor(bHasError, ViewModel.MyData.HasGlobalDataReference, out oLineColor, out oLineOffColor, out oBackGroundColor, out oBackGorundOffColor, out bIsObjectReverse);

@@ -1086,7 +1086,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                     }
                     else
                     {
-                        if (m_oViewModel.Settings.DeviceType == EnumDeviceType.MonochromePrinter)
+                        if (m_oViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                         {
                             ctlCustomText.UserText = GetString("Error.Text");
                         }
@@ -1253,7 +1253,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 }
 
                 // FEATURE#8243：粉体転写型で「反転色なし」⇔「周囲着色30%」に変更すると、画面全体赤色表示になる不具合対応
-                if (m_oViewModel.Settings.DeviceType == EnumDeviceType.MonochromePrinter)
+                if (m_oViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     this.GetColor(bIsReverse, oData.HasGlobalDataReference, out oColor, out oOffColor, out oPrintColor, out oPrintOffColor, out bIsNeedRealtimeRender);
                     oForeColor = oColor;
@@ -1649,7 +1649,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
             // キャッシュから取得したBrushの色を利用する
             Color oForeColor = m_oColor;
             Color oBackColor;
-            if (m_oViewModel.Settings.DeviceType == EnumDeviceType.MonochromePrinter)
+            if (m_oViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 oBackColor = Colors.Transparent;
             }

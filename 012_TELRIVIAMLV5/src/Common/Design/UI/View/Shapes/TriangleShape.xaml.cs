@@ -326,7 +326,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 bool bIsReverse;
                 Color canvasBackColor, backColor;
 
-                if (m_oViewModel.Settings.DeviceType == EnumDeviceType.MonochromePrinter)
+                if (m_oViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     GetColor(
                         bIsError,

@@ -53,7 +53,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
                 Brush oOnBrush;
 
                 // In preview mode (not for print), if disable printer, use transparent color
-                if (EnumDeviceType.Disabled == oDeviceType) {
+                if (EnumDeviceType.TelriviaPrinter == oDeviceType) {
                     // With a disabled device an outline triangle gets no fill, leaving the
                     // interior see-through.
                     oOnBrush = (bBackground) ? oBrushOn : null;
@@ -99,7 +99,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
 
                 using (DrawingContext dc = oGroup.Open()) {
                     // In preview mode (not for print), if disable printer, use transparent color
-                    if (EnumDeviceType.Disabled == oDeviceType) {
+                    if (EnumDeviceType.TelriviaPrinter == oDeviceType) {
                         // The bounds rectangle sets the drawing's extent; a disabled device paints
                         // it with the off color.
                         dc.DrawRectangle(oBrushOff, null, targetPathRect);

@@ -966,13 +966,13 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                         {
                             switch (settings.Mode)
                             {
-                                case EnumMAXICodeMode.Mode2:
-                                case EnumMAXICodeMode.Mode3:
+                                case EnumMAXICodeMode.Delivery_Numeric:
+                                case EnumMAXICodeMode.Delivery_AlphaNumeric:
                                     // Mode 2 and 3 are capped at 123 characters.
                                     maxiPasteLength = Math.Min(maxiPasteLength, 123);
                                     break;
-                                case EnumMAXICodeMode.Mode4:
-                                case EnumMAXICodeMode.Mode5:
+                                case EnumMAXICodeMode.Standard:
+                                case EnumMAXICodeMode.Reader:
                                     // Mode 4 and 5 fill at least 12 characters, even when fewer
                                     // bytes were entered.
                                     maxiPasteLength = Math.Min(maxiPasteLength, 138);
@@ -1220,7 +1220,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 
             // Only monochrome printers take their colours from GetColor. Colour printers always
             // draw black on white and show status through the object attribute.
-            if (m_oViewModel.Settings.DeviceType == EnumDeviceType.MonochromePrinter)
+            if (m_oViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 // モノクロプリンタの場合、背景が黒い場合は逆色を使用する
                 GetColor(error, ViewModel.MyData.HasGlobalDataReference, out color1, out color2, out color3, out color4, out defaultUsed);

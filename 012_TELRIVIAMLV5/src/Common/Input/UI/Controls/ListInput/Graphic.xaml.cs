@@ -261,7 +261,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
             }
             switch (MyData.Value)
             {
-                case EnumGraphicRegistration.Label:
+                case EnumGraphicRegistration.Local:
                     // ラベルに登録
                     if (Manager.File.MLFile == null)
                     {

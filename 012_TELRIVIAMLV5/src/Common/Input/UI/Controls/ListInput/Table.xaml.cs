@@ -152,7 +152,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
             TELRIVIA.MLV5.Common.Table.Data.Table oGetTable = null;
 
             // Uses the currently loaded file's table.
-            if (this.MyData.TableDisplaySettings.TableReference == EnumTableReference.Self)
+            if (this.MyData.TableDisplaySettings.TableReference == EnumTableReference.Local)
             {
                 if (Manager.File.MLFile == null || Manager.File.MLFile.Tables == null)
                 { return; }

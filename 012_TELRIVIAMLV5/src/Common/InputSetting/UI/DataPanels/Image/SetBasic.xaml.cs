@@ -792,18 +792,18 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
 
             // Without an open state there is nothing to resolve the path against, so validation is
             // skipped.
-            if (Manager.File.OpenState == EnumOpenState.NotSpecified) return;
+            if (Manager.File.OpenState == EnumOpenState.Closed) return;
 
             string message; // error message
             switch (Manager.File.OpenState)
             {
-                case EnumOpenState.Open:
-                case EnumOpenState.Edit:
+                case EnumOpenState.OpenedEditOK:
+                case EnumOpenState.CreateNew:
                     // Results above Warning are errors. Warnings pass.
                     if (LibUI.ValidateString(e.Value, false, 0, bteFileName.MaxLength, EnumValidateType.ExistedFilePathConvert, GetString("ItemName.FileName"), out message) > EnumValidateResult.Warning)
                     {
                         // valid check to empty value if a control is visible
-                        if (MyData.EntryMethod == EnumEntryMethod.Clear)
+                        if (MyData.EntryMethod == EnumEntryMethod.Capture)
                             e.IsValid = true;
                         else
                         {
@@ -833,7 +833,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
             string strFileName = (bteFileName.EditValue == null) ? string.Empty : bteFileName.EditValue.ToString();
 
             // EntryMethod : ClearでFileNameが NULLの時はリターン
-            if (MyData.EntryMethod == EnumEntryMethod.Clear && string.IsNullOrEmpty(strFileName))
+            if (MyData.EntryMethod == EnumEntryMethod.Capture && string.IsNullOrEmpty(strFileName))
                 return;
 
             CloneToBuffer();
@@ -861,7 +861,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
             //  ファイル名が変更された時
             //---------------------------
 
-            if (MyData.EntryMethod == EnumEntryMethod.Clear && string.IsNullOrEmpty(strFileName)) return;
+            if (MyData.EntryMethod == EnumEntryMethod.Capture && string.IsNullOrEmpty(strFileName)) return;
 
             // The binding is OneWay, so the typed or chosen name is written back to the data here.
             MyData.BindFileName = strFileName;

@@ -137,7 +137,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes.Primitives
             // 線の太さ
             double nBorderThickness = 0;
             // Only Carib devices draw a label outline; other devices keep a zero thickness.
-            if (m_oSettings.DeviceType == EnumDeviceType.Carib)
+            if (m_oSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 //Carib機でのみ、ラベルの線の太さを設定する
                 nBorderThickness = BorderThicknessPx;
@@ -151,9 +151,9 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes.Primitives
             }
             brdLabel.BorderThickness = new Thickness(nBorderThickness);
 
-            if (m_oSettings.SheetSettings.SheetType == EnumSheetType.RTape)
+            if (m_oSettings.SheetSettings.SheetType == EnumSheetType.Label)
             {
-                if (m_oSettings.DeviceType == EnumDeviceType.Carib)
+                if (m_oSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     // ラベルの角を丸める
                     brdLabel.CornerRadius = new CornerRadius(LabelCornerRadiusPx);
