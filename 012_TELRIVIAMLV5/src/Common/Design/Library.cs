@@ -2079,10 +2079,10 @@ namespace TELRIVIA.MLV5.Common.Design {
 						if (System.IO.Path.IsPathRooted(strImagePath) == false) {
 							strImagePath = LibString.GetRootedPathFromBasePath(sLayoutFullPath, strImagePath);
 						}
-						bool bAdd = oGraphic.EntryMethod == EnumGraphicEntryMethod.AddToMLFile ? true : false;
+						bool bAdd = oGraphic.EntryMethod == EnumEntryMethod.Capture ? true : false;
 						if (oGraphic.UpdateGraphicData(strImagePath, bAdd) == false) {
 							// 読み込みに失敗したら元の値に戻す
-							if (oGraphic.EntryMethod == EnumGraphicEntryMethod.AddToMLFile) {
+							if (oGraphic.EntryMethod == EnumEntryMethod.Capture) {
 								oGraphic.ConvertMethod = oBackupConvertMethod;
 
 								// ログ
@@ -2324,7 +2324,7 @@ namespace TELRIVIA.MLV5.Common.Design {
 					oGraphic.ConvertMethod =  EnumConvertMethod.Simple;
 
 					// 現在の画像を二値化する
-					if (oGraphic.GraphicType == EnumGraphicType.Paste && oGraphic.EntryMethod == EnumGraphicEntryMethod.AddToMLFile) {
+					if (oGraphic.GraphicType == EnumGraphicType.Paste && oGraphic.EntryMethod == EnumEntryMethod.Capture) {
 						// Embedded full-colour bitmaps are converted to 1 bpp, with 128 as the
 						// threshold value.
 						BitmapSource oBitmapSource = LibImage.GetBitmapSourceFrom32bppPixels(oGraphic.PastePixelWidth, oGraphic.PastePixelHeight, oGraphic.GraphicData, true);
@@ -3488,7 +3488,7 @@ namespace TELRIVIA.MLV5.Common.Design {
 		public static bool TryGenerateFixedDesingDataCommands(
 			string sFilePath,
 			MLFile oMLFile,
-			ManagerBase oPrinterManager,
+			TELRIVIA.MLV5.Common.Printer.ManagerBase oPrinterManager,
 			bool bPrintConvert,
 			out string sError) {
 			// Builds pre-generated commands for fixed design data so printing can send them later.

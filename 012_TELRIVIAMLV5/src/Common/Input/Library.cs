@@ -251,7 +251,7 @@ namespace TELRIVIA.MLV5.Common.Input {
                             eEnumInvalidConditionItem = EnumInvalidConditionItem.InvalidInputItem;
                             return true;
                         }
-                        if (oConditionItem.DataType == EnumExternalFileCompareDataType.Decimal &&
+                        if (oConditionItem.DataType == EnumCaptureDataType.Numeric &&
                                 !LibString.IsMaskedDecimal(oConditionItem.CompareData)) {
                             oInvalidItem = oConditionItem;
                             eEnumInvalidConditionItem = EnumInvalidConditionItem.INvalidCompareData;
@@ -469,7 +469,7 @@ namespace TELRIVIA.MLV5.Common.Input {
                             eEnumInvalidConditionItem = EnumInvalidConditionItem.InvalidInputItem;
                             return true;
                         }
-                        if (oConditionItem.DataType == EnumExternalFileCompareDataType.Decimal &&
+                        if (oConditionItem.DataType == EnumCaptureDataType.Numeric &&
                                 !LibString.IsMaskedDecimal(oConditionItem.CompareData)) {
                             oInvalidItem = oConditionItem;
                             eEnumInvalidConditionItem = EnumInvalidConditionItem.INvalidCompareData;

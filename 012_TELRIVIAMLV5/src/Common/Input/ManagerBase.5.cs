@@ -600,7 +600,7 @@ namespace TELRIVIA.MLV5.Common.Input
 				sResult = sExecResult;
 			}
 			//「⑦左寄せ処理」処理
-			if (oSettings.Alignment != EnumAlignment.Right)
+			if (oSettings.Alignment != EnumAlignmentEdit.Right)
 			{
 				String sExecResult;
 				if (oMLEdit.JustifyString(sResult, oMLEdit.ConvertAlignment(oSettings.Alignment), out sExecResult) == false)

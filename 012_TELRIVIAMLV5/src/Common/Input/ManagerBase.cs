@@ -350,10 +350,10 @@ namespace TELRIVIA.MLV5.Common.Input {
             // An input may share its name with other inputs, but only when every one of them is an
             // input whose variable reference differs from this one. In that case, the method
             // returns true with an informational message naming the reference.
-            if ((oMyObject is Input) && (InputObjectType.Input == oMyObject.InputObjectType)) {
+            if ((oMyObject is Input) && (InputSetting.EnumInputObjectType.Input == oMyObject.InputObjectType)) {
                 EnumVariableReference eVariableReferenceKey = EnumVariableReference.Local;
                 foreach (InputObject oItem in oItems) {
-                    if (InputObjectType.Input != oItem.InputObjectType) {
+                    if (InputSetting.EnumInputObjectType.Input != oItem.InputObjectType) {
                         return false;
                     }
                     if (!(oItem is Input)) {

@@ -219,7 +219,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     this.SortItemViewRequestUpdate(this, EventArgs.Empty);
 
                 // 印字定義工程設定時のテスト印字情報をクリア
-                if (Manager.App.ApplicationType == EnumApp.InputSetting)
+                if (Manager.App.ApplicationType == App.EnumApplicationType.MLDesign)
                     Manager.Print.ResetPreviousTestPrintParam();
 
                 return EnumResult.OK;
@@ -295,7 +295,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     this.SortItemViewRequestUpdate(this, EventArgs.Empty);
 
                 // 印字定義工程設定時のテスト印字情報をクリア
-                if (Manager.App.ApplicationType == EnumApp.InputSetting)
+                if (Manager.App.ApplicationType == App.EnumApplicationType.MLDesign)
                     Manager.Print.ResetPreviousTestPrintParam();
 
                 return EnumResult.OK;
@@ -394,7 +394,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     this.SortItemViewRequestUpdate(this, EventArgs.Empty);
 
                 // 印字定義工程設定時のテスト印字情報をクリア
-                if (Manager.App.ApplicationType == EnumApp.InputSetting)
+                if (Manager.App.ApplicationType == App.EnumApplicationType.MLDesign)
                     Manager.Print.ResetPreviousTestPrintParam();
 
                 return EnumResult.OK;

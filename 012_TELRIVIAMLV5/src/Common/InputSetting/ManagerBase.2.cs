@@ -159,7 +159,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                                 Manager.File.GetFileReferenceLocation(out eFileReferenceLocation);
                                 // Only the input setting application may take files from the
                                 // server; every other application always uses a local file.
-                                if (Manager.App.ApplicationType != EnumApplicationType.InputSetting)
+                                if (Manager.App.ApplicationType != EnumApplicationType.MLDesign)
                                 {
                                     // 定義体設定アプリ以外はローカルのファイルを指定
                                     eFileReferenceLocation = EnumFileReferenceLocation.Local;
@@ -492,7 +492,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                 UpdateCanSendTo();
                 UpdateEdit();      //アプリケーション：定義体設定 メソッドオーバーライドあり
                                    //テストラベルなしのテスト印刷開始ロジック対応
-                if (Manager.App.ApplicationType == EnumApplicationType.InputSetting &&
+                if (Manager.App.ApplicationType == EnumApplicationType.MLDesign &&
                     eInputObjectType == EnumInputObjectType.Input)
                 {
                     //情報が変更されるため、テスト印刷情報を初期化

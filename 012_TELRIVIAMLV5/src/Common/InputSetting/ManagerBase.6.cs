@@ -970,7 +970,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                 if (oVariableItem.EditParameter.TaxEditSettings.IsEnabled ||
                     oVariableItem.EditParameter.CommaEdit != EnumCommaEdit.None ||
                     oVariableItem.EditParameter.PriceSymbolSettings.IsEnabled ||
-                    oVariableItem.EditParameter.Alignment != EnumAlignment.None ||
+                    oVariableItem.EditParameter.Alignment != Variable.EnumAlignmentEdit.None ||
                     oVariableItem.EditParameter.ZeroFilling)
                 {
                     return true;
@@ -982,7 +982,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     if (oEditTypeSettings.TaxEditSettings.IsEnabled ||
                         oEditTypeSettings.CommaEdit != EnumCommaEdit.None ||
                         oEditTypeSettings.PriceSymbolSettings.IsEnabled ||
-                        oEditTypeSettings.Alignment != EnumAlignment.None ||
+                        oEditTypeSettings.Alignment != Variable.EnumAlignmentEdit.None ||
                         oEditTypeSettings.ZeroFilling)
                     {
                         return true;

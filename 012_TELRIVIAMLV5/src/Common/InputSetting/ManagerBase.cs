@@ -645,7 +645,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
 
             // In the Designer, any change to the items makes the stored test print parameters out
             // of date, so they are cleared.
-            if (Manager.App.ApplicationType == EnumApplicationType.Designer)
+            if (Manager.App.ApplicationType == App.EnumApplicationType.MLDesign)
             {
                // デザイナー上で項目の変更（追加・編集・削除）を行った場合は仮印字実行情報をリセットする
                if (Manager.Print.PreviousTestPrintParam != null)
@@ -739,7 +739,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                UpdateCanSendTo();
 
                // 仮印字実行情報をリセット
-               if (Manager.App.ApplicationType == EnumApplicationType.Designer)
+               if (Manager.App.ApplicationType == App.EnumApplicationType.MLDesign)
                {
                   if (Manager.Print.PreviousTestPrintParam != null)
                      Manager.Print.ResetPreviousTestPrintParam();

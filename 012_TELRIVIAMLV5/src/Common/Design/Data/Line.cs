@@ -816,7 +816,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 		{
 			get
 			{
-				if (this.PrintMode != EnumObjectPrintMode.Command)
+				if (this.PrintMode != EnumPrintMode.Print)
 				{
 					return false;
 				}
@@ -1161,7 +1161,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                         && oPrinterInfo.LineCommand.InVertical(this.m_nLineLength, this.m_nStrokeThickness))))    // スペック内
             {
                 // オブジェクトの描画色
-                if (this.GetPrintingModeByPrintColor() == EnumObjectPrintMode.Command)
+                if (this.GetPrintingModeByPrintColor() == EnumPrintingMode.Command)
                 {
                     return EnumPrintingMode.Command;
                 }

@@ -39,7 +39,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 
             foreach (InputObject oInput in oInputObjects.OrderBy(oObj => oObj.InputOrder))
             {
-                if (oInput.InputObjectType == EnumInputObjectType.Input)
+                if (oInput.InputObjectType == InputSetting.EnumInputObjectType.Input)
                 {
                     ++nNumber;
                     EditFieldItem oItem = new EditFieldItem()
@@ -71,7 +71,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 
             foreach (InputObject oInput in oInputObjects.OrderBy(oObj => oObj.InputOrder))
             {
-                if (oInput.InputObjectType == EnumInputObjectType.Input)
+                if (oInput.InputObjectType == InputSetting.EnumInputObjectType.Input)
                 {
                     ++nNumber;
                     EditFieldItem oItem = new EditFieldItem()

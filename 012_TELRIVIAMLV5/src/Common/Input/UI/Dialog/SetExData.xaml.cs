@@ -161,7 +161,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                 }
 
                 //可変長条件設定の設定値のチェック
-                if (MyData.VariableFileSettings.VariableFieldSettings.TargetSelection != EnumConditionTarget.All)
+                if (MyData.VariableFileSettings.VariableFieldSettings.TargetSelection != EnumExternalFileTargetSelection.All)
                 {
                     EnumInvalidConditionItem invalid2;
                     ConditionItem invalidItem2;
@@ -206,7 +206,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                 }
 
                 //固定長条件設定の設定値のチェック
-                if (MyData.FixedFileSettings.FixedFieldSettings.TargetSelection != EnumConditionTarget.All)
+                if (MyData.FixedFileSettings.FixedFieldSettings.TargetSelection != EnumExternalFileTargetSelection.All)
                 {
                     EnumInvalidConditionItem invalid2;
                     ConditionItem invalidItem2;

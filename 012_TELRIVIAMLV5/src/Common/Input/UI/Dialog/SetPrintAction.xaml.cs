@@ -92,11 +92,11 @@ public partial class SetPrintAction : TELRIVIA.MLV5.Controls.ThemedWindowBase
                 // falls back to null, while any settings read before the failure are kept.
                 try
                 {
-                    oDesignSettings = MLFile.DesignSettings;
+                    oDesignSettings = Manager.File.MLFile.DesignSettings;
                     // The printer is looked up by the design's printer model. A missing key
                     // throws, which is caught just below.
-                    oPrinter = Manager.Printer.Printers[MLFile.DesignSettings.PrinterModel];
-                    oInputSettings = MLFile.InputSettings;
+                    oPrinter = Manager.Printer.Printers[Manager.File.MLFile.DesignSettings.PrinterModel];
+                    oInputSettings = Manager.File.MLFile.InputSettings;
                 }
                 catch
                 {
@@ -119,9 +119,9 @@ public partial class SetPrintAction : TELRIVIA.MLV5.Controls.ThemedWindowBase
                 m_sSetOtherPageGuide = GetString("HeaderOther.GuideText.MLPrintLayout");
                 try
                 {
-                    oDesignSettings = MLFile.DesignSettings;
-                    oInputSettings = MLFile.InputSettings;
-                    oPrinter = Manager.Printer.Printers[MLFile.DesignSettings.PrinterModel];
+                    oDesignSettings = Manager.File.MLFile.DesignSettings;
+                    oInputSettings = Manager.File.MLFile.InputSettings;
+                    oPrinter = Manager.Printer.Printers[Manager.File.MLFile.DesignSettings.PrinterModel];
                 }
                 catch
                 {
@@ -134,7 +134,7 @@ public partial class SetPrintAction : TELRIVIA.MLV5.Controls.ThemedWindowBase
                 // MLPrintSort reads InputSettings without a try block, so a failure here
                 // propagates out of the constructor. No printer or design settings are loaded in
                 // this mode.
-                oInputSettings = MLFile.InputSettings;
+                oInputSettings = Manager.File.MLFile.InputSettings;
                 m_sSetActionPageGuide = GetString("HeaderSetAction.GuideText.MLPrintSort");
                 m_sSetInputPageGuide = GetString("HeaderSetInput.GuideText.MLPrint");
                 m_sSetErrorPageGuide = GetString("HeaderError.GuideText.MLPrintSort");

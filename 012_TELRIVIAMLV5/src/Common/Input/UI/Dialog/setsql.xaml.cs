@@ -475,7 +475,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                         SetExtractionConditionValue oSetExtractionConditionValue = new SetExtractionConditionValue(oSetExtractionConditionValueParam);
                         // Closing the condition dialog without OK cancels the test before any
                         // query runs, and the earlier result data is kept.
-                        if (oSetExtractionConditionValue.ShowDialog() == EnumDialogResult.OK && oSetExtractionConditionValue.DataContext is SetExtractionConditionValueParam)
+                        if (oSetExtractionConditionValue.ShowDialog() == EnumResult.OK && oSetExtractionConditionValue.DataContext is SetExtractionConditionValueParam)
                         {
                             oSetExtractionConditionValueParam = oSetExtractionConditionValue.DataContext as SetExtractionConditionValueParam;
                             // EditFiledItem中の抽出条件が含まれているものをかき集める

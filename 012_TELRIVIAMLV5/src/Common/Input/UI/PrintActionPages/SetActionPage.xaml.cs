@@ -508,7 +508,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.PrintActionPages
                                      this.spnNumber.MinValue,
                                      this.spnNumber.MaxValue,
                                      GetString(Const.ResourceKeys.ItemName.Number),
-                                     out message) != EnumValidationError.ValidationOK)
+                                     out message) != EnumValidateResult.OK)
             {
                 // The error is raised as a warning, so the message shows on the editor while
                 // e.IsValid is false.

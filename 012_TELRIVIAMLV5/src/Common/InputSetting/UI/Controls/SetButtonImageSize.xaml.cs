@@ -457,7 +457,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             if ((MyData == null || MyData.ImageCustomSettings == null))
                 return;
 
-            if (LibUI.ValidateNumber(e.Value, null, null, spnHeight.MinValue, spnHeight.MaxValue, GetString(Const.ResourceKeys.ItemName.Height), out string sError) != EnumValidationResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnHeight.MinValue, spnHeight.MaxValue, GetString(Const.ResourceKeys.ItemName.Height), out string sError) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sError, ErrorType.Warning);
@@ -473,7 +473,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             if ((MyData == null || MyData.ImageCustomSettings == null))
                 return;
 
-            if (LibUI.ValidateNumber(e.Value, null, null, spnWidth.MinValue, spnWidth.MaxValue, GetString(Const.ResourceKeys.ItemName.Width), out string sError) != EnumValidationResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnWidth.MinValue, spnWidth.MaxValue, GetString(Const.ResourceKeys.ItemName.Width), out string sError) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sError, ErrorType.Warning);
@@ -489,7 +489,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             if ((MyData == null || MyData.ImageCustomSettings == null))
                 return;
 
-            if (LibUI.ValidateNumber(e.Value, null, null, spnMarginTop.MinValue, spnMarginTop.MaxValue, GetString(Const.ResourceKeys.ItemName.MarginTop), out string sError) != EnumValidationResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnMarginTop.MinValue, spnMarginTop.MaxValue, GetString(Const.ResourceKeys.ItemName.MarginTop), out string sError) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sError, ErrorType.Warning);
@@ -505,7 +505,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             if ((MyData == null || MyData.ImageCustomSettings == null))
                 return;
 
-            if (LibUI.ValidateNumber(e.Value, null, null, spnMarginBottom.MinValue, spnMarginBottom.MaxValue, GetString(Const.ResourceKeys.ItemName.MarginBottom), out string sError) != EnumValidationResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnMarginBottom.MinValue, spnMarginBottom.MaxValue, GetString(Const.ResourceKeys.ItemName.MarginBottom), out string sError) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sError, ErrorType.Warning);
@@ -521,7 +521,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             if ((MyData == null || MyData.ImageCustomSettings == null))
                 return;
 
-            if (LibUI.ValidateNumber(e.Value, null, null, spnMarginLeft.MinValue, spnMarginLeft.MaxValue, GetString(Const.ResourceKeys.ItemName.MarginLeft), out string sError) != EnumValidationResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnMarginLeft.MinValue, spnMarginLeft.MaxValue, GetString(Const.ResourceKeys.ItemName.MarginLeft), out string sError) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sError, ErrorType.Warning);
@@ -537,7 +537,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             if ((MyData == null || MyData.ImageCustomSettings == null))
                 return;
 
-            if (LibUI.ValidateNumber(e.Value, null, null, spnMarginRight.MinValue, spnMarginRight.MaxValue, GetString(Const.ResourceKeys.ItemName.MarginRight), out string sError) != EnumValidationResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnMarginRight.MinValue, spnMarginRight.MaxValue, GetString(Const.ResourceKeys.ItemName.MarginRight), out string sError) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sError, ErrorType.Warning);

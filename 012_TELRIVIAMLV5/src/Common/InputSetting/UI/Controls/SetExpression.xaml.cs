@@ -281,7 +281,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             {
                 iStartPos = MIN_POS;
             }
-            else if (enumResult != EnumValidateResult.Valid)
+            else if (enumResult != EnumValidateResult.OK)
             {
                 MessageBoxBase.ShowWarnningLevelMessage(sMessage);
                 return false;
@@ -297,7 +297,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             {
                 iEndPos = oVar.Length;
             }
-            else if (enumResult != EnumValidateResult.Valid)
+            else if (enumResult != EnumValidateResult.OK)
             {
                 MessageBoxBase.ShowWarnningLevelMessage(sMessage);
                 return false;
@@ -342,7 +342,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             {
                 iStartPos = MIN_POS;
             }
-            else if (enumResult != EnumValidateResult.Valid)
+            else if (enumResult != EnumValidateResult.OK)
             {
                 MessageBoxBase.ShowWarnningLevelMessage(sMessage);
                 return false;
@@ -358,7 +358,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             {
                 iEndPos = oInput.InputLength;
             }
-            else if (enumResult != EnumValidateResult.Valid)
+            else if (enumResult != EnumValidateResult.OK)
             {
                 MessageBoxBase.ShowWarnningLevelMessage(sMessage);
                 return false;
@@ -392,7 +392,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             bool isFileVersionAtLeast6 = Manager.File.IsMLFileVersionAtLeast(6, EnumMLFileFormat.MLV6);
 
             // An empty or invalid expression is reported before any operator parsing is tried.
-            if (LibUI.ValidateString(MyData.Expression, false, null, null, EnumValidateType.None, GetString(Const.ResourceKeys.ItemName.Expression), out sMessage) != EnumValidateResult.Valid)
+            if (LibUI.ValidateString(MyData.Expression, false, null, null, EnumValidateType.None, GetString(Const.ResourceKeys.ItemName.Expression), out sMessage) != EnumValidateResult.OK)
             {
                 MessageBoxBase.ShowWarnningLevelMessage(sMessage);
                 return true;

@@ -619,7 +619,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
       };
 
       oSetFontDialog.Owner = Window.GetWindow(this);
-      if (oSetFontDialog.ShowDialog() == EnumDialogResult.OK)
+      if (oSetFontDialog.ShowDialog() == EnumResult.OK)
       {
         switch (InputObjectType)
         {

@@ -1632,7 +1632,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels
             //
             // 該当プロジェクト：PARS、LASYS
             // 該当画面：入力オブジェクト設定画面
-            if (Manager.App.ApplicationType == EnumApplicationType.PARS)
+            if (Manager.App.ApplicationType == App.EnumApplicationType.MLDesign)
             {
                 if (Manager.Print.PreviousTestPrintParam != null)
                 {

@@ -244,7 +244,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
             dialog.Owner = Window.GetWindow( this );
 
             //OK押下時
-            if ( dialog.ShowDialog() == EnumDialogResult.OK )
+            if ( dialog.ShowDialog() == EnumResult.OK )
             {
                 // Only OK replaces the settings, with the dialog's edited clone; any other result
                 // leaves the saved format unchanged.

@@ -613,7 +613,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.InputCheckPanels
                     }
 
                     break;
-                case EnumValidateResult.Error:
+                case EnumValidateResult.TypeError:
                 default:
 
                     e.IsValid = false;

@@ -117,9 +117,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.InputCheckPanels
                 this.spnLength.MinValue ,
                 this.spnLength.MaxValue ,
                 this.GetString( ResourceKeys.ItemName.RoundingLength ) ,
-                out string message ) == EnumValidationError.None )
+                out string message ) == EnumValidateResult.OK )
             {
-                // Only EnumValidationError.None is accepted; any other result marks the value
+                // Only EnumValidateResult.OK is accepted; any other result marks the value
                 // invalid and keeps the message.
                 e.IsValid = true;
             }

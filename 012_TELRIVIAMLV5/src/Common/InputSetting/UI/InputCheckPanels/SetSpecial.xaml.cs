@@ -112,7 +112,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.InputCheckPanels
                 minLength: 1 , maxLength: int.MaxValue ,
                 validateType: EnumValidateType.None ,
                 text: this.GetString( ResourceKeys.ItemName.Parameter ) ,
-                out string message ) == EnumValidationError.None )
+                out string message ) == EnumValidateResult.OK )
             {
                 // The parameter must be non-empty with at least one character and no practical
                 // upper limit; no character-type restriction applies.

@@ -265,7 +265,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
                             break;
                     }
                     // A fixed 16x16 size with Fill stretch, matching the 16-pixel icon files.
-                    template.SetValue(HeightProperty, 16D);
+                    template.SetValue(FrameworkElement.HeightProperty, 16D);
                     template.SetValue(WidthProperty, 16D);
                     template.SetValue(Image.StretchProperty, System.Windows.Media.Stretch.Fill);
 
@@ -328,7 +328,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
                             template.SetValue(Image.SourceProperty, new BitmapImage(new System.Uri(IconFilter, System.UriKind.Absolute)));
                             break;
                     }
-                    template.SetValue(HeightProperty, 16D);
+                    template.SetValue(FrameworkElement.HeightProperty, 16D);
                     template.SetValue(WidthProperty, 16D);
                     template.SetValue(Image.StretchProperty, System.Windows.Media.Stretch.Fill);
 
@@ -395,7 +395,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
                                 template.SetValue(Image.SourceProperty, new BitmapImage(new System.Uri(IconFilter, System.UriKind.Absolute)));
                                 break;
                         }
-                        template.SetValue(HeightProperty, 16D);
+                        template.SetValue(FrameworkElement.HeightProperty, 16D);
                         template.SetValue(WidthProperty, 16D);
                         template.SetValue(Image.StretchProperty, System.Windows.Media.Stretch.Fill);
                     }

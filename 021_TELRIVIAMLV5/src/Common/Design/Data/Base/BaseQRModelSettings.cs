@@ -84,7 +84,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data.Base
                 if (value != this.m_eErrorCorrectionLevel)
                 {
                     this.m_eErrorCorrectionLevel = value;
-                    NotifyPropertyChanged(Resources.Strings.PropertyName.ErrorCorrectionLevel);
+                    NotifyPropertyChanged("ErrorCorrectionLevel");
                 }
             }
         }
@@ -105,7 +105,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data.Base
                 if (value != this.m_nCellSize)
                 {
                     this.m_nCellSize = value;
-                    NotifyPropertyChanged(Resources.Strings.PropertyName.CellSize);
+                    NotifyPropertyChanged("CellSize");
                 }
             }
         }

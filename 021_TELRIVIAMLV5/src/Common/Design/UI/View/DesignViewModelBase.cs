@@ -71,7 +71,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View
 		private bool m_bEditingObjects;
 
 		/// <summary>プリンタマネージャ</summary>
-		private ManagerBase m_oPrinterManager;
+		private TELRIVIA.MLV5.Common.Printer.ManagerBase m_oPrinterManager;
 
 		/// <summary>デザイン設定</summary>
 		private DesignSettings m_oDesignSettings;
@@ -104,7 +104,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View
         /// <param name="bIsPrinterManagerDispose">プリンタマネージャを破棄するか</param>
         /// <param name="bIsBackSheet">表面か裏面かの判定値</param>
         /// <param name="bHasDesignView">DesignViewを使用するかの判定値</param>
-        public DesignViewModelBase(ManagerBase oPrinterManager, bool bIsPrinterManagerDispose, bool bIsBackSheet, bool bHasDesignView = true)
+        public DesignViewModelBase(TELRIVIA.MLV5.Common.Printer.ManagerBase oPrinterManager, bool bIsPrinterManagerDispose, bool bIsBackSheet, bool bHasDesignView = true)
 		{
 			m_oPrinterManager = oPrinterManager;
 			IsPrinterManagerDispose = bIsPrinterManagerDispose;
@@ -129,7 +129,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View
 		/// <param name="bIsBackSheet">表面か裏面かの判定値</param>
 		/// <param name="nDpm">dpmの値</param>
 		/// <param name="Settings">設定情報</param>
-		public DesignViewModelBase(ManagerBase oPrinterManager, bool bIsPrinterManagerDispose, bool bIsBackSheet, double nDpm, DesignSettings Settings)
+		public DesignViewModelBase(TELRIVIA.MLV5.Common.Printer.ManagerBase oPrinterManager, bool bIsPrinterManagerDispose, bool bIsBackSheet, double nDpm, DesignSettings Settings)
 		{
 			m_oPrinterManager = oPrinterManager;
 			IsPrinterManagerDispose = bIsPrinterManagerDispose;
@@ -582,7 +582,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View
 		/// <summary>
 		/// プリンタマネージャ
 		/// </summary>
-		protected ManagerBase PrinterManager
+		protected TELRIVIA.MLV5.Common.Printer.ManagerBase PrinterManager
 		{
 			get { return m_oPrinterManager; }
 			private set { m_oPrinterManager = value; }

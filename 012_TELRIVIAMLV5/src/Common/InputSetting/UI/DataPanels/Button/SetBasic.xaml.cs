@@ -490,10 +490,10 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
             DataClearTargetItems = Common.Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Common.Input.EnumDataClearTarget));
 
             // 入力方法はアプリケーション種別により固定
-            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.Capture, (Manager.App.ApplicationType == EnumApplicationType.MLV5));
-            LibUI.SetVisibilityItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.Capture, (Manager.App.ApplicationType == EnumApplicationType.MLV5) ? Visibility.Visible : Visibility.Collapsed);
-            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.File, (Manager.App.ApplicationType != EnumApplicationType.MLV5));
-            LibUI.SetVisibilityItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.File, (Manager.App.ApplicationType == EnumApplicationType.MLV5) ? Visibility.Collapsed : Visibility.Visible);
+            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.Capture, (Manager.App.ApplicationType == EnumApplicationType.MLDesign));
+            LibUI.SetVisibilityItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.Capture, (Manager.App.ApplicationType == EnumApplicationType.MLDesign) ? Visibility.Visible : Visibility.Collapsed);
+            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.File, (Manager.App.ApplicationType != EnumApplicationType.MLDesign));
+            LibUI.SetVisibilityItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.File, (Manager.App.ApplicationType == EnumApplicationType.MLDesign) ? Visibility.Collapsed : Visibility.Visible);
         }
 
         #endregion
@@ -1155,7 +1155,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
             Manager.File.GetFileReferenceLocation(out eLoc);
 
             // LOCATIONの定義とは異なる条件
-            if (Manager.App.ApplicationType != EnumApplicationType.MLV5)
+            if (Manager.App.ApplicationType != EnumApplicationType.MLDesign)
             {
                 eLoc = EnumFileReferenceLocation.Local;
             }

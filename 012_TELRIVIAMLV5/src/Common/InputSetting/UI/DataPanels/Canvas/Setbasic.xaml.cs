@@ -496,7 +496,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Canvas
             Manager.File.GetFileReferenceLocation(out enRefLocation);
             // Only the Elrorex application type honours the configured reference location. Every
             // other type always browses the local file system.
-            if(Manager.App.ApplicationType != EnumApplicationType.Elrorex)
+            if(Manager.App.ApplicationType != EnumApplicationType.MLDesign)
             {
                 enRefLocation = EnumFileReferenceLocation.Local;
             }

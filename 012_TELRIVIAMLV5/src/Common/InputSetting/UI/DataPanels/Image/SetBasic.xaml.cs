@@ -55,12 +55,12 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
 
             // 利用できる値かどうか指定
 
-            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, EnumEntryMethod.Capture, EnumApplicationType.Explorer == Manager.App.ApplicationType); // キャプチャは、種類が「Explorer」のときだけ
-            LibUI.SetVisibilityItemSource(this.EntryMethodItems, EnumEntryMethod.Capture, EnumApplicationType.Explorer == Manager.App.ApplicationType ? Visibility.Visible : Visibility.Collapsed);
+            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, EnumEntryMethod.Capture, EnumApplicationType.MLDesign == Manager.App.ApplicationType); // キャプチャは、種類が「Explorer」のときだけ
+            LibUI.SetVisibilityItemSource(this.EntryMethodItems, EnumEntryMethod.Capture, EnumApplicationType.MLDesign == Manager.App.ApplicationType ? Visibility.Visible : Visibility.Collapsed);
 
             // File uses the opposite condition to Capture.
-            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, EnumEntryMethod.File, !(EnumApplicationType.Explorer == Manager.App.ApplicationType)); // ファイルは、種類が「Explorer」以外のときだけ
-            LibUI.SetVisibilityItemSource(this.EntryMethodItems, EnumEntryMethod.File, EnumApplicationType.Explorer != Manager.App.ApplicationType ? Visibility.Visible : Visibility.Collapsed);
+            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, EnumEntryMethod.File, !(EnumApplicationType.MLDesign == Manager.App.ApplicationType)); // ファイルは、種類が「Explorer」以外のときだけ
+            LibUI.SetVisibilityItemSource(this.EntryMethodItems, EnumEntryMethod.File, EnumApplicationType.MLDesign != Manager.App.ApplicationType ? Visibility.Visible : Visibility.Collapsed);
         }
 
         #endregion
@@ -671,7 +671,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
             string message; // error message
 
             // The name needs at least one character and at most the editor's MaxLength.
-            if (LibUI.ValidateString(e.Value, false, 1, txtObjectName.MaxLength, EnumValidateType.None, GetString("ItemName.ObjectName"), out message) != EnumValidateResult.Success)
+            if (LibUI.ValidateString(e.Value, false, 1, txtObjectName.MaxLength, EnumValidateType.None, GetString("ItemName.ObjectName"), out message) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(message, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
@@ -724,7 +724,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
             Manager.File.GetFileReferenceLocation(out FRL);
 
             // Only Explorer may browse the server. Every other type always opens the local dialog.
-            if (Manager.App.ApplicationType != EnumApplicationType.Explorer)
+            if (Manager.App.ApplicationType != EnumApplicationType.MLDesign)
             {
                 //--------------------
                 // Explorer 以外の時は強制的にローカルを開く
@@ -800,7 +800,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
                 case EnumOpenState.OpenedEditOK:
                 case EnumOpenState.CreateNew:
                     // Results above Warning are errors. Warnings pass.
-                    if (LibUI.ValidateString(e.Value, false, 0, bteFileName.MaxLength, EnumValidateType.ExistedFilePathConvert, GetString("ItemName.FileName"), out message) > EnumValidateResult.Warning)
+                    if (LibUI.ValidateString(e.Value, false, 0, bteFileName.MaxLength, EnumValidateType.ExistedFilePathConvert, GetString("ItemName.FileName"), out message) != EnumValidateResult.OK)
                     {
                         // valid check to empty value if a control is visible
                         if (MyData.EntryMethod == EnumEntryMethod.Capture)
@@ -1111,7 +1111,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
 
             // The check uses the spin edit's own MinValue and MaxValue, so they must already hold
             // the canvas limits.
-            if (LibUI.ValidateNumber(e.Value, null, null, spnHeight.MinValue, spnHeight.MaxValue, GetString("ItemName.Height"), out message) != EnumValidateResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnHeight.MinValue, spnHeight.MaxValue, GetString("ItemName.Height"), out message) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(message, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
@@ -1169,7 +1169,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
             SetWidthRange();
 
             string message; // error message
-            if (LibUI.ValidateNumber(e.Value, null, null, spnWidth.MinValue, spnWidth.MaxValue, GetString("ItemName.Width"), out message) != EnumValidateResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnWidth.MinValue, spnWidth.MaxValue, GetString("ItemName.Width"), out message) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(message, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);

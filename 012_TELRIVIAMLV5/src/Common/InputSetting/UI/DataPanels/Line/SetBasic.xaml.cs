@@ -452,7 +452,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Line
             }
 
             string sMessage;
-            if (LibUI.ValidateString(e.Value, false, 1, txtObjectName.MaxLength, EnumValidateType.None, GetString(Const.ResourceKeys.ItemName.ObjectName), out sMessage) != EnumValidationResult.Success)
+            if (LibUI.ValidateString(e.Value, false, 1, txtObjectName.MaxLength, EnumValidateType.None, GetString(Const.ResourceKeys.ItemName.ObjectName), out sMessage) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sMessage, ErrorType.Warning);
@@ -523,7 +523,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Line
             }
 
             string sMessage = null;
-            if (LibUI.ValidateNumber(e.Value, null, null, spnStrokeThickness.MinValue, spnStrokeThickness.MaxValue, GetString(Const.ResourceKeys.ItemName.StrokeThickness), out sMessage) != EnumValidationResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnStrokeThickness.MinValue, spnStrokeThickness.MaxValue, GetString(Const.ResourceKeys.ItemName.StrokeThickness), out sMessage) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sMessage, ErrorType.Warning);
@@ -574,7 +574,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Line
             SetStartPointYRange();
 
             string sMessage = null;
-            if (LibUI.ValidateNumber(e.Value, null, null, spnStartPointY.MinValue, spnStartPointY.MaxValue, GetString(Const.ResourceKeys.ItemName.StartPointY), out sMessage) != EnumValidationResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnStartPointY.MinValue, spnStartPointY.MaxValue, GetString(Const.ResourceKeys.ItemName.StartPointY), out sMessage) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sMessage, ErrorType.Warning);
@@ -614,7 +614,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Line
             SetStartPointXRange();
 
             string sMessage = null;
-            if (LibUI.ValidateNumber(e.Value, null, null, spnStartPointX.MinValue, spnStartPointX.MaxValue, GetString(Const.ResourceKeys.ItemName.StartPointX), out sMessage) != EnumValidationResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnStartPointX.MinValue, spnStartPointX.MaxValue, GetString(Const.ResourceKeys.ItemName.StartPointX), out sMessage) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sMessage, ErrorType.Warning);
@@ -654,7 +654,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Line
             SetEndPointYRange();
 
             string sMessage = null;
-            if (LibUI.ValidateNumber(e.Value, null, null, spnEndPointY.MinValue, spnEndPointY.MaxValue, GetString(Const.ResourceKeys.ItemName.EndPointY), out sMessage) != EnumValidationResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnEndPointY.MinValue, spnEndPointY.MaxValue, GetString(Const.ResourceKeys.ItemName.EndPointY), out sMessage) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sMessage, ErrorType.Warning);
@@ -694,7 +694,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Line
             SetEndPointXRange();
 
             string sMessage = null;
-            if (LibUI.ValidateNumber(e.Value, null, null, spnEndPointX.MinValue, spnEndPointX.MaxValue, GetString(Const.ResourceKeys.ItemName.EndPointX), out sMessage) != EnumValidationResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnEndPointX.MinValue, spnEndPointX.MaxValue, GetString(Const.ResourceKeys.ItemName.EndPointX), out sMessage) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sMessage, ErrorType.Warning);

@@ -168,7 +168,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Text
 
             // Object name must be non-blank text of length 1 up to the box's MaxLength; the false
             // argument, unlike the content check, rejects an empty value.
-            if (LibUI.ValidateString(e.Value, false, 1, this.txtObjectName.MaxLength, EnumValidateType.None, GetString(Const.ResourceKeys.ItemName.ObjectName), out sErrorMessage) != stLibResult.Value.SUCCESS)
+            if (LibUI.ValidateString(e.Value, false, 1, this.txtObjectName.MaxLength, EnumValidateType.None, GetString(Const.ResourceKeys.ItemName.ObjectName), out sErrorMessage) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sErrorMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
@@ -213,7 +213,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Text
 
             // Content passes true where the name check passes false, so an empty text item is
             // allowed here while the upper bound stays MaxLength.
-            if (LibUI.ValidateString(e.Value, true, 1, this.txtContent.MaxLength, EnumValidateType.None, GetString(Const.ResourceKeys.ItemName.TextContent), out sErrorMessage) != stLibResult.Value.SUCCESS)
+            if (LibUI.ValidateString(e.Value, true, 1, this.txtContent.MaxLength, EnumValidateType.None, GetString(Const.ResourceKeys.ItemName.TextContent), out sErrorMessage) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sErrorMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
