@@ -1,4 +1,4 @@
-namespace TELRIVIA.MLV5.Common.Input {
+﻿namespace TELRIVIA.MLV5.Common.Input {
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -23,7 +23,11 @@ namespace TELRIVIA.MLV5.Common.Input {
         #region Item
 
         protected bool m_bIsDataEdited;
-        private InputSettings m_oInputSettings = null;
+        /// <summary>
+        /// The input settings of the open file: those of Manager.File's MLFile, or null while no
+        /// file is open.
+        /// </summary>
+        private InputSettings CurrentInputSettings { get { return (Manager.File == null || Manager.File.MLFile == null) ? null : Manager.File.MLFile.InputSettings; } }
         public event EventHandler InputObjectChanged;
         #endregion
 
@@ -38,14 +42,14 @@ namespace TELRIVIA.MLV5.Common.Input {
 
         #region Property
         public string TypeName { get { return @"UndoRedoTypeName_Input"; } }
-        public bool HasInputSettings { get { return (m_oInputSettings != null); } }
+        public bool HasInputSettings { get { return (CurrentInputSettings != null); } }
         /// <summary>
         /// This is true only when settings are loaded and they contain at least one input object.
         /// </summary>
         public bool HasInputObject {
             get {
-                if (m_oInputSettings == null) { return false; }
-                if (m_oInputSettings.InputObjects.Count == 0) { return false; }
+                if (CurrentInputSettings == null) { return false; }
+                if (CurrentInputSettings.InputObjects.Count == 0) { return false; }
                 return true;
             }
         }
@@ -61,7 +65,7 @@ namespace TELRIVIA.MLV5.Common.Input {
         /// </summary>
         public int MaxSortItem { get { return 100; } }
         public bool IsDataEdited { get { return m_bIsDataEdited; } set { m_bIsDataEdited = value; } }
-        protected InputSettings InputSettings { get { return m_oInputSettings; } }
+        protected InputSettings InputSettings { get { return CurrentInputSettings; } }
         /// <summary>
         /// The base class never marks input as active; derived managers override this, and the
         /// value is stored with each undo snapshot.
@@ -79,7 +83,7 @@ namespace TELRIVIA.MLV5.Common.Input {
 
         #region GetInputSettings
         public InputSettings GetInputSettings() {
-            return m_oInputSettings;
+            return CurrentInputSettings;
         }
         #endregion
 
