@@ -235,7 +235,7 @@ namespace TELRIVIA.MLV5.Common.Input {
                 out EnumInvalidConditionItem eEnumInvalidConditionItem, out ConditionItem oInvalidItem) {
             oInvalidItem = null;
             eEnumInvalidConditionItem = EnumInvalidConditionItem.NullObject;
-            if (oVariableFileSettings.VariableFieldSettings.TargetSelection != EnumExternalFileTargetSelection.None &&
+            if (oVariableFileSettings.VariableFieldSettings.TargetSelection != EnumExternalFileTargetSelection.All &&
                     oVariableFileSettings.VariableFieldSettings.ConditionItems.Count > 0) {
                 for (int nIndex = 0; nIndex < oVariableFileSettings.VariableFieldSettings.ConditionItems.Count; nIndex++) {
                     ConditionItem oConditionItem = oVariableFileSettings.VariableFieldSettings.ConditionItems[nIndex];
@@ -251,7 +251,7 @@ namespace TELRIVIA.MLV5.Common.Input {
                             eEnumInvalidConditionItem = EnumInvalidConditionItem.InvalidInputItem;
                             return true;
                         }
-                        if (oConditionItem.DataType == EnumExternalFileCompareDataType.Decimal &&
+                        if (oConditionItem.DataType == EnumCaptureDataType.Numeric &&
                                 !LibString.IsMaskedDecimal(oConditionItem.CompareData)) {
                             oInvalidItem = oConditionItem;
                             eEnumInvalidConditionItem = EnumInvalidConditionItem.INvalidCompareData;
@@ -453,7 +453,7 @@ namespace TELRIVIA.MLV5.Common.Input {
                 out EnumInvalidConditionItem eEnumInvalidConditionItem, out ConditionItem oInvalidItem) {
             oInvalidItem = null;
             eEnumInvalidConditionItem = EnumInvalidConditionItem.NullObject;
-            if (oFixedFileSettings.FixedFieldSettings.TargetSelection != EnumExternalFileTargetSelection.None &&
+            if (oFixedFileSettings.FixedFieldSettings.TargetSelection != EnumExternalFileTargetSelection.All &&
                     oFixedFileSettings.FixedFieldSettings.ConditionItems.Count > 0) {
                 for (int nIndex = 0; nIndex < oFixedFileSettings.FixedFieldSettings.ConditionItems.Count; nIndex++) {
                     ConditionItem oConditionItem = oFixedFileSettings.FixedFieldSettings.ConditionItems[nIndex];
@@ -469,7 +469,7 @@ namespace TELRIVIA.MLV5.Common.Input {
                             eEnumInvalidConditionItem = EnumInvalidConditionItem.InvalidInputItem;
                             return true;
                         }
-                        if (oConditionItem.DataType == EnumExternalFileCompareDataType.Decimal &&
+                        if (oConditionItem.DataType == EnumCaptureDataType.Numeric &&
                                 !LibString.IsMaskedDecimal(oConditionItem.CompareData)) {
                             oInvalidItem = oConditionItem;
                             eEnumInvalidConditionItem = EnumInvalidConditionItem.INvalidCompareData;
