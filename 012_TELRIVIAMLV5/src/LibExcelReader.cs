@@ -480,7 +480,7 @@ namespace TELRIVIA.MLV5
                 if (string.IsNullOrEmpty(sCompareData))
                 {
                     // 和AND比較假如值為空, 直接跳出去, 不然OR比較不會產生預設數值
-                    if (eConditionType == EnumExcelConditionType.And)
+                    if (eConditionType == EnumExcelConditionType.AND)
                     {
                         return new StringBuilder();
                     }

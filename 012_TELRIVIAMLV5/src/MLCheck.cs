@@ -374,7 +374,7 @@ namespace TELRIVIA.MLV5
             sGlobalFilePath = string.Empty;
             ArrayOfCheckTable checkTables = null;
             //全体検索の場合はファイルを取得して確認
-            if (oCheckTableSettings.CheckTableReference == EnumCheckTableReference.Layout)
+            if (oCheckTableSettings.CheckTableReference == EnumCheckTableReference.Local)
                 checkTables = oLayoutFile.CheckTables;
             else
             {

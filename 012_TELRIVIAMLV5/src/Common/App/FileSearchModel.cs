@@ -98,7 +98,7 @@ namespace TELRIVIA.MLV5.Common.App
             get
             {
                 if (!this.IsApplicationIdle ||
-                    this.DateDesignation == EnumDateDesignation.NotSpecified)
+                    this.DateDesignation == EnumDateDesignation.None)
                 {
                     return false;
                 }
@@ -129,7 +129,7 @@ namespace TELRIVIA.MLV5.Common.App
             get
             {
                 if (!this.IsApplicationIdle ||
-                    this.DateDesignation == EnumDateDesignation.NotSpecified)
+                    this.DateDesignation == EnumDateDesignation.None)
                 {
                     return false;
                 }

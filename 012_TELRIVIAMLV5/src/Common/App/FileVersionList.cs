@@ -51,8 +51,8 @@ namespace TELRIVIA.MLV5.Common.App
             int versionMax = (int)eVersion;
             // ML5X以前の機能表示
             var arrayVersion = Const.arrayVersion;
-            // Format X uses its own single-row table.
-            if (eMLFileFormat == EnumMLFileFormat.X)
+            // Format MLV5 uses its own single-row table.
+            if (eMLFileFormat == EnumMLFileFormat.MLV5)
             {
                 arrayVersion = Const.MLV5ArrayVersion;
             }
@@ -104,7 +104,7 @@ namespace TELRIVIA.MLV5.Common.App
             int versionMax = Version.GetLength(0);
 
             // ML5X以前の機能非対応
-            if (eFileFormat == EnumMLFileFormat.X)
+            if (eFileFormat == EnumMLFileFormat.MLV5)
             {
                 // With X, every row of the main table is listed as not available.
                 nVersion = 0;

@@ -512,7 +512,7 @@ namespace TELRIVIA.MLV5.Common.Error
             bool bResult = true;
             // Each branch builds a sorted snapshot with LINQ and hands it to the collection to
             // reorder in place. An unknown key leaves the list unchanged and still returns true.
-            if (eNewKey == EnumErrorListSortKey.Icon)
+            if (eNewKey == EnumErrorListSortKey.Type)
             {
                 if (bAscending)
                 {

@@ -35,5 +35,11 @@ namespace TELRIVIA.MLV5.Common.Table
         /// </summary>
         [DisplayStringAttribute(ResourceKey="EnumTableType.Excel")]
         Excel = 5,
+
+        // Table types the mask-disable converter names; none of the table dialogs offers them.
+        CheckDigit128A = 6,
+        CheckDigit128B = 7,
+        CheckDigit128C = 8,
+        CheckDigit128D = 9,
     }
 }

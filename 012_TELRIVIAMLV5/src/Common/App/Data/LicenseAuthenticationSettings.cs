@@ -162,7 +162,7 @@ namespace TELRIVIA.MLV5.Common.App.Data {
 				lock (m_oLock) {
 					string sMessage;
 					// A non-accepted result becomes an IOException carrying the library's message.
-					if (TELRIVIA.MLV5.Common.File.Library.SaveFile(FilePath, this, out sMessage, FileShare.Read) != EnumFileAccessResult.Accepted) {
+					if (TELRIVIA.MLV5.Common.File.Library.SaveFile(FilePath, this, out sMessage, FileShare.Read) != TELRIVIA.MLV5.Common.File.EnumSaveResult.OK) {
 						throw new IOException(sMessage);
 					}
 					// Grants the Users group full control so that accounts other than the one that

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
+using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.Common.File.UI
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Xml.Serialization;
+using MLFile = TELRIVIA.MLV5.Common.File.Data.MLFile;
 
 namespace TELRIVIA.MLV5.Common.Preset.Data
 {

@@ -239,7 +239,7 @@ namespace TELRIVIA.MLV5.Common.Sort.Data
                     if (oItem.IsValid)
                     {
                         // 「文字列なし」でチェックした個数を加算する。
-                        if (oLayoutJudgeValue.Values[nIndex].Condition == EnumJudgeCondition.None) { ++nConField; }
+                        if (oLayoutJudgeValue.Values[nIndex].Condition == EnumCondition.Non) { ++nConField; }
                         string sJudgeString = string.Empty;
                         int nNumber = 0;
 

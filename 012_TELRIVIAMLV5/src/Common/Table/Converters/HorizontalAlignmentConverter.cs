@@ -12,13 +12,13 @@ namespace TELRIVIA.MLV5.Common.Table.Converters
         /// <summary>Convert</summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Every input type other than Float, including a non-enum value, aligns left.
+            // Every input type other than Numeric, including a non-enum value, aligns left.
             HorizontalAlignment Result = HorizontalAlignment.Left;
 
             // 値取得
-            if ((value is EnumInputType) && ((EnumInputType)value == EnumInputType.Float))
+            if ((value is EnumInputType) && ((EnumInputType)value == EnumInputType.Numeric))
             {
-                // Float values align right so digits line up in the column.
+                // Numeric values align right so digits line up in the column.
                 Result = HorizontalAlignment.Right;
             }
 

@@ -233,12 +233,12 @@ namespace TELRIVIA.MLV5.Common.CheckTable.Data
                     {
                         CheckTableDataItem oItem = oCheckTableDataItems[nConditionNumber - 1];
 
-                        // Only NumberIndex and Char are checked. Any other InputType never
+                        // Only Numeric and Char are checked. Any other InputType never
                         // matches, so the result is Unmatch.
                         switch (this.InputType)
                         {
                             #region NumberIndex
-                            case EnumInputType.NumberIndex:
+                            case EnumInputType.Numeric:
                                 {
                                     #region 範囲無し値
                                     // An empty Range means an exact comparison with Value. A

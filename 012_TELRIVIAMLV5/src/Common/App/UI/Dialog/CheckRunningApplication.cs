@@ -48,16 +48,16 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             }
 
             //Guide 문자열 설치
-            string sGuide = CheckRunningApplication.GetString("Guide.Label");
+            string sGuide = this.GetString("Guide.Label");
             // Guide.Label is used as a format string with one placeholder; for any other type it
             // is shown unformatted, placeholder and all.
             if (eCheckRunningApplicationType == EnumCheckRunningApplicationType.AccountChange)
             {
-                sGuide = string.Format(sGuide, CheckRunningApplication.GetString("Guide.CheckRunningApplication.AccountChange.Label"));
+                sGuide = string.Format(sGuide, this.GetString("Guide.CheckRunningApplication.AccountChange.Label"));
             }
             else if (eCheckRunningApplicationType == EnumCheckRunningApplicationType.EnvironmentSettingsImport)
             {
-                sGuide = string.Format(sGuide, CheckRunningApplication.GetString("Guide.CheckRunningApplication.EnvironmentSettingsImport.Label"));
+                sGuide = string.Format(sGuide, this.GetString("Guide.CheckRunningApplication.EnvironmentSettingsImport.Label"));
             }
 
             this.lblGuide.Content = sGuide;
@@ -174,7 +174,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                 // A failed launch is logged without the default handling and reported as a
                 // warning; the dialog stays open and keeps polling.
                 this.HandleException(oException, false);
-                MessageBoxBase.ShowWarnningLevelMessage(CheckRunningApplication.GetString("MessageBoxText.LaunchMLWathSettingToolFailded", oException.Message), MessageBoxButton.OK);
+                MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.LaunchMLWathSettingToolFailded", oException.Message), MessageBoxButton.OK);
             }
         }
 

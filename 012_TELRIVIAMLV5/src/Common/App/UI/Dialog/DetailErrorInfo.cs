@@ -16,14 +16,14 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             this.Resources.MergedDictionaries.Add(LibResource.GetDictionary("Common/App/UI/Dialog/DetailErrorInfoString.xaml"));
             this.Resources.MergedDictionaries.Add(LibResource.GetDictionary("Controls/ButtonResource.xaml"));
 
-            this.Title = DetailErrorInfo.GetString("Window.Title");
-            this.btnOK.Content = DetailErrorInfo.GetString("BtnOk.Content");
+            this.Title = this.GetString("Window.Title");
+            this.btnOK.Content = this.GetString("BtnOk.Content");
 
             // The indexer throws if BaseButtonStyle is missing from the merged dictionaries.
             this.btnOK.Style = (Style)this.Resources["BaseButtonStyle"];
 
-            lblStatus.Content = DetailErrorInfo.GetString("DetailErrorInfoStatus.Label");
-            lblMessage.Content = DetailErrorInfo.GetString("DetailErrorInfoMessage.Label");
+            lblStatus.Content = this.GetString("DetailErrorInfoStatus.Label");
+            lblMessage.Content = this.GetString("DetailErrorInfoMessage.Label");
 
             // Status and message go into text boxes, so long text can be selected and scrolled
             // rather than clipped in a label.

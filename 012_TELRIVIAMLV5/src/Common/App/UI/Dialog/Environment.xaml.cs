@@ -266,7 +266,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
 				oSaveDialog.Title = GetString("Dialog.Title");
 				oSaveDialog.Filter = GetString("Dialog.Filter");
 				// A cancelled dialog writes nothing.
-				if (oSaveDialog.ShowDialog(Window.GetWindow(this)) == EnumFileDialogResult.OK)
+				if (oSaveDialog.ShowDialog(Window.GetWindow(this)) == EnumResult.OK)
 				{
 					ExecuteFileSaveContents(oSaveDialog.FileName);
 				}

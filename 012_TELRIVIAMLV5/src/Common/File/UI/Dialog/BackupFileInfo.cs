@@ -173,7 +173,7 @@ namespace TELRIVIA.MLV5.Common.File.UI.Dialog
 				EnumFileType eFileType = Library.GetFileType(sTempFilePath.Substring(0, sTempFilePath.Length - 1));
 				// The main application restores layout and global types only, the sort application
 				// restores sort files only, and any other application type restores nothing.
-				if (Manager.App.ApplicationType == EnumApplicationType.MLV5)
+				if (Manager.App.ApplicationType == EnumApplicationType.MLDesign)
 				{
 					if (eFileType != EnumFileType.Layout
 						&& eFileType != EnumFileType.HeadTail

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using TELRIVIA.MLV5.Common.File.ViewModel.Dialog;
 using TELRIVIA.MLV5.Controls;
 using static TELRIVIA.MLV5.Manager;
 
@@ -56,7 +55,7 @@ namespace TELRIVIA.MLV5.Common.File.UI.Dialog
 
             // The help id is set only in the Design application. Elsewhere HelpId keeps its base
             // value.
-            if (Manager.App.ApplicationType == EnumApplicationType.Design)
+            if (Manager.App.ApplicationType == App.EnumApplicationType.MLDesign)
             {
                 base.HelpId = "MLDesign_Dialog_File_RestoreFromBackup";
             }

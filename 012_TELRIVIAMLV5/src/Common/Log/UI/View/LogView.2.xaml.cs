@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
-using TELRIVIA.MLV5.Common.Log.UI.ViewModel;
 using TELRIVIA.MLV5.Controls;
 using System;
 using System.Linq;

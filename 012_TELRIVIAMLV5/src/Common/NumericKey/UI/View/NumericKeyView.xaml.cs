@@ -203,7 +203,7 @@ namespace TELRIVIA.MLV5.Common.NumericKey.UI.View
         {
             switch (eNumericKeyPattern)
             {
-                case EnumNumericKeyPattern.ByFirstRow:              // Num 1,2,3 suit forward
+                case EnumNumericKeyPattern.Telephone:              // Num 1,2,3 suit forward
                     // The 4-5-6 row stays at row 1 in both patterns, so only the 1-2-3 and 7-8-9
                     // rows swap between row 0 and row 2.
                     Grid.SetRow(this.grdNumRow123, 0);
@@ -223,7 +223,7 @@ namespace TELRIVIA.MLV5.Common.NumericKey.UI.View
             // were.
             switch (eNumericKeyAction)
             {
-                case EnumNumericKeyAction.OnlyEnter:                // Print button doesn't show
+                case EnumNumericKeyAction.ShowEnterOnly:                // Print button doesn't show
                     // Hidden rather than Collapsed keeps Print in the grid; Enter spanning all
                     // four columns then draws over its cell, so Print takes no clicks.
                     btnPrint.Visibility = Visibility.Hidden;

@@ -369,7 +369,7 @@ namespace TELRIVIA.MLV5.Common.Preset.UI.View
                 }
 
                 // プリセットデータファイルを削除する
-                File.Delete(sPresetDataFilePath);
+                System.IO.File.Delete(sPresetDataFilePath);
             }
             catch (Exception ex)
             {
