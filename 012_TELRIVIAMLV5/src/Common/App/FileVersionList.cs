@@ -51,7 +51,7 @@ namespace TELRIVIA.MLV5.Common.App
             int versionMax = (int)eVersion;
             // ML5X以前の機能表示
             var arrayVersion = Const.arrayVersion;
-            // Format MLV5 uses its own single-row table.
+            // Format X uses its own single-row table.
             if (eMLFileFormat == EnumMLFileFormat.MLV5)
             {
                 arrayVersion = Const.MLV5ArrayVersion;

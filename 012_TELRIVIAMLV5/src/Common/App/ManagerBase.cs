@@ -2068,7 +2068,7 @@ namespace TELRIVIA.MLV5.Common.App
                 {
                     HandleException(oSoftwareKeys.LastException, false);
                     // An exception recorded by the key object turns an otherwise OK result into
-                    // SoftwareKeyNotFailLoadLicense. Failure codes that are already set are kept.
+                    // SoftwareKeyLoadFailed. Failure codes that are already set are kept.
                     eAuthResult = (eAuthResult != EnumLicenseAuthResult.OK) ? eAuthResult : EnumLicenseAuthResult.SoftwareKeyNotFailLoadLicense;
                 }
             }

@@ -12,16 +12,12 @@ using System.Text;
 
 
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Expansion;
-using TELRIVIA.MLV5.Common.Expansion.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input.Data.InputData;
 using TELRIVIA.MLV5.Common.Preset.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Variable.Functions;
-using TELRIVIA.MLV5.Common.Variable.Functions.Sequence;
 
 #endregion
 
@@ -86,8 +82,8 @@ namespace TELRIVIA.MLV5.Common.Input
 
                 StringBuilder oBuilder = null;
 
-                sNewDataFolder = Library.GetNewTempFolder();
-                if (!Library.CreateFolder(sNewDataFolder, out sError))
+                sNewDataFolder = File.Library.GetNewTempFolder();
+                if (!File.Library.CreateFolder(sNewDataFolder, out sError))
                 {
                     return EnumResult.Error;
                 }
@@ -362,7 +358,7 @@ namespace TELRIVIA.MLV5.Common.Input
                 // caller even then.
                 if (!IsCompleted && !string.IsNullOrEmpty(sNewDataFolder))
                 {
-                    Library.DeleteFolder(sNewDataFolder);
+                    File.Library.DeleteFolder(sNewDataFolder);
                 }
                 if (dtSource != null)
                 {

@@ -4,16 +4,12 @@ using System.Linq;
 using System.Text;
 using System.Windows.Media.Imaging;
 
-using TELRIVIA.MLV5.Branding.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Files.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Graphic.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Printer.Data;
-using TELRIVIA.MLV5.Common.Printer.Data.SBPL;
-using TELRIVIA.MLV5.Common.Reading;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
@@ -645,7 +641,7 @@ namespace TELRIVIA.MLV5.Common.Print
         /// </summary>
         /// <param name="sCode">メッセージコード</param>
         /// <param name="oArgs">文字列</param>
-        protected void ShowError(string sCode,object[] oArgs)
+        protected void ShowError(string sCode, params object[] oArgs)
         {
             // エラーメッセージ表示依頼
             if (Manager.Error != null)

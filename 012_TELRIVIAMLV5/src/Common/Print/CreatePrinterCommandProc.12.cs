@@ -1,26 +1,15 @@
-using ExcelDataReader.Log;
 using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 using Newtonsoft.Json;
-using TELRIVIA.DotNetSystemUtil;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.App.Setting;
-using TELRIVIA.MLV5.Common.BaseOption;
-using TELRIVIA.MLV5.Common.Compare;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Encoding;
-using TELRIVIA.MLV5.Common.Excel;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Global;
-using TELRIVIA.MLV5.Common.Hook;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.MLFileManager;
-using TELRIVIA.MLV5.Common.MLWatch.OutputData;
 using TELRIVIA.MLV5.Common.Print;
-using TELRIVIA.MLV5.Common.Print.CmdDocumentManager;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Printer.Data;
 using TELRIVIA.MLV5.Common.Variable;
@@ -42,6 +31,10 @@ using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
+    using Graphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
+    using Triangle = TELRIVIA.MLV5.Common.Design.Data.Triangle;
+    using Table = TELRIVIA.MLV5.Common.Design.Data.Table;
+
     /// <summary>
     /// レイアウト情報からプリンターコマンドを生成する機能を提供します。
     /// </summary>

@@ -11,7 +11,6 @@ using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.String;
 using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Table.Data;
@@ -23,6 +22,8 @@ using Rectangle = TELRIVIA.MLV5.Common.Design.Data.Rectangle;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
+    using Triangle = TELRIVIA.MLV5.Common.Design.Data.Triangle;
+
     public partial class CreatePrinterCommandProc
     {
         #region 定数
@@ -849,7 +850,7 @@ namespace TELRIVIA.MLV5.Common.Print
         /// </summary>
         /// <param name="sCode"></param>
         /// <param name="oArgs"></param>
-        void ShowError(string sCode, object[] oArgs)
+        void ShowError(string sCode, params object[] oArgs)
         {
             if (Manager.Error != null)
             {

@@ -1,3 +1,4 @@
+
 namespace TELRIVIA.MLV5.Common.Table
 {
     /// <summary>
@@ -30,7 +31,8 @@ namespace TELRIVIA.MLV5.Common.Table
         ValueI,
         [DisplayStringAttribute(ResourceKey="EnumTableFieldNumber.ValueJ")]
         ValueJ,
-        /// <summary>割り当てなし（検索・出力の対象にしない）</summary>
+        /// <summary>未設定(取得先のフィールドが割り当てられていない)</summary>
+        [DisplayStringAttribute(ResourceKey="EnumTableFieldNumber.NoSet")]
         NoSet
     }
 }

@@ -1,3 +1,4 @@
+
 namespace TELRIVIA.MLV5.Common.Table
 {
     /// <summary>

@@ -2,19 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Xml.Serialization;
-using TELRIVIA.MLV5.Common.Database;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.Printer.ComMethods;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.Control.Xaml;
-using TELRIVIA.MLV5.Common.Design.UI.Control.Xaml;
-using TELRIVIA.MLV5.Common.Design.UI.PropertySheet.Control;
-using TELRIVIA.MLV5.Common.Design.UI.PropertySheet;
 using System.Windows.Controls;
-using TELRIVIA.MLV5.Common.Design.UI.View.Tooltip;
-using TELRIVIA.MLV5.Common.Design.UI.Control.Winforms;
 using System.Windows;
 using System.Windows.Media;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
@@ -448,7 +440,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 			get
 			{
 				//発行モードがコマンドモードは不可
-				if (this.PrintMode != EnumDesignObjectPrintMode.Printing)
+				if (this.PrintMode != EnumPrintMode.Print)
 				{
 					return false;
 				}

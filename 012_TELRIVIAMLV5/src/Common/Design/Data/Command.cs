@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using TELRIVIA.MLV5.Common.Field;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
@@ -775,7 +774,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
             // The file path is rewritten to a full path or a bare file name, as ePathType asks,
             // after the base object updates its own paths.
-            this.FileName = Library.ExchangePath(ePathType, FileName, sPreviousFolder, sAfterFolder);
+            this.FileName = File.Library.ExchangePath(ePathType, FileName, sPreviousFolder, sAfterFolder);
         }
 
         /// <summary>

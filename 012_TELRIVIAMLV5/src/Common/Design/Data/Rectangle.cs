@@ -1,5 +1,4 @@
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.Common.Device.Device;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
@@ -486,7 +485,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 		[XmlIgnore]
 		public override bool CanFormOverLay {
 			get {
-				if (PrintMode != EnumPrintMode.Normal) {
+				if (PrintMode != EnumPrintMode.Print) {
 					return false;
 				} else {
 					return true;

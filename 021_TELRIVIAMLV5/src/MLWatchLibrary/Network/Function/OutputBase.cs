@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using FileData = TELRIVIA.MLV5.Common.File.Data;
-using InputData = TELRIVIA.MLV5.Common.Input.Data;
 using InputLib = TELRIVIA.MLV5.Common.Input.Library;
 using LibFile = TELRIVIA.MLV5.Common.File.Library;
 
@@ -491,13 +490,13 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
                     return false;
                 }
 
-                if (oLayout == null || oLayout.FileType != FileData.EnumFileType.Layout)
+                if (oLayout == null || oLayout.FileType != EnumFileType.Layout)
                 {
                     Response.SetCode(11);
                     return false;
                 }
 
-                m_oInputItemHistorys = InputLib.CreateSortedPrintHistoryInputObjectIds(oLayout.InputSettings.InputObjects);
+                m_oInputItemHistorys = InputLib.CreateSortedPrintHistoryInputObjectIds(oLayout.InputSettings.InputObjects, null);
             }
             catch (Exception e)
             {

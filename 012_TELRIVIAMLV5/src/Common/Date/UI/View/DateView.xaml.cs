@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using TELRIVIA.MLV5.Common.App;
+using TELRIVIA.MLV5.Common.Preview;
 using System.Windows.Media.Animation;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Core;

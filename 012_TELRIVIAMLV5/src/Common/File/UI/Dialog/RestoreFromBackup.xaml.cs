@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Controls;
 using static TELRIVIA.MLV5.Manager;
 
@@ -55,7 +56,7 @@ namespace TELRIVIA.MLV5.Common.File.UI.Dialog
 
             // The help id is set only in the Design application. Elsewhere HelpId keeps its base
             // value.
-            if (Manager.App.ApplicationType == App.EnumApplicationType.MLDesign)
+            if (Manager.App.ApplicationType == EnumApplicationType.MLDesign)
             {
                 base.HelpId = "MLDesign_Dialog_File_RestoreFromBackup";
             }

@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input.UI.PrintActionPages;
 using TELRIVIA.MLV5.Common.Printer;
 using static TELRIVIA.MLV5.Manager;
-using TELRIVIA.MLV5.Manager.File;
 
 namespace TELRIVIA.MLV5.Common.Input.UI.Dialog;
 
@@ -634,7 +633,7 @@ public partial class SetPrintAction : TELRIVIA.MLV5.Controls.ThemedWindowBase
         {
             // HelpId can be empty for pages that have no help topic. Any failure to show help is
             // reported through HandleException rather than thrown.
-            App.ShowHelp(this.HelpId);
+            Manager.App.ShowHelp(this.HelpId);
         }
         catch(Exception oException)
         {

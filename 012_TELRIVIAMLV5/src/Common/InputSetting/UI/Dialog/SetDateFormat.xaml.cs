@@ -13,12 +13,8 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.Input;
-using TELRIVIA.MLV5.Common.Edit;
-using TELRIVIA.MLV5.Common.Edit.Data;
 using TELRIVIA.MLV5.Common.InputSetting.UI.Dialog;
 using static TELRIVIA.MLV5.Manager;
-using TELRIVIA.MLV5.Manager.Resource;
-using TELRIVIA.MLV5.Common.Edit.UI;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 {
@@ -116,9 +112,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 					//表示形式プリセットを設定
 					if (MyData == null)
 						return;
-					if (App.CommonSettings != null && App.CommonSettings.DatePresetFormatInfos != null)
+					if (Manager.App.CommonSettings != null && Manager.App.CommonSettings.DatePresetFormatInfos != null)
 					{
-						foreach (DatePresetFormatInfo oItem in App.CommonSettings.DatePresetFormatInfos)
+						foreach (DatePresetFormatInfo oItem in Manager.App.CommonSettings.DatePresetFormatInfos)
 						{
 							// A preset is shown only if it allows the current format type; each
 							// nested check passes trivially for the other two types.
@@ -148,7 +144,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 						this.grdCtrl.ItemsSource = DateTimeFormat.DateTimeFormatInfos;
 					}
 
-					switch (App.ApplicationType)
+					switch (Manager.App.ApplicationType)
 					{
 						case EnumApplicationType.MLDesign:
 							// In MLDesign the EditDisplay type opens the input help topic and
@@ -186,7 +182,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 			}
 
 			//サンプル変換文字列
-			this.lblSample.Content = DateTimeFormat.GetValue(this.txtFormat.EditValue.ToString(), DateTime.Now, new MLEncoding(File.CodePageName), false);
+			this.lblSample.Content = DateTimeFormat.GetValue(this.txtFormat.EditValue.ToString(), DateTime.Now, new MLEncoding(Manager.File.CodePageName), false);
 		}
 
 		/// <summary>
@@ -290,7 +286,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 		{
 			try
 			{
-				App.ShowHelp(this.HelpId);
+				Manager.App.ShowHelp(this.HelpId);
 			}
 			catch (Exception ex)
 			{

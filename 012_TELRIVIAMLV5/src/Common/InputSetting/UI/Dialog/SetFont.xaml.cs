@@ -10,14 +10,8 @@ using DevExpress.Xpf.Bars;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Input;
-using TELRIVIA.MLV5.Common.Edit;
-using TELRIVIA.MLV5.Common.Edit.Data;
 using TELRIVIA.MLV5.Common.InputSetting.UI.Dialog;
 using static TELRIVIA.MLV5.Manager;
-using TELRIVIA.MLV5.Manager.Resource;
-using TELRIVIA.MLV5.Common.Edit.UI;
-using TELRIVIA.MLV5.Common.Draw;
-using TELRIVIA.MLV5.Common.Edit.UI.Controls;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 {
@@ -38,7 +32,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 
 			// Unlisted application types leave HelpId unset, so the help button gets whatever
 			// default the base class holds.
-			switch (App.ApplicationType)
+			switch (Manager.App.ApplicationType)
 			{
 				case EnumApplicationType.MLDesign:
 					this.HelpId = "MLDesign_Dialog_Input_SetFont";
@@ -87,7 +81,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 			{
 				// Help failures are handled here so a missing help topic never takes down the
 				// dialog.
-				App.ShowHelp(this.HelpId);
+				Manager.App.ShowHelp(this.HelpId);
 			}
 			catch (Exception ex)
 			{

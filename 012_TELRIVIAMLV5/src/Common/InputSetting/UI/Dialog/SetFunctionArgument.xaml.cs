@@ -7,9 +7,7 @@ using System.Windows.Documents;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Function;
 using static TELRIVIA.MLV5.Manager;
-using TELRIVIA.MLV5.Manager.Resource;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 {
@@ -95,7 +93,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 
 			// Only MLDesign and MLSort get a help topic; other application types leave HelpId
 			// unchanged.
-			switch (App.ApplicationType)
+			switch (Manager.App.ApplicationType)
 			{
 				case EnumApplicationType.MLDesign:
 					this.HelpId = "MLDesign_Dialog_Input_SetFunctionArgument";
@@ -186,7 +184,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 		{
 			try
 			{
-				App.ShowHelp(this.HelpId);
+				Manager.App.ShowHelp(this.HelpId);
 			}
 			catch (Exception ex)
 			{

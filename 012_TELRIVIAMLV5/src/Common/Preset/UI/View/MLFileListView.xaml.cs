@@ -359,7 +359,7 @@ namespace TELRIVIA.MLV5.Common.Preset.UI.View
             try
             {
                 // プリセットデータファイルのフルパスを取得する
-                if (ViewModel.PresetMLFileType == EnumPresetMLFileList.PresetLayoutList)
+                if (ViewModel.PresetMLFileType == EnumPresetMLFileList.LayoutFiles)
                 {
                     sPresetDataFilePath = PresetDataFile.GetPresetLayoutFilePath(sMLFilePath);
                 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.DataWindow;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.App;
@@ -317,7 +316,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
         private Panel m_oParentPanel;
 
         // 更新前退避用
-        private Input.Data.Button m_oUndoBuffer = null;
+        private Common.Input.Data.Button m_oUndoBuffer = null;
 
         // ポップアップの初期化フラグ
         private bool m_bIsPopupDataInvalid = false;
@@ -422,9 +421,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
             set { SetValue(PanelTitleProperty, value); }
         }
 
-        private Input.Data.Button MyData
+        private Common.Input.Data.Button MyData
         {
-            get { return DataContext as Input.Data.Button; }
+            get { return DataContext as Common.Input.Data.Button; }
         }
 
         /// <summary>
@@ -475,26 +474,26 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
             this.grpButton.Header = GetString("GrpButton.Header", this.PanelTitle);
 
             // 表示画面の変更
-            OperationItems = Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Input.EnumOperation));
+            OperationItems = Common.Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Common.Input.EnumOperation));
             // JudgeLayout stays in the list but is disabled and hidden outside MLSort, so existing
             // data that holds this value can still be shown.
             if (Manager.App.ApplicationType != EnumApplicationType.MLSort)
             {
-                LibUI.SetIsEnabledItemSource(this.OperationItems, Input.EnumOperation.JudgeLayout, false);
-                LibUI.SetVisibilityItemSource(this.OperationItems, Input.EnumOperation.JudgeLayout, Visibility.Collapsed);
+                LibUI.SetIsEnabledItemSource(this.OperationItems, Common.Input.EnumOperation.JudgeLayout, false);
+                LibUI.SetVisibilityItemSource(this.OperationItems, Common.Input.EnumOperation.JudgeLayout, Visibility.Collapsed);
             }
 
-            StartMethodItems = Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Input.EnumStartMethod));
+            StartMethodItems = Common.Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Common.Input.EnumStartMethod));
 
-            EntryMethodItems = Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Input.EnumEntryMethod));
+            EntryMethodItems = Common.Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Common.Input.EnumEntryMethod));
 
-            DataClearTargetItems = Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Input.EnumDataClearTarget));
+            DataClearTargetItems = Common.Input.DisplayStringAttributeInput.CreateComboBoxEditItemsForEnum(typeof(Common.Input.EnumDataClearTarget));
 
             // 入力方法はアプリケーション種別により固定
-            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, Input.EnumEntryMethod.Capture, (Manager.App.ApplicationType == EnumApplicationType.MLV5));
-            LibUI.SetVisibilityItemSource(this.EntryMethodItems, Input.EnumEntryMethod.Capture, (Manager.App.ApplicationType == EnumApplicationType.MLV5) ? Visibility.Visible : Visibility.Collapsed);
-            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, Input.EnumEntryMethod.File, (Manager.App.ApplicationType != EnumApplicationType.MLV5));
-            LibUI.SetVisibilityItemSource(this.EntryMethodItems, Input.EnumEntryMethod.File, (Manager.App.ApplicationType == EnumApplicationType.MLV5) ? Visibility.Collapsed : Visibility.Visible);
+            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.Capture, (Manager.App.ApplicationType == EnumApplicationType.MLV5));
+            LibUI.SetVisibilityItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.Capture, (Manager.App.ApplicationType == EnumApplicationType.MLV5) ? Visibility.Visible : Visibility.Collapsed);
+            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.File, (Manager.App.ApplicationType != EnumApplicationType.MLV5));
+            LibUI.SetVisibilityItemSource(this.EntryMethodItems, Common.Input.EnumEntryMethod.File, (Manager.App.ApplicationType == EnumApplicationType.MLV5) ? Visibility.Collapsed : Visibility.Visible);
         }
 
         #endregion
@@ -519,9 +518,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
                     // Find returns null when the enum has no such item, and that null goes on to
                     // SetUIComponentEnabled. Any exception in this block is swallowed, so Loaded
                     // always reaches the finally block.
-                    ComboBoxEditItem cbeiExcelRead = this.OperationItems.Find(delegate (ComboBoxEditItem o) { return (o.Tag.Equals(Input.EnumOperation.ExcelRead)); });
-                    ComboBoxEditItem cbeiExcelSetting = this.OperationItems.Find(delegate (ComboBoxEditItem o) { return (o.Tag.Equals(Input.EnumOperation.ExcelSetting)); });
-                    ComboBoxEditItem cbeiDataClear = this.OperationItems.Find(delegate (ComboBoxEditItem o) { return (o.Tag.Equals(Input.EnumOperation.DataClear)); });
+                    ComboBoxEditItem cbeiExcelRead = this.OperationItems.Find(delegate (ComboBoxEditItem o) { return (o.Tag.Equals(Common.Input.EnumOperation.ExcelRead)); });
+                    ComboBoxEditItem cbeiExcelSetting = this.OperationItems.Find(delegate (ComboBoxEditItem o) { return (o.Tag.Equals(Common.Input.EnumOperation.ExcelSetting)); });
+                    ComboBoxEditItem cbeiDataClear = this.OperationItems.Find(delegate (ComboBoxEditItem o) { return (o.Tag.Equals(Common.Input.EnumOperation.DataClear)); });
                     // The Excel-read, Excel-setting and data-clear operations can be chosen only
                     // when the open file's format is at least the level this call checks.
                     // Otherwise they are turned off.
@@ -726,11 +725,11 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
             // dereference ButtonImageSettings and ImageCustomSettings without checking for null.
             if (MyData.ButtonImageSettings == null)
             {
-                MyData.ButtonImageSettings = new Input.Data.ButtonImageSettings();
+                MyData.ButtonImageSettings = new Common.Input.Data.ButtonImageSettings();
             }
             if (MyData.ButtonImageSettings.ImageCustomSettings == null)
             {
-                MyData.ButtonImageSettings.ImageCustomSettings = new Input.Data.ImageCustomSettings();
+                MyData.ButtonImageSettings.ImageCustomSettings = new Common.Input.Data.ImageCustomSettings();
             }
 
             // SetHeightRange and SetWidthRange return early before Loaded. For the first context,
@@ -1518,7 +1517,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
                 // own file, which must remain.
                 if (bIsEntryMethodCapture)
                 {
-                    Library.DeleteFile(sfilePath);
+                    File.Library.DeleteFile(sfilePath);
                 }
             }
         }
@@ -1722,7 +1721,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
             // Each Updating handler overwrites this single snapshot. NotifySourceDataChanged then
             // passes it as the state before the change, so every Updating call must be paired with
             // its Updated call and no other Updating may run between them.
-            m_oUndoBuffer = MyData.Clone() as Input.Data.Button;
+            m_oUndoBuffer = MyData.Clone() as Common.Input.Data.Button;
         }
 
         /// <summary>
