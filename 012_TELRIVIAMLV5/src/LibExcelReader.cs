@@ -433,7 +433,7 @@ namespace TELRIVIA.MLV5
                 string sCompareType = string.Empty;
 
                 // "{0}" 為因應字串或數值(123)
-                string sFormatString = item.FieldType == InputData.EnumSqlInfoType.Number ? "{0}" : "'{0}'";
+                string sFormatString = item.FieldType == TELRIVIA.MLV5.Common.Input.EnumExcelFieldType.Numeric ? "{0}" : "'{0}'";
 
                 // An unhandled operator leaves an empty compare string and produces an invalid
                 // expression.

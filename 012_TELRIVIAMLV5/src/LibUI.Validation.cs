@@ -97,6 +97,14 @@ namespace TELRIVIA.MLV5
         }
 
         /// <summary>
+        /// 文字列を検証する（文字数は検査しない）。
+        /// </summary>
+        public static EnumValidateResult ValidateString(object value, bool allowEmpty, EnumValidateType valid_type, string sparam, out string error)
+        {
+            return ValidateString(value, allowEmpty, null, null, valid_type, sparam, out error);
+        }
+
+        /// <summary>
         /// 文字列を検証する。
         /// </summary>
         /// <param name="value">入力値</param>

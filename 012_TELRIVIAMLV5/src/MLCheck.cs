@@ -318,7 +318,7 @@ namespace TELRIVIA.MLV5
                 sCheckDigit = sTarget.Substring(sTarget.Length - 1);
             }
             // Check digit Mod なバーコードのときは数字のみかチェック
-            if (oCheckDigitSettingsInput.CheckDigitType == EnumCheckDigitType.NONE
+            if (oCheckDigitSettingsInput.CheckDigitType == EnumCheckDigitType.JAN_EAN_MOD10
                 || oCheckDigitSettingsInput.CheckDigitType == EnumCheckDigitType.JAN_EAN_MOD11
                 || oCheckDigitSettingsInput.CheckDigitType == EnumCheckDigitType.UPC_E_MOD10
                 || oCheckDigitSettingsInput.CheckDigitType == EnumCheckDigitType.CODABAR_NW7_7DR

@@ -1,6 +1,5 @@
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Drawing;
 using TELRIVIA.MLV5.Common.Printer;
 using System;
 using System.Drawing;
@@ -118,7 +117,7 @@ namespace TELRIVIA.MLV5
                     int nEan13Length = 13;
                     // In edit mode with an automatic check digit, the user enters one digit less.
                     // For example, EAN-13 takes 12 digits.
-                    if (barcode.CheckDigitType != EnumCheckDigitType.NONE & bIsEditMode)
+                    if (barcode.CheckDigitType != EnumCheckDigitType.None & bIsEditMode)
                         nEan13Length -= 1;
                     if (dataByte != nEan13Length)
                     {
@@ -132,7 +131,7 @@ namespace TELRIVIA.MLV5
 
                 case EnumSymbolTypes.JanEan8:
                     int nEan8Length = 8;
-                    if (barcode.CheckDigitType != EnumCheckDigitType.NONE & bIsEditMode)
+                    if (barcode.CheckDigitType != EnumCheckDigitType.None & bIsEditMode)
                         nEan8Length -= 1;
                     if (dataByte != nEan8Length)
                     {
@@ -167,7 +166,7 @@ namespace TELRIVIA.MLV5
                     int nItfRemainder = 0;
                     // With a check digit in edit mode, ITF must have an odd length, so that the
                     // length is even once the digit is added. Example: 5 digits + 1 = 6.
-                    if (barcode.CheckDigitType != EnumCheckDigitType.NONE & bIsEditMode)
+                    if (barcode.CheckDigitType != EnumCheckDigitType.None & bIsEditMode)
                     {
                         nItfMin -= 1;
                         nItfRemainder = 1;
@@ -202,7 +201,7 @@ namespace TELRIVIA.MLV5
                 case EnumSymbolTypes.Code93:
                     int nCode93Min = 1;
                     int nCode93Max = 99;
-                    if (barcode.CheckDigitType != EnumCheckDigitType.NONE & bIsEditMode)
+                    if (barcode.CheckDigitType != EnumCheckDigitType.None & bIsEditMode)
                     {
                         nCode93Min -= 1;
                         nCode93Max -= 1;
@@ -286,7 +285,7 @@ namespace TELRIVIA.MLV5
                     int nUpcAPLength2 = 13;
                     // The range is 11 to 13, or 10 to 12 when the check digit is added
                     // automatically in edit mode.
-                    if (barcode.CheckDigitType != EnumCheckDigitType.NONE & bIsEditMode)
+                    if (barcode.CheckDigitType != EnumCheckDigitType.None & bIsEditMode)
                     {
                         nUpcAPLength -= 1;
                         nUpcAPLength2 -= 1;
@@ -320,7 +319,7 @@ namespace TELRIVIA.MLV5
 
                 case EnumSymbolTypes.UpcA:
                     int nUpcALength = 12;
-                    if (barcode.CheckDigitType != EnumCheckDigitType.NONE & bIsEditMode)
+                    if (barcode.CheckDigitType != EnumCheckDigitType.None & bIsEditMode)
                         nUpcALength -= 1;
                     if (dataByte != nUpcALength)
                     {
@@ -716,12 +715,12 @@ namespace TELRIVIA.MLV5
                     {
                         switch (maxicodeDataSettings.Mode)
                         {
-                            case EnumMAXICodeMode.Mode0:
-                            case EnumMAXICodeMode.Mode1:
+                            case EnumMAXICodeMode.Delivery_Numeric:
+                            case EnumMAXICodeMode.Delivery_AlphaNumeric:
                                 nMaxicodeMax = 123;
                                 break;
-                            case EnumMAXICodeMode.Mode2:
-                            case EnumMAXICodeMode.Mode3:
+                            case EnumMAXICodeMode.Standard:
+                            case EnumMAXICodeMode.Reader:
                                 nMaxicodeMax = 138;
                                 break;
                             // Modes not listed use the higher 138-byte limit.
@@ -896,7 +895,7 @@ namespace TELRIVIA.MLV5
         public static int GetTextObjectDataLength(Text oText, int nVariableLength, Encoding oEncoding)
         {
             int nBytes = 0;
-            if (oText.DataType == TextDataType.PasteData)
+            if (oText.DataType == EnumDataType.Paste)
                 nBytes += oEncoding.GetByteCount(oText.PasteText);
             else
             {
@@ -914,7 +913,7 @@ namespace TELRIVIA.MLV5
         public static int GetBarcodeObjectDataLength(Barcode oBarcode, int nVariableLength, Encoding oEncoding)
         {
             int nBytes = 0;
-            if (oBarcode.DataType == BarcodeDataType.PasteData)
+            if (oBarcode.DataType == EnumDataType.Paste)
                 nBytes += oEncoding.GetByteCount(oBarcode.PasteData);
             else
             {
@@ -939,7 +938,7 @@ namespace TELRIVIA.MLV5
         public static int GetTwoDimensionCodeObjectDataLength(TwoDimensionCode oTwoDimensionCode, int nVariableLength, Encoding oEncoding)
         {
             int nBytes = 0;
-            if (oTwoDimensionCode.DataType == TwoDimensionCodeDataType.PasteData)
+            if (oTwoDimensionCode.DataType == EnumDataType.Paste)
                 nBytes += oEncoding.GetByteCount(oTwoDimensionCode.PasteData);
             else
             {
@@ -961,7 +960,7 @@ namespace TELRIVIA.MLV5
         {
             int nBytes = 0;
 
-            if (oCompositeSymbol.DataType == CompositeSymbolDataType.PasteData)
+            if (oCompositeSymbol.DataType == EnumDataType.Paste)
             {
                 // ペーストデータの長さ
                 nBytes += oEncoding.GetByteCount(oCompositeSymbol.PasteData1);
@@ -1016,7 +1015,7 @@ namespace TELRIVIA.MLV5
         public static int GetRfidObjectDataLength(Rfid oRfid, int nVariableLength, Encoding oEncoding)
         {
             int nBytes = 0;
-            if (oRfid.DataType == RfidDataType.PasteData)
+            if (oRfid.DataType == EnumDataType.Paste)
                 nBytes += oEncoding.GetByteCount(oRfid.PasteData);
             else
             {
@@ -1043,7 +1042,7 @@ namespace TELRIVIA.MLV5
                 var rfidUHF = (TELRIVIA.MLV5.Common.Design.Data.UHFSettings)oRfid.CommunicationBandSettings;
 
                 // データ選択判断
-                if (rfidUHF.DataTypeUHF == UHFDataType.PasteData)
+                if (rfidUHF.DataTypeUHF == EnumDataType.Paste)
                 {
                     nBytes += oEncoding.GetByteCount(rfidUHF.PasteDataEPC);
                     nBytes += oEncoding.GetByteCount(rfidUHF.PasteDataUSER);

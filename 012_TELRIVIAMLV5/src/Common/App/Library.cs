@@ -5,7 +5,7 @@ using TELRIVIA.MLV5.Common.App.Data.Log;
 
 namespace TELRIVIA.MLV5.Common.App
 {
-    public class Library
+    public partial class Library
     {
         /// <summary>
         /// 予期せぬ例外のログを出力する

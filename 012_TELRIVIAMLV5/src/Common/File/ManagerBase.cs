@@ -1528,7 +1528,7 @@ namespace TELRIVIA.MLV5.Common.File
 			if (this.MLFile != null && tempFileInfo != null) {
 				layoutFolder = tempFileInfo.Directory;
 			}
-			var dialog = new SASTransfer.UI.Dialog.SasDialog(SASTransfer.UI.Dialog.SasDialogType.Save, files, layoutFolder, System.IO.Path.GetFileName(filePath), isPublishFile, Manager.App.ApplicationType);
+			var dialog = new SASTransfer.UI.Dialog.SasDialog(SASTransfer.UI.Dialog.SasDialogType.Save, files, layoutFolder, System.IO.Path.GetFileName(filePath), isPublishFile, Manager.App.ApplicationType, false);
 			name = System.IO.Path.GetFileName(this.FilePath);
 			if (this.OpenState == EnumOpenState.CreateNew) {
 				// 新規作成の場合はデフォルトの名称をファイル名の先頭3要素とする

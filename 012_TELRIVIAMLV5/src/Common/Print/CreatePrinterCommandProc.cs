@@ -790,7 +790,7 @@ namespace TELRIVIA.MLV5.Common.Print {
 				m_sGlobalPath = m_oLayoutFile.DesignSettings.GlobalInformationFile;
 
 				if (!System.IO.Path.IsPathRooted(m_sGlobalPath)) {
-					m_sGlobalPath = TELRIVIA.MLV5.Common.LibString.GetRootedPathFromBasePath(m_sLayoutPath, m_sGlobalPath);
+					m_sGlobalPath = TELRIVIA.MLV5.LibString.GetRootedPathFromBasePath(m_sLayoutPath, m_sGlobalPath);
 				}
 
 				//基本データをセット

@@ -25,7 +25,7 @@ namespace TELRIVIA.MLV5.Common.Printer
     /// 「キュー名 = モデル名」として並べた一覧（ドライバ印刷用）を返し、false の間はラベルプリンタの一覧を返す。
     /// </para>
     /// </summary>
-    public abstract class ManagerBase : CommonManagerBase
+    public abstract partial class ManagerBase : CommonManagerBase
     {
         #region 定数
         private static class Const

@@ -3655,7 +3655,7 @@ namespace TELRIVIA.MLV5.Common.File
                     if (oVariable != null &&
                        oVariable.Type == EnumVariableType.Fix &&
                        oVariable.FixSettings != null &&
-                       oVariable.FixSettings.DataType == EnumFixDataType.STRING)
+                       oVariable.FixSettings.DataType == EnumFixedDataType.Char)
                     {
                         oVariable.FixSettings.FixedData = oMLEdit.GetLengthString(oVariable.FixSettings.FixedData
                                                                                 , oVariable.Length);
@@ -4913,7 +4913,7 @@ namespace TELRIVIA.MLV5.Common.File
                         // Basic sequences have their expanded ranges clamped into the older int
                         // fields. Example: a start of 1,500,000,000 becomes 999,999,999 and gets a
                         // log entry; a value inside the range is copied with an int cast.
-                        if (oVariable.SequenceSettings.SequenceType == EnumSequenceType.Basic)
+                        if (oVariable.SequenceSettings.SequenceType == EnumSequenceType.Layout)
                         {
                             if (oVariable.SequenceSettings.SequenceLayoutSettings != null)
                             {
@@ -5071,7 +5071,7 @@ namespace TELRIVIA.MLV5.Common.File
                     if (oVariable.Type == EnumVariableType.Sequence &&
                         oVariable.SequenceSettings != null)
                     {
-                        if (oVariable.SequenceSettings.SequenceType == EnumSequenceType.Basic)
+                        if (oVariable.SequenceSettings.SequenceType == EnumSequenceType.Layout)
                         {
                             if (oVariable.SequenceSettings.SequenceLayoutSettings != null)
                             {

@@ -579,6 +579,17 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         }
 
         /// <summary>
+        /// UIカルチャーの名前を持たない旧ファイル用: 表示用のフォント名・Win32ファミリ名を保存している名前とそのカルチャーで上書きする。
+        /// </summary>
+        public void ExecuteUICultureBackwardCompatible()
+        {
+            this.m_sFontUIName = this.m_sFontName;
+            this.m_sFontUINameCulture = this.m_sFontNameCaluture;
+            this.m_sWin32FamilyUIName = this.m_sWin32FamilyName;
+            this.m_sWin32FamilyUINameCulture = this.m_sWin32FamilyNameCulture;
+        }
+
+        /// <summary>
         /// 合字の設定を変えられるかどうか: ligatures are drawn only without sharp (pixel) drawing.
         /// </summary>
         public static bool CanChangeLigatureSettings(EnumDeviceType eDeviceType, bool? bIsSharp)

@@ -1670,7 +1670,7 @@ namespace TELRIVIA.MLV5.Common.File.Data
                         // must agree; a mismatch throws. Exceptions in this method are caught only
                         // at the end, so paths rewritten before the failure keep their new values
                         // and the method returns false.
-                        if (oInputObject.InputObjectType == EnumInputObjectType.DataInput)
+                        if (oInputObject.InputObjectType == EnumInputObjectType.Input)
                         {
                             // テーブル参照
                             Input.Data.Input oInput = (Input.Data.Input)oInputObject;

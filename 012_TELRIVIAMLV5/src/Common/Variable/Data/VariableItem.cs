@@ -488,6 +488,31 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
             }
         }
 
+        /// <summary>
+        /// コンパクト版で扱える変数かどうか: the Compact edition's variable dialog offers only the
+        /// input variable.
+        /// </summary>
+        [XmlIgnore]
+        public bool CanCompactSetting
+        {
+            get { return this.m_eType == EnumVariableType.Input; }
+        }
+
+        /// <summary>
+        /// ベーシックモードで扱える変数かどうか: the Basic mode's variable dialog hides the fixed
+        /// value, condition and system variables.
+        /// </summary>
+        [XmlIgnore]
+        public bool CanBasicSetting
+        {
+            get
+            {
+                return this.m_eType != EnumVariableType.Fix &&
+                    this.m_eType != EnumVariableType.Condition &&
+                    this.m_eType != EnumVariableType.System;
+            }
+        }
+
         /// <summary>画像入力かどうか</summary>
         [XmlIgnore]
         public bool IsGraphic

@@ -89,7 +89,7 @@ namespace TELRIVIA.MLV5.Common.Sort.UI.Dialog
             // The name must be 1 to MaxLength characters long. On failure the warning is shown and
             // the dialog stays open with nothing written to the item.
             if (LibUI.ValidateString(this.txtName.Text, false, 1, this.txtName.MaxLength, EnumValidateType.None,
-                    this.GetString(Const.ResourceKey.ItemName.ObjectName), out strMessage) != TELRIVIA.LibMLS.UI.CheckStatus.OK)
+                    this.GetString(Const.ResourceKey.ItemName.ObjectName), out strMessage) != EnumValidateResult.OK)
             {
                 TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(strMessage, MessageBoxButton.OK);
                 return;
