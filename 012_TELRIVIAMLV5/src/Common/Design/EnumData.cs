@@ -1186,6 +1186,16 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumInletType.TAG_IT_HF_I")]
         TAG_IT_HF_I = 2,
+        /// <summary>
+        /// Tag-it HF S; the printer takes the same inlet code for S and F.
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumInletType.TAG_IT_HF_S")]
+        TAG_IT_HF_S = 3,
+        /// <summary>
+        /// Tag-it HF F.
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumInletType.TAG_IT_HF_F")]
+        TAG_IT_HF_F = 4,
     }
     /// @~VarEnd@
     #endregion

@@ -956,7 +956,7 @@ namespace TELRIVIA.MLV5.Common.Print
         private void ReplaceSortMarkParameter(DesignSettings DesignSettings, int SortType, string sKey, ref string CommandSet)
         {
             string sReplaceString = string.Empty;
-            if (SortType == (int)EnumSortType.Page)
+            if (SortType == (int)EnumAdditionalPage.Sorting)
             {
                 if ((DesignSettings.SheetSettings.SheetType == EnumSheetType.Label) || (DesignSettings.SheetSettings.SheetType == EnumSheetType.Journal))
                     sReplaceString = "0";

@@ -110,7 +110,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
                 string sSubKey = GetSumbolSubKey(oBarcode.BarcodeType.ToString(),
                                     oBarcode.AddCharDescription,
-                                    oBarcode.BarRatio);
+                                    oBarcode.BarRatio, null, null, null, null);
 
                 // カウンター値を出力
                 SequencePrinterInfo oSequencePrinterInfo = null;
@@ -171,7 +171,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 // of being filled, so no start-code parameter is emitted.
                 if (sAnyReplaceCommand.Contains("[StartCode]"))
                 {
-                    if (oBarcode.CharSet == Design.EnumBarCharodeCharacterSet.None)
+                    if (oBarcode.CharSet == Design.EnumCharSet.CodeNone)
                     {
                         sAnyReplaceCommand = sAnyReplaceCommand.Replace("[StartCode]","");
                     }

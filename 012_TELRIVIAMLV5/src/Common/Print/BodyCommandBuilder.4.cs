@@ -163,7 +163,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     {
                         // Character input mode selects the automatic form, and any other mode
                         // selects the manual form.
-                        isAutoCallSQR = (EnumInputModeExceptBinary)byBulleysSetting.InputMode == EnumInputModeExceptBinary.Character ? true : false;
+                        isAutoCallSQR = byBulleysSetting.InputMode == EnumInputMode.Auto ? true : false;
 
                         isCipherSQR = !isAutoCallSQR;
                     }
@@ -177,7 +177,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     // Only Version2 and Delivery_AlphaNumeric use the dedicated command. This flag
                     // also decides whether the service class, country and post code fields are
                     // filled in below.
-                    if (byBullets_DataMatrix.Mode == EnumMAXICodeMode.Version2 || byBullets_DataMatrix.Mode == EnumMAXICodeMode.Delivery_AlphaNumeric)
+                    if (byBullets_DataMatrix.Mode == EnumMAXICodeMode.Delivery_Numeric || byBullets_DataMatrix.Mode == EnumMAXICodeMode.Delivery_AlphaNumeric)
                     {
                         isMaxiMode2or3 = true;
                     }
@@ -711,7 +711,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     if (byData != null)
                     {
                         //GS1 DataBar - 展開型以外の場合はGS1設定を必要としないので、[00]を排除する
-                        if (oCompositeSymbol.CompositeType.IsGs1DataBarNotExpanded()
+                        if (Design.Library.IsGs1DataBarNotExpanded(oCompositeSymbol.CompositeType)
                             && sDesignObjectData.StartsWith("\u000701")
                             && oCompositeSymbol.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Variable
                             && byData.Length - 3 > 0

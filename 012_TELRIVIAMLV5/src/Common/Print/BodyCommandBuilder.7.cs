@@ -419,12 +419,12 @@ namespace TELRIVIA.MLV5.Common.Print
             {
                 case EnumArc.UpperLeftQuadrant:
                 // Each arc type moves the anchor off the bounding box corner by the radius.
-                // Upper-left, upper, left and right-upper types add the radius on both axes,
+                // Upper-left, upper, left and full-circle types add the radius on both axes,
                 // upper-right and right add it on one axis, lower-left and lower on the other. Any
                 // other type keeps the box corner.
                 case EnumArc.UpperSemicircle:
                 case EnumArc.LeftSemicircle:
-                case EnumArc.RightUpperQuadrant:
+                case EnumArc.FullCircle:
                     nWidthAdd = nRadius;
                     nHeightAdd = nRadius;
                     break;
@@ -868,10 +868,10 @@ namespace TELRIVIA.MLV5.Common.Print
                         var eMode = (EnumMAXICodeMode)oParam[0];
                         var sPostCode = oParam[1].ToString();
 
-                        // Mode 0 takes a postcode of up to nine characters that parses as a
+                        // Numeric delivery mode takes a postcode of up to nine characters that parses as a
                         // decimal. It is then rewritten with decimal.ToString, which uses the
                         // current culture. Other text is rejected.
-                        if (eMode == EnumMAXICodeMode.Mode_0 && sPostCode.Length <= 9)
+                        if (eMode == EnumMAXICodeMode.Delivery_Numeric && sPostCode.Length <= 9)
                         {
                             decimal decNull;
                             if (decimal.TryParse(sPostCode, out decNull))

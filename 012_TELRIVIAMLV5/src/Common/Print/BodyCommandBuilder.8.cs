@@ -291,7 +291,7 @@ namespace TELRIVIA.MLV5.Common.Print
             switch (eHeadBlock)
             {
                 // なしの場合は0を返す。
-                case EnumHeadBlock.None:
+                case EnumHeadBlock.LeftSide:
                     return "0";
 
                 // 右側の場合は1を返す。
@@ -1075,9 +1075,9 @@ namespace TELRIVIA.MLV5.Common.Print
                 {
                     // ［印刷方向：表面（奥）］の場合は、X座標／Y座標それぞれについて
                     // ［ラベルギャップ］の「右」の値を全て加算します（RFID以外の外部連動センサーの場合、Y座標は加算しません）。
-                    case EnumSheetDirection.Obverse:
+                    case EnumSheetDirection.Forward:
                         // シートの場合
-                        if (m_oSheetSettings.SensorType == EnumSensorType.ContinuousIMarkMedia)
+                        if (m_oSheetSettings.SensorType == EnumSensorTypes.IMarkLabel)
                         {
                             // RFID以外の外部連動センサー、下蔵または外付の場合。
                             if (m_oPrinter.PrinterInfo.Device.IMarkSensorPos == EnumIMarkSensorPosTypes.Bottom)
@@ -1086,7 +1086,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                 oPresult.Y = oPresult.Y + m_oPrintDetailSettings.LabelGapV;
                             }
                         }
-                        if (m_oSheetSettings.SheetType == EnumSheetType.Punch)
+                        if (m_oSheetSettings.SheetType == EnumSheetType.Label)
                         {
                             // X座標の場合
                             oPresult.X = oPresult.X + m_oPrintDetailSettings.LabelGapL;
@@ -1099,7 +1099,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         {
                             case EnumBasePointTypes.Right:
                                 // シートの場合
-                                if (m_oSheetSettings.SheetType == EnumSheetType.Punch)
+                                if (m_oSheetSettings.SheetType == EnumSheetType.Label)
                                 {
                                     nOriginX = nSheetWidth + m_oPrintDetailSettings.LabelGapR + m_oPrintDetailSettings.LabelGapL - nPrintableWidth - oPrinterInfo.Area.InvalidRight;
                                 }
@@ -1110,7 +1110,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                 break;
                             case EnumBasePointTypes.Center:
                                 // シートの場合
-                                if (m_oSheetSettings.SheetType == EnumSheetType.Punch)
+                                if (m_oSheetSettings.SheetType == EnumSheetType.Label)
                                 {
                                     nOriginX = (nSheetWidth + m_oPrintDetailSettings.LabelGapR + m_oPrintDetailSettings.LabelGapL - nPrintableWidth) / 2;
                                 }
@@ -1136,9 +1136,9 @@ namespace TELRIVIA.MLV5.Common.Print
 
                     // ［印刷方向：裏面（手前）］の場合は、X座標／Y座標それぞれについて
                     // ［ラベルギャップ］の「左」の値を全て加算します。
-                    case EnumSheetDirection.Reverse:
+                    case EnumSheetDirection.Backward:
                         // シートの場合
-                        if (m_oSheetSettings.SensorType == EnumSensorType.ContinuousIMarkMedia)
+                        if (m_oSheetSettings.SensorType == EnumSensorTypes.IMarkLabel)
                         {
                             // RFID以外の外部連動センサー、下蔵または外付の場合。
                             if (m_oPrinter.PrinterInfo.Device.IMarkSensorPos == EnumIMarkSensorPosTypes.Bottom)
@@ -1153,7 +1153,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         oPresult.Y = nSheetHeight - oPresult.Y;
 
                         // シートの場合
-                        if (m_oSheetSettings.SheetType == EnumSheetType.Punch)
+                        if (m_oSheetSettings.SheetType == EnumSheetType.Label)
                         {
                             // X座標の場合
                             oPresult.X = (nSheetWidth + m_oPrintDetailSettings.LabelGapL) - oPresult.X;
@@ -1167,7 +1167,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         {
                             case EnumBasePointTypes.Right:
                                 // シートの場合
-                                if (m_oSheetSettings.SheetType == EnumSheetType.Punch)
+                                if (m_oSheetSettings.SheetType == EnumSheetType.Label)
                                 {
                                     nOriginX = nSheetWidth + m_oPrintDetailSettings.LabelGapR + m_oPrintDetailSettings.LabelGapL - nPrintableWidth - oPrinterInfo.Area.InvalidRight;
                                 }
@@ -1178,7 +1178,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                 break;
                             case EnumBasePointTypes.Center:
                                 // シートの場合
-                                if (m_oSheetSettings.SheetType == EnumSheetType.Punch)
+                                if (m_oSheetSettings.SheetType == EnumSheetType.Label)
                                 {
                                     nOriginX = (nSheetWidth + m_oPrintDetailSettings.LabelGapR + m_oPrintDetailSettings.LabelGapL - nPrintableWidth) / 2;
                                 }
@@ -1235,9 +1235,9 @@ namespace TELRIVIA.MLV5.Common.Print
                     case EnumBasePointTypes.Right:
                         switch (m_oPrintDetailSettings.SheetDirection)
                         {
-                            case EnumSheetDirection.Obverse:
+                            case EnumSheetDirection.Forward:
                                 // シートの場合
-                                if (m_oSheetSettings.SensorType == EnumSensorType.ContinuousIMarkMedia)
+                                if (m_oSheetSettings.SensorType == EnumSensorTypes.IMarkLabel)
                                 {
                                     // RFID以外の外部連動センサー、下蔵または外付の場合。
                                     if (m_oPrinter.PrinterInfo.Device.IMarkSensorPos == EnumIMarkSensorPosTypes.Bottom)
@@ -1247,7 +1247,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                     }
                                 }
                                 // シートの場合
-                                if (m_oSheetSettings.SheetType == EnumSheetType.Punch)
+                                if (m_oSheetSettings.SheetType == EnumSheetType.Label)
                                 {
                                     // X座標の場合
                                     oPresult.X = oPresult.X - m_oPrintDetailSettings.LabelGapR;
@@ -1258,9 +1258,9 @@ namespace TELRIVIA.MLV5.Common.Print
                                 // and X = 200 give 56.
                                 oPresult.X = nPrintableWidth + oPrinterInfo.Area.InvalidRight - nSheetWidth + oPresult.X;
                                 break;
-                            case EnumSheetDirection.Reverse:
+                            case EnumSheetDirection.Backward:
                                 // シートの場合
-                                if (m_oSheetSettings.SensorType == EnumSensorType.ContinuousIMarkMedia)
+                                if (m_oSheetSettings.SensorType == EnumSensorTypes.IMarkLabel)
                                 {
                                     // RFID以外の外部連動センサー、下蔵または外付の場合。
                                     if (m_oPrinter.PrinterInfo.Device.IMarkSensorPos == EnumIMarkSensorPosTypes.Bottom)
@@ -1271,7 +1271,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                 }
                                 oPresult.Y = nSheetHeight - oPresult.Y;
                                 // シートの場合
-                                if (m_oSheetSettings.SheetType == EnumSheetType.Punch)
+                                if (m_oSheetSettings.SheetType == EnumSheetType.Label)
                                 {
                                     // X座標の場合
                                     oPresult.X = oPresult.X + m_oPrintDetailSettings.LabelGapL;
@@ -1286,9 +1286,9 @@ namespace TELRIVIA.MLV5.Common.Print
                     case EnumBasePointTypes.Left:
                         switch (m_oPrintDetailSettings.SheetDirection)
                         {
-                            case EnumSheetDirection.Obverse:
+                            case EnumSheetDirection.Forward:
                                 // シートの場合
-                                if (m_oSheetSettings.SensorType == EnumSensorType.ContinuousIMarkMedia)
+                                if (m_oSheetSettings.SensorType == EnumSensorTypes.IMarkLabel)
                                 {
                                     // RFID以外の外部連動センサー、下蔵または外付の場合。
                                     if (m_oPrinter.PrinterInfo.Device.IMarkSensorPos == EnumIMarkSensorPosTypes.Bottom)
@@ -1298,16 +1298,16 @@ namespace TELRIVIA.MLV5.Common.Print
                                     }
                                 }
                                 // シートの場合
-                                if (m_oSheetSettings.SheetType == EnumSheetType.Punch)
+                                if (m_oSheetSettings.SheetType == EnumSheetType.Label)
                                 {
                                     // X座標の場合
                                     oPresult.X = oPresult.X + m_oPrintDetailSettings.LabelGapL;
                                 }
                                 oPresult.X = oPresult.X - oPrinterInfo.Area.InvalidLeft;
                                 break;
-                            case EnumSheetDirection.Reverse:
+                            case EnumSheetDirection.Backward:
                                 // シートの場合
-                                if (m_oSheetSettings.SensorType == EnumSensorType.ContinuousIMarkMedia)
+                                if (m_oSheetSettings.SensorType == EnumSensorTypes.IMarkLabel)
                                 {
                                     // RFID以外の外部連動センサー、下蔵または外付の場合。
                                     if (m_oPrinter.PrinterInfo.Device.IMarkSensorPos == EnumIMarkSensorPosTypes.Bottom)
@@ -1318,7 +1318,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                 }
                                 oPresult.Y = nSheetHeight - oPresult.Y;
                                 // シートの場合
-                                if (m_oSheetSettings.SheetType == EnumSheetType.Punch)
+                                if (m_oSheetSettings.SheetType == EnumSheetType.Label)
                                 {
                                     // X座標の場合
                                     oPresult.X = oPresult.X - m_oPrintDetailSettings.LabelGapR;
@@ -1332,9 +1332,9 @@ namespace TELRIVIA.MLV5.Common.Print
                     case EnumBasePointTypes.Center:
                         switch (m_oPrintDetailSettings.SheetDirection)
                         {
-                            case EnumSheetDirection.Obverse:
+                            case EnumSheetDirection.Forward:
                                 // シートの場合
-                                if (m_oSheetSettings.SensorType == EnumSensorType.ContinuousIMarkMedia)
+                                if (m_oSheetSettings.SensorType == EnumSensorTypes.IMarkLabel)
                                 {
                                     // RFID以外の外部連動センサー、下蔵または外付の場合。
                                     if (m_oPrinter.PrinterInfo.Device.IMarkSensorPos == EnumIMarkSensorPosTypes.Bottom)
@@ -1344,7 +1344,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                     }
                                 }
                                 // シートの場合
-                                if (m_oSheetSettings.SheetType == EnumSheetType.Punch)
+                                if (m_oSheetSettings.SheetType == EnumSheetType.Label)
                                 {
                                     // X座標の場合
                                     oPresult.X = (nPrintableWidth - nSheetWidth - m_oPrintDetailSettings.LabelGapR + m_oPrintDetailSettings.LabelGapL) / 2 + oPresult.X;
@@ -1355,9 +1355,9 @@ namespace TELRIVIA.MLV5.Common.Print
                                     oPresult.X = (nPrintableWidth - nSheetWidth) / 2 + oPresult.X;
                                 }
                                 break;
-                            case EnumSheetDirection.Reverse:
+                            case EnumSheetDirection.Backward:
                                 // シートの場合
-                                if (m_oSheetSettings.SensorType == EnumSensorType.ContinuousIMarkMedia)
+                                if (m_oSheetSettings.SensorType == EnumSensorTypes.IMarkLabel)
                                 {
                                     // RFID以外の外部連動センサー、下蔵または外付の場合。
                                     if (m_oPrinter.PrinterInfo.Device.IMarkSensorPos == EnumIMarkSensorPosTypes.Bottom)
@@ -1371,7 +1371,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                 oPresult.Y = nSheetHeight - oPresult.Y;
 
                                 // シートの場合
-                                if (m_oSheetSettings.SheetType == EnumSheetType.Punch)
+                                if (m_oSheetSettings.SheetType == EnumSheetType.Label)
                                 {
                                     // X座標の場合
                                     oPresult.X = (nPrintableWidth + nSheetWidth - m_oPrintDetailSettings.LabelGapL + m_oPrintDetailSettings.LabelGapR) / 2 - oPresult.X;

@@ -253,7 +253,7 @@ namespace TELRIVIA.MLV5.Common.Print
             {
                 VariableItem oVariableItem = null;
 
-                if (oText.VariableReference == EnumVariableReferenceType.Layout)
+                if (oText.VariableReference == Variable.EnumVariableReference.Local)
                 {
                     if (m_oLayoutFile != null)
                     {

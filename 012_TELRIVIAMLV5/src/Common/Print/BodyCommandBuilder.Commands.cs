@@ -175,7 +175,7 @@ namespace TELRIVIA.MLV5.Common.Print
 						if (oRfid.DataType == EnumDataType.Variable && !LibString.IsHexString(sDesignObjectData)) {
 							//	バリアブルが16進数指定の時に、にASCII で値が入っていた場合はエラー
 							VariableItem oVariableItem = null;
-							if (oRfid.VariableReference == EnumVariableReference.Layout) {
+							if (oRfid.VariableReference == Variable.EnumVariableReference.Local) {
 								if (m_oLayoutFile != null) {
 									oVariableItem = m_oLayoutFile.Variables.GetVariable(oRfid.VariableNumber);
 								}
@@ -198,7 +198,7 @@ namespace TELRIVIA.MLV5.Common.Print
 						if (oRfid.DataType == EnumDataType.Variable && !LibString.IsBinaryString(sDesignObjectData)) {
 							//	バリアブルが2進数指定の時に、2進数以外でバリアブルデータの中に値が入っていた場合はエラー
 							VariableItem oVariableItem = null;
-							if (oRfid.VariableReference == EnumVariableReference.Layout) {
+							if (oRfid.VariableReference == Variable.EnumVariableReference.Local) {
 								if (m_oLayoutFile != null) {
 									oVariableItem = m_oLayoutFile.Variables.GetVariable(oRfid.VariableNumber);
 								}
@@ -337,7 +337,7 @@ namespace TELRIVIA.MLV5.Common.Print
 					if (oUHFSettings.DataTypeUHF == EnumDataType.Variable) {
 						//	バリアブルだった場合の処理
 
-						if (oUHFSettings.VariableReferenceEPC == EnumVariableReference.Layout) {
+						if (oUHFSettings.VariableReferenceEPC == Variable.EnumVariableReference.Local) {
 							if (m_oLayoutFile != null) {
 								oEPCVariableItem = m_oLayoutFile.Variables.GetVariable(oUHFSettings.VariableNumberEPC);
 							}
@@ -348,7 +348,7 @@ namespace TELRIVIA.MLV5.Common.Print
 							}
 						}
 
-						if (oUHFSettings.VariableReferenceUSER == EnumVariableReference.Layout) {
+						if (oUHFSettings.VariableReferenceUSER == Variable.EnumVariableReference.Local) {
 							if (m_oLayoutFile != null) {
 								oUSERVariableItem = m_oLayoutFile.Variables.GetVariable(oUHFSettings.VariableNumberUSER);
 							}
@@ -646,7 +646,7 @@ namespace TELRIVIA.MLV5.Common.Print
 					// the command always carries hex data, matching the "e:h" encode setting
 					// below.
 					if (oUHFSettings.InputFormat == EnumInputFormat.ASCII) {
-						if (oUHFSettings.DataTypeUHF == EnumDataType.Fixed) {
+						if (oUHFSettings.DataTypeUHF == EnumDataType.Paste) {
 							sData_EPC = ConvertHexString(sData_EPC);
 							sData_USER = ConvertHexString(sData_USER);
 						}
@@ -663,7 +663,7 @@ namespace TELRIVIA.MLV5.Common.Print
 					}
 					else if (oUHFSettings.InputFormat == EnumInputFormat.BINARY) {
 						//	RFIDのデータのBinaryコードの場合
-						if (oUHFSettings.DataTypeUHF == EnumDataType.Fixed) {
+						if (oUHFSettings.DataTypeUHF == EnumDataType.Paste) {
 							sData_EPC = ConverBinaryDataTotHexString(sData_EPC);
 							sData_USER = ConverBinaryDataTotHexString(sData_USER);
 						}

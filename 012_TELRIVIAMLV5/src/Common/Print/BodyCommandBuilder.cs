@@ -21,7 +21,6 @@ using Matrix = System.Drawing.Drawing2D.Matrix;
 using PointF = System.Drawing.PointF;
 using MLFile = TELRIVIA.MLV5.Common.File.Data.MLFile;
 using FontStyle = System.Drawing.FontStyle;
-using FormatClass = TELRIVIA.MLV5.Common.Design.Data.DesignObject.FormatClass;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

@@ -590,7 +590,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 if (oDesignSettings.SheetSettings.IsEnableVariableInvalidHeight)
                 {
                     // 用紙送り方向が「縦送り」だった場合のみ、有効開始位置を発行する。
-                    if (oDesignSettings.PrintDetailSettings.SheetDirection == EnumSheetDirection.Narrow)
+                    if (oDesignSettings.PrintDetailSettings.SheetDirection == EnumSheetDirection.Forward)
                     {
                         // 用紙の高さから禁止領域分を差し引く。
                         nHeight -= m_oPrinter.PrinterInfo.Area.VariableInvalidHeight;

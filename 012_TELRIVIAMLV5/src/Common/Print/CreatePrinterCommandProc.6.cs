@@ -763,7 +763,7 @@ namespace TELRIVIA.MLV5.Common.Print {
                     // 選択インレット毎に最大文字数を変更
                     switch (oRfid.InletType) {
                         // I-CODE SLIXインレットの場合
-                        case EnumInletType.I_CODE_SLIX:
+                        case EnumInletType.I_CODE_SLI:
                             // HEX入力の場合
                             if (bIsUseRemoveTrailingSpaces_EllipsePrint) {
                                 // Limits depend on the inlet and the input format. The HEX format
