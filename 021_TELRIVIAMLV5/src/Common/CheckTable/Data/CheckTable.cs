@@ -233,7 +233,7 @@ namespace TELRIVIA.MLV5.Common.CheckTable.Data
                     {
                         CheckTableDataItem oItem = oCheckTableDataItems[nConditionNumber - 1];
 
-                        // Only NumberIndex and Char are checked. Any other InputType never
+                        // Only Numeric and Char are checked. Any other InputType never
                         // matches, so the result is Unmatch.
                         switch (this.InputType)
                         {
