@@ -1009,7 +1009,10 @@ namespace DevExpress.Xpf.Editors
         public static readonly RoutedEvent UncheckedEvent = EventManager.RegisterRoutedEvent(
             "Unchecked", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(CheckEdit));
 
+        public static readonly DependencyProperty ContentProperty = Dp.Register<CheckEdit, object>("Content");
+
         public bool? IsChecked { get { return (bool?)GetValue(IsCheckedProperty); } set { SetValue(IsCheckedProperty, value); } }
+        public object Content { get { return GetValue(ContentProperty); } set { SetValue(ContentProperty, value); } }
 
         public event RoutedEventHandler Checked { add { AddHandler(CheckedEvent, value); } remove { RemoveHandler(CheckedEvent, value); } }
         public event RoutedEventHandler Unchecked { add { AddHandler(UncheckedEvent, value); } remove { RemoveHandler(UncheckedEvent, value); } }
