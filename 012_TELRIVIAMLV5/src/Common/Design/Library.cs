@@ -1401,7 +1401,7 @@ namespace TELRIVIA.MLV5.Common.Design {
 				// SheetType is read after SheetTypeID has been replaced by the default template,
 				// so the gap defaults follow the new form and not the old one. Non-separated forms
 				// get 3 mm along the feed and 1.5 mm on each side; other forms get 0.
-				if (oDesignSettings.SheetSettings.SheetType == EnumLabelType.NonSeparated) {
+				if (oDesignSettings.SheetSettings.SheetType == EnumSheetType.Label) {
 					nLabelGapV = oNewPrinter.Device.MM2Dot(3m);			// ラベルギャップ先後方向はデフォルトサイズ
 					nLabelGapL = oNewPrinter.Device.MM2Dot(1.5m);			// ラベルギャップ横方向はデフォルトサイズ
 					nLabelGapR = oNewPrinter.Device.MM2Dot(1.5m);			// ラベルギャップ横方向はデフォルトサイズ

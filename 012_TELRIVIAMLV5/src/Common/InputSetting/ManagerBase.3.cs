@@ -272,8 +272,8 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                         // to inputs that are not rows.
                         if (newInput.IsRow)
                         {
-                            this.SetInputColumnSize(newInput, true);
-                            this.SetInputEditDisplayColumnSize(newInput, true);
+                            SetInputColumnSize(newInput, true);
+                            SetInputEditDisplayColumnSize(newInput, true);
                         }
                         else
                         {
@@ -285,7 +285,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                                 (oldInput.InputFontSettings.IsEqual(newInput.InputFontSettings) == false)
                                 )
                             {
-                                this.SetInputNameObjectSize(newInput);
+                                SetInputNameObjectSize(newInput);
                             }
 
                             // ポップアップボタン表示機能に影響がある設定が変更された場合
@@ -293,7 +293,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                             // 入力幅の変更(ラべルへの通知)
                             if (oldInput.IsShownPopupButton(false) != newInput.IsShownPopupButton(false))
                             {
-                                this.SetInputItemObjectSize(newInput, false);
+                                SetInputItemObjectSize(newInput, false);
                             }
 
                             // フォント設定変更機能に影響がある設定が変更された場合
@@ -308,12 +308,12 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                             if (oldInput.IsEditDisplayFiled != newInput.IsEditDisplayFiled ||
                                 oldInput.EditDisplaySettings.InputFontSettings.IsEqual(newInput.EditDisplaySettings.InputFontSettings) == false)
                             {
-                                this.SetInputEditDisplayObjectSize(newInput, true);
+                                SetInputEditDisplayObjectSize(newInput, true);
                             }
 
                             // Auto-sizing based on input length runs only in the MLSort
                             // application.
-                            if (this.Manager.App.ApplicationType == App.EnumApplicationType.MLSort)
+                            if (Manager.App.ApplicationType == App.EnumApplicationType.MLSort)
                             {
                                 // ラベル（入力項目を含む）のサイズに影響がある設定が変更された場合
                                 if (oldInput.InputLength.Equals(newInput.InputLength) == false ||

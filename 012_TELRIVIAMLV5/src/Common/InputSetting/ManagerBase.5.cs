@@ -1,4 +1,4 @@
-#define _USE_INPUTVIEW
+﻿#define _USE_INPUTVIEW
 
 using System;
 using System.Drawing.Text;
@@ -36,7 +36,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                 if (!this.CanEnableMouseOperation) return EnumResult.Error;
                 //元に戻す用
                 var oUndoBufferItem = this.CreateBufferItem(this.TypeName, GetBaseString("UndoOperation.EnableMouseOperation"));
-                var oUndoInfo = UndoObject.Begin();
+                var oUndoInfo = UndoObject.Begin(GetBaseString("UndoOperation.EnableMouseOperation"));
                 //各オブジェクトのマウス操作可能
                 foreach (var oElement in this.InputSettings.InputObjects.Where(oElement => !oElement.CanMouseOperation))
                 {
@@ -86,7 +86,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                 if (!this.CanDisableMouseOperation) return EnumResult.Error;
                 //元に戻す用
                 var oUndoBufferItem = this.CreateBufferItem(this.TypeName, GetBaseString("UndoOperation.DisableMouseOperation"));
-                var oUndoInfo = UndoObject.Begin();
+                var oUndoInfo = UndoObject.Begin(GetBaseString("UndoOperation.DisableMouseOperation"));
                 //各オブジェクトのマウス操作不可
                 foreach (var oElement in this.InputSettings.InputObjects.Where(oElement => oElement.CanMouseOperation))
                 {
@@ -300,7 +300,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                 if (!this.CanRowAreaFontSetting) return EnumResult.Error;
                 //元に戻す用
                 var oUndoBufferItem = this.CreateBufferItem(this.TypeName, GetBaseString("UndoOperation.SetRowAreaFont"));
-                var oUndoInfo = UndoObject.Begin();
+                var oUndoInfo = UndoObject.Begin(GetBaseString("UndoOperation.SetRowAreaFont"));
                 //各入力のオブジェクトのフォント引数設定
                 foreach (Data.Input oElement in this.InputSettings.InputObjects.OfType<Data.Input>().Where(oElement => oElement.IsRow))
                 {
@@ -351,8 +351,8 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     oElement.EditDisplaySettings.InputFontSettings = oInputFontSettings;
                     oElement.InputFontSettings = oInputNameFontSettings;
                     //サイズの調整を行う
-                    this.SetInputColumnSize(oElement);
-                    this.SetInputEditDisplayColumnSize(oElement);
+                    SetInputColumnSize(oElement);
+                    SetInputEditDisplayColumnSize(oElement);
                 }
                 //元に戻す情報の保存
                 if (oUndoInfo.UndoObjectInfos.Count > 0)
@@ -428,13 +428,13 @@ namespace TELRIVIA.MLV5.Common.InputSetting
         public void AutoSizeInputObject(Data.Input oInput, bool bIsLimitSize = false)
         {
             //表示文字列
-            this.SetInputItemObjectSize(oInput, bIsLimitSize);
+            SetInputItemObjectSize(oInput, bIsLimitSize);
             //項目名
-            this.SetInputNameObjectSize(oInput);
+            SetInputNameObjectSize(oInput);
             //変数名（編集＆表示）
-            this.SetInputEditDisplayObjectSize(oInput, bIsLimitSize);
+            SetInputEditDisplayObjectSize(oInput, bIsLimitSize);
             //全体
-            this.SetInputObjectSize(oInput);
+            SetInputObjectSize(oInput);
         }
 
         /// <summary>

@@ -968,7 +968,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
             else
             {
                 if (oVariableItem.EditParameter.TaxEditSettings.IsEnabled ||
-                    oVariableItem.EditParameter.CommaEdit != EnumCommaEdit.None ||
+                    oVariableItem.EditParameter.CommaEdit != Variable.EnumCommaEdit.None ||
                     oVariableItem.EditParameter.PriceSymbolSettings.IsEnabled ||
                     oVariableItem.EditParameter.Alignment != Variable.EnumAlignmentEdit.None ||
                     oVariableItem.EditParameter.ZeroFilling)
@@ -982,7 +982,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     if (oEditTypeSettings.TaxEditSettings.IsEnabled ||
                         oEditTypeSettings.CommaEdit != EnumCommaEdit.None ||
                         oEditTypeSettings.PriceSymbolSettings.IsEnabled ||
-                        oEditTypeSettings.Alignment != Variable.EnumAlignmentEdit.None ||
+                        oEditTypeSettings.Alignment != Common.Input.EnumAlignmentEdit.None ||
                         oEditTypeSettings.ZeroFilling)
                     {
                         return true;

@@ -33,7 +33,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
       protected ManagerBase()
       {
          // The shared manager is linked to this instance before the string resources are loaded.
-         base.Manager.InputSetting = this;
+         Manager.InputSetting = this;
          var element = new FrameworkElement();
          element.Resources = TELRIVIA.MLV5.LibResource.GetDictionary("Common/Input/String.xaml");
          SetRecource(element);

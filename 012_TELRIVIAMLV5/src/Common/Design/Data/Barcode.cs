@@ -793,7 +793,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
         if (this.DataType != EnumDataType.Paste) {
           return false;
         }
-        if (this.PrintMode != EnumPrintObjectMode.Print) {
+        if (this.PrintMode != EnumPrintMode.Print) {
           return false;
         }
         return true;

@@ -532,7 +532,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                         oExcelParams.LayoutFilePath = Manager.File.FilePath;
                         // Sheet settings are only available when the open file is a format file;
                         // otherwise null is passed.
-                        oExcelParams.SheetSettings = (Manager.File.FileType == EnumOpenFileType.FormatFile) ? Manager.File.MLFile.DesignSettings.SheetSettings.Clone() as Design.Data.SheetSettings : null;
+                        oExcelParams.SheetSettings = (Manager.File.FileType == TELRIVIA.MLV5.EnumFileType.Layout) ? Manager.File.MLFile.DesignSettings.SheetSettings.Clone() as Design.Data.SheetSettings : null;
                         oExcelParams.InputItems = (Manager.Input.GetInputSettings().InputObjects.Clone() as ArrayOfInputObject).GetInputItems(EnumGetInputItemsMask.All);
                         // Clones are handed to the specification generator so it cannot change the
                         // live settings or input objects.

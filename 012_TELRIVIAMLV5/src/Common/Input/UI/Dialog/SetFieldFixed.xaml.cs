@@ -241,7 +241,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                 
                 // Conditions play no part when every record is imported. In that case a condition
                 // list that is incomplete does not block OK.
-                if (this.MyData.FixedFieldSettings.TargetSelection != EnumTargetSelection.AllFields)
+                if (this.MyData.FixedFieldSettings.TargetSelection != EnumExternalFileTargetSelection.All)
                 {
                     // The null placeholder would otherwise be checked as if it were a condition
                     // the user had entered.

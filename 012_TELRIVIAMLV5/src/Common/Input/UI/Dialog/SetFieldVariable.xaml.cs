@@ -393,7 +393,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                 }
 
                 // 抽出処理の指定が「すべて」以外ならば
-                if (this.MyData.VariableFieldSettings.TargetSelection != EnumExtractFlag.All)
+                if (this.MyData.VariableFieldSettings.TargetSelection != EnumExternalFileTargetSelection.All)
                 {
                     // null行を除去した抽出条件で不正項目を検索する
                     DeleteNullRowFromConditionItems();

@@ -1431,7 +1431,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             string sMessage;
             // On OK the dialog's DataContext is expected to hold the text to insert; anything that
             // is not a string becomes null.
-            if (eDialog.ShowDialog(out sMessage) == EnumDialogButton.OK)
+            if (eDialog.ShowDialog(out sMessage) == EnumResult.OK)
             {
                 InsertExpression(eDialog.DataContext as string);
             }

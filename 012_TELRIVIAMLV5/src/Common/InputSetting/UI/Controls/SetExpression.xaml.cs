@@ -769,7 +769,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             }
 
             string sErrorMessage;
-            if (oDialog.ShowDialog(out sErrorMessage) == DialogResult.OK)
+            if (oDialog.ShowDialog(out sErrorMessage) == EnumResult.OK)
             {
                 InsertExpression(oDialog.DataContext as string);
             }

@@ -124,7 +124,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
       if (MyData == null)
         return;
 
-      if (LibUI.ValidateNumber(e.Value, null, null, spnInputLength.MinValue, spnInputLength.MaxValue, GetString(Const.ResourceKeys.ItemName.InputLength), out string sError) != NumValidateResult.NVR_OK)
+      if (LibUI.ValidateNumber(e.Value, null, null, spnInputLength.MinValue, spnInputLength.MaxValue, GetString(Const.ResourceKeys.ItemName.InputLength), out string sError) != EnumValidateResult.OK)
       {
         e.IsValid = false;
         e.SetError(sError, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);

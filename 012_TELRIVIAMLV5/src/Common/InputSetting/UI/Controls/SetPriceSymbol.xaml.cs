@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Resources;
 using System.Windows;
-using static TELRIVIA.MLV5.Common.InputSetting.UI.Controls.SetPriceSymbol.Const;
 
 namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
 {
@@ -145,7 +144,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
 
             string sPriceSymbol = GetPriceSymbol(e.Value);
 
-            if (ResultCode.ERROR == LibUI.ValidateString(sPriceSymbol, false, 1, 1, EnumValidateType.None, GetString(ResourceKeys.ItemName.PriceSymbol), out string sError))
+            if (EnumValidateResult.OK != LibUI.ValidateString(sPriceSymbol, false, 1, 1, EnumValidateType.None, GetString(Const.ResourceKeys.ItemName.PriceSymbol), out string sError))
             {
                 e.IsValid = false;
                 e.SetError(sError, ErrorType.Warning);

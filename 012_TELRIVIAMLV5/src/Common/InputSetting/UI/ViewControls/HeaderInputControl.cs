@@ -18,7 +18,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
         public bool IsShowInputOrder
         {
             get { return lblInputOrder.Visibility == System.Windows.Visibility.Visible; }
-            set { if (value) lblInputOrder.Visibility = Visibility.Visible; else lblInputOrder.Visibility = Visibility.Collapsed; }
+            set { if (value) lblInputOrder.Visibility = System.Windows.Visibility.Visible; else lblInputOrder.Visibility = System.Windows.Visibility.Collapsed; }
         }
 
         /// <summary>入力欄</summary>
@@ -86,17 +86,17 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
             {
                 // In MLPrint the input order label is always hidden, whatever the setting read
                 // above.
-                lblInputOrder.Visibility = Visibility.Collapsed;
+                lblInputOrder.Visibility = System.Windows.Visibility.Collapsed;
                 this.InputField.IsEnabled = true;
                 // CanDisplay hides the whole control in MLPrint; in other applications it only
                 // greys the text in ShowForeColor.
                 if (!this.InputItem.CanDisplay)
                 {
-                    this.Visibility = Visibility.Collapsed;
+                    this.Visibility = System.Windows.Visibility.Collapsed;
                 }
                 else
                 {
-                    this.Visibility = Visibility.Visible;
+                    this.Visibility = System.Windows.Visibility.Visible;
                 }
                 if (!this.InputItem.CanInput)
                 {
@@ -135,7 +135,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
                 // own menu.
                 this.popInput.ContextMenu = new System.Windows.Controls.ContextMenu();
                 this.popInput.ContextMenu.IsEnabled = false;
-                this.popInput.ContextMenu.Visibility = Visibility.Collapsed;
+                this.popInput.ContextMenu.Visibility = System.Windows.Visibility.Collapsed;
             }
 
             this.ShowAll();
@@ -203,9 +203,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
             // font, colour, z-order and mouse settings entirely.
             if (null == this.m_oInputObject || this.m_oInputObject.IsRow)
             {
-                this.Visibility = Visibility.Collapsed;
-                this.m_oHeaderInputNameControl.Visibility = Visibility.Collapsed;
-                this.m_oHeaderInputEditControl.Visibility = Visibility.Collapsed;
+                this.Visibility = System.Windows.Visibility.Collapsed;
+                this.m_oHeaderInputNameControl.Visibility = System.Windows.Visibility.Collapsed;
+                this.m_oHeaderInputEditControl.Visibility = System.Windows.Visibility.Collapsed;
 
                 return;
             }

@@ -13,6 +13,8 @@ using Printer = TELRIVIA.MLV5.Common.Printer.Printer;
 namespace TELRIVIA.MLV5.Common.Design.UI.View
 {
     using Graphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
+    using Printer = TELRIVIA.MLV5.Common.Printer.Printer;
+    using Table = TELRIVIA.MLV5.Common.Design.Data.Table;
 	/// <summary>
 	/// デザイン画面ビューのベースクラス
 	/// </summary>

@@ -47,7 +47,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 				if (MyData.PrintGraphicData != null && MyData.PrintGraphicData.Length > 0)
 				{
 					// ATKINSON output is read as 32bpp pixels, every other dither method as 1bpp.
-					if (MyData.ActualConvertMethod == EnumDitherAlgorithm.ATKINSON)
+					if (MyData.ActualConvertMethod == EnumConvertMethod.None)
 						oBitmap = LibImage.GetBitmapSourceFrom32bppPixels(MyData.PrintPixelWidth, MyData.PrintPixelHeight, MyData.PrintGraphicData, true);
 					else
 						oBitmap = LibImage.GetBitmapSourceFrom1bppPixels(MyData.PrintPixelWidth, MyData.PrintPixelHeight, MyData.PrintGraphicData);

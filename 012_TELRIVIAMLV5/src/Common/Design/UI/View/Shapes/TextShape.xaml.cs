@@ -987,7 +987,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                         border1.DashStyle = TextShapeDrawing.ConvertLineStyle(oData.BorderLineType);
                         border1.BorderBrush = System.Windows.Media.Brushes.Black;
                         border1.CornerRadius = new CornerRadius(0, 0, 0, 0);
-                        if ((oData.BorderLineType == EnumLineStyle.None))
+                        if ((oData.BorderLineType == EnumBorderLineType.None))
                         {
                             border1.Thickness = new Thickness(0);
                         }
