@@ -433,7 +433,7 @@ namespace TELRIVIA.MLV5
                 string sCompareType = string.Empty;
 
                 // "{0}" 為因應字串或數值(123)
-                string sFormatString = item.FieldType == InputData.EnumSqlInfoType.Number ? "{0}" : "'{0}'";
+                string sFormatString = item.FieldType == TELRIVIA.MLV5.Common.Input.EnumExcelFieldType.Numeric ? "{0}" : "'{0}'";
 
                 // An unhandled operator leaves an empty compare string and produces an invalid
                 // expression.
@@ -480,7 +480,7 @@ namespace TELRIVIA.MLV5
                 if (string.IsNullOrEmpty(sCompareData))
                 {
                     // 和AND比較假如值為空, 直接跳出去, 不然OR比較不會產生預設數值
-                    if (eConditionType == EnumExcelConditionType.And)
+                    if (eConditionType == EnumExcelConditionType.AND)
                     {
                         return new StringBuilder();
                     }

@@ -1,12 +1,11 @@
 using System;
 using System.Xml.Serialization;
 
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.App.Data.Log;
 
 namespace TELRIVIA.MLV5.Common.App
 {
-    public class Library
+    public partial class Library
     {
         /// <summary>
         /// 予期せぬ例外のログを出力する

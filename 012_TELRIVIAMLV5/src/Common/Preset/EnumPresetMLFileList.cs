@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.Common.Infrastructure;
 
 namespace TELRIVIA.MLV5.Common.Preset
 {
@@ -12,6 +11,12 @@ namespace TELRIVIA.MLV5.Common.Preset
         LayoutFiles,
         /// <summary>ソートファイルリスト</summary>
         [DisplayStringAttribute(ResourceKey="EnumPresetMLFileList.SortFiles")]
-        SortFiles 
+        SortFiles,
+        /// <summary>レイアウトファイルリスト（呼び出し元が使う別名）</summary>
+        PresetLayoutList = LayoutFiles,
+        Layout = LayoutFiles,
+        /// <summary>ソートファイルリスト（呼び出し元が使う別名）</summary>
+        Sort = SortFiles,
+        InputSort = SortFiles
     }
 }

@@ -1,5 +1,3 @@
-using TELRIVIA.MLV5.Common.Infrastructure;
-
 namespace TELRIVIA.MLV5.Common.Preview
 {
     /// <summary>
@@ -12,6 +10,9 @@ namespace TELRIVIA.MLV5.Common.Preview
         RealTime,
         /// <summary>マニュアルプレビュー</summary>
         [DisplayStringAttribute(ResourceKey="EnumPreviewType.Manual")]
-        Manual
+        Manual,
+        /// <summary>印刷履歴プレビュー</summary>
+        [DisplayStringAttribute(ResourceKey="EnumPreviewType.History")]
+        History
     }
 }

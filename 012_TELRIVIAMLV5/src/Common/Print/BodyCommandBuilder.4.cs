@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
 using System.Text;
-using TELRIVIA.MLV5.Common.Work.Work;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.Data.Base;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.Common.Work.Base;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
@@ -165,7 +163,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     {
                         // Character input mode selects the automatic form, and any other mode
                         // selects the manual form.
-                        isAutoCallSQR = (EnumInputModeExceptBinary)byBulleysSetting.InputMode == EnumInputModeExceptBinary.Character ? true : false;
+                        isAutoCallSQR = byBulleysSetting.InputMode == EnumInputMode.Auto ? true : false;
 
                         isCipherSQR = !isAutoCallSQR;
                     }
@@ -179,7 +177,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     // Only Version2 and Delivery_AlphaNumeric use the dedicated command. This flag
                     // also decides whether the service class, country and post code fields are
                     // filled in below.
-                    if (byBullets_DataMatrix.Mode == EnumMAXICodeMode.Version2 || byBullets_DataMatrix.Mode == EnumMAXICodeMode.Delivery_AlphaNumeric)
+                    if (byBullets_DataMatrix.Mode == EnumMAXICodeMode.Delivery_Numeric || byBullets_DataMatrix.Mode == EnumMAXICodeMode.Delivery_AlphaNumeric)
                     {
                         isMaxiMode2or3 = true;
                     }
@@ -713,7 +711,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     if (byData != null)
                     {
                         //GS1 DataBar - 展開型以外の場合はGS1設定を必要としないので、[00]を排除する
-                        if (oCompositeSymbol.CompositeType.IsGs1DataBarNotExpanded()
+                        if (Design.Library.IsGs1DataBarNotExpanded(oCompositeSymbol.CompositeType)
                             && sDesignObjectData.StartsWith("\u000701")
                             && oCompositeSymbol.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Variable
                             && byData.Length - 3 > 0

@@ -285,7 +285,7 @@ namespace TELRIVIA.MLV5.Common.Print
         /// </summary>
         private byte[] CreateVerticalLineCommand(EnumRotation eRotation, IntPoint oBasePoint, IntRect oRect, EnumPrintColor ePrintColor, DesignSettings oDesignSettings, ref SBPLCacheData oSBPLCacheData)
         {
-            IntPoint oLocatePoint = this.TransformPoint(eRotation, oBasePoint, new IntPoint(oRect.X, oRect.Y));
+            IntPoint oLocatePoint = TransformPoint(eRotation, oBasePoint, new IntPoint(oRect.X, oRect.Y));
 
             // For a vertical line the rectangle width is the stroke thickness and the height is
             // the length.
@@ -332,7 +332,7 @@ namespace TELRIVIA.MLV5.Common.Print
         /// </summary>
         private byte[] CreateHorizontalLineCommand(EnumRotation eRotation, IntPoint oBasePoint, IntRect oRect, EnumPrintColor ePrintColor, DesignSettings oDesignSettings, ref SBPLCacheData oSBPLCacheData)
         {
-            IntPoint oLocatePoint = this.TransformPoint(eRotation, oBasePoint, new IntPoint(oRect.X, oRect.Y));
+            IntPoint oLocatePoint = TransformPoint(eRotation, oBasePoint, new IntPoint(oRect.X, oRect.Y));
 
             // For a horizontal line the rectangle height is the stroke thickness and the width is
             // the length. This is the reverse of the vertical overload.
@@ -419,12 +419,12 @@ namespace TELRIVIA.MLV5.Common.Print
             {
                 case EnumArc.UpperLeftQuadrant:
                 // Each arc type moves the anchor off the bounding box corner by the radius.
-                // Upper-left, upper, left and right-upper types add the radius on both axes,
+                // Upper-left, upper, left and full-circle types add the radius on both axes,
                 // upper-right and right add it on one axis, lower-left and lower on the other. Any
                 // other type keeps the box corner.
                 case EnumArc.UpperSemicircle:
                 case EnumArc.LeftSemicircle:
-                case EnumArc.RightUpperQuadrant:
+                case EnumArc.FullCircle:
                     nWidthAdd = nRadius;
                     nHeightAdd = nRadius;
                     break;
@@ -443,7 +443,7 @@ namespace TELRIVIA.MLV5.Common.Print
             // The radius counted in nWidthAdd is added to Y and nHeightAdd to X, so the two names
             // run crosswise to the axes. With radius 20 and box (100, 50), an upper-right arc is
             // anchored at (100, 70) before the rotation transform is applied.
-            IntPoint oLocatePoint = this.TransformPoint(eRotation, new IntPoint(oBasePoint.X, oBasePoint.Y), new IntPoint(oRect.X + nHeightAdd, oRect.Y + nWidthAdd));
+            IntPoint oLocatePoint = TransformPoint(eRotation, new IntPoint(oBasePoint.X, oBasePoint.Y), new IntPoint(oRect.X + nHeightAdd, oRect.Y + nWidthAdd));
 
             return this.CreateArcCommand(eRotation, oLocatePoint.X, oLocatePoint.Y, nRadius, nBorderThickness, eArcType, ePrintColor, oDesignSettings, ref oSBPLCacheData);
         }
@@ -868,10 +868,10 @@ namespace TELRIVIA.MLV5.Common.Print
                         var eMode = (EnumMAXICodeMode)oParam[0];
                         var sPostCode = oParam[1].ToString();
 
-                        // Mode 0 takes a postcode of up to nine characters that parses as a
+                        // Numeric delivery mode takes a postcode of up to nine characters that parses as a
                         // decimal. It is then rewritten with decimal.ToString, which uses the
                         // current culture. Other text is rejected.
-                        if (eMode == EnumMAXICodeMode.Mode_0 && sPostCode.Length <= 9)
+                        if (eMode == EnumMAXICodeMode.Delivery_Numeric && sPostCode.Length <= 9)
                         {
                             decimal decNull;
                             if (decimal.TryParse(sPostCode, out decNull))

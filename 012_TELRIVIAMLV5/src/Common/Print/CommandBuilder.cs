@@ -4,16 +4,12 @@ using System.Linq;
 using System.Text;
 using System.Windows.Media.Imaging;
 
-using TELRIVIA.MLV5.Branding.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Files.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Graphic.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Printer.Data;
-using TELRIVIA.MLV5.Common.Printer.Data.SBPL;
-using TELRIVIA.MLV5.Common.Reading;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
@@ -594,7 +590,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 if (oDesignSettings.SheetSettings.IsEnableVariableInvalidHeight)
                 {
                     // 用紙送り方向が「縦送り」だった場合のみ、有効開始位置を発行する。
-                    if (oDesignSettings.PrintDetailSettings.SheetDirection == EnumSheetDirection.Narrow)
+                    if (oDesignSettings.PrintDetailSettings.SheetDirection == EnumSheetDirection.Forward)
                     {
                         // 用紙の高さから禁止領域分を差し引く。
                         nHeight -= m_oPrinter.PrinterInfo.Area.VariableInvalidHeight;
@@ -645,7 +641,7 @@ namespace TELRIVIA.MLV5.Common.Print
         /// </summary>
         /// <param name="sCode">メッセージコード</param>
         /// <param name="oArgs">文字列</param>
-        protected void ShowError(string sCode,object[] oArgs)
+        protected void ShowError(string sCode, params object[] oArgs)
         {
             // エラーメッセージ表示依頼
             if (Manager.Error != null)

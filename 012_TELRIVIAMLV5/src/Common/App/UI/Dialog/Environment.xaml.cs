@@ -245,7 +245,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             }
             catch (Exception oException)
             {
-                HandleException(oException);
+                HandleException(oException, true);
             }
         }
 
@@ -266,7 +266,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
 				oSaveDialog.Title = GetString("Dialog.Title");
 				oSaveDialog.Filter = GetString("Dialog.Filter");
 				// A cancelled dialog writes nothing.
-				if (oSaveDialog.ShowDialog(Window.GetWindow(this)) == EnumFileDialogResult.OK)
+				if (oSaveDialog.ShowDialog(Window.GetWindow(this)) == EnumResult.OK)
 				{
 					ExecuteFileSaveContents(oSaveDialog.FileName);
 				}
@@ -298,7 +298,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
 			}
 			catch (Exception oException)
 			{
-				HandleException(oException);
+				HandleException(oException, true);
 			}
 		}
 
@@ -319,7 +319,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             }
             catch (Exception oException)
             {
-                HandleException(oException);
+                HandleException(oException, true);
             }
         }
 
@@ -414,7 +414,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
 			}
 			catch (Exception oException)
 			{
-				HandleException(oException);
+				HandleException(oException, true);
 			}
 		}
 
