@@ -11,7 +11,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data
 	/// ボタンイメージ設定情報を格納するクラス
 	/// </summary>
 	[Serializable()]
-	public class ButtonImageSettings : MLDataBase
+	public partial class ButtonImageSettings : MLDataBase
 	{
 		/// <summary>
 		/// プロパティの宣言

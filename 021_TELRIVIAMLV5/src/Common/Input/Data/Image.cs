@@ -13,7 +13,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data
     /// 画像オブジェクトを表します。
     /// </summary>
     [System.Serializable]
-    public class Image : TELRIVIA.MLV5.Common.Input.Data.InputObject
+    public partial class Image : TELRIVIA.MLV5.Common.Input.Data.InputObject
     {
         #region Attributes
         /// <summary>

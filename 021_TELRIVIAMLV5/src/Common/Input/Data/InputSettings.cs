@@ -278,7 +278,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data
 
     #region プレビュー画像設定
     [Serializable]
-    public class DisplayImageSettings : MLDataBase
+    public partial class DisplayImageSettings : MLDataBase
     {
         private string m_sImageFileName = string.Empty;
         private int m_nImagePixelWidth;
@@ -953,7 +953,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data
     /// kept, and FileType selects which one applies.
     /// </summary>
     [Serializable]
-    public class ExternalFileSettings : MLDataBase
+    public partial class ExternalFileSettings : MLDataBase
     {
         private string m_sFileName = string.Empty;
         private EnumExternalFileType m_eFileType;
