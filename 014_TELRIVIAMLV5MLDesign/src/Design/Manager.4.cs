@@ -5,7 +5,6 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.Data.Base;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Common.File;
-using TELRIVIA.MLV5.Common.Group;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Common.Variable;
@@ -19,6 +18,7 @@ using System.Collections.Generic;
 using System.Drawing.Printing;
 using System.Linq;
 using System.Windows;
+using EnumOperationMode = TELRIVIA.MLV5.Common.Design.EnumOperationMode;
 
 namespace TELRIVIA.MLV5.MLDesign.Design
 {
@@ -233,7 +233,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                                             // if that dialog returns OK.
                                             if (Settings.DeviceType == EnumDeviceType.GP)
                                             {
-                                                Graphic oTemp = new Graphic();
+                                                Common.Design.Data.Graphic oTemp = new Common.Design.Data.Graphic();
                                                 oTemp.FileName = sFilePath;
                                                 DesignObject oObject = oTemp;
 
@@ -288,7 +288,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
                                             if (Settings.DeviceType == EnumDeviceType.GP)
                                             {
-                                                Graphic oTempGraphic = new Graphic();
+                                                Common.Design.Data.Graphic oTempGraphic = new Common.Design.Data.Graphic();
                                                 oTempGraphic.FileName = sFilePath;
                                                 DesignObject oObject = oTempGraphic;
 
@@ -346,9 +346,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
             // Only full-grayscale graphics are tested. Every other object or conversion method
             // returns false.
-            if (oObject is Graphic)
+            if (oObject is Common.Design.Data.Graphic)
             {
-                Graphic oGraphic = oObject as Graphic;
+                Common.Design.Data.Graphic oGraphic = oObject as Common.Design.Data.Graphic;
                 if (oGraphic.ConvertMethod == EnumConvertMethod.FullGrayscale)
                 {
                     try
@@ -959,17 +959,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                             oTargetAreaShape.UpdateRotate0();
                             break;
                         }
-                    case EnumRotation.Turn90:
+                    case EnumRotation.Rotation90:
                         {
                             oTargetAreaShape.UpdateRotate90();
                             break;
                         }
-                    case EnumRotation.Turn180:
+                    case EnumRotation.Rotation180:
                         {
                             oTargetAreaShape.UpdateRotate180();
                             break;
                         }
-                    case EnumRotation.Turn270:
+                    case EnumRotation.Rotation270:
                         {
                             oTargetAreaShape.UpdateRotate270();
                             break;

@@ -11,6 +11,7 @@ using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Transfer.UI.Dialog;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.File
 {
@@ -86,9 +87,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // latest is re-saved in the newest version of the same format. This applies
                     // only to MLV5 files; new files and files created as new always keep their
                     // chosen output version.
-                    if (!IsOpenedAsCreateNew && OpenState != EnumOpenState.CreatedNew && fileVersionInfo.LatestFileVersion != fileVersionInfo.FileVersion)
+                    if (!IsOpenedAsCreateNew && OpenState != EnumOpenState.CreatedNew && fileVersionInfo.nApplicationFileVersion != fileVersionInfo.nMVFileVersion)
                     {
-                        if(fileVersionInfo.FileFormat == EnumMLFileFormat.MLV5)
+                        if(fileVersionInfo.eMLFileFormat == EnumMLFileFormat.MLV5)
                         {
                             bIsSaveAsLatestMLV5FileVersion = true;
                             MLDesign.Manager.File.IsSaveAsLatestMLV5FileVersion = true;

@@ -9,15 +9,14 @@ using System.Windows;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.UI.Dialog;
-using TELRIVIA.MLV5.Common.CommandExecutor;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.File.UI.Dialog;
-using TELRIVIA.MLV5.Common.File.UI.ViewModel;
 using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Common.Transfer.UI.ViewModel;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Controls.CommandPrompt;
+using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 using MLFileManager = TELRIVIA.MLV5.Common.MLFileManager;
 
 namespace TELRIVIA.MLV5.MLDesign.File
@@ -148,7 +147,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // stay as they are.
                     await Task.Run(() =>
                         {
-                            result = this.Open(oRestoreFromBackupDialog.SelectedBackupFilePath, this.FileType, true, false, false, false, ignoreLastReadWriteTimeCheck: true);
+                            result = this.Open(oRestoreFromBackupDialog.SelectedBackupFilePath, this.FileType, true, false, false, false, bRestoreFromBackup: true);
                         });
                     if (result != EnumResult.OK)
                     {

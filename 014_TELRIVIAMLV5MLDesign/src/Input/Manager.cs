@@ -32,6 +32,9 @@ using TELRIVIA.MLV5.MLDesign.Design;
 using TELRIVIA.MLV5.MLDesign.File;
 using TELRIVIA.MLV5.MLDesign.Input.UI.View;
 using TELRIVIA.MLV5.MLDesign.Windows;
+using OdbcSettings = TELRIVIA.MLV5.Common.Input.Data.OdbcSettings;
+using Library = TELRIVIA.MLV5.Common.Input.Library;
+using DisplaySettings = TELRIVIA.MLV5.Common.Input.Data.DisplaySettings;
 
 namespace TELRIVIA.MLV5.MLDesign.Input
 {
@@ -706,7 +709,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                             }
                             // The table is looked up by name; if it is missing, null is passed on
                             // to the import list unchanged.
-                            Table oTable = oGlobalTableFile.Tables.GetTable(oInput.TableDisplaySettings.TableName);
+                            Common.Table.Data.Table oTable = oGlobalTableFile.Tables.GetTable(oInput.TableDisplaySettings.TableName);
                             if (!oImportInfo.ImportTableInfos.HasGlobal(oTable))
                             {
                                 oImportInfo.ImportTableInfos.Add(new ImportTableInfo(null, oTable, MLDesign.Manager.File.GetLoadSaveFilePath(oInput.TableDisplaySettings.GlobalTableFile)));
@@ -727,7 +730,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                                 {
                                     return false;
                                 }
-                                CheckTable oCheckTable = oGlobalCheckTableFile.CheckTables.GetCheckTable(oOtherCheckTypeSettings.CheckTableName);
+                                Common.CheckTable.Data.CheckTable oCheckTable = oGlobalCheckTableFile.CheckTables.GetCheckTable(oOtherCheckTypeSettings.CheckTableName);
                                 if (!oImportInfo.ImportCheckTableInfos.HasGlobal(oCheckTable))
                                 {
                                     oImportInfo.ImportCheckTableInfos.Add(new ImportCheckTableInfo(null, oCheckTable, MLDesign.Manager.File.GetLoadSaveFilePath(oOtherCheckTypeSettings.GlobalCheckTableFile)));
@@ -960,7 +963,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                         //テーブルを取得
                         if (oInput.TableDisplaySettings.IsTableDisplay && oInput.TableDisplaySettings.TableReference == EnumTableReference.Local)
                         {
-                            Table oTable = oTables.GetTable(oInput.TableDisplaySettings.TableName);
+                            Common.Table.Data.Table oTable = oTables.GetTable(oInput.TableDisplaySettings.TableName);
                             // Each local table and check table is added to the export list only
                             // once even if several fields use it.
                             if (!oExportInfo.ExportTableInfos.HasLocal(oTable))
@@ -975,7 +978,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                             CheckTableSettings oOtherCheckTypeSettings = (CheckTableSettings)oInput.InputCheckSettings.OtherCheckTypeSettings;
                             if (oOtherCheckTypeSettings.CheckTableReference == EnumCheckTableReference.Local)
                             {
-                                CheckTable oCheckTable = oCheckTables.GetCheckTable(oOtherCheckTypeSettings.CheckTableName);
+                                Common.CheckTable.Data.CheckTable oCheckTable = oCheckTables.GetCheckTable(oOtherCheckTypeSettings.CheckTableName);
                                 if (!oExportInfo.ExportCheckTableInfos.HasLocal(oCheckTable))
                                 {
                                     oExportInfo.ExportCheckTableInfos.Add(new ExportCheckTableInfo() { Local = oCheckTable, Global = null });
@@ -1296,7 +1299,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                 {
                     bInputActive = oItem.IsInputActive;
                     //印刷動作設定
-                    if (oItem.Type == EnumBufferType.PrintOperation)
+                    if (oItem.Type == EnumBufferType.PrintOperationSettings)
                     {
                         if (oItem.Data is PrintOperationSettings)
                         {
@@ -1309,7 +1312,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                         }
                     }
                     //外部ファイル設定
-                    else if (oItem.Type == EnumBufferType.ExternalFile)
+                    else if (oItem.Type == EnumBufferType.ExternalFileSettings)
                     {
                         if (oItem.Data is ExternalFileSettings)
                         {
@@ -1320,7 +1323,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //ODBC設定
-                    else if (oItem.Type == EnumBufferType.Odbc)
+                    else if (oItem.Type == EnumBufferType.OdbcSettings)
                     {
                         if (oItem.Data is OdbcSettings)
                         {
@@ -1331,7 +1334,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //表示設定
-                    else if (oItem.Type == EnumBufferType.Display)
+                    else if (oItem.Type == EnumBufferType.DisplaySettings)
                     {
                         m_bUpdateDataWindow = true;
                         if (oItem.Data is DisplaySettings)
@@ -1347,7 +1350,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //挿入オブジェクト
-                    else if (oItem.Type == EnumBufferType.Object)
+                    else if (oItem.Type == EnumBufferType.AllObject)
                     {
                         m_bUpdateDataWindow = true;
                         if (oItem.Data is ArrayOfInputObject)
@@ -1416,7 +1419,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                                     }
                                 }
                                 //修正された
-                                else if (oUndoInfo.Type == EnumObjectEditType.Correct)
+                                else if (oUndoInfo.Type == EnumObjectEditType.Edit)
                                 {
                                     //オブジェクト修正のため、再修正
                                     //修正するInputObjectを取得（オブジェクトIDで）
@@ -1426,12 +1429,12 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                                     if (nCorrectIndex >= 0)
                                     {
                                         oEditInfo.Add(
-                                            UndoObjectInfo.Create(EnumObjectEditType.Correct, nCorrectIndex, InputSettings.InputObjects[nCorrectIndex]));
+                                            UndoObjectInfo.Create(EnumObjectEditType.Edit, nCorrectIndex, InputSettings.InputObjects[nCorrectIndex]));
                                         InputSettings.InputObjects[nCorrectIndex] = oCorrectInfo;
                                     }
                                 }
                                 //削除された
-                                else if (oUndoInfo.Type == EnumObjectEditType.Delete)
+                                else if (oUndoInfo.Type == EnumObjectEditType.Remove)
                                 {
                                     //オブジェクト削除のため、再挿入
                                     InputObject oInsertInfo = (InputObject)oUndoInfo.InputObject.Clone();
@@ -1440,7 +1443,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                                     // back from that index after the insert so redo removes that
                                     // object.
                                     InputSettings.InputObjects.Insert(oUndoInfo.Index, oInsertInfo);
-                                    oEditInfo.Add(UndoObjectInfo.Create(EnumObjectEditType.Delete, oUndoInfo.Index, InputSettings.InputObjects[oUndoInfo.Index]));
+                                    oEditInfo.Add(UndoObjectInfo.Create(EnumObjectEditType.Remove, oUndoInfo.Index, InputSettings.InputObjects[oUndoInfo.Index]));
                                 }
                             }
                             // The redo entry holds the edits just applied, in the order they were
@@ -1531,7 +1534,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                 {
                     bInputActive = oItem.IsInputActive;
                     //印刷動作設定
-                    if (oItem.Type == EnumBufferType.PrintOperation)
+                    if (oItem.Type == EnumBufferType.PrintOperationSettings)
                     {
                         if (oItem.Data is PrintOperationSettings)
                         {
@@ -1541,7 +1544,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //外部ファイル設定
-                    else if (oItem.Type == EnumBufferType.ExternalFile)
+                    else if (oItem.Type == EnumBufferType.ExternalFileSettings)
                     {
                         if (oItem.Data is ExternalFileSettings)
                         {
@@ -1551,7 +1554,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //ODBC設定
-                    else if (oItem.Type == EnumBufferType.Odbc)
+                    else if (oItem.Type == EnumBufferType.OdbcSettings)
                     {
                         if (oItem.Data is OdbcSettings)
                         {
@@ -1561,7 +1564,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //表示設定
-                    else if (oItem.Type == EnumBufferType.Display)
+                    else if (oItem.Type == EnumBufferType.DisplaySettings)
                     {
                         m_bUpdateDataWindow = true;
                         if (oItem.Data is DisplaySettings)
@@ -1575,7 +1578,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     }
 
                     //挿入オブジェクト
-                    else if (oItem.Type == EnumBufferType.Object)
+                    else if (oItem.Type == EnumBufferType.AllObject)
                     {
                         m_bUpdateDataWindow = true;
                         if (oItem.Data is ArrayOfInputObject)
@@ -1614,7 +1617,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                                     InputSettings.InputObjects.Insert(oUndoInfo.Index, oDelInfo);
                                 }
                                 //修正された
-                                else if (oUndoInfo.Type == EnumObjectEditType.Correct)
+                                else if (oUndoInfo.Type == EnumObjectEditType.Edit)
                                 {
                                     //オブジェクト修正のため、再修正
 
@@ -1627,7 +1630,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                                     }
                                 }
                                 //削除された
-                                else if (oUndoInfo.Type == EnumObjectEditType.Delete)
+                                else if (oUndoInfo.Type == EnumObjectEditType.Remove)
                                 {
                                     //オブジェクト削除
 

@@ -3,22 +3,18 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
     using TELRIVIA.MLV5.Common;
     using TELRIVIA.MLV5.Common.App;
     using TELRIVIA.MLV5.Common.App.Data;
-    using TELRIVIA.MLV5.Common.Command;
-    using TELRIVIA.MLV5.Common.Command.Variable;
     using TELRIVIA.MLV5.Common.File;
     using TELRIVIA.MLV5.Common.File.Data;
     using TELRIVIA.MLV5.Common.Printer;
     using TELRIVIA.MLV5.Common.Variable;
     using TELRIVIA.MLV5.Common.Variable.Data;
-    using TELRIVIA.MLV5.Common.Variable.UI.Data;
-    using TELRIVIA.MLV5.Common.Variable.UI.View;
-    using TELRIVIA.MLV5.MLDesign.Controller;
     using TELRIVIA.MLV5.MLDesign.Design;
     using TELRIVIA.MLV5.MLDesign.Variable.UI.View;
     using System;
     using System.Collections.Generic;
     using System.Text;
     using System.Windows;
+    using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
     public partial class Manager : ManagerBase
     {
@@ -437,7 +433,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 oVariableItem.AISettingInfo = null;
             }
 
-            if (EnumVariableType.Rfid != oVariableItem.Type)
+            if (EnumVariableType.RFID != oVariableItem.Type)
             {
                 oVariableItem.RfidSettings = null;
             }
@@ -453,7 +449,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
             // value leave them as they are.
             switch (oVariableItem.EditParameterType)
             {
-                case 1:
+                case EnumEditParameterType.None:
                     {
                         oVariableItem.EditParameter.TableConvertSettings.IsEnabled = false;
                         oVariableItem.EditParameter.RemoveLineFeed = false;
@@ -468,7 +464,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     }
                     break;
 
-                case 2:
+                case EnumEditParameterType.Table:
                     {
                         oVariableItem.EditParameter.RemoveLineFeed = false;
                         oVariableItem.EditParameter.RemoveCharacterSettings.IsEnabled = false;
@@ -482,7 +478,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     }
                     break;
 
-                case 3:
+                case EnumEditParameterType.Binary:
                     {
                         oVariableItem.EditParameter.RemoveLineFeed = false;
                         oVariableItem.EditParameter.RemoveCharacterSettings.IsEnabled = false;

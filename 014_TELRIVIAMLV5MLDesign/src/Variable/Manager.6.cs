@@ -2,15 +2,13 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 {
 	using Common.Input;
 	using Common.Input.Data;
-	using Common.Parameter;
-	using Common.Parameter.Data;
 	using Common.UndoRedo.Data;
 	using Common.Variable;
 	using Common.Variable.Data;
-	using MLDesign.Manager;
 	using System;
 	using System.Collections.Generic;
 	using System.Windows.Markup;
+	using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 	
 	public partial class Manager : ManagerBase
 	{
@@ -921,11 +919,20 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 		public void GlobalFilePathChanged(string sOldPath,string sNewPath)
 		{
 			// アンドゥバッファ作成
-			BufferItem oBufferItem = Edit.CreateBufferItem(this.TypeName, this.GetString("UndoOperation.SelectGlobal"));
+			BufferItem oBufferItem = MLDesign.Manager.Edit.CreateBufferItem(this.TypeName, this.GetString("UndoOperation.SelectGlobal"));
 			// The undo entry stores the old path, so undoing restores the location in use before
 			// the change. sNewPath is not recorded.
 			oBufferItem.SetBufferItems(this.TypeName, MyUndoRedoItem.CreateBufferItem(sOldPath));
-			Edit.RegisterUndoBufferItem(oBufferItem);
+			MLDesign.Manager.Edit.RegisterUndoBufferItem(oBufferItem);
+		}
+
+		/// <summary>
+		/// 繰り上げ先に指定できる変数かチェック（入力する日時変数。階層は呼び出し側で比較）
+		/// </summary>
+		private bool ValidateIncreaseVariable(VariableItem oVariable)
+		{
+			return oVariable != null && oVariable.Type == EnumVariableType.DateTime &&
+				oVariable.DateTimeSettings != null && oVariable.DateTimeSettings.IsInput;
 		}
 
 		/// <summary>

@@ -1,4 +1,4 @@
-namespace TELRIVIA.MLV5.Common.Input {
+﻿namespace TELRIVIA.MLV5.Common.Input {
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -7,6 +7,7 @@ namespace TELRIVIA.MLV5.Common.Input {
     using System.ComponentModel;
     using TELRIVIA.MLV5.Common.App;
     using TELRIVIA.MLV5.Common.UndoRedo;
+    using Manager = TELRIVIA.MLV5.Manager;
     using TELRIVIA.MLV5.Common.UndoRedo.Data;
     using TELRIVIA.MLV5.Common.File;
     using TELRIVIA.MLV5.Common.File.Data;
@@ -22,7 +23,11 @@ namespace TELRIVIA.MLV5.Common.Input {
         #region Item
 
         protected bool m_bIsDataEdited;
-        private InputSettings m_oInputSettings = null;
+        /// <summary>
+        /// The input settings of the open file: those of Manager.File's MLFile, or null while no
+        /// file is open.
+        /// </summary>
+        private InputSettings CurrentInputSettings { get { return (Manager.File == null || Manager.File.MLFile == null) ? null : Manager.File.MLFile.InputSettings; } }
         public event EventHandler InputObjectChanged;
         #endregion
 
@@ -37,14 +42,14 @@ namespace TELRIVIA.MLV5.Common.Input {
 
         #region Property
         public string TypeName { get { return @"UndoRedoTypeName_Input"; } }
-        public bool HasInputSettings { get { return (m_oInputSettings != null); } }
+        public bool HasInputSettings { get { return (CurrentInputSettings != null); } }
         /// <summary>
         /// This is true only when settings are loaded and they contain at least one input object.
         /// </summary>
         public bool HasInputObject {
             get {
-                if (m_oInputSettings == null) { return false; }
-                if (m_oInputSettings.InputObjects.Count == 0) { return false; }
+                if (CurrentInputSettings == null) { return false; }
+                if (CurrentInputSettings.InputObjects.Count == 0) { return false; }
                 return true;
             }
         }
@@ -60,7 +65,7 @@ namespace TELRIVIA.MLV5.Common.Input {
         /// </summary>
         public int MaxSortItem { get { return 100; } }
         public bool IsDataEdited { get { return m_bIsDataEdited; } set { m_bIsDataEdited = value; } }
-        protected InputSettings InputSettings { get { return m_oInputSettings; } }
+        protected InputSettings InputSettings { get { return CurrentInputSettings; } }
         /// <summary>
         /// The base class never marks input as active; derived managers override this, and the
         /// value is stored with each undo snapshot.
@@ -78,7 +83,7 @@ namespace TELRIVIA.MLV5.Common.Input {
 
         #region GetInputSettings
         public InputSettings GetInputSettings() {
-            return m_oInputSettings;
+            return CurrentInputSettings;
         }
         #endregion
 
@@ -349,10 +354,10 @@ namespace TELRIVIA.MLV5.Common.Input {
             // An input may share its name with other inputs, but only when every one of them is an
             // input whose variable reference differs from this one. In that case, the method
             // returns true with an informational message naming the reference.
-            if ((oMyObject is Input) && (InputObjectType.Input == oMyObject.InputObjectType)) {
+            if ((oMyObject is Input) && (InputSetting.EnumInputObjectType.Input == oMyObject.InputObjectType)) {
                 EnumVariableReference eVariableReferenceKey = EnumVariableReference.Local;
                 foreach (InputObject oItem in oItems) {
-                    if (InputObjectType.Input != oItem.InputObjectType) {
+                    if (InputSetting.EnumInputObjectType.Input != oItem.InputObjectType) {
                         return false;
                     }
                     if (!(oItem is Input)) {

@@ -816,7 +816,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 		{
 			get
 			{
-				if (this.PrintMode != EnumObjectPrintMode.Command)
+				if (this.PrintMode != EnumPrintMode.Print)
 				{
 					return false;
 				}
@@ -1105,7 +1105,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
             switch (oDeviceType)
             {
-                case EnumDeviceType.MLV5:
+                case EnumDeviceType.TelriviaPrinter:
                     // For this device type the length is capped at the printable area height.
                     // Other device types are capped at Const.LineLength.Max mm converted to dots,
                     // so at 8 dots per mm the 1456 gives 11648 dots.
@@ -1122,7 +1122,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
             switch (oDeviceType)
             {
-                case EnumDeviceType.MLV5:
+                case EnumDeviceType.TelriviaPrinter:
                     this.StrokeThickness = Library.RoundRange(this.StrokeThickness, Const.StrokeThickness.Min, Const.StrokeThickness.Max);
                     break;
                 default:
@@ -1161,7 +1161,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                         && oPrinterInfo.LineCommand.InVertical(this.m_nLineLength, this.m_nStrokeThickness))))    // スペック内
             {
                 // オブジェクトの描画色
-                if (this.GetPrintingModeByPrintColor() == EnumObjectPrintMode.Command)
+                if (this.GetPrintingModeByPrintColor() == EnumPrintingMode.Command)
                 {
                     return EnumPrintingMode.Command;
                 }

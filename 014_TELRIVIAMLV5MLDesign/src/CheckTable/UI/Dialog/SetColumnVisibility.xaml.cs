@@ -8,11 +8,9 @@ using System.Windows;
 using System.Windows.Input;
 
 using TELRIVIA.MLV5.Common.CheckTable.Data;
-using TELRIVIA.MLV5.Utilities;
 using DevExpress.Xpf.Editors;
-using TELRIVIA.MLV5.MLDesign.Properties;
+using ColumnSelection = TELRIVIA.MLV5.Common.CheckTable.Data.ColumnSelection;
 
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {
@@ -511,7 +509,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
             try
             {
                 // ヘルプファイルの表示を行う
-                App.ShowHelp(this.HelpId);
+                MLDesign.Manager.App.ShowHelp(this.HelpId);
             }
             catch (Exception helpException)
             {

@@ -9,10 +9,10 @@ using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Converters;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetMulti.xaml の相互作用ロジック
     /// </summary>
@@ -109,9 +109,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
             TELRIVIA.MLV5.Common.Printer.PrinterInfo oPrinterInfo = null;
 
-            if (Printer.HasPrinters && !string.IsNullOrEmpty(oDesignSettings.PrinterModel))
+            if (MLDesign.Manager.Printer.HasPrinters && !string.IsNullOrEmpty(oDesignSettings.PrinterModel))
             {
-                TELRIVIA.MLV5.Common.Printer.Printer oPrinter = Printer.Printers[oDesignSettings.PrinterModel];
+                TELRIVIA.MLV5.Common.Printer.Printer oPrinter = MLDesign.Manager.Printer.Printers[oDesignSettings.PrinterModel];
                 if (oPrinter != null)
                 {
                     if (oPrinter.HasPrinterInfo)

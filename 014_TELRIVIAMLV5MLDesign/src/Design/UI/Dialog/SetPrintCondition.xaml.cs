@@ -20,9 +20,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Markup;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog 
 { 
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary> 
     /// 印字条件をセットするダイアログ 
     /// </summary> 

@@ -5,7 +5,6 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 using System.Linq;
 using System.Windows;
@@ -34,7 +33,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
             string sError;
             // Variable names are filled into the template's items before the grid is bound, so the
             // grid shows them; the error text is not checked here.
-            Variable.SetJanEanVariableNames(ref oJanEanTemplateInfo, out sError);
+            MLDesign.Manager.Variable.SetJanEanVariableNames(ref oJanEanTemplateInfo, out sError);
 
             //グリッドにセット
             grdCtrl.ItemsSource = oJanEanTemplateInfo.JanEanItemInfos;
@@ -55,7 +54,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
             }
 
             //重複
-            if (Variable.GetVariables().GetNames().Contains(txtJoinVariableName.Text))
+            if (MLDesign.Manager.Variable.GetVariables().GetNames().Contains(txtJoinVariableName.Text))
             {
                 sError = GetString("JoinVariableNameIsOverlap.ValidationError");
                 return false;
@@ -70,14 +69,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
         /// </summary>
         public bool CreateJoinVariable(
             EnumSymbolTypes eSymbolType,
-            MLDesign.Manager.DesignUndoBufferInfo oUndoBufferInfo,
+            Design.Manager.DesignUndoBufferInfo oUndoBufferInfo,
             out VariableItem oVariableItem,
             out string sError
             )
         {
 
             //生成
-            return Variable.CreateJoinVariable(
+            return MLDesign.Manager.Variable.CreateJoinVariable(
                 eSymbolType,
                 txtJoinVariableName.Text,
                 m_oJanEanTemplateInfo.ConfigurationName,

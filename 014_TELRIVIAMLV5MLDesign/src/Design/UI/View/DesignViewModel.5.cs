@@ -12,9 +12,12 @@ using TELRIVIA.MLV5.Controls;
 using ReverseData = TELRIVIA.MLV5.Common.Design.Data.Reverse;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 using System.Windows.Media.Imaging;
+using EnumRotation = TELRIVIA.MLV5.Common.Design.EnumRotation;
+using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+  using Manager = TELRIVIA.MLV5.MLDesign.Manager;
   public partial class DesignViewModel : ViewModelBase
   {
     #region SetToNewObject
@@ -31,7 +34,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       SelectedObjects.Clear();
 
       // Undo/Redo
-      Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDVARIABLE);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDVARIABLE);
 
       // オブジェクト登録
       DesignObject oInsertObject = null;
@@ -39,22 +42,22 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       {
         switch (eObjectType)
         {
-          case EnumObjectType.TEXT:
+          case EnumObjectType.Text:
             TELRIVIA.MLV5.Common.Design.Data.Text oNewText = CreateNewText(oDotRect, eRotation);
             oInsertObject = AssignVariableToText(oNewText, oVariableDrop.VariableReference, oItem);
             break;
 
-          case EnumObjectType.BARCODE:
+          case EnumObjectType.Barcode:
             TELRIVIA.MLV5.Common.Design.Data.Barcode oNewBarcode = CreateNewBarcode(oDotRect, eRotation);
             oInsertObject = AssignVariableToBarcode(oNewBarcode, oVariableDrop.VariableReference, oItem);
             break;
 
-          case EnumObjectType.TWODIMENSIONCODE:
+          case EnumObjectType.TwoDimensionCode:
             TELRIVIA.MLV5.Common.Design.Data.TwoDimensionCode oNewTwoDimensionCode = CreateNewTwoDimensionCode(oDotRect, eRotation);
             oInsertObject = AssignVariableToTwoDimensionCode(oNewTwoDimensionCode, oVariableDrop.VariableReference, oItem);
             break;
 
-          case EnumObjectType.COMPOSITESYMBOL:
+          case EnumObjectType.CompositeSymbol:
             TELRIVIA.MLV5.Common.Design.Data.CompositeSymbol oNewCompositeSymbol = CreateNewCompositeSymbol(oDotRect, eRotation);
             // The dialog decides which half of the composite symbol the variable feeds: Yes passes
             // it as the first item argument and No as the second. Cancel assigns nothing in this
@@ -72,14 +75,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             }
             break;
 
-          case EnumObjectType.GRAPHIC:
+          case EnumObjectType.Graphic:
             // Graphic items get the variable number at creation because CreateNewGraphicInput uses
             // it to decide whether the variable is a path graphic.
             Common.Design.Data.Graphic oNewGraphic = CreateNewGraphicInput(oDotRect, eRotation, oVariableDrop.VariableReference, oItem.Number);
             oInsertObject = AssignVariableToGraphic(oNewGraphic, oVariableDrop.VariableReference, oItem);
             break;
 
-          case EnumObjectType.COMMAND:
+          case EnumObjectType.Command:
             // The third argument is passed as true only on this drop path.
             TELRIVIA.MLV5.Common.Design.Data.Command oNewCommand = CreateNewCommand(oDotRect, eRotation, true);
             oInsertObject = AssignVariableToCommand(oNewCommand, oVariableDrop.VariableReference, oItem);
@@ -118,7 +121,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       SelectedObjects.Clear();
 
       // Undo/Redo
-      Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDGRAPHIC);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDGRAPHIC);
 
       // オブジェクト登録
       DesignObject oInsertObject = null;
@@ -126,7 +129,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       {
         // Graphics registered internally are called with the INTERNAL call type; every other
         // registration kind maps to PROFILE.
-        SelectGraphicItem oGraphicItem = new SelectGraphicItem((oGraphicDrop.GraphicRegistration == Common.Graphic.EnumGraphicRegistration.INTERNAL) ? EnumCallType.INTERNAL : EnumCallType.PROFILE, oItem);
+        SelectGraphicItem oGraphicItem = new SelectGraphicItem((oGraphicDrop.GraphicRegistration == Common.Graphic.EnumGraphicRegistration.INTERNAL) ? EnumCallType.INTERNAL : EnumCallType.PROFILE, oItem, false);
         oInsertObject = CreateNewGraphicCall(oDotRect, eRotation, oGraphicItem, oItem.Name);
         // CreateNewGraphicCall returns null after showing a read error, and that graphic is then
         // skipped while the rest of the drop continues.
@@ -158,7 +161,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
       // Replacing a graphic that is not already a PATH graphic asks for confirmation first, and
       // anything but OK leaves the object untouched.
-      if (oGraphic.GraphicType != EnumGraphicType.PATH)
+      if (oGraphic.GraphicType != EnumGraphicType.Path)
       {
         MessageBoxResult resultWarningMessage = MessageBoxBase.ShowQuestionLevelMessage(Manager.Design.GetString("MessageText.Q_CheckAssignGraphic", oGraphic.Name, oItem.Name), MessageBoxButton.OKCancel, null, "#AppName#");
         if (resultWarningMessage != MessageBoxResult.OK)
@@ -168,7 +171,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
 
       // Undo/Redo
-      Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNGRAPHIC);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNGRAPHIC);
       // The target is stored in the undo entry as the primary object, and related objects are
       // flagged so undo and redo can tell them apart from it.
       oAssginObject.UndoRedoRelativeRelationObject = false;
@@ -192,15 +195,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
 
       EnumCallType eCallType = oDropGraphic.GraphicRegistration == Common.Graphic.EnumGraphicRegistration.INTERNAL ? Common.Design.EnumCallType.INTERNAL : Common.Design.EnumCallType.PROFILE;
-      SelectGraphicItem oGraphicItem = new SelectGraphicItem(eCallType, oItem);
+      SelectGraphicItem oGraphicItem = new SelectGraphicItem(eCallType, oItem, false);
       // The old type is kept because leaving INPUT changes the input definitions, and the input
       // manager must be told before Regist.
       EnumGraphicType eOldGraphicType = oGraphic.GraphicType;
-      oGraphic.GraphicType = EnumGraphicType.PATH;
+      oGraphic.GraphicType = EnumGraphicType.Path;
       oGraphic.CallType = eCallType;
       oGraphic.CallName = oGraphicItem.SelectedRegisterdGraphic.Name;
 
-      if (eOldGraphicType == EnumGraphicType.INPUT)
+      if (eOldGraphicType == EnumGraphicType.Input)
       {
         Manager.Input.DesignChanged(oUndoInfo.BufferItem);
       }
@@ -220,7 +223,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       SelectedObjects.Clear();
 
       // Undo/Redo
-      Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDIMAGE);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDIMAGE);
 
       // オブジェクト登録
       foreach (string file in sFileList)
@@ -312,7 +315,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
 
       // Undo/Redo
-      Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNIMAGE);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNIMAGE);
       oAssginObject.UndoRedoRelativeRelationObject = false;
       oUndoInfo.Add(DesignObjects.IndexOf(oAssginObject), oAssginObject);
 
@@ -339,7 +342,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
       oGraphic.UpdateGraphicData(sFileName);
 
-      if (eOldGraphicType == EnumGraphicType.INPUT)
+      if (eOldGraphicType == EnumGraphicType.Input)
       {
         Manager.Input.DesignChanged(oUndoInfo.BufferItem);
       }
@@ -560,6 +563,90 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       {
         return null;
       }
+    }
+    public RedArea CreateNewRedArea(IntRect oDotRect)
+    {
+      var oNewRedArea = RedArea.CreateDefaultDataInstance(oDotRect);
+
+      oNewRedArea.IsCreating = true;
+      oNewRedArea.Name = Manager.Design.GetCreatedNewName(oNewRedArea.NameString);
+
+      return oNewRedArea;
+    }
+    public TELRIVIA.MLV5.Common.Design.Data.Command CreateNewCommand(IntRect oDotRect, EnumRotation eRotation, bool bIsDesignArea)
+    {
+      var oNewCommand = new TELRIVIA.MLV5.Common.Design.Data.Command();
+
+      oNewCommand.IsCreating = true;
+      oNewCommand.Name = Manager.Design.GetCreatedNewName(oNewCommand.NameString);
+      // A command placed on the sheet takes the drawn area; one outside the sheet keeps its default place.
+      oNewCommand.IsDesignArea = bIsDesignArea;
+      if (bIsDesignArea)
+      {
+        oNewCommand.AreaShapeRect = oDotRect;
+        oNewCommand.Rotation = eRotation;
+      }
+
+      return oNewCommand;
+    }
+    public Rfid CreateNewRfid(IntRect? oDotRect, bool bPlaceOnSheet, EnumICChip eICChip)
+    {
+      var oNewRfid = new Rfid();
+
+      oNewRfid.IsCreating = true;
+      oNewRfid.Name = Manager.Design.GetCreatedNewName(oNewRfid.NameString);
+      oNewRfid.PlaceOnSheet = bPlaceOnSheet;
+      if (oDotRect.HasValue)
+      {
+        oNewRfid.AreaShapeRect = oDotRect.Value;
+      }
+      // The IC chip belongs to the UHF settings, which a new RFID object always holds.
+      (oNewRfid.CommunicationBandSettings as UHFSettings).ICChip = eICChip;
+
+      return oNewRfid;
+    }
+
+    /// <summary>
+    /// RFID領域を挿入する（表面に RFID オブジェクトがなければ 1 つ追加する）
+    /// </summary>
+    /// <param name="oSheetSettings">RFID 付加を指定した用紙設定（呼び出し側で AddRFIDObj を確認済み）</param>
+    /// <param name="bIsCreateLayout">レイアウト作成・読込中の挿入（アンドゥ登録なし）</param>
+    /// <param name="eICChip">ICチップ</param>
+    public void InsertRFIDObject(SheetSettings oSheetSettings, bool bIsCreateLayout, EnumICChip eICChip)
+    {
+      if (DesignObjects == null || DesignObjects.GetFirstDesignObject(EnumObjectType.Rfid) != null)
+      {
+        return;
+      }
+
+      Rfid oNewRfid = CreateNewRfid(null, false, eICChip);
+      oNewRfid.IsCreating = false;
+      if (bIsCreateLayout)
+      {
+        DesignObjects.Add(oNewRfid);
+        return;
+      }
+
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Insert);
+      DesignObjects.Add(oNewRfid);
+      oUndoInfo.Add(DesignObjects.IndexOf(oNewRfid), oNewRfid);
+      oUndoInfo.Regist();
+    }
+
+    /// <summary>
+    /// オブジェクトリストの変更を反映する（オブジェクト有無のコマンド状態を更新する）
+    /// </summary>
+    public void CheckObjectChanged()
+    {
+      IsObject = HasObject;
+    }
+
+    /// <summary>
+    /// 表示項目設定の変更をシェイプに反映する
+    /// </summary>
+    public void RefreshDisplaySettings()
+    {
+      RefreshShapes();
     }
 
     #endregion

@@ -9,9 +9,11 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.File.Data;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.File.UI.CreateHeadTailPages
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// Global.xaml の相互作用ロジック
 	/// </summary>
@@ -154,9 +156,9 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.CreateHeadTailPages
 			else if (location == EnumFileReferenceLocation.Server)
 			{
 				var ret = Manager.File.OpenFromServer(EnumFileType.ManagerInformation, false, false);
-				if (ret.res == EnumResult.OK)
+				if (ret.Item1 == EnumResult.OK)
 				{
-					dxebedFilePath.EditValue = ret.filePath;
+					dxebedFilePath.EditValue = ret.Item2;
 					dxebedFilePath.UpdateSource(false, false);
 				}
 			}

@@ -4,16 +4,9 @@ using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Cummon;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.ResourceString;
-using TELRIVIA.MLV5.Common.Unit;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign;
-using TELRIVIA.MLV5.MLDesign.AppService.ManagementParts;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Model;
-using TELRIVIA.MLV5.MLDesign.Views;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +17,7 @@ using System.Windows.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.File.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>サンプルレイアウトからレイアウト作成画面</summary>
     public partial class CreateLayoutFromSample : ThemedWindowBase
     {
@@ -424,14 +418,14 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.Dialog
                 try
                 {
                     // サンプルレイアウトの設定を読込する
-                    App.LoadSampleLayoutSettings();
+                    MLDesign.Manager.App.LoadSampleLayoutSettings();
                 }
                 catch (Exception ex)
                 {
                     // 起動には問題ないので続行する
                     MessageBoxBase.ShowWarnningLevelMessage(
                         this.GetString(Const.ResourceKeys.MessageBoxText.W_CreateSampleLayoutList, ex.Message),
-                        title: "#AppName#");
+                        Caption: "#AppName#");
                 }
                 #endregion
 
@@ -451,7 +445,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.Dialog
                 }
                 catch (Exception ex)
                 {
-                    MessageBoxBase.ShowWarnningLevelMessage(ex.Message, title: "#AppName#");
+                    MessageBoxBase.ShowWarnningLevelMessage(ex.Message, Caption: "#AppName#");
                 }
                 finally
                 {
@@ -585,7 +579,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.Dialog
         {
             try
             {
-                App.ShowHelp(this.HelpId);
+                MLDesign.Manager.App.ShowHelp(this.HelpId);
             }
             catch (Exception ex)
             {
@@ -656,7 +650,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.Dialog
             }
             catch (Exception ex)
             {
-                MessageBoxBase.ShowWarnningLevelMessage(ex.Message, title: "#AppName#");
+                MessageBoxBase.ShowWarnningLevelMessage(ex.Message, Caption: "#AppName#");
             }
         }
 
@@ -710,11 +704,11 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.Dialog
             {
                 // With no settings or no sample list, SampleLayouts stays null; the grid then
                 // shows no rows and the search drop-downs hold only None.
-                if (App.SampleLayoutSettings == null || App.SampleLayoutSettings.SampleLayouts == null)
+                if (MLDesign.Manager.App.SampleLayoutSettings == null || MLDesign.Manager.App.SampleLayoutSettings.SampleLayouts == null)
                     return;
 
                 // 画面表示用にコピーする
-                this.SampleLayouts = (App.SampleLayoutSettings.SampleLayouts.Clone()) as ArrayOfSampleLayout;
+                this.SampleLayouts = (MLDesign.Manager.App.SampleLayoutSettings.SampleLayouts.Clone()) as ArrayOfSampleLayout;
             }
 
             #endregion

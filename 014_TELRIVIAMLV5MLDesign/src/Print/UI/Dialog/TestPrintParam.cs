@@ -8,11 +8,11 @@ using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View;
-using TELRIVIA.MLV5.Common.PrinterSetting;
 using TELRIVIA.MLV5.Common.Input;
 
 namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Test print settings for one layout. Only one instance exists, held in a static field and
     /// reused by Create, so values survive between dialog openings unless Create overwrites them.
@@ -29,7 +29,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
         private string m_sLayoutPath;
         private MLFile m_oLayoutFile;
         private MLFile m_oGlobalFile;
-        private List<Input> m_oInputItems;
+        private List<Common.Input.Data.Input> m_oInputItems;
         private bool m_bIsRun;
         private bool m_bIsEditDisp;
         private bool m_bIsInputChk;
@@ -46,7 +46,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
         private DesignViewModelBase m_oFrontViewModel;
         private DesignViewModelBase m_oBackViewModel;
         // Q-Cube クラウドプリント (Q25-002)
-        private App.EnumPrintDestination m_ePrintDestination;
+        private Common.App.EnumPrintDestination m_ePrintDestination;
         private ArrayOfMLFileInfo m_oGlobalTableFileInfos = new ArrayOfMLFileInfo();
         private ArrayOfMLFileInfo m_oGlobalCheckTableFileInfos = new ArrayOfMLFileInfo();
         #endregion Private 変数
@@ -91,7 +91,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
                 }
             }
         }
-        public List<Input> InputItems
+        public List<Common.Input.Data.Input> InputItems
         {
             get { return m_oInputItems; }
             set
@@ -172,7 +172,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
             get
             {
                 string s = "({0})";
-                string ss = (Manager.App.IsAvailableCloudPrinter) ? string.Format(s, (this.PrintDestination == App.EnumPrintDestination.CLOUD) ? this.PrinterTypeString[1] : this.PrinterTypeString[0]) : string.Empty;
+                string ss = (Manager.App.IsAvailableCloudPrinter) ? string.Format(s, (this.PrintDestination == Common.App.EnumPrintDestination.CLOUD) ? this.PrinterTypeString[1] : this.PrinterTypeString[0]) : string.Empty;
                 if (Manager.File != null && Manager.File.MLFile != null)
                 {
                     MLFile file = Manager.File.MLFile;
@@ -352,7 +352,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
         }
 
         // Q-Cube クラウドプリント (Q25-002)
-        public App.EnumPrintDestination PrintDestination
+        public Common.App.EnumPrintDestination PrintDestination
         {
             get { return this.m_ePrintDestination; }
             // Always notifies, even when the value is unchanged. PrinterNameView is not raised
@@ -427,7 +427,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
                     IsAutoZoom = true,
                     m_nZoomRatio = 100,
                 };
-                m_oTestPrintParam.FrontViewModel = new DesignViewModelBase(Manager.Printer, true);
+                m_oTestPrintParam.FrontViewModel = new DesignViewModelBase(Manager.Printer, true, false);
                 m_oTestPrintParam.BackViewModel = new DesignViewModelBase(Manager.Printer, true, true);
             }
             else
@@ -467,7 +467,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
             string sCloudPrinterName = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterName : oLayoutFile.CloudPrinterName;
             string sCloudPrinterDeviceName = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterDeviceName : oLayoutFile.CloudPrinterDeviceName;
             int nCloudPrinterDeviceID = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterDeviceID : oLayoutFile.CloudPrinterDeviceID;
-            App.EnumPrintDestination eDestination = (oMLFileSettings != null) ? oMLFileSettings.PrintDestination : oLayoutFile.PrintDestination;
+            Common.App.EnumPrintDestination eDestination = (oMLFileSettings != null) ? oMLFileSettings.PrintDestination : oLayoutFile.PrintDestination;
             string sCloudGroupID = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterGroupID : oLayoutFile.CloudPrinterGroupID;
             string sCloudGroupFilter = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterGroupFilter : oLayoutFile.CloudPrinterGroupFilter;
             string sCloudGroupName = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterGroupName : oLayoutFile.CloudPrinterGroupName;
@@ -477,9 +477,9 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
             // matching driver is enabled.
             if (oLayoutFile.DesignSettings.DeviceType == Common.Design.EnumDeviceType.None)
             {
-                if (Manager.App.IsAvailableCloudPrinter == true && eDestination == App.EnumPrintDestination.CLOUD)
+                if (Manager.App.IsAvailableCloudPrinter == true && eDestination == Common.App.EnumPrintDestination.CLOUD)
                 {
-                    oParam.PrintDestination = App.EnumPrintDestination.CLOUD;
+                    oParam.PrintDestination = Common.App.EnumPrintDestination.CLOUD;
                     // Cloud names are shown as "group/printer", e.g. "GroupA/Printer1".
                     oParam.PrinterName = sCloudGroupName + "/" + sCloudPrinterName;
                     // Cloudプリンタを印刷先として登録する場合は、プリンタ情報も切り替える
@@ -492,7 +492,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
                 }
                 else
                 {
-                    oParam.PrintDestination = App.EnumPrintDestination.SERVER;
+                    oParam.PrintDestination = Common.App.EnumPrintDestination.SERVER;
                     oParam.PrinterName = sDefalutPrinter;
                 }
             }
@@ -533,10 +533,10 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
                 oParam.m_oInputItems = oLayoutFile.InputSettings.InputObjects
                                         .Where(oItem => oItem.InputObjectType == Common.InputSetting.EnumInputObjectType.Input)
                                         .OrderBy(oItem => oItem.InputOrder)
-                                        .Select(oItem => oItem as Input)
-                                        .ToList<Input>();
+                                        .Select(oItem => oItem as Common.Input.Data.Input)
+                                        .ToList<Common.Input.Data.Input>();
 
-                foreach (Input oInputItem in oParam.m_oInputItems)
+                foreach (Common.Input.Data.Input oInputItem in oParam.m_oInputItems)
                 {
                     oParam.m_oTestPrintItems.Add(new TestPrintItem(oInputItem));
                 }

@@ -1,7 +1,5 @@
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Common.UI.Controls;
-using TELRIVIA.MLV5.Rfc;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -12,6 +10,7 @@ using System.Windows.Media.Animation;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// SetCalculatePriceCd.xaml の相互作用ロジック
 	/// </summary>

@@ -1,12 +1,10 @@
-using TELRIVIA.MLV5.Common.MLDataBase;
+using static TELRIVIA.MLV5.Common.MLDataBase;
 using TELRIVIA.MLV5.Common.InputSetting;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 {
@@ -88,7 +86,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             InitializeComponent();
 
             // In basic mode these edit options are switched off before any data is loaded.
-            if (App.IsBasicMode) // 小バイト以外なら設定を無効化させる
+            if (MLDesign.Manager.App.IsBasicMode) // 小バイト以外なら設定を無効化させる
             {
                 SetEditParameter.IsRemoveLineFeed = false;
                 SetEditParameter.IsRemoveCharacter = false;

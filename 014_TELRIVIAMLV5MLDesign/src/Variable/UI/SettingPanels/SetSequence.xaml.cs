@@ -1,11 +1,9 @@
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.InputSetting;
-using TELRIVIA.MLV5.Common.MLDataBase;
+using static TELRIVIA.MLV5.Common.MLDataBase;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -15,6 +13,7 @@ using System.Windows.Controls.Primitives;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// シーケンス-データ設定画面
     /// </summary>
@@ -185,7 +184,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             InitializeComponent();
 
             // In basic mode these edit options are switched off before any data is loaded.
-            if (App.IsBasicMode) // 小バイト以外なら設定を無効化させる
+            if (MLDesign.Manager.App.IsBasicMode) // 小バイト以外なら設定を無効化させる
             {
                 SetEditParameter.IsTableConvert = false;
                 SetEditParameter.IsRemoveLineFeed = false;
@@ -218,7 +217,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                         // The list must be assigned before the enable and visibility calls below,
                         // which change its items.
                         SequenceTypeItems = DisplayStringAttributeVariable.CreateComboBoxEditItemsForEnum(typeof(EnumSequenceType));
-                        if (App.IsBasicMode) // 小バイト以外なら設定を無効化させる
+                        if (MLDesign.Manager.App.IsBasicMode) // 小バイト以外なら設定を無効化させる
                         {
                             SequenceTypeItems.SetIsEnabledItemSource(EnumSequenceType.Printer, false);
                             SequenceTypeItems.SetIsEnabledItemSource(EnumSequenceType.Character, false);

@@ -1,14 +1,16 @@
+using System;
+
 namespace TELRIVIA.MLV5.Common.App.Data.Option
 {
     /// <summary>
-    /// 日時変換の設定。Option pages of the print programs hold it and the option dialog's date
-    /// conversion page takes it as its DataContext.
+    /// オプション：日付の置き換え（印字時に日付を基準日付・システム日付で置き換えるか）
     /// </summary>
+    [Serializable]
     public class DateConvertSettings : MLDataBase
     {
         private EnumDateConvertType m_eDateConvertType = EnumDateConvertType.None;
 
-        /// <summary>日時変換種類。None (no conversion) until set.</summary>
+        /// <summary>置き換えの種類</summary>
         public EnumDateConvertType DateConvertType
         {
             get { return m_eDateConvertType; }
@@ -17,15 +19,14 @@ namespace TELRIVIA.MLV5.Common.App.Data.Option
                 if (m_eDateConvertType != value)
                 {
                     m_eDateConvertType = value;
-                    NotifyPropertyChanged(nameof(DateConvertType));
+                    NotifyPropertyChanged("DateConvertType");
                 }
             }
         }
 
-        /// <summary>The copy has no listeners, so the field is copied without a change notice.</summary>
         public override object Clone()
         {
-            return new DateConvertSettings { m_eDateConvertType = this.m_eDateConvertType };
+            return new DateConvertSettings { DateConvertType = m_eDateConvertType };
         }
     }
 }

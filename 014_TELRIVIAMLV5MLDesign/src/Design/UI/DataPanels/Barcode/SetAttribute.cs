@@ -1,11 +1,11 @@
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 
-using TELRIVIA.MLV5.Controls.ML;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode {
 	/// <summary>

@@ -55,12 +55,12 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
 
             // 利用できる値かどうか指定
 
-            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, EnumEntryMethod.Capture, EnumApplicationType.Explorer == Manager.App.ApplicationType); // キャプチャは、種類が「Explorer」のときだけ
-            LibUI.SetVisibilityItemSource(this.EntryMethodItems, EnumEntryMethod.Capture, EnumApplicationType.Explorer == Manager.App.ApplicationType ? Visibility.Visible : Visibility.Collapsed);
+            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, EnumEntryMethod.Capture, EnumApplicationType.MLDesign == Manager.App.ApplicationType); // キャプチャは、種類が「Explorer」のときだけ
+            LibUI.SetVisibilityItemSource(this.EntryMethodItems, EnumEntryMethod.Capture, EnumApplicationType.MLDesign == Manager.App.ApplicationType ? Visibility.Visible : Visibility.Collapsed);
 
             // File uses the opposite condition to Capture.
-            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, EnumEntryMethod.File, !(EnumApplicationType.Explorer == Manager.App.ApplicationType)); // ファイルは、種類が「Explorer」以外のときだけ
-            LibUI.SetVisibilityItemSource(this.EntryMethodItems, EnumEntryMethod.File, EnumApplicationType.Explorer != Manager.App.ApplicationType ? Visibility.Visible : Visibility.Collapsed);
+            LibUI.SetIsEnabledItemSource(this.EntryMethodItems, EnumEntryMethod.File, !(EnumApplicationType.MLDesign == Manager.App.ApplicationType)); // ファイルは、種類が「Explorer」以外のときだけ
+            LibUI.SetVisibilityItemSource(this.EntryMethodItems, EnumEntryMethod.File, EnumApplicationType.MLDesign != Manager.App.ApplicationType ? Visibility.Visible : Visibility.Collapsed);
         }
 
         #endregion
@@ -671,7 +671,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
             string message; // error message
 
             // The name needs at least one character and at most the editor's MaxLength.
-            if (LibUI.ValidateString(e.Value, false, 1, txtObjectName.MaxLength, EnumValidateType.None, GetString("ItemName.ObjectName"), out message) != EnumValidateResult.Success)
+            if (LibUI.ValidateString(e.Value, false, 1, txtObjectName.MaxLength, EnumValidateType.None, GetString("ItemName.ObjectName"), out message) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(message, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
@@ -724,7 +724,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
             Manager.File.GetFileReferenceLocation(out FRL);
 
             // Only Explorer may browse the server. Every other type always opens the local dialog.
-            if (Manager.App.ApplicationType != EnumApplicationType.Explorer)
+            if (Manager.App.ApplicationType != EnumApplicationType.MLDesign)
             {
                 //--------------------
                 // Explorer 以外の時は強制的にローカルを開く
@@ -792,18 +792,18 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
 
             // Without an open state there is nothing to resolve the path against, so validation is
             // skipped.
-            if (Manager.File.OpenState == EnumOpenState.NotSpecified) return;
+            if (Manager.File.OpenState == EnumOpenState.Closed) return;
 
             string message; // error message
             switch (Manager.File.OpenState)
             {
-                case EnumOpenState.Open:
-                case EnumOpenState.Edit:
+                case EnumOpenState.OpenedEditOK:
+                case EnumOpenState.CreateNew:
                     // Results above Warning are errors. Warnings pass.
-                    if (LibUI.ValidateString(e.Value, false, 0, bteFileName.MaxLength, EnumValidateType.ExistedFilePathConvert, GetString("ItemName.FileName"), out message) > EnumValidateResult.Warning)
+                    if (LibUI.ValidateString(e.Value, false, 0, bteFileName.MaxLength, EnumValidateType.ExistedFilePathConvert, GetString("ItemName.FileName"), out message) != EnumValidateResult.OK)
                     {
                         // valid check to empty value if a control is visible
-                        if (MyData.EntryMethod == EnumEntryMethod.Clear)
+                        if (MyData.EntryMethod == EnumEntryMethod.Capture)
                             e.IsValid = true;
                         else
                         {
@@ -833,7 +833,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
             string strFileName = (bteFileName.EditValue == null) ? string.Empty : bteFileName.EditValue.ToString();
 
             // EntryMethod : ClearでFileNameが NULLの時はリターン
-            if (MyData.EntryMethod == EnumEntryMethod.Clear && string.IsNullOrEmpty(strFileName))
+            if (MyData.EntryMethod == EnumEntryMethod.Capture && string.IsNullOrEmpty(strFileName))
                 return;
 
             CloneToBuffer();
@@ -861,7 +861,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
             //  ファイル名が変更された時
             //---------------------------
 
-            if (MyData.EntryMethod == EnumEntryMethod.Clear && string.IsNullOrEmpty(strFileName)) return;
+            if (MyData.EntryMethod == EnumEntryMethod.Capture && string.IsNullOrEmpty(strFileName)) return;
 
             // The binding is OneWay, so the typed or chosen name is written back to the data here.
             MyData.BindFileName = strFileName;
@@ -1111,7 +1111,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
 
             // The check uses the spin edit's own MinValue and MaxValue, so they must already hold
             // the canvas limits.
-            if (LibUI.ValidateNumber(e.Value, null, null, spnHeight.MinValue, spnHeight.MaxValue, GetString("ItemName.Height"), out message) != EnumValidateResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnHeight.MinValue, spnHeight.MaxValue, GetString("ItemName.Height"), out message) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(message, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
@@ -1169,7 +1169,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
             SetWidthRange();
 
             string message; // error message
-            if (LibUI.ValidateNumber(e.Value, null, null, spnWidth.MinValue, spnWidth.MaxValue, GetString("ItemName.Width"), out message) != EnumValidateResult.Success)
+            if (LibUI.ValidateNumber(e.Value, null, null, spnWidth.MinValue, spnWidth.MaxValue, GetString("ItemName.Width"), out message) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(message, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
