@@ -75,5 +75,8 @@ namespace TELRIVIA.MLV5.Common.App
         PrinterSetting,
         MultipleSerialNumberService,
         MLProEditor,
+
+        // Named by the print code: a caller whose data is already edited before printing.
+        PowerSWLight,
     }
 }

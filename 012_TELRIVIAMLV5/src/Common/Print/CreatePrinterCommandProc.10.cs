@@ -127,7 +127,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
             // Windows font text is prepared in a pass of its own before the main pass, and only
             // when commands go out with the header.
-            if (eSendTiming == EnumSendTiming.WithHeader)
+            if (eSendTiming == EnumSendTiming.Data)
             {
                 // A separate counter is used so nIndex still points at the first column of this
                 // side for the main pass below.
@@ -358,7 +358,7 @@ namespace TELRIVIA.MLV5.Common.Print
                             if (oCommand.IsDesignArea)
                             {
                                 // Body
-                                if (eSendTiming != EnumSendTiming.WithHeader)
+                                if (eSendTiming != EnumSendTiming.Data)
                                 {
                                     bCheckCommand = false;
                                     bIsOutputPrintHistory = false;
@@ -373,7 +373,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                     bIsOutputPrintHistory = false;
                                 }
                                 // SendMode が WithHeader かつ かつ連続( 複数支持設定 = 排他的発行回数 ) は埋め込み不可
-                                else if (m_oLayoutFile.DesignSettings.MultipleSettings.IsMultiple && oCommand.SendTiming == EnumSendTiming.WithHeader)
+                                else if (m_oLayoutFile.DesignSettings.MultipleSettings.IsMultiple && oCommand.SendTiming == EnumSendTiming.Data)
                                 {
                                     bCheckCommand = false;
                                     bIsOutputPrintHistory = false;
@@ -385,7 +385,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         else
                         {
                             // Text,CommandHeader,CommandFooter
-                            if (eSendTiming != EnumSendTiming.WithHeader)
+                            if (eSendTiming != EnumSendTiming.Data)
                             {
                                 bCheckCommand = false;
                                 bIsOutputPrintHistory = false;

@@ -97,7 +97,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 // split value other than None always takes precedence.
                 switch (m_oPrintOperationSettings.PrintSettings.DividePrintJob)
                 {
-                    case EnumDividePrintJob.None:
+                    case EnumDividePrintJob.Disable:
                         break;
 
                     case EnumDividePrintJob.Row:
@@ -739,10 +739,10 @@ namespace TELRIVIA.MLV5.Common.Print
                 oData[1] = string.Empty;    // バーコードタイプ
                 oData[2] = string.Empty;    // 明示的PCM
                 oData[3] = string.Empty;    // 直接指定フォグラの縦幅
-                if (oText.DataType == EnumDataType.Static)
+                if (oText.DataType == EnumDataType.Paste)
                 {
                     sData = oText.PasteText;
-                    if (oText.FontType == EnumFontType.Scalable && oText.HasAreaDefinition)
+                    if (oText.FontType == EnumFontType.Printer && oText.HasAreaDefinition)
                     {
                         // エリアが定義してあるスケーラブルは末尾の空白を落とす
                         sData = sData.TrimEnd();
@@ -796,7 +796,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         sData = new string('?', nLength);   // プリンタフォント以外は'?'で初期化する。
                     }
 
-                    if (oText.FontType == EnumFontType.Scalable && oText.HasAreaDefinition)
+                    if (oText.FontType == EnumFontType.Printer && oText.HasAreaDefinition)
                     {
                         // エリアが定義してあるスケーラブルは末尾の空白を落とす
                         sData = sData.TrimEnd();
@@ -894,7 +894,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 }
 
                 // チェックディジット付与
-                if (oText.CdAutomaticSettings != null && oText.CheckDigitType != EnumTextCheckDigitType.None)
+                if (oText.CdAutomaticSettings != null && oText.CheckDigitType != Design.EnumCheckDigitType.None)
                 {
                     // Check digit failure stops the object only when the error setting treats it
                     // as an error; otherwise a warning is shown and the data is kept.
@@ -943,7 +943,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     return false;
                 }
 
-                if (oBarcode.DataType == EnumDataType.Static)
+                if (oBarcode.DataType == EnumDataType.Paste)
                 {
                     sData = oBarcode.PasteData;
                 }
@@ -1007,7 +1007,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 }
 
                 // チェックディジット付与
-                if (oBarcode.CdAutomaticSettings != null && oBarcode.CheckDigitType != EnumBarcodeCheckDigitType.None)
+                if (oBarcode.CdAutomaticSettings != null && oBarcode.CheckDigitType != Design.EnumCheckDigitType.None)
                 {
                     if (!AddCheckDigit(oBarcode.CheckDigitType, oBarcode.CdAutomaticSettings, ref sData))
                     {

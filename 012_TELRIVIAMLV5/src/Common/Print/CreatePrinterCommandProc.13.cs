@@ -65,7 +65,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     return false;
                 }
 
-                if (oTwoDimensionCode.DataType == EnumBarcodeDataType.Paste)
+                if (oTwoDimensionCode.DataType == EnumDataType.Paste)
                 {
                     //貼付けの場合、入力値を設定する。
                     sData = oTwoDimensionCode.PasteData;
@@ -109,7 +109,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
                     // GS1 シンボルで設定ファイル形式が、 を該当する場合、ダミーデータに AI 編集を行うよう変更する
                     if (oVariableItem.Type == EnumVariableType.Symbol
-                        && oVariableItem.SymbolSettings.SymbolType == EnumSymbolSettingType.File
+                        && oVariableItem.SymbolSettings.SymbolType == EnumSymbolType.AI
                     )
                     {
                         // GS1 専用フラグ
@@ -150,7 +150,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         {
                             // Both the file version and the IsAIDataConvert setting decide whether
                             // an AI editing failure is a hard error or only a warning.
-                            bIsMLV6 = m_oLayoutFile.IsFileVersionAtLeast((float)9, EnumMLFileFormat.MLV6, true);
+                            bIsMLV6 = m_oLayoutFile.IsFileVersionAtLeast(9, EnumMLFileFormat.MLV6, true);
                         }
 
                         string s入力値AI編集済み値;
@@ -232,7 +232,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     return false;
                 }
 
-                if (oCompositeSymbol.DataType == EnumBarcodeDataType.Paste)
+                if (oCompositeSymbol.DataType == EnumDataType.Paste)
                 {
                     //貼付けの場合、入力値を設定する。
                     s1次元データ = oCompositeSymbol.PasteData1;
@@ -258,7 +258,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     bool bIsMLV6 = false;
                     if (m_oLayoutFile != null)
                     {
-                        bIsMLV6 = m_oLayoutFile.IsFileVersionAtLeast((float)9, EnumMLFileFormat.MLV6, true);
+                        bIsMLV6 = m_oLayoutFile.IsFileVersionAtLeast(9, EnumMLFileFormat.MLV6, true);
                     }
 
                     //桁数分『0』を詰めてダミーデータを作成する
@@ -284,7 +284,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
                     // GS1 シンボルで設定ファイル形式が、 を該当する場合、ダミーデータに AI 編集を行うよう変更する
                     if (oVariableItem.Type == EnumVariableType.Symbol
-                        && oVariableItem.SymbolSettings.SymbolType == EnumSymbolSettingType.File
+                        && oVariableItem.SymbolSettings.SymbolType == EnumSymbolType.AI
                     )
                     {
                         // GS1 専用フラグ
@@ -389,7 +389,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     // GS1 シンボルで設定ファイル形式が、 を該当する場合、ダミーデータに AI 編集を行うよう変更する
                     if (oVariableItem.Type == EnumVariableType.Symbol
                         && oVariableItem.Type == EnumVariableType.Symbol
-                        && oVariableItem.SymbolSettings.SymbolType == EnumSymbolSettingType.File
+                        && oVariableItem.SymbolSettings.SymbolType == EnumSymbolType.AI
                     )
                     {
                         // GS1 専用フラグ
@@ -498,7 +498,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
             try
             {
-                if (oGraphic.GraphicType == EnumGraphicType.Normal
+                if (oGraphic.GraphicType == EnumGraphicType.Paste
                     || (oGraphic.GraphicType == EnumGraphicType.Call
                         && oGraphic.CallType == EnumCallType.Preset)
                 )

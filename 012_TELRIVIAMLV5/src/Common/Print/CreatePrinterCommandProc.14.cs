@@ -530,7 +530,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 // 参照先変数の示す日時を取得する
                 dtDateTime = oInputTime.GetDateTime(m_dtSystemTime);
             }
-            else if (oReferPointReference.DateTimeSettings.DateTimeType == EnumDateTimeType.Date)
+            else if (oReferPointReference.DateTimeSettings.DateTimeType == EnumDateTimeType.Base)
             {
                 dtDateTime = m_dtBaseTime;
             }
@@ -601,7 +601,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
             // 編集対象の変数
             foreach (VariableItem oVariable in oVariables.Where(oItem => oItem.Type == EnumVariableType.Copy &&
-                                                                        oItem.CopySettings.Timing == EnumCopyTiming.BeforeEdit && 
+                                                                        oItem.CopySettings.Timing == EnumCopyTiming.Before && 
                                                                         !oItem.IsChild))
             {
                 if (m_oTargetVariableInfos.CanEdit(eReference, oVariable.Number))

@@ -137,7 +137,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         var eType = m_oMLEdit.GetTableValue(sKeyValue, sTableFilePath, oVariableItem.EditParameter.TableConvertSettings.TableName, oTables, oVariableItem.EditParameter.TableConvertSettings.TableCell, out sConvertData);
                         // On OK, the table value replaces the element. In every non-stopping case
                         // below, the element keeps its original unconverted value.
-                        if (eType == EnumSearchResult.OK)
+                        if (eType == EnumSearchResult.Match)
                         {
                             sSearchKey = sConvertData;
                         }
@@ -364,7 +364,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                                             , out sPrintData
                                                             , out sErrorString);
 
-                if (eResult != Core.Define.EnumResult.OK)
+                if (eResult != EnumSpecialEditResult.OK)
                 {
                     //Err06011101 #1に対し、エラーが発生しました。
                     ShowError("Err06011101", oVariableItem.Name);
@@ -1020,7 +1020,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         // A tax base variable is looked up only for None, Calculate, Sequence and
                         // Copy types, and only when the tax is taken from a variable. In all other
                         // cases oVariableItemTax stays null.
-                        if (oVariableItem.Type == EnumVariableType.None ||
+                        if (oVariableItem.Type == EnumVariableType.Input ||
                             oVariableItem.Type == EnumVariableType.Calculate ||
                             oVariableItem.Type == EnumVariableType.Sequence ||
                             oVariableItem.Type == EnumVariableType.Copy)
@@ -1191,7 +1191,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         }
                     }
                     string sEditData7;
-                    if (!bIsActive || oVariableItem.EditParameter.Alignment == EnumAlignment.None)
+                    if (!bIsActive || oVariableItem.EditParameter.Alignment == Variable.EnumAlignmentEdit.None)
                     {
                         sEditData7 = sEditData6;
                     }

@@ -42,7 +42,7 @@ namespace TELRIVIA.MLV5.Common.Print
             {
                 decTargetTaxRate = oTaxEditSettings.TaxRate;
             }
-            else if (oTaxEditSettings.TaxSelectionType == EnumTaxSelectionType.Fixed)
+            else if (oTaxEditSettings.TaxSelectionType == EnumTaxSelectionType.User)
             {
                 if (!m_oMLComponentPrintInfo.GetUserTax(
                     oTaxEditSettings.TaxSelectionNumber - 1, out decTargetTaxRate))
@@ -935,7 +935,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 oVariableList.Where(
                 delegate (VariableItem oItem) {
                     return oItem.Type == EnumVariableType.Symbol
-                              && oItem.SymbolSettings.SymbolType == EnumSymbolType.Agilas
+                              && oItem.SymbolSettings.SymbolType == EnumSymbolType.AI
                               && !oItem.IsChild;
                 }))
             {
@@ -1127,7 +1127,7 @@ namespace TELRIVIA.MLV5.Common.Print
                             Number = oChildVariabe.Number,
                             InputLength = oChildVariabe.Length,
                             Reference = (eReference == EnumPrintVariableReference.Global
-                                         ? EnumVariableReference.Global : EnumVariableReference.Layout),
+                                         ? EnumVariableReference.Global : EnumVariableReference.Local),
                             Value = GetDataFromVariableRecord(eReference, oChildVariabe,
                                 oVariableList, oVariableData),
                         });

@@ -123,7 +123,7 @@ namespace TELRIVIA.MLV5.Common.Print
           case 0:
             //外カットかつ排出カットなし
             m_oPrintOperationSettings.PrintSettings.SortingMarkCutType = (!this.MLComponentPrintInfo.EjectCut && this.MLComponentPrintInfo.OutCut == 2) ?
-                TELRIVIA.MLV5.Common.Input.EnumSortingMarkCutType.Ignore :
+                TELRIVIA.MLV5.Common.Input.EnumSortingMarkCutType.Disable :
                 TELRIVIA.MLV5.Common.Input.EnumSortingMarkCutType.Printer;
             break;
           // MultiCut -2 leaves the cut type merged from the layout and procedure file unchanged,
@@ -544,7 +544,7 @@ namespace TELRIVIA.MLV5.Common.Print
         if (!LoadMLFile(sFilePath, EnumOpenMode.Refer, false, out oFileStream, out oGlobalFile, out sError))
           return null;
         // Only the parsed file is cached; the stream is closed in finally.
-        m_oGlobalTableFileInfos.Add(new MLFileInfo(sFilePath, oGlobalFile));
+        m_oGlobalTableFileInfos.Add(new MLFileInfo(sFilePath, oGlobalFile, null));
         return oGlobalFile;
       }
       finally
@@ -602,7 +602,7 @@ namespace TELRIVIA.MLV5.Common.Print
         string sError;
         if (!LoadMLFile(sFilePath, EnumOpenMode.Refer, false, out oFileStream, out oGlobalFile, out sError))
           return null;
-        m_oGlobalCheckTableFileInfos.Add(new MLFileInfo(sFilePath, oGlobalFile));
+        m_oGlobalCheckTableFileInfos.Add(new MLFileInfo(sFilePath, oGlobalFile, null));
         return oGlobalFile;
       }
       finally
@@ -979,7 +979,7 @@ namespace TELRIVIA.MLV5.Common.Print
             oItem.SequenceSettings.SaveValueTemp = oItem.SequenceSettings.SaveValue;
           }
           // 初期化処理
-          if (oItem.SequenceSettings.SequenceType == EnumSequenceType.Num || oItem.SequenceSettings.SequenceType == EnumSequenceType.Char)
+          if (oItem.SequenceSettings.SequenceType == EnumSequenceType.Layout || oItem.SequenceSettings.SequenceType == EnumSequenceType.Char)
           {
             // 更新シーケンスであれば
             if (oItem.IsSaveSequenceItem(true))
@@ -994,7 +994,7 @@ namespace TELRIVIA.MLV5.Common.Print
             }
           }
         }
-        if (oItem.Type == EnumVariableType.Symbol && oItem.SymbolSettings.SymbolType == EnumSymbolType.Normal)
+        if (oItem.Type == EnumVariableType.Symbol && oItem.SymbolSettings.SymbolType == EnumSymbolType.AI)
         {
           oItem.SetAIEdit(AIEdit.Create(oItem, oVariables));
         }
@@ -1006,12 +1006,12 @@ namespace TELRIVIA.MLV5.Common.Print
         // 可変のファイル形式とバージョンを設定する
         if (eVariableReference == EnumVariableReference.Global && null != m_oGlobalFile)
         {
-          oItem.MLFileFormat = (m_oGlobalFile.IsMLV6Layout() ? EnumMLFileFormat.V6 : EnumMLFileFormat.V5);
+          oItem.MLFileFormat = (m_oGlobalFile.IsMLV6Layout() ? EnumMLFileFormat.MLV6 : EnumMLFileFormat.MLV5);
           oItem.MLFileVersion = (m_oGlobalFile.IsMLV6Layout() ? m_oGlobalFile.MLFileVersion : m_oGlobalFile.FileVersion);
         }
         else
         {
-          oItem.MLFileFormat = (m_oLayoutFile.IsMLV6Layout() ? EnumMLFileFormat.V6 : EnumMLFileFormat.V5);
+          oItem.MLFileFormat = (m_oLayoutFile.IsMLV6Layout() ? EnumMLFileFormat.MLV6 : EnumMLFileFormat.MLV5);
           oItem.MLFileVersion = (m_oLayoutFile.IsMLV6Layout() ? m_oLayoutFile.MLFileVersion : m_oLayoutFile.FileVersion);
         }
       }

@@ -285,9 +285,9 @@ namespace TELRIVIA.MLV5.Common.Print
 					return false;
 				}
 				// 固定データを印刷
-				if(oText.DataType == EnumDataType.Fixed) {
+				if(oText.DataType == EnumDataType.Paste) {
 					sData = oText.PasteText;
-					if(oText.FontType == EnumFontType.Outline && oText.HasAreaDefinition) {
+					if(oText.FontType == EnumFontType.Printer && oText.HasAreaDefinition) {
 						sData = sData.TrimEnd();
 					}
 					oText.IsSkipPregenerateObject = false;
@@ -362,7 +362,7 @@ namespace TELRIVIA.MLV5.Common.Print
                             sData = sConvertTextSB;
                         }
                     }
-                    if (oText.FontType == EnumFontType.Outline && oText.HasAreaDefinition) {
+                    if (oText.FontType == EnumFontType.Printer && oText.HasAreaDefinition) {
 							sData = sData.TrimEnd();
 					}
 					m_oStringBuilder.Length = 0;
@@ -410,7 +410,7 @@ namespace TELRIVIA.MLV5.Common.Print
 							// LineFeedCharLength, other fonts by a fixed number of characters in
 							// LineFeedCharNumber.
 							if((oPrinterFont.IsOutlineFont && oPrinterFont.Attribute.Proportional && oFontTypeSettings.IsProportional ||
-							   oPrinterFont.FontBasic.Type == EnumFontBasicTypes.SBCS && oFontTypeSettings.IsProportional)) {
+							   oPrinterFont.FontBasic.Type == EnumFontTypes.Ank && oFontTypeSettings.IsProportional)) {
 								if(oFontTypeSettings.LineFeedCharLength > 0){
 									sData = m_oMLEdit.PackNewLine(sData, false);
 									sData = sData.TrimEnd();
@@ -453,7 +453,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     return false;
                 }
 				// デザイン画面でのチェックデジット自動指定
-				if(oText.CdAutomaticSettings != null && oText.CheckDigitType != EnumCheckDigitType.Invalid){
+				if(oText.CdAutomaticSettings != null && oText.CheckDigitType != EnumCheckDigitType.None){
 					if(!AddCheckDigit(oText.CheckDigitType, oText.CdAutomaticSettings, ref sData)){
 						if(m_oPrintOperationSettings.ErrorSettings.IsCheckDigit){
 							ShowError("Err07020102", oText.Name);
@@ -521,7 +521,7 @@ namespace TELRIVIA.MLV5.Common.Print
 				{
 					bIsV6MLFile = m_oLayoutFile.IsFileVersionAtLeast(9, EnumMLFileFormat.MLV6, true);
 				}
-				if(oBarcode.DataType == EnumDataType.Fixed){
+				if(oBarcode.DataType == EnumDataType.Paste){
 					sData = oBarcode.PasteData;
 					oBarcode.IsSkipPregenerateObject = false;
                     if (m_bIsGenerateFixedDataCommands && bIsVariableLabel && !string.IsNullOrEmpty(oBarcode.UnderlyingObject))
@@ -643,7 +643,7 @@ namespace TELRIVIA.MLV5.Common.Print
 					}
                     sData = m_oStringBuilder.ToString();
                 }
-				if(oBarcode.CdAutomaticSettings != null && oBarcode.CheckDigitType != EnumCheckDigitType.Invalid){
+				if(oBarcode.CdAutomaticSettings != null && oBarcode.CheckDigitType != EnumCheckDigitType.None){
 					if(!AddCheckDigit(oBarcode.CheckDigitType, oBarcode.CdAutomaticSettings, ref sData)){
 						if(m_oPrintOperationSettings.ErrorSettings.IsCheckDigit){
 							ShowError("Err07030102", oBarcode.Name);

@@ -49,7 +49,7 @@ namespace TELRIVIA.MLV5.Common.Print {
                 oGraphic.InitPrintGraphicData();
 
                 // パスかプリセット呼出の場合
-                if (oGraphic.GraphicType == Design.EnumGraphicType.Path || 
+                if (oGraphic.GraphicType == Design.EnumGraphicType.Paste || 
                     (oGraphic.GraphicType == Design.EnumGraphicType.Call && oGraphic.CallType == EnumCallType.Preset)) {
                 
                     // PrintLoaded is set before any loading, so a failure further down is not
@@ -222,7 +222,7 @@ namespace TELRIVIA.MLV5.Common.Print {
                         }
                         Graphic.Data.Graphic oGraph = null;
                         // ローカルグラフィック番号の場合
-                        if (oItem.InputSettings.GraphicType == Variable.EnumGraphicType.Preset) {
+                        if (oItem.InputSettings.GraphicType == Variable.EnumGraphicType.Local) {
                             oGraph = m_oLayoutFile.Graphics.GetGraphic(nGraphicNumber);
                         // グローバルグラフィック番号の場合
                         // ※m_oGlobalFileは未選択でも初期化はされているため、nullでの判定は不可。
@@ -237,7 +237,7 @@ namespace TELRIVIA.MLV5.Common.Print {
                             }
                             return true;
                         }
-                        if (oItem.InputSettings.GraphicType == Variable.EnumGraphicType.Preset) {
+                        if (oItem.InputSettings.GraphicType == Variable.EnumGraphicType.Local) {
                             sData = string.Format("{0}{1}", "Local=", nGraphicNumber);
                         } else {
                             sData = string.Format("{0}{1}", "Global=", nGraphicNumber);

@@ -470,7 +470,7 @@ namespace TELRIVIA.MLV5.Common.Print
         private EnumResult CheckMultipleSheetSettings()
         {
             // Barcode printers and single-label layouts need no sheet-size match.
-            if (m_oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.BarcodePrinter)
+            if (m_oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 return EnumResult.OK;
             }
@@ -748,7 +748,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                     }
                                     task = Task.Run(() =>
                                     {
-                                        return oOutput.Output(oBaseCommandBuilder.HeaderCommand, oBodyCommandBuilder.BodyCommand, oBaseCommandBuilder.FooterCommand);
+                                        oOutput.Output(oBaseCommandBuilder.HeaderCommand, oBodyCommandBuilder.BodyCommand, oBaseCommandBuilder.FooterCommand);
                                         
                                     });
                                 }
@@ -822,7 +822,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                 }
                                 task = Task.Run(() =>
                                 {
-                                    return oOutput.Output(oBaseCommandBuilder.HeaderCommand, oBodyCommandBuilder.BodyCommand, oBaseCommandBuilder.FooterCommand);
+                                    oOutput.Output(oBaseCommandBuilder.HeaderCommand, oBodyCommandBuilder.BodyCommand, oBaseCommandBuilder.FooterCommand);
                                     
                                 });
                             }
@@ -889,7 +889,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                     }
                                     task = Task.Run(() =>
                                     {
-                                        return oOutput.Output(oBaseCommandBuilder.HeaderCommand, oBodyCommandBuilder.BodyCommand, oBaseCommandBuilder.FooterCommand);
+                                        oOutput.Output(oBaseCommandBuilder.HeaderCommand, oBodyCommandBuilder.BodyCommand, oBaseCommandBuilder.FooterCommand);
                                         
                                     });
                                 }

@@ -79,7 +79,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         EnumMLFileFormat.MLV6, true);
                 }
                 // データタイプにより処理を分岐
-                if (oTwoDimensionCode.DataType == EnumDataType.Direct)
+                if (oTwoDimensionCode.DataType == EnumDataType.Paste)
                 {
                     // データタイプが直接入力設定の場合
                     sData = oTwoDimensionCode.PasteData;
@@ -123,7 +123,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     }
                     // AIコード情報変数の場合
                     if (oVariableItem.Type == EnumVariableType.Symbol &&
-                        oVariableItem.SymbolSettings.SymbolType == EnumVariableSymbolType.Composite)
+                        oVariableItem.SymbolSettings.SymbolType == EnumSymbolType.AI)
                     {
                         // At most one of these four flags is set, chosen by symbol type. Symbol
                         // types not listed leave all four false when MakeBarcodeString runs.
@@ -492,7 +492,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         EnumMLFileFormat.MLV6, true);
                 }
                 // データタイプにより処理を分岐
-                if (oCompositeSymbol.DataType == EnumDataType.Direct)
+                if (oCompositeSymbol.DataType == EnumDataType.Paste)
                 {
                     // データタイプが直接入力設定の場合
                     sData1 = oCompositeSymbol.PasteData1;
@@ -538,7 +538,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         bIsVariableItem1 = true;
                         // AIコード情報変数の場合
                         if (oVariableItem1.Type == EnumVariableType.Symbol &&
-                            oVariableItem1.SymbolSettings.SymbolType == EnumVariableSymbolType.Composite)
+                            oVariableItem1.SymbolSettings.SymbolType == EnumSymbolType.AI)
                         {
                             bool bGs1_DataBar_Expanded_Family = false;
                             bool bGs1_DataBar_Family          = false;
@@ -611,7 +611,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         // AIコード情報変数の場合
                         if (oVariableItem2.Type == EnumVariableType.Symbol &&
                             oVariableItem2.Type == EnumVariableType.Symbol &&
-                            oVariableItem2.SymbolSettings.SymbolType == EnumVariableSymbolType.Composite)
+                            oVariableItem2.SymbolSettings.SymbolType == EnumSymbolType.AI)
                         {
                             bool bGs1_DataBar_Expanded_Family = false;
                             bool bGs1_DataBar_Family          = false;
@@ -837,8 +837,8 @@ namespace TELRIVIA.MLV5.Common.Print
                             var                eSymbolType     = oTargetSymbol.SymbolType;
                             switch (eSymbolType)
                             {
-                                case GS1CompositeSymbol.SymbolTypes.UPCAComposit:
-                                case GS1CompositeSymbol.SymbolTypes.UPCEComposit:
+                                case GS1CompositeSymbol.SymbolTypes.UpcA:
+                                case GS1CompositeSymbol.SymbolTypes.UpcE:
                                     // For UPC-A and UPC-E composites, CompositeHeight is used
                                     // directly as the row count. Other types divide it by the
                                     // magnification. Both are kept at 1 or more. For example,

@@ -790,7 +790,7 @@ namespace TELRIVIA.MLV5.Common.Print {
 				m_sGlobalPath = m_oLayoutFile.DesignSettings.GlobalInformationFile;
 
 				if (!System.IO.Path.IsPathRooted(m_sGlobalPath)) {
-					m_sGlobalPath = TELRIVIA.MLV5.Common.LibString.GetRootedPathFromBasePath(m_sLayoutPath, m_sGlobalPath);
+					m_sGlobalPath = TELRIVIA.MLV5.LibString.GetRootedPathFromBasePath(m_sLayoutPath, m_sGlobalPath);
 				}
 
 				//基本データをセット
@@ -982,7 +982,7 @@ namespace TELRIVIA.MLV5.Common.Print {
 
 			// The field list is built only for input-information files. For other file types it
 			// keeps whatever value it already had.
-			if (oMLFile.FileType == EnumFileType.Input_Information) {
+			if (oMLFile.FileType == EnumFileType.Layout) {
 				//Inputのフィールド一覧を作成
 				m_oPrintFieldInfos = PrintFieldInfos.Create(oMLFile.InputSettings.InputObjects);
 			}

@@ -568,7 +568,7 @@ namespace TELRIVIA.MLV5.Common.Print
             }
 
             // プリンタドライバスイッチ
-            Manager.Printer.EnablePrinterDriver = (oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.StandardPrinter);
+            Manager.Printer.EnablePrinterDriver = (oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter);
             // When a per-user settings file is given, every printer field is read from it instead
             // of the layout. The values chosen in the dialog are still written back to oLayoutFile
             // below.
@@ -581,7 +581,7 @@ namespace TELRIVIA.MLV5.Common.Print
             string sCloudPrinterGroupFilter = oMLFileSettings != null ? oMLFileSettings.CloudPrinterGroupFilter : oLayoutFile.CloudPrinterGroupFilter;
             string sCloudPrinterGroupName = oMLFileSettings != null ? oMLFileSettings.CloudPrinterGroupName : oLayoutFile.CloudPrinterGroupName;
             SelectPrinterParam oParam;
-            if (oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.StandardPrinter)
+            if (oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 bool isAddAutomaticLabel;
                 // Decides whether the standard-printer list offers the automatic entry. MLV5
@@ -594,7 +594,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 }
                 else
                 {
-                    isAddAutomaticLabel = !Manager.App.IsAvailableCloudPrinter || (bIsAutoPrint && ePrintDestination == EnumPrintDestination.Printer && !bNotSetPrintDestination);
+                    isAddAutomaticLabel = !Manager.App.IsAvailableCloudPrinter || (bIsAutoPrint && ePrintDestination == EnumPrintDestination.LocalPrinter && !bNotSetPrintDestination);
                 }
 
                 // The standard-printer path hands a clone of the design settings to the
@@ -655,7 +655,7 @@ namespace TELRIVIA.MLV5.Common.Print
             }
             // The cloud dialog is used only for non-MLV5 layouts on the standard printer device
             // type. Color layouts and MLV5 layouts always get the local dialog.
-            if (bIsCloudPrint && Manager.App.IsAvailableCloudPrinter && !oLayoutFile.IsMLV5Layout() && oLayoutFile.DesignSettings != null && oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.StandardPrinter)
+            if (bIsCloudPrint && Manager.App.IsAvailableCloudPrinter && !oLayoutFile.IsMLV5Layout() && oLayoutFile.DesignSettings != null && oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 SelectCloudPrinter oDlg;
                 if (bIsShownLayoutName)
@@ -679,7 +679,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 // clears the local printer name.
                 if (bIsTestPrint)
                 {
-                    if (oParam.PrintDestination == EnumPrintDestination.Printer)
+                    if (oParam.PrintDestination == EnumPrintDestination.LocalPrinter)
                     {
                         oParam.CloudPrinterDeviceID = -1;
                         oParam.CloudPrinterDeviceName = string.Empty;
@@ -829,7 +829,7 @@ namespace TELRIVIA.MLV5.Common.Print
         protected EnumResult SetLayoutPrintAdjust(bool bIsShownLayoutName, string sLayoutFilePath, MLFile oLayoutFile)
         {
             // プリンタドライバスイッチ
-            Manager.Printer.EnablePrinterDriver = (oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.StandardPrinter);
+            Manager.Printer.EnablePrinterDriver = (oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter);
 
             // A color layout whose printer is not installed is allowed to continue only if its
             // saved driver is supported. A placeholder printer is then registered with the
@@ -897,7 +897,7 @@ namespace TELRIVIA.MLV5.Common.Print
         protected EnumResult SetLayoutSequence(bool bIsShownLayoutName, string sLayoutFilePath, MLFile oLayoutFile)
         {
             // プリンタドライバスイッチ
-            Manager.Printer.EnablePrinterDriver = (oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.StandardPrinter);
+            Manager.Printer.EnablePrinterDriver = (oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter);
 
             if (oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter &&
                 Manager.Printer.Printers.PrinterInfo(oLayoutFile.DefaultPrinter) == null)

@@ -126,7 +126,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
 		/// <summary>ローカルプリンタ/クラウドプリンタの切り替え(初生成引数格納用)</summary>
 		/// <remarks>PrintLayoutクラスでしか参照しない値。PrintLayoutクラス内でのみ参照すること。</remarks>
-		private EnumPrintDestination m_ePrintDestination = EnumPrintDestination.NONE;
+		private EnumPrintDestination m_ePrintDestination = EnumPrintDestination.LocalPrinter;
 
 		/// <summary>クラウドプリンタグループ(初生成引数格納用)</summary>
 		/// <remarks>PrintLayoutクラスでしか参照しない値。PrintLayoutクラス内でのみ参照すること。</remarks>

@@ -318,7 +318,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
                         // The driver flag is set per layout because label layouts do not use the
                         // printer driver. ShowPrintSort sets it again in its finally block.
-                        Manager.Printer.EnablePrinterDriver = oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.LabelPrinter;
+                        Manager.Printer.EnablePrinterDriver = oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
 
                         //プリンタのカラーを搭載しているかどうか
                         if (Manager.App.IsAvailableColorPrinter == false && oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
@@ -595,7 +595,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         // 自動印刷の場合に無効なプリンタ設定の場合実効プリンタを返すようにする
 
                         if (m_bIsAutoPrint == true &&
-                            oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.LabelPrinter &&
+                            oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter &&
                             ePrintDestination == EnumPrintDestination.CloudPrinter
                         &&
                     bIsPrintDialogIni == true &&
@@ -826,7 +826,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
                                 //モデル名を取得
                                 string sPrinterModelTemp;
-                                if (oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.LabelPrinter)
+                                if (oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                                 {
                                     sPrinterModelTemp = oLayoutFile.DesignSettings.PrinterModel;
                                 }
@@ -1576,7 +1576,7 @@ namespace TELRIVIA.MLV5.Common.Print
             finally
             {
                 PrintSort.GetInstance().DataContext = null;
-                Manager.Printer.EnablePrinterDriver = oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.LabelPrinter;
+                Manager.Printer.EnablePrinterDriver = oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
             }
         }
 

@@ -694,7 +694,7 @@ namespace TELRIVIA.MLV5.Common.Print
 				MLFileInfo sortFileInfo = m_oSortFileInfos.GetMLFileInfo(presetLayoutData.SortPath);
 				// The printer driver is in use only for devices other than the brand's own printer
 				// type.
-				Manager.Printer.EnablePrinterDriver = mLFileInfo.MLFile.DesignSettings.DeviceType != EnumDeviceType.TELRIVIAPrinter;
+				Manager.Printer.EnablePrinterDriver = mLFileInfo.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
 				// When printing info is kept apart from the design, the default printer comes from
 				// the separate settings, so the dialog opens with that printer.
 				if (mLFileInfo.MLFile.IsDetachPrintingInfo())
@@ -792,7 +792,7 @@ namespace TELRIVIA.MLV5.Common.Print
 				string sDesignPrinterName;
 				// The brand's own printers are looked up by design model name. Other devices are
 				// looked up by the chosen printer name.
-				if (oLayoutFileInfo.MLFile.DesignSettings.DeviceType == EnumDeviceType.TELRIVIAPrinter)
+				if (oLayoutFileInfo.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
 				{
 					sDesignPrinterName = oLayoutFileInfo.MLFile.DesignSettings.PrinterModel;
 				}
@@ -1019,7 +1019,7 @@ namespace TELRIVIA.MLV5.Common.Print
 				// The shared dialog instance is cleared, and the driver setting restored, on every
 				// exit path.
 				PrintSort.GetInstance().DataContext = null;
-				Manager.Printer.EnablePrinterDriver = oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.TELRIVIAPrinter;
+				Manager.Printer.EnablePrinterDriver = oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
 			}
 		}
 
@@ -1087,9 +1087,9 @@ namespace TELRIVIA.MLV5.Common.Print
 				// A line that cannot be parsed back is treated as a format error.
 				throw new System.IO.FileFormatException();
 			}
-			Manager.Printer.EnablePrinterDriver = mLFileInfo.MLFile.DesignSettings.DeviceType != EnumDeviceType.TELRIVIAPrinter;
+			Manager.Printer.EnablePrinterDriver = mLFileInfo.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
 			string defaultPrinter = mLFileInfo.MLFile.DefaultPrinter;
-			string sDesignPrinterName = ((mLFileInfo.MLFile.DesignSettings.DeviceType == EnumDeviceType.TELRIVIAPrinter) ? mLFileInfo.MLFile.DesignSettings.PrinterModel : defaultPrinter);
+			string sDesignPrinterName = ((mLFileInfo.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) ? mLFileInfo.MLFile.DesignSettings.PrinterModel : defaultPrinter);
 			bool flag = true;
 			bool flag2 = true;
 			return new CreatePrinterCommandProc(m_oCancelToken, presetLayoutData.LayoutPath, mLFileInfo.MLFile, (mLFileInfo2 != null) ? mLFileInfo2.FilePath : string.Empty, (mLFileInfo2 != null) ? mLFileInfo2.MLFile : null, null, m_dtBaseTime, m_dtSystemTime, defaultPrinter, Manager.Printer, Manager.Printer.Printers[sDesignPrinterName], bIsOutputFile: false, string.Empty, m_bPreview, null, (mLFileInfo2 != null) ? presetLayoutData.Equals(m_oPresetLayoutDatas[0]) : true, (mLFileInfo2 != null) ? presetLayoutData.Equals(m_oPresetLayoutDatas[m_oPresetLayoutDatas.Count - 1]) : true, m_oGlobalFileInfos, m_bIsTrial, bCancel: false, (mLFileInfo2 != null) ? flag : true, (mLFileInfo2 != null) ? flag2 : false, (mLFileInfo2 != null) ? m_nEndPageNumer : (-1), (mLFileInfo2 != null) ? m_nEndRecordNumber : (-1), (mLFileInfo2 != null) ? m_oArrayNewPageRecord : null, (mLFileInfo2 != null) ? m_oArraySortCutRecord : null, string.Empty, string.Empty, -1, EnumPrintDestination.LocalPrinter, string.Empty, string.Empty, string.Empty, bAutoPrint: false, bEnablePrintQueue: false, bEnableContinuePrint: false)

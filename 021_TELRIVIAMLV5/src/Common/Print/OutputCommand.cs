@@ -18,7 +18,7 @@ namespace TELRIVIA.MLV5.Common.Print
     /// 印刷コマンドを出力先に出力するネーティブコードをラップしたクラス。
     /// ネイティブコードを使用しないと速度遅延が大きすぎるため、、、
     /// </summary>
-    public class OutputCommand
+    public partial class OutputCommand
     {
         private string m_sPrinterName = string.Empty;     //印刷先プリンタ名
         private string m_sLayoutFilePath = string.Empty;  //ファイル名

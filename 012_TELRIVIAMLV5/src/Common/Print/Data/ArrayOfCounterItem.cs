@@ -335,7 +335,7 @@ namespace TELRIVIA.MLV5.Common.Print.Data
         /// <param name="sError">エラー情報</param>
         /// <param name="bSetToExternalFile">外部ファイルへの設定可否</param>
         /// <returns>実行結果</returns>
-        public bool SetMLFile(MLFile oLayout, MLFile oGlobal, out String sError, Boolean bSetToExternalFile)
+        public bool SetMLFile(MLFile oLayout, MLFile oGlobal, out String sError, Boolean bSetToExternalFile = false)
         {
             // Writes edited values back into the variables of oLayout and oGlobal; the return
             // value is always true and sError always empty.
