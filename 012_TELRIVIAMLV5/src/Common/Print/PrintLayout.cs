@@ -893,7 +893,7 @@ namespace TELRIVIA.MLV5.Common.Print
 			//入力欄．ソートカット使用のみの項目を舐める
 			foreach (InputObject oInputObject in m_oLayoutFile.InputSettings.InputObjects)
 			{
-				if (oInputObject.InputObjectType == EnumInputObjectType.Text)
+				if (oInputObject.InputObjectType == InputSetting.EnumInputObjectType.Input)
 				{
 					//入力
 					Input oInput = oInputObject as Input;
@@ -1038,7 +1038,7 @@ namespace TELRIVIA.MLV5.Common.Print
 				//印刷履歴
 				List<Input> oPrintHistoryItems =
 					(from o in m_oLayoutFile.InputSettings.InputObjects
-					 where o.InputObjectType == EnumInputObjectType.Text
+					 where o.InputObjectType == InputSetting.EnumInputObjectType.Input
 					 && (o as Input).IsHistorySave == true
 					 orderby o.InputOrder
 					 select o as Input).ToList();
@@ -1047,7 +1047,7 @@ namespace TELRIVIA.MLV5.Common.Print
 				// above.
 				List<Input> oCrearItems =
 					(from o in m_oLayoutFile.InputSettings.InputObjects
-					 where o.InputObjectType == EnumInputObjectType.Text
+					 where o.InputObjectType == InputSetting.EnumInputObjectType.Input
 					 && (o as Input).IsClearAfterPrint == true
 					 orderby o.InputOrder
 					 select o as Input).ToList();

@@ -23,7 +23,7 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.Design;
 using System.Windows.Threading;
-using ArrayOfCounterItem = TELRIVIA.MLV5.Common.File.ArrayOfCounterItem;
+using ArrayOfCounterItem = TELRIVIA.MLV5.Common.Print.Data.ArrayOfCounterItem;
 using CounterItem = TELRIVIA.MLV5.Common.Print.Data.CounterItem;
 using JudgeValue = TELRIVIA.MLV5.Common.Variable.Data.JudgeValue;
 
@@ -1375,7 +1375,7 @@ namespace TELRIVIA.MLV5.Common.Print
             List<string> businessComparisonValues = new List<string>();
             foreach (InputObject oInputObject in m_oSortFile.InputSettings.InputObjects)
             {
-                if (oInputObject.InputObjectType == InputObject.EnumInputObject.Input)
+                if (oInputObject.InputObjectType == InputSetting.EnumInputObjectType.Input)
                 {
                     Input.Data.Input oInput = oInputObject as Input.Data.Input;
                     if (oInput.IsSortingCutHeaderTailKey)
@@ -1655,12 +1655,12 @@ namespace TELRIVIA.MLV5.Common.Print
 
                 // History key fields are taken in input order.
                 var historyItem = m_oSortFile.InputSettings.InputObjects
-                    .Where(oItem => oItem.InputObjectType == InputObject.EnumInputObject.Input &&
+                    .Where(oItem => oItem.InputObjectType == InputSetting.EnumInputObjectType.Input &&
                         (oItem as Input.Data.Input).IsHistorySave)
                     .OrderBy(oItem => oItem.InputOrder)
                     .Select(oItem => oItem as Input.Data.Input).ToList();
 
-                var removeItem = m_oSortFile.InputSettings.InputObjects.Where(oItem => oItem.InputObjectType == InputObject.EnumInputObject.Input &&
+                var removeItem = m_oSortFile.InputSettings.InputObjects.Where(oItem => oItem.InputObjectType == InputSetting.EnumInputObjectType.Input &&
                         (oItem as Input.Data.Input).IsClearAfterPrint).OrderBy(oItem => oItem.InputOrder).Select(oItem => oItem as Input.Data.Input).ToList();
 
                 int nHeaderFieldCount;

@@ -22,7 +22,7 @@ using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Print.UI.Dialog;
 using TELRIVIA.MLV5.Common.Sort.Data;
 using TELRIVIA.MLV5.Controls;
-using ArrayOfCounterItem = TELRIVIA.MLV5.Common.File.ArrayOfCounterItem;
+using ArrayOfCounterItem = TELRIVIA.MLV5.Common.Print.Data.ArrayOfCounterItem;
 using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.Common.Print
@@ -814,7 +814,7 @@ namespace TELRIVIA.MLV5.Common.Print
 				mLFileSettings = ((!flag) ? null : MLFileSettings.Load(oLayoutFileInfo.FilePath, Manager.File.LoginId, out var _));
 				// The first/last-group flags and the carried numbering matter only for sorting
 				// files. Design groups always pass first and last as true and numbering as -1.
-				CreatePrinterCommandProc createPrinterCommandProc = new CreatePrinterCommandProc(m_oCancelToken, oPresetLayoutData.LayoutPath, oLayoutFileInfo.MLFile, (oSortFileInfo != null) ? oSortFileInfo.FilePath : string.Empty, (oSortFileInfo != null) ? oSortFileInfo.MLFile : null, oMemoryFile, m_dtBaseTime, m_dtSystemTime, sPrinterName, Manager.Printer, Manager.Printer.Printers[sDesignPrinterName], bIsOutputFile, sOutputFilePath, m_bPreview, m_oPreviewDataFileInfo, (oSortFileInfo != null) ? oPresetLayoutData.Equals(m_oPresetLayoutDatas[0]) : true, (oSortFileInfo != null) ? oPresetLayoutData.Equals(m_oPresetLayoutDatas[m_oPresetLayoutDatas.Count - 1]) : true, m_oGlobalFileInfos, m_bIsTrial, bCancel: false, (oSortFileInfo != null) ? bIsFirstPage : true, (oSortFileInfo != null) ? bIsSortCutOnFirstRecord : false, (oSortFileInfo != null) ? m_nEndPageNumer : (-1), (oSortFileInfo != null) ? m_nEndRecordNumber : (-1), (oSortFileInfo != null) ? m_oArrayNewPageRecord : null, (oSortFileInfo != null) ? m_oArraySortCutRecord : null, string.Empty, string.Empty, -1, EnumPrintDestination.LocalPrinter, string.Empty, string.Empty, string.Empty, bAutoPrint: false, bEnablePrintQueue: false, bEnableContinuePrint: false);
+				CreatePrinterCommandProc createPrinterCommandProc = new CreatePrinterCommandProc(m_oCancelToken, oPresetLayoutData.LayoutPath, oLayoutFileInfo.MLFile, (oSortFileInfo != null) ? oSortFileInfo.FilePath : string.Empty, (oSortFileInfo != null) ? oSortFileInfo.MLFile : null, oMemoryFile, m_dtBaseTime, m_dtSystemTime, sPrinterName, Manager.Printer, Manager.Printer.Printers[sDesignPrinterName], bIsOutputFile, sOutputFilePath, m_bPreview, m_oPreviewDataFileInfo, (oSortFileInfo != null) ? oPresetLayoutData.Equals(m_oPresetLayoutDatas[0]) : true, (oSortFileInfo != null) ? oPresetLayoutData.Equals(m_oPresetLayoutDatas[m_oPresetLayoutDatas.Count - 1]) : true, m_oGlobalFileInfos, m_bIsTrial, false, (oSortFileInfo != null) ? bIsFirstPage : true, (oSortFileInfo != null) ? bIsSortCutOnFirstRecord : false, (oSortFileInfo != null) ? m_nEndPageNumer : (-1), (oSortFileInfo != null) ? m_nEndRecordNumber : (-1), (oSortFileInfo != null) ? m_oArrayNewPageRecord : null, (oSortFileInfo != null) ? m_oArraySortCutRecord : null, string.Empty, string.Empty, -1, EnumPrintDestination.LocalPrinter, string.Empty, string.Empty, string.Empty, false, false, false);
 				try
 				{
 					createPrinterCommandProc.PrintHistoryHandler = CreatePrintHistoryHandler(oSortFileInfo, oLayoutFileInfo);
@@ -978,10 +978,10 @@ namespace TELRIVIA.MLV5.Common.Print
 				}
 				if (flag)
 				{
-					MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.InstalledPrintersNotFound, MessageBoxButton.OK, null, "#AppName#");
+					MessageBoxBase.ShowWarnningLevelMessage(StringResource.MessageBoxText.InstalledPrintersNotFound, MessageBoxButton.OK, null, "#AppName#");
 					return EnumShowPrintPresetResult.Stop;
 				}
-				PrintSortParam printSortParam = PrintSortParam.Create(sLayoutPath, oLayoutFile, bCanSkip, EnumPrintDestination.LocalPrinter, bAutoPrint: false, bEnablePrintQueue: false);
+				PrintSortParam printSortParam = PrintSortParam.Create(sLayoutPath, oLayoutFile, bCanSkip, EnumPrintDestination.LocalPrinter, bAutoPrint: false, bNotSetPrintDestination: false);
 				PrintSort.GetInstance().DataContext = printSortParam;
 				EnumResult enumResult = PrintSort.GetInstance().ShowPrintSortDialog();
 				if (enumResult == EnumResult.OK && !printSortParam.IsSkip)
@@ -1092,7 +1092,7 @@ namespace TELRIVIA.MLV5.Common.Print
 			string sDesignPrinterName = ((mLFileInfo.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) ? mLFileInfo.MLFile.DesignSettings.PrinterModel : defaultPrinter);
 			bool flag = true;
 			bool flag2 = true;
-			return new CreatePrinterCommandProc(m_oCancelToken, presetLayoutData.LayoutPath, mLFileInfo.MLFile, (mLFileInfo2 != null) ? mLFileInfo2.FilePath : string.Empty, (mLFileInfo2 != null) ? mLFileInfo2.MLFile : null, null, m_dtBaseTime, m_dtSystemTime, defaultPrinter, Manager.Printer, Manager.Printer.Printers[sDesignPrinterName], bIsOutputFile: false, string.Empty, m_bPreview, null, (mLFileInfo2 != null) ? presetLayoutData.Equals(m_oPresetLayoutDatas[0]) : true, (mLFileInfo2 != null) ? presetLayoutData.Equals(m_oPresetLayoutDatas[m_oPresetLayoutDatas.Count - 1]) : true, m_oGlobalFileInfos, m_bIsTrial, bCancel: false, (mLFileInfo2 != null) ? flag : true, (mLFileInfo2 != null) ? flag2 : false, (mLFileInfo2 != null) ? m_nEndPageNumer : (-1), (mLFileInfo2 != null) ? m_nEndRecordNumber : (-1), (mLFileInfo2 != null) ? m_oArrayNewPageRecord : null, (mLFileInfo2 != null) ? m_oArraySortCutRecord : null, string.Empty, string.Empty, -1, EnumPrintDestination.LocalPrinter, string.Empty, string.Empty, string.Empty, bAutoPrint: false, bEnablePrintQueue: false, bEnableContinuePrint: false)
+			return new CreatePrinterCommandProc(m_oCancelToken, presetLayoutData.LayoutPath, mLFileInfo.MLFile, (mLFileInfo2 != null) ? mLFileInfo2.FilePath : string.Empty, (mLFileInfo2 != null) ? mLFileInfo2.MLFile : null, null, m_dtBaseTime, m_dtSystemTime, defaultPrinter, Manager.Printer, Manager.Printer.Printers[sDesignPrinterName], bIsOutputFile: false, string.Empty, m_bPreview, null, (mLFileInfo2 != null) ? presetLayoutData.Equals(m_oPresetLayoutDatas[0]) : true, (mLFileInfo2 != null) ? presetLayoutData.Equals(m_oPresetLayoutDatas[m_oPresetLayoutDatas.Count - 1]) : true, m_oGlobalFileInfos, m_bIsTrial, false, (mLFileInfo2 != null) ? flag : true, (mLFileInfo2 != null) ? flag2 : false, (mLFileInfo2 != null) ? m_nEndPageNumer : (-1), (mLFileInfo2 != null) ? m_nEndRecordNumber : (-1), (mLFileInfo2 != null) ? m_oArrayNewPageRecord : null, (mLFileInfo2 != null) ? m_oArraySortCutRecord : null, string.Empty, string.Empty, -1, EnumPrintDestination.LocalPrinter, string.Empty, string.Empty, string.Empty, false, false, false)
 			{
 				PrintPresetData = new PrintPresetData(presetLayoutData.GetCutQuantities(), mLFileInfo.MLFile.DesignSettings.MultipleSettings, m_bIsGlobalSequenceShare)
 			}.RealTimePreviewRun(AnalyzedTexts, oGlobalFile, null, null, out sDesignObjectData);
@@ -1191,7 +1191,7 @@ namespace TELRIVIA.MLV5.Common.Print
 						// marked for history saving.
 						List<Input.Data.Input> list = ((mLFileInfo2 == null) ? mLFileInfo.MLFile : mLFileInfo2.MLFile).InputSettings.InputObjects.OrderBy((InputObject oItem) => oItem.InputOrder).Where(delegate(InputObject oItem)
 						{
-							if (oItem.InputObjectType == EnumInputObjectType.Input)
+							if (oItem.InputObjectType == InputSetting.EnumInputObjectType.Input)
 							{
 								return (oItem as Input.Data.Input).IsHistorySave;
 							}

@@ -36,7 +36,7 @@ namespace TELRIVIA.MLV5.Common.Print.Data
         /// 生成する
         /// </summary>
         /// <returns></returns>
-        public static ArrayOfCounterItem Create(String sBaseFolder, MLFile oLayout, MLFile oGlobal)
+        public static ArrayOfCounterItem Create(String sBaseFolder, MLFile oLayout, MLFile oGlobal = null)
         {
             // Collects sequence counters reachable from the layout, its header and tail files and
             // the shared file; local ones come first, then global ones.

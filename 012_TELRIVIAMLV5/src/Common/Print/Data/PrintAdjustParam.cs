@@ -765,7 +765,7 @@ namespace TELRIVIA.MLV5.Common.Print.Data
 
             // Only thermal printers count as this brand. Every other device type sets the flag to
             // false.
-            oParam.m_bIsTelriviaPrinter = (oDesignSettings.DeviceType == EnumDeviceType.ThermalPrinter) ? true : false;
+            oParam.m_bIsTelriviaPrinter = (oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) ? true : false;
 
             // The model must exist in the printer collection. The null check below covers only a
             // registered model whose PrinterInfo is missing.

@@ -527,7 +527,7 @@ namespace TELRIVIA.MLV5.Common.Print.Data
             string sPaperSensorSize;
             // Printer devices show height, width and sensor type, while other device types show
             // only height and width, each through its own status-bar format string.
-            if (oMLFile.DesignSettings.DeviceType == Design.EnumDeviceType.Printer)
+            if (oMLFile.DesignSettings.DeviceType == Design.EnumDeviceType.TelriviaPrinter)
             {
                 sPaperSensorSize = string.Format(MLV5.Common.Windows.StringResource.StatusBar.PaperSensorSizeContent,
                                                                 oMLFile.DesignSettings.SheetSettings.SheetHeight,
@@ -566,7 +566,7 @@ namespace TELRIVIA.MLV5.Common.Print.Data
 
                 // For Printer devices, the model comes from the design settings instead of the
                 // default printer name.
-                sCurrentModelName = (oMLFile.DesignSettings.DeviceType == Design.EnumDeviceType.Printer) ? oMLFile.DesignSettings.PrinterModel : sPrinterModel;
+                sCurrentModelName = (oMLFile.DesignSettings.DeviceType == Design.EnumDeviceType.TelriviaPrinter) ? oMLFile.DesignSettings.PrinterModel : sPrinterModel;
                 sCurrentCloudModelName = string.Empty;                               
             }
             else

@@ -435,7 +435,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
                 // プリンタ名が指定されていない場合
                 return false;
             }
-            else if (eDevieType == Common.Design.EnumDeviceType.PDF)
+            else if (eDevieType == Common.Design.EnumDeviceType.ColorPrinter)
             {
                 // PDFが指定された場合
                 return false;
