@@ -198,7 +198,8 @@ namespace TELRIVIA.MLV5.Common.Transfer
         }
 
         /// <summary>
-        /// Writes one log line only when LogSASAPICalls is on; any failure, including reading the
+        /// Writes one log line only when LogSASAPICalls is on (in the settings, or as the program set it
+        /// through SasManager); any failure, including reading the
         /// settings, drops the line without throwing.
         /// </summary>
         private static void OutPut(SASLogLevel logLevel, params string[] args)
@@ -206,7 +207,7 @@ namespace TELRIVIA.MLV5.Common.Transfer
             bool isOutput;
             try
             {
-                isOutput = MaintenanceSettings.Load().DebugSettings.LogSASAPICalls;
+                isOutput = SasManager.Instance.LogOutputEnabled || MaintenanceSettings.Load().DebugSettings.LogSASAPICalls;
             }
             catch (Exception)
             {
