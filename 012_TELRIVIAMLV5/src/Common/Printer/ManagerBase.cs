@@ -156,7 +156,7 @@ namespace TELRIVIA.MLV5.Common.Printer
                 {
                     m_sPrinterFolder = IsEmbeddedResource
                         ? ComponentAssembly.GetName().Name + "." + Const.PrinterFolderName
-                        : Path.Combine(App.ManagerBase.CommonDataFolder, Const.PrinterFolderName);
+                        : GetPrinterFolder();
 
                     var oPrinters = Load<Printers>(Const.PrinterListFileName, FileFormat.Binary);
                     var oFonts = Load<Fonts>(Const.FontListFileName, FileFormat.Binary);
@@ -195,6 +195,19 @@ namespace TELRIVIA.MLV5.Common.Printer
                 }
             }
             return true;
+        }
+
+        /// <summary>
+        /// プリンタデータフォルダ（共有データフォルダにプリンタ一覧があればそこ、なければプログラムと同じフォルダの Printer）
+        /// </summary>
+        private static string GetPrinterFolder()
+        {
+            var sCommonFolder = Path.Combine(App.ManagerBase.CommonDataFolder, Const.PrinterFolderName);
+            if (System.IO.File.Exists(Path.Combine(sCommonFolder, Const.PrinterListFileName)))
+            {
+                return sCommonFolder;
+            }
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Const.PrinterFolderName);
         }
 
         /// <summary>
