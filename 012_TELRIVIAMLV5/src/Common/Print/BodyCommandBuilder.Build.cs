@@ -358,44 +358,46 @@ namespace TELRIVIA.MLV5.Common.Print
                     oSBPLCacheData.Name = oText.Name;
                 }
 
-                int nRealWidth;
-                int nRealHeight;
                 byte[] byCommand;
                 if (oText.FontType == EnumFontType.Printer)
                 {
-                    byCommand = CreatePrinterFontTextCommand(oText, sDesignObjectData, oDesignSettings, ref oSBPLCacheData, out nRealWidth, out nRealHeight);
+                    byCommand = CreatePrinterFontTextCommand(oText, sDesignObjectData, oDesignSettings, ref oSBPLCacheData);
                 }
                 else
                 {
-                    byCommand = CreateWindowsFontTextCommand(oText, sDesignObjectData, oDesignSettings, ref oSBPLCacheData, out nRealWidth, out nRealHeight);
+                    byCommand = CreateWindowsFontTextCommand(oText, sDesignObjectData, oDesignSettings, ref oSBPLCacheData);
                 }
                 RegistCommand(oText, byCommand, oDesignSettings, oSBPLCacheData);
+            }
+            AddPreviousSBPLCommand_object(oText, sDesignObjectData);
 
-                // 反転印字
-                if (oText.PrintColor == EnumPrintColor.Reverse && nRealWidth > 0 && nRealHeight > 0)
+            // 反転印字（文字の領域を反転する。前回発行コマンドは別のキーで持つ）
+            if (oText.PrintColor == EnumPrintColor.Reverse && oText.AreaShapeWidth > 0 && oText.AreaShapeHeight > 0)
+            {
+                string sReverseName = oText.Name + "Reverse";
+                if (!BuildCommadWithPreviousSBPLCommand_string(oText, sReverseName, oDesignSettings))
                 {
                     m_oPregeneratedCommand = new GeneratedCommand();
                     SBPLCacheData oReverseCacheData = null;
                     if (IsPreviousCommandDiversion)
                     {
                         oReverseCacheData = new SBPLCacheData();
-                        oReverseCacheData.Name = oText.Name + "Reverse";
+                        oReverseCacheData.Name = sReverseName;
                     }
                     string sReverse = GetCommand(Type.Reverse, null, new ReplaceAnyCommandParam(), ref oReverseCacheData);
                     ReplaceLocateCommand(oText.Rotation, oText.X, oText.Y, oDesignSettings, ref sReverse, ref oReverseCacheData);
-                    ReplaceBodyParam("[ReverseWidth]", ref sReverse, new object[] { nRealWidth });
-                    ReplaceBodyParam("[ReverseHeight]", ref sReverse, new object[] { nRealHeight });
+                    ReplaceBodyParam("[ReverseWidth]", ref sReverse, new object[] { oText.AreaShapeWidth });
+                    ReplaceBodyParam("[ReverseHeight]", ref sReverse, new object[] { oText.AreaShapeHeight });
                     RegistCommand(oText, m_oAscIIEncoding.Encoding.GetBytes(sReverse), oDesignSettings, oReverseCacheData);
                 }
+                AddPreviousSBPLCommand_string(oText, sReverseName);
             }
-
-            AddPreviousSBPLCommand_object(oText, sDesignObjectData);
         }
 
         /// <summary>
         /// プリンタフォントのテキストコマンドを作成します。
         /// </summary>
-        private byte[] CreatePrinterFontTextCommand(Text oText, string sDesignObjectData, DesignSettings oDesignSettings, ref SBPLCacheData oSBPLCacheData, out int nRealWidth, out int nRealHeight)
+        private byte[] CreatePrinterFontTextCommand(Text oText, string sDesignObjectData, DesignSettings oDesignSettings, ref SBPLCacheData oSBPLCacheData)
         {
             PrinterFontSettings oSettings = oText.FontTypeSettings as PrinterFontSettings;
             PrinterFontItem oFont = (oSettings == null) ? null
@@ -443,6 +445,8 @@ namespace TELRIVIA.MLV5.Common.Print
             string sCommand = GetCommand(GetPrinterFontCommandKey(oFont), GetPrinterFontSubKey(oFont, oSettings), oParam, ref oSBPLCacheData);
 
             // 印字位置（領域の揃え、縦書きの列ずれ）
+            int nRealWidth;
+            int nRealHeight;
             int nOffsetX;
             int nOffsetY;
             GetPrinterFontRealSize(oSettings, oFont, sData, nPitch, oSettings.FontWidth, oSettings.FontHeight, oText.Rotation,
@@ -548,7 +552,7 @@ namespace TELRIVIA.MLV5.Common.Print
         /// Windowsフォントのテキストを画像にしてグラフィックコマンドを作成します。
         /// 印刷処理が先に描画していればその画像を、なければここで描画します。
         /// </summary>
-        private byte[] CreateWindowsFontTextCommand(Text oText, string sDesignObjectData, DesignSettings oDesignSettings, ref SBPLCacheData oSBPLCacheData, out int nRealWidth, out int nRealHeight)
+        private byte[] CreateWindowsFontTextCommand(Text oText, string sDesignObjectData, DesignSettings oDesignSettings, ref SBPLCacheData oSBPLCacheData)
         {
             if (!m_oPrinter.PrinterInfo.GraphicCommand.Exist)
             {
@@ -557,6 +561,8 @@ namespace TELRIVIA.MLV5.Common.Print
 
             int nPixelWidth;
             int nPixelHeight;
+            int nRealWidth;
+            int nRealHeight;
             double dRealWidth;
             double dRealHeight;
             byte[] byGraphic = oText.GetPrintGraphicData(out nPixelWidth, out nPixelHeight, out nRealWidth, out nRealHeight, out dRealWidth, out dRealHeight);
