@@ -19,5 +19,10 @@ namespace TELRIVIA.MLV5.Common.CheckTable
         /// エラー
         /// </summary>
         Error,
+
+        // Other names the callers use (the layout designer's check-table test).
+        SuccessfulMatch = Match,
+        NoMatchFound = Unmatch,
+        MatchFailure = Error,
     }
 }

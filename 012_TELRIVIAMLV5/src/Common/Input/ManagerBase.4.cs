@@ -911,7 +911,7 @@ namespace TELRIVIA.MLV5.Common.Input
             string sTableConvertedText;
             // On a lookup that is not OK, the field is left untouched unless EmptyOnUnmatch is
             // set, in which case it is cleared.
-            if (GetTableConvertText(oEdit, sInputValue, InputItem, Manager.File.FilePath, Manager.File.MLFile, FieldInfos, Page, RowIndex, false, out sTableConvertedText) != EnumResult.OK)
+            if (GetTableConvertText(oEdit, sInputValue, InputItem, Manager.File.FilePath, Manager.File.MLFile, FieldInfos, Page, RowIndex, false, out sTableConvertedText) != Common.Table.EnumSearchResult.Match)
             {
                 if (!EmptyOnUnmatch)
                     return false;
@@ -968,7 +968,7 @@ namespace TELRIVIA.MLV5.Common.Input
             string sInputValue = PresetInputValues[PresetFieldSettings.FieldInformations.GetInputValueIndex(InputItem.ObjectID)];
 
             string sTableConvertedText;
-            if (GetTableConvertText(oEdit, sInputValue, InputItem, Manager.File.FilePath, Manager.File.MLFile, PresetFieldSettings, PresetInputValues, false, out sTableConvertedText) != EnumResult.OK)
+            if (GetTableConvertText(oEdit, sInputValue, InputItem, Manager.File.FilePath, Manager.File.MLFile, PresetFieldSettings, PresetInputValues, false, out sTableConvertedText) != Common.Table.EnumSearchResult.Match)
             {
                 if (!EmptyOnUnmatch)
                 {

@@ -706,8 +706,8 @@ namespace TELRIVIA.MLV5.Common.Print
                     // object prints.
                     if (oDesignObject.PrintConditionSettings.ConditionNumber != null)
                     {
-                        CheckTableResult checkTableResult = oCheckTable.SearchCheckTable((int)oDesignObject.PrintConditionSettings.ConditionNumber, sData, m_oMLEncoding);
-                        if ((checkTableResult != CheckTableResult.OK))
+                        TELRIVIA.MLV5.Common.CheckTable.EnumSearchResult checkTableResult = oCheckTable.SearchCheckTable((int)oDesignObject.PrintConditionSettings.ConditionNumber, sData, m_oMLEncoding);
+                        if ((checkTableResult != TELRIVIA.MLV5.Common.CheckTable.EnumSearchResult.Match))
                         {
                             bJudgePrintOut = false;
                         }

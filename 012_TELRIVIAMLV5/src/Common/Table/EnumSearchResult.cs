@@ -17,4 +17,9 @@ public enum EnumSearchResult
     NotExistTable = 4,
     /// <summary>エラー</summary>
     Error = 5,
+
+    // Other names the callers use for a match.
+    OK = Match,
+    ExactMatch = Match,
+    Found = Match,
 }
