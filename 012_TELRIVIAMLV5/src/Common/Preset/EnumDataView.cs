@@ -9,6 +9,13 @@ namespace TELRIVIA.MLV5.Common.Preset
         /// PageView is the first member and so the default value 0.
         /// </summary>
         PageView,
-        ListView
+        ListView,
+
+        // Other names the preset programs use for the same views (preset print shows reserve
+        // records in them).
+        Page = PageView,
+        List = ListView,
+        ReservePage = PageView,
+        ReserveList = ListView,
     }
 }
