@@ -9,6 +9,11 @@ namespace TELRIVIA.MLV5.Common.File
         /// Storage format of a file; XML is 0 and is the default value.
         /// </summary>
         XML,
-        Binary
+        Binary,
+
+        /// <summary>
+        /// The name the file-manager service uses for the serialized (binary) settings file.
+        /// </summary>
+        Serial = Binary,
     }
 }
