@@ -6,19 +6,18 @@ namespace TELRIVIA.MLV5.MLDesign.File
     using TELRIVIA.MLV5.Common.File.Data;
     using TELRIVIA.MLV5.Common.MLConvert;
     using TELRIVIA.MLV5.Common.MLConvert.UI.Dialog;
+    using EnumFileType = TELRIVIA.MLV5.EnumFileType;
     using TELRIVIA.MLV5.Common.MLFileManager;
-    using TELRIVIA.MLV5.Common.MLInterface.Data.Environment;
     using TELRIVIA.MLV5.Controls;
-    using TELRIVIA.MLV5.MLDesign.ControlIO;
     using TELRIVIA.MLV5.MLDesign.File.Data;
     using TELRIVIA.MLV5.MLDesign.File.UI;
-    using TELRIVIA.MLV5.MLDesign.Manager;
     using System;
     using System.IO;
     using System.Reflection;
     using System.Text;
     using System.Threading.Tasks;
     using System.Windows;
+    using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;
 
     public partial class Manager : ManagerBase
     {
@@ -42,7 +41,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 oGlobalFile.UpdatePathSetting(this.Folder, Path.GetDirectoryName(oFileStream.Name));
 
                 EnumSaveResult res = Library.SaveMLFile(oFileStream, oGlobalFile, out sError);
-                if (res != EnumSaveResult.Ok)
+                if (res != EnumSaveResult.OK)
                 {
                     sError = string.Format(GetString("MessageBoxText.W_SaveGlobalTableFile"), sError);
                     return EnumResult.Failed;
@@ -185,7 +184,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 oGlobalTableFile.UpdatePathSetting(this.Folder, Path.GetDirectoryName(oFileStream.Name));
 
                 EnumSaveResult res = Library.SaveMLFile(oFileStream, oGlobalTableFile, out sError);
-                if (res != EnumSaveResult.Ok)
+                if (res != EnumSaveResult.OK)
                 {
                     sError = string.Format(GetString("MessageBoxText.W_SaveGlobalTableFile"), sError);
                     return EnumResult.Failed;
@@ -315,7 +314,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 oGlobalCheckTableFile.UpdatePathSetting(this.Folder, Path.GetDirectoryName(oFileStream.Name));
                     
                 EnumSaveResult res = Library.SaveMLFile(oFileStream, oGlobalCheckTableFile, out sError);
-                if (res != EnumSaveResult.Ok)
+                if (res != EnumSaveResult.OK)
                 {
                     sError = string.Format(GetString("MessageBoxText.W_SaveGlobalCheckTableFile"), sError);
                     return EnumResult.Failed;
@@ -379,7 +378,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         // switches are left out completely.
                         if (oParam != null)
                         {
-                            if (oParam.CreateHeadTailCondition == EnumHeadTailCreateCondition.NonGlobal)
+                            if (oParam.CreateHeadTailCondition == EnumCreateHeadTailCondition.Layout)
                             {
                                 // Example: sTempPath C:\a b\t.tmp gives /hl:"C:\a b\t.tmp". The
                                 // quotes keep paths with spaces as one argument.

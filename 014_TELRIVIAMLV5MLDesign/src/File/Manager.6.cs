@@ -15,7 +15,6 @@ namespace TELRIVIA.MLV5.MLDesign.File
     using TELRIVIA.MLV5.Common.App;
     using TELRIVIA.MLV5.Common.Design;
     using TELRIVIA.MLV5.Common.Design.Data;
-    using TELRIVIA.MLV5.Common.Entity;
     using TELRIVIA.MLV5.Common.File;
     using TELRIVIA.MLV5.Common.File.Data;
     using TELRIVIA.MLV5.Common.Input.Data;
@@ -26,9 +25,18 @@ namespace TELRIVIA.MLV5.MLDesign.File
     using TELRIVIA.MLV5.Common.MLFileManager.Data;
     using TELRIVIA.MLV5.Common.FontRecovery.UI.Dialog;
     using System.Xml.Serialization;
+    using StringResource = TELRIVIA.MLV5.Common.File.StringResource;
+    using Library = TELRIVIA.MLV5.Common.File.Library;
 
     public partial class Manager : TELRIVIA.MLV5.Common.File.ManagerBase
     {
+        /// <summary>現在のファイルが、そのファイル形式で基準のバージョン以上であるか確認します。</summary>
+        /// <param name="nFileVersion">基準とするレイアウトファイルのバージョン。</param>
+        public bool IsMLFileVersionAtLeast(int nFileVersion)
+        {
+            return IsMLFileVersionAtLeast(nFileVersion, MLFile.FileInfoSettings.FileFormat);
+        }
+
         /// <summary>
         /// Opens a layout file into this manager and returns OK, Cancel or Error. Cancel means the
         /// user declined or nothing needed doing, and Error means a message was shown or

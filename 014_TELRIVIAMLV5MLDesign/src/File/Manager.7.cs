@@ -18,7 +18,8 @@ using TELRIVIA.MLV5.Common.Transfer.Sas;
 using TELRIVIA.MLV5.Common.Transfer.UI.ViewModel;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.App.Data.Option;
+using static TELRIVIA.MLV5.MLDesign.App.Data.Option;
+using Environment = System.Environment;
 using Library = TELRIVIA.MLV5.Common.File.Library;
 using DesignLibrary = TELRIVIA.MLV5.Common.Design.Library;
 using AppManagerBase = TELRIVIA.MLV5.Common.App.ManagerBase;
@@ -443,7 +444,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             else
 			{
                 // Color layouts are always measured in mm, whatever unit the defaults hold.
-                oMLFile.DesignSettings.CoordinateUnit = EnumCoordinateUnit.mm;
+                oMLFile.DesignSettings.CoordinateUnit = EnumCoordinateUnit.Mm;
                 if (LibString.IsEmpty(sModel))
                 {
                     // プリンタ未設定
@@ -722,7 +723,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
 										// A failed refresh only warns. The older cached copy is
 										// still opened below.
-										if (!this.FileDownload(oSvcClient, selectedSasFileViewModel, remoteFilePath).Result)
+										if (!oSvcClient.DownloadFile(selectedSasFileViewModel, remoteFilePath))
 										{
 											MessageBoxBase.ShowWarnningLevelMessage(
 												GetString("MessageBoxText.W_FileDownloadFailed"),
@@ -842,7 +843,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				{
 					// The auto-save lock is held and any running save is waited for, so auto-save
 					// cannot touch the current file while it is replaced.
-					lock (this.m_oAutoSave.LockObject())
+					lock (this.m_oAutoSave.LockObject)
 					{
 						this.m_oAutoSave.Wait();
 

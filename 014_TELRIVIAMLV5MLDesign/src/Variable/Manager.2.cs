@@ -9,28 +9,17 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 	using System.ServiceModel.Description;
 	using System.Windows;
 	using TELRIVIA.MLV5.Common;
-	using TELRIVIA.MLV5.Common.Language;
-	using TELRIVIA.MLV5.Common.InterProc;
-	using TELRIVIA.MLV5.Common.CommandLine;
 	using TELRIVIA.MLV5.Common.UndoRedo.Data;
 	using TELRIVIA.MLV5.Common.Variable;
 	using TELRIVIA.MLV5.Common.Variable.Data;
 	using TELRIVIA.MLV5.Common.Input;
 	using TELRIVIA.MLV5.Common.Input.Data;
-	using TELRIVIA.MLV5.Common.printHead.Data;
-	using TELRIVIA.MLV5.Common.printHead.FineAdjust;
-	using TELRIVIA.MLV5.Printer;
-	using TELRIVIA.MLV5.LibPrint;
-	using TELRIVIA.MLV5.LibPrint.Common;
 	using TELRIVIA.MLV5.Controls;
-	using TELRIVIA.MLV5.Controls.AutoComplete;
-	using TELRIVIA.MLV5.MLDesign.DrawLibrary;
 	using TELRIVIA.MLV5.MLDesign.Variable.UI.View;
 	using TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog;
 	using manager = TELRIVIA.MLV5.MLDesign.Manager;
-	using TELRIVIA.MLV5.MLDesign.Variable.Serialize;
 	using System.Net.NetworkInformation;
-	using TELRIVIA.MLV5.MLDesign.Variable.Collect;
+	using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
 	/// <summary>
 	/// 変数マネージャークラスです。
@@ -93,7 +82,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					CreateLimit = iCreateLimit,
 					DataContext = oNewItem,
 				};
-				EnumResult oResult = oSetVarialbeDialog.ShowDialog(out _);
+				EnumResult oResult = oSetVarialbeDialog.ShowDialog(out string _);
 				// Detaches the closed dialog from the shared undo manager so later undo actions do
 				// not reach it.
 				oDialogUndoRedoManager.Dialog = null;
@@ -240,7 +229,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									bool bUsedCalculate = false;
 									foreach (MLCalculateOperator oEOpe in oVariable.CalculateSettings.ExpressionSettings.Operators)
 									{
-										if (oEOpe.TokenClass == EnumTokenClass.Variable)
+										if (oEOpe.TokenClass == EnumTokenClass.VARIABLE)
 										{
 											if (oEOpe.Key.Equals(oNewVariable.Number))
 											{
@@ -264,7 +253,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									bool bUsedCondition = false;
 									foreach (MLCalculateOperator oEOpe in oVariable.ConditionSettings.Condition.Operators)
 									{
-										if (oEOpe.TokenClass == EnumTokenClass.Variable)
+										if (oEOpe.TokenClass == EnumTokenClass.VARIABLE)
 										{
 											if (oEOpe.Key.Equals(oNewVariable.Number))
 											{
@@ -289,7 +278,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								// references the edited variable or any parent updated above. For
 								// example, SGTIN with AI lengths 2 and 2 and variables of length
 								// 14 and 10 gives 28.
-								case EnumVariableType.Rfid:
+								case EnumVariableType.RFID:
 									{
 										bReCalc = false;
 										iLength = oVariable.Length;
@@ -540,7 +529,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					CreateLimit = iCreateLimit,
 					DataContext = oNewItem,
 				};
-				EnumResult oResult = oSetVarialbeDialog.ShowDialog(out _);
+				EnumResult oResult = oSetVarialbeDialog.ShowDialog(out string _);
 				oDialogUndoRedoManager.Dialog = null;
 				if (oResult == EnumResult.OK)
 				{

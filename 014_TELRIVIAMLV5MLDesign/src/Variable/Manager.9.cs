@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Data;
 
-using TELRIVIA.MLV5.Common.Interface;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.UndoRedo;
@@ -16,6 +15,8 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Printer;
+using PriceRoundSettings = TELRIVIA.MLV5.Common.Variable.Data.PriceRoundSettings;
+using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable
 {

@@ -4,23 +4,18 @@ using System.Windows.Data;
 namespace TELRIVIA.MLV5.Common.Converters
 {
     /// <summary>
-    /// Turns a bool into its opposite (e.g. a panel's IsClosed into a check button's IsChecked).
-    /// A value that is not a bool is passed through unchanged.
+    /// bool を反転する(bool 以外は false として扱う)
     /// </summary>
     public class InverseBooleanConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (value is bool)
-            {
-                return !(bool)value;
-            }
-            return value;
+            return !(value is bool && (bool)value);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return Convert(value, targetType, parameter, culture);
+            return !(value is bool && (bool)value);
         }
     }
 }

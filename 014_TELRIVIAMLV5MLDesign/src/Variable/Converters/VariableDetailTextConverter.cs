@@ -7,10 +7,13 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.MLDesign.Variable;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
+using InputSettings = TELRIVIA.MLV5.Common.Variable.Data.InputSettings;
+using ConditionSettings = TELRIVIA.MLV5.Common.Variable.Data.ConditionSettings;
 
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     ///     値変換のコンバータクラス(変数の詳細用)
     /// </summary>
@@ -89,7 +92,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
         /// <summary>
         ///     変数のマネージャー クラス
         /// </summary>
-        Manager MyManager
+        Variable.Manager MyManager
         {
             // A new lookup of Manager.Variable runs on every access. The converter therefore holds
             // no state of its own and follows whatever manager is current at the time of the call.
@@ -476,7 +479,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
                         // shows its number rather than a glyph.
                         switch (oCharacterSettings.CharacterType)
                         {
-                            case EnumCharacterType.ASCII:
+                            case EnumCharacterType.Ascii:
                                 strSettingChar = oCharacterSettings.CharacterAscii.Char;
                                 break;
                             case EnumCharacterType.Code128:

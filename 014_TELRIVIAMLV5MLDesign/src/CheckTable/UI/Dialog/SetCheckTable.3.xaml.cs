@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Common.CheckTable;
 using TELRIVIA.MLV5.Common.CheckTable.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {
@@ -177,11 +176,11 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                     else
                     {
                         // 1行のリストデータ
-                        if (iRecordCount > Table.MaxRecordCount + 1)
+                        if (iRecordCount > MLDesign.Manager.Table.MaxRecordCount + 1)
                         {
                             // テーブル件数(上限)を超えた
                             throw new FileFormatException(
-                                GetString("MessageBoxText.W_OverMaxRecord", Table.MaxRecordCount));
+                                GetString("MessageBoxText.W_OverMaxRecord", MLDesign.Manager.Table.MaxRecordCount));
                         }
                         oDataRows.Add(ParseChackTableRowItem(oStream.ReadFields()));
                     }

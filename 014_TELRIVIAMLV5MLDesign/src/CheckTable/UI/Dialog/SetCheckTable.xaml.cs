@@ -7,10 +7,10 @@ using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.CheckTable;
 using TELRIVIA.MLV5.Common.CheckTable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Utility;
 
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
     {
         #region property

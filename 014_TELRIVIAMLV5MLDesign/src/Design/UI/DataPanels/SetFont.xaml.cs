@@ -11,13 +11,14 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Converters;
-using TELRIVIA.MLV5.MLDesign.Design.Manager;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetFont.xaml の相互作用ロジック
     /// </summary>
@@ -26,7 +27,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         /// <summary>
         /// Undoバッファ
         /// </summary>
-        private Manager.DesignUndoBufferInfo m_oUndoBufferReady = null;
+        private Design.Manager.DesignUndoBufferInfo m_oUndoBufferReady = null;
 
         /// <summary>
         /// 自身からのイベントか
@@ -1241,7 +1242,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             {
                 var oDeviceType = Manager.Design.Settings.DeviceType;
 
-                foreach (Text  oText in MyData.SourceDatasOnlyText)
+                foreach (Common.Design.Data.Text  oText in MyData.SourceDatasOnlyText)
                 {
                     // Glyph alignment depends on the font and the device, so it is recalculated
                     // for every text after a successful apply.

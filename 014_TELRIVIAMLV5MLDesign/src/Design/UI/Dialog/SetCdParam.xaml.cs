@@ -8,8 +8,6 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Printing;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
@@ -209,7 +207,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 		{
 			try
 			{
-				App.ShowHelp(this.HelpId);
+				MLDesign.Manager.App.ShowHelp(this.HelpId);
 			}
 			catch (System.Exception exception)
 			{

@@ -2,12 +2,12 @@ using System;
 using System.Windows;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.Layout;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetLayout.xaml the visual logical
     /// </summary>

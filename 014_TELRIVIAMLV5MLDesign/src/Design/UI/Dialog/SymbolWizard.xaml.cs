@@ -11,8 +11,6 @@ using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Compat;
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
@@ -20,12 +18,12 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using ConstMLDesign = TELRIVIA.MLV5.MLDesign.Common.Const;
-using ConstCommon = TELRIVIA.MLV5.Common.Const;
+using TELRIVIA.MLV5.Common.Design;
+using Library = TELRIVIA.MLV5.Common.Variable.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SymbolWizard.xaml の相互作用ロジック
     /// </summary>
@@ -74,12 +72,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// <summary>
         /// 元に戻す／やり直す用のバッファ（デザイナーオブジェクト）
         /// </summary>
-        Manager.DesignUndoBufferInfo m_oUndoBufferInfo;
+        Design.Manager.DesignUndoBufferInfo m_oUndoBufferInfo;
 
         /// <summary>
         /// 元に戻す／やり直す用のバッファ（ＲＦＩＤ）
         /// </summary>
-        Manager.DesignUndoBufferInfo m_oUndoBufferInfoRFID;
+        Design.Manager.DesignUndoBufferInfo m_oUndoBufferInfoRFID;
 
         /// <summary>
         /// 現在の画面ＩＤ
@@ -139,7 +137,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// </summary>
         /// <param name="oUndoBufferInfo">元に戻す／やり直し用バッファ</param>
         /// <param name="oUndoBufferInfoRFID">元に戻す／やり直し用バッファ（RFID）</param>
-        public SymbolWizard(Manager.DesignUndoBufferInfo oUndoBufferInfo, Manager.DesignUndoBufferInfo oUndoBufferInfoRFID)
+        public SymbolWizard(Design.Manager.DesignUndoBufferInfo oUndoBufferInfo, Design.Manager.DesignUndoBufferInfo oUndoBufferInfoRFID)
         {
             // Loads the window content first, because MovePage below writes to btnBack, btnNext,
             // usrPageContent and ctlContent.
@@ -190,7 +188,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
                     // The symbol type chosen on the basic page is passed into the guide text, so
                     // this text is built anew every time the page is shown.
-                    ctlContent.GuideText = GetString("SelectJanEan.GuideText", Printer.Symbols[this.m_oSetBasic.SymbolType]);
+                    ctlContent.GuideText = GetString("SelectJanEan.GuideText", MLDesign.Manager.Printer.Symbols[this.m_oSetBasic.SymbolType]);
 
                     HelpId = "MLDesign_Dialog_Design_SymbolWizard_SelectJanEan";
                     break;
@@ -558,7 +556,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                             // The group of the symbol type decides which design object is built. A
                             // group other than Barcode or CompositeSymbol builds nothing, yet the
                             // dialog still completes.
-                            EnumSymbolGroup eSymbolGroup = Printer.Symbols.GetGroup(eSymbolType);
+                            EnumSymbolGroup eSymbolGroup = MLDesign.Manager.Printer.Symbols.GetGroup(eSymbolType);
                             switch (eSymbolGroup)
                             {
                                 case EnumSymbolGroup.Barcode:

@@ -4,30 +4,23 @@ using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Core;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Common.ComponentModel;
 using TELRIVIA.MLV5.Common.Converters;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.Enclosure.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.Common.Design.UserAuthority.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Variable.UserAuthority.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Design.Attributes;
-using TELRIVIA.MLV5.MLDesign.Design.ComponentModel;
-using TELRIVIA.MLV5.MLDesign.Design.Enclosure.Data;
-using TELRIVIA.MLV5.MLDesign.Design.Enclosure.UI.View.Shapes;
-using TELRIVIA.MLV5.MLDesign.Design.Pattern;
-using TELRIVIA.MLV5.MLDesign.Design.Pattern.DesignDocument.SP;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.MLDesign.Management;
+using EnumRotation = TELRIVIA.MLV5.Common.Design.EnumRotation;
+using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
+using EnumCheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class DesignViewModel : ViewModelBase
     {
         #region Public Methods
@@ -44,7 +37,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // The undo buffer is opened before any coordinates change, and each entry is added
             // before its X and Y are overwritten.
-            Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Move);
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Move);
 
             IntRect oNewMoveRect = oMoveRect;
             ArrayOfDesignObject oMoveObjects = new ArrayOfDesignObject();
@@ -126,7 +119,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     oAreaObject.IsCreating = true;
 
                     // カラー図形、簡易インポートのチェック
-                    if (oAreaObject is Graphic && !bIsLargeImage)
+                    if (oAreaObject is Common.Design.Data.Graphic && !bIsLargeImage)
                     {
                         // カラー図形、簡易インポートのチェック
                         bIsLargeImage = Manager.Design.CheckLargeImage(oAreaObject);
@@ -183,7 +176,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             Manager.Design.CompleteObjectsEditing(IsFrontSheet, true);
 
             //Undoバッファ
-            Manager.DesignUndoBufferInfo oUndoBuffer;
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer;
 
             if (AreaChangeMode == EnumAreaChangeMode.MoveToOutArea)
             {
@@ -311,7 +304,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             Manager.Design.CompleteObjectsEditing(IsFrontSheet, true);
 
-            Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMove);
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMove);
 
             int nCreateIndex = -1;
             foreach (DesignObject oObject in oCopyObjects)
@@ -355,7 +348,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     if ((oAssginObject as CompositeSymbol).DataType == EnumDataType.Data) bCheckAssign = true;
                     break;
                 case EnumObjectType.Graphic:
-                    if ((oAssginObject as Graphic).GraphicType == EnumGraphicType.Normal) bCheckAssign = true;
+                    if ((oAssginObject as Common.Design.Data.Graphic).GraphicType == EnumGraphicType.Normal) bCheckAssign = true;
                     break;
                 case EnumObjectType.Command:
                     if (!(oAssginObject as Command).IsDataVariable) bCheckAssign = true;
@@ -371,7 +364,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     return;
             }
 
-            Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.AssignVariable);
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.AssignVariable);
 
             oAssginObject.UndoRedoRelativeRelationObject = false;
             // The target and its related objects are recorded before any assignment alters them.
@@ -418,7 +411,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     }
                     break;
                 case EnumObjectType.Graphic:
-                    oNewObject = AssignVariableToGraphic(oAssginObject as Graphic, eVariableReference, oVariable);
+                    oNewObject = AssignVariableToGraphic(oAssginObject as Common.Design.Data.Graphic, eVariableReference, oVariable);
                     break;
                 case EnumObjectType.Command:
                     oNewObject = AssignVariableToCommand(oAssginObject as Command, eVariableReference, oVariable);
@@ -477,7 +470,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // A single buffer is shared by every dropped variable, and Regist is called once per
             // object created or changed.
-            Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMoveSize);
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMoveSize);
 
             foreach (VariableItem oVariable in oVariableDrop.VariableItemList)
             {
@@ -489,7 +482,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                         // graphic. Any other solid string becomes text.
                         if (oVariable.InputSettings.InputType == EnumVariableInputType.UserGraphicSelection)
                         {
-                            Graphic oGraphic = CreateNewGraphicInput(oDotRect, eRotation, oVariableDrop.VariableReference, oVariable.Number);
+                            Common.Design.Data.Graphic oGraphic = CreateNewGraphicInput(oDotRect, eRotation, oVariableDrop.VariableReference, oVariable.Number);
 
                             oCreateObject = AssignVariableToGraphic(oGraphic, oVariableDrop.VariableReference, oVariable);
                         }
@@ -573,7 +566,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             oCreateObject = AssignVariableToBarcode(oTempBarcode, oVariableDrop.VariableReference, oVariable);
                         }
                         break;
-                    case EnumVariableType.Rfid:
+                    case EnumVariableType.RFID:
                         // The new RFID object is built first so that CanAddRFIDVariableObject can
                         // judge it.
                         oCreateObject = AssignVariableToRfidUHF(CreateNewRfid(null, false, EnumICChip.None), oVariableDrop.VariableReference, oVariable);

@@ -12,6 +12,7 @@ using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class DesignViewModel : ViewModelBase
     {
         public const int DragObjectDistance = 20;
@@ -669,7 +670,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 CommandExecuteStart();
 
                 // 変更前のデータを退避
-                Manager.DesignUndoBufferInfo oDesignUndoInfo = Manager.Design.UndoBufferInfo(base.IsFrontSheet, EnumOperationMode.ArrangeLocationAlignLeft);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oDesignUndoInfo = Manager.Design.UndoBufferInfo(base.IsFrontSheet, EnumOperationMode.ArrangeLocationAlignLeft);
                 int nIndex = -1;
                 // Each shape's index in DesignObjects is recorded with its data, so undo can put
                 // the object back at the same position in the list. IndexOf gives -1 if the data
@@ -702,7 +703,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // committed in the finally block.
                 switch (base.DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         m_oAreaSelectedShapes.AlignLeft(oSelectRect);
                         // Each selected group is moved as a whole, using its own bounding
                         // rectangle. The members keep their offsets inside the group, so the group
@@ -714,7 +715,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             arrayGroupShapes.AlignLeft(oSelectRect, oRect);
                         }
                         break;
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         m_oAreaSelectedShapes.AlignTop(oSelectRect);
                         foreach (int nGroupID in this.SelectedGroupObjects.Keys)
                         {
@@ -723,7 +724,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             arrayGroupShapes.AlignTop(oSelectRect, oRect);
                         }
                         break;
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         m_oAreaSelectedShapes.AlignRight(oSelectRect);
                         foreach (int nGroupID in this.SelectedGroupObjects.Keys)
                         {
@@ -732,7 +733,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             arrayGroupShapes.AlignRight(oSelectRect, oRect);
                         }
                         break;
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         m_oAreaSelectedShapes.AlignBottom(oSelectRect);
                         foreach (int nGroupID in this.SelectedGroupObjects.Keys)
                         {

@@ -15,16 +15,16 @@ using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.MLDesign;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
-using TELRIVIA.MLV5.MLDesign.Design.UI.Control;
-using TELRIVIA.MLV5.MLDesign.Design.UI.Control.Shapes;
-using TELRIVIA.MLV5.MLDesign.Design.UI.Menu;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.MLDesign.Design.UI.Control.Dialog;
 using System.Windows.Threading;
 using TELRIVIA.MLV5.Controls;
+using Library = TELRIVIA.MLV5.Common.Design.Library;
+using EnumRotation = TELRIVIA.MLV5.Common.Design.EnumRotation;
+using EnumOperationMode = TELRIVIA.MLV5.Common.Design.EnumOperationMode;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     #region [ public Attribute ]
 
     public partial class ViewModelBase : DesignViewModelBase
@@ -207,10 +207,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         /// <summary>
         /// 根据剪贴板的图像生成新的图形对象
         /// </summary>
-        public Graphic CreateNewGraphicPaste( IntRect oDotRect, EnumRotation eRotation, string sFileName, EnumConvertMethod eConvertMethod, string sName = "", List<string> oExcludeNameList = null, BitmapSource oBitmapSource = null, int nSimpleGraphicAdjust = 128 )
+        public Common.Design.Data.Graphic CreateNewGraphicPaste( IntRect oDotRect, EnumRotation eRotation, string sFileName, EnumConvertMethod eConvertMethod, string sName = "", List<string> oExcludeNameList = null, BitmapSource oBitmapSource = null, int nSimpleGraphicAdjust = 128 )
         {
             // IsCreating stays true until the paste completes, when EditPaste resets it.
-            Graphic oGraphic = new Graphic();
+            Common.Design.Data.Graphic oGraphic = new Common.Design.Data.Graphic();
             oGraphic.SimpleGraphicAdjust = nSimpleGraphicAdjust;
             oGraphic.IsCreating = true;
             if( sName == "" )
@@ -597,7 +597,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                         // other than OK stops the loop, and the method then returns false.
                         if( Settings.DeviceType == EnumDeviceType.Printer )
                         {
-                            Graphic oGraphic = new Graphic();
+                            Common.Design.Data.Graphic oGraphic = new Common.Design.Data.Graphic();
                             oGraphic.FileName = sFile;
                             DesignObject oAdjustObj = oGraphic;
                             if( Manager.Design.SetGraphicAdjust( Application.Current.MainWindow, ref oAdjustObj, true ) != EnumResult.OK )
@@ -928,16 +928,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             // 270 maps to 90.
             switch( Manager.Design.GetSheetRotation( IsBackSheet ) )
             {
-                case EnumRotation.Rotate0:
-                    return EnumRotation.Rotate0;
-                case EnumRotation.Rotate90:
-                    return EnumRotation.Rotate270;
-                case EnumRotation.Rotate180:
-                    return EnumRotation.Rotate180;
-                case EnumRotation.Rotate270:
-                    return EnumRotation.Rotate90;
+                case EnumRotation.Rotation0:
+                    return EnumRotation.Rotation0;
+                case EnumRotation.Rotation90:
+                    return EnumRotation.Rotation270;
+                case EnumRotation.Rotation180:
+                    return EnumRotation.Rotation180;
+                case EnumRotation.Rotation270:
+                    return EnumRotation.Rotation90;
                 default:
-                    return EnumRotation.Rotate0;
+                    return EnumRotation.Rotation0;
             }
         }
 
@@ -955,7 +955,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         /// </summary>
         private void RegistArrangeUndoBuffer()
         {
-            Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Arrange );
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Arrange );
             // Every object on the sheet is recorded, because a reorder can shift the index of any
             // of them.
             foreach( DesignObject oObj in DesignObjects )

@@ -20,9 +20,13 @@ using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog;
+using Library = TELRIVIA.MLV5.Common.File.Library;
+using EnumCommaEdit = TELRIVIA.MLV5.Common.Variable.EnumCommaEdit;
+using EnumAlignmentEdit = TELRIVIA.MLV5.Common.Variable.EnumAlignmentEdit;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// SetEditParameter.xaml の相互作用ロジック
 	/// </summary>
@@ -1446,6 +1450,23 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 		/// </summary>
 		public class EditParameterItem
 		{
+			/// <summary>
+			/// 編集パラメータの番号（Const.EditParameterIndex と同じ値）
+			/// </summary>
+			public enum EnumEditParameterNumber
+			{
+				CsvTsvConvert = 0,
+				RemoveLineFeed = 1,
+				RemoveCharacter = 2,
+				Tax = 3,
+				Comma = 4,
+				PriceSymbol = 5,
+				AddChar = 6,
+				AlignmentJoin = 7,
+				Replace = 8,
+				ZeroFilling = 9,
+			}
+
 			/// <summary>
 			/// Number matches an EditParameterIndex constant and is what the cell-template triggers
 			/// compare.

@@ -9,10 +9,10 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// テキストパネルの基本設定
 	/// </summary>
@@ -439,8 +439,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 					ShowUpdatePrinter();
 					ShowUpdateUnit();
 					break;
-				case nameof(Manager.Design.PrinterModel):
-				case nameof(Manager.Design.PrinterDpm):
+				case nameof(Manager.Design.Settings.PrinterModel):
+				case nameof(Manager.Design.Settings.PrinterDpm):
 					ShowUpdatePrinter();
 					break;
 				case nameof(Manager.Design.CoordinateUnit):
@@ -605,15 +605,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 				switch (MyData.Rotation)
 				{
 					// 90°、270°回転時
-					case EnumRotation._90:
-					case EnumRotation._270:
+					case EnumRotation.Rotation90:
+					case EnumRotation.Rotation270:
 						// 最大値Height＝プリンタ設定値Width
 						maxHeight = (decimal)oPrinterInfo.Area.Width;
 						// 最大値Width＝プリンタ設定値Height
 						maxWidth = (decimal)oPrinterInfo.Area.Height;
 						break;
 					// 0°、180°回転時
-					case EnumRotation._0:
+					case EnumRotation.Rotation0:
 					default:
 						// 最大値Height＝プリンタ設定値Height
 						maxHeight = (decimal)oPrinterInfo.Area.Height;
@@ -1171,16 +1171,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 		{
 			// The warning applies only to variable labels that have objects placed under this text
 			// on the front side.
-			if (MLFile.DesignSettings.SheetSettings.IsVariableLabel)
+			if (MLDesign.Manager.File.MLFile.DesignSettings.SheetSettings.IsVariableLabel)
 			{
-				var oDesignObjects = MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(MyData.Name);
+				var oDesignObjects = MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(MyData.Name);
 				if (oDesignObjects.Count > 0)
 				{
 					// テキストの下に配置されているオブジェクトがある場合
 					if ((MessageBoxBase.ShowWarnningLevelMessage(
 							string.Format(GetString(Const.Message.HasAreaDefinitionWarn.RelativeSettingsText), MyData.Name),
 							MessageBoxButton.OKCancel,
-							AppPath: "#AppName#") == MessageBoxResult.OK))
+							Caption: "#AppName#") == MessageBoxResult.OK))
 					{
 						// 以降の処理は、テキストの下に配置されているオブジェクトを考慮
 						foreach (var designObject in oDesignObjects)

@@ -6,20 +6,20 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.Data.Base;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.Util;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Design.Controls;
 using TELRIVIA.MLV5.MLDesign.Variable;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 2次元コードの基本設定パネルクラス
     /// </summary>
@@ -524,7 +524,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             // rMQR、SUPERCODEを表示できない。
 
             // rMQR、SUPERCODEを表示できない。
-            oComboBoxFilter = (o) => o.SymbolBasic.Type != EnumSymbolTypes.rMQR; // ※ID-P5740 Start/End
+            oComboBoxFilter = (o) => o.SymbolBasic.Type != EnumSymbolTypes.RmQr; // ※ID-P5740 Start/End
 
             // フィルタをパネルの　2次元フォーマットタイプif に適用
             if (oComboBoxFilter != null)
@@ -699,7 +699,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             if (e.TargetObject is ComboBoxEditEx oView)
             {
                 // Undo/Redo バッファに追加
-                Manager.DesignUndoBufferInfo oUndoBuffer = this.m_oParentPanel.DesignUndoBufferInfo;
+                Design.Manager.DesignUndoBufferInfo oUndoBuffer = this.m_oParentPanel.DesignUndoBufferInfo;
 
                 // A Variable selection is not recorded here, because that change is recorded later
                 // when the variable name dialog confirms a selection
@@ -725,7 +725,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
             // The undo step is opened before the dialog, so a variable change made through it can
             // be recorded as a single entry.
-            Manager.DesignUndoBufferInfo oUndoBuffer = this.m_oParentPanel.UpdatingData();
+            Design.Manager.DesignUndoBufferInfo oUndoBuffer = this.m_oParentPanel.UpdatingData();
 
             SelectVariableItem oSelected;
             EnumVariableReference eReference = Manager.Variable.GetSelectVariableReferrence(this.MyData.VariableReference, this.MyData.VariableNumber);

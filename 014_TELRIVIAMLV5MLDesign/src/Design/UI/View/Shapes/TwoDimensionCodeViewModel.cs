@@ -5,9 +5,11 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
+using TELRIVIA.MLV5.Common.Design;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 2次元コードビューモデルを表すクラス
     /// </summary>
