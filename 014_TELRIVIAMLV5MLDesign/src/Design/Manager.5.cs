@@ -1,21 +1,13 @@
 namespace TELRIVIA.MLV5.MLDesign.Design
 {
   using TELRIVIA.MLV5.Common;
-  using TELRIVIA.MLV5.Common.Data;
-  using TELRIVIA.MLV5.Common.Dialog;
-  using TELRIVIA.MLV5.Common.Dialog.Buttons;
-  using TELRIVIA.MLV5.Common.Dialog.Messages;
   using TELRIVIA.MLV5.Common.Design;
   using TELRIVIA.MLV5.Common.Design.Data;
   using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
-  using TELRIVIA.MLV5.Common.Document;
   using TELRIVIA.MLV5.Common.Design.UI.View;
   using TELRIVIA.MLV5.Common.File;
   using TELRIVIA.MLV5.Common.File.Data;
-  using TELRIVIA.MLV5.Common.Language;
   using TELRIVIA.MLV5.Common.Printer;
-  using TELRIVIA.MLV5.Customs.Common.Document.Command;
-  using TELRIVIA.MLV5.Customs.Common.Document.PrintSetting;
   using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels;
   using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid;
   using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode;
@@ -24,6 +16,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
   using System.Collections.Generic;
   using System.Collections.Specialized;
   using System.Linq;
+  using ManagerBase = TELRIVIA.MLV5.Common.Design.ManagerBase;
 
 
   /// <summary>
@@ -271,7 +264,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
           && m_oRfidDataPanel.Basic != null
           && m_oRfidDataPanel.Basic.MyData != null
           && (m_oRfidDataPanel.Basic.MyData.CommunicationBand == EnumCommunicationBand.HF
-              && m_oRfidDataPanel.Basic.MyData.InletType == EnumInletType.ICODE_SLIX2))
+              && m_oRfidDataPanel.Basic.MyData.InletType == EnumInletType.I_CODE_SLIX2))
       {
         bResult = true;
       }
@@ -296,14 +289,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design
         // for UHF it is on the UHF band settings. Any other band returns false.
         if (m_oRfidDataPanel.Basic.MyData.CommunicationBand == EnumCommunicationBand.HF)
         {
-          if (m_oRfidDataPanel.Basic.MyData.InputFormat == EnumInputFormat.Binary)
+          if (m_oRfidDataPanel.Basic.MyData.InputFormat == EnumInputFormat.BINARY)
           {
             return true;
           }
         }
         else if (m_oRfidDataPanel.Basic.MyData.CommunicationBand == EnumCommunicationBand.UHF
                  && m_oRfidDataPanel.Basic.MyData.CommunicationBandSettings is UHFSettings
-                 && (m_oRfidDataPanel.Basic.MyData.CommunicationBandSettings as UHFSettings).InputFormat == EnumInputFormat.Binary)
+                 && (m_oRfidDataPanel.Basic.MyData.CommunicationBandSettings as UHFSettings).InputFormat == EnumInputFormat.BINARY)
         {
           return true;
         }

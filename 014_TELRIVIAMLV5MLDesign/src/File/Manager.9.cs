@@ -17,6 +17,8 @@ using TELRIVIA.MLV5.Common.Transfer.Sas;
 using TELRIVIA.MLV5.Common.Transfer.UI.Dialog;
 using TELRIVIA.MLV5.Common.Transfer.UI.ViewModel;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
+using Library = TELRIVIA.MLV5.Common.File.Library;
+using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;
 
 namespace TELRIVIA.MLV5.MLDesign.File
 {
@@ -461,7 +463,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     {
                         // The printer model picks the template list; the one whose Id matches the
                         // sheet type says whether an RFID object is wanted.
-                        Printer oPrinter = MLDesign.Manager.Printer.Printers[oMLFile.DesignSettings.PrinterModel];
+                        Common.Printer.Printer oPrinter = MLDesign.Manager.Printer.Printers[oMLFile.DesignSettings.PrinterModel];
                         if (oPrinter != null && oPrinter.HasPrinterInfo && oPrinter.PrinterInfo.Templates != null)
                         {
                             foreach (Templates template in oPrinter.PrinterInfo.Templates)
@@ -489,13 +491,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                             break;
                                         case EnumRFIDICChipTypes.None:
                                         default:
-                                            enumICChip = EnumICChip.NONE;
+                                            enumICChip = EnumICChip.None;
                                             break;
                                     }
 
                                     // isNoMsgBox keeps the insert silent, since it runs as part of
                                     // loading the file and not a user action.
-                                    MLDesign.Manager.Design.InsertRFIDObject(oMLFile.DesignSettings.SheetSettings, isNoMsgBox: true, enumICChip: enumICChip);
+                                    MLDesign.Manager.Design.InsertRFIDObject(oMLFile.DesignSettings.SheetSettings, bIsCreateLayout: true, eICChip: enumICChip);
 
                                     if (MLDesign.Manager.Design.DesignFrontView != null)
                                     {
@@ -533,7 +535,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
         {
             foreach (MyUndoRedoItem oItem in oUndoItem.GetFunctionItems(this.TypeName))
             {
-                if (oItem.Type == MyUndoRedoItem.EnumType.FILE_DATA &&
+                if (oItem.Type == EnumBufferType.FileInfoSettings &&
                     this.MLFile != null &&
                     oItem.Data is FileInfoSettings)
                 {
@@ -552,7 +554,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
         {
             foreach (MyUndoRedoItem oItem in oBufferItem.GetFunctionItems(this.TypeName))
             {
-                if (oItem.Type == MyUndoRedoItem.EnumType.FILE_DATA &&
+                if (oItem.Type == EnumBufferType.FileInfoSettings &&
                     this.MLFile != null &&
                     oItem.Data is FileInfoSettings)
                 {

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Windows;
 using TELRIVIA.MLV5.Common.App.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
     /// <summary>
@@ -115,7 +114,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
         public void OnlineHelpExecute(object oParameter) {
             // This is not wrapped in try/catch, unlike the web commands. Any exception from
             // ShowHelp propagates.
-            App.ShowHelp();
+            MLDesign.Manager.App.ShowHelp();
         }
         #endregion
         #region ManualCommand 메서드
@@ -128,7 +127,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
             // it. A missing browser or a bad URL throws, and the exception is swallowed so the
             // ribbon click never reaches the user as an error.
             try {
-                Process.Start(App.WebManualURL);
+                Process.Start(MLDesign.Manager.App.WebManualURL);
             }
             catch {
                 
@@ -147,7 +146,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
         /// </summary>
         public void ManualWebExecute(object oParameter) {
             try {
-                Process.Start(App.WebManualURL);
+                Process.Start(MLDesign.Manager.App.WebManualURL);
             }
             catch {
 
@@ -160,7 +159,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
             return true;
         }
         public void ManualPdfExecute(object oParameter) {
-            App.ShowManualPdf();
+            MLDesign.Manager.App.ShowManualPdf();
         }
         #endregion
 
@@ -175,7 +174,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
         }
         public void SupportExecute(object oParameter) {
             // This opens a fresh modal dialog on every click and blocks until it is closed.
-            new SupportInformation().ShowDialog();
+            new Common.App.UI.Dialog.SupportInformation().ShowDialog();
         }
         #endregion
         #region DownloadCommand 메서드
@@ -187,7 +186,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI {
             // Failures are ignored here too. The download site is best effort, like the manual
             // pages.
             try {
-                Process.Start(App.DownloadSiteURL);
+                Process.Start(MLDesign.Manager.App.DownloadSiteURL);
             }
             catch {
                 

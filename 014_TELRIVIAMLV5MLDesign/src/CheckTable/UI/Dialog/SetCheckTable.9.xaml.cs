@@ -1,5 +1,7 @@
 namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog;
 
+using Manager = TELRIVIA.MLV5.MLDesign.Manager;
+
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,8 +14,8 @@ using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.CheckTable.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using UI;
+using ColumnSelection = TELRIVIA.MLV5.Common.CheckTable.Data.ColumnSelection;
 
 /// <summary>
 ///	特殊検査チェック条件設定ダイアログ(SetCheckTable.xaml)を実装した
@@ -400,7 +402,7 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 		// CanExecute = false
 		e.CanExecute = false;
 
-		if (App.IsCompactEdition)
+		if (MLDesign.Manager.App.IsCompactEdition)
 		{
 			return;
 		}
@@ -488,7 +490,7 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 		// CanExecute = false
 		e.CanExecute = false;
 
-		if (App.IsCompactEdition)
+		if (MLDesign.Manager.App.IsCompactEdition)
 		{
 			return;
 		}
@@ -908,7 +910,7 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 		try
 		{
 			// ヘルプ表示
-			App.ShowHelp(HelpId);
+			MLDesign.Manager.App.ShowHelp(HelpId);
 		}
 		catch (Exception ex)
 		{
@@ -1034,6 +1036,70 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 
 					case EnumBufferType.Sort:
 						ExecuteUndoSort((oWork.Data as ArrayOfUndoSortInfo)!.Clone(), oRedoItem);
+						break;
+				}
+			}
+		}
+		finally
+		{
+			// 検査データの"↓"行を追加
+			AddNullRowToCheckTableData();
+
+			// Undo/Redo処理終了
+			m_bUndoRedoRun = false;
+		}
+	}
+
+	/// <summary>
+	/// Redo処理をおこないます。
+	/// </summary>
+	/// <param name="oBufferItem">Redo実行のための値</param>
+	/// <param name="nRedoLoop">Redo繰り返し回数</param>
+	/// <param name="nRedoCountt">Redo実行回数</param>
+	public void Redo(BufferItem oBufferItem, int nRedoLoop, int nRedoCountt)
+	{
+		// Undo/Redo処理中
+		m_bUndoRedoRun = true;
+
+		try
+		{
+			// 検査データの"↓"行を削除
+			DeleteNullRowFromCheckTableData();
+
+			foreach (MyUndoRedoItem oWork in oBufferItem.GetFunctionItems(TypeName)!)
+			{
+				switch (oWork.Type)
+				{
+					case EnumBufferType.All:
+						ExecuteRedoAll(oWork.Data as ArrayOfUndoAllInfo, oBufferItem);
+						break;
+
+					case EnumBufferType.Name:
+						ExecuteRedoTableName(oWork.Data as ArrayOfUndoCheckTableNameInfo, oBufferItem);
+						break;
+
+					case EnumBufferType.InputType:
+						ExecuteRedoInputType(oWork.Data as ArrayOfUndoInputTypeInfo, oBufferItem);
+						break;
+
+					case EnumBufferType.IsEndCharWhiteSpaceTrimmable:
+						ExecuteRedoIsEndCharWhiteSpaceTrimmable(oWork.Data as ArrayOfUndoIsEndCharWhiteSpaceTrimmableInfo);
+						break;
+
+					case EnumBufferType.DataRows:
+						ExecuteRedoDataRows(oWork.Data as ArrayOfUndoDataRowsInfo, oBufferItem);
+						break;
+
+					case EnumBufferType.DataRowItem:
+						ExecuteRedoDataRowItem(oWork.Data as ArrayOfUndoDataRowItemInfo, oBufferItem);
+						break;
+
+					case EnumBufferType.ColumnVisibility:
+						ExecuteRedoColumnVisibility(oWork.Data as ArrayOfUndoColumnVisibilityInfo);
+						break;
+
+					case EnumBufferType.Sort:
+						ExecuteRedoSort(oWork.Data as ArrayOfUndoSortInfo, oBufferItem);
 						break;
 				}
 			}

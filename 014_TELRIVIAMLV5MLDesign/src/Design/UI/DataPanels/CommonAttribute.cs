@@ -9,20 +9,20 @@ using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Design.UI.Object;
 using TELRIVIA.MLV5.MLDesign.File;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media.Imaging;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 {
-    using TELRIVIA.MLV5.Common.Creation;
-    using TELRIVIA.MLV5.MLDesign.Manager;
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     using System.Text;
     using System.Windows.Controls;
+    using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
 
     /// <summary>
     /// [共通属性編集]
@@ -227,7 +227,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             PrintConditionItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumPrintMode));
 
             // コンパクトエディションの場合は条件印字を選択できないようにする
-            if (App.IsCompactEdition)
+            if (MLDesign.Manager.App.IsCompactEdition)
             {
                 // The compact edition keeps the conditional-print item but disables it.
                 LibUI.SetIsEnabledItemSource(PrintConditionItems, EnumPrintMode.ConditionningPrint, false);
@@ -324,7 +324,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             {
                 // A fully printable object gets the OK icon. Every other printing mode gets the
                 // GOK icon.
-                if (MyData.GetPrintingMode(Design.PrinterInfo) == EnumPrintingMode.PrintingOK)
+                if (MyData.GetPrintingMode(Manager.Design.PrinterInfo) == EnumPrintingMode.PrintingOK)
                 {
                     return Const.Icon.Print.OK;
                 }
@@ -466,7 +466,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             if (bEnabled)
             {
                 // プリンタ情報を取得
-                PrinterInfo printerInfo = Design.PrinterInfo;
+                PrinterInfo printerInfo = MLDesign.Manager.Design.PrinterInfo;
 
                 // プリンタ情報が取得できた場合
                 if (printerInfo != null)
@@ -528,7 +528,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 if (!this.IsInitialized) return;
 
                 // デザイン設定
-                m_oSettings = Design.Settings;
+                m_oSettings = MLDesign.Manager.Design.Settings;
                 if (m_oSettings != null)
                 {
                     // シート設定を監視
@@ -591,7 +591,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         private void ShowUpdateUnitString()
         {
             // The unit string is cached here and inserted into the localized group header format.
-            m_sUnit = Design.CoordinateUnitString;
+            m_sUnit = MLDesign.Manager.Design.CoordinateUnitString;
             string sHeader = GetString(Const.GrpPosUnit.Header);
             grpPosition.Header = string.Format(sHeader, m_sUnit);
         }
@@ -604,7 +604,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             try
             {
                 // 印字条件の確認を省略する場合は抜ける
-                if (bIsPrintModeChanged && Design.IsSkipPrintCondition())
+                if (bIsPrintModeChanged && MLDesign.Manager.Design.IsSkipPrintCondition())
                 {
                     return;
                 }
@@ -635,7 +635,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     if (m_oUndoBuffer != null)
                     {
                         //アンドゥバッファへの登録
-                        Input.DesignChanged(m_oUndoBuffer.BufferItem);
+                        MLDesign.Manager.Input.DesignChanged(m_oUndoBuffer.BufferItem);
                     }
                 }
             }
@@ -666,9 +666,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             }
 
             // テキストのみの処理
-            if (MyData != null && MyData is Text)
+            if (MyData != null && MyData is Common.Design.Data.Text)
             {
-                Text oText = MyData as Text;
+                Common.Design.Data.Text oText = MyData as Common.Design.Data.Text;
 
                 // ESCフォントの場合
                 if (oText.FontType == EnumFontType.ESCFont)
@@ -692,7 +692,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 {
                     // フォント情報取得
                     Font oPrinterFont
-                        = Design.Printer.PrinterInfo.Fonts.FirstOrDefault(vm => vm.FontBasic.Model.Equals(oText.FontName));
+                        = MLDesign.Manager.Design.Printer.PrinterInfo.Fonts.FirstOrDefault(vm => vm.FontBasic.Model.Equals(oText.FontName));
 
                     if (oPrinterFont != null)
                     {
@@ -744,10 +744,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     // image are hidden.
                     if (
                            // 全通過の時は簡易拡大縮小非表示、拡大縮小表示
-                           (MyData.GetPrintingMode(Design.PrinterInfo) == EnumPrintingMode.PrintingOK)
+                           (MyData.GetPrintingMode(Manager.Design.PrinterInfo) == EnumPrintingMode.PrintingOK)
                            ||
                            // デバイスタイプがシールの時は簡易拡大縮小非表示、拡大縮小表示
-                           (Design.Settings.DeviceType == EnumDeviceType.Label)
+                           (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.Label)
                     )
                     {
                         btnSimpleGraphicPrint.Visibility = Visibility.Collapsed;
@@ -761,9 +761,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                         //グラフィック
                         //
 
-                        if (!(MyData is Text) && MyData is Graphic)
+                        if (!(MyData is Common.Design.Data.Text) && MyData is Common.Design.Data.Graphic)
                         {
-                            Graphic data = MyData as Graphic;
+                            Common.Design.Data.Graphic data = MyData as Common.Design.Data.Graphic;
 
                             if (data != null && data.ActualConvertMethod == EnumConvertMethod.M)
                             {
@@ -779,7 +779,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                                     // The variable may have been deleted since the design was
                                     // made. A missing variable leaves simple scaling unavailable
                                     // instead of failing.
-                                    var item = Variable.GetVariableItem(data.VariableReference, data.VariableNumber);
+                                    var item = MLDesign.Manager.Variable.GetVariableItem(data.VariableReference, data.VariableNumber);
                                     // 運用途中でデータが削除されるなどもあるので、変数がとれなかったらスルー
                                     if (item != null)
                                     {
@@ -873,7 +873,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         private void ShowUpdatePosX()
         {
             // グループが含まれる場合、座標を変更できないようにする
-            if (Design.IsContainsGrouping(MyData.Name))
+            if (MLDesign.Manager.Design.IsContainsGrouping(MyData.Name))
             {
                 spnPosX.IsEnabled = false;
             }
@@ -889,7 +889,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         private void ShowUpdatePosY()
         {
             // グループが含まれる場合、座標を変更できないようにする
-            if (Design.IsContainsGrouping(MyData.Name))
+            if (MLDesign.Manager.Design.IsContainsGrouping(MyData.Name))
             {
                 spnPosY.IsEnabled = false;
             }
@@ -907,9 +907,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             //コンバーターを呼び出し単位変更を行う
             UnitConverter converter = new UnitConverter();
             UnitConverter.ConvertParam convertParameter = new UnitConverter.ConvertParam();
-            convertParameter.BaseUnit = EnumCoordinateUnit.MM;
+            convertParameter.BaseUnit = EnumCoordinateUnit.Mm;
             convertParameter.Unit = EnumCoordinateUnit.Dot;      //Dotを指定
-            convertParameter.Density = Design.PrinterInfo.Device.Dpm;
+            convertParameter.Density = MLDesign.Manager.Design.PrinterInfo.Device.Dpm;
 
             // The coordinate limits are fixed at -5000 to 5000 in millimetres and converted to
             // dots at the current printer density. The dot range therefore changes whenever the
@@ -919,7 +919,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             decimal nMaxDot = (decimal)converter.Convert(5000, typeof(decimal), convertParameter, System.Globalization.CultureInfo.CurrentCulture);
 
             // プロパティ範囲セットは座標変更関数を呼び出して行う        
-            spnPosY.SetDotRange(Design.CoordinateUnit, convertParameter.Density, nMinDot, nMaxDot);
+            spnPosY.SetDotRange(Manager.Design.CoordinateUnit, convertParameter.Density, nMinDot, nMaxDot);
         }
 
         /// <summary>
@@ -930,16 +930,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             //コンバーターを呼び出し単位変更を行う
             UnitConverter converter = new UnitConverter();
             UnitConverter.ConvertParam convertParameter = new UnitConverter.ConvertParam();
-            convertParameter.BaseUnit = EnumCoordinateUnit.MM;
+            convertParameter.BaseUnit = EnumCoordinateUnit.Mm;
             convertParameter.Unit = EnumCoordinateUnit.Dot;      //Dotを指定
-            convertParameter.Density = Design.PrinterInfo.Device.Dpm;
+            convertParameter.Density = MLDesign.Manager.Design.PrinterInfo.Device.Dpm;
 
             // This uses the same -5000 to 5000 mm range as Y, converted at the printer density.
             decimal nMinDot = (decimal)converter.Convert(-5000, typeof(decimal), convertParameter, System.Globalization.CultureInfo.CurrentCulture);
             decimal nMaxDot = (decimal)converter.Convert(5000, typeof(decimal), convertParameter, System.Globalization.CultureInfo.CurrentCulture);
 
             // プロパティ範囲セットは座標変更関数を呼び出して行う        
-            spnPosX.SetDotRange(Design.CoordinateUnit, convertParameter.Density, nMinDot, nMaxDot);
+            spnPosX.SetDotRange(Manager.Design.CoordinateUnit, convertParameter.Density, nMinDot, nMaxDot);
         }
 
         /// <summary>
@@ -1002,20 +1002,20 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         {
             decimal nDot = 0;
             // プリンタ情報がなければ 0 を返す
-            if (Design.PrinterInfo == null) return nDot;
+            if (MLDesign.Manager.Design.PrinterInfo == null) return nDot;
 
             // 0 は mm、1 は inch、それ以外は Dot
-            switch (Design.CoordinateUnit)
+            switch (MLDesign.Manager.Design.CoordinateUnit)
             {
-                case EnumCoordinateUnit.MM:
-                    nDot = (decimal)Design.PrinterInfo.Device.MM2Dot(nValue);
+                case EnumCoordinateUnit.Mm:
+                    nDot = (decimal)MLDesign.Manager.Design.PrinterInfo.Device.MM2Dot(nValue);
                     break;
 
                 case EnumCoordinateUnit.Inch:
                     // Inch2Dot takes an int, so the inch value is rounded first with banker's
                     // rounding: 1.5 becomes 2 and 2.5 also becomes 2. Fractional inches are
                     // therefore lost. If parsing the result fails, nDot stays 0.
-                    decimal.TryParse(Design.PrinterInfo.Device.Inch2Dot(Convert.ToInt32(nValue)).ToString(), out nDot);
+                    decimal.TryParse(MLDesign.Manager.Design.PrinterInfo.Device.Inch2Dot(Convert.ToInt32(nValue)).ToString(), out nDot);
                     break;
 
 
@@ -1034,7 +1034,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         private EnumResult SetPrintPosition(DesignUndoBufferInfo oUndo)
         {
             DesignObject oDesignObject = MyData;
-            EnumResult eResult = Design.SetPrintPosition(this, ref oDesignObject);
+            EnumResult eResult = MLDesign.Manager.Design.SetPrintPosition(this, ref oDesignObject);
 
             if (eResult == EnumResult.OK)
             {
@@ -1049,7 +1049,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     // The lookup resolves MyData's underlying object, so it must run after
                     // UnderlyingObject has been assigned above.
                     DesignObject oPrevDesignObject
-                        = File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
+                        = MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
 
                     if (oPrevDesignObject != null)
                     {
@@ -1058,7 +1058,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                         // old position, and then turned back on.
                         MyData.IsCalDistanceFromObj = false;
                         MyData.DistanceFromObject = oDesignObject.DistanceFromObject;
-                        MyData.SetRelativeYDot(oPrevDesignObject);
+                        MyData.SetRelativeYDot(oPrevDesignObject, false);
                         MyData.IsCalDistanceFromObj = true;
                     }
                     else
@@ -1077,7 +1077,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 //アンドゥバッファへの登録
                 if (oUndo != null)
                 {
-                    Input.DesignChanged(oUndo.BufferItem);
+                    MLDesign.Manager.Input.DesignChanged(oUndo.BufferItem);
                 }
 
                 // Y is updated after the undo step is registered, so dependent positions reflect
@@ -1085,7 +1085,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 MyData.UpdateY();
 
                 // 参照ファイルの再読み込み
-                File.LoadReferFiles();
+                MLDesign.Manager.File.LoadReferFiles();
             }
 
             return eResult;
@@ -1104,7 +1104,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 if (oPrintConditionSettings.VariableReference == EnumVariableReference.Internal)
                 {
                     VariableItem oVariableItem;
-                    if (!Variable.GetVariable(oPrintConditionSettings.VariableNumber, out oVariableItem))
+                    if (!MLDesign.Manager.Variable.GetVariable(oPrintConditionSettings.VariableNumber, out oVariableItem))
                     {
                         return true;
                     }
@@ -1113,11 +1113,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 {
                     // An external reference with no global file loaded counts as an error before
                     // any lookup is tried.
-                    if (!File.HasGlobal)
+                    if (!MLDesign.Manager.File.HasGlobal)
                     {
                         return true;
                     }
-                    VariableItem oItem = File.GlobalFile.Variables.GetVariable(oPrintConditionSettings.VariableNumber);
+                    VariableItem oItem = MLDesign.Manager.File.GlobalFile.Variables.GetVariable(oPrintConditionSettings.VariableNumber);
                     if (oItem == null)
                     {
                         return true;
@@ -1128,7 +1128,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             // 項目の場合は、グローバルが存在するか、チェックテーブルが存在するか、
             if (oPrintConditionSettings.ConditionType == EnumConditionType.Item)
             {
-                if (!CheckTable.HasCheckTable(oPrintConditionSettings.CheckTableName))
+                if (!MLDesign.Manager.CheckTable.HasCheckTable(oPrintConditionSettings.CheckTableName))
                 {
                     return true;
                 }
@@ -1138,7 +1138,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 string sErrorMessage;
                 MLFile oCheckFile = null;
 
-                if (File.LoadGlobalCheckTableFile(oPrintConditionSettings.GlobalCheckFileName, out oCheckFile, out sErrorMessage)
+                if (MLDesign.Manager.File.LoadGlobalCheckTableFile(oPrintConditionSettings.GlobalCheckFileName, out oCheckFile, out sErrorMessage)
                         != EnumResult.OK)
                 {
                     return true;
@@ -1161,7 +1161,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         {
             var oDesignObject = MyData.PrintConditionSettings;
 
-            var eResult = Design.SetPrintCondition(this, ref oDesignObject,
+            var eResult = MLDesign.Manager.Design.SetPrintCondition(this, ref oDesignObject,
                 SetPrintCondition.EnumMode.Print);
 
             if (eResult == EnumResult.OK)
@@ -1171,11 +1171,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 //アンドゥバッファへの登録
                 if (oUndo != null)
                 {
-                    Input.DesignChanged(oUndo.BufferItem);
+                    MLDesign.Manager.Input.DesignChanged(oUndo.BufferItem);
                 }
 
                 // 必須変更（図形再作成）
-                File.LoadReferFiles();
+                MLDesign.Manager.File.LoadReferFiles();
 
                 // 再描画
                 MyData.UpdateShape();
@@ -1193,7 +1193,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             //
             // グルーピング時は活性化したくないため
             //
-            if (Design.IsContainsGrouping(MyData.Name))
+            if (MLDesign.Manager.Design.IsContainsGrouping(MyData.Name))
             {
                 btnPosDetail.IsEnabled = false;
             }
@@ -1211,7 +1211,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         {
 
             // グループが含まれる場合、角度属性を変更できないようにする
-            if (Design.IsContainsGrouping(MyData.Name))
+            if (MLDesign.Manager.Design.IsContainsGrouping(MyData.Name))
             {
                 drpRotation.IsEnabled = false;
                 return;
@@ -1470,11 +1470,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             // On a variable label, other objects may be placed relative to this one. Rotating it
             // changes their reference, so the user must confirm that their relative settings will
             // be dropped.
-            if (File.MLFile.DesignSettings.SheetSettings.IsVariableLabel
+            if (MLDesign.Manager.File.MLFile.DesignSettings.SheetSettings.IsVariableLabel
                 && !initialValue.Equals(drpRotation.EditValue.ToString()))
             {
                 //相対参照図形かどうか
-                List<DesignObject> oList = File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(MyData.Name);
+                List<DesignObject> oList = MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(MyData.Name);
                
 
                 //相対参照図形が存在している場合
@@ -1561,11 +1561,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             // while the combo's items render as those display strings.
             string comparatorItem = DisplayStringAttributeDesign.GetEnumDisplayString(typeof(EnumPrintColor), EnumPrintColor.Black2);
 
-            if (File.MLFile.DesignSettings.SheetSettings.IsVariableLabel
+            if (MLDesign.Manager.File.MLFile.DesignSettings.SheetSettings.IsVariableLabel
                 && comparatorItem.Equals(e.NewValue.ToString()))
             {
                 //相対参照図形かどうか
-                List<DesignObject> oList = File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(MyData.Name);
+                List<DesignObject> oList = MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(MyData.Name);
 
                 //相対参照図形が存在している場合
                 if (oList.Count > 0)
@@ -1624,7 +1624,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 }
             }
 
-            PrinterInfo oPrinterInfo = Design.PrinterInfo;
+            PrinterInfo oPrinterInfo = MLDesign.Manager.Design.PrinterInfo;
 
             // プリンタ情報があった場合
             if (oPrinterInfo != null)
@@ -1732,7 +1732,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             DesignObject oDesignObject = MyData;
 
             // 簡易印刷時用調整
-            if (Design.SetGraphicAdjust(this, ref oDesignObject, false) == EnumResult.OK)
+            if (MLDesign.Manager.Design.SetGraphicAdjust(this, ref oDesignObject, false) == EnumResult.OK)
             {
                 // グラフィック印字の更新
                 UpdateGraphicPrint();
@@ -1893,7 +1893,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         private void PanelContentBase_Loaded(object sender, RoutedEventArgs e)
         {
             // 座標設定一部表示非表示
-            if (File.MLFile.DesignSettings.SheetSettings.IsVariableLabel)
+            if (MLDesign.Manager.File.MLFile.DesignSettings.SheetSettings.IsVariableLabel)
             {
                 btnPosDetail.Visibility = Visibility.Visible;
             }

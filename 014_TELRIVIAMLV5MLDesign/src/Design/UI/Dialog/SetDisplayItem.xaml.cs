@@ -4,10 +4,8 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.Converters;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.Common.Finalize;
 
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {

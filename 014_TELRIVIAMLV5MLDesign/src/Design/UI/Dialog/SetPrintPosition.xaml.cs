@@ -5,14 +5,13 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetPrintPosition : ThemedWindowBase
     {
         public static readonly DependencyProperty UnderlyingObjecProperty = DependencyProperty.Register(
@@ -183,7 +182,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
                 // 設定可能なオブジェクト
                 List<DesignObject> oUnderlyingObjects =
-                    MLFile.DesignSettings.FrontSettings.DesignObjects.GetCanSetAsUnderlyingObjects(oSetObjects);
+                    MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetCanSetAsUnderlyingObjects(oSetObjects);
 
                 // "Unset" always comes first. Its empty Tag matches the IsNullOrEmpty test on
                 // UnderlyingObject, which is how "no underlying object" is detected elsewhere in
@@ -231,13 +230,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             }
         }
 
-        private Manager.DesignUndoBufferInfo OnUpdatingData()
+        private Design.Manager.DesignUndoBufferInfo OnUpdatingData()
 
         {
             // These are the flags this dialog's edits are recorded under: underlying object,
             // distance, correction position and object update. The first argument is passed as
             // false.
-            return new Manager.DesignUndoBufferInfo(
+            return new Design.Manager.DesignUndoBufferInfo(
                 false,
                 EnumOperationMode.SetUnderlyingObject
                 | EnumOperationMode.SetDistanceFromObject
@@ -340,7 +339,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 CoordinateSpinEdit oCoordinateSpinEdit = sender as CoordinateSpinEdit;
 
                 DesignObject oUnderlyingObject =
-                    MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
+                    MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
 
                 // 設定後のY座標を応用して距離設定を修正
                 if (oUnderlyingObject != null)
@@ -421,7 +420,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             {
                 // アンダーレイオブジェクトからの距離を再設定
                 DesignObject oUnderlyingObject =
-                    MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
+                    MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
 
                 // When a different underlying object is chosen, the distance is recalculated from
                 // the current position rather than the position being moved. This leaves Y where
@@ -490,7 +489,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             OnUpdatingData();
 
             DesignObject oUnderlyingObject =
-                    MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
+                    MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetUnderlyingObject(MyData);
 
             // 設定後の距離を応用してY座標を修正
             if (oUnderlyingObject != null)
@@ -526,7 +525,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         {
             try
             {
-                App.ShowHelp(HelpId);
+                MLDesign.Manager.App.ShowHelp(HelpId);
             }
             catch (Exception ex)
             {

@@ -3,9 +3,6 @@ using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Common.UI;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +10,7 @@ using System.Windows;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// フォント設定画面
     /// </summary>
@@ -398,7 +396,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                             //「相対原点設定」
                             foreach (var oText in m_oTargetInitRelativeSettings)
                             {
-                                foreach (var oChildText in MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(oText.Name))
+                                foreach (var oChildText in MLDesign.Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects.GetAsUnderlyingObjects(oText.Name))
                                 {
                                     oChildText.InitRelativeSettings();
                                 }

@@ -6,14 +6,14 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// SetBasic.xaml の相互作用ロジック
 	/// </summary>
-	public partial class SetBasic : Controls.LingualUserControl
+	public partial class SetBasic : MLV5.Controls.LingualUserControl
 	{
         /// <summary>
         /// One entry of the symbol-type drop-down. It holds either a printer symbol type or an RFID
@@ -92,15 +92,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
             }
 
             // GS1-DataMatrix
-            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.GS1DataMatrix)))
+            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.Gs1_DataMatrix)))
             {
-                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.GS1DataMatrix, AddCharDescriptionType = EnumAddCharDescription.Under });
+                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.Gs1_DataMatrix, AddCharDescriptionType = EnumAddCharDescription.Under });
             }
 
             // GS1-QRCode
-            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.GS1QRCode)))
+            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.Gs1_QrCode)))
             {
-                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.GS1QRCode, AddCharDescriptionType = EnumAddCharDescription.Under });
+                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.Gs1_QrCode, AddCharDescriptionType = EnumAddCharDescription.Under });
             }
 
             // Composite Symbology/Codabar

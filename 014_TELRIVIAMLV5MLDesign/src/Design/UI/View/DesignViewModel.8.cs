@@ -9,16 +9,13 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Bars;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.MLDesign.Design.UI.ViewModel;
-using static TELRIVIA.MLV5.Common.Design.UI.View.Shapes.ShapesFactory;
 using TELRIVIA.MLV5.MLDesign.Windows;
-using static TELRIVIA.MLV5.Common.Design.ML;
 using System.Windows.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.Common.Design;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public partial class DesignViewModel : ViewModelBase
 	{
 		#region Definition
@@ -168,10 +165,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				{
 					switch (m_eRotation)
 					{
-						case EnumRotation.Degree0:	return m_nDotY;
-						case EnumRotation.Degree90: return m_nDotY - m_nDotWidth;
-						case EnumRotation.Degree180: return m_nDotY - m_nDotHeight;
-						case EnumRotation.Degree270: return m_nDotY;
+						case EnumRotation.Rotation0:	return m_nDotY;
+						case EnumRotation.Rotation90: return m_nDotY - m_nDotWidth;
+						case EnumRotation.Rotation180: return m_nDotY - m_nDotHeight;
+						case EnumRotation.Rotation270: return m_nDotY;
 						// Rotations outside the four cases give zero, which would pull the item to
 						// the origin during alignment.
 						default: return 0;
@@ -184,10 +181,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				{
 					switch (m_eRotation)
 					{
-						case EnumRotation.Degree0: return m_nDotY + m_nDotHeight;
-						case EnumRotation.Degree90: return m_nDotY;
-						case EnumRotation.Degree180: return m_nDotY;
-						case EnumRotation.Degree270: return m_nDotY + m_nDotWidth;
+						case EnumRotation.Rotation0: return m_nDotY + m_nDotHeight;
+						case EnumRotation.Rotation90: return m_nDotY;
+						case EnumRotation.Rotation180: return m_nDotY;
+						case EnumRotation.Rotation270: return m_nDotY + m_nDotWidth;
 						default: return 0;
 					}
 				}
@@ -198,10 +195,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				{
 					switch (m_eRotation)
 					{
-						case EnumRotation.Degree0: return m_nDotX + m_nDotWidth;
-						case EnumRotation.Degree90: return m_nDotX + m_nDotHeight;
-						case EnumRotation.Degree180: return m_nDotX;
-						case EnumRotation.Degree270: return m_nDotX;
+						case EnumRotation.Rotation0: return m_nDotX + m_nDotWidth;
+						case EnumRotation.Rotation90: return m_nDotX + m_nDotHeight;
+						case EnumRotation.Rotation180: return m_nDotX;
+						case EnumRotation.Rotation270: return m_nDotX;
 						default: return 0;
 					}
 				}
@@ -216,10 +213,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				{
 					switch (m_eRotation)
 					{
-						case EnumRotation.Degree0: return m_nDotX;
-						case EnumRotation.Degree90: return m_nDotX;
-						case EnumRotation.Degree180: return m_nDotX - m_nDotWidth;
-						case EnumRotation.Degree270: return m_nDotX - m_nDotHeight;
+						case EnumRotation.Rotation0: return m_nDotX;
+						case EnumRotation.Rotation90: return m_nDotX;
+						case EnumRotation.Rotation180: return m_nDotX - m_nDotWidth;
+						case EnumRotation.Rotation270: return m_nDotX - m_nDotHeight;
 						default: return 0;
 					}
 				}

@@ -1,7 +1,6 @@
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using DevExpress.Xpf.Editors;
 using System;
 using System.Collections.Generic;
@@ -821,7 +820,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             {
                 // Help errors go to HandleException instead of propagating out of the click
                 // handler, so a help failure does not close the dialog.
-                App.ShowHelp(HelpId);
+                MLDesign.Manager.App.ShowHelp(HelpId);
             }
             catch (Exception ex)
             {

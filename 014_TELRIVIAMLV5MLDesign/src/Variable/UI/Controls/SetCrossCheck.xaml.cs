@@ -10,11 +10,10 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.MLDesign.Variable.UI.Manager;
-using TELRIVIA.MLV5.MLDesign.Variable.UI.Forms;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetCrossCheck.xaml の相互作用ロジック
     /// </summary>

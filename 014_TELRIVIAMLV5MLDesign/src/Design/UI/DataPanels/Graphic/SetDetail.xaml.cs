@@ -8,15 +8,27 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design.UI;
-using TELRIVIA.MLV5.MLDesign.Manager;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Interaction logic for SetDetail.xaml
     /// </summary>
     public partial class SetDetail : PanelContentBase
     {
+        /// <summary>DesignSettings のプロパティ名</summary>
+        private class DesignSettingsPropertyName : DesignSettings.PropertyName { }
+
+        /// <summary>Graphic が変更を通知するプロパティ名</summary>
+        private class GraphicPropertyName : DesignObject.BasePropertyName
+        {
+            public const string PrintMethod = "PrintMethod";
+            public const string IsFinenessRatio = "IsFinenessRatio";
+            public const string ConvertMethod = "ConvertMethod";
+        }
+
         #region Constructor
 
         /// <summary>

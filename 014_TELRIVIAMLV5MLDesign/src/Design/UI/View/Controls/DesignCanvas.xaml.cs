@@ -16,25 +16,21 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Common.Design.UI.View.Controls;
 using TELRIVIA.MLV5.Common.Graphic.Data;
-using TELRIVIA.MLV5.Common.UI.View;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
-using TELRIVIA.MLV5.MLDesign.Design.UI.View.Dialogs;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using DevExpress.Xpf.Bars;
 using TELRIVIA.MLV5.Common.Design.UI.View;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.Common.Printer.EventArgs;
 using System.Windows.Media.Effects;
 using System.ComponentModel;
 using System.Collections.Specialized;
 using DevExpress.Xpf.Ribbon;
-using TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls.Dialog;
 using System.IO;
 using System.Xml.Serialization;
 using TELRIVIA.MLV5.Common.Graphic;
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// DesignCanvas.xaml の相互作用ロジック
     /// </summary>
@@ -147,8 +143,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             InitializeComponent();
             this.SnapsToDevicePixels = true;
 
-            Manager.Design.EditingObjectsStarted += new TELRIVIA.MLV5.MLDesign.Manager.EditingObjectsEventHandler(Design_EditingObjectsStarted);
-            Manager.Design.EditingObjectsCompleted += new TELRIVIA.MLV5.MLDesign.Manager.EditingObjectsEventHandler(Design_EditingObjectsCompleted);
+            Manager.Design.EditingObjectsStarted += new TELRIVIA.MLV5.MLDesign.Design.Manager.EditingObjectsEventHandler(Design_EditingObjectsStarted);
+            Manager.Design.EditingObjectsCompleted += new TELRIVIA.MLV5.MLDesign.Design.Manager.EditingObjectsEventHandler(Design_EditingObjectsCompleted);
 
             // One dashed adorner is reused for every selection rectangle.
             m_oSelectingAreaAdorner = new FrameAdorner(this.cnvArea, EnumFrameAdorner.LineDash3px);
@@ -261,7 +257,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 double nValue_Y = 0;
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         // With auto zoom the canvas is centred by its margin, so the margin is
                         // taken off the offset before scaling. Without auto zoom the margin is
                         // always zero.
@@ -276,7 +272,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     // At 90 degrees the canvas is turned by 270, so the horizontal offset maps to
                     // the dot Y axis and the remaining vertical scroll, measured from the bottom,
                     // maps to the dot X axis. The pixel origin axes are therefore swapped here.
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         // 現在のスクロール可能量高さから縦スクロールオフセット量を引いて
                         // オフセット量に対応するデザインエリアの残りの高さのピクセル数を算出
                         if (IsAutoZoom)
@@ -290,7 +286,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                             ViewModel.GetDotX(-ViewModel.PixelOriginY + ((scvArea.HorizontalOffset - nValue_X) / nScale)),
                             ViewModel.GetDotY(-ViewModel.PixelOriginX + ((scvArea.ScrollableHeight - scvArea.VerticalOffset - nVerticalScrollbarWidth - nValue_Y) / nScale)));
 
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         if (IsAutoZoom)
                         {// ０４ 自動ズーム機能追加 : ViewPortalの位置を自動ズームの位置に調整
                             nValue_X = cnvArea.Margin.Left;
@@ -302,7 +298,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                         return GetBaseDotPoint(((scvArea.ScrollableWidth - scvArea.HorizontalOffset - nHorizontalScrollbarHeight - nValue_X) / nScale),
                                                 ((scvArea.ScrollableHeight - scvArea.VerticalOffset - nVerticalScrollbarWidth - nValue_Y) / nScale));
 
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         if (IsAutoZoom)
                         {// ０４ 自動ズーム機能追加 : ViewPortalの位置を自動ズームの位置に調整
                             nValue_X = cnvArea.Margin.Left;
@@ -424,7 +420,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 oItems.Add(oItem);
 
                 //大きい画像かどうかを判断するため。
-                if (oItem is Graphic && bIsLargeImage == false)
+                if (oItem is Common.Design.Data.Graphic && bIsLargeImage == false)
                 {
                     bIsLargeImage = TELRIVIA.MLV5.MLDesign.Manager.Design.CheckLargeImage(oItem);
                 }
@@ -437,7 +433,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     oItems.Add(oItem);
 
                     //大きい画像かどうかを判断するため。
-                    if (oItem is Graphic && bIsLargeImage == false)
+                    if (oItem is Common.Design.Data.Graphic && bIsLargeImage == false)
                     {
                         bIsLargeImage = TELRIVIA.MLV5.MLDesign.Manager.Design.CheckLargeImage(oItem);
                     }
@@ -508,9 +504,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
 
                 // A system clipboard image has no source file, so the file name is cleared. The
                 // large-image check is done again after that.
-                if (bFromSystemClipborad && oItem is Graphic)
+                if (bFromSystemClipborad && oItem is Common.Design.Data.Graphic)
                 {
-                    (oItem as Graphic).FileName = "";
+                    (oItem as Common.Design.Data.Graphic).FileName = "";
                     oItem.IsCreating = false;
                     if (bIsLargeImage == false)
                     {
@@ -803,14 +799,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             switch (ViewModel.Rotation)
             {
                 // 四方向のうち、横向きに表示される状態
-                case EnumRotation.Rotate0:
-                case EnumRotation.Rotate180:
+                case EnumRotation.Rotation0:
+                case EnumRotation.Rotation180:
                     nZoomX = (scvArea.ActualWidth / nSheetWidth);
                     nZoomY = (scvArea.ActualHeight / nSheetHeight);
                     break;
                 // 縦向きに表示される状態
-                case EnumRotation.Rotate90:
-                case EnumRotation.Rotate270:
+                case EnumRotation.Rotation90:
+                case EnumRotation.Rotation270:
                     // At 90 and 270 degrees the sheet width lies along the viewport height, so the
                     // two viewport dimensions are swapped.
                     nZoomX = (scvArea.ActualHeight / nSheetWidth);
@@ -840,7 +836,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             oShapeRect.Union(oSheetRect);
 
             // 可変長ラベル系デザインの場合は、シート用紙の長さを最適な長さにして表示する
-            TELRIVIA.MLV5.MLDesign.Manager.Design.OptimizeVariableSheetHeight(TELRIVIA.MLV5.MLDesign.Manager.File.MLFile);
+            TELRIVIA.MLV5.MLDesign.Manager.Design.OptimizeVariableSheetHeight(TELRIVIA.MLV5.MLDesign.Manager.File.MLFile, false);
 
             // A forced update redraws even when the bounds have not changed, for example after a
             // rotation or zoom change.
@@ -882,7 +878,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             // シートサイズが小さく、ラベルが配置されていない場合を基準として再描画
             switch (ViewModel.Rotation)
             {
-                case EnumRotation.Rotate0:
+                case EnumRotation.Rotation0:
 
                     cnvArea.Rotate.Angle = 0;
                     cnvArea.Translate.X = 0;
@@ -904,7 +900,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     }
                     break;
 
-                case EnumRotation.Rotate90:
+                case EnumRotation.Rotation90:
 
                     // The canvas turns the opposite way to the design rotation (90 becomes 270),
                     // and the translation moves the turned content back into view. For example,
@@ -928,7 +924,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     }
                     break;
 
-                case EnumRotation.Rotate180:
+                case EnumRotation.Rotation180:
 
                     cnvArea.Rotate.Angle = 180;
                     cnvArea.Translate.X = nWidth;
@@ -946,7 +942,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     }
                     break;
 
-                case EnumRotation.Rotate270:
+                case EnumRotation.Rotation270:
 
                     cnvArea.Rotate.Angle = 90;
                     cnvArea.Translate.X = nWidth;
@@ -1032,16 +1028,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 回転に応じて、左右に出来上がる枠の大きさを変化させる
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
                         // The free space left after the sheet and its border is split evenly
                         // between the two sides, which centres the sheet horizontally.
                         nWidthMargin = (nWidth - oSheetRect.Width * Scale - nHorizontalMargin) / 2;
                         nWidthMargin = (nWidth - oSheetRect.Width * Scale - nHorizontalMargin) / 2;
                         break;
 
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
                         // At quarter turns the sheet height runs across the screen, so the height
                         // and the vertical border are used for the horizontal centring.
                         nWidthMargin = (nWidth - oSheetRect.Height * Scale - nVerticalMargin) / 2;
@@ -1068,13 +1064,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 回転に応じて、上下に出来上がる枠の大きさを変化させる
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
                         nHeightMargin = (nHeight - oSheetRect.Height * Scale - nVerticalMargin) / 2;
                         break;
 
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
                         nHeightMargin = (nHeight - oSheetRect.Width * Scale - nHorizontalMargin) / 2;
                         break;
                 }
@@ -1104,7 +1100,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             switch (ViewModel.Rotation)
             {
                 // ０度切替時
-                case EnumRotation.Rotate0:
+                case EnumRotation.Rotation0:
                     // 自動ズームでない場合のみ、スクロールを移動する
                     if (IsAutoZoom == false)
                     {
@@ -1114,7 +1110,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     break;
 
                 // ９０度切替時
-                case EnumRotation.Rotate90:
+                case EnumRotation.Rotation90:
                     // 自動ズームでない場合のみ、スクロールを移動する
                     if (IsAutoZoom == false)
                     {
@@ -1124,7 +1120,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     break;
 
                 // １８０度切替時
-                case EnumRotation.Rotate180:
+                case EnumRotation.Rotation180:
                     // 自動ズームでない場合のみ、スクロールを移動する
                     if (IsAutoZoom == false)
                     {
@@ -1134,7 +1130,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     break;
 
                 // ２７０度切替時
-                case EnumRotation.Rotate270:
+                case EnumRotation.Rotation270:
                     // 自動ズームでない場合のみ、スクロールを移動する
                     if (IsAutoZoom == false)
                     {
@@ -1152,19 +1148,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             // therefore come out upright relative to the rotated view.
             switch (ViewModel.Rotation)
             {
-                case EnumRotation.Rotate0:
-                    return EnumRotation.Rotate0;
+                case EnumRotation.Rotation0:
+                    return EnumRotation.Rotation0;
 
-                case EnumRotation.Rotate90:
-                    return EnumRotation.Rotate270;
+                case EnumRotation.Rotation90:
+                    return EnumRotation.Rotation270;
 
-                case EnumRotation.Rotate180:
-                    return EnumRotation.Rotate180;
+                case EnumRotation.Rotation180:
+                    return EnumRotation.Rotation180;
 
-                case EnumRotation.Rotate270:
-                    return EnumRotation.Rotate90;
+                case EnumRotation.Rotation270:
+                    return EnumRotation.Rotation90;
             }
-            return EnumRotation.Rotate0;
+            return EnumRotation.Rotation0;
         }
 
         /// <summary>
@@ -1193,7 +1189,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             // the matching branch of ScrollDotPoint, but in pixels and without the scale.
             switch (ViewModel.Rotation)
             {
-                case EnumRotation.Rotate0:
+                case EnumRotation.Rotation0:
                     if (IsAutoZoom)
                     { // ０４ 自動ズーム機能追加 : ViewPortalの位置を自動ズームの位置に調整
                         nLeft = cnvArea.Margin.Left;
@@ -1203,7 +1199,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     // 100 pixels to the left on screen.
                     return new Vector(-scvArea.HorizontalOffset + nLeft, -scvArea.VerticalOffset + nTop);
 
-                case EnumRotation.Rotate90:
+                case EnumRotation.Rotation90:
                     if (IsAutoZoom)
                     { // ０４ 自動ズーム機能追加 : ViewPortalの位置を自動ズームの位置に調整
                         nLeft = cnvArea.Margin.Left;
@@ -1211,7 +1207,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     }
                     return new Vector(-scvArea.HorizontalOffset + nLeft, scvArea.ScrollableHeight - scvArea.VerticalOffset - nTop - nVerticalScrollbarWidth);
 
-                case EnumRotation.Rotate180:
+                case EnumRotation.Rotation180:
                     if (IsAutoZoom)
                     { // ０４ 自動ズーム機能追加 : ViewPortalの位置を自動ズームの位置に調整
                         nLeft = cnvArea.Margin.Left;
@@ -1219,7 +1215,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     }
                     return new Vector(scvArea.ScrollableWidth - scvArea.HorizontalOffset - nLeft - nHorizontalScrollbarHeight, scvArea.ScrollableHeight - scvArea.VerticalOffset - nTop - nVerticalScrollbarWidth);
 
-                case EnumRotation.Rotate270:
+                case EnumRotation.Rotation270:
                     if (IsAutoZoom)
                     { // ０４ 自動ズーム機能追加 : ViewPortalの位置を自動ズームの位置に調整
                         nLeft = cnvArea.Margin.Left;
@@ -1254,7 +1250,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             }
 
             // 印刷モードで起動させないためにここで印刷モードを編集に変更しておく
-            if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode != EnumMouseClickMode.Design)
+            if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode != EnumMouseClickMode.Select)
             {
                 TELRIVIA.MLV5.MLDesign.Manager.Design.ChangeSelectObjectBar();
             }
@@ -1478,7 +1474,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 var oAdornerLayer = AdornerLayer.GetAdornerLayer(cnvArea);
                 if (oAdornerLayer != null)
                 {
-                    oGroupAdorner = new FrameAdorner(cnvArea);
+                    oGroupAdorner = new FrameAdorner(cnvArea, EnumFrameAdorner.GroupSelected);
                     oAdornerLayer.Add(oGroupAdorner);
                     m_oGroupAdornerList.Add(nGroupID, oGroupAdorner);
                 }
@@ -1906,8 +1902,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、縦向きに表示される状態である場合は関連シェイプを追従させる
                 switch(ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
                             GetDirection(EnumMoveDirection.Left), 1,oFollowRelationsShape);
@@ -1916,7 +1912,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     default:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
-                            GetDirection(EnumMoveDirection.Left), 1);
+                            GetDirection(EnumMoveDirection.Left), 1, null);
 
                         break;
                 }
@@ -1930,19 +1926,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、縦向きに表示される状態である場合は出力方向に対して垂直位置に移動することとなるため、ズームファクタを切り替える
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom);
+                    case EnumRotation.Rotation0:
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveUpAdjustGrid(nGridVerticalZoom,oFollowRelationsShape);
                         break;
 
-                    case EnumRotation.Rotate180:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom);
+                    case EnumRotation.Rotation180:
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveDownAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
                 }
@@ -2052,15 +2048,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、横向きに表示される状態である場合は関連シェイプを追従させる
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
                             GetDirection(EnumMoveDirection.Up), 1,oFollowRelationsShape);
                         break;
                     default:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
-                            GetDirection(EnumMoveDirection.Up), 1);
+                            GetDirection(EnumMoveDirection.Up), 1, null);
                         break;
                 }
             }
@@ -2073,20 +2069,20 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、縦向きに表示される状態である場合は出力方向に対して垂直位置に移動することとなるため、ズームファクタを切り替える
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveUpAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
 
-                    case EnumRotation.Rotate90:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom);
+                    case EnumRotation.Rotation90:
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveDownAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
 
-                    case EnumRotation.Rotate270:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom);
+                    case EnumRotation.Rotation270:
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom, null);
                         break;
                 }
             }
@@ -2191,8 +2187,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、縦向きに表示される状態である場合は関連シェイプを追従させる
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
                             GetDirection(EnumMoveDirection.Right), 1,oFollowRelationsShape);
@@ -2201,7 +2197,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     default:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
-                            GetDirection(EnumMoveDirection.Right), 1);
+                            GetDirection(EnumMoveDirection.Right), 1, null);
 
                         break;
                 }
@@ -2215,19 +2211,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、縦向きに表示される状態である場合は出力方向に対して垂直位置に移動することとなるため、ズームファクタを切り替える
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom);
+                    case EnumRotation.Rotation0:
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveDownAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
 
-                    case EnumRotation.Rotate180:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom);
+                    case EnumRotation.Rotation180:
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveUpAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
                 }
@@ -2254,7 +2250,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
 
             // In design mode the cursor shows whether a move is possible. In insert mode it shows
             // a cross only inside the printable area.
-            if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode == EnumMouseClickMode.Design)
+            if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode == EnumMouseClickMode.Select)
             {
                 var oMouseBasePoint = GetBasePixelPoint(oMousePosition);
                 if (this.GetShapesOnMousePoint(oMouseBasePoint, true).HasShape)
@@ -2383,8 +2379,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、横向きに表示される状態である場合は関連シェイプを追従させる
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
                             GetDirection(EnumMoveDirection.Down), 1,oFollowRelationsShape);
@@ -2393,7 +2389,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     default:
 
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.Move(
-                            GetDirection(EnumMoveDirection.Down), 1);
+                            GetDirection(EnumMoveDirection.Down), 1, null);
 
                         break;
                 }
@@ -2407,20 +2403,20 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // 四方向のうち、縦向きに表示される状態である場合は出力方向に対して垂直位置に移動することとなるため、ズームファクタを切り替える
                 switch (ViewModel.Rotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveDownAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
 
-                    case EnumRotation.Rotate90:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom);
+                    case EnumRotation.Rotation90:
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveLeftAdjustGrid(nGridHorizontalZoom, null);
                         break;
 
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveUpAdjustGrid(nGridVerticalZoom, oFollowRelationsShape);
                         break;
 
-                    case EnumRotation.Rotate270:
-                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom);
+                    case EnumRotation.Rotation270:
+                        bIsMoved = ViewModel.AreaSelectedShapesWithGroup.MoveRightAdjustGrid(nGridHorizontalZoom, null);
                         break;
                 }
             }
@@ -2445,7 +2441,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         /// <param name="nOffset">移動幅</param>
         private void ExecuteMove(EnumMoveDirection eMoveDirection0, int nOffset)
         {
-            m_oSelectedShapes.Move(GetDirection(eMoveDirection0), nOffset);
+            m_oSelectedShapes.Move(GetDirection(eMoveDirection0), nOffset, null);
         }
 
         /// <summary>
@@ -2460,12 +2456,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             switch (ViewModel.Rotation)
             {
                 // 0 degr
-                case EnumRotation.Rotate0:
+                case EnumRotation.Rotation0:
                 default:
                     return eDirection0;
 
                 // 90 degr
-                case EnumRotation.Rotate90:
+                case EnumRotation.Rotation90:
                     switch (eDirection0)
                     {
                         case EnumMoveDirection.Left:
@@ -2483,7 +2479,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     break;
 
                 // 180 degr
-                case EnumRotation.Rotate180:
+                case EnumRotation.Rotation180:
                     switch (eDirection0)
                     {
                         case EnumMoveDirection.Left:
@@ -2501,7 +2497,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                     break;
 
                 // 270 degr
-                case EnumRotation.Rotate270:
+                case EnumRotation.Rotation270:
                     switch (eDirection0)
                     {
                         case EnumMoveDirection.Left:
@@ -2838,7 +2834,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         /// </summary>
         /// <param name="sender">呼び出し元オブジェクト</param>
         /// <param name="e">イベント情報</param>
-        private void Design_EditingObjectsStarted(object sender, TELRIVIA.MLV5.MLDesign.Manager.EditObjectsEventArgs e)
+        private void Design_EditingObjectsStarted(object sender, TELRIVIA.MLV5.MLDesign.Design.Manager.EditObjectsEventArgs e)
         {
             if (ViewModel == null)
             {
@@ -2867,7 +2863,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         /// </summary>
         /// <param name="sender">呼び出し元オブジェクト</param>
         /// <param name="e">イベント情報</param>
-        private void Design_EditingObjectsCompleted(object sender, TELRIVIA.MLV5.MLDesign.Manager.EditObjectsEventArgs e)
+        private void Design_EditingObjectsCompleted(object sender, TELRIVIA.MLV5.MLDesign.Design.Manager.EditObjectsEventArgs e)
         {
             if (ViewModel == null)
             {
@@ -2949,7 +2945,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         private void SheetSettings_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             ViewModel.RefreshShapes();
-            TELRIVIA.MLV5.MLDesign.Manager.Design.OptimizeVariableSheetHeight(TELRIVIA.MLV5.MLDesign.Manager.File.MLFile);
+            TELRIVIA.MLV5.MLDesign.Manager.Design.OptimizeVariableSheetHeight(TELRIVIA.MLV5.MLDesign.Manager.File.MLFile, false);
         }
 
         /// <summary>
@@ -3535,7 +3531,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
 
             
                 // 挿入モードの場合は、オブジェクト挿入を開始する
-                if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode != EnumMouseClickMode.Design)
+                if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode != EnumMouseClickMode.Select)
                 {
                     if (e.ChangedButton == MouseButton.Left)
                     {
@@ -4120,7 +4116,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         private void cnvArea_MouseEnter(object sender, MouseEventArgs e)
         {
             // フォーカスの切れたコントロールにフォーカスを当てる
-            if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode != EnumMouseClickMode.Design)
+            if (TELRIVIA.MLV5.MLDesign.Manager.Design.MouseClickMode != EnumMouseClickMode.Select)
             {
                 // 編集可能な文字列変更テキストボックスが起動中の場合は、文字列変更テキストボックスにフォーカスをあてたままにするため、フォーカスは当てない
                 if (MouseOpeMode == EnumMouseOpeMode.EditingText)

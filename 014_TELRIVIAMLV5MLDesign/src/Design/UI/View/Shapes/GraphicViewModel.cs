@@ -11,6 +11,7 @@ using System.Windows.Media.Imaging;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// Design-time view model for a graphic. It resolves the preview bitmap from a file, pasted
     /// pixels, a registered graphic or a variable.
@@ -51,7 +52,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 
             bool result;
 
-            if (this.MyData.GraphicType == EnumGraphicType.Simple)
+            if (this.MyData.GraphicType == Common.Design.EnumGraphicType.Simple)
             {
                 switch (this.MyData.EntryMethod)
                 {
@@ -116,7 +117,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                         return true;
                 }
             }
-            if (this.MyData.GraphicType == EnumGraphicType.Graphic)
+            if (this.MyData.GraphicType == Common.Variable.EnumGraphicType.Graphic)
             {
                 if (string.IsNullOrEmpty(this.MyData.CallName))
                 {
@@ -204,7 +205,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
             }
             // Variable graphics produce no preview here. A true result only means the variable
             // exists and is a graphic input.
-            if (this.MyData.GraphicType == EnumGraphicType.Variable)
+            if (this.MyData.GraphicType == Common.Design.EnumGraphicType.Variable)
             {
                 if (!this.MyData.VariableNumber.IsValid)
                 {
@@ -294,7 +295,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
             sBitmapError = string.Empty;
 
             BitmapSource bmp = null;
-            if (!File.Exists(sFileFullPath))
+            if (!System.IO.File.Exists(sFileFullPath))
             {
                 sBitmapError = Manager.Design.GetString("ErrorTip.FileNotExists");
 
