@@ -185,7 +185,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         }
 
                         // 外接四角形面積をセット
-                        ((Text)oDesignObject).AreaShapeSize = new IntSize(dMoveX, dMoveY);
+                        ((Text)oDesignObject).AreaShapeSize = new IntSize((int)dMoveX, (int)dMoveY);
 
                         continue;
                     }
@@ -364,7 +364,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 {
                     if (sData == "True")
                     {
-                        if (variableItem.ConditionSettings.ValueTypeOfTrue == ValueType.Fixed)
+                        if (variableItem.ConditionSettings.ValueTypeOfTrue == Variable.EnumConditionValueType.Fixed)
                         {
                             sData = variableItem.ConditionSettings.FixedValueOfTrue;
                         }
@@ -381,7 +381,7 @@ namespace TELRIVIA.MLV5.Common.Print
                             sData = sVariableData[num];
                         }
                     }
-                    else if (variableItem.ConditionSettings.ValueTypeOfFalse == ValueType.Fixed)
+                    else if (variableItem.ConditionSettings.ValueTypeOfFalse == Variable.EnumConditionValueType.Fixed)
                     {
                         sData = variableItem.ConditionSettings.FixedValueOfFalse;
                     }
@@ -571,7 +571,7 @@ namespace TELRIVIA.MLV5.Common.Print
             // The return value tells whether the judgement succeeded. bJudgePrintOut tells whether
             // the object prints. When the judgement fails, the object does not print.
             bJudgePrintOut = true;
-            if ((oDesignObject.PrintMode == EnumPrintMode.AlwaysPrint))
+            if ((oDesignObject.PrintMode == EnumPrintMode.Print))
             {
                 return true;
             }
@@ -742,8 +742,8 @@ namespace TELRIVIA.MLV5.Common.Print
 
         private bool IsUseNotSupportVariable(EnumPrintVariableReference eReference)
         {
-            // When the layout has no device type, the unsupported-variable check is skipped.
-            if (this.m_oLayoutFile.DesignSettings.DeviceType == DeviceType.NONE)
+            // The brand's own printers count printer sequences, so the unsupported-variable check is skipped for them.
+            if (this.m_oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 return false;
             }
@@ -803,15 +803,11 @@ namespace TELRIVIA.MLV5.Common.Print
             }
 
             byte[] abyData;
-            // Only Character, Character2 and Time objects are marked. Other object types keep
+            // Only Text objects are marked. Other object types keep
             // their empty data.
             switch (designObject.ObjectType)
             {
-                case EnumObjectType.Character:
-                    break;
-                case EnumObjectType.Character2:
-                    break;
-                case EnumObjectType.Time:
+                case EnumObjectType.Text:
                     break;
                 default:
                     return;
