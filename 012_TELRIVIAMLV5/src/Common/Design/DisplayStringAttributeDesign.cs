@@ -64,7 +64,7 @@ namespace TELRIVIA.MLV5.Common.Design
         /// <returns></returns>
         public static string CreateStringsForEnum(Type oType, object oEnum)
         {
-            return DisplayStringAttribute.CreateStringsForEnum(m_oResource, oType, oEnum);
+            return DisplayStringAttribute.GetEnumDisplayString(m_oResource, oType, oEnum);
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 using Size = System.Windows.Size;
-using Arc = TELRIVIA.MLV5.Common.Design.Data.Circle.EnumArc;
+using Arc = TELRIVIA.MLV5.Common.Design.EnumArc;
 
 using System;
 using System.Windows;
