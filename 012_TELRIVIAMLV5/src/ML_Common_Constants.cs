@@ -161,6 +161,8 @@ namespace TELRIVIA.MLV5
         OnlineAuthFailed = 12,
         OnlineLicenseExpired = 13,
         OnlineEditionFailed = 14,
+        /// <summary>ソフトウェアキーの認証で内部エラーが発生した（ライセンス確認画面が案内番号4で示す）</summary>
+        AUTH_INTERNAL_ERROR = 15,
     }
 
     /// <summary>

@@ -9,6 +9,7 @@ namespace TELRIVIA.MLV5.Controls
     /// <summary>
     /// DialogContentクラス
     /// </summary>
+    [ContentProperty("Contents")]
     public class DialogContent : Control
     {
         /// <summary>ガイドヘッド領域Border</summary>

@@ -3,6 +3,7 @@ using TELRIVIA.MLV5.Common.App.UI.Dialog;
 using TELRIVIA.MLV5.Common.Transfer.Error;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLWatchLibrary.Application;
+using TELRIVIA.MLV5.MLWatchUILibrary.Application;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -17,8 +18,8 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
         #region フィールド
         private LicenseAuthenticationSettings m_oLicenseAuthenticationSettings = null;
 
-        private EnumOperateEdition m_eOperateEdition = EnumOperateEdition.eNormal;
-        private EnumLicenseAuthResult m_eLicenseAuthResult = EnumLicenseAuthResult.AUTH_OK;
+        private EnumOperateEdition m_eOperateEdition = EnumOperateEdition.NotAllow;
+        private EnumLicenseAuthResult m_eLicenseAuthResult = EnumLicenseAuthResult.OK;
 
         private string m_sOnlineErrorMessage = string.Empty;
         private string m_sDetailDialogStatus = string.Empty;
@@ -221,11 +222,11 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             // shown, and a click would do nothing.
             if (m_oLicenseAuthenticationSettings.License == LicenseAuthenticationType.HASP)
             {
-                EnumLicenseAuthResult eLicenseAuthResult = EnumLicenseAuthResult.AUTH_OK;
+                EnumLicenseAuthResult eLicenseAuthResult = EnumLicenseAuthResult.OK;
                 // The HASP check runs with false as its first argument; the resulting edition is
                 // applied only when the check succeeds.
                 EnumOperateEdition eOperateEdition = m_oController.AuthenticateHASP(false, out eLicenseAuthResult);
-                if (eLicenseAuthResult == EnumLicenseAuthResult.AUTH_OK)
+                if (eLicenseAuthResult == EnumLicenseAuthResult.OK)
                 {
                     m_oController.SetOperationEdition(eOperateEdition);
                     try
@@ -246,13 +247,13 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                     return;
                 }
             }
-            else if (m_oLicenseAuthenticationSettings.License == LicenseAuthenticationType.ONLINE)
+            else if (m_oLicenseAuthenticationSettings.License == LicenseAuthenticationType.Online)
             {
                 AuthenticationErrorData oAuthenticationErrorData = null;
                 // The thread ID is built from the controller's prefix followed by its single
                 // thread ID character.
                 string sThreadID = m_oController.GetSasThreadIDPrefix() + m_oController.SasThreadIDCharacter;
-                EnumLicenseAuthResult eLicenseAuthResult = EnumLicenseAuthResult.AUTH_OK;
+                EnumLicenseAuthResult eLicenseAuthResult = EnumLicenseAuthResult.OK;
                 // A new failure replaces the stored error texts, so the detail dialog and later
                 // layouts show the most recent error.
                 m_oController.AuthenticateOnline(false, sThreadID, out eLicenseAuthResult, out oAuthenticationErrorData);
@@ -263,7 +264,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                     m_sDetailDialogMessage = oAuthenticationErrorData.DetailMessage;
                 }
 
-                if (eLicenseAuthResult == EnumLicenseAuthResult.AUTH_OK)
+                if (eLicenseAuthResult == EnumLicenseAuthResult.OK)
                 {
                     try
                     {
@@ -313,9 +314,9 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
         {
             if (rdoHASP.IsChecked == true)
             {
-                EnumLicenseAuthResult eLicenseAuthResult = EnumLicenseAuthResult.AUTH_OK;
+                EnumLicenseAuthResult eLicenseAuthResult = EnumLicenseAuthResult.OK;
                 EnumOperateEdition eOperateEdition = m_oController.AuthenticateHASP(false, out eLicenseAuthResult);
-                if (eLicenseAuthResult == EnumLicenseAuthResult.AUTH_OK)
+                if (eLicenseAuthResult == EnumLicenseAuthResult.OK)
                 {
                     // A successful HASP check from the method choice marks HASP as the start
                     // method before applying the edition.
@@ -505,7 +506,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
         {
             // Selecting the authentication method takes priority over the stored licence type, so
             // this check must come before any reading of m_oLicenseAuthenticationSettings.
-            if (m_eLicenseAuthResult == EnumLicenseAuthResult.AUTH_GUIDE_SELECT_LICENSE)
+            if (m_eLicenseAuthResult == EnumLicenseAuthResult.LicenseNotSelected)
             {
                 // 認証方式の選択時はガイドメッセージのみ表示する。
                 textGuide.Text = CheckAuthorizeLicenseString.Guide01;
@@ -530,7 +531,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             {
                 // A check that succeeded but returned an edition that cannot be used gets its own
                 // guide message instead of an error.
-                if (m_eLicenseAuthResult == EnumLicenseAuthResult.AUTH_OK && AuthenticateBase.IsOperateEdition(m_eOperateEdition) == false)
+                if (m_eLicenseAuthResult == EnumLicenseAuthResult.OK && AuthenticateBase.IsOperateEdition(m_eOperateEdition) == false)
                 {
                     textGuide.Text = string.Format(CheckAuthorizeLicenseString.Guide03, CheckAuthorizeLicenseString.Title);
                     rdoHASP.Visibility = Visibility.Collapsed;
@@ -572,9 +573,9 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                     return;
                 }
             }
-            else if (m_oLicenseAuthenticationSettings.License == LicenseAuthenticationType.TRIAL)
+            else if (m_oLicenseAuthenticationSettings.License == LicenseAuthenticationType.SoftwareKey)
             {
-                if (m_eLicenseAuthResult == EnumLicenseAuthResult.AUTH_OK && AuthenticateBase.IsOperateEdition(m_eOperateEdition) == false)
+                if (m_eLicenseAuthResult == EnumLicenseAuthResult.OK && AuthenticateBase.IsOperateEdition(m_eOperateEdition) == false)
                 {
                     textGuide.Text = string.Format(CheckAuthorizeLicenseString.Guide03, CheckAuthorizeLicenseString.Title);
                     rdoHASP.Visibility = Visibility.Collapsed;
@@ -611,9 +612,9 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                     lblOnlineComplement.Visibility = Visibility.Collapsed;
                 }
             }
-            else if (m_oLicenseAuthenticationSettings.License == LicenseAuthenticationType.OFFLINE)
+            else if (m_oLicenseAuthenticationSettings.License == LicenseAuthenticationType.Trial)
             {
-                if (m_eLicenseAuthResult == EnumLicenseAuthResult.AUTH_OK && AuthenticateBase.IsOperateEdition(m_eOperateEdition) == false)
+                if (m_eLicenseAuthResult == EnumLicenseAuthResult.OK && AuthenticateBase.IsOperateEdition(m_eOperateEdition) == false)
                 {
                     textGuide.Text = string.Format(CheckAuthorizeLicenseString.Guide03, CheckAuthorizeLicenseString.Title);
                     rdoHASP.Visibility = Visibility.Collapsed;
@@ -684,8 +685,8 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                 {
                     // An invalid-limit result is shown with the same guide as a successful check
                     // whose edition is not usable, since both leave nothing to retry.
-                    if ((m_eLicenseAuthResult == EnumLicenseAuthResult.AUTH_OK && AuthenticateBase.IsOperateEdition(m_eOperateEdition) == false) ||
-                        m_eLicenseAuthResult == EnumLicenseAuthResult.AUTH_INVALID_LIMIT)
+                    if ((m_eLicenseAuthResult == EnumLicenseAuthResult.OK && AuthenticateBase.IsOperateEdition(m_eOperateEdition) == false) ||
+                        m_eLicenseAuthResult == EnumLicenseAuthResult.OnlineEditionFailed)
                     {
                         textGuide.Text = string.Format(CheckAuthorizeLicenseString.Guide03, CheckAuthorizeLicenseString.Title);
                         rdoHASP.Visibility = Visibility.Collapsed;
@@ -702,7 +703,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                         lblOfflineExpirationDateValue.Content = string.Empty;
                         lblOnlineComplement.Visibility = Visibility.Collapsed;
                     }
-                    else if (m_eLicenseAuthResult == EnumLicenseAuthResult.AUTH_AUTHENTICATION_ERROR)
+                    else if (m_eLicenseAuthResult == EnumLicenseAuthResult.OnlineAuthFailed)
                     {
                         string sExpirationDate = string.Empty;
                         DateTime dtLastAuthenticationTime = default;
@@ -747,7 +748,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                         lblOfflineExpirationDateValue.Content = sExpirationDate;
                         lblOnlineComplement.Visibility = (bEnableOfflineButton == true) ? Visibility.Visible : Visibility.Collapsed;
                     }
-                    else if (m_eLicenseAuthResult == EnumLicenseAuthResult.AUTH_ONLINE_VALID_TIME_ERROR)
+                    else if (m_eLicenseAuthResult == EnumLicenseAuthResult.OnlineLicenseExpired)
                     {
                         string sExpirationDate = string.Empty;
 
@@ -800,27 +801,12 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
         /// <returns></returns>
         private EnumOperateEdition ConvertEdition(EnumSASEditionType? eSASEditionType)
         {
-            // Types without a case here keep the normal edition; None maps to eNone.
-            EnumOperateEdition eOperateEdition = EnumOperateEdition.eNormal;
+            // The stored edition type maps as the monitoring controller maps it; types it does
+            // not list, and no stored type, give NotAllow.
+            EnumOperateEdition eOperateEdition = EnumOperateEdition.NotAllow;
             if (eSASEditionType.HasValue == true)
             {
-                switch (eSASEditionType.Value)
-                {
-                    case EnumSASEditionType.Edition_Standard:
-                        eOperateEdition = EnumOperateEdition.eNormal;
-                        break;
-                    case EnumSASEditionType.Edition_MLWatchI:
-                        eOperateEdition = EnumOperateEdition.eSpecial_Product;
-                        break;
-                    case EnumSASEditionType.Edition_MLWatchII:
-                        eOperateEdition = EnumOperateEdition.eSpecial_Market;
-                        break;
-                    case EnumSASEditionType.None:
-                        eOperateEdition = EnumOperateEdition.eNone;
-                        break;
-                    default:
-                        break;
-                }
+                eOperateEdition = Controller.ConvertEdition(eSASEditionType.Value);
             }
             return eOperateEdition;
         }
@@ -859,56 +845,55 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
         {
             string sErrorMessage = string.Empty;
             // Each message is formatted with a case number and the licence-type name;
-            // AUTH_TIMEOVER uses only the licence-type name.
+            // SoftwareKeyExpired uses only the licence-type name.
             string sLicenseType = bEvaluation ? CheckAuthorizeLicenseString.LicenseTypeEvaluation : CheckAuthorizeLicenseString.LicenseTypeSoftwareKey;
             switch (m_eLicenseAuthResult)
             {
                 // キーは初期化されていません。
-                case EnumLicenseAuthResult.AUTH_NEED_AUTH_PASSWORD:
+                case EnumLicenseAuthResult.SoftwareKeyNotExistsFile:
                     sErrorMessage = string.Format(CheckAuthorizeLicenseString.GuideSoftwareKeyInitialized, "1", sLicenseType);
                     break;
 
                 // キーは初期化されていません。認証時入力値が不正です。
-                case EnumLicenseAuthResult.AUTH_BED_AUTH_PASSWORD:
+                case EnumLicenseAuthResult.SoftwareKeyInitialized:
                     sErrorMessage = string.Format(CheckAuthorizeLicenseString.GuideSoftwareKeyInitialized, "2", sLicenseType);
                     break;
 
                 // キーは初期化されていません。キーが使用不可に設定されています。
-                case EnumLicenseAuthResult.AUTH_KEY_NOT_ASSIGNED:
+                case EnumLicenseAuthResult.SoftwareKeyDeactivated:
                     sErrorMessage = string.Format(CheckAuthorizeLicenseString.GuideSoftwareKeyInitialized, "3", sLicenseType);
                     break;
 
                 // キーは初期化されていません。キーが認識できません。
                 // キーは初期化されていません。キーの認証でエラーが発生しました。
-                case EnumLicenseAuthResult.AUTH_SECURITY_INVALID:
+                case EnumLicenseAuthResult.SoftwareKeyNotExistsKey:
                 case EnumLicenseAuthResult.AUTH_INTERNAL_ERROR:
                     sErrorMessage = string.Format(CheckAuthorizeLicenseString.GuideSoftwareKeyInitializedError, "4", sLicenseType);
                     break;
 
                 // キーは初期化されていません。キーが使用不可に設定されています。
-                case EnumLicenseAuthResult.AUTH_NOT_ASSIGN:
+                case EnumLicenseAuthResult.SoftwareKeyNotFailLoadLicense:
                     sErrorMessage = string.Format(CheckAuthorizeLicenseString.GuideSoftwareKeyInitializedError, "5", sLicenseType);
                     break;
 
                 // キーは初期化されていません。キーの内容が不正です。
-                case EnumLicenseAuthResult.AUTH_KEY_BlOCK_ERROR:
+                case EnumLicenseAuthResult.SoftwareKeyInvalidSignature:
                     sErrorMessage = string.Format(CheckAuthorizeLicenseString.GuideSoftwareKeyInitializedError, "6", sLicenseType);
                     break;
 
                 // キーは削除状態です。
-                case EnumLicenseAuthResult.AUTH_KEY_IS_DELETED:
+                case EnumLicenseAuthResult.SoftwareKeyPublished:
                     sErrorMessage = string.Format(CheckAuthorizeLicenseString.GuideSoftwareKeyPublished, "8", sLicenseType);
                     break;
 
                 // このｿﾌﾄｳｪｱｷｰは使用期限を経過しています。
-                case EnumLicenseAuthResult.AUTH_TIMEOVER:
+                case EnumLicenseAuthResult.SoftwareKeyExpired:
                     sErrorMessage = string.Format(CheckAuthorizeLicenseString.GuideSoftwareKeyExpired, sLicenseType);
                     break;
 
                 // キーは初期化されていません。キーの認証でエラーが発生しました。
-                case EnumLicenseAuthResult.AUTH_SECURITY_ERROR:
-                // Results without their own case, including AUTH_SECURITY_ERROR, share the message
-                // for case 7.
+                case EnumLicenseAuthResult.SoftwareKeyAuthFailed:
+                // Results without their own case share the message for case 7.
                 default:
                     sErrorMessage = string.Format(CheckAuthorizeLicenseString.GuideSoftwareKeyInitializedError, "7", sLicenseType);
                     break;
