@@ -154,6 +154,13 @@ namespace TELRIVIA.MLV5.Common.Design {
 			return nPixel;
 		}
 
+		/// <summary>
+		/// Same conversion for a dot count that is not whole (sizes already scaled or halved).
+		/// </summary>
+		public static double DotToPixel(double nDensity, double nDot, float nDpi) {
+			return nDpi * nDot / MmPerInch / nDensity;
+		}
+
 		#endregion
 
 		#region public static double DotToPoint(double nDensity, int nDot)
@@ -1984,7 +1991,7 @@ namespace TELRIVIA.MLV5.Common.Design {
 						if (oBarcode.CharDescriptionFontSettings.WindowsGDILogFont != null) {
 							try {
 								strLogFaceName = oBarcode.CharDescriptionFontSettings.WindowsGDILogFont.lfFaceName;
-								bWindowsFontBold = (oBarcode.CharDescriptionFontSettings.WindowsGDILogFont.lfWeight > System.Windows.FontWeights.Normal.ToOpenTypeWeight() ? true : false);
+								bWindowsFontBold = ((int)oBarcode.CharDescriptionFontSettings.WindowsGDILogFont.lfWeight > System.Windows.FontWeights.Normal.ToOpenTypeWeight() ? true : false);
 								bIsWindowsFontItalic = oBarcode.CharDescriptionFontSettings.WindowsGDILogFont.lfItalic;
 								bIsWindowsFontUnderLine = oBarcode.CharDescriptionFontSettings.WindowsGDILogFont.lfUnderline;
 								bIsWindowsFontStrikethrough = oBarcode.CharDescriptionFontSettings.WindowsGDILogFont.lfStrikeOut;
@@ -2100,7 +2107,7 @@ namespace TELRIVIA.MLV5.Common.Design {
 
 				if (oText != null) {
 					// エリアサイズ指定で枠線が実線以外の場合は線色を黒に初期化する
-					if (oText.HasAreaDefinition == true && oText.BorderLineType != EnumLineType.Solid) {
+					if (oText.HasAreaDefinition == true && oText.BorderLineType != EnumBorderLineType.Solid) {
 						oText.LineColor.Color = Colors.Black;
 					}
 
@@ -2372,7 +2379,7 @@ namespace TELRIVIA.MLV5.Common.Design {
 				Text oText = item as Text;
 				if (oText != null) {
 					// エリアサイズ指定で枠線が実線以外の場合は線色を黒に初期化する
-					if (oText.HasAreaDefinition == true && oText.BorderLineType != EnumLineType.Solid) {
+					if (oText.HasAreaDefinition == true && oText.BorderLineType != EnumBorderLineType.Solid) {
 						oText.LineColor.Color = Colors.Black;
 					}
 

@@ -392,7 +392,7 @@ namespace TELRIVIA.MLV5.Common.Input
                 foreach (string sObjectID in from oFieldInfo in oFieldInfos where !oFieldInfo.Value.IsRow orderby oFieldInfo.Value.FieldIndex select oFieldInfo.Key) {
                     aList.Add(fGetInputItemName(sObjectID));
                 }
-                string sLine = LibString.MakeSeparatorText<string>(aList, ',', '\"', true);
+                string sLine = LibString.MakeSeparatorText<string>(aList, ',', '\"', true, false);
                 oWriter.WriteLine(sLine);
                 
                 /// データ行
@@ -426,7 +426,7 @@ namespace TELRIVIA.MLV5.Common.Input
                 foreach (string sObjectID in from oFieldInfo in oFieldInfos where !oFieldInfo.Value.IsRow orderby oFieldInfo.Value.FieldIndex select oFieldInfo.Key) {
                     aList.Add(fGetInputItemName(sObjectID));
                 }
-                string sLine = LibString.MakeSeparatorText<string>(aList, ',', '\"', true);
+                string sLine = LibString.MakeSeparatorText<string>(aList, ',', '\"', true, false);
                 oWriter.WriteLine(sLine);
 
                 /// データ行
@@ -471,7 +471,7 @@ namespace TELRIVIA.MLV5.Common.Input
             foreach (string sObjectID in from oFieldInfo in oFieldInfos where oFieldInfo.Value.IsRow orderby oFieldInfo.Value.FieldIndex select oFieldInfo.Key) {
                 aList.Add(fGetInputItemName(sObjectID));
             }
-            string sLine = LibString.MakeSeparatorText<string>(aList, ',', '\"', true);
+            string sLine = LibString.MakeSeparatorText<string>(aList, ',', '\"', true, false);
             oWriter.WriteLine(sLine);
         }
         //インスタンスメソッド(UI側から呼び出す)

@@ -1059,7 +1059,7 @@ namespace TELRIVIA.MLV5.Common.Input
                                 {
                                     AddInitialRowValueItem(Page, FieldInfos, SourceRowIndex);
                                 }
-                                base.RefreshRowInputField(SourceRowIndex, oItem);
+                                RefreshRowInputField(SourceRowIndex, oItem);
                             }
                         }
                     }
@@ -1084,7 +1084,7 @@ namespace TELRIVIA.MLV5.Common.Input
                             {
                                 AddInitialRowValueItem(Page, FieldInfos, SourceRowIndex);
                             }
-                            base.RefreshRowInputEditField(SourceRowIndex, oItem);
+                            RefreshRowInputEditField(SourceRowIndex, oItem);
                         }
                     }
                     #endregion

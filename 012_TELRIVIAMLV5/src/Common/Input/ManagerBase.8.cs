@@ -751,7 +751,7 @@ namespace TELRIVIA.MLV5.Common.Input
             {
                 VariableItem oVariableItem = null;
 
-                if (oInput.VariableReference == EnumVariableReference.Layout)
+                if (oInput.VariableReference == EnumVariableReference.Local)
                 {
                     if (oLayoutFile != null)
                     {
@@ -785,7 +785,7 @@ namespace TELRIVIA.MLV5.Common.Input
                     EnumVariableReference eVariableReference = oInput.VariableReference;
                     ArrayOfVariable oVariables = null;
 
-                    if (eVariableReference == EnumVariableReference.Layout)
+                    if (eVariableReference == EnumVariableReference.Local)
                     {
                         if (oLayoutFile != null)
                         {

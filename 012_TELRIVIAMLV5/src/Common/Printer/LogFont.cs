@@ -9,7 +9,7 @@ namespace TELRIVIA.MLV5.Common.Printer
     /// </summary>
     [Serializable]
     [XmlType(Namespace = "http://www.labelvendor.example/MLV5/FontListSchema")]
-    public class LogFont
+    public partial class LogFont
     {
         #region フィールド
 

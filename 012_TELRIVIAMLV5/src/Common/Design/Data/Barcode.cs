@@ -1874,7 +1874,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
             // Both axes convert with DpiX.
             height = Library.PixelToDot(oPrinter.PrinterInfo.Device.Dpm, newHeight, LibImage.DpiX);
           }
-          oText.AreaShapeSize = new IntSize(width, height);
+          oText.AreaShapeSize = new IntSize((int)width, (int)height);
           
 
           System.Drawing.Size sAnnSize = new System.Drawing.Size((int)width, (int)height);

@@ -263,8 +263,8 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                     if (Manager.App != null && Manager.App.ApplicationType == EnumApplicationType.MLDesign
                         && Manager.Design.PrinterInfo != null)
                     {
-                        int nMinValue = Manager.Design.PrinterInfo.Device.MM2Dot(MinValue.X);
-                        int nMaxValue = Manager.Design.PrinterInfo.Device.MM2Dot(MaxValue.X);
+                        int nMinValue = Manager.Design.PrinterInfo.Device.MM2Dot((double)MinValue.X);
+                        int nMaxValue = Manager.Design.PrinterInfo.Device.MM2Dot((double)MaxValue.X);
 
                         // Out-of-range values are pinned to the nearest limit instead of rejected.
                         // Setting the same clamped value again is then a no-op, because it equals
@@ -306,8 +306,8 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                     if (Manager.App != null && Manager.App.ApplicationType == EnumApplicationType.MLDesign
                         && Manager.Design.PrinterInfo != null)
                     {
-                        int nMinValue = Manager.Design.PrinterInfo.Device.MM2Dot(MinValue.Y);
-                        int nMaxValue = Manager.Design.PrinterInfo.Device.MM2Dot(MaxValue.Y);
+                        int nMinValue = Manager.Design.PrinterInfo.Device.MM2Dot((double)MinValue.Y);
+                        int nMaxValue = Manager.Design.PrinterInfo.Device.MM2Dot((double)MaxValue.Y);
 
                         if (value < nMinValue)
                         {
@@ -592,8 +592,8 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                     if (Manager.App.ApplicationType == EnumApplicationType.MLDesign
                         && Manager.Design.PrinterInfo != null)
                     {
-                        int nMinValue = Manager.Design.PrinterInfo.Device.MM2Dot(MinValue.X);
-                        int nMaxValue = Manager.Design.PrinterInfo.Device.MM2Dot(MaxValue.X);
+                        int nMinValue = Manager.Design.PrinterInfo.Device.MM2Dot((double)MinValue.X);
+                        int nMaxValue = Manager.Design.PrinterInfo.Device.MM2Dot((double)MaxValue.X);
 
                         if (value.X < nMinValue)
                         {
@@ -622,8 +622,8 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                     if (Manager.App.ApplicationType == EnumApplicationType.MLDesign
                         && Manager.Design.PrinterInfo != null)
                     {
-                        int nMinValue = Manager.Design.PrinterInfo.Device.MM2Dot(MinValue.Y);
-                        int nMaxValue = Manager.Design.PrinterInfo.Device.MM2Dot(MaxValue.Y);
+                        int nMinValue = Manager.Design.PrinterInfo.Device.MM2Dot((double)MinValue.Y);
+                        int nMaxValue = Manager.Design.PrinterInfo.Device.MM2Dot((double)MaxValue.Y);
 
                         if (value.Y < nMinValue)
                         {
@@ -735,8 +735,8 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                     if (Manager.App.ApplicationType == EnumApplicationType.MLDesign
                         && Manager.Design.PrinterInfo != null)
                     {
-                        int nMinValue = Manager.Design.PrinterInfo.Device.MM2Dot(MinValue.X);
-                        int nMaxValue = Manager.Design.PrinterInfo.Device.MM2Dot(MaxValue.X);
+                        int nMinValue = Manager.Design.PrinterInfo.Device.MM2Dot((double)MinValue.X);
+                        int nMaxValue = Manager.Design.PrinterInfo.Device.MM2Dot((double)MaxValue.X);
 
                         if (value.X < nMinValue)
                         {
@@ -765,8 +765,8 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                     if (Manager.App.ApplicationType == EnumApplicationType.MLDesign
                         && Manager.Design.PrinterInfo != null)
                     {
-                        int nMinValue = Manager.Design.PrinterInfo.Device.MM2Dot(MinValue.Y);
-                        int nMaxValue = Manager.Design.PrinterInfo.Device.MM2Dot(MaxValue.Y);
+                        int nMinValue = Manager.Design.PrinterInfo.Device.MM2Dot((double)MinValue.Y);
+                        int nMaxValue = Manager.Design.PrinterInfo.Device.MM2Dot((double)MaxValue.Y);
 
                         if (value.Y < nMinValue)
                         {

@@ -2735,7 +2735,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                     {
                         using (Graphics oGraphics = Graphics.FromImage(oResultBitmap))
                         {
-                            oGraphics.FillRectangle(new SolidBrush(System.Drawing.Color.White), new Rectangle(oOffsetPixel, oImageSize));
+                            oGraphics.FillRectangle(new SolidBrush(System.Drawing.Color.White), new System.Drawing.Rectangle(oOffsetPixel, oImageSize));
                             oGraphics.DrawImage(oStretchedBitmap, oOffsetPixel);
                         }
                         byte[] oGraphicData;

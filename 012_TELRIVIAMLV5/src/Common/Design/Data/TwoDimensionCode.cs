@@ -176,7 +176,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 				{
 					// Any lookup failure, including a missing Manager or printer, is swallowed and
 					// yields null.
-					Symbol symbol = this.Manager.Printer.Symbols[this.TwoDimensionCodeType];
+					Symbol symbol = Manager.Printer.Symbols[this.TwoDimensionCodeType];
 					if (symbol != null)
 					{
 						return symbol.ToString();
@@ -394,7 +394,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 			get
 			{
 				String sName;
-				this.Manager.Variable.GetVariableName( this.VariableNumber, out sName );
+				Manager.Variable.GetVariableName( this.VariableNumber, out sName );
 				return sName;
 			} // end of get
 		} // end of VariableName
@@ -769,7 +769,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 		{
 			base.VariableChanged();
 			if ((this.VariableReference == EnumVariableReference.Local) && 
-				 (!this.Manager.Variable.HasVariable( this.VariableNumber )))
+				 (!Manager.Variable.HasVariable( this.VariableNumber )))
 			{
 				// A local reference to a variable that no longer exists is reset to number 0 in
 				// place, which is the same instance as any clones made before. Notifications are

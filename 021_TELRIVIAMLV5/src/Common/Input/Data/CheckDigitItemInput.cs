@@ -105,6 +105,40 @@ namespace TELRIVIA.MLV5.Common.Input.Data
 		}
 
 		/// <summary>
+		/// 切り出し指定が有効か（固定値が空でない、または参照する入力項目の最大文字数が 0 より大きい）
+		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
+		public bool CanPos
+		{
+			get { return (ItemType == EnumCheckDigitItemType.Fixed) ? !String.IsNullOrEmpty(this.FixedData) : this.GetLength(null) > 0; }
+		}
+
+		/// <summary>
+		/// 桁数を取得します（固定値はコードページでのバイト数、可変値は参照する入力項目の最大文字数。
+		/// 無ければ 0）
+		/// </summary>
+		public int GetLength(string sCodePageName)
+		{
+			switch (ItemType)
+			{
+				case EnumCheckDigitItemType.Fixed:
+					if (!String.IsNullOrEmpty(this.FixedData))
+					{
+						return new MLEncoding(sCodePageName).LenB(this.FixedData);
+					}
+					break;
+				case EnumCheckDigitItemType.Variable:
+					Input oInput;
+					if (Manager.Input != null && Manager.Input.GetInputItem(this.ObjectID, out oInput))
+					{
+						return oInput.InputMaxLength;
+					}
+					break;
+			}
+			return 0;
+		}
+
+		/// <summary>
 		/// Every member is a value or a string, so this copy shares nothing mutable with the
 		/// original.
 		/// </summary>

@@ -357,8 +357,8 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                         var symbolType = oCompositeSymbol.SymbolType;
                         switch (symbolType)
                         {
-                            case GS1CompositeSymbol.SymbolTypes.CompositeCC_A_Linear:
-                            case GS1CompositeSymbol.SymbolTypes.CompositeCC_C_Linear:
+                            case GS1CompositeSymbol.SymbolTypes.GS1128CCAB:
+                            case GS1CompositeSymbol.SymbolTypes.GS1128CCC:
                                 //合成シンボルが一次元（CC-A/C単体）の場合は、ハイトサイズは一次元コードの縦幅（ドット）。
                                 compositeHeight = oCompositeSymbol.BarHeight;
                                 break;
@@ -513,8 +513,8 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 var symbolType = oCompositeSymbol.SymbolType;
                 switch (symbolType)
                 {
-                    case GS1CompositeSymbol.SymbolTypes.CompositeCC_A_Linear:
-                    case GS1CompositeSymbol.SymbolTypes.CompositeCC_C_Linear:
+                    case GS1CompositeSymbol.SymbolTypes.GS1128CCAB:
+                    case GS1CompositeSymbol.SymbolTypes.GS1128CCC:
                         //合成シンボルが一次元（CC-A/C単体）の場合は、ハイトサイズは一次元コードの縦幅（ドット）。
                         compositeHeight = Math.Max(this.ViewModel.MyData.CompositeHeight, 1);
                         break;
@@ -707,8 +707,8 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                     var symbolType = oCompositeSymbol.SymbolType;
                     switch (symbolType)
                     {
-                        case GS1CompositeSymbol.SymbolTypes.CompositeCC_A_Linear:
-                        case GS1CompositeSymbol.SymbolTypes.CompositeCC_C_Linear:
+                        case GS1CompositeSymbol.SymbolTypes.GS1128CCAB:
+                        case GS1CompositeSymbol.SymbolTypes.GS1128CCC:
                             //合成シンボルが一次元（CC-A/C単体）の場合は、ハイトサイズは一次元コードの縦幅（ドット）。
                             compositeHeight = Math.Max(this.ViewModel.MyData.CompositeHeight, 1);
                             break;

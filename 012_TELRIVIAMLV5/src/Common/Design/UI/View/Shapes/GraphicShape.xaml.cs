@@ -724,8 +724,8 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
                 // The position uses the absolute value of the base offsets, so a negative offset
                 // is placed as the same distance to the right or downward.
                 Rect oImageRect = new Rect(
-                    Math.Abs(this.ViewModel.MyData.GetGraphicDataBasePosX()),
-                    Math.Abs(this.ViewModel.MyData.GetGraphicDataBasePosY()),
+                    Math.Abs(this.ViewModel.MyData.GetGraphicDataBasePosX(false)),
+                    Math.Abs(this.ViewModel.MyData.GetGraphicDataBasePosY(false)),
                     nWidth,
                     nHeight);
                 DrawingGroup oDrawingGroup = new DrawingGroup();

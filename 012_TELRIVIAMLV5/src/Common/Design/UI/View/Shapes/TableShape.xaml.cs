@@ -1086,7 +1086,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
             {
                 // These properties do not affect drawing, so no redraw is done for them.
                 case nameof(ViewModel.MyData.CanMouseOperation):
-                case nameof(TableViewModelBase.TypeString):
+                case nameof(ViewModel.MyData.TypeString):
                     return;
                 default:
                     break;

@@ -22,7 +22,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
             // Check section IsEditMode
             if (!this.IsEditMode) {
                 if (this.MyData.CanPreview) {
-                    sData = this.MyData.GetPreviewDataText(pCheckVariable: true);
+                    sData = this.MyData.GetPreviewDataText(true);
                 }
                 
                 return true;
