@@ -3370,7 +3370,11 @@ namespace TELRIVIA.MLV5.Common.App
             LocateSpecification,
             InputSpecification,
             ExternalFileSpecification,
-            AllSpecifications
+            AllSpecifications,
+            /// <summary>外部ファイル(可変長)の仕様書</summary>
+            ExternalFileVariableSpecification,
+            /// <summary>外部ファイル(固定長)の仕様書</summary>
+            ExternalFileFixedSpecification,
         }
         #endregion
         #region Const定数

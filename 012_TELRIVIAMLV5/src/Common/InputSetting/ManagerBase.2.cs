@@ -467,7 +467,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
 
                             // The sort item comes from the sort wizard and is placed at the
                             // dragged rectangle without any minimum size or limit check.
-                            SetSortSetting(oInput, null, copyQROption: true);
+                            SetSortSetting(oInput, null);
 
                             InputSettings.InputObjects.AddNewObject(oInput);
                             oObject = oInput;
@@ -558,7 +558,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                         return oSortRet;
                     }
                 }
-                SetSortSetting(oInput, null, copyQROption: true);
+                SetSortSetting(oInput, null);
                 // The position is set automatically here, unlike the drag path in AddObject, which
                 // takes the dragged rectangle.
                 SetAutoPosition(oInput);

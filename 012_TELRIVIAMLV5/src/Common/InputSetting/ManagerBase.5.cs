@@ -801,7 +801,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
         {
             // The label is measured with InputFontSettings, the same font SetRowAreaFont writes as
             // the label font.
-            return new IntSize(Library.MeasureText(oInput.Name, oInput.InputFontSettings));
+            return new IntSize(Library.MeasureText(oInput.Name, oInput.InputFontSettings, false));
         }
 
 

@@ -229,7 +229,7 @@ namespace TELRIVIA.MLV5.Common.Input
             Init();
 
             // 共通設定取得
-            m_oCommonSettings = ComponentController.CommonSettings;
+            m_oCommonSettings = Manager.App?.CommonSettings;
         }
         #endregion
 
@@ -699,7 +699,7 @@ namespace TELRIVIA.MLV5.Common.Input
             }
             // ToInt falls back to -1 on failure, and positions are 1-based, so 0 or less is
             // rejected.
-            nSPos = arrTokens[arrTokens.Length - 2].ToInt(-1);
+            nSPos = LibString.ToInt(arrTokens[arrTokens.Length - 2], -1);
             if (nSPos <= 0)
             {
                 return false;
@@ -710,7 +710,7 @@ namespace TELRIVIA.MLV5.Common.Input
             {
                 return false;
             }
-            nEPos = arrTokens[arrTokens.Length - 1].ToInt( -1);
+            nEPos = LibString.ToInt(arrTokens[arrTokens.Length - 1], -1);
             if (nEPos <= 0)
             {
                 return false;
@@ -948,7 +948,7 @@ namespace TELRIVIA.MLV5.Common.Input
                     String sToken2 = sbStringToken.ToString().Replace("\"", string.Empty);
 
                     // 16進数以外の文字が１文字でも含んでいたらエラー
-                    if (bTokenScaned || bIsInvalidStringToken || !sToken2.IsHexString())
+                    if (bTokenScaned || bIsInvalidStringToken || !LibString.IsHexString(sToken2))
                     {
                         sError = "InvalidString";
                         bRet = false;

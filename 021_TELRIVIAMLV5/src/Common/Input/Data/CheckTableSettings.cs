@@ -73,6 +73,28 @@ namespace TELRIVIA.MLV5.Common.Input.Data
         }
 
         /// <summary>
+        /// 全商品共通CheckTableEXCelファイル（表示用のパス。格納時は保存用のパスに戻す）
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public string BindGlobalCheckTableFile
+        {
+            get
+            {
+                return Manager.File.GetDisplayFilePath(m_sGlobalCheckTableFile);
+            }
+            set
+            {
+                string sLoadSaveFilePath = Manager.File.GetLoadSaveFilePath(value);
+                if (sLoadSaveFilePath != m_sGlobalCheckTableFile)
+                {
+                    m_sGlobalCheckTableFile = sLoadSaveFilePath;
+                    NotifyPropertyChanged("GlobalCheckTableFile");
+                    NotifyPropertyChanged("BindGlobalCheckTableFile");
+                }
+            }
+        }
+
+        /// <summary>
         /// CheckTable名
         /// </summary>
         public string CheckTableName

@@ -444,7 +444,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 
         private void AddCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            InsertRow(m_oConditionItems, grdViewExtract.GetFocusedItem(), new EditConditionItemExcel(), Const.MaxConditionItem);
+            InsertRow(m_oConditionItems, FocusedItem(grdViewExtract), new EditConditionItemExcel(), Const.MaxConditionItem);
             this.CreateAutoReadItems();
         }
 
@@ -455,39 +455,39 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 
         private void DeleteCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            DeleteRow(m_oConditionItems, grdViewExtract.GetFocusedItem());
+            DeleteRow(m_oConditionItems, FocusedItem(grdViewExtract));
             this.UpdateIsExtract();
             this.CreateAutoReadItems();
         }
 
         private void DeleteCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = grdViewExtract.GetFocusedItem() is EditConditionItemExcel;
+            e.CanExecute = FocusedItem(grdViewExtract) is EditConditionItemExcel;
         }
 
         private void MoveUpCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            MoveRow(m_oConditionItems, grdViewExtract.GetFocusedItem(), -1);
+            MoveRow(m_oConditionItems, FocusedItem(grdViewExtract), -1);
         }
 
         private void MoveUpCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = CanMoveRow(m_oConditionItems, grdViewExtract.GetFocusedItem(), -1);
+            e.CanExecute = CanMoveRow(m_oConditionItems, FocusedItem(grdViewExtract), -1);
         }
 
         private void MoveDownCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            MoveRow(m_oConditionItems, grdViewExtract.GetFocusedItem(), 1);
+            MoveRow(m_oConditionItems, FocusedItem(grdViewExtract), 1);
         }
 
         private void MoveDownCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = CanMoveRow(m_oConditionItems, grdViewExtract.GetFocusedItem(), 1);
+            e.CanExecute = CanMoveRow(m_oConditionItems, FocusedItem(grdViewExtract), 1);
         }
 
         private void Sort_AddCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            InsertRow(m_oSortItems, grdViewSort.GetFocusedItem(), new EditSortItemExcel(), Const.MaxSortItem);
+            InsertRow(m_oSortItems, FocusedItem(grdViewSort), new EditSortItemExcel(), Const.MaxSortItem);
         }
 
         private void Sort_AddCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -497,32 +497,40 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 
         private void Sort_DeleteCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            DeleteRow(m_oSortItems, grdViewSort.GetFocusedItem());
+            DeleteRow(m_oSortItems, FocusedItem(grdViewSort));
         }
 
         private void Sort_DeleteCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = grdViewSort.GetFocusedItem() is EditSortItemExcel;
+            e.CanExecute = FocusedItem(grdViewSort) is EditSortItemExcel;
         }
 
         private void Sort_MoveUpCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            MoveRow(m_oSortItems, grdViewSort.GetFocusedItem(), -1);
+            MoveRow(m_oSortItems, FocusedItem(grdViewSort), -1);
         }
 
         private void Sort_MoveUpCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = CanMoveRow(m_oSortItems, grdViewSort.GetFocusedItem(), -1);
+            e.CanExecute = CanMoveRow(m_oSortItems, FocusedItem(grdViewSort), -1);
         }
 
         private void Sort_MoveDownCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            MoveRow(m_oSortItems, grdViewSort.GetFocusedItem(), 1);
+            MoveRow(m_oSortItems, FocusedItem(grdViewSort), 1);
         }
 
         private void Sort_MoveDownCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = CanMoveRow(m_oSortItems, grdViewSort.GetFocusedItem(), 1);
+            e.CanExecute = CanMoveRow(m_oSortItems, FocusedItem(grdViewSort), 1);
+        }
+
+        /// <summary>グリッドでフォーカスのある行の項目（無ければ null）</summary>
+        private static object FocusedItem(MlTableView oView)
+        {
+            int nRowHandle;
+            object oItem;
+            return oView.GetFocusedItem(out nRowHandle, out oItem) ? oItem : null;
         }
 
         /// <summary>空行は常に末尾に一つ（上限に達していなければ）</summary>

@@ -443,7 +443,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
                 if (Manager.Input.GetInputItem(EditObjectID, out oInput) && oInput != null && oInput.IsPrintNumber)
                 {
                     // 入力不可設定のチェックを行う
-                    List<TestCalculateItem> oItemDatas = new List<TestCalculateItem>();
+                    List<Input.Data.TestCalculateItem> oItemDatas = new List<Input.Data.TestCalculateItem>();
                     if (oInputAnalyze.GetTestDialogItem(out oItemDatas))
                     {
                         // Counts the test-dialog items that refer to the edited print-number field

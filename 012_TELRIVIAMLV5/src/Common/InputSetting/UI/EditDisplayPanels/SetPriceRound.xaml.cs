@@ -141,7 +141,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
             if (LibUI.ValidateNumber(e.Value, defaultExponentLength, defaultExponentLength,
                                      spnLength.MinValue, spnLength.MaxValue,
                                      GetString(Const.ResourceKeys.ItemName.Length),
-                                     out string errorMes) != LibConstants.RETURN_TYPE.OK)
+                                     out string errorMes) != EnumValidateResult.OK)
             {
                 // Mark the value invalid and stop before the trailing IsValid = true, so a failed
                 // check is never overwritten as valid.

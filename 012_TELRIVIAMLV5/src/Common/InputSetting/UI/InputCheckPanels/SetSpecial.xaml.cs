@@ -108,10 +108,10 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.InputCheckPanels
 
             if ( LibUI.ValidateString(
                 e.Value ,
-                notEmpty: true ,
+                allowEmpty: false ,
                 minLength: 1 , maxLength: int.MaxValue ,
-                validateType: EnumValidateType.None ,
-                text: this.GetString( ResourceKeys.ItemName.Parameter ) ,
+                valid_type: EnumValidateType.None ,
+                sparam: this.GetString( ResourceKeys.ItemName.Parameter ) ,
                 out string message ) == EnumValidateResult.OK )
             {
                 // The parameter must be non-empty with at least one character and no practical

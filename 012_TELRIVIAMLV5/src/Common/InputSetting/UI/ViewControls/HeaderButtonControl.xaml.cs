@@ -254,7 +254,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
             // Button Property
             btnMain.Background = new SolidColorBrush(this.m_oInputObject.BackColor);
             // Set background
-            if (this.m_oInputObject.BackgroundType == EnumInputVisualBackgroundType.Color)
+            if (this.m_oInputObject.BackgroundType == EnumBackgroundType.Color)
             {
                 rctTile.Visibility = Visibility.Collapsed;
                 imgBackground.Visibility = Visibility.Collapsed;

@@ -82,7 +82,7 @@ namespace TELRIVIA.MLV5.Layout.Input.UI.ViewControls
 			string sResult;
 			// Drops one trailing character at a time until the text passes the 1024 length check;
 			// empty text never reaches this limit.
-			while (MLLibrary.LibUI.ValidateString(this.Text, true, null, 1024, EnumValidateType.None, string.Empty, out sResult) == EnumValidateResult.MaxLengthError)
+			while (LibUI.ValidateString(this.Text, true, null, 1024, EnumValidateType.None, string.Empty, out sResult) == EnumValidateResult.MaxLengthError)
 			{
 				// 文字削除
 				Text = Text.Remove(Text.Length - 1);

@@ -1460,7 +1460,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Button
                     DateTime oTime = DateTime.Now;
                     // The name combines a second-resolution timestamp with a GUID, so two launches
                     // within the same second still get different files.
-                    sfilePath = Path.Combine(ManagerBase.TempFolder, string.Format("{0}-{1}.png", oTime.ToString("yyMMdd_HHmmss"), Guid.NewGuid().ToString()));
+                    sfilePath = Path.Combine(Common.App.ManagerBase.TempFolder, string.Format("{0}-{1}.png", oTime.ToString("yyMMdd_HHmmss"), Guid.NewGuid().ToString()));
 
                     try
                     {

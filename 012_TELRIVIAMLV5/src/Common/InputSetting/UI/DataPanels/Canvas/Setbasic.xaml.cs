@@ -469,7 +469,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Canvas
                 if (!bLoadSt && !(String.IsNullOrEmpty(sLastErrorMessage)))
                 {
                     MessageBoxBase.ShowWarnningLevelMessage
-                        (MessageBoxText: this.GetString(Const.ResourceKeys.MessageBoxText.W_ImageFailed));
+                        (Text: this.GetString(Const.ResourceKeys.MessageBoxText.W_ImageFailed));
                 }
             }
         }

@@ -769,10 +769,10 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
 
                     var localFile = Manager.File.OpenFromServer(EnumFileType.Unknown, true);
                     // Only a confirmed server choice replaces the file name.
-                    if (localFile.Result == EnumResult.OK)
+                    if (localFile.Item1 == EnumResult.OK)
                     {
                         // ファイル名更新
-                        bteFileName.EditValue = localFile.File;
+                        bteFileName.EditValue = localFile.Item2;
                         bteFileName.UpdateSource(false);
                     }
 
@@ -933,7 +933,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
                     DateTime dtNow = DateTime.Now;
                     // The timestamp plus a GUID keeps the temporary file name unique when this
                     // runs twice within the same second.
-                    strFilePath = System.IO.Path.Combine(ManagerBase.TempFolder,
+                    strFilePath = System.IO.Path.Combine(Common.App.ManagerBase.TempFolder,
                         string.Format("{0}-{1}.png", dtNow.ToString("yyMMdd_HHmmss"), System.Guid.NewGuid().ToString()));
 
                     try

@@ -934,7 +934,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Input
       }
       int nFormatMaxLength;
       bool IsRefTimeMultipleDef, IsReferTimeDef, IsRefTimeHourZeroSuppress, IsRefTimeMinuteZeroSuppress, IsRefTimeSecondZeroSuppress,
-        IsRefTimeZeroSuppress, IsRefTimeSeparatorDef, IsRefTimeMeridiemDef, IsRefTimeMeridiemJapanese;
+        IsRefTimeZeroSuppress, IsRefTimeSeparatorDef, IsRefTimeMeridiemDef;
       int nRefTimeMinMaxLength;
       // Parses the default-value format against the file's code page and the current InputLength.
       // A false result means the format itself is invalid, so the length check below only runs for
@@ -942,7 +942,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Input
       if (Library.AnalyzeInitialValueFormat((string)e.Value, IsMLSortApp, Manager.File.CodePageName, MyData.InputLength, out nFormatMaxLength
         , out IsReferTimeDef, out IsRefTimeMultipleDef, out IsRefTimeHourZeroSuppress, out IsRefTimeMinuteZeroSuppress,
         out IsRefTimeSecondZeroSuppress, out IsRefTimeZeroSuppress, out IsRefTimeSeparatorDef, out IsRefTimeMeridiemDef
-        , out IsRefTimeMeridiemJapanese, out nRefTimeMinMaxLength) == false)
+        , out nRefTimeMinMaxLength) == false)
       {//指定フォーマットエラーの場合
         sErrorMessage = GetString(Const.ResourceKeys.Validate.DefaultValue.FormatError);
         e.IsValid = false;

@@ -630,7 +630,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Shape
                     txtObjectName.MaxLength,
                     EnumValidateType.None,
                     GetString("ItemName.ObjectName"),
-                    out sMessage) != EnumResult.OK)
+                    out sMessage) != EnumValidateResult.OK)
             {
                 // Error
                 e.IsValid = false;
@@ -718,7 +718,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Shape
                     spnBorderThickness.MinValue,
                     spnBorderThickness.MaxValue,
                     GetString("ItemName.BorderThickness"),
-                    out sMessage) != EnumResult.OK)
+                    out sMessage) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -809,7 +809,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Shape
                     spnHeight.MinValue,
                     spnHeight.MaxValue,
                     GetString("ItemName.Height"),
-                    out sMessage) != EnumResult.OK)
+                    out sMessage) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -874,7 +874,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Shape
                     spnWidth.MinValue,
                     spnWidth.MaxValue,
                     GetString("ItemName.Width"),
-                    out sMessage) != EnumResult.OK)
+                    out sMessage) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
