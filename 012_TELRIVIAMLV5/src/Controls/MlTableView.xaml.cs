@@ -146,10 +146,10 @@ namespace TELRIVIA.MLV5.Controls
         /// </summary>
         public bool AllowColumnFiltering
         {
-            // The getter always reports false and the private setter forces the base value, so
-            // callers cannot turn this feature back on through this type.
+            // The getter always reports false and the setter forces the base value, so callers
+            // (and views that set it in XAML) cannot turn this feature back on through this type.
             get { return (false); }
-            private set { base.AllowColumnFiltering = false; }
+            set { base.AllowColumnFiltering = false; }
         }
 
         /// <summary>
@@ -194,7 +194,7 @@ namespace TELRIVIA.MLV5.Controls
         public bool AllowSorting
         {
             get { return (false); }
-            private set { base.AllowSorting = false; }
+            set { base.AllowSorting = false; }
         }
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace TELRIVIA.MLV5.Controls
         public bool ShowGroupPanel
         {
             get { return (false); }
-            private set { base.ShowGroupPanel = false; }
+            set { base.ShowGroupPanel = false; }
         }
 
         /// <summary>

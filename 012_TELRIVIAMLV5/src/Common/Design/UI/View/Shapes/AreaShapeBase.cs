@@ -20,6 +20,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
     ///<summary>
     ///エリア系オブジェクトの基底クラス
     ///</summary>
+    [ContentProperty("ShapeContents")]
     public class AreaShapeBase : ShapeBase, IShapeAdornerTarget, IDisposable
     {
         ///<summary>
