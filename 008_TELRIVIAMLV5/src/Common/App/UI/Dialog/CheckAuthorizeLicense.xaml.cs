@@ -79,8 +79,8 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
 
             SetResources();
 
-            // Retry, Next and Offline call into m_oController, so only this constructor supports
-            // them; with the other constructor the field stays null.
+            // Retry, Next and Offline authenticate through m_oController when it is given; with the
+            // other constructor the field stays null and they go through Manager.App.
             m_oController = oController;
             m_oLicenseAuthenticationSettings = licenseAuthenticationSettings;
             m_eOperateEdition = eOperateEdition;
@@ -225,10 +225,10 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                 EnumLicenseAuthResult eLicenseAuthResult = EnumLicenseAuthResult.OK;
                 // The HASP check runs with false as its first argument; the resulting edition is
                 // applied only when the check succeeds.
-                EnumOperateEdition eOperateEdition = m_oController.AuthenticateHASP(false, out eLicenseAuthResult);
+                EnumOperateEdition eOperateEdition = AuthenticateHASP(out eLicenseAuthResult);
                 if (eLicenseAuthResult == EnumLicenseAuthResult.OK)
                 {
-                    m_oController.SetOperationEdition(eOperateEdition);
+                    SetOperationEdition(eOperateEdition);
                     try
                     {
                         this.DialogResult = true;
@@ -252,11 +252,11 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                 AuthenticationErrorData oAuthenticationErrorData = null;
                 // The thread ID is built from the controller's prefix followed by its single
                 // thread ID character.
-                string sThreadID = m_oController.GetSasThreadIDPrefix() + m_oController.SasThreadIDCharacter;
+                string sThreadID = GetSasThreadID();
                 EnumLicenseAuthResult eLicenseAuthResult = EnumLicenseAuthResult.OK;
                 // A new failure replaces the stored error texts, so the detail dialog and later
                 // layouts show the most recent error.
-                m_oController.AuthenticateOnline(false, sThreadID, out eLicenseAuthResult, out oAuthenticationErrorData);
+                AuthenticateOnline(sThreadID, out eLicenseAuthResult, out oAuthenticationErrorData);
                 if (oAuthenticationErrorData != null)
                 {
                     m_sOnlineErrorMessage = oAuthenticationErrorData.ErrorMessage;
@@ -315,13 +315,13 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             if (rdoHASP.IsChecked == true)
             {
                 EnumLicenseAuthResult eLicenseAuthResult = EnumLicenseAuthResult.OK;
-                EnumOperateEdition eOperateEdition = m_oController.AuthenticateHASP(false, out eLicenseAuthResult);
+                EnumOperateEdition eOperateEdition = AuthenticateHASP(out eLicenseAuthResult);
                 if (eLicenseAuthResult == EnumLicenseAuthResult.OK)
                 {
                     // A successful HASP check from the method choice marks HASP as the start
                     // method before applying the edition.
-                    m_oController.SetIsStartHASP(true);
-                    m_oController.SetOperationEdition(eOperateEdition);
+                    SetIsStartHASP(true);
+                    SetOperationEdition(eOperateEdition);
                     try
                     {
                         this.DialogResult = true;
@@ -400,13 +400,13 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                         else
                         {
                             // オフラインで開始する
-                            m_oController.SetIsStartOffline(true);
+                            SetIsStartOffline(true);
                             // The edition is replaced only when the stored edition type has a
                             // value; otherwise the controller keeps whatever edition it already
                             // had.
                             if (m_oLicenseAuthenticationSettings.OnlineAuthenticationInfo.SASEditionType.HasValue)
                             {
-                                m_oController.SetOperationEdition(ConvertEdition(m_oLicenseAuthenticationSettings.OnlineAuthenticationInfo.SASEditionType));
+                                SetOperationEdition(ConvertEdition(m_oLicenseAuthenticationSettings.OnlineAuthenticationInfo.SASEditionType));
                             }
 
                             this.DialogResult = true;
