@@ -486,6 +486,14 @@ namespace LanbeVo.Designer.Drawing
         /// </summary>
         private struct BarcodeDrawingData
         {
+            public BarcodeDrawingData(int bitLength, byte[] dataBits, byte[] guardBarBits, string[] annotations)
+            {
+                mBitLength = bitLength;
+                mDataBits = dataBits;
+                mGuardBarBits = guardBarBits;
+                mAnnotations = annotations;
+            }
+
             /// <summary>
             /// バーの総ビット数
             /// </summary>
