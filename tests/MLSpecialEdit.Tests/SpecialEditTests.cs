@@ -1,3 +1,4 @@
+using TELRIVIA.MLV5;
 using Xunit;
 
 namespace MLSpecialEdit.Tests
@@ -15,7 +16,7 @@ namespace MLSpecialEdit.Tests
         [InlineData("EditSpecial94", "2000", "15x2", "06  ")]
         public void EditRunsThroughTheLoader(string sClass, string sTarget, string sArgument, string sExpected)
         {
-            var eResult = TELRIVIA.MLV5.SpecialEdit.Run(sTarget, "MLSpecialEdit.dll", "TELRIVIA.MLV5.SpecialEdit." + sClass, sArgument, out string sEditValue, out string sException);
+            var eResult = SpecialEdit.Run(sTarget, "MLSpecialEdit.dll", "TELRIVIA.MLV5.SpecialEdit." + sClass, sArgument, out string sEditValue, out string sException);
 
             Assert.Equal(string.Empty, sException);
             Assert.Equal(EnumSpecialEditResult.OK, eResult);
@@ -25,8 +26,8 @@ namespace MLSpecialEdit.Tests
         [Fact]
         public void ClassThatDoesNotExistIsReportedAsNotLoaded()
         {
-            var eRun = TELRIVIA.MLV5.SpecialEdit.Run("123", "MLSpecialEdit.dll", "TELRIVIA.MLV5.SpecialEdit.EditSpecial99", "", out string sEditValue, out _);
-            var eValidate = TELRIVIA.MLV5.SpecialEdit.Validate("MLSpecialEdit.dll", "TELRIVIA.MLV5.SpecialEdit.EditSpecial99", out _);
+            var eRun = SpecialEdit.Run("123", "MLSpecialEdit.dll", "TELRIVIA.MLV5.SpecialEdit.EditSpecial99", "", out string sEditValue, out _);
+            var eValidate = SpecialEdit.Validate("MLSpecialEdit.dll", "TELRIVIA.MLV5.SpecialEdit.EditSpecial99", out _);
 
             Assert.Equal(EnumSpecialEditResult.LoadFailed, eRun);
             Assert.Equal("123", sEditValue);

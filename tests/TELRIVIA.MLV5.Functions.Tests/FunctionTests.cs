@@ -7,8 +7,9 @@ using Xunit;
 namespace TELRIVIA.MLV5.Functions.Tests
 {
     /// <summary>
-    /// The function list that ships beside the programs (CommonSettings.bin), loaded the way ManagerBase.Initialize
-    /// loads it: CommonSettings.Load(FileFormat.Binary), then MLFunctions.Initialize on its FunctionInfos.
+    /// The function list that ships beside the programs, loaded the way ManagerBase.Initialize loads it:
+    /// CommonSettings.Load from the program's folder, then MLFunctions.Initialize on its FunctionInfos. It is read from
+    /// CommonSettings.xml, the source of the shipped CommonSettings.bin, as Mono can't read FunctionInfo in binary form.
     /// </summary>
     public sealed class ShippedFunctions
     {
@@ -17,7 +18,7 @@ namespace TELRIVIA.MLV5.Functions.Tests
 
         public ShippedFunctions()
         {
-            Infos = CommonSettings.Load(FileFormat.Binary).FunctionInfos;
+            Infos = CommonSettings.Load(FileFormat.XML).FunctionInfos;
             Loaded = MLFunctions.Initialize(Infos);
         }
     }
