@@ -8,7 +8,7 @@ using System.Windows.Threading;
 using System.Windows.Resources;
 
 namespace TELRIVIA.MLV5.MLMaintenance {
-    public partial class MLSplashScreenWindow : Window, DevExpress.Xpf.Core.ISplashScreen {
+    public partial class MLSplashScreenWindow : System.Windows.Window, DevExpress.Xpf.Core.ISplashScreen {
 
         private StreamResourceInfo m_oStreamResourceInfo;
 

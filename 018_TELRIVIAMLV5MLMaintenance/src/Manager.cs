@@ -3,7 +3,6 @@ namespace TELRIVIA.MLV5.MLMaintenance {
     using System.Runtime.InteropServices;
     using System.Windows;
     using TELRIVIA.MLV5;
-    using TELRIVIA.MLV5.App.Data;
     using TELRIVIA.MLV5.Controls;
     using TELRIVIA.MLV5.MLMaintenance.File;
     using TELRIVIA.MLV5.MLMaintenance.Window; 

@@ -5,7 +5,6 @@ using System.Configuration;
 using System.Xml.Serialization;
 using AM = TELRIVIA.MLV5.Common.File;
 using MM = TELRIVIA.MLV5.MLMaintenance.Manager;
-using DD = TELRIVIA.MLV5.MLMaintenance.Manager.Extentions;
 
 namespace TELRIVIA.MLV5.MLMaintenance.File
 {
@@ -46,7 +45,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.File
 		public override bool IsOpened
 		{
 			// OpenState is always Unopened, so this is always false.
-			get { return OpenState != AM.EnumOpenState.Unopened; }
+			get { return OpenState != AM.EnumOpenState.NotOpen; }
 		}
 		/// <summary>
 		/// 開かれているファイルの状態を取得します。
@@ -55,7 +54,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.File
 		{
 			// This manager never holds an open file. The members below report empty values to
 			// match.
-			get { return AM.EnumOpenState.Unopened; }
+			get { return AM.EnumOpenState.NotOpen; }
 		}
 		/// <summary>
 		/// 開かれているファイルのフルパスを取得します。

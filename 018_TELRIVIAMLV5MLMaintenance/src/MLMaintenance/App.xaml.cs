@@ -254,10 +254,10 @@ namespace MLMaintenance {
                 Manager.App.LicenseAuthenticationSettings = licenseAuthenticationSettings;
                 // A SasTransfer is created only for a remote license that uses the TELRIVIA
                 // authentication server; otherwise Manager.App.SasTransfer is left unset.
-                if(licenseAuthenticationSettings.License == TELRIVIA.MLV5.Common.App.Data.LicenseAuthenticationType.RemoteLicense)
+                if(licenseAuthenticationSettings.License == TELRIVIA.MLV5.Common.App.Data.LicenseAuthenticationType.Online)
                 {
                     // リモートライセンスの場合はSasTransferを作成する
-                    if(serverConnectionSettings.ServerType == TELRIVIA.MLV5.Common.App.EnumServerType.TELRIVIAAuthenticationServer)
+                    if(serverConnectionSettings.ServerType == TELRIVIA.MLV5.Common.App.EnumServerType.SAS)
                     {
                         SASConnectionSettings oSASConnectionSettings = null;
                         TELRIVIA.MLV5.Common.Transfer.Data.DeviceInfo oDeviceInfo = null;

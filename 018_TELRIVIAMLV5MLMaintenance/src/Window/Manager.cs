@@ -5,20 +5,15 @@ using System.Windows;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Controllers;
 using TELRIVIA.MLV5.Common.File;
-using TELRIVIA.MLV5.Common.Json;
-using TELRIVIA.MLV5.Common.Json.JsonClass;
-using TELRIVIA.MLV5.Common.OutputVariableFile.Schema.XMLSchemaFileXML;
 using TELRIVIA.MLV5.Common.Windows;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLMaintenance.Window.UI;
 using TELRIVIA.MLV5.MLMaintenance.Window.UI.Dialog;
 using System.IO;
 using TELRIVIA.MLV5.Common.App.UI.Dialog;
-using TELRIVIA.MLV5.Common.Printer.Communicate;
-using TELRIVIA.MLV5.Common.Users.LoginAuthentication;
-using TELRIVIA.MLV5.Common.DataBase.DataTable;
+using Library = TELRIVIA.MLV5.Common.File.Library;
+using StringResource = TELRIVIA.MLV5.Common.Windows.StringResource;
 
 namespace TELRIVIA.MLV5.MLMaintenance.Window
 {
@@ -177,7 +172,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window
             // caller.
             var answer = oServerSettings.Clone() as ServerSettings;
 
-            var dialog = new PublishPassword() { DataContext = answer };
+            var dialog = new UI.Dialog.PublishPassword() { DataContext = answer };
             var ret = dialog.ShowDialog();
             if (ret == EnumResult.OK)
             {
@@ -282,7 +277,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window
                 #endregion
 
                 #region ファイル出力ダイアログ
-                var saveFileDialog = CustomSaveFileDialog.Create(EnumFileDialogType.EnvironmentsSettingsExport);
+                var saveFileDialog = CustomSaveFileDialog.Create(EnumFileDialogType.ExportEnvironmentSettings);
                 saveFileDialog.Title = GetString("DialogExport.Title");
                 saveFileDialog.Filter = GetString("Dialog.Filter");
                 saveFileDialog.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
@@ -357,7 +352,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window
                         throw new ArgumentNullException(nameof(owner));
                     }
 
-                    var openFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.EnvironmentsSettingsImport);
+                    var openFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.ImportEnvironmentSettings);
                     openFileDialog.Title = GetString("DialogImport.Title");
                     openFileDialog.Filter = GetString("Dialog.Filter");
                     openFileDialog.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
@@ -373,7 +368,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window
                 // Running suite applications are checked before the confirmation; if any are
                 // running, the import continues only when the check dialog returns OK.
                 List<string> processNames = global::TELRIVIA.MLV5.MLMaintenance.Manager.App.CheckRunningMLApplication(out bool isMLServerRunning);
-                if (processNames.Count > 0 && new CheckRunningApplication(processNames, isMLServerRunning, EnumCheckRunningApplicationType.Setup).ShowDialog() != EnumResult.OK)
+                if (processNames.Count > 0 && new CheckRunningApplication(processNames, isMLServerRunning, EnumCheckRunningApplicationType.EnvironmentSettingsImport).ShowDialog() != EnumResult.OK)
                 {
 
                     return false;

@@ -4,8 +4,7 @@ using System.Windows.Controls;
 
 using TELRIVIA.MLV5.Controls;
 
-using Localize = TELRIVIA.MLV5.MLMaintenance.Properties.Resources;
-using MLMaintenanceManager = TELRIVIA.MLV5.MLMaintenance.Manager.Window;
+using MLMaintenanceManager = TELRIVIA.MLV5.MLMaintenance.Manager;
 
  
 namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
@@ -26,13 +25,13 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
             {
                 // The window hosting this control is passed as the owner of any dialog the export
                 // opens.
-                MLMaintenanceManager.ExportEnvironmentSettings(System.Windows.Window.GetWindow(this));
+                MLMaintenanceManager.Window.ExportEnvironmentSettings(System.Windows.Window.GetWindow(this));
             }
             catch (Exception ex)
             {
                 // Export errors are shown to the user in a dialog instead of propagating out of
                 // the click handler.
-                HandleException(ex, showDialog: true);
+                HandleException(ex, bShowMessage: true);
             }
         }
         #endregion
@@ -43,15 +42,15 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
             {
                 // The tool is reloaded only when the import reports true, so a cancelled or failed
                 // import leaves the current settings in place.
-                if (MLMaintenanceManager.ImportEnvironmentSettings(System.Windows.Window.GetWindow(this), string.Empty))
+                if (MLMaintenanceManager.Window.ImportEnvironmentSettings(System.Windows.Window.GetWindow(this), string.Empty))
                 {
-                    MLMaintenanceManager.ReloadMLMaintenance();
+                    MLMaintenanceManager.Window.ReloadMLMaintenance();
                 }
             }
             catch (Exception ex)
             {
                 // Errors from either the import or the reload are shown in a dialog.
-                HandleException(ex, showDialog: true);
+                HandleException(ex, bShowMessage: true);
             }
         }
         #endregion

@@ -9,11 +9,12 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Controls;
 
 using TELRIVIA.MLV5.MLMaintenance.Window.UI.Dialog;
-using TELRIVIA.MLV5.MLMaintenance.Manager;
 
 
 namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 {
+    using static TELRIVIA.MLV5.MLMaintenance.Manager;
+
     public partial class BaseDate : LingualUserControl
     {
         /// <summary>

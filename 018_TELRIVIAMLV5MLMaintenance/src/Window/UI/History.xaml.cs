@@ -9,6 +9,8 @@ using System.Windows.Input;
 
 namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 {
+  using File = System.IO.File;
+
   public partial class History : LingualUserControl
   {
     #region - Constructors -
@@ -171,7 +173,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
     {
       // The three folder pickers differ only in dialog type, title key and target box, and start
       // from the current text so the user lands on the existing folder.
-      CustomOpenFolderDialog oSFD = CustomOpenFolderDialog.Create(EnumFileDialogType.MaintenanceLayoutFolderDialog);
+      CustomOpenFolderDialog oSFD = CustomOpenFolderDialog.Create(EnumFileDialogType.LayoutOutputHistory);
       oSFD.Title = GetString(Const.ResourceKey.Description.LayoutFolder);
       oSFD.RootFolder = System.Environment.SpecialFolder.Desktop;
       oSFD.InitialDirectory = bteLayoutFolder.Text;
@@ -191,7 +193,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 
     private void bteSortFolder_DefaultButtonClick(object sender, RoutedEventArgs e)
     {
-      CustomOpenFolderDialog oSFD = CustomOpenFolderDialog.Create(EnumFileDialogType.MaintenanceSortFolderDialog);
+      CustomOpenFolderDialog oSFD = CustomOpenFolderDialog.Create(EnumFileDialogType.SortOutputHistory);
       oSFD.Title = GetString(Const.ResourceKey.Description.SortFolder);
       oSFD.RootFolder = System.Environment.SpecialFolder.Desktop;
       oSFD.InitialDirectory = bteSortFolder.Text;
@@ -207,7 +209,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 
     private void bteSequenceFolder_DefaultButtonClick(object sender, RoutedEventArgs e)
     {
-      CustomOpenFolderDialog oSFD = CustomOpenFolderDialog.Create(EnumFileDialogType.MaintenanceSequenceFolderDialog);
+      CustomOpenFolderDialog oSFD = CustomOpenFolderDialog.Create(EnumFileDialogType.SequenceOutputHistory);
       oSFD.Title = GetString(Const.ResourceKey.Description.SequenceFolder);
       oSFD.RootFolder = System.Environment.SpecialFolder.Desktop;
       oSFD.InitialDirectory = bteSequenceFolder.Text;
@@ -224,7 +226,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
     private void SaveLayoutCommandExecuted(object sender, ExecutedRoutedEventArgs e)
     {
       // レイアウト出力フォルダをコピーする
-      var oSFD = CustomOpenFolderDialog.Create(EnumFileDialogType.MaintenanceBackupFolderDialog);
+      var oSFD = CustomOpenFolderDialog.Create(EnumFileDialogType.SavePrintHistory);
       oSFD.Title = GetString("SaveFileDialog.Title.Layout");
       oSFD.RootFolder = System.Environment.SpecialFolder.Personal;
       oSFD.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
@@ -270,7 +272,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
     private void SaveSortCommandExecuted(object sender, ExecutedRoutedEventArgs e)
     {
       // ソートフォルダをコピーする
-      var oSFD = CustomOpenFolderDialog.Create(EnumFileDialogType.MaintenanceBackupFolderDialog);
+      var oSFD = CustomOpenFolderDialog.Create(EnumFileDialogType.SavePrintHistory);
       oSFD.Title = GetString("SaveFileDialog.Title.Sort");
       oSFD.RootFolder = System.Environment.SpecialFolder.Personal;
       oSFD.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
@@ -305,7 +307,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
     private void SaveSequenceCommandExecuted(object sender, ExecutedRoutedEventArgs e)
     {
       // シーケンスフォルダをコピーする
-      var oSFD = CustomOpenFolderDialog.Create(EnumFileDialogType.MaintenanceBackupFolderDialog);
+      var oSFD = CustomOpenFolderDialog.Create(EnumFileDialogType.SavePrintHistory);
       oSFD.Title = GetString("SaveFileDialog.Title.Sequence");
       oSFD.RootFolder = System.Environment.SpecialFolder.Personal;
       oSFD.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);

@@ -1,9 +1,10 @@
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLMaintenance.Manager;
 using System.Windows;
 
 namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 {
+  using static TELRIVIA.MLV5.MLMaintenance.Manager;
+
   public partial class Info : LingualUserControl
   {
     #region - Constructors -

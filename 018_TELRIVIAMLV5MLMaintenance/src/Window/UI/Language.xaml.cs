@@ -1,13 +1,14 @@
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLMaintenance.Manager;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 
 namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 {
+  using static TELRIVIA.MLV5.MLMaintenance.Manager;
+
   public partial class Language : LingualUserControl
   {
     #region - Constructors -

@@ -1,11 +1,13 @@
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLMaintenance.Manager;
 using System.Windows;
 
 namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 {
+  using static TELRIVIA.MLV5.MLMaintenance.Manager;
+  using Manager = TELRIVIA.MLV5.MLMaintenance.Manager;
+
   public partial class Launch : LingualUserControl
   {
     #region - Constructors -

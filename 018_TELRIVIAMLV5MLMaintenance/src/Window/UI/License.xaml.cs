@@ -17,7 +17,6 @@ using TELRIVIA.MLV5.Common.Transfer.Data;
 using TELRIVIA.MLV5.Common.Transfer.Error;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLMaintenance.App;
-using TELRIVIA.MLV5.MLMaintenance.Manager;
 
 using App = TELRIVIA.MLV5.MLMaintenance.App;
 using DC = TELRIVIA.MLV5.Common.App.Data;
@@ -25,6 +24,9 @@ using DT = TELRIVIA.MLV5.Common.Transfer.Data;
 
 namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 {
+    using static TELRIVIA.MLV5.MLMaintenance.Manager;
+    using Manager = TELRIVIA.MLV5.MLMaintenance.Manager;
+
     /// <summary>
     /// License category user control.
     /// </summary>
@@ -176,7 +178,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
                                 // GetOnlineEdition then returns an empty edition, which shows the
                                 // "no license" text.
                                 bIsOnlineLicenseFailed
-                                    = (enumLicenseAuthResult != EnumLicenseAuthResult.NoError);
+                                    = (enumLicenseAuthResult != EnumLicenseAuthResult.OK);
 
                                 // Authentication may rewrite the authentication settings file, so
                                 // it is reloaded here so that the edition and details reflect the
@@ -227,7 +229,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
                 if (bOnlineAuthMultiThread)
                 {
                     // Disable buttons in title bar
-                    ((TELRIVIA.MLV5.MLMaintenance.Manager.Window.Main)TELRIVIA.MLV5.MLMaintenance.Manager.App.MainWindow).UpdateButtonEnabled(false);
+                    ((Main)TELRIVIA.MLV5.MLMaintenance.Manager.App.MainWindow).UpdateButtonEnabled(false);
 
                     var cancellationTokenSource = new System.Threading.CancellationTokenSource();
                     var cancellationToken = cancellationTokenSource.Token;
@@ -246,7 +248,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
                         cancellationTokenSource.Cancel();
 
                         // Enable buttons in title bar
-                        ((TELRIVIA.MLV5.MLMaintenance.Manager.Window.Main)TELRIVIA.MLV5.MLMaintenance.Manager.App.MainWindow).UpdateButtonEnabled(true);
+                        ((Main)TELRIVIA.MLV5.MLMaintenance.Manager.App.MainWindow).UpdateButtonEnabled(true);
                     };
 
                     // Runs the online authentication off the UI thread. The task is started with
@@ -277,7 +279,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
                             delegateGuiUpdate();
 
                             // Enable buttons in title bar
-                            ((TELRIVIA.MLV5.MLMaintenance.Manager.Window.Main)TELRIVIA.MLV5.MLMaintenance.Manager.App.MainWindow).UpdateButtonEnabled(true);
+                            ((Main)TELRIVIA.MLV5.MLMaintenance.Manager.App.MainWindow).UpdateButtonEnabled(true);
                         }));
 
                         // This runs right after BeginInvoke queues the refresh, not after the
@@ -324,7 +326,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
             {
                 switch (m_oLicenseAuthenticationSettings.License)
                 {
-                    case LicenseAuthenticationType.Evaluation:
+                    case LicenseAuthenticationType.Trial:
                         {
                             var strStatus = oValidateSoftwareKeys.GetStatusMessage(true);
                             // The status message is compared with the "activated" resource string.
@@ -419,7 +421,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
                             ? Const.LicensedTextTextColor
                             : Const.NotActivatedTextTextColor;
                     }
-                    else if (m_oLicenseAuthenticationSettings.License == LicenseAuthenticationType.Evaluation)
+                    else if (m_oLicenseAuthenticationSettings.License == LicenseAuthenticationType.Trial)
                     {
                         tColor =
                             (oValidateSoftwareKeys.IsEvaluation() && !oValidateSoftwareKeys.IsFalsificated())
@@ -482,12 +484,12 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 
             switch (this.m_oLicenseSettings.ActualStatus)
             {
-                case Status.Complete:
+                case Status.Activated:
                     {
                         // A Complete actual status combined with a stored NotActivated status and
                         // no evaluation history yields an empty edition, which is displayed as "no
                         // license".
-                        if ((m_oLicenseSettings.Status == Status.NotActivated) &&
+                        if ((m_oLicenseSettings.Status == Status.Published) &&
                             (m_oLicenseSettings.EvaluationHistory == null))
                         {
                             return strSdlEdition;
@@ -505,9 +507,8 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
                     break;
 
                 // Every actual status except Complete yields an empty edition.
-                case Status.Timeup:
-                case Status.Evaluation:
-                case Status.Expired:
+                case Status.Deactivated:
+                case Status.Initialized:
                 default:
                     break;
             }
@@ -570,7 +571,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
             {
                 switch (m_oLicenseAuthenticationSettings.License)
                 {
-                    case LicenseAuthenticationType.Evaluation:
+                    case LicenseAuthenticationType.Trial:
                         strTextLicenseType = this.GetString("Label.Evaluation.Content");
                         break;
                     case LicenseAuthenticationType.SoftwareKey:
@@ -646,7 +647,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 
                 switch (m_oLicenseAuthenticationSettings.License)
                 {
-                    case LicenseAuthenticationType.Evaluation:
+                    case LicenseAuthenticationType.Trial:
 
                         this.RefreshTrialSpecification(ref strbText);
                         break;
@@ -850,8 +851,8 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 
             switch (m_oLicenseSettings.Status)
             {
-                case Status.Complete:
-                case Status.Timeup:
+                case Status.Activated:
+                case Status.Deactivated:
                     oText.Append(m_oLicenseSettings.ActivationDate.ToShortDateString());
                     break;
 
@@ -859,15 +860,15 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
                 // date. This assumes EvaluationHistory is set whenever IsEvaluationLicense is
                 // true. A deactivated key shows its old activation date only when both dates are
                 // set.
-                case Status.NotActivated:
-                case Status.Evaluation:
+                case Status.Published:
+                case Status.Initialized:
                     if (m_oLicenseSettings.IsEvaluationLicense)
                     {
                         oText.Append(m_oLicenseSettings.EvaluationHistory.StartDate.ToShortDateString());
                         break;
                     }
 
-                    if ((m_oLicenseSettings.Status == Status.NotActivated)
+                    if ((m_oLicenseSettings.Status == Status.Published)
                      && (m_oLicenseSettings.ActivationDate != System.DateTime.MinValue)
                      && (m_oLicenseSettings.DeactivationDate != System.DateTime.MinValue))
                     {
@@ -892,8 +893,8 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
             {
                 // Under an Evaluation authentication type, a deactivation date is shown only for a
                 // non-evaluation license. MinValue means no date has been recorded.
-                case Status.NotActivated:
-                    if (m_oLicenseAuthenticationSettings.License == LicenseAuthenticationType.Evaluation)
+                case Status.Published:
+                    if (m_oLicenseAuthenticationSettings.License == LicenseAuthenticationType.Trial)
                     {
                         if ((m_oLicenseSettings.DeactivationDate != System.DateTime.MinValue) &&
                             !this.m_oLicenseSettings.IsEvaluationLicense)
@@ -910,7 +911,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
                     break;
 
                 // Timeup always prints the deactivation date, even when it is MinValue.
-                case Status.Timeup:
+                case Status.Deactivated:
                     oText.Append(m_oLicenseSettings.DeactivationDate.ToShortDateString());
                     break;
 
@@ -928,8 +929,8 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 
             switch (m_oLicenseSettings.Status)
             {
-                case Status.Complete:
-                case Status.Timeup:
+                case Status.Activated:
+                case Status.Deactivated:
                     oText.Append(m_oLicenseSettings.ExpirationDate.ToShortDateString());
                     break;
 
@@ -1233,7 +1234,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
                         // The flag file requests a full reload of the maintenance window after
                         // online activation. It is deleted even when the reload throws, so a
                         // failed reload is not repeated on the next launch.
-                        if (File.Exists(Manager.App.RestoreOptionFilesFromServerFlagFile))
+                        if (System.IO.File.Exists(Manager.App.RestoreOptionFilesFromServerFlagFile))
                         {
                             try
                             {

@@ -6,10 +6,12 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLMaintenance.Manager;
 
 namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 {
+    using static TELRIVIA.MLV5.MLMaintenance.Manager;
+    using Manager = TELRIVIA.MLV5.MLMaintenance.Manager;
+
     /// <summary>
     /// MLWatch.xaml에 대한 상호 작용 논리
     /// </summary>

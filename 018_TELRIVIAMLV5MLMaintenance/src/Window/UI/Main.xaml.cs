@@ -14,10 +14,12 @@ using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.App.UI.Dialog;
 using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLMaintenance.Manager;
 
 namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 {
+    using static TELRIVIA.MLV5.MLMaintenance.Manager;
+    using Manager = TELRIVIA.MLV5.MLMaintenance.Manager;
+
     /// <summary>
     /// Main.xaml 的互動邏輯
     /// </summary>

@@ -5,10 +5,12 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLMaintenance.Manager;
 
 namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 {
+    using static TELRIVIA.MLV5.MLMaintenance.Manager;
+    using Manager = TELRIVIA.MLV5.MLMaintenance.Manager;
+
     /// <summary>
     /// Server.xaml에 대한 상호 작용 논리
     /// </summary>

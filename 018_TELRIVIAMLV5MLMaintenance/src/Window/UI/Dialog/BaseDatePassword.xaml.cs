@@ -134,7 +134,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI.Dialog
             try
             {
                 // Help failures are handled here so they do not leave the click handler.
-                Manager.App.ShowHelp(HelpId);
+                MLMaintenance.Manager.App.ShowHelp(HelpId);
             }
             catch (System.Exception ex)
             {
