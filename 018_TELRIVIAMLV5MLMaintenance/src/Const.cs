@@ -23,5 +23,18 @@ namespace TELRIVIA.MLV5.MLMaintenance {
         /// 認証サーバ接続状態テキストの認証色
         /// </summary>
         public static readonly Color LicensedTextTextColor = Colors.Black;
+
+        /// <summary>
+        /// ダイアログのリソースキー（AdminModePassword, PublishPassword, DeviceNo）
+        /// </summary>
+        public struct ResourceKey {
+            public struct Window {
+                public const string Title = "Window.Title";
+            }
+            public struct MessageBoxText {
+                public const string W_NotEqual = "MessageBoxText.W_NotEqual";
+                public const string W_NotEntered = "MessageBoxText.W_NotEntered";
+            }
+        }
     }
 }
