@@ -195,18 +195,18 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
         /// Maps each supported operating edition to an Authenticate edition. Any other value
         /// throws.
         /// </summary>
-        public Authenticate.Edition GetEdition(TELRIVIA.MLV5.Common.App.EnumOperateEdition operateEdition)
+        public Authenticate.Edition GetEdition(TELRIVIA.MLV5.EnumOperateEdition operateEdition)
         {
             switch (operateEdition )
             {
-                case Common.App.EnumOperateEdition.Expired:
-                    return Authenticate.Edition.B4MBar;
-                case Common.App.EnumOperateEdition.Full:
-                    return Authenticate.Edition.Barack ;
-                case Common.App.EnumOperateEdition.GMForIoT:
-                    return Authenticate.Edition.BarX;
-                case Common.App.EnumOperateEdition.Mini:
-                    return Authenticate.Edition.Barista ;
+                case EnumOperateEdition.Enterprise:
+                    return Authenticate.Edition.Enterprise;
+                case EnumOperateEdition.Plus:
+                    return Authenticate.Edition.Plus ;
+                case EnumOperateEdition.Standard:
+                    return Authenticate.Edition.Standard;
+                case EnumOperateEdition.Lite:
+                    return Authenticate.Edition.Lite ;
                 default:
                     throw new InvalidOperationException();
             }
@@ -216,7 +216,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
         public void PromptRestoreOptionSettingsFiles(TELRIVIA.MLV5.Common.App.Data.EnumSASEditionType eSASEditionType, Common.Transfer.Sas.AuthenticateResponse oResponse,  bool bIsPasscode)
         {
             // Nothing is restored when there is no edition type.
-            if(eSASEditionType == EnumSASEditionType.None )
+            if(eSASEditionType == default(EnumSASEditionType) )
             {
                 return;
             }
@@ -263,7 +263,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
             {
                 // The flag file is created before any download starts and is kept even if the user
                 // later cancels. Failing to create it is ignored, so the restore still goes ahead.
-                if(!(File.Exists(MLLicenseAuthentication.Manager.App.RestoreOptionFilesFromServerFlagFile)))
+                if(!(System.IO.File.Exists(MLLicenseAuthentication.Manager.App.RestoreOptionFilesFromServerFlagFile)))
                 {
                     try
                     {

@@ -9,7 +9,6 @@ using TELRIVIA.MLV5.Common.Transfer.Error;
 using TELRIVIA.MLV5.Common.Transfer.Sas;
 using TELRIVIA.MLV5.Common.Transfer.SasClp;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager.App;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages;
@@ -26,6 +25,8 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
     /// </summary>
     public class SASAccess
     {
+        private static System.Windows.Window MainWindow { get { return MLLicenseAuthentication.Manager.App.MainWindow; } }
+
         #region  public method
 
         /// <summary>
@@ -102,7 +103,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
                             ProxyAddress = oSasTransferSettings.ProxyInfoSettings.ProxyAddress,
                             ProxyPort = oSasTransferSettings.ProxyInfoSettings.ProxyPortNumber.ToString()
                         };
-                        string sMessage = Transfer.Error.ConvertAuthenticationError.ConvertExceptionToErrorMessage(oException, oSetting);
+                        string sMessage = Transfer.Error.ConvertAuthenticationError.ConvertExceptionToErrorMessage(oException, oSetting, true);
                         Transfer.Error.AuthenticationErrorData.GetDetailDialogMessage(oException, out string sMessage2, out string sSummary);
                         Transfer.Error.AuthenticationErrorData authenticationErrorData = new Transfer.Error.AuthenticationErrorData(sMessage, sMessage2, sSummary);
                     }
@@ -211,7 +212,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
                         ProxyAddress = oSasTransferSettings.ProxyInfoSettings.ProxyAddress,
                         ProxyPort = oSasTransferSettings.ProxyInfoSettings.ProxyPortNumber.ToString()
                     };
-                    string sMessage = Transfer.Error.ConvertAuthenticationError.ConvertExceptionToErrorMessage(oException, oSetting);
+                    string sMessage = Transfer.Error.ConvertAuthenticationError.ConvertExceptionToErrorMessage(oException, oSetting, true);
                     Transfer.Error.AuthenticationErrorData.GetDetailDialogMessage(oException, out string sMessage2, out string sSummary);
                     Transfer.Error.AuthenticationErrorData oErrorData = new Transfer.Error.AuthenticationErrorData(sMessage, sMessage2, sSummary);
                     MainWindow.Dispatcher.Invoke((Action)delegate
@@ -299,7 +300,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
                         ProxyAddress = oSasTransferSettings.ProxyInfoSettings.ProxyAddress,
                         ProxyPort = oSasTransferSettings.ProxyInfoSettings.ProxyPortNumber.ToString()
                     };
-                    string sMessage = Transfer.Error.ConvertAuthenticationError.ConvertExceptionToErrorMessage(oException, oSetting);
+                    string sMessage = Transfer.Error.ConvertAuthenticationError.ConvertExceptionToErrorMessage(oException, oSetting, true);
                     Transfer.Error.AuthenticationErrorData.GetDetailDialogMessage(oException, out string sMessage2, out string sSummary);
                     Transfer.Error.AuthenticationErrorData oErrorData = new Transfer.Error.AuthenticationErrorData(sMessage, sMessage2, sSummary);
                     oNextPage = new AuthenticationError(oErrorData);
@@ -390,7 +391,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
                     ProxyAddress = string.Empty,
                     ProxyPort = string.Empty,
                 };
-                sErrorDescription = Transfer.Error.ConvertAuthenticationError.ConvertSASExceptionToErrorMessage(Exception, oSetting);
+                sErrorDescription = Transfer.Error.ConvertAuthenticationError.ConvertSASExceptionToErrorMessage(Exception, oSetting, true);
             }
             else if (Exception.ErrorResponse.Status == 404)
             {
@@ -409,12 +410,12 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
                     ProxyAddress = string.Empty,
                     ProxyPort = string.Empty,
                 };
-                sErrorDescription = Transfer.Error.ConvertAuthenticationError.ConvertSASExceptionToErrorMessage(Exception, oSetting);
+                sErrorDescription = Transfer.Error.ConvertAuthenticationError.ConvertSASExceptionToErrorMessage(Exception, oSetting, true);
             }
             else if (Exception.ErrorResponse.Status == 500 || Exception.ErrorResponse.Status == 503)
             {
                 //SASサーバに問題があるか、サービス停止中の場合（メインテナンス中、障害が発生した場合など）
-                sErrorDescription = Transfer.Error.ConvertAuthenticationError.ConvertSASExceptionToErrorMessage(Exception, new Transfer.Error.ConvertAuthenticationErrorData());
+                sErrorDescription = Transfer.Error.ConvertAuthenticationError.ConvertSASExceptionToErrorMessage(Exception, new Transfer.Error.ConvertAuthenticationErrorData(), true);
             }
 
             Transfer.Error.AuthenticationErrorData.GetDetailDialogMessage(Exception, out DetailMessage, out sSummary);
@@ -487,7 +488,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
                     ProxyAddress = string.Empty,
                     ProxyPort = string.Empty,
                 };
-                sErrorDescription = Transfer.Error.ConvertAuthenticationError.ConvertSASExceptionToErrorMessage(Exception, oSetting);
+                sErrorDescription = Transfer.Error.ConvertAuthenticationError.ConvertSASExceptionToErrorMessage(Exception, oSetting, true);
             }
             else if (Exception.ErrorResponse.Status == 404)
             {
@@ -506,12 +507,12 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
                     ProxyAddress = string.Empty,
                     ProxyPort = string.Empty,
                 };
-                sErrorDescription = Transfer.Error.ConvertAuthenticationError.ConvertSASExceptionToErrorMessage(Exception, oSetting);
+                sErrorDescription = Transfer.Error.ConvertAuthenticationError.ConvertSASExceptionToErrorMessage(Exception, oSetting, true);
             }
             else if (Exception.ErrorResponse.Status == 500 || Exception.ErrorResponse.Status == 503)
             {
                 //SASサーバに問題があるか、サービス停止中の場合（メインテナンス中、障害が発生した場合など）
-                sErrorDescription = Transfer.Error.ConvertAuthenticationError.ConvertSASExceptionToErrorMessage(Exception, new Transfer.Error.ConvertAuthenticationErrorData());
+                sErrorDescription = Transfer.Error.ConvertAuthenticationError.ConvertSASExceptionToErrorMessage(Exception, new Transfer.Error.ConvertAuthenticationErrorData(), true);
             }
 
             Transfer.Error.AuthenticationErrorData.GetDetailDialogMessage(Exception, out sDetailMessage, out sSummary);

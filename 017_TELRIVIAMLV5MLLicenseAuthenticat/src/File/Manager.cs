@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 //
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Common.App.Data.XML;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 
@@ -25,14 +24,14 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.File {
 		/// </summary>
 		public override bool IsOpened {
 			// OpenState is always UNOPEN, so this is always false.
-			get { return this.OpenState != EnumOpenState.UNOPEN; }
+			get { return this.OpenState != EnumOpenState.NotOpen; }
 		}
 
 		/// <summary>
 		/// 開いている状態
 		/// </summary>
 		public override EnumOpenState OpenState {
-			get { return EnumOpenState.UNOPEN; }
+			get { return EnumOpenState.NotOpen; }
 		}
 
 		/// <summary>
@@ -47,7 +46,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.File {
 		/// このアプリケーションのファイルタイプ
 		/// </summary>
 		public override EnumFileType FileType {
-			get { return EnumFileType.Invalid; }
+			get { return EnumFileType.Unknown; }
 		}
 
 		/// <summary>

@@ -1,14 +1,13 @@
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.App.UI.Dialog;
 using TELRIVIA.MLV5.Common.Transfer.Error;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
 using System.Windows;
 using System.Windows.Controls;
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
 {
-    using App = TELRIVIA.MLV5.MLLicenseAuthentication.Manager.App;
+    using static TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 
     public partial class AuthenticationError : WizardUserControl
     {
@@ -20,7 +19,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
         private string m_sDetailDialogMessage;
 
         #region コンストラクタ
-        public AuthenticationError(AuthenticationErrorData oErrorData, bool bShowFinish, EnumAuthenticationErrorType eType = EnumAuthenticationErrorType.None)
+        public AuthenticationError(AuthenticationErrorData oErrorData, bool bShowFinish = false, EnumAuthenticationErrorType eType = EnumAuthenticationErrorType.None)
         {
             this.InitializeComponent();
 
@@ -83,7 +82,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
                 default:
                     this.HelpId = "MLLicenseAuthentication_Window_Main_AuthenticationError_HASP";
                     break;
-                case LicenseAuthenticationType.SAS:
+                case LicenseAuthenticationType.Online:
                     this.HelpId = "MLLicenseAuthentication_Window_Main_AuthenticationError_Online";
                     break;
             }

@@ -1,5 +1,4 @@
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
 using System;
 using System.Reflection;
@@ -7,7 +6,7 @@ using System.Windows;
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
 {
-    using App = TELRIVIA.MLV5.MLLicenseAuthentication.Manager.App;
+    using static TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 
     public partial class AuthenticationResult : WizardUserControl
     {
@@ -50,7 +49,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
             this.grdDeviceID.Visibility = Visibility.Collapsed;
 
             // サーバー設定情報判定
-            if (App.LicenseAuthenticationSettings.License == LicenseAuthenticationType.SAS
+            if (App.LicenseAuthenticationSettings.License == LicenseAuthenticationType.Online
                 && App.ServerConnectionSettings.ServerType == Common.App.EnumServerType.SAS
                 && App.ServerConnectionSettings.ConnectionSettings is SASConnectionSettings)
             {
@@ -67,13 +66,13 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
                 case LicenseAuthenticationType.HASP:
                     this.HelpId = "MLLicenseAuthentication_Window_Main_AuthenticationResult_HASP";
                     break;
-                case LicenseAuthenticationType.Software:
+                case LicenseAuthenticationType.SoftwareKey:
                     this.HelpId = "MLLicenseAuthentication_Window_Main_AuthenticationResult_Software";
                     break;
-                case LicenseAuthenticationType.SAS:
+                case LicenseAuthenticationType.Online:
                     this.HelpId = "MLLicenseAuthentication_Window_Main_AuthenticationResult_Online";
                     break;
-                case LicenseAuthenticationType.Evaluation:
+                case LicenseAuthenticationType.Trial:
                     this.HelpId = "MLLicenseAuthentication_Window_Main_AuthenticationResult_Evaluation";
                     break;
                 default:

@@ -2,7 +2,6 @@ using TELRIVIA.MLV5.Authenticate;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.App.UI.Dialog;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
 using System;
 using System.Collections.Generic;
@@ -12,7 +11,7 @@ using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.Online;
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
 {
-    using App = TELRIVIA.MLV5.MLLicenseAuthentication.Manager.App;
+    using static TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 
     /// <summary>
     /// 「認証の準備」ページ(SetBasic.xaml)のビハインドクラス
@@ -97,7 +96,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
             // OK, the wizard stays on this page.
             List<string> lstRunningApplication = App.CheckRunningMLApplication(out bRunningFlag);
             if (lstRunningApplication.Count > 0 &&
-                new CheckRunningApplication(lstRunningApplication, bRunningFlag, EnumCheckRunningApplicationType.LicenseAuthentication).ShowDialog() != EnumResult.OK)
+                new CheckRunningApplication(lstRunningApplication, bRunningFlag, EnumCheckRunningApplicationType.AccountChange).ShowDialog() != EnumResult.OK)
             {
                 return this;
             }
@@ -107,27 +106,27 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
                 case LicenseAuthenticationType.HASP:
                     nextPage = new InputSerialNumber();
                     break;
-                case LicenseAuthenticationType.Software:
+                case LicenseAuthenticationType.SoftwareKey:
                     oLicense = this.LoadLicenseSettings();
-                    // Branch order matters: a timed licence that is Correct but Appended and
+                    // Branch order matters: a timed licence that is Activated but Published and
                     // expired must reach the expired page before the generic timed check.
-                    if ((oLicense.ActualStatus == Status.Correct) &&
+                    if ((oLicense.ActualStatus == Status.Activated) &&
                         (oLicense.LicenseType == LicenseType.Permanent))
                     {
                         nextPage = new AuthenticationPermanent();
                     }
-                    else if ((oLicense.Status == Status.Correct && oLicense.ActualStatus == Status.Appended) &&
+                    else if ((oLicense.Status == Status.Activated && oLicense.ActualStatus == Status.Published) &&
                         (oLicense.LicenseType == LicenseType.Timed) &&
                         (oLicense.IsLicenseExpired == true))
                     {
                         nextPage = new AuthenticationExpired();
                     }
-                    else if ((oLicense.ActualStatus == Status.Correct) &&
+                    else if ((oLicense.ActualStatus == Status.Activated) &&
                         (oLicense.LicenseType == LicenseType.Timed))
                     {
                         nextPage = new AuthenticationTimed();
                     }
-                    else if ((oLicense.Status == Status.Appended || (!string.IsNullOrEmpty(oLicense.ProductCode) &&
+                    else if ((oLicense.Status == Status.Published || (!string.IsNullOrEmpty(oLicense.ProductCode) &&
                             !string.IsNullOrEmpty(oLicense.InstallCode) &&
                             oLicense.IsEvaluationLicense &&
                             !oLicense.IsFalsificated)))
@@ -136,12 +135,12 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
                         // 評価版ライセンスを持っている場合は、それをアクティベートする
                         nextPage = new ActivateSoftwareKey();
                     }
-                    else if (App.IsUseLicenceSimplify && oLicense.ActualStatus == Status.Notexecuted)
+                    else if (App.IsUseLicenceSimplify && oLicense.ActualStatus == Status.Deactivated)
                     {
                         nextPage = new InitializeNotCompleteSimplify();
                     }
                     else if ((oLicense.ActualStatus == Status.Initialized) ||
-                        (oLicense.ActualStatus == Status.Notexecuted) ||
+                        (oLicense.ActualStatus == Status.Deactivated) ||
                         (oLicense.IsFalsificated))
                     {
                         nextPage = new AuthenticationPlain();
@@ -149,10 +148,10 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
                     // If no software branch matches, nextPage stays null and the wizard remains on
                     // this page.
                     break;
-                case LicenseAuthenticationType.SAS:
+                case LicenseAuthenticationType.Online:
                     nextPage = new SasSettings(App.ServerConnectionSettings);
                     break;
-                case LicenseAuthenticationType.Evaluation:
+                case LicenseAuthenticationType.Trial:
                     oLicense = this.LoadLicenseSettings();
                     // A null history means no trial has been taken; an expired history matches no
                     // branch here, so the page stays put.
@@ -240,8 +239,8 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
                     result = false;
                 }
 
-                // A Correct licence hides the trial unless it is a timed licence that has expired.
-                if (oLicense.Status == Status.Correct)
+                // An Activated licence hides the trial unless it is a timed licence that has expired.
+                if (oLicense.Status == Status.Activated)
                 {
                     if (oLicense.LicenseType != LicenseType.Timed ||
                         oLicense.IsLicenseExpired == false)
@@ -275,20 +274,20 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
                     case LicenseAuthenticationType.HASP:
                         this.rdoHASP.IsChecked = true;
                         break;
-                    case LicenseAuthenticationType.Software:
+                    case LicenseAuthenticationType.SoftwareKey:
                         this.rdoSoftwareKey.IsChecked = true;
                         break;
-                    case LicenseAuthenticationType.SAS:
+                    case LicenseAuthenticationType.Online:
                         this.rdoOnlineLicense.IsChecked = true;
                         break;
-                    case LicenseAuthenticationType.Evaluation:
+                    case LicenseAuthenticationType.Trial:
                         this.rdoEvaluation.IsChecked = true;
                         break;
                 }
 
                 // A saved Evaluation type cannot stay selected when its radio button is collapsed,
                 // so both the setting and the selection move to HASP.
-                if (this.CurrentLicenseType == LicenseAuthenticationType.Evaluation && !m_bEvaluationValid)
+                if (this.CurrentLicenseType == LicenseAuthenticationType.Trial && !m_bEvaluationValid)
                 {
                     this.CurrentLicenseType = LicenseAuthenticationType.HASP;
 
@@ -327,13 +326,13 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages
                     this.CurrentLicenseType = LicenseAuthenticationType.HASP;
                     break;
                 case "rdoSoftwareKey":
-                    this.CurrentLicenseType = LicenseAuthenticationType.Software;
+                    this.CurrentLicenseType = LicenseAuthenticationType.SoftwareKey;
                     break;
                 case "rdoOnlineLicense":
-                    this.CurrentLicenseType = LicenseAuthenticationType.SAS;
+                    this.CurrentLicenseType = LicenseAuthenticationType.Online;
                     break;
                 case "rdoEvaluation":
-                    this.CurrentLicenseType = LicenseAuthenticationType.Evaluation;
+                    this.CurrentLicenseType = LicenseAuthenticationType.Trial;
                     break;
             }
         }

@@ -4,10 +4,11 @@ using System.Windows;
 using System.Windows.Controls;
 
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.App.UI.ActivationPages.InputActivationKeyDetail
 {
+    using Manager = TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
+
     /// <summary>
     /// Dialog.xaml에 대한 상호 작용 논리
     /// </summary>

@@ -1,11 +1,10 @@
 using TELRIVIA.MLV5.Authenticate;
 using TELRIVIA.MLV5.MLLicenseAuthentication.App;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.Evaluation
 {
-    using App = TELRIVIA.MLV5.MLLicenseAuthentication.Manager.App;
+    using static TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 
     public partial class Evaluation : WizardUserControl
     {
@@ -70,7 +69,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.Evaluation
             {
                 // ない場合は、まだ評価版は体験していないのでアクティベートする
                 // 既に正規アクティベートが行われているかどうか
-                bool canCreate = license.ActualStatus != Status.Correct;
+                bool canCreate = license.ActualStatus != Status.Activated;
                 // canCreate is false when a regular activation already exists.
                 ActivateSoftwareKeys.ActivateEvaluation(license, canCreate, App.GetEdition(App.OperateEdition));
                 nextPage = new AuthenticationResult(App.InstallEditionName);

@@ -1,12 +1,11 @@
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
 using System.Globalization;
 using System.Windows;
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.HASP
 {
-    using App = TELRIVIA.MLV5.MLLicenseAuthentication.Manager.App;
+    using static TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 
     public partial class Authentication : WizardUserControl
     {
@@ -48,7 +47,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.HASP
             App.AuthenticateHASP(true, out result);
 
             // 認証成功
-            if (result == EnumLicenseAuthResult.Success)
+            if (result == EnumLicenseAuthResult.OK)
             {
                 nextPage = new Pages.AuthenticationResult(HASPEditionName);
             }

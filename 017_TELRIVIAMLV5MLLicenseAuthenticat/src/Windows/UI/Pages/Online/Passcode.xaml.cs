@@ -9,11 +9,12 @@ using TELRIVIA.MLV5.Common.App.UI.Dialog;
 using TELRIVIA.MLV5.Common.Transfer.Sas;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLLicenseAuthentication.App;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.Online
 {
+    using Manager = TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
+
     /// <summary>
     /// Passcode.xaml の相互作用ロジック
     /// </summary>

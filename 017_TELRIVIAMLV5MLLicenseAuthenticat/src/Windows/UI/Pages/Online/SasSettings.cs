@@ -10,11 +10,12 @@ using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.App.UI.Dialog;
 using TELRIVIA.MLV5.Common.Transfer.Sas;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 using TELRIVIA.MLV5.MLLicenseAuthentication.App;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.Online {
+	using Manager = TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
+
 	/// <summary>
 	/// SasSettings.xaml の相互作用ロジック
 	/// </summary>
@@ -113,7 +114,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.Online {
 				// stayed open.
 				Manager.App.IsProccessing = true;
 				IsHandle_ExecuteNextPage = true;
-				((Windows.UI.Control.Main)Manager.App.MainWindow).UpdateButtonEnabled(false);
+				((Windows.UI.Main)Manager.App.MainWindow).UpdateButtonEnabled(false);
 
 				var oCancellationTokenSource = new CancellationTokenSource();
 				var oCancellationToken = oCancellationTokenSource.Token;
@@ -127,7 +128,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.Online {
 					oCancellationTokenSource.Cancel();
 
 					IsHandle_ExecuteNextPage = false;
-					((Windows.UI.Control.Main)Manager.App.MainWindow).UpdateButtonEnabled(true);
+					((Windows.UI.Main)Manager.App.MainWindow).UpdateButtonEnabled(true);
 					Manager.App.IsProccessing = false;
 				};
 				_oProgressMessage.Show();
@@ -155,7 +156,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.Online {
 				oNextPage = _oNextPage;
 
 				IsHandle_ExecuteNextPage = false;
-				((Windows.UI.Control.Main)Manager.App.MainWindow).UpdateButtonEnabled(true);
+				((Windows.UI.Main)Manager.App.MainWindow).UpdateButtonEnabled(true);
 				if (_oProgressMessage != null) {
 					// This close also fires the Closed handler above. That handler cancels an
 					// already finished token and clears the same flags again, which does no harm.

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey;
 

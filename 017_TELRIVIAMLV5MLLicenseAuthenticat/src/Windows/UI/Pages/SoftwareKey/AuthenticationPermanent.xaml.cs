@@ -41,7 +41,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey {
             if (this.rdoUsed.IsChecked == true) {
                 // The edition of the stored license settings is passed as text to the result page.
                 var licenseSettings = LoadLicenseSettings();
-                page = new Pages.SoftwareKey.AuthenticationResult(licenseSettings.Edition.ToString());
+                page = new Pages.AuthenticationResult(licenseSettings.Edition.ToString());
             }
             else if (this.rdoDeauthorized.IsChecked == true) {
                 page = new Pages.SoftwareKey.DeactivateSoftwareKey();

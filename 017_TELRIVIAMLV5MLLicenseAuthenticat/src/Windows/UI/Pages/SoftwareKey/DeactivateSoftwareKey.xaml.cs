@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using TELRIVIA.MLV5.Authenticate;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Transfer.License;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey.Deactivation;
 using System.Collections.Generic;
@@ -17,6 +15,8 @@ using TELRIVIA.MLV5.Common.Transfer.License;
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey
 {
+    using static TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
+
     /// <summary>
     /// ソフトウェアキーの無効化画面を管理するクラス
     /// </summary>
@@ -184,11 +184,10 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey
 
             // コンフィグステータスによって、初期表示画面を切り替え
             WizardUserControl page;
-            // An installed or activated licence still needs a local deactivation key, so it starts
+            // An activated licence still needs a local deactivation key, so it starts
             // on the execute page. Any other status starts directly on the key page.
             switch (MyData.ActualStatus)
             {
-                case Status.Installed:
                 case Status.Activated:
                     page = m_oExecuteDeactivationPage;
                     break;
@@ -336,10 +335,10 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey
                     return this;
                 }
 
-                // A successful online deactivation clears the status to None, not Deactivated.
+                // A successful online deactivation clears the status to Initialized, not Deactivated.
                 // Because of this, SaveLicenseSettings keeps the signature key, and
                 // AddSignatureKey is called before saving.
-                MyData.Status = Status.None;
+                MyData.Status = Status.Initialized;
                 ReactivateEvaluationIfExists();
                 LicenseSettings.AddSignatureKey();
                 // If the save fails, the wizard stays on this page so that the user can retry.
@@ -577,7 +576,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey
             if (MyData.EvaluationHistory != null &&
                 MyData.EvaluationHistory.IsExpired == false)
             {
-                MyData.Status = Status.None;
+                MyData.Status = Status.Initialized;
                 MyData.DeactivationDate = DateTime.Today;
             }
         }

@@ -1,11 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Transfer.License;
 using TELRIVIA.MLV5.Authenticate;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey.Activation;
 using TELRIVIA.MLV5.Common.App.UI.Dialog;
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey

@@ -80,7 +80,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey.Act
             {
                 base.HandleException( ex , false );
 
-                Controls.MessageBoxBase.ShowWarnningLevelMessage( ex.Message );
+                MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage( ex.Message );
             }
         }
 
@@ -116,7 +116,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey.Act
             {
                 base.HandleException( ex , false );
 
-                Controls.MessageBoxBase.ShowWarnningLevelMessage( ex.Message );
+                MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage( ex.Message );
             }
         }
 

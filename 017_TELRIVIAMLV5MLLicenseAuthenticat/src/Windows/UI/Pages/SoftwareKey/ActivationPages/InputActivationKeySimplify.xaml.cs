@@ -8,7 +8,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey.Act
     using TELRIVIA.MLV5.Authenticate;
     using TELRIVIA.MLV5.Controls;
     using InputActivationKeyDetail = TELRIVIA.MLV5.MLLicenseAuthentication.App.UI.ActivationPages.InputActivationKeyDetail;
-    using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
+    using static TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
     using LicenseSystem = TELRIVIA.MLV5.MLLicenseAuthentication;
 
     /// <summary>
@@ -132,7 +132,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey.Act
                 // A dialog that returns false, such as one cancelled by the user, ends here
                 // without raising ExecuteActivation.
                 if (!LicenseSystem.App.ActivateSoftwareKeys.ShowLicenseExpirationFileDialog(
-                    false, this.MyData, Window.GetWindow(this))) {
+                    false, this.MyData, System.Windows.Window.GetWindow(this))) {
                     return;
                 }
 
@@ -167,7 +167,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey.Act
             InputActivationKeyDetail.DialogViewModel vm = new InputActivationKeyDetail.DialogViewModel(this.MyData.ProductCode, this.MyData.InstallCode);
             dialog.DataContext = vm;
 
-            Window owner = Window.GetWindow(this);
+            Window owner = System.Windows.Window.GetWindow(this);
 
             dialog.ShowDialog(owner);
         }

@@ -2,7 +2,7 @@ using System.Windows;
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey.Deactivation {
     using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
-    using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
+    using static TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
     using TELRIVIA.MLV5.Controls;
     /// <summary>
     /// InitializeCompleteSimplify.xaml の相互作用ロジック

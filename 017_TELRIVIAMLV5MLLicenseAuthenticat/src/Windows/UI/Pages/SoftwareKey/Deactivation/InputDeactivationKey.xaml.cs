@@ -6,9 +6,8 @@ using System.Windows.Input;
 
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey.Deactivation {
-    using TELRIVIA.MLV5.Common.Extension;
     using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
-    using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
+    using static TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
     using TELRIVIA.MLV5.Controls;
     using TELRIVIA.MLV5.Authenticate;
     /// <summary>
