@@ -21,15 +21,14 @@ using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Controls;
 
 using TELRIVIA.MLV5.MLLicenseAuthentication.App;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
-using TELRIVIA.MLV5.MLLicenseAuthentication.Manager.IPC;
+using TELRIVIA.MLV5.MLLicenseAuthentication.App.CLIArguments.Extensions;
 
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Control;
 using TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages;
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI
 {
-    using App = TELRIVIA.MLV5.MLLicenseAuthentication.Manager.App;
+    using static TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
 
     /// <summary>
     /// Main.xaml に対する相互作用ロジック
@@ -246,10 +245,10 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI
                     case LicenseAuthenticationType.SoftwareKey:
                         sLicenseName = GetString("SoftwareKey.Text");
                         break;
-                    case LicenseAuthenticationType.SAS:
+                    case LicenseAuthenticationType.Online:
                         sLicenseName = GetString("Online.Text");
                         break;
-                    case LicenseAuthenticationType.TRIAL:
+                    case LicenseAuthenticationType.Trial:
                         sLicenseName = GetString("Trial.Text");
                         break;
                 }
@@ -273,7 +272,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI
         {
             switch(msg)
             {
-                case NativeMethod.WM_COPYDATA:
+                case (int)WM_COPYDATA:
                     // Only messages sent with a zero wParam are handled. Anything else falls
                     // through untouched.
                     if(wParam == IntPtr.Zero)
@@ -313,34 +312,9 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI
                                 return IntPtr.Zero;
                             }
 
-                            // TrimStart removes any leading run of the characters '/', 'u', 'r',
-                            // 'l' and space, not only the literal prefix. The text is lowercased
-                            // before the compare, so the key value reaches the page in lowercase.
-                            // Example: "/url a=1&licensekey=x" splits into ["a=1",
-                            // "licensekey=x"].
-                            string[] OptionArray = oCopyData.lpData.ToLowerInvariant().TrimStart("/url ".ToCharArray()).Split('&');
-                            // At least two '&'-separated parts are required. A function part that
-                            // does not match ends the handling. A missing or mismatched key part
-                            // leaves the key empty but continues.
-                            if(OptionArray.Length > 1)
-                            {
-                                if(string.Equals(OptionArray[0], "mlv6-mllicenseauthentication:function=SoftwareLicenseActivate", StringComparison.InvariantCultureIgnoreCase))
-                                {
-                                    string[] LicenseKeyArray = OptionArray[1].Split('=');
-                                    if(LicenseKeyArray.Length > 1)
-                                    {
-                                        if(string.Equals(LicenseKeyArray[0], "LicenseKey", StringComparison.InvariantCultureIgnoreCase))
-                                        {
-                                            sLicenseKey = LicenseKeyArray[1];
-                                        }
-                                    }
-                                }
-                                else
-                                {
-                                    return IntPtr.Zero;
-                                }
-                            }
-                            else
+                            // A function part that does not match ends the handling. A missing or
+                            // mismatched key part leaves the key empty but continues.
+                            if(!oCopyData.lpData.TryGetLicenseKey(out sLicenseKey))
                             {
                                 return IntPtr.Zero;
                             }
@@ -433,7 +407,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI
         private void btnSaveExit_Click(object sender, RoutedEventArgs e)
         {
             App.IsAuthenticated = true;
-            if(App.LicenseAuthenticationSettings.License == LicenseAuthenticationType.SAS)
+            if(App.LicenseAuthenticationSettings.License == LicenseAuthenticationType.Online)
             {
                 App.IsSaveSASConnectionSettings = true;
             }
@@ -570,7 +544,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI
 
                             // An online licence registers the service with one batch file, and
                             // every other licence type with the "Demand" variant.
-                            if(App.LicenseAuthenticationSettings.License == LicenseAuthenticationType.SAS)
+                            if(App.LicenseAuthenticationSettings.License == LicenseAuthenticationType.Online)
                             {
                                 sRegistBatch = "MLFileManager.Service.Register.bat";
                             }

@@ -20,6 +20,8 @@ using System.Windows.Threading;
 
 namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey
 {
+    using Manager = TELRIVIA.MLV5.MLLicenseAuthentication.Manager;
+
     /// <summary>
     /// ActivateSoftwareKey.xaml 的互動邏輯
     /// </summary>
@@ -104,7 +106,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey
 
             // A licence that is not yet authenticated starts at step one, unless it is an
             // evaluation licence and the cache already holds a product code.
-            if (this.MyData.ActualStatus!=Status.Authenticated)
+            if (this.MyData.ActualStatus!=Status.Activated)
             {
                  if (this.MyData.IsEvaluationLicense&&oGeneratedSoftwareKeysCache!=null &&!string.IsNullOrWhiteSpace(oGeneratedSoftwareKeysCache.ProductCode) )
                 {
@@ -561,9 +563,10 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey
                     throw new ArgumentNullException("licenseKey");
                 }
 
-                // Assigned through the dispatcher so a caller on another thread can set the key.
+                // Assigned synchronously through the dispatcher, so the activation that follows reads
+                // this key and a caller on another thread can set it.
                 // The key is stored upper-cased.
-                base.Dispatcher.BeginInvoke(new Action(() =>
+                base.Dispatcher.Invoke(new Action(() =>
                 {
                     this.MyData.ActivationKey = licenseKey.ToUpperInvariant();
                 }));
@@ -595,7 +598,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey
             switch (msg)
             {
                 // 接收到 WM_COPYDATA  的處理
-                case Constant.WM_COPYDATA:
+                case (int)Manager.WM_COPYDATA:
                     // Only WM_COPYDATA messages whose wParam is zero are read.
                     if (wParam == IntPtr.Zero)
                     {
@@ -608,11 +611,6 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey
 
                         if (myCDS.lpData.StartsWith("/url", StringComparison.InvariantCultureIgnoreCase))
                         {
-                            // TrimStart removes every leading character that is in the set "/url
-                            // ", not the prefix as a whole. The text is lower-cased first, and
-                            // InputLicenseKey upper-cases the key again.
-                            string sArg = myCDS.lpData.ToLowerInvariant().TrimStart("/url ".ToCharArray());
-
                             ActivateSoftwareKey oInnerThis = this;
 
                             string sLicenseKey = string.Empty;
@@ -624,19 +622,9 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey
                             }
 
                             // Expects "<function>&LicenseKey=<key>". With fewer parts, or a
-                            // different function or parameter name, the key stays empty.
-                            string[] sResults = sArg.Split('&');
-                            if (sResults.Length > 1)
-                            {
-                                if (string.Equals(sResults[0], "mlv6-maintenance:function=SoftwareLicenseActivate", StringComparison.InvariantCultureIgnoreCase))
-                                {
-                                    string[] arr = sResults[1].Split('=');
-                                    if (arr.Length > 1 && string.Equals(arr[0], "LicenseKey", StringComparison.InvariantCultureIgnoreCase))
-                                    {
-                                        sLicenseKey = arr[1];
-                                    }
-                                }
-                            }
+                            // different function or parameter name, the key stays empty. The text
+                            // is lower-cased, and InputLicenseKey upper-cases the key again.
+                            myCDS.lpData.TryGetLicenseKey(out sLicenseKey);
 
                             // An empty key still reaches InputLicenseKey, which rejects it there.
                             if (oInnerThis.CanInputLicenseKey())
@@ -870,8 +858,8 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI.Pages.SoftwareKey
                 // Settings are replaced when there is no loaded licence, when it is not
                 // authenticated, or when it is expired with a real date. An authenticated,
                 // unexpired licence is used as loaded.
-                if (oData == null || oData.ActualStatus != Status.Authenticated ||
-                    (oData.ActualStatus == Status.Authenticated && oData.IsLicenseExpired && oData.ExpirationDate != DateTime.MinValue)
+                if (oData == null || oData.ActualStatus != Status.Activated ||
+                    (oData.ActualStatus == Status.Activated && oData.IsLicenseExpired && oData.ExpirationDate != DateTime.MinValue)
                     )
                 {
                     LicenseSettings oOldLicenseSettings = oData;
