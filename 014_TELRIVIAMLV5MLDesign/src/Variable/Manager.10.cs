@@ -4,15 +4,13 @@ using System.Linq;
 using System.Text;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.Message;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Design;
 
 
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Variable.ALS;
-using TELRIVIA.MLV5.Common.Control;
+using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable
 {
@@ -132,7 +130,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
             // Without a printer there is no code page to convert text into bytes, so the method
             // returns false and oValue stays null.
-            Printer oPrinter = TELRIVIA.MLV5.MLDesign.Manager.Design.Printer;
+            Common.Printer.Printer oPrinter = TELRIVIA.MLV5.MLDesign.Manager.Design.Printer;
             if (oPrinter == null) return false;
 
             ArrayOfVariable oArrVariable = GetVariables(eVariableReference);
@@ -374,7 +372,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 			oValue = null;
             sAINum = null; 
 
-            Printer oPrinter = TELRIVIA.MLV5.MLDesign.Manager.Design.Printer;
+            Common.Printer.Printer oPrinter = TELRIVIA.MLV5.MLDesign.Manager.Design.Printer;
 			if (oPrinter == null) return false;
 
 			ArrayOfVariable oArrVariable = GetVariables(eVariableReference);
@@ -457,7 +455,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
         {
             oValue = null;
 
-            Printer oPrinter = TELRIVIA.MLV5.MLDesign.Manager.Design.Printer;
+            Common.Printer.Printer oPrinter = TELRIVIA.MLV5.MLDesign.Manager.Design.Printer;
             if (oPrinter == null) return false;
 
             ArrayOfVariable oArrVariable = GetVariables(eVariableReference);

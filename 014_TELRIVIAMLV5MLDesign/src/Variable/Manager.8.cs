@@ -11,6 +11,7 @@ using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.MLDesign.Design;
+using ManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable
 {
@@ -196,7 +197,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						break;
 					}
 
-					case EnumVariableType.Rfid: // RFID
+					case EnumVariableType.RFID: // RFID
 					{
 						switch (oExportVariableInfo.Global.RfidSettings.RFIDConfiguration) {
 							case EnumRFIDConfiguration.SGTIN: // SGTIN
@@ -362,7 +363,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				oSubVariableItems.Add(oVariable);
 
 				// AI変数生成
-				var oNestedVariable = new VariableItem(EnumVariableType.Ai) { Name = oAISettingInfo.Class, Length = oAISettingInfo.AILength, AISettingInfo = oAISettingInfo.Clone() as AISettingInfo };
+				var oNestedVariable = new VariableItem(EnumVariableType.AI) { Name = oAISettingInfo.Class, Length = oAISettingInfo.AILength, AISettingInfo = oAISettingInfo.Clone() as AISettingInfo };
 				nAIVariableTotalLength += oNestedVariable.Length;
 				oNestVariableItems.Add(oNestedVariable);
 

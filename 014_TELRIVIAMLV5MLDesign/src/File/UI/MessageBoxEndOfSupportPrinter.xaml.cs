@@ -1,9 +1,9 @@
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System.Windows;
 
 namespace TELRIVIA.MLV5.MLDesign.File.UI
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// ラベルファイルを開く メッセージボックスを提供します。
     /// </summary>
@@ -118,7 +118,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI
                     // and both-side flag; only after it returns are those fields overwritten with
                     // the new device's values.
                     Manager.Design.ConvertLayoutParameter(this.m_oMLFile.DesignSettings, this.m_oMLFile.DesignSettings.PrinterDpm,
-                                                            this.m_oMLFile.DesignSettings.PrinterBothSide, oPrinterInfo);
+                                                            this.m_oMLFile.DesignSettings.PrinterBothSide, oPrinterInfo, arrayOfVariable, false);
 
                     this.m_oMLFile.DesignSettings.PrinterModel = oPrinterInfo.Device.Model;
                     this.m_oMLFile.DesignSettings.PrinterDpm = oPrinterInfo.Device.Dpm;

@@ -178,7 +178,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 }
 
                 // An empty name is stored in the field but applied nowhere and not notified.
-                if (!TELRIVIA.MLV5.Common.LibString.IsEmpty(m_oWinFontName.ToString()))
+                if (!TELRIVIA.MLV5.LibString.IsEmpty(m_oWinFontName.ToString()))
                 {
                     // A mixed (null) bold or italic state is looked up as false.
                     bool bIsBold = IsWinBold.HasValue ? (bool)IsWinBold : false;
@@ -290,14 +290,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     return;
                 }
 
-                if (!TELRIVIA.MLV5.Common.LibString.IsEmpty(m_oWinGDIFontName.ToString()))
+                if (!TELRIVIA.MLV5.LibString.IsEmpty(m_oWinGDIFontName.ToString()))
                 {
                     // GDI と Desgin 間で、フォント名が違う場合があるため対応をいれた
                     if (!TELRIVIA.MLV5.Common.App.Data.WindowsFontGDIFontData.GetInstance().IsInstallFontData(m_oWinGDIFontName.ToString()))
                     {
-                        if (MLDesign.Manager.FontService.IsExistLocaleFontName(m_oWinGDIFontName.ToString()))
+                        if (TELRIVIA.MLV5.FontService.IsExistLocaleFontName(m_oWinGDIFontName.ToString()))
                         {
-                            m_oWinGDIFontName = MLDesign.Manager.FontService.GetDictFontConvert()[m_oWinGDIFontName.ToString()];
+                            m_oWinGDIFontName = TELRIVIA.MLV5.FontService.GetDictFontConvert()[m_oWinGDIFontName.ToString()];
                         }
                         else
                         {
@@ -392,7 +392,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     return;
                 }
 
-                if (!TELRIVIA.MLV5.Common.LibString.IsEmpty(m_oPrtFontName.ToString()))
+                if (!TELRIVIA.MLV5.LibString.IsEmpty(m_oPrtFontName.ToString()))
                 {
                     TELRIVIA.MLV5.Common.Design.Data.PrinterFontSettings oPrinterFontSettings = TargetData.FontTypeSettings as TELRIVIA.MLV5.Common.Design.Data.PrinterFontSettings;
 
@@ -1132,14 +1132,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         /// <param name="oUpdateText">更新対象</param>
         private void UpdateWindowsFont(TELRIVIA.MLV5.Common.Design.Data.Text oUpdateText, string sWin32FamilyName, bool bIsBold, bool bIsItalic, bool bUpdateBoldItalic)
         {
-            TELRIVIA.MLV5.Common.Design.Data.FontTypeSetting oFontTypeSetting = oUpdateText.FontTypeSettings;
+            object oFontTypeSetting = oUpdateText.FontTypeSettings;
             TELRIVIA.MLV5.Common.App.Data.TypeFaceItem oTypeFaceItem = TELRIVIA.MLV5.Common.App.Data.WindowsFontTypeFaces.GetInstance().GetTypeFaceFromWin32Family(sWin32FamilyName, bIsBold, bIsItalic);
             // If no typeface matches the family, bold and italic, the text keeps its font.
             if (oTypeFaceItem != null)
             {
                 System.Windows.FontStyle fontStyle = oTypeFaceItem.Typeface.Style;
-                System.Windows.FontWeight fontWeight = oTypeFaceItem.FontWeight;
-                System.Windows.FontStretch fontStretch = oTypeFaceItem.FontStretch;
+                int fontWeight = oTypeFaceItem.FontWeight;
+                int fontStretch = oTypeFaceItem.FontStretch;
 
                 oUpdateText.SetWindowsFont(oTypeFaceItem.FontFamilyName
                                            , oTypeFaceItem.FontFamilyNameCulture
@@ -1179,7 +1179,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     // A negative lfHeight asks GDI for character height rather than cell height.
                     // The dot value is rounded half up before it is negated. For example, 23.6
                     // becomes (int)(-24.1), which is -24, and 23.4 becomes -23.
-                    oWindowsFontSettigns.LFHeight =(int) ((TELRIVIA.MLV5.MLDesign.Manager.FontService.ToDotGDI(dHeight) + 0.5) * -1);
+                    oWindowsFontSettigns.LFHeight =(int) ((TELRIVIA.MLV5.FontService.ToDotGDI(dHeight) + 0.5) * -1);
                     oWindowsFontSettigns.FontHeight = dHeight;
                 }
                 else if (sPropertyName == "FontWidth")
@@ -1195,7 +1195,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                         oWindowsFontSettigns.IsAutoFontWidth = false;
                         // The dot width is rounded half up. For example, 11.5 becomes (int)12.0,
                         // which is 12.
-                        oWindowsFontSettigns.LFWidth = (int)(TELRIVIA.MLV5.MLDesign.Manager.FontService.ToDotGDI((oUpdateText.FontTypeSettings as TELRIVIA.MLV5.Common.Design.Data.WindowsFontGDISettings).FontWidth) + 0.5);
+                        oWindowsFontSettigns.LFWidth = (int)(TELRIVIA.MLV5.FontService.ToDotGDI((oUpdateText.FontTypeSettings as TELRIVIA.MLV5.Common.Design.Data.WindowsFontGDISettings).FontWidth) + 0.5);
                     }
 
                     oWindowsFontSettigns.FontWidth = (oUpdateText.FontTypeSettings as TELRIVIA.MLV5.Common.Design.Data.WindowsFontGDISettings).FontWidth;
@@ -1213,7 +1213,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 
         private void UpdateWindowsFontGDI(TELRIVIA.MLV5.Common.Design.Data.Text oUpdateText, string sWin32FamilyName, bool bIsBold, bool bIsItalic, bool bUpdateBoldItalic)
         {
-            TELRIVIA.MLV5.Common.Design.Data.FontTypeSetting oFontTypeSetting = oUpdateText.FontTypeSettings;
+            object oFontTypeSetting = oUpdateText.FontTypeSettings;
             TELRIVIA.MLV5.Win32APIs.GDI32.ENUMLOGFONTEX oENumLogFontEx;
 
             // The face is searched with DEFAULT_CHARSET. If it is not found, the text is left

@@ -6,8 +6,9 @@ using TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetPrintDetail
-        : Controls.ThemedWindowBase
+        : MLV5.Controls.ThemedWindowBase
     {
         #region 定数
 
@@ -40,7 +41,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         private string m_sPrinterModel = string.Empty;
 
         /// <summary>座標単位</summary>
-        private Common.Design.EnumCoordinateUnit m_eUnit = Common.Design.EnumCoordinateUnit.mm;
+        private Common.Design.EnumCoordinateUnit m_eUnit = Common.Design.EnumCoordinateUnit.Mm;
 
         /// <summary>
         /// フォーマットファイルのバージョン情報

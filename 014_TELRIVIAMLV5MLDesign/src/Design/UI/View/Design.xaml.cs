@@ -15,6 +15,7 @@ using TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>編集画面</summary>
     public partial class Design : WorkWindowView
     {
@@ -58,7 +59,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             this.ViewModel.PrinterChanged += ViewModel_PrinterChanged;
 
             // 編集オブジェクトリスト作成イベント登録
-            Manager.Design.EditingObjectsCompleted += new Manager.EditingObjectsEventHandler(this.Design_EditingObjectsCompleted);
+            Manager.Design.EditingObjectsCompleted += new MLDesign.Design.Manager.EditingObjectsEventHandler(this.Design_EditingObjectsCompleted);
         }
         #endregion
 
@@ -413,19 +414,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             // Each press turns the sheet a further 90 degrees, wrapping from 270 back to 0.
             switch (this.ViewModel.DisplaySettings.SheetRotation)
             {
-                case EnumRotation.Angle0:
+                case EnumRotation.Rotation0:
                     this.ViewModel.DesignAngle90Execute(null);
                     break;
 
-                case EnumRotation.Angle90:
+                case EnumRotation.Rotation90:
                     this.ViewModel.DesignAngle180Execute(null);
                     break;
 
-                case EnumRotation.Angle180:
+                case EnumRotation.Rotation180:
                     this.ViewModel.DesignAngle270Execute(null);
                     break;
 
-                case EnumRotation.Angle270:
+                case EnumRotation.Rotation270:
                     this.ViewModel.DesignAngle0Execute(null);
                     break;
             }
@@ -535,19 +536,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // 画像
                 switch (eRotation)
                 {
-                    case EnumRotation.Angle0:
+                    case EnumRotation.Rotation0:
                         sBaseUri += "SheetAngle0_24.png";
                         break;
 
-                    case EnumRotation.Angle90:
+                    case EnumRotation.Rotation90:
                         sBaseUri += "SheetAngle90_24.png";
                         break;
 
-                    case EnumRotation.Angle180:
+                    case EnumRotation.Rotation180:
                         sBaseUri += "SheetAngle180_24.png";
                         break;
 
-                    case EnumRotation.Angle270:
+                    case EnumRotation.Rotation270:
                         sBaseUri += "SheetAngle270_24.png";
                         break;
 
@@ -815,7 +816,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         /// </summary>
         /// <param name="sender">イベントの発生元</param>
         /// <param name="e">イベント情報</param>
-        private void Design_EditingObjectsCompleted(object sender, Manager.EditObjectsEventArgs e)
+        private void Design_EditingObjectsCompleted(object sender, MLDesign.Design.Manager.EditObjectsEventArgs e)
         {
             if (this.ViewModel == null)
                 return;

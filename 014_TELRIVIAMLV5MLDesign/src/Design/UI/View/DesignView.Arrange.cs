@@ -10,6 +10,7 @@ using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 配置関係です。
     /// </summary>
@@ -30,7 +31,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // Regist stores the positions from before the change.
                 this.CommandExecuteStart(true);
 
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 // Every selected shape, group members included, is stored together with its index
@@ -61,7 +62,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // top.
                 switch (this.DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         {
                             this.m_oAreaSelectedShapes.AlignRight(oRect);
                             // Each group is moved as a whole. Its own rectangle is passed in with
@@ -75,7 +76,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         {
                             this.m_oAreaSelectedShapes.AlignBottom(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)
@@ -86,7 +87,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         {
                             this.m_oAreaSelectedShapes.AlignLeft(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)
@@ -97,7 +98,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         {
                             this.m_oAreaSelectedShapes.AlignTop(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)
@@ -143,7 +144,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -167,8 +168,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // at 90 and 270 degrees.
                 switch (this.DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
                         {
                             this.m_oAreaSelectedShapes.AlignCenterX(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)
@@ -179,8 +180,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
                         {
                             this.m_oAreaSelectedShapes.AlignCenterY(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)
@@ -227,7 +228,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                 // This command records its undo step under Resize mode, while the other arrange
                 // commands here record under Arrange.
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Resize);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Resize);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -286,12 +287,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                 switch (this.DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
                         AlignEvenX(oGroup);
                         break;
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
                         AlignEvenY(oGroup);
                         break;
                 }
@@ -336,7 +337,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -378,7 +379,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // at 270.
                 switch (DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         {
                             this.m_oAreaSelectedShapes.AlignTop(oRect);
 
@@ -390,7 +391,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         {
                             this.m_oAreaSelectedShapes.AlignRight(oRect);
 
@@ -402,7 +403,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         {
                             this.m_oAreaSelectedShapes.AlignBottom(oRect);
 
@@ -414,7 +415,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         {
                             this.m_oAreaSelectedShapes.AlignLeft(oRect);
 
@@ -458,7 +459,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -498,7 +499,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // right at 270.
                 switch (DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
+                    case EnumRotation.Rotation0:
                         {
                             this.m_oAreaSelectedShapes.AlignBottom(oRect);
 
@@ -510,7 +511,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate90:
+                    case EnumRotation.Rotation90:
                         {
                             this.m_oAreaSelectedShapes.AlignLeft(oRect);
 
@@ -522,7 +523,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation180:
                         {
                             this.m_oAreaSelectedShapes.AlignTop(oRect);
 
@@ -534,7 +535,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation270:
                         {
                             this.m_oAreaSelectedShapes.AlignRight(oRect);
 
@@ -578,7 +579,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -618,8 +619,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // at 90 and 270 degrees.
                 switch (DisplaySettings.SheetRotation)
                 {
-                    case EnumRotation.Rotate0:
-                    case EnumRotation.Rotate180:
+                    case EnumRotation.Rotation0:
+                    case EnumRotation.Rotation180:
                         {
                             this.m_oAreaSelectedShapes.AlignCenterY(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)
@@ -630,8 +631,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
                             break;
                         }
-                    case EnumRotation.Rotate90:
-                    case EnumRotation.Rotate270:
+                    case EnumRotation.Rotation90:
+                    case EnumRotation.Rotation270:
                         {
                             this.m_oAreaSelectedShapes.AlignCenterX(oRect);
                             foreach (int iGroupID in SelectedGroupObjects.Keys)

@@ -7,15 +7,14 @@ using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.LayoutControl;
 using DevExpress.Xpf.Ribbon;
 
-using TELRIVIA.MLV5.Common.Control;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.MLDesign.Manager.Cmd;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public partial class DesignViewModel : ViewModelBase
 	{
 		#region 配置「縦を揃える」
@@ -25,7 +24,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.ArrangeAlignVertical);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.ArrangeAlignVertical);
 
 				int nPos = -1;
 				// Every selected shape and its related objects are buffered and registered before
@@ -103,11 +102,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					// alignment works on Y. At 90 and 270 degrees the axes swap, so X is evened
 					// instead. Any other rotation value leaves the shapes unmoved.
 					case Common.Design.EnumRotation.None:
-					case Common.Design.EnumRotation.Revolve180:
+					case Common.Design.EnumRotation.Rotation180:
 						AlignEvenY(oAreaRect);
 						break;
-					case Common.Design.EnumRotation.Revolve90:
-					case Common.Design.EnumRotation.Revolve270:
+					case Common.Design.EnumRotation.Rotation90:
+					case Common.Design.EnumRotation.Rotation270:
 						AlignEvenX(oAreaRect);
 						break;
 				}
@@ -172,7 +171,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
 
 				int nPos = -1;
 				foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -248,7 +247,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
 
 				int nPos = -1;
 				foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -334,7 +333,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
 
 				int nPos = -1;
 				foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -589,7 +588,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
 				CommandExecuteStart(false);
 
-				Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.Group);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.Group);
 
 				// 下敷き警告
 				if (!ShowConfirmGroupUnderlyingObject()) return;

@@ -16,11 +16,13 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
 using TELRIVIA.MLV5.MLDesign.Windows;
+using EnumGraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType;
 using Library = TELRIVIA.MLV5.Common.App.Library;
 using DesignLibrary = TELRIVIA.MLV5.Common.Design.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// テーブル画面のビューモデル
     /// </summary>
@@ -1649,7 +1651,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                     if (SourceDesignObject.ObjectType == EnumObjectType.Graphic)
                     {
-                        var oGraphic = SourceDesignObject as Graphic;
+                        var oGraphic = SourceDesignObject as Common.Design.Data.Graphic;
                         if (oGraphic.GraphicType == EnumGraphicType.Call && oGraphic.CallType == EnumCallType.UseCall)
                         {
                             bCallGraphic = true;
@@ -1720,7 +1722,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                             // Call graphics show their own invalid-call text. Other objects fall
                             // through to the invalid reference text.
-                            if (SourceDesignObject.ObjectType == EnumObjectType.Graphic && ((SourceDesignObject as Graphic).GraphicType == EnumGraphicType.Call))
+                            if (SourceDesignObject.ObjectType == EnumObjectType.Graphic && ((SourceDesignObject as Common.Design.Data.Graphic).GraphicType == EnumGraphicType.Call))
                             {
                                 oData = Manager.Design.GetBaseString("ObjectData.InvalidCall");
                             }

@@ -12,10 +12,10 @@ using TELRIVIA.MLV5.Common.Input.UI.Dialog;
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// DB 항목 설정 창 코드 비하인드 입니다.
     /// </summary>
@@ -345,7 +345,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 //{0} 필드는(은) 최소 1개 이상 선택되어야 합니다.
                 sMessage = this.GetString(
                     Const.ResourceKeys.MessageBoxText.W_DbFieldNoValues,
-                    DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.Value_A), DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.Volatility));
+                    DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.ValueA), DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.Volatility));
                 return true;
             }
             return false;
@@ -1136,7 +1136,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
         {
             try
             {
-                App.ShowHelp(this.HelpId);
+                MLDesign.Manager.App.ShowHelp(this.HelpId);
             }
             catch (Exception ex)
             {

@@ -10,7 +10,6 @@ using System.IO;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Variable.Data.Symbol;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels;
@@ -18,10 +17,12 @@ using System.Windows.Media;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 using DevExpress.Xpf.Editors.Settings;
-using TELRIVIA.MLV5.Common.Variable.Data.RFID;
+using TELRIVIA.MLV5.Common.File;
+using Library = TELRIVIA.MLV5.Common.Variable.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>変数設定ダイアログ</summary>
     public partial class SetVariable : ThemedWindowBase, IDialogUndoRedo
     {
@@ -1002,7 +1003,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                             e.Value,
                             false,
                             1
-                            ,Const.ResourceKeys.VariableName.MaxLength,
+                            ,Const.VariableName.MaxLength,
                             EnumValidateType.NotWhiteSpace,
                             GetString(Const.ResourceKeys.ItemName.Name), out strErrorContent))
                 {

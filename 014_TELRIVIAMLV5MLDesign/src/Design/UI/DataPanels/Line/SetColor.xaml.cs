@@ -1,11 +1,11 @@
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Color;
 using System.Windows;
 using System.Windows.Controls;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetColor.xaml에 대한 상호 작용 논리
     /// </summary>

@@ -5,17 +5,17 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
 using TELRIVIA.MLV5.MLDesign.Variable;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using TELRIVIA.MLV5.Common.App;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetBasic.xaml の相互作用ロジック
     /// </summary>
@@ -330,9 +330,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
         /// <summary>
         /// このユーザーコントロールに対するオブジェクト
         /// </summary>
-        public Data.Rfid MyData
+        public Common.Design.Data.Rfid MyData
         {
-            get { return this.DataContext as Data.Rfid; }
+            get { return this.DataContext as Common.Design.Data.Rfid; }
 
             set
             {
@@ -368,7 +368,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 case "DataType":    // データタイプ
                     // データタイプが貼付の場合可変番号を 0 にする
-                    if (this.MyData.DataType == EnumDataType.PASTE && this.MyData.VariableNumber != null)
+                    if (this.MyData.DataType == EnumDataType.Paste && this.MyData.VariableNumber != null)
                     {
                         this.MyData.VariableNumber.Number = 0;
                     }
@@ -483,7 +483,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
             switch (this.MyData.DataType)
             {
-                case EnumDataType.PASTE:    // 貼付
+                case EnumDataType.Paste:    // 貼付
                     // 貼付用項目を表示する
                     this.grdPaste.Visibility = Visibility.Visible;
 
@@ -491,7 +491,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     this.grdVariable.Visibility = Visibility.Collapsed;
                     break;
 
-                case EnumDataType.VARIABLE: // 可変
+                case EnumDataType.Variable: // 可変
                     // 貼付用項目を非表示にする
                     this.grdPaste.Visibility = Visibility.Collapsed;
 
@@ -509,7 +509,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             bool bIsEnabled = false;
 
             // ファイルバージョンが対応している場合は有効にする
-            if (MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false))
+            if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false))
             {
                 bIsEnabled = true;
             }
@@ -565,7 +565,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
             // BIN input is offered only from RFID file version 6; older files get the list without
             // BIN.
-            if (MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false))
+            if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false))
             {
                 bIsBin = true;
             }
@@ -628,11 +628,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
                     // 貼付用項目を表示する
                     // ※通信方式が UHF で作成時にこの表示を通ることがある
-                    this.grdPaste.Visibility = (this.MyData.DataType == EnumDataType.VARIABLE) ? Visibility.Collapsed : Visibility.Visible;
+                    this.grdPaste.Visibility = (this.MyData.DataType == EnumDataType.Variable) ? Visibility.Collapsed : Visibility.Visible;
 
                     // 可変用項目を表示する
                     // ※データタイプが PASTE で作成時にこの表示を通ることがある
-                    this.grdVariable.Visibility = (this.MyData.DataType == EnumDataType.PASTE) ? Visibility.Collapsed : Visibility.Visible;
+                    this.grdVariable.Visibility = (this.MyData.DataType == EnumDataType.Paste) ? Visibility.Collapsed : Visibility.Visible;
                     this.grdPasteUHF.Visibility = Visibility.Collapsed;
                     this.grdVariableUHF.Visibility = Visibility.Collapsed;
                     break;
@@ -669,8 +669,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 this.lblICChip.Visibility = Visibility.Visible;
                 this.drpICChip.Visibility = Visibility.Visible;
                 this.grpDataUHF.Visibility = Visibility.Visible;
-                this.grdPasteUHF.Visibility = (oUHFSettings.DataTypeUHF == EnumDataType.VARIABLE) ? Visibility.Collapsed : Visibility.Visible;
-                this.grdVariableUHF.Visibility = (oUHFSettings.DataTypeUHF == EnumDataType.PASTE) ? Visibility.Collapsed : Visibility.Visible;
+                this.grdPasteUHF.Visibility = (oUHFSettings.DataTypeUHF == EnumDataType.Variable) ? Visibility.Collapsed : Visibility.Visible;
+                this.grdVariableUHF.Visibility = (oUHFSettings.DataTypeUHF == EnumDataType.Paste) ? Visibility.Collapsed : Visibility.Visible;
             }
             else
             {
@@ -707,7 +707,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             bool bUHFSupport = Manager.Design.PrinterInfo.RfidCommand.UHFSupport;
             // bIsHF is true when the file version is below 1, meaning the file was made before UHF
             // existed in this format.
-            bool bIsHF = !MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.RFID, false);
+            bool bIsHF = !MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.RFID, false);
 
             // 特別なフィルタ処理を行う場合のみ、描画する項目を非表示にしている。
             List<ComboBoxEditItem> oItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumCommunicationBand));
@@ -835,7 +835,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
             switch (oUHFSettings.DataTypeUHF)
             {
-                case EnumDataType.PASTE:    // 貼付
+                case EnumDataType.Paste:    // 貼付
                     // 貼付用項目を表示する
                     this.grdPasteUHF.Visibility = Visibility.Visible;
 
@@ -843,7 +843,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     this.grdVariableUHF.Visibility = Visibility.Collapsed;
                     break;
 
-                case EnumDataType.VARIABLE: // 可変
+                case EnumDataType.Variable: // 可変
                     // 貼付用項目を非表示にする
                     this.grdPasteUHF.Visibility = Visibility.Collapsed;
 
@@ -884,7 +884,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     // Initial display counts the stored value; later updates count the live
                     // EditText instead, because the binding only pushes to the source on
                     // LostFocus.
-                    nLen = new MLEncoding(File.CodePageName).LenB(oUHFSettings.PasteDataEPC);
+                    nLen = new MLEncoding(Manager.File.CodePageName).LenB(oUHFSettings.PasteDataEPC);
                 }
             }
             // 通常時
@@ -894,7 +894,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 {
                     // LenB counts in the file's code page, so the label shows bytes rather than
                     // characters for multi-byte text.
-                    nLen = new MLEncoding(File.CodePageName).LenB(this.txtPasteDataEPC.EditText.ToString());
+                    nLen = new MLEncoding(Manager.File.CodePageName).LenB(this.txtPasteDataEPC.EditText.ToString());
                 }
             }
 
@@ -927,7 +927,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 if (!string.IsNullOrEmpty(oUHFSettings.PasteDataUSER))
                 {
-                    nLen = new MLEncoding(File.CodePageName).LenB(oUHFSettings.PasteDataUSER);
+                    nLen = new MLEncoding(Manager.File.CodePageName).LenB(oUHFSettings.PasteDataUSER);
                 }
             }
             // 通常時
@@ -935,7 +935,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 if (this.txtPasteDataUSER.EditText != null)
                 {
-                    nLen = new MLEncoding(File.CodePageName).LenB(this.txtPasteDataUSER.EditText.ToString());
+                    nLen = new MLEncoding(Manager.File.CodePageName).LenB(this.txtPasteDataUSER.EditText.ToString());
                 }
             }
 
@@ -1122,11 +1122,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 // コンポーネントを操作する。
                 // UI 側では直接対象バッファを操作しない。
 
-                Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
+                Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
                 // A change to VARIABLE is not marked as edited here; for that case the design is
                 // marked changed only when a variable is actually picked in
                 // bteVariableName_DefaultButtonClick.
-                if (!drpDataType.SelectedValue.Equals(EnumDataType.VARIABLE))
+                if (!drpDataType.SelectedValue.Equals(EnumDataType.Variable))
                 {
                     Manager.Input.DesignChanged(undoInfo.BufferItem);
                 }
@@ -1146,7 +1146,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             // UpdatingData opens the undo entry before the dialog; it is closed by Regist only
             // when a variable is returned, and DesignChanged runs only when the number or
             // reference differs.
-            Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.UpdatingData();
+            Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.UpdatingData();
 
             // バッファを取得する
             SelectVariableItem item;
@@ -1195,13 +1195,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     // The validation mode follows the HF input format, but HEX only from file
                     // version 5 and BIN only from version 6; anything else uses Single with a
                     // length of 0 to 9999.
-                    if (MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
+                    if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.HEX)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
-                                                                                                            EnumValidateType.HEX, GetString(Const.ValidateToolTip.PasteData), out sDesignPasteData);
+                                                                                                            EnumValidateType.Hex, GetString(Const.ValidateToolTip.PasteData), out sDesignPasteData);
                     }
-                    else if (MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
+                    else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.BIN)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
@@ -1266,16 +1266,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     string sDesignVariablePrefix;
                     EnumValidateResult enumValidateResult;
 
-                    if (MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
+                    if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.HEX)
                     {
                         // The maximum length depends on the format: MaxDataBytesHEX for HEX,
                         // MaxDataBytesBinary for BIN and MaxDataBytes otherwise; the minimum is 0,
                         // so empty is allowed.
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariablePrefix.Length.Min, this.MyData.MaxDataBytesHEX,
-                                                                                                                    EnumValidateType.HEX, GetString(Const.ValidateToolTip.VariablePrefix), out sDesignVariablePrefix);
+                                                                                                                    EnumValidateType.Hex, GetString(Const.ValidateToolTip.VariablePrefix), out sDesignVariablePrefix);
                     }
-                    else if (MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
+                    else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.BIN)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariablePrefix.Length.Min, this.MyData.MaxDataBytesBinary,
@@ -1340,15 +1340,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     string sDesignVariableSuffix;
                     EnumValidateResult enumValidateResult;
 
-                    if (MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
+                    if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.HEX)
                     {
                         // Same limits as the prefix: the suffix maximum comes from the data object
                         // for each format, with a minimum of 0.
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariableSuffix.Length.Min, this.MyData.MaxDataBytesHEX,
-                                                                                                                    EnumValidateType.HEX, GetString(Const.ValidateToolTip.VariableSuffix), out sDesignVariableSuffix);
+                                                                                                                    EnumValidateType.Hex, GetString(Const.ValidateToolTip.VariableSuffix), out sDesignVariableSuffix);
                     }
-                    else if (MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
+                    else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
                         this.MyData.InputFormat == EnumInputFormat.BIN)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariableSuffix.Length.Min, this.MyData.MaxDataBytesBinary,
@@ -1548,7 +1548,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 // Any band change the binding pushes marks the design edited, whatever the new
                 // value.
-                Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
+                Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
 
                 // 値が変更したので編集済を入力する（特に処理は無し）
                 Manager.Input.DesignChanged(undoInfo.BufferItem);
@@ -1588,13 +1588,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 // コンポーネントを操作する。
                 // UI 側では直接対象バッファを操作しない。
-                Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
+                Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
 
                 // Only a VARIABLE data type marks the design changed on an IC chip change, because
                 // the chip decides which variable buttons stay enabled in ShowUpdateICChip.
                 if (this.MyData != null &&
                     this.MyData.CommunicationBandSettings is UHFSettings &&
-                    (this.MyData.CommunicationBandSettings as UHFSettings).DataTypeUHF == EnumDataType.VARIABLE)
+                    (this.MyData.CommunicationBandSettings as UHFSettings).DataTypeUHF == EnumDataType.Variable)
                 {
                     Manager.Input.DesignChanged(undoInfo.BufferItem);
                 }
@@ -1630,10 +1630,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 // コンポーネントを操作する。
                 // UI 側では直接対象バッファを操作しない。
 
-                Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
+                Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.DesignUndoBufferInfo;
                 // As in the HF handler, switching to VARIABLE defers marking the design changed
                 // until a variable is chosen with the EPC or USER button.
-                if (!drpDataTypeUHF.SelectedValue.Equals(EnumDataType.VARIABLE))
+                if (!drpDataTypeUHF.SelectedValue.Equals(EnumDataType.Variable))
                 {
                     Manager.Input.DesignChanged(undoInfo.BufferItem);
                 }
@@ -1657,7 +1657,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 return;
             }
 
-            Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.UpdatingData();
+            Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.UpdatingData();
 
             // バッファを取得する
             UHFSettings oUHFSettings = this.MyData.CommunicationBandSettings as UHFSettings;
@@ -1710,7 +1710,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             }
 
             // The flow matches the EPC button but applies to the USER variable fields.
-            Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.UpdatingData();
+            Design.Manager.DesignUndoBufferInfo undoInfo = this.m_oParentPanel.UpdatingData();
 
             // バッファを取得する
             UHFSettings oUHFSettings = this.MyData.CommunicationBandSettings as UHFSettings;
@@ -1777,7 +1777,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.Single, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
                     }
-                    else if (oUHFSettings.InputFormat == EnumInputFormat.BIN && MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
+                    else if (oUHFSettings.InputFormat == EnumInputFormat.BIN && MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.HEXString, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
@@ -1785,7 +1785,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     else
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
-                                                                               EnumValidateType.HEX, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
+                                                                               EnumValidateType.Hex, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
                     }
 
                     // EPC のデータ長を更新する
@@ -1866,7 +1866,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.Single, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);
                     }
-                    else if (oUHFSettings.InputFormat == EnumInputFormat.BIN && MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
+                    else if (oUHFSettings.InputFormat == EnumInputFormat.BIN && MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.HEXString, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);
@@ -1874,7 +1874,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     else
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
-                                                                               EnumValidateType.HEX, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);
+                                                                               EnumValidateType.Hex, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);
                     }
 
                     // USER のデータ長を更新する
@@ -2129,11 +2129,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         VariableNumber oVariableNumberUSER = oUHFSettings.VariableNumberUSER;
 
                         // Null numbers are skipped; only an existing VariableNumber is cleared.
-                        if (oUHFSettings.DataTypeUHF == EnumDataType.PASTE && oVariableNumberEPC != null)
+                        if (oUHFSettings.DataTypeUHF == EnumDataType.Paste && oVariableNumberEPC != null)
                         {
                             oVariableNumberEPC.Number = 0;
                         }
-                        if (oUHFSettings.DataTypeUHF == EnumDataType.PASTE && oVariableNumberUSER != null)
+                        if (oUHFSettings.DataTypeUHF == EnumDataType.Paste && oVariableNumberUSER != null)
                         {
                             oVariableNumberUSER.Number = 0;
                         }
