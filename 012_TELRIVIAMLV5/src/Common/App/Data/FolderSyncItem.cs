@@ -13,5 +13,9 @@ namespace TELRIVIA.MLV5.Common.App.Data
         Config = 2,
         /// <summary>編集履歴</summary>
         Histories = 3,
+        /// <summary>ユーザーフォルダ（保守・設定の SetDisabledOnTargetFolderSync が無効にする項目）</summary>
+        User = 4,
+        /// <summary>共通フォルダ（同上）</summary>
+        Common = 5,
     }
 }

@@ -8,6 +8,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
         private bool m_bIsEnabled;
         private string m_sCaption = string.Empty;
         private decimal m_nRate;
+        private bool m_bIsPrintTaxSet;
 
         /// <summary>
         /// 有効か
@@ -51,9 +52,23 @@ namespace TELRIVIA.MLV5.Common.App.Data
             }
         }
 
+        /// <summary>
+        /// 印刷時の税率設定に使うか（保守・設定の税率表の先頭 2 行だけが持つ）
+        /// </summary>
+        public bool IsPrintTaxSet
+        {
+            get { return m_bIsPrintTaxSet; }
+            set
+            {
+                if (m_bIsPrintTaxSet == value) return;
+                m_bIsPrintTaxSet = value;
+                base.NotifyPropertyChanged("IsPrintTaxSet");
+            }
+        }
+
         public override object Clone()
         {
-            return new UserTax { IsEnabled = m_bIsEnabled, Caption = m_sCaption, Rate = m_nRate };
+            return new UserTax { IsEnabled = m_bIsEnabled, Caption = m_sCaption, Rate = m_nRate, IsPrintTaxSet = m_bIsPrintTaxSet };
         }
     }
 }
