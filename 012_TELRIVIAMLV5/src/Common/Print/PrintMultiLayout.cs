@@ -23,7 +23,7 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.Design;
 using System.Windows.Threading;
-using ArrayOfCounterItem = TELRIVIA.MLV5.Common.File.ArrayOfCounterItem;
+using ArrayOfCounterItem = TELRIVIA.MLV5.Common.Print.Data.ArrayOfCounterItem;
 using CounterItem = TELRIVIA.MLV5.Common.Print.Data.CounterItem;
 using JudgeValue = TELRIVIA.MLV5.Common.Variable.Data.JudgeValue;
 
@@ -318,7 +318,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
                         // The driver flag is set per layout because label layouts do not use the
                         // printer driver. ShowPrintSort sets it again in its finally block.
-                        Manager.Printer.EnablePrinterDriver = oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.LabelPrinter;
+                        Manager.Printer.EnablePrinterDriver = oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
 
                         //プリンタのカラーを搭載しているかどうか
                         if (Manager.App.IsAvailableColorPrinter == false && oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
@@ -595,7 +595,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         // 自動印刷の場合に無効なプリンタ設定の場合実効プリンタを返すようにする
 
                         if (m_bIsAutoPrint == true &&
-                            oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.LabelPrinter &&
+                            oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter &&
                             ePrintDestination == EnumPrintDestination.CloudPrinter
                         &&
                     bIsPrintDialogIni == true &&
@@ -826,7 +826,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
                                 //モデル名を取得
                                 string sPrinterModelTemp;
-                                if (oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.LabelPrinter)
+                                if (oLayoutFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                                 {
                                     sPrinterModelTemp = oLayoutFile.DesignSettings.PrinterModel;
                                 }
@@ -1375,7 +1375,7 @@ namespace TELRIVIA.MLV5.Common.Print
             List<string> businessComparisonValues = new List<string>();
             foreach (InputObject oInputObject in m_oSortFile.InputSettings.InputObjects)
             {
-                if (oInputObject.InputObjectType == InputObject.EnumInputObject.Input)
+                if (oInputObject.InputObjectType == InputSetting.EnumInputObjectType.Input)
                 {
                     Input.Data.Input oInput = oInputObject as Input.Data.Input;
                     if (oInput.IsSortingCutHeaderTailKey)
@@ -1576,7 +1576,7 @@ namespace TELRIVIA.MLV5.Common.Print
             finally
             {
                 PrintSort.GetInstance().DataContext = null;
-                Manager.Printer.EnablePrinterDriver = oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.LabelPrinter;
+                Manager.Printer.EnablePrinterDriver = oLayoutFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
             }
         }
 
@@ -1655,12 +1655,12 @@ namespace TELRIVIA.MLV5.Common.Print
 
                 // History key fields are taken in input order.
                 var historyItem = m_oSortFile.InputSettings.InputObjects
-                    .Where(oItem => oItem.InputObjectType == InputObject.EnumInputObject.Input &&
+                    .Where(oItem => oItem.InputObjectType == InputSetting.EnumInputObjectType.Input &&
                         (oItem as Input.Data.Input).IsHistorySave)
                     .OrderBy(oItem => oItem.InputOrder)
                     .Select(oItem => oItem as Input.Data.Input).ToList();
 
-                var removeItem = m_oSortFile.InputSettings.InputObjects.Where(oItem => oItem.InputObjectType == InputObject.EnumInputObject.Input &&
+                var removeItem = m_oSortFile.InputSettings.InputObjects.Where(oItem => oItem.InputObjectType == InputSetting.EnumInputObjectType.Input &&
                         (oItem as Input.Data.Input).IsClearAfterPrint).OrderBy(oItem => oItem.InputOrder).Select(oItem => oItem as Input.Data.Input).ToList();
 
                 int nHeaderFieldCount;

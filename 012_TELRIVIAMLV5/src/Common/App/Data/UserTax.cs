@@ -53,7 +53,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
         }
 
         /// <summary>
-        /// 印刷時の税率設定に使うか（保守・設定の税率表の先頭 2 行だけが持つ）
+        /// 印字の税設定か（保守・設定の税率一覧が先頭の 2 件にだけ表示し、編集させる）
         /// </summary>
         public bool IsPrintTaxSet
         {
