@@ -10,6 +10,8 @@ namespace TELRIVIA.MLV5.Common.App.Data
         private bool m_bUseFileManager;
         private bool m_bDisableOfflineAccess;
         private SyncSettings m_oSyncSettings = new SyncSettings();
+        private string m_sPublishPassword = string.Empty;
+        private string m_sAdminModePassword = string.Empty;
 
         /// <summary>
         /// サーバー種別
@@ -80,10 +82,40 @@ namespace TELRIVIA.MLV5.Common.App.Data
             }
         }
 
+        /// <summary>
+        /// 公開パスワード（保守・設定のサーバーページで設定する。空なら未設定）
+        /// </summary>
+        public string PublishPassword
+        {
+            get { return m_sPublishPassword; }
+            set
+            {
+                if (m_sPublishPassword == value) return;
+                m_sPublishPassword = value ?? string.Empty;
+                base.NotifyPropertyChanged("PublishPassword");
+            }
+        }
+
+        /// <summary>
+        /// 管理者モード切替パスワード（保守・設定のサーバーページで設定する。空なら未設定）
+        /// </summary>
+        public string AdminModePassword
+        {
+            get { return m_sAdminModePassword; }
+            set
+            {
+                if (m_sAdminModePassword == value) return;
+                m_sAdminModePassword = value ?? string.Empty;
+                base.NotifyPropertyChanged("AdminModePassword");
+            }
+        }
+
         public override object Clone()
         {
             return new ServerSettings
             {
+                PublishPassword = m_sPublishPassword,
+                AdminModePassword = m_sAdminModePassword,
                 ServerType = m_eServerType,
                 HomeFolder = m_sHomeFolder,
                 UseFileManager = m_bUseFileManager,
