@@ -56,6 +56,90 @@ namespace TELRIVIA.MLV5.Common.MLConvert
         /// <summary>エラーレベル：ファイル保存の失敗</summary>
         E_FileSave,
         /// <summary>エラーレベル：プリンター制御で例外発生</summary>
-        E_Exception
+        E_Exception,
+
+        // 中間ファイル変換（IMConvert）の要因
+        /// <summary>出力先にファイルがある</summary>
+        ExistOutPutFile,
+        /// <summary>変換対象ではないレイアウトファイル</summary>
+        UnConvertLayout,
+        /// <summary>変換対象ではないファイル形式</summary>
+        ConvertFormat,
+        /// <summary>基準外のバージョン</summary>
+        BasisVersion,
+        /// <summary>未対応のファイルバージョン</summary>
+        UnsupportedFileVersion,
+        /// <summary>フォントデータ</summary>
+        FontData,
+        /// <summary>未対応のデータ（警告）</summary>
+        UnSupportedData_Warn,
+        /// <summary>変数が多すぎる</summary>
+        TooMuchVariable,
+        /// <summary>既定のフォントが見つからない</summary>
+        NotFindDefaultFont,
+        /// <summary>印刷の向き</summary>
+        PrintDirection,
+        /// <summary>文字列データ</summary>
+        StringData,
+        /// <summary>未対応のデータ</summary>
+        UnsupportedData,
+        /// <summary>未対応の命令</summary>
+        UnSupportedCommand,
+        /// <summary>完了だが警告あり</summary>
+        Warn,
+        /// <summary>MLファイルのイメージ変換に失敗</summary>
+        ConvertMLToImage,
+        /// <summary>不正なパラメータ</summary>
+        InvalidParameter,
+        /// <summary>予期しない命令</summary>
+        UnexpectedStatement,
+
+        // プリンター段取り（PrinterConvert）の要因
+        /// <summary>定義の書き込み先フォルダに書き込めない</summary>
+        DesignSettingFileDirectoryWrite,
+        /// <summary>定義を読み込めない</summary>
+        DesignSettingFileRead,
+        /// <summary>定義を書き込めない</summary>
+        DesignSettingFileWrite,
+        /// <summary>カラープリンター用に変換した</summary>
+        ColorDesignSettingConvert,
+        /// <summary>カラープリンター用に変換した（入力インタフェース）</summary>
+        ColorDesignSettingConvert2,
+        /// <summary>印刷範囲の変数を変換した</summary>
+        PrintAreaVariableVariableConvert,
+        /// <summary>ページ繰り返し設定の変数を変換した</summary>
+        PageRepeatSettingsVariableConvert,
+        /// <summary>固定内容設定の変数を変換した</summary>
+        FixedContentSettingsVariableConvert,
+        /// <summary>変数の計算式を変換した</summary>
+        VariableSettingsCalculateEquationConvert,
+        /// <summary>変数の参照変数を変換した</summary>
+        VariableSettingsVariableConvert,
+        /// <summary>変数の文字設定の変数を変換した</summary>
+        VariableSettingsTextSettingsVariableConvert,
+        /// <summary>変数の画像設定の変数を変換した</summary>
+        VariableSettingsImageSettingsVariableConvert,
+        /// <summary>変数のバーコード設定の変数を変換した</summary>
+        VariableSettingsBarcodeSettingsVariableConvert,
+        /// <summary>入力項目の式を変換した</summary>
+        VariableInputExpressionConvert,
+        /// <summary>イベントの式を変換した</summary>
+        EventExpressionConvert,
+        /// <summary>イベントの画像設定の変数を変換した</summary>
+        EventImageSettingsVariableConvert,
+        /// <summary>カラープリンター用に変換しなかった</summary>
+        ColorDesignSettingNotConvert,
+        /// <summary>カラープリンター用に変換しなかった（入力インタフェース）</summary>
+        ColorDesignSettingNotConvert2,
+        /// <summary>変換元プリンターと一致しない</summary>
+        PrinterCheck1,
+        /// <summary>変換先プリンターと同じ</summary>
+        PrinterCheck2,
+        /// <summary>入力項目の入力確認を変換した</summary>
+        VariableInputPromptFlagConvert,
+        /// <summary>イベントの条件を変換した</summary>
+        EventFilterConvert,
+        /// <summary>イベントの呼び出しデータの変数を変換した</summary>
+        EventCalledDataVariableConvert
     }
 }
