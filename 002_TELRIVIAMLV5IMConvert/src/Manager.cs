@@ -4,8 +4,6 @@ using System.Windows;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data.Log;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.IMConvert.Log.UI;
-using TELRIVIA.MLV5.IMConvert.Maintenance;
 
 namespace TELRIVIA.MLV5.IMConvert
 {

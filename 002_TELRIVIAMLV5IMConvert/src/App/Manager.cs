@@ -15,7 +15,7 @@ namespace TELRIVIA.MLV5.IMConvert.App
     /// <summary>
     ///  アプリケーション クラス
     /// </summary>
-    public class Manager : ManagerBase
+    public class Manager : Common.App.ManagerBase
     {
         #region Constructors
 

@@ -13,7 +13,7 @@ namespace TELRIVIA.MLV5.IMConvert.Error
     /// <summary>
     /// Manager クラス
     /// </summary>
-    public class Manager : ManagerBase
+    public class Manager : Common.Error.ManagerBase
     {
         #region Constructors
 

@@ -17,6 +17,15 @@ using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using DesignObjectBase = TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects.DesignObjectBase;
 using FormatIntermediateFile = TELRIVIA.MLV5.IMConvert.File.Data.FormatIntermediateFile;
+using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
+using Line = TELRIVIA.MLV5.Common.Design.Data.Line;
+using Rectangle = TELRIVIA.MLV5.Common.Design.Data.Rectangle;
+using Triangle = TELRIVIA.MLV5.Common.Design.Data.Triangle;
+using Circle = TELRIVIA.MLV5.Common.Design.Data.Circle;
+using WindowsFontSettings = TELRIVIA.MLV5.Common.Design.Data.WindowsFontSettings;
+using EnumEntryMethod = TELRIVIA.MLV5.Common.Design.EnumEntryMethod;
+using EnumOperationMode = TELRIVIA.MLV5.Common.App.EnumOperationMode;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.IMConvert.File
 {
@@ -206,8 +215,8 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			dst.Title = src.Title;
 			dst.Comment = src.Comment;
 			dst.UserName = src.UserName;
-			// Only EnumPathType.None is accepted; any other path type is logged and reset to None.
-			dst.PathType = this.IsValid(src.PathType, EnumPathType.None, Manager.Convert.GetString("ConverterError.InvalidPathType"));
+			// Only EnumPathType.Relative is accepted; any other path type is logged and reset to Relative.
+			dst.PathType = this.IsValid(src.PathType, EnumPathType.Relative, MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidPathType"));
 		}
 		#endregion FileInfoSettings
 
@@ -247,14 +256,14 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			// either check failing throws the same error.
 			if (m_oSupportedPrinters.Contains(sModelName))
 			{
-				Common.Printer.Printer oPrinter = Manager.Printer.Printers[sModelName];
+				Common.Printer.Printer oPrinter = MLV5.IMConvert.Manager.Printer.Printers[sModelName];
 				if (oPrinter != null)
 				{
 					this.m_oPrinter = oPrinter;
 					return;
 				}
 			}
-			throw new ArgumentException(Manager.Convert.GetString("ConverterError.NotFoundPrinterModel"));
+			throw new ArgumentException(MLV5.IMConvert.Manager.Convert.GetString("ConverterError.NotFoundPrinterModel"));
 		}
 
 		/// <summary>
@@ -304,7 +313,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 		private void DoValidateDpm(double nLayoutDpm, double nPrinterDpm)
 		{
 			if (Math.Abs((nLayoutDpm - nPrinterDpm)) < 0.01) return;
-			throw new ArgumentException(Manager.Convert.GetString("ConverterError.NotEqualPrinterDpm"));
+			throw new ArgumentException(MLV5.IMConvert.Manager.Convert.GetString("ConverterError.NotEqualPrinterDpm"));
 		}
 
 		#region SheetSettings
@@ -314,10 +323,10 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			SheetSettings dst = this.m_oMLFile.DesignSettings.SheetSettings;
 
 			// Only sheet type 0 is carried over; anything else is logged and replaced with 0.
-			dst.SheetTypeID = this.IsValid(src.SheetTypeID, 0, Manager.Convert.GetString("ConverterError.InvalidSheetTypeID"));
+			dst.SheetTypeID = this.IsValid(src.SheetTypeID, 0, MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidSheetTypeID"));
 
-			// None comes first in the list, so an unsupported sensor type falls back to None.
-			dst.SensorType = this.IsValid(src.SensorType, new EnumSensorTypes[] {EnumSensorTypes.None, EnumSensorTypes.BlackMark }, Manager.Convert.GetString("ConverterError.InvalidSensorType"));
+			// GapLabel comes first in the list, so an unsupported sensor type falls back to GapLabel.
+			dst.SensorType = this.IsValid(src.SensorType, new EnumSensorTypes[] {EnumSensorTypes.GapLabel, EnumSensorTypes.IMarkLabel }, MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidSensorType"));
 
 			dst.SheetWidth = src.SheetWidth;
 			dst.SheetHeight = src.SheetHeight;
@@ -404,7 +413,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 				if (oDestinationSettings.HasSpeed)
 				{
 					oDestinationSettings.HasSpeed = false;
-					m_oLogs.Add(Manager.Convert.GetString("ConverterError.DisablePrintSpeed"));
+					m_oLogs.Add(MLV5.IMConvert.Manager.Convert.GetString("ConverterError.DisablePrintSpeed"));
 				}
 			}
 		}
@@ -444,7 +453,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 				if (oDestinationSettings.HasDepth)
 				{
 					oDestinationSettings.HasDepth = false;
-					m_oLogs.Add(Manager.Convert.GetString("ConverterError.DisablePrintDepth"));
+					m_oLogs.Add(MLV5.IMConvert.Manager.Convert.GetString("ConverterError.DisablePrintDepth"));
 				}
 			}
 		}
@@ -477,16 +486,16 @@ namespace TELRIVIA.MLV5.IMConvert.File
 					}
 					catch (Exception exception)
 					{
-						Manager.App.HandleException(exception, false);
+						MLV5.IMConvert.Manager.App.HandleException(exception, false);
 						//警告メッセージを保持
-						this.m_oLogs.Add(Manager.Convert.GetString("ConverterError.UnexpectedExceptionDesignObject",
+						this.m_oLogs.Add(MLV5.IMConvert.Manager.Convert.GetString("ConverterError.UnexpectedExceptionDesignObject",
 							designObject.Name, exception.Message));
 					}
 				}
 				else
 				{
 					//警告メッセージを保持
-					this.m_oLogs.Add(Manager.Convert.GetString("ConverterError.NotDefinedDesignObject", designObject.Name));
+					this.m_oLogs.Add(MLV5.IMConvert.Manager.Convert.GetString("ConverterError.NotDefinedDesignObject", designObject.Name));
 				}
 			}
 			return setting;
@@ -499,63 +508,63 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			switch (eObjectType)
 			{
 				case EnumObjectType.Text:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.Text");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.Text");
 					break;
 
 				case EnumObjectType.Barcode:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.Barcode");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.Barcode");
 					break;
 
 				case EnumObjectType.TwoDimensionCode:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.TwoDimensionCode");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.TwoDimensionCode");
 					break;
 
 				case EnumObjectType.CompositeSymbol:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.CompositeSymbol");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.CompositeSymbol");
 					break;
 
 				case EnumObjectType.Graphic:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.Graphic");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.Graphic");
 					break;
 
 				case EnumObjectType.Line:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.Line");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.Line");
 					break;
 
 				case EnumObjectType.Rectangle:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.Rectangle");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.Rectangle");
 					break;
 
 				case EnumObjectType.Triangle:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.Triangle");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.Triangle");
 					break;
 
 				case EnumObjectType.Circle:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.Circle");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.Circle");
 					break;
 
 				case EnumObjectType.AutoShape:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.AutoShape");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.AutoShape");
 					break;
 
 				case EnumObjectType.Table:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.Table");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.Table");
 					break;
 
 				case EnumObjectType.Reverse:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.Reverse");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.Reverse");
 					break;
 
 				case EnumObjectType.RedArea:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.RedArea");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.RedArea");
 					break;
 
 				case EnumObjectType.Command:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.Command");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.Command");
 					break;
 
 				case EnumObjectType.Rfid:
-					sObjectTypeName = Manager.Convert.GetString("DesignObject.Rfid");
+					sObjectTypeName = MLV5.IMConvert.Manager.Convert.GetString("DesignObject.Rfid");
 					break;
 
 				default:
@@ -564,15 +573,15 @@ namespace TELRIVIA.MLV5.IMConvert.File
 					throw new ArgumentException();
 			}
 
-			return Manager.Convert.GetString("DesignObject.Caption", sObjectTypeName, sName);
+			return MLV5.IMConvert.Manager.Convert.GetString("DesignObject.Caption", sObjectTypeName, sName);
 		}
 
 		private EnumPrintMode ConvertToPrintMode(EnumObjectType eObjectType, string sObjectName, EnumPrintMode ePrintMode)
 		{
-			// Default comes first, so an unsupported print mode falls back to Default with a
+			// Print comes first, so an unsupported print mode falls back to Print with a
 			// warning.
-			return this.IsValid(ePrintMode, new EnumPrintMode[] {EnumPrintMode.Default, EnumPrintMode.Input}, 
-				Manager.Convert.GetString("ConverterError.InvalidPrintModeDesignObject",
+			return this.IsValid(ePrintMode, new EnumPrintMode[] {EnumPrintMode.Print, EnumPrintMode.Condition}, 
+				MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidPrintModeDesignObject",
 				GetDesignObjectCaption(eObjectType, sObjectName)));
 		}
 		
@@ -638,7 +647,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 				item = WindowsFontTypeFaces.GetInstance().DesignTypeface;
 
 				// 警告メッセージを設定
-				this.m_oLogs.Add(Manager.Convert.GetString("ConverterError.InvalidWindowsFontNameDesignText",
+				this.m_oLogs.Add(MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidWindowsFontNameDesignText",
 					this.GetDesignObjectCaption(EnumObjectType.Text, name),
 					fts.Win32FamilyName, item.Win32FamilyName));
 			}
@@ -691,7 +700,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			catch (ArgumentException exception)
 			{
 				// コメントと警告メッセージを保持
-				Manager.App.HandleException(exception, false);
+				MLV5.IMConvert.Manager.App.HandleException(exception, false);
 				this.m_oLogs.Add(exception.Message);
 				return null;
 			}
@@ -722,14 +731,14 @@ namespace TELRIVIA.MLV5.IMConvert.File
 
 		private EnumSymbolTypes ConvertToBarcodeType(string sObjectName, EnumSymbolTypes eSymbolType)
 		{
-			string message_SymbolType_Fatal = Manager.Convert.GetString("ConverterError.InvalidSymbolTypeDesignBarcode", new object[] { GetDesignObjectCaption(EnumObjectType.Barcode, sObjectName) });
+			string message_SymbolType_Fatal = MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidSymbolTypeDesignBarcode", new object[] { GetDesignObjectCaption(EnumObjectType.Barcode, sObjectName) });
 
 			return this.IsValid(eSymbolType, GetSupportedBarcodeTypes(), new ArgumentException(message_SymbolType_Fatal));
 		}
 
 		private EnumAddCharDescription ConvertToBarcodeAddCharDescription(string sObjectName, EnumAddCharDescription eAddCharDescription)
 		{
-			string message_AddCharDescription_Fatal = Manager.Convert.GetString("ConverterError.InvalidAddCharDescriptionDesignBarcode", new object[] { GetDesignObjectCaption(EnumObjectType.Barcode, sObjectName) });
+			string message_AddCharDescription_Fatal = MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidAddCharDescriptionDesignBarcode", new object[] { GetDesignObjectCaption(EnumObjectType.Barcode, sObjectName) });
 
 			return this.IsValid(eAddCharDescription, GetSupportedBarcodeAddCharDescriptions(), message_AddCharDescription_Fatal);
 		}
@@ -742,7 +751,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 				};
 		}
 
-		private CharDescriptionFontSettings ConvertToCharDescriptionFontSettings(string name, EnumAddCharDescription eAddCharDescription, IMConvert.File.Data.DesignObjects.CharDescriptionFontSettings cdfs)
+		private CharDescriptionFontSettings ConvertToCharDescriptionFontSettings(string name, EnumAddCharDescription eAddCharDescription, Data.DesignObjects.CharDescriptionFontSettings cdfs)
 		{
 			// The default instance needs the converted DPM, which ConvertToDesignSettings assigns
 			// before objects are converted.
@@ -750,9 +759,9 @@ namespace TELRIVIA.MLV5.IMConvert.File
 
 			// Non-Windows caption fonts are only warned about; the Windows font fields are still
 			// copied and used below.
-			if (cdfs.FontType != EnumFontType.WindowsFont)
+			if (cdfs.FontType != EnumFontType.Windows)
 			{
-				this.m_oLogs.Add(Manager.Convert.GetString("ConverterError.InvalidCharDescriptionFontTypeDesignBarcode",
+				this.m_oLogs.Add(MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidCharDescriptionFontTypeDesignBarcode",
 					this.GetDesignObjectCaption(EnumObjectType.Barcode, name)));
 			}
 
@@ -772,7 +781,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 				item = WindowsFontTypeFaces.GetInstance().DesignTypeface;
 
 				// 警告メッセージを設定
-				this.m_oLogs.Add(Manager.Convert.GetString("ConverterError.InvalidWindowsFontDesignBarcode",
+				this.m_oLogs.Add(MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidWindowsFontDesignBarcode",
 					this.GetDesignObjectCaption(EnumObjectType.Barcode, name),
 					cdfs.Win32FamilyName, item.Win32FamilyName));
 			}
@@ -804,7 +813,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			catch (ArgumentException exception)
 			{
 				// コメントと警告メッセージを保持
-				Manager.App.HandleException(exception, false);
+				MLV5.IMConvert.Manager.App.HandleException(exception, false);
 				this.m_oLogs.Add(exception.Message);
 				return null;
 			}
@@ -817,7 +826,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 
 		private EnumSymbolTypes ConvertToTwoDimensionCode(string sObjectName, EnumSymbolTypes eSymbolType)
 		{
-			string message_SymbolType_Fatal = Manager.Convert.GetString("ConverterError.InvalidSymbolTypeDesignTwoDimensionCode", new object[] { GetDesignObjectCaption(EnumObjectType.TwoDimensionCode, sObjectName) });
+			string message_SymbolType_Fatal = MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidSymbolTypeDesignTwoDimensionCode", new object[] { GetDesignObjectCaption(EnumObjectType.TwoDimensionCode, sObjectName) });
 
 			return this.IsValid(eSymbolType, GetSupportedTwoDimensionCodeTypes(), new ArgumentException(message_SymbolType_Fatal));
 		}
@@ -826,8 +835,8 @@ namespace TELRIVIA.MLV5.IMConvert.File
 		{
 			return new[]
 			{
-				EnumSymbolTypes.QRCodeModel1,
-				EnumSymbolTypes.QRCodeModel2,
+				EnumSymbolTypes.QrCode_Model1,
+				EnumSymbolTypes.QrCode_Model2,
 			};
 		}
 
@@ -835,10 +844,10 @@ namespace TELRIVIA.MLV5.IMConvert.File
 		{
 			switch (eSymbolType)
 			{
-				case EnumSymbolTypes.QRCodeModel1:
+				case EnumSymbolTypes.QrCode_Model1:
 					return ConvertToQRModelOneSettings(src as QRModelOneSettings);
 
-				case EnumSymbolTypes.QRCodeModel2:
+				case EnumSymbolTypes.QrCode_Model2:
 					return ConvertToQRModelTwoSettings(src as QRModelTwoSettings);
 
 				default:
@@ -891,7 +900,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			catch (ArgumentException exception)
 			{
 				// コメントと警告メッセージを保持
-				Manager.App.HandleException(exception, false);
+				MLV5.IMConvert.Manager.App.HandleException(exception, false);
 				this.m_oLogs.Add(exception.Message);
 				return null;
 			}
@@ -920,13 +929,13 @@ namespace TELRIVIA.MLV5.IMConvert.File
 
 		private EnumEntryMethod ConvertToGraphicEntryMethod(string sObjectName, EnumEntryMethod eEntryMethod)
 		{
-			string message_EntryMethod_Fatal = Manager.Convert.GetString("ConverterError.InvalidEntryMethodDesignGraphic",
+			string message_EntryMethod_Fatal = MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidEntryMethodDesignGraphic",
 				new object[] { GetDesignObjectCaption(EnumObjectType.Graphic, sObjectName) });
 
 			EnumEntryMethod[] validValues = new EnumEntryMethod[] 
 			 {
-                 EnumEntryMethod.Pasted,
-                 EnumEntryMethod.File
+                 EnumEntryMethod.Capture,
+                 EnumEntryMethod.Path
 			 };
 			return this.IsValid(eEntryMethod, validValues , new ArgumentException(message_EntryMethod_Fatal));
 		}
@@ -935,11 +944,11 @@ namespace TELRIVIA.MLV5.IMConvert.File
 		{
 			EnumConvertMethod[] validValues = new EnumConvertMethod[]
 			{
-				EnumConvertMethod.Monochrome,
-				EnumConvertMethod.Halftone
+				EnumConvertMethod.Simple,
+				EnumConvertMethod.HalfTone
 			};
 			return this.IsValid(eConvertMethod, validValues,
-				Manager.Convert.GetString("ConverterError.InvalidConvertMethodDesignGraphic", new object[]{
+				MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidConvertMethodDesignGraphic", new object[]{
 					GetDesignObjectCaption(EnumObjectType.Graphic, sObjectName)}));
 		}
 
@@ -949,7 +958,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			try
 			{
 				// File-entry graphics keep no pixel data, so nothing is converted for them.
-				if (settings.EntryMethod != EnumEntryMethod.Pasted) return;
+				if (settings.EntryMethod != EnumEntryMethod.Capture) return;
 
 				// The source holds 32bpp pixels, which are rebuilt into a bitmap and then reduced
 				// to 1bpp for the chosen method.
@@ -959,12 +968,12 @@ namespace TELRIVIA.MLV5.IMConvert.File
 
 				switch (settings.ActualConvertMethod)
 				{
-					case EnumConvertMethod.Monochrome:
+					case EnumConvertMethod.Simple:
 						//[2011/01/24] デフォルトの輝度値でなくて、設定保存されている輝度を使用するように変更
 						settings.GraphicData = LibImage.Get1bppPixelsFromBitmapSource(bitmap, settings.SimpleGraphicAdjust);
 						break;
 
-					case EnumConvertMethod.Halftone:
+					case EnumConvertMethod.HalfTone:
 						settings.GraphicData = LibImage.Get1bppPixelsFromHalftonBitmapSource(bitmap);
 						break;
 
@@ -979,9 +988,9 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			}
 			catch (Exception exception)
 			{
-				Manager.App.HandleException(exception, false);
+				MLV5.IMConvert.Manager.App.HandleException(exception, false);
 				//警告メッセージを保持
-				this.m_oLogs.Add(Manager.Convert.GetString("ConverterError.InvalidGraphicData", this.GetDesignObjectCaption(settings.ObjectType, settings.Name)));
+				this.m_oLogs.Add(MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidGraphicData", this.GetDesignObjectCaption(settings.ObjectType, settings.Name)));
 				//データを全て消去する
 				settings.GraphicData = null;
 				settings.PastePixelHeight = 0;
@@ -1080,7 +1089,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			catch (ArgumentException exception)
 			{
 				// コメントと警告メッセージを保持
-				Manager.App.HandleException(exception, false);
+				MLV5.IMConvert.Manager.App.HandleException(exception, false);
 				this.m_oLogs.Add(exception.Message);
 				return null;
 			}
@@ -1093,7 +1102,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 
 		private EnumArc ConvertToCircleArc(string sObjectName, EnumArc eEnumArc)
 		{
-			string message_Arc_Fatal = Manager.Convert.GetString("ConverterError.InvalidArcDesignCircle",
+			string message_Arc_Fatal = MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidArcDesignCircle",
 				new object[] { GetDesignObjectCaption(EnumObjectType.Circle, sObjectName) });
 
 			return this.IsValid(eEnumArc, GetSupportedArcs(), 
@@ -1160,7 +1169,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			// The first supported cut type serves as the default when the source value is not in
 			// the list.
 			dest.SortingMarkCutType = this.IsValid(source.SortingMarkCutType, GetSupportedSortingMarkCutTypes(),
-				Manager.Convert.GetString("ConverterError.InvalidSortingMarkCutType"));
+				MLV5.IMConvert.Manager.Convert.GetString("ConverterError.InvalidSortingMarkCutType"));
 
 			dest.PrintNumber = source.PrintNumber;
 
@@ -1172,7 +1181,7 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			// entry; no input objects are carried over from the source.
 			ArrayOfInputObject inputObjects = new ArrayOfInputObject();
 
-			string werk = Manager.Convert.GetString("InputObject.PrintQuantity");
+			string werk = MLV5.IMConvert.Manager.Convert.GetString("InputObject.PrintQuantity");
 			inputObjects.AddPrintQuantityObject(werk);
 
 			this.m_oMLFile.InputSettings.InputObjects = inputObjects;
@@ -1195,10 +1204,10 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			historyItem.OSVersion = Environment.OSVersion.VersionString;
 			historyItem.IsAutoSave = false;
 
-			historyItem.ApplicationName = Manager.App.Name;
-			historyItem.ApplicationEdition = Manager.App.InstallEdition.ToString();
-			historyItem.ApplicationVersion = Manager.App.ApplicationVersion;
-			historyItem.OperationMode = EnumOperationMode.Normal;
+			historyItem.ApplicationName = MLV5.IMConvert.Manager.App.Name;
+			historyItem.ApplicationEdition = MLV5.IMConvert.Manager.App.InstallEdition.ToString();
+			historyItem.ApplicationVersion = MLV5.IMConvert.Manager.App.ApplicationVersion;
+			historyItem.OperationMode = EnumOperationMode.Basic;
 
 			historyItem.IsTrial = false;
 			historyItem.IsCompact = false;

@@ -34,7 +34,7 @@ namespace TELRIVIA.MLV5.IMConvert.Log
                 try
                 {
                     // Log menu commands are blocked while the conversion view reports Processing.
-                    return !(TELRIVIA.MLV5.IMConvert.Manager.Window.Main.convertview.ViewModel.Status == MLO.App.EnumStatus.Processing);
+                    return !(TELRIVIA.MLV5.IMConvert.Manager.Window.Main.convertview.ViewModel.Status == MLO.App.EnumStatus.Convert);
                 }
                 catch
                 {

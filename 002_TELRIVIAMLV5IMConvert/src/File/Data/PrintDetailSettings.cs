@@ -27,8 +27,8 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data
             LabelGapV = 0;
             LabelGapL = 0;
             LabelGapR = 0;
-            SheetDirection = EnumSheetDirection.Front;
-            SortingMarkCutType = EnumSortingMarkCutType.PerSheet;
+            SheetDirection = EnumSheetDirection.Forward;
+            SortingMarkCutType = EnumSortingMarkCutType.Page;
             // At least one copy is printed by default.
             PrintNumber = 1;
         }

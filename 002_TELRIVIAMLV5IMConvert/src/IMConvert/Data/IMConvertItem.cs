@@ -117,7 +117,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.Data
         {
             get {
                 // None always shows as empty, whatever text was stored before.
-                if (m_sConvertStatus == EnumConvertStatus.None) return string.Empty;
+                if (m_sConvertStatus == EnumConvertStatus.NotCovered) return string.Empty;
                 return m_sConvertStatusString;
             }
             set
@@ -181,15 +181,15 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.Data
                 case "ConvertStatusString":
                     // Processing, Warning and Error each get an icon of rising severity in the
                     // status cell; other statuses leave the cell unmarked.
-                    if (this.ConvertStatus == EnumConvertStatus.Processing)
+                    if (this.ConvertStatus == EnumConvertStatus.Converting)
                     {
                         this.SetErrorInfo(info, this.ConvertStatusString, ErrorType.Information);
                     }
-                    else if (this.ConvertStatus == EnumConvertStatus.Warning)
+                    else if (this.ConvertStatus == EnumConvertStatus.ConvertedWarn)
                     {
                         this.SetErrorInfo(info, this.ConvertStatusString, ErrorType.Warning);
                     }
-                    else if (this.ConvertStatus == EnumConvertStatus.Error)
+                    else if (this.ConvertStatus == EnumConvertStatus.ConvertedError)
                     {
                         this.SetErrorInfo(info, this.ConvertStatusString, ErrorType.Critical);
                     }

@@ -21,7 +21,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.Data
                 FileFullPath = sFileFullPath,
                 CreateDateTime = info.CreationTime.ToString("yyyy/MM/dd HH:mm:ss"),
                 UpdateDateTime = info.LastWriteTime.ToString("yyyy/MM/dd HH:mm:ss"),
-                ConvertStatus = EnumConvertStatus.Waiting
+                ConvertStatus = EnumConvertStatus.BeforeConvert
             };
             this.Add(item);
         }

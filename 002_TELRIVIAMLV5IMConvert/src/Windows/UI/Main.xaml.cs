@@ -59,12 +59,12 @@ namespace TELRIVIA.MLV5.IMConvert.Windows.UI
             // 変換処理実行中、ファイル検索実行中の場合は閉じるボタンを押しても閉じ無いようにする
             if (ViewModel.ConvertViewModel.IsApplicationIdle == false)
             {
-                if (ViewModel.ConvertViewModel.Status == TELRIVIA.MLV5.Common.App.EnumStatus.ThreadSearching)
+                if (ViewModel.ConvertViewModel.Status == TELRIVIA.MLV5.Common.App.EnumStatus.Search)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage
                         (GetString("Message.I_NotClosingForSearch"));
                 }
-                else if (ViewModel.ConvertViewModel.Status == TELRIVIA.MLV5.Common.App.EnumStatus.ThreadConverting)
+                else if (ViewModel.ConvertViewModel.Status == TELRIVIA.MLV5.Common.App.EnumStatus.Convert)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage
                         (GetString("Message.I_NotClosingForConvert"));

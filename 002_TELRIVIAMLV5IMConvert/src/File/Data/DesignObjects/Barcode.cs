@@ -20,14 +20,14 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
         {
             PasteData = string.Empty;
             BarcodeType = EnumSymbolTypes.Code128;
-            AddCharDescription = EnumAddCharDescription.Unused;
+            AddCharDescription = EnumAddCharDescription.None;
             // The settings objects are created even though AddCharDescription is Unused. Enabling
             // text later then needs no null handling.
             CharDescriptionTypeSettings = new CharDescriptionTypeSettings();
             CharDescriptionFontSettings = new CharDescriptionFontSettings();
             BarHeight = 1;
             Magnification = 1;
-            BarRatio = EnumBarRatio.Ratio_1_0;
+            BarRatio = EnumBarRatio.AnyRatio;
             // The default element widths are narrow 1 and 2, wide 3 and 4, so a wide element is 2
             // to 3 times a narrow one. Keep BarRatio consistent with them.
             NarrowSpace = 2;
@@ -35,7 +35,7 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
             NarrowBar = 1;
             WideBar = 3;
             // Code128 starts in character set B here.
-            CharSet = EnumCharSet.Set_B;
+            CharSet = EnumCharSet.CodeB;
             CdAutomaticSettings = new CdAutomaticSettings();
             CheckDigitType = EnumCheckDigitType.None;
             StartChar = string.Empty;
@@ -197,7 +197,7 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
         public CharDescriptionFontSettings()
             : base()
         {
-            FontType = EnumFontType.Regualr;
+            FontType = EnumFontType.Windows;
             WindowsFontTypeFaces wftf = WindowsFontTypeFaces.GetInstance();
             TypeFaceItem tfi = wftf.DesignTypeface;
             // With no design typeface, Win32FamilyName stays null and bold and italic stay false.

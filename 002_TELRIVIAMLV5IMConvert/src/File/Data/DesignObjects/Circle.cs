@@ -20,10 +20,10 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
         public Circle()
             : base(EnumObjectType.Circle)
         {
-            this.LineType = EnumLineType.Normal;
+            this.LineType = EnumLineType.Solid;
             // The default outline is 2 thick and unfilled, because IsBackground is false.
             this.BorderThickness = 2;
-            this.Arc = EnumArc.Normal;
+            this.Arc = EnumArc.FullCircle;
             this.IsBackground = false;
             this.Height = 80;
             this.Width = 80;

@@ -27,7 +27,7 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
             this.X = 0;
             this.Y = 0;
             this.Rotation = EnumRotation.Rotation0;
-            this.PrintMode = EnumPrintMode.Normal;
+            this.PrintMode = EnumPrintMode.Print;
         }
         #endregion
 

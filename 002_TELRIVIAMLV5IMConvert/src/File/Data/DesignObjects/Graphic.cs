@@ -24,8 +24,8 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
             this.FileName = string.Empty;
             // GraphicData may be null. Clone and other code must handle that.
             this.GraphicData = null;
-            this.EntryMethod = EnumEntryMethod.File;
-            this.PrintMethod = EnumPrintMethod.Normal;
+            this.EntryMethod = EnumEntryMethod.Path;
+            this.PrintMethod = EnumPrintMethod.Area;
             // When true, width and height scale together. Ratios start at 100 percent, so the
             // image keeps its original size.
             this.IsFinenessRatio = true;
@@ -38,12 +38,12 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
             this.PastePixelWidth = 0;
             // The enum names are crossed here: the vertical alignment holds Left and the
             // horizontal alignment holds Top.
-            this.AreaVerticalAlignment = EnumAreaVerticalAlignment.Left;
-            this.AreaHorizontalAlignment = EnumAreaHorizontalAlignment.Top;
+            this.AreaVerticalAlignment = EnumAreaVerticalAlignment.Top;
+            this.AreaHorizontalAlignment = EnumAreaHorizontalAlignment.Left;
             // Floyd-Steinberg error diffusion is the default method for turning the image into
             // black and white.
-            this.ConvertMethod = EnumConvertMethod.FloydSteinberg;
-            this.StretchMode = EnumStretchMode.HalfTone;
+            this.ConvertMethod = EnumConvertMethod.HalfTone;
+            this.StretchMode = EnumStretchMode.GDI;
         }
         #endregion
 

@@ -19,7 +19,7 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
             : base(EnumObjectType.Line)
         {
             // 線方向
-            this.Direction = EnumDirection.None;
+            this.Direction = EnumDirection.Free;
 
             // The default length is 10 mm converted to dots with Library.MmToDot; the first
             // argument is passed as given and is not explained here.
@@ -36,8 +36,8 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
             // length.
             this.StrokeThickness = Library.MmToDot(8.0, 1.0);
 
-            this.StartPointType = EnumStartPointType.Flat;
-            this.EndPointType = EnumEndPointType.Flat;
+            this.StartPointType = EnumStartPointType.None;
+            this.EndPointType = EnumEndPointType.None;
         }
 
 

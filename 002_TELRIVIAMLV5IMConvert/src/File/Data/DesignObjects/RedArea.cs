@@ -37,7 +37,7 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
         {
             // The default length along the feed is 1, the smallest positive value.
             Height = 1;
-            HeadBlock = EnumHeadBlock.HeadBlock;
+            HeadBlock = EnumHeadBlock.LeftSide;
         }
         #endregion
 

@@ -96,7 +96,7 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
             this.AreaSizeWidth = 2;                                                                         // エリアサイズ（幅）
             this.AreaVerticalAlignment = EnumAreaVerticalAlignment.Top;                                     // エリア内垂直方向配置
             this.AreaHorizontalAlignment = EnumAreaHorizontalAlignment.Left;                                // エリア内水平方向配置
-            this.CharControl = EnumCharControl.ReductionToInsideArea;                                       // 文字制御
+            this.CharControl = EnumCharControl.Shrink;                                       // 文字制御
             this.BorderLineType = EnumBorderLineType.None;                                                  // 外枠線
             this.BorderThickness = 2;                                                                       // 外枠線幅
             // GIE-009 Add End
@@ -299,7 +299,7 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
             this.IsSharp = true;
             this.IsLigature = false;
 
-            this.GdiCharSet = EnumFontCharSetTypes.DEFAULT_CHARSET;
+            this.GdiCharSet = EnumFontCharSetTypes.Default;
             this.FixedPitch = 0;
             this.LineFeedPitch = 0;
             // A length of 0 means no characters are replaced by a line break, so no line-feed

@@ -51,7 +51,7 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
             this.IsRemoveTrailingSpaces = true;
             // The default code type is QRModelTwo, and its settings object on the next line has
             // the matching type. Change the two together.
-            this.TwoDimensionCodeType = EnumSymbolTypes.QRModelTwo;
+            this.TwoDimensionCodeType = EnumSymbolTypes.QrCode_Model2;
             this.TwoDimensionCodeSettings = new QRModelTwoSettings();
         }
 

@@ -8,13 +8,10 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Drive;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.MLConvert;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Logger.Logger;
 using TELRIVIA.MLV5.IMConvert.IMConvert.Data;
-using TELRIVIA.MLV5.IMConvert.IMConvert.UI.ViewModel;
 
 namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
 {
@@ -120,16 +117,16 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
             switch (eConvertStatus)
             {
                 // 変換中
-                case EnumConvertStatus.Convert:
+                case EnumConvertStatus.Converting:
                     return 1;
                 // 変換完了
-                case EnumConvertStatus.ConvertComplete:
+                case EnumConvertStatus.ConvertedOK:
                     return 2;
                 // 変換完了ファイル有
-                case EnumConvertStatus.UpConverItem:
+                case EnumConvertStatus.ConvertedWarn:
                     return 3;
                 // 変換不正
-                case EnumConvertStatus.ConvertError:
+                case EnumConvertStatus.ConvertedError:
                     return 4;
                 // 初期化
                 default:
@@ -256,7 +253,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
         /// <param name="e"></param>
         private void bteFolderSerch_DefaultButtonClick(object sender, RoutedEventArgs e)
         {
-            CustomOpenFolderDialog oCustomOpenFolderDialog = CustomOpenFolderDialog.Create(EnumFileDialogType.AddOrgFolder);
+            CustomOpenFolderDialog oCustomOpenFolderDialog = CustomOpenFolderDialog.Create(EnumFileDialogType.SelectFileSearchFolder);
 
             oCustomOpenFolderDialog.Title = GetString("convertFolder.Description");
             // No new folder can be made when choosing the search folder, unlike the output folder
@@ -339,7 +336,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
         /// <param name="e"></param>
         private void bteFolderOutput_DefaultButtonClick(object sender, RoutedEventArgs e)
         {
-            CustomOpenFolderDialog oCustomOpenFolderDialog = CustomOpenFolderDialog.Create(EnumFileDialogType.OutPutMultiFile);
+            CustomOpenFolderDialog oCustomOpenFolderDialog = CustomOpenFolderDialog.Create(EnumFileDialogType.SelectFileConvertFolder);
 
             oCustomOpenFolderDialog.Title = GetString("outputFolder.Description");
             // A new folder can be made from this dialog for the converted files.

@@ -17,6 +17,9 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
     using TELRIVIA.MLV5.Common.MLConvert.Data;
     using TELRIVIA.MLV5.IMConvert.IMConvert.Data;
     using TELRIVIA.MLV5.Controls;
+    using EnumStatus = TELRIVIA.MLV5.Common.App.EnumStatus;
+    using Library = TELRIVIA.MLV5.Common.File.Library;
+    using Manager = TELRIVIA.MLV5.IMConvert.Manager;
 
     /// <summary>
     /// IMConvert変換クラスのViewModelクラス
@@ -145,7 +148,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
             get
             {
                 // The folder field is enabled only while idle and in fixed-folder mode.
-                if (IsApplicationIdle && OutPutType == EnumOutputType.FixedFolder)
+                if (IsApplicationIdle && OutPutType == EnumOutputType.AssignedFolder)
                 {
                     return true;
                 }
@@ -185,7 +188,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
             IsSearchMLV5HeaderTailFile = true;
             IsSearchSubFolder = true;
             // The field is set directly, so no change notification fires during construction.
-            m_eOutPutType = EnumOutputType.FixedFolder;
+            m_eOutPutType = EnumOutputType.AssignedFolder;
 
             // The list must exist before the commands are built, because their CanExecute checks
             // read it.
@@ -267,13 +270,13 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
             }
 
             // ステータス
-            Status = EnumStatus.Executing;
+            Status = EnumStatus.Convert;
 
             // データグリッドへの変更不可を通知
             Manager.Window.EditingChangeConvertList(false);
 
             // 全ファイル同名ファイルの対処をリセットする
-            OutPutFileAction = EnumOutputAction.SelectAction;
+            OutPutFileAction = EnumOutputAction.None;
 
             // ログ表示先のクリア
             Manager.Log.Clear();
@@ -287,7 +290,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
             {
                 // Statuses are reset so the completion check only counts items touched in this
                 // run. Unselected items stay None and are not counted.
-                Item.ConvertStatus = EnumConvertStatus.None;
+                Item.ConvertStatus = EnumConvertStatus.NotCovered;
             }
 
             // The base call comes last, after the output folder check, the log header and the
@@ -416,7 +419,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
             }
 
             // 出力フォルダ選択なら
-            if (OutPutType == EnumOutputType.FixedFolder && !Directory.Exists(OutPutFolder))
+            if (OutPutType == EnumOutputType.AssignedFolder && !Directory.Exists(OutPutFolder))
             {
                 // 無ければ作成
                 if (Library.CreateFolder(OutPutFolder) == false)
@@ -487,7 +490,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
             string sFolder = string.Empty;
 
             // In original-folder mode the logged output folder is an empty string.
-            if (OutPutType == EnumOutputType.FixedFolder)
+            if (OutPutType == EnumOutputType.AssignedFolder)
             {
                 // 固定フォルダ
                 sFolder = OutPutFolder;
@@ -510,7 +513,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
             string sOutputFilePath;
 
             // 同一フォルダかどうか
-            if (OutPutType == EnumOutputType.ExistFolder)
+            if (OutPutType == EnumOutputType.DefaultFolder)
             {
                 // 同一フォルダなら、自分自身のパスを入れる
                 sOutputFilePath = sSourceFilePath;
@@ -542,7 +545,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
             if (File.Exists(sFullPath))
             {
                 // 個別選択なら
-                if (OutPutFileAction == EnumOutputAction.SelectAction)
+                if (OutPutFileAction == EnumOutputAction.None)
                 {
                     OutPutFile oInfo = new OutPutFile
                     {
@@ -575,7 +578,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                     else
                     {
                         // 出力をやめるフラグを立てる
-                        OutPutFileAction = EnumOutputAction.OutputCancel;
+                        OutPutFileAction = EnumOutputAction.Stop;
                     }
                 }
             }
@@ -583,7 +586,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
             {
                 // When no file exists at the target path, output always goes ahead, whatever
                 // choice was stored earlier.
-                return EnumOutputAction.OutPut;
+                return EnumOutputAction.OverWrite;
             }
 
             // Reached only when the target exists and either a choice was stored earlier or the
@@ -707,7 +710,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                 // Executing count as an attempted conversion, so an all-error run does not show
                 // the "no target" message.
                 if (_Item.ConvertStatus != EnumConvertStatus.Stop
-                    && _Item.ConvertStatus != EnumConvertStatus.None
+                    && _Item.ConvertStatus != EnumConvertStatus.NotCovered
                     && _Item.ConvertStatus != EnumConvertStatus.Skip)
                 {
                     bExistTarget = true;
@@ -749,17 +752,17 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
             switch (oProgression.Status)
             {
                 // 開始
-                case EnumProgressStatus.StartConvert:
-                    oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.Executing;
+                case EnumProgressStatus.Start:
+                    oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.Converting;
                     break;
 
                 // 成功
-                case EnumProgressStatus.CompletedConvert:
-                    oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.Success;
+                case EnumProgressStatus.EndOK:
+                    oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedOK;
                     break;
 
                 // 失敗
-                case EnumProgressStatus.FailedConvert:
+                case EnumProgressStatus.EndError:
 
                     // The detail text is set for every failure cause, including skip and stop,
                     // before the cause picks the grid status.
@@ -771,7 +774,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                     switch (oProgression.ErrorCause)
                     {
                         // スキップを選択
-                        case EnumProgressErrorCause.SelectAbort:
+                        case EnumProgressErrorCause.I_Skip:
                             oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.Stop;
                             break;
 
@@ -781,7 +784,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                             break;
 
                         // (共通)変換処理を中止
-                        case EnumProgressErrorCause.StopConvert:
+                        case EnumProgressErrorCause.I_Cancel:
                             oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.Stop;
                             break;
 
@@ -811,7 +814,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                         case EnumProgressErrorCause.Warn:
                             // A Warn cause comes from a file that was saved but has conversion log
                             // messages, so it is shown as Warning rather than Error.
-                            oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                             break;
 
                         // 変換中にエラー
@@ -820,15 +823,15 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                         case EnumProgressErrorCause.UnexpectedStatement:
 
                         // オープンに失敗
-                        case EnumProgressErrorCause.OpenFile:
+                        case EnumProgressErrorCause.E_FileOpen:
 
                         // 変換に失敗
-                        case EnumProgressErrorCause.ConvertVariable:
+                        case EnumProgressErrorCause.E_Convert:
 
                         // 保存に失敗
-                        case EnumProgressErrorCause.SaveFile:
-                        case EnumProgressErrorCause.UnexpectedError:
-                            oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.Error;
+                        case EnumProgressErrorCause.E_FileSave:
+                        case EnumProgressErrorCause.E_Exception:
+                            oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedError;
                             break;
                     }
 
@@ -882,7 +885,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                     OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsStart.log"));
 
                     // プログレス状態
-                    oProgression.Status = EnumProgressStatus.StartConvert;
+                    oProgression.Status = EnumProgressStatus.Start;
                     // プログレスイベント発火
                     oWorker.ReportProgress(0, oProgression);
 
@@ -893,8 +896,8 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                         OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsStop.log"));
 
                         // プログレス状態
-                        oProgression.Status = EnumProgressStatus.FailedConvert;
-                        oProgression.ErrorCause = EnumProgressErrorCause.StopConvert;
+                        oProgression.Status = EnumProgressStatus.EndError;
+                        oProgression.ErrorCause = EnumProgressErrorCause.I_Cancel;
                         oWorker.ReportProgress(0, oProgression);
                         // 何らかの形でキャンセルされたかを示すフラグ
                         e.Cancel = true;
@@ -904,7 +907,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                     }
 
                     // 変換対象ファイルを読み込み用として開く
-                    oStreamIn = Library.OpenMLFile(oItem.FileFullPath, EnumOpenMode.Read, out sErrorMessage);
+                    oStreamIn = Library.OpenMLFile(oItem.FileFullPath, EnumOpenMode.Refer, out sErrorMessage);
 
                     ConvertToMLFile oConvert = new ConvertToMLFile();
                     // Set only when Load finishes. A null stream or a Load exception are both
@@ -932,12 +935,12 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                     if (oStreamIn == null || OpenChekc == false)
                     {
                         // プログレス状態
-                        oProgression.Status = EnumProgressStatus.FailedConvert;
-                        oProgression.ErrorCause = EnumProgressErrorCause.OpenFile;
+                        oProgression.Status = EnumProgressStatus.EndError;
+                        oProgression.ErrorCause = EnumProgressErrorCause.E_FileOpen;
                         // プログレスイベント発火
                         oWorker.ReportProgress(0, oProgression);
                         // ログ出力
-                        OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsError.log", Manager.Convert.GetStatusDetailString(EnumProgressErrorCause.OpenFile, oProgression.ConvertErrorMessage)));
+                        OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsError.log", Manager.Convert.GetStatusDetailString(EnumProgressErrorCause.E_FileOpen, oProgression.ConvertErrorMessage)));
 
                         continue;
                     }
@@ -952,13 +955,13 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                     catch (Exception oException)
                     {
                         // プログレス状態
-                        oProgression.Status = EnumProgressStatus.FailedConvert;
-                        oProgression.ErrorCause = EnumProgressErrorCause.ConvertVariable;
+                        oProgression.Status = EnumProgressStatus.EndError;
+                        oProgression.ErrorCause = EnumProgressErrorCause.E_Convert;
                         oProgression.ConvertErrorMessage = oException.Message;
                         // プログレスイベント発火
                         oWorker.ReportProgress(0, oProgression);
                         // ログ出力
-                        OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsError.log", Manager.Convert.GetStatusDetailString(EnumProgressErrorCause.ConvertVariable, oException.Message)));
+                        OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsError.log", Manager.Convert.GetStatusDetailString(EnumProgressErrorCause.E_Convert, oException.Message)));
 
                         continue;
                     }
@@ -976,21 +979,21 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                         OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsSkip.log"));
 
                         // プログレス状態
-                        oProgression.Status = EnumProgressStatus.FailedConvert;
-                        oProgression.ErrorCause = EnumProgressErrorCause.SelectAbort;
+                        oProgression.Status = EnumProgressStatus.EndError;
+                        oProgression.ErrorCause = EnumProgressErrorCause.I_Skip;
                         oWorker.ReportProgress(0, oProgression);
                         continue;
                     }
 
                     // 出力中止
-                    if (eOutPutAction == EnumOutputAction.OutputCancel)
+                    if (eOutPutAction == EnumOutputAction.Stop)
                     {
                         // ログ出力
                         OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsStop.log"));
 
                         // プログレス状態
-                        oProgression.Status = EnumProgressStatus.FailedConvert;
-                        oProgression.ErrorCause = EnumProgressErrorCause.StopConvert;
+                        oProgression.Status = EnumProgressStatus.EndError;
+                        oProgression.ErrorCause = EnumProgressErrorCause.I_Cancel;
                         oWorker.ReportProgress(0, oProgression);
                         // 何らかの形でキャンセルされたかを示すフラグ
                         e.Cancel = true;
@@ -1001,19 +1004,19 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                     _ = Library.CreateFolder(Path.GetDirectoryName(sFullPath));
 
                     // 変換後ファイルを保存用として開く
-                    oStreamOut = Library.OpenMLFile(sFullPath, EnumOpenMode.Overwrite, out sErrorMessage);
+                    oStreamOut = Library.OpenMLFile(sFullPath, EnumOpenMode.Edit, out sErrorMessage);
 
                     // ※保存失敗時のメッセージは必要なので、ファイル保存前にメッセージを初期化しない
                     // 変換後ファイルをストリームに保存
-                    if (Library.SaveMLFile(oStreamOut, oConvert.ConvertedMLFile, out sErrorMessage) != EnumSaveResult.Normal)
+                    if (Library.SaveMLFile(oStreamOut, oConvert.ConvertedMLFile, out sErrorMessage) != EnumSaveResult.OK)
                     {
                         // プログレス状態
-                        oProgression.Status = EnumProgressStatus.FailedConvert;
-                        oProgression.ErrorCause = EnumProgressErrorCause.SaveFile;
+                        oProgression.Status = EnumProgressStatus.EndError;
+                        oProgression.ErrorCause = EnumProgressErrorCause.E_FileSave;
                         // プログレスイベント発火
                         oWorker.ReportProgress(0, oProgression);
                         // ログ出力
-                        OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsError.log", Manager.Convert.GetStatusDetailString(EnumProgressErrorCause.SaveFile, oProgression.ConvertErrorMessage)));
+                        OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsError.log", Manager.Convert.GetStatusDetailString(EnumProgressErrorCause.E_FileSave, oProgression.ConvertErrorMessage)));
 
                         continue;
                     }
@@ -1028,13 +1031,13 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                         });
 
                         // プログレス状態
-                        oProgression.Status = EnumProgressStatus.FailedConvert;
+                        oProgression.Status = EnumProgressStatus.EndError;
                         oProgression.ErrorCause = EnumProgressErrorCause.Warn;
                     }
                     else
                     {
                         // プログレス状態
-                        oProgression.Status = EnumProgressStatus.CompletedConvert;
+                        oProgression.Status = EnumProgressStatus.EndOK;
                     }
 
                     // プログレスイベント発火
