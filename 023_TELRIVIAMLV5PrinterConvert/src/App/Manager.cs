@@ -8,11 +8,12 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.PrinterConvert.App.UI.Dialog;
-using TELRIVIA.MLV5.Common.App.StringResource;
+using static TELRIVIA.MLV5.Common.App.StringResource;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.PrinterConvert.App
 {
-	public class Manager : ManagerBase
+	public class Manager : Common.App.ManagerBase
 	{
 		/// <summary>オプション設定</summary>
 		OptionSettings m_oOptionSettings;
@@ -158,7 +159,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.App
 			{
 				string sFilePath = OptionFilePath;
 				// A missing file is not an error; the finally block supplies default settings.
-				if (File.Exists(sFilePath))
+				if (System.IO.File.Exists(sFilePath))
 				{
 					using (Stream stream = new FileStream(sFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
 					{

@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Log.Data;
 using TELRIVIA.MLV5.PrinterConvert.File.Data;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Text.Data;
 
 namespace TELRIVIA.MLV5.PrinterConvert.File
 {
@@ -30,14 +29,14 @@ namespace TELRIVIA.MLV5.PrinterConvert.File
         #region MLFile
         public override bool IsOpened
         {
-            // OpenState is always Undefined here, so IsOpened is always false. This tool reads
+            // OpenState is always Closed here, so IsOpened is always false. This tool reads
             // many files itself instead of opening one file through this manager.
-            get { return (OpenState != EnumOpenState.Undefined); }
+            get { return (OpenState != EnumOpenState.Closed); }
         }
 
         public override EnumOpenState OpenState
         {
-            get { return EnumOpenState.Undefined; }
+            get { return EnumOpenState.Closed; }
         }
 
         public override string FilePath

@@ -6,6 +6,7 @@ using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App.Data.Log;
 using TELRIVIA.MLV5.PrinterConvert;
+using Manager = TELRIVIA.MLV5.PrinterConvert.Manager;
 
 namespace PrinterConvert
 {

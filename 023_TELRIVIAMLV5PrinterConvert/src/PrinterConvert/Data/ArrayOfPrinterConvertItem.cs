@@ -15,6 +15,9 @@ using TELRIVIA.MLV5.PrinterConvert.File;
 
 namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.Data
 {
+    using Manager = TELRIVIA.MLV5.PrinterConvert.Manager;
+    using Printer = TELRIVIA.MLV5.Common.Printer.Printer;
+
     /// <summary>
     /// 印刷アイテムデータリスト
     /// </summary>
@@ -32,7 +35,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.Data
         #region Method
         /// <summary>
         /// How : 指定したファイルパスからデータ設定して、リストに追加する
-        ///       Mlay(x) = MLFile.DesignSettings.DeviceType: NormalMonochromePrinter
+        ///       Mlay(x) = MLFile.DesignSettings.DeviceType: TelriviaPrinter
         ///       Mhtl(x) = MLFile.DesignSettings.DeviceType: ColorPrinter
         /// </summary>
         /// <param name="sFileFullPath">ファイルパス</param>
@@ -55,7 +58,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.Data
                     oPrinterCovertItem.FileType = EnumSearchFileType.Layout;
                     break;
                 case ".mlhtlx":
-                    oPrinterCovertItem.FileType = EnumSearchFileType.HorizontalTemplate;
+                    oPrinterCovertItem.FileType = EnumSearchFileType.HeaderTail;
                     break;
                 default:
                     return false;
@@ -75,7 +78,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.Data
 
             oPrinterCovertItem.CreateDateTime = oInfo.CreationTime.ToString("yyyy/MM/dd HH:mm:ss");
             oPrinterCovertItem.UpdateDateTime = oInfo.LastWriteTime.ToString("yyyy/MM/dd HH:mm:ss");
-            oPrinterCovertItem.ConvertStatus = EnumConvertStatus.WaitForStart;
+            oPrinterCovertItem.ConvertStatus = EnumConvertStatus.BeforeConvert;
 
             // 2019.08.30 コンバート対象ファイルのサイズ情報取得
             string strPaperSize = string.Empty;
@@ -95,8 +98,8 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.Data
             string strSensorType = string.Empty;
             try
             {
-                // カードモード以外のセンサー情報を取得する
-                if (EnumDeviceType.CardPrinter != oMLFile.DesignSettings.DeviceType)
+                // カラープリンター以外のセンサー情報を取得する
+                if (EnumDeviceType.ColorPrinter != oMLFile.DesignSettings.DeviceType)
                 {
                     strSensorType = DisplayStringAttributeDesign.GetEnumDisplayString(typeof(EnumSensorTypes), oMLFile.DesignSettings.SheetSettings.SensorType);
                 }
@@ -123,7 +126,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.Data
             // This step has no try block, so an exception here leaves this method instead of being
             // swallowed, and the item is not added.
             var ftpair = oMLFile.GetFileFormatFileVersion();
-            sFileVersion = Manager.Convert.GetString("PrinterConvertItem.FileVersion", ftpair.fileformat, ftpair.version3);
+            sFileVersion = Manager.Convert.GetString("PrinterConvertItem.FileVersion", ftpair.eMLFileFormat, ftpair.nMVFileVersion);
 
             oPrinterCovertItem.FileVersion = sFileVersion;
             #endregion
@@ -132,7 +135,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.Data
             string sPrinter = string.Empty;
             // Only monochrome files use DefaultPrinter. Other device types show "group/name" when
             // both cloud printer names are non-blank, and an empty string otherwise.
-            if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.NormalMonochromePrinter)
+            if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 // モノクロプリンター
                 sPrinter = oMLFile.DefaultPrinter;
@@ -153,7 +156,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.Data
                 // For monochrome files the stored model is replaced by the name of the first valid
                 // installed printer with the same model. If none matches, the raw model string is
                 // kept.
-                if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.NormalMonochromePrinter)
+                if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     Printer oPrinterTemp = null;
                     List<Printer> li = new List<Printer>();

@@ -342,7 +342,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.Data
 
         /// <summary>
         /// The grid marks only the status column. The informational status shows as Information,
-        /// ChangedToConvert as Warning and FailedToConvert as Critical, each with the status text
+        /// ConvertedWarn as Warning and ConvertedError as Critical, each with the status text
         /// as message. Other statuses leave info unchanged.
         /// </summary>
         void IDXDataErrorInfo.GetPropertyError(string propertyName, ErrorInfo info)
@@ -350,19 +350,19 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.Data
             if (propertyName == nameof(this.ConvertStatusString))
             {
                 //情報
-                if (ConvertStatus == EnumConvertStatus.ChangedToConvertWithInformationalMessage)
+                if (ConvertStatus == EnumConvertStatus.ConvertedInfo)
                 {
                     this.SetErrorInfo(info, ConvertStatusString, ErrorType.Information);
                     return;
                 }
                 //警告
-                else if (ConvertStatus == EnumConvertStatus.ChangedToConvert)
+                else if (ConvertStatus == EnumConvertStatus.ConvertedWarn)
                 {
                     this.SetErrorInfo(info, ConvertStatusString, ErrorType.Warning);
                     return;
                 }
                 //エラー
-                else if (ConvertStatus == EnumConvertStatus.FailedToConvert)
+                else if (ConvertStatus == EnumConvertStatus.ConvertedError)
                 {
                     this.SetErrorInfo(info, ConvertStatusString, ErrorType.Critical);
                     return;

@@ -6,9 +6,7 @@ using System.Windows.Controls;
 
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Resources;
 using TELRIVIA.MLV5.PrinterConvert.Properties;
-using TELRIVIA.MLV5.PrinterConvert.File.Properties;
 
 namespace TELRIVIA.MLV5.PrinterConvert.Windows.UI
 {
@@ -73,11 +71,11 @@ namespace TELRIVIA.MLV5.PrinterConvert.Windows.UI
             // or converting; those cancel without a message.
             if (!m_oViewModel.PrinterConvertViewModel.IsApplicationIdle)
             {
-                if (m_oViewModel.PrinterConvertViewModel.Status == EnumStatus.Searching)
+                if (m_oViewModel.PrinterConvertViewModel.Status == EnumStatus.Search)
                 {
                     TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString("Message.I_NotClosingForSearch"), MessageBoxButton.OK, null, "#AppName#");
                 }
-                else if (m_oViewModel.PrinterConvertViewModel.Status == EnumStatus.Converting)
+                else if (m_oViewModel.PrinterConvertViewModel.Status == EnumStatus.Convert)
                 {
                     TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString("Message.I_NotClosingForConvert"), MessageBoxButton.OK, null, "#AppName#");
                 }

@@ -11,12 +11,13 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.MLConvert;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.PrinterConvert.Manager;
 using TELRIVIA.MLV5.PrinterConvert.PrinterConvert.Data;
 using System.Windows.Controls;
 
 namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 {
+    using Manager = TELRIVIA.MLV5.PrinterConvert.Manager;
+
     public partial class PrinterConvertView : LingualUserControl
     {
         #region Constructor
@@ -96,16 +97,16 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
         /// Get Convert Status Sort Order
         /// </summary>
         /// <returns>Sort Order</returns>
-        private int GetConvertStatusSortOrder(MLConvert.EnumConvertStatus eConvertStatus)
+        private int GetConvertStatusSortOrder(EnumConvertStatus eConvertStatus)
         {
             // Ranks a convert status for sorting. The enum's own values are not used, so changing
             // this mapping changes the order of the status column.
             switch(eConvertStatus)
             {
-                case MLConvert.EnumConvertStatus.CONVERTING : return 1;
-                case MLConvert.EnumConvertStatus.WAITING : return 2;
-                case MLConvert.EnumConvertStatus.COMPLETE : return 3;
-                case MLConvert.EnumConvertStatus.ERROR : return 4;
+                case EnumConvertStatus.Converting : return 1;
+                case EnumConvertStatus.BeforeConvert : return 2;
+                case EnumConvertStatus.ConvertedOK : return 3;
+                case EnumConvertStatus.ConvertedError : return 4;
                 default : return 0;
             }
         }
@@ -185,9 +186,9 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
                     case "grdColConvertStatus":
                         if(eSortOrder == EnumSortOrder.Ascending)
                         {
-                            // Status order for ascending sort: CONVERTING (1), WAITING (2),
-                            // COMPLETE (3), ERROR (4). Any other status maps to 0 and so sorts
-                            // before CONVERTING.
+                            // Status order for ascending sort: Converting (1), BeforeConvert (2),
+                            // ConvertedOK (3), ConvertedError (4). Any other status maps to 0 and so sorts
+                            // before Converting.
                             oSortObject = this.ViewModel.ConvertList.OrderBy(oSortItem => GetConvertStatusSortOrder(oSortItem.ConvertStatus)).ToList();
                         }
                         else
@@ -298,7 +299,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
         /// <param name="e">the arguments</param>
         private void bteFolderSerch_DefaultButtonClick(object sender, RoutedEventArgs e)
         {
-            CustomOpenFolderDialog oFolder = CustomOpenFolderDialog.Create(EnumFileDialogType.ConvertFolder);
+            CustomOpenFolderDialog oFolder = CustomOpenFolderDialog.Create(EnumFileDialogType.SelectPrinterConvertFolder);
             oFolder.Title = GetString("convertFolder.Description");
             // The dialog may only pick an existing folder; new folders cannot be created from it.
             oFolder.ShowNewFolderButton = false;
@@ -393,9 +394,9 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
             {
                 // The initial folder is read only when its settings file exists. Otherwise
                 // SearchFolder keeps its current value.
-                if (File.Exists(Manager.File.GetInitialFolderFilePath()))
+                if (System.IO.File.Exists(Manager.File.GetInitialFolderFilePath()))
                 {
-                    string folder = Manager.File.GetInitialFolder(EnumFileDialogType.ConvertFolder);
+                    string folder = Manager.File.GetInitialFolder(EnumFileDialogType.SelectPrinterConvertFolder);
                     ViewModel.SearchFolder = folder;
                 }
             }

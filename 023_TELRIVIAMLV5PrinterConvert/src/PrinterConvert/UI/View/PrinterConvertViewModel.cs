@@ -22,7 +22,6 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.PrinterConvert.Common;
 using TELRIVIA.MLV5.PrinterConvert.PrinterConvert.Data;
 using TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.Dialog;
 
@@ -30,6 +29,12 @@ using TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.Dialog;
 
 namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 {
+	using InputSettings = TELRIVIA.MLV5.Common.Input.Data.InputSettings;
+	using Library = TELRIVIA.MLV5.Common.Variable.Library;
+	using Manager = TELRIVIA.MLV5.PrinterConvert.Manager;
+	using Printer = TELRIVIA.MLV5.Common.Printer.Printer;
+	using EnumStatus = TELRIVIA.MLV5.Common.App.EnumStatus;
+
 	/// <summary>
 	/// プリンター変換の VisualModel
 	/// </summary>
@@ -1408,7 +1413,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 		{
 			get
 			{
-				return (this.m_eConvertTarget == EnumConvertTarget.PrinterConvert);
+				return (this.m_eConvertTarget == EnumConvertTarget.Printer);
 			}
 		}
 
@@ -1417,7 +1422,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 		{
 			get
 			{
-				return (this.m_eConvertTarget == EnumConvertTarget.LayoutDataConvert);
+				return (this.m_eConvertTarget == EnumConvertTarget.Layout);
 			}
 		}
 
@@ -1521,7 +1526,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 		public override void ConvertStartExecute(object oParameter)
 		{
 			// カラープリンター段取りの同類型チェック
-			if (this.IsConvertTargetPrinter == true && this.TargetPrinterType == EnumDeviceType.Color && this.ConvertPrinterType == EnumDeviceType.Color)
+			if (this.IsConvertTargetPrinter == true && this.TargetPrinterType == EnumDeviceType.ColorPrinter && this.ConvertPrinterType == EnumDeviceType.ColorPrinter)
 			{
 				// Converting a color printer setup to a color printer is refused with a warning.
 				// Status and log are left unchanged.
@@ -1544,7 +1549,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			foreach (var oConvertFile in this.ConvertList)
 			{
 				// コンバート状態を「しない」にする
-				oConvertFile.ConvertStatus = EnumConvertStatus.NoConvert;
+				oConvertFile.ConvertStatus = EnumConvertStatus.NotCovered;
 			}
 
 			// コンバート開始を実行します。
@@ -1999,31 +2004,31 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			}
 
 			// カラー機で使用できない印刷動作設定を無効にする
-			if (oInputSettings.PrintOperationSettings.PrintSettings.SortingMarkCutType != EnumSortingMarkCutType.Off)
+			if (oInputSettings.PrintOperationSettings.PrintSettings.SortingMarkCutType != EnumSortingMarkCutType.Disable)
 			{
 				// Sorting mark cut is forced off, and the change is logged only when the value
 				// actually changed.
-				oInputSettings.PrintOperationSettings.PrintSettings.SortingMarkCutType = EnumSortingMarkCutType.Off;
+				oInputSettings.PrintOperationSettings.PrintSettings.SortingMarkCutType = EnumSortingMarkCutType.Disable;
 				if (oLog != null)
 				{
 					oLog.Add(string.Format(GetString("LayoutConversionLog.#C3")));
 				}
 			}
-			if (oInputSettings.PrintOperationSettings.HeaderTailSettings.HeaderOutputTiming != EnumHeaderOutputTiming.NotUse)
+			if (oInputSettings.PrintOperationSettings.HeaderTailSettings.HasHeaderOutput)
 			{
-				// Header output is forced to NotUse, and the change is logged only when it
+				// Header output is forced off, and the change is logged only when it
 				// actually changed.
-				oInputSettings.PrintOperationSettings.HeaderTailSettings.HeaderOutputTiming = EnumHeaderOutputTiming.NotUse;
+				oInputSettings.PrintOperationSettings.HeaderTailSettings.HasHeaderOutput = false;
 				if (oLog != null)
 				{
 					oLog.Add(string.Format(GetString("LayoutConversionLog.#C4")));
 				}
 			}
-			if (oInputSettings.PrintOperationSettings.HeaderTailSettings.TailOutputTiming != TELRIVIA.MLV5.Common.Input.EnumTailOutputTiming.NotUse)
+			if (oInputSettings.PrintOperationSettings.HeaderTailSettings.HasTailOutput)
 			{
-				// Tail output is forced to NotUse, and the change is logged only when it actually
+				// Tail output is forced off, and the change is logged only when it actually
 				// changed.
-				oInputSettings.PrintOperationSettings.HeaderTailSettings.TailOutputTiming = TELRIVIA.MLV5.Common.Input.EnumTailOutputTiming.NotUse;
+				oInputSettings.PrintOperationSettings.HeaderTailSettings.HasTailOutput = false;
 				if (oLog != null)
 				{
 					oLog.Add(string.Format(GetString("LayoutConversionLog.#C5")));
@@ -2255,26 +2260,26 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			if (oPrinter == null) throw new ArgumentNullException("oPrinter");
 
 			// 反射射型ギャップセンサ
-			if (eSensorType == EnumSensorTypes.Sensor_Imark_Label && oPrinter.PrinterInfo.Sensor.IMarkLabel) return true;
+			if (eSensorType == EnumSensorTypes.IMarkLabel && oPrinter.PrinterInfo.Sensor.IMarkLabel) return true;
 
 			// ギャップセンサ
-			if (eSensorType == EnumSensorTypes.Sensor_Gap_Label && oPrinter.PrinterInfo.Sensor.GapLabel) return true;
+			if (eSensorType == EnumSensorTypes.GapLabel && oPrinter.PrinterInfo.Sensor.GapLabel) return true;
 
 			// 中央穴
-			if (eSensorType == EnumSensorTypes.Sensor_Center_Hole_Tag && oPrinter.PrinterInfo.Sensor.CenterHoleTag) return true;
+			if (eSensorType == EnumSensorTypes.CenterHoleTag && oPrinter.PrinterInfo.Sensor.CenterHoleTag) return true;
 
 			// サイド穴
-			if (eSensorType == EnumSensorTypes.Sensor_Side_Hole_Tag && oPrinter.PrinterInfo.Sensor.SideHoleTag) return true;
+			if (eSensorType == EnumSensorTypes.SideHoleTag && oPrinter.PrinterInfo.Sensor.SideHoleTag) return true;
 
 			// 凸部
-			if (eSensorType == EnumSensorTypes.Sensor_Round_Rect_Tag && oPrinter.PrinterInfo.Sensor.RoundRectTag) return true;
+			if (eSensorType == EnumSensorTypes.RoundRectTag && oPrinter.PrinterInfo.Sensor.RoundRectTag) return true;
 
 			// Iマーク
-			if (eSensorType == EnumSensorTypes.Sensor_Imark_Tag && oPrinter.PrinterInfo.Sensor.IMarkTag) return true;
+			if (eSensorType == EnumSensorTypes.IMarkTag && oPrinter.PrinterInfo.Sensor.IMarkTag) return true;
 
 			// ギャップセンサ２
 			// レイアウトの場合は使用しない
-			if (eSensorType == EnumSensorTypes.Sensor_GapLabel2 && oPrinter.PrinterInfo.Sensor.GapLabel2)
+			if (eSensorType == EnumSensorTypes.GapLabel2 && oPrinter.PrinterInfo.Sensor.GapLabel2)
 			{
 				// GapLabel2 is refused only for a known layout file. With no file it is allowed if
 				// the printer supports it.
@@ -2287,7 +2292,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 
 			// ギャップセンサ３
 			// レイアウトの場合は使用しない
-			if (eSensorType == EnumSensorTypes.Sensor_GapLabel3 && oPrinter.PrinterInfo.Sensor.GapLabel3)
+			if (eSensorType == EnumSensorTypes.GapLabel3 && oPrinter.PrinterInfo.Sensor.GapLabel3)
 			{
 				if (oMLFile != null && oMLFile.IsMLV5Layout())
 				{
@@ -2298,7 +2303,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 
 			// ギャップセンサ４
 			// レイアウトの場合は使用しない
-			if (eSensorType == EnumSensorTypes.Sensor_GapLabel4 && oPrinter.PrinterInfo.Sensor.GapLabel4)
+			if (eSensorType == EnumSensorTypes.GapLabel4 && oPrinter.PrinterInfo.Sensor.GapLabel4)
 			{
 				if (oMLFile != null && oMLFile.IsMLV5Layout())
 				{
@@ -2310,11 +2315,11 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			// ノッチセンサー（フェルトペンセンサー）
 			// レイアウトの場合は使用しない
 			// 6.3.2.0以降のMLファイルの場合に使用する
-			if (eSensorType == EnumSensorTypes.Sensor_JournalLabel && oPrinter.PrinterInfo.Sensor.JournalLabel)
+			if (eSensorType == EnumSensorTypes.JournalLabel && oPrinter.PrinterInfo.Sensor.JournalLabel)
 			{
 				// JournalLabel needs a file of at least version 8 in the MLFile format. With no
 				// file it is always refused.
-				if (oMLFile != null && oMLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.MLFile, false))
+				if (oMLFile != null && oMLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.MLV6, false))
 				{
 					return true;
 				}
@@ -2436,7 +2441,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			{
 				case "TargetPrinterType":
 					// コンバート元プリンター種類によりリストを切り替える
-					if (this.TargetPrinterType == EnumDeviceType.Telrivia)
+					if (this.TargetPrinterType == EnumDeviceType.TelriviaPrinter)
 					{
 						// The list shown for the source printer follows the device type. Any type
 						// other than the label type shows the color list.
@@ -2449,7 +2454,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 					break;
 				case "ConvertPrinterType":
 					// 変換先プリンター種類によりプリンタードライバの列挙状態を切り替える
-					if (this.ConvertPrinterType == EnumDeviceType.Telrivia)
+					if (this.ConvertPrinterType == EnumDeviceType.TelriviaPrinter)
 					{
 						// Driver enumeration is off for label destinations and on otherwise, and
 						// the destination list is read right after with that setting.
@@ -2489,14 +2494,14 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 		{
 			string sLog = string.Empty;
 			//変数タイプが式、計算設定、計算タイプが演算、計算設定項目の式がNotEmptyの場合
-			if (oVariable.Type == EnumVariableType.Calculate && oVariable.CalculateSettings != null && oVariable.CalculateSettings.CalculateType == EnumCalculateType.Operation && oVariable.CalculateSettings.ExpressionSettings != null && !string.IsNullOrEmpty(oVariable.CalculateSettings.ExpressionSettings.Expression))
+			if (oVariable.Type == EnumVariableType.Calculate && oVariable.CalculateSettings != null && oVariable.CalculateSettings.CalculateType == EnumCalculateType.Expression && oVariable.CalculateSettings.ExpressionSettings != null && !string.IsNullOrEmpty(oVariable.CalculateSettings.ExpressionSettings.Expression))
 			{
 				string sFunction = string.Empty;
 				//トークンに機能定義が残っていないか判別
 				foreach (var item in oVariable.CalculateSettings.ExpressionSettings.Operators)
 				{
 					//オペレーターの場合かつNotEmpty
-					if (item.TokenClass == EnumTokenClass.Operator && !string.IsNullOrEmpty(item.Token))
+					if (item.TokenClass == EnumTokenClass.OPERATOR && !string.IsNullOrEmpty(item.Token))
 					{
 						//機能定義を含んでいた場合
 						foreach (var token in Library.FunctionCompatibleVer6)
@@ -2536,7 +2541,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			//編集表示設定があり、編集タイプが式設定の場合
 			if ((oInputObject as Input).EditDisplaySettings != null && (oInputObject as Input).EditDisplaySettings.IsEditDisplay
 				//入力属性が設定された場合用の処理
-				&& (oInputObject as Input).EditDisplaySettings.EditType == EnumEditType.ExpressionSetting)
+				&& (oInputObject as Input).EditDisplaySettings.EditType == EnumEditType.Expression)
 			{
 				ExpressionSettings oExpressionSetting = (oInputObject as Input).EditDisplaySettings.EditTypeSettings as ExpressionSettings;
 				if (oExpressionSetting != null)
@@ -2546,7 +2551,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 					foreach (var item in oExpressionSetting.Operators)
 					{
 						//オペレーターの場合かつNotEmpty
-						if (item.TokenClass == EnumTokenClass.Operator && !string.IsNullOrEmpty(item.Token))
+						if (item.TokenClass == EnumTokenClass.OPERATOR && !string.IsNullOrEmpty(item.Token))
 						{
 							//機能定義を含んでいた場合
 							foreach (var token in Library.FunctionCompatibleVer6)
@@ -2624,8 +2629,8 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			foreach (var oConvertFile in this.ConvertList)
 			{
 				// 変換を実施したファイルがある場合
-				if (oConvertFile.ConvertStatus != EnumConvertStatus.Error &&
-					oConvertFile.ConvertStatus != EnumConvertStatus.NoConvert &&
+				if (oConvertFile.ConvertStatus != EnumConvertStatus.ConvertedError &&
+					oConvertFile.ConvertStatus != EnumConvertStatus.NotCovered &&
 					oConvertFile.ConvertStatus != EnumConvertStatus.NotExist)
 				{
 					bExistsConvert = true;
@@ -2668,13 +2673,13 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			{
 				case EnumProgressStatus.Start:
 					// 変換中の状態にセット
-					oConvertProgress.ConvertItem.ConvertStatus = EnumConvertStatus.InConvert;
+					oConvertProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Converting;
 					break;
-				case EnumProgressStatus.Out:
+				case EnumProgressStatus.EndOK:
 					// 変換完了の状態にセット
-					oConvertProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Success;
+					oConvertProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedOK;
 					break;
-				case EnumProgressStatus.Error:
+				case EnumProgressStatus.EndError:
 					// コンバート状態詳細
 					oConvertProgress.ConvertItem.StatusDetail = Manager.Convert.GetStatusDetailString(oConvertProgress.ErrorCause, oConvertProgress.ConvertErrorMessage);
 					// エラーの場合
@@ -2684,7 +2689,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 						case EnumProgressErrorCause.DesignSettingFileDirectoryWrite:
 						case EnumProgressErrorCause.DesignSettingFileRead:
 						case EnumProgressErrorCause.DesignSettingFileWrite:
-							oConvertProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Error;
+							oConvertProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedError;
 							break;
 						// プリンター段取り関連の変換
 						case EnumProgressErrorCause.ColorDesignSettingConvert:
@@ -2700,7 +2705,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 						case EnumProgressErrorCause.VariableInputExpressionConvert:
 						case EnumProgressErrorCause.EventExpressionConvert:
 						case EnumProgressErrorCause.EventImageSettingsVariableConvert:
-							oConvertProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+							oConvertProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
 							break;
 						// プリンター段取り関連のスキップ
 						case EnumProgressErrorCause.ColorDesignSettingNotConvert:

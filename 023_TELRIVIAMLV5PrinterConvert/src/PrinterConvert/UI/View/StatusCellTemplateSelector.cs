@@ -4,7 +4,6 @@ using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.MLConvert;
 using TELRIVIA.MLV5.Common.MLConvert.Data;
-using TELRIVIA.MLV5.Common.String;
 using TELRIVIA.MLV5.PrinterConvert.PrinterConvert.Data;
 
 namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
@@ -30,7 +29,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
                 {
                     if (cell.Column.FieldName == nameof(PrinterCovertItem.ConvertStatusString))
                     {
-                        if (row.ConvertStatus == EnumConvertStatus.CONVERT_RUNNING)
+                        if (row.ConvertStatus == EnumConvertStatus.Converting)
                         {
                             // TryFindResource returns null when the key is missing, so a missing
                             // resource silently yields the default template.
@@ -46,10 +45,10 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
                         // Other file types fall through to the base selector.
                         switch (row.FileType)
                         {
-                            case EnumSearchFileType.BODY:
+                            case EnumSearchFileType.Layout:
                                 return (DataTemplate)element.TryFindResource("LAYOUT");
 
-                            case EnumSearchFileType.RIBBON:
+                            case EnumSearchFileType.HeaderTail:
                                 return (DataTemplate)element.TryFindResource("HEADERTAIL");
                         }
 

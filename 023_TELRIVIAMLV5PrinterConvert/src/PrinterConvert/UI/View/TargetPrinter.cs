@@ -3,6 +3,8 @@ using TELRIVIA.MLV5.Common.Printer;
 
 namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 {
+    using Printer = TELRIVIA.MLV5.Common.Printer.Printer;
+
     /// <summary>
     /// プリンター情報
     /// </summary>
