@@ -38,7 +38,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 	/// <summary>
 	/// プリンター変換の VisualModel
 	/// </summary>
-	public class PrinterConvertViewModel : ConvertBase
+	public partial class PrinterConvertViewModel : ConvertBase
 	{
 		#region プロパティ
 
