@@ -982,7 +982,7 @@ namespace TELRIVIA.MLV5.Common.Print {
 
 			// The field list is built only for input-information files. For other file types it
 			// keeps whatever value it already had.
-			if (oMLFile.FileType == EnumFileType.Input_Information) {
+			if (oMLFile.FileType == EnumFileType.Layout) {
 				//Inputのフィールド一覧を作成
 				m_oPrintFieldInfos = PrintFieldInfos.Create(oMLFile.InputSettings.InputObjects);
 			}
