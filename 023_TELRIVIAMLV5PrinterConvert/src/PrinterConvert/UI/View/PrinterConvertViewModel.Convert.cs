@@ -324,12 +324,13 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			// 変換先プリンター（「-」は変換しない）
 			if (this.LayoutTargetPrinter != null && !this.LayoutTargetPrinter.IsNotSpecified && !string.Equals(oDesignSettings.PrinterModel, this.LayoutTargetPrinter.Model))
 			{
-				Printer oNewPrinter = Manager.Printer.Printers[this.LayoutTargetPrinter.Model];
+				// ラベルプリンターの一覧から引く（プリンタードライバの列挙状態に依らない）
+				Printer oNewPrinter = Common.Printer.ManagerBase.GetPrinter(this.LayoutTargetPrinter.Model);
 				if (oNewPrinter == null)
 				{
 					return EnumProgressErrorCause.PrinterCheck1;
 				}
-				DesignLibrary.ConvertLayoutParameter(oDesignSettings, oDesignSettings.PrinterDpm, oDesignSettings.PrinterBothSide, oNewPrinter.PrinterInfo, Manager.Printer.Fonts,
+				DesignLibrary.ConvertLayoutParameter(oDesignSettings, oDesignSettings.PrinterDpm, oDesignSettings.PrinterBothSide, oNewPrinter.PrinterInfo, Common.Printer.ManagerBase.GetFonts(),
 					oMLFile.InputSettings, true, true, GetString, oMLFile.Variables, true, oMLFile, ref oLog);
 				oDesignSettings.PrinterModel = oNewPrinter.PrinterInfo.Device.Model;
 				oDesignSettings.PrinterDpm = oNewPrinter.PrinterInfo.Device.Dpm;
