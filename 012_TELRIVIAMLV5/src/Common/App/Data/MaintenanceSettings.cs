@@ -26,8 +26,6 @@ namespace TELRIVIA.MLV5.Common.App.Data
         private string m_sCodePageName = string.Empty;
         private string m_sAdminPassword = string.Empty;
         private string m_sSerialNumber = string.Empty;
-        private string m_sPublishPassword = string.Empty;
-        private string m_sBaseDatePassword = string.Empty;
         private ServerSettings m_oServerSettings = new ServerSettings();
         private BackupSettings m_oBackupSettings = new BackupSettings();
         private PrintHistory m_oPrintHistoryInfo = new PrintHistory();
@@ -73,24 +71,6 @@ namespace TELRIVIA.MLV5.Common.App.Data
         {
             get { return m_sSerialNumber; }
             set { if (m_sSerialNumber != value) { m_sSerialNumber = value; base.NotifyPropertyChanged("SerialNumber"); } }
-        }
-
-        /// <summary>
-        /// 公開（サーバーへの保存）パスワード（空なら未設定）
-        /// </summary>
-        public string PublishPassword
-        {
-            get { return m_sPublishPassword; }
-            set { if (m_sPublishPassword != value) { m_sPublishPassword = value; base.NotifyPropertyChanged("PublishPassword"); } }
-        }
-
-        /// <summary>
-        /// 基準日変更パスワード（空なら未設定）
-        /// </summary>
-        public string BaseDatePassword
-        {
-            get { return m_sBaseDatePassword; }
-            set { if (m_sBaseDatePassword != value) { m_sBaseDatePassword = value; base.NotifyPropertyChanged("BaseDatePassword"); } }
         }
 
         public ServerSettings ServerSettings
@@ -206,7 +186,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
         /// </summary>
         public bool CheckPublishPassword(string sPassword)
         {
-            return IsSamePassword(m_sPublishPassword, sPassword);
+            return IsSamePassword(m_oServerSettings?.PublishPassword, sPassword);
         }
 
         /// <summary>
@@ -214,7 +194,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
         /// </summary>
         public bool CheckBaseDatePassword(string sPassword)
         {
-            return IsSamePassword(m_sBaseDatePassword, sPassword);
+            return IsSamePassword(m_oBaseDateSetting?.Password, sPassword);
         }
 
         private static bool IsSamePassword(string sSettingPassword, string sPassword)
@@ -231,8 +211,6 @@ namespace TELRIVIA.MLV5.Common.App.Data
                 CodePageName = m_sCodePageName,
                 AdminPassword = m_sAdminPassword,
                 SerialNumber = m_sSerialNumber,
-                PublishPassword = m_sPublishPassword,
-                BaseDatePassword = m_sBaseDatePassword,
                 ServerSettings = m_oServerSettings == null ? null : m_oServerSettings.Clone() as ServerSettings,
                 BackupSettings = m_oBackupSettings == null ? null : m_oBackupSettings.Clone() as BackupSettings,
                 PrintHistoryInfo = m_oPrintHistoryInfo == null ? null : m_oPrintHistoryInfo.Clone() as PrintHistory,
