@@ -18,7 +18,8 @@ namespace MLStartup.Tests
 
             // An MLPrint.exe that records the arguments it was started with.
             var parameters = new CompilerParameters { GenerateExecutable = true, OutputAssembly = Path.Combine(folder, "MLPrint.exe") };
-            var source = "class P { static void Main(string[] a) { System.IO.File.WriteAllText(@\"" + record + "\", string.Join(\" \", a)); } }";
+            // The arguments are written aside and then moved in place, so the record never appears half written.
+            var source = "class P { static void Main(string[] a) { System.IO.File.WriteAllText(@\"" + record + ".tmp\", string.Join(\" \", a)); System.IO.File.Move(@\"" + record + ".tmp\", @\"" + record + "\"); } }";
             var result = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, source);
             Assert.False(result.Errors.HasErrors);
 
