@@ -491,7 +491,7 @@ namespace TELRIVIA.MLV5
         /// <summary>
         /// 消費税編集
         ///   税込:金額×(1+税率) 税抜:金額÷(1+税率) 外税:金額×税率 内税:金額×税率÷(1+税率)。
-        ///   端数は、端数処理位置の桁で処理する(2位:0.1単位、1位:1単位、以降10倍ずつ)。
+        ///   端数は、端数処理位置の桁で処理する(小数点第2位:0.1単位、小数点第1位(％も):1単位、1の位:10単位、以降10倍ずつ)。
         /// </summary>
         /// <param name="sTarget">金額</param>
         /// <param name="dTaxRate">税率(%)</param>
@@ -532,7 +532,8 @@ namespace TELRIVIA.MLV5
                 default:
                     return false;
             }
-            int nPower = (int)eRoundPoint - 1;
+            // OnePlaceOfDecimals is the first decimal place as well, so the places after it are one power lower.
+            int nPower = (int)eRoundPoint - (eRoundPoint >= EnumTaxRoundPoint.OnePlaceOfDecimals ? 2 : 1);
             decimal dUnit = (decimal)Math.Pow(10, nPower);
             dValue = RoundToUnit(dValue, dUnit, eRoundType);
             string sValue = dValue.ToString(nPower < 0 ? "F" + (-nPower).ToString(CultureInfo.InvariantCulture) : "F0", CultureInfo.InvariantCulture);
