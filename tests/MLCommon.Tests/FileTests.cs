@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using TELRIVIA.MLV5.Common.File;
+using TELRIVIA.MLV5.Common.Printer;
+using TELRIVIA.MLV5.Common.Variable;
+using TELRIVIA.MLV5.Common.Variable.Data;
+using Xunit;
+using Library = TELRIVIA.MLV5.Common.File.Library;
+
+namespace MLCommon.Tests
+{
+    /// <summary>
+    /// The file library and the XML/binary forms of the data files. A whole layout file (MLFile) cannot be
+    /// serialized under Mono: DesignSettings holds a System.Printing.PrintTicket and DesignObject a BitmapSource,
+    /// so these tests take the layout's variables and the printer data through the same save and load code.
+    /// </summary>
+    public class FileTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "MLCommon.Tests." + Guid.NewGuid().ToString("N"));
+
+        public FileTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose() => Directory.Delete(folder, true);
+
+        [Fact]
+        public void LayoutVariablesSavedAndLoadedKeepTheirSettings()
+        {
+            var counter = new VariableItem(EnumVariableType.Sequence) { Name = "Counter", Length = 4, Number = new VariableNumber { Number = 1 } };
+            counter.SequenceSettings.SequenceLayoutSettings.StartRange = 1;
+            counter.SequenceSettings.SequenceLayoutSettings.EndRange = 9999;
+            counter.SequenceSettings.SaveValue = "42";
+            var fixedText = new VariableItem(EnumVariableType.Fix) { Name = "Maker", Length = 3, Number = new VariableNumber { Number = 2 } };
+            fixedText.FixSettings.FixedData = "ABC";
+            var variables = new ArrayOfVariable { counter, fixedText };
+            string path = Path.Combine(folder, "Layout.variables");
+
+            Assert.Equal(EnumSaveResult.OK, Library.SaveFile(path, variables, out string error));
+            Assert.Equal(string.Empty, error);
+            Assert.False(File.Exists(path + "$"), "the temporary file of the save is left behind");
+
+            ArrayOfVariable loaded;
+            using (var stream = File.OpenRead(path))
+            {
+                loaded = (ArrayOfVariable)new XmlCorrectingDeserializer(typeof(ArrayOfVariable)).Deserialize(stream);
+            }
+            Assert.Equal(new[] { "Counter", "Maker" }, new[] { loaded[0].Name, loaded[1].Name });
+            Assert.Equal(new[] { 1, 2 }, new[] { loaded[0].Number.Number, loaded[1].Number.Number });
+            Assert.Equal(EnumVariableType.Sequence, loaded[0].Type);
+            Assert.Equal(9999, loaded[0].SequenceSettings.SequenceLayoutSettings.EndRange);
+            Assert.Equal("42", loaded[0].GetInitSequenceValue(true, true, false));
+            Assert.Null(loaded[0].FixSettings);
+            Assert.Equal("ABC", loaded[1].FixSettings.FixedData);
+        }
+
+        [Fact]
+        public void PrinterInfoConvertsBetweenBinaryAndXml()
+        {
+            string printerFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Printer");
+            string xml = Path.Combine(folder, "LabelPrinter203.xml");
+            string bin = Path.Combine(folder, "LabelPrinter203.bin");
+            string xmlAgain = Path.Combine(folder, "LabelPrinter203.again.xml");
+            string source = Path.Combine(folder, "LabelPrinter203.source.xml");
+
+            // As XmlBinaryConvert /T:PRINTERINFO does: the shipped binary to XML, that XML back to binary.
+            PrinterInfo.Load(Path.Combine(printerFolder, "LabelPrinter203.dat"), FileFormat.Binary).Save(xml, FileFormat.XML);
+            PrinterInfo.Load(xml, FileFormat.XML).Save(bin, FileFormat.Binary);
+            var converted = PrinterInfo.Load(bin, FileFormat.Binary);
+            converted.Save(xmlAgain, FileFormat.XML);
+            PrinterInfo.Load(Path.Combine(printerFolder, "Source", "LabelPrinter203.xml"), FileFormat.XML).Save(source, FileFormat.XML);
+
+            Assert.Equal(File.ReadAllText(xml), File.ReadAllText(xmlAgain));
+            Assert.Equal(File.ReadAllText(source), File.ReadAllText(xml));
+            Assert.Equal("LabelPrinter203", converted.Device.Model);
+            Assert.Equal(3, converted.HeaderCommands.Command.Length);
+            Assert.Throws<IOException>(() => converted.Save(bin, FileFormat.Binary, false));
+        }
+    }
+}
