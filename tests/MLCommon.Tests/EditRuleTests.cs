@@ -10,8 +10,9 @@ namespace MLCommon.Tests
 {
     /// <summary>
     /// The edit rules a variable's value goes through when a label is printed (CreatePrinterCommandProc calls
-    /// these per record). The date text itself is made by DateTimeFormat, whose static constructor reads the WPF
-    /// string resources (Manager.GetString) and so cannot run under Mono; the date test takes the date arithmetic.
+    /// these per record). The date text itself is made by DateTimeFormat, whose static constructor reads
+    /// Manager.GetString (the WPF string resources) and so cannot run under Mono; the date test takes the date
+    /// arithmetic (PassTimeSettings) that MLEdit.DateEditForNonInput applies before formatting.
     /// </summary>
     public class EditRuleTests
     {

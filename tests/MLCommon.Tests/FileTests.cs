@@ -10,9 +10,11 @@ using Library = TELRIVIA.MLV5.Common.File.Library;
 namespace MLCommon.Tests
 {
     /// <summary>
-    /// The file library and the XML/binary forms of the data files. A whole layout file (MLFile) cannot be
-    /// serialized under Mono: DesignSettings holds a System.Printing.PrintTicket and DesignObject a BitmapSource,
-    /// so these tests take the layout's variables and the printer data through the same save and load code.
+    /// The file library and the XML/binary forms of the data files. An ML file (MLFile) cannot be written or read
+    /// under Mono: MLFile.ShouldSerializeBackupSettings asks File.ManagerBase.IsMLFileVersionAtLeast, which reads
+    /// Manager.App, whose first use creates a WPF FrameworkElement (and the Text constructor and DesignObject.X/Y
+    /// reach WPF as well). So the layout's variables go through the same save (Library.SaveFile, with its
+    /// temporary file checked by reading it back) and the same reader (XmlCorrectingDeserializer) on their own.
     /// </summary>
     public class FileTests : IDisposable
     {

@@ -1,35 +1,47 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Text;
 using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.Common.File;
+using TELRIVIA.MLV5.Common.Design.Data;
+using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Print;
-using TELRIVIA.MLV5.Common.Printer;
 using Xunit;
+using ManagerBase = TELRIVIA.MLV5.Common.Printer.ManagerBase;
+using Printer = TELRIVIA.MLV5.Common.Printer.Printer;
 
 namespace MLCommon.Tests
 {
     /// <summary>
-    /// The parts of the printer command for a label. The body of a text or barcode object is built by
-    /// BodyCommandBuilder.BuildCommad from a DesignObject and the DesignSettings, which cannot be created under
-    /// Mono (BitmapSource and PrintTicket fields); these tests take the rules that command is made of: the job
-    /// commands around the body, an object's position, and the bytes of its data.
+    /// The printer command for a label, with the printer the printer manager reads from Printer\ beside the
+    /// program. The body of a text or barcode (BodyCommandBuilder.BuildCommad) cannot be built under Mono: the
+    /// Text constructor reads System.Windows.Media.Colors, and DesignObject's X/Y setters and the default
+    /// barcode read Manager.App/Manager.Design, whose first use creates a WPF FrameworkElement. These tests take
+    /// the job command around the body and the rules the body is made of: an object's position and its data bytes.
     /// </summary>
     public class PrintCommandTests
     {
-        [Fact]
-        public void JobCommandsOfAPrintAreTakenFromThePrinterInfoByTheChosenOptions()
+        private sealed class PrinterManager : ManagerBase
         {
-            var info = PrinterInfo.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Printer", "LabelPrinter203.dat"), FileFormat.Binary);
+        }
 
-            info.HeaderCommands.GetCommand(EnumBaseCommandType.Standard, true, false, false, false, false, false, false, false, false, false, false, out BaseCommand[] header, out int headerBlocks);
-            info.FooterCommands.GetCommand(EnumBaseCommandType.Standard, true, false, false, false, false, false, false, false, false, false, false, out BaseCommand[] footer, out int footerBlocks);
+        [Fact]
+        public void JobCommandOfALayoutHoldsItsLabelSizeSpeedAndQuantity()
+        {
+            Assert.True(new PrinterManager().Initialize(out string error), error);
+            Printer printer = ManagerBase.GetPrinter("LabelPrinter203");
+            var design = new DesignSettings();
+            design.SheetSettings.SheetHeight = 30;
+            design.SheetSettings.SheetWidth = 50;
+            design.PrintDetailSettings.HasSpeed = true;
+            design.PrintDetailSettings.Speed = "3";
+            var builder = new BaseCommandBuilder("Layout", printer);
 
-            Assert.Equal(new[] { "{^A^A1[SizeYdot][SizeXdot]", "^CS[Speed]" }, header.Select(command => command.Command));
-            Assert.Equal(new[] { "^Q[Qty]^Z}" }, footer.Select(command => command.Command));
-            Assert.Equal(1, headerBlocks + footerBlocks);
+            Assert.True(builder.BuildHeaderCommand(EnumBaseCommandType.Standard, 0, 0, design, new PrintOperationSettings(), new string[0], false));
+            Assert.True(builder.BuildFooterCommand(EnumBaseCommandType.Standard, 3, 0, 0, design, new PrintOperationSettings(), new string[0], false, false, false));
+
+            // 30 x 50 mm at 8 dots/mm; { and } become STX and ETX, ^ becomes ESC.
+            Assert.Equal(new[] { "\u0002\u001bA\u001bA102400400", "\u001bCS3" }, builder.HeaderCommand.Select(Encoding.ASCII.GetString));
+            Assert.Equal(new[] { "\u001bQ3\u001bZ\u0003" }, builder.FooterCommand.Select(Encoding.ASCII.GetString));
         }
 
         // A design rotation of 90 degrees turns the object counter-clockwise on the label (y grows downwards).
