@@ -1,0 +1,70 @@
+using System.Linq;
+using System.Text;
+using TELRIVIA.MLV5;
+using TELRIVIA.MLV5.Common.Design;
+using TELRIVIA.MLV5.Common.Design.Data;
+using TELRIVIA.MLV5.Common.Input.Data;
+using TELRIVIA.MLV5.Common.Print;
+using Xunit;
+using ManagerBase = TELRIVIA.MLV5.Common.Printer.ManagerBase;
+using Printer = TELRIVIA.MLV5.Common.Printer.Printer;
+
+namespace MLCommon.Tests
+{
+    /// <summary>
+    /// The printer command for a label, with the printer the printer manager reads from Printer\ beside the
+    /// program. The body of a text or barcode (BodyCommandBuilder.BuildCommad) cannot be built under Mono: the
+    /// Text constructor reads System.Windows.Media.Colors, and DesignObject's X/Y setters and the default
+    /// barcode read Manager.App/Manager.Design, whose first use creates a WPF FrameworkElement. These tests take
+    /// the job command around the body and the rules the body is made of: an object's position and its data bytes.
+    /// </summary>
+    public class PrintCommandTests
+    {
+        private sealed class PrinterManager : ManagerBase
+        {
+        }
+
+        [Fact]
+        public void JobCommandOfALayoutHoldsItsLabelSizeSpeedAndQuantity()
+        {
+            Assert.True(new PrinterManager().Initialize(out string error), error);
+            Printer printer = ManagerBase.GetPrinter("LabelPrinter203");
+            var design = new DesignSettings();
+            design.SheetSettings.SheetHeight = 30;
+            design.SheetSettings.SheetWidth = 50;
+            design.PrintDetailSettings.HasSpeed = true;
+            design.PrintDetailSettings.Speed = "3";
+            var builder = new BaseCommandBuilder("Layout", printer);
+
+            Assert.True(builder.BuildHeaderCommand(EnumBaseCommandType.Standard, 0, 0, design, new PrintOperationSettings(), new string[0], false));
+            Assert.True(builder.BuildFooterCommand(EnumBaseCommandType.Standard, 3, 0, 0, design, new PrintOperationSettings(), new string[0], false, false, false));
+
+            // 30 x 50 mm at 8 dots/mm; { and } become STX and ETX, ^ becomes ESC.
+            Assert.Equal(new[] { "\u0002\u001bA\u001bA102400400", "\u001bCS3" }, builder.HeaderCommand.Select(Encoding.ASCII.GetString));
+            Assert.Equal(new[] { "\u001bQ3\u001bZ\u0003" }, builder.FooterCommand.Select(Encoding.ASCII.GetString));
+        }
+
+        // A design rotation of 90 degrees turns the object counter-clockwise on the label (y grows downwards).
+        [Theory]
+        [InlineData(EnumRotation.Rotation0, 150, 100)]
+        [InlineData(EnumRotation.Rotation90, 100, 50)]
+        [InlineData(EnumRotation.Rotation180, 50, 100)]
+        [InlineData(EnumRotation.Rotation270, 100, 150)]
+        public void ObjectPositionTurnsAboutItsBasePoint(EnumRotation rotation, int x, int y)
+        {
+            Assert.Equal(new IntPoint(x, y), BodyCommandBuilder.TransformPoint(rotation, new IntPoint(100, 100), new IntPoint(150, 100)));
+        }
+
+        [Fact]
+        public void TextAndBarcodeDataBecomeTheBytesOfTheCommand()
+        {
+            Encoding shiftJis = Encoding.GetEncoding("shift_jis");
+
+            // Text in the printer's code page, with a run of hex bytes between \x04 and \x05.
+            Assert.Equal(new byte[] { 0x41, 0x82, 0xA0, 0x0D, 0x42 }, CommandBuilder.GetByteData("A\u3042\u00040D\u0005B", shiftJis));
+            // GS1-128 data: the AI marks become brackets where the printer takes them, else they are dropped.
+            Assert.Equal("(01)04912345678904", Encoding.ASCII.GetString(CommandBuilder.GetByteData("\u000701\u000804912345678904", shiftJis, true)));
+            Assert.Equal("0104912345678904", Encoding.ASCII.GetString(CommandBuilder.GetByteData("\u000701\u000804912345678904", shiftJis)));
+        }
+    }
+}
