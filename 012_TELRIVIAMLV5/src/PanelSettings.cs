@@ -2,7 +2,7 @@ using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Docking.Base;
 
-namespace TELRIVIA.MLV5.MLDesign.Windows.UI
+namespace TELRIVIA.MLV5
 {
     /// <summary>
     /// メインウィンドウの一つのドッキングパネルの動作設定(MainViewModel が既定値を持ち、Main がパネルに移す)。
