@@ -65,7 +65,12 @@
         /// </summary>
         public int MaxSortItem { get { return 100; } }
         public bool IsDataEdited { get { return m_bIsDataEdited; } set { m_bIsDataEdited = value; } }
-        protected InputSettings InputSettings { get { return CurrentInputSettings; } }
+        /// <summary>
+        /// The input settings a derived manager set for the file it works on; while none is set,
+        /// those of the open file.
+        /// </summary>
+        protected InputSettings InputSettings { get { return m_oInputSettings ?? CurrentInputSettings; } set { m_oInputSettings = value; } }
+        private InputSettings m_oInputSettings;
         /// <summary>
         /// The base class never marks input as active; derived managers override this, and the
         /// value is stored with each undo snapshot.

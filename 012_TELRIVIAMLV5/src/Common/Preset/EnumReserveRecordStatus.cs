@@ -28,6 +28,22 @@ namespace TELRIVIA.MLV5.Common.Preset
         /// <summary>
         /// 予約登録：編集中にリロードされ、編集さているバックアップ値が存在し、編集中。
         /// </summary>
-        ReservedEditingModified = 5
+        ReservedEditingModified = 5,
+        /// <summary>
+        /// 空行（一覧の末尾の入力待ちの行。入力されると New になる）
+        /// </summary>
+        Blank = 6,
+        /// <summary>
+        /// 取込（ファイルから読み込まれ、まだ編集されていない）
+        /// </summary>
+        Import = 7,
+        /// <summary>
+        /// 複写（貼り付けられた予約レコード）
+        /// </summary>
+        Copy = 8,
+        /// <summary>
+        /// 新規作成の行に貼り付けられた複写
+        /// </summary>
+        NewAndCopy = 9
     }
 }

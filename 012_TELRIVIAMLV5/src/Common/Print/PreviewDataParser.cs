@@ -51,7 +51,7 @@ namespace TELRIVIA.MLV5.Common.Print
         /// </summary>
         /// <param name="oInfo">プレビューデータ情報</param>
         /// <param name="oPrinterManager">プリンタマネージャ</param>
-        public PreviewDataParser(PreviewDataFileInfo oInfo, ManagerBase oPrinterManager)
+        public PreviewDataParser(PreviewDataFileInfo oInfo, Printer.ManagerBase oPrinterManager)
         {
             m_oPreviewDataFileInfo = oInfo;
             PrinterManager = oPrinterManager;
@@ -269,7 +269,7 @@ namespace TELRIVIA.MLV5.Common.Print
         /// <summary>
         /// プリンタマネージャ
         /// </summary>
-        private ManagerBase PrinterManager { get; set; }
+        private Printer.ManagerBase PrinterManager { get; set; }
 
         /// <summary>
         /// 解析

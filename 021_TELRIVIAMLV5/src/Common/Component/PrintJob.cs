@@ -3,7 +3,7 @@ namespace TELRIVIA.MLV5.Common.Component
     /// <summary>
     /// 印刷ドライバの印刷ジョブ情報
     /// </summary>
-    internal class PrintJob
+    public partial class PrintJob
     {
         /// <summary>
         /// ジョブID

@@ -205,7 +205,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data
     {
         private int m_nZoomRatio = 100;
         private bool m_bAdjustScreen = true;
-        private EnumRotation m_eSheetRotation;
+        private Design.EnumRotation m_eSheetRotation;
 
         /// <summary>
         /// プレビュー用ZOOM倍率
@@ -242,7 +242,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data
         /// <summary>
         /// 回転設定
         /// </summary>
-        public EnumRotation SheetRotation
+        public Design.EnumRotation SheetRotation
         {
             get { return m_eSheetRotation; }
             set
