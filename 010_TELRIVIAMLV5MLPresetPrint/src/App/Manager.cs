@@ -148,7 +148,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App
                 //保存機能はこちらで実装。
                 SaveOptionDataAction = (oOption) => { return SaveOptionData(oOption); },
             };
-            Common.EnumResult eResult = og.ShowDialog();
+            EnumResult eResult = og.ShowDialog();
             if (eResult == EnumResult.OK)
             {
                 // The previous options are kept so each later comparison applies only the settings

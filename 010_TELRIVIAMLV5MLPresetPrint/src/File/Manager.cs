@@ -8,7 +8,6 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPresetPrint;
 using TELRIVIA.MLV5.MLPresetPrint.Windows.UI;
-using TELRIVIA.MLV5.MLPresetPrint.Windows.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +18,7 @@ using FILELIB = TELRIVIA.MLV5.Common.File;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.File
 {
-    public class Manager : ManagerBase
+    public class Manager : TELRIVIA.MLV5.Common.File.ManagerBase
     {
         private bool m_bIsDisposed;
         private PresetPrintFileResource m_oCurrentFileResource;
@@ -44,7 +43,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
         #region "Properties"
         public override bool IsOpened
         {
-            get { return this.OpenState != FILELIB.EnumOpenState.Empty; }
+            get { return this.OpenState != FILELIB.EnumOpenState.Closed; }
         }
         /// <summary>
         /// Opened only means the resource collection exists. It can be empty (before startup opens
@@ -57,11 +56,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
             {
                 if (m_oPresetFileResources == null)
                 {
-                    return FILELIB.EnumOpenState.Empty;
+                    return FILELIB.EnumOpenState.Closed;
                 }
                 else
                 {
-                    return FILELIB.EnumOpenState.Opened;
+                    return FILELIB.EnumOpenState.OpenedReferOnly;
                 }
             }
         }
@@ -196,11 +195,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
         }
         protected override string RecentFilePath
         {
-            get { return Path.Combine(ManagerBase.DataFolder, "MLPresetPrint.RecentFiles.xml"); }
+            get { return Path.Combine(Common.App.ManagerBase.DataFolder, "MLPresetPrint.RecentFiles.xml"); }
         }
         protected override string InitialFolderFilePath
         {
-            get { return Path.Combine(ManagerBase.DataFolder, "MLPresetPrint.InitialFolder.xml"); }
+            get { return Path.Combine(Common.App.ManagerBase.DataFolder, "MLPresetPrint.InitialFolder.xml"); }
         }
         protected override Version InitialFolderAppVersion
         {
@@ -463,7 +462,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
             oReferFile = null;
             // The file is opened read-only and its stream is closed again before returning. The
             // cached MLFile does not keep the file open.
-            oFileStream = FILELIB.Library.OpenMLFile(sFilePath, FILELIB.EnumOpenMode.ReadOnly, out sError);
+            oFileStream = FILELIB.Library.OpenMLFile(sFilePath, FILELIB.EnumOpenMode.Refer, out sError);
             if (oFileStream == null)
             {
                 return null;
@@ -485,9 +484,9 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
             // && binds tighter than ||, so this reads as (MLHD and MLFileVersion above the MLV6
             // application version) or (MLCD and FileVersion above the application version). A
             // newer file only records a warning; it is still cached and returned.
-            if (oReferFile.CreatorProductName == EnumMLFileFormat.MLHD.ToString()
+            if (oReferFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString()
                 && oReferFile.MLFileVersion > FILELIB.Data.MLFile.ApplicationFileVersionMLV6
-                || oReferFile.CreatorProductName == EnumMLFileFormat.MLCD.ToString()
+                || oReferFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString()
                 && oReferFile.FileVersion > FILELIB.Data.MLFile.ApplicationFileVersion)
             {
                 TELRIVIA.MLV5.MLPresetPrint.Manager.Error.Add("Wrn00000001", sFilePath);
@@ -530,7 +529,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
         /// </summary>
         public override FILELIB.EnumLoadResult LoadReferFiles()
         {
-            return FILELIB.EnumLoadResult.None;
+            return FILELIB.EnumLoadResult.OK;
         }
         /// <summary>
         /// 現在のファイルを切り替えます。
@@ -614,7 +613,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                 bAllowDisposeFileStream = false;
                 oMLFile = oResource.MLFile;
                 sError = string.Empty;
-                eError = OpenEditModeError.None;
+                eError = OpenEditModeError.OK;
                 return true;
             }
 
@@ -647,7 +646,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
             {
                 sLayoutFilePath = TELRIVIA.MLV5.MLPresetPrint.Manager.Preset.PresetDataViewModel.FocusedRecordLayoutFilePath;
                 string sError;
-                OpenEditModeError eError = OpenEditModeError.None;
+                OpenEditModeError eError = OpenEditModeError.OK;
 
                 if (!this.OpenEditMode(sLayoutFilePath, out oLayoutFileStream, out bAllowDisposeFileStream, out oLayoutFile, out sError, out eError))
                 {
@@ -804,7 +803,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
 
             // Layout settings can be changed only while the application is in Standby and a
             // current layout can be resolved.
-            if (TELRIVIA.MLV5.MLPresetPrint.Manager.App.ApplicationStatus != EnumMLApplicationStatus.Standby)
+            if (TELRIVIA.MLV5.MLPresetPrint.Manager.App.ApplicationStatus != TELRIVIA.MLV5.MLPresetPrint.App.EnumApplicationStatus.Default)
             {
                 return false;
             }
@@ -1009,9 +1008,9 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
 
             oResource.MLFile.InputSettings.InputObjects.UpdateVariableSetting(oReferVariables, sHasGlocalMasterFilePath, oMasterVariables);
 
-            if (oResource.MLFile.CreatorProductName == EnumMLFileFormat.MLHD.ToString()
+            if (oResource.MLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString()
                 && oResource.MLFile.MLFileVersion > FILELIB.Data.MLFile.ApplicationFileVersionMLV6
-                || oResource.MLFile.CreatorProductName == EnumMLFileFormat.MLCD.ToString()
+                || oResource.MLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString()
                 && oResource.MLFile.FileVersion > FILELIB.Data.MLFile.ApplicationFileVersion)
             {
                 if (!AllowForwardCompatible)
@@ -1020,7 +1019,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                     // MLFileVersion for MLHD files, matching the check above.
                     int iVer = oResource.MLFile.FileVersion;
 
-                    if (oResource.MLFile.CreatorProductName == EnumMLFileFormat.MLHD.ToString())
+                    if (oResource.MLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString())
                     {
                         iVer = oResource.MLFile.MLFileVersion;
                     }

@@ -21,7 +21,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
         /// The file path and type go to the base class; this class only adds the disposed flag and
         /// the load path used for printing.
         /// </summary>
-        public PresetPrintFileResource(string MLFilePath, Common.EnumFileType MLFileType)
+        public PresetPrintFileResource(string MLFilePath, EnumFileType MLFileType)
             : base(MLFilePath, MLFileType)
         {
             m_bIsDisposed = false;
@@ -85,7 +85,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
             try
             {
                 //フィールド設定を作る。
-                FieldSettings = FieldSettings.Create(MLFile.InputSettings.InputObjects.GetInputItems(TELRIVIA.MLV5.Common.Input.EnumGetInputItemsMask.Master));
+                FieldSettings = FieldSettings.Create(MLFile.InputSettings.InputObjects.GetInputItems(TELRIVIA.MLV5.Common.Input.EnumGetInputItemsMask.All));
 
                 //新規作成なら、なにもしない。
                 if (IsDataFileCreateNew == true)

@@ -62,7 +62,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Input
                     return this.SetCurrentLayoutPrintAction();
 
                 // ソート済みレイアウト
-                case EnumFileType.SortedLayout:
+                case EnumFileType.Sort:
                     return this.SetSortedLayoutPrintAction();
             }
 
@@ -82,7 +82,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Input
                 Common.File.Data.MLFile oMLFile = MLPresetPrint.Manager.File.MLFile;
 
                 // 印刷操作設定
-                EnumResult eResult = this.SetPrintAction(Common.Input.EnumSetPrintActionType.PrintSorted, sMLPath, oMLFile);
+                EnumResult eResult = this.SetPrintAction(Common.Input.EnumSetPrintActionType.MLPresetSort, sMLPath, oMLFile);
                 if (eResult != EnumResult.Success)
                 {
                     return eResult;
@@ -114,7 +114,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Input
                 Common.File.Data.MLFile oMLFile = MLPresetPrint.Manager.File.MLFile;
 
                 // 印刷操作設定
-                EnumResult eResult = this.SetPrintAction(Common.Input.EnumSetPrintActionType.PrintCurrentLayout, sMLPath, oMLFile);
+                EnumResult eResult = this.SetPrintAction(Common.Input.EnumSetPrintActionType.MLPresetLayout, sMLPath, oMLFile);
                 if (eResult != EnumResult.Success)
                 {
                     return eResult;
@@ -152,7 +152,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Input
                 }
 
                 // 印刷操作設定
-                eResult = this.SetPrintAction(Common.Input.EnumSetPrintActionType.PrintSortedLayout, sMLPath, oMLFile);
+                eResult = this.SetPrintAction(Common.Input.EnumSetPrintActionType.MLPresetSortedLayout, sMLPath, oMLFile);
                 if (eResult != EnumResult.Success)
                 {
                     return eResult;
@@ -193,14 +193,14 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Input
         private EnumResult SetPrintAction(Common.Input.EnumSetPrintActionType eActionType, string sMLPath, Common.File.Data.MLFile oMLFile)
         {
             string sDirectoryPath = Path.GetDirectoryName(sMLPath);
-            Common.Design.Settings designSettings = oMLFile.DesignSettings;
+            Common.Design.Data.DesignSettings designSettings = oMLFile.DesignSettings;
             if (designSettings != null)
             {
                 // プリンタドライバの有効
-                MLPresetPrint.Manager.Printer.EnablePrinterDriver = designSettings.DeviceType != Common.Design.EnumDeviceType.RFID;
+                MLPresetPrint.Manager.Printer.EnablePrinterDriver = designSettings.DeviceType != Common.Design.EnumDeviceType.TelriviaPrinter;
                 // When the default printer is not installed, a placeholder driver is registered
                 // from the sheet size converted to dots at the printer's DPM.
-                if (designSettings.DeviceType == Common.Design.EnumDeviceType.Printer && MLPresetPrint.Manager.Printer.Printers.PrinterInfo(oMLFile.DefaultPrinter) == null)
+                if (designSettings.DeviceType == Common.Design.EnumDeviceType.ColorPrinter && MLPresetPrint.Manager.Printer.Printers.PrinterInfo(oMLFile.DefaultPrinter) == null)
                 {
                     IntSize printerSize = new IntSize
                     {

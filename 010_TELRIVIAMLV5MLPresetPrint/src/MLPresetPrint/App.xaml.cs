@@ -227,12 +227,12 @@ namespace MLPresetPrint
                 Manager.App.LicenseAuthenticationSettings = oLicenseSettings;
 
                 // クラウドライセンスの場合
-                if (oLicenseSettings.License == LicenseAuthenticationType.Subscription && oServerConnectionSettings.ServerType == EnumServerType.Cloud)
+                if (oLicenseSettings.License == LicenseAuthenticationType.Online && oServerConnectionSettings.ServerType == EnumServerType.SAS)
                 {
                     // The cloud license client is set up only for a subscription license on a
                     // cloud server; the license check below may rely on it.
                     Manager.App.SasClpManager = SasClpManager.GetInstance;
-                    Manager.App.SasClpManager.SoftwareName = StaticConst.SOFTWARENAME;
+                    Manager.App.SasClpManager.SoftwareName = TELRIVIA.MLV5.Common.Transfer.StaticConst.SOFTWARENAME;
                 }
 
                 // ライセンス 認証

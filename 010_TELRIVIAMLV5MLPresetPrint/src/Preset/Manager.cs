@@ -11,19 +11,18 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Preset.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input;
-using TELRIVIA.MLV5.Common.DateTime;
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Media;
-using TELRIVIA.MLV5.Common.MLFileAccess;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Preset
 {
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
+
     //--------------------------------------------------
     /// <summary>
     /// プリセットで印字するデータ機能に必要な機能を提供するクラス
     /// </summary>
-    public class Manager : ManagerBase
+    public class Manager : TELRIVIA.MLV5.Common.Preset.ManagerBase
     {
         #region フィールド
 
@@ -65,9 +64,9 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                 // have a view; any other value throws.
                 switch (m_oPresetDataViewModel.DataViewType)
                 {
-                    case EnumDataView.Page:
+                    case EnumDataView.PageView:
                         return DataPageView;
-                    case EnumDataView.List:
+                    case EnumDataView.ListView:
                         return DataListView;
                     default:
                         throw new InvalidOperationException();
@@ -128,7 +127,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             {
                 // StartsWith is the fallback whenever the option data or its input settings are
                 // absent.
-                EnumMatchingPreference result = EnumMatchingPreference.StartsWith;
+                EnumMatchingPreference result = EnumMatchingPreference.PrefixMatch;
                 if (MLPresetPrint.Manager.App.OptionData == null)
                 {
                     return result;
@@ -282,7 +281,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             // overwrites that record.
             ReserveRecord oReserveRecord = new ReserveRecord()
             {
-                Status = EnumReserveRecordStatus.Normal
+                Status = EnumReserveRecordStatus.New
             };
             m_oPresetDataViewModel.ReserveRecords.Add(oReserveRecord);
             // Count - 1 focuses the single record just added, so the index is 0.
@@ -299,7 +298,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             {
                 // Only the active style's editor is activated; the inactive one is set up later in
                 // OnDataViewTypePropertyChanged when the user switches.
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     // データ表示様式(ページ表示)更新処理
                     DataPageView.ActivateEditor(null);
                     // A null settings argument makes the editor start without carrying over state
@@ -307,7 +306,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                     DataPageView.RefreshEditor(false);
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     // データ表示様式(リスト表示)更新処理
                     DataListView.ActivateEditor(null);
                     DataListView.RefreshEditor();
@@ -349,11 +348,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             // データ表示様式でコミット時の対処を変える
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     // The result of the active view's commit is returned as is, so a failed commit
                     // in either view reaches the caller.
                     return MLPresetPrint.Manager.Preset.DataPageView.Commit(false);
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     return MLPresetPrint.Manager.Preset.DataListView.Commit();
                 default:
                     // Any display style other than Page or List is treated as having nothing to
@@ -374,11 +373,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             // データ表示様式が「ページ表示」のとき、DataPageView.PostEditor()
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     MLPresetPrint.Manager.Preset.DataPageView.PostEditor();
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     MLPresetPrint.Manager.Preset.DataListView.PostEditor();
                     break;
             }
@@ -396,11 +395,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             // データ表示様式が「ページ表示」のとき、DataPageView.CloseEditor()
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     MLPresetPrint.Manager.Preset.DataPageView.CloseEditor();
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     MLPresetPrint.Manager.Preset.DataListView.CloseEditor();
                     break;
             }
@@ -510,7 +509,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
 
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     if (DataPageView == null)
                     {
                         return;
@@ -521,7 +520,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                     DataPageView.RefreshInputEditField(RecordIndex, Field, InputItem, true, true);
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     if (DataListView == null)
                     {
                         return;
@@ -544,11 +543,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
 
             switch (MLPresetPrint.Manager.App.OptionData.DateConvertSettings.DateConvertType)
             {
-                case EnumDateConvertType.date201307:
-                    result.ReplaceType = EnumReplaceType.Nengg;
+                case EnumDateConvertType.BaseDate:
+                    result.ReplaceType = EnumReplaceType.BaseDateTime;
                     break;
-                case EnumDateConvertType.nengg:
-                    result.ReplaceType = EnumReplaceType.date201307;
+                case EnumDateConvertType.SystemDate:
+                    result.ReplaceType = EnumReplaceType.SystemDateTime;
                     break;
                 default:
                     result.ReplaceType = EnumReplaceType.None;
@@ -586,7 +585,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
 
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     if (DataPageView == null)
                     {
                         return;
@@ -595,7 +594,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                     DataPageView.DoInputCheckError(oInput, oRecord, nReserveRecordIndex, bMovePage);
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     if (DataListView == null)
                     {
                         return;
@@ -620,7 +619,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
 
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     if (DataPageView == null)
                     {
                         return;
@@ -629,7 +628,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                     DataPageView.ClearInputCheckError(oRecord);
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     if (DataListView == null)
                     {
                         return;
@@ -651,7 +650,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                 return true;
             }
 
-            if (PresetDataViewModel.DataViewType != EnumDataView.Page)
+            if (PresetDataViewModel.DataViewType != EnumDataView.PageView)
             {
                 return false;
             }
@@ -675,7 +674,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                 // データ表示様式(前回)毎の処理
                 switch (m_eOldViewType)
                 {
-                    case EnumDataView.Page:
+                    case EnumDataView.PageView:
                         // データ表示様式(ページ表示)を取り扱う
                         DataPageView.PostEditor();
                         // The settings returned by the deactivated editor are handed to the newly
@@ -683,7 +682,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                         oSettings = DataPageView.DeactivateEditor();
                         break;
 
-                    case EnumDataView.List:
+                    case EnumDataView.ListView:
                         // データ表示様式(リスト表示)を取り扱う
                         DataListView.PostEditor();
                         oSettings = DataListView.DeactivateEditor();
@@ -693,12 +692,12 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                 // データ表示様式毎の処理
                 switch (m_oPresetDataViewModel.DataViewType)
                 {
-                    case EnumDataView.Page:
+                    case EnumDataView.PageView:
                         // データ表示様式(ページ表示)を取り扱う
                         DataPageView.ActivateEditor(oSettings);
                         DataPageView.RefreshEditor(false);
                         break;
-                    case EnumDataView.List:
+                    case EnumDataView.ListView:
                         // データ表示様式(リスト表示)を取り扱う
                         DataListView.ActivateEditor(oSettings);
                         DataListView.RefreshEditor();
@@ -734,7 +733,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             {
                 // POINT: 選択状態(ハイライト表示)は、プレビュー表示を正しくするために、ビューモデルに摘載する
                 // データ表示様式(ページ表示)を取り扱う場合
-                if (m_oPresetDataViewModel.DataViewType == EnumDataView.Page)
+                if (m_oPresetDataViewModel.DataViewType == EnumDataView.PageView)
                 {
                     // フォーカスレコードに連動して、以下の選択状態となるレコードを変化させる
                     m_oPresetDataViewModel.SetSelectedRecordIndexesForPageView();

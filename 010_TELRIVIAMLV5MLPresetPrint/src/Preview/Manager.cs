@@ -23,7 +23,7 @@ using TELRIVIA.MLV5.MLPresetPrint.Windows;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Preview
 {
-    public class Manager : ManagerBase
+    public class Manager : TELRIVIA.MLV5.Common.Preview.ManagerBase
     {
         #region Private Definition
 
@@ -138,19 +138,19 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
 
             // The reserve list view always forces a list preview; the other views follow the
             // option setting and fall back to a page preview.
-            if (MLPresetPrint.Manager.Preset.PresetDataViewModel.DataViewType == EnumDataView.ReserveList)
+            if (MLPresetPrint.Manager.Preset.PresetDataViewModel.DataViewType == EnumDataView.ListView)
             {
-                oNewPreviewType = EnumPreviewType.List;
+                oNewPreviewType = EnumPreviewType.Manual;
             }
             else
             {
-                if (MLPresetPrint.Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.List)
+                if (MLPresetPrint.Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.Manual)
                 {
-                    oNewPreviewType = EnumPreviewType.List;
+                    oNewPreviewType = EnumPreviewType.Manual;
                 }
                 else
                 {
-                    oNewPreviewType = EnumPreviewType.Page;
+                    oNewPreviewType = EnumPreviewType.RealTime;
                 }
             }
 
@@ -175,7 +175,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
                 MLPresetPrint.Manager.Window.MainViewModel.HomeCommand.PreviewRealtimeOpenPageCommand.UpdateCanExecute();
             }
 
-            if (base.ViewModel.PreviewType == EnumPreviewType.Page && !base.ViewModel.IsRealtimeOpenPage)
+            if (base.ViewModel.PreviewType == EnumPreviewType.RealTime && !base.ViewModel.IsRealtimeOpenPage)
             {
                 base.PreviewView.Refresh(true);
             }
@@ -193,10 +193,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
 
             switch (MLPresetPrint.Manager.Preset.PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.ReservePage:
+                case EnumDataView.PageView:
                     ePrintType = EnumPrintType.PreviewPage;
                     break;
-                case EnumDataView.ReserveList:
+                case EnumDataView.ListView:
                     ePrintType = EnumPrintType.PreviewList;
                     break;
             }
@@ -321,7 +321,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
                 }
             }
 
-            var oShowPrintPrompt = EnumShowPrintPrompt.HidePrompt;
+            var oShowPrintPrompt = EnumShowPrintPrompt.None;
 
             var oPrintPresetLayout = new PrintPresetLayout(null, oDataSource, oPrintQuantities, oBaseDateFrom, oBaseDateTo, false, true, false, oShowPrintPrompt);
             
@@ -360,7 +360,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
         }
         public EnumResult PreviewRealtimeOpenClosePage()
         {
-            if (base.ViewModel.PreviewType != EnumPreviewType.Page)
+            if (base.ViewModel.PreviewType != EnumPreviewType.RealTime)
             {
                 return EnumResult.Cancel;
             }
@@ -412,7 +412,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
         }
         public void OnMovePresetPage()
         {
-            if (base.ViewModel.PreviewType != EnumPreviewType.Page)
+            if (base.ViewModel.PreviewType != EnumPreviewType.RealTime)
             {
                 return;
             }
@@ -451,7 +451,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
         }
         public void OnModifyPresetData()
         {
-            if (base.ViewModel.PreviewType != EnumPreviewType.Page)
+            if (base.ViewModel.PreviewType != EnumPreviewType.RealTime)
             {
                 return;
             }
@@ -488,7 +488,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
         }
         public void OnModifyLayoutSetting()
         {
-            if (base.ViewModel.PreviewType != EnumPreviewType.Page)
+            if (base.ViewModel.PreviewType != EnumPreviewType.RealTime)
             {
                 return;
             }

@@ -10,8 +10,9 @@ using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
+using TELRIVIA.MLV5.Common.Component;
 using TELRIVIA.MLV5.Common.Print;
-using TELRIVIA.MLV5.Common.Print.StringResource;
+using static TELRIVIA.MLV5.Common.Print.StringResource;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPresetPrint.Print.UI.Dialog;
 using TELRIVIA.MLV5.MLPresetPrint.Windows;
@@ -19,7 +20,9 @@ using WPFSubWindow = System.Windows.Window;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Print
 {
-    public class Manager : ManagerBase
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
+
+    public class Manager : TELRIVIA.MLV5.Common.Print.ManagerBase
     {
         public event PrintStatusChangedEventHandler PrintStatusChanged;
 
@@ -91,7 +94,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
             {
                 case EnumFileType.Layout:
                     return SelectLayoutPrinter();
-                case EnumFileType.SortedLayout:
+                case EnumFileType.Sort:
                     return SelectSortedLayoutPrinter();
                 default:
                     return EnumResult.Error;
@@ -104,7 +107,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
             {
                 case EnumFileType.Layout:
                     return SetLayoutPrintAdjust();
-                case EnumFileType.SortedLayout:
+                case EnumFileType.Sort:
                     return SetSortedLayoutPrintAdjust();
                 default:
                     return EnumResult.Error;
@@ -117,7 +120,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
             {
                 case EnumFileType.Layout:
                     return SetLayoutSequence();
-                case EnumFileType.SortedLayout:
+                case EnumFileType.Sort:
                     return SetSortedLayoutSequence();
                 default:
                     return EnumResult.Error;
@@ -137,7 +140,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
         public bool PrintCancelCanExecute(out string PrinterCaption, out EnumDeviceType DeviceType)
         {
             PrinterCaption = string.Empty;
-            DeviceType = EnumDeviceType.Local;
+            DeviceType = EnumDeviceType.TelriviaPrinter;
 
             if (MLPresetPrint.Manager.App == null)
             {
@@ -240,7 +243,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
             // on the printer (false). Each path confirms with the user first.
             switch (enDeviceType)
             {
-                case EnumDeviceType.Local:
+                case EnumDeviceType.TelriviaPrinter:
                     {
                         if (MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetSendCancelPrompt(sPrinterCaption), MessageBoxButton.OKCancel)
                                                                                                                                 != MessageBoxResult.OK)
@@ -256,7 +259,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
 
                         return EnumResult.OK;
                     }
-                case EnumDeviceType.Network:
+                case EnumDeviceType.ColorPrinter:
                     {
                         if (MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetCancelJobPrompt(sPrinterCaption), MessageBoxButton.OKCancel)
                                                                                                                             != MessageBoxResult.OK)
@@ -299,7 +302,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
             IsTrial = true;
             PrintTargetRecords = new List<object>();
             PrintTargetQuantities = new List<int>();
-            ShowPrintPrompt = EnumShowPrintPrompt.HidePrintWindow;
+            ShowPrintPrompt = EnumShowPrintPrompt.None;
 
             //印刷実行前のデータ確定処理
             //印刷請求の場合、複数行データ中のカーソルの行をコミットして他の選択中の行にも適用
@@ -454,7 +457,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
 
                     string sCodePageName = MLPresetPrint.Manager.File.MLFile.CodePageName;
                     ArrayOfInputObject oInputObjects = MLPresetPrint.Manager.File.MLFile.InputSettings.InputObjects;
-                    bool bIsCanNullColumn = MLPresetPrint.Manager.File.IsMLFileVersionAtLeast(6, Common.App.EnumMLFileFormat.DBMLFile);
+                    bool bIsCanNullColumn = MLPresetPrint.Manager.File.IsMLFileVersionAtLeast(6, Common.App.EnumMLFileFormat.MLV6);
 
                     int nTargetPrintQuantity = Common.Preset.Data.PresetRecordBase.GetPrintQuantity(oFieldSettings, oRecord.InputValues,
                                                                                                     sCodePageName, oInputObjects, bIsCanNullColumn);
@@ -511,9 +514,9 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
                                                       oFieldSettings,
                                                       oRecord.InputValues, oCheckBaseTime,
                                                       nCheckRow,
-                                                      ref sErrorMessage,
-                                                      ref oErrorCheckData,
-                                                      ref sErrorItemName))
+                                                      out sErrorMessage,
+                                                      out oErrorCheckData,
+                                                      out sErrorItemName))
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(sErrorMessage, MessageBoxButton.OK);
 
@@ -556,7 +559,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
                 // quantities are wrapped together before grouping and then unwrapped in group
                 // order. GroupBy keeps the first-seen order of the groups and of the items inside
                 // them. For example, layouts A,B,A become A,A,B.
-                if (oSetMultipleLayoutPrintAction.GetDataSort() == EnumSortReserveData.Ascending)
+                if (oSetMultipleLayoutPrintAction.GetDataSort() == EnumSortReserveData.GroupByLayout)
                 {
                     List<PrintGroupByLayout> oPrintGroupByLayouts = new List<PrintGroupByLayout>(PrintTargetRecords.Count);
                     for (int i = 0; i < PrintTargetRecords.Count; i++)
@@ -1121,7 +1124,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
                                 else
                                 {
                                     bool bIsLocal = true;
-                                    if (enDeviceType == EnumDeviceType.Local)
+                                    if (enDeviceType == EnumDeviceType.TelriviaPrinter)
                                     {
                                         bIsLocal = true;
                                     }

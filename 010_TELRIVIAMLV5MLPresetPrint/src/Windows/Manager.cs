@@ -661,7 +661,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows
                 {
                     // Only label layouts show the sensor type. Height is passed before width in
                     // both formats, so for a 50 by 100 sheet {0} gets 50 and {1} gets 100.
-                    if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.Label)
+                    if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                     {
                         sValue = string.Format(
                             StringResource.StatusBar.PaperSensorSizeContent,

@@ -18,7 +18,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.Data
 			// Defaults are asynchronous search and forward matching. The two keypad enums keep
 			// their zero values.
 			_isSearchAsynchronous = true;
-			_searchMatchingPreference = EnumMatchingPreference.FORWARD;
+			_searchMatchingPreference = EnumMatchingPreference.PrefixMatch;
 		}
 
 		#region プロパティ

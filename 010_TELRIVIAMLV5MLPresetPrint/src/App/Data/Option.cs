@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.App.Data.Log;
-using TELRIVIA.MLV5.Common.App.StringResource;
+using static TELRIVIA.MLV5.Common.App.StringResource;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Preset;
@@ -13,6 +13,8 @@ using DateConvertSettings = TELRIVIA.MLV5.Common.App.Data.Option.DateConvertSett
 
 namespace TELRIVIA.MLV5.MLPresetPrint.App.Data
 {
+    using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+
     /// <summary>
     /// アプリケーションオプション設定
     /// </summary>
@@ -259,7 +261,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.Data
                 // The version is stamped before writing, so the saved file always claims the
                 // current format even if it was loaded from an older one.
                 EnumSaveResult result = Library.SaveFile( FilePath, this, out sError, System.IO.FileShare.Read );
-                if ( result != EnumSaveResult.Normal )
+                if ( result != EnumSaveResult.OK )
                 {
                     sError = MessageBoxText.GetSaveOptionFile( sError );
                     return false;
@@ -376,7 +378,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.Data
                 && WindowsFontTypeFaces.GetInstance().GetPUDHinbanFamilyName().Contains((FontNameSettings as WindowsFontSettings).FontName))
             {
                 TypeFaceItem defaultInputPUDFont = null;
-                if (WindowsFontTypeFaces.GetInstance().GetDefaultPUDHinban(FontNameSettings.IsBold, FontNameSettings.IsItalic, ref defaultInputPUDFont))
+                if (WindowsFontTypeFaces.GetInstance().GetDefaultPUDHinban(FontNameSettings.IsBold, FontNameSettings.IsItalic, out defaultInputPUDFont))
                 {
                     (FontNameSettings as WindowsFontSettings).SetFont(defaultInputPUDFont.FontFamilyName, defaultInputPUDFont.FontFamilyNameCulture, defaultInputPUDFont.FontStyle, defaultInputPUDFont.FontWeight, defaultInputPUDFont.FontStretch, defaultInputPUDFont.Win32FamilyName, defaultInputPUDFont.Win32FamilyNameCulture, false);
                     isFontChanged = true;
@@ -471,7 +473,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.Data
         {
             // This is the default for new settings. A loaded file overwrites it only if the
             // element is present.
-            m_eDeleteReservations = EnumDeleteReservations.DeleteReservationsState;
+            m_eDeleteReservations = EnumDeleteReservations.Delete;
         }
 
         #endregion

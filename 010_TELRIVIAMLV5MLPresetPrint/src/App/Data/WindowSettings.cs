@@ -2,7 +2,7 @@ using System;
 using System.Xml.Serialization;
 
 using TELRIVIA.MLV5.Common.App.Data.Log;
-using TELRIVIA.MLV5.Common.App.StringResource;
+using static TELRIVIA.MLV5.Common.App.StringResource;
 using TELRIVIA.MLV5.Common.File;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.App.Data
@@ -145,7 +145,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.Data
                 // Unlike Option.Save, this only writes the local file and does not copy it to the
                 // shared folder.
                 EnumSaveResult result = Library.SaveFile(FilePath, this, out sError, System.IO.FileShare.Read);
-                if (result != EnumSaveResult.Normal)
+                if (result != EnumSaveResult.OK)
                 {
                     sError = MessageBoxText.GetSaveWindowSettingsFile(sError);
                     return false;

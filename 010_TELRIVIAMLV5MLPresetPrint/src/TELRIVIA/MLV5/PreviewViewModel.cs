@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using TELRIVIA.MLV5.Common.Preview;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Printer.Config;
 
 namespace TELRIVIA.MLV5
 {
@@ -15,6 +14,9 @@ namespace TELRIVIA.MLV5
 
     namespace MLPresetPrint.Preview.UI.View
     {
+        using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+        using EnumApplicationStatus = TELRIVIA.MLV5.MLPresetPrint.App.EnumApplicationStatus;
+
         /// <summary>
         /// プレビュー用ビューモデルクラス
         /// </summary>
@@ -31,7 +33,7 @@ namespace TELRIVIA.MLV5
                 // or there is no preview data; the parser is only consulted once both hold.
                 e.CanExecute = false;
                 // アプリがNormal_Printで印字データがある
-                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Normal_Print &&
+                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
                     Manager.Preview.HasPreviewData)
                 {
                     // The parser decides whether the first page can be reached from the current
@@ -50,7 +52,7 @@ namespace TELRIVIA.MLV5
                 // with preview data present.
                 e.CanExecute = false;
                 // アプリがNormal_Printで印字データがある
-                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Normal_Print &&
+                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
                     Manager.Preview.HasPreviewData)
                 {
                     // Follows the parser's own rule for whether a previous page exists.
@@ -68,7 +70,7 @@ namespace TELRIVIA.MLV5
                 // Normal_Print and preview data.
                 e.CanExecute = false;
                 // アプリがNormal_Printで印字データがある
-                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Normal_Print &&
+                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
                     Manager.Preview.HasPreviewData)
                 {
                     // Detail movement is checked separately from page movement because a page can
@@ -86,7 +88,7 @@ namespace TELRIVIA.MLV5
                 // Defaults to disabled until the status and preview data checks pass.
                 e.CanExecute = false;
                 // アプリがNormal_Printで印字データがある
-                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Normal_Print &&
+                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
                     Manager.Preview.HasPreviewData)
                 {
                     // Follows the parser's rule for whether another detail comes after the current
@@ -104,7 +106,7 @@ namespace TELRIVIA.MLV5
                 // Defaults to disabled until the status and preview data checks pass.
                 e.CanExecute = false;
                 // アプリがNormal_Printで印字データがある
-                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Normal_Print &&
+                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
                     Manager.Preview.HasPreviewData)
                 {
                     // Follows the parser's rule for whether a next page exists.
@@ -121,7 +123,7 @@ namespace TELRIVIA.MLV5
                 // Defaults to disabled until the status and preview data checks pass.
                 e.CanExecute = false;
                 // アプリがNormal_Printで印字データがある
-                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Normal_Print &&
+                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
                     Manager.Preview.HasPreviewData)
                 {
                     // Follows the parser's rule for whether the last page can be reached from
@@ -140,10 +142,10 @@ namespace TELRIVIA.MLV5
                 e.CanExecute = false;
 
                 // アプリがNormal_Printで
-                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Normal_Print)
+                if (Manager.App.ApplicationStatus == EnumApplicationStatus.Default)
                 {
                     // 既定値の場合のみ
-                    if (PreviewType == EnumPreviewType.Default)
+                    if (PreviewType == EnumPreviewType.RealTime)
                     {
                         // With the default preview type, zoom is allowed even before any print
                         // data exists.

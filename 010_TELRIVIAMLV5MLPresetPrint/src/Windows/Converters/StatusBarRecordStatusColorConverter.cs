@@ -34,19 +34,19 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.Converters
 
 			switch (eRecordStatus)
 			{
-				case EnumReserveRecordStatus.NEW:       //新規レコード (新規作成)
-				case EnumReserveRecordStatus.NEW_APPEND://新規レコード (新規追加)
-				case EnumReserveRecordStatus.NEW_EDITING://新規レコード (編集中)
+				case EnumReserveRecordStatus.New:       //新規レコード (新規作成)
+				case EnumReserveRecordStatus.NewEditingModified://新規レコード (新規追加)
+				case EnumReserveRecordStatus.NewEditing://新規レコード (編集中)
 					// A new brush is made on every call, so each conversion returns a separate
 					// instance.
 					oBrush = new SolidColorBrush(Color.FromRgb(192, 255, 255));
 					break;
-				case EnumReserveRecordStatus.RESERVED_EDITING://編集レコード (編集中)
+				case EnumReserveRecordStatus.ReservedEditingModified://編集レコード (編集中)
 					oBrush = new SolidColorBrush(Color.FromRgb(255, 192, 192));
 					break;
 				// Reserved records, edited or not, keep the transparent background.
-				case EnumReserveRecordStatus.RESERVED://予約済みレコード (未編集)
-				case EnumReserveRecordStatus.RESERVED_MODIFIED://予約済みレコード (編集済み)
+				case EnumReserveRecordStatus.Reserved://予約済みレコード (未編集)
+				case EnumReserveRecordStatus.ReservedModified://予約済みレコード (編集済み)
 					break;
 			}
 			return oBrush;

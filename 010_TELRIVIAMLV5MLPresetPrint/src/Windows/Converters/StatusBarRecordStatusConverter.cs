@@ -7,6 +7,8 @@ using System.Linq;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Windows.Converters
 {
+    using StringResource = TELRIVIA.MLV5.Common.Windows.StringResource;
+
     /// <summary>
     /// Builds the status text from two bound values: values[0] is the record state and values[1] is
     /// an int passed to the reserved texts.
@@ -52,22 +54,22 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.Converters
 
 			switch (eRecordStatus)
 			{
-				case EnumReserveRecordStatus.NEW:       //新規レコード (新規作成)
+				case EnumReserveRecordStatus.New:       //新規レコード (新規作成)
 					sValue = StringResource.StatusBar.ReserveRecord.New;
 					break;
-				case EnumReserveRecordStatus.NEW_APPEND://新規レコード (新規追加)
+				case EnumReserveRecordStatus.NewEditingModified://新規レコード (新規追加)
 				// Appending and editing a new record show the same text. Only a plain new record
 				// shows its own text.
-				case EnumReserveRecordStatus.NEW_EDITING://新規レコード (編集中)
+				case EnumReserveRecordStatus.NewEditing://新規レコード (編集中)
 					sValue = StringResource.StatusBar.ReserveRecord.NewEditing;
 					break;
-				case EnumReserveRecordStatus.RESERVED:  //予約済みレコード (未編集)
+				case EnumReserveRecordStatus.Reserved:  //予約済みレコード (未編集)
 					sValue = StringResource.StatusBar.ReserveRecord.GetReserved(nCount);
 					break;
-				case EnumReserveRecordStatus.RESERVED_MODIFIED://予約済みレコード (編集済み)
+				case EnumReserveRecordStatus.ReservedModified://予約済みレコード (編集済み)
 					sValue = StringResource.StatusBar.ReserveRecord.GetReservedModified(nCount);
 					break;
-				case EnumReserveRecordStatus.RESERVED_EDITING://編集レコード (編集中)
+				case EnumReserveRecordStatus.ReservedEditingModified://編集レコード (編集中)
 					sValue = StringResource.StatusBar.ReserveRecord.GetReservedEditing(nCount);
 					break;
 			}

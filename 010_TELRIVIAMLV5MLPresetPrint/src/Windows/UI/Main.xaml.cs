@@ -28,6 +28,8 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI {
+    using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+
     /// <summary>
     /// メインウインドウクラスです。
     /// </summary>
@@ -712,11 +714,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI {
             switch ( Manager.Preview.ViewModel.PreviewType ) {
                 // The two preview buttons are shown one at a time: realtime page opening for the
                 // Windows preview, manual start for the DevExpress preview.
-                case Common.Preview.EnumPreviewType.Windows:
+                case Common.Preview.EnumPreviewType.RealTime:
                     this.dxbbtnPreviewManualStart.IsVisible = false;
                     this.dxbbtnPreviewRealtimeOpenPage.IsVisible = true;
                     break;
-                case Common.Preview.EnumPreviewType.DevExpress:
+                case Common.Preview.EnumPreviewType.Manual:
                     this.dxbbtnPreviewManualStart.IsVisible = true;
                     this.dxbbtnPreviewRealtimeOpenPage.IsVisible = false;
                     break;
@@ -782,7 +784,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI {
                 string sSaveFilePath = WindowConfigurationFilePath;
 
                 //--- ファイルがない場合
-                if ( !File.Exists( sSaveFilePath ) ) {
+                if ( !System.IO.File.Exists( sSaveFilePath ) ) {
                     return false;
                 }
 
@@ -920,7 +922,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI {
                 string sSaveFilePath = ApplicationSettingsFilePath;
 
                 //--- ファイルがない場合
-                if ( !File.Exists( sSaveFilePath ) ) {
+                if ( !System.IO.File.Exists( sSaveFilePath ) ) {
                     return false;
                 }
 
@@ -1535,7 +1537,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI {
         /// <param name="eNewApplicationStatus">変更された直後の状態</param>
         private void App_StatusChanged( TELRIVIA.MLV5.MLPresetPrint.App.EnumApplicationStatus eOldApplicationStatus, TELRIVIA.MLV5.MLPresetPrint.App.EnumApplicationStatus eNewApplicationStatus ) {
             //ページ変更用のテキストボックスは操作不可能にする
-            this.dxbedtPageSet.IsEnabled = ( eNewApplicationStatus == TELRIVIA.MLV5.MLPresetPrint.App.EnumApplicationStatus.Closed ) ? true : false;
+            this.dxbedtPageSet.IsEnabled = ( eNewApplicationStatus == TELRIVIA.MLV5.MLPresetPrint.App.EnumApplicationStatus.Default ) ? true : false;
         }
 
         #region ウインドウの全般に関連する処理
@@ -1608,7 +1610,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI {
 
             // Closing is refused while the application status is anything other than Closed. The
             // page number box is enabled only under that same condition.
-            if ( TELRIVIA.MLV5.MLPresetPrint.Manager.App.ApplicationStatus != TELRIVIA.MLV5.MLPresetPrint.App.EnumApplicationStatus.Closed ) {
+            if ( TELRIVIA.MLV5.MLPresetPrint.Manager.App.ApplicationStatus != TELRIVIA.MLV5.MLPresetPrint.App.EnumApplicationStatus.Default ) {
                 //--- どれかが完了されてないときは終了しない
                 TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage( GetString( "MessageBoxText.W_WarnClosingMainWindow" ), MessageBoxButton.OK, null, "#AppName#" );
                 e.Cancel = true;

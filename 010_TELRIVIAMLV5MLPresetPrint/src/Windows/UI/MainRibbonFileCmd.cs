@@ -4,6 +4,8 @@ using System.Windows;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI
 {
+    using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+
     /// <summary>
     /// Ribbon commands for the application menu. Each command is created once in the constructor
     /// and added to Commands, and every one of them is enabled only while the application status is

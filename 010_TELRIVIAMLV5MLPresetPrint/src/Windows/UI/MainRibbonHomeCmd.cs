@@ -6,6 +6,8 @@ using System.Windows;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI
 {
+    using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+
     /// <summary>
     /// Ribbon commands for the Home tab, grouped as preview, print and settings. They are enabled
     /// by application status, preview type, the focused preset record or the loaded file.
@@ -120,7 +122,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI
                 return false;
             if (Manager.Preview.ViewModel == null)
                 return false;
-            if (Manager.Preview.ViewModel.PreviewType != EnumPreviewType.Realtime)
+            if (Manager.Preview.ViewModel.PreviewType != EnumPreviewType.RealTime)
                 return false;
 
             return true;
@@ -271,11 +273,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI
                 return false;
             if (Manager.Preset.PresetDataViewModel == null)
                 return false;
-            if (Manager.Preset.PresetDataViewModel.DataViewType != EnumDataView.Normal)
+            if (Manager.Preset.PresetDataViewModel.DataViewType != EnumDataView.PageView)
                 return false;
             if (!Manager.Preset.PresetDataViewModel.FocusedRecordStatus.HasValue)
                 return false;
-            if (Manager.Preset.PresetDataViewModel.FocusedRecordStatus.Value == EnumReserveRecordStatus.Default)
+            if (Manager.Preset.PresetDataViewModel.FocusedRecordStatus.Value == EnumReserveRecordStatus.Blank)
                 return false;
             if (Manager.App == null)
                 return false;
@@ -308,7 +310,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI
             {
                 if (!Manager.Preset.PresetDataViewModel.FocusedRecordStatus.HasValue)
                     return false;
-                if (Manager.Preset.PresetDataViewModel.FocusedRecordStatus.Value == EnumReserveRecordStatus.Default)
+                if (Manager.Preset.PresetDataViewModel.FocusedRecordStatus.Value == EnumReserveRecordStatus.Blank)
                     return false;
             }
             if (Manager.App == null)

@@ -4,6 +4,8 @@ using System.Windows;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI
 {
+    using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+
     /// <summary>
     /// Holds the ribbon "View" menu commands. Each panel gets three commands: a toggle bound to a
     /// single ribbon button, plus separate show and close commands. The toggle never changes a

@@ -2,7 +2,6 @@ using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.App.UI.OptionPages;
 using TELRIVIA.MLV5.MLPresetPrint.App.Data;
 using TELRIVIA.MLV5.MLPresetPrint.App.UI.OptionPages;
-using TELRIVIA.MLV5.MLPresetPrint.Manager;
 using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
@@ -11,6 +10,8 @@ using System.Windows.Input;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+
     /// <summary>
     /// Option.xaml の相互作用ロジック
     /// </summary>

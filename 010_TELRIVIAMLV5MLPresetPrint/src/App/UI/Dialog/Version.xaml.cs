@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.MLPresetPrint.Manager;
 using System;
 using System.Diagnostics;
 using System.Reflection;
@@ -6,6 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+
     /// <summary>
     /// Version.xaml の相互作用ロジック
     /// </summary>

@@ -96,11 +96,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.OptionPages
             // Both radio buttons share one handler; the sender decides which pattern is stored.
             if (sender == this.rbNumericKeyPatternCalculator)
             {
-                ViewModel.NumericKeyPattern = EnumNumericKeyPattern.CalculatorKeypad;
+                ViewModel.NumericKeyPattern = EnumNumericKeyPattern.Calculator;
             }
             if (sender == this.rbNumericKeyPatternTelephone)
             {
-                ViewModel.NumericKeyPattern = EnumNumericKeyPattern.TelephoneKeypad;
+                ViewModel.NumericKeyPattern = EnumNumericKeyPattern.Telephone;
             }
         }
 
@@ -116,14 +116,14 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.OptionPages
                 return;
             }
 
-            if (ViewModel.NumericKeyPattern == EnumNumericKeyPattern.CalculatorKeypad)
+            if (ViewModel.NumericKeyPattern == EnumNumericKeyPattern.Calculator)
             {
                 // Setting IsChecked raises Checked, which writes the same pattern back to the view
                 // model.
                 this.rbNumericKeyPatternCalculator.IsChecked = true;
 
             }
-            else if (ViewModel.NumericKeyPattern == EnumNumericKeyPattern.TelephoneKeypad)
+            else if (ViewModel.NumericKeyPattern == EnumNumericKeyPattern.Telephone)
             {
                 this.rbNumericKeyPatternTelephone.IsChecked = true;
             }

@@ -14,10 +14,10 @@ using TELRIVIA.MLV5.Common.Preset.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Controls.PopupCalendarContent;
+using static TELRIVIA.MLV5.Controls.PopupCalendarContent;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput;
-using TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput.Table;
+using static TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput.Table;
 using TELRIVIA.MLV5.Common.Preset.UI.View;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Editors;
@@ -26,6 +26,8 @@ using DevExpress.Xpf.Editors.Validation;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+
     /// <summary>
     /// DataListView.xaml 的互動邏輯
     /// </summary>
@@ -435,10 +437,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                         oFieldSettings,
                         oNewRecord.InputValues,
                         oBase,
-                        bForceToReplaceValue: true,
-                        bIsPresetDataPrinting: true,
-                        oVariableMLFile: oVariableMLFile,
-                        oVariableGlobal: oVariableGlobal);
+                        IsSetTableConvert: true,
+                        IsSetInitialValue: true,
+                        LocalVariables: oVariableMLFile,
+                        GlobalVariables: oVariableGlobal);
                 }
                 finally
                 {
@@ -470,15 +472,15 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                         break;
 
                     case EnumReserveRecordStatus.New:
-                    case EnumReserveRecordStatus.Editing:
+                    case EnumReserveRecordStatus.NewEditing:
                         oNewRecord.Status = oRecord.Status;
                         this.ViewModel.ReserveRecords[this.ViewModel.FocusedRecordIndex.Value] = oNewRecord;
                         break;
 
                     case EnumReserveRecordStatus.Import:
-                    case EnumReserveRecordStatus.Modified:
-                    case EnumReserveRecordStatus.Unchanged:
-                        oNewRecord.Status = EnumReserveRecordStatus.Modified;
+                    case EnumReserveRecordStatus.ReservedModified:
+                    case EnumReserveRecordStatus.Reserved:
+                        oNewRecord.Status = EnumReserveRecordStatus.ReservedModified;
                         this.ViewModel.ReserveRecords[this.ViewModel.FocusedRecordIndex.Value] = oNewRecord;
 
                         break;
@@ -536,7 +538,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             Keyboard.Focus(this.grdView);
 
             if (ActiveEditorSettings == null
-                || ActiveEditorSettings.EditorType == EnumEditorType.CallKey || ActiveEditorSettings.EditorType == EnumEditorType.CallKeyAddNew)
+                || ActiveEditorSettings.EditorType == EnumEditorType.CallKey || ActiveEditorSettings.EditorType == EnumEditorType.CallKey)
             {
                 this.grdView.FocusedColumn = this.colCallKey;
                 this.ShowGridEditor();
@@ -579,6 +581,14 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             GridColumn oColumn = this.grdView.FocusedColumn;
             this.grdView.FocusedColumn = null;
             this.grdView.FocusedColumn = oColumn;
+        }
+
+        /// <summary>
+        /// 一覧で編集中のセルのエディタ（編集中でなければ null）
+        /// </summary>
+        private TextEdit ActiveEditor
+        {
+            get { return this.grdView.ActiveEditor as TextEdit; }
         }
 
         /// <summary>
@@ -714,8 +724,8 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                     oRecord.InputValues,
                     oBaseDateTime,
                     nIndex + 1,
-                    ref sError,
-                    ref sMessage);
+                    out sError,
+                    out sMessage);
 
                 FieldSettings oFieldSettings = Manager.File.PresetDataFieldSettings;
                 if (oFieldSettings != null)
@@ -1056,12 +1066,12 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             }
             else if (oInput.IsShownGraphicList(true))
             {
-                EnumGraphicRegistration eEditMarkGraphic = EnumGraphicRegistration.Print;
+                EnumGraphicRegistration eEditMarkGraphic = EnumGraphicRegistration.Local;
                 // A global graphic input, or one whose variable references the global file, opens
                 // the common graphic list instead of the print list.
                 if (oInput.IsGlobalGraphic || oInput.VariableReference == EnumVariableReference.Global)
                 {
-                    eEditMarkGraphic = EnumGraphicRegistration.Common;
+                    eEditMarkGraphic = EnumGraphicRegistration.Global;
                 }
                 oEditor.PopupContentData = eEditMarkGraphic;
             }
@@ -1320,9 +1330,9 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                             }
 
                         case EnumReserveRecordStatus.Import:
-                        case EnumReserveRecordStatus.Unchanged:
+                        case EnumReserveRecordStatus.Reserved:
                             {
-                                oRecord.Status = EnumReserveRecordStatus.Modified; 
+                                oRecord.Status = EnumReserveRecordStatus.ReservedModified; 
                                 break;
                             }
 
@@ -1362,12 +1372,12 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                         // For non-key columns a New record becomes Editing, which marks a record
                         // whose key is already called but not yet committed.
                         case EnumReserveRecordStatus.New:
-                            oRecord.Status = EnumReserveRecordStatus.Editing;
+                            oRecord.Status = EnumReserveRecordStatus.NewEditing;
                             break;
 
                         case EnumReserveRecordStatus.Import:
-                        case EnumReserveRecordStatus.Unchanged:
-                            oRecord.Status = EnumReserveRecordStatus.Modified;
+                        case EnumReserveRecordStatus.Reserved:
+                            oRecord.Status = EnumReserveRecordStatus.ReservedModified;
                             break;
 
                         default:
@@ -1438,7 +1448,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                     {
                         // 若值沒變更，重抓listIndex顯示值可能會發生變化(ex.DirectTable新增可選筆數)。
                         // 需刷一次直通欄位的值，使轉碼吻合目前的運作。
-                        Manager.Input.SetDirectTableConvertedValue(oFieldSettings, oRecord.InputValues, oInput);
+                        Manager.Input.SetDirectTableConvertedValue(oFieldSettings, oRecord.InputValues, oInput, false);
                     }
                     int nCurrnetPosition = this.grdCtrl.GetListIndexByRowHandle(e.RowHandle);
 

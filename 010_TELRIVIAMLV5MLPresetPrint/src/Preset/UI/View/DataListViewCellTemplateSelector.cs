@@ -6,6 +6,9 @@ using System.Windows.Controls;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
+
     public class DataListViewCellTemplateSelector : DataTemplateSelector
     {
         /// <summary>

@@ -18,7 +18,7 @@ using DevExpress.Xpf.Grid.Themes;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput;
-using TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput.Table;
+using static TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput.Table;
 using TELRIVIA.MLV5.Common.Converters;
 using TELRIVIA.MLV5.Common.Graphic;
 using TELRIVIA.MLV5.Common.NumericKey.UI.View;
@@ -29,6 +29,9 @@ using DateTimeStringToDateTime = TELRIVIA.MLV5.Controls.PopupCalendarContent.Dat
 using PresetMessageBoxText = TELRIVIA.MLV5.Common.Preset.StringResource.MessageBoxText;
 namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
+
     public partial class DataPageView : WorkWindowView
     {
         public DataPageView()
@@ -46,11 +49,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 
             // 行セル編集モードで使用するため
             this.colCaption.Tag =
-                new PresetDataEditorSettings(EnumEditorType.Input);
+                new PresetDataEditorSettings(EnumEditorType.InputValue);
             this.colInputValue.Tag =
-                new PresetDataEditorSettings(EnumEditorType.Input);
+                new PresetDataEditorSettings(EnumEditorType.InputValue);
             this.colEditValue.Tag =
-                new PresetDataEditorSettings(EnumEditorType.Input,
+                new PresetDataEditorSettings(EnumEditorType.InputValue,
                                              null, null, EnumInputFieldType.EditDisplay);
         }
 
@@ -830,10 +833,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                             }));
                         break;
 
-                    case EnumReserveRecordStatus.Saved:
-                    case EnumReserveRecordStatus.Loaded:
-                    case EnumReserveRecordStatus.Modified:
-                        oNewRecord.Status = EnumReserveRecordStatus.Modified;
+                    case EnumReserveRecordStatus.Reserved:
+                    case EnumReserveRecordStatus.Import:
+                    case EnumReserveRecordStatus.ReservedModified:
+                        oNewRecord.Status = EnumReserveRecordStatus.ReservedModified;
                         this.ViewModel.ReserveRecords[this.ViewModel.FocusedRecordIndex.Value] = oNewRecord;
                         this.SetDataSource();
                         this.RefreshEditor();
@@ -904,7 +907,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 
             // 入力項目
             Manager.Input.UpdateInputSettings();
-            var oInputItems = Manager.Input.GetInputItems(EnumGetInputItemsMask.Preset)
+            var oInputItems = Manager.Input.GetInputItems(EnumGetInputItemsMask.All)
                                            .OrderBy(oItem => oItem.InputOrder);
             if (oInputItems != null)
             {
@@ -913,7 +916,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                     var oFieldInfo = oFieldSettings.FieldInformations.GetFieldInformation(oInputItem.ObjectID);
                     if (oFieldInfo.IsVisible)
                     {
-                        var eEditorType = oInputItem.IsPrintNumber ? EnumEditorType.PrintQuantity : EnumEditorType.Input;
+                        var eEditorType = oInputItem.IsPrintNumber ? EnumEditorType.PrintQuantity : EnumEditorType.InputValue;
                         this.m_oItemsSource.Add(new PresetDataEditorSettings(eEditorType, oFieldInfo, oInputItem,
                                                                              EnumInputFieldType.Input));
                     }
@@ -1022,7 +1025,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             TargetPageNumber = -1;
             switch (TargetPage)
             {
-                case EnumMovePageTarget.First:
+                case EnumMovePageTarget.Top:
                     TargetPageNumber = 1;
                     return true;
                 case EnumMovePageTarget.Previous:
@@ -1163,7 +1166,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 case EnumReserveRecordStatus.Copy:
                     sMessage = PresetMessageBoxText.CommitNewReservationRecordPrompt;
                     break;
-                case EnumReserveRecordStatus.Modified:
+                case EnumReserveRecordStatus.ReservedModified:
                     sMessage = PresetMessageBoxText.CommitExistedReservationRecordPrompt;
                     break;
                 // Only copied or modified records are asked about; any other status returns Error,
@@ -1193,6 +1196,14 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                     // impossible.
                     throw new InvalidOperationException();
             }
+        }
+
+        /// <summary>
+        /// 一覧で編集中のセルのエディタ（編集中でなければ null）
+        /// </summary>
+        private TextEdit ActiveEditor
+        {
+            get { return this.grdView.ActiveEditor as TextEdit; }
         }
 
         /// <summary>
@@ -1273,7 +1284,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             string sConvertedValue = null;
             bool bResult = Manager.Input.CheckInputData(sValue, oInputItem, Manager.File.MLFile, Manager.File.GlobalFile,
                                                         Manager.File.PresetDataFieldSettings, oRecord.InputValues,
-                                                        dtBaseDate, 0, ref sError, ref sConvertedValue);
+                                                        dtBaseDate, 0, out sError, out sConvertedValue);
             // "0" and "1" are the stored error flags read by InputCheckErrorToBoolean.
             string sHasInputError = bResult ? "0" : "1";
 
@@ -1481,9 +1492,9 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                             this.ViewModel.ReserveRecords.Add(new ReserveRecord { Status = EnumReserveRecordStatus.New });
                         }
                         break;
-                    case EnumReserveRecordStatus.Saved:
-                    case EnumReserveRecordStatus.Loaded:
-                        oRecord.Status = EnumReserveRecordStatus.Modified;
+                    case EnumReserveRecordStatus.Reserved:
+                    case EnumReserveRecordStatus.Import:
+                        oRecord.Status = EnumReserveRecordStatus.ReservedModified;
                         break;
                 }
             }
@@ -1849,9 +1860,9 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                         // New record keeps its status until its key is typed.
                         oRecord.Status = EnumReserveRecordStatus.Copy;
                         break;
-                    case EnumReserveRecordStatus.Saved:
-                    case EnumReserveRecordStatus.Loaded:
-                        oRecord.Status = EnumReserveRecordStatus.Modified;
+                    case EnumReserveRecordStatus.Reserved:
+                    case EnumReserveRecordStatus.Import:
+                        oRecord.Status = EnumReserveRecordStatus.ReservedModified;
                         break;
                 }
             }
@@ -1890,7 +1901,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 var oRecord = this.ViewModel.FocusedRecord;
 
                 // レイアウト切替
-                if (Manager.File.FileType == EnumFileType.LayoutSwitching)
+                if (Manager.File.FileType == EnumFileType.Sort)
                 {
                     string sLayoutFilePath;
                     if (!PresetRecordBase.JudgeLayout(Manager.File.FilePath, Manager.File.MLFile, oFieldSettings,

@@ -62,12 +62,12 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                         // The checks run in a fixed order of priority: calendar, then graphic
                         // list, then table list, then masked date-time, then plain text. An item
                         // that qualifies for several editors gets the first one that matches.
-                        if (ml_settings.EditorType == Common.Preset.EnumEditorType.Select)
+                        if (ml_settings.EditorType == Common.Preset.EnumEditorType.SearchKey)
 						{
 							// 項目編集（Select）
 							return row_data.TryFindResource("SimpleTextEdit") as DataTemplate;
 						}
-                        else if (ml_settings.EditorType == Common.Preset.EnumEditorType.InputDisable || ml_settings.EditorType == Common.Preset.EnumEditorType.InputEnable)
+                        else if (ml_settings.EditorType == Common.Preset.EnumEditorType.InputValue || ml_settings.EditorType == Common.Preset.EnumEditorType.PrintQuantity)
 						{
 							// 項目編集（InputDisable/InputEnable）
                             if (input.IsShownCalendar(true))

@@ -5,10 +5,11 @@ using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Preset.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.MLPresetPrint.Manager;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 {
+    using static TELRIVIA.MLV5.MLPresetPrint.Manager;
+
     /// <summary>
     /// 登録データを外部ファイルの読み書きを行うクラス
     /// </summary>
@@ -62,28 +63,28 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 
             switch (this.m_oSettings.FileFormat)
             {
-                case EnumVariableFileFormat.Tab:
+                case EnumVariableFileFormat.Txt:
                     {
                         this.m_sDelimitedChar = '\t';
                         // Tab, Space and OtherSeparate only replace the delimiter, then fall
                         // through to the CSV case so the quote character is taken from the
                         // settings too.
-                        goto case EnumVariableFileFormat.CSV;
+                        goto case EnumVariableFileFormat.Csv;
                     }
 
-                case EnumVariableFileFormat.Space:
+                case EnumVariableFileFormat.Prn:
                     {
                         this.m_sDelimitedChar = ' ';
-                        goto case EnumVariableFileFormat.CSV;
+                        goto case EnumVariableFileFormat.Csv;
                     }
-                case EnumVariableFileFormat.OtherSeparate:
+                case EnumVariableFileFormat.Other:
                     {
                         // Only the first character of Separator is used. An empty Separator throws
                         // IndexOutOfRangeException.
                         this.m_sDelimitedChar = m_oSettings.Separator[0];
-                        goto case EnumVariableFileFormat.CSV;
+                        goto case EnumVariableFileFormat.Csv;
                     }
-                case EnumVariableFileFormat.CSV:
+                case EnumVariableFileFormat.Csv:
                     {
                         // This flag is always true at this point, so QuateMark[0] is always read.
                         // An empty QuateMark throws.
@@ -123,7 +124,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 				{
 					// Only records that were edited are written. Null records and records still in
 					// NotEdited, which is how Read loads every row, are left out.
-					if (oRecord != null && oRecord.Status != EnumReserveRecordStatus.NotEdited)
+					if (oRecord != null && oRecord.Status != EnumReserveRecordStatus.Import)
 					{
 						OSw.WriteLine(this.GetExportReserveRecordText(oRecord));
 					}
@@ -161,7 +162,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 					// Every record that is read starts as NotEdited, so Write will not export it
 					// again unless it is changed.
 					LstReserveRecord.Add(
-                        ReserveRecord.Create(sLines, Settings, EnumReserveRecordStatus.NotEdited)
+                        ReserveRecord.Create(sLines, Settings, EnumReserveRecordStatus.Import)
                     );
 				}
 			}

@@ -9,12 +9,15 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Preset.Data;
 using TELRIVIA.MLV5.Common.Preset.UI.View;
-using TELRIVIA.MLV5.Common.Preset.StringResource;
+using static TELRIVIA.MLV5.Common.Preset.StringResource;
 using TELRIVIA.MLV5.MLPresetPrint.Input;
 using TELRIVIA.MLV5.Common.File;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+    using EnumApplicationStatus = TELRIVIA.MLV5.MLPresetPrint.App.EnumApplicationStatus;
+
     /// <summary>
     /// プリセットデータView ViewModel
     /// </summary>
@@ -524,7 +527,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// </summary>
         public void SetSelectedRecordIndexesForPageView()
         {
-            if (base.DataViewType == EnumDataView.Page) {
+            if (base.DataViewType == EnumDataView.PageView) {
                 // The field is written directly, so this update sends no SelectedRecordIndexes
                 // change notification. With no focus, the selection is left as it was.
                 if (this.m_nFocusedRecordIndex.HasValue) {
@@ -549,7 +552,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.Preset == null) {
@@ -572,10 +575,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             }
 
             switch (base.DataViewType) {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     Manager.Preset.DataPageView.SetFocus();
                     break;
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     Manager.Preset.DataListView.SetFocus();
                     break;
             }
@@ -590,7 +593,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.Preset == null) {
@@ -609,13 +612,13 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 return;
             }
 
-            EnumDataView oNextViewType = EnumDataView.Page;
+            EnumDataView oNextViewType = EnumDataView.PageView;
             switch (base.DataViewType) {
-                case EnumDataView.Page:
-                    oNextViewType = EnumDataView.List;
+                case EnumDataView.PageView:
+                    oNextViewType = EnumDataView.ListView;
                     break;
-                case EnumDataView.List:
-                    oNextViewType = EnumDataView.Page;
+                case EnumDataView.ListView:
+                    oNextViewType = EnumDataView.PageView;
                     break;
                 default:
                     // Only Page and List are handled. Any other view type throws instead of
@@ -635,7 +638,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.Preset == null) {
@@ -655,10 +658,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             }
 
             switch (base.DataViewType) {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     Manager.Preset.DataPageView.CallEditor();
                     break;
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     Manager.Preset.DataListView.CallEditor();
                     break;
                 default:
@@ -675,7 +678,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.Preset == null) {
@@ -701,12 +704,12 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             }
 
             switch (base.DataViewType) {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     // The page view's Commit receives true, and the list view's Commit takes no
                     // argument.
                     Manager.Preset.DataPageView.Commit(true);
                     break;
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     Manager.Preset.DataListView.Commit();
                     break;
                 default:
@@ -797,14 +800,14 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.File.IsOpened == false) {
                 return false;
             }
 
-            if (base.DataViewType != EnumDataView.List) {
+            if (base.DataViewType != EnumDataView.ListView) {
                 return false;
             }
 
@@ -876,7 +879,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.File.IsOpened == false) {
@@ -884,7 +887,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             }
 
             switch (base.DataViewType) {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     if (Manager.Preset.DataPageView == null) {
                         return false;
                     }
@@ -900,7 +903,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                     }
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
 
                     if (Manager.Preset.DataListView == null) {
                         return false;
@@ -937,10 +940,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             // 削除確認メッセージの表示
             string sMessage = string.Empty; 
             switch (base.DataViewType) {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     sMessage = MessageBoxText.DeletePresetDataPagePrompt;
                     break;
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     sMessage = MessageBoxText.DeletePresetDataRowPrompt;
                     break;
                 default:
@@ -965,10 +968,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
-            if (base.DataViewType != EnumDataView.List) {
+            if (base.DataViewType != EnumDataView.ListView) {
                 return false;
             }
             if (Manager.Preset.DataListView == null) {
@@ -1004,7 +1007,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <returns>ページコマンドの実行可否</returns>
         protected override bool TopPageCommandCanExecute()
         {
-            return this.PageCommand.CanExecute(EnumMovePageTarget.Page_Top);
+            return this.PageCommand.CanExecute(EnumMovePageTarget.Top);
         }
 
         /// <summary>
@@ -1020,7 +1023,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 return;
             }
 
-            this.PageCommand.Execute(EnumMovePageTarget.Page_Top);
+            this.PageCommand.Execute(EnumMovePageTarget.Top);
         }
 
         /// <summary>
@@ -1029,7 +1032,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <returns>ページコマンドの実行可否</returns>
         protected override bool PrevPageCommandCanExecute()
         {
-            return this.PageCommand.CanExecute(EnumMovePageTarget.Page_Prev);
+            return this.PageCommand.CanExecute(EnumMovePageTarget.Previous);
         }
 
         /// <summary>
@@ -1042,7 +1045,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 return;
             }
 
-            this.PageCommand.Execute(EnumMovePageTarget.Page_Prev);
+            this.PageCommand.Execute(EnumMovePageTarget.Previous);
         }
 
         /// <summary>
@@ -1051,7 +1054,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <returns>ページコマンドの実行可否</returns>
         protected override bool NextPageCommandCanExecute()
         {
-            return this.PageCommand.CanExecute(EnumMovePageTarget.Page_Next);
+            return this.PageCommand.CanExecute(EnumMovePageTarget.Next);
         }
 
         /// <summary>
@@ -1064,7 +1067,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 return;
             }
 
-            this.PageCommand.Execute(EnumMovePageTarget.Page_Next);
+            this.PageCommand.Execute(EnumMovePageTarget.Next);
         }
 
         /// <summary>
@@ -1073,7 +1076,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <returns>ページコマンドの実行可否</returns>
         protected override bool LastPageCommandCanExecute()
         {
-            return this.PageCommand.CanExecute(EnumMovePageTarget.Page_Last);
+            return this.PageCommand.CanExecute(EnumMovePageTarget.Last);
         }
 
         /// <summary>
@@ -1086,7 +1089,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 return;
             }
 
-            this.PageCommand.Execute(EnumMovePageTarget.Page_Last);
+            this.PageCommand.Execute(EnumMovePageTarget.Last);
         }
 
         /// <summary>
@@ -1095,7 +1098,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <returns>ページコマンドの実行可否</returns>
         protected override bool NewPageCommandCanExecute()
         {
-            return this.PageCommand.CanExecute(EnumMovePageTarget.Page_New);
+            return this.PageCommand.CanExecute(EnumMovePageTarget.New);
         }
 
         /// <summary>
@@ -1108,7 +1111,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 return;
             }
 
-            this.PageCommand.Execute(EnumMovePageTarget.Page_New);
+            this.PageCommand.Execute(EnumMovePageTarget.New);
         }
 
         /// <summary>
@@ -1121,13 +1124,13 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.Preset == null) {
                 return false;
             }
-            if (base.DataViewType != EnumDataView.Page) {
+            if (base.DataViewType != EnumDataView.PageView) {
                 return false;
             }
             if (Manager.Preset.DataPageView == null) {
@@ -1184,7 +1187,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.File.IsOpened == false) {
@@ -1205,7 +1208,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 
             string sFilePath = string.Empty;
             try {
-                var oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.ImportPresetData);
+                var oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectInputData);
 
                 oDialog.Title = TELRIVIA.MLV5.MLPresetPrint.Input.StringResource.FileDialog.ImportExternalFileTitle;
                 oDialog.Filter = TELRIVIA.MLV5.MLPresetPrint.Input.StringResource.FileDialog.ExternalFileFilter;
@@ -1259,7 +1262,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                             l_searchKey.Equals(l_registerSearchKey))
                         {
                             importReservers[i] = (ReserveRecord)l_registerReserveRecordList[j].Clone();
-                            importReservers[i].Status = EnumReserveRecordStatus.Old;
+                            importReservers[i].Status = EnumReserveRecordStatus.Reserved;
                         }
                     }
                 }
@@ -1294,11 +1297,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <param name="oFileDialog">ファイルダイアログ</param>
         private void SetCustomFileDialogSettings(CustomFileDialogBase oFileDialog)
         {
-            oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.InputEncording;
+            oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
             oFileDialog.EncodeType = Manager.App.OptionData.ExternalFileSettings.EncodingType;
 
             //ファイル形式により拡張子を変更
-            if (Manager.App.OptionData.ExternalFileSettings.FileFormat == EnumVariableFileFormat.CSV) {
+            if (Manager.App.OptionData.ExternalFileSettings.FileFormat == EnumVariableFileFormat.Csv) {
                 // Both formats use ".csv" and the first filter.
                 oFileDialog.DefaultExtension = ".csv";
                 oFileDialog.FilterIndex = 1;
@@ -1317,7 +1320,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.File.IsOpened == false) {
@@ -1339,7 +1342,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 
             string sFilePath = string.Empty;
             try {
-                var oDialog = CustomSaveFileDialog.Create(EnumFileDialogType.ExportPresetData);
+                var oDialog = CustomSaveFileDialog.Create(EnumFileDialogType.SaveInputData);
 
                 oDialog.Title = TELRIVIA.MLV5.MLPresetPrint.Input.StringResource.FileDialog.SaveExternalFileTitle;
                 oDialog.Filter = TELRIVIA.MLV5.MLPresetPrint.Input.StringResource.FileDialog.ExternalFileFilter;
@@ -1439,9 +1442,9 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// </summary>
         private void BeginReserveRecordManipulation()
         {
-            if (base.DataViewType == EnumDataView.Page) {
+            if (base.DataViewType == EnumDataView.PageView) {
                 Manager.Preset.DataPageView.BeginDataUpdate();
-            } else if (base.DataViewType == EnumDataView.List) {
+            } else if (base.DataViewType == EnumDataView.ListView) {
                 Manager.Preset.DataListView.grdCtrl.BeginDataUpdate();
             }
             // CollectionChanged is detached while a bulk change is running, so ReserveCount is not
@@ -1476,7 +1479,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             // views make from then on update ReserveCount again.
             this.m_oReserveRecords.CollectionChanged += ReserveRecords_CollectionChanged;
 
-            if (base.DataViewType == EnumDataView.Page) {
+            if (base.DataViewType == EnumDataView.PageView) {
                 Manager.Preset.DataPageView.SetDataSource();
                 Manager.Preset.DataPageView.RefreshEditor(false);
                 // While an import is running, the page view's EndDataUpdate is skipped here.
@@ -1484,7 +1487,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 {
                     Manager.Preset.DataPageView.EndDataUpdate();
                 }
-            } else if (base.DataViewType == EnumDataView.List) {
+            } else if (base.DataViewType == EnumDataView.ListView) {
                 Manager.Preset.DataListView.grdCtrl.EndDataUpdate();
                 Manager.Preset.DataListView.grdView.ClearSelection();
                 Manager.Preset.DataListView.grdView.SetGridFocus(oFocusedRecordAfter);
@@ -1549,13 +1552,13 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.File.IsOpened == false) {
                 return false;
             }
-            if (base.DataViewType != EnumDataView.List) {
+            if (base.DataViewType != EnumDataView.ListView) {
                 return false;
             }
 
@@ -1600,7 +1603,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 // later edits from reaching the clipboard data.
                 if (oRecord.IsStatusNew == false) {
                     ReserveRecord oClone = oRecord.Clone() as ReserveRecord;
-                    oClone.Status = EnumReserveRecordStatus.Old;
+                    oClone.Status = EnumReserveRecordStatus.Reserved;
                     CopyRecords.Add(oClone);
                 }
             }

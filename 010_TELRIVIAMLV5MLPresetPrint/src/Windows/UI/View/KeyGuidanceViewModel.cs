@@ -5,6 +5,8 @@ using TELRIVIA.MLV5.MLPresetPrint.Windows.UI;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+
     public partial class KeyGuidanceViewModel : KeyGuidanceViewModelBase
     {
 		#region メンバー変数...
@@ -61,39 +63,39 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI.View
 		{
 			switch (eKeyOperation)
 			{
-				case EnumKeyOperation.HELP:
+				case EnumKeyOperation.Help:
 					return GetHelpCommand();
-				case EnumKeyOperation.INITIALIZE:
+				case EnumKeyOperation.None:
 					break;
-				case EnumKeyOperation.PRINT_CALL:
+				case EnumKeyOperation.PrintCall:
 					return GetPrintCallCommand();
-				case EnumKeyOperation.PRINT_RESERVE:
+				case EnumKeyOperation.PrintReservation:
 					return GetPrintReservationCommand();
-				case EnumKeyOperation.PREVIEW:
+				case EnumKeyOperation.Preview:
 					return GetPreviewCommand();
-				case EnumKeyOperation.COMMIT_PRESET_DATA:
+				case EnumKeyOperation.CommitPresetData:
 					return GetCommitPresetDataCommand();
-				case EnumKeyOperation.CALL_PRESET_DATA:
+				case EnumKeyOperation.CallPresetData:
 					return GetCallPresetDataCommand();
-				case EnumKeyOperation.CHANGE_VIEW_TYPE:
+				case EnumKeyOperation.ChangeViewType:
 					return GetChangeViewTypeCommand();
-				case EnumKeyOperation.NEXT_PAGE:
+				case EnumKeyOperation.NextPage:
 					return GetNextPageCommand();
-				case EnumKeyOperation.SET_SEQUENCE:
+				case EnumKeyOperation.SequenceSetting:
 					return GetSequenceSettingCommand();
-				case EnumKeyOperation.SET_LAYOUT_PRINT_ACTION:
+				case EnumKeyOperation.OperationSetting:
 					return GetOperationSettingCommand();
-				case EnumKeyOperation.APP_END:
+				case EnumKeyOperation.ApplicationEnd:
 					return GetApplicationEndCommand();
-				case EnumKeyOperation.PRINTER_SELECT:
+				case EnumKeyOperation.SelectPrinter:
 					return GetSelectPrinterCommand();
-				case EnumKeyOperation.DELETE_PRESET_DATA:
+				case EnumKeyOperation.DeletePresetData:
 					return GetDeletePresetDataCommand();
-				case EnumKeyOperation.PREV_PAGE:
+				case EnumKeyOperation.PreviousPage:
 					return GetPreviousPageCommand();
-				case EnumKeyOperation.SET_PRINT_ADJUST:
+				case EnumKeyOperation.PrintSetting:
 					return GetPrintSettingCommand();
-				case EnumKeyOperation.SET_SORT_PRINT_ACTION:
+				case EnumKeyOperation.SortOperationSetting:
 					return GetSortOperationSettingCommand();
 			}
 
