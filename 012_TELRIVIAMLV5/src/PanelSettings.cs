@@ -1,44 +1,42 @@
-using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Docking.Base;
 
 namespace TELRIVIA.MLV5
 {
     /// <summary>
-    /// メインウィンドウの一つのドッキングパネルの動作設定(MainViewModel が既定値を持ち、Main がパネルに移す)。
+    /// ドッキングパネルの動作設定（メイン画面のビューモデルが持ち、パネルの同名プロパティにバインドする）。
+    /// <para>既定値は DevExpress のパネルの既定値と同じ（すべて許可、ボタン表示）。</para>
     /// </summary>
     public class PanelSettings
     {
-        public bool AllowContextMenu { get; set; }
-        public bool AllowClose { get; set; }
-        public bool AllowDock { get; set; }
-        public bool AllowDrag { get; set; }
-        public bool AllowFloat { get; set; }
-        public bool AllowHide { get; set; }
-        public bool AllowMove { get; set; }
-        public bool ShowCloseButton { get; set; }
+        /// <summary>コンテキストメニューを許すか</summary>
+        public bool AllowContextMenu { get; set; } = true;
+
+        /// <summary>閉じることを許すか</summary>
+        public bool AllowClose { get; set; } = true;
+
+        /// <summary>ドッキングを許すか</summary>
+        public bool AllowDock { get; set; } = true;
+
+        /// <summary>ドラッグを許すか</summary>
+        public bool AllowDrag { get; set; } = true;
+
+        /// <summary>フローティングを許すか</summary>
+        public bool AllowFloat { get; set; } = true;
+
+        /// <summary>自動的に隠すことを許すか</summary>
+        public bool AllowHide { get; set; } = true;
+
+        /// <summary>移動を許すか</summary>
+        public bool AllowMove { get; set; } = true;
+
+        /// <summary>閉じるボタンを表示するか</summary>
+        public bool ShowCloseButton { get; set; } = true;
+
+        /// <summary>ピン（自動的に隠す）ボタンを表示するか</summary>
+        public bool ShowPinButton { get; set; } = true;
+
+        /// <summary>自動的に隠したときに寄せる辺</summary>
         public AutoHideType AutoHideDockType { get; set; }
-    }
-
-    /// <summary>
-    /// 作業ウィンドウを並べるタブ付きグループの設定。
-    /// </summary>
-    public class DocumentGroupSettings : PanelSettings
-    {
-        public ClosePageButtonShowMode ClosePageButtonShowMode { get; set; }
-        public MDIStyle MDIStyle { get; set; }
-        public bool ShowControlBox { get; set; }
-        public bool ShowDropDownButton { get; set; }
-    }
-
-    /// <summary>
-    /// ドッキングマネージャ全体の設定。
-    /// </summary>
-    public class DockingWindowSettings
-    {
-        public bool AllowDocumentSelector { get; set; }
-        public ClosedPanelsBarVisibility ClosedPanelsBarVisibility { get; set; }
-        public MDIMergeStyle MDIMergeStyle { get; set; }
-        public FloatingMode FloatingMode { get; set; }
     }
 }
