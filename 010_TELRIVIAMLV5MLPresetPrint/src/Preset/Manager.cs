@@ -64,9 +64,9 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                 // have a view; any other value throws.
                 switch (m_oPresetDataViewModel.DataViewType)
                 {
-                    case EnumDataView.PageView:
+                    case EnumDataView.Page:
                         return DataPageView;
-                    case EnumDataView.ListView:
+                    case EnumDataView.List:
                         return DataListView;
                     default:
                         throw new InvalidOperationException();
@@ -298,7 +298,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             {
                 // Only the active style's editor is activated; the inactive one is set up later in
                 // OnDataViewTypePropertyChanged when the user switches.
-                case EnumDataView.PageView:
+                case EnumDataView.Page:
                     // データ表示様式(ページ表示)更新処理
                     DataPageView.ActivateEditor(null);
                     // A null settings argument makes the editor start without carrying over state
@@ -306,7 +306,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                     DataPageView.RefreshEditor(false);
                     break;
 
-                case EnumDataView.ListView:
+                case EnumDataView.List:
                     // データ表示様式(リスト表示)更新処理
                     DataListView.ActivateEditor(null);
                     DataListView.RefreshEditor();
@@ -348,11 +348,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             // データ表示様式でコミット時の対処を変える
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.PageView:
+                case EnumDataView.Page:
                     // The result of the active view's commit is returned as is, so a failed commit
                     // in either view reaches the caller.
                     return MLPresetPrint.Manager.Preset.DataPageView.Commit(false);
-                case EnumDataView.ListView:
+                case EnumDataView.List:
                     return MLPresetPrint.Manager.Preset.DataListView.Commit();
                 default:
                     // Any display style other than Page or List is treated as having nothing to
@@ -373,11 +373,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             // データ表示様式が「ページ表示」のとき、DataPageView.PostEditor()
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.PageView:
+                case EnumDataView.Page:
                     MLPresetPrint.Manager.Preset.DataPageView.PostEditor();
                     break;
 
-                case EnumDataView.ListView:
+                case EnumDataView.List:
                     MLPresetPrint.Manager.Preset.DataListView.PostEditor();
                     break;
             }
@@ -395,11 +395,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             // データ表示様式が「ページ表示」のとき、DataPageView.CloseEditor()
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.PageView:
+                case EnumDataView.Page:
                     MLPresetPrint.Manager.Preset.DataPageView.CloseEditor();
                     break;
 
-                case EnumDataView.ListView:
+                case EnumDataView.List:
                     MLPresetPrint.Manager.Preset.DataListView.CloseEditor();
                     break;
             }
@@ -509,7 +509,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
 
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.PageView:
+                case EnumDataView.Page:
                     if (DataPageView == null)
                     {
                         return;
@@ -520,7 +520,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                     DataPageView.RefreshInputEditField(RecordIndex, Field, InputItem, true, true);
                     break;
 
-                case EnumDataView.ListView:
+                case EnumDataView.List:
                     if (DataListView == null)
                     {
                         return;
@@ -585,7 +585,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
 
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.PageView:
+                case EnumDataView.Page:
                     if (DataPageView == null)
                     {
                         return;
@@ -594,7 +594,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                     DataPageView.DoInputCheckError(oInput, oRecord, nReserveRecordIndex, bMovePage);
                     break;
 
-                case EnumDataView.ListView:
+                case EnumDataView.List:
                     if (DataListView == null)
                     {
                         return;
@@ -619,7 +619,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
 
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.PageView:
+                case EnumDataView.Page:
                     if (DataPageView == null)
                     {
                         return;
@@ -628,7 +628,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                     DataPageView.ClearInputCheckError(oRecord);
                     break;
 
-                case EnumDataView.ListView:
+                case EnumDataView.List:
                     if (DataListView == null)
                     {
                         return;
@@ -650,7 +650,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                 return true;
             }
 
-            if (PresetDataViewModel.DataViewType != EnumDataView.PageView)
+            if (PresetDataViewModel.DataViewType != EnumDataView.Page)
             {
                 return false;
             }
@@ -674,7 +674,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                 // データ表示様式(前回)毎の処理
                 switch (m_eOldViewType)
                 {
-                    case EnumDataView.PageView:
+                    case EnumDataView.Page:
                         // データ表示様式(ページ表示)を取り扱う
                         DataPageView.PostEditor();
                         // The settings returned by the deactivated editor are handed to the newly
@@ -682,7 +682,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                         oSettings = DataPageView.DeactivateEditor();
                         break;
 
-                    case EnumDataView.ListView:
+                    case EnumDataView.List:
                         // データ表示様式(リスト表示)を取り扱う
                         DataListView.PostEditor();
                         oSettings = DataListView.DeactivateEditor();
@@ -692,12 +692,12 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                 // データ表示様式毎の処理
                 switch (m_oPresetDataViewModel.DataViewType)
                 {
-                    case EnumDataView.PageView:
+                    case EnumDataView.Page:
                         // データ表示様式(ページ表示)を取り扱う
                         DataPageView.ActivateEditor(oSettings);
                         DataPageView.RefreshEditor(false);
                         break;
-                    case EnumDataView.ListView:
+                    case EnumDataView.List:
                         // データ表示様式(リスト表示)を取り扱う
                         DataListView.ActivateEditor(oSettings);
                         DataListView.RefreshEditor();
@@ -733,7 +733,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             {
                 // POINT: 選択状態(ハイライト表示)は、プレビュー表示を正しくするために、ビューモデルに摘載する
                 // データ表示様式(ページ表示)を取り扱う場合
-                if (m_oPresetDataViewModel.DataViewType == EnumDataView.PageView)
+                if (m_oPresetDataViewModel.DataViewType == EnumDataView.Page)
                 {
                     // フォーカスレコードに連動して、以下の選択状態となるレコードを変化させる
                     m_oPresetDataViewModel.SetSelectedRecordIndexesForPageView();

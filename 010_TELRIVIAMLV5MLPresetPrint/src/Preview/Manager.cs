@@ -138,7 +138,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
 
             // The reserve list view always forces a list preview; the other views follow the
             // option setting and fall back to a page preview.
-            if (MLPresetPrint.Manager.Preset.PresetDataViewModel.DataViewType == EnumDataView.ListView)
+            if (MLPresetPrint.Manager.Preset.PresetDataViewModel.DataViewType == EnumDataView.ReserveList)
             {
                 oNewPreviewType = EnumPreviewType.Manual;
             }
@@ -193,10 +193,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
 
             switch (MLPresetPrint.Manager.Preset.PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.PageView:
+                case EnumDataView.ReservePage:
                     ePrintType = EnumPrintType.PreviewPage;
                     break;
-                case EnumDataView.ListView:
+                case EnumDataView.ReserveList:
                     ePrintType = EnumPrintType.PreviewList;
                     break;
             }
