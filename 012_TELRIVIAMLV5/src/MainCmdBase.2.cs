@@ -80,6 +80,14 @@ namespace TELRIVIA.MLV5
             }
         }
 
+        /// <summary>
+        /// プロパティの変更を通知する（プロパティを式 () => Property で指定する）
+        /// </summary>
+        protected void NotifyPropertyChanged<T>(System.Linq.Expressions.Expression<System.Func<T>> oProperty)
+        {
+            NotifyPropertyChanged(((System.Linq.Expressions.MemberExpression)oProperty.Body).Member.Name);
+        }
+
         #endregion
     }
 }

@@ -16,7 +16,9 @@ namespace TELRIVIA.MLV5.Common.Component
             /// <summary>プリンタが見つからない</summary>
             PrinterNotFound,
             /// <summary>取り消せなかった</summary>
-            Error
+            Error,
+            /// <summary>取り消した（OK と同じ）</summary>
+            Success = OK
         }
 
         /// <summary>

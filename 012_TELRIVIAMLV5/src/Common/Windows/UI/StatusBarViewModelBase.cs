@@ -18,7 +18,7 @@ namespace TELRIVIA.MLV5.Common.Windows.UI
         private string m_sPrinterModel = string.Empty;
         private string m_sDriverName = string.Empty;
         private string m_sPaperSensorSize = string.Empty;
-        private int m_nVisibleRowCount;
+        private int? m_nVisibleRowCount;
 
         #endregion
 
@@ -88,7 +88,7 @@ namespace TELRIVIA.MLV5.Common.Windows.UI
         }
 
         /// <summary>表示行数</summary>
-        public int VisibleRowCount
+        public int? VisibleRowCount
         {
             get { return m_nVisibleRowCount; }
             set { if (m_nVisibleRowCount != value) { m_nVisibleRowCount = value; NotifyPropertyChanged("VisibleRowCount"); } }
@@ -107,6 +107,14 @@ namespace TELRIVIA.MLV5.Common.Windows.UI
             {
                 oHandler(this, new PropertyChangedEventArgs(sPropertyName));
             }
+        }
+
+        /// <summary>
+        /// プロパティの変更を通知する（プロパティを式 () => Property で指定する）
+        /// </summary>
+        protected void NotifyPropertyChanged<T>(System.Linq.Expressions.Expression<System.Func<T>> oProperty)
+        {
+            NotifyPropertyChanged(((System.Linq.Expressions.MemberExpression)oProperty.Body).Member.Name);
         }
 
         #endregion
