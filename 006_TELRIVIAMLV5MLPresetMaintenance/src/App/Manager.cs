@@ -5,14 +5,12 @@ using Microsoft.Win32;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPresetMaintenance.App.Data;
 using TELRIVIA.MLV5.MLPresetMaintenance.App.UI;
-using TELRIVIA.MLV5.MLPresetMaintenance.File.Data;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.App
 {
@@ -194,14 +192,14 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.App
                 }
 
                 // With no path given, the open overload without a path is used; both calls pass
-                // EnumFileType.Invalid.
+                // EnumFileType.Unknown.
                 if (string.IsNullOrEmpty(sFilePath))
                 {
-                    MLPresetMaintenance.Manager.File.Open(EnumFileType.Invalid);
+                    MLPresetMaintenance.Manager.File.Open(EnumFileType.Unknown);
                 }
                 else
                 {
-                    MLPresetMaintenance.Manager.File.Open(sFilePath, EnumFileType.Invalid);
+                    MLPresetMaintenance.Manager.File.Open(sFilePath, EnumFileType.Unknown);
                 }
             }
             catch (Exception ex)
@@ -337,9 +335,9 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.App
 
             switch (MLPresetMaintenance.Manager.File.FileType)
             {
-                case EnumFileType.MLLayout:
+                case EnumFileType.Layout:
                     return EnumOperationMode.PresetLayoutMaintenance;
-                case EnumFileType.Array:
+                case EnumFileType.Sort:
                     return EnumOperationMode.PresetSortMaintenance;
                 default:
                     // An open file of any type other than layout or sort throws.

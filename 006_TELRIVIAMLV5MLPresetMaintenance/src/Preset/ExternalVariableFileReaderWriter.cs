@@ -66,20 +66,20 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
             switch (m_oSettings.FileFormat)
             {
                 // タブ区切り
-                case EnumVariableFileFormat.TabSeparate:
+                case EnumVariableFileFormat.Txt:
                     m_sDelimitedChar = '\t';
-                    goto case EnumVariableFileFormat.CSVFile;
+                    goto case EnumVariableFileFormat.Csv;
                 // スペース区切り
-                case EnumVariableFileFormat.SpaceSeparate:
+                case EnumVariableFileFormat.Prn:
                     m_sDelimitedChar = ' ';
-                    goto case EnumVariableFileFormat.CSVFile;
+                    goto case EnumVariableFileFormat.Csv;
 
                 // カスタム
-                case EnumVariableFileFormat.OriginalFile:
+                case EnumVariableFileFormat.Other:
                     // A custom format uses only the first character of Separator. An empty
                     // Separator throws here.
                     m_sDelimitedChar = m_oSettings.Separator[0];
-                    goto case EnumVariableFileFormat.CSVFile;
+                    goto case EnumVariableFileFormat.Csv;
 
                 default:
                     // An unrecognized format is rejected before any read or write can run with a
@@ -87,7 +87,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                     throw new InvalidOperationException();
 
                 // CSVファイル
-                case EnumVariableFileFormat.CSVFile:
+                case EnumVariableFileFormat.Csv:
                     if (m_bHasFieldsEnclosedInQuotes)
                     {
                         // A custom quote character applies only when quote handling is on;
@@ -149,7 +149,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
         public EnumResult Read(
                     string FilePath,
                     TELRIVIA.MLV5.Common.Preset.Data.FieldSettings Settings,
-                    TELRIVIA.MLV5.Common.MLEncoding ByteLengthEncoding,
+                    TELRIVIA.MLV5.MLEncoding ByteLengthEncoding,
                     out List<TELRIVIA.MLV5.Common.Preset.Data.PresetRecord> LstPresetRecord
             )
         {

@@ -10,7 +10,6 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.ML;
 using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Preset.Data;
@@ -20,10 +19,13 @@ using TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
 {
+    using StringResource = TELRIVIA.MLV5.Common.Preset.StringResource;
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
+
     /// <summary>
     /// プリセットメンテ 独自のプリセット関連の処理を提供するクラスです。
     /// </summary>
-    public class Manager : ManagerBase
+    public class Manager : TELRIVIA.MLV5.Common.Preset.ManagerBase
     {
         #region プロパティ
 
@@ -500,7 +502,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                 {
                     // When a cached copy exists, an upload is queued only if its MD5 differs from
                     // the file just saved.
-                    if (File.Exists(configFilePathOnLocalCache))
+                    if (System.IO.File.Exists(configFilePathOnLocalCache))
                     {
                         var sDataHash = CommonIO.CalculateFileMD5Hash(sDataPath);
                         var sCacheHash = CommonIO.CalculateFileMD5Hash(configFilePathOnLocalCache);
@@ -516,7 +518,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                         TELRIVIA.MLV5.Common.MLFileManager.CommonIO.TransferFileToDestination(sDataPath, configFilePathOnLocalCache);
                         // The ".upload" marker is checked first so that a file already waiting for
                         // upload is not marked twice.
-                        if (File.Exists(configFilePathOnLocalCache) && !File.Exists(configFilePathOnLocalCache + ".upload"))
+                        if (System.IO.File.Exists(configFilePathOnLocalCache) && !System.IO.File.Exists(configFilePathOnLocalCache + ".upload"))
                         {
                             CommonIO.MarkFileForUpload(configFilePathOnLocalCache);
                         }
@@ -531,7 +533,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                         //Upload file for client
                         //Copy local file to share path.
                         TELRIVIA.MLV5.Common.MLFileManager.CommonIO.TransferFileToDestination(sDataPath, configFilePathOnLocalCache);
-                        if (File.Exists(configFilePathOnLocalCache) && !File.Exists(configFilePathOnLocalCache + ".upload"))
+                        if (System.IO.File.Exists(configFilePathOnLocalCache) && !System.IO.File.Exists(configFilePathOnLocalCache + ".upload"))
                         {
                             CommonIO.MarkFileForUpload(configFilePathOnLocalCache);
 

@@ -12,13 +12,8 @@ using TELRIVIA.MLV5.Common.Preview;
 using TELRIVIA.MLV5.MLPresetMaintenance.App;
 using TELRIVIA.MLV5.Common.Preset.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Tools.Parser;
-using TELRIVIA.MLV5.Tools.Formula;
 using TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI;
 using TELRIVIA.MLV5.MLPresetMaintenance.Print;
-using TELRIVIA.MLV5.Common.PrinterByPass;
-using TELRIVIA.MLV5.Common.Ribbon;
-using TELRIVIA.MLV5.MLPresetMaintenance.PrinterByPass;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
 {
@@ -180,7 +175,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
             EnumPreviewType oNextPreviewType;
 
             // ビューによる判断
-            if (MLPresetMaintenance.Manager.Preset.PresetDataViewModel.DataViewType == EnumDataView.Independent)
+            if (MLPresetMaintenance.Manager.Preset.PresetDataViewModel.DataViewType == EnumDataView.ListView)
             {
                 oNextPreviewType = EnumPreviewType.Manual;
             }
@@ -192,7 +187,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
             // リアルタイム
             else
             {
-                oNextPreviewType = EnumPreviewType.AutoRealtime;
+                oNextPreviewType = EnumPreviewType.RealTime;
             }
 
             // プレビュータイプ変更
@@ -213,7 +208,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
             }
 
             // リアルタイムプレビュー
-            if (this.ViewModel.PreviewType == EnumPreviewType.AutoRealtime &&
+            if (this.ViewModel.PreviewType == EnumPreviewType.RealTime &&
                  !this.ViewModel.IsRealtimeOpenPage)
             {
                 // In real-time mode with no page open, the view rebuilds from the focused record
@@ -344,14 +339,14 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
             DateTime dtNow = DateTime.Now;
             PrintPresetLayout oPreview = new PrintPresetLayout(
                 oCancelToken: null,
-                lstTargetRecord: lstTargetRecord,
-                lstTargetQuantity: lstTargetQuantity,
-                dtTime: dtNow,
-                dtRegisterTime: dtNow,
-                bIsRegist: true,
-                bIsIDPublish: true,
+                oTargetRecords: lstTargetRecord,
+                oTargetPrintQuantities: lstTargetQuantity,
+                dtBaseTime: dtNow,
+                dtSystemTime: dtNow,
+                bIsPrintTest: true,
+                bPreview: true,
                 bIsTrial: false,
-                oShowPrintPrompt: EnumShowPrintPrompt.ShowBeforePrint  // オブジェクト作成
+                eShowPrintPrompt: EnumShowPrintPrompt.Always  // オブジェクト作成
                 );
 
 
@@ -366,7 +361,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
             }
 
             // プレビュー作業ファイルフルパスとファイルロケーションを作成
-            string sSortFilePath = MLPresetMaintenance.Manager.File.FileType == EnumFileType.SortOutput
+            string sSortFilePath = MLPresetMaintenance.Manager.File.FileType == EnumFileType.Sort
                 ? MLPresetMaintenance.Manager.File.FilePath : string.Empty;
 
             // プレビューデータ取得
@@ -392,7 +387,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
         /// </summary>
         public EnumResult PreviewRealtimeOpenClosePage()
         {
-            if (this.ViewModel.PreviewType != EnumPreviewType.AutoRealtime)
+            if (this.ViewModel.PreviewType != EnumPreviewType.RealTime)
             {
                 return EnumResult.RESULT_NG;
             }
@@ -470,7 +465,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
         public void OnMovePresetPage()
         {
             // リアルタイムプレビュー以外
-            if (this.ViewModel.PreviewType != EnumPreviewType.AutoRealtime)
+            if (this.ViewModel.PreviewType != EnumPreviewType.RealTime)
             {
                 // Manual previews stay on screen when the record focus moves; only real-time mode
                 // reacts.
@@ -520,7 +515,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
         public void OnModifyPresetData()
         {
             // リアルタイムプレビュー以外
-            if (this.ViewModel.PreviewType != EnumPreviewType.AutoRealtime)
+            if (this.ViewModel.PreviewType != EnumPreviewType.RealTime)
             {
                 // Same rules as OnMovePresetPage: an open page is dropped, and the preview is
                 // cleared if the layout changed.
@@ -568,7 +563,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
         public void OnModifyLayoutSetting()
         {
             // リアルタイムプレビュー以外
-            if (this.ViewModel.PreviewType != EnumPreviewType.AutoRealtime)
+            if (this.ViewModel.PreviewType != EnumPreviewType.RealTime)
             {
                 // A layout setting change drops an open page but keeps a real-time preview of the
                 // same layout; the refresh rebuilds it.
@@ -665,14 +660,14 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
                         DateTime dtNow = DateTime.Now;
                         var oPreview = new PrintPresetLayout(
                             oCancelToken: oPreviewArgs.CancelToken,
-                            lstTargetRecord: oPreviewArgs.PrintTargetRecords,
-                            lstTargetQuantity: oPreviewArgs.PrintTargetQuantities,
-                            dtTime: dtNow,
-                            dtRegisterTime: dtNow,
-                            bIsRegist: true,
-                            bIsIDPublish: true,
+                            oTargetRecords: oPreviewArgs.PrintTargetRecords,
+                            oTargetPrintQuantities: oPreviewArgs.PrintTargetQuantities,
+                            dtBaseTime: dtNow,
+                            dtSystemTime: dtNow,
+                            bIsPrintTest: true,
+                            bPreview: true,
                             bIsTrial: oPreviewArgs.IsTrial,
-                            oShowPrintPrompt: EnumShowPrintPrompt.ShowBeforePrint
+                            eShowPrintPrompt: EnumShowPrintPrompt.Always
                             );
 
                         // プレビュー実処理

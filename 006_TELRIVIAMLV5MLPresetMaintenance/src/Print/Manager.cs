@@ -6,22 +6,22 @@ using System.Windows;
 using System.Threading;
 
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.Common.Hardware;
+using TELRIVIA.MLV5.Common.Component;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Error;
 using TELRIVIA.MLV5.Common.Error.Data;
-using TELRIVIA.MLV5.Common.Error.Library;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Layout;
 using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Preset.Data;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
 {
-  public class Manager : ManagerBase
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
+
+  public class Manager : TELRIVIA.MLV5.Common.Print.ManagerBase
   {
     public event PrintStatusChangedEventHandler PrintStatusChanged;
 
@@ -162,7 +162,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           {
             IsTrial = true;
 
-            Controls.MessageBoxWindow.ShowWarnningLevelMessage(
+            Controls.MessageBoxBase.ShowWarnningLevelMessage(
                 Common.Print.StringResource.MessageBoxText.AuthenticateLocalPrintNotAllow,
                 MessageBoxButton.OK,
                 null,
@@ -175,7 +175,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         }
         else
         {
-          Controls.MessageBoxWindow.ShowWarnningLevelMessage(
+          Controls.MessageBoxBase.ShowWarnningLevelMessage(
               Common.Print.StringResource.MessageBoxText.AuthenticateNotAllow,
               MessageBoxButton.OK,
               null,
@@ -194,7 +194,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         {
           IsTrial = true;
 
-          Controls.MessageBoxWindow.ShowWarnningLevelMessage(
+          Controls.MessageBoxBase.ShowWarnningLevelMessage(
               Common.Print.StringResource.MessageBoxText.AuthenticateTrial,
               MessageBoxButton.OK,
               null,
@@ -202,7 +202,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         }
         else
         {
-          Controls.MessageBoxWindow.ShowWarnningLevelMessage(
+          Controls.MessageBoxBase.ShowWarnningLevelMessage(
               Common.Print.StringResource.MessageBoxText.AuthenticateNotAllow,
               MessageBoxButton.OK,
               null,
@@ -241,7 +241,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
 
       if (PrintTargetRecords == null || PrintTargetRecords.Count < 1)
       {
-        Controls.MessageBoxWindow.ShowWarnningLevelMessage(
+        Controls.MessageBoxBase.ShowWarnningLevelMessage(
             Common.Print.StringResource.MessageBoxText.PrintTargetEmpty,
             MessageBoxButton.OK,
             null,
@@ -266,7 +266,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           FieldSettings oFieldSettings = MLPresetMaintenance.Manager.Preset.PresetDataViewModel.FieldSettings;
           string sCodePageName = MLPresetMaintenance.Manager.File.MLFile.CodePageName;
           ArrayOfInputObject oInputObjects = MLPresetMaintenance.Manager.File.MLFile.InputSettings.InputObjects;
-          bool bIsInputVersion6 = MLPresetMaintenance.Manager.File.IsMLFileVersionAtLeast(6, Common.App.EnumMLFileFormat.UTF8);
+          bool bIsInputVersion6 = MLPresetMaintenance.Manager.File.IsMLFileVersionAtLeast(6, Common.App.EnumMLFileFormat.MLV6);
 
           // 計算列印份數
           int iPrintQuantity = PresetRecordBase.GetPrintQuantity(
@@ -275,7 +275,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           {
             if (iQuantityEmptyHandle == null)
             {
-              Controls.MessageBoxWindow.ShowInformationLevelMessage(
+              Controls.MessageBoxBase.ShowInformationLevelMessage(
                   Common.Preset.StringResource.MessageBoxText.PrintEmptyQuantityAsSingle,
                   MessageBoxButton.OK,
                   null,
@@ -308,9 +308,9 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           if (!MLPresetMaintenance.Manager.Input.CheckInputData(
             MLPresetMaintenance.Manager.File.MLFile, MLPresetMaintenance.Manager.File.GlobalFile, oFieldSettings, oRecord.InputValues,
             DateTime.Now, iRecordIndex, // iRecordIndex: 1 base
-            ref sErrorMessage, ref oInputErrorInput, ref sInputErrorColumnName))
+            out sErrorMessage, out oInputErrorInput, out sInputErrorColumnName))
           {
-            Controls.MessageBoxWindow.ShowWarnningLevelMessage(
+            Controls.MessageBoxBase.ShowWarnningLevelMessage(
                 sErrorMessage,
                 MessageBoxButton.OK,
                 null,
@@ -341,7 +341,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
     public bool PrintCancelCanExecute(out string PrinterCaption, out EnumDeviceType DeviceType)
     {
       PrinterCaption = string.Empty;
-      DeviceType = EnumDeviceType.Printer;
+      DeviceType = EnumDeviceType.TelriviaPrinter;
 
       if (MLPresetMaintenance.Manager.Preset == null)
       {
@@ -426,10 +426,10 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
 
       switch (enDeviceType)
       {
-        case EnumDeviceType.Printer:
+        case EnumDeviceType.TelriviaPrinter:
 
           // 直接傳送三指令
-          if (Controls.MessageBoxWindow.ShowWarnningLevelMessage(
+          if (Controls.MessageBoxBase.ShowWarnningLevelMessage(
             Common.Print.StringResource.MessageBoxText.GetSendCancelPrompt(sPrinterCaption),
             MessageBoxButton.OKCancel,
             null,
@@ -441,7 +441,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           // 取消
           if (PrintJob.CancelPrintJob(sPrinterCaption, true) != PrintJob.EnumClearResult.Success)
           {
-            Controls.MessageBoxWindow.ShowErrorLevelMessage(
+            Controls.MessageBoxBase.ShowErrorLevelMessage(
                 Common.Print.StringResource.MessageBoxText.SendCancelFailed,
                 MessageBoxButton.OK,
                 null,
@@ -452,10 +452,10 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
 
           break;
 
-        case EnumDeviceType.Manager:
+        case EnumDeviceType.ColorPrinter:
 
           // 取消工作
-          if (Controls.MessageBoxWindow.ShowWarnningLevelMessage(
+          if (Controls.MessageBoxBase.ShowWarnningLevelMessage(
             Common.Print.StringResource.MessageBoxText.GetCancelJobPrompt(sPrinterCaption),
             MessageBoxButton.OKCancel,
             null,
@@ -467,7 +467,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           // 取消
           if (PrintJob.CancelPrintJob(sPrinterCaption, false) != PrintJob.EnumClearResult.Success)
           {
-            Controls.MessageBoxWindow.ShowErrorLevelMessage(
+            Controls.MessageBoxBase.ShowErrorLevelMessage(
                 Common.Print.StringResource.MessageBoxText.CancelJobFailed,
                 MessageBoxButton.OK,
                 null,
@@ -628,7 +628,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
       {
         if (oFS != null && isClose)
         {
-          Library.CloseMLFile(oFS);
+          Common.File.Library.CloseMLFile(oFS);
         }
       }
     }
@@ -721,7 +721,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
       {
         if (oFS != null && isClose)
         {
-          Library.CloseMLFile(oFS);
+          Common.File.Library.CloseMLFile(oFS);
         }
       }
     }
@@ -833,7 +833,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
             DateTime dtEndTime = dtStartTime;
 
             // 是否需要顯示列印順序畫面（0=不需，1=需要，2=由列印順序設定決定）
-            EnumShowPrintPrompt enShowPrintPrompt = EnumShowPrintPrompt.Show;
+            EnumShowPrintPrompt enShowPrintPrompt = EnumShowPrintPrompt.Always;
 
             PrintPresetLayout oPrintPresetLayout = new PrintPresetLayout(
               oPrintArgs.CancelToken,
@@ -893,7 +893,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           // sees a blank template.
           if (string.IsNullOrEmpty(e.Exception.Message))
           {
-            Controls.MessageBoxWindow.ShowWarnningLevelMessage(
+            Controls.MessageBoxBase.ShowWarnningLevelMessage(
                 Common.Print.StringResource.MessageBoxText.PrintError,
                 MessageBoxButton.OK,
                 null,
@@ -901,7 +901,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           }
           else
           {
-            Controls.MessageBoxWindow.ShowWarnningLevelMessage(
+            Controls.MessageBoxBase.ShowWarnningLevelMessage(
                 Common.Print.StringResource.MessageBoxText.GetPrintException(e.Exception.Message),
                 MessageBoxButton.OK,
                 null,
@@ -924,7 +924,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
               ErrorItem oErrorItem = MLPresetMaintenance.Manager.Error.GetErrorItemLatest();
               if (oErrorItem != null)
               {
-                Controls.MessageBoxWindow.ShowWarnningLevelMessage(
+                Controls.MessageBoxBase.ShowWarnningLevelMessage(
                     string.Format(Common.Print.StringResource.MessageBoxText.PrintErrorWithCode, oErrorItem.Description, oErrorItem.Code),
                     MessageBoxButton.OK,
                     null,
@@ -951,7 +951,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
 
             switch (enDeviceType)
             {
-              case EnumDeviceType.Printer:
+              case EnumDeviceType.TelriviaPrinter:
                 sendLock = true;
                 break;
 

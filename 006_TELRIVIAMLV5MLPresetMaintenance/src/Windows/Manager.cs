@@ -10,6 +10,8 @@ using System.Windows;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows
 {
+    using EnumOperationMode = TELRIVIA.MLV5.MLPresetMaintenance.App.EnumOperationMode;
+
     /// <summary>
     /// UIにアクセスするクラスです。
     /// </summary>
@@ -569,7 +571,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows
                     TELRIVIA.MLV5.Common.File.Data.MLFile oFile = MLV5.MLPresetMaintenance.Manager.Preset.PresetDataViewModel.FocusedRecordLayoutFile;
 
                     if (oFile != null &&
-                               oFile.FileType == TELRIVIA.MLV5.Common.File.Data.EnumFileType.Layout &&
+                               oFile.FileType == TELRIVIA.MLV5.EnumFileType.Layout &&
                                oFile.DesignSettings != null)
                     
                     {
@@ -609,7 +611,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows
                     TELRIVIA.MLV5.Common.File.Data.MLFile oFile = MLV5.MLPresetMaintenance.Manager.Preset.PresetDataViewModel.FocusedRecordLayoutFile;
 
                     if (oFile != null &&
-                               oFile.FileType == TELRIVIA.MLV5.Common.File.Data.EnumFileType.Layout &&
+                               oFile.FileType == TELRIVIA.MLV5.EnumFileType.Layout &&
                                oFile.DesignSettings != null)
 
                     {
@@ -654,7 +656,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows
                     // Sort mode never adds the prefix. Unlike the device type and model, it does
                     // not require DesignSettings, and a null DefaultPrinter is assigned directly.
                     if (oFile != null &&
-                               oFile.FileType == TELRIVIA.MLV5.Common.File.Data.EnumFileType.Layout)
+                               oFile.FileType == TELRIVIA.MLV5.EnumFileType.Layout)
 
                     {
                         sDriverName = oFile.DefaultPrinter;
@@ -673,16 +675,16 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows
         /// </summary>
         public void SetStatusBarRecordStatus()
         {
-            // Layout mode clears both fields to null. Sort and ExternalLink modes copy them from
+            // With no file open both fields are cleared to null. Layout and sort modes copy them from
             // the focused record. Any other mode leaves the previous values in place.
             switch (MLV5.MLPresetMaintenance.Manager.App.OperationMode)
             {
-                case EnumOperationMode.PresetLayoutMaintenance:
+                case EnumOperationMode.Closed:
                     this.StatusBarViewModel.RecordStatus = null;
                     this.StatusBarViewModel.SelectedRecordNumber = null;
                     return;
                 case EnumOperationMode.PresetSortMaintenance:
-                case EnumOperationMode.ExternalLink:
+                case EnumOperationMode.PresetLayoutMaintenance:
                     break;
                 default:
                     return;
@@ -699,15 +701,15 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows
         /// </summary>
         public void SetStatusBarVisibleRowCount()
         {
-            // Same rule as the record status: null in layout mode, the record entry count in sort
-            // and ExternalLink modes, unchanged otherwise.
+            // Same rule as the record status: null with no file open, the record entry count in sort
+            // and layout modes, unchanged otherwise.
             switch (MLV5.MLPresetMaintenance.Manager.App.OperationMode)
             {
-                case EnumOperationMode.PresetLayoutMaintenance:
+                case EnumOperationMode.Closed:
                     this.StatusBarViewModel.VisibleRowCount = null;
                     return;
                 case EnumOperationMode.PresetSortMaintenance:
-                case EnumOperationMode.ExternalLink:
+                case EnumOperationMode.PresetLayoutMaintenance:
                     break;
                 default:
                     return;
@@ -741,7 +743,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows
             {
                 switch (eNewOperationMode)
                 {
-                    case EnumOperationMode.PresetLayoutMaintenance:
+                    case EnumOperationMode.Closed:
                         // The window design is saved before the preset view and screen are closed,
                         // so the stored layout is the one with the preset panes still open.
                         this.Main.SaveWindowDesign();
@@ -751,7 +753,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows
                         this.UpdateClosedScreen();
                         break;
                     case EnumOperationMode.PresetSortMaintenance:
-                    case EnumOperationMode.ExternalLink:
+                    case EnumOperationMode.PresetLayoutMaintenance:
                         // Opening runs in the reverse order of closing: the screen is opened
                         // first, then input settings, then the preset data view.
                         this.UpdateOpenedScreen();

@@ -6,13 +6,15 @@ using System.Xml.Serialization;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.App.Data.Log;
-using TELRIVIA.MLV5.Common.App.StringResource;
+using static TELRIVIA.MLV5.Common.App.StringResource;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Preview;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.App.Data
 {
+    using Manager = TELRIVIA.MLV5.MLPresetMaintenance.Manager;
+
     /// <summary>
     /// 操作環境設定
     /// </summary>
@@ -258,7 +260,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.App.Data
         /// <returns></returns>
         public static bool IsFileExists()
         {
-            return File.Exists(FilePath);
+            return System.IO.File.Exists(FilePath);
         }
 
         /// <summary>
@@ -472,7 +474,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.App.Data
             /// </summary>
             public PrintOperationSettings()
             {
-                this.m_ePreviewType = EnumPreviewType.Default;
+                this.m_ePreviewType = EnumPreviewType.RealTime;
             }
 
             #endregion

@@ -7,6 +7,8 @@ using System.Windows.Data;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.Converters
 {
+    using StringResource = TELRIVIA.MLV5.Common.Windows.StringResource;
+
     /// <summary>
     /// ステータスバーに表示するプリセットレコードステータスをテキストに変換するクラス。
     /// </summary>

@@ -26,7 +26,7 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 using TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI.View;
 using TELRIVIA.MLV5.MLPresetMaintenance.App;
-using TELRIVIA.MLV5.MLPresetMaintenance.App.Manager;
+using static TELRIVIA.MLV5.MLPresetMaintenance.App.Manager;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
@@ -39,6 +39,9 @@ using TELRIVIA.MLV5.Common.Windows.UI.View;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
 {
+    using Manager = TELRIVIA.MLV5.MLPresetMaintenance.Manager;
+    using EnumOperationMode = TELRIVIA.MLV5.MLPresetMaintenance.App.EnumOperationMode;
+
     /// <summary>
     /// メインウインドウ
     /// </summary>
@@ -183,7 +186,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
             {
                 // The layout file lives in the shared data folder. RestoreWindowDesign and
                 // SaveWindowDesign both use this path, inside the mutex.
-                return System.IO.Path.Combine(ManagerBase.DataFolder, "MLPresetMaintenance.Window.xml");
+                return System.IO.Path.Combine(Common.App.ManagerBase.DataFolder, "MLPresetMaintenance.Window.xml");
             }
         }
 
@@ -211,7 +214,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
             {
                 // This is the separate file for ribbon, key guidance and status bar visibility,
                 // written by SaveRibbonDesign and read by RestoreRibbonDesign.
-                return System.IO.Path.Combine(ManagerBase.DataFolder, "MLPresetMaintenance.AplicationSettings.xml");
+                return System.IO.Path.Combine(Common.App.ManagerBase.DataFolder, "MLPresetMaintenance.AplicationSettings.xml");
             }
         }
 
@@ -415,7 +418,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
                     this.Title = this.GetString(
                         "Title.FileClosed",
                         Manager.App.OperateEditionName,
-                        Manager.App.Name) + ManagerBase.EvaluationTitle;
+                        Manager.App.Name) + Common.App.ManagerBase.EvaluationTitle;
                 }
                 else
                 {
@@ -423,14 +426,14 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
                     string sFileType;
                     switch (Manager.File.FileType)
                     {
-                        case EnumFileType.LayoutFile:
+                        case EnumFileType.Layout:
                             // Only layout and sort files are expected here. Any other file type
                             // throws, and the exception is logged by the catch below without a
                             // message box.
                             sFileType = TELRIVIA.MLV5.Manager.GetString("FileType.Layout");
                             break;
 
-                        case EnumFileType.SortFile:
+                        case EnumFileType.Sort:
                             sFileType = TELRIVIA.MLV5.Manager.GetString("FileType.Sort");
                             break;
 
@@ -452,7 +455,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
                         sFileType,
                         sEdited,
                         Manager.App.OperateEditionName,
-                        Manager.App.Name) + ManagerBase.EvaluationTitle;
+                        Manager.App.Name) + Common.App.ManagerBase.EvaluationTitle;
                 }
             }
             catch (Exception oException)
@@ -927,12 +930,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
             // keep their current visibility.
             switch (Manager.Preview.ViewModel.PreviewType)
             {
-                case EnumPreviewType.RealtimeOpenPageTypePreview:
+                case EnumPreviewType.RealTime:
                     this.dxbbtnPreviewManualStart.IsVisible = true;
                     this.dxbbtnPreviewRealtimeOpenPage.IsVisible = false;
                     break;
 
-                case EnumPreviewType.ManualStartPageTypePreview:
+                case EnumPreviewType.Manual:
                     this.dxbbtnPreviewManualStart.IsVisible = false;
                     this.dxbbtnPreviewRealtimeOpenPage.IsVisible = true;
                     break;
@@ -1813,7 +1816,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
             if (eOldApplicationStatus != eNewApplicationStatus)
             {
                 // 通常状態の場合のみ、ページ数を編集可能
-                this.dxbedtPageSet.IsEnabled = eNewApplicationStatus == EnumApplicationStatus.Normal;
+                this.dxbedtPageSet.IsEnabled = eNewApplicationStatus == EnumApplicationStatus.Default;
             }
 
             // モードの変更の場合
@@ -1823,24 +1826,24 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
                 // between ListView and PageView leave it unchanged.
                 switch (eOldOperationMode)
                 {
-                    case EnumOperationMode.NoData:
+                    case EnumOperationMode.Closed:
                         switch (eNewOperationMode)
                         {
                             // なし→一覧、なし→ページの場合は、ページ数を編集可能
-                            case EnumOperationMode.ListView:
-                            case EnumOperationMode.PageView:
+                            case EnumOperationMode.PresetLayoutMaintenance:
+                            case EnumOperationMode.PresetSortMaintenance:
                                 this.dxbedtPageSet.IsEnabled = true;
                                 break;
                         }
 
                         break;
 
-                    case EnumOperationMode.ListView:
-                    case EnumOperationMode.PageView:
+                    case EnumOperationMode.PresetLayoutMaintenance:
+                    case EnumOperationMode.PresetSortMaintenance:
                         switch (eNewOperationMode)
                         {
                             // 一覧またはページ→なしの場合は、ページ数を編集不可
-                            case EnumOperationMode.NoData:
+                            case EnumOperationMode.Closed:
                                 this.dxbedtPageSet.IsEnabled = false;
                                 break;
                         }
@@ -1940,7 +1943,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
         private void dxrMainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // 動作中
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal)
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
             {
                 // ウィンドウ終了に失敗
                 MessageBoxBase.ShowWarnningLevelMessage(
@@ -2194,7 +2197,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
             }
 
             // 動作モードが “なし” の場合は処理無し
-            if (Manager.App.OperationMode == EnumOperationMode.NoData)
+            if (Manager.App.OperationMode == EnumOperationMode.Closed)
             {
                 e.IsValid = true;
                 return;

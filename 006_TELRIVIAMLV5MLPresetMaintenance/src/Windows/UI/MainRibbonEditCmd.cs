@@ -120,7 +120,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
         private bool PreviewManualCanExecute()
         {
             // The manual command is enabled only when all of these hold: the App manager exists,
-            // the mode is PresetSortMaintenance or ExternalLink, the status is Default, the
+            // the mode is PresetSortMaintenance or PresetLayoutMaintenance, the status is Default, the
             // preview manager has a view model, and the preview type is DirectPreview.
             if ((MLV5.MLPresetMaintenance.Manager.App == null))
             {
@@ -130,7 +130,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
             switch (MLV5.MLPresetMaintenance.Manager.App.OperationMode)
             {
                 case App.EnumOperationMode.PresetSortMaintenance:
-                case App.EnumOperationMode.ExternalLink:
+                case App.EnumOperationMode.PresetLayoutMaintenance:
                     break;
                 default:
                     return false;
@@ -149,7 +149,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
             // The preview type splits the two start commands. DirectPreview enables only the
             // manual command, Realtime enables only the page-shift command, and any other type
             // enables neither.
-            if (MLV5.MLPresetMaintenance.Manager.Preview.ViewModel.PreviewType != Common.Preview.EnumPreviewType.DirectPreview)
+            if (MLV5.MLPresetMaintenance.Manager.Preview.ViewModel.PreviewType != Common.Preview.EnumPreviewType.Manual)
             {
                 return false;
             }
@@ -196,7 +196,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
             switch (MLV5.MLPresetMaintenance.Manager.App.OperationMode)
             {
                 case App.EnumOperationMode.PresetSortMaintenance:
-                case App.EnumOperationMode.ExternalLink:
+                case App.EnumOperationMode.PresetLayoutMaintenance:
                     break;
                 default:
                     return false;
@@ -212,7 +212,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
                 return false;
             }
 
-            if (MLV5.MLPresetMaintenance.Manager.Preview.ViewModel.PreviewType != Common.Preview.EnumPreviewType.Realtime)
+            if (MLV5.MLPresetMaintenance.Manager.Preview.ViewModel.PreviewType != Common.Preview.EnumPreviewType.RealTime)
             {
                 return false;
             }
@@ -256,7 +256,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
             switch (MLV5.MLPresetMaintenance.Manager.App.OperationMode)
             {
                 case App.EnumOperationMode.PresetSortMaintenance:
-                case App.EnumOperationMode.ExternalLink:
+                case App.EnumOperationMode.PresetLayoutMaintenance:
                     break;
                 default:
                     return false;

@@ -4,6 +4,8 @@ using System.Windows;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
 {
+    using Manager = TELRIVIA.MLV5.MLPresetMaintenance.Manager;
+
     /// <summary>
     /// ファイルメニュー用のコマンドクラス
     /// </summary>
@@ -367,7 +369,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
         {
             if (FileOpenCommand.CanExecute(null) == false) return;
 
-            Manager.File.Open(EnumFileType.All);
+            Manager.File.Open(EnumFileType.Unknown);
         }
 
         /// <summary>

@@ -3,6 +3,8 @@ using System.Windows;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
 {
+    using Manager = TELRIVIA.MLV5.MLPresetMaintenance.Manager;
+
     /// <summary>
     /// ホームメニュー用のコマンドクラス
     /// </summary>
@@ -113,8 +115,8 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
             if (Manager.App == null) return false;
 
             App.EnumOperationMode operationMode = Manager.App.OperationMode;
-            if (operationMode != App.EnumOperationMode.Normal &&
-                operationMode != App.EnumOperationMode.Advanced) return false;
+            if (operationMode != App.EnumOperationMode.PresetLayoutMaintenance &&
+                operationMode != App.EnumOperationMode.PresetSortMaintenance) return false;
 
             return Manager.App.ApplicationStatus == App.EnumApplicationStatus.Default;
         }
@@ -136,8 +138,8 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
             if (Manager.App == null) return false;
 
             App.EnumOperationMode operationMode = Manager.App.OperationMode;
-            if (operationMode != App.EnumOperationMode.Normal &&
-                operationMode != App.EnumOperationMode.Advanced) return false;
+            if (operationMode != App.EnumOperationMode.PresetLayoutMaintenance &&
+                operationMode != App.EnumOperationMode.PresetSortMaintenance) return false;
 
             //プロセスが走っている時は失敗。
             return Manager.App.ApplicationStatus == App.EnumApplicationStatus.Default;

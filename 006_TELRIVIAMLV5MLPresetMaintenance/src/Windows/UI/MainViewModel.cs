@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.Common.ML;
 using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI.View;
 using System.Windows.Input;

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using TELRIVIA.MLV5.Common.App.Data;
+using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common;
 using System.Threading.Tasks;
 

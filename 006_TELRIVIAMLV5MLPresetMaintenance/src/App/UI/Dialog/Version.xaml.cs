@@ -2,6 +2,8 @@ using System;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.App.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLPresetMaintenance.Manager;
+
     /// <summary>
     /// バージョン情報画面
     /// </summary>

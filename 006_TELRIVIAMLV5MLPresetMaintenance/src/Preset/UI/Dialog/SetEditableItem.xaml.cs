@@ -10,10 +10,11 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Preset.Data;
-using TELRIVIA.MLV5.MLPresetMaintenance.Manager;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.Dialog
 {
+    using static TELRIVIA.MLV5.MLPresetMaintenance.Manager;
+
     /// <summary>
     /// SetEditableItem.xaml の相互作用ロジック
     /// </summary>
@@ -138,7 +139,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.Dialog
             List<FieldItem> itemList = new List<FieldItem>();
             foreach (FieldInformation field in m_oFieldInformation)
             {
-                if (field.FieldType != EnumFieldType.InputField)
+                if (field.FieldType != EnumFieldType.Input)
                 {
                     continue;
                 }

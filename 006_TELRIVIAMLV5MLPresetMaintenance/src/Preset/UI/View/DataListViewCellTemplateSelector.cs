@@ -9,6 +9,8 @@ using TELRIVIA.MLV5.Common.Preset.UI.View;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 {
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
+
 	/// <summary>
 	/// Chooses the editor template for each data cell of the preset data grid; templates are looked
 	/// up by resource key from the cell's container, so every key used here must be reachable from
@@ -42,11 +44,11 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 				{
 					return frameworkElement.TryFindResource("SimpleTextEdit") as DataTemplate;
 				}
-				if (input != null && (columnSetting.EditorType == EnumEditorType.ImageVariation || columnSetting.EditorType == EnumEditorType.TextVariation) && columnSetting.InputFieldType != EnumInputFieldType.Normal)
+				if (input != null && (columnSetting.EditorType == EnumEditorType.InputValue || columnSetting.EditorType == EnumEditorType.PrintQuantity) && columnSetting.InputFieldType != EnumInputFieldType.Input)
 				{
 					return frameworkElement.TryFindResource("SimpleTextEdit") as DataTemplate;
 				}
-				if (input != null && (columnSetting.EditorType == EnumEditorType.ImageVariation || columnSetting.EditorType == EnumEditorType.TextVariation) && columnSetting.InputFieldType == EnumInputFieldType.Normal)
+				if (input != null && (columnSetting.EditorType == EnumEditorType.InputValue || columnSetting.EditorType == EnumEditorType.PrintQuantity) && columnSetting.InputFieldType == EnumInputFieldType.Input)
 				{
 					// Order matters: calendar wins over graphic list, then table list, then
 					// date/time mask, so a column allowing several gets the first match.

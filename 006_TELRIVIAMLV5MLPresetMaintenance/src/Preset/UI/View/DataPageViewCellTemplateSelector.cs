@@ -1,16 +1,9 @@
 using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Common.Modules;
-using TELRIVIA.MLV5.Common.ML;
-using TELRIVIA.MLV5.Common.Output;
 using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Preset.UI.View;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Printer.Data;
-using TELRIVIA.MLV5.Common.UI.ViewModel.TableList;
-using TELRIVIA.MLV5.Common.WPF;
-using TELRIVIA.MLV5.Common.WPF.ViewModels;
-using TELRIVIA.MLV5.Common.WPF.Views;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -30,9 +23,9 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View {
                     return element.TryFindResource("SimpleTextEdit") as DataTemplate;
                 } else if (cell.Column.Name == "colCaption" || cell.Column.Name == "colEditValue") {
                     return element.TryFindResource("SimpleTextEdit") as DataTemplate;
-                } else if (setting.EditorType == EnumEditorType.DESIGN_CONFIRM_ITEM) {
+                } else if (setting.EditorType == EnumEditorType.CutQuantity) {
                     return element.TryFindResource("SimpleTextEdit") as DataTemplate;
-                } else if (setting.EditorType == EnumEditorType.OPERTOR_INPUT_ITEM || setting.EditorType == EnumEditorType.ML_INPUT_ITEM) {
+                } else if (setting.EditorType == EnumEditorType.InputValue || setting.EditorType == EnumEditorType.PrintQuantity) {
                     // Checks run in priority order and the first match wins, so an input that
                     // passes several checks gets the calendar before the graphic list, table list
                     // or masked box.

@@ -3,11 +3,14 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Preset.Data;
 using TELRIVIA.MLV5.Common.Preset.UI.View;
-using TELRIVIA.MLV5.MLPresetMaintenance.Manager;
 using System.Windows.Input;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 {
+    using static TELRIVIA.MLV5.MLPresetMaintenance.Manager;
+    using Manager = TELRIVIA.MLV5.MLPresetMaintenance.Manager;
+    using EnumApplicationStatus = TELRIVIA.MLV5.MLPresetMaintenance.App.EnumApplicationStatus;
+
     /// <summary>
     /// MLFileListViewModel
     /// </summary>
@@ -97,7 +100,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             }
             // Any application status other than None blocks adding, so no command starts while
             // another operation is in progress.
-            if( App.ApplicationStatus != EnumApplicationStatus.None )
+            if( App.ApplicationStatus != EnumApplicationStatus.Default )
             {
                 return;
             }
@@ -159,7 +162,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             {
                 return;
             }
-            if( App.ApplicationStatus != EnumApplicationStatus.None )
+            if( App.ApplicationStatus != EnumApplicationStatus.Default )
             {
                 return;
             }
@@ -242,7 +245,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
         protected override void DeleteCommandCanExecute( object sender,
             CanExecuteRoutedEventArgs e )
         {
-            if ( App.ApplicationStatus != EnumApplicationStatus.None )
+            if ( App.ApplicationStatus != EnumApplicationStatus.Default )
             {
                 return;
             }
@@ -291,7 +294,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
         protected override void IsEnabeledCommandCanExecute( object sender,
             CanExecuteRoutedEventArgs e )
         {
-            if ( App.ApplicationStatus != EnumApplicationStatus.None )
+            if ( App.ApplicationStatus != EnumApplicationStatus.Default )
             {
                 return;
             }
@@ -338,7 +341,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
         {
             // Help follows the same rule as the other commands: it is available only while the
             // application status is None.
-            if (App.ApplicationStatus == EnumApplicationStatus.None)
+            if (App.ApplicationStatus == EnumApplicationStatus.Default)
             {
                 e.CanExecute = true;
             }

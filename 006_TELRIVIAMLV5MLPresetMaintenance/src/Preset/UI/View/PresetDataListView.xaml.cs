@@ -16,19 +16,19 @@ using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput;
-using TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput.Table;
+using static TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput.Table;
 using TELRIVIA.MLV5.Common.InputSetting;
 using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Preset.Data;
 using TELRIVIA.MLV5.Common.Preset.UI.View;
-using TELRIVIA.MLV5.Common.RegEx;
-using TELRIVIA.MLV5.Common.SearchFile;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.ViewModel;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPresetMaintenance.Manager;
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
+
     /// <summary>
     /// PresetDataListView.xaml の相互作用ロジック
     /// </summary>
@@ -147,7 +147,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                 string strSearchKeyId = ViewModel.FieldSettings.FieldInformations.GetSearchKeyId();
 
                 // 入力項目列追加
-                IOrderedEnumerable<Input> Inputs = Manager.Input.GetInputItems(EnumGetInputItemsMask.MainInput).OrderBy(oItem => oItem.InputOrder);
+                IOrderedEnumerable<Input> Inputs = Manager.Input.GetInputItems(EnumGetInputItemsMask.All).OrderBy(oItem => oItem.InputOrder);
                 if (Inputs != null)
                 {
                     foreach (Input oInputItem in Inputs)
@@ -171,7 +171,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                             AllowFocus = true,
                             UnboundType = DevExpress.Data.UnboundColumnType.String,
                             CellTemplateSelector = new DataListViewCellTemplateSelector(),
-                            Tag = new PresetDataEditorSettings((oInputItem.IsPrintNumber ? EnumEditorType.PrintEditItem : EnumEditorType.InputEditItem), ViewModel.FieldSettings.FieldInformations.GetFieldInformation(oInputItem.ObjectID), oInputItem, EnumInputFieldType.NormalInputValue),
+                            Tag = new PresetDataEditorSettings((oInputItem.IsPrintNumber ? EnumEditorType.PrintQuantity : EnumEditorType.InputValue), ViewModel.FieldSettings.FieldInformations.GetFieldInformation(oInputItem.ObjectID), oInputItem, EnumInputFieldType.Input),
                             VisibleIndex = nCurrentIndex,
                             Visible = true
                         };
@@ -231,9 +231,9 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                                 Header = oInputItem.EditTitle,
                                 AllowFocus = false,
                                 UnboundType = DevExpress.Data.UnboundColumnType.String,
-                                CellStyle = oInputItem.EditDisplayType == EnumEditDisplayType.PrintCutItem ? TryFindResource(@"ActualPrintNumberCellStyle") as Style : TryFindResource(@"EditDisplayCellStyle") as Style,
+                                CellStyle = oInputItem.EditDisplayType == EnumEditDisplayType.PrintNumber ? TryFindResource(@"ActualPrintNumberCellStyle") as Style : TryFindResource(@"EditDisplayCellStyle") as Style,
                                 CellTemplateSelector = new DataListViewCellTemplateSelector(),
-                                Tag = new PresetDataEditorSettings((oInputItem.IsPrintNumber ? EnumEditorType.PrintEditItem : EnumEditorType.InputEditItem), ViewModel.FieldSettings.FieldInformations.GetFieldInformation(oInputItem.ObjectID), oInputItem, (oInputItem.EditDisplayType == EnumEditDisplayType.PrintCutItem) ? EnumInputFieldType.InputOrPrintCutValue: EnumInputFieldType.InputEditValue),
+                                Tag = new PresetDataEditorSettings((oInputItem.IsPrintNumber ? EnumEditorType.PrintQuantity : EnumEditorType.InputValue), ViewModel.FieldSettings.FieldInformations.GetFieldInformation(oInputItem.ObjectID), oInputItem, (oInputItem.EditDisplayType == EnumEditDisplayType.PrintNumber) ? EnumInputFieldType.ActualPrintNumber: EnumInputFieldType.EditDisplay),
                                 VisibleIndex = nCurrentIndex,
                                 Visible = true
                             };
@@ -436,7 +436,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                         foreach (GridColumn oColumn in grdCtrl.Columns)
                         {
                             PresetDataEditorSettings oSetting = GetColumnSetting(oColumn);
-                            if ((oSetting != null) && (oSetting.MLFileInputItem == InputItem) && (oSetting.EditorType == EnumEditorType.InputEditItem))
+                            if ((oSetting != null) && (oSetting.MLFileInputItem == InputItem) && (oSetting.EditorType == EnumEditorType.InputValue))
                             {
                                 oFormatColumn = oColumn;
                             }
@@ -625,7 +625,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             MlGridColumn oMlColumn = null;
             // Inputs are walked in layout order and the loop stops at the target input, so only
             // the columns of inputs before it are reset to "0".
-            foreach (Input oDispInputItem in oLayoutFile.InputSettings.InputObjects.GetInputItems(EnumGetInputItemsMask.MainInput))
+            foreach (Input oDispInputItem in oLayoutFile.InputSettings.InputObjects.GetInputItems(EnumGetInputItemsMask.All))
             {
                 bool bIsErrorTarget = false;
                 if (oDispInputItem.ObjectID == oInput.ObjectID)
@@ -913,6 +913,14 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
         }
 
         /// <summary>
+        /// 一覧で編集中のセルのエディタ（編集中でなければ null）
+        /// </summary>
+        private TextEdit ActiveEditor
+        {
+            get { return this.grdView.ActiveEditor as TextEdit; }
+        }
+
+        /// <summary>
         /// Returns true when the key would move focus out of the current cell. Only such keys
         /// trigger the input check, so typing inside a cell is not validated on every keystroke.
         /// </summary>
@@ -1036,7 +1044,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                                 , oRow.InputValues
                                 , DateTime.Now
                                 , RowNumber + 1
-                                , ref sError
+                                , out sError
                                 , out string op);
 
             int nNormalInputValueIndex = ViewModel.FieldSettings.FieldInformations.GetInputValueIndex(oDispInputItem.ObjectID);
@@ -1151,7 +1159,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             }
 
             //印刷内容なしの場合は表示しない
-            if (oInputItem.EditDisplayType == EnumEditDisplayType.NoDisplay)
+            if (oInputItem.EditDisplayType == EnumEditDisplayType.None)
             {
                 e.Value = string.Empty;
                 return;
@@ -1447,11 +1455,11 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             //グラフィック表示か
             if (oDispInputItem.IsShownGraphicList(true))
             {
-                MLV5.Common.Graphic.EnumGraphicRegistration eMathingMode = MLV5.Common.Graphic.EnumGraphicRegistration.Resident;
+                MLV5.Common.Graphic.EnumGraphicRegistration eMathingMode = MLV5.Common.Graphic.EnumGraphicRegistration.Local;
 
                 // Global graphic items and items that reference the current PC match against
                 // global registration; all others match against resident registration.
-                if ((oDispInputItem.IsGlobalGraphic == true) || (oDispInputItem.VariableReference == EnumVariableReference.CurrentPc))
+                if ((oDispInputItem.IsGlobalGraphic == true) || (oDispInputItem.VariableReference == EnumVariableReference.Global))
                 {
                     eMathingMode = MLV5.Common.Graphic.EnumGraphicRegistration.Global;
                 }
@@ -1631,9 +1639,9 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
             // Only preset files re-evaluate which layout file the record maps to, and store the
             // result for sorting. The path becomes empty when no layout matches.
-            if (Manager.File.FileType == EnumFileType.Preset)
+            if (Manager.File.FileType == EnumFileType.Sort)
             {
-                if (PresetRecord.JudgeLayout(Manager.File.FilePath, Manager.File.MLFile, oFieldSettings, oRow.InputValues, out string filename))
+                if (PresetRecordBase.JudgeLayout(Manager.File.FilePath, Manager.File.MLFile, oFieldSettings, oRow.InputValues, out string filename))
                 {
                     oRow.SortJudgeLayoutFilePath = filename;
                 }
@@ -1690,10 +1698,10 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             var oDispInputItem = (oEditorSetting != null) ? oEditorSetting.MLFileInputItem : null;
             if (oEditorSetting != null)
             {
-                if ((oEditorSetting.EditorType == EnumEditorType.InputEditItem)
-                    || (oEditorSetting.EditorType == EnumEditorType.PrintEditItem))
+                if ((oEditorSetting.EditorType == EnumEditorType.InputValue)
+                    || (oEditorSetting.EditorType == EnumEditorType.PrintQuantity))
                 {
-                    if (oEditorSetting.InputFieldType == EnumInputFieldType.NormalInputValue && oDispInputItem != null)
+                    if (oEditorSetting.InputFieldType == EnumInputFieldType.Input && oDispInputItem != null)
                     {
                         if (e.IsGetData == true)
                         {
@@ -1711,10 +1719,10 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
             if (oEditorSetting != null)
             {
-                if ((oEditorSetting.EditorType == EnumEditorType.InputEditItem)
-                    || (oEditorSetting.EditorType == EnumEditorType.PrintEditItem))
+                if ((oEditorSetting.EditorType == EnumEditorType.InputValue)
+                    || (oEditorSetting.EditorType == EnumEditorType.PrintQuantity))
                 {
-                    if (oEditorSetting.InputFieldType != EnumInputFieldType.NormalInputValue && oDispInputItem != null)
+                    if (oEditorSetting.InputFieldType != EnumInputFieldType.Input && oDispInputItem != null)
                     {
                         if (e.IsGetData == true)
                         {

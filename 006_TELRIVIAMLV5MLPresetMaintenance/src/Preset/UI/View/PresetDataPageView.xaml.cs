@@ -8,15 +8,14 @@ using TELRIVIA.MLV5.Common.Graphic;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput;
-using TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput.Table;
+using static TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput.Table;
 using TELRIVIA.MLV5.Common.InputSetting;
 using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Preset.Data;
-using TELRIVIA.MLV5.Common.Preset.StringResource;
+using static TELRIVIA.MLV5.Common.Preset.StringResource;
 using TELRIVIA.MLV5.Common.Preset.UI.View;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -30,6 +29,8 @@ using System.Windows.Media;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPresetMaintenance.Manager;
+
     public partial class PresetDataPageView : WorkWindowView
     {
         public static class Const
@@ -57,9 +58,9 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             popCallKey.IsByteLengthLimit = true;
             popCallKey.MaxLength = PresetRecordBase.CallKeyMaxBytes;
             // Each column's Tag holds editor settings with no field information.
-            colCaption.Tag = new PresetDataEditorSettings(EnumEditorType.INPUT_VALUE_EDITOR, null, null, EnumInputFieldType.INPUT_VALUE);
-            colInputValue.Tag = new PresetDataEditorSettings(EnumEditorType.INPUT_VALUE_EDITOR, null, null, EnumInputFieldType.INPUT_VALUE);
-            colEditValue.Tag = new PresetDataEditorSettings(EnumEditorType.INPUT_VALUE_EDITOR, null, null, EnumInputFieldType.EDIT_VALUE);
+            colCaption.Tag = new PresetDataEditorSettings(EnumEditorType.InputValue, null, null, EnumInputFieldType.Input);
+            colInputValue.Tag = new PresetDataEditorSettings(EnumEditorType.InputValue, null, null, EnumInputFieldType.Input);
+            colEditValue.Tag = new PresetDataEditorSettings(EnumEditorType.InputValue, null, null, EnumInputFieldType.EditDisplay);
         }
 
         public PresetDataViewModel ViewModel
@@ -105,22 +106,22 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             grdCtrl.BeginInit();
             try
             {
-                popCallKey.Tag = new PresetDataEditorSettings(EnumEditorType.CALL_KEY_EDITOR, ViewModel.FieldSettings.FieldInformations.GetCallKey());
+                popCallKey.Tag = new PresetDataEditorSettings(EnumEditorType.CallKey, ViewModel.FieldSettings.FieldInformations.GetCallKey());
                 m_oItemsSource = new List<PresetDataEditorSettings>();
-                IOrderedEnumerable<Common.Input.Data.Input> oInputItems = Manager.Input.GetInputItems(EnumGetInputItemsMask.Inputable).OrderBy(oItem => oItem.InputOrder);
+                IOrderedEnumerable<Common.Input.Data.Input> oInputItems = Manager.Input.GetInputItems(EnumGetInputItemsMask.All).OrderBy(oItem => oItem.InputOrder);
                 if (oInputItems != null)
                 {
                     foreach (Common.Input.Data.Input oInputItem in oInputItems)
                     {
                         EnumEditorType
-                            eEditorType = oInputItem.IsPrintNumber ? EnumEditorType.PRINT_NUMBER_EDITOR : EnumEditorType.INPUT_VALUE_EDITOR;
+                            eEditorType = oInputItem.IsPrintNumber ? EnumEditorType.PrintQuantity : EnumEditorType.InputValue;
 
-                        m_oItemsSource.Add(new PresetDataEditorSettings(eEditorType, ViewModel.FieldSettings.FieldInformations.GetFieldInformation(oInputItem.ObjectID), oInputItem, EnumInputFieldType.INPUT_VALUE));
+                        m_oItemsSource.Add(new PresetDataEditorSettings(eEditorType, ViewModel.FieldSettings.FieldInformations.GetFieldInformation(oInputItem.ObjectID), oInputItem, EnumInputFieldType.Input));
                     }
                 }
 
                 // 数量の項目はインプットアイテムではないので、ここで無理矢理入れる。
-                m_oItemsSource.Add(new PresetDataEditorSettings(EnumEditorType.CUT_QUANTITY_EDITOR , ViewModel.FieldSettings.FieldInformations.GetCutQuantity()));
+                m_oItemsSource.Add(new PresetDataEditorSettings(EnumEditorType.CutQuantity , ViewModel.FieldSettings.FieldInformations.GetCutQuantity()));
 
                 // 不正入力の項目を追加
                 if (oInputItems != null)
@@ -512,7 +513,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             PresetDataEditorSettings oSetting = null;
             // Items are walked in layout order up to the target. Rows for earlier items are
             // cleared, and the loop stops once the target's row is found.
-            foreach (Common.Input.Data.Input oInputItem in oLayoutFile.InputSettings.InputObjects.GetInputItems(EnumGetInputItemsMask.Inputable))
+            foreach (Common.Input.Data.Input oInputItem in oLayoutFile.InputSettings.InputObjects.GetInputItems(EnumGetInputItemsMask.All))
             {
                 bool isTarget = false;
                 if (oInputItem.ObjectID == oInput.ObjectID)
@@ -522,7 +523,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
                 foreach (PresetDataEditorSettings oItem in m_oItemsSource)
                 {
-                    if (oItem.InputFieldType == EnumInputFieldType.INPUT_VALUE)
+                    if (oItem.InputFieldType == EnumInputFieldType.Input)
                     {
                         if (oItem.MLFileInputItem != null && oItem.MLFileInputItem.ObjectID == oInputItem.ObjectID)
                         {
@@ -985,6 +986,14 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             }
         }
 
+        /// <summary>
+        /// 一覧で編集中のセルのエディタ（編集中でなければ null）
+        /// </summary>
+        private TextEdit ActiveEditor
+        {
+            get { return this.grdView.ActiveEditor as TextEdit; }
+        }
+
         private bool BeforeMovingCell(Key eKey, TextEdit oEditor)
         {
             // no editor
@@ -1063,7 +1072,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             // 不正入力を確認する
             string sActiveEditValue = grdView.ActiveEditor.EditValue != null ? grdView.ActiveEditor.EditValue.ToString() : string.Empty;
             string sErrorDetail = null;
-            bool bCheck = Manager.Input.CheckInputData(sActiveEditValue, pInputItem, Manager.File.MLFile, Manager.File.GlobalFile, ViewModel.FieldSettings, pFocusedRecord.InputValues, DateTime.Now, 0, ref sError, ref sErrorDetail);
+            bool bCheck = Manager.Input.CheckInputData(sActiveEditValue, pInputItem, Manager.File.MLFile, Manager.File.GlobalFile, ViewModel.FieldSettings, pFocusedRecord.InputValues, DateTime.Now, 0, out sError, out sErrorDetail);
 
             int nIndex = ViewModel.FieldSettings.FieldInformations.GetInputValueIndex(pInputItem.ObjectID);
             if (nIndex != -1)
@@ -1262,8 +1271,8 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
             // ViewModel からデータを複製して渡す
             bool bDidFieldValueChanged = true;
-            SearchViewModel.EnumSearchType eSearchType = SearchViewModel.EnumSearchType.BeginWith;
-            EnumMatchingPreference eMatchingPreference = EnumMatchingPreference.CaseInsensitive;
+            SearchViewModel.EnumSearchType eSearchType = SearchViewModel.EnumSearchType.CallKey;
+            EnumMatchingPreference eMatchingPreference = EnumMatchingPreference.PrefixMatch;
             // Every opening starts a new prefix, case-insensitive search over all records.
             SearchViewModel pSearchViewModel = new SearchViewModel(bDidFieldValueChanged, eSearchType, eMatchingPreference, ViewModel.PresetRecords);
 
@@ -1670,10 +1679,10 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             // グラフィック一覧
             if (oInput.IsShownGraphicList(true))
             {
-                EnumGraphicRegistration oRegistrationType = EnumGraphicRegistration.None;
-                if (oInput.IsGlobalGraphic || oInput.VariableReference == EnumVariableReference.ALL)
+                EnumGraphicRegistration oRegistrationType = EnumGraphicRegistration.Local;
+                if (oInput.IsGlobalGraphic || oInput.VariableReference == EnumVariableReference.Global)
                 {
-                    oRegistrationType = EnumGraphicRegistration.ALL;
+                    oRegistrationType = EnumGraphicRegistration.Global;
                 }
                 oCtrl.PopupContentData = oRegistrationType;
                 return;

@@ -26,17 +26,21 @@ using System.Windows.Threading;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPresetMaintenance.Manager;
+    using EnumApplicationStatus = TELRIVIA.MLV5.MLPresetMaintenance.App.EnumApplicationStatus;
+    using EnumOperationMode = TELRIVIA.MLV5.MLPresetMaintenance.App.EnumOperationMode;
+
 	public class PresetDataViewModel : PresetDataViewModelBase
 	{
 		#region DependencyProperty
 
-		public static DependencyProperty SetSearchKeyCommandProperty = DependencyProperty.Register("SetSearchKeyCommand", typeof(TELRIVIA.MLV5.Controls.RibbonCommand), typeof(PresetDataViewModel));
+		public static DependencyProperty SetSearchKeyCommandProperty = DependencyProperty.Register("SetSearchKeyCommand", typeof(TELRIVIA.MLV5.RibbonCommand), typeof(PresetDataViewModel));
 
-		public static DependencyProperty SetEditableItemCommandProperty = DependencyProperty.Register("SetEditableItemCommand", typeof(TELRIVIA.MLV5.Controls.RibbonCommand), typeof(PresetDataViewModel));
+		public static DependencyProperty SetEditableItemCommandProperty = DependencyProperty.Register("SetEditableItemCommand", typeof(TELRIVIA.MLV5.RibbonCommand), typeof(PresetDataViewModel));
 
-		public static DependencyProperty ImportCommandProperty = DependencyProperty.Register("ImportCommand", typeof(TELRIVIA.MLV5.Controls.RibbonCommand), typeof(PresetDataViewModel));
+		public static DependencyProperty ImportCommandProperty = DependencyProperty.Register("ImportCommand", typeof(TELRIVIA.MLV5.RibbonCommand), typeof(PresetDataViewModel));
 
-		public static DependencyProperty ExportCommandProperty = DependencyProperty.Register("ExportCommand", typeof(TELRIVIA.MLV5.Controls.RibbonCommand), typeof(PresetDataViewModel));
+		public static DependencyProperty ExportCommandProperty = DependencyProperty.Register("ExportCommand", typeof(TELRIVIA.MLV5.RibbonCommand), typeof(PresetDataViewModel));
 
 		#endregion
 
@@ -250,10 +254,10 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 				// the focused record's SortJudgeLayoutFilePath.
 				switch (Manager.File.FileType)
 				{
-					case EnumFileType.Preset:
+					case EnumFileType.Layout:
 						return Manager.File.FilePath;
 
-					case EnumFileType.Database:
+					case EnumFileType.Sort:
 						if (Manager.File.MLFile == null)
 						{
 							return null;
@@ -284,10 +288,10 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 				}
 				switch (Manager.File.FileType)
 				{
-					case EnumFileType.Preset:
+					case EnumFileType.Layout:
 						return Manager.File.MLFile;
 
-					case EnumFileType.Database:
+					case EnumFileType.Sort:
 						if (Manager.File.MLFile == null)
 						{
 							return null;
@@ -549,7 +553,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
 			{
 				return false;
 			}
@@ -588,7 +592,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
 			{
 				return false;
 			}
@@ -625,7 +629,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
 			{
 				return false;
 			}
@@ -651,7 +655,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
 			try
 			{
-				CustomOpenFileDialog oFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.ExternalFile);
+				CustomOpenFileDialog oFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectInputData);
 				oFileDialog.Title = Input.StringResource.FileDialog.ImportExternalFileTitle;
 				oFileDialog.Filter = Input.StringResource.FileDialog.ExternalFileFilter;
 				SetCustomFileDialogSettings(oFileDialog);
@@ -721,7 +725,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 		{
 			// The extension and filter index follow the saved file format. An unknown format falls
 			// back to CSV, filter index 1.
-			oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.FileLoadSelectSJIS;
+			oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
 			oFileDialog.EncodeType = Manager.App.OptionData.ExternalFileSettings.EncodingType;
 			switch (Manager.App.OptionData.ExternalFileSettings.FileFormat)
 			{
@@ -740,7 +744,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 					oFileDialog.FilterIndex = 3;
 					break;
 
-				case EnumVariableFileFormat.AllFile:
+				case EnumVariableFileFormat.Other:
 					oFileDialog.DefaultExtension = ".*";
 					oFileDialog.FilterIndex = 4;
 					break;
@@ -761,7 +765,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
 			{
 				return false;
 			}
@@ -786,7 +790,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			string sExportFilePath = string.Empty;
 			try
 			{
-				CustomSaveFileDialog oFileDialog = CustomSaveFileDialog.Create(EnumFileDialogType.SaveExternalFile);
+				CustomSaveFileDialog oFileDialog = CustomSaveFileDialog.Create(EnumFileDialogType.SaveInputData);
 				oFileDialog.Title = Input.StringResource.FileDialog.SaveExternalFileTitle;
 				oFileDialog.Filter = Input.StringResource.FileDialog.ExternalFileFilter;
 				SetCustomFileDialogSettings(oFileDialog);
@@ -827,11 +831,11 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
 			{
 				return false;
 			}
-			if (Manager.App.OperationMode == EnumOperationMode.None)
+			if (Manager.App.OperationMode == EnumOperationMode.Closed)
 			{
 				return false;
 			}
@@ -875,11 +879,11 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
 			{
 				return false;
 			}
-			if (Manager.App.OperationMode == EnumOperationMode.None)
+			if (Manager.App.OperationMode == EnumOperationMode.Closed)
 			{
 				return false;
 			}
@@ -918,11 +922,11 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
 			{
 				return false;
 			}
-			if (Manager.App.OperationMode == EnumOperationMode.None)
+			if (Manager.App.OperationMode == EnumOperationMode.Closed)
 			{
 				return false;
 			}
@@ -958,11 +962,11 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
 			{
 				return false;
 			}
-			if (Manager.App.OperationMode == EnumOperationMode.None)
+			if (Manager.App.OperationMode == EnumOperationMode.Closed)
 			{
 				return false;
 			}
@@ -1067,7 +1071,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
 			{
 				return false;
 			}
@@ -1139,7 +1143,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
 			{
 				return false;
 			}
@@ -1221,7 +1225,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
 			{
 				return false;
 			}
@@ -1334,11 +1338,11 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
 			{
 				return false;
 			}
-			if (Manager.App.OperationMode == EnumOperationMode.None)
+			if (Manager.App.OperationMode == EnumOperationMode.Closed)
 			{
 				return false;
 			}
@@ -1421,7 +1425,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+			if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
 			{
 				return false;
 			}
@@ -1499,7 +1503,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 						// The paste check shares sCallKey by ref across the rows of one paste, so
 						// earlier rows can affect how later rows are checked. The import check
 						// uses a separate out value for each row.
-						if (oPresetRecord.DoPasteValidateCallKey(Manager.File.CodePageName, this.m_oPresetRecords, ref sCallKey) == false)
+						if (oPresetRecord.DoPasteValidateCallKey(Manager.File.CodePageName, this.m_oPresetRecords, out sCallKey) == false)
 						{
 							++InvalidDataCount;
 							continue;
@@ -1518,7 +1522,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 					// For a database file, each added row gets its layout path at insert time. If
 					// the layout can't be judged, the path is set to an empty string rather than
 					// left as it was.
-					if (Manager.File.MLFile.FileType == EnumFileType.Database)
+					if (Manager.File.MLFile.FileType == EnumFileType.Sort)
 					{
 						string sLayoutFilePath;
 						if (PresetRecordBase.JudgeLayout(Manager.File.FilePath, Manager.File.MLFile, this.FieldSettings,
@@ -1862,7 +1866,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 				}
 				if (0 < oStringBuilder.Length)
 				{
-					oStringBuilder.Append(Environment.NewLine);
+					oStringBuilder.Append(System.Environment.NewLine);
 				}
 				oStringBuilder.Append(oPresetRecord.ToString());
 			}

@@ -21,12 +21,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview.UI.View
             // Defaults to false, so every early return leaves the command disabled. The same gate
             // order is used by all the movement checks below.
             e.CanExecute = false;
-            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.MLProfessional)
+            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.Closed)
             {
                 return;
             }
 
-            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
             {
                 return;
             }
@@ -49,12 +49,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview.UI.View
         protected override void MovePrevPageCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = false;
-            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.MLProfessional)
+            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.Closed)
             {
                 return;
             }
 
-            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
             {
                 return;
             }
@@ -75,12 +75,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview.UI.View
         protected override void MovePrevDetailCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = false;
-            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.MLProfessional)
+            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.Closed)
             {
                 return;
             }
 
-            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
             {
                 return;
             }
@@ -101,12 +101,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview.UI.View
         protected override void MoveNextDetailCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = false;
-            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.MLProfessional)
+            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.Closed)
             {
                 return;
             }
 
-            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
             {
                 return;
             }
@@ -127,12 +127,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview.UI.View
         protected override void MoveNextPageCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = false;
-            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.MLProfessional)
+            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.Closed)
             {
                 return;
             }
 
-            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
             {
                 return;
             }
@@ -153,12 +153,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview.UI.View
         protected override void MoveLastPageCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = false;
-            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.MLProfessional)
+            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.Closed)
             {
                 return;
             }
 
-            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
             {
                 return;
             }
@@ -183,18 +183,18 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview.UI.View
         protected override void ZoomStandardCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = false;
-            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.MLProfessional)
+            if (MLPresetMaintenance.Manager.App.OperationMode == EnumOperationMode.Closed)
             {
                 return;
             }
 
-            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Ready)
+            if (MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.Default)
             {
                 return;
             }
 
             // リアルタイム版
-            if (this.PreviewType == Common.Preview.EnumPreviewType.AutoRealtime)
+            if (this.PreviewType == Common.Preview.EnumPreviewType.RealTime)
             {
                 // Real-time mode allows resetting the zoom even before any preview data exists;
                 // manual mode requires data.

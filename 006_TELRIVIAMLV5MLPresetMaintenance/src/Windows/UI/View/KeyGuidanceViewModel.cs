@@ -5,6 +5,8 @@ using System.Windows.Input;
 
 namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPresetMaintenance.Manager;
+
     /// <summary>
     /// キーガイダンス ビューモデル。
     /// </summary>
@@ -82,74 +84,74 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI.View
             switch(eKeyOperation)
             {
                 // ﾍﾙﾌﾟ
-                case EnumKeyOperation.HELP:
+                case EnumKeyOperation.Help:
                     {
                         return (this.GetHelpCommand());
                     }
                 // 登録
-                case EnumKeyOperation.CREATE:
+                case EnumKeyOperation.Open:
                     {
                         // The create key is deliberately left without a command on this screen.
                         // Returning null means pressing it does nothing.
                         return (null);
                     }
                 // 印刷（ﾀﾞﾝﾌﾟ）
-                case EnumKeyOperation.PRINT_DUMP:
+                case EnumKeyOperation.PrintDump:
                     {
                         return (this.GetPrintDumpCommand());
                     }
                 // 印刷（ﾃｽﾄ）
-                case EnumKeyOperation.PRINT_TEST:
+                case EnumKeyOperation.PrintTest:
                     {
                         return (this.GetPrintTestCommand());
                     }
                 // ﾌﾟﾚﾋﾞｭｰ
-                case EnumKeyOperation.PREVIEW:
+                case EnumKeyOperation.Preview:
                     {
                         return (this.GetPreviewCommand());
                     }
                 // 確定
-                case EnumKeyOperation.COMMIT_PRESET_DATA:
+                case EnumKeyOperation.CommitPresetData:
                     {
                         return (this.GetCommitPresetDataCommand());
                     }
                 // 読込
-                case EnumKeyOperation.CALL_PRESET_DATA:
+                case EnumKeyOperation.CallPresetData:
                     {
                         return (this.GetCallPresetDataCommand());
                     }
                 // 表示切替
-                case EnumKeyOperation.CHANGE_VIEW_TYPE:
+                case EnumKeyOperation.ChangeViewType:
                     {
                         return (this.GetChangeViewTypeCommand());
                     }
                 // 次ﾍﾟｰｼﾞ
-                case EnumKeyOperation.NEXT_PAGE:
+                case EnumKeyOperation.NextPage:
                     {
                         return this.GetNextPageCommand();
                     }
                 // 終了
-                case EnumKeyOperation.APPLICATION_END:
+                case EnumKeyOperation.ApplicationEnd:
                     {
                         return this.GetApplicationEndCommand();
                     }
                 // ﾌﾟﾘﾝﾀ選択
-                case EnumKeyOperation.SELECT_PRINTER:
+                case EnumKeyOperation.SelectPrinter:
                     {
                         return this.GetSelectPrinterCommand();
                     }
                 // 削除
-                case EnumKeyOperation.DELETE_PRESET_DATA:
+                case EnumKeyOperation.DeletePresetData:
                     {
                         return this.GetDeletePresetDataCommand();
                     }
                 // 前ﾍﾟｰｼﾞ
-                case EnumKeyOperation.PREVIOUS_PAGE:
+                case EnumKeyOperation.PreviousPage:
                     {
                         return this.GetPreviousPageCommand();
                     }
                 // 印刷設定
-                case EnumKeyOperation.PRINT_SETTING:
+                case EnumKeyOperation.PrintSetting:
                     {
                         return this.GetPrintSettingCommand();
                     }
