@@ -40,6 +40,14 @@ namespace TELRIVIA.MLV5.Common.Windows.UI.View
         #region メソッド
 
         /// <summary>
+        /// F1～F12（bIsShift が true なら Shift+F1～F12）に割り当てた操作を返す（キーガイダンスの表示用）
+        /// </summary>
+        public EnumKeyOperation[] GetKeyOperations(bool bIsShift)
+        {
+            return bIsShift ? ShiftFunctionKeysDefaultOperation : FunctionKeysDefaultOperation;
+        }
+
+        /// <summary>
         /// 操作のコマンドを返す（無ければ null）
         /// </summary>
         protected abstract ICommand GetCommand(EnumKeyOperation eKeyOperation);
