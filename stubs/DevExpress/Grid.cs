@@ -896,6 +896,17 @@ namespace DevExpress.Xpf.Grid
             RaiseEvent(new GridSelectionChangedEventArgs(SelectionChangedEvent, this, CollectionChangeAction.Remove, rowHandle));
         }
 
+        /// <summary>Selects every row of the grid.</summary>
+        public void SelectAll()
+        {
+            if (grid == null) return;
+            selectedRowHandles.Clear();
+            for (int visibleIndex = 0; visibleIndex < grid.VisibleRowCount; visibleIndex++)
+                selectedRowHandles.Add(grid.GetRowHandleByVisibleIndex(visibleIndex));
+            UpdateSelectedRows();
+            RaiseEvent(new GridSelectionChangedEventArgs(SelectionChangedEvent, this, CollectionChangeAction.Refresh, DataControlBase.InvalidRowHandle));
+        }
+
         public void ClearSelection()
         {
             if (selectedRowHandles.Count == 0) return;
