@@ -16,22 +16,14 @@ using System.Threading.Tasks;
 using System.Timers;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Capture.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.File.Layout.Data;
-using TELRIVIA.MLV5.Common.File.Sequence.Data;
-using TELRIVIA.MLV5.Common.File.Sort.Data;
 using TELRIVIA.MLV5.Common.Log;
 using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Common.MLFileManager.Data;
 using TELRIVIA.MLV5.Common.MLFileManager.IO;
-using TELRIVIA.MLV5.Common.MLFileManager.RestApi.Responses;
-using TELRIVIA.MLV5.Common.Transport;
 using TELRIVIA.MLV5.Common.Transfer.UI.ViewModel;
 using TELRIVIA.MLV5.Common.Transfer.Data;
-using TELRIVIA.MLV5.Common.Transfer.Data.Eventarg;
-using TELRIVIA.MLV5.Common.Transfer.Helper.Consts;
 using TELRIVIA.MLV5.MLFileManagerService.Exceptions;
 using TELRIVIA.MLV5.MLFileManagerService.Interops;
 using TELRIVIA.MLV5.MLFileManagerService.Notifications;
@@ -726,7 +718,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
         /// </summary>
         protected void InitializeLocalFolders()
         {
-            var rootFolder = Path.Combine(ManagerBase.DataFolder, "Cache");
+            var rootFolder = Path.Combine(Common.App.ManagerBase.DataFolder, "Cache");
             rootFolder = CommonIO.GetPathWithLongPathPrefix(rootFolder);
             if (!Directory.Exists(rootFolder))
             {
@@ -1243,10 +1235,10 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
         /// サーバーフォルダーが初期化されているかどうか
         /// </summary>
         /// <returns></returns>
-        public abstract (bool publicFolderInitialized,
-                         bool designFolderInitialized,
-                         bool configFolderInitialized,
-                         bool historiesFolderInitialized) ServerFoldersInitialized();
+        public abstract (bool PublicFolderInitialized,
+                         bool DesignFolderInitialized,
+                         bool HistoriesFolderInitialized,
+                         bool ConfigFolderInitialized) ServerFoldersInitialized();
 
         /// <summary>
         /// ファイル管理インターフェース

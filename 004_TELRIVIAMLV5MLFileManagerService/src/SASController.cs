@@ -12,6 +12,7 @@ using TELRIVIA.MLV5.Common.Transfer.Error;
 using TELRIVIA.MLV5.Common.Transfer.Sas;
 using TELRIVIA.MLV5.Common.Transfer.SasIot;
 using TELRIVIA.MLV5.Common.Transfer.UI.ViewModel;
+using TELRIVIA.MLV5.MLFileManagerService.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Configuration.Install;
@@ -212,7 +213,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                 EnumLicenseAuthResult result = AuthenticateLicense();
 
                 //ワンクリック版の場合で認証ができなかった場合は例外を発生させる
-                if (IsOnlineLicense && result != EnumLicenseAuthResult.Complete)
+                if (IsOnlineLicense && result != EnumLicenseAuthResult.OK)
                 {
                     throw new InvalidOperationException(Strings.ControllerService.W_AuthenticationFailed);
                 }
@@ -945,7 +946,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
 
                     BeginImpersonateAsCurrentLoggedOnUser();
                     string newSessionId = default;
-                    var result = _sasTransfer.DeleteFile(_ThreadId, SasNextSessionId, viewModel.SasFile.Id, ref newSessionId);
+                    var result = _sasTransfer.DeleteFile(_ThreadId, SasNextSessionId, viewModel.SasFile.Id, out newSessionId);
                     SasNextSessionId = newSessionId;
                     EndImpersonation();
                     // Local files are removed only on HTTP 200, but any non-throwing response
@@ -1219,7 +1220,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                                 SasNextSessionId = string.Empty;
                                 RefreshSasSessionId();
                             }
-                            _sasTransfer.DeleteFile(_ThreadId, SasNextSessionId, serverNewFileId, ref errorFileId);
+                            _sasTransfer.DeleteFile(_ThreadId, SasNextSessionId, serverNewFileId, out errorFileId);
                             SasNextSessionId = errorFileId;
                             LogDebug($"HTTP 413発生のため、ファイルID {serverNewFileId} の削除に成功した。");
                             break;
@@ -1320,7 +1321,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
             bool serverFileNewer = metadata == null || sasFileViewModel.SasFile.UpdateAt > metadata.UpdatedAt;
 
             // メタデータがない、またはサーバーの更新日時の方が新しい場合はダウンロードする
-            if (serverFileNewer && (syncType == EnumSyncType.PullOnly || syncType == EnumSyncType.Both))
+            if (serverFileNewer && (syncType == EnumSyncType.Download || syncType == EnumSyncType.All))
             {
                 for (int i = 0; i < 3; i++)
                 {
@@ -1358,7 +1359,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                 return;
             }
 
-            if (syncType == EnumSyncType.PushOnly || syncType == EnumSyncType.Both)
+            if (syncType == EnumSyncType.Upload || syncType == EnumSyncType.All)
             {
                 // アップロードフラグがある場合はアップロードする
                 if (!File.Exists(uploadFlagFile))
@@ -1558,7 +1559,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                                         try
                                         {
                                             CreateSyncLock();
-                                            Sync_Sas(false, EnumSyncType.PullOnly, filePath);
+                                            Sync_Sas(false, EnumSyncType.Download, filePath);
                                         }
                                         finally
                                         {
@@ -1865,7 +1866,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
 
             if (sasFilesNotInCache.Count() > 0) //サーバには存在するけどローカルに無いファイルをダウンロードする
             {
-                if (syncType == EnumSyncType.PullOnly || syncType == EnumSyncType.Both)
+                if (syncType == EnumSyncType.Download || syncType == EnumSyncType.All)
                 {
                     LogDebug($"sasFilesNotInCache.Count: {sasFilesNotInCache.Count}, syncType: {syncType}");
                     ProcessServerFileSas(currentAllSasFileLists, sasFilesNotInCache);
@@ -1877,7 +1878,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
             {
                 // サーバーには存在しないがローカルに存在するファイルを処理する
 
-                if (syncType == EnumSyncType.PushOnly || syncType == EnumSyncType.Both)
+                if (syncType == EnumSyncType.Upload || syncType == EnumSyncType.All)
                 {
                     foreach (string file in sasFilesNotInServer)
                     {
@@ -2019,7 +2020,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                         {
                             // This recursive call does not take the _isAllSyncing lock, which the
                             // caller already holds.
-                            Sync_Sas(false, EnumSyncType.PushOnly, targetFilePhysicalFilePath);
+                            Sync_Sas(false, EnumSyncType.Upload, targetFilePhysicalFilePath);
                         }
                         else
                         {
@@ -2987,7 +2988,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                 Log(string.Format(Strings.ControllerService.I_SyncStarted, DateTime.Now), EventLogEntryType.Information);
                 CreateSyncLock();
                 // A full sync runs in both directions over every folder.
-                Sync_Sas(true, EnumSyncType.Both);
+                Sync_Sas(true, EnumSyncType.All);
             }
             catch (Exception ex)
             {
@@ -3451,24 +3452,24 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
         {
             try
             {
-                EnumLicenseAuthResult result = EnumLicenseAuthResult.LicenseNotFound;
+                EnumLicenseAuthResult result = EnumLicenseAuthResult.OnlineAuthFailed;
                 AuthenticateResponse response = null;
                 AuthenticationErrorData errData = default;
                 bool wasConnectionAvailable = CanConnectToServer(); //認証前にサーバーに接続できるかチェック
-                OnlineSAS online = new OnlineSAS(EnumApplicationType.FileExplorer, CommonSettings.Edition, OperateEdition);
+                OnlineSAS online = new OnlineSAS(EnumApplicationType.MLFileManager, CommonSettings.Edition, OperateEdition);
                 try
                 {
-                    OperateEdition = online.Authenticate(_sasTransfer, null, false, "FS0", ref result, ref response, ref errData);
-                    if (!wasConnectionAvailable && result == EnumLicenseAuthResult.LicenseNotFound)
+                    OperateEdition = online.Authenticate(_sasTransfer, null, false, "FS0", out result, out response, out errData);
+                    if (!wasConnectionAvailable && result == EnumLicenseAuthResult.OnlineAuthFailed)
                     {//認証前に接続できなかった時
 
                         if (online.IsLicenseExpired())
                         {
-                            result = EnumLicenseAuthResult.LicenseTermExpired;
+                            result = EnumLicenseAuthResult.OnlineLicenseExpired;
                         }
                         else
                         {
-                            result = EnumLicenseAuthResult.Complete;
+                            result = EnumLicenseAuthResult.OK;
                         }
                     }
 

@@ -310,7 +310,7 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
 		#endregion
 
 		#region === File manipulator methods ===
-		public static (bool, Exception) TransferFileToDestination(string sourceFileName, string destFileName)
+		public static (bool Result, Exception Exception) TransferFileToDestination(string sourceFileName, string destFileName)
 		{
             sourceFileName = GetPathWithLongPathPrefix(sourceFileName);
             destFileName = GetPathWithLongPathPrefix(destFileName);

@@ -115,7 +115,7 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
             return base.Channel.LocalFoldersInitialized();
         }
 
-        public (bool Layout, bool Material, bool Sort, bool LayoutTemplate) ServerFoldersInitialized()
+        public (bool PublicFolderInitialized, bool DesignFolderInitialized, bool HistoriesFolderInitialized, bool ConfigFolderInitialized) ServerFoldersInitialized()
         {
             return base.Channel.ServerFoldersInitialized();
         }

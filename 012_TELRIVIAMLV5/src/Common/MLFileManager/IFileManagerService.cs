@@ -96,10 +96,10 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
 	  bool LocalFoldersInitialized();
 
 	  /// <summary>
-	  /// サーバのルートフォルダ、MaterialsフォルダとLayout orLibraryフォルダとSortフォルダが存在しているかどうか
+	  /// サーバのPublic、Design、Histories、Configフォルダが存在しているかどうか
 	  /// </summary>
 	  [OperationContract]
-	  (bool Layout, bool Material, bool Sort, bool LayoutTemplate) ServerFoldersInitialized();
+	  (bool PublicFolderInitialized, bool DesignFolderInitialized, bool HistoriesFolderInitialized, bool ConfigFolderInitialized) ServerFoldersInitialized();
 
 	  /// <summary>
 	  /// ファイルをアップロードする
