@@ -99,7 +99,7 @@ namespace TELRIVIA.MLV5.MLSort.App
         /// オプション編集ダイアログを表示し、OKを押したら編集を反映して閉じるます。
         /// </summary>
         /// <returns>OKが押されて成功ならtrue、キャンセルが押されていたらfalse、失敗ならnull</returns>
-        public Common.EnumResult EditOption()
+        public EnumResult EditOption()
         {
             try
             {
@@ -116,12 +116,12 @@ namespace TELRIVIA.MLV5.MLSort.App
 
                 oOptionDialog.SaveOptionDataAction = (Option oSaveOption) => { SaveOptionData(oSaveOption); };
 
-                Common.EnumResult eResult = oOptionDialog.ShowDialog(out Exception oException);
+                EnumResult eResult = oOptionDialog.ShowDialog(out Exception oException);
 
                 switch (eResult)
                 {
                     //OKの場合
-                    case Common.EnumResult.True:
+                    case EnumResult.OK:
                         {
                             if (oOptionDialog.IsOptionChanged)
                             {
@@ -134,14 +134,14 @@ namespace TELRIVIA.MLV5.MLSort.App
                             break;
                         }
 
-                    case Common.EnumResult.False:
+                    case EnumResult.Cancel:
                         {
                             break;
                         }
 
 
                     //エラーの場合
-                    case Common.EnumResult.Error:
+                    case EnumResult.Error:
                         {
                             this.HandleException(oException);
 
@@ -159,7 +159,7 @@ namespace TELRIVIA.MLV5.MLSort.App
 
                 Controls.MessageBoxBase.ShowErrorLevelMessage(StringResource.MessageBoxText.GetSetOptionFailed(oException));
 
-                return Common.EnumResult.Error;
+                return EnumResult.Error;
             }
         }
 
@@ -176,15 +176,15 @@ namespace TELRIVIA.MLV5.MLSort.App
         /// バージョン情報を表示します。
         /// </summary>
         /// <returns>処理に成功したらtrue、しなかったらfalse</returns>
-        public Common.EnumResult ShowVersion()
+        public EnumResult ShowVersion()
         {
             try
             {
                 UI.Dialog.Version oViewVersion = new UI.Dialog.Version();
-                Common.EnumResult eResult = oViewVersion.ShowDialog(out Exception oException);
+                EnumResult eResult = oViewVersion.ShowDialog(out Exception oException);
 
                 //エラーの場合
-                if (eResult == Common.EnumResult.Error)
+                if (eResult == EnumResult.Error)
                 {
                     this.HandleException(oException);
 
@@ -199,7 +199,7 @@ namespace TELRIVIA.MLV5.MLSort.App
 
                 Controls.MessageBoxBase.ShowErrorLevelMessage(StringResource.MessageBoxText.GetShowVersionFailed(oException));
 
-                return Common.EnumResult.Error;
+                return EnumResult.Error;
             }
         }
 
@@ -246,7 +246,7 @@ namespace TELRIVIA.MLV5.MLSort.App
                 }
 
                 //パスワード認証
-                if (AuthorizeBoot(!bIsAuthenticate, false) == Common.EnumResult.True)
+                if (AuthorizeBoot(!bIsAuthenticate, false) == EnumResult.OK)
                 {
                     bCheck = true;
                 }
@@ -270,7 +270,7 @@ namespace TELRIVIA.MLV5.MLSort.App
         public bool CheckArgumentAndFileOperation()
         {
             bool bCheck = false;
-            Common.EnumResult eFileSelectResult = Common.EnumResult.Error;
+            EnumResult eFileSelectResult = EnumResult.Error;
 
             try
             {
@@ -327,7 +327,7 @@ namespace TELRIVIA.MLV5.MLSort.App
                 }
 
                 //ファイルが開かれていない場合
-                if (eFileSelectResult != Common.EnumResult.True)
+                if (eFileSelectResult != EnumResult.OK)
                 {
                     //決定ボタン以外クリック時，一段目ウィンドウを終了
                     MLSort.Manager.Window.ShowCloseWindow();
@@ -421,7 +421,7 @@ namespace TELRIVIA.MLV5.MLSort.App
                 }
 
                 //ファイル、フォルダ操作処理を呼び出して保存し、結果を格納する
-                if (Common.File.Library.SaveFile(OptionFilePath, option, out string s, FileShare.ReadWrite) != Common.File.EnumSaveResult.True)
+                if (Common.File.Library.SaveFile(OptionFilePath, option, out string s, FileShare.ReadWrite) != Common.File.EnumSaveResult.OK)
                 {
                     Controls.MessageBoxBase.ShowErrorLevelMessage(StringResource.MessageBoxText.GetSaveOptionFile(s));
 

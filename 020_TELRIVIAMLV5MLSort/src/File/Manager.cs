@@ -21,6 +21,8 @@ using TELRIVIA.MLV5.Common.Input.Data;
 
 namespace TELRIVIA.MLV5.MLSort.File
 {
+    using Library = TELRIVIA.MLV5.Common.File.Library;
+    using StringResource = TELRIVIA.MLV5.Common.File.StringResource;
     /// <summary>
     /// ファイル情報変更通知デリゲート
     /// </summary>
@@ -218,7 +220,7 @@ namespace TELRIVIA.MLV5.MLSort.File
         /// <summary>
         /// ファイルタイプ
         /// </summary>
-        private EnumFileType m_eFileType = EnumFileType.Invalid;
+        private EnumFileType m_eFileType = EnumFileType.Unknown;
 
         /// <summary>
         /// コンストラクタ
@@ -243,7 +245,7 @@ namespace TELRIVIA.MLV5.MLSort.File
         {
             get
             {
-                return this.OpenState != EnumOpenState.Close;
+                return this.OpenState != EnumOpenState.Closed;
             }
         }
         /// <summary>
@@ -530,7 +532,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                                 string sBackupFilePath = oParam.SelectFilePath;
                                 // A chosen backup opens with activation and the backup flag set.
                                 // It is deleted only after a successful open.
-                                EnumResult eResult = Open(sBackupFilePath, EnumFileType.Invalid, true, true);
+                                EnumResult eResult = Open(sBackupFilePath, EnumFileType.Unknown, true, true);
                                 if (eResult == EnumResult.OK)
                                 {
                                     Library.DeleteFile(sBackupFilePath);
@@ -557,7 +559,7 @@ namespace TELRIVIA.MLV5.MLSort.File
 
                     // A new document has no stream and is not marked as edited. Its path is a
                     // temp-folder name, and Save treats the Temp state as needing a Save dialog.
-                    SetMyField(EnumOpenState.Temp, GetCreateBackUpFilePath(EnumFileType.Sort), EnumFileType.Sort, oMLFile, false, null, null, null);
+                    SetMyField(EnumOpenState.CreateNew, GetCreateBackUpFilePath(EnumFileType.Sort), EnumFileType.Sort, oMLFile, false, null, null, null);
 
                     // 基準ファイルの読み込み
                     this.LoadReferFiles();
@@ -633,7 +635,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                             if (oSelectBackup.ShowDialog() == EnumResult.OK)
                             {
                                 string sBackupFilePath = oParam.SelectFilePath;
-                                EnumResult eResult = Open(sBackupFilePath, EnumFileType.Invalid, true, true);
+                                EnumResult eResult = Open(sBackupFilePath, EnumFileType.Unknown, true, true);
                                 if (eResult == EnumResult.OK)
                                 {
                                     Library.DeleteFile(sBackupFilePath);
@@ -658,7 +660,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                         oMLFile = new MLFile(EnumFileType.Sort);
                     }
 
-                    SetMyField(EnumOpenState.Temp, GetCreateBackUpFilePath(EnumFileType.Sort), EnumFileType.Sort, oMLFile, false, null, null, null);
+                    SetMyField(EnumOpenState.CreateNew, GetCreateBackUpFilePath(EnumFileType.Sort), EnumFileType.Sort, oMLFile, false, null, null, null);
 
                     // 基準ファイルの読み込み
                     this.LoadReferFiles();
@@ -721,9 +723,9 @@ namespace TELRIVIA.MLV5.MLSort.File
 
 
                     // ファイルを開くダイアログ表示
-                    CustomOpenFileDialog oOFDialog = CustomOpenFileDialog.Create(EnumFileDialogType.Open);
+                    CustomOpenFileDialog oOFDialog = CustomOpenFileDialog.Create(EnumFileDialogType.OpenMLFile);
                     oOFDialog.Title = this.GetString(ResourceKey.FileDialog.OpenTitle);
-                    oOFDialog.Filter = Library.GetFilter(EnumFileType.Invalid);
+                    oOFDialog.Filter = Library.GetFilter(EnumFileType.Unknown);
                     oOFDialog.IsMultiSelect = false;
 
                     while (true)
@@ -754,7 +756,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                     }
 
                     // ファイルを開く
-                    return this.Open(oOFDialog.FileName, EnumFileType.Invalid, false, false);
+                    return this.Open(oOFDialog.FileName, EnumFileType.Unknown, false, false);
                 }
             }
             catch (Exception e)
@@ -779,7 +781,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                     this.m_oAutoSave.Wait();
 
                     // ファイルを開く
-                    return this.Open(sFilePath, EnumFileType.Invalid, true, false);
+                    return this.Open(sFilePath, EnumFileType.Unknown, true, false);
                 }
             }
             catch (Exception e)
@@ -843,7 +845,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                     }
 
                     // ファイルを開く
-                    return this.Open(oOFDialog.FileName, EnumFileType.Invalid, false, false);
+                    return this.Open(oOFDialog.FileName, EnumFileType.Unknown, false, false);
                 }
             }
             catch (Exception e)
@@ -859,7 +861,7 @@ namespace TELRIVIA.MLV5.MLSort.File
         /// </summary>
         /// <param name="oMLFile">対象のファイル情報(nullの場合は編集中のファイル情報)</param>
         /// <returns>結果</returns>
-        public EnumResult CheckAssignLayoutExist(MLFile oMLFile)
+        public EnumResult CheckAssignLayoutExist(MLFile oMLFile = null)
         {
             // A null argument means the document being edited. Open passes the freshly loaded file
             // instead, because at that point nothing has been assigned to the manager yet.
@@ -959,7 +961,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                     // 出力形式がMLV6で、出力ファイルバージョンが入力ファイルバージョンと異なっている場合
                     // もしくは、出力形式が座席表・仕分表で、出力ファイルバージョンが入力ファイルバージョンと異なっている場合
                     if (this.MLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && this.MLFile.MLFileVersion != MLFile.ApplicationFileVersionMLV6 ||
-                        this.MLFile.CreatorProductName == EnumMLFileFormat.MLSort.ToString() && this.MLFile.FileVersion != MLFile.ApplicationFileVersion)
+                        this.MLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && this.MLFile.FileVersion != MLFile.ApplicationFileVersion)
                     {
                         if (MessageBoxBase.ShowWarnningLevelMessage(this.GetString(ResourceKey.MessageBoxText.Q_VersionMismatch),
                                 MessageBoxButton.OKCancel, MessageBoxResult.Cancel, "#AppName#") == MessageBoxResult.Cancel)
@@ -985,7 +987,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                         if ((this.m_oFileStream == null) || (!Library.GetTrialFilePath(this.MLFile.FileType).Equals(this.m_oFileStream.Name)))
                         {
                             // 体験用ファイルを開く
-                            oFileStream = TELRIVIA.MLV5.Common.File.Library.OpenMLFile(Library.GetTrialFilePath(this.MLFile.FileType), EnumOpenMode.OpenWrite, out sError);
+                            oFileStream = TELRIVIA.MLV5.Common.File.Library.OpenMLFile(Library.GetTrialFilePath(this.MLFile.FileType), EnumOpenMode.Edit, out sError);
                             if (oFileStream == null)
                             {
                                 MessageBoxBase.ShowWarnningLevelMessage(this.GetString(ResourceKey.MessageBoxText.W_LockError, sError),
@@ -995,7 +997,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                         }
                     }
                     // 新規作成で開かれている場合
-                    else if (this.OpenState == EnumOpenState.Temp)
+                    else if (this.OpenState == EnumOpenState.CreateNew)
                     {
                         // ファイルを保存ダイアログ表示
                         CustomSaveFileDialog oSFDialog = CustomSaveFileDialog.Create(this.GetSaveFileDialogType());
@@ -1011,7 +1013,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                             }
 
                             // セーブファイルがオープンできれば保存する
-                            oFileStream = TELRIVIA.MLV5.Common.File.Library.OpenMLFile(oSFDialog.FileName, EnumOpenMode.OpenWrite, out sError);
+                            oFileStream = TELRIVIA.MLV5.Common.File.Library.OpenMLFile(oSFDialog.FileName, EnumOpenMode.Edit, out sError);
                             if (oFileStream != null)
                             {
                                 break;
@@ -1022,7 +1024,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                         }
                     }
                     // 他のユーザから参照開き状態の場合
-                    else if (this.OpenState == EnumOpenState.ReferOnlyOpen)
+                    else if (this.OpenState == EnumOpenState.OpenedReferOnly)
                     {
                         if (MessageBoxBase.ShowQuestionLevelMessage(this.GetString(ResourceKey.MessageBoxText.Q_OpenedReferOnly),
                                 MessageBoxButton.OKCancel, null, "#AppName#") == MessageBoxResult.Cancel)
@@ -1042,7 +1044,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                             }
 
                             // セーブファイルがオープンできれば保存する
-                            oFileStream = TELRIVIA.MLV5.Common.File.Library.OpenMLFile(oSFDialog.FileName, EnumOpenMode.OpenWrite, out sError);
+                            oFileStream = TELRIVIA.MLV5.Common.File.Library.OpenMLFile(oSFDialog.FileName, EnumOpenMode.Edit, out sError);
                             if (oFileStream != null)
                             {
                                 break;
@@ -1068,7 +1070,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                         oMLFile.FileVersion = MLFile.ApplicationFileVersion;              // 入力ファイルバージョンを設定
                         oMLFile.MLFileVersion = (int)this.MLFile.FileInfoSettings.OutputFileVersion;
                     }
-                    else if (oMLFile.CreatorProductName == EnumMLFileFormat.MLSort.ToString())
+                    else if (oMLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString())
                     {
                         // For the MLSort format the copy's input version is fixed at 30, which
                         // stands for 3.0.0.0. This value is written only to the saved copy, not to
@@ -1118,7 +1120,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                     // stream when it differs, for example when a temp document gets its first real
                     // file. Clearing the local afterwards keeps the finally block from closing the
                     // stream the manager now owns.
-                    SetMyField(EnumOpenState.FileOpen, sNewFilePath, this.FileType, this.MLFile, false, oNewFileStream, this.m_oGlobalFile, this.m_oGlobalFileStream);
+                    SetMyField(EnumOpenState.OpenedEditOK, sNewFilePath, this.FileType, this.MLFile, false, oNewFileStream, this.m_oGlobalFile, this.m_oGlobalFileStream);
                     oFileStream = null;
 
                     // 更新履歴を反映
@@ -1198,7 +1200,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                     // 出力形式がMLV6で、出力ファイルバージョンが入力ファイルバージョンと異なっている場合
                     // もしくは、出力形式が座席表・仕分けで、出力ファイルバージョンが入力ファイルバージョンと異なっている場合
                     if (this.MLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && this.MLFile.MLFileVersion != MLFile.ApplicationFileVersionMLV6 ||
-                        this.MLFile.CreatorProductName == EnumMLFileFormat.MLSort.ToString() && this.MLFile.FileVersion != MLFile.ApplicationFileVersion)
+                        this.MLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && this.MLFile.FileVersion != MLFile.ApplicationFileVersion)
                     {
                         if (MessageBoxBase.ShowWarnningLevelMessage(this.GetString(ResourceKey.MessageBoxText.Q_VersionMismatch),
                                 MessageBoxButton.OKCancel, MessageBoxResult.Cancel, "#AppName#") == MessageBoxResult.Cancel)
@@ -1221,7 +1223,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                         // Saving under the path of the file already open for editing reuses the
                         // held stream. Opening that path again for writing would fail against the
                         // manager's own lock.
-                        if (this.IsOpened && (Library.EqualsFilePath(this.FilePath, oSFDialog.FileName) && this.m_eOpenState == EnumOpenState.FileOpen))
+                        if (this.IsOpened && (Library.EqualsFilePath(this.FilePath, oSFDialog.FileName) && this.m_eOpenState == EnumOpenState.OpenedEditOK))
                         {
                             // This reuses the stream the manager already holds, so there is no
                             // second write handle on the same path.
@@ -1230,7 +1232,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                         }
 
                         // セーブファイルがオープンできれば保存する
-                        oFileStream = TELRIVIA.MLV5.Common.File.Library.OpenMLFile(oSFDialog.FileName, EnumOpenMode.OpenWrite, out sError);
+                        oFileStream = TELRIVIA.MLV5.Common.File.Library.OpenMLFile(oSFDialog.FileName, EnumOpenMode.Edit, out sError);
                         if (oFileStream != null)
                         {
                             break;
@@ -1290,7 +1292,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                     string sOldFilePath = this.FilePath;
                     // The old path is read just before SetMyField overwrites it, because SavedAs
                     // listeners receive both the old and the new path.
-                    SetMyField(EnumOpenState.FileOpen, sNewFilePath, this.FileType, this.MLFile, false, oFileStream, this.m_oGlobalFile, this.m_oGlobalFileStream);
+                    SetMyField(EnumOpenState.OpenedEditOK, sNewFilePath, this.FileType, this.MLFile, false, oFileStream, this.m_oGlobalFile, this.m_oGlobalFileStream);
                     oFileStream = null;
 
                     // ファイルの別名で保存イベント
@@ -1436,7 +1438,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                         if (eResult == MessageBoxResult.Yes)
                         {
                             // ファイルを開いている場合、またはお試し版の場合
-                            if ((this.m_eOpenState == EnumOpenState.FileOpen) || (this.m_eOpenState == EnumOpenState.ReferOnlyOpen) || TELRIVIA.MLV5.MLSort.Manager.App.IsTrialEdition)
+                            if ((this.m_eOpenState == EnumOpenState.OpenedEditOK) || (this.m_eOpenState == EnumOpenState.OpenedReferOnly) || TELRIVIA.MLV5.MLSort.Manager.App.IsTrialEdition)
                             {
                                 EnumResult eResult1 = this.Save();
                                 if (eResult1 != EnumResult.OK)
@@ -1444,7 +1446,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                                     return eResult1;
                                 }
                             }
-                            else if (this.m_eOpenState == EnumOpenState.Temp)
+                            else if (this.m_eOpenState == EnumOpenState.CreateNew)
                             {
                                 EnumResult eResult1 = this.SaveAs();
                                 if (eResult1 != EnumResult.OK)
@@ -1463,7 +1465,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                     MLFile oMLFile = this.MLFile;
 
                     // フィールドの初期化
-                    this.SetMyField(EnumOpenState.Close, string.Empty, EnumFileType.Invalid, null, false, null, null, null);
+                    this.SetMyField(EnumOpenState.Closed, string.Empty, EnumFileType.Unknown, null, false, null, null, null);
 
                     // 基準ファイルの読み込み
                     this.LoadReferFiles();
@@ -1713,7 +1715,7 @@ namespace TELRIVIA.MLV5.MLSort.File
             FileStream oORGFileStream = null;
 
             // 開き状態
-            EnumOpenState eOpenState = EnumOpenState.FileOpen;
+            EnumOpenState eOpenState = EnumOpenState.OpenedEditOK;
 
             try
             {
@@ -1743,11 +1745,11 @@ namespace TELRIVIA.MLV5.MLSort.File
 
                 // 開くファイルがMLV4のファイルタイプだったら開かない
                 EnumFileType eOpenFileType = Library.GetFileType(sFilePath);
-                if ((eOpenFileType == EnumFileType.MLV4_FileType) ||
-                    (eOpenFileType == EnumFileType.MLV4Front_FileType) ||
-                    (eOpenFileType == EnumFileType.MLV4HistoryCompare_FileType) ||
-                    (eOpenFileType == EnumFileType.MLV4ItemCompare_WorkFileType) ||
-                    (eOpenFileType == EnumFileType.MLV4Monitoring_WorkFileType))
+                if ((eOpenFileType == EnumFileType.V4Layout) ||
+                    (eOpenFileType == EnumFileType.V4Global) ||
+                    (eOpenFileType == EnumFileType.V4GlobalTable) ||
+                    (eOpenFileType == EnumFileType.V4CheckTable) ||
+                    (eOpenFileType == EnumFileType.V4Sort))
                 {
                     // このファイルは開けません。
                     MessageBoxBase.ShowWarnningLevelMessage(this.GetString(ResourceKey.MessageBoxText.W_MLV4File),
@@ -1765,7 +1767,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                     }
 
                     // 参照開き
-                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.OpenReadOnly, out sError);
+                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                     if (oFileStream == null)
                     {
                         MessageBoxBase.ShowErrorLevelMessage(this.GetString(ResourceKey.MessageBoxText.E_OpenError, sError),
@@ -1773,13 +1775,13 @@ namespace TELRIVIA.MLV5.MLSort.File
                         return EnumResult.Error;
                     }
 
-                    eOpenState = EnumOpenState.ReferOnlyOpen;
+                    eOpenState = EnumOpenState.OpenedReferOnly;
                 }
                 // 読み込み専用でなければ編集開きで開く
                 else
                 {
                     // 編集開きでファイルが開けない場合は、参照開きで再度開いてみる
-                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.OpenWrite, out sError);
+                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Edit, out sError);
                     if (oFileStream == null)
                     {
                         if (MessageBoxBase.ShowWarnningLevelMessage(this.GetString(ResourceKey.MessageBoxText.Q_OpenReadOnly),
@@ -1789,7 +1791,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                         }
 
                         // 参照開き
-                        oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.OpenReadOnly, out sError);
+                        oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                         if (oFileStream == null)
                         {
                             MessageBoxBase.ShowErrorLevelMessage(this.GetString(ResourceKey.MessageBoxText.E_OpenError, sError),
@@ -1797,7 +1799,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                             return EnumResult.Error;
                         }
 
-                        eOpenState = EnumOpenState.ReferOnlyOpen;
+                        eOpenState = EnumOpenState.OpenedReferOnly;
                     }
                     else
                     {
@@ -1853,11 +1855,11 @@ namespace TELRIVIA.MLV5.MLSort.File
                 {
                     foreach (var item in oMLFile.SortSettings.LayoutInfos)
                     {
-                        item.FileName = Common.LibString.GetRootedPathFromBaseFolder(Path.GetDirectoryName(sFilePath), item.FileName);
+                        item.FileName = LibString.GetRootedPathFromBaseFolder(Path.GetDirectoryName(sFilePath), item.FileName);
                     }
                     foreach (var item in oMLFile.SortSettings.LayoutJudgeInfo.JudgeValues)
                     {
-                        item.FileName = Common.LibString.GetRootedPathFromBaseFolder(Path.GetDirectoryName(sFilePath), item.FileName);
+                        item.FileName = LibString.GetRootedPathFromBaseFolder(Path.GetDirectoryName(sFilePath), item.FileName);
                     }
                 }
 
@@ -1868,7 +1870,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                 }
 
                 // 指定する開くファイルの種類とファイルに書いてある種類と異なる場合は、警告を表示
-                if ((eFileType != EnumFileType.Invalid) && (eFileType != oMLFile.FileType))
+                if ((eFileType != EnumFileType.Unknown) && (eFileType != oMLFile.FileType))
                 {
                     if (MessageBoxBase.ShowWarnningLevelMessage(this.GetString(ResourceKey.MessageBoxText.Q_FileTypeMismatch),
                             MessageBoxButton.OKCancel, null, "#AppName#") == MessageBoxResult.Cancel)
@@ -1878,7 +1880,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                 }
                 // 開こうとしたファイルの入力バージョンが、このプログラムの入力バージョンより新しいなら、警告
                 if ((oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && oMLFile.MLFileVersion > MLFile.ApplicationFileVersionMLV6) ||
-                   (oMLFile.CreatorProductName == EnumMLFileFormat.MLSort.ToString() && oMLFile.FileVersion > MLFile.ApplicationFileVersion))
+                   (oMLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && oMLFile.FileVersion > MLFile.ApplicationFileVersion))
                 {
                     int nCheckFileVersion = oMLFile.FileVersion;
                     if (oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString())
@@ -1894,7 +1896,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                 }
                 // 開こうとしたファイルの入力バージョンが、このプログラムの入力バージョンより古い場合は、入力バージョンを現在のバージョンへ変換
                 else if ((oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && oMLFile.MLFileVersion < MLFile.ApplicationFileVersionMLV6) ||
-                         (oMLFile.CreatorProductName == EnumMLFileFormat.MLSort.ToString() && oMLFile.FileVersion < MLFile.ApplicationFileVersion))
+                         (oMLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && oMLFile.FileVersion < MLFile.ApplicationFileVersion))
                 {
                     int nCheckFileVersion = oMLFile.FileVersion;
                     if (oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString())
@@ -1911,7 +1913,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                 if (TELRIVIA.MLV5.MLSort.Manager.App.IsCompactEdition)
                 {
                     // 対象の種類以外は開かない
-                    if (oMLFile.FileType != EnumFileType.Common)
+                    if (oMLFile.FileType != EnumFileType.Layout)
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(this.GetString(ResourceKey.MessageBoxText.W_CompactOpen),
                             MessageBoxButton.OK, null, "#AppName#");
@@ -1975,7 +1977,7 @@ namespace TELRIVIA.MLV5.MLSort.File
                     // closed and the backup file deleted first, then the manager points at a fresh
                     // temp path with the edit flag set. The next Save then goes through the Save
                     // dialog instead of writing back to the temp folder.
-                    SetMyField(EnumOpenState.Temp, GetCreateBackUpFilePath(oMLFile.FileType), oMLFile.FileType, oMLFile, true, null, null, null);
+                    SetMyField(EnumOpenState.CreateNew, GetCreateBackUpFilePath(oMLFile.FileType), oMLFile.FileType, oMLFile, true, null, null, null);
                     oORGFileStream = null;
                 }
                 else
@@ -2210,7 +2212,7 @@ namespace TELRIVIA.MLV5.MLSort.File
             try
             {
                 // オートセーブファイルオープン（読み取り専用でオープンできない場合は失敗扱い）
-                oAutoBackupFileStream = Library.OpenMLFile(this.GetAutoBackupFilePath(sFilePath), EnumOpenMode.OpenReadOnly, out sError);
+                oAutoBackupFileStream = Library.OpenMLFile(this.GetAutoBackupFilePath(sFilePath), EnumOpenMode.Refer, out sError);
                 if (oAutoBackupFileStream == null)
                 {
                     return false;
@@ -2287,40 +2289,40 @@ namespace TELRIVIA.MLV5.MLSort.File
             EnumFileDialogType oDilaogType;
             switch (this.FileType)
             {
-                case EnumFileType.Common:
-                case EnumFileType.MLV4_FileType:
+                case EnumFileType.Layout:
+                case EnumFileType.V4Layout:
 
-                    oDilaogType = EnumFileDialogType.SaveCommon;
+                    oDilaogType = EnumFileDialogType.SaveLayout;
                     break;
 
-                case EnumFileType.Front:
-                    oDilaogType = EnumFileDialogType.SaveFront;
+                case EnumFileType.HeadTail:
+                    oDilaogType = EnumFileDialogType.SaveHeadTail;
                     break;
 
-                case EnumFileType.SortCompare_WorkFileType:
-                case EnumFileType.MLV4Front_FileType:
-                    oDilaogType = EnumFileDialogType.SaveSortCompare;
+                case EnumFileType.Global:
+                case EnumFileType.V4Global:
+                    oDilaogType = EnumFileDialogType.SaveGlobal;
                     break;
 
-                case EnumFileType.FrontCompare_WorkFileType:
-                case EnumFileType.MLV4HistoryCompare_FileType:
+                case EnumFileType.GlobalTable:
+                case EnumFileType.V4GlobalTable:
 
-                    oDilaogType = EnumFileDialogType.SaveFrontCompare;
+                    oDilaogType = EnumFileDialogType.SaveGlobalTable;
                     break;
 
-                case EnumFileType.ItemCompare_WorkFileType:
-                case EnumFileType.MLV4ItemCompare_WorkFileType:
+                case EnumFileType.GlobalCheckTable:
+                case EnumFileType.V4CheckTable:
 
-                    oDilaogType = EnumFileDialogType.SaveItemCompare;
+                    oDilaogType = EnumFileDialogType.SaveGlobalCheckTable;
                     break;
 
                 case EnumFileType.Sort:
-                case EnumFileType.MLV4Monitoring_WorkFileType:
+                case EnumFileType.V4Sort:
                     oDilaogType = EnumFileDialogType.SaveSort;
                     break;
 
                 default:
-                    oDilaogType = EnumFileDialogType.SaveCommon;
+                    oDilaogType = EnumFileDialogType.SaveLayout;
                     break;
             }
 

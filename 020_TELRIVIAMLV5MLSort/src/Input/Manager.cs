@@ -748,31 +748,14 @@ namespace TELRIVIA.MLV5.MLSort.Input
         {
             try
             {
-                // Input, server, sort and input window files bind the new file's settings to the
-                // input view. Any other type clears the settings and both views, then returns.
+                // Sort files bind the new file's settings to the input view. Any other type
+                // clears both views, then returns.
                 switch (eFileType)
                 {
-                    case EnumFileType.MLSortInputFile:
+                    case EnumFileType.Sort:
                         break;
-
-                    case EnumFileType.MLServerFile:
-                        break;
-
-                    // [Add] 2010/01/19 入力画面以外では特殊コードに対して対応していなかったため Start
-                    case EnumFileType.MLSortSortFile:
-                        break;
-                    // [Add] 2010/01/19 入力画面以外では特殊コードに対して対応していなかったため Add
 
                     default:
-                        // 小窓ファイルも入力画面は共通化
-                        if (eFileType == EnumFileType.MLSortInputWindowFile)
-                        {
-                            break;
-                        }
-
-                        // The clearing order matters: settings are set to null before the views
-                        // drop their references.
-                        this.InputSettings = null;
                         this.InputViewBase.DisplaySettings = null;
                         this.InputViewBase.InputObjects = null;
                         TELRIVIA.MLV5.MLSort.Sort.UI.View.SortItemView.Instance.InputObjects = null;
@@ -781,12 +764,11 @@ namespace TELRIVIA.MLV5.MLSort.Input
 
                 // The views and the sort item view share the same InputObjects instance, so edits
                 // through one are seen by the others.
-                this.InputSettings = oMLFile.InputSettings;
                 this.InputViewBase.DisplaySettings = this.InputSettings.DisplaySettings;
                 this.InputViewBase.InputObjects = this.InputSettings.InputObjects;
 
-                // Only a newly created input file gets the print quantity object added.
-                if (eFileType == EnumFileType.MLSortInputFile)
+                // Only a newly created sort file gets the print quantity object added.
+                if (eFileType == EnumFileType.Sort)
                 {
                     // 印字数量オブジェクト存在チェック
                     string sPrintQuantitiesName = GetBaseString("ItemName.PrintNumber");
@@ -817,32 +799,17 @@ namespace TELRIVIA.MLV5.MLSort.Input
                 // when a file is opened.
                 switch (eFileType)
                 {
-                    case EnumFileType.MLSortInputFile:
+                    case EnumFileType.Sort:
                         break;
-                    case EnumFileType.MLServerFile:
-                        break;
-
-                    // [Add] 2010/01/19 入力画面以外では特殊コードに対して対応していなかったため Start
-                    case EnumFileType.MLSortSortFile:
-                        break;
-                    // [Add] 2010/01/19 入力画面以外では特殊コードに対して対応していなかったため Add
 
                     default:
                         // 入力画面オブジェクトをリセット
-                        // 小窓ファイルも入力画面は共通化
-                        if (eFileType == EnumFileType.MLSortInputWindowFile)
-                        {
-                            break;
-                        }
-
-                        this.InputSettings = null;
                         this.InputViewBase.DisplaySettings = null;
                         this.InputViewBase.InputObjects = null;
                         TELRIVIA.MLV5.MLSort.Sort.UI.View.SortItemView.Instance.InputObjects = null;
                         return;
                 }
 
-                this.InputSettings = oMLFile.InputSettings;
                 this.InputViewBase.DisplaySettings = this.InputSettings.DisplaySettings;
                 this.InputViewBase.InputObjects = this.InputSettings.InputObjects;
 
@@ -862,8 +829,7 @@ namespace TELRIVIA.MLV5.MLSort.Input
         {
             try
             {
-                // On close, all settings and view bindings are dropped whatever the file type.
-                this.InputSettings = null;
+                // On close, all view bindings are dropped whatever the file type.
                 this.InputViewBase.DisplaySettings = null;
                 this.InputViewBase.InputObjects = null;
                 TELRIVIA.MLV5.MLSort.Sort.UI.View.SortItemView.Instance.InputObjects = null;
@@ -959,7 +925,7 @@ namespace TELRIVIA.MLV5.MLSort.Input
                             }
                         }
                     }
-                    else if (oSetItem.Type == CMI.ManagerBase.EnumBufferType.InputObjects)
+                    else if (oSetItem.Type == CMI.ManagerBase.EnumBufferType.AllObject)
                     {
                         // データボックス表示更新要求
                         m_bUpdateDataWindow = true;
@@ -1044,7 +1010,7 @@ namespace TELRIVIA.MLV5.MLSort.Input
                                         InputSettings.InputObjects.RemoveAt(nIndex);
                                     }
                                 }
-                                else if (oUndoObjectInfo.Type == CMI.ManagerBase.EnumObjectEditType.Update)
+                                else if (oUndoObjectInfo.Type == CMI.ManagerBase.EnumObjectEditType.Edit)
                                 {
                                     // 更新前オブジェクト
                                     CMID.InputObject oAfterObject = (CMID.InputObject)oUndoObjectInfo.InputObject.Clone();
@@ -1055,7 +1021,7 @@ namespace TELRIVIA.MLV5.MLSort.Input
                                     if (nIndex >= 0)
                                     {
                                         // Redo情報を保管
-                                        arrUndoObjectInfos.Add(CMI.ManagerBase.UndoObjectInfo.Create(CMI.ManagerBase.EnumObjectEditType.Update,
+                                        arrUndoObjectInfos.Add(CMI.ManagerBase.UndoObjectInfo.Create(CMI.ManagerBase.EnumObjectEditType.Edit,
                                             nIndex, InputSettings.InputObjects[nIndex]));
 
                                         InputSettings.InputObjects[nIndex] = oAfterObject;
@@ -1146,7 +1112,7 @@ namespace TELRIVIA.MLV5.MLSort.Input
                     }
 
                     // The sort item view is refreshed only in the sort application type.
-                    if (TELRIVIA.MLV5.MLSort.Manager.App.ApplicationType == CM.App.EnumApplicationType.MLSortSORT)
+                    if (TELRIVIA.MLV5.MLSort.Manager.App.ApplicationType == CM.App.EnumApplicationType.MLSort)
                     {
                         TELRIVIA.MLV5.MLSort.Sort.UI.View.SortItemView.Instance.Refresh();
                     }
@@ -1226,7 +1192,7 @@ namespace TELRIVIA.MLV5.MLSort.Input
                             this.InputViewBase.DisplaySettings = this.InputSettings.DisplaySettings;
                         }
                     }
-                    else if (oSetItem.Type == CMI.ManagerBase.EnumBufferType.InputObjects)
+                    else if (oSetItem.Type == CMI.ManagerBase.EnumBufferType.AllObject)
                     {
                         // データボックス表示更新要求
                         m_bUpdateDataWindow = true;
@@ -1267,7 +1233,7 @@ namespace TELRIVIA.MLV5.MLSort.Input
                                     // オブジェクト登録
                                     InputSettings.InputObjects.Insert(oUndoObjectInfo.Index, oInputObject);
                                 }
-                                else if (oUndoObjectInfo.Type == CMI.ManagerBase.EnumObjectEditType.Update)
+                                else if (oUndoObjectInfo.Type == CMI.ManagerBase.EnumObjectEditType.Edit)
                                 {
                                     // 更新前オブジェクト
                                     CMID.InputObject oAfterObject = (CMID.InputObject)oUndoObjectInfo.InputObject.Clone();
@@ -1352,7 +1318,7 @@ namespace TELRIVIA.MLV5.MLSort.Input
                         NotifySelectedObjectChaneged();
                     }
 
-                    if (TELRIVIA.MLV5.MLSort.Manager.App.ApplicationType == CM.App.EnumApplicationType.MLSortSORT)
+                    if (TELRIVIA.MLV5.MLSort.Manager.App.ApplicationType == CM.App.EnumApplicationType.MLSort)
                     {
                         TELRIVIA.MLV5.MLSort.Sort.UI.View.SortItemView.Instance.Refresh();
                     }

@@ -164,7 +164,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort
 
                         // The undo record is begun and the current SortSettings added before any
                         // assignment below, so the record holds the state from before the change.
-                        oUndoObject = ManagerBase.UndoObject.Begin(MLSort.Manager.Sort.GetBaseString("Assign.Setting"), EnumObjectEditType.AUTO_ASSIGNMENT);
+                        oUndoObject = ManagerBase.UndoObject.Begin(MLSort.Manager.Sort.GetBaseString("Assign.Setting"), EnumObjectEditType.Assign);
                         oUndoObject.Add(MLSort.Manager.Sort.SortSettings);
 
                         // SortSettings now refers to the edited clones. The earlier objects stay
@@ -199,7 +199,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort
                         // Undo information for the removals is written before the removal itself,
                         // so the buffer still sees the items. An empty list is passed through as
                         // it stands.
-                        MLSort.Manager.Input.CreateSortUndoInfos(EnumObjectEditType.REMOVE, oUnnecessaryItems, oUndoObject.Buffer);
+                        MLSort.Manager.Input.CreateSortUndoInfos(EnumObjectEditType.Remove, oUnnecessaryItems, oUndoObject.Buffer);
                         MLSort.Manager.Input.GetInputSettings().InputObjects.RemoveInputObjects(oUnnecessaryItems);
 
                         // 照合設定表示領域の更新
@@ -242,7 +242,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort
             // Returns true only for Yes. No, or closing the box, gives false.
             return TELRIVIA.MLV5.Controls.MessageBoxBase.ShowQuestionLevelMessage(GetString(Const.ResourceKey.MessageBoxText.Q_RegistSortContinue),
                                                                               System.Windows.MessageBoxButton.YesNo,
-                                                                              title: "#AppName#") == System.Windows.MessageBoxResult.Yes;
+                                                                              Caption: "#AppName#") == System.Windows.MessageBoxResult.Yes;
         }
         #endregion
 
@@ -315,7 +315,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort
                     case EnumResult.OK:
                         // The edit type JUDGE_ALLITEMSVALUES makes undo and redo restore only the
                         // judge items and values, not the layout list.
-                        oUndoObject = ManagerBase.UndoObject.Begin(MLSort.Manager.Sort.GetBaseString("Judge.Setting"), EnumObjectEditType.JUDGE_ALLITEMSVALUES);
+                        oUndoObject = ManagerBase.UndoObject.Begin(MLSort.Manager.Sort.GetBaseString("Judge.Setting"), EnumObjectEditType.Judge);
                         oUndoObject.Add(MLSort.Manager.Sort.SortSettings);
 
                         // The snapshot was added to the undo record before this assignment, so
@@ -515,7 +515,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort
                     if (oSortUndoItem != null)
                     {
                         // 削除操作のアンドゥの場合
-                        if (oSortUndoItem.EditType == ManagerBase.EnumObjectEditType.REMOVE)
+                        if (oSortUndoItem.EditType == ManagerBase.EnumObjectEditType.Remove)
                         {
                             // Undo状態を取得、リドゥ用に格納
                             ManagerBase.SortUndoRedoItem oRedoSortUndoItem = oSortUndoItem.Clone() as ManagerBase.SortUndoRedoItem;
@@ -566,7 +566,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort
                                 }
                             }
                         }
-                        else if (oSortUndoItem.EditType == ManagerBase.EnumObjectEditType.AUTO_ASSIGNMENT)
+                        else if (oSortUndoItem.EditType == ManagerBase.EnumObjectEditType.Assign)
                         {
                             // Undo状態を取得、リドゥ用に格納
                             SortSettings sortSettings = MLSort.Manager.Sort.SortSettings.Clone() as SortSettings;
@@ -603,7 +603,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort
                                 }
                             }
                         }
-                        else if (oSortUndoItem.EditType == ManagerBase.EnumObjectEditType.JUDGE_ALLITEMSVALUES)
+                        else if (oSortUndoItem.EditType == ManagerBase.EnumObjectEditType.Judge)
                         {
                             // Undo状態を取得、リドゥ用に格納
                             SortSettings sortSettings = MLSort.Manager.Sort.SortSettings.Clone() as SortSettings;
@@ -668,7 +668,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort
                     if (oSortUndoItem != null)
                     {
                         // 削除操作のリドゥの場合
-                        if (oSortUndoItem.EditType == ManagerBase.EnumObjectEditType.REMOVE)
+                        if (oSortUndoItem.EditType == ManagerBase.EnumObjectEditType.Remove)
                         {
                             // 照合設定情報：判定情報：判定項目を空に戻す
                             if (oSortUndoItem.JudgeItems != null && oSortUndoItem.JudgeItems.Count > 0)
@@ -708,7 +708,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort
                             }
                         }
                         // 全てのレイアウト設定情報の復元
-                        else if (oSortUndoItem.EditType == ManagerBase.EnumObjectEditType.AUTO_ASSIGNMENT)
+                        else if (oSortUndoItem.EditType == ManagerBase.EnumObjectEditType.Assign)
                         {
                             // レイアウト設定情報を復元する
                             if (oSortUndoItem.SortSettingData != null)
@@ -742,7 +742,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort
                             }
                         }
                         // 判定情報：全ての判定項目と判定値の復元
-                        else if (oSortUndoItem.EditType == ManagerBase.EnumObjectEditType.JUDGE_ALLITEMSVALUES)
+                        else if (oSortUndoItem.EditType == ManagerBase.EnumObjectEditType.Judge)
                         {
                             // レイアウト判定情報を復元する
                             if (oSortUndoItem.SortSettingData != null)

@@ -7,6 +7,7 @@ using TELRIVIA.MLV5.MLSort.Sort;
 
 namespace TELRIVIA.MLV5.MLSort.Sort.Converters
 {
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
     /// <summary>
     /// 検索条件の行と区分の文言ひ変換を行う。
     /// </summary>
@@ -15,7 +16,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.Converters
         /// <summary>Manager</summary>
         private Manager MyManager
         {
-            get { return Manager.Sort; }
+            get { return MLSort.Manager.Sort; }
         }
 
         #region IValueConverter メンバ

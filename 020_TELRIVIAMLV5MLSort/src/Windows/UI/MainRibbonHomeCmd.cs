@@ -4,6 +4,7 @@ using TELRIVIA.MLV5.Common;
 
 namespace TELRIVIA.MLV5.MLSort.Windows.UI
 {
+    using Manager = TELRIVIA.MLV5.MLSort.Manager;
 public class MainRibbonHomeCmd : MainCmdBase
 {
 #region Command : SystemInfo
@@ -49,7 +50,7 @@ public bool SetPrintActionCanExecute()
 {
 	bool ret = false;
 
-	if (Manager.File.FileType == EnumFileType.Print)
+	if (Manager.File.FileType == EnumFileType.Sort)
 	{
 		ret = true;
 	}
@@ -70,7 +71,7 @@ public bool SetFileFormatCanExecute()
 {
 	bool ret = false;
 
-	if (Manager.File.FileType == EnumFileType.Print)
+	if (Manager.File.FileType == EnumFileType.Sort)
 	{
 		ret = true;
 	}

@@ -1,7 +1,5 @@
 using DevExpress.Xpf.Docking;
 using TELRIVIA.MLV5.MLSort.Input.UI.View;
-using TELRIVIA.MLV5.MLSort.Windows.Referenece.Util;
-using TELRIVIA.MLV5.MLSort.Windows.UI.Main;
 
 namespace TELRIVIA.MLV5.MLSort.Windows.UI {
 	/// <summary>

@@ -8,6 +8,7 @@ using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.MLSort.App.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLSort.Manager;
     /// <summary>
     /// Interaction logic for Version.xaml
     /// </summary>

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 
-using TELRIVIA.MLV5.MLSort.App.Util;
 
 using CMN = TELRIVIA.MLV5.Common;
 

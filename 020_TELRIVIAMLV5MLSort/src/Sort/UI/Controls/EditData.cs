@@ -6,6 +6,8 @@ using System.Linq;
 
 namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
 {
+    using Manager = TELRIVIA.MLV5.MLSort.Manager;
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
     /// <summary>
     /// Edit state for one sort key: the selected field, a 1-based start and end position, and
     /// whether a range is used.

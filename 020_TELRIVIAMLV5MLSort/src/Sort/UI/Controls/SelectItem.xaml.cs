@@ -7,7 +7,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.ComponentModel;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Common.SystemCore;
 using TELRIVIA.MLV5.Common.Input;
 
 namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls

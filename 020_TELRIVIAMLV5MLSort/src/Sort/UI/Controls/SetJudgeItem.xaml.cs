@@ -11,6 +11,7 @@ using System.Windows.Input;
 
 namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
 {
+    using Manager = TELRIVIA.MLV5.MLSort.Manager;
     public partial class SetJudgeItem : LingualUserControl
     {
         #region Dependency Properties

@@ -3,7 +3,6 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Sort;
 using TELRIVIA.MLV5.Common.Sort.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLSort.Manager;
 using TELRIVIA.MLV5.MLSort.Sort.UI.Dialog;
 using System;
 using System.Collections.Generic;
@@ -15,6 +14,7 @@ using System.Windows.Input;
 
 namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
 {
+    using Manager = TELRIVIA.MLV5.MLSort.Manager;
     public partial class SetLayoutJudgeValue : LingualUserControl
     {
         #region 定数
@@ -398,7 +398,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                 {
                     // Rows with no layout file name are not cut, and that includes a fresh row.
                     // Only rows with a name go to the clipboard and get removed.
-                    if (oRow != null && !oRow.FileName.IsEmpty())
+                    if (oRow != null && !LibString.IsEmpty(oRow.FileName))
                     {
                         oArray.Add(oRow);
                     }
@@ -490,7 +490,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
             if (grdView.GetFocusedItem(out nFocusedRowIndex, out oFocusedRow) && nFocusedRowIndex >= 0)
             {
                 LayoutJudgeValue oValue = oFocusedRow as LayoutJudgeValue;
-                if (oValue != null && !oValue.FileName.IsEmpty())
+                if (oValue != null && !LibString.IsEmpty(oValue.FileName))
                 {
                     return true;
                 }
@@ -513,7 +513,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                 ArrayOfLayoutJudgValue oArray = new ArrayOfLayoutJudgValue();
                 foreach (LayoutJudgeValue oRow in grdView.SelectedRows)
                 {
-                    if (oRow != null && !oRow.FileName.IsEmpty())
+                    if (oRow != null && !LibString.IsEmpty(oRow.FileName))
                     {
                         oArray.Add(oRow);
                     }
@@ -543,7 +543,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
             if (grdView.GetFocusedItem(out nFocusedRowIndex, out oFocusedRow) && nFocusedRowIndex >= 0)
             {
                 LayoutJudgeValue oValue = oFocusedRow as LayoutJudgeValue;
-                if (oValue != null && !oValue.FileName.IsEmpty())
+                if (oValue != null && !LibString.IsEmpty(oValue.FileName))
                 {
                     return true;
                 }
@@ -1104,13 +1104,13 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
             }
 
             // A judge value counts as present if its value or range is not empty, or its condition
-            // differs from IsNotEmpty. IsNotEmpty is treated as the untouched default.
+            // differs from Equal. Equal is treated as the untouched default.
             // nJudgeItemNo is one-based, so a value of 0 passes the guard and is then used at
             // index -1.
             if (MyData.JudgeValues.Where(row => row != null)
                                   .Where(oInfo => !LibString.IsEmpty(oInfo.Values[nJudgeItemNo - 1].Value) ||
                                                   !LibString.IsEmpty(oInfo.Values[nJudgeItemNo - 1].Range) ||
-                                                  !oInfo.Values[nJudgeItemNo - 1].Condition.Equals(EnumCondition.IsNotEmpty)).Count() > 0)
+                                                  !oInfo.Values[nJudgeItemNo - 1].Condition.Equals(EnumCondition.Equal)).Count() > 0)
             {
                 bResult = true;
             }
@@ -1256,7 +1256,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
             // An empty item name falls back to the localized default header followed by the judge
             // number, for example a default text plus 3 for judge 3.
             sHeader = MyData.JudgeItems[nJudgeItemNo - 1].Name;
-            if (sHeader.IsEmpty())
+            if (LibString.IsEmpty(sHeader))
                 sHeader = string.Format("{0}{1}", GetString("HeaderDefaultName.Text"), nJudgeItemNo);
 
             if (nJudgeItemNo == MlSortConfig.JUDGE_NO1)
@@ -1453,12 +1453,12 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
         private EnumLayoutJudgeValueColumn GetSortKey(MlGridColumn oSortColumn)
         {
             // An unknown or null column falls back to sorting by layout name.
-            EnumLayoutJudgeValueColumn eResult = EnumLayoutJudgeValueColumn.LayoutName;
+            EnumLayoutJudgeValueColumn eResult = EnumLayoutJudgeValueColumn.Name;
             if (oSortColumn != null)
             {
                 if (oSortColumn.Equals(grdColName))
                 {
-                    eResult = EnumLayoutJudgeValueColumn.LayoutName;
+                    eResult = EnumLayoutJudgeValueColumn.Name;
                 }
                 else if (oSortColumn.Equals(grdColValue1))
                 {
@@ -1544,7 +1544,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                 List<LayoutJudgeValue> sortedValues = null;
                 switch (eNewKey)
                 {
-                    case EnumLayoutJudgeValueColumn.LayoutName:
+                    case EnumLayoutJudgeValueColumn.Name:
                         if (bAscending)
                         {
                             sortedValues = MyData.JudgeValues.OrderBy(oSortItem => oSortItem.Name).ToList();
@@ -1611,7 +1611,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
 
             switch (eSortedKey)
             {
-                case EnumLayoutJudgeValueColumn.LayoutName:
+                case EnumLayoutJudgeValueColumn.Name:
                     grdColName.MlSortOrder = eSortedOrder;
                     break;
                 case EnumLayoutJudgeValueColumn.Value1:
@@ -2275,14 +2275,14 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                         EnumCondition eValue;
                         // The picked text is turned back into the enum through its position in
                         // ConditionItems. This relies on the list following the enum's numeric
-                        // order. Text that is not in the list sets IsEmptyCondition.
+                        // order. Text that is not in the list sets Non.
                         if (Enum.TryParse(ConditionItems.IndexOf(e.Value as string).ToString(), out eValue))
                         {
                             oItem.Values[0].Condition = eValue;
                             return;
                         }
                     }
-                    oItem.Values[0].Condition = EnumCondition.IsEmptyCondition;
+                    oItem.Values[0].Condition = EnumCondition.Non;
                 }
                 else if (e.Column.Name == "grdColValue2")
                 {
@@ -2303,7 +2303,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                             return;
                         }
                     }
-                    oItem.Values[1].Condition = EnumCondition.IsEmptyCondition;
+                    oItem.Values[1].Condition = EnumCondition.Non;
                 }
                 else if (e.Column.Name == "grdColValue3")
                 {
@@ -2324,7 +2324,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                             return;
                         }
                     }
-                    oItem.Values[2].Condition = EnumCondition.IsEmptyCondition;
+                    oItem.Values[2].Condition = EnumCondition.Non;
                 }
                 else if (e.Column.Name == "grdColValue4")
                 {
@@ -2345,7 +2345,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                             return;
                         }
                     }
-                    oItem.Values[3].Condition = EnumCondition.IsEmptyCondition;
+                    oItem.Values[3].Condition = EnumCondition.Non;
                 }
                 else if (e.Column.Name == "grdColValue5")
                 {
@@ -2366,7 +2366,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                             return;
                         }
                     }
-                    oItem.Values[4].Condition = EnumCondition.IsEmptyCondition;
+                    oItem.Values[4].Condition = EnumCondition.Non;
                 }
             }
         }
@@ -2595,27 +2595,27 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
             try
             {
                 //前回ソートキー
-                EnumLayoutJudgeValueColumn eOldKey = EnumLayoutJudgeValueColumn.LayoutName;
+                EnumLayoutJudgeValueColumn eOldKey = EnumLayoutJudgeValueColumn.Name;
                 //ソート後のソートキー
-                EnumLayoutJudgeValueColumn eNewKey = EnumLayoutJudgeValueColumn.LayoutName;
-                if (eOldSortOrder != EnumSortOrder.NONE && oOldSortedColumn != null)
+                EnumLayoutJudgeValueColumn eNewKey = EnumLayoutJudgeValueColumn.Name;
+                if (eOldSortOrder != EnumSortOrder.None && oOldSortedColumn != null)
                 {
                     eOldKey = GetSortKey(oOldSortedColumn);
                 }
-                if (eNewSortOrder != EnumSortOrder.NONE && oNewSortedColumn != null)
+                if (eNewSortOrder != EnumSortOrder.None && oNewSortedColumn != null)
                 {
                     eNewKey = GetSortKey(oNewSortedColumn);
                 }
 
                 switch (eNewSortOrder)
                 {
-                    case EnumSortOrder.NONE:
+                    case EnumSortOrder.None:
                         //なし設定時はソートされない
                         return;
-                    case EnumSortOrder.ASC:
+                    case EnumSortOrder.Ascending:
                         bAscending = true;
                         break;
-                    case EnumSortOrder.DESC:
+                    case EnumSortOrder.Descending:
                         bAscending = false;
                         break;
                     default:

@@ -20,11 +20,12 @@ using TELRIVIA.MLV5.Common.Sort;
 using TELRIVIA.MLV5.Common.Sort.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLSort.Manager;
 using TELRIVIA.MLV5.MLSort.Sort.UI.Controls;
 
 namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLSort.Manager;
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
     /// <summary>
     /// SetAssign.xaml の相互作用ロジック
     /// </summary>
@@ -967,7 +968,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
             foreach (string sFileName in oFileNames)
             {
                 string sExt = Path.GetExtension(sFileName).TrimStart(new char[] { '.' });
-                string sRegExt = Library.GetFileExt(EnumFileType.LayoutFile);
+                string sRegExt = Library.GetFileExt(EnumFileType.Layout);
                 if (!sExt.Equals(sRegExt, StringComparison.OrdinalIgnoreCase))
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.W_UnsupportedFileType, sFileName), MessageBoxButton.OK, null, "#AppName#");
@@ -1104,7 +1105,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
             string sMessage;
 
             //oStreamは、中で開いたストリームが返ってくる。戻り値がNULLの場合は失敗。
-            oStream = Library.OpenMLFile(sFileName, EnumOpenMode.OpenWithoutConfirm, out sMessage);
+            oStream = Library.OpenMLFile(sFileName, EnumOpenMode.Refer, out sMessage);
             if (oStream == null)
             {
                 return null;
@@ -1119,7 +1120,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
             // Layouts for this device type are refused when no colour printer is available; the
             // flag lets callers stop processing.
             if ((Manager.App.IsAvailableColorPrinter == false) && 
-                (oMLFile.DesignSettings.DeviceType == Common.Design.EnumDeviceType.BJ_2030) )
+                (oMLFile.DesignSettings.DeviceType == Common.Design.EnumDeviceType.ColorPrinter) )
             {
                 bIsContainColorLayout = true;
                 MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.W_PlusOpen), MessageBoxButton.OK, null, "#AppName#");
@@ -2432,10 +2433,10 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
         {
             CloseContextMenu();
 
-            CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.LayoutFile);
+            CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.OpenLayout);
 
             oDialog.Title = GetString(Const.ResourceKeys.OpenLayoutTitle);
-            oDialog.Filter = Library.GetFilter(EnumFileType.LayoutFile);
+            oDialog.Filter = Library.GetFilter(EnumFileType.Layout);
             oDialog.IsMultiSelect = true;
 
             if (!oDialog.ShowDialog(this).Equals(EnumResult.OK))
@@ -2907,7 +2908,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
             do
             {
                 Input oInput;
-                if (Manager.Sort.SetItem(EnumRegistSortMode.Input, m_oInputObjects, out oInput) == EnumResult.Cancel)
+                if (Manager.Sort.SetItem(EnumRegistSortMode.HeaderOrRow, m_oInputObjects, out oInput) == EnumResult.Cancel)
                 {
                     break;
                 }

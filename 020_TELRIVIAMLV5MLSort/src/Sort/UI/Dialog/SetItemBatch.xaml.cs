@@ -14,11 +14,11 @@ using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.File;
-using TELRIVIA.MLV5.Common.LibUI3;
 using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLSort.Manager;
     /// <summary>
     /// 項目一括作成ダイアログ
     /// </summary>
@@ -219,8 +219,8 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
 
                 BatchCreateItem oTmpBatchCreateItem = new BatchCreateItem();
 
-                grdView.InsertRow(MlTableView.EnumNewRowType.Last,
-                                    MlTableView.EnumInsertRowTrigger.Auto,
+                grdView.InsertRow(MlTableView.EnumNewRowType.DialogInput,
+                                    MlTableView.EnumInsertRowTrigger.Add,
                                     oTmpBatchCreateItem);
             }
             catch (Exception ex)
@@ -445,7 +445,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
         /// <param name="e"></param>
         private void btnImport_Click(object sender, RoutedEventArgs e)
         {
-            CustomOpenFileDialog oFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.ColumnSetting);
+            CustomOpenFileDialog oFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectCsv);
             oFileDialog.Title = GetString(Const.ResourceKey.Dialog.Title);
             oFileDialog.Filter = GetString(Const.ResourceKey.Dialog.Filter);
 
@@ -453,7 +453,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
             oFileDialog.IsMultiSelect = false;
 
             // FileDialogを表示
-            oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.ChangeOrder;
+            oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
 
             if (!oFileDialog.ShowDialog(this).Equals(EnumResult.Success))
             {
@@ -557,7 +557,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
             foreach (BatchCreateItem oBatchCreateItem in m_oArrayOfBatchCreateItem.Where(oElement => oElement != null))
             {
                 //Name
-                if (LibUI.ValidateString(oBatchCreateItem.Name, false, 1, 128, EnumValidateType.Halfwidth, GetString(Const.ResourceKey.ItemName.ObjectName), out sErrorMessage) != EnumValidateResult.OK)
+                if (LibUI.ValidateString(oBatchCreateItem.Name, false, 1, 128, EnumValidateType.Half, GetString(Const.ResourceKey.ItemName.ObjectName), out sErrorMessage) != EnumValidateResult.OK)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(sErrorMessage);
                     return;

@@ -7,15 +7,14 @@ using System.Windows.Input;
 
 using TELRIVIA.MLV5.Common.Sort.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
-using TELRIVIA.MLV5.Common.Resources;
 using TELRIVIA.MLV5.Common.Sort;
 
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLSort.Sort.UI.Controls;
-using TELRIVIA.MLV5.MLSort.Manager;
 
 namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLSort.Manager;
     /// <summary>
     /// SetJudge.xaml の相互作用ロジック
     /// </summary>
@@ -1436,7 +1435,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
                 if (oUndoInfo.OldSortOrder != EnumSortOrder.None)
                 {
                     bool bAsc;
-                    if (oUndoInfo.OldSortOrder == EnumSortOrder.Ascend)
+                    if (oUndoInfo.OldSortOrder == EnumSortOrder.Ascending)
                     {
                         bAsc = true;
                     }
@@ -1562,7 +1561,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
                 UndoSortInfo oInfo = oRedoInfos[i];
 
                 bool bAsc;
-                if (oInfo.NewSortOrder == EnumSortOrder.Ascend)
+                if (oInfo.NewSortOrder == EnumSortOrder.Ascending)
                 {
                     bAsc = true;
                 }

@@ -7,13 +7,11 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using TELRIVIA.MLV5.Common.Sort.Data;
 using DevExpress.Xpf.Grid;
-using static TELRIVIA.MLV5.MLSort.Manager.Sort;
-using static TELRIVIA.MLV5.MLSort.Manager.File;
-using TELRIVIA.MLV5.MLSort.Printing;
 using TELRIVIA.MLV5.Common.File;
 
 namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLSort.Manager;
     /// =================================================
     /// <summary>
     /// ・クラス概要    ：並び順ジャッジテスト画面クラス
@@ -265,7 +263,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
                 }
 
                 SortedList<string, int> slJudgeInputInfos =
-                    Common.Input.Library.CreateJudgeInputInfos(MLFile.InputSettings.InputObjects);
+                    Common.Input.Library.CreateJudgeInputInfos(Manager.File.MLFile.InputSettings.InputObjects);
 
                 // On true, sFullPath names the layout the input values select. The file is still
                 // opened and checked below before that name is shown.
@@ -278,7 +276,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
                     // The file is opened exclusively only to confirm that the chosen layout
                     // exists, can be loaded and really is a layout file. The stream is disposed
                     // before the result is shown.
-                    using (var fsMlBin = Library.OpenMLFile(sFullPath, EnumOpenMode.Exclusive, out string sErrFileName))
+                    using (var fsMlBin = Library.OpenMLFile(sFullPath, EnumOpenMode.Edit, out string sErrFileName))
                     {
                         if (fsMlBin == null)
                         {

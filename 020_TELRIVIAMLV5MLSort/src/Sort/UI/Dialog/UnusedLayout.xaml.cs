@@ -7,14 +7,13 @@ using System.Windows.Documents;
 using System.IO;
 using TELRIVIA.MLV5.Common.Sort.Data;
 using DevExpress.Xpf.Grid;
-using static TELRIVIA.MLV5.MLSort.Manager.Sort;
 using System.ComponentModel;
 using static TELRIVIA.MLV5.Common.Sort.Data.JudgeItem;
 using static TELRIVIA.MLV5.Common.Sort.Data.LayoutInfo;
-using static TELRIVIA.MLV5.MLSort.Manager.File;
 
 namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLSort.Manager;
     /// <summary>
     /// UnusedLayout.xaml の相互作用ロジック
     /// </summary>
@@ -104,7 +103,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
             // only by letter case or by separators counts as unused. A layout matched by several
             // judge values still appears at most once, because matched layouts are dropped
             // entirely.
-            var oLay = SortSettings.LayoutInfos.GroupJoin(
+            var oLay = Manager.Sort.SortSettings.LayoutInfos.GroupJoin(
             MyData,
             lay => lay.FullPath,
             judgeValue => judgeValue.FullPath,

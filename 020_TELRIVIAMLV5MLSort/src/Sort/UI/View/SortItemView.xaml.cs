@@ -6,16 +6,18 @@ using System.Windows.Input;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Core;
 using TELRIVIA.MLV5.MLSort.Sort.Converters;
-using TELRIVIA.MLV5.MLSort.Sort.UI.Dialog.SetItemBatch;
+using static TELRIVIA.MLV5.MLSort.Sort.UI.Dialog.SetItemBatch;
 using TELRIVIA.MLV5.Common.Sort.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Sort;
-using TELRIVIA.MLV5.Common.Sort.ManagerBase;
+using static TELRIVIA.MLV5.Common.Sort.ManagerBase;
 using TELRIVIA.MLV5.Controls;
 
 
 namespace TELRIVIA.MLV5.MLSort.Sort.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLSort.Manager;
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
 	/// <summary>
 	/// SortItemView.xaml の相互作用ロジック
 	/// </summary>
@@ -236,7 +238,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.View
 					Input oSetInput;
 					// If the user cancels the dialog, the loop ends. Items added in earlier passes
 					// stay added and are committed in the finally block.
-					if (Manager.Sort.SetItem(EnumRegistSortMode.Add, Manager.Input.GetInputObjects(), out oSetInput) == EnumResult.OK_Cancel)
+					if (Manager.Sort.SetItem(EnumRegistSortMode.HeaderOrRow, Manager.Input.GetInputObjects(), out oSetInput) == EnumResult.OK_Cancel)
 					{
 						break;
 					}
@@ -374,7 +376,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.View
 				Mouse.OverrideCursor = Cursors.Wait;
 
 				// アンドゥオブジェクトの初期化
-				oUndoObject = UndoObject.Begin(Manager.Input.GetBaseString("UndoOperation.PasteObject"), EnumObjectEditType.Paste);
+				oUndoObject = UndoObject.Begin(Manager.Input.GetBaseString("UndoOperation.PasteObject"), EnumObjectEditType.Add);
 
 				// クリップボードからデータを取得
 				IDataObject oIDataObject = Clipboard.GetDataObject();
