@@ -11,19 +11,18 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Preset.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input;
-using TELRIVIA.MLV5.Common.DateTime;
 using DevExpress.Xpf.Editors;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Media;
-using TELRIVIA.MLV5.Common.MLFileAccess;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Preset
 {
+    using Input = TELRIVIA.MLV5.Common.Input.Data.Input;
+
     //--------------------------------------------------
     /// <summary>
     /// プリセットで印字するデータ機能に必要な機能を提供するクラス
     /// </summary>
-    public class Manager : ManagerBase
+    public class Manager : TELRIVIA.MLV5.Common.Preset.ManagerBase
     {
         #region フィールド
 
@@ -128,7 +127,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             {
                 // StartsWith is the fallback whenever the option data or its input settings are
                 // absent.
-                EnumMatchingPreference result = EnumMatchingPreference.StartsWith;
+                EnumMatchingPreference result = EnumMatchingPreference.PrefixMatch;
                 if (MLPresetPrint.Manager.App.OptionData == null)
                 {
                     return result;
@@ -282,7 +281,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             // overwrites that record.
             ReserveRecord oReserveRecord = new ReserveRecord()
             {
-                Status = EnumReserveRecordStatus.Normal
+                Status = EnumReserveRecordStatus.New
             };
             m_oPresetDataViewModel.ReserveRecords.Add(oReserveRecord);
             // Count - 1 focuses the single record just added, so the index is 0.
@@ -544,11 +543,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
 
             switch (MLPresetPrint.Manager.App.OptionData.DateConvertSettings.DateConvertType)
             {
-                case EnumDateConvertType.date201307:
-                    result.ReplaceType = EnumReplaceType.Nengg;
+                case EnumDateConvertType.BaseDate:
+                    result.ReplaceType = EnumReplaceType.BaseDateTime;
                     break;
-                case EnumDateConvertType.nengg:
-                    result.ReplaceType = EnumReplaceType.date201307;
+                case EnumDateConvertType.SystemDate:
+                    result.ReplaceType = EnumReplaceType.SystemDateTime;
                     break;
                 default:
                     result.ReplaceType = EnumReplaceType.None;

@@ -9,12 +9,15 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Preset.Data;
 using TELRIVIA.MLV5.Common.Preset.UI.View;
-using TELRIVIA.MLV5.Common.Preset.StringResource;
+using static TELRIVIA.MLV5.Common.Preset.StringResource;
 using TELRIVIA.MLV5.MLPresetPrint.Input;
 using TELRIVIA.MLV5.Common.File;
 
 namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPresetPrint.Manager;
+    using EnumApplicationStatus = TELRIVIA.MLV5.MLPresetPrint.App.EnumApplicationStatus;
+
     /// <summary>
     /// プリセットデータView ViewModel
     /// </summary>
@@ -549,7 +552,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.Preset == null) {
@@ -590,7 +593,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.Preset == null) {
@@ -635,7 +638,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.Preset == null) {
@@ -675,7 +678,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.Preset == null) {
@@ -797,7 +800,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.File.IsOpened == false) {
@@ -876,7 +879,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.File.IsOpened == false) {
@@ -965,7 +968,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (base.DataViewType != EnumDataView.List) {
@@ -1121,7 +1124,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.Preset == null) {
@@ -1184,7 +1187,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.File.IsOpened == false) {
@@ -1205,7 +1208,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 
             string sFilePath = string.Empty;
             try {
-                var oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.ImportPresetData);
+                var oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectInputData);
 
                 oDialog.Title = TELRIVIA.MLV5.MLPresetPrint.Input.StringResource.FileDialog.ImportExternalFileTitle;
                 oDialog.Filter = TELRIVIA.MLV5.MLPresetPrint.Input.StringResource.FileDialog.ExternalFileFilter;
@@ -1259,7 +1262,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                             l_searchKey.Equals(l_registerSearchKey))
                         {
                             importReservers[i] = (ReserveRecord)l_registerReserveRecordList[j].Clone();
-                            importReservers[i].Status = EnumReserveRecordStatus.Old;
+                            importReservers[i].Status = EnumReserveRecordStatus.Reserved;
                         }
                     }
                 }
@@ -1294,11 +1297,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <param name="oFileDialog">ファイルダイアログ</param>
         private void SetCustomFileDialogSettings(CustomFileDialogBase oFileDialog)
         {
-            oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.InputEncording;
+            oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
             oFileDialog.EncodeType = Manager.App.OptionData.ExternalFileSettings.EncodingType;
 
             //ファイル形式により拡張子を変更
-            if (Manager.App.OptionData.ExternalFileSettings.FileFormat == EnumVariableFileFormat.CSV) {
+            if (Manager.App.OptionData.ExternalFileSettings.FileFormat == EnumVariableFileFormat.Csv) {
                 // Both formats use ".csv" and the first filter.
                 oFileDialog.DefaultExtension = ".csv";
                 oFileDialog.FilterIndex = 1;
@@ -1317,7 +1320,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.File.IsOpened == false) {
@@ -1339,7 +1342,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 
             string sFilePath = string.Empty;
             try {
-                var oDialog = CustomSaveFileDialog.Create(EnumFileDialogType.ExportPresetData);
+                var oDialog = CustomSaveFileDialog.Create(EnumFileDialogType.SaveInputData);
 
                 oDialog.Title = TELRIVIA.MLV5.MLPresetPrint.Input.StringResource.FileDialog.SaveExternalFileTitle;
                 oDialog.Filter = TELRIVIA.MLV5.MLPresetPrint.Input.StringResource.FileDialog.ExternalFileFilter;
@@ -1549,7 +1552,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App == null) {
                 return false;
             }
-            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Normal) {
+            if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
             if (Manager.File.IsOpened == false) {
@@ -1600,7 +1603,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 // later edits from reaching the clipboard data.
                 if (oRecord.IsStatusNew == false) {
                     ReserveRecord oClone = oRecord.Clone() as ReserveRecord;
-                    oClone.Status = EnumReserveRecordStatus.Old;
+                    oClone.Status = EnumReserveRecordStatus.Reserved;
                     CopyRecords.Add(oClone);
                 }
             }
