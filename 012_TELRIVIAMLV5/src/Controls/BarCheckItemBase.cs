@@ -66,11 +66,4 @@ namespace TELRIVIA.MLV5.Controls
             }
         }
     }
-
-    /// <summary>
-    /// バーの編集項目ベース（MLSort の照合設定のツールバーが使う）。
-    /// </summary>
-    public class BarEditItemBase : BarEditItem
-    {
-    }
 }
