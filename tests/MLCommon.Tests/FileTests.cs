@@ -61,21 +61,21 @@ namespace MLCommon.Tests
         public void PrinterInfoConvertsBetweenBinaryAndXml()
         {
             string printerFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Printer");
-            string xml = Path.Combine(folder, "LabelPrinter203.xml");
-            string bin = Path.Combine(folder, "LabelPrinter203.bin");
-            string xmlAgain = Path.Combine(folder, "LabelPrinter203.again.xml");
-            string source = Path.Combine(folder, "LabelPrinter203.source.xml");
+            string xml = Path.Combine(folder, "SR408.xml");
+            string bin = Path.Combine(folder, "SR408.bin");
+            string xmlAgain = Path.Combine(folder, "SR408.again.xml");
+            string source = Path.Combine(folder, "SR408.source.xml");
 
             // As XmlBinaryConvert /T:PRINTERINFO does: the shipped binary to XML, that XML back to binary.
-            PrinterInfo.Load(Path.Combine(printerFolder, "LabelPrinter203.dat"), FileFormat.Binary).Save(xml, FileFormat.XML);
+            PrinterInfo.Load(Path.Combine(printerFolder, "SR408.dat"), FileFormat.Binary).Save(xml, FileFormat.XML);
             PrinterInfo.Load(xml, FileFormat.XML).Save(bin, FileFormat.Binary);
             var converted = PrinterInfo.Load(bin, FileFormat.Binary);
             converted.Save(xmlAgain, FileFormat.XML);
-            PrinterInfo.Load(Path.Combine(printerFolder, "Source", "LabelPrinter203.xml"), FileFormat.XML).Save(source, FileFormat.XML);
+            PrinterInfo.Load(Path.Combine(printerFolder, "Source", "SR408.xml"), FileFormat.XML).Save(source, FileFormat.XML);
 
             Assert.Equal(File.ReadAllText(xml), File.ReadAllText(xmlAgain));
             Assert.Equal(File.ReadAllText(source), File.ReadAllText(xml));
-            Assert.Equal("LabelPrinter203", converted.Device.Model);
+            Assert.Equal("SR408", converted.Device.Model);
             Assert.Equal(3, converted.HeaderCommands.Command.Length);
             Assert.Throws<IOException>(() => converted.Save(bin, FileFormat.Binary, false));
         }

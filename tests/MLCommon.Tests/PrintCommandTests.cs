@@ -28,7 +28,7 @@ namespace MLCommon.Tests
         public void JobCommandOfALayoutHoldsItsLabelSizeSpeedAndQuantity()
         {
             Assert.True(new PrinterManager().Initialize(out string error), error);
-            Printer printer = ManagerBase.GetPrinter("LabelPrinter203");
+            Printer printer = ManagerBase.GetPrinter("SR408");
             var design = new DesignSettings();
             design.SheetSettings.SheetHeight = 30;
             design.SheetSettings.SheetWidth = 50;
