@@ -54,7 +54,7 @@ namespace TELRIVIA.MLV5.MLConvert.File
         /// </summary>
         public override EnumFileType FileType
         {
-            get { return EnumFileType.Undefined; }
+            get { return EnumFileType.Unknown; }
         }
 
         /// <summary>

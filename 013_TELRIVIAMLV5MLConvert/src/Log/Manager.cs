@@ -33,7 +33,7 @@ namespace TELRIVIA.MLV5.MLConvert.Log
                 try
                 {
 
-                    if (MLV5.MLConvert.Manager.Window.Main.convertview.ViewModel.Status == MLV5.Common.App.EnumStatus.WaitToDraw)
+                    if (MLV5.MLConvert.Manager.Window.Main.convertview.ViewModel.Status == MLV5.Common.App.EnumStatus.Convert)
                     {
                         return false;
                     }

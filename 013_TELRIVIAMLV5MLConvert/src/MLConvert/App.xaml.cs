@@ -426,7 +426,7 @@ namespace MLConvert
                 Manager.App.LicenseAuthenticationSettings = oLicenseAuthenticationSettings;
                 // The SAS transfer client is built only for a transfer-server licence on a SAS
                 // server; in every other case SasTransfer is left unset.
-                if (oLicenseAuthenticationSettings.License == LicenseAuthenticationType.TransferServer
+                if (oLicenseAuthenticationSettings.License == LicenseAuthenticationType.Online
                     && oServerConnectionSettings.ServerType == EnumServerType.SAS)
                 {
                     SASConnectionSettings oSASConnectionSettings = null;

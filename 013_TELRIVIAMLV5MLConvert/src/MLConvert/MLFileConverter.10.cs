@@ -19,13 +19,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 		private static Common.Input.EnumTaxRoundPoint ConvertTaxRoundPoint(Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes eTaxRoundingPointTypes) {
 			switch (eTaxRoundingPointTypes) {
 				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.Ichi:
-					return Common.Input.EnumTaxRoundPoint.Ichi;
+					return Common.Input.EnumTaxRoundPoint.OnesPlace;
 				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.Ten:
-					return Common.Input.EnumTaxRoundPoint.Ten;
+					return Common.Input.EnumTaxRoundPoint.TensPlace;
 				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.Hyaku:
-					return Common.Input.EnumTaxRoundPoint.Hyaku;
+					return Common.Input.EnumTaxRoundPoint.HundredsPlace;
 				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.Sen:
-					return Common.Input.EnumTaxRoundPoint.Sen;
+					return Common.Input.EnumTaxRoundPoint.ThousandsPlace;
 				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.Man:
 					return Common.Input.EnumTaxRoundPoint.Man;
 				default:
@@ -46,9 +46,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 				return Common.Variable.EnumCommaEdit.None;
 			}
 			if (eCharacterTypes == Telrivia.MultiLabelist.LayoutFile.CharacterTypes.SingleByte) {
-				return Common.Variable.EnumCommaEdit.EnSpace;
+				return Common.Variable.EnumCommaEdit.Half;
 			}
-			return Common.Variable.EnumCommaEdit.JpnSpace;
+			return Common.Variable.EnumCommaEdit.Full;
 		}
 
 		/// <summary>
@@ -62,10 +62,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 			oSettings.IsEnabled = oVariableObject.YenEdit;
 			if (oSettings.IsEnabled) {
 				if (oVariableObject.YenCharacterType == Telrivia.MultiLabelist.LayoutFile.CharacterTypes.SingleByte) {
-					oSettings.PriceSymbolType = Common.Input.EnumPriceSymbolType.On;
+					oSettings.PriceSymbolType = Common.Input.EnumPriceSymbolType.SingleByte;
 				}
 				else {
-					oSettings.PriceSymbolType = Common.Input.EnumPriceSymbolType.Jpn;
+					oSettings.PriceSymbolType = Common.Input.EnumPriceSymbolType.MultiByte;
 				}
 				oSettings.SetPriceSymbol();
 				oSettings.IsZeroToEmpty = false;
@@ -83,9 +83,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 			if (oSettings.IsEnabled) {
 				oSettings.AddChar = oVariableObject.AdditionalCharacter;
 				if (oVariableObject.CharacterAdditionType == Telrivia.MultiLabelist.LayoutFile.CharacterAdditionTypes.Prefix) {
-					oSettings.Position = Common.Variable.EnumAddCharPosition.Head;			}
+					oSettings.Position = Common.Variable.EnumAddCharPosition.Prefix;			}
 				else {
-					oSettings.Position = Common.Variable.EnumAddCharPosition.Tail;
+					oSettings.Position = Common.Variable.EnumAddCharPosition.Suffix;
 				}
 			}
 		}
@@ -363,10 +363,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 					oSettings.SensorType = EnumSensorTypes.NonSensor;
 					break;
 				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.BlackLineSensor:
-					oSettings.SensorType = EnumSensorTypes.BlackLineSensor;
+					oSettings.SensorType = EnumSensorTypes.IMarkLabel;
 					break;
 				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.GapSensor:
-					oSettings.SensorType = EnumSensorTypes.GapSensor;
+					oSettings.SensorType = EnumSensorTypes.GapLabel;
 					break;
 				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.NotchSensor:
 					oSettings.SensorType = EnumSensorTypes.NotchSensor;
@@ -502,10 +502,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 			oSettings.PerforatedLinePos = m_oPrinter.PrinterInfo.Device.MM2Dot((double)oFileData.LayoutMain.PerforationLocation);	//	波線位置
 			oSettings.HasBackgroundImage = false;			//	背景画像
 			if (oFileData.LayoutMain.PrintDirection == Telrivia.MultiLabelist.LayoutFile.PrintDirections.Ascending) {
-				oSettings.SheetDirection = EnumSheetDirection.Upflow;			//	印刷方向 昇順
+				oSettings.SheetDirection = EnumSheetDirection.Forward;			//	印刷方向 昇順
 			}
 			else {
-				oSettings.SheetDirection = EnumSheetDirection.Downflow;			//	印刷方向 降順
+				oSettings.SheetDirection = EnumSheetDirection.Backward;			//	印刷方向 降順
 			}
 			oSettings.IsRightFlow = oFileData.LayoutMain.DirectionReverse;			//	右送りオプションあり
 			oSettings.IsDisabledClearingSheetSize = oFileData.LayoutMain.NotA1;		//	用紙サイズのクリアを行わない
@@ -527,7 +527,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 					bHasKanjiObject = HasKanjiObject(oFileData.LayoutMain.LayoutObjects[1]);
 				}
 				if (bHasKanjiObject) {
-					oSettings.PrinterKanjiCode = EnumPrinterKanjiCode.ShiftJis;		//	KANJIコード
+					oSettings.PrinterKanjiCode = EnumPrinterKanjiCode.S_JIS;		//	KANJIコード
 				}
 				else {
 					oSettings.PrinterKanjiCode = EnumPrinterKanjiCode.None;			//	KANJIコード
@@ -641,7 +641,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 			oSettings.ItemSettings.GridVisibility = oLayoutData.GridVisible;
 			oSettings.ItemSettings.GridIntervalVertical = m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutData.GridIntervalY);
 			oSettings.ItemSettings.GridIntervalHorizontal = m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutData.GridIntervalX);
-			oSettings.ItemSettings.OutsidePalleteVisibility = EnumOutsidePaletteVisibility.Exists;
+			oSettings.ItemSettings.OutsidePalleteVisibility = EnumOutsidePaletteVisibility.VisibleAtRightSide;
 		}
 
 	}

@@ -3,23 +3,18 @@ using System.Linq;
 using System.Text;
 using TELRIVIA.MLV5.Common.MLConvert;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.CommandTag;
-using TELRIVIA.MLV5.MLConvert.Manager;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.Variable;
-using ProgressCounter = TELRIVIA.MLV5.Common.MLConvert.ProgressCounter;
 using Telrivia.MultiLabelist.LayoutFile;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design;
 using Telrivia.MultiLabelist.PrinterFile;
-using TELRIVIA.MLV5.MLConvert.Manager.Printer;
 using TELRIVIA.MLV5.Common.Printer.Data;
-using TELRIVIA.MLV5.MLConvert.Manager.Common;
-using TELRIVIA.MLV5.Common.DataStore;
-using TELRIVIA.MLV5.MLConvert.Manager.Printer.DBAccess.Data;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Data;
+using DataTypes = Telrivia.MultiLabelist.LayoutFile.DataTypes;
+using PrinterFont = Telrivia.MultiLabelist.PrinterFile.PrinterFont;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
 {
@@ -63,7 +58,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             Text oText = ConvertDesignObjectText(oLayoutString);
 
                             // 貼り付け文字列が空白かどうか
-                            if (oText.DataType == EnumDataType.Fixed && string.IsNullOrEmpty(oText.PasteText))
+                            if (oText.DataType == EnumDataType.Paste && string.IsNullOrEmpty(oText.PasteText))
                             {
                                 // 警告ログを出力
                                 OutputWarningLog(GetString("W_LayoutTextPasteEmpty.log"));
@@ -91,7 +86,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             // The symbol group decides which converter handles a barcode object. A
                             // symbol kind with no group is treated as a conversion error, not
                             // skipped.
-                            switch (Manager.Printer.Symbols.GetGroup(eSymbolType))
+                            switch (TELRIVIA.MLV5.MLConvert.Manager.Printer.Symbols.GetGroup(eSymbolType))
                             {
                                 // バーコード
                                 case EnumSymbolGroup.Barcode:
@@ -100,13 +95,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                         return this.ConvertDesignObjectBarcode(oLayoutBarcode);
                                     }
                                 // 二次元シンボル
-                                case EnumSymbolGroup.TwoDimensionCode:
+                                case EnumSymbolGroup.Dimension:
                                     {
                                         // 二次元記号のコンバート
                                         return this.ConvertDesignObjectTwoDimensionCode(oLayoutBarcode);
                                     }
                                 // 合成シンボル
-                                case EnumSymbolGroup.CompositeSymbol:
+                                case EnumSymbolGroup.Composition:
                                     {
                                         // 合成シンボルのコンバート
                                         return this.ConvertDesignObjectCompositeSymbol(oLayoutBarcode);
@@ -129,7 +124,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             TELRIVIA.MLV5.Common.Design.Data.Graphic oGraphic = this.ConvertDesignObjectGraphic(oLayoutGraphic);
 
                             // 共通領域の印刷方式が拡大縮小でない場合
-                            if (oGraphic.PrintMethod == EnumPrintMethod.ArbitrarySize)
+                            if (oGraphic.PrintMethod == EnumPrintMethod.Size)
                             {
                                 // 幅か高さが 0
                                 if (oGraphic.SizeWidth <= 0 || oGraphic.SizeHeight <= 0)
@@ -143,7 +138,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 }
                             }
                             // 共通領域の印刷方式が拡大縮小の場合
-                            else if (oGraphic.PrintMethod == EnumPrintMethod.Scale)
+                            else if (oGraphic.PrintMethod == EnumPrintMethod.Rate)
                             {
                                 // 倍率設定の倍率が 0
                                 if (oGraphic.RatioWidth <= 0 || oGraphic.RatioHeight <= 0)
@@ -241,7 +236,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 case FigureTypes.Line:
                                     {
                                         // 外形線また座標指定の場合
-                                        if (Manager.App.OptionData.Design.ShapeConvertMethod == EnumShapeConvertMethod.Graphic)
+                                        if (TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Design.ShapeConvertMethod == EnumShapeConvertMethod.Graphic)
                                         {
                                             // 図形のコンバート（グラフィック）
                                             TELRIVIA.MLV5.Common.Design.Data.Graphic oGraphic = this.ConvertDesignObjectGraphicFromFigure(oLayoutFigure);
@@ -284,7 +279,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 case FigureTypes.Triangle:
                                     {
                                         // 外形線また座標指定の場合
-                                        if (!oLayoutFigure.CommandUse && Manager.App.OptionData.Design.ShapeConvertMethod == EnumShapeConvertMethod.Graphic)
+                                        if (!oLayoutFigure.CommandUse && TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Design.ShapeConvertMethod == EnumShapeConvertMethod.Graphic)
                                         {
                                             // 図形のコンバート（グラフィック）
                                             TELRIVIA.MLV5.Common.Design.Data.Graphic oGraphic = this.ConvertDesignObjectGraphicFromFigure(oLayoutFigure);
@@ -328,7 +323,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 case FigureTypes.Circle:
                                     {
                                         // 外形線また座標指定の場合
-                                        if (!oLayoutFigure.CommandUse && Manager.App.OptionData.Design.ShapeConvertMethod == EnumShapeConvertMethod.Graphic)
+                                        if (!oLayoutFigure.CommandUse && TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Design.ShapeConvertMethod == EnumShapeConvertMethod.Graphic)
                                         {
                                             // 図形のコンバート（グラフィック）
                                             TELRIVIA.MLV5.Common.Design.Data.Graphic oGraphic = this.ConvertDesignObjectGraphicFromFigure(oLayoutFigure);
@@ -371,7 +366,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 case FigureTypes.Oval:
                                     {
                                         // 外形線また座標指定の場合
-                                        if (Manager.App.OptionData.Design.ShapeConvertMethod == EnumShapeConvertMethod.Graphic)
+                                        if (TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Design.ShapeConvertMethod == EnumShapeConvertMethod.Graphic)
                                         {
                                             // 図形のコンバート（グラフィック）
                                             TELRIVIA.MLV5.Common.Design.Data.Graphic oGraphic = this.ConvertDesignObjectGraphicFromFigure(oLayoutFigure);
@@ -518,7 +513,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // Windows fonts store the fixed text as bytes in the font's charset and decode them
             // here. Printer fonts already hold a string. This test has to come after FontType is
             // set above.
-            if (oText.FontType == EnumFontType.WindowsFont)
+            if (oText.FontType == EnumFontType.Windows)
             {
                 // 貼り付け文字列
                 oText.PasteText = ConvertPasteText(ConvertEncodingText(oLayoutString.FixedByteText, oLayoutString.WindowsFont.LogFontCharSet));
@@ -588,7 +583,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // フォント種別によって処理を分岐
-            if (oText.FontType == EnumFontType.WindowsFont)
+            if (oText.FontType == EnumFontType.Windows)
             {
                 // This starts as true so that, when the output method is not GDI+, the block below
                 // depends only on the option value. It stays false only after the GDI+ converter
@@ -596,7 +591,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 bool bUseGdiPlus = true;
 
                 // GDI+情報出力方法がGDI+の場合
-                if (Manager.App.OptionData.Design.WindowsFontInfoOutputMethod == EnumWindowsFontInfoOutputMethod.GdiPlus)
+                if (TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Design.WindowsFontInfoOutputMethod == EnumWindowsFontInfoOutputMethod.GDI)
                 {
                     // FontTypeSettings is given the GDI+ settings before they are filled in. If
                     // the converter declines GDI+, the block below replaces them with plain GDI
@@ -607,11 +602,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     if (bUseGdiPlus)
                     {
                         // フォント種別
-                        oText.FontType = EnumFontType.WindowsFontGDIPlus;
+                        oText.FontType = EnumFontType.WindowsGDI;
                     }
                 }
                 // GDI情報出力方法がGDIの場合またはご使用しない場合
-                if (Manager.App.OptionData.Design.WindowsFontInfoOutputMethod != EnumWindowsFontInfoOutputMethod.GdiPlus || !bUseGdiPlus)
+                if (TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Design.WindowsFontInfoOutputMethod != EnumWindowsFontInfoOutputMethod.GDI || !bUseGdiPlus)
                 {
                     // WindowsFont設定
                     WindowsFontSettings oWindowsFontSettings = new WindowsFontSettings();
@@ -672,7 +667,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         oWindowsFontSettings.FontHeight = TELRIVIA.MLV5.Common.Design.Library.MmToInch(oLayoutString.OutlineFontHeight) * 72;
                         oWindowsFontSettings.FontWidth = TELRIVIA.MLV5.Common.Design.Library.MmToInch(oLayoutString.OutlineFontWidth) * 72;
                     }
-                    oText.FontType = EnumFontType.WindowsFont;
+                    oText.FontType = EnumFontType.Windows;
                     oText.FontTypeSettings = oWindowsFontSettings;
 
                     // 固定か変数か
@@ -700,7 +695,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 // CheckDigitSettings is read only when the automatic check digit is on. When it is
                 // off, the check digit type is forced to None below, and that value then decides
                 // how start and stop characters are treated.
-                this.ConvertCdAutomaticSettings(oLayoutString.CheckDigitSettings, ref oCdAutomaticSettingsObject);
+                MLFileConverter.ConvertCdAutomaticSettings(oLayoutString.CheckDigitSettings, ref oCdAutomaticSettingsObject);
                 oText.CdAutomaticSettings = oCdAutomaticSettingsObject;
             }
             else
@@ -1020,13 +1015,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 case PrintableTypes.No:
                     {
                         // 印刷しないにコンバートします
-                        return EnumPrintMode.None;
+                        return EnumPrintMode.NotPrint;
                     }
                 // 常に印刷に対し
                 case PrintableTypes.Always:
                     {
                         // 常に印刷にコンバートします
-                        return EnumPrintMode.Always;
+                        return EnumPrintMode.Print;
                     }
                 // 不正値
                 default:

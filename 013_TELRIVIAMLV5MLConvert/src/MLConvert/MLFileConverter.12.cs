@@ -12,12 +12,12 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Win32APIs;
 using Telrivia.MultiLabelist.LayoutFile;
 using Telrivia.MultiLabelist.PrinterFile;
-using Telrivia.MultiLabelist.PrintManagerFile;
-using TELRIVIA.MLV5.MLConvert.App.Data.Option;
-using TELRIVIA.MLV5.MLConvert.Manager.App;
+using static TELRIVIA.MLV5.MLConvert.App.Data.Option;
+using DataTypes = Telrivia.MultiLabelist.LayoutFile.DataTypes;
 using System;
 using System.Windows;
 using System.Windows.Media;
+using PrinterFont = Telrivia.MultiLabelist.PrinterFile.PrinterFont;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
 {
@@ -44,18 +44,18 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         = this.ConvertVariableNumber(oLayoutObject.ConditionItemType, oLayoutObject.ConditionVariableNo);
                     if (m_oLayoutFile.Variables.GetVariable(oVarNo) == null)
                     {
-                        oObject.PrintMode = EnumPrintMode.UnconditionalPrint;
+                        oObject.PrintMode = EnumPrintMode.Print;
                     }
                 }
 
                 //チェック値が固定指定の場合→無条件印刷に強制変更
                 if ((int)oLayoutObject.CheckTableType == (int)ReferenceLocationTypes.Fixed)
                 {
-                    oObject.PrintMode = EnumPrintMode.UnconditionalPrint;
+                    oObject.PrintMode = EnumPrintMode.Print;
                 }
 
                 //固定値無条件印刷の場合
-                if (oObject.PrintMode == EnumPrintMode.UnconditionalPrint)
+                if (oObject.PrintMode == EnumPrintMode.Print)
                 {
                     // This returns early so that none of the condition fields below are filled for
                     // unconditional printing.
@@ -72,12 +72,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             //------個別印刷---------------------------------
             if ((int)oLayoutObject.Printable == -2)
             {
-                oPrintCondition.ConditionDataType = EnumCoditionDataType.Individual;
+                oPrintCondition.ConditionDataType = EnumCoditionDataType.Tax;
             }
             //------共通印刷--------------------------------
             else
             {
-                oPrintCondition.ConditionDataType = EnumCoditionDataType.Common;
+                oPrintCondition.ConditionDataType = EnumCoditionDataType.Variable;
                 oPrintCondition.VariableReference = this.ConvertVariableReference(oLayoutObject.ConditionItemType);
                 oPrintCondition.VariableNumber = this.ConvertVariableNumber(oLayoutObject.ConditionItemType, oLayoutObject.ConditionVariableNo);
             }
@@ -132,7 +132,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch (eDataTypes)
             {
                 case DataTypes.Fixed:
-                    return EnumDataType.Fixed;
+                    return EnumDataType.Paste;
                 case DataTypes.Variable:
                     return EnumDataType.Variable;
                 //ここに入らないように個別に対応する
@@ -313,7 +313,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 double _OutlineFont_Height = oLayoutString.OutlineFontHeight;
                 double _OutlineFont_Width = oLayoutString.OutlineFontWidth;
 
-                if (OptionData.Design.WindowsFontConvertMethod == EnumWindowsFontConvertMethod.Height1PointOrLess)
+                if (m_oOption.Design.WindowsFontConvertMethod == EnumWindowsFontConvertMethod.Ver4_4_OrLess)
                 {
                     //Windows書体変換時の情報を使用した場合、かつ、
                     //元のWindowsフォントの文字高さと文字幅から計算したpt数の値の差が 1[pt]以内であった場合、
@@ -557,7 +557,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 double _OutlineFont_Height = oLayoutString.OutlineFontHeight;
                 double _OutlineFont_Width = oLayoutString.OutlineFontWidth;
 
-                if (OptionData.Design.WindowsFontConvertMethod == EnumWindowsFontConvertMethod.Height1PointOrLess)
+                if (m_oOption.Design.WindowsFontConvertMethod == EnumWindowsFontConvertMethod.Ver4_4_OrLess)
                 {
                     //Windows書体変換時の情報を使用した場合、かつ、
                     //元のWindowsフォントの文字高さと文字幅から計算したpt数の値の差が 1[pt]以内であった場合、
@@ -768,7 +768,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             oFontOffset = null;
             bool _IsNoAngle = false;
-            FontOffset[] offsets = OptionData.FontOffsets;
+            FontOffset[] offsets = m_oOption.FontOffsets;
             if (offsets != null)
             {
                 foreach (FontOffset _Value in offsets)

@@ -57,7 +57,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // 「プリンタインスタンス解像度」と「L2ファイル解像度」が異なった場合
-            else if ((hd > 0) && (hd != oPrinterInfo.Device.Dpm) && (oPrinterFont.FontBasic.Type != EnumFontTypes.OutlineFont) && (oPrinterFont.FontBasic.Type != EnumFontTypes.BitmapFont))
+            else if ((hd > 0) && (hd != oPrinterInfo.Device.Dpm) && (oPrinterFont.FontBasic.Type != EnumFontTypes.Outline) && (oPrinterFont.FontBasic.Type != EnumFontTypes.BitmapFont))
             {
                 // プリンタフォント設定のフォント乗算値を編集
                 double l2dpm = hd;
@@ -285,7 +285,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 case Telrivia.MultiLabelist.PrinterFile.FontTypes.ArabicFont:
                 case Telrivia.MultiLabelist.PrinterFile.FontTypes.ChineseTraditionalFont:
                     {
-                        lstPrinterFonts = oPrinterInfo.Fonts.Where(oFont => oFont.FontBasic.Type == TELRIVIA.MLV5.Common.Printer.EnumFontTypes.OutlineFont).ToList();
+                        lstPrinterFonts = oPrinterInfo.Fonts.Where(oFont => oFont.FontBasic.Type == TELRIVIA.MLV5.Common.Printer.EnumFontTypes.Outline).ToList();
                         break;
                     }
                 case Telrivia.MultiLabelist.PrinterFile.FontTypes.StaticBarcode:
@@ -515,43 +515,43 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             {
                 case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.UpperLeft:
                     {
-                        return EnumOutlineShape.UpperLeft;
+                        return EnumOutlineShape.Standard;
                     }
                 case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Upper:
                     {
-                        return EnumOutlineShape.Top;
+                        return EnumOutlineShape.Reverse;
                     }
                 case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.UpperRight:
                     {
-                        return EnumOutlineShape.UpperRight;
+                        return EnumOutlineShape.Gray1;
                     }
                 case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Right:
                     {
-                        return EnumOutlineShape.Right;
+                        return EnumOutlineShape.Gray2;
                     }
                 case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.LowerRight:
                     {
-                        return EnumOutlineShape.LowerRight;
+                        return EnumOutlineShape.Gray3;
                     }
                 case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Bottom:
                     {
-                        return EnumOutlineShape.Bottom;
+                        return EnumOutlineShape.Shade;
                     }
                 case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.LowerLeft:
                     {
-                        return EnumOutlineShape.LowerLeft;
+                        return EnumOutlineShape.Reverse_Shade;
                     }
                 case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Left:
                     {
-                        return EnumOutlineShape.Left;
+                        return EnumOutlineShape.Mirror;
                     }
                 case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Original1:
                     {
-                        return EnumOutlineShape.Original1;
+                        return EnumOutlineShape.Italic;
                     }
                 case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Original2:
                     {
-                        return EnumOutlineShape.Original2;
+                        return EnumOutlineShape.Reverse_Shade_Italic;
                     }
 
                 // Shapes outside the ten listed ones fall back to UpperLeft for non-outline fonts.
@@ -562,7 +562,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     {
                         throw new MLConverterErrorException("MLConverterErrorException.ConvertOutlineShape"); // レイアウト定義ファイルオブジェクトのコンバート中にエラーが発生しました。
                     }
-                    return EnumOutlineShape.UpperLeft;
+                    return EnumOutlineShape.Standard;
             }
         }
 
@@ -581,7 +581,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     }
                 case Telrivia.MultiLabelist.LayoutFile.PitchTypes.EqualInterval:
                     {
-                        return EnumCharPitchType.EqualInterval;
+                        return EnumCharPitchType.Uniform;
                     }
                 default:
                     {

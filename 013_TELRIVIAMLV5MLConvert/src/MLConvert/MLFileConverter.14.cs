@@ -10,6 +10,7 @@ using TELRIVIA.MLV5.Common.Printer;
 
 using Telrivia.MultiLabelist;
 using Telrivia.MultiLabelist.LayoutFile;
+using DataTypes = Telrivia.MultiLabelist.LayoutFile.DataTypes;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
 {
@@ -87,13 +88,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 						// The layout name and the total label count are taken from
 						// item-independent variables whose numbers come from this converter, not
 						// from the legacy variable number.
-						oTwoDimensionCode.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.ItemIndependence, this.GetLayoutNameNo());
+						oTwoDimensionCode.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.ItemIndependence, MLFileConverter.GetLayoutNameNo());
 						break;
 
 					//総ラベル枚数
 					case LayoutInputTypes.TotalLabels:
 						oTwoDimensionCode.VariableReference = EnumVariableReference.ItemIndependence;
-						oTwoDimensionCode.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.ItemIndependence, this.GetTotalSheetCountNo());
+						oTwoDimensionCode.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.ItemIndependence, MLFileConverter.GetTotalSheetCountNo());
 						break;
 				}
 			}
@@ -101,7 +102,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			/***** 記号体系ごとに分岐 *****/
 			switch (oTwoDimensionCode.TwoDimensionCodeType)
 			{
-				case EnumSymbolTypes.PDF417:
+				case EnumSymbolTypes.Pdf417:
 					PDF417Settings oPDF417Settings = new PDF417Settings();
 					//記号体系ごとの情報を作成
 					oPDF417Settings.MinModuleWidth = (int)oLayoutBarcode.PdfCode.Width;
@@ -126,7 +127,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					oTwoDimensionCode.TwoDimensionCodeSettings = oPDF417Settings;
 					break;
 
-				case EnumSymbolTypes.MicroPDF417:
+				case EnumSymbolTypes.MicroPdf:
 					MicroPDFSettings oMicroPDFSettings = new MicroPDFSettings();
 					//記号体系ごとの情報を作成
 					oMicroPDFSettings.MinModuleWidth = (int)oLayoutBarcode.PdfCode.Width;
@@ -139,7 +140,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					//モード
 					if (!oLayoutBarcode.PdfCode.Cut)
 					{
-						oMicroPDFSettings.Mode = EnumMicroPDFMode.Typical;
+						oMicroPDFSettings.Mode = EnumMicroPDFMode.Normal;
 					}
 					else
 					{
@@ -149,7 +150,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					oTwoDimensionCode.TwoDimensionCodeSettings = oMicroPDFSettings;
 					break;
 
-				case EnumSymbolTypes.DataMatrixECC200:
+				case EnumSymbolTypes.DataMatrix:
 					DataMatrixECC200Settings oDataMatrixECC200Settings = new DataMatrixECC200Settings();
 					oDataMatrixECC200Settings.CellSizeH = (int)oLayoutBarcode.DataCode.CellWidth;
 					oDataMatrixECC200Settings.CellSizeV = (int)oLayoutBarcode.DataCode.CellHeight;
@@ -159,7 +160,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					oTwoDimensionCode.TwoDimensionCodeSettings = oDataMatrixECC200Settings;
 					break;
 
-				case EnumSymbolTypes.GS1DataMatrix:
+				case EnumSymbolTypes.Gs1_DataMatrix:
 					GS1DataMatrixSettings oGS1DataMatrixSettings = new GS1DataMatrixSettings();
 					oGS1DataMatrixSettings.CellSizeH = (int)oLayoutBarcode.DataCode.CellWidth;
 					oGS1DataMatrixSettings.CellSizeV = (int)oLayoutBarcode.DataCode.CellHeight;
@@ -169,7 +170,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					oTwoDimensionCode.TwoDimensionCodeSettings = oGS1DataMatrixSettings;
 					break;
 
-				case EnumSymbolTypes.QRCodeModel1:
+				case EnumSymbolTypes.QrCode_Model1:
 					QRModelOneSettings oQRModelOneSettings = new QRModelOneSettings();
 					oQRModelOneSettings.ErrorCorrectionLevel = ConvertErrorCollectionLevel(oLayoutBarcode.QR2Code.ErrorCorrectionLevel);
 					oQRModelOneSettings.CellSize = (int)oLayoutBarcode.QR2Code.CellSize;
@@ -179,7 +180,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					oTwoDimensionCode.TwoDimensionCodeSettings = oQRModelOneSettings;
 					break;
 
-				case EnumSymbolTypes.QRCodeModel2:
+				case EnumSymbolTypes.QrCode_Model2:
 					QRModelTwoSettings oQRModelTwoSettings = new QRModelTwoSettings();
 					oQRModelTwoSettings.ErrorCorrectionLevel = ConvertErrorCollectionLevel(oLayoutBarcode.QR2Code.ErrorCorrectionLevel);
 					oQRModelTwoSettings.CellSize = (int)oLayoutBarcode.QR2Code.CellSize;
@@ -187,7 +188,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					oTwoDimensionCode.TwoDimensionCodeSettings = oQRModelTwoSettings;
 					break;
 
-				case EnumSymbolTypes.SecurityQR:
+				case EnumSymbolTypes.SecurityQr:
 					SecurityQRSettings oSecurityQRSettings = new SecurityQRSettings();
 					oSecurityQRSettings.ErrorCorrectionLevel = ConvertErrorCollectionLevel(oLayoutBarcode.QR2Code.ErrorCorrectionLevel);
 					oSecurityQRSettings.CellSize = (int)oLayoutBarcode.QR2Code.CellSize;
@@ -197,7 +198,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					oTwoDimensionCode.TwoDimensionCodeSettings = oSecurityQRSettings;
 					break;
 
-				case EnumSymbolTypes.MicroQR:
+				case EnumSymbolTypes.MicroQr:
 					MicroQRSettings oMicroQRSettings = new MicroQRSettings();
 					oMicroQRSettings.ErrorCorrectionLevel = ConvertMicroQRErrorCollectionLevel(oLayoutBarcode.QR2Code.ErrorCorrectionLevel);
 					oMicroQRSettings.CellSize = (int)oLayoutBarcode.QR2Code.CellSize;
@@ -216,7 +217,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 							break;
 
 						case 2:
-							oMicroQRSettings.InputMode = EnumInputMode.Byte;
+							oMicroQRSettings.InputMode = EnumInputMode.Binary;
 							break;
 
 						default:
@@ -226,7 +227,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					oTwoDimensionCode.TwoDimensionCodeSettings = oMicroQRSettings;
 					break;
 
-				case EnumSymbolTypes.MAXICode:
+				case EnumSymbolTypes.MaxiCode:
 					MAXICodeSettings oMAXICodeSettings = new MAXICodeSettings();
 					oMAXICodeSettings.Mode = ConvertMAXICodeMode(oLayoutBarcode.MaxiCode.Mode);
 					oMAXICodeSettings.ServiceClass = (int)oLayoutBarcode.MaxiCode.ServiceClass;
@@ -251,11 +252,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				// variable form names the variable.
 				if (this.m_oLogoutItemInfo.LayoutObjectDataTypes == DataTypes.Fixed)
 				{
-					OutputWarningLog(this.GetString("W_AutoCheckDigitOfTwoDimensionCodeFixed.log"));
+					OutputWarningLog(MLFileConverter.GetString("W_AutoCheckDigitOfTwoDimensionCodeFixed.log"));
 				}
 				else
 				{
-					OutputWarningLog(string.Format(this.GetString("W_AutoCheckDigitOfTwoDimensionCodeVariable.log"), m_oLogoutItemInfo.LayoutObjectVariableName));
+					OutputWarningLog(string.Format(MLFileConverter.GetString("W_AutoCheckDigitOfTwoDimensionCodeVariable.log"), m_oLogoutItemInfo.LayoutObjectVariableName));
 				}
 			}
 
@@ -265,11 +266,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			{
 				if (this.m_oLogoutItemInfo.LayoutObjectDataTypes == DataTypes.Fixed)
 				{
-					OutputWarningLog(this.GetString("W_AutoStartStopBehaviorOfTwoDimensionCodeFixed.log"));
+					OutputWarningLog(MLFileConverter.GetString("W_AutoStartStopBehaviorOfTwoDimensionCodeFixed.log"));
 				}
 				else
 				{
-					OutputWarningLog(string.Format(this.GetString("W_AutoStartStopBehaviorOfTwoDimensionCodeVariable.log"), m_oLogoutItemInfo.LayoutObjectVariableName));
+					OutputWarningLog(string.Format(MLFileConverter.GetString("W_AutoStartStopBehaviorOfTwoDimensionCodeVariable.log"), m_oLogoutItemInfo.LayoutObjectVariableName));
 				}
 			}
 
@@ -286,20 +287,20 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			switch (eQRErrorCorrectionLevels)
 			{
 				case QRErrorCorrectionLevels.Low:
-					return EnumErrorCorrectionLevel.L;
+					return EnumErrorCorrectionLevel.L_7;
 
 				case QRErrorCorrectionLevels.Normal:
-					return EnumErrorCorrectionLevel.M;
+					return EnumErrorCorrectionLevel.M_15;
 
 				case QRErrorCorrectionLevels.Maximum:
-					return EnumErrorCorrectionLevel.H;
+					return EnumErrorCorrectionLevel.H_30;
 
 				case QRErrorCorrectionLevels.High:
 					// QR levels are not mapped by name order: the legacy "Maximum" becomes H and
 					// the legacy "High" becomes Q, so H is the strongest level and Q sits between
 					// M and H. Swapping these two cases would silently change the error correction
 					// of every converted symbol.
-					return EnumErrorCorrectionLevel.Q;
+					return EnumErrorCorrectionLevel.Q_25;
 			}
 
 			//以上以外は変換が正しく行われない可能性があるため、例外発生
@@ -316,16 +317,16 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			switch (eQRErrorCorrectionLevels)
 			{
 				case QRErrorCorrectionLevels.Low:
-					return EnumMicroQRErrorCorrectionLevel.L;
+					return EnumMicroQRErrorCorrectionLevel.L_7;
 
 				case QRErrorCorrectionLevels.Normal:
-					return EnumMicroQRErrorCorrectionLevel.M;
+					return EnumMicroQRErrorCorrectionLevel.M_15;
 
 				// Micro QR has no H level, so the legacy "Maximum" has no case here and reaches
 				// the throw, which aborts conversion of the whole symbol instead of picking a
 				// weaker level.
 				case QRErrorCorrectionLevels.High:
-					return EnumMicroQRErrorCorrectionLevel.Q;
+					return EnumMicroQRErrorCorrectionLevel.Q_25;
 			}
 
 			//以上以外は変換が正しく行われない可能性があるため、例外発生
@@ -432,8 +433,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			oCompositeSymbol.CompositeHeight = m_oPrinter.PrinterInfo.Device.MM2Dot((double)(oLayoutBarcode.Height));
 
 			//セグメント数を設定
-			if ((oCompositeSymbol.CompositeType == EnumSymbolTypes.GS1DatabarExpanded)
-				|| (oCompositeSymbol.CompositeType == EnumSymbolTypes.GS1DatabarExpandedStacked))
+			if ((oCompositeSymbol.CompositeType == EnumSymbolTypes.Gs1DataBar_Expanded)
+				|| (oCompositeSymbol.CompositeType == EnumSymbolTypes.Gs1DataBar_ExpandedStacked))
 			{
 				//セグメント幅が0の場合は、新規作成でエラーとなるため、標準値を代入
 				if (oLayoutBarcode.SegmentCount == 0)
@@ -482,13 +483,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					//レイアウト名
 					case LayoutInputTypes.LayoutName:
 						oCompositeSymbol.VariableReference1 = EnumVariableReference.ItemIndependence;
-						oCompositeSymbol.VariableNumber1 = ConvertVariableNumber(ReferenceLocationTypes.ItemIndependence, this.GetLayoutNameNo());
+						oCompositeSymbol.VariableNumber1 = ConvertVariableNumber(ReferenceLocationTypes.ItemIndependence, MLFileConverter.GetLayoutNameNo());
 						break;
 
 					//総ラベル枚数
 					case LayoutInputTypes.TotalLabels:
 						oCompositeSymbol.VariableReference1 = EnumVariableReference.ItemIndependence;
-						oCompositeSymbol.VariableNumber1 = ConvertVariableNumber(ReferenceLocationTypes.ItemIndependence, this.GetTotalSheetCountNo());
+						oCompositeSymbol.VariableNumber1 = ConvertVariableNumber(ReferenceLocationTypes.ItemIndependence, MLFileConverter.GetTotalSheetCountNo());
 						break;
 				}
 			}
@@ -500,11 +501,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				// 2D codes.
 				if (this.m_oLogoutItemInfo.LayoutObjectDataTypes == DataTypes.Fixed)
 				{
-					OutputWarningLog(this.GetString("W_AutoCheckDigitOfCompositeSymbolFixed.log"));
+					OutputWarningLog(MLFileConverter.GetString("W_AutoCheckDigitOfCompositeSymbolFixed.log"));
 				}
 				else
 				{
-					OutputWarningLog(string.Format(this.GetString("W_AutoCheckDigitOfCompositeSymbolVariable.log"), m_oLogoutItemInfo.LayoutObjectVariableName));
+					OutputWarningLog(string.Format(MLFileConverter.GetString("W_AutoCheckDigitOfCompositeSymbolVariable.log"), m_oLogoutItemInfo.LayoutObjectVariableName));
 				}
 			}
 
@@ -512,11 +513,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			{
 				if (this.m_oLogoutItemInfo.LayoutObjectDataTypes == DataTypes.Fixed)
 				{
-					OutputWarningLog(this.GetString("W_AutoStartStopBehaviorOfCompositeSymbolFixed.log"));
+					OutputWarningLog(MLFileConverter.GetString("W_AutoStartStopBehaviorOfCompositeSymbolFixed.log"));
 				}
 				else
 				{
-					OutputWarningLog(string.Format(this.GetString("W_AutoStartStopBehaviorOfCompositeSymbolVariable.log"), m_oLogoutItemInfo.LayoutObjectVariableName));
+					OutputWarningLog(string.Format(MLFileConverter.GetString("W_AutoStartStopBehaviorOfCompositeSymbolVariable.log"), m_oLogoutItemInfo.LayoutObjectVariableName));
 				}
 			}
 

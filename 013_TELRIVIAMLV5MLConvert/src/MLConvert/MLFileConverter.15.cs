@@ -48,21 +48,21 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                  (oLayoutGraphic.SizeMode == MultiLabelist.LayoutFile.GraphicSizeModes.FitScale));
 
             // ML層はPaintStretchまたはPaintNone
-            e.StretchMode = MLCommon.Design.EnumStretchMode.PaintStretch;
+            e.StretchMode = MLCommon.Design.EnumStretchMode.GDI;
 
             // 拡張プリンタ設定
             ConvertPosition(oLayoutGraphic, e);
             // Print condition settings are copied only for objects printed on the sheet, so other
             // print modes keep the defaults of a new Graphic.
-            if (e.PrintMode == MLCommon.Design.EnumPrintMode.PrintSheet)
+            if (e.PrintMode == MLCommon.Design.EnumPrintMode.Condition)
             {
                 MLCommon.Design.Data.DesignObject oDesignObject = e;
                 ConvertPrintConditionSettings(oLayoutGraphic, ref oDesignObject);
             }
 
-            if (e.GraphicType == MLCommon.Design.EnumGraphicType.File)
+            if (e.GraphicType == MLCommon.Design.EnumGraphicType.Paste)
             {
-                if (e.EntryMethod == MLCommon.Design.EnumEntryMethod.Internal)
+                if (e.EntryMethod == MLCommon.Design.EnumEntryMethod.Capture)
                 {
                     int nPastePixelWidth = 0;
                     int nPastePixelHeight = 0;
@@ -85,7 +85,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         OutputWarningLog(GetString("W_GraphicObjectPaste.log"));
                     }
                 }
-                else if (!File.Exists(oLayoutGraphic.FileName))
+                else if (!System.IO.File.Exists(oLayoutGraphic.FileName))
                 {
                     // 外部データのファイル名がファイルシステム上に存在しない場合
                     OutputWarningLog(string.Format(GetString("W_GraphicObjectPath.log"), oLayoutGraphic.FileName));
@@ -102,7 +102,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     OutputWarningLog(GetString("W_GraphicObjectCallName.log"));
                 }
             }
-            else if (e.GraphicType == MLCommon.Design.EnumGraphicType.Variable)
+            else if (e.GraphicType == MLCommon.Design.EnumGraphicType.Input)
             {
                 // Input types not listed here keep the layout reference and empty variable number
                 // set above.
@@ -189,13 +189,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             // グラフィックの伸縮モード設定
             // 設定がFullならPaintStretch、それ以外ならPaintNone
-            if (TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Design.GraphicStretchModeMethod == MLCommon.MLConvert.EnumGraphicStretchModeMethod.Full)
+            if (TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Design.GraphicStretchModeMethod == MLCommon.MLConvert.EnumGraphicStretchModeMethod.GDI)
             {
-                e.StretchMode = MLCommon.Design.EnumStretchMode.PaintStretch;
+                e.StretchMode = MLCommon.Design.EnumStretchMode.GDI;
             }
             else
             {
-                e.StretchMode = MLCommon.Design.EnumStretchMode.PaintNone;
+                e.StretchMode = MLCommon.Design.EnumStretchMode.Standard;
             }
 
             return e;
@@ -215,12 +215,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch (eGraphicDataTypes)
             {
                 case GraphicDataTypes.File:
-                    return MLCommon.Design.EnumGraphicType.File;
+                    return MLCommon.Design.EnumGraphicType.Paste;
                 case GraphicDataTypes.Call:
                     // Version5ではコール登録グラフィック
                     return MLCommon.Design.EnumGraphicType.Call;
                 case GraphicDataTypes.Variable:
-                    return MLCommon.Design.EnumGraphicType.Variable;
+                    return MLCommon.Design.EnumGraphicType.Input;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertGraphicType");
             }
@@ -236,9 +236,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch (eGraphicDataTypes)
             {
                 case GraphicLoadTypes.Internal:
-                    return MLCommon.Design.EnumEntryMethod.Internal;
+                    return MLCommon.Design.EnumEntryMethod.Capture;
                 case GraphicLoadTypes.External:
-                    return MLCommon.Design.EnumEntryMethod.External;
+                    return MLCommon.Design.EnumEntryMethod.Path;
                 default:
                     break;
             }
@@ -256,9 +256,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch (eReferenceLocationTypes)
             {
                 case ReferenceLocationTypes.FormCommon:
-                    return MLCommon.Design.EnumCallType.Format;
+                    return MLCommon.Design.EnumCallType.Global;
                 case ReferenceLocationTypes.Layout:
-                    return MLCommon.Design.EnumCallType.Layout;
+                    return MLCommon.Design.EnumCallType.Local;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertCallType");
             }
@@ -276,11 +276,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             {
                 case GraphicSizeModes.Exactly:
                 case GraphicSizeModes.Actual:
-                    return MLCommon.Design.EnumPrintMethod.OnePointOne;
+                    return MLCommon.Design.EnumPrintMethod.Printer;
                 case GraphicSizeModes.Scale:
-                    return MLCommon.Design.EnumPrintMethod.Ratio;
+                    return MLCommon.Design.EnumPrintMethod.Rate;
                 case GraphicSizeModes.FitScale:
-                    return MLCommon.Design.EnumPrintMethod.Fit;
+                    return MLCommon.Design.EnumPrintMethod.Area;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertPrintMethod");
             }
@@ -311,19 +311,19 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             e.CanMouseOperation = oLayoutFigure.MouseUnlock;
 
             // グラフィックオブジェクト設定
-            e.GraphicType = MLCommon.Design.EnumGraphicType.File;
+            e.GraphicType = MLCommon.Design.EnumGraphicType.Paste;
             e.FileName = string.Empty;
-            e.EntryMethod = MLCommon.Design.EnumEntryMethod.Internal;
+            e.EntryMethod = MLCommon.Design.EnumEntryMethod.Capture;
             // Shapes are always embedded files printed with Fit, as the bitmap is rendered at the
             // shape's own size in dots.
-            e.PrintMethod = MLCommon.Design.EnumPrintMethod.Fit;
+            e.PrintMethod = MLCommon.Design.EnumPrintMethod.Area;
 
             // ML層はPaintStretchまたはPaintNone
-            e.StretchMode = MLCommon.Design.EnumStretchMode.PaintStretch;
+            e.StretchMode = MLCommon.Design.EnumStretchMode.GDI;
 
             // 拡張プリンタ設定
             ConvertPosition(oLayoutFigure, e);
-            if (e.PrintMode == MLCommon.Design.EnumPrintMode.PrintSheet)
+            if (e.PrintMode == MLCommon.Design.EnumPrintMode.Condition)
             {
                 MLCommon.Design.Data.DesignObject oDesignObject = e;
                 ConvertPrintConditionSettings(oLayoutFigure, ref oDesignObject);
@@ -331,13 +331,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             // グラフィックの伸縮モード設定
             // 設定がFullならPaintStretch、それ以外ならPaintNone
-            if (TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Design.GraphicStretchModeMethod == MLCommon.MLConvert.EnumGraphicStretchModeMethod.Full)
+            if (TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Design.GraphicStretchModeMethod == MLCommon.MLConvert.EnumGraphicStretchModeMethod.GDI)
             {
-                e.StretchMode = MLCommon.Design.EnumStretchMode.PaintStretch;
+                e.StretchMode = MLCommon.Design.EnumStretchMode.GDI;
             }
             else
             {
-                e.StretchMode = MLCommon.Design.EnumStretchMode.PaintNone;
+                e.StretchMode = MLCommon.Design.EnumStretchMode.Standard;
             }
 
             // 色を決定する

@@ -22,13 +22,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             Line oLine = new Line()
             {
                 Name = string.Empty,
-                Rotation = this.ConvertRotation(oLayoutLine.Rotation),
-                PrintColor = this.ConvertPrintColor(oLayoutLine.PrintColor),
-                PrintMode = this.ConvertPrintMode(oLayoutLine.Printable),
+                Rotation = MLFileConverter.ConvertRotation(oLayoutLine.Rotation),
+                PrintColor = MLFileConverter.ConvertPrintColor(oLayoutLine.PrintColor),
+                PrintMode = MLFileConverter.ConvertPrintMode(oLayoutLine.Printable),
                 CanMouseOperation = oLayoutLine.MouseUnlock,
                 Direction = ConvertDirection(oLayoutLine.LineDirection),
                 LineLength = this.m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutLine.Length),
-                LineType = EnumLineType.線,
+                LineType = EnumLineType.Solid,
                 StrokeThickness = this.m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutLine.Width)
             };
 
@@ -43,7 +43,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             oLine.EndY = oLine.Y;
 
             // Print condition
-            if (oLine.PrintMode == EnumPrintMode.印字情報)
+            if (oLine.PrintMode == EnumPrintMode.Condition)
             {
                 // The print condition method takes a DesignObject by ref, so the line is passed
                 // through a base-typed local. Any reassignment made by that call does not reach
@@ -81,9 +81,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 Line oLine = new Line()
                 {
                     Name = string.Empty,
-                    Rotation = this.ConvertRotation(oLayoutFigure.Rotation),
-                    PrintColor = this.ConvertPrintColor(oLayoutFigure.PrintColor),
-                    PrintMode = this.ConvertPrintMode(oLayoutFigure.Printable),
+                    Rotation = MLFileConverter.ConvertRotation(oLayoutFigure.Rotation),
+                    PrintColor = MLFileConverter.ConvertPrintColor(oLayoutFigure.PrintColor),
+                    PrintMode = MLFileConverter.ConvertPrintMode(oLayoutFigure.Printable),
                     CanMouseOperation = oLayoutFigure.MouseUnlock,
                     LineType = ConvertLineType(oLayoutFigure.LineType),
                     StrokeThickness = this.m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutFigure.LineWidth)
@@ -94,12 +94,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 // width.
                 if (oLayoutFigure.LineWidth == oLayoutFigure.Width)
                 {
-                    oLine.Direction = EnumDirection.縦;
+                    oLine.Direction = EnumDirection.Vertical;
                     oLine.LineLength = this.m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutFigure.Height);
                 }
                 else
                 {
-                    oLine.Direction = EnumDirection.横;
+                    oLine.Direction = EnumDirection.Horizontal;
                     oLine.LineLength = this.m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutFigure.Width);
                 }
 
@@ -113,7 +113,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 oLine.EndY = oLine.Y;
 
                 // Print condition
-                if (oLine.PrintMode == EnumPrintMode.印字情報)
+                if (oLine.PrintMode == EnumPrintMode.Condition)
                 {
                     DesignObject oObject = oLine;
                     this.ConvertPrintConditionSettings(oLayoutFigure, ref oObject);
@@ -135,12 +135,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 Line oLine = new Line()
                 {
                     Name = string.Empty,
-                    Rotation = EnumRotation.回転0,
-                    PrintColor = this.ConvertPrintColor(oLayoutFigure.PrintColor),
-                    PrintMode = this.ConvertPrintMode(oLayoutFigure.Printable),
+                    Rotation = EnumRotation.Rotation0,
+                    PrintColor = MLFileConverter.ConvertPrintColor(oLayoutFigure.PrintColor),
+                    PrintMode = MLFileConverter.ConvertPrintMode(oLayoutFigure.Printable),
                     CanMouseOperation = oLayoutFigure.MouseUnlock,
                     LineType = ConvertLineType(oLayoutFigure.LineType),
-                    Direction = EnumDirection. 傾斜,
+                    Direction = EnumDirection. Free,
                 };
 
                 double dPositionStartX;
@@ -191,17 +191,17 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 {
                     case RotationTypes.rot90:
 
-                        oStartPoint= BodyCommandBuilder.TransformPoint(EnumRotation.回転90, oBeforePoint, oStartPoint);
-                        oEndPoint = BodyCommandBuilder.TransformPoint(EnumRotation.回転90, oBeforePoint, oEndPoint);
+                        oStartPoint= BodyCommandBuilder.TransformPoint(EnumRotation.Rotation90, oBeforePoint, oStartPoint);
+                        oEndPoint = BodyCommandBuilder.TransformPoint(EnumRotation.Rotation90, oBeforePoint, oEndPoint);
                         break;
                     case RotationTypes.rot180:
 
-                        oStartPoint = BodyCommandBuilder.TransformPoint(EnumRotation.回転180, oBeforePoint, oStartPoint);
-                        oEndPoint = BodyCommandBuilder.TransformPoint(EnumRotation.回転180, oBeforePoint, oEndPoint);
+                        oStartPoint = BodyCommandBuilder.TransformPoint(EnumRotation.Rotation180, oBeforePoint, oStartPoint);
+                        oEndPoint = BodyCommandBuilder.TransformPoint(EnumRotation.Rotation180, oBeforePoint, oEndPoint);
                         break;
                     case RotationTypes.rot270:
-                        oStartPoint = BodyCommandBuilder.TransformPoint(EnumRotation.回転270, oBeforePoint, oStartPoint);
-                        oEndPoint = BodyCommandBuilder.TransformPoint(EnumRotation.回転270, oBeforePoint, oEndPoint);
+                        oStartPoint = BodyCommandBuilder.TransformPoint(EnumRotation.Rotation270, oBeforePoint, oStartPoint);
+                        oEndPoint = BodyCommandBuilder.TransformPoint(EnumRotation.Rotation270, oBeforePoint, oEndPoint);
                         break;
                     case RotationTypes.rot0:
                         break;
@@ -222,7 +222,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
        
 
                 // Print condition
-                if (oLine.PrintMode == EnumPrintMode.印字情報)
+                if (oLine.PrintMode == EnumPrintMode.Condition)
                 {
                     DesignObject oObject = oLine;
                     this.ConvertPrintConditionSettings(oLayoutFigure, ref oObject);
@@ -258,16 +258,16 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch (eLineTypes)
             {
                 case LineTypes.Normal:
-                    return EnumLineType.線;
+                    return EnumLineType.Solid;
 
                 case LineTypes.Dotted:
-                    return EnumLineType.波線;
+                    return EnumLineType.Dash;
 
                 case LineTypes.Broken:
-                    return EnumLineType.点線;
+                    return EnumLineType.Dot;
 
                 case LineTypes.Solid:
-                    return EnumLineType.一点鎖線;
+                    return EnumLineType.Chain;
 
                 default:
                     throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.ConvertLineType");
@@ -292,12 +292,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 case LineDirections.VialLine:
 
                     // Vertical
-                    return EnumDirection.縦;
+                    return EnumDirection.Vertical;
 
                 case LineDirections.HorizontalLine:
 
                     // Horizontal 
-                    return EnumDirection.横;
+                    return EnumDirection.Horizontal;
 
                 default:
                     throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.ConvertDirection");
@@ -318,11 +318,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             Rectangle oRectangle = new Rectangle()
             {
                 Name = string.Empty,
-                Rotation = this.ConvertRotation(oLayoutBox.Rotation),
-                PrintColor = this.ConvertPrintColor(oLayoutBox.PrintColor),
-                PrintMode = this.ConvertPrintMode(oLayoutBox.Printable),
+                Rotation = MLFileConverter.ConvertRotation(oLayoutBox.Rotation),
+                PrintColor = MLFileConverter.ConvertPrintColor(oLayoutBox.PrintColor),
+                PrintMode = MLFileConverter.ConvertPrintMode(oLayoutBox.Printable),
                 CanMouseOperation = oLayoutBox.MouseUnlock,
-                LineType = EnumLineType.線,
+                LineType = EnumLineType.Solid,
                 BorderThicknessV = this.m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutBox.VerticalLineWidth),
                 BorderThicknessH = this.m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutBox.HorizontalLineWidth),
                 CornerRadius = 0, //Add  a round rectangle since it is not
@@ -335,7 +335,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             this.ConvertPosition(oLayoutBox, oRectangle);
 
             // Print condition
-            if (oRectangle.PrintMode == EnumPrintMode.印字情報)
+            if (oRectangle.PrintMode == EnumPrintMode.Condition)
             {
                 // The rectangle is passed through a DesignObject local so it matches the ref
                 // parameter of the print condition method.
@@ -376,9 +376,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             Rectangle oRectangle = new Rectangle()
             {
                 Name = string.Empty,
-                Rotation = this.ConvertRotation(oLayoutFigure.Rotation),
-                PrintColor = this.ConvertPrintColor(oLayoutFigure.PrintColor),
-                PrintMode = this.ConvertPrintMode(oLayoutFigure.Printable),
+                Rotation = MLFileConverter.ConvertRotation(oLayoutFigure.Rotation),
+                PrintColor = MLFileConverter.ConvertPrintColor(oLayoutFigure.PrintColor),
+                PrintMode = MLFileConverter.ConvertPrintMode(oLayoutFigure.Printable),
                 CanMouseOperation = oLayoutFigure.MouseUnlock,
                 LineType = ConvertLineType(oLayoutFigure.LineType),
                 BorderThicknessV = this.m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutFigure.LineWidth),
@@ -393,7 +393,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             this.ConvertPosition(oLayoutFigure, oRectangle);
 
             // Print condition
-            if (oRectangle.PrintMode == EnumPrintMode.印字情報)
+            if (oRectangle.PrintMode == EnumPrintMode.Condition)
             {
                 DesignObject oObject = oRectangle;
                 this.ConvertPrintConditionSettings(oLayoutFigure, ref oObject);
@@ -436,9 +436,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             Reverse oReverse = new Reverse()
             {
                 Name = string.Empty,
-                Rotation = this.ConvertRotation(oLayoutReverse.Rotation),
-                PrintColor = this.ConvertPrintColor(oLayoutReverse.PrintColor),
-                PrintMode = this.ConvertPrintMode(oLayoutReverse.Printable),
+                Rotation = MLFileConverter.ConvertRotation(oLayoutReverse.Rotation),
+                PrintColor = MLFileConverter.ConvertPrintColor(oLayoutReverse.PrintColor),
+                PrintMode = MLFileConverter.ConvertPrintMode(oLayoutReverse.Printable),
                 CanMouseOperation = oLayoutReverse.MouseUnlock,
                 Width = this.m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutReverse.Width),
                 Height = this.m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutReverse.Height)
@@ -448,7 +448,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             this.ConvertPosition(oLayoutReverse, oReverse);
 
             // Print condition
-            if (oReverse.PrintMode == EnumPrintMode.印字情報)
+            if (oReverse.PrintMode == EnumPrintMode.Condition)
             {
                 // Reverse areas have no line thickness, so unlike the other shapes there is no
                 // minimum clamp and no warning.
@@ -473,9 +473,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             Triangle oTriangle = new Triangle()
             {
                 Name = string.Empty,
-                Rotation = this.ConvertRotation(oLayoutFigure.Rotation),
+                Rotation = MLFileConverter.ConvertRotation(oLayoutFigure.Rotation),
                 PrintColor = ConvertPrintColor(oLayoutFigure.CommandUse, oLayoutFigure.PrintColor, oLayoutFigure.LinePattern),
-                PrintMode = this.ConvertPrintMode(oLayoutFigure.Printable),
+                PrintMode = MLFileConverter.ConvertPrintMode(oLayoutFigure.Printable),
                 CanMouseOperation = oLayoutFigure.MouseUnlock,
                 LineType = ConvertLineType(oLayoutFigure.LineType),
                 BorderThickness = this.m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutFigure.LineWidth),
@@ -488,7 +488,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             this.ConvertPosition(oLayoutFigure, oTriangle);
 
             // Print condition
-            if (oTriangle.PrintMode == EnumPrintMode.印字情報)
+            if (oTriangle.PrintMode == EnumPrintMode.Condition)
             {
                 // The triangle is passed through a base-typed local to match the ref parameter of
                 // the print condition method.
@@ -521,7 +521,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             // Gray takes priority over the line pattern, whether or not the figure uses commands.
             if (ePrintColors == PrintColors.Gray)
-                return EnumPrintColor.灰色;
+                return EnumPrintColor.Gray;
 
             // for do not manage the ML command is used the color
             if (bCommandUse)
@@ -529,10 +529,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 switch (eLinePatterns)
                 {
                     case LinePatterns.Black:
-                        return EnumPrintColor.黒;
+                        return EnumPrintColor.Black;
 
                     case LinePatterns.White:
-                        return EnumPrintColor.白;
+                        return EnumPrintColor.Reverse;
 
                     case LinePatterns.Vertical:
                         return EnumPrintColor.塗り潰し縦;
@@ -547,7 +547,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 }
             }
 
-            return EnumPrintColor.黒;
+            return EnumPrintColor.Black;
         }
         #endregion Conversion printing color (maker only = triangle)
 
@@ -564,9 +564,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             Circle oCircle = new Circle()
             {
                 Name = string.Empty,
-                Rotation = this.ConvertRotation(oLayoutFigure.Rotation),
+                Rotation = MLFileConverter.ConvertRotation(oLayoutFigure.Rotation),
                 PrintColor = ConvertPrintColor(oLayoutFigure.CommandUse, oLayoutFigure.PrintColor, oLayoutFigure.LinePattern),
-                PrintMode = this.ConvertPrintMode(oLayoutFigure.Printable),
+                PrintMode = MLFileConverter.ConvertPrintMode(oLayoutFigure.Printable),
                 CanMouseOperation = oLayoutFigure.MouseUnlock,
                 LineType = ConvertLineType(oLayoutFigure.LineType),
                 BorderThickness = this.m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutFigure.LineWidth),
@@ -580,7 +580,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             this.ConvertPosition(oLayoutFigure, oCircle);
 
             // Print condition
-            if (oCircle.PrintMode == EnumPrintMode.印字情報)
+            if (oCircle.PrintMode == EnumPrintMode.Condition)
             {
                 // The circle is passed through a base-typed local to match the ref parameter of
                 // the print condition method.
@@ -618,31 +618,31 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 switch (eArcTypes)
                 {
                     case ArcTypes.OpenRight:
-                        return EnumArc.open_right;
+                        return EnumArc.FullCircle;
 
                     case ArcTypes.OpenUP:
-                        return EnumArc.open_up;
+                        return EnumArc.UpperRightQuadrant;
 
                     case ArcTypes.OpenLeft:
-                        return EnumArc.open_left;
+                        return EnumArc.LowerRightQuadrant;
 
                     case ArcTypes.OpenBottom:
-                        return EnumArc.open_bottom;
+                        return EnumArc.LowerLeftQuadrant;
 
                     case ArcTypes.Right:
-                        return EnumArc.right;
+                        return EnumArc.UpperLeftQuadrant;
 
                     case ArcTypes.UP:
-                        return EnumArc.up;
+                        return EnumArc.RightSemicircle;
 
                     case ArcTypes.Left:
-                        return EnumArc.left;
+                        return EnumArc.LowerSemicircle;
 
                     case ArcTypes.Bottom:
-                        return EnumArc.bottom;
+                        return EnumArc.LeftSemicircle;
 
                     case ArcTypes.All:
-                        return EnumArc.all;
+                        return EnumArc.UpperSemicircle;
 
                     default:
                         throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.ConvertArc");
@@ -651,7 +651,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             else
             {
                 // Without commands the arc type is ignored and open_right is always returned.
-                return EnumArc.open_right;
+                return EnumArc.FullCircle;
             }
         }
         #endregion Conversion Arc

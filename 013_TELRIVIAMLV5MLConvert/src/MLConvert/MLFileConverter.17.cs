@@ -7,7 +7,6 @@ using System.Drawing.Printing;
 
 using Telrivia.MultiLabelist.LayoutFile;
 
-using TELRIVIA.MLV5.Common.Library;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Input;
@@ -18,14 +17,11 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.Log;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Language;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.Data.Linq;
-using TELRIVIA.MLV5.Common.Control.Data;
 using TELRIVIA.MLV5.Common.Error;
-using TELRIVIA.MLV5.Common.Device;
 
 using InputObject = TELRIVIA.MLV5.Common.Input.Data.InputObject;
+using DisplaySettings = TELRIVIA.MLV5.Common.Input.Data.DisplaySettings;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert {
     /// <summary>
@@ -40,7 +36,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         private Command ConvertDesignObjectCommand(Telrivia.MultiLabelist.LayoutFile.LayoutCommand oLayoutCommand) {
             Command oCommand = new Command {
                 Name = string.Empty,
-                Rotation = this.ConvertRotation(oLayoutCommand.Rotation),
+                Rotation = MLFileConverter.ConvertRotation(oLayoutCommand.Rotation),
                 PrintColor = ConvertPrintColor(oLayoutCommand.PrintColor),
                 PrintMode = ConvertPrintMode(oLayoutCommand.Printable),
                 CanMouseOperation = oLayoutCommand.MouseUnlock,
@@ -61,7 +57,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             ConvertPosition(oLayoutCommand, oCommand);
 
             // 印字条件設定変換
-            if (oCommand.PrintMode == EnumPrintMode.Condition1) {
+            if (oCommand.PrintMode == EnumPrintMode.Condition) {
                 // The object is passed by ref through a base-type local; a reassignment of that
                 // local would not reach oCommand.
                 DesignObject oDesignObject = oCommand;
@@ -82,14 +78,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                         oCommand.VariableReference = EnumVariableReference.Number;
                         // A history-layout source is mapped to the local variable that holds the
                         // layout name.
-                        oCommand.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, this.GetLayoutNameNo());
+                        oCommand.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, MLFileConverter.GetLayoutNameNo());
                         break;
 
                     case LayoutInputTypes.RirekiSheet:
                         oCommand.VariableReference = EnumVariableReference.Number;
                         // A history-sheet source is mapped to the local variable that holds the
                         // total sheet count.
-                        oCommand.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, this.GetTotalSheetCountNo());
+                        oCommand.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, MLFileConverter.GetTotalSheetCountNo());
                         break;
                 }
                 // For variable data the source command text becomes the prefix, while PasteCommand
@@ -108,7 +104,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         private Rfid ConvertDesignObjectRfid(Telrivia.MultiLabelist.LayoutFile.LayoutCommand oLayoutCommand) {
             Rfid oRfid = new Rfid {
                 Name = string.Empty,
-                Rotation = this.ConvertRotation(oLayoutCommand.Rotation),
+                Rotation = MLFileConverter.ConvertRotation(oLayoutCommand.Rotation),
                 PrintColor = ConvertPrintColor(oLayoutCommand.PrintColor),
                 PrintMode = ConvertPrintMode(oLayoutCommand.Printable),
                 CanMouseOperation = oLayoutCommand.MouseUnlock,
@@ -126,19 +122,19 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             ConvertPosition(oLayoutCommand, oRfid);
 
             // 印字条件設定変換
-            if (oRfid.PrintMode == EnumPrintMode.Condition1) {
+            if (oRfid.PrintMode == EnumPrintMode.Condition) {
                 DesignObject oDesignObject = oRfid;
                 ConvertPrintConditionSettings(oLayoutCommand, ref oDesignObject);
             }
 
             // タグエラー無視
-            if (oRfid.TagErrorIgnore == EnumTagErrorIgnore.OrTimes) {
+            if (oRfid.TagErrorIgnore == EnumTagErrorIgnore.Number) {
                 // With the OrTimes setting the raw source value, 2 or more, is kept as the retry
                 // count.
                 oRfid.TagErrorIgnoreNumber = oLayoutCommand.TagErrorNeglect;
             }
             // 動的変数の場合に可変項目情報を変換する
-            if (oRfid.DataType == EnumDataType.Dynamic) {
+            if (oRfid.DataType == EnumDataType.Variable) {
                 switch (oLayoutCommand.InputType) {
                     case LayoutInputTypes.Local:
                         oRfid.VariableReference = ConvertVariableReference(oLayoutCommand.VariableType);
@@ -147,12 +143,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 
                     case LayoutInputTypes.RirekiLayout:
                         oRfid.VariableReference = EnumVariableReference.Number;
-                        oRfid.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, this.GetLayoutNameNo());
+                        oRfid.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, MLFileConverter.GetLayoutNameNo());
                         break;
 
                     case LayoutInputTypes.RirekiSheet:
                         oRfid.VariableReference = EnumVariableReference.Number;
-                        oRfid.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, this.GetTotalSheetCountNo());
+                        oRfid.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, MLFileConverter.GetTotalSheetCountNo());
                         break;
                 }
 
@@ -197,7 +193,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 // OrTimes.
                 case 0: return EnumTagErrorIgnore.None;
                 case 1: return EnumTagErrorIgnore.Alltimes;
-                default:return EnumTagErrorIgnore.OrTimes;
+                default:return EnumTagErrorIgnore.Number;
             }
         }
 
@@ -207,7 +203,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         private RedArea ConvertDesignObjectRed(Telrivia.MultiLabelist.LayoutFile.LayoutRed oLayoutRed) {
             RedArea oRedArea = new RedArea {
                 Name = string.Empty,
-                Rotation = this.ConvertRotation(oLayoutRed.Rotation),
+                Rotation = MLFileConverter.ConvertRotation(oLayoutRed.Rotation),
                 PrintColor = ConvertPrintColor(oLayoutRed.PrintColor),
                 PrintMode = ConvertPrintMode(oLayoutRed.Printable),
                 CanMouseOperation = oLayoutRed.MouseUnlock,
@@ -219,7 +215,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             ConvertPosition(oLayoutRed, oRedArea);
 
             // 印字条件設定変換
-            if (oRedArea.PrintMode == EnumPrintMode.Condition1) {
+            if (oRedArea.PrintMode == EnumPrintMode.Condition) {
                 DesignObject oDesignObject = oRedArea;
                 ConvertPrintConditionSettings(oLayoutRed, ref oDesignObject);
             }
@@ -237,10 +233,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 // The names do not line up one to one: RedArea maps to HeadBlockLeft, HeadBlock to
                 // HeadBlockRight and BlockLeft to PrintingPosition.
                 case RedAreaTypes.RedArea:
-                    return EnumHeadBlock.HeadBlockLeft;
+                    return EnumHeadBlock.LeftSide;
 
                 case RedAreaTypes.HeadBlock:
-                    return EnumHeadBlock.HeadBlockRight;
+                    return EnumHeadBlock.RightSide;
 
                 case RedAreaTypes.BlockLeft:
                     return EnumHeadBlock.PrintingPosition;
@@ -540,7 +536,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.CreateInputItemInfosLoadFileError");
             }
 
-            if (oMLV5LayoutFile.FileType != EnumFileType.LayoutFile) {
+            if (oMLV5LayoutFile.FileType != EnumFileType.Layout) {
                 SetMLConvertExceptionHeader(EnumMLConverterErrorExceptionHeaderType.SortedLayoutName, sMLV5LayoutPath);
                 throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.CreateInputItemInfosFileTypeError");
             }
@@ -664,7 +660,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 // A calculated selection input and an input using print-number settings each have
                 // their operators rebuilt against the full input list, with "shift_jis" as the
                 // encoding.
-                if (oInput.EditDisplayType == EnumEditDisplayType.SelectionDisplay && oInput.EditDisplaySettings.EditType == EnumEditType.Calculation) {
+                if (oInput.EditDisplayType == EnumEditDisplayType.SelectionDisplay && oInput.EditDisplaySettings.EditType == EnumEditType.Expression) {
                     string sExpression;
                     ((ExpressionSettings)(object)oInput.EditDisplaySettings.EditTypeSettings).CreateOperators(oInputList, "shift_jis", true, out sExpression);
                 }

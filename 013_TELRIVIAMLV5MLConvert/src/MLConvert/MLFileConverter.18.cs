@@ -6,31 +6,17 @@ using System.Windows.Interop;
 using System.Xml.Serialization;
 using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Common.Config.Data;
 using TELRIVIA.MLV5.Common.Graphic;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.IO;
-using TELRIVIA.MLV5.Common.IO.Data;
-using TELRIVIA.MLV5.Common.Layout;
-using TELRIVIA.MLV5.Common.Layout.Data;
 using TELRIVIA.MLV5.Common.MLConvert;
-using TELRIVIA.MLV5.Common.Preference;
 using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Window;
-using TELRIVIA.MLV5.Common.XMLConvert;
-using TELRIVIA.MLV5.MLConvert.CommonDialog.MessageBoxWindow;
-using TELRIVIA.MLV5.MLConvert.CommonDialog.ProgressWindow;
-using TELRIVIA.MLV5.MLConvert.Manager;
 using Telrivia.MultiLabelist.LayoutFile;
 using InputObject = TELRIVIA.MLV5.Common.Input.Data.InputObject;
 using ManagerBase = TELRIVIA.MLV5.Common.InputSetting.ManagerBase;
-using MLAlign = Telrivia.MultiLabelist.LayoutFile.MLAlign;
-using MLCongInitialValues = Telrivia.MultiLabelist.LayoutFile.MLCongInitialValues;
-using MLCongSource = Telrivia.MultiLabelist.LayoutFile.MLCongSource;
-using MLCongVerticalMethods = Telrivia.MultiLabelist.LayoutFile.MLCongVerticalMethods;
+using PriceRoundSettings = TELRIVIA.MLV5.Common.Input.Data.PriceRoundSettings;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
 {
@@ -64,7 +50,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			switch (ePrintedStatusSaveModes)
 			{
 			case PrintedStatusSaveModes.Print:
-				return EnumPrintDataType.Normal;
+				return EnumPrintDataType.All;
 			case PrintedStatusSaveModes.Cancel:
 				return EnumPrintDataType.Cancel;
 			case PrintedStatusSaveModes.End:
@@ -116,7 +102,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			}
 			else
 			{
-				oSettings.HeaderOutputTiming = EnumHeaderOutputTiming.EveryInputRecord;
+				oSettings.HeaderOutputTiming = EnumHeaderOutputTiming.Row;
 			}
 			oSettings.HasTailOutput = oFileData.LayoutMain.TailSheetPrint;
 			if (layoutPrintMain.HeadTailPrintMode == HeadTailPrintModes.BothEnds)
@@ -124,7 +110,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				oSettings.TailOutputTiming = EnumTailOutputTiming.FinalPage;
 				return;
 			}
-			oSettings.TailOutputTiming = EnumTailOutputTiming.EveryInputRecord;
+			oSettings.TailOutputTiming = EnumTailOutputTiming.Row;
 		}
 
 		private static void ConvertErrorSettings(LayoutPrintSettings oLayoutPrintMain, ref ErrorSettings oSettings)
@@ -132,7 +118,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			// Only the MLConvert option takes the per-item error flags from the old layout. In
 			// that case condition-judgment and Excel-table errors are always off, since the old
 			// layout has no flags for them. With any other option, every check is on.
-			if (App.OptionData.Input.ErrorHandlingMethod == EnumErrorHandlingMethod.MLConvert)
+			if (TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Input.ErrorHandlingMethod == EnumErrorHandlingMethod.MLV4)
 			{
 				oSettings.IsTableConvert = oLayoutPrintMain.TableErrorHandling;
 				oSettings.IsGraphicConvert = oLayoutPrintMain.GraphicErrorHandling;
@@ -177,7 +163,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			oSettings.IsPrintDialog = oLayoutPrintSettings.PrinterDriverSpecified;
 			oSettings.IsFileDialog = true;
 			oSettings.IsSaveMessage = true;
-			if (App.OptionData.Input.PrintHistoryMethod == EnumPrintHistoryMethod.Save)
+			if (TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Input.PrintHistoryMethod == EnumPrintHistoryMethod.Enabled)
 			{
 				oSettings.IsPrintHistory = true;
 			}
@@ -185,7 +171,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			{
 				oSettings.IsPrintHistory = false;
 			}
-			if (App.OptionData.Input.SequenceHistoryMethod == EnumSequenceHistoryMethod.Save)
+			if (TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Input.SequenceHistoryMethod == EnumSequenceHistoryMethod.Enabled)
 			{
 				oSettings.IsSequenceHistory = true;
 			}
@@ -338,7 +324,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			if (this.m_eConvertFileType == MLFileConverter.EnumConvertFileType.Sort)
 			{
 				input.Name = oInputEdit.VariableName;
-				input.VariableReference = EnumVariableReference.Internal;
+				input.VariableReference = EnumVariableReference.Local;
 				input.VariableNumber = new VariableNumber();
 			}
 			else if (input.IsPrintNumber)
@@ -449,7 +435,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			}
 			// The global history option overrides the per-field flag only toward saving. When the
 			// option is off, the field keeps its own setting.
-			if (App.OptionData.Input.HistorySaveMethod == EnumHistorySaveMethod.Save)
+			if (TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Input.HistorySaveMethod == EnumHistorySaveMethod.Enabled)
 			{
 				input.IsHistorySave = true;
 			}
@@ -497,15 +483,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			{
 				if (this.m_eConvertFileType == MLFileConverter.EnumConvertFileType.Sort)
 				{
-					oSettings.TableReference = EnumTableReference.Sub;
+					oSettings.TableReference = EnumTableReference.Local;
 				}
 				else if (oInputEdit.TableType == ReferenceLocationTypes.Local)
 				{
-					oSettings.TableReference = EnumTableReference.Main;
+					oSettings.TableReference = EnumTableReference.Global;
 				}
 				else
 				{
-					oSettings.TableReference = EnumTableReference.Sub;
+					oSettings.TableReference = EnumTableReference.Local;
 				}
 				string sFilePath = this.m_sConvertOldPath;
 				// A global variable that has a table resolves relative table file names against
@@ -530,7 +516,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				// A warning is logged only for a displayed table whose table name is missing, or
 				// whose file is missing while the table is a Sub reference. The conversion still
 				// goes on.
-				if (oSettings.IsTableDisplay && ((oSettings.TableReference == EnumTableReference.Sub && string.IsNullOrEmpty(oSettings.GlobalTableFile)) || string.IsNullOrEmpty(oSettings.TableName)))
+				if (oSettings.IsTableDisplay && ((oSettings.TableReference == EnumTableReference.Local && string.IsNullOrEmpty(oSettings.GlobalTableFile)) || string.IsNullOrEmpty(oSettings.TableName)))
 				{
 					OutputWarningLog(string.Format(GetString("W_TableDisplaySettings.log"), this.m_oLogoutItemInfo.InputVariableName));
 				}
@@ -564,7 +550,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					oSettings.EditTypeSettings = editTypeSettings2;
 					break;
 				}
-				case EnumEditType.Day:
+				case EnumEditType.Date:
 				{
 					bool flag;
 					Telrivia.MultiLabelist.LayoutFile.VariableObject mlv4Variable = GetMLV4Variable(oInputEdit.VariableType, oInputEdit.VariableNo, out flag);

@@ -6,6 +6,7 @@ using System.Text;
 using TELRIVIA.MLV5.Common.Input;
 using Telrivia.MultiLabelist.LayoutFile;
 using TELRIVIA.MLV5.Common.Input.Data;
+using InputObject = Telrivia.MultiLabelist.LayoutFile.InputObject;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
 {
@@ -33,7 +34,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 case EditViewTypes.Date:
                         return EnumEditType.Date;
                 case EditViewTypes.Arithmetic:
-                        return EnumEditType.Arithmetic;
+                        return EnumEditType.Expression;
 
                 default:
                     // Any unmapped old value stops the conversion instead of falling back to
@@ -66,7 +67,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
             else
             {
-                oSettings.CommaEdit = EnumCommaEdit.NoComma;
+                oSettings.CommaEdit = EnumCommaEdit.None;
             }
 
             oSettings.Alignment = ConvertAlignmentEditInput(oInputEdit.PriceAlignmentType);
@@ -91,7 +92,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             oSettings.RoundType = ConvertTaxRoundType(oInputEdit.TaxRoundingType);
             oSettings.RoundPoint = ConvertTaxRoundPoint(oInputEdit.TaxRoundingPointType);
             oSettings.IsFixed = false;
-            oSettings.TaxSelectionType = EnumTaxSelectionType.SelectionNumber;
+            oSettings.TaxSelectionType = EnumTaxSelectionType.User;
             // Any rate type other than TaxRate1 is mapped to selection number 2.
             oSettings.TaxSelectionNumber = oInputEdit.TaxRateType == TaxRateTypes.TaxRate1 ? 1 : 2;
         }
@@ -106,7 +107,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             oSettings.IsEnabled = oInputEdit.PriceYenEdit;
             // The symbol type is always YEN. Only the enabled flag comes from the old file, and
             // SetPriceSymbol runs after the type is set.
-            oSettings.PriceSymbolType = EnumPriceSymbolType.YEN;
+            oSettings.PriceSymbolType = EnumPriceSymbolType.SingleByte;
             oSettings.IsZeroToEmpty = false;
             oSettings.SetPriceSymbol();
         }
@@ -160,7 +161,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     // text such as "A..B" or one ending in '.' fails the conversion.
                     if (sCheckDigitEditItem.First() == '%')
                     {
-                        oCheckDigitItemInput.ItemType = EnumCheckDigitItemType.CheckDigitItemObject;
+                        oCheckDigitItemInput.ItemType = EnumCheckDigitItemType.Variable;
                         // int.Parse throws on a non-numeric suffix, and a number of 0 or one past
                         // the object count gives an out-of-range index. Either failure stops the
                         // conversion instead of skipping the token.
@@ -173,7 +174,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     }
                     else
                     {
-                        oCheckDigitItemInput.ItemType = EnumCheckDigitItemType.CheckDigitItemFixed;
+                        oCheckDigitItemInput.ItemType = EnumCheckDigitItemType.Fixed;
                         oCheckDigitItemInput.FixedData = sCheckDigitEditItem;
                         oCheckDigitItemInput.StartPos = 1;
                         // A fixed item spans its whole text, so EndPos is its byte length in
@@ -200,7 +201,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // replace type are overwritten, so the default values for Custom don't survive. The
             // early return skips the switch below, which would otherwise reset the settings to
             // defaults.
-            if(oSettings.CheckDigitType == EnumCheckDigitType.Custom && oCheckDigit.ReplacementType != CheckDigitReplacementTypes.OnlyInsert)
+            if(oSettings.CheckDigitType == EnumCheckDigitType.CUSTOM && oCheckDigit.ReplacementType != CheckDigitReplacementTypes.OnlyInsert)
             {
                 oSettings.SetCheckDigitTypeDefaultValue();
 
@@ -215,7 +216,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch(oSettings.CheckDigitType)
             {
                 case EnumCheckDigitType.None:
-                case EnumCheckDigitType.Custom:
+                case EnumCheckDigitType.CUSTOM:
                 case EnumCheckDigitType.EAN_JAN_7:
                 case EnumCheckDigitType.EAN_JAN_8:
                 case EnumCheckDigitType.TfGTIN_Modulus_10:
@@ -250,7 +251,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 case CheckDigitTypes.None:
                     return EnumCheckDigitType.None;
                 case CheckDigitTypes.Custom:
-                    return EnumCheckDigitType.Custom;
+                    return EnumCheckDigitType.CUSTOM;
                 case CheckDigitTypes.EAN_JAN_7:
                     return EnumCheckDigitType.EAN_JAN_7;
                 case CheckDigitTypes.EAN_JAN_8:
@@ -332,7 +333,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             if (m_eConvertFileType == EnumConvertFileType.Sort)
             {
                 oSettings.DateTimeFormatSettings.Format = "%YYYY%/%MM%/%DD%";
-                oSettings.TargetDate = EnumTargetDate.SystemDate;
+                oSettings.TargetDate = EnumTargetDate.System;
                 oSettings.IsAddDate = false;
 
                 oSettings.AddTarget = ConvertAddTarget(oInputEdit.EditDateTimePart);
@@ -383,7 +384,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 else
                 {
                     oSettings.DateTimeFormatSettings.Format = "%YYYY%/%MM%/%DD%";
-                    oSettings.TargetDate = EnumTargetDate.SystemDate;
+                    oSettings.TargetDate = EnumTargetDate.System;
                     oSettings.IsAddDate = false;
                     oSettings.AddTarget = ConvertAddTarget(oInputEdit.EditDateTimePart);
 
@@ -683,7 +684,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     ConvertCheckDigitSettingsCheck(oInputEdit, ref oCheckDigitSettingsInput);
                     oSettings.OtherCheckTypeSettings = oCheckDigitSettingsInput;
                     break;
-                case EnumOtherCheckType.Table:
+                case EnumOtherCheckType.CheckTable:
                     CheckTableSettings oCheckTableSettings = new CheckTableSettings();
                     ConvertCheckTableSettings(oInputEdit, ref oCheckTableSettings);
                     oSettings.OtherCheckTypeSettings = oCheckTableSettings;
@@ -695,7 +696,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     break;
                 // ConvertOtherCheckType never produces DateCheck or TimeCheck, so this branch is
                 // reached only if that mapping gains them.
-                case EnumOtherCheckType.DateCheck:
+                case EnumOtherCheckType.DateRange:
                 case EnumOtherCheckType.TimeCheck:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertInputCheckSettings");
                 case EnumOtherCheckType.None:
@@ -713,9 +714,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch (eInputDataCheckTypes)
             {
                 case InputDataCheckTypes.TypeCheckNumber:
-                    return EnumInputTypeCheck.Number;
+                    return EnumInputTypeCheck.Numeric;
                 case InputDataCheckTypes.TypeCheckAlphabetNumber:
-                    return EnumInputTypeCheck.AlphabetNumber;
+                    return EnumInputTypeCheck.AlphaNumeric;
                 case InputDataCheckTypes.TypeCheckKana:
                     return EnumInputTypeCheck.Kana;
                 case InputDataCheckTypes.TypeCheckAlphabetKana:
@@ -751,7 +752,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 case InputDataCheckTypes.SpecialCheckData:
                     return EnumOtherCheckType.CheckDigit;
                 case InputDataCheckTypes.ChecktableCheck:
-                    return EnumOtherCheckType.Table;
+                    return EnumOtherCheckType.CheckTable;
                 case InputDataCheckTypes.ExponentCheck:
                     return EnumOtherCheckType.PriceRound;
                 case InputDataCheckTypes.UserDefinedCheck:
@@ -787,7 +788,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     // an empty token makes First() throw.
                     if (sCheckDigitCheckItem.First() == '%')
                     {
-                        oCheckDigitItemInput.ItemType = EnumCheckDigitItemType.CheckDigitItemObject;
+                        oCheckDigitItemInput.ItemType = EnumCheckDigitItemType.Variable;
                         int nIndex = int.Parse(sCheckDigitCheckItem.Substring(1, sCheckDigitCheckItem.Length - 1)) - 1;
 
                         oCheckDigitItemInput.ObjectID = ConvertInputItemObjectID(oInputEdit.VariableType,
@@ -797,7 +798,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     }
                     else
                     {
-                        oCheckDigitItemInput.ItemType = EnumCheckDigitItemType.CheckDigitItemFixed;
+                        oCheckDigitItemInput.ItemType = EnumCheckDigitItemType.Fixed;
                         oCheckDigitItemInput.FixedData = sCheckDigitCheckItem;
                         oCheckDigitItemInput.StartPos = 1;
                         // EndPos is the Shift_JIS byte count of the fixed text, so full-width

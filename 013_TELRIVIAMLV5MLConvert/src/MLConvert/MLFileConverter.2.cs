@@ -6,24 +6,10 @@ using TELRIVIA.MLV5.Common.MLConvert;
 using TELRIVIA.MLV5.Common.Table.Data;
 using Telrivia.MultiLabelist.LayoutFile;
 using Telrivia.MultiLabelist;
-using Telrivia.MultiLabelist.ObjectDatas;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Font.SLCFont;
-using TELRIVIA.MLV5.Common.Print.Progress;
-using TELRIVIA.MLV5.Common.Table.Data.TableMerge;
 using TELRIVIA.MLV5.MLConvert.App.Data;
 using System.IO;
 using System.Runtime.ExceptionServices;
-using TELRIVIA.MLV5.Common.SecurityPrint.Data;
-using TELRIVIA.MLV5.Common.SecurityPrint.Data.Sort.SecurityPrint;
-using TELRIVIA.MLV5.Common.Font.SLCFont.Util;
-using TELRIVIA.MLV5.Common.Font.CFSC;
-using TELRIVIA.MLV5.Common.Font.OTF.Engine;
-using TELRIVIA.MLV5.Common.Font.OTF.TBL.Writer;
-using TELRIVIA.MLV5.Common.Common;
-using TELRIVIA.MLV5.Common.Library;
-using TELRIVIA.MLV5.Common.PrintConditions.Data;
-using TELRIVIA.MLV5.Common.Common.Application;
 using TELRIVIA.MLV5.Common.Preset.Data;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
@@ -61,9 +47,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             try
             {
                 //ファイル存在チェック
-                if (!File.Exists(sSortPath))
+                if (!System.IO.File.Exists(sSortPath))
                 {
-                    this.m_eProgressErrorCause = EnumProgressErrorCause.FileOpen;
+                    this.m_eProgressErrorCause = EnumProgressErrorCause.E_FileOpen;
                     return EnumConvertResult.Error;
                 }
 
@@ -81,7 +67,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 // in that case.
                 if (string.IsNullOrEmpty(sTargetPath))
                 {
-                    this.m_eProgressErrorCause = EnumProgressErrorCause.LayoutOutFilePath;
+                    this.m_eProgressErrorCause = EnumProgressErrorCause.E_OutPathError;
                     return EnumConvertResult.Error;
                 }
 
@@ -110,7 +96,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                     if (oFuriwakeMainData == null)
                     {
-                        this.m_eProgressErrorCause = EnumProgressErrorCause.FileOpen;
+                        this.m_eProgressErrorCause = EnumProgressErrorCause.E_FileOpen;
                         return EnumConvertResult.Error;
                     }
 
@@ -119,15 +105,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                         List<string> listLayoutFileNames = new List<string>();
                         //ラベル分割オブジェクト情報一覧取得
-                        this.AddLayoutFileNames(sSortPath, oFuriwakeMainData, listLayoutFileNames);
+                        MLFileConverter.AddLayoutFileNames(sSortPath, oFuriwakeMainData, listLayoutFileNames);
 
                         List<string> listGlobalTableFileNames = new List<string>();
                         //グローバルテーブルファイル一覧取得
-                        this.AddGlobalTableFileNames(sSortPath, oFuriwakeMainData, listGlobalTableFileNames);
+                        MLFileConverter.AddGlobalTableFileNames(sSortPath, oFuriwakeMainData, listGlobalTableFileNames);
 
                         List<string> listGlobalCheckTableFileNames = new List<string>();
                         //分割対象条件ファイル一覧取得
-                        this.AddGlobalCheckTableFileNames(sSortPath, oFuriwakeMainData, listGlobalCheckTableFileNames);
+                        MLFileConverter.AddGlobalCheckTableFileNames(sSortPath, oFuriwakeMainData, listGlobalCheckTableFileNames);
 
                         foreach (string sGlobalCheckTableFileName in listGlobalCheckTableFileNames)
                         {
@@ -165,7 +151,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                     // A referenced file that fails is recorded and logged, and the
                                     // loop moves on to the next file. Only Stop and Cancel end the
                                     // whole conversion early.
-                                    this.SetReferFileErrorCause(EnumProgressErrorCause.OutFilePath);
+                                    this.SetReferFileErrorCause(EnumProgressErrorCause.W_ReferPath);
 
                                     //進捗表示
                                     this.OutputLog(string.Format(
@@ -196,7 +182,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                             if (oLayoutMainData_GlobalCheckTable == null)
                             {
-                                this.SetReferFileErrorCause(EnumProgressErrorCause.FileRead);
+                                this.SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileOpen);
 
                                 //進捗表示
                                 this.OutputLog(string.Format(MLFileConverter.GetString("StsConvert.log"), MLFileConverter.GetString("CheckTable.file"), sGlobalCheckTableFileName), string.Format(MLFileConverter.GetString("StsExConvertError.log"), MLFileConverter.GetString("E_Load.log")));
@@ -236,7 +222,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                             if (oMLFile == null)
                             {
-                                this.SetReferFileErrorCause(EnumProgressErrorCause.FileConvert);
+                                this.SetReferFileErrorCause(EnumProgressErrorCause.W_ReferConvert);
 
                                 //進捗表示
                                 this.OutputLog(string.Format(MLFileConverter.GetString("StsConvert.log"), MLFileConverter.GetString("CheckTable.file"), sGlobalCheckTableFileName), string.Format(MLFileConverter.GetString("StsExConvertError.log"), sMessage));
@@ -246,14 +232,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             }
 
                             //出力ファイルのフォルダを作成
-                            this.CreateFolder(sGlobalCheckTablePath);
+                            MLFileConverter.CreateFolder(sGlobalCheckTablePath);
                             // The output's path settings are pointed at its own folder before
                             // saving, so any relative reference inside it resolves from the new
                             // location.
                             oMLFile.UpdatePathSetting(Path.GetDirectoryName(sGlobalCheckTablePath), Path.GetDirectoryName(sGlobalCheckTablePath));
                             if (!TELRIVIA.MLV5.Common.File.Library.SaveMLFile(sGlobalCheckTablePath, oMLFile, out sMessage))
                             {
-                                this.SetReferFileErrorCause(EnumProgressErrorCause.FileWrite);
+                                this.SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileSave);
 
                                 //進捗表示
                                 this.OutputLog(string.Format(MLFileConverter.GetString("StsConvert.log"), MLFileConverter.GetString("CheckTable.file"), sGlobalCheckTableFileName), string.Format(MLFileConverter.GetString("StsExConvertError.log"), MLFileConverter.GetString("E_Save.log")));
@@ -298,7 +284,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             {
                                 if (string.IsNullOrEmpty(sGlobalTablePath))
                                 {
-                                    this.SetReferFileErrorCause(EnumProgressErrorCause.OutFilePath);
+                                    this.SetReferFileErrorCause(EnumProgressErrorCause.W_ReferPath);
 
                                     //進捗表示
                                     this.OutputLog(string.Format(
@@ -327,7 +313,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                             if (oLayoutMainData_GlobalTable == null)
                             {
-                                this.SetReferFileErrorCause(EnumProgressErrorCause.FileRead);
+                                this.SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileOpen);
 
                                 //進捗表示
                                 this.OutputLog(string.Format(MLFileConverter.GetString("StsConvert.log"), MLFileConverter.GetString("Table.file"), sGlobalTableFileName), string.Format(MLFileConverter.GetString("StsExConvertError.log"), MLFileConverter.GetString("E_Load.log")));
@@ -367,7 +353,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                             if (oMLFile == null)
                             {
-                                this.SetReferFileErrorCause(EnumProgressErrorCause.FileConvert);
+                                this.SetReferFileErrorCause(EnumProgressErrorCause.W_ReferConvert);
 
                                 //進捗表示
                                 this.OutputLog(string.Format(MLFileConverter.GetString("StsConvert.log"), MLFileConverter.GetString("Table.file"), sGlobalTableFileName), string.Format(MLFileConverter.GetString("StsExConvertError.log"), sMessage));
@@ -377,11 +363,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             }
 
                             //出力ファイルのフォルダを作成
-                            this.CreateFolder(sGlobalTablePath);
+                            MLFileConverter.CreateFolder(sGlobalTablePath);
                             oMLFile.UpdatePathSetting(Path.GetDirectoryName(sGlobalTablePath), Path.GetDirectoryName(sGlobalTablePath));
                             if (!TELRIVIA.MLV5.Common.File.Library.SaveMLFile(sGlobalTablePath, oMLFile, out sMessage))
                             {
-                                this.SetReferFileErrorCause(EnumProgressErrorCause.FileWrite);
+                                this.SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileSave);
 
                                 //進捗表示
                                 this.OutputLog(string.Format(MLFileConverter.GetString("StsConvert.log"), MLFileConverter.GetString("Table.file"), sGlobalTableFileName), string.Format(MLFileConverter.GetString("StsExConvertError.log"), MLFileConverter.GetString("E_Save.log")));
@@ -428,7 +414,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                                 if (string.IsNullOrEmpty(sOutputLayoutPath))
                                 {
-                                    this.SetReferFileErrorCause(EnumProgressErrorCause.OutFilePath);
+                                    this.SetReferFileErrorCause(EnumProgressErrorCause.W_ReferPath);
 
                                     //進捗表示
                                     this.OutputLog(string.Format(
@@ -554,14 +540,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             else if (eLayoutResult == EnumConvertResult.Error)
                             {
                                 //正常に処理されなかった場合は"Error"で終了する
-                                this.SetReferFileErrorCause(EnumProgressErrorCause.FileConvert);
+                                this.SetReferFileErrorCause(EnumProgressErrorCause.W_ReferConvert);
                                 // MLConvertError and ExceptionError are not logged here. Every
                                 // other child cause is turned into a status text and added to this
                                 // file's log.
-                                if (oFileConverter.ProgressErrorCause != EnumProgressErrorCause.MLConvertError
-                                    && oFileConverter.ProgressErrorCause != EnumProgressErrorCause.ExceptionError)
+                                if (oFileConverter.ProgressErrorCause != EnumProgressErrorCause.E_Convert
+                                    && oFileConverter.ProgressErrorCause != EnumProgressErrorCause.E_Exception)
                                 {
-                                    sMessage = Manager.Convert.GetStatusDetailString(
+                                    sMessage = TELRIVIA.MLV5.MLConvert.Manager.Convert.GetStatusDetailString(
                                             oFileConverter.ProgressErrorCause,
                                             oFileConverter.ConvertErrorMessage);
                                     this.OutputLog(string.Format(MLFileConverter.GetString("StsConvert.log"), MLFileConverter.GetString("Layout.file"), sLayoutFileName), string.Format(MLFileConverter.GetString("StsExConvertError.log"), sMessage));
@@ -572,13 +558,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 // is marked as converted, so later sort files skip it
                                 // automatically. Any other cause leaves the layout out of both
                                 // lists, but the loop still goes on.
-                                if (oFileConverter.ProgressErrorCause == EnumProgressErrorCause.OutFilePath || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.FileRead
-                                    || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.FileConvert || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.FileWrite
-                                    || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.InternalFileOutFilePath || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.InternalFileOpen
-                                    || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.InternalFileConvert || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.InternalFileWrite
-                                    || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.PresetFileOutFilePath || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.PresetFileOpen
-                                    || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.PresetFileConvert || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.PresetFileWrite
-                                    || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.Warning)
+                                if (oFileConverter.ProgressErrorCause == EnumProgressErrorCause.W_ReferPath || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.W_ReferFileOpen
+                                    || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.W_ReferConvert || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.W_ReferFileSave
+                                    || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.W_InternalPath || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.W_InternalFileOpen
+                                    || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.W_InternalConvert || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.W_InternalFileSave
+                                    || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.W_PresetPath || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.W_PresetFileOpen
+                                    || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.W_PresetConvert || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.W_PresetFileSave
+                                    || oFileConverter.ProgressErrorCause == EnumProgressErrorCause.W_Parameter)
                                 {
                                     // A warning in the child converter is carried up, so the sort
                                     // file still ends as Error with the Warning cause even if no
@@ -615,14 +601,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         MLFile oSortMLFile = this.ConvertSort(sSortPath, sTargetPath, oFuriwakeMainData);
 
                         //出力ファイルのフォルダを作成
-                        this.CreateFolder(sTargetPath);
+                        MLFileConverter.CreateFolder(sTargetPath);
                         oSortMLFile.UpdatePathSetting(Path.GetDirectoryName(sTargetPath), Path.GetDirectoryName(sTargetPath));
                         // A failed save of the sort file itself returns at once, so internal and
                         // preset data are not converted. The finally block below still disposes
                         // the loaded data.
                         if (!TELRIVIA.MLV5.Common.File.Library.SaveMLFile(sTargetPath, oSortMLFile, out sMessage))
                         {
-                            this.m_eProgressErrorCause = EnumProgressErrorCause.LayoutWrite;
+                            this.m_eProgressErrorCause = EnumProgressErrorCause.E_FileSave;
 
                             return EnumConvertResult.Error;
                         }
@@ -680,7 +666,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                                     if (string.IsNullOrEmpty(sOutputInternalDataPath))
                                     {
-                                        this.SetReferFileErrorCause(EnumProgressErrorCause.InternalFileOutFilePath);
+                                        this.SetReferFileErrorCause(EnumProgressErrorCause.W_InternalPath);
 
                                         //進捗表示
                                         this.OutputLog(string.Format(
@@ -723,7 +709,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                     if (!isAuto)
                                     {
                                         //出力ファイルのフォルダを作成
-                                        this.CreateFolder(sOutputInternalDataPath);
+                                        MLFileConverter.CreateFolder(sOutputInternalDataPath);
 
                                         // The sort's input objects are passed so the internal data
                                         // can be converted against the sort's items. A failed
@@ -737,7 +723,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                                         if (eResultState == EnumConvertInternalFileResult.E_Open)
                                         {
-                                            this.SetReferFileErrorCause(EnumProgressErrorCause.InternalFileOpen);
+                                            this.SetReferFileErrorCause(EnumProgressErrorCause.W_InternalFileOpen);
 
                                             //進捗表示
                                             this.OutputLog(string.Format(
@@ -749,7 +735,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                         }
                                         else if (eResultState == EnumConvertInternalFileResult.E_Convert)
                                         {
-                                            this.SetReferFileErrorCause(EnumProgressErrorCause.InternalFileConvert);
+                                            this.SetReferFileErrorCause(EnumProgressErrorCause.W_InternalConvert);
 
                                             //進捗表示
                                             this.OutputLog(string.Format(
@@ -761,7 +747,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                         }
                                         else if (eResultState == EnumConvertInternalFileResult.E_Save)
                                         {
-                                            this.SetReferFileErrorCause(EnumProgressErrorCause.InternalFileWrite);
+                                            this.SetReferFileErrorCause(EnumProgressErrorCause.W_InternalFileSave);
 
                                             //進捗表示
                                             this.OutputLog(string.Format(
@@ -799,7 +785,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                                             );
 
                             // 変換元のプリセットファイルがあるか
-                            if (File.Exists(sInFile))
+                            if (System.IO.File.Exists(sInFile))
                             {
                                 if (m_oWorker != null && m_oWorker.CancellationPending)
                                 {
@@ -817,7 +803,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                                 if (string.IsNullOrEmpty(sOutputPresetSortPath))
                                 {
-                                    this.SetReferFileErrorCause(EnumProgressErrorCause.PresetFileOutFilePath);
+                                    this.SetReferFileErrorCause(EnumProgressErrorCause.W_PresetPath);
 
                                     //進捗表示
                                     this.OutputLog(string.Format(MLFileConverter.GetString("StsPreset.log"), sInFile),
@@ -848,7 +834,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                     if (!isAuto)
                                     {
                                         //出力ファイルのフォルダを作成
-                                        this.CreateFolder(sOutputPresetSortPath);
+                                        MLFileConverter.CreateFolder(sOutputPresetSortPath);
 
                                         // A preset failure is recorded as a referenced-file error.
                                         // The sort file has already been saved by this point.
@@ -861,7 +847,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                                         if (eResultState == EnumConvertPresetFileResult.E_Open)
                                         {
-                                            this.SetReferFileErrorCause(EnumProgressErrorCause.PresetFileOpen);
+                                            this.SetReferFileErrorCause(EnumProgressErrorCause.W_PresetFileOpen);
 
                                             //進捗表示
                                             this.OutputLog(string.Format(MLFileConverter.GetString("StsPreset.log"), sInFile),
@@ -870,7 +856,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                         }
                                         else if (eResultState == EnumConvertPresetFileResult.E_Convert)
                                         {
-                                            this.SetReferFileErrorCause(EnumProgressErrorCause.PresetFileConvert);
+                                            this.SetReferFileErrorCause(EnumProgressErrorCause.W_PresetConvert);
 
                                             //進捗表示
                                             this.OutputLog(string.Format(MLFileConverter.GetString("StsPreset.log"), sInFile),
@@ -879,7 +865,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                         }
                                         else if (eResultState == EnumConvertPresetFileResult.E_Save)
                                         {
-                                            this.SetReferFileErrorCause(EnumProgressErrorCause.PresetFileWrite);
+                                            this.SetReferFileErrorCause(EnumProgressErrorCause.W_PresetFileSave);
 
                                             //進捗表示
                                             this.OutputLog(string.Format(MLFileConverter.GetString("StsPreset.log"), sInFile),
@@ -921,7 +907,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 {
                     if (m_bIsWarning)
                     {
-                        m_eProgressErrorCause = EnumProgressErrorCause.Warning;
+                        m_eProgressErrorCause = EnumProgressErrorCause.W_Parameter;
                         return EnumConvertResult.Error;
                     }
                     else
@@ -939,48 +925,48 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
             catch (MLConverterErrorException oEx)
             {
-                if (Manager.Convert != null)
+                if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null)
                 {
-                    Manager.Convert.HandleException(oEx, false);
+                    TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(oEx, false);
                 }
 
                 try
                 {
                     // Building the message can itself fail. In that case a generic exception text
                     // is logged and the cause falls back to ExceptionError.
-                    this.m_sConvertErrorMessage = MLFileConverter.GetMLConvertExceptionMessage(oEx);
+                    this.m_sConvertErrorMessage = this.GetMLConvertExceptionMessage(oEx);
 
                     //進捗表示
                     this.OutputLog(string.Format(MLFileConverter.GetString("StsError.log"), this.m_sConvertErrorMessage), string.Empty);
 
-                    m_eProgressErrorCause = EnumProgressErrorCause.MLConvertError;
+                    m_eProgressErrorCause = EnumProgressErrorCause.E_Convert;
                 }
                 catch
                 {
 
                     //進捗表示
-                    this.OutputLog(string.Format(MLFileConverter.GetString("StsError.log"), Manager.Convert.GetBaseString("Sts.E_Exception")), string.Empty);
+                    this.OutputLog(string.Format(MLFileConverter.GetString("StsError.log"), TELRIVIA.MLV5.MLConvert.Manager.Convert.GetBaseString("Sts.E_Exception")), string.Empty);
 
-                    m_eProgressErrorCause = EnumProgressErrorCause.ExceptionError;
+                    m_eProgressErrorCause = EnumProgressErrorCause.E_Exception;
                 }
             }
             catch (Exception oEx)
             {
-                if (Manager.Convert != null)
+                if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null)
                 {
-                    Manager.Convert.HandleException(oEx, false);
+                    TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(oEx, false);
                 }
 
                 if (bIsLoadFileSort)
                 {
-                    m_eProgressErrorCause = EnumProgressErrorCause.FileOpen;
+                    m_eProgressErrorCause = EnumProgressErrorCause.E_FileOpen;
                 }
                 else
                 {
                     //進捗表示
-                    this.OutputLog(string.Format(MLFileConverter.GetString("StsError.log"), MLFileConverter.GetMLConvertExceptionMessage(oEx)), string.Empty);
+                    this.OutputLog(string.Format(MLFileConverter.GetString("StsError.log"), this.GetMLConvertExceptionMessage(oEx)), string.Empty);
 
-                    m_eProgressErrorCause = EnumProgressErrorCause.ExceptionError;
+                    m_eProgressErrorCause = EnumProgressErrorCause.E_Exception;
                 }
             }
             finally

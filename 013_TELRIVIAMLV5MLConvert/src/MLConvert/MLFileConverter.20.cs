@@ -1,16 +1,9 @@
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Division.Data;
-using TELRIVIA.MLV5.Common.GlobalData.Database;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.InputSetting;
-using TELRIVIA.MLV5.Common.Layout.Data;
-using TELRIVIA.MLV5.Common.MLLayoutFile;
 using TELRIVIA.MLV5.Common.Printer.Data;
-using TELRIVIA.MLV5.Common.Report;
-using TELRIVIA.MLV5.Common.Script.Data;
-using TELRIVIA.MLV5.Common.Utility;
 using Telrivia.MultiLabelist.LayoutFile;
 using System;
 using System.IO;
@@ -38,11 +31,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // Every reference type other than ReferenceLayout is mapped to the global table file.
             if (oInputEdit.CheckTableType == ReferenceLocationTypes.ReferenceLayout)
             {
-                oSettings.CheckTableReference = Common.CheckTable.EnumCheckTableReference.ReferenceLayout;
+                oSettings.CheckTableReference = Common.CheckTable.EnumCheckTableReference.Local;
             }
             else
             {
-                oSettings.CheckTableReference = Common.CheckTable.EnumCheckTableReference.GlobalTableFile;
+                oSettings.CheckTableReference = Common.CheckTable.EnumCheckTableReference.Global;
             }
 
             // グローバルテーブルのファイル名
@@ -54,7 +47,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             oSettings.ConditionNumber = ConvertConditionNumber(oInputEdit.CheckTableCell);
 
             // チェックテーブルが選択されていない場合 警告ログ出力
-            if ((oSettings.CheckTableReference == Common.CheckTable.EnumCheckTableReference.GlobalTableFile
+            if ((oSettings.CheckTableReference == Common.CheckTable.EnumCheckTableReference.Global
                 && string.IsNullOrEmpty(oSettings.GlobalCheckTableFile))
                 || string.IsNullOrEmpty(oSettings.CheckTableName))
             {
@@ -390,7 +383,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
             else
             {
-                oSettings.BaseDate = Common.Input.EnumBaseDate.SpecifyDate;
+                oSettings.BaseDate = Common.Input.EnumBaseDate.Base;
             }
         }
 
@@ -471,7 +464,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // kept with no image data and a warning is logged, so one bad image does not abort the
             // conversion.
             if (oInputObject.EntryMethod == Common.Input.EnumEntryMethod.File
-                || oInputObject.EntryMethod == Common.Input.EnumEntryMethod.Clipboard)
+                || oInputObject.EntryMethod == Common.Input.EnumEntryMethod.Capture)
             {
                 // 画像ファイルもしくはクリップボードの場合
                 try
@@ -480,7 +473,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     int iPixelWidth = 0;
                     int iPixelHeight = 0;
                     byte[] oImageByte;
-                    ConvertBimap(oInputGraphic.BitmapData.Bitmap, EnumImageCompensation.none, out iPixelWidth, out iPixelHeight, out oImageByte);
+                    ConvertBimap(oInputGraphic.BitmapData.Bitmap, EnumImageCompensation.None, out iPixelWidth, out iPixelHeight, out oImageByte);
                     oInputObject.ImagePixelWidth = iPixelWidth;
                     oInputObject.ImagePixelHeight = iPixelHeight;
                     oInputObject.ImageByte = oImageByte;
@@ -499,7 +492,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             else
             {
                 // ファイルが存在しない場合 警告メッセージ出力
-                if (!File.Exists(oInputGraphic.FileName))
+                if (!System.IO.File.Exists(oInputGraphic.FileName))
                 {
                     OutputWarningLog(string.Format(GetString("W_ImageObjectPath.log"), oInputGraphic.FileName));
                 }
@@ -524,7 +517,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     // exception.
                     if (m_eConvertFileType == EnumConvertFileType.Sort)
                     {
-                        return Common.Input.EnumEntryMethod.Clipboard;
+                        return Common.Input.EnumEntryMethod.Capture;
                     }
                     else
                     {
@@ -587,7 +580,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // If the image settings fail, the button falls back to a plain text background with
             // default image settings, and a warning is logged. This keeps the button instead of
             // dropping it.
-            if (oInputObject.BackgroundType == EnumBackgroundType.StillPicture)
+            if (oInputObject.BackgroundType == EnumBackgroundType.Image)
             {
                 // 背景形式と背景に表示する画像の設定
                 // 2013年当時にエラー発生
@@ -623,30 +616,30 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch (nNo)
             {
                 case 1:
-                    return Common.Input.EnumOperation.EXE;
+                    return Common.Input.EnumOperation.Print;
                 case 2:
                     return Common.Input.EnumOperation.ConfirmF5;
                 case 3:
                     return Common.Input.EnumOperation.ConfirmF6;
                 case 4:
-                    return Common.Input.EnumOperation.PreviewPrinting;
+                    return Common.Input.EnumOperation.Preview;
                 case 5:
                     return Common.Input.EnumOperation.PreviewLabelPosition;
                 case 6:
-                    return Common.Input.EnumOperation.Clear;
+                    return Common.Input.EnumOperation.DataClear;
                 case 7:
                     return Common.Input.EnumOperation.AllClear;
                 // Operations that cannot be carried over still produce a working button: a warning
                 // is logged and the operation becomes EXE.
                 case 8:
                     OutputWarningLog(GetString("W_InvalidCommandOperation.log"));
-                    return Common.Input.EnumOperation.EXE;
+                    return Common.Input.EnumOperation.Print;
                 case 9:
                     return Common.Input.EnumOperation.EditCancel;
                 case 10:
-                    return Common.Input.EnumOperation.Down;
+                    return Common.Input.EnumOperation.NextPage;
                 case 11:
-                    return Common.Input.EnumOperation.Up;
+                    return Common.Input.EnumOperation.PreviousPage;
                 case 12:
                     return Common.Input.EnumOperation.Left;
                 case 13:
@@ -659,7 +652,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     else
                     {
                         OutputWarningLog(GetString("W_InvalidCommandOperation.log"));
-                        return Common.Input.EnumOperation.EXE;
+                        return Common.Input.EnumOperation.Print;
                     }
                 case 14:
                     if (!bMultiLayout)
@@ -701,7 +694,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     if (!bMultiLayout)
                     {
                         OutputWarningLog(GetString("W_InvalidCommandOperation.log"));
-                        return Common.Input.EnumOperation.EXE;
+                        return Common.Input.EnumOperation.Print;
                     }
                     else
                     {
@@ -718,7 +711,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     }
                 case 20:
                     OutputWarningLog(GetString("W_InvalidCommandOperation.log"));
-                    return Common.Input.EnumOperation.EXE;
+                    return Common.Input.EnumOperation.Print;
                 case 21:
                     if (!bMultiLayout)
                     {
@@ -736,7 +729,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     else
                     {
                         OutputWarningLog(GetString("W_InvalidCommandOperation.log"));
-                        return Common.Input.EnumOperation.EXE;
+                        return Common.Input.EnumOperation.Print;
                     }
                 case 23:
                     return Common.Input.EnumOperation.ClearExt;
@@ -760,7 +753,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     return Common.Input.EnumBackgroundType.FreeString;
 
                 case CommandTypes.Image:
-                    return Common.Input.EnumBackgroundType.StillPicture;
+                    return Common.Input.EnumBackgroundType.Image;
 
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertBackgroundType");
@@ -779,13 +772,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // Unlike the image element, a bitmap failure here is not caught. It reaches the
             // caller, ConvertInputObjectButton, which handles it.
             if (oSettings.EntryMethod == Common.Input.EnumEntryMethod.File
-                || oSettings.EntryMethod == Common.Input.EnumEntryMethod.Clipboard)
+                || oSettings.EntryMethod == Common.Input.EnumEntryMethod.Capture)
             {
                 // 画像ファイルもしくはクリップボードの場合
                 int iPixelWidth = 0;
                 int iPixelHeight = 0;
                 byte[] oImageByte;
-                ConvertBimap(oInputCommand.BitmapData.Bitmap, EnumImageCompensation.none, out iPixelWidth, out iPixelHeight, out oImageByte);
+                ConvertBimap(oInputCommand.BitmapData.Bitmap, EnumImageCompensation.None, out iPixelWidth, out iPixelHeight, out oImageByte);
                 oSettings.ImagePixelWidth = iPixelWidth;
                 oSettings.ImagePixelHeight = iPixelHeight;
                 oSettings.ImageByte = oImageByte;
@@ -793,7 +786,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             else
             {
                 // ファイルが存在しない場合 警告メッセージ出力
-                if (!File.Exists(oInputCommand.GraphicFileName))
+                if (!System.IO.File.Exists(oInputCommand.GraphicFileName))
                 {
                     OutputWarningLog(string.Format(GetString("W_ButtonObjectImagePath.log"), oInputCommand.GraphicFileName));
                 }
@@ -860,7 +853,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             oInputObject.Fill = System.Windows.Media.Colors.Transparent;
             // The rectangle is always transparent, solid and unrotated. Only its position, size,
             // colour and border width come from the source.
-            oInputObject.Rotation = EnumRotation.Horizontal;
+            oInputObject.Rotation = EnumRotation.Rotation0;
             return oInputObject;
         }
 

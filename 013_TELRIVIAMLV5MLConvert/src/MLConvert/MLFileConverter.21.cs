@@ -4,23 +4,17 @@ using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Print.Data;
-using TELRIVIA.MLV5.Common.Profession.Data;
-using TELRIVIA.MLV5.Common.Property;
-using TELRIVIA.MLV5.Common.RecordLookup.Data;
 using TELRIVIA.MLV5.Common.Sort;
 using TELRIVIA.MLV5.Common.Sort.Data;
-using TELRIVIA.MLV5.Common.SystemSetting.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using Telrivia.MultiLabelist.InputObject;
 using Telrivia.MultiLabelist.LayoutFile;
-using Telrivia.MultiLabelist.PrintFile;
-using Telrivia.MultiLabelist.SystemFile;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Linq;
 using LayoutFile = Telrivia.MultiLabelist.LayoutFile;
+using JudgeValue = TELRIVIA.MLV5.Common.Sort.Data.JudgeValue;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
 {
@@ -74,7 +68,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		/// </summary>
 		private void ConvertVariableFileSettings( LayoutPrintSettings oLayoutPrintSettings, ref VariableFileSettings oSettings, int iFileHeaderItemCount )
 		{
-			oSettings.EncodingType = EnumEncodingType.Default;
+			oSettings.EncodingType = EnumEncodingType.ANSI;
 			oSettings.FileFormat = ConvertFileFormat( oLayoutPrintSettings.ExternalFileDelimiter );
 			oSettings.Separator = oLayoutPrintSettings.ExternalFileDelimiter;
 			oSettings.IsSkipFirstLine = false;
@@ -110,16 +104,16 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			// still kept in Separator.
 			if ( sExternalFileDelimiter == "," )
 			{
-				return EnumVariableFileFormat.Comma;
+				return EnumVariableFileFormat.Csv;
 
 			}
 			if ( sExternalFileDelimiter == "\t" )
 			{
-				return EnumVariableFileFormat.Tab;
+				return EnumVariableFileFormat.Txt;
 			}
 			if ( sExternalFileDelimiter == " " )
 			{
-				return EnumVariableFileFormat.Space;
+				return EnumVariableFileFormat.Prn;
 			}
 
 			return EnumVariableFileFormat.Other;
@@ -273,11 +267,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 						}
 						// A date check on a variable that is not a date type is turned off and the
 						// check type reset, so the converted input will accept any value.
-						if ( oVariableItem != null && oVariableItem.Type != EnumVariableType.Date )
+						if ( oVariableItem != null && oVariableItem.Type != EnumVariableType.DateTime )
 						{
 							// 変数タイプが日付型以外(文字列型or印刷日時)はNG
 							oInput.InputCheckSettings.IsInputCheck = false;
-							oInput.InputCheckSettings.InputTypeCheck = EnumInputTypeCheck.NoCheck;
+							oInput.InputCheckSettings.InputTypeCheck = EnumInputTypeCheck.None;
 							// The warning names the input through m_oLogoutItemInfo, which must
 							// already point at the current item for the message to be right.
 							OutputWarningLog( String.Format( GetString( "W_InputTypeCheckDate.log" ), m_oLogoutItemInfo.InputVariableName ) );
@@ -461,7 +455,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 						// A range with a real condition is flagged only when the matching judge
 						// item is a variable. Values A to E match judge items 0 to 4, so fewer
 						// than five judge items can throw here.
-						if ( !String.IsNullOrEmpty( oJudgeValueA.Range ) && oJudgeValueA.Condition != EnumCondition.None )
+						if ( !String.IsNullOrEmpty( oJudgeValueA.Range ) && oJudgeValueA.Condition != EnumCondition.Non )
 						{
 							if ( oLayoutJudgeInfo.JudgeItems[0].ItemType == EnumItemType.Variable )
 							{
@@ -478,7 +472,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 						};
 						oValue.Values.Add( oJudgeValueB );
 
-						if ( !String.IsNullOrEmpty( oJudgeValueB.Range ) && oJudgeValueB.Condition != EnumCondition.None )
+						if ( !String.IsNullOrEmpty( oJudgeValueB.Range ) && oJudgeValueB.Condition != EnumCondition.Non )
 						{
 							if ( oLayoutJudgeInfo.JudgeItems[1].ItemType == EnumItemType.Variable )
 							{
@@ -495,7 +489,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 						};
 						oValue.Values.Add( oJudgeValueC );
 
-						if ( !String.IsNullOrEmpty( oJudgeValueC.Range ) && oJudgeValueC.Condition != EnumCondition.None )
+						if ( !String.IsNullOrEmpty( oJudgeValueC.Range ) && oJudgeValueC.Condition != EnumCondition.Non )
 						{
 							if ( oLayoutJudgeInfo.JudgeItems[2].ItemType == EnumItemType.Variable )
 							{
@@ -512,7 +506,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 						};
 						oValue.Values.Add( oJudgeValueD );
 
-						if ( !String.IsNullOrEmpty( oJudgeValueD.Range ) && oJudgeValueD.Condition != EnumCondition.None )
+						if ( !String.IsNullOrEmpty( oJudgeValueD.Range ) && oJudgeValueD.Condition != EnumCondition.Non )
 						{
 							if ( oLayoutJudgeInfo.JudgeItems[3].ItemType == EnumItemType.Variable )
 							{
@@ -529,7 +523,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 						};
 						oValue.Values.Add( oJudgeValueE );
 
-						if ( !String.IsNullOrEmpty( oJudgeValueE.Range ) && oJudgeValueE.Condition != EnumCondition.None )
+						if ( !String.IsNullOrEmpty( oJudgeValueE.Range ) && oJudgeValueE.Condition != EnumCondition.Non )
 						{
 							if ( oLayoutJudgeInfo.JudgeItems[4].ItemType == EnumItemType.Variable )
 							{
@@ -648,10 +642,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					return EnumCondition.Include;
 
 				case JudgeTypes.Eq:
-					return EnumCondition.IsEqual;
+					return EnumCondition.Equal;
 
 				case JudgeTypes.None:
-					return EnumCondition.None;
+					return EnumCondition.Non;
 
 				default:
 					// Any judge type other than Include, Eq or None stops the conversion.

@@ -2,75 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Telrivia.MultiLabelist.LayoutFile;
-using Telrivia.MultiLabelist.Common;
-using TELRIVIA.MLV5.Common.DataFile;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common;
 using LayoutObject = Telrivia.MultiLabelist.LayoutFile.LayoutObject;
-using CommonLayout = TELRIVIA.MLV5.Common.Layout.Data.Layout;
-using CommonLayoutObject = TELRIVIA.MLV5.Common.Layout.Data.LayoutObject;
-using CommonArrayOfObject = TELRIVIA.MLV5.Common.Layout.Data.ArrayOfObject;
-using CommonFixedString = TELRIVIA.MLV5.Common.Layout.Data.FixedString;
-using CommonVariableString = TELRIVIA.MLV5.Common.Layout.Data.VariableString;
-using CommonFixedFont = TELRIVIA.MLV5.Common.Layout.Data.FixedFont;
-using CommonVariableFont = TELRIVIA.MLV5.Common.Layout.Data.VariableFont;
-using CommonFixedGraphic = TELRIVIA.MLV5.Common.Layout.Data.FixedGraphic;
-using CommonVariableGraphic = TELRIVIA.MLV5.Common.Layout.Data.VariableGraphic;
-using CommonRegisteredGraphic = TELRIVIA.MLV5.Common.Layout.Data.RegisteredGraphic;
-using CommonFixedBarcode = TELRIVIA.MLV5.Common.Layout.Data.FixedBarcode;
-using CommonVariableBarcode = TELRIVIA.MLV5.Common.Layout.Data.VariableBarcode;
-using CommonLine = TELRIVIA.MLV5.Common.Layout.Data.Line;
-using CommonFigure = TELRIVIA.MLV5.Common.Layout.Data.Figure;
-using CommonBox = TELRIVIA.MLV5.Common.Layout.Data.Box;
-using CommonReverse = TELRIVIA.MLV5.Common.Layout.Data.Reverse;
-using CommonFixedCommand = TELRIVIA.MLV5.Common.Layout.Data.FixedCommand;
-using CommonVariableCommand = TELRIVIA.MLV5.Common.Layout.Data.VariableCommand;
-using CommonFixedDigitalMark = TELRIVIA.MLV5.Common.Layout.Data.FixedDigitalMark;
-using CommonVariableDigitalMark = TELRIVIA.MLV5.Common.Layout.Data.VariableDigitalMark;
-using CommonAlignment = TELRIVIA.MLV5.Common.Layout.Data.Alignment;
-using CommonPrintItemProperty = TELRIVIA.MLV5.Common.Layout.Data.PrintItemProperty;
-using CommonBarcodeProperty = TELRIVIA.MLV5.Common.Layout.Data.BarcodeProperty;
-using CommonGS1CompositeBarcodeProperty = TELRIVIA.MLV5.Common.Layout.Data.GS1CompositeBarcodeProperty;
-using CommonEncoding = TELRIVIA.MLV5.Common.Layout.Data.Encoding;
-using CommonRotate = TELRIVIA.MLV5.Common.Layout.Data.Rotate;
-using CommonCheckRecord = TELRIVIA.MLV5.Common.Layout.Data.CheckRecord;
-using CommonCheckType = TELRIVIA.MLV5.Common.Layout.Data.CheckType;
-using CommonCheckDataFind = TELRIVIA.MLV5.Common.Layout.Data.CheckDataFind;
-using CommonCheckNumeric = TELRIVIA.MLV5.Common.Layout.Data.CheckNumeric;
 using CommonInputObject = TELRIVIA.MLV5.Common.Input.Data.InputObject;
-using CommonInputEdit = TELRIVIA.MLV5.Common.Input.Data.InputEdit;
-using CommonVariableItems = TELRIVIA.MLV5.Common.Input.Data.VariableItems;
 using CommonInputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
-using LayoutFileManagerBase = Telrivia.MultiLabelist.LayoutFile.ManagerBase;
 using CommonInputManagerBase = TELRIVIA.MLV5.Common.Input.ManagerBase;
 using InternalDataManagerBase = TELRIVIA.MLV5.Common.InternalData.ManagerBase;
 using CommonInputLibrary = TELRIVIA.MLV5.Common.Input.Library;
-using CommonMLDataCollectionBase = TELRIVIA.MLV5.Common.MLDataCollectionBase<TELRIVIA.MLV5.Common.Input.Data.InputData.RowItem>;
-using CommonArrayOfJudgeValue = TELRIVIA.MLV5.Common.Layout.Data.ArrayOfJudgeValue;
-using CommonComboJudgeValue = TELRIVIA.MLV5.Common.Layout.Data.ComboJudgeValue;
-using CommonNumericJudgeValue = TELRIVIA.MLV5.Common.Layout.Data.NumericJudgeValue;
-using CommonFileInfo = TELRIVIA.MLV5.Common.File.FileInfo;
 using CommonFileInfoSettings = TELRIVIA.MLV5.Common.File.Data.FileInfoSettings;
 using CommonUpdateHistoryItem = TELRIVIA.MLV5.Common.File.Data.UpdateHistoryItem;
-using CommonLayoutFileExtensionHistoryItem = TELRIVIA.MLV5.Common.File.Data.LayoutFileExtensionHistoryItem;
-using CommonInputFileExtensionHistoryItem = TELRIVIA.MLV5.Common.File.Data.InputFileExtensionHistoryItem;
-using CommonStampAttributeName = TELRIVIA.MLV5.Common.Layout.Data.StampAttributeName;
-using CommonStampAttributeNameCollection = TELRIVIA.MLV5.Common.Layout.Data.StampAttributeNameCollection;
-using CommonMessageGroup = TELRIVIA.MLV5.Common.Message.MessageGroup;
-using CommonMessageItem = TELRIVIA.MLV5.Common.Message.MessageItem;
-using CommonErrorMessageConversionManager = TELRIVIA.MLV5.MLConvert.Manager.ErrorMessageConversionManager;
-using MLV4Message = TELRIVIA.MLV5.MLConvert.Manager.MLV4Message;
 using TELRIVIA.MLV5.Common.File;
 using System.Linq;
 using System.Text;
 using TELRIVIA.MLV5.Common.InternalData;
 using CommonInternalDataInfoFile = TELRIVIA.MLV5.Common.InternalData.Data.InternalDataInfoFile;
-using CommonArrayOfObjectsToPrint = TELRIVIA.MLV5.Common.Layout.Data.ArrayOfObjectsToPrint;
-using CommonObjectsToPrint = TELRIVIA.MLV5.Common.Layout.Data.ObjectsToPrint;
-using CommonPrintItemValueDictionary = TELRIVIA.MLV5.Common.Layout.Data.PrintItemValueDictionary;
-using TELRIVIA.MLV5.Common.Message;
-using TELRIVIA.MLV5.Common.InputData;
-using TELRIVIA.MLV5.Common.Layout.Data;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
 {
@@ -164,19 +110,19 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 return oArrayOfInputObject.GetName(sObjectID);
             };
 
-            if (File.Exists(sHeadIdxPath))
+            if (System.IO.File.Exists(sHeadIdxPath))
             {
                 oHeadIdxList = LoadHeadIndex(sHeadIdxPath);
             }
-            if (File.Exists(sLineIdxPath))
+            if (System.IO.File.Exists(sLineIdxPath))
             {
                 oLineIdxList = LoadLineIndex(sLineIdxPath);
             }
-            if (File.Exists(sHeaderPath))
+            if (System.IO.File.Exists(sHeaderPath))
             {
                 oHeaderList = LoadInternalData(sHeaderPath);
             }
-            if (File.Exists(sRowPath))
+            if (System.IO.File.Exists(sRowPath))
             {
                 oRowList = LoadInternalData(sRowPath);
             }
@@ -504,15 +450,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             oUpdateHistoryItem.UpdateTime = DateTime.Now;                  //保存日時：現在の時間
             oUpdateHistoryItem.Title = oFileInfoSettings.Title;            //タイトル
             oUpdateHistoryItem.Comment = oFileInfoSettings.Comment;        //コメント
-            oUpdateHistoryItem.UserName = Manager.App.OptionData.Basic.Creator; // 編集者：オプションファイルの作成者
+            oUpdateHistoryItem.UserName = TELRIVIA.MLV5.MLConvert.Manager.App.OptionData.Basic.Creator; // 編集者：オプションファイルの作成者
             oUpdateHistoryItem.ComputerName = Environment.MachineName;     //PC名：システムが動作しているマシン名
             oUpdateHistoryItem.OS = Common.File.Library.GetOSString();     // OS：システムが動作しているOSの種類
             oUpdateHistoryItem.OSVersion = Environment.OSVersion.VersionString;  //OSバージョン：システムバージョン
             oUpdateHistoryItem.IsAutoSave = false;                         //自動保存：既定値[False]
-            oUpdateHistoryItem.ApplicationName = Manager.App.Name;         //名称
-            oUpdateHistoryItem.ApplicationEdition = Manager.App.InstallEdition.ToString(); //エディション
-            oUpdateHistoryItem.ApplicationVersion = Manager.App.ApplicationVersion; // バージョン
-            oUpdateHistoryItem.OperationMode = Common.App.EnumOperationMode.Normal; //オペレーションモード：既定値 [Normal]
+            oUpdateHistoryItem.ApplicationName = TELRIVIA.MLV5.MLConvert.Manager.App.Name;         //名称
+            oUpdateHistoryItem.ApplicationEdition = TELRIVIA.MLV5.MLConvert.Manager.App.InstallEdition.ToString(); //エディション
+            oUpdateHistoryItem.ApplicationVersion = TELRIVIA.MLV5.MLConvert.Manager.App.ApplicationVersion; // バージョン
+            oUpdateHistoryItem.OperationMode = Common.App.EnumOperationMode.Basic; //オペレーションモード：既定値 [Normal]
             oUpdateHistoryItem.IsTrial = false;                            //トライアルフラグ：既定値[False]
             oUpdateHistoryItem.IsCompact = false;                          //コンパクトフラグ：既定値[False]
 
@@ -584,9 +530,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             // Without a conversion manager every resource lookup returns an empty string, so the
             // composed headers and file labels come out empty.
-            if (Manager.Convert != null)
+            if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null)
             {
-                return Manager.Convert.GetString(sResourceKey);
+                return TELRIVIA.MLV5.MLConvert.Manager.Convert.GetString(sResourceKey);
             }
 
             return string.Empty;
@@ -737,9 +683,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
             catch (Exception ex)
             {
-                if (Manager.Convert != null)
+                if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null)
                 {
-                    Manager.Convert.HandleException(ex, false);
+                    TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(ex, false);
                 }
                 m_sMLConvertExceptionHeader = string.Empty;
             }

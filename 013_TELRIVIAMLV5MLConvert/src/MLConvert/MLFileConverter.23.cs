@@ -5,11 +5,8 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using Telrivia.Common.XmlIsolater;
 using Telrivia.MultiLabelist.LayoutFile;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Library;
-using TELRIVIA.MLV5.Linear;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
 {
@@ -34,10 +31,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // 固定、変動
-            string sType = this.GetInputObjectTypeString(mlv4Object.ObjectType);
+            string sType = MLFileConverter.GetInputObjectTypeString(mlv4Object.ObjectType);
             // This format takes only the type (fixed or variable), unlike
             // SetMLConvertExceptionInputItemHeader, which also adds the variable name.
-            string sHeaderFormat = this.GetString(Const.MLConverterErrorExceptionHeader.InputObject);
+            string sHeaderFormat = MLFileConverter.GetString(Const.MLConverterErrorExceptionHeader.InputObject);
             m_sMLConvertExceptionHeader = string.Format(sHeaderFormat, sType);
         }
 
@@ -57,8 +54,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // 固定、変動
-            string sType = this.GetInputObjectTypeString(mlv4Object.ObjectType);
-            string sHeaderFormat = this.GetString(Const.MLConverterErrorExceptionHeader.InputObjectWithName);
+            string sType = MLFileConverter.GetInputObjectTypeString(mlv4Object.ObjectType);
+            string sHeaderFormat = MLFileConverter.GetString(Const.MLConverterErrorExceptionHeader.InputObjectWithName);
             m_sMLConvertExceptionHeader = string.Format(sHeaderFormat, sType, mlv4Object.VariableName);
         }
         #endregion
@@ -89,7 +86,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             // ファイル種名
             string sTypeName = TELRIVIA.MLV5.Common.File.Library.GetMLFileTypeString(eFileType);
-            string sHeaderFormat = this.GetString(Const.MLConverterErrorExceptionHeader.MLV4FileType);
+            string sHeaderFormat = MLFileConverter.GetString(Const.MLConverterErrorExceptionHeader.MLV4FileType);
             m_sMLConvertExceptionHeader = string.Format(sHeaderFormat, sTypeName);
         }
 
@@ -102,16 +99,16 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch (convertFileType)
             {
                 case EnumConvertFileType.Layout:
-                    return EnumFileType.LAY;
+                    return EnumFileType.Layout;
                 case EnumConvertFileType.Head:
                 case EnumConvertFileType.Tail:
-                    return EnumFileType.Header;
+                    return EnumFileType.HeadTail;
                 case EnumConvertFileType.Global:
                     return EnumFileType.Global;
                 case EnumConvertFileType.GlobalTable:
-                    return EnumFileType.Table;
+                    return EnumFileType.GlobalTable;
                 case EnumConvertFileType.GlobalCheckTable:
-                    return EnumFileType.CheckTable;
+                    return EnumFileType.GlobalCheckTable;
                 case EnumConvertFileType.Sort:
                     return EnumFileType.Sort;
                 case EnumConvertFileType.Unknown:
@@ -135,7 +132,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // 図形名
-            string sHeaderFormat = this.GetString(Const.MLConverterErrorExceptionHeader.Graphics);
+            string sHeaderFormat = MLFileConverter.GetString(Const.MLConverterErrorExceptionHeader.Graphics);
             m_sMLConvertExceptionHeader = string.Format(sHeaderFormat, value.Name);
         }
         #endregion
@@ -154,7 +151,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // チェックテーブル名
-            string sHeaderFormat = this.GetString(Const.MLConverterErrorExceptionHeader.CheckTables);
+            string sHeaderFormat = MLFileConverter.GetString(Const.MLConverterErrorExceptionHeader.CheckTables);
             m_sMLConvertExceptionHeader = string.Format(sHeaderFormat, value.Name);
         }
         #endregion
@@ -173,7 +170,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // テーブル名
-            string sHeaderFormat = this.GetString(Const.MLConverterErrorExceptionHeader.Tables);
+            string sHeaderFormat = MLFileConverter.GetString(Const.MLConverterErrorExceptionHeader.Tables);
             m_sMLConvertExceptionHeader = string.Format(sHeaderFormat, value.Name);
         }
         #endregion
@@ -192,7 +189,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // 変動データ名
-            string sHeaderFormat = this.GetString(Const.MLConverterErrorExceptionHeader.Variables);
+            string sHeaderFormat = MLFileConverter.GetString(Const.MLConverterErrorExceptionHeader.Variables);
             m_sMLConvertExceptionHeader = string.Format(sHeaderFormat, value.Name);
         }
         #endregion
@@ -212,7 +209,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             // 振分けレイアウト名
             string sName = System.IO.Path.GetFileNameWithoutExtension(value);
-            string sHeaderFormat = this.GetString(Const.MLConverterErrorExceptionHeader.SortedLayoutName);
+            string sHeaderFormat = MLFileConverter.GetString(Const.MLConverterErrorExceptionHeader.SortedLayoutName);
             m_sMLConvertExceptionHeader = string.Format(sHeaderFormat, sName);
         }
         #endregion
@@ -232,7 +229,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             // 判定項目
             string sItemName = value;
-            string sHeaderFormat = this.GetString(Const.MLConverterErrorExceptionHeader.LayoutJudgeItem);
+            string sHeaderFormat = MLFileConverter.GetString(Const.MLConverterErrorExceptionHeader.LayoutJudgeItem);
             m_sMLConvertExceptionHeader = string.Format(sHeaderFormat, sItemName);
         }
         #endregion
@@ -252,7 +249,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             // 判定値のレイアウト名
             string sLayoutName = System.IO.Path.GetFileNameWithoutExtension(value.LayoutPath);
-            string sHeaderFormat = this.GetString(Const.MLConverterErrorExceptionHeader.LayoutJudgeValue);
+            string sHeaderFormat = MLFileConverter.GetString(Const.MLConverterErrorExceptionHeader.LayoutJudgeValue);
             m_sMLConvertExceptionHeader = string.Format(sHeaderFormat, sLayoutName);
         }
         #endregion
@@ -287,15 +284,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // In automatic mode the entry goes to the converter's own log with an empty second
             // field. In interactive mode it goes to the shared log list, and nothing is recorded
             // if that list is null.
-            if (Manager.IsAuto == true)
+            if (TELRIVIA.MLV5.MLConvert.Manager.IsAuto == true)
             {
-                Manager.Convert.AutoOutputLog(sEventType, string.Empty, sConvertStatus, sEventTypeRemarks);
+                TELRIVIA.MLV5.MLConvert.Manager.Convert.AutoOutputLog(sEventType, string.Empty, sConvertStatus, sEventTypeRemarks);
             }
             else
             {
-                if (Manager.Log != null)
+                if (TELRIVIA.MLV5.MLConvert.Manager.Log != null)
                 {
-                    Manager.Log.Add(new TELRIVIA.MLV5.Common.Log.Data.LogData
+                    TELRIVIA.MLV5.MLConvert.Manager.Log.Add(new TELRIVIA.MLV5.Common.Log.Data.LogData
                     {
                         Time = DateTime.Now,
                         EventName = sEventType,
@@ -1216,17 +1213,17 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 if (oSb.Length > 0)
                 {
                     // ファイル出力
-                    File.AppendAllText(sLogfilePath, oSb.ToString(), System.Text.Encoding.Unicode);
+                    System.IO.File.AppendAllText(sLogfilePath, oSb.ToString(), System.Text.Encoding.Unicode);
                 }
             }
             catch (Exception ex)
             {
                 // 結果報告の途中でエラーが発生した場合に表示する。
-                if (Manager.Convert != null)
+                if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null)
                 {
                     // False is passed as the second argument so that a failure in this report is
                     // handed to the converter's handler and not thrown on from here.
-                    Manager.Convert.HandleException(ex, false);
+                    TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(ex, false);
                 }
             }
         }
@@ -1343,15 +1340,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 if (oSb.Length > 0)
                 {
                     // ファイル出力
-                    File.AppendAllText(sLogfilePath, oSb.ToString(), System.Text.Encoding.Unicode);
+                    System.IO.File.AppendAllText(sLogfilePath, oSb.ToString(), System.Text.Encoding.Unicode);
                 }
             }
             catch (Exception ex)
             {
                 // 結果報告の途中でエラーが発生した場合に表示する。
-                if (Manager.Convert != null)
+                if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null)
                 {
-                    Manager.Convert.HandleException(ex, false);
+                    TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(ex, false);
                 }
             }
         }
@@ -1419,15 +1416,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 if (oSb.Length > 0)
                 {
                     // ファイル出力
-                    File.AppendAllText(sLogfilePath, oSb.ToString(), System.Text.Encoding.Unicode);
+                    System.IO.File.AppendAllText(sLogfilePath, oSb.ToString(), System.Text.Encoding.Unicode);
                 }
             }
             catch (Exception ex)
             {
                 // 結果報告の途中でエラーが発生した場合に表示する。
-                if (Manager.Convert != null)
+                if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null)
                 {
-                    Manager.Convert.HandleException(ex, false);
+                    TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(ex, false);
                 }
             }
         }

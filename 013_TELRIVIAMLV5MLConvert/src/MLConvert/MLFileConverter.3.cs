@@ -3,25 +3,16 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Telrivia.MultiLabelist;
-using Telrivia.MultiLabelist.GraphicData;
-using Telrivia.MultiLabelist.Variable;
 using Telrivia.MultiLabelist.LayoutFile;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Image.Data;
 using TELRIVIA.MLV5.Common.MLConvert;
 using TELRIVIA.MLV5.Common.Printer.Data;
-using TELRIVIA.MLV5.Common.Printer.Library;
-using TELRIVIA.MLV5.Common.Printer.MLConvert;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.LayoutFile.Data;
 using TELRIVIA.MLV5.Common.Graphic.Data;
-using TELRIVIA.MLV5.MLConvert.MLConvert.AutoInsert;
-using TELRIVIA.MLV5.Common.Library;
 using TELRIVIA.MLV5.MLConvert;
 using TELRIVIA.MLV5.Common.Preset.Data;
 
 using TELRIVIA.MLV5.Common.Graphic;
-using TELRIVIA.MLV5.MLConvert.MLConvert.Converter;
 using TELRIVIA.MLV5.Common;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
@@ -72,9 +63,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             try
             {
-                if (File.Exists(sLayoutPath) == false)
+                if (System.IO.File.Exists(sLayoutPath) == false)
                 {
-                    m_eProgressErrorCause = EnumProgressErrorCause.E_Get_LayoutName;
+                    m_eProgressErrorCause = EnumProgressErrorCause.E_FileOpen;
                     return EnumConvertResult.Error;
                 }
 
@@ -89,7 +80,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     bMainDataLoaded = false;
                     if (oMainData == null)
                     {
-                        m_eProgressErrorCause = EnumProgressErrorCause.E_Get_LayoutName;
+                        m_eProgressErrorCause = EnumProgressErrorCause.E_FileOpen;
                         return EnumConvertResult.Error;
                     }
 
@@ -112,7 +103,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     // reads m_oPrinterObject and m_oPrinter.
                     if (SetPrinterInfo(oMainData) == false)
                     {
-                        m_eProgressErrorCause = EnumProgressErrorCause.E_VOLTAGE;
+                        m_eProgressErrorCause = EnumProgressErrorCause.E_SelectPrinter;
                         return EnumConvertResult.Error;
                     }
 
@@ -125,13 +116,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         {
                             if (m_oPrinterObject.DoubleSidedAvailable == false || m_oPrinter.PrinterInfo.Device.BothSide == false)
                             {
-                                m_eProgressErrorCause = EnumProgressErrorCause.E_NOT_SUPPORT_BOTH_SIDE_PRINTING;
+                                m_eProgressErrorCause = EnumProgressErrorCause.E_RelatedLayout;
                                 return EnumConvertResult.Error;
                             }
                         }
                         else
                         {
-                            m_eProgressErrorCause = EnumProgressErrorCause.E_NOT_SUPPORT_BOTH_SIDE_PRINTING;
+                            m_eProgressErrorCause = EnumProgressErrorCause.E_RelatedLayout;
                             return EnumConvertResult.Error;
                         }
                     }
@@ -147,7 +138,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                     if (string.IsNullOrEmpty(sOutFilePath))
                     {
-                        m_eProgressErrorCause = EnumProgressErrorCause.E_Get_OutPath;
+                        m_eProgressErrorCause = EnumProgressErrorCause.E_OutPathError;
                         return EnumConvertResult.Error;
                     }
                     // m_fCheckFile lets the user decide what to do with an existing output:
@@ -158,7 +149,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     {
                         return EnumConvertResult.Skip;
                     }
-                    else if (eNextAct == EnumOutputAction.Cancel)
+                    else if (eNextAct == EnumOutputAction.Stop)
                     {
                         return EnumConvertResult.Stop;
                     }
@@ -184,7 +175,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             sHeadPath = oMainData.LayoutMain.HeadSheetLayoutName;
                             if (string.IsNullOrEmpty(sHeadPath))
                             {
-                                SetReferFileErrorCause(EnumProgressErrorCause.E_Get_ReferFile);
+                                SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileOpen);
                                 OutputLog(GetString("StsReferList.log"),
                                           string.Format(GetString("StsExCreateError.log"), GetString("HeadNameError.log")));
                             }
@@ -199,7 +190,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 oHead = LoadMainDataFile(sHeadPath);
                                 if (oHead == null)
                                 {
-                                    SetReferFileErrorCause(EnumProgressErrorCause.E_Get_ReferFile);
+                                    SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileOpen);
                                     OutputLog(GetString("StsReferList.log"),
                                               string.Format(GetString("StsExCreateError.log"), GetString("HeadListError.log")));
                                 }
@@ -213,7 +204,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             sTailPath = oMainData.LayoutMain.TailSheetLayoutName;
                             if (string.IsNullOrEmpty(sTailPath))
                             {
-                                SetReferFileErrorCause(EnumProgressErrorCause.E_Get_ReferFile);
+                                SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileOpen);
                                 OutputLog(GetString("StsReferList.log"),
                                           string.Format(GetString("StsExCreateError.log"), GetString("TailNameError.log")));
                             }
@@ -226,7 +217,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 oTail = LoadMainDataFile(sTailPath);
                                 if (oTail == null)
                                 {
-                                    SetReferFileErrorCause(EnumProgressErrorCause.E_Get_ReferFile);
+                                    SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileOpen);
                                     OutputLog(GetString("StsReferList.log"),
                                               string.Format(GetString("StsExCreateError.log"), GetString("TailListError.log")));
                                 }
@@ -254,7 +245,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             }
                             else
                             {
-                                SetReferFileErrorCause(EnumProgressErrorCause.E_Get_ReferFile);
+                                SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileOpen);
                                 OutputLog(GetString("StsReferList.log"),
                                           string.Format(GetString("StsExCreateError.log"), GetString("GlobalListError.log")));
                             }
@@ -309,7 +300,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                                     file),
                                       GetString("StsExConvertStart.log"));
 
-                            string sChkTblOutPath = GetOutputFilePath(file, EnumFileType.LayoutChk);
+                            string sChkTblOutPath = GetOutputFilePath(file, EnumFileType.GlobalCheckTable);
 
                             bool bConverted = false;
                             // eNextAct is reused from the previous step. It is forced to Skip here
@@ -324,7 +315,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             {
                                 if (string.IsNullOrEmpty(sChkTblOutPath))
                                 {
-                                    SetReferFileErrorCause(EnumProgressErrorCause.E_Get_ReferFileOutPath);
+                                    SetReferFileErrorCause(EnumProgressErrorCause.W_ReferPath);
                                     OutputLog(string.Format(GetString("StsConvert.log"), GetString("CheckTable.file"),
                                                             file),
                                               string.Format(GetString("StsExConvertError.log"), GetString("E_OutPath.log")));
@@ -333,7 +324,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                     continue;
                                 }
                                 eNextAct = m_fCheckFile(sChkTblOutPath);
-                                if (eNextAct == EnumOutputAction.Cancel)
+                                if (eNextAct == EnumOutputAction.Stop)
                                 {
                                     OutputLog(string.Format(GetString("StsConvert.log"), GetString("CheckTable.file"),
                                                             file),
@@ -345,7 +336,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             LayoutMainData oRefObj = LoadMainDataFile(file);
                             if (oRefObj == null)
                             {
-                                SetReferFileErrorCause(EnumProgressErrorCause.E_Get_ReferFile);
+                                SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileOpen);
                                 OutputLog(string.Format(GetString("StsConvert.log"), GetString("CheckTable.file"),
                                                        file),
                                          string.Format(GetString("StsExConvertError.log"), GetString("E_Load.log")));
@@ -380,7 +371,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 MLFile oChkOut = ConvertGlobalCheckTable(file, sChkTblOutPath, oRefObj, out sErr);
                                 if (oChkOut == null)
                                 {
-                                    SetReferFileErrorCause(EnumProgressErrorCause.E_Convert_ReferFile);
+                                    SetReferFileErrorCause(EnumProgressErrorCause.W_ReferConvert);
                                     //エラーでも文書情報はとっておく
                                     AppendGlobalCheckInfos(file, sChkTblOutPath, oRefObj);
                                     OutputLog(string.Format(GetString("StsConvert.log"), GetString("CheckTable.file"),
@@ -397,7 +388,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                     oChkOut.UpdatePathSetting(Path.GetDirectoryName(sChkTblOutPath), Path.GetDirectoryName(sChkTblOutPath));
                                     if (Common.File.Library.SaveMLFile(sChkTblOutPath, oChkOut, out sErr) == false)
                                     {
-                                        SetReferFileErrorCause(EnumProgressErrorCause.E_Save_ReferFile);
+                                        SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileSave);
                                         OutputLog(string.Format(GetString("StsConvert.log"), GetString("CheckTable.file"),
                                                                 file),
                                                  string.Format(GetString("StsExConvertError.log"), GetString("E_Save.log")));
@@ -436,7 +427,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                       GetString("StsExConvertStart.log"));
 
 
-                            string sRefOutPath = GetOutputFilePath(file, EnumFileType.Reference);
+                            string sRefOutPath = GetOutputFilePath(file, EnumFileType.GlobalTable);
 
                             bool bConverted = false;
                             if (m_oConvertedFiles != null && !string.IsNullOrEmpty(sRefOutPath) && m_oConvertedFiles.Contains(sRefOutPath))
@@ -448,14 +439,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             {
                                 if (string.IsNullOrEmpty(sRefOutPath))
                                 {
-                                    SetReferFileErrorCause(EnumProgressErrorCause.E_Get_ReferFileOutPath);
+                                    SetReferFileErrorCause(EnumProgressErrorCause.W_ReferPath);
                                     OutputLog(string.Format(GetString("StsConvert.log"), GetString("Table.file"),
                                                             file),
                                               string.Format(GetString("StsExConvertError.log"), GetString("E_OutPath.log")));
                                     continue;
                                 }
                                 eNextAct = m_fCheckFile(sRefOutPath);
-                                if (eNextAct == EnumOutputAction.Cancel)
+                                if (eNextAct == EnumOutputAction.Stop)
                                 {
                                     OutputLog(string.Format(GetString("StsConvert.log"), GetString("Table.file"),
                                                             file),
@@ -467,7 +458,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             LayoutMainData oRefObj = LoadMainDataFile(file);
                             if (oRefObj == null)
                             {
-                                SetReferFileErrorCause(EnumProgressErrorCause.E_Get_ReferFile);
+                                SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileOpen);
                                 OutputLog(string.Format(GetString("StsConvert.log"), GetString("Table.file"),
                                                        file),
                                          string.Format(GetString("StsExConvertError.log"), GetString("E_Load.log")));
@@ -497,7 +488,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 MLFile oRefOut = ConvertGlobalTable(file, sRefOutPath, oRefObj, out sErr);
                                 if (oRefOut == null)
                                 {
-                                    SetReferFileErrorCause(EnumProgressErrorCause.E_Convert_ReferFile);
+                                    SetReferFileErrorCause(EnumProgressErrorCause.W_ReferConvert);
                                     //エラーでも文書情報はとっておく
                                     AppendGlobalTableInfos(file, sRefOutPath, oRefObj);
                                     OutputLog(string.Format(GetString("StsConvert.log"), GetString("Table.file"),
@@ -511,7 +502,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                     oRefOut.UpdatePathSetting(Path.GetDirectoryName(sRefOutPath), Path.GetDirectoryName(sRefOutPath));
                                     if (Common.File.Library.SaveMLFile(sRefOutPath, oRefOut, out sErr) == false)
                                     {
-                                        SetReferFileErrorCause(EnumProgressErrorCause.E_Save_ReferFile);
+                                        SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileSave);
                                         OutputLog(string.Format(GetString("StsConvert.log"), GetString("Table.file"),
                                                                 file),
                                                  string.Format(GetString("StsExConvertError.log"), GetString("E_Save.log")));
@@ -553,7 +544,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             // reference, and oGlobalObj stays null.
                             if (string.IsNullOrEmpty(sGlobalOutPath))
                             {
-                                SetReferFileErrorCause(EnumProgressErrorCause.E_Get_ReferFileOutPath);
+                                SetReferFileErrorCause(EnumProgressErrorCause.W_ReferPath);
                                 OutputLog(string.Format(GetString("StsConvert.log"), GetString("Global.file"),
                                                         sGlobalPath),
                                           string.Format(GetString("StsExConvertError.log"), GetString("E_OutPath.log")));
@@ -570,7 +561,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                                      sGlobalPath),
                                           GetString("StsExConvertSkip.log"));
                                     }
-                                    else if (eNextAct == EnumOutputAction.Cancel)
+                                    else if (eNextAct == EnumOutputAction.Stop)
                                     {
                                         OutputLog(string.Format(GetString("StsConvert.log"), GetString("Global.file"),
                                                      sGlobalPath),
@@ -593,7 +584,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                     MLFile oGlobalOut = ConvertGlobal(sGlobalPath, sGlobalOutPath, oGlobalData, out sErr);
                                     if (oGlobalOut == null)
                                     {
-                                        SetReferFileErrorCause(EnumProgressErrorCause.E_Convert_ReferFile);
+                                        SetReferFileErrorCause(EnumProgressErrorCause.W_ReferConvert);
                                         OutputLog(string.Format(GetString("StsConvert.log"), GetString("Global.file"),
                                                                 sGlobalPath),
                                                   string.Format(GetString("StsExConvertError.log"), sErr));
@@ -608,7 +599,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                         oGlobalOut.UpdatePathSetting(Path.GetDirectoryName(sGlobalOutPath), Path.GetDirectoryName(sGlobalOutPath));
                                         if (Common.File.Library.SaveMLFile(sGlobalOutPath, oGlobalOut, out sErr) == false)
                                         {
-                                            SetReferFileErrorCause(EnumProgressErrorCause.E_Save_ReferFile);
+                                            SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileSave);
                                             OutputLog(string.Format(GetString("StsConvert.log"), GetString("Global.file"),
                                                                     sGlobalPath),
                                                       string.Format(GetString("StsExConvertError.log"), GetString("E_Save.log")));
@@ -675,7 +666,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                             if (string.IsNullOrEmpty(sHeadOutPath))
                             {
-                                SetReferFileErrorCause(EnumProgressErrorCause.E_Get_ReferFileOutPath);
+                                SetReferFileErrorCause(EnumProgressErrorCause.W_ReferPath);
                                 OutputLog(string.Format(GetString("StsConvert.log"), GetString("Layout.file"),
                                                         sHeadPath),
                                           string.Format(GetString("StsExConvertError.log"), GetString("E_OutPath.log")));
@@ -692,7 +683,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                                      sHeadPath),
                                           GetString("StsExConvertSkip.log"));
                                     }
-                                    else if (eNextAct == EnumOutputAction.Cancel)
+                                    else if (eNextAct == EnumOutputAction.Stop)
                                     {
                                         OutputLog(string.Format(GetString("StsConvert.log"), GetString("Layout.file"),
                                                      sHeadPath),
@@ -716,7 +707,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                     MLFile oHeadOut = ConvertHeadTail(sHeadPath, sHeadOutPath, oHead, out sErr);
                                     if (oHeadOut == null)
                                     {
-                                        SetReferFileErrorCause(EnumProgressErrorCause.E_Convert_ReferFile);
+                                        SetReferFileErrorCause(EnumProgressErrorCause.W_ReferConvert);
                                         OutputLog(string.Format(GetString("StsConvert.log"), GetString("Layout.file"),
                                                                 sHeadPath),
                                                   string.Format(GetString("StsExConvertError.log"), sErr));
@@ -737,7 +728,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                         oHeadOut.UpdatePathSetting(Path.GetDirectoryName(sHeadOutPath), Path.GetDirectoryName(sHeadOutPath));
                                         if (Common.File.Library.SaveMLFile(sHeadOutPath, oHeadOut, out sErr) == false)
                                         {
-                                            SetReferFileErrorCause(EnumProgressErrorCause.E_Save_ReferFile);
+                                            SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileSave);
                                             OutputLog(string.Format(GetString("StsConvert.log"), GetString("Layout.file"),
                                                                     sHeadPath),
                                                       string.Format(GetString("StsExConvertError.log"), GetString("E_Save.log")));
@@ -781,7 +772,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                             if (string.IsNullOrEmpty(sTailOutPath))
                             {
-                                SetReferFileErrorCause(EnumProgressErrorCause.E_Get_ReferFileOutPath);
+                                SetReferFileErrorCause(EnumProgressErrorCause.W_ReferPath);
                                 OutputLog(string.Format(GetString("StsConvert.log"), GetString("Layout.file"),
                                                         sTailPath),
                                           string.Format(GetString("StsExConvertError.log"), GetString("E_OutPath.log")));
@@ -798,7 +789,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                                           sTailPath),
                                                GetString("StsExConvertSkip.log"));
                                     }
-                                    else if (eNextAct == EnumOutputAction.Cancel)
+                                    else if (eNextAct == EnumOutputAction.Stop)
                                     {
                                         OutputLog(string.Format(GetString("StsConvert.log"), GetString("Layout.file"),
                                                           sTailPath),
@@ -821,7 +812,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                     MLFile oTailOut = ConvertHeadTail(sTailPath, sTailOutPath, oTail, out sErr);
                                     if (oTailOut == null)
                                     {
-                                        SetReferFileErrorCause(EnumProgressErrorCause.E_Convert_ReferFile);
+                                        SetReferFileErrorCause(EnumProgressErrorCause.W_ReferConvert);
                                         OutputLog(string.Format(GetString("StsConvert.log"), GetString("Layout.file"),
                                                                 sTailPath),
                                                   string.Format(GetString("StsExConvertError.log"), sErr));
@@ -839,7 +830,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                         oTailOut.UpdatePathSetting(Path.GetDirectoryName(sTailOutPath), Path.GetDirectoryName(sTailOutPath));
                                         if (Common.File.Library.SaveMLFile(sTailOutPath, oTailOut, out sErr) == false)
                                         {
-                                            SetReferFileErrorCause(EnumProgressErrorCause.E_Save_ReferFile);
+                                            SetReferFileErrorCause(EnumProgressErrorCause.W_ReferFileSave);
                                             OutputLog(string.Format(GetString("StsConvert.log"), GetString("Layout.file"),
                                                                     sTailPath),
                                                       string.Format(GetString("StsExConvertError.log"), GetString("E_Save.log")));
@@ -895,7 +886,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         // and presets are then not converted.
                         if (Common.File.Library.SaveMLFile(sOutFilePath, oOut, out sErr) == false)
                         {
-                            m_eProgressErrorCause = EnumProgressErrorCause.E_Save_Layout;
+                            m_eProgressErrorCause = EnumProgressErrorCause.E_FileSave;
                             return EnumConvertResult.Error;
                         }
 
@@ -934,10 +925,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                     string sOutFile = Common.InternalData.ManagerBase.GetInternalDataFilePath(sOutFilePath, EnumFileType.Layout,
                                                                                                   Path.GetFileNameWithoutExtension(file),
                                                                                                   false, string.Empty);
-                                    string sOutInternalPath = GetOutputFilePath(sOutFile, EnumFileType.Internal);
+                                    string sOutInternalPath = GetOutputFilePath(sOutFile, EnumFileType.InternalData);
                                     if (string.IsNullOrEmpty(sOutInternalPath))
                                     {
-                                        SetReferFileErrorCause(EnumProgressErrorCause.E_Get_InternalDataOutPath);
+                                        SetReferFileErrorCause(EnumProgressErrorCause.W_InternalPath);
                                         OutputLog(string.Format(GetString("StsInternal.log"), file),
                                               string.Format(GetString("StsExConvertError.log"), GetString("E_OutPath.log")));
                                     }
@@ -953,7 +944,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                             OutputLog(string.Format(GetString("StsInternal.log"), file),
                                                          GetString("StsExConvertSkip.log"));
                                         }
-                                        else if (eNextAct == EnumOutputAction.Cancel)
+                                        else if (eNextAct == EnumOutputAction.Stop)
                                         {
                                             OutputLog(string.Format(GetString("StsInternal.log"), file),
                                                          GetString("StsExConvertStop.log"));
@@ -967,19 +958,19 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                                                                                         oMainData.LayoutMain.InputObjects, out sErr);
                                             if (eResult == EnumConvertInternalFileResult.E_Open)
                                             {
-                                                SetReferFileErrorCause(EnumProgressErrorCause.E_Get_InternalDataObject);
+                                                SetReferFileErrorCause(EnumProgressErrorCause.W_InternalFileOpen);
                                                 OutputLog(string.Format(GetString("StsInternal.log"), file),
                                                      string.Format(GetString("StsExInternalError.log"), GetString("E_Load.log")));
                                             }
                                             else if (eResult == EnumConvertInternalFileResult.E_Convert)
                                             {
-                                                SetReferFileErrorCause(EnumProgressErrorCause.E_Convert_InternalDataObject);
+                                                SetReferFileErrorCause(EnumProgressErrorCause.W_InternalConvert);
                                                 OutputLog(string.Format(GetString("StsInternal.log"), file),
                                                      string.Format(GetString("StsExInternalError.log"), sErr));
                                             }
                                             else if (eResult == EnumConvertInternalFileResult.E_Save)
                                             {
-                                                SetReferFileErrorCause(EnumProgressErrorCause.E_Save_InternalDataObject);
+                                                SetReferFileErrorCause(EnumProgressErrorCause.W_InternalFileSave);
                                                 OutputLog(string.Format(GetString("StsInternal.log"), file),
                                                      string.Format(GetString("StsExInternalError.log"), GetString("E_Save.log")));
                                             }
@@ -1001,7 +992,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             // and the .mlpsl extension, for example "A.mlpsl" for layout "A".
                             string sPresetFile = Path.Combine(Path.GetDirectoryName(sLayoutPath),
                                                                Path.GetFileNameWithoutExtension(sLayoutPath) + ".mlpsl");
-                            if (File.Exists(sPresetFile))
+                            if (System.IO.File.Exists(sPresetFile))
                             {
                                 if (m_oWorker != null && m_oWorker.CancellationPending)
                                 {
@@ -1015,7 +1006,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 string sOutPresetFile = PresetDataFile.GetPresetLayoutFilePath(sOutFilePath);
                                 if (string.IsNullOrEmpty(sOutPresetFile))
                                 {
-                                    SetReferFileErrorCause(EnumProgressErrorCause.E_Get_PresetDataOutPath);
+                                    SetReferFileErrorCause(EnumProgressErrorCause.W_PresetPath);
                                     OutputLog(string.Format(GetString("StsPreset.log"), sPresetFile),
                                           string.Format(GetString("StsExConvertError.log"), GetString("E_OutPath.log")));
                                 }
@@ -1028,7 +1019,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                         OutputLog(string.Format(GetString("StsPreset.log"), sPresetFile),
                                                      GetString("StsExConvertSkip.log"));
                                     }
-                                    else if (eNextAct == EnumOutputAction.Cancel)
+                                    else if (eNextAct == EnumOutputAction.Stop)
                                     {
                                         OutputLog(string.Format(GetString("StsPreset.log"), sPresetFile),
                                                      GetString("StsExConvertStop.log"));
@@ -1043,19 +1034,19 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                                               EnumFileType.Layout, out sErr);
                                         if (eResult == EnumConvertPresetFileResult.E_Open)
                                         {
-                                            SetReferFileErrorCause(EnumProgressErrorCause.E_Get_PresetDataObject);
+                                            SetReferFileErrorCause(EnumProgressErrorCause.W_PresetFileOpen);
                                             OutputLog(string.Format(GetString("StsPreset.log"), sPresetFile),
                                                  string.Format(GetString("StsExPresetError.log"), GetString("E_Load.log")));
                                         }
                                         else if (eResult == EnumConvertPresetFileResult.E_Convert)
                                         {
-                                            SetReferFileErrorCause(EnumProgressErrorCause.E_Convert_PresetDataObject);
+                                            SetReferFileErrorCause(EnumProgressErrorCause.W_PresetConvert);
                                             OutputLog(string.Format(GetString("StsPreset.log"), sPresetFile),
                                                  string.Format(GetString("StsExPresetError.log"), sErr));
                                         }
                                         else if (eResult == EnumConvertPresetFileResult.E_Save)
                                         {
-                                            SetReferFileErrorCause(EnumProgressErrorCause.E_Save_PresetDataObject);
+                                            SetReferFileErrorCause(EnumProgressErrorCause.W_PresetFileSave);
                                             OutputLog(string.Format(GetString("StsPreset.log"), sPresetFile),
                                                  string.Format(GetString("StsExPresetError.log"), GetString("E_Save.log")));
                                         }
@@ -1109,7 +1100,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 {
                     if (m_bIsWarning)
                     {
-                        m_eProgressErrorCause = EnumProgressErrorCause.E_Has_Warning;
+                        m_eProgressErrorCause = EnumProgressErrorCause.W_Parameter;
                         return EnumConvertResult.Error;
                     }
                     return EnumConvertResult.OK;
@@ -1122,7 +1113,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
             catch (MLConverterErrorException exME)
             {
-                if (Manager.Convert != null) Manager.Convert.HandleException(exME, false);
+                if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null) TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(exME, false);
                 // Building the message can itself fail. The fallback logs a generic text so the
                 // failure is not lost.
                 try
@@ -1139,31 +1130,31 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     {
                         OutputLog(string.Format(GetString("StsConvert.log"), GetString("Layout.file"), sLayoutPath), string.Format(GetString("StsError.log"), m_sConvertErrorMessage));
                     }
-                    m_eProgressErrorCause = EnumProgressErrorCause.E_Exception_MLv4_Convert;
+                    m_eProgressErrorCause = EnumProgressErrorCause.E_Convert;
                 }
                 catch
                 {
                     if (m_eConvertFileMode == EnumConvertFileMode.Layout)
                     {
-                        OutputLog(string.Format(GetString("StsError.log"), Manager.Convert.GetBaseString("Sts.E_Exception")), string.Empty);
+                        OutputLog(string.Format(GetString("StsError.log"), TELRIVIA.MLV5.MLConvert.Manager.Convert.GetBaseString("Sts.E_Exception")), string.Empty);
                     }
                     else
                     {
-                        OutputLog(string.Format(GetString("StsConvert.log"), GetString("Layout.file"), sLayoutPath), string.Format(GetString("StsError.log"), Manager.Convert.GetBaseString("Sts.E_Exception")));
+                        OutputLog(string.Format(GetString("StsConvert.log"), GetString("Layout.file"), sLayoutPath), string.Format(GetString("StsError.log"), TELRIVIA.MLV5.MLConvert.Manager.Convert.GetBaseString("Sts.E_Exception")));
                     }
-                    m_eProgressErrorCause = EnumProgressErrorCause.E_Unknown;
+                    m_eProgressErrorCause = EnumProgressErrorCause.E_Exception;
                 }
 
                 return EnumConvertResult.Error;
             }
             catch (Exception exNoraml)
             {
-                if (Manager.Convert != null) Manager.Convert.HandleException(exNoraml, false);
+                if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null) TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(exNoraml, false);
                 // A failure while loading the main file is reported as a layout name error without
                 // a log line, the same as a null load result.
                 if (bMainDataLoaded)
                 {
-                    m_eProgressErrorCause = EnumProgressErrorCause.E_Get_LayoutName;
+                    m_eProgressErrorCause = EnumProgressErrorCause.E_FileOpen;
                 }
                 else
                 {
@@ -1176,7 +1167,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     {
                         OutputLog(string.Format(GetString("StsConvert.log"), GetString("Layout.file"), sLayoutPath), string.Format(GetString("StsError.log"), sErrMsg));
                     }
-                    m_eProgressErrorCause = EnumProgressErrorCause.E_Unknown;
+                    m_eProgressErrorCause = EnumProgressErrorCause.E_Exception;
                 }
                 return EnumConvertResult.Error;
             }

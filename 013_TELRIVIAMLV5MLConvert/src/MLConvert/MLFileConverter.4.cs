@@ -15,15 +15,13 @@ using TELRIVIA.MLV5.Common.Printer.Data;
 using TELRIVIA.MLV5.Common.MLConvert;
 using System.Resources;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Input.Data.NumericControl;
-using TELRIVIA.MLV5.Common.Odbc;
-using TELRIVIA.MLV5.Common.Odbc.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using System.IO;
-using Telrivia.MultiLabelist.ConvertErrorLog;
 using System.Runtime.ExceptionServices;
 using LibFile = TELRIVIA.MLV5.Common.File.Library;
+using InputObject = Telrivia.MultiLabelist.LayoutFile.InputObject;
+using PrinterItem = TELRIVIA.MLV5.MLConvert.App.Data.PrinterItem;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
 {
@@ -408,7 +406,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			{
 				if (current2.V4PrinterNumber == oFileData.LayoutMain.PrinterNo && !string.IsNullOrEmpty(current2.V5PrinterModel))
 				{
-					this.m_oPrinter = Manager.Printer.Printers[current2.V5PrinterModel];
+					this.m_oPrinter = TELRIVIA.MLV5.MLConvert.Manager.Printer.Printers[current2.V5PrinterModel];
 					// The speed-and-depth flag is taken from the same mapping entry that chose the
 					// printer, so it is left unchanged when no mapping matches.
 					this.m_bIsConvertSpeedAndDepth = current2.IsConvertSpeedAndDepth;
@@ -449,7 +447,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			this.m_oWarningMessageInfos.Clear();
 			//A3_3_1 add end
 
-			MLFile mLFile = new MLFile(EnumFileType.ExceptionArea);
+			MLFile mLFile = new MLFile(EnumFileType.Sort);
 			// The sort file is kept on the instance before input conversion, as later steps in
 			// this class read it.
 			this.m_oSortFile = mLFile;
@@ -476,7 +474,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			{
 				mLFile.FileInfoSettings.PathType = EnumPathType.Absolute;
 			}
-			UpdateHistoryItem historyItem = MLFileConverter.CreateUpdateHistoryItem(mLFile.FileInfoSettings);
+			UpdateHistoryItem historyItem = this.CreateUpdateHistoryItem(mLFile.FileInfoSettings);
 			mLFile.SetUpdateHistory(historyItem);
 			// Runs after the file is built, so the ODBC output sees the finished sort settings.
 			this.OutputSortFileOdbcSettings();
@@ -492,7 +490,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				// text that the catch block reads.
 				if (oFileData.DataType != LayoutDataTypes.GlobalCheckSheet)
 				{
-					MLFileConverter.SetMLConvertExceptionHeader(MLFileConverter.EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.GlobalCheckTable);
+					this.SetMLConvertExceptionHeader(MLFileConverter.EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.GlobalCheckTable);
 					throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.InvalidLayoutType");
 				}
 				this.m_eConvertFileType = MLFileConverter.EnumConvertFileType.GlobalCheckTable;
@@ -511,18 +509,18 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				{
 					mLFile.FileInfoSettings.PathType = EnumPathType.Absolute;
 				}
-				UpdateHistoryItem historyItem = MLFileConverter.CreateUpdateHistoryItem(mLFile.FileInfoSettings);
+				UpdateHistoryItem historyItem = this.CreateUpdateHistoryItem(mLFile.FileInfoSettings);
 				mLFile.SetUpdateHistory(historyItem);
 				return mLFile;
 			}
 			catch (Exception ex)
 			{
-				if (Manager.Convert != null)
+				if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null)
 				{
-					Manager.Convert.HandleException(ex, false);
+					TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(ex, false);
 				}
-				sError = MLFileConverter.GetMLConvertExceptionMessage(ex);
-				MLFileConverter.ClearMLConvertExceptionHeader();
+				sError = this.GetMLConvertExceptionMessage(ex);
+				this.ClearMLConvertExceptionHeader();
 			}
 			return null;
 		}
@@ -534,7 +532,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			{
 				if (oFileData.DataType != LayoutDataTypes.GlobalTable)
 				{
-					MLFileConverter.SetMLConvertExceptionHeader(MLFileConverter.EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.GlobalTable);
+					this.SetMLConvertExceptionHeader(MLFileConverter.EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.GlobalTable);
 					throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.InvalidLayoutType");
 				}
 				this.m_eConvertFileType = MLFileConverter.EnumConvertFileType.GlobalTable;
@@ -552,7 +550,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				{
 					mLFile.FileInfoSettings.PathType = EnumPathType.Absolute;
 				}
-				UpdateHistoryItem historyItem = MLFileConverter.CreateUpdateHistoryItem(mLFile.FileInfoSettings);
+				UpdateHistoryItem historyItem = this.CreateUpdateHistoryItem(mLFile.FileInfoSettings);
 				mLFile.SetUpdateHistory(historyItem);
 				// ODBC settings are written only after the table file is built successfully; a
 				// failure before this point skips them.
@@ -561,12 +559,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			}
 			catch (Exception ex)
 			{
-				if (Manager.Convert != null)
+				if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null)
 				{
-					Manager.Convert.HandleException(ex, false);
+					TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(ex, false);
 				}
-				sError = MLFileConverter.GetMLConvertExceptionMessage(ex);
-				MLFileConverter.ClearMLConvertExceptionHeader();
+				sError = this.GetMLConvertExceptionMessage(ex);
+				this.ClearMLConvertExceptionHeader();
 			}
 			return null;
 		}
@@ -578,7 +576,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			{
 				if (oFileData.DataType != LayoutDataTypes.Global)
 				{
-					MLFileConverter.SetMLConvertExceptionHeader(MLFileConverter.EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.Global);
+					this.SetMLConvertExceptionHeader(MLFileConverter.EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.Global);
 					throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.InvalidLayoutType");
 				}
 				this.m_eConvertFileType = MLFileConverter.EnumConvertFileType.Global;
@@ -612,18 +610,18 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				{
 					mLFile.FileInfoSettings.PathType = EnumPathType.Absolute;
 				}
-				UpdateHistoryItem historyItem = MLFileConverter.CreateUpdateHistoryItem(mLFile.FileInfoSettings);
+				UpdateHistoryItem historyItem = this.CreateUpdateHistoryItem(mLFile.FileInfoSettings);
 				mLFile.SetUpdateHistory(historyItem);
 				return mLFile;
 			}
 			catch (Exception ex)
 			{
-				if (Manager.Convert != null)
+				if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null)
 				{
-					Manager.Convert.HandleException(ex, false);
+					TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(ex, false);
 				}
-				sError = MLFileConverter.GetMLConvertExceptionMessage(ex);
-				MLFileConverter.ClearMLConvertExceptionHeader();
+				sError = this.GetMLConvertExceptionMessage(ex);
+				this.ClearMLConvertExceptionHeader();
 			}
 			return null;
 		}
@@ -636,7 +634,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				// A head/tail sheet whose purpose is Global is rejected here as a wrong type.
 				if (oFileData.DataType != LayoutDataTypes.LayoutHeadTail || oFileData.LayoutMain.SheetPurpose == SheetPurposes.Global)
 				{
-					MLFileConverter.SetMLConvertExceptionHeader(MLFileConverter.EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.HeadFooter);
+					MLFileConverter.SetMLConvertExceptionHeader(MLFileConverter.EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.HeadTail);
 					throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.InvalidLayoutType");
 				}
 				this.m_sConvertOldPath = sConvertOldPath;
@@ -647,7 +645,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				this.m_oWarningMessageInfos.Clear();
 				//A3_3_1 add end
 
-				MLFile mLFile = new MLFile(EnumFileType.HeadFooter);
+				MLFile mLFile = new MLFile(EnumFileType.HeadTail);
 				// The layout file is kept on the instance before variables and design settings are
 				// converted, as later steps in this class read it.
 				this.m_oLayoutFile = mLFile;
@@ -680,7 +678,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					                                  Convert.ToDouble(m_oPrinter.PrinterInfo.Device.Dpm), 
 					                                  flag, 
 					                                  m_oPrinter.PrinterInfo, 
-					                                  Manager.Printer.Fonts, 
+					                                  TELRIVIA.MLV5.MLConvert.Manager.Printer.Fonts, 
 					                                  mLFile.InputSettings, 
 					                                  false, 
 					                                  true, 
@@ -704,7 +702,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				if (mLFile.DesignSettings.FrontSettings.DesignObjects.HasOutsideObject)
 				{
 					//A3_3 amend start
-					mLFile.DesignSettings.FrontDisplaySettings.ItemSettings.OutsidePalleteVisibility = EnumOutsidePaletteVisibility.HideAlways;
+					mLFile.DesignSettings.FrontDisplaySettings.ItemSettings.OutsidePalleteVisibility = EnumOutsidePaletteVisibility.Collapsed;
 					//A3_3 amend end
 				}
 				// The back-side palette setting is touched only for two-sheet layouts on a printer
@@ -715,7 +713,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					if (oFileData.LayoutMain.LayoutObjects[1].Count > 0 && mLFile.DesignSettings.BackSettings.DesignObjects.HasOutsideObject)
 					{
 						//A3_3 amend start
-						mLFile.DesignSettings.BackDisplaySettings.ItemSettings.OutsidePalleteVisibility = EnumOutsidePaletteVisibility.HideAlways;
+						mLFile.DesignSettings.BackDisplaySettings.ItemSettings.OutsidePalleteVisibility = EnumOutsidePaletteVisibility.Collapsed;
 						//A3_3 amend end
 					}
 				}
@@ -726,18 +724,18 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				{
 					mLFile.FileInfoSettings.PathType = EnumPathType.Absolute;
 				}
-				UpdateHistoryItem historyItem = MLFileConverter.CreateUpdateHistoryItem(mLFile.FileInfoSettings);
+				UpdateHistoryItem historyItem = this.CreateUpdateHistoryItem(mLFile.FileInfoSettings);
 				mLFile.SetUpdateHistory(historyItem);
 				return mLFile;
 			}
 			catch (Exception ex)
 			{
-				if (Manager.Convert != null)
+				if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null)
 				{
-					Manager.Convert.HandleException(ex, false);
+					TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(ex, false);
 				}
-				sError = MLFileConverter.GetMLConvertExceptionMessage(ex);
-				MLFileConverter.ClearMLConvertExceptionHeader();
+				sError = this.GetMLConvertExceptionMessage(ex);
+				this.ClearMLConvertExceptionHeader();
 			}
 			return null;
 		}

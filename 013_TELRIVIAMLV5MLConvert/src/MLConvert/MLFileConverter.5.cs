@@ -8,8 +8,6 @@ using System.Windows.Media.Imaging;
 
 using TELRIVIA.MLV5.MLConvert.App;
 using TELRIVIA.MLV5.MLConvert.App.Data;
-using TELRIVIA.MLV5.MLConvert.App.Library;
-using TELRIVIA.MLV5.MLConvert.ClrWrapper;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.CheckTable;
 using TELRIVIA.MLV5.Common.CheckTable.Data;
@@ -19,15 +17,10 @@ using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Graphic.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Message;
-using TELRIVIA.MLV5.Common.Obj;
 using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Preset.Data;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.Setting.Data;
-using TELRIVIA.MLV5.Common.String;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Common.Variable.String;
 
 using Telrivia.MultiLabelist.LayoutFile;
 using Telrivia.MultiLabelist.PrinterFile;
@@ -140,7 +133,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             oMLFile.InputSettings.InputObjects.UpdateVariableSetting(oMLFile.Variables, sV5GlobalFilePath, oGlobalFile != null ? oGlobalFile.Variables : null);
             
             //ボタンP表示時のInputWidthを設定
-            List<Input> listInputItem = oMLFile.InputSettings.InputObjects.GetInputItems(EnumGetInputItemsMask.AllData);
+            List<Input> listInputItem = oMLFile.InputSettings.InputObjects.GetInputItems(EnumGetInputItemsMask.All);
             // Each input that shows a popup button gets 16 added to its width to make room for the
             // button. For example, a width of 120 becomes 136.
             if(listInputItem != null || listInputItem.Count > 0)
@@ -175,11 +168,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     this.m_oPrinter.PrinterInfo.Device.Dpm,
                     bDisuseDoubleSided,
                     this.m_oPrinter.PrinterInfo,
-                    Manager.Printer.Fonts,
+                    TELRIVIA.MLV5.MLConvert.Manager.Printer.Fonts,
                     oMLFile.InputSettings,
                     false,
                     false,
-                    this.GetString,
+                    MLFileConverter.GetString,
                     oMLFile.Variables,
                     true,
                     oMLFile,
@@ -196,14 +189,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // related layouts and a non-empty second page.
             if (oMLFile.DesignSettings.FrontSettings.DesignObjects.HasOutsideObject)
             {
-                oMLFile.DesignSettings.FrontDisplaySettings.ItemSettings.OutsidePalleteVisibility = EnumOutsidePaletteVisibility.Bottom;
+                oMLFile.DesignSettings.FrontDisplaySettings.ItemSettings.OutsidePalleteVisibility = EnumOutsidePaletteVisibility.VisibleAtBottomSide;
             }
 
             if (this.m_oPrinter.PrinterInfo.Device.BothSide && oFileData.LayoutMain.RelatedLayoutCount == 2)
             {
                 if (oFileData.LayoutMain.LayoutObjects[1].Count > 0 && oMLFile.DesignSettings.BackSettings.DesignObjects.HasOutsideObject)
                 {
-                    oMLFile.DesignSettings.BackDisplaySettings.ItemSettings.OutsidePalleteVisibility = EnumOutsidePaletteVisibility.Bottom;
+                    oMLFile.DesignSettings.BackDisplaySettings.ItemSettings.OutsidePalleteVisibility = EnumOutsidePaletteVisibility.VisibleAtBottomSide;
                 }
             }
 
@@ -313,9 +306,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
             catch (Exception ex)
             {
-                if (Manager.Convert != null)
+                if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null)
                 {
-                    Manager.Convert.HandleException(ex, false);
+                    TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(ex, false);
                 }
 
                 sError = GetMLConvertExceptionMessage(ex);
@@ -371,8 +364,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             bool bError = false;
 
             PresetFileResource oPresetFileResource = null;
-            Data.FieldSettings oNewFieldSettings = null;
-            Data.FieldSettings oOldFieldSettings = null;
+            Preset.Data.FieldSettings oNewFieldSettings = null;
+            Preset.Data.FieldSettings oOldFieldSettings = null;
             FileStream oPresetSettingsStream = null;
             PresetSettings oPresetSettings = null;
 
@@ -424,7 +417,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         {
                             ArrayOfInputObject inputObjects = this.GetCurrentMLV5InputObjects();
                             var oEnableSearchKeyInputItems = inputObjects.GetInputItems(EnumGetInputItemsMask.EnableSearchKeyData);
-                            oNewFieldSettings = Data.FieldSettings.Create(oEnableSearchKeyInputItems);
+                            oNewFieldSettings = Preset.Data.FieldSettings.Create(oEnableSearchKeyInputItems);
                             oOldFieldSettings = this.CreateOldFieldSettings(arrayFileData, oNewFieldSettings);
                             oNewFieldSettings.Update(oOldFieldSettings);
 
@@ -436,17 +429,17 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         }
                         else
                         {
-                            Data.PresetRecord oPresetRecord = Data.PresetRecord.Create(arrayFileData, oOldFieldSettings, oNewFieldSettings, oEncoding, EnumPresetRecordStatus.Updated);
+                            Preset.Data.PresetRecord oPresetRecord = Preset.Data.PresetRecord.Create(arrayFileData, oOldFieldSettings, oNewFieldSettings, oEncoding, EnumPresetRecordStatus.Updated);
                             oPresetFileResource.PresetRecords.Add(oPresetRecord);
                             oPresetRecord = null;
                             nRow++;
                             // nRow - 1 is the number of data rows read so far. The exception is
                             // thrown once that count exceeds MaxRecordCount, after the extra
                             // record has been added.
-                            if ((nRow - 1) > Data.PresetRecordBase.MaxRecordCount)
+                            if ((nRow - 1) > Preset.Data.PresetRecordBase.MaxRecordCount)
                             {
                                 //「エントリ可能行数の上限を超えています。」例外
-                                string error = Preset.StringResource.MessageBoxText.GetOutOfRangeEntryRecordCount(Data.PresetRecordBase.MaxRecordCount);
+                                string error = Preset.StringResource.MessageBoxText.GetOutOfRangeEntryRecordCount(Preset.Data.PresetRecordBase.MaxRecordCount);
                                 throw new Exception(error);
                             }
                         }
@@ -475,9 +468,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
             catch (Exception ex)
             {
-                if (Manager.Convert != null)
+                if (TELRIVIA.MLV5.MLConvert.Manager.Convert != null)
                 {
-                    Manager.Convert.HandleException(ex, false);
+                    TELRIVIA.MLV5.MLConvert.Manager.Convert.HandleException(ex, false);
                 }
 
                 sError = GetMLConvertExceptionMessage(ex);
@@ -517,10 +510,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         /// <param name="sArrayFileData">CSVデータ一覧</param>
         /// <param name="oNewFieldSettings">FieldSettings</param>
         /// <returns>FieldSettings</returns>
-        private Data.FieldSettings CreateOldFieldSettings(string[] sArrayFileData, Data.FieldSettings oNewFieldSettings)
+        private Preset.Data.FieldSettings CreateOldFieldSettings(string[] sArrayFileData, Preset.Data.FieldSettings oNewFieldSettings)
         {
-            Data.FieldSettings oOldFieldSettings = (Data.FieldSettings)oNewFieldSettings.Clone();
-            foreach (Data.FieldInformation oFieldSettings in oOldFieldSettings.FieldInformations)
+            Preset.Data.FieldSettings oOldFieldSettings = (Preset.Data.FieldSettings)oNewFieldSettings.Clone();
+            foreach (Preset.Data.FieldInformation oFieldSettings in oOldFieldSettings.FieldInformations)
             {
                 string sID = oFieldSettings.ObjectID;
                 string sFieldType = oFieldSettings.FieldType.ToString();
@@ -558,7 +551,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 sResult = sData.Substring(nIndex + 1);
                 if (sResult == "Cut")
                 {
-                    sResult = EnumFieldType.CutNumber.ToString();
+                    sResult = EnumFieldType.CutQuantity.ToString();
                 }
             }
 
@@ -661,7 +654,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     byte[] oGraphicData = null;
                     try
                     {
-                        ConvertBimap(oGraphicObject.BitmapData.Bitmap, EnumImageCompensation.Threshold, out nPixelWidth, out nPixelHeight, out oGraphicData);
+                        ConvertBimap(oGraphicObject.BitmapData.Bitmap, EnumImageCompensation.SimpleBinarization, out nPixelWidth, out nPixelHeight, out oGraphicData);
                     }
                     catch
                     {
@@ -809,7 +802,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 //画像補正方法
                 switch (eCompensation)
                 {
-                    case EnumImageCompensation.NONE:
+                    case EnumImageCompensation.None:
                         //4階調補正(明度変換)
                         oGraphicData = LibImage.GetBitmapBgra32Pixels(oBitmapImage);
                         break;
@@ -819,7 +812,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         oGraphicData = LibImage.Get1bppPixelsFromHalftonBitmapSource(oBitmapImage);
                         break;
 
-                    case EnumImageCompensation.Threshold:
+                    case EnumImageCompensation.SimpleBinarization:
                     default:
                         //しきい値補正
                         oGraphicData = LibImage.Get1bppPixelsFromBitmapSource(oBitmapImage, 128);

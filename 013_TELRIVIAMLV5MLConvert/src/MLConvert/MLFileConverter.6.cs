@@ -4,24 +4,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using TELRIVIA.MLV5.MLConvert.Properties;
 using Telrivia.MultiLabelist.LayoutFile;
-using Telrivia.MultiLabelist.OptionFile;
 
-using TELRIVIA.MLV5.Common.Check;
 using TELRIVIA.MLV5.Common.CheckTable;
-using TELRIVIA.MLV5.Common.Code;
-using TELRIVIA.MLV5.Common.CodeList;
-using TELRIVIA.MLV5.Common.Device;
-using TELRIVIA.MLV5.Common.Figure;
-using TELRIVIA.MLV5.Common.Figure.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Table;
-using TELRIVIA.MLV5.Common.Text;
 using Telrivia.MultiLabelist;
-using TELRIVIA.MLV5.Common.Database;
 #endregion
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
@@ -48,18 +38,18 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // throwing.
             if (oV5CheckTable.ColumnSelection.Items == null) { oV5CheckTable.ColumnSelection = new TELRIVIA.MLV5.Common.CheckTable.Data.ColumnSelection(); }
             if (oV5CheckTable.ColumnSelection.Items.Count() < columnSelectionItems) { oV5CheckTable.ColumnSelection = new TELRIVIA.MLV5.Common.CheckTable.Data.ColumnSelection(); }
-            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.DataA, true);
-            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.DataARange, oV4CheckTable.DataARangeAvailable);
+            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.Value1, true);
+            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.Range1, oV4CheckTable.DataARangeAvailable);
             // The value column stays visible when only its range was enabled in V4, because the
             // range is shown beside its value. DataA is always shown.
-            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.DataB, oV4CheckTable.DataBAvailable || oV4CheckTable.DataBRangeAvailable);
-            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.DataBRange, oV4CheckTable.DataBRangeAvailable);
-            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.DataC, oV4CheckTable.DataCAvailable || oV4CheckTable.DataCRangeAvailable);
-            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.DataCRange, oV4CheckTable.DataCRangeAvailable);
-            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.DataD, oV4CheckTable.DataDAvailable || oV4CheckTable.DataDRangeAvailable);
-            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.DataDRange, oV4CheckTable.DataDRangeAvailable);
-            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.DataE, oV4CheckTable.DataEAvailable || oV4CheckTable.DataERangeAvailable);
-            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.DataERange, oV4CheckTable.DataERangeAvailable);
+            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.Value2, oV4CheckTable.DataBAvailable || oV4CheckTable.DataBRangeAvailable);
+            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.Range2, oV4CheckTable.DataBRangeAvailable);
+            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.Value3, oV4CheckTable.DataCAvailable || oV4CheckTable.DataCRangeAvailable);
+            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.Range3, oV4CheckTable.DataCRangeAvailable);
+            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.Value4, oV4CheckTable.DataDAvailable || oV4CheckTable.DataDRangeAvailable);
+            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.Range4, oV4CheckTable.DataDRangeAvailable);
+            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.Value5, oV4CheckTable.DataEAvailable || oV4CheckTable.DataERangeAvailable);
+            oV5CheckTable.ColumnSelection.SetColumnVisibility(TELRIVIA.MLV5.Common.CheckTable.EnumCheckTableDataColumn.Range5, oV4CheckTable.DataERangeAvailable);
         }
 
         /// <summary>
@@ -230,11 +220,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         }
                         else if (oTableInfo.Compatibility)
                         {
-                            oTable.Type = TELRIVIA.MLV5.Common.Table.EnumTableType.Sv6;
+                            oTable.Type = TELRIVIA.MLV5.Common.Table.EnumTableType.Compatible;
                         }
                         else
                         {
-                            oTable.Type = TELRIVIA.MLV5.Common.Table.EnumTableType.Basic;
+                            oTable.Type = TELRIVIA.MLV5.Common.Table.EnumTableType.ML;
                         }
                     switch (oTableInfo.KeyType)
                     {
@@ -338,23 +328,23 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // Only the visibility array is replaced, and the rest of an existing selection is
             // kept.
             if (oV5Table.ColumnSelection.IsValueVisibility == null) { oV5Table.ColumnSelection.IsValueVisibility = new TELRIVIA.MLV5.Common.Table.Data.ColumnSelection().IsValueVisibility; }
-            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.DataA, true);
+            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.ConversionValue, true);
             // The V4 key range becomes the range of column A. The V4 data columns B to E shift to
             // V5 columns C to F, so V4 DataB drives V5 DataC.
-            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.DataARange, oV4Table.KeyRangeAvailable);
-            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.DataAOper, false);
+            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.ConversionRange, oV4Table.KeyRangeAvailable);
+            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.Condition, false);
             // V5 column B always holds V4 DataA, so it is always shown.
-            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.DataB, true);
-            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.DataC, oV4Table.DataBAvailable);
-            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.DataD, oV4Table.DataCAvailable);
-            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.DataE, oV4Table.DataDAvailable);
-            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.DataF, oV4Table.DataEAvailable);
+            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.ValueA, true);
+            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.ValueB, oV4Table.DataBAvailable);
+            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.ValueC, oV4Table.DataCAvailable);
+            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.ValueD, oV4Table.DataDAvailable);
+            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.ValueE, oV4Table.DataEAvailable);
             // V5 columns G to K have no V4 counterpart and are always hidden.
-            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.DataG, false);
-            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.DataH, false);
-            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.DataI, false);
-            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.DataJ, false);
-            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.DataK, false);
+            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.ValueF, false);
+            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.ValueG, false);
+            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.ValueH, false);
+            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.ValueI, false);
+            oV5Table.ColumnSelection.SetColumnVisibility(EnumTableDataColumn.ValueJ, false);
         }
 
         /// <summary>
@@ -458,15 +448,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch (eTableCells)
             {
                 case TableCells.データＡ:
-                    return EnumTableCell.DataA;
+                    return EnumTableCell.A;
                 case TableCells.データＢ:
-                    return EnumTableCell.DataB;
+                    return EnumTableCell.B;
                 case TableCells.データＣ:
-                    return EnumTableCell.DataC;
+                    return EnumTableCell.C;
                 case TableCells.データＤ:
-                    return EnumTableCell.DataD;
+                    return EnumTableCell.D;
                 case TableCells.データＥ:
-                    return EnumTableCell.DataE;
+                    return EnumTableCell.E;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertTableCell");
             }

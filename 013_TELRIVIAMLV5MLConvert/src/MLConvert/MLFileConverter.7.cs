@@ -8,7 +8,6 @@ using System.Drawing.Imaging;
 
 using Telrivia.MultiLabelist.LayoutFile;
 
-using TELRIVIA.MLV5.MLConvert.Properties;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
 {
@@ -288,8 +287,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 // example, two double-byte characters give a length of 4.
                                 oDTVariable.Length = Encoding.GetEncoding("shift_jis").GetByteCount(oData.FixedString);
                                 Common.Variable.Data.FixSettings oDTFixSetting = oDTVariable.FixSettings;
-                                oDTFixSetting.DataType = Common.Variable.EnumFixedDataType.String;
-                                oDTFixSetting.FixedData = oDTFixSetting.DataType == Common.Variable.EnumFixedDataType.String ? new MLEdit("shift_jis").GetLengthString(oData.FixedString, oDTVariable.Length) : oData.FixedString;
+                                oDTFixSetting.DataType = Common.Variable.EnumFixedDataType.Char;
+                                oDTFixSetting.FixedData = oDTFixSetting.DataType == Common.Variable.EnumFixedDataType.Char ? new MLEdit("shift_jis").GetLengthString(oData.FixedString, oDTVariable.Length) : oData.FixedString;
                                 oDTFixSetting.IsFixString = true;
                                 break;
                             case MergeTypes.Variable:
@@ -317,7 +316,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 // For AI symbols the FixedString holds the key used to look up the
                                 // AI setting. Its class and length become the child's name and
                                 // length.
-                                Common.App.Data.AISettingInfo oAISetting = Manager.App.CommonSettings.AISettingInfos.GetAISettingInfo(oData.FixedString);
+                                Common.App.Data.AISettingInfo oAISetting = TELRIVIA.MLV5.MLConvert.Manager.App.CommonSettings.AISettingInfos.GetAISettingInfo(oData.FixedString);
                                 oDTVariable.Name = oAISetting.Class;
                                 oDTVariable.Length = oAISetting.AILength;
                                 oDTVariable.AISettingInfo = oAISetting.Clone() as Common.App.Data.AISettingInfo;
@@ -339,7 +338,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 {
                     if (oVariableItem.Type == Common.Variable.EnumVariableType.Calculate)
                     {
-                        if (oVariableItem.CalculateSettings.CalculateType == Common.Variable.EnumCalculateType.Simple)
+                        if (oVariableItem.CalculateSettings.CalculateType == Common.Variable.EnumCalculateType.Expression)
                         {
                             string sDescription = string.Empty;
                             oVariableItem.CalculateSettings.ExpressionSettings.CreateOperators(oChildVariableItems, "shift_jis", true, out sDescription);
@@ -422,7 +421,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         oConvertedLayoutTotalSheetCountVariable.Name = oConvertedVariableName[GetTotalSheetCountNo()];
                         // The total-count field has a fixed width of 8 and is right-aligned.
                         oConvertedLayoutTotalSheetCountVariable.Length = 8;
-                        oConvertedLayoutTotalSheetCountVariable.SystemSettings.SystemType = Common.Variable.EnumSystemType.TotalCount;
+                        oConvertedLayoutTotalSheetCountVariable.SystemSettings.SystemType = Common.Variable.EnumSystemType.TotalPrintNumber;
                         oConvertedLayoutTotalSheetCountVariable.EditParameter.Alignment = Common.Variable.EnumAlignmentEdit.Right;
                         oMLFile.Variables.Add(oConvertedLayoutTotalSheetCountVariable);
                     }
@@ -595,7 +594,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 case ReferenceLocationTypes.Local:
                     return Common.Variable.EnumVariableReference.Local;
                 case ReferenceLocationTypes.Global:
-                    return Common.Variable.EnumVariableReference.Common;
+                    return Common.Variable.EnumVariableReference.Global;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertVariableReference");
             }
@@ -747,7 +746,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch (oVariable.InputType)
             {
                 case VariableInputTypes.AlphaNumeric:
-                    oNewInputSettings.InputType = Common.Variable.EnumVariableInputType.Keyboard;
+                    oNewInputSettings.InputType = Common.Variable.EnumVariableInputType.Char;
                     break;
                 case VariableInputTypes.FormattedAlphaNumeric:
                     oNewInputSettings.InputType = Common.Variable.EnumVariableInputType.FormattedKeyboard;
@@ -761,7 +760,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     }
                     else
                     {
-                        oNewInputSettings.InputType = Common.Variable.EnumVariableInputType.Keyboard;
+                        oNewInputSettings.InputType = Common.Variable.EnumVariableInputType.Char;
                     }
                     break;
                 case VariableInputTypes.Kanji:
@@ -783,11 +782,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 {
                     if (m_eConvertFileType != EnumConvertFileType.Global)
                     {
-                        oNewInputSettings.GraphicType = Common.Variable.EnumGraphicType.LayoutFile;
+                        oNewInputSettings.GraphicType = Common.Variable.EnumGraphicType.Local;
                     }
                     else
                     {
-                        oNewInputSettings.GraphicType = Common.Variable.EnumGraphicType.GlobalFile;
+                        oNewInputSettings.GraphicType = Common.Variable.EnumGraphicType.Global;
                     }
                 }
                 else

@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Common.Ruby;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.MLConvert.DC.Future.Common;
 using Telrivia.MultiLabelist.LayoutFile;
+using DateTimeSettings = TELRIVIA.MLV5.Common.Variable.Data.DateTimeSettings;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
 {
@@ -33,7 +32,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch (oVariable.FixedDataFormat)
             {
                 case DataFormatTypes.Ascii:
-                    setting.DataType = EnumFixedDataType.Normal;
+                    setting.DataType = EnumFixedDataType.Char;
                     break;
                 case DataFormatTypes.Hexadecimal:
                     setting.DataType = EnumFixedDataType.Hex;
@@ -43,7 +42,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
             // Normal text is passed through GetLengthString with the variable length. Hex strings
             // are kept exactly as written.
-            setting.FixedData = setting.DataType == EnumFixedDataType.Normal ? new MLEdit().GetLengthString(oVariable.FixedString, item.Length) : oVariable.FixedString;
+            setting.FixedData = setting.DataType == EnumFixedDataType.Char ? new MLEdit().GetLengthString(oVariable.FixedString, item.Length) : oVariable.FixedString;
 
             // Only the DataString variable type is converted as non-fixed text.
             if (oVariable.VariableType != VariableTypes.DataString)
@@ -204,7 +203,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     setting.PriceRoundSettings = null;
                     break;
                 case VariableCalculationTypes.PriceCheckCode:
-                    setting.CalculateType = EnumCalculateType.PriceCheck;
+                    setting.CalculateType = EnumCalculateType.PriceCheckCode;
                     PriceCheckCodeSettings pri = new PriceCheckCodeSettings();
                     ConvertPriceCheckCodeSettings(oVariable, oConvertedVariableNum, oConvertedVariableName, ref pri);
                     setting.ExpressionSettings = null;
@@ -383,7 +382,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     }
                     else
                     {
-                        item.ItemType = Common.Input.EnumCheckDigitItemType.Fix;
+                        item.ItemType = Common.Input.EnumCheckDigitItemType.Fixed;
                         item.FixedData = checkdigit;
                         item.StartPos = 1;
                         item.EndPos = checkdigit.Length;
@@ -438,7 +437,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
         private VariableItem ConvertVariableDateTime(Telrivia.MultiLabelist.LayoutFile.VariableObject oVariable, SortedList<string, VariableNumber> oConvertedVariableNum, SortedList<string, string> oConvertedVariableName)
         {
-            VariableItem item = new VariableItem(EnumVariableType.Datetime) { Number = oConvertedVariableNum[oVariable.No], Name = oConvertedVariableName[oVariable.No], Length = (int)oVariable.Length };
+            VariableItem item = new VariableItem(EnumVariableType.DateTime) { Number = oConvertedVariableNum[oVariable.No], Name = oConvertedVariableName[oVariable.No], Length = (int)oVariable.Length };
 
             DateTimeSettings setting = item.DateTimeSettings;
             setting.IsInput = oVariable.VariableType == VariableTypes.Input;
@@ -469,7 +468,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
             else
             {
-                setting.DateTimeType = EnumDateTimeType.RtcDate;
+                setting.DateTimeType = EnumDateTimeType.System;
             }
 
             #endregion
@@ -482,7 +481,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 if (oVariable.InputDateTimeErapseType == DateTimeErapseTypes.Constant)
                 {
                     PassTimeSettings pass_time_settings = setting.PassTimeSettings;
-                    pass_time_settings.Type = EnumPassTimeType.Fix;
+                    pass_time_settings.Type = EnumPassTimeType.Fixed;
                     pass_time_settings.PastOrFuture = EnumPastOrFuture.Future;
                     ConvertFixedPassTime(oVariable.InputDateTimeErapseValue, ref pass_time_settings);
                     // In week-only formats every offset part except Day is cleared, so only the
@@ -563,7 +562,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 if (oVariable.DateTimeErapseType == DateTimeErapseTypes.Constant)
                 {
                     PassTimeSettings pass_time_settings = setting.PassTimeSettings;
-                    pass_time_settings.Type = EnumPassTimeType.Fix;
+                    pass_time_settings.Type = EnumPassTimeType.Fixed;
                     pass_time_settings.PastOrFuture = EnumPastOrFuture.Future;
                     ConvertFixedPassTime(oVariable.DateTimeErapseValue, ref pass_time_settings);
                     if (pass_time_settings.Year != 0 || pass_time_settings.Month != 0 || pass_time_settings.Day != 0 || pass_time_settings.Hour != 0 || pass_time_settings.Minute != 0)
@@ -615,11 +614,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             if (oVariable.DateTime.CharacterType == CharacterTypes.SBC)
             {
-                setting.CharType = EnumCharType.SBC;
+                setting.CharType = EnumCharType.SingleByte;
             }
             else
             {
-                setting.CharType = EnumCharType.DBC;
+                setting.CharType = EnumCharType.MultiByte;
             }
 
             #endregion
@@ -627,7 +626,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // A fixed offset whose net effect moves the date backwards is stored as Past with
             // every part negated. For example Day=-3 becomes Past with Day=3. Mixed signs are
             // judged by the combined result relative to now.
-            if (setting.PassTimeSettings.IsPassTime && setting.PassTimeSettings.Type == EnumPassTimeType.Fix)
+            if (setting.PassTimeSettings.IsPassTime && setting.PassTimeSettings.Type == EnumPassTimeType.Fixed)
             {
                 bool minuspass = false;
                 try

@@ -154,7 +154,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                     oSequenceSettings.SequencePrinterSettings = oSequencePrinterSettings;
                     oSequenceSettings.SequenceCharSettings = null;
                     break;
-                case Variable.EnumSequenceType.Character:
+                case Variable.EnumSequenceType.Char:
                     Variable.Data.SequenceCharSettings oSequenceCharSettings = new Variable.Data.SequenceCharSettings();
                     ConvertSequenceCharSettings(oVariable, ref oSequenceCharSettings);
                     oSequenceSettings.SequenceLayoutSettings = null;
@@ -179,7 +179,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             }
 
             // 連番の保存値の設定
-            if (oSequenceSettings.SequenceDetailSettings.SaveMethod == Variable.EnumSequenceSaveMethod.Nothing) {
+            if (oSequenceSettings.SequenceDetailSettings.SaveMethod == Variable.EnumSequenceSaveMethod.None) {
                 // 連番を保存しない
                 oSequenceSettings.SaveValue = string.Empty;
                 // With no save method, every saved-value field is cleared so that nothing is left
@@ -196,7 +196,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 // the save date.
                 oSequenceSettings.SaveValueDate = DateTime.Now;
                 oSequenceSettings.SaveValueLastCharIndexes = null;
-                if (oSequenceSettings.SequenceType == Variable.EnumSequenceType.Character) {
+                if (oSequenceSettings.SequenceType == Variable.EnumSequenceType.Char) {
                     // 保存値の各文字が連番文字の何番目かを求める
                     List<int> oCharIndexes = new List<int>();
                     // Each character of the saved value is mapped to its position in the sequence
@@ -244,7 +244,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 case CounterTypes.Printer:
                     return Variable.EnumSequenceType.Printer;
                 case CounterTypes.AnyString:
-                    return Variable.EnumSequenceType.Character;
+                    return Variable.EnumSequenceType.Char;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertSequenceType");
             }
@@ -345,7 +345,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             oSettings.IncrementsCondition = ConvertIncrementsCondition(oVariable.CounterMode);
 
             // 印字ごとの増分の場合は、印字回数を設定する
-            if (oSettings.IncrementsCondition == Variable.EnumIncrementsCondition.EveryPrint) {
+            if (oSettings.IncrementsCondition == Variable.EnumIncrementsCondition.PrintNumber) {
                 // The print count is set only for every-print increments. For other conditions
                 // PrintNumber keeps its existing value.
                 oSettings.PrintNumber = (int)oVariable.CounterCommandCopyCount;
@@ -360,7 +360,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             // 判定値設定
             Variable.Data.JudgeValueSettings oJudgeValueSettings = oSettings.JudgeValueSettings;
             // 判定値設定は、保存方法＝判定値の保存の場合のみ
-            if (oSettings.SaveMethod == Variable.EnumSequenceSaveMethod.JudgeContents) {
+            if (oSettings.SaveMethod == Variable.EnumSequenceSaveMethod.CondtionItem) {
                 // Judge values are filled only for the JudgeContents save method. Otherwise the
                 // JudgeValueSettings object is left untouched.
                 ConvertJudgeValueSettings(oVariable, ref oJudgeValueSettings);
@@ -375,11 +375,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         private static Variable.EnumSequenceBaseType ConvertSequenceBaseType(CounterNotationSystemTypes eCounterNotationSystemTypes) {
             switch (eCounterNotationSystemTypes) {
                 case CounterNotationSystemTypes.Decimal:
-                    return Variable.EnumSequenceBaseType.Decimal;
+                    return Variable.EnumSequenceBaseType.Base10;
                 case CounterNotationSystemTypes.Hexadecimal:
-                    return Variable.EnumSequenceBaseType.Hexadecimal;
+                    return Variable.EnumSequenceBaseType.Base16;
                 case CounterNotationSystemTypes.Alphabet:
-                    return Variable.EnumSequenceBaseType.Alphabet;
+                    return Variable.EnumSequenceBaseType.Base36;
                 case CounterNotationSystemTypes.Other:
                     return Variable.EnumSequenceBaseType.Other;
                 default:
@@ -395,7 +395,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         private static Variable.EnumIncrementsCondition ConvertIncrementsCondition(CounterModes eCounterModes) {
             switch (eCounterModes) {
                 case CounterModes.EachPrint:
-                    return Variable.EnumIncrementsCondition.EveryPrint;
+                    return Variable.EnumIncrementsCondition.PrintNumber;
                 case CounterModes.PrinterSetupCounts:
                     return Variable.EnumIncrementsCondition.EveryPrinterSetting;
                 case CounterModes.JudgeNone:
@@ -415,11 +415,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         private static Variable.EnumSequenceSaveMethod ConvertSaveMathod(CounterSaveTypes eCounterSaveTypes) {
             switch (eCounterSaveTypes) {
                 case CounterSaveTypes.None:
-                    return Variable.EnumSequenceSaveMethod.Nothing;
+                    return Variable.EnumSequenceSaveMethod.None;
                 case CounterSaveTypes.CounterValueOnly:
-                    return Variable.EnumSequenceSaveMethod.ThisValue;
+                    return Variable.EnumSequenceSaveMethod.SingleItem;
                 case CounterSaveTypes.SpecifyValueUse:
-                    return Variable.EnumSequenceSaveMethod.JudgeContents;
+                    return Variable.EnumSequenceSaveMethod.CondtionItem;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertSaveMathod");
             }
@@ -490,7 +490,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             SortedList<string, Variable.Data.VariableNumber> oConvertedVariableNum,
             SortedList<string, string> oConvertedVariableName) {
             // 変数の基本情報
-            Variable.Data.VariableItem oVariableItem = new Variable.Data.VariableItem(Variable.EnumVariableType.SymbolChar) {
+            Variable.Data.VariableItem oVariableItem = new Variable.Data.VariableItem(Variable.EnumVariableType.Symbol) {
                 Number = oConvertedVariableNum[oVariable.No],
                 Name = oConvertedVariableName[oVariable.No],
                 Length = (int)oVariable.Length,
@@ -564,7 +564,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             Variable.Data.SystemSettings oSystemSettings = oVariableItem.SystemSettings;
 
             // システムの種別
-            oSystemSettings.SystemType = Variable.EnumSystemType.LabelNumber;
+            oSystemSettings.SystemType = Variable.EnumSystemType.PrintNumber;
 
             return oVariableItem;
         }
@@ -775,7 +775,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 // ML4層では特掲税はなかったので、固有の設定はない
                 oSettings.IsFixed = false;
                 // ML4層の計算方法では機能しないが固定値を設定する
-                oSettings.TaxSelectionType = Common.Input.EnumTaxSelectionType.Input;
+                oSettings.TaxSelectionType = Common.Input.EnumTaxSelectionType.User;
                 // 計算範囲
                 oSettings.TaxSelectionNumber = oVariableObject.TaxRateType == TaxRateTypes.Tax1 ? 1 : 2;    // 税率１以外は税率２と判断
             }
@@ -791,13 +791,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             // this step, and any value not listed throws.
             switch (eTaxCalculationTypes) {
                 case TaxCalculationTypes.TaxInclude:
-                    return Common.Input.EnumTaxType.TaxIncluded;            // 税込み金額
+                    return Common.Input.EnumTaxType.Included;            // 税込み金額
                 case TaxCalculationTypes.TaxExclude:
-                    return Common.Input.EnumTaxType.TaxNotIncluded;         // 税抜き金額
+                    return Common.Input.EnumTaxType.Excluded;         // 税抜き金額
                 case TaxCalculationTypes.OnlyTaxInclude:           // 税込み金額から税金を分離
-                    return Common.Input.EnumTaxType.SeparateTax;
+                    return Common.Input.EnumTaxType.Outside;
                 case TaxCalculationTypes.OnlyTax:                  // 消費税
-                    return Common.Input.EnumTaxType.Tax;
+                    return Common.Input.EnumTaxType.Inside;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertTaxType");
             }
@@ -814,13 +814,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             // 13, and banker's rounding gives 12.
             switch (eTaxRoundingTypes) {
                 case TaxRoundingTypes.Omit:
-                    return Common.Input.EnumTaxRoundType.Down;          // 切り捨て
+                    return Common.Input.EnumTaxRoundType.RoundDown;          // 切り捨て
                 case TaxRoundingTypes.RoundUp:
-                    return Common.Input.EnumTaxRoundType.Round;         // 四捨五入
+                    return Common.Input.EnumTaxRoundType.RoundedNearest;         // 四捨五入
                 case TaxRoundingTypes.AddUp:
-                    return Common.Input.EnumTaxRoundType.Up;            // 切り上げ
+                    return Common.Input.EnumTaxRoundType.RoundUp;            // 切り上げ
                 case TaxRoundingTypes.BanquersRounding:
-                    return Common.Input.EnumTaxRoundType.BanquersRounding;  // 偶数取り
+                    return Common.Input.EnumTaxRoundType.RoundedEnhance;  // 偶数取り
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertTaxRoundType");
             }

@@ -9,16 +9,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
     using TELRIVIA.MLV5.Common.File;
     using TELRIVIA.MLV5.Common.File.Data;
     using TELRIVIA.MLV5.Common.MLConvert;
-    using TELRIVIA.MLV5.Common.MLService;
     using TELRIVIA.MLV5.Common.Printer;
     using TELRIVIA.MLV5.Common.Variable;
     using TELRIVIA.MLV5.Common.Variable.Data;
     using TELRIVIA.MLV5.MLConvert.App.Data;
-    using TELRIVIA.MLV5.MLConvert.MLPrinterMonitor;
     using Telrivia.MultiLabelist;
     using Telrivia.MultiLabelist.LayoutFile;
     using Telrivia.MultiLabelist.PrinterFile;
-    using TELRIVIA.MLV5.Common.Serial;
 
     public partial class MLFileConverter
     {

@@ -6,6 +6,7 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Design;
 using System.Windows.Media.Imaging;
 using System.Windows;
+using PrinterFont = Telrivia.MultiLabelist.PrinterFile.PrinterFont;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert
 {
@@ -23,9 +24,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			oTarget = new TELRIVIA.MLV5.Common.Design.Data.Barcode();
 			// MLV5 デザインオブジェクト  
 			oTarget.Name = string.Empty;
-			oTarget.Rotation = this.ConvertRotation(oLayoutBarcode.Rotation);
-			oTarget.PrintColor = this.ConvertPrintColor(oLayoutBarcode.PrintColor);
-			oTarget.PrintMode = this.ConvertPrintMode(oLayoutBarcode.Printable);
+			oTarget.Rotation = MLFileConverter.ConvertRotation(oLayoutBarcode.Rotation);
+			oTarget.PrintColor = MLFileConverter.ConvertPrintColor(oLayoutBarcode.PrintColor);
+			oTarget.PrintMode = MLFileConverter.ConvertPrintMode(oLayoutBarcode.Printable);
 			oTarget.CanMouseOperation = oLayoutBarcode.MouseUnlock;
 			// MLV5 バーコード  
 			oTarget.DataType = ConvertDataType(oLayoutBarcode.DataType);
@@ -47,7 +48,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			oTarget.BarRatio = ConvertBarRatio(oLayoutBarcode.BarRatioType);
 			// Expanded-stacked symbols get 22 segments when the source count is 0; every other
 			// symbol keeps the source value unchanged, including 0.
-			if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Gs1_databar_expanded_stacked_cc || oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Gs1_databar_expanded_stacked)
+			if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Gs1DataBar_ExpandedStackedComposite || oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Gs1DataBar_ExpandedStacked)
 			{
 				if (oLayoutBarcode.SegmentCount == 0)
 				{
@@ -66,7 +67,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			// Print-condition settings are converted through a DesignObject local because the
 			// method takes a ref of the base type. oTarget itself is not reassigned, so any
 			// replacement made through the ref is not seen here.
-			if (oTarget.PrintMode == EnumPrintMode.PrintConditionSettings)
+			if (oTarget.PrintMode == EnumPrintMode.Condition)
 			{
 				TELRIVIA.MLV5.Common.Design.Data.DesignObject oDesignObject = oTarget;
 				ConvertPrintConditionSettings(oLayoutBarcode, ref oDesignObject);
@@ -107,8 +108,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			// font-not-found exception can be thrown.
 			switch (oTarget.AddCharDescription)
 			{
-				case TELRIVIA.MLV5.Common.Design.EnumAddCharDescription.NoDescription:
-				case TELRIVIA.MLV5.Common.Design.EnumAddCharDescription.TopDescription:
+				case TELRIVIA.MLV5.Common.Design.EnumAddCharDescription.None:
+				case TELRIVIA.MLV5.Common.Design.EnumAddCharDescription.Top:
 					//文字を付けない場合、また、上部の場合は、設定は利用しない。
 					break;
 				default:
@@ -134,23 +135,23 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			switch (GetBarcodeTypes(oLayoutBarcode.Kind))
 			{
 				case BarcodeTypes.Set_A:
-					oTarget.CharSet = EnumCharSet.SetA;
+					oTarget.CharSet = EnumCharSet.CodeA;
 					break;
 				case BarcodeTypes.Set_B:
-					oTarget.CharSet = EnumCharSet.SetB;
+					oTarget.CharSet = EnumCharSet.CodeB;
 					break;
 				case BarcodeTypes.Set_C:
-					oTarget.CharSet = EnumCharSet.SetC;
+					oTarget.CharSet = EnumCharSet.CodeC;
 					break;
 				case BarcodeTypes.Code_128:
-					oTarget.CharSet = EnumCharSet.Neutral;
+					oTarget.CharSet = EnumCharSet.CodeNone;
 					break;
 			}
 
 			// 自動CD
 			if (oLayoutBarcode.AutoCheckDigit == false)
 			{
-				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.NoCheck;
+				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.None;
 			}
 			else
 			{
@@ -166,8 +167,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			// logged. The branches that follow do the same for JAN8/EAN8 with 7 digits, UPC-A with
 			// 11 and UPC-E with 11. Only fixed data is tested, because variable data has no length
 			// known at conversion time.
-			if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Jan13_Ean13 && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.NoCheck
-					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Fixed && oTarget.PasteData.Length == 12)
+			if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.JanEan13 && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.None
+					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Paste && oTarget.PasteData.Length == 12)
 			{
 				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.Auto;
 				// A fresh settings object replaces any earlier one; only its CheckDigitType is
@@ -177,8 +178,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 				OutputWarningLog(GetString("W_AddCdAutomaticSettings.log"));
 			}
-			else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Jan8_Ean8 && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.NoCheck
-					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Fixed && oTarget.PasteData.Length == 7)
+			else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.JanEan8 && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.None
+					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Paste && oTarget.PasteData.Length == 7)
 			{
 				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.Auto;
 				oTarget.CdAutomaticSettings = new TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings();
@@ -186,8 +187,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 				OutputWarningLog(GetString("W_AddCdAutomaticSettings.log"));
 			}
-			else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Upc_a && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.NoCheck
-					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Fixed && oTarget.PasteData.Length == 11)
+			else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.UpcA && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.None
+					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Paste && oTarget.PasteData.Length == 11)
 			{
 				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.Auto;
 				oTarget.CdAutomaticSettings = new TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings();
@@ -195,8 +196,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 				OutputWarningLog(GetString("W_AddCdAutomaticSettings.log"));
 			}
-			else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Upc_e && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.NoCheck
-					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Fixed && oTarget.PasteData.Length == 11)
+			else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.UpcE && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.None
+					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Paste && oTarget.PasteData.Length == 11)
 			{
 				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.Auto;
 				oTarget.CdAutomaticSettings = new TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings();
@@ -208,7 +209,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 			if (oLayoutBarcode.AutoStartStopBehavior == AutoStartStopBehaviors.Use)
 			{
-				if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Nw_7 ||
+				if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Codabar ||
 					oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Codabar ||
 					oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Abc_codabar)
 				{
@@ -241,7 +242,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 						}
 					}
 				}
-				else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Code_39_std)
+				else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Code39)
 				{
 					// For Code 39 only "*" is kept as a start or stop character. Any other
 					// non-empty value is cleared and a warning is logged. An empty value is kept
@@ -339,27 +340,27 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				case BarcodeTypes.Jan13_Ean13:
 				case BarcodeTypes.Jan13_Ean13_Top:
 				case BarcodeTypes.Jan13_Ean13_Bottom:
-					return EnumSymbolTypes.Jan13_Ean13;
+					return EnumSymbolTypes.JanEan13;
 
 				case BarcodeTypes.Jan8_Ean8:
 				case BarcodeTypes.Jan8_Ean8_Top:
 				case BarcodeTypes.Jan8_Ean8_Bottom:
-					return EnumSymbolTypes.Jan8_Ean8;
+					return EnumSymbolTypes.JanEan8;
 
 				case BarcodeTypes.NW_7:
-					return EnumSymbolTypes.Nw_7;
+					return EnumSymbolTypes.Codabar;
 
 				case BarcodeTypes.Code_39_std:
-					return EnumSymbolTypes.Code_39_std;
+					return EnumSymbolTypes.Code39;
 
 				case BarcodeTypes.Interleave_2_of5:
 					return EnumSymbolTypes.Itf;
 
 				case BarcodeTypes.Matrix_2_of5:
-					return EnumSymbolTypes.Matrix_2_of5;
+					return EnumSymbolTypes.Matrix2of5;
 
 				case BarcodeTypes.Code_93:
-					return EnumSymbolTypes.Code_93;
+					return EnumSymbolTypes.Code93;
 
 				case BarcodeTypes.Codabar:
 					return EnumSymbolTypes.Codabar;
@@ -371,22 +372,22 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					return EnumSymbolTypes.Jan14_Ean14;
 
 				case BarcodeTypes.Code_128:
-					return EnumSymbolTypes.Code_128;
+					return EnumSymbolTypes.Code128;
 
 				case BarcodeTypes.Set_A:
-					return EnumSymbolTypes.Code_128;
+					return EnumSymbolTypes.Code128;
 
 				case BarcodeTypes.Set_B:
-					return EnumSymbolTypes.Code_128;
+					return EnumSymbolTypes.Code128;
 
 				case BarcodeTypes.Set_C:
-					return EnumSymbolTypes.Code_128;
+					return EnumSymbolTypes.Code128;
 
 				case BarcodeTypes.Code_2_of5:
 					throw new MLConverterErrorException("MLConverterErrorException.ConvertSymbolTypesMsi"); // 指定されたバーコードの種類は定義されていません。
 
 				case BarcodeTypes.Code_2_of5K:
-					return EnumSymbolTypes.Code_2_of5;
+					return EnumSymbolTypes.Industrial2of5;
 
 				case BarcodeTypes.Code_2_of5SJ:
 					return EnumSymbolTypes.Code_2_of5_sj;
@@ -404,87 +405,87 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				case BarcodeTypes.UPCA_UCCEC1:
 				case BarcodeTypes.UPCA_UCCEC1_Top:
 				case BarcodeTypes.UPCA_UCCEC1_Bottom:
-					return EnumSymbolTypes.Upc_a;
+					return EnumSymbolTypes.UpcA;
 
 				case BarcodeTypes.UPCE_UCCEC1:
 				case BarcodeTypes.UPCE_UCCEC1_Top:
 				case BarcodeTypes.UPCE_UCCEC1_Bottom:
-					return EnumSymbolTypes.Upc_e;
+					return EnumSymbolTypes.UpcE;
 
 				case BarcodeTypes.Ean_128:
-					return EnumSymbolTypes.Ean_128;
+					return EnumSymbolTypes.Gs1_128;
 
 				case BarcodeTypes.GS1_DATABAR_OMNI_CC:
-					return EnumSymbolTypes.Rss_14_cc;
+					return EnumSymbolTypes.Gs1DataBar_OmnidirectionalComposite;
 
 				case BarcodeTypes.GS1_DATABAR_OMNI:
-					return EnumSymbolTypes.Rss_14;
+					return EnumSymbolTypes.Gs1DataBar_Omnidirectional;
 
 				case BarcodeTypes.GS1_DATABAR_TRUNCATED_CC:
-					return EnumSymbolTypes.Rss_14_truncated_cc;
+					return EnumSymbolTypes.Gs1DataBar_TruncatedComposite;
 
 				case BarcodeTypes.GS1_DATABAR_TRUNCATED:
-					return EnumSymbolTypes.Rss_14_truncated;
+					return EnumSymbolTypes.Gs1DataBar_Truncated;
 
 				case BarcodeTypes.GS1_DATABAR_STACKED_CC:
-					return EnumSymbolTypes.Rss_14_stacked_cc;
+					return EnumSymbolTypes.Gs1DataBar_StackedComposite;
 
 				case BarcodeTypes.GS1_DATABAR_STACKED:
-					return EnumSymbolTypes.Rss_14_stacked;
+					return EnumSymbolTypes.Gs1DataBar_Stacked;
 
 				case BarcodeTypes.GS1_DATABAR_STACKEDOMNI_CC:
-					return EnumSymbolTypes.Rss_14_stacked_omnidirectional_cc;
+					return EnumSymbolTypes.Gs1DataBar_StackedOmnidirectionalComposite;
 
 				case BarcodeTypes.GS1_DATABAR_STACKEDOMNI:
-					return EnumSymbolTypes.Rss_14_stacked_omnidirectional;
+					return EnumSymbolTypes.Gs1DataBar_StackedOmnidirectional;
 
 				case BarcodeTypes.GS1_DATABAR_LIM_CC:
-					return EnumSymbolTypes.Rss_14_lim_cc;
+					return EnumSymbolTypes.Gs1DataBar_LimitedComposite;
 
 				case BarcodeTypes.GS1_DATABAR_LIM:
-					return EnumSymbolTypes.Rss_14_lim;
+					return EnumSymbolTypes.Gs1DataBar_Limited;
 
 				case BarcodeTypes.JAN13_CC:
-					return EnumSymbolTypes.Jan13_Ean13_cc;
+					return EnumSymbolTypes.Ean13_Composite;
 
 				case BarcodeTypes.JAN8_CC:
-					return EnumSymbolTypes.Jan8_Ean8_cc;
+					return EnumSymbolTypes.Ean8_Composite;
 
 				case BarcodeTypes.UPCA_CC:
-					return EnumSymbolTypes.Upc_a_cc;
+					return EnumSymbolTypes.UpcA_Composite;
 
 				case BarcodeTypes.UPCE_CC:
-					return EnumSymbolTypes.Upc_e_cc;
+					return EnumSymbolTypes.UpcE_Composite;
 
 				case BarcodeTypes.GS1_128_CC_AB:
-					return EnumSymbolTypes.Gs1_128_cc_ab;
+					return EnumSymbolTypes.Gs1_128_CompositeCCAB;
 
 				case BarcodeTypes.GS1_128_CC_C:
-					return EnumSymbolTypes.Gs1_128_cc_c;
+					return EnumSymbolTypes.Gs1_128_CompositeCCC;
 
 				case BarcodeTypes.GS1_DATABAR_EXP_CC:
-					return EnumSymbolTypes.Gs1_databar_expanded_cc;
+					return EnumSymbolTypes.Gs1DataBar_ExpandedComposite;
 
 				case BarcodeTypes.GS1_DATABAR_EXP:
-					return EnumSymbolTypes.Gs1_databar_expanded;
+					return EnumSymbolTypes.Gs1DataBar_Expanded;
 
 				case BarcodeTypes.GS1_DATABAR_EXP_STACKED_CC:
-					return EnumSymbolTypes.Gs1_databar_expanded_stacked_cc;
+					return EnumSymbolTypes.Gs1DataBar_ExpandedStackedComposite;
 
 				case BarcodeTypes.GS1_DATABAR_EXP_STACKED:
-					return EnumSymbolTypes.Gs1_databar_expanded_stacked;
+					return EnumSymbolTypes.Gs1DataBar_ExpandedStacked;
 
 				case BarcodeTypes.Pdf_417:
-					return EnumSymbolTypes.Pdf_417;
+					return EnumSymbolTypes.Pdf417;
 
 				case BarcodeTypes.Mic_pdf_417:
-					return EnumSymbolTypes.Micro_pdf_417;
+					return EnumSymbolTypes.MicroPdf;
 
 				case BarcodeTypes.QR_Model2:
-					return EnumSymbolTypes.Qr_model2;
+					return EnumSymbolTypes.QrCode_Model2;
 
 				case BarcodeTypes.MICRO_QR_CODE:
-					return EnumSymbolTypes.Micro_qr_code;
+					return EnumSymbolTypes.MicroQr;
 
 				case BarcodeTypes.VeryCode:
 					throw new MLConverterErrorException("MLConverterErrorException.ConvertSymbolTypesVeryCode");
@@ -493,13 +494,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					return EnumSymbolTypes.Data_matrix_eecxxx;
 
 				case BarcodeTypes.Maxi_code:
-					return EnumSymbolTypes.Maxi_code;
+					return EnumSymbolTypes.MaxiCode;
 
 				case BarcodeTypes.AZTEC_CODE:
 					return EnumSymbolTypes.Aztec_code;
 
 				case BarcodeTypes.JAPANESEPOST:
-					return EnumSymbolTypes.Postnet_japan_pdr;
+					return EnumSymbolTypes.CustomerBarcode;
 
 				case BarcodeTypes.POSTNET:
 					return EnumSymbolTypes.Postnet;
@@ -522,13 +523,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				case BarcodeTypes.Jan8_Ean8_Bottom:
 				case BarcodeTypes.UPCA_UCCEC1_Bottom:
 				case BarcodeTypes.UPCE_UCCEC1_Bottom:
-					return EnumAddCharDescription.BottomDescription;
+					return EnumAddCharDescription.Bottom;
 
 				case BarcodeTypes.Jan13_Ean13_Top:
 				case BarcodeTypes.Jan8_Ean8_Top:
 				case BarcodeTypes.UPCA_UCCEC1_Top:
 				case BarcodeTypes.UPCE_UCCEC1_Top:
-					return EnumAddCharDescription.TopDescription;
+					return EnumAddCharDescription.Top;
 
 				case BarcodeTypes.EcoCode:
 					return EnumAddCharDescription.BelowInsertAndInput;
@@ -537,7 +538,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					return EnumAddCharDescription.ReloadData;
 
 				default:
-					return EnumAddCharDescription.NoDescription;
+					return EnumAddCharDescription.None;
 			}
 		}
 
@@ -587,11 +588,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			switch (eBarRatioTypes)
 			{
 				case BarRatioTypes.BarRatio2To1:
-					return EnumBarRatio.TwoToOne;
+					return EnumBarRatio.Narrow1_Wide2;
 				case BarRatioTypes.BarRatio2To5To1:
-					return EnumBarRatio.TwoDotFiveToOne;
+					return EnumBarRatio.Narrow2_Wide5;
 				case BarRatioTypes.BarRatio3To1:
-					return EnumBarRatio.ThreeToOne;
+					return EnumBarRatio.Narrow1_Wide3;
 				case BarRatioTypes.BarRatioFixedInGS1Databar:
 				case BarRatioTypes.BarRatioFixedInSymbolSettings:
 					return EnumBarRatio.ZeroFixed;

@@ -14,7 +14,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
     /// Entry point for the converter. In unattended mode it talks to the calling process through
     /// shared memory: it sends log lines and overwrite questions and reads back the answers.
     /// </summary>
-    public class Manager : ManagerBase {
+    public class Manager : TELRIVIA.MLV5.Common.MLConvert.ManagerBase {
 
         #region 変数定義
 
@@ -22,7 +22,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         private ProcessCommunication m_oProcComm;
 
         /// <summary>
-        /// Answer last given to the overwrite question. Cancel means ask again. Any other value is
+        /// Answer last given to the overwrite question. None means ask again. Any other value is
         /// reused for every later existing file.
         /// </summary>
         private EnumOutputAction m_eAutoOutPutFileAction;
@@ -177,7 +177,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 m_oProcComm = new ProcessCommunication(TELRIVIA.MLV5.MLConvert.Manager.MutexName, TELRIVIA.MLV5.MLConvert.Manager.InfoMapName, TELRIVIA.MLV5.MLConvert.Manager.SendMapName, TELRIVIA.MLV5.MLConvert.Manager.RecvMapName);
 
                 // 出力ファイルアクション
-                m_eAutoOutPutFileAction = EnumOutputAction.Cancel;
+                m_eAutoOutPutFileAction = EnumOutputAction.None;
 
                 // ログ出力(開始)
                 AutoOutputLog(TELRIVIA.MLV5.MLConvert.Manager.TargetPath, base.GetString("StsStart.log"));
@@ -253,22 +253,22 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                             // 処理なし
                             return;
                         // 正常領域のエラー
-                        case EnumProgressErrorCause.InvalidArgments:                // 不正な引数
-                        case EnumProgressErrorCause.InvalidBeginFile:               // ファイルなし
-                        case EnumProgressErrorCause.InvalidMargeType:
-                        case EnumProgressErrorCause.InvalidHeadFile:                // ヘッドファイル無し
-                        case EnumProgressErrorCause.InvalidTailFile:                // テイルファイル無し
-                        case EnumProgressErrorCause.InvalidOutPutFilePath:          // 出力先が指定していない
-                        case EnumProgressErrorCause.InvalidOutPutFile:              // 出力先が存在しない
-                        case EnumProgressErrorCause.InvalidPresetFile:
-                        case EnumProgressErrorCause.UpdateSkip:
-                        case EnumProgressErrorCause.ConvertError:
-                        case EnumProgressErrorCause.NotExistGlobalFile:
-                        case EnumProgressErrorCause.NotExistMultiColumnFile:
-                        case EnumProgressErrorCause.NotExistMultiCheckColumnFile:
+                        case EnumProgressErrorCause.I_Cancel:
+                        case EnumProgressErrorCause.W_ReferPath:
+                        case EnumProgressErrorCause.W_ReferFileOpen:
+                        case EnumProgressErrorCause.W_ReferConvert:
+                        case EnumProgressErrorCause.W_ReferFileSave:
+                        case EnumProgressErrorCause.W_InternalPath:
+                        case EnumProgressErrorCause.W_InternalFileOpen:
+                        case EnumProgressErrorCause.W_InternalConvert:
+                        case EnumProgressErrorCause.W_InternalFileSave:
+                        case EnumProgressErrorCause.W_PresetPath:
+                        case EnumProgressErrorCause.W_PresetFileOpen:
+                        case EnumProgressErrorCause.W_PresetConvert:
+                        case EnumProgressErrorCause.W_PresetFileSave:
                         // These causes still produce output, so they are logged as finished with
                         // exit code 1 rather than as errors.
-                        case EnumProgressErrorCause.ConvertWarning:                 // 作成成功警告
+                        case EnumProgressErrorCause.W_Parameter:
                             // 作成完了
                             AutoOutputLog(sPath, TELRIVIA.MLV5.MLConvert.Manager.Convert.GetString(
                                 "StsEnd.log",
@@ -276,11 +276,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                             Environment.ExitCode = 1;
                             return;
                         // 異常ファイル
-                        case EnumProgressErrorCause.InvalidLayoutFile:
-                        case EnumProgressErrorCause.InvalidLayoutOperation:
-                        case EnumProgressErrorCause.InvalidPresetData:
-                        case EnumProgressErrorCause.InvalidOutPutFile_Variable:
-                        case EnumProgressErrorCause.InvalidRfidFile:
+                        case EnumProgressErrorCause.E_SelectPrinter:
+                        case EnumProgressErrorCause.E_RelatedLayout:
+                        case EnumProgressErrorCause.E_OutPathError:
+                        case EnumProgressErrorCause.E_FileOpen:
+                        case EnumProgressErrorCause.E_Convert:
                             // 作成失敗
                             AutoOutputLog(sPath, TELRIVIA.MLV5.MLConvert.Manager.Convert.GetString(
                                 "StsError.log",
@@ -288,17 +288,17 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                             Environment.ExitCode = 2;
                             return;
                         // Sets the exit code without writing any log line.
-                        case EnumProgressErrorCause.DefaultError:
+                        case EnumProgressErrorCause.E_FileSave:
                             
                             Environment.ExitCode = 2;
                             return;
-                        case EnumProgressErrorCause.UserCancel:                     // 作成中断
+                        case EnumProgressErrorCause.E_Exception:
                             Environment.ExitCode = 2;
                             // Falls through the switch to the shared exit code 2 below.
                             break;
                     }
                     
-                    // Also reached for UserCancel.
+                    // Also reached for E_Exception.
                     Environment.ExitCode = 2;
                     return;
 
@@ -391,8 +391,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 eFileType == EnumFileType.Layout ||
                 eFileType == EnumFileType.Unknown ||
                 eFileType == EnumFileType.Sort ||
-                eFileType == EnumFileType.Head ||
-                eFileType == EnumFileType.Tail
+                eFileType == EnumFileType.HeadTail ||
+                eFileType == EnumFileType.HeadTail
                 ) {
                 return Path.Combine(Path.GetDirectoryName(sFullPath), Path.GetFileNameWithoutExtension(sFullPath)) + "." + TELRIVIA.MLV5.Common.File.Library.GetFileExt(eFileType);
             } else {
@@ -415,7 +415,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             if (System.IO.File.Exists(sFullPath)) {
 
                 // 前回の変換状態が「変換有」の場合
-                if (m_eAutoOutPutFileAction == EnumOutputAction.Cancel) {
+                if (m_eAutoOutPutFileAction == EnumOutputAction.None) {
                     bool fSend;
                     string sCommand
                       = Library.CreateFilenameCheckCommand(sFullPath);
@@ -489,7 +489,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                     return m_eAutoOutPutFileAction;
                 }
             } else {
-                return EnumOutputAction.Overwrite;
+                return EnumOutputAction.OverWrite;
             }
 
             // Reached only after a parse failure, so it returns Skip.

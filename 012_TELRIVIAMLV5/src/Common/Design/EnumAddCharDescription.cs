@@ -46,5 +46,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumAddCharDescription.Bottom")]
         Bottom,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        BelowInsertAndInput,
+        ReloadData,
     }
 }

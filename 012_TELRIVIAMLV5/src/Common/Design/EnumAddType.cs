@@ -27,6 +27,11 @@ namespace TELRIVIA.MLV5.Common.Design
         /// 数値
         /// </summary>
         [DisplayString(ResourceKey = "EnumAddType.Numeric")]
-        Numeric
+        Numeric,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        OddPlace,
+        EvenPlace,
+        Original,
+        MeshCode,
     }
 }

@@ -27,6 +27,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// 細
         /// </summary>
         [DisplayString(ResourceKey = "EnumBarRatio.AnyRatio")]
-        AnyRatio
+        AnyRatio,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        ZeroFixed,
     }
 }

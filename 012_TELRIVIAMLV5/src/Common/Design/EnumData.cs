@@ -167,6 +167,22 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumCheckDigitType.CUSTOM")]
         CUSTOM,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        TypeA,
+        TypeB,
+        TypeC,
+        Original,
+        Original1,
+        Original2,
+        PZN,
+        Decimal,
+        CodeBarABCStartA,
+        CodeBarABCStartB,
+        CodeBarABCStartC,
+        CodeBarABCStartD,
+        CodeBarABCStartST,
+        Codablock,
+        Auto,
     }
     #endregion
 
@@ -351,6 +367,11 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumMAXICodeMode.Reader")]
         Reader = 3,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Zero,
+        One,
+        Two,
+        Three,
     }
     #endregion
 
@@ -370,6 +391,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumMicroPDFMode.Binary")]
         Binary = 1,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Truncation,
     }
     #endregion
 
@@ -389,7 +412,9 @@ namespace TELRIVIA.MLV5.Common.Design
         /// <summary>ウィンドウズGDIフォント</summary>
         [DisplayString(ResourceKey = "EnumFontType.WindowsGDI")]
         WindowsGDI = 2,
-
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Font8x12,
+        Vector,
     }
     #endregion
 
@@ -482,6 +507,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumPrinterKanjiCode.JIS")]
         JIS = 1,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        None,
     }
     /// @~VarEnd@
     #endregion
@@ -524,6 +551,10 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumPrintColor.Red")]
         Red,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        VeryDarkGray,
+        塗り潰し縦,
+        塗り潰し横,
     }
     /// @~VarEnd@
     #endregion
@@ -696,6 +727,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumHeadBlock.RightSide")]
         RightSide,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        PrintingPosition,
     }
     #endregion
 
@@ -1196,6 +1229,9 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumInletType.TAG_IT_HF_F")]
         TAG_IT_HF_F = 4,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        IC,
+        LabelTop,
     }
     /// @~VarEnd@
     #endregion
@@ -1424,7 +1460,9 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey ="EnumConditionType.GlobalCheckTable")]
         GlobalCheckTable = 5,
-
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        VariableValue,
+        ReferTable,
     }
     #endregion
 

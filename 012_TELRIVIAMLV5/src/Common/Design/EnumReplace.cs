@@ -21,6 +21,10 @@ namespace TELRIVIA.MLV5.Common.Design
         /// エラー
         /// </summary>
         [DisplayString(ResourceKey = "EnumReplace.Error")]
-        Error
+        Error,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Nothing,
+        LeftSuppress,
+        ZipNum,
     }
 }

@@ -21,6 +21,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// 後
         /// </summary>
         [DisplayString(ResourceKey = "EnumSendTiming.After")]
-        After
+        After,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Nothing,
     }
 }

@@ -21,6 +21,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// 回数
         /// </summary>
         [DisplayString(ResourceKey = "EnumTagErrorIgnore.Number")]
-        Number = 2
+        Number = 2,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Alltimes,
     }
 }

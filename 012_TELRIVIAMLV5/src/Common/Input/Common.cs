@@ -244,6 +244,9 @@ namespace TELRIVIA.MLV5.Common.Input
         NoPrint = 1,
         [DisplayString(ResourceKey = "EnumPrintDataType.RePrint")]
         RePrint = 2,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Cancel,
+        Closing,
     }
 
     /// <summary>
@@ -323,6 +326,8 @@ namespace TELRIVIA.MLV5.Common.Input
         Relative = 0,
         [DisplayString(ResourceKey = "EnumStartMethod.Absolute")]
         Absolute = 1,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        None,
     }
 
     /// <summary>
@@ -506,6 +511,21 @@ namespace TELRIVIA.MLV5.Common.Input
         JudgeLayout = 24,
         [DisplayString(ResourceKey = "EnumOperation.DataClear")]
         DataClear = 25,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        ConfirmF5,
+        ConfirmF6,
+        PreviewLabelPosition,
+        AllClear,
+        EditCancel,
+        Left,
+        Right,
+        GroupPrintByteUp,
+        SwitchLayout,
+        SinglePrintByteDown,
+        OtherTick,
+        PreviewTick,
+        ChangeNext,
+        ClearExt,
     }
 
     /// <summary>
@@ -525,6 +545,11 @@ namespace TELRIVIA.MLV5.Common.Input
         CurrentPage = 2,
         [DisplayString(ResourceKey = "EnumPrintDataUnit.RowRange")]
         RowRange = 3,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Normal,
+        Reprint,
+        Temporary,
+        Preview,
     }
 
     /// <summary>
@@ -582,6 +607,14 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumSortingMarkCutType.PrintNumber")]
         PrintNumber = 6,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        TopForward,
+        TopBackward,
+        LeftForward,
+        LeftBackward,
+        RightForward,
+        RightBackward,
+        Center,
     }
 
     /// <summary>
@@ -614,6 +647,8 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumHeaderOutputTiming.ItemValue")]
         ItemValue = 4,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        FirstPages,
     }
 
     /// <summary>
@@ -646,6 +681,8 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumTailOutputTiming.ItemValue")]
         ItemValue = 4,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        FinalPage,
     }
 
     /// <summary>
@@ -678,6 +715,9 @@ namespace TELRIVIA.MLV5.Common.Input
         Base = 1,
         [DisplayString(ResourceKey = "EnumTargetDate.System")]
         System = 2,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        PrintDate,
+        SystemCurrent,
     }
 
     /// <summary>
@@ -741,6 +781,8 @@ namespace TELRIVIA.MLV5.Common.Input
         HundredsPlace = 5,
         [DisplayString(ResourceKey = "EnumTaxRoundPoint.ThousandsPlace")]
         ThousandsPlace = 6,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Man,
     }
 
     /// <summary>
@@ -777,6 +819,9 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumInputRoundType.Digit")]
         Digit = 1,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        RoundDown,
+        Round,
     }
 
     /// <summary>
@@ -808,6 +853,9 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumInputExponentPos.End")]
         End = 1,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        AfterComma,
+        BeforeComma,
     }
 
     /// <summary>
@@ -830,6 +878,10 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumGetInputItemsMask.All")]
         All = 2,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        None,
+        EnableSearchKeyData,
+        GetByVariable,
     }
 
     /// <summary>
@@ -899,6 +951,8 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumPosAndSizeType.Custom")]
         Custom = 3,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        OriginalSize,
     }
 
     /// <summary>

@@ -28,6 +28,8 @@ namespace TELRIVIA.MLV5.Common.Input
         /// 中央
         /// </summary>
         [DisplayString(ResourceKey = "EnumAlignmentEdit.Center")]
-        Center
+        Center,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        BothAlignment,
     }
 }

@@ -15,6 +15,8 @@ namespace TELRIVIA.MLV5.Common.Input
         /// 画像ファイル指定
         /// </summary>
         [DisplayString(ResourceKey = "EnumBackgroundType.Image")]
-        Image
+        Image,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        FreeString,
     }
 }

@@ -15,6 +15,9 @@ namespace TELRIVIA.MLV5.Common.Input
         /// システム日付
         /// </summary>
         [DisplayString(ResourceKey = "EnumCalculateDate.System")]
-        System
+        System,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        June,
+        April,
     }
 }

@@ -28,6 +28,11 @@ namespace TELRIVIA.MLV5.Common.Input
         /// 数値
         /// </summary>
         [DisplayString(ResourceKey = "EnumCheckDigitAddType.Numeric")]
-        Numeric
+        Numeric,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Add,
+        Ignore,
+        Subtract,
+        Modulus,
     }
 }

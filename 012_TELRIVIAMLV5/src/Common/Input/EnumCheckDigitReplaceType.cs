@@ -22,6 +22,10 @@ namespace TELRIVIA.MLV5.Common.Input
         /// エラー
         /// </summary>
         [DisplayString(ResourceKey = "EnumCheckDigitReplaceType.Error")]
-        Error
+        Error,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        OnlyInsert,
+        NonZeroSupression,
+        ZeroSupression,
     }
 }

@@ -23,6 +23,8 @@ namespace TELRIVIA.MLV5.Common.Input
         /// 全角
         /// </summary>
         [DisplayString(ResourceKey = "EnumCommaEdit.Full")]
-        Full
+        Full,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        CommaPosition,
     }
 }

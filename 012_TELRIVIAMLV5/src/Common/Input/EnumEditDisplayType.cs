@@ -23,6 +23,8 @@ namespace TELRIVIA.MLV5.Common.Input
         /// <summary>
         /// 印字式番号
         /// </summary>
-        PrintNumber
+        PrintNumber,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        SelectionDisplay,
     }
 }

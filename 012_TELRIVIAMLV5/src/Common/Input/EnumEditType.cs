@@ -33,6 +33,10 @@ namespace TELRIVIA.MLV5.Common.Input
         /// 価格(四捨五入)
         /// </summary>
         [DisplayString(ResourceKey = "EnumEditType.PriceRound")]
-        PriceRound
+        PriceRound,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Normal,
+        GapOut,
+        PriceValidation,
     }
 }

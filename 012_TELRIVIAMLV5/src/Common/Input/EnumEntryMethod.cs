@@ -21,6 +21,8 @@ namespace TELRIVIA.MLV5.Common.Input
         /// 画像パス
         /// </summary>
         [DisplayString(ResourceKey = "EnumEntryMethod.Path")]
-        Path
+        Path,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Database,
     }
 }

@@ -15,6 +15,8 @@ namespace TELRIVIA.MLV5.Common.Input
         /// AND
         /// </summary>
         [DisplayString(ResourceKey = "EnumExternalFileConditionType.AND")]
-        AND
+        AND,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        NoCondition,
     }
 }

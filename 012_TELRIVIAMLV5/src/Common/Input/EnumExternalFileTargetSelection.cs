@@ -15,6 +15,8 @@ namespace TELRIVIA.MLV5.Common.Input
         /// 条件指定
         /// </summary>
         [DisplayString(ResourceKey = "EnumExternalFileTargetSelection.Condition")]
-        Condition
+        Condition,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        FieldsUsedForOperation,
     }
 }

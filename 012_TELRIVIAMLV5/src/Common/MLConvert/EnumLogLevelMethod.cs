@@ -8,5 +8,8 @@ public enum EnumLogLevelMethod
     [DisplayStringAttribute(ResourceKey="EnumLogLevelMethod.Warning")]
     Warning,
     [DisplayStringAttribute(ResourceKey="EnumLogLevelMethod.Information")]
-    Information 
+    Information, 
+    /// <summary>ログはファイルにだけ出力する（ログ画面には出さない）</summary>
+    [DisplayStringAttribute(ResourceKey="EnumLogLevelMethod.OutFile")]
+    OutFile,
 }

@@ -39,6 +39,12 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// <summary>
         /// 拡大縮小文字
         /// </summary>
-        Scalable
+        Scalable,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        BitmapFont,
+        MappingCharacterFont,
+        CharacterFont,
+        SymbolFont,
+        MangaFont,
     }
 }

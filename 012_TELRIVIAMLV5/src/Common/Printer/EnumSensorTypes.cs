@@ -57,6 +57,11 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// 帳票用[4インチ帳票モード]
         /// </summary>
         [DisplayString(ResourceKey = "EnumSensorTypes.JournalLabel")]
-        JournalLabel
+        JournalLabel,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        NonSensor,
+        NotchSensor,
+        BlackBarSensor,
+        ReflectiveSensor,
     }
 }

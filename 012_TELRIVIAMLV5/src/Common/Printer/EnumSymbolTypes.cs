@@ -231,6 +231,15 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// <summary>
         /// rMQRコード      [2二次元]
         /// </summary>
-        RmQr = 49
+        RmQr = 49,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Abc_codabar,
+        Jan14_Ean14,
+        Code_2_of5_sj,
+        Code_2_of5_cd,
+        Data_matrix_eecxxx,
+        Aztec_code,
+        Postnet,
+        AUTOMATIC,
     }
 }

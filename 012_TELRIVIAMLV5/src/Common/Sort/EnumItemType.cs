@@ -12,6 +12,9 @@ namespace TELRIVIA.MLV5.Common.Sort
         Numeric = 0,
         /// <summary>文字列</summary>
         [DisplayStringAttribute(ResourceKey="EnumItemType.Char")]
-        Char = 1
+        Char = 1,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Variable,
+        Input,
     }
 }

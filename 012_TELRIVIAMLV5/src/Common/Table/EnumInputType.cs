@@ -11,5 +11,8 @@ public enum EnumInputType
     Numeric = 0,
     /// <summary>文字列</summary>
     [DisplayStringAttribute(ResourceKey = "EnumInputType.Char")]
-    Char = 1
+    Char = 1,
+    // 旧形式ファイル変換（MLConvert）が使う名前
+    NoInput,
+    ValueInput,
 }

@@ -15,7 +15,10 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// コピー開始位置 後ろから
         /// </summary>
         [DisplayString(ResourceKey = "EnumCopyTiming.After")]
-        After = 1
+        After = 1,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Record,
+        Once,
     }
     #endregion
 }

@@ -22,7 +22,9 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// 実行時
         /// </summary>
         [DisplayString(ResourceKey = "EnumDateTimeType.Variable")]
-        Variable
+        Variable,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Number,
     };
     #endregion
     #endregion

@@ -17,7 +17,10 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// 文字列の右
         /// </summary>
         [DisplayString(ResourceKey = "EnumExponentPos.End")]
-        End
+        End,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Max,
+        Min,
     };
     #endregion
     #endregion

@@ -27,7 +27,10 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// グラフィック
         /// </summary>
         [DisplayString(ResourceKey = "EnumGraphicType.Graphic")]
-        Graphic = 3
+        Graphic = 3,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        MasterData,
+        CommonFile,
     };
     #endregion
 }

@@ -27,7 +27,12 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// リンクアイテム
         /// </summary>
         [DisplayString(ResourceKey = "EnumIncrementsCondition.Link")]
-        Link = 3
+        Link = 3,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        EveryPrinterSetting,
+        IsNotJudged,
+        EveryJudgment,
+        Logic,
     };
 
     #endregion

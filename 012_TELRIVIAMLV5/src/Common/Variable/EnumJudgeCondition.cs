@@ -17,7 +17,10 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// 文字列
         /// </summary>
         [DisplayString(ResourceKey = "EnumJudgeCondition.Char")]
-        Char = 1
+        Char = 1,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        LessThanOrEqualTo,
+        GreaterThanOrEqual,
     };
     #endregion
 }

@@ -21,7 +21,11 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// 全体に寄せる
         /// </summary>
         [DisplayString(ResourceKey = "EnumReplaceDirection.All")]
-        All = 2
+        All = 2,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        SingleByte,
+        DoubleByte,
+        Iso646,
     };
     #endregion
 }

@@ -17,7 +17,9 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// 小数点以下
         /// </summary>
         [DisplayString(ResourceKey = "EnumRoundType.Digit")]
-        Digit
+        Digit,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Round,
     };
     #endregion
     #endregion

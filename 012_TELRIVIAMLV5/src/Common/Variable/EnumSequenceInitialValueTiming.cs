@@ -27,7 +27,9 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// 日付繰り上がり
         /// </summary>
         [DisplayString(ResourceKey = "EnumSequenceInitialValueTiming.Day")]
-        Day = 3
+        Day = 3,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        AfterPrintPreparation,
     };
     #endregion
     #endregion

@@ -17,7 +17,9 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// High Capacity ADC Media
         /// </summary>
         [DisplayString(ResourceKey = "EnumSymbolType.HighCapacityADCMedia")]
-        HighCapacityADCMedia
+        HighCapacityADCMedia,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Barcode,
     };
     #endregion
     #endregion

@@ -22,7 +22,10 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// グラフィック
         /// </summary>
         [DisplayString(ResourceKey = "EnumVariableInputType.Graphic")]
-        Graphic
+        Graphic,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        FormattedKeyboard,
+        Kanji,
     };
     #endregion
     #endregion

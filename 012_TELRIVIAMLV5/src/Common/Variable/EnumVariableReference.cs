@@ -17,7 +17,13 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// グローバル変数
         /// </summary>
         [DisplayString(ResourceKey = "EnumVariableReference.Global")]
-        Global
+        Global,
+        // 旧形式ファイル変換（MLConvert）が使う名前
+        Layout,
+        ItemIndependence,
+        Number,
+        CurrentFileOnly,
+        Address,
     };
     #endregion
     #endregion

@@ -1,5 +1,4 @@
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Common.App.StringResource;
 using TELRIVIA.MLV5.Common.App.Data.Log;
 using TELRIVIA.MLV5.Common.File;
 using System;
@@ -130,7 +129,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.Data
             {
                 // A missing file is not an error; bIsSuccess stays true and sError stays empty,
                 // and the defaults are returned.
-                if (File.Exists(FilePath) == true)
+                if (System.IO.File.Exists(FilePath) == true)
                 {
                     using (Stream oStream = new FileStream(FilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {

@@ -28,11 +28,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.Data
             FileInfo oFileInfo = new FileInfo(oItem.FileFullPath);
             if (oFileInfo.Extension.ToLower() == ".mllay")
             {
-                oItem.FileType = MLV5.Common.MLConvert.EnumFileType.mllay;
+                oItem.FileType = MLV5.Common.MLConvert.EnumFileType.Layout;
             }
             else if (oFileInfo.Extension.ToLower() == ".mlden")
             {
-                oItem.FileType = MLV5.Common.MLConvert.EnumFileType.mlden;
+                oItem.FileType = MLV5.Common.MLConvert.EnumFileType.Sort;
             }
             else { return false; }
 
@@ -40,7 +40,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.Data
             // sort as text in that same format.
             oItem.CreateDateTime = oFileInfo.CreationTime.ToString("yyyy/MM/dd HH:mm:ss");
             oItem.UpdateDateTime = oFileInfo.LastWriteTime.ToString("yyyy/MM/dd HH:mm:ss");
-            oItem.ConvertStatus = EnumConvertStatus.NotConverted;
+            oItem.ConvertStatus = EnumConvertStatus.BeforeConvert;
             Add(oItem);
 
 

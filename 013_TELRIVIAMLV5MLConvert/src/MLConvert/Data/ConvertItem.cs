@@ -191,7 +191,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.Data
             get {
                 // While Waiting, an empty string is returned, though the stored text is kept and
                 // shows again once the status changes.
-                if (m_sConvertStatus == EnumConvertStatus.Waiting)
+                if (m_sConvertStatus == EnumConvertStatus.BeforeConvert)
                 {
                     return string.Empty;
                 }
@@ -266,17 +266,17 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.Data
             if (propertyName == "ConvertStatusString")
             {
                 //Warning　表示させたい文字列は、ConvertStatusString で取得しておく。
-                if (this.ConvertStatus == MLV5.Common.MLConvert.EnumConvertStatus.Warning)
+                if (this.ConvertStatus == MLV5.Common.MLConvert.EnumConvertStatus.ConvertedWarn)
                 {
                     this.SetErrorInfo(info, this.ConvertStatusString, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Information);
                 }
                 //Cancel　表示させたい文字列は、ConvertStatusString　で取得しておく。
-                else if (this.ConvertStatus == MLV5.Common.MLConvert.EnumConvertStatus.Cancel)
+                else if (this.ConvertStatus == MLV5.Common.MLConvert.EnumConvertStatus.ConvertedInfo)
                 {
                     this.SetErrorInfo(info, this.ConvertStatusString, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
                 }
                 //Error　表示させたい文字列は、ConvertStatusString　で取得しておく。
-                else if (this.ConvertStatus == MLV5.Common.MLConvert.EnumConvertStatus.Error)
+                else if (this.ConvertStatus == MLV5.Common.MLConvert.EnumConvertStatus.ConvertedError)
                 {
                     this.SetErrorInfo(info, this.ConvertStatusString, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
                 }

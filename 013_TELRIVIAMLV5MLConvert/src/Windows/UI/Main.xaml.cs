@@ -131,7 +131,7 @@ namespace TELRIVIA.MLV5.MLConvert.Windows.UI
         {
             if (this.ViewModel.ConvertViewModel.IsApplicationIdle == false) {
 
-                if (this.ViewModel.ConvertViewModel.Status == Common.App.EnumStatus.Formaterting) {
+                if (this.ViewModel.ConvertViewModel.Status == Common.App.EnumStatus.Convert) {
                     TELRIVIA.MLV5.Controls.MessageBoxBase.ShowInformationLevelMessage(GetString("Message.I_NotClosingForConvert"));
                 }
                 e.Cancel = true;

@@ -26,7 +26,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.Dialog
         /// <summary>
         /// [説明]プリンタタブパネル
         /// </summary>
-        private Printer m_oPrinter;
+        private OptionPages.Printer m_oPrinter;
         /// <summary>
         /// [説明]デザインタブパネル
         /// </summary>

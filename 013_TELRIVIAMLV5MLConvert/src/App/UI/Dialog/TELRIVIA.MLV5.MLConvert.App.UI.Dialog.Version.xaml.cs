@@ -6,7 +6,6 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.Dialog
     using System.Windows;
     using System.Windows.Controls;
     using TELRIVIA.MLV5.Controls;
-    using TELRIVIA.MLV5.MLConvert.Manager;
 
     /// <summary>
     /// バージョン情報ダイアログです。
@@ -42,7 +41,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.Dialog
             var aptProduct = Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyProductAttribute)) as AssemblyProductAttribute;
 
             //// 製品名とインストールエディションを表示します。
-            lblProduct.Text = string.Format("{0} {1}", aptProduct.Product, App.InstallEditionName);
+            lblProduct.Text = string.Format("{0} {1}", aptProduct.Product, TELRIVIA.MLV5.MLConvert.Manager.App.InstallEditionName);
 
             // プロセスのビット数を取得
             string strBitProcess = string.Empty;
@@ -98,7 +97,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.Dialog
         private void btnDownloadSite_Click(object sender, RoutedEventArgs e)
         {
             // ダウンロードサイトを開く
-            Process.Start(App.DownloadSiteURL);
+            Process.Start(TELRIVIA.MLV5.MLConvert.Manager.App.DownloadSiteURL);
         }
 
         /// <summary>
@@ -112,7 +111,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.Dialog
             {
                 // Any failure opening help is passed to HandleException so the dialog stays open
                 // instead of the exception escaping the click handler.
-                App.ShowHelp(this.HelpId);
+                TELRIVIA.MLV5.MLConvert.Manager.App.ShowHelp(this.HelpId);
             }
             catch (Exception ex)
             {

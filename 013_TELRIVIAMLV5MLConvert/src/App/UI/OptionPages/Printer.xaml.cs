@@ -5,8 +5,7 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLConvert.App.Data;
-using TELRIVIA.MLV5.MLConvert.App.Data.Option;
-using TELRIVIA.MLV5.MLConvert.Manager;
+using static TELRIVIA.MLV5.MLConvert.App.Data.Option;
 using Telrivia.MultiLabelist.PrinterFile;
 
 namespace TELRIVIA.MLV5.MLConvert.App.UI.OptionPages

@@ -4,7 +4,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.OptionPages
     using System.ComponentModel;
     using System.Windows;
     using DevExpress.Xpf.Editors;
-    using TELRIVIA.MLV5.MLConvert.App.Data.Option;
+    using static TELRIVIA.MLV5.MLConvert.App.Data.Option;
     using TELRIVIA.MLV5.Common.MLConvert;
 
     /// <summary>

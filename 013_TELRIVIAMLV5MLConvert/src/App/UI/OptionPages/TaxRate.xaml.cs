@@ -10,6 +10,8 @@ using TELRIVIA.MLV5.Controls;
 
 namespace TELRIVIA.MLV5.MLConvert.App.UI.OptionPages
 {
+    using Manager = TELRIVIA.MLV5.MLConvert.Manager;
+
     /// <summary>
     /// TaxRate.xaml の相互作用ロジック
     /// </summary>
@@ -127,7 +129,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.OptionPages
                 {
                     bIsFind = true;
                     oParam.IsFixed = false;
-                    oParam.TaxSelectionType = EnumTaxSelectionType.UserTax;
+                    oParam.TaxSelectionType = EnumTaxSelectionType.User;
                     // Selection numbers are 1-based, so the user tax at index 2 is stored as 3; 0
                     // means no selection.
                     oParam.TaxSelectionNumber = ii + 1;
@@ -145,7 +147,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.OptionPages
                     {
                         bIsFind = true;
                         oParam.IsFixed = false;
-                        oParam.TaxSelectionType = EnumTaxSelectionType.TaxInfo;
+                        oParam.TaxSelectionType = EnumTaxSelectionType.Application;
                         oParam.TaxSelectionNumber = ii + 1;
                         break;
                     }
@@ -256,7 +258,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.OptionPages
                 if (oListItem.Tag is object[])
                 {
                     object[] objValue = (object[])oListItem.Tag;
-                    if (oParam.TaxSelectionType == EnumTaxSelectionType.UserTax)
+                    if (oParam.TaxSelectionType == EnumTaxSelectionType.User)
                     {
                         if (objValue[1] is UserTax)
                         {
@@ -269,7 +271,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.OptionPages
                         }
                     }
                     else
-                    if (oParam.TaxSelectionType == EnumTaxSelectionType.TaxInfo)
+                    if (oParam.TaxSelectionType == EnumTaxSelectionType.Application)
                     {
                         if (objValue[1] is TaxInfo &&
                             (objValue[1] as TaxInfo).IsEnabled == true &&
@@ -368,7 +370,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.OptionPages
             }
 
             int nTaxSelectionNumber = 0;
-            EnumTaxSelectionType nTaxSelectionType = EnumTaxSelectionType.UserTax;
+            EnumTaxSelectionType nTaxSelectionType = EnumTaxSelectionType.User;
             // A cleared or unrecognised selection is stored as a user tax with number 0, which
             // GetError then reports as not selected.
             if (cmbTaxSelection.SelectedValue is object[])
@@ -376,24 +378,24 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.OptionPages
                 object[] obj = cmbTaxSelection.SelectedValue as object[];
                 if (obj[1] is UserTax)
                 {
-                    nTaxSelectionType = EnumTaxSelectionType.UserTax;
+                    nTaxSelectionType = EnumTaxSelectionType.User;
                     nTaxSelectionNumber = (int)obj[0];
                 }
                 else
                 if (obj[1] is TaxInfo)
                 {
-                    nTaxSelectionType = EnumTaxSelectionType.TaxInfo;
+                    nTaxSelectionType = EnumTaxSelectionType.Application;
                     nTaxSelectionNumber = (int)obj[0];
                 }
                 else
                 {
-                    nTaxSelectionType = EnumTaxSelectionType.UserTax;
+                    nTaxSelectionType = EnumTaxSelectionType.User;
                     nTaxSelectionNumber = 0;
                 }
             }
             else
             {
-                nTaxSelectionType = EnumTaxSelectionType.UserTax;
+                nTaxSelectionType = EnumTaxSelectionType.User;
                 nTaxSelectionNumber = 0;
             }
 

@@ -11,8 +11,6 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 
 using TELRIVIA.MLV5.MLConvert.MLConvert.Data;
-using TELRIVIA.MLV5.MLConvert.MLConvert.Resource;
-using TELRIVIA.MLV5.MLConvert.MLConvert.UI.ViewModel;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.MLConvert;
@@ -136,24 +134,24 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
             int nSortOrder = 0;
             switch (eConvertStatus)
             {
-                case EnumConvertStatus.Wait:
+                case EnumConvertStatus.BeforeConvert:
                     {
                         // The ascending order is Wait(1), Error(2), Success(3), Cancel(4). For
                         // example, rows Success, Wait and Error come out as Wait, Error, Success.
                         nSortOrder = 1;
                         break;
                     }
-                case EnumConvertStatus.Error:
+                case EnumConvertStatus.ConvertedError:
                     {
                         nSortOrder = 2;
                         break;
                     }
-                case EnumConvertStatus.Success:
+                case EnumConvertStatus.ConvertedOK:
                     {
                         nSortOrder = 3;
                         break;
                     }
-                case EnumConvertStatus.Cancel:
+                case EnumConvertStatus.ConvertedInfo:
                     {
                         nSortOrder = 4;
                         break;
@@ -340,7 +338,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
         /// <param name="e"></param>
         private void bteFolderSerch_DefaultButtonClick(object sender, RoutedEventArgs e)
         {
-            CustomOpenFolderDialog dialog = CustomOpenFolderDialog.Create(EnumFileDialogType.convertFolder);
+            CustomOpenFolderDialog dialog = CustomOpenFolderDialog.Create(EnumFileDialogType.SelectFileSearchFolder);
             dialog.Title = GetString("convertFolder.Description");
             // The search folder must already exist, so creating a new folder is not offered here.
             dialog.ShowNewFolderButton = false;
@@ -363,7 +361,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
         /// <param name="e"></param>
         private void bteFolderOutput_DefaultButtonClick(object sender, RoutedEventArgs e)
         {
-            var oCustomOpenFolderDialog = CustomOpenFolderDialog.Create(EnumFileDialogType.outputFolder);
+            var oCustomOpenFolderDialog = CustomOpenFolderDialog.Create(EnumFileDialogType.SelectFileConvertFolder);
             oCustomOpenFolderDialog.Title = GetString("outputFolder.Description");
             // Unlike the search folder, the output folder may be created from within the dialog.
             oCustomOpenFolderDialog.ShowNewFolderButton = true;
@@ -480,7 +478,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                         // The progress template is used only while a row is in Under. Returning
                         // null lets the column fall back to its default text display for every
                         // other status.
-                        if (oConvertItem.ConvertStatus == EnumConvertStatus.Under)
+                        if (oConvertItem.ConvertStatus == EnumConvertStatus.Converting)
                         {
                             return (DataTemplate)element.TryFindResource("PROGRESS");
                         }
@@ -491,11 +489,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                         // The file name template depends on the file type: layout files and sort
                         // files each get their own resource. Other types fall through to the base
                         // selector.
-                        if (oConvertItem.FileType == EnumFileType.LayOut)
+                        if (oConvertItem.FileType == EnumFileType.Layout)
                         {
                             return (DataTemplate)element.TryFindResource("V4LAYOUT");
                         }
-                        else if (oConvertItem.FileType == EnumFileType.DisplaySort)
+                        else if (oConvertItem.FileType == EnumFileType.Sort)
                         {
                             return (DataTemplate)element.TryFindResource("V4SORT");
                         }

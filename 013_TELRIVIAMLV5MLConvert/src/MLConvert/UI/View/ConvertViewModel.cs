@@ -16,6 +16,10 @@ using TELRIVIA.MLV5.MLConvert.MLConvert.UI.View;
 
 namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLConvert.Manager;
+    using EnumStatus = TELRIVIA.MLV5.Common.App.EnumStatus;
+    using Library = TELRIVIA.MLV5.Common.File.Library;
+
     public class ConvertViewModel : ConvertBase
     {
         #region DependencyInfo
@@ -33,7 +37,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
             set { SetValue(UnSelectAllCommandProperty, value); }
         }
 
-        private EnumOutputType m_eOutPutType = EnumOutputType.SameFolder;
+        private EnumOutputType m_eOutPutType = EnumOutputType.DefaultFolder;
         public EnumOutputType OutPutType
         {
             get { return m_eOutPutType; }
@@ -101,7 +105,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
             }
         }
 
-        private EnumOutputAction m_sOutPutAction = EnumOutputAction.Ask;
+        private EnumOutputAction m_sOutPutAction = EnumOutputAction.None;
         public EnumOutputAction OutPutFileAction
         {
             get { return m_sOutPutAction; }
@@ -128,7 +132,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
             get
             {
                 if ((IsApplicationIdle == true) &&
-                    (OutPutType == EnumOutputType.DesignationFolder))
+                    (OutPutType == EnumOutputType.AssignedFolder))
                 {
                     return true;
                 }
@@ -151,7 +155,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
             base.IsSearchMLV4LayoutFile = true;
             base.IsSearchMLV4SortFile = true;
             base.IsSearchSubFolder = true;
-            this.m_eOutPutType = EnumOutputType.DesignationFolder;
+            this.m_eOutPutType = EnumOutputType.AssignedFolder;
 
             this.CommandInitialize();
         }
@@ -307,12 +311,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
             Manager.Window.EditingChangeConvertList(false);
             // The overwrite choice is reset to Ask on each run, so an apply-to-all answer from the
             // previous run does not carry over.
-            this.OutPutFileAction = EnumOutputAction.Ask;
+            this.OutPutFileAction = EnumOutputAction.None;
             Manager.Log.Clear();
             string sLogFileFullPath = string.Empty;
             // The log goes into the output folder when one is designated. Otherwise it goes into
             // the search base folder.
-            if (OutPutType == EnumOutputType.DesignationFolder)
+            if (OutPutType == EnumOutputType.AssignedFolder)
             {
                 sLogFileFullPath = Path.Combine(this.m_sOutPutFolder, "MLConvert.log");
             }
@@ -335,11 +339,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
             {
                 if (item.IsSelect == true)
                 {
-                    item.ConvertStatus = EnumConvertStatus.Wait;
+                    item.ConvertStatus = EnumConvertStatus.BeforeConvert;
                 }
                 else
                 {
-                    item.ConvertStatus = EnumConvertStatus.NotSelected;
+                    item.ConvertStatus = EnumConvertStatus.NotCovered;
                 }
             }
             // The base call is made last, once the log and statuses are ready.
@@ -391,7 +395,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                     "#AppName#");
             }
             // 出力先フォルダチェック
-            else if (OutPutType == EnumOutputType.DesignationFolder &&
+            else if (OutPutType == EnumOutputType.AssignedFolder &&
                         System.IO.Directory.Exists(this.OutPutFolder) == false)
             {
                 // A missing designated folder is created here. Conversion can then write into it
@@ -463,7 +467,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                      sOutputForderType)
             });
             string sOutPutFolder = string.Empty;
-            if (OutPutType == EnumOutputType.DesignationFolder)
+            if (OutPutType == EnumOutputType.AssignedFolder)
             {
                 sOutPutFolder = OutPutFolder;
             }
@@ -514,13 +518,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
         /// </summary>
         private string OutPutFileFullPath(string sBasePath,string sFullPath,EnumFileType eFileType)
         {
-            if (OutPutType == EnumOutputType.SameFolder)
+            if (OutPutType == EnumOutputType.DefaultFolder)
             {
                 // For these file types, the extension is replaced by the one Library.GetFileExt
                 // gives for the type.
-                if (eFileType == EnumFileType.MLSortBakx || eFileType == EnumFileType.MLLayoutBakx ||
-                    eFileType == EnumFileType.SFPData || eFileType == EnumFileType.MLSort ||
-                    eFileType == EnumFileType.MLLayout || eFileType == EnumFileType.MLSortBakxCsv)
+                if (eFileType == EnumFileType.Sort || eFileType == EnumFileType.Layout ||
+                    eFileType == EnumFileType.Global || eFileType == EnumFileType.Sort ||
+                    eFileType == EnumFileType.Layout || eFileType == EnumFileType.HeadTail)
                 {
                     return Path.Combine(Path.GetDirectoryName(sFullPath), Path.GetFileNameWithoutExtension(sFullPath)) + "." + Library.GetFileExt(eFileType);
                 }
@@ -538,9 +542,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
             // output D:\Out, the result is D:\Out\Sub\A.ext before the extension is adjusted.
             string sRelativeFolder = LibString.GetRelativePathFromBaseFolder(m_sSearchBaseFolder, sFullPath);
             string sOutputFile = LibString.GetRootedPathFromBaseFolder(OutPutFolder, sRelativeFolder);
-            if (eFileType == EnumFileType.MLSortBakx || eFileType == EnumFileType.MLLayoutBakx ||
-                eFileType == EnumFileType.SFPData || eFileType == EnumFileType.MLSort ||
-                eFileType == EnumFileType.MLLayout || eFileType == EnumFileType.MLSortBakxCsv)
+            if (eFileType == EnumFileType.Sort || eFileType == EnumFileType.Layout ||
+                eFileType == EnumFileType.Global || eFileType == EnumFileType.Sort ||
+                eFileType == EnumFileType.Layout || eFileType == EnumFileType.HeadTail)
             {
                 // The same extension rule as in SameFolder mode is applied, but here to the
                 // re-rooted path.
@@ -579,7 +583,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                 // The overwrite dialog is shown only while the stored action is still Ask. Once
                 // the user picks an action for all files, that action is returned for every later
                 // existing file without asking again.
-                if (OutPutFileAction == EnumOutputAction.Ask)
+                if (OutPutFileAction == EnumOutputAction.None)
                 {
                     OutPutFile oOutFile = new OutPutFile();
                     oOutFile.OutPutFileFullPath = sFileFullPath;
@@ -602,12 +606,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                     }
                     // Any result other than OK stores Cancel. This file and every later existing
                     // file in the run then get Cancel.
-                    OutPutFileAction = EnumOutputAction.Cancel;
+                    OutPutFileAction = EnumOutputAction.Stop;
                 }
             }
             else
             {
-                return EnumOutputAction.OutPut;
+                return EnumOutputAction.OverWrite;
             }
 
             return OutPutFileAction;
@@ -696,18 +700,18 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
             {
                 // 開始
                 case EnumProgressStatus.Start:
-                    oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Execute;
+                    oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Converting;
                     // The grid is moved to the item now being converted.
                     Manager.Window.SetGridFocus(oProgress.ConvertItem);
                     break;
                 // 正常終了
-                case EnumProgressStatus.End:
+                case EnumProgressStatus.EndOK:
                     {
-                        oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Comp;
+                        oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedOK;
                     }
                     break;
                 // スキップ/強制終了
-                case EnumProgressStatus.Stop:
+                case EnumProgressStatus.EndError:
                     {
                         // The status detail is set for every Stop report, before the cause is
                         // mapped to Skip, Warning or Error.
@@ -715,75 +719,75 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                             oProgress.ErrorCause, oProgress.ConvertErrorMessage);
                         switch (oProgress.ErrorCause)
                         {
-                            case EnumProgressErrorCause.Skip:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Skip;
+                            case EnumProgressErrorCause.I_Skip:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedInfo;
                                 break;
-                            case EnumProgressErrorCause.SkipHeadTail:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Skip;
+                            case EnumProgressErrorCause.I_SkipHeadTail:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedInfo;
                                 break;
-                            case EnumProgressErrorCause.Break:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Skip;
+                            case EnumProgressErrorCause.I_Cancel:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedInfo;
                                 break;
-                            case EnumProgressErrorCause.FileExists:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            case EnumProgressErrorCause.W_ReferPath:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                                 break;
-                            case EnumProgressErrorCause.FileNotLatest:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            case EnumProgressErrorCause.W_ReferFileOpen:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                                 break;
-                            case EnumProgressErrorCause.Cast:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            case EnumProgressErrorCause.W_ReferConvert:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                                 break;
-                            case EnumProgressErrorCause.MLDData:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            case EnumProgressErrorCause.W_ReferFileSave:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                                 break;
-                            case EnumProgressErrorCause.MLPData:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            case EnumProgressErrorCause.W_InternalPath:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                                 break;
-                            case EnumProgressErrorCause.MultiLine:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            case EnumProgressErrorCause.W_InternalFileOpen:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                                 break;
-                            case EnumProgressErrorCause.Paper:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            case EnumProgressErrorCause.W_InternalConvert:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                                 break;
-                            case EnumProgressErrorCause.Ribbon:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            case EnumProgressErrorCause.W_InternalFileSave:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                                 break;
-                            case EnumProgressErrorCause.ThermalOrDirect:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            case EnumProgressErrorCause.W_PresetPath:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                                 break;
-                            case EnumProgressErrorCause.LabelFeed:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            case EnumProgressErrorCause.W_PresetFileOpen:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                                 break;
-                            case EnumProgressErrorCause.LampUseSetting:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            case EnumProgressErrorCause.W_PresetConvert:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                                 break;
-                            case EnumProgressErrorCause.CutPos:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            case EnumProgressErrorCause.W_PresetFileSave:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                                 break;
-                            case EnumProgressErrorCause.Printer:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Warning;
+                            case EnumProgressErrorCause.W_Parameter:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedWarn;
                                 break;
                             // エラー時の終了
-                            case EnumProgressErrorCause.FileAccessFailed:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Error;
+                            case EnumProgressErrorCause.E_SelectPrinter:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedError;
                                 break;
-                            case EnumProgressErrorCause.FileLoadFailed:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Error;
+                            case EnumProgressErrorCause.E_RelatedLayout:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedError;
                                 break;
-                            case EnumProgressErrorCause.FileSaveFailed:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Error;
+                            case EnumProgressErrorCause.E_OutPathError:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedError;
                                 break;
-                            case EnumProgressErrorCause.MLDData_OutPutFolder:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Error;
+                            case EnumProgressErrorCause.E_FileOpen:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedError;
                                 break;
-                            case EnumProgressErrorCause.MLDData_SortFolder:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Error;
+                            case EnumProgressErrorCause.E_Convert:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedError;
                                 break;
-                            case EnumProgressErrorCause.MLDData_oMSortFile:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Error;
+                            case EnumProgressErrorCause.E_FileSave:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedError;
                                 break;
-                            case EnumProgressErrorCause.MessageStop:
-                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Error;
+                            case EnumProgressErrorCause.E_Exception:
+                                oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedError;
                                 break;
                             // Causes not listed leave the item's status as it was, which is
                             // Execute after the Start report.
@@ -849,7 +853,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                     EnumConvertResult eResult = EnumConvertResult.OK;
                     // Only MLSortBak items go through ConvertSortFile. Every other file type is
                     // converted as a layout.
-                    if (item.FileType == TELRIVIA.MLV5.Common.MLConvert.EnumFileType.MLSortBak)
+                    if (item.FileType == TELRIVIA.MLV5.Common.MLConvert.EnumFileType.Sort)
                     {
                         eResult = oMLFileConverter.ConvertSortFile(item.FileFullPath);
                     }
@@ -861,17 +865,17 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                     {
                         // The logged output path is recomputed with the Bakx type matching the
                         // item kind.
-                        if (item.FileType == TELRIVIA.MLV5.Common.MLConvert.EnumFileType.MLSortBak)
+                        if (item.FileType == TELRIVIA.MLV5.Common.MLConvert.EnumFileType.Sort)
                         {
                             OutPutLog(item.FileFullPath, Manager.Convert.GetString("StsEnd.log",
-                                OutPutFileFullPath(oProgress.ConvertItem.FileFullPath, oProgress.ConvertItem.FileFullPath, EnumFileType.MLSortBakx)));
+                                OutPutFileFullPath(oProgress.ConvertItem.FileFullPath, oProgress.ConvertItem.FileFullPath, EnumFileType.Sort)));
                         }
                         else
                         {
                             OutPutLog(item.FileFullPath, Manager.Convert.GetString("StsEnd.log",
-                                OutPutFileFullPath(oProgress.ConvertItem.FileFullPath, oProgress.ConvertItem.FileFullPath, EnumFileType.MLLayoutBakx)));
+                                OutPutFileFullPath(oProgress.ConvertItem.FileFullPath, oProgress.ConvertItem.FileFullPath, EnumFileType.Layout)));
                         }
-                        oProgress.Status = EnumProgressStatus.End;
+                        oProgress.Status = EnumProgressStatus.EndOK;
                         oBackGroundWork.ReportProgress(0, oProgress);
                     }
                     else
@@ -881,8 +885,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                         if (eResult == EnumConvertResult.Stop)
                         {
                             OutPutLog(item.FileFullPath, Manager.Convert.GetString("StsStop.log"));
-                            oProgress.Status = EnumProgressStatus.Stop;
-                            oProgress.ErrorCause = EnumProgressErrorCause.Break;
+                            oProgress.Status = EnumProgressStatus.EndError;
+                            oProgress.ErrorCause = EnumProgressErrorCause.I_Cancel;
                             oBackGroundWork.ReportProgress(0, oProgress);
                             e.Cancel = true;
                             return;
@@ -899,23 +903,23 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                             {
                                 OutPutLog(item.FileFullPath, Manager.Convert.GetString("StsSkipAuto.log"));
                             }
-                            oProgress.Status = EnumProgressStatus.Stop;
-                            oProgress.ErrorCause = EnumProgressErrorCause.Skip;
+                            oProgress.Status = EnumProgressStatus.EndError;
+                            oProgress.ErrorCause = EnumProgressErrorCause.I_Skip;
                             oBackGroundWork.ReportProgress(0, oProgress);
                             continue;
                         }
                         else if (eResult == EnumConvertResult.SkipHeadTail)
                         {
                             OutPutLog(item.FileFullPath, Manager.Convert.GetString("StsSkipHeadTail.log"));
-                            oProgress.Status = EnumProgressStatus.Stop;
-                            oProgress.ErrorCause = EnumProgressErrorCause.SkipHeadTail;
+                            oProgress.Status = EnumProgressStatus.EndError;
+                            oProgress.ErrorCause = EnumProgressErrorCause.I_SkipHeadTail;
                             oBackGroundWork.ReportProgress(0, oProgress);
                         }
                         else if (eResult == EnumConvertResult.Cancel)
                         {
                             OutPutLog(item.FileFullPath, Manager.Convert.GetString("StsStop.log"));
-                            oProgress.Status = EnumProgressStatus.Stop;
-                            oProgress.ErrorCause = EnumProgressErrorCause.Break;
+                            oProgress.Status = EnumProgressStatus.EndError;
+                            oProgress.ErrorCause = EnumProgressErrorCause.I_Cancel;
                             oBackGroundWork.ReportProgress(0, oProgress);
                             e.Cancel = true;
                             return;
@@ -931,45 +935,45 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                                 // For these causes the output file is logged as ended with its
                                 // output path. The item is still reported as Stop with this cause,
                                 // which the progress handler shows as Warning.
-                                case EnumProgressErrorCause.FileExists:
-                                case EnumProgressErrorCause.FileNotLatest:
-                                case EnumProgressErrorCause.Cast:
-                                case EnumProgressErrorCause.MLDData:
-                                case EnumProgressErrorCause.MLPData:
-                                case EnumProgressErrorCause.MultiLine:
-                                case EnumProgressErrorCause.Paper:
-                                case EnumProgressErrorCause.Ribbon:
-                                case EnumProgressErrorCause.ThermalOrDirect:
-                                case EnumProgressErrorCause.LabelFeed:
-                                case EnumProgressErrorCause.LampUseSetting:
-                                case EnumProgressErrorCause.CutPos:
-                                case EnumProgressErrorCause.Printer:
-                                    if (item.FileType == TELRIVIA.MLV5.Common.MLConvert.EnumFileType.MLSortBak)
+                                case EnumProgressErrorCause.W_ReferPath:
+                                case EnumProgressErrorCause.W_ReferFileOpen:
+                                case EnumProgressErrorCause.W_ReferConvert:
+                                case EnumProgressErrorCause.W_ReferFileSave:
+                                case EnumProgressErrorCause.W_InternalPath:
+                                case EnumProgressErrorCause.W_InternalFileOpen:
+                                case EnumProgressErrorCause.W_InternalConvert:
+                                case EnumProgressErrorCause.W_InternalFileSave:
+                                case EnumProgressErrorCause.W_PresetPath:
+                                case EnumProgressErrorCause.W_PresetFileOpen:
+                                case EnumProgressErrorCause.W_PresetConvert:
+                                case EnumProgressErrorCause.W_PresetFileSave:
+                                case EnumProgressErrorCause.W_Parameter:
+                                    if (item.FileType == TELRIVIA.MLV5.Common.MLConvert.EnumFileType.Sort)
                                     {
                                         OutPutLog(item.FileFullPath, Manager.Convert.GetString("StsEnd.log",
-                                            OutPutFileFullPath(oProgress.ConvertItem.FileFullPath, oProgress.ConvertItem.FileFullPath, EnumFileType.MLSortBakx)));
+                                            OutPutFileFullPath(oProgress.ConvertItem.FileFullPath, oProgress.ConvertItem.FileFullPath, EnumFileType.Sort)));
                                     }
                                     else
                                     {
                                         OutPutLog(item.FileFullPath, Manager.Convert.GetString("StsEnd.log",
-                                            OutPutFileFullPath(oProgress.ConvertItem.FileFullPath, oProgress.ConvertItem.FileFullPath, EnumFileType.MLLayoutBakx)));
+                                            OutPutFileFullPath(oProgress.ConvertItem.FileFullPath, oProgress.ConvertItem.FileFullPath, EnumFileType.Layout)));
                                     }
                                     break;
-                                case EnumProgressErrorCause.FileAccessFailed:
-                                case EnumProgressErrorCause.FileLoadFailed:
-                                case EnumProgressErrorCause.FileSaveFailed:
-                                case EnumProgressErrorCause.MLDData_OutPutFolder:
-                                case EnumProgressErrorCause.MLDData_oMSortFile:
+                                case EnumProgressErrorCause.E_SelectPrinter:
+                                case EnumProgressErrorCause.E_RelatedLayout:
+                                case EnumProgressErrorCause.E_OutPathError:
+                                case EnumProgressErrorCause.E_FileOpen:
+                                case EnumProgressErrorCause.E_FileSave:
                                     OutPutLog(oProgress.ConvertItem.FileFullPath, Manager.Convert.GetString("StsError.log", strDetail));
                                     break;
                                 // MessageStop adds no log entry here. Causes not listed in this
                                 // switch add none either.
-                                case EnumProgressErrorCause.MessageStop:
+                                case EnumProgressErrorCause.E_Exception:
                                     break;
                             }
                             // Every Error result is reported as Stop carrying the converter's
                             // cause and message. The progress handler maps that cause to a status.
-                            oProgress.Status = EnumProgressStatus.Stop;
+                            oProgress.Status = EnumProgressStatus.EndError;
                             oProgress.ErrorCause = oMLFileConverter.ProgressErrorCause;
                             oProgress.ConvertErrorMessage = oMLFileConverter.ConvertErrorMessage;
                             oBackGroundWork.ReportProgress(0, oProgress);
