@@ -16,6 +16,7 @@ using TELRIVIA.MLV5.Common.Transfer;
 using TELRIVIA.MLV5.Common.Transfer.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLConvert;
+using Manager = TELRIVIA.MLV5.MLConvert.Manager;
 
 namespace MLConvert
 {

@@ -160,9 +160,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				{
 					foreach (LayoutObject current2 in current)
 					{
-						// Check tables are collected only from objects printed per sheet or per
-						// print, across every sheet in LayoutObjects.
-						if (current2.Printable == PrintControlTypes.PerSheet || current2.Printable == PrintControlTypes.PerPrint)
+						// Check tables are collected only from objects that are printed, always or
+						// on a condition, across every sheet in LayoutObjects.
+						if (current2.Printable == PrintableTypes.Printing || current2.Printable == PrintableTypes.Condition)
 						{
 							//A3_3_1 amend start
 							string sCheckTableFileName;
@@ -461,7 +461,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					{
 						// Inputs that show a popup button are widened by 16 so the button fits
 						// beside the existing text width; for example a width of 100 becomes 116.
-						current.InputWidth += 16.0;
+						current.InputWidth += 16;
 					}
 				}
 			}
@@ -634,7 +634,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				// A head/tail sheet whose purpose is Global is rejected here as a wrong type.
 				if (oFileData.DataType != LayoutDataTypes.LayoutHeadTail || oFileData.LayoutMain.SheetPurpose == SheetPurposes.Global)
 				{
-					MLFileConverter.SetMLConvertExceptionHeader(MLFileConverter.EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.HeadTail);
+					this.SetMLConvertExceptionHeader(MLFileConverter.EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.HeadTail);
 					throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.InvalidLayoutType");
 				}
 				this.m_sConvertOldPath = sConvertOldPath;

@@ -115,7 +115,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // Returns null when no recorded check table has this old path. The path is compared
             // with EqualsFilePath rather than ==, and the first registered entry wins.
             return m_oGlobalCheckInfos
-                .Where(oInfo => oInfo.OldPath.EqualsFilePath(sCheckTablePath))
+                .Where(oInfo => TELRIVIA.MLV5.Common.File.Library.EqualsFilePath(oInfo.OldPath, sCheckTablePath))
                 .Select(oInfo => oInfo.NewPath)
                 .FirstOrDefault();
         }
@@ -138,7 +138,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         // converted, so the passed path is ignored. The numbers are compared as
                         // integers, so "007" matches "7".
                         return m_oGlobalCheckInfos
-                                .Where(oInfo => oInfo.OldPath.EqualsFilePath(m_sConvertOldPath) && int.Parse(oInfo.OldInfo) == int.Parse(sCheckTableNo))
+                                .Where(oInfo => TELRIVIA.MLV5.Common.File.Library.EqualsFilePath(oInfo.OldPath, m_sConvertOldPath) && int.Parse(oInfo.OldInfo) == int.Parse(sCheckTableNo))
                                 .Select(oInfo => oInfo.NewName)
                                 .FirstOrDefault();
                     default:
@@ -152,7 +152,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // and "1" match. int.Parse throws when either number is not numeric, and the first
             // match wins.
             return m_oGlobalCheckInfos
-                    .Where(oInfo => oInfo.OldPath.EqualsFilePath(sCheckTablePath) && int.Parse(oInfo.OldInfo) == int.Parse(sCheckTableNo))
+                    .Where(oInfo => TELRIVIA.MLV5.Common.File.Library.EqualsFilePath(oInfo.OldPath, sCheckTablePath) && int.Parse(oInfo.OldInfo) == int.Parse(sCheckTableNo))
                     .Select(oInfo => oInfo.NewName)
                     .FirstOrDefault();
         }
@@ -399,7 +399,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             return m_oGlobalTableInfos
-                .Where(oInfo => oInfo.OldPath.EqualsFilePath(sTablePath))
+                .Where(oInfo => TELRIVIA.MLV5.Common.File.Library.EqualsFilePath(oInfo.OldPath, sTablePath))
                 .Select(oInfo => oInfo.NewPath)
                 .FirstOrDefault();
         }
@@ -421,7 +421,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 {
                     case EnumConvertFileType.Layout:
                         return m_oGlobalTableInfos
-                            .Where(oInfo => oInfo.OldPath.EqualsFilePath(this.m_sConvertOldPath) && int.Parse(oInfo.OldInfo) == int.Parse(sTableNo))
+                            .Where(oInfo => TELRIVIA.MLV5.Common.File.Library.EqualsFilePath(oInfo.OldPath, this.m_sConvertOldPath) && int.Parse(oInfo.OldInfo) == int.Parse(sTableNo))
                             .Select(oInfo => oInfo.NewName)
                             .FirstOrDefault();
                     default:
@@ -432,7 +432,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // Returns null when the path or number has no entry. A non-numeric OldInfo or sTableNo
             // throws a FormatException.
             return m_oGlobalTableInfos
-                .Where(oInfo => oInfo.OldPath.EqualsFilePath(sTablePath) && int.Parse(oInfo.OldInfo) == int.Parse(sTableNo))
+                .Where(oInfo => TELRIVIA.MLV5.Common.File.Library.EqualsFilePath(oInfo.OldPath, sTablePath) && int.Parse(oInfo.OldInfo) == int.Parse(sTableNo))
                 .Select(oInfo => oInfo.NewName)
                 .FirstOrDefault();
         }

@@ -51,7 +51,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         /// <summary>
         /// 出力名称返却メソッド（親）
         /// </summary>
-        private Func<string, string, EnumFileType, string> m_fOutputFileFullPath = null;
+        private Func<string, string, TELRIVIA.MLV5.EnumFileType, string> m_fOutputFileFullPath = null;
 
         /// <summary>
         /// ファイルアクセスチェック返却メソッド
@@ -316,7 +316,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         /// <param name="bIsInternalDataConvert">内蔵データ変換</param>
         /// <param name="oConvertedFiles">変換済みファイル情報</param>
         /// <param name="bIsPresetDataConvert">プリセットデータ変換</param>
-        public MLFileConverter(BackgroundWorker oWorker, Option oOption, Func<string, string, EnumFileType, string> fOutPutFileFullPath
+        public MLFileConverter(BackgroundWorker oWorker, Option oOption, Func<string, string, TELRIVIA.MLV5.EnumFileType, string> fOutPutFileFullPath
                                 , Func<string, EnumOutputAction> fCheckFile, bool bIsInternalDataConvert, ConvertedFiles oConvertedFiles, bool bIsPresetDataConvert)
         {
             // The worker is stored so the conversion can report progress through it and check for

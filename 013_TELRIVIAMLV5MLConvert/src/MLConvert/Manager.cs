@@ -45,7 +45,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             // The base class reads string resources from an element, so a throwaway element is
             // created to carry the converter's string dictionary.
             var dummyElem = new FrameworkElement();
-            dummyElem.Resources = TELRIVIA.MLV5.Controls.LibResource.GetDictionary("MLConvert/String.xaml");
+            dummyElem.Resources = TELRIVIA.MLV5.MLConvert.LibResource.GetDictionary("MLConvert/String.xaml");
             base.SetRecource(dummyElem);
         }
 

@@ -489,11 +489,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                         // The file name template depends on the file type: layout files and sort
                         // files each get their own resource. Other types fall through to the base
                         // selector.
-                        if (oConvertItem.FileType == EnumFileType.Layout)
+                        if (oConvertItem.FileType == Common.MLConvert.EnumFileType.Layout)
                         {
                             return (DataTemplate)element.TryFindResource("V4LAYOUT");
                         }
-                        else if (oConvertItem.FileType == EnumFileType.Sort)
+                        else if (oConvertItem.FileType == Common.MLConvert.EnumFileType.Sort)
                         {
                             return (DataTemplate)element.TryFindResource("V4SORT");
                         }

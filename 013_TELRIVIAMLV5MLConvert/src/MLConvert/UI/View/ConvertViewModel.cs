@@ -307,7 +307,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                 return;
             }
 
-            base.Status = EnumStatus.Converting;
+            base.Status = EnumStatus.Convert;
             Manager.Window.EditingChangeConvertList(false);
             // The overwrite choice is reset to Ask on each run, so an apply-to-all answer from the
             // previous run does not carry over.
