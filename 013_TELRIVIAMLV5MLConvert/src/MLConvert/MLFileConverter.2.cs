@@ -88,7 +88,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                 // bIsLoadFileSort is true only while LoadMainDataFile runs. An exception thrown
                 // inside the load is therefore reported as FileOpen with no log line, while a
-                // later exception is logged and reported as ExceptionError. Keep the flag tight
+                // later exception is logged and reported as E_Exception. Keep the flag tight
                 // around this call.
                 using (FuriwakeMainData oFuriwakeMainData = FuriwakeMainData.LoadMainDataFile(sSortPath))
                 {
@@ -541,7 +541,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             {
                                 //正常に処理されなかった場合は"Error"で終了する
                                 this.SetReferFileErrorCause(EnumProgressErrorCause.W_ReferConvert);
-                                // MLConvertError and ExceptionError are not logged here. Every
+                                // E_Convert and E_Exception are not logged here. Every
                                 // other child cause is turned into a status text and added to this
                                 // file's log.
                                 if (oFileConverter.ProgressErrorCause != EnumProgressErrorCause.E_Convert
@@ -933,7 +933,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 try
                 {
                     // Building the message can itself fail. In that case a generic exception text
-                    // is logged and the cause falls back to ExceptionError.
+                    // is logged and the cause falls back to E_Exception.
                     this.m_sConvertErrorMessage = this.GetMLConvertExceptionMessage(oEx);
 
                     //進捗表示

@@ -1095,7 +1095,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 }
 
                 // Refer-file errors override warnings. A clean conversion that still has warnings
-                // also returns Error, with E_Has_Warning as its cause.
+                // also returns Error, with W_Parameter as its cause.
                 if (m_eReferFileProgressErrorCause == null)
                 {
                     if (m_bIsWarning)

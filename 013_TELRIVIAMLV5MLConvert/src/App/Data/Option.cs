@@ -73,15 +73,11 @@ namespace TELRIVIA.MLV5.MLConvert.App.Data
         #endregion
 
         /// <summary>
-        /// デフォルトコンストラクタ
+        /// デフォルトコンストラクタ（初期値。読み込んだファイルにある値はそれで置き換わる）
         /// </summary>
         public Option()
         {
-            this.FileVersion = Const.FileVersion;
-            this.Basic = new BasicParam();
-            this.Printer = new PrinterParam();
-            this.Design = new DesignParam();
-            this.Input = new InputParam();
+            this.CreateDefaultData();
         }
 
         #region メソッド

@@ -187,9 +187,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.Data
 
         public string ConvertStatusString
         {
-            //Waiting の場合は、ステータスなしとみなす
+            //BeforeConvert の場合は、ステータスなしとみなす
             get {
-                // While Waiting, an empty string is returned, though the stored text is kept and
+                // While BeforeConvert, an empty string is returned, though the stored text is kept and
                 // shows again once the status changes.
                 if (m_sConvertStatus == EnumConvertStatus.BeforeConvert)
                 {
@@ -261,8 +261,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.Data
         void IDXDataErrorInfo.GetPropertyError(string propertyName, DevExpress.XtraEditors.DXErrorProvider.ErrorInfo info)
         {
          
-            // Only the status column gets an icon: Warning shows as Information, Cancel as
-            // Warning, Error as Critical; every other status leaves info unchanged.
+            // Only the status column gets an icon: ConvertedWarn shows as Information, ConvertedInfo as
+            // Warning, ConvertedError as Critical; every other status leaves info unchanged.
             if (propertyName == "ConvertStatusString")
             {
                 //Warning　表示させたい文字列は、ConvertStatusString で取得しておく。

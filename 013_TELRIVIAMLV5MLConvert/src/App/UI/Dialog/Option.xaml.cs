@@ -35,6 +35,10 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.Dialog
         /// [説明]入力タブパネル
         /// </summary>
         private Input m_oInput;
+        /// <summary>
+        /// [説明]税率タブパネル
+        /// </summary>
+        private TaxRate m_oTaxRate;
 
         #endregion
 
@@ -57,6 +61,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.Dialog
             m_oPrinter = new TELRIVIA.MLV5.MLConvert.App.UI.OptionPages.Printer() { DataContext = oOption.Printer };
             m_oDesign = new TELRIVIA.MLV5.MLConvert.App.UI.OptionPages.Design() { DataContext = oOption.Design };
             m_oInput = new TELRIVIA.MLV5.MLConvert.App.UI.OptionPages.Input() { DataContext = oOption.Input };
+            m_oTaxRate = new TELRIVIA.MLV5.MLConvert.App.UI.OptionPages.TaxRate() { DataContext = oOption.TaxRates };
         }
         #endregion
 
@@ -93,6 +98,12 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.Dialog
                 this.ctlContent.GuideText = this.GetString("InputHeader.GuideText");
                 this.ctlPanel.Content = m_oInput;
                 this.HelpId = "MLConvert_Dialog_App_Option_Input";
+            }
+            else if (this.lstCategory.SelectedItem == this.itmTaxRate)
+            {
+                this.ctlContent.GuideText = this.GetString("TaxRateHeader.GuideText");
+                this.ctlPanel.Content = m_oTaxRate;
+                this.HelpId = "MLConvert_Dialog_App_Option_TaxRate";
             }
         }
         #endregion
@@ -167,6 +178,11 @@ namespace TELRIVIA.MLV5.MLConvert.App.UI.Dialog
             {
                 //エラー
                 this.lstCategory.SelectedItem = this.itmPrinter;
+                MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(sErrorMessage, MessageBoxButton.OK);
+            }
+            else if (m_oTaxRate.GetError(out sErrorMessage))
+            {
+                this.lstCategory.SelectedItem = this.itmTaxRate;
                 MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(sErrorMessage, MessageBoxButton.OK);
             }
             else

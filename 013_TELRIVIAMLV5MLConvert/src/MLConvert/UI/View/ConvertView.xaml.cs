@@ -129,15 +129,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
         /// <returns></returns>
         private int GetConvertStatusSortOrder(EnumConvertStatus eConvertStatus)
         {
-            // Any status not listed below, such as Under, keeps 0. It sorts ahead of Wait when
+            // Any status not listed below, such as Converting, keeps 0. It sorts ahead of BeforeConvert when
             // ascending and after Cancel when descending.
             int nSortOrder = 0;
             switch (eConvertStatus)
             {
                 case EnumConvertStatus.BeforeConvert:
                     {
-                        // The ascending order is Wait(1), Error(2), Success(3), Cancel(4). For
-                        // example, rows Success, Wait and Error come out as Wait, Error, Success.
+                        // The ascending order is BeforeConvert(1), ConvertedError(2), ConvertedOK(3),
+                        // ConvertedInfo(4). For example, rows OK, before and error come out as before, error, OK.
                         nSortOrder = 1;
                         break;
                     }
@@ -475,7 +475,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                     // カラム名判定
                     if (cellData.Column.FieldName == "ConvertStatusString")
                     {
-                        // The progress template is used only while a row is in Under. Returning
+                        // The progress template is used only while a row is Converting. Returning
                         // null lets the column fall back to its default text display for every
                         // other status.
                         if (oConvertItem.ConvertStatus == EnumConvertStatus.Converting)

@@ -145,7 +145,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
         #region Base Function
         /// <summary>
         /// The output type field is set directly, without a change notice. The constructor default
-        /// DesignationFolder replaces the field's initial SameFolder value.
+        /// AssignedFolder replaces the field's initial DefaultFolder value.
         /// </summary>
         public ConvertViewModel()
             : base()
@@ -309,7 +309,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
 
             base.Status = EnumStatus.Convert;
             Manager.Window.EditingChangeConvertList(false);
-            // The overwrite choice is reset to Ask on each run, so an apply-to-all answer from the
+            // The overwrite choice is reset to None (ask) on each run, so an apply-to-all answer from the
             // previous run does not carry over.
             this.OutPutFileAction = EnumOutputAction.None;
             Manager.Log.Clear();
@@ -334,7 +334,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
             });
 
             // Every item gets a status before the worker starts. Selected items wait, and
-            // unselected ones are marked NotSelected for this run.
+            // unselected ones are marked NotCovered for this run.
             foreach (ConvertItem item in ConvertList)
             {
                 if (item.IsSelect == true)
@@ -513,7 +513,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
 
         /// <summary>
         /// This maps a source file to the path its converted result is written to. sBasePath is not
-        /// read. In SameFolder mode the file stays beside its source. Otherwise it goes under
+        /// read. In DefaultFolder mode the file stays beside its source. Otherwise it goes under
         /// OutPutFolder at the same relative position.
         /// </summary>
         private string OutPutFileFullPath(string sBasePath,string sFullPath,EnumFileType eFileType)
@@ -546,7 +546,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                 eFileType == EnumFileType.Global || eFileType == EnumFileType.Sort ||
                 eFileType == EnumFileType.Layout || eFileType == EnumFileType.HeadTail)
             {
-                // The same extension rule as in SameFolder mode is applied, but here to the
+                // The same extension rule as in DefaultFolder mode is applied, but here to the
                 // re-rooted path.
                 sOutputFile = Path.Combine(Path.GetDirectoryName(sOutputFile), Path.GetFileNameWithoutExtension(sOutputFile)) + "." + Library.GetFileExt(eFileType);
             }
@@ -580,7 +580,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
         {
             if (System.IO.File.Exists(sFileFullPath) == true)
             {
-                // The overwrite dialog is shown only while the stored action is still Ask. Once
+                // The overwrite dialog is shown only while the stored action is still None. Once
                 // the user picks an action for all files, that action is returned for every later
                 // existing file without asking again.
                 if (OutPutFileAction == EnumOutputAction.None)
@@ -597,15 +597,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                     if (eResult == EnumResult.OK)
                     {
                         // Without the apply-to-all flag, the choice counts for this file only. The
-                        // stored action stays Ask.
+                        // stored action stays None.
                         if (oOutFile.IsOutPutAllFile == true)
                         {
                             OutPutFileAction = oOutFile.OutPutAction;
                         }
                         return oOutFile.OutPutAction;
                     }
-                    // Any result other than OK stores Cancel. This file and every later existing
-                    // file in the run then get Cancel.
+                    // Any result other than OK stores Stop. This file and every later existing
+                    // file in the run then get Stop.
                     OutPutFileAction = EnumOutputAction.Stop;
                 }
             }
@@ -790,7 +790,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                                 oProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedError;
                                 break;
                             // Causes not listed leave the item's status as it was, which is
-                            // Execute after the Start report.
+                            // Converting after the Start report.
                             default:
                                 break;
                         }
@@ -851,7 +851,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                         oConvertedFiles,
                         IsPresetDataConvert);
                     EnumConvertResult eResult = EnumConvertResult.OK;
-                    // Only MLSortBak items go through ConvertSortFile. Every other file type is
+                    // Only Sort items go through ConvertSortFile. Every other file type is
                     // converted as a layout.
                     if (item.FileType == TELRIVIA.MLV5.Common.MLConvert.EnumFileType.Sort)
                     {
@@ -881,7 +881,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
                     else
                     {
                         // Stop and Cancel both end the whole run with e.Cancel set. Selected items
-                        // after this one are left with the Wait status set in ConvertStartExecute.
+                        // after this one are left with the BeforeConvert status set in ConvertStartExecute.
                         if (eResult == EnumConvertResult.Stop)
                         {
                             OutPutLog(item.FileFullPath, Manager.Convert.GetString("StsStop.log"));
