@@ -126,11 +126,11 @@ namespace TELRIVIA.MLV5.MLConvert.App.Data
         }
 
         /// <summary>
-        /// 保存される内容のハッシュ値
+        /// ハッシュ値（等しいオプションはファイルバージョンも等しい。XmlSerializer も呼ぶので、ここでは直列化しない）
         /// </summary>
         public override int GetHashCode()
         {
-            return ToXml(this).GetHashCode();
+            return this.FileVersion;
         }
 
         private static string ToXml(Option oOption)

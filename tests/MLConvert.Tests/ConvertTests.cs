@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using TELRIVIA.MLV5;
+using TELRIVIA.MLV5.Common;
+using TELRIVIA.MLV5.Common.MLConvert;
+using TELRIVIA.MLV5.Common.MLConvert.Data;
+using TELRIVIA.MLV5.MLConvert.App.Data;
+using TELRIVIA.MLV5.MLConvert.MLConvert;
+using Xunit;
+using AppManager = TELRIVIA.MLV5.MLConvert.App.Manager;
+using ConvertManager = TELRIVIA.MLV5.MLConvert.MLConvert.Manager;
+using FileLibrary = TELRIVIA.MLV5.Common.File.Library;
+
+namespace MLConvert.Tests
+{
+    public class ConvertTests : IDisposable
+    {
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "MLConvert.Tests." + Guid.NewGuid().ToString("N"));
+        private readonly string configHome;
+
+        public ConvertTests()
+        {
+            Directory.CreateDirectory(folder);
+            // MLConvert.Option.xml lives in the user's application data folder; under Mono that folder follows
+            // XDG_CONFIG_HOME, which the test points at a temporary folder.
+            configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(folder, "config"));
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
+            Directory.Delete(folder, true);
+        }
+
+        // The managers build their string dictionaries (WPF) in their constructors; the jobs under test don't read them.
+        private static T Uninitialized<T>() => (T)FormatterServices.GetUninitializedObject(typeof(T));
+
+        [Fact]
+        public void SavedOptionsKeepThePrinterMapping()
+        {
+            // As the Option dialog's OK does: the edited options become the manager's and are saved; the next start loads them.
+            var option = new Option();
+            option.Printer.ConvertPrinterList.Add(new PrinterItem { V4PrinterNumber = 3, V4PrinterModel = "Old 3", V5PrinterModel = "NEW-A", IsConvertSpeedAndDepth = true });
+            option.Printer.ConvertPrinterList.Add(new PrinterItem { V4PrinterNumber = 7, V4PrinterModel = "Old 7" });
+            option.Design.ShapeConvertMethod = EnumShapeConvertMethod.Graphic;
+            option.Input.PrintHistoryMethod = EnumPrintHistoryMethod.Disabled;
+            option.TaxRates[1].IsFixed = true;
+            option.TaxRates[1].TaxRate = 8m;
+            var saving = Uninitialized<AppManager>();
+            typeof(AppManager).GetField("m_oOption", Private).SetValue(saving, option);
+            Assert.True((bool)typeof(AppManager).GetMethod("SaveOptionData", Private).Invoke(saving, null));
+
+            var loading = Uninitialized<AppManager>();
+            Assert.True(loading.LoadOptionData(out string error), error);
+
+            var printers = loading.OptionData.Printer.ConvertPrinterList;
+            Assert.Equal(new uint[] { 3, 7 }, printers.Select(p => p.V4PrinterNumber));
+            Assert.Equal(new[] { "NEW-A", null }, printers.Select(p => p.V5PrinterModel));
+            Assert.Equal(new[] { true, false }, printers.Select(p => p.IsConvertSpeedAndDepth));
+            Assert.True(printers.HasPrinter(7));
+            Assert.Equal(EnumShapeConvertMethod.Graphic, loading.OptionData.Design.ShapeConvertMethod);
+            Assert.Equal(EnumPrintHistoryMethod.Disabled, loading.OptionData.Input.PrintHistoryMethod);
+            Assert.Equal(8m, loading.OptionData.TaxRates[1].TaxRate);
+            Assert.Equal(Option.ApplicationFileVersion, loading.OptionData.FileVersion);
+        }
+
+        [Fact]
+        public void NoOptionFileLoadsAsNoOptions()
+        {
+            // No MLConvert.Option.xml yet: the load succeeds with no options (the main window then opens the Option
+            // dialog; an unattended run ends with exit code 13).
+            var manager = Uninitialized<AppManager>();
+            Assert.True(manager.LoadOptionData(out _));
+            Assert.Null(manager.OptionData);
+        }
+
+        [Fact]
+        public void FileExistsQuestionIsAnsweredOverSharedMemory()
+        {
+            // MLDesign (MLV4FileConvertLog) makes the shared memory and passes its names to MLConvert.exe as /m /i /s /r.
+            string existing1 = Path.Combine(folder, "a.mllay");
+            string existing2 = Path.Combine(folder, "b.mllay");
+            File.WriteAllText(existing1, "");
+            File.WriteAllText(existing2, "");
+            using (var design = new ProcessCommunication())
+            using (var convert = new ProcessCommunication(design.MutexName, design.InfoMapName, design.SendMapName, design.RecvMapName))
+            {
+                var manager = Uninitialized<ConvertManager>();
+                typeof(ConvertManager).GetField("m_oProcComm", Private).SetValue(manager, convert);
+                var askFile = typeof(ConvertManager).GetMethod("AutoCheckFile", Private);
+
+                string question = null;
+                var designSide = new Thread(() =>
+                {
+                    // MLDesign's loop: read the request, show the overwrite dialog, send its choice back.
+                    string message;
+                    while (!design.RecvMessage(out message)) Thread.Sleep(5);
+                    question = message;
+                    string[] fields = message.Split('\t');
+                    var choice = new OutPutFile { OutPutFileFullPath = fields[1], OutPutAction = EnumOutputAction.Skip, IsOutPutAllFile = true };
+                    design.SendMessage(FileLibrary.CreateFilenameCheckResponse(EnumResult.OK, choice));
+                });
+                designSide.Start();
+
+                Assert.Equal(EnumOutputAction.Skip, askFile.Invoke(manager, new object[] { existing1 }));
+                designSide.Join();
+                Assert.Equal(new[] { "OUT", existing1 }, question.Split('\t'));
+
+                // "For all files": the next existing file gets the same answer without a question.
+                Assert.Equal(EnumOutputAction.Skip, askFile.Invoke(manager, new object[] { existing2 }));
+                Assert.False(design.RecvMessage(out _));
+                // A file that isn't there yet is written without asking.
+                Assert.Equal(EnumOutputAction.OverWrite, askFile.Invoke(manager, new object[] { Path.Combine(folder, "new.mllay") }));
+            }
+        }
+
+        [Fact]
+        public void ReplyToAnotherFileIsNotTakenAsTheAnswer()
+        {
+            string existing = Path.Combine(folder, "a.mllay");
+            File.WriteAllText(existing, "");
+            using (var design = new ProcessCommunication())
+            using (var convert = new ProcessCommunication(design.MutexName, design.InfoMapName, design.SendMapName, design.RecvMapName))
+            {
+                var manager = Uninitialized<ConvertManager>();
+                typeof(ConvertManager).GetField("m_oProcComm", Private).SetValue(manager, convert);
+                var designSide = new Thread(() =>
+                {
+                    string message;
+                    while (!design.RecvMessage(out message)) Thread.Sleep(5);
+                    var choice = new OutPutFile { OutPutFileFullPath = Path.Combine(folder, "other.mllay"), OutPutAction = EnumOutputAction.OverWrite };
+                    design.SendMessage(FileLibrary.CreateFilenameCheckResponse(EnumResult.OK, choice));
+                });
+                designSide.Start();
+
+                // An answer MLConvert can't match to its question skips the file (and the later ones).
+                Assert.Equal(EnumOutputAction.Skip, typeof(ConvertManager).GetMethod("AutoCheckFile", Private).Invoke(manager, new object[] { existing }));
+                designSide.Join();
+            }
+        }
+
+        [Fact]
+        public void UnreadableOldFilesEndAsFileOpenErrors()
+        {
+            // The MLV4 reader can't read these files; the converter reports them as not openable (an unattended
+            // run is stopped before, with exit code 10, by the same reader).
+            string layout = Path.Combine(folder, "label.mllay");
+            string sort = Path.Combine(folder, "sort.mlden");
+            File.WriteAllBytes(layout, new byte[] { 1, 2, 3 });
+            File.WriteAllBytes(sort, new byte[] { 1, 2, 3 });
+            Func<string, string, TELRIVIA.MLV5.EnumFileType, string> outputPath = (b, p, t) => p + "x";
+            Func<string, EnumOutputAction> ask = p => EnumOutputAction.OverWrite;
+            string currentDirectory = Environment.CurrentDirectory;
+
+            var converter = new MLFileConverter(null, new Option(), outputPath, ask, false, new ConvertedFiles(), false);
+            Assert.Equal(EnumConvertResult.Error, converter.ConvertLayoutFile(layout, ""));
+            Assert.Equal(EnumProgressErrorCause.E_FileOpen, converter.ProgressErrorCause);
+            Assert.Equal(currentDirectory, Environment.CurrentDirectory);
+
+            converter = new MLFileConverter(null, new Option(), outputPath, ask, false, new ConvertedFiles(), false);
+            Assert.Equal(EnumConvertResult.Error, converter.ConvertSortFile(sort));
+            Assert.Equal(EnumProgressErrorCause.E_FileOpen, converter.ProgressErrorCause);
+
+            // A missing file is reported the same way.
+            Assert.Equal(EnumConvertResult.Error, converter.ConvertLayoutFile(Path.Combine(folder, "none.mllay"), ""));
+            Assert.Equal(EnumProgressErrorCause.E_FileOpen, converter.ProgressErrorCause);
+        }
+    }
+}
