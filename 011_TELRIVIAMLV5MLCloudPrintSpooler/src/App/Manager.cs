@@ -21,13 +21,18 @@ using TELRIVIA.MLV5.MLCloudPrintSpooler.App.UI.TaskTray;
 
 namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App
 {
-    public class Manager : ManagerBase
+    public class Manager : Common.App.ManagerBase
     {
         #region member
 
         private EnumApplicationStatus m_eApplicationStatus;
 
         private static bool m_bIsJobWindow = false;
+
+        /// <summary>
+        /// 二重起動時に引数を転送するウィンドウメッセージ
+        /// </summary>
+        public const int WM_COPYDATA = 0x004A;
         #endregion
 
         #region 定数定義
@@ -129,7 +134,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App
         private string LastGroupFilterPath
         {
             // The file sits in the shared data folder; the name is fixed for this application.
-            get { return Path.Combine(ManagerBase.DataFolder, "MLCloudPrintSpooler.LastGroupFilter.xml"); }
+            get { return Path.Combine(Common.App.ManagerBase.DataFolder, "MLCloudPrintSpooler.LastGroupFilter.xml"); }
         }
 
         #endregion
@@ -137,7 +142,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App
         #region コンストラクタ
         public Manager()
         {
-            this.ApplicationType = EnumApplicationType.MLCPS;
+            this.ApplicationType = EnumApplicationType.MLCloudPrintSpooler;
 
             //リソースファイル設定
             FrameworkElement oUiRoot = new FrameworkElement();
@@ -221,14 +226,14 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App
                 string sDirPath = Path.GetDirectoryName(this.LastGroupFilterPath);
                 if (!Directory.Exists(sDirPath))
                 {
-                    Library.CreateFolder(sDirPath);
+                    Common.File.Library.CreateFolder(sDirPath);
                 }
                 // OpenOrCreate does not truncate, so a shorter new document could leave stale
                 // trailing bytes from the old file unless SaveFile sets the length.
                 using (FileStream oStream = new FileStream(this.LastGroupFilterPath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
                 {
                     string sError = "";
-                    if (Library.SaveFile(oStream, m_oLastGroupFilter, out sError) != EnumSaveResult.Success)
+                    if (Common.File.Library.SaveFile(oStream, m_oLastGroupFilter, out sError) != EnumSaveResult.Success)
                     {
                         return false;
                     }
@@ -591,7 +596,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App
                 if (nResult == EnumResult.FAIL)
                 {
                     this.HandleException(exError, false);
-                    MessageBoxBase.ShowErrorLevelMessage(StringResource.MessageBoxText.GetShowVersionFailed(exError),
+                    MessageBoxBase.ShowErrorLevelMessage(Common.App.StringResource.MessageBoxText.GetShowVersionFailed(exError),
                         System.Windows.MessageBoxButton.OK, null, "#AppName#");
                 }
 
@@ -600,7 +605,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App
             catch (Exception ex)
             {
                 this.HandleException(ex, false);
-                MessageBoxBase.ShowErrorLevelMessage(StringResource.MessageBoxText.GetShowVersionFailed(ex),
+                MessageBoxBase.ShowErrorLevelMessage(Common.App.StringResource.MessageBoxText.GetShowVersionFailed(ex),
                     System.Windows.MessageBoxButton.OK, null, "#AppName#");
 
                 return EnumResult.FAIL;

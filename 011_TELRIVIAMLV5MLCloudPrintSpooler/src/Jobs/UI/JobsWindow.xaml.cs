@@ -1,6 +1,7 @@
 namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Jobs.UI
 {
 	using App = TELRIVIA.MLV5.MLCloudPrintSpooler.App;
+	using Manager = TELRIVIA.MLV5.MLCloudPrintSpooler.Manager;
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;

@@ -6,11 +6,9 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Jobs.UI
     using TELRIVIA.MLV5.Controls;
     using TELRIVIA.MLV5.MLCloudPrintSpooler.App;
     using TELRIVIA.MLV5.MLCloudPrintSpooler.App.Data;
-    using TELRIVIA.MLV5.MLCloudPrintSpooler.Manager;
-    using TELRIVIA.MLV5.MLCloudPrintSpooler.UI;
+    using Manager = TELRIVIA.MLV5.MLCloudPrintSpooler.Manager;
     using System;
     using System.Windows;
-    using static TELRIVIA.MLV5.MLCloudPrintSpooler.App.App;
 
     /// <summary>
     /// Model for JobsWindow.xamlで使用されるデータの定義や各プロパティでのバインド設定を行います。
@@ -46,7 +44,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Jobs.UI
 
             // Built once per window, so every pause and resume sent from this window carries the
             // same thread id: the SAS prefix followed by 18 random characters.
-            ThreadId = Manager.App.GetSasThreadIDPrefix() + Manager.App.GetSasThreadIdRandomCharacter(18);
+            ThreadId = Manager.App.GetSasThreadIDPrefix() + Common.App.ManagerBase.GetSasThreadIdRandomCharacter(18);
 
             CommandInitialize();
         }
@@ -154,7 +152,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Jobs.UI
                         // The manager is a shared singleton that records failures instead of
                         // throwing, so the error must be read right after this call, before any
                         // other call on the manager can replace it.
-                        objManager.PrintPause(ThreadId, viewPrinterData.DeviceId, UpdateDb: true);
+                        objManager.PrintPause(ThreadId, viewPrinterData.DeviceId, bClearSession: true);
                         // A non-null value means the remote pause failed. The user gets a message,
                         // but the window stays open.
                         Exception exc = objManager.GetSasAccessException;
@@ -165,7 +163,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Jobs.UI
                         }
                         // The job list is refreshed even after a failure, so the window shows what
                         // the printer reports rather than what was asked for.
-                        View.RefreshJobs(cloudPrinterExecute: true);
+                        View.RefreshJobs(bTempThreadId: true);
                     }
                 }
             }
@@ -203,14 +201,14 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Jobs.UI
 
                         // Same pattern as pause: the error is reported through the manager, then
                         // the list is refreshed whether or not the call worked.
-                        objManager.PrintResume(ThreadId, viewPrinterData.DeviceId, UpdateDb: true);
+                        objManager.PrintResume(ThreadId, viewPrinterData.DeviceId, bClearSession: true);
                         Exception exc = objManager.GetSasAccessException;
                         if (exc != null)
                         {
                             string sMessage = Manager.App.GetOperationErrorMessageString(exc, EnumPrinterOperation.ResumePrinting);
                             Manager.App.ShowErrorMessage(sMessage, View.Printer.PrinterName);
                         }
-                        View.RefreshJobs(cloudPrinterExecute: true);
+                        View.RefreshJobs(bTempThreadId: true);
                     }
                 }
             }
@@ -239,7 +237,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Jobs.UI
         {
             // The view decides which jobs are affected and whether to confirm. Here every queued
             // job is cancelled.
-            View.CancelJobs(all: true);
+            View.CancelJobs(bAllJobs: true);
         }
         /// <summary>
         /// すべてキャンセル実行可否

@@ -3,13 +3,11 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.CloudPrinter;
 using TELRIVIA.MLV5.Common.CloudPrinter.Data;
-using TELRIVIA.MLV5.Common.Exceptions;
 using TELRIVIA.MLV5.Common.Log;
 using TELRIVIA.MLV5.Common.Transfer;
 using TELRIVIA.MLV5.Common.Transfer.Sas;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLCloudPrintSpooler.Manager;
-using TELRIVIA.MLV5.MLCloudPrintSpooler.Properties;
+using static TELRIVIA.MLV5.MLCloudPrintSpooler.Manager;
 using TELRIVIA.MLV5.MLCloudPrintSpooler.Windows.Utils;
 using System;
 using System.Collections.Generic;
@@ -48,11 +46,11 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Windows.UI
             DataContext = _viewModel;
 
             //-- スレッドID.
-            _viewModel.ThreadId = App.GetSasThreadIDPrefix() +
-                                  App.SasThreadIDCharacter;
+            _viewModel.ThreadId = Manager.App.GetSasThreadIDPrefix() +
+                                  Manager.App.SasThreadIDCharacter;
 
             //-- ソフトウェア名.
-            SasClpManager.GetInstance.SoftwareName = StaticConst.SOFTWARENAME;
+            SasClpManager.GetInstance.SoftwareName = Common.Transfer.StaticConst.SOFTWARENAME;
 
             //-- フィルター初期化.
             this.GroupFilterItems = ArrayOfGroupFilterItem.CreateDefaultItem(null);
@@ -63,10 +61,10 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Windows.UI
             string sErrCode;
             // The error code is not checked. The filter is restored only when a previous one was
             // loaded.
-            App.LoadLastGroupFilter(out sErrCode);
-            if (App.LastGroupFilter != null)
+            Manager.App.LoadLastGroupFilter(out sErrCode);
+            if (Manager.App.LastGroupFilter != null)
             {
-                _viewModel.GroupFilterValue = App.LastGroupFilter.GroupName;
+                _viewModel.GroupFilterValue = Manager.App.LastGroupFilter.GroupName;
             }
 
             _viewModel.SASAPIStatusChanged += new MainViewModel.SASAPIStatusChangedEventHandler(SASAPI_StatusChanged);
@@ -115,7 +113,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Windows.UI
             gridCtrl.ItemsSource = _printers;
 
             // Built the same way as ThreadId in the constructor.
-            string sThreadId = string.Concat(App.GetSasThreadIDPrefix(), App.SasThreadIDCharacter);
+            string sThreadId = string.Concat(Manager.App.GetSasThreadIDPrefix(), Manager.App.SasThreadIDCharacter);
             RefreshPrinters(sThreadId);
         }
 
@@ -126,7 +124,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Windows.UI
         /// </summary>
         private void ThemedWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            if (Job.IsJobWindowVisible || App.TaskTrayIcon.IsVisible)
+            if (Job.IsJobWindowVisible || Manager.App.TaskTrayIcon.IsVisible)
             {
                 e.Cancel = true;
                 this.Hide();
@@ -134,7 +132,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Windows.UI
 
             if (_timerGridRefresh != null) { _timerGridRefresh.Stop(); }
             if (_timerPeriodicUpdate != null) { _timerPeriodicUpdate.Stop(); }
-            App.SaveLastGroupFilter();
+            Manager.App.SaveLastGroupFilter();
         }
 
         private void dxrMainWindow_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -286,7 +284,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Windows.UI
         /// <returns></returns>
         private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
-            if (msg == App.WM_COPYDATA)
+            if (msg == App.Manager.WM_COPYDATA)
             {
                 if (wParam == IntPtr.Zero)
                 {
@@ -307,13 +305,13 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Windows.UI
                         }
                         Manager.Window.Main.Activate();
 
-                        string sThreadId = string.Concat(App.GetSasThreadIDPrefix(), App.SasThreadIDCharacter);
+                        string sThreadId = string.Concat(Manager.App.GetSasThreadIDPrefix(), Manager.App.SasThreadIDCharacter);
                         RefreshPrinters(sThreadId);
                     }
                     else if (cds.lpData.StartsWith("/jw", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        int DeviceId = App.GetDeviceIdArg(cds.lpData);
-                        string DeviceName = App.GetDeviceNameArg(cds.lpData);
+                        int DeviceId = Manager.App.GetDeviceIdArg(cds.lpData);
+                        string DeviceName = Manager.App.GetDeviceNameArg(cds.lpData);
 
                         Job.ShowJobWindow(DeviceId, DeviceName);
                     }
@@ -321,8 +319,8 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Windows.UI
                     {
                         // Tray menu updates are ignored until this window has finished loading.
                         if (this.IsLoaded == false) { return IntPtr.Zero; }
-                        TasktrayPrintData oTasktrayPrintData = App.GetTasktrayArg(cds.lpData);
-                        App.TaskTrayIcon.SetNewPrinterMenu(oTasktrayPrintData);
+                        TasktrayPrintData oTasktrayPrintData = Manager.App.GetTasktrayArg(cds.lpData);
+                        Manager.App.TaskTrayIcon.SetNewPrinterMenu(oTasktrayPrintData);
                     }
                 }
                 // For WM_COPYDATA, lParam is returned as the result whether or not the payload was
@@ -596,7 +594,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Windows.UI
             if (IsCanPeriodicUpdate)
             {
                 _canPeriodicUpdate = false;
-                string sThreadId = string.Concat(App.GetSasThreadIDPrefix(), App.SasThreadIDCharacter);
+                string sThreadId = string.Concat(Manager.App.GetSasThreadIDPrefix(), Manager.App.SasThreadIDCharacter);
                 RefreshPrinters(sThreadId, true);
             }
         }
@@ -853,7 +851,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Windows.UI
             if (selectedItem != null)
             {
                 //--前回処理.
-                App.LastGroupFilter = selectedItem;
+                Manager.App.LastGroupFilter = selectedItem;
             }
         }
 

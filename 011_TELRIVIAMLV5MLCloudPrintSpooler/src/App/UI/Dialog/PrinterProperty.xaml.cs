@@ -7,6 +7,8 @@ using TELRIVIA.MLV5.MLCloudPrintSpooler.App.Data;
 
 namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLCloudPrintSpooler.Manager;
+
     public partial class PrinterProperty : MLV5.Controls.ThemedWindowBase
     {
         #region コンストラクタ

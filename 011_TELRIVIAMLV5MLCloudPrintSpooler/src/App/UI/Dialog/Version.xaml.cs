@@ -8,6 +8,8 @@ using TELRIVIA.MLV5.Common;
 
 namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLCloudPrintSpooler.Manager;
+
     /// <summary>
     /// バージョン情報
     /// </summary>

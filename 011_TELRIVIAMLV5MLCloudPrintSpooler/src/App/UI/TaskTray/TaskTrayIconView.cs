@@ -14,6 +14,8 @@ using System.Windows.Forms;
 
 namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App.UI.TaskTray
 {
+    using Manager = TELRIVIA.MLV5.MLCloudPrintSpooler.Manager;
+
     /// <summary>
     /// Owns the notification-area icon and its context menu. Printer entries are keyed by device
     /// ID, and the app-level entries are keyed by their display text.
