@@ -536,6 +536,9 @@ namespace MLConvert
                     if (Manager.App.DialogSettings == null || Manager.App.DialogSettings.ConvertPrecision == false)
                     {
                         Manager.Instance.ShowConvertPrecision();
+                        // Confirmed once: the dialog settings remember it for the next start.
+                        Manager.App.DialogSettings.ConvertPrecision = true;
+                        Manager.App.SaveDialogSettings();
                     }
                 }
 
