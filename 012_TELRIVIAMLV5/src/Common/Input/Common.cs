@@ -185,6 +185,8 @@ namespace TELRIVIA.MLV5.Common.Input
     /// <summary>
     /// 姿勢列挙体
     /// </summary>
+    /// <remarks>Its XML type stands in its own namespace: an input file also holds Design.EnumRotation (the preview's sheet rotation), and one XML type name may not stand for two enums.</remarks>
+    [System.Xml.Serialization.XmlType(Namespace = "TELRIVIA.MLV5.Common.Input")]
     public enum EnumRotation
     {
         /// <summary>
