@@ -14,6 +14,8 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View;
 using Xunit;
 using FileLibrary = TELRIVIA.MLV5.Common.File.Library;
+using AppManager = TELRIVIA.MLV5.PrinterConvert.App.Manager;
+using OptionSettings = TELRIVIA.MLV5.PrinterConvert.App.OptionSettings;
 using PrinterBase = TELRIVIA.MLV5.Common.Printer.ManagerBase;
 using PrinterConvertManager = TELRIVIA.MLV5.PrinterConvert.Manager;
 
@@ -32,12 +34,15 @@ namespace PrinterConvert.Tests
         private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
         private readonly string folder = Path.Combine(Path.GetTempPath(), "PrinterConvert.Tests." + Guid.NewGuid().ToString("N"));
+        private readonly string configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
         private readonly List<string> log = new List<string>();
         private readonly Func<string, string> getString = key => key;
 
         public ConvertTests()
         {
             Directory.CreateDirectory(folder);
+            // PrinterConvert.Option.xml lives in the user's application data folder, which under Mono follows XDG_CONFIG_HOME.
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(folder, "config"));
             Assert.True(new TELRIVIA.MLV5.PrinterConvert.Printer.Manager().Initialize(out string error), error);
             // PrinterConvert's managers build their string dictionaries (WPF) when the singleton is made: the
             // conversion reads only the file manager (no PrinterConvert.LayoutConvertSettings.xml beside the tests).
@@ -46,7 +51,11 @@ namespace PrinterConvert.Tests
             typeof(PrinterConvertManager).GetField("m_oInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, manager);
         }
 
-        public void Dispose() => Directory.Delete(folder, true);
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
+            Directory.Delete(folder, true);
+        }
 
         private static PrinterConvertViewModel LayoutConversion(string targetModel)
         {
@@ -146,6 +155,22 @@ namespace PrinterConvert.Tests
             // A listed file whose folder has gone is reported as a folder it cannot write to.
             arguments = new object[] { Path.Combine(folder, "gone", "label.mllayx"), getString, new List<string>(), log, null };
             Assert.Equal(EnumProgressErrorCause.DesignSettingFileDirectoryWrite, convertFile.Invoke(viewModel, arguments));
+        }
+
+        [Fact]
+        public void SavedOptionsKeepTheRecaptureMethod()
+        {
+            // As the Option dialog's OK does: the edited options become the manager's and are saved; the next start loads them.
+            var saving = (AppManager)FormatterServices.GetUninitializedObject(typeof(AppManager));
+            var options = new OptionSettings();
+            options.TelriviaToColorConvertSettings.RecaptureMethod = EnumRecaptureMethod.FullColor;
+            typeof(AppManager).GetField("m_oOptionSettings", Private).SetValue(saving, options);
+            Assert.True((bool)typeof(AppManager).GetMethod("SaveOptionData", Private).Invoke(saving, null));
+
+            var loading = (AppManager)FormatterServices.GetUninitializedObject(typeof(AppManager));
+            var arguments = new object[] { null };
+            Assert.True((bool)typeof(AppManager).GetMethod("LoadOptionData", Private).Invoke(loading, arguments), (string)arguments[0]);
+            Assert.Equal(EnumRecaptureMethod.FullColor, loading.OptionSettings.TelriviaToColorConvertSettings.RecaptureMethod);
         }
     }
 }
