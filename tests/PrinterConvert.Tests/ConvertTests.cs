@@ -25,8 +25,8 @@ namespace PrinterConvert.Tests
     /// The per-file conversion of PrinterConvertViewModel (ConvertWorker_DoWork → ConvertFile → ConvertLayoutData), with
     /// the printer list read from Printer\ beside the tests (SR408, 8 dots/mm). Under Mono an ML file cannot be saved
     /// (MLFile.ShouldSerializeBackupSettings → File.ManagerBase.IsMLFileVersionAtLeast → TELRIVIA.MLV5.Manager.App,
-    /// whose first use creates a WPF FrameworkElement), and the view model's constructor fills WPF combo-box items;
-    /// so the re-targeting is checked on the layout ConvertFile reads and hands to ConvertLayoutData, on a view model
+    /// whose first use creates a WPF FrameworkElement), and the view model's constructor builds its combo-box lists with
+    /// DisplayStringAttributeDesign, whose FrameworkElement field Mono cannot load; so the re-targeting is checked on the layout ConvertFile reads and hands to ConvertLayoutData, on a view model
     /// set up through its own properties as the Convert dialog leaves it.
     /// </summary>
     public class ConvertTests : IDisposable
