@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.Lib.LanguageSystem;
 
 using System;
 using System.Globalization;

@@ -2,7 +2,6 @@ using DevExpress.Xpf.Core;
 using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.App.UI.Dialog;
-using TELRIVIA.MLV5.Common.CloudPrinter.UI.Dialog;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Print.Data;

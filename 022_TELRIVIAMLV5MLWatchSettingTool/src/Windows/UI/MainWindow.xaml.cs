@@ -15,7 +15,6 @@ using TELRIVIA.MLV5.MLWatchLibrary.Application;
 using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
 using TELRIVIA.MLV5.MLWatchLibrary.Incident;
 using TELRIVIA.MLV5.MLWatchUILibrary.Application;
-using TELRIVIA.MLV5.MLWatchUILibrary.UI;
 
 namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI
 {

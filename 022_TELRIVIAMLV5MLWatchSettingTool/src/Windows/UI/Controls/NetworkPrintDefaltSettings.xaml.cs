@@ -7,7 +7,6 @@ using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
 using TELRIVIA.MLV5.MLWatchLibrary.Incident;
-using TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls.Strings;
 
 namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
 {

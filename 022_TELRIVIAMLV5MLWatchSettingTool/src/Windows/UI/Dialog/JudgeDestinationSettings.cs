@@ -7,10 +7,6 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
   using TELRIVIA.MLV5.Common.Input.Data;
   using TELRIVIA.MLV5.Controls;
   using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
-  using TELRIVIA.MLV5.MLWatchLibrary.Application.Data.Compare;
-  using TELRIVIA.MLV5.MLWatchLibrary.Application.Initialize;
-  using TELRIVIA.MLV5.MLWatchLibrary.Application.ML;
-  using TELRIVIA.MLV5.MLWatchLibrary.Global.Data;
   using TELRIVIA.MLV5.MLWatchUILibrary.Application;
   using TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog;
   using TELRIVIA.MLV5.MLWatchLibrary.String;

@@ -5,7 +5,6 @@ using System.Text;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
-using TELRIVIA.MLV5.MLWatchLibrary.Application.Data.Collections.Generic;
 using TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls;
 using TELRIVIA.MLV5.MLWatchUILibrary.Application;
 using System.Windows;

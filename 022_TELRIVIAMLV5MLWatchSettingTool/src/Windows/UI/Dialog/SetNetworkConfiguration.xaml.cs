@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections;
 using DevExpress.Xpf.Editors;
-using TELRIVIA.MLV5.Common.Util;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLWatchUILibrary.Application;
 using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 
 using DevExpress.Xpf.Editors;
 
-using TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.PageContent;
 using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLWatchLibrary.Application;

@@ -3,8 +3,6 @@ using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
-using TELRIVIA.MLV5.MLWatchLibrary.Constant;
-using TELRIVIA.MLV5.MLWatchLibrary.Function;
 using TELRIVIA.MLV5.MLWatchLibrary.Incident;
 using System;
 using System.Collections.Generic;
