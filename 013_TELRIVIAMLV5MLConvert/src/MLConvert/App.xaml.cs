@@ -16,6 +16,7 @@ using TELRIVIA.MLV5.Common.Transfer;
 using TELRIVIA.MLV5.Common.Transfer.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLConvert;
+using Manager = TELRIVIA.MLV5.MLConvert.Manager;
 
 namespace MLConvert
 {
@@ -426,7 +427,7 @@ namespace MLConvert
                 Manager.App.LicenseAuthenticationSettings = oLicenseAuthenticationSettings;
                 // The SAS transfer client is built only for a transfer-server licence on a SAS
                 // server; in every other case SasTransfer is left unset.
-                if (oLicenseAuthenticationSettings.License == LicenseAuthenticationType.TransferServer
+                if (oLicenseAuthenticationSettings.License == LicenseAuthenticationType.Online
                     && oServerConnectionSettings.ServerType == EnumServerType.SAS)
                 {
                     SASConnectionSettings oSASConnectionSettings = null;

@@ -187,11 +187,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.Data
 
         public string ConvertStatusString
         {
-            //Waiting の場合は、ステータスなしとみなす
+            //BeforeConvert の場合は、ステータスなしとみなす
             get {
-                // While Waiting, an empty string is returned, though the stored text is kept and
+                // While BeforeConvert, an empty string is returned, though the stored text is kept and
                 // shows again once the status changes.
-                if (m_sConvertStatus == EnumConvertStatus.Waiting)
+                if (m_sConvertStatus == EnumConvertStatus.BeforeConvert)
                 {
                     return string.Empty;
                 }
@@ -261,22 +261,22 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.Data
         void IDXDataErrorInfo.GetPropertyError(string propertyName, DevExpress.XtraEditors.DXErrorProvider.ErrorInfo info)
         {
          
-            // Only the status column gets an icon: Warning shows as Information, Cancel as
-            // Warning, Error as Critical; every other status leaves info unchanged.
+            // Only the status column gets an icon: ConvertedWarn shows as Information, ConvertedInfo as
+            // Warning, ConvertedError as Critical; every other status leaves info unchanged.
             if (propertyName == "ConvertStatusString")
             {
                 //Warning　表示させたい文字列は、ConvertStatusString で取得しておく。
-                if (this.ConvertStatus == MLV5.Common.MLConvert.EnumConvertStatus.Warning)
+                if (this.ConvertStatus == MLV5.Common.MLConvert.EnumConvertStatus.ConvertedWarn)
                 {
                     this.SetErrorInfo(info, this.ConvertStatusString, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Information);
                 }
                 //Cancel　表示させたい文字列は、ConvertStatusString　で取得しておく。
-                else if (this.ConvertStatus == MLV5.Common.MLConvert.EnumConvertStatus.Cancel)
+                else if (this.ConvertStatus == MLV5.Common.MLConvert.EnumConvertStatus.ConvertedInfo)
                 {
                     this.SetErrorInfo(info, this.ConvertStatusString, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
                 }
                 //Error　表示させたい文字列は、ConvertStatusString　で取得しておく。
-                else if (this.ConvertStatus == MLV5.Common.MLConvert.EnumConvertStatus.Error)
+                else if (this.ConvertStatus == MLV5.Common.MLConvert.EnumConvertStatus.ConvertedError)
                 {
                     this.SetErrorInfo(info, this.ConvertStatusString, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
                 }
