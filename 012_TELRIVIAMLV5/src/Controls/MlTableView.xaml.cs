@@ -1042,7 +1042,10 @@ namespace TELRIVIA.MLV5.Controls
         {
             TextInput,
             DialogInput,
-            None = -1
+            None = -1,
+            // Other names the callers use: a row added after the last row (Add with DialogInput inserts under the bottom row).
+            LastRow = DialogInput,
+            Last = DialogInput,
         }
         public enum EnumInsertRowTrigger
         {
@@ -1050,6 +1053,10 @@ namespace TELRIVIA.MLV5.Controls
             Add,
             Insert,
             TextInput,
+            // Other names the callers use for an added row.
+            AddButton = Add,
+            Program = Add,
+            Other = Add,
         }
         public enum EnumDeleteRowType
         {

@@ -9,7 +9,7 @@ using TELRIVIA.MLV5.Common.Print.UI.Dialog;
 using TELRIVIA.MLV5.Common.Transfer.Error;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLWatchSettingTool;
-using TELRIVIA.MLV5.MLWatchSettingTool.String;
+using TELRIVIA.MLV5.MLWatchUILibrary.String;
 using TELRIVIA.MLV5.MLWatchSettingTool.Windows;
 using System;
 using System.Globalization;
@@ -82,7 +82,7 @@ namespace MLWatchSettingTool
 
                 // The first element is the executable path; it matches neither switch and is
                 // passed over.
-                string[] args = Environment.GetCommandLineArgs();
+                string[] args = System.Environment.GetCommandLineArgs();
                 if (args == null)
                     return;
 

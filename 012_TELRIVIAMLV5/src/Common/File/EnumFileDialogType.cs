@@ -275,6 +275,26 @@ namespace TELRIVIA.MLV5.Common.File
         /// <summary>
         /// Select Excel
         /// </summary>
-        SelectExcel
+        SelectExcel,
+
+        /// <summary>
+        /// Select folder (MLWatch network-watch folders)
+        /// </summary>
+        SelectFolder,
+
+        /// <summary>
+        /// MLWatch folder settings (watched folder, layout file)
+        /// </summary>
+        FolderSettings,
+
+        /// <summary>
+        /// MLWatch judgement rules (XML file)
+        /// </summary>
+        XmlFile,
+
+        /// <summary>
+        /// MLWatch settings import / export (XML file)
+        /// </summary>
+        Xml
     }
 }

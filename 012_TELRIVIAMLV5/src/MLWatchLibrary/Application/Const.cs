@@ -7,5 +7,9 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application
     {
         /// <summary>MLWatch の Windows サービス名</summary>
         public const string MLWatchServiceName = "TELRIVIA MLV6 MLWatch";
+        /// <summary>MLWatch の表示名</summary>
+        public const string MLWatchDisplayName = "MLWatch";
+        /// <summary>MLWatch 設定ツールの表示名</summary>
+        public const string MLWatchSettingToolDisplayName = "MLWatch Setting Tool";
     }
 }

@@ -57,5 +57,10 @@ namespace TELRIVIA.MLV5.MLWatchUILibrary.String
         {
             get { return ResourceManager.GetString("MLTableViewMenuBestFitAllContent", resourceCulture); }
         }
+
+        public static string ApplicationDualStartUpError
+        {
+            get { return ResourceManager.GetString("ApplicationDualStartUpError", resourceCulture); }
+        }
     }
 }

@@ -475,10 +475,10 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI
 			}
 
 			JudgeDestinationSettings	judgeDestinationSettings	= m_oRootControlelr.ApplicationController.MLWatchSettings.JudgeDestinationSettings;
-			// Cloud destinations count as available only when both conditions hold: a Job license
+			// Cloud destinations count as available only when both conditions hold: an Online license
 			// and cloud printing being permitted. The destination dialog computes this the same
 			// way.
-			bool	isAvailableCloudModel	= m_oRootControlelr.ApplicationController.LicenseAuthenticationSettings.License == LicenseAuthenticationType.Job
+			bool	isAvailableCloudModel	= m_oRootControlelr.ApplicationController.LicenseAuthenticationSettings.License == LicenseAuthenticationType.Online
 												&& m_oRootControlelr.ApplicationController.IsAvailableCloudPrinter;
 			if( judgeDestinationSettings.DoValidate(m_oRootControlelr.ApplicationController.OperateEdition, isAvailableCloudModel) == false)
 			{
@@ -701,7 +701,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI
 			{
 				EnumOperateEdition				edition			= m_oRootControlelr.ApplicationController.OperateEdition;
 				JudgeDestinationSettings		clone			= ( this.MyData.JudgeDestinationSettings.Clone() as JudgeDestinationSettings );
-				bool							isAvailableCloudModel	= m_oRootControlelr.ApplicationController.LicenseAuthenticationSettings.License == LicenseAuthenticationType.Job && m_oRootControlelr.ApplicationController.IsAvailableCloudPrinter;
+				bool							isAvailableCloudModel	= m_oRootControlelr.ApplicationController.LicenseAuthenticationSettings.License == LicenseAuthenticationType.Online && m_oRootControlelr.ApplicationController.IsAvailableCloudPrinter;
 				// The thread ID prefix passed to the dialog is the controller's prefix with
 				// SasThreadIDCharacter appended.
 				string							sasThreadIDPrefix		= m_oRootControlelr.ApplicationController.GetSasThreadIDPrefix() + m_oRootControlelr.ApplicationController.SasThreadIDCharacter;

@@ -219,7 +219,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
                 new ComboBoxEditItem()
                 {
                     Content = FolderAdvancedSettingsString.CancellationRequestFile,
-                    Tag = EnumCancellationRequest.None
+                    Tag = EnumCancellationRequest.File
                 }
             );
 
@@ -227,7 +227,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
                 new ComboBoxEditItem()
                 {
                     Content = FolderAdvancedSettingsString.CancellationRequestRecord,
-                    Tag = EnumCancellationRequest.EndCharacter
+                    Tag = EnumCancellationRequest.Record
                 }
             );
         }
@@ -289,8 +289,8 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
         private void cmbSetFileExtensions_Validate(object sender, ValidationEventArgs e)
         {
             Boolean isCorrect = true;
-            DXErrorProvider.ErrorType eErrorType =
-                    DXErrorProvider.ErrorType.Warning;
+            ErrorType eErrorType =
+                    ErrorType.Warning;
             String sErrorMessage = String.Empty;
 
             try
@@ -350,8 +350,8 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
         private void drpCancellationRequest_Validate(object sender, ValidationEventArgs e)
         {
             Boolean isCorrect = true;
-            DXErrorProvider.ErrorType eErrorType =
-                    DXErrorProvider.ErrorType.Warning;
+            ErrorType eErrorType =
+                    ErrorType.Warning;
             String sErrorMessage = String.Empty;
 
             try

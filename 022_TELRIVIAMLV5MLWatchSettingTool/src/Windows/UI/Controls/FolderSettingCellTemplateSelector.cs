@@ -42,7 +42,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
                     if(folderInfo.MLFileSettingType == EnumMLFileSettingType.Fixed)
                     { return frameworkElement.TryFindResource("FixedMLFilePathEdit") as DataTemplate; }
 
-                    if(folderInfo.MLFileSettingType == EnumMLFileSettingType.Variable)
+                    if(folderInfo.MLFileSettingType == EnumMLFileSettingType.Data)
                     { return frameworkElement.TryFindResource("DataMLFilePathEdit") as DataTemplate; }
                 }
 
@@ -60,22 +60,22 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
                     if(folderInfo.DestinationSettings is null)
                     { return frameworkElement.TryFindResource("SimpleEditor") as DataTemplate; }
 
-                    // A Data destination also depends on the file setting type. Variable reuses
-                    // the same template as the Variable case of the detail column.
+                    // A Data destination also depends on the file setting type. Data reuses
+                    // the same template as the Data case of the file column.
                     if(folderInfo.DestinationSettings.Type == EnumDestinationType.Data)
                     {
                         if(folderInfo.MLFileSettingType == EnumMLFileSettingType.Fixed)
                         { return frameworkElement.TryFindResource("DataDestinationEdit") as DataTemplate; }
 
-                        if(folderInfo.MLFileSettingType == EnumMLFileSettingType.Variable)
+                        if(folderInfo.MLFileSettingType == EnumMLFileSettingType.Data)
                         { return frameworkElement.TryFindResource("DataMLFilePathEdit") as DataTemplate; }
 
                         return frameworkElement.TryFindResource("SimpleEditor") as DataTemplate;
                     }
-                    else if(folderInfo.DestinationSettings.Type == EnumDestinationType.CPD)
+                    else if(folderInfo.DestinationSettings.Type == EnumDestinationType.CloudPrinter)
                     { return frameworkElement.TryFindResource("MLFileDestinationEditForCloudPrinter") as DataTemplate; }
 
-                    // Every destination type other than Data and CPD gets this editor.
+                    // Every destination type other than Data and CloudPrinter gets this editor.
                     return frameworkElement.TryFindResource("MLFileDestinationEdit") as DataTemplate;
                 }
 

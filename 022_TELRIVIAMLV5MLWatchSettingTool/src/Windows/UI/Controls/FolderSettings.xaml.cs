@@ -26,6 +26,7 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using DevExpress.XtraEditors.DXErrorProvider;
 using InvalidMessageFormat = TELRIVIA.MLV5.MLWatchLibrary.Incident.InvalidMessageFormat;
+using EnumDividePrintJob = TELRIVIA.MLV5.MLWatchLibrary.Application.EnumDividePrintJob;
 
 namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
 {
@@ -173,7 +174,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
         if (oRowValue == null) continue;
 
         // データを検証
-        oRowValue.DoValidate(this.m_oRootControlelr.ApplicationController.OperateEdition, oMutliThread, (this.m_oRootControlelr.ApplicationController.LicenseAuthenticationSettings.License == LicenseAuthenticationType.Local && this.m_oRootControlelr.ApplicationController.IsAvailableCloudPrinter));
+        oRowValue.DoValidate(this.m_oRootControlelr.ApplicationController.OperateEdition, oMutliThread, (this.m_oRootControlelr.ApplicationController.LicenseAuthenticationSettings.License == LicenseAuthenticationType.Online && this.m_oRootControlelr.ApplicationController.IsAvailableCloudPrinter));
 
         // データファイルの相互関係を検証
         oRowValue.DoValidateDataFileNameInterrelationship(oInfos);
@@ -218,7 +219,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
 
       // クラウドプリンターが利用できない場合、
       // 送信先：クラウドプリンター の設定を 送信先：MLファイル に戻す
-      if (this.m_oRootControlelr.ApplicationController.LicenseAuthenticationSettings.License != LicenseAuthenticationType.Local
+      if (this.m_oRootControlelr.ApplicationController.LicenseAuthenticationSettings.License != LicenseAuthenticationType.Online
         || this.m_oRootControlelr.ApplicationController.IsAvailableCloudPrinter == false)
       {
         if (this.MyData != null && this.MyData.Count > 0)
@@ -433,10 +434,10 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
       this.DestinationIncludingCloudPtinterItems = new List<ComboBoxContent>();
       this.DestinationIncludingCloudPtinterItems.Add(new ComboBoxContent(EnumDestinationType.MLFile, FolderSettingsString.DestinationTypeDropDownListMLFile));
       this.DestinationIncludingCloudPtinterItems.Add(new ComboBoxContent(EnumDestinationType.Data, FolderSettingsString.DestinationTypeDropDownListData));
-      if (this.m_oRootControlelr.ApplicationController.LicenseAuthenticationSettings.License == LicenseAuthenticationType.Local
+      if (this.m_oRootControlelr.ApplicationController.LicenseAuthenticationSettings.License == LicenseAuthenticationType.Online
         && this.m_oRootControlelr.ApplicationController.IsAvailableCloudPrinter == true)
       {
-        // Cloud printer is offered only under a Local license when cloud printing is available.
+        // Cloud printer is offered only under an Online license when cloud printing is available.
         // RefreshData and UpdateDestinationSettings test the same condition.
         this.DestinationIncludingCloudPtinterItems.Add(new ComboBoxContent(EnumDestinationType.CloudPrinter, DestinationCaption.DestinationCloudPrinter));
       }
@@ -1069,12 +1070,12 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
             bEnableDividePrintJob = false;
           }
           // 縦専用機は、「最終レコード排出カット」対象外
-          else if (RowValue.MLFile.DesignSettings.DeviceType == EnumDeviceType.ID)
+          else if (RowValue.MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
           {
             bEnableEjectCutLastRecord = false;
           }
           // 横専用機は、「印刷ジョブを分割する」対象外
-          else if (RowValue.MLFile.DesignSettings.DeviceType == EnumDeviceType.LineArt)
+          else if (RowValue.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
           {
             bEnableDividePrintJob = false;
           }
@@ -1198,7 +1199,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
         case EnumDestinationType.CloudPrinter:
           e.Value = DestinationCaption.DestinationCloudPrinter;
           break;
-        case EnumDestinationType.FixedDestination:
+        case EnumDestinationType.Fixed:
           e.Value = RowValue.DestinationSettings.FixedDestination;
           break;
         default:
@@ -1240,7 +1241,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
       {
         // Free text that is not in the dropdown list is treated as a printer queue name typed by
         // hand. It is stored as a fixed destination.
-        RowValue.DestinationSettings.Type = EnumDestinationType.FixedDestination;
+        RowValue.DestinationSettings.Type = EnumDestinationType.Fixed;
         RowValue.DestinationSettings.FixedDestination = oComboBox.EditValue as string;
         return;
       }
@@ -1258,7 +1259,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
         if (oTempType != RowValue.DestinationSettings.Type
           && RowValue.DestinationSettings.Type == EnumDestinationType.CloudPrinter)
         {
-          RowValue.DestinationSettings.FixedCloudPrinterCaption = Controller.GetCloudPrinterCaption(RowValue.MLFile);
+          RowValue.DestinationSettings.FixedCloudPrinterCaption = MLWatchLibrary.Application.Controller.GetCloudPrinterCaption(RowValue.MLFile);
           // A device ID of -1 is the value used when no layout file is loaded.
           // UpdateDestinationSettings also writes -1 when it clears a cloud printer setting.
           RowValue.DestinationSettings.FixedCloudPrinterDeviceID = RowValue.MLFile == null ? -1 : RowValue.MLFile.CloudPrinterDeviceID;
@@ -1270,7 +1271,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
       // プリンター名が選択された場合
       if (oSelectedItem.GetValue() is string)
       {
-        RowValue.DestinationSettings.Type = EnumDestinationType.FixedDestination;
+        RowValue.DestinationSettings.Type = EnumDestinationType.Fixed;
         RowValue.DestinationSettings.FixedDestination = oSelectedItem.GetValue() as string;
         return;
       }
@@ -1336,7 +1337,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
           string sDefaultPrinter = oJSet != null ? oJSet.DefaultPrinter : oMLFile.DefaultPrinter;
           string sCloudPrinterName = oJSet != null ? oJSet.CloudPrinterName : oMLFile.CloudPrinterName;
           string sCloudPrinterGroupName = oJSet != null ? oJSet.CloudPrinterGroupName : oMLFile.CloudPrinterGroupName;
-          if (iPrintType == EnumPrintDestination.Printer)
+          if (iPrintType == EnumPrintDestination.LocalPrinter)
           {
             if (string.IsNullOrEmpty(sDefaultPrinter) == false)
             {
@@ -1674,7 +1675,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
           // 送信先「クラウドプリンター」の選択を不許可にする
           // [MLファイルから印刷] + [縦専用機]の場合
           // [MLファイルから印刷] + [MLV5 レイアウト]の場合
-          bool bDesignSettingDeviceeTypeID = (oRow.MLFile != null && oRow.MLFile.DesignSettings != null && oRow.MLFile.DesignSettings.DeviceType == EnumDeviceType.ID) ? true : false;
+          bool bDesignSettingDeviceeTypeID = (oRow.MLFile != null && oRow.MLFile.DesignSettings != null && oRow.MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter) ? true : false;
           bool bIsMLV5Layout = (oRow.MLFile != null && oRow.MLFile.IsMLV5Layout()) ? true : false;
           // Cloud printer is left out of the choices for a fixed layout file on an ID-type device
           // or an MLV5 layout. A data-driven layout always gets the full list.
@@ -1973,12 +1974,12 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
         oMLFile.CloudPrinterGroupID = oParam.CloudPrinterGroupID;
         oMLFile.CloudPrinterGroupFilter = oParam.CloudPrinterGroupFilter;
         oMLFile.CloudPrinterGroupName = oParam.CloudPrinterGroupName;
-        oRow.DestinationSettings.FixedCloudPrinterCaption = Controller.GetCloudPrinterCaption(oMLFile);
+        oRow.DestinationSettings.FixedCloudPrinterCaption = MLWatchLibrary.Application.Controller.GetCloudPrinterCaption(oMLFile);
         oRow.DestinationSettings.FixedCloudPrinterDeviceID = oParam.CloudPrinterDeviceID;
       }
       else
       {
-        oRow.DestinationSettings.FixedCloudPrinterCaption = Controller.GetCloudPrinterCaption(oParam.CloudPrinterName, oParam.CloudPrinterGroupName);
+        oRow.DestinationSettings.FixedCloudPrinterCaption = MLWatchLibrary.Application.Controller.GetCloudPrinterCaption(oParam.CloudPrinterName, oParam.CloudPrinterGroupName);
         oRow.DestinationSettings.FixedCloudPrinterDeviceID = oParam.CloudPrinterDeviceID;
       }
       // グループの絞り込みの最後の選択値を保持

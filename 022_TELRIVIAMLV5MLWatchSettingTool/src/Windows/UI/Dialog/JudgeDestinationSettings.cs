@@ -871,7 +871,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
       this.SpnVariableItemNumber.MinValue = MinValue;
       // The upper bounds come from the external file definition, and the lower bound is always 1,
       // so field numbers and byte positions are 1-based.
-      this.SpnVariableItemNumber.MaxValue = DataDestinationSettings.GetFileFieldNumberMaxValue(EnumMLFileSettingType.Judge,this.m_oMLFileExternalFileSettings.VariableFileSettings);
+      this.SpnVariableItemNumber.MaxValue = DataDestinationSettings.GetFileFieldNumberMaxValue(EnumMLFileSettingType.Data,this.m_oMLFileExternalFileSettings.VariableFileSettings);
 
       this.SpnFixedStartPosition.MinValue = MinValue;
       // The start and end positions share the same maximum; the order between them is checked in
@@ -978,7 +978,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
         // that into a warning that shows the exception message.
         int FileFieldNumber = int.Parse(e.Value.ToString());
 
-        IsValid = DataDestinationSettings.DoValidateVariableFileFieldNumber(EnumMLFileSettingType.Judge, this.MyData.FileType, FileFieldNumber, this.m_oMLFileExternalFileSettings.VariableFileSettings,out Results);
+        IsValid = DataDestinationSettings.DoValidateVariableFileFieldNumber(EnumMLFileSettingType.Data, this.MyData.FileType, FileFieldNumber, this.m_oMLFileExternalFileSettings.VariableFileSettings,out Results);
 
         if (IsValid == false)
         {

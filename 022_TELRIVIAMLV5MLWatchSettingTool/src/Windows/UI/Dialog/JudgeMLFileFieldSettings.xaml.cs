@@ -233,12 +233,12 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
             FileTypeItems.Add(new ComboBoxEditItem()
             {
                 Content = JudgeMLFileFieldSettingsString.FileTypeDropDownListVariable,
-                Tag = EnumExternalFileType.VARIABLE
+                Tag = EnumExternalFileType.Variable
             });
             FileTypeItems.Add(new ComboBoxEditItem()
             {
                 Content = JudgeMLFileFieldSettingsString.FileTypeDropDownListFixed,
-                Tag = EnumExternalFileType.FIXED
+                Tag = EnumExternalFileType.Fixed
             });
         }
 
@@ -266,7 +266,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
             // 判別実送信ファイル項目のレイアウトの可変長項目数の最小値
             this.SpnDestinationVariableItemNumber.MinValue = (decimal)DataDestinationSettings.VariableFileFieldMinValue;
             // 判別実送信ファイル項目のレイアウトの可変長項目数の最大値
-            this.SpnDestinationVariableItemNumber.MaxValue = (decimal)DataDestinationSettings.GetFileFieldNumberMaxValue(EnumMLFileSettingType.LAYOUT, this.MyData.DataMLFileSettings.VariableFileSettings);
+            this.SpnDestinationVariableItemNumber.MaxValue = (decimal)DataDestinationSettings.GetFileFieldNumberMaxValue(EnumMLFileSettingType.Fixed, this.MyData.DataMLFileSettings.VariableFileSettings);
 
             // 判別実送信ファイル項目のレイアウトの固定長開始位置の最小値
             this.SpnDestinationFixedStartPosition.MinValue = (decimal)DataDestinationSettings.FixedFileStartPositionMinValue;
@@ -317,7 +317,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
 
             // Only fixed-length settings are rounded. For variable length the stored positions are
             // kept as they are, even if they exceed the record size.
-            if (this.MyData.DataMLFileSettings.FileType != EnumExternalFileType.FIXED)
+            if (this.MyData.DataMLFileSettings.FileType != EnumExternalFileType.Fixed)
                 return;
 
             // Start and end are each clamped down to the maximum on their own, and values under
@@ -358,7 +358,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
 
             // This checks the destination's own file type, which the constructor and
             // drpFileType_Updated keep in step with the layout type.
-            if (this.MyData.DestinationSettings.DataDestinationSettings.FileType != EnumExternalFileType.FIXED)
+            if (this.MyData.DestinationSettings.DataDestinationSettings.FileType != EnumExternalFileType.Fixed)
                 return;
 
             // The limit is taken from the layout's fixed-length settings, not from any
@@ -402,7 +402,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
             // ファイルタイプに応じたチェックを実施
             switch (this.MyData.DataMLFileSettings.FileType)
             {
-                case EnumExternalFileType.VARIABLE:
+                case EnumExternalFileType.Variable:
                     // 可変長の設定情報に入力誤りがあれば終了する
                     if (this.m_oVariableFileSettingsControl.ShowInvalidMessage())
                         return;
@@ -422,7 +422,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                         return;
                     }
                     break;
-                case EnumExternalFileType.FIXED:
+                case EnumExternalFileType.Fixed:
                     // 固定長の設定情報に入力誤りがあれば終了する
                     if (this.m_oFixedFileSettingsControl.ShowInvalidMessage())
                         return;
@@ -562,10 +562,10 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                     return;
 
                 // The file type is mirrored into the destination only when the destination type is
-                // MLFILE. For other destination types their own file type is left unchanged, while
+                // MLFile. For other destination types their own file type is left unchanged, while
                 // the constructor copied it regardless of type.
                 if (this.MyData.DestinationSettings != null
-                    && this.MyData.DestinationSettings.Type == EnumDestinationType.MLFILE)
+                    && this.MyData.DestinationSettings.Type == EnumDestinationType.MLFile)
                 {
                     this.MyData.DestinationSettings.DataDestinationSettings.FileType = this.MyData.DataMLFileSettings.FileType;
                 }
@@ -827,7 +827,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                 // variable-length settings, so the destination count cannot exceed what the layout
                 // defines.
                 if (!DataDestinationSettings.DoValidateVariableFileFieldNumber(
-                    EnumMLFileSettingType.LAYOUT,
+                    EnumMLFileSettingType.Fixed,
                     this.MyData.DataMLFileSettings.FileType,
                     iNumber,
                     this.MyData.DataMLFileSettings.VariableFileSettings,

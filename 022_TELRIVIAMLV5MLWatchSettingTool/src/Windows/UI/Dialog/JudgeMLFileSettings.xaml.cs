@@ -734,7 +734,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
 
                 if (oNewSortedColumn == this.colKey)
                 {
-                    if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Ascend)
+                    if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Ascending)
                     {
                         var SortData =
                             from oSortItem in this.MyData
@@ -742,7 +742,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                             select oSortItem;
                         sortResult = this.MyData.Sort(SortData.ToList(), out errorMessage);
                     }
-                    else if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Descend)
+                    else if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Descending)
                     {
                         var SortData =
                             from oSortItem in this.MyData
@@ -753,7 +753,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                 }
                 else if (oNewSortedColumn == this.colMLFilePath)
                 {
-                    if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Ascend)
+                    if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Ascending)
                     {
                         var SortData =
                             from oSortItem in this.MyData
@@ -761,7 +761,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                             select oSortItem;
                         sortResult = this.MyData.Sort(SortData.ToList(), out errorMessage);
                     }
-                    else if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Descend)
+                    else if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Descending)
                     {
                         var SortData =
                             from oSortItem in this.MyData

@@ -51,9 +51,9 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
             bool bEnableCurrentLabelFormat = true;
             bool bEnableDevice = true;
 
-            if (FolderInfo.MLFileSettingType == EnumMLFileSettingType.Design)
+            if (FolderInfo.MLFileSettingType == EnumMLFileSettingType.Fixed)
             {
-                // A Design setting with no file disables both options.
+                // A Fixed setting with no file disables both options.
                 if (FolderInfo.MLFile == null)
                 {
                     bEnableCurrentLabelFormat = false;
@@ -61,28 +61,28 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                 }
                 else
                 {
-                    // For a Device design, only eject/cut applies. For a Printer design, only job
+                    // For a TelriviaPrinter design, only eject/cut applies. For a ColorPrinter design, only job
                     // division applies.
-                    if (FolderInfo.MLFile.DesignSettings.DeviceType == EnumDeviceType.Device)
+                    if (FolderInfo.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                     {
                         bEnableCurrentLabelFormat = false;
                     }
-                    else if (FolderInfo.MLFile.DesignSettings.DeviceType == EnumDeviceType.Printer)
+                    else if (FolderInfo.MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
                     {
                         bEnableDevice = false;
                     }
                 }
             }
-            else if (FolderInfo.MLFileSettingType == EnumMLFileSettingType.Label)
+            else if (FolderInfo.MLFileSettingType == EnumMLFileSettingType.Data)
             {
-                // The Label setting type never allows job division.
+                // The Data setting type never allows job division.
                 bEnableCurrentLabelFormat = false;
             }
 
-            // With Administrator or Null destinations, job division is disabled whatever the file
+            // With Data or CloudPrinter destinations, job division is disabled whatever the file
             // setting.
-            if (FolderInfo.DestinationSettings.Type == EnumDestinationType.Administrator
-                || FolderInfo.DestinationSettings.Type == EnumDestinationType.Null)
+            if (FolderInfo.DestinationSettings.Type == EnumDestinationType.Data
+                || FolderInfo.DestinationSettings.Type == EnumDestinationType.CloudPrinter)
             {
                 bEnableCurrentLabelFormat = false;
             }

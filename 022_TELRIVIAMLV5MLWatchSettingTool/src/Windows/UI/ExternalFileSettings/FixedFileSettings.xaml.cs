@@ -151,7 +151,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
                 var intValue = Convert.ToInt32(e.Value);
 
                 List<string> oResult;
-                if (!DataMLFileSettings.DoValidateFixedFileSettingsRecordSize(EnumExternalFileType.Fix, intValue, out oResult))
+                if (!DataMLFileSettings.DoValidateFixedFileSettingsRecordSize(EnumExternalFileType.Fixed, intValue, out oResult))
                 {
                     bIsValid = false;
                     strErrorMsg = InvalidMessageFormat.Conbine(oResult);
@@ -204,7 +204,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
                 }
 
                 List<string> oResult;
-                if (!DataMLFileSettings.DoValidateFixedFileSettingsEncodingName(EnumExternalFileType.Fix, strValue, out oResult))
+                if (!DataMLFileSettings.DoValidateFixedFileSettingsEncodingName(EnumExternalFileType.Fixed, strValue, out oResult))
                 {
                     bIsValid = false;
                     strErrorMsg = InvalidMessageFormat.Conbine(oResult);

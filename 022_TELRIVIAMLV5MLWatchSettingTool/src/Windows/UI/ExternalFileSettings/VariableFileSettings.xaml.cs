@@ -197,19 +197,19 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
             this.FileFormatItems.Add(new ComboBoxEditItem()
             {
                 Content = VariableFileSettingsString.FileFormatDropDownListCsv,
-                Tag = EnumVariableFileFormat.CSV,
+                Tag = EnumVariableFileFormat.Csv,
             });
 
             this.FileFormatItems.Add(new ComboBoxEditItem()
             {
                 Content = VariableFileSettingsString.FileFormatDropDownListTxt,
-                Tag = EnumVariableFileFormat.TXT,
+                Tag = EnumVariableFileFormat.Txt,
             });
 
             this.FileFormatItems.Add(new ComboBoxEditItem()
             {
                 Content = VariableFileSettingsString.FileFormatDropDownListPrn,
-                Tag = EnumVariableFileFormat.PRN,
+                Tag = EnumVariableFileFormat.Prn,
             });
             this.FileFormatItems.Add(new ComboBoxEditItem()
             {
@@ -254,7 +254,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
             this.EncodingTypeItems.Add(new ComboBoxEditItem()
             {
                 Content = VariableFileSettingsString.EncodingTypeDropDownListUtf8,
-                Tag = EnumEncodingType.UTF8,
+                Tag = EnumEncodingType.UTF_8,
             });
         }
 
@@ -309,7 +309,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
 
                 // チェック
                 List<string> listErrorMsg;
-                if (!DataMLFileSettings.DoValidateVariableFileSettingsFileFormat(EnumExternalFileType.UserData, TargetFileFormat, out listErrorMsg))
+                if (!DataMLFileSettings.DoValidateVariableFileSettingsFileFormat(EnumExternalFileType.Variable, TargetFileFormat, out listErrorMsg))
                 {
                     Status = false;
                     InvalidMessage = InvalidMessageFormat.Conbine(listErrorMsg);
@@ -388,7 +388,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
                 // This reads the file format from the bound data, not from the format editor. It
                 // reflects a new format only after the binding has committed it, which is why the
                 // format Updated handler revalidates this editor afterwards.
-                if (!DataMLFileSettings.DoValidateVariableFileSettingsSeparator(EnumExternalFileType.UserData, this.MyData.FileFormat, Value, out listErrorMsg))
+                if (!DataMLFileSettings.DoValidateVariableFileSettingsSeparator(EnumExternalFileType.Variable, this.MyData.FileFormat, Value, out listErrorMsg))
                 {
                     Status = false;
                     InvalidMessage = InvalidMessageFormat.Conbine(listErrorMsg);
@@ -486,7 +486,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
                 // The quote check depends on the remove flag, the file format and the separator,
                 // all read from the bound data. For that reason, changes to any of those editors
                 // revalidate this one from their Updated handlers.
-                if (!DataMLFileSettings.DoValidateVariableFileSettingsQuateMark(EnumExternalFileType.UserData, this.MyData.IsRemoveQuateMark, Value, this.MyData.FileFormat, this.MyData.Separator, out listErrorMsg))
+                if (!DataMLFileSettings.DoValidateVariableFileSettingsQuateMark(EnumExternalFileType.Variable, this.MyData.IsRemoveQuateMark, Value, this.MyData.FileFormat, this.MyData.Separator, out listErrorMsg))
                 {
                     Status = false;
                     InvalidMessage = InvalidMessageFormat.Conbine(listErrorMsg);
@@ -572,7 +572,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
 
                 // チェック
                 List<string> listErrorMsg;
-                if (!DataMLFileSettings.DoValidateVariableFileSettingsEncodingType(EnumExternalFileType.UserData, TargetEncodingType, out listErrorMsg))
+                if (!DataMLFileSettings.DoValidateVariableFileSettingsEncodingType(EnumExternalFileType.Variable, TargetEncodingType, out listErrorMsg))
                 {
                     Status = false;
                     InvalidMessage = InvalidMessageFormat.Conbine(listErrorMsg);
