@@ -16,7 +16,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
     /// 監視フォルダ一件の設定：監視するフォルダとデータファイル名、使うレイアウト（固定・データで判定）、送信先、印刷の指定。
     /// </summary>
     [Serializable]
-    public class FolderInfo : MLWatchValidatableDataBase<FolderInfo.EnumValidateType>
+    public class FolderInfo : MLWatchValidatableDataBase<FolderInfo, FolderInfo.EnumValidateType>
     {
         /// <summary>パスの最大文字数</summary>
         public const int FilePathMaxLength = 248;

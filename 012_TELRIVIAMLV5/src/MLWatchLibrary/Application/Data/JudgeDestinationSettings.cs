@@ -187,7 +187,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
     /// 送信先の振り分け一件：判定キーと、プリンターキャプション（またはクラウドプリンターの印とクラウドプリンター）
     /// </summary>
     [Serializable]
-    public class JudgeDestinationInfo : MLWatchValidatableDataBase<JudgeDestinationInfo.EnumValidateType>
+    public class JudgeDestinationInfo : MLWatchValidatableDataBase<JudgeDestinationInfo, JudgeDestinationInfo.EnumValidateType>
     {
         /// <summary>判定キーの最大文字数</summary>
         public const int KeyMaxLength = 255;

@@ -107,7 +107,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
     /// レイアウトの振り分け一件：判定キーとレイアウトのパス
     /// </summary>
     [Serializable]
-    public class JudgeMLFileInfo : MLWatchValidatableDataBase<JudgeMLFileInfo.EnumValidateType>
+    public class JudgeMLFileInfo : MLWatchValidatableDataBase<JudgeMLFileInfo, JudgeMLFileInfo.EnumValidateType>
     {
         /// <summary>判定キーの最大文字数</summary>
         public const int KeyMaxLength = 255;

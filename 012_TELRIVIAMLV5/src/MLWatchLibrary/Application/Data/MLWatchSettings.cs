@@ -33,10 +33,15 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
         private TraceSettings m_oTraceSettings = new TraceSettings();
         private bool m_bIsEdit;
 
+        private static class Const
+        {
+            public static readonly string FilePath = Path.Combine(Common.App.ManagerBase.CommonDataFolder, FileName);
+        }
+
         /// <summary>設定ファイルのパス</summary>
         public static string FilePath
         {
-            get { return Path.Combine(Common.App.ManagerBase.CommonDataFolder, FileName); }
+            get { return Const.FilePath; }
         }
 
         /// <summary>ファイルの版</summary>

@@ -8,9 +8,11 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
     /// <summary>
     /// 検証結果を項目の種類（TValidateType）ごとに持つ MLWatch 設定の基底クラス。
     /// 画面は種類を指定して、その列に関係する不正だけを取り出す。
+    /// TData (the derived class) gives each base its own XML type name: XmlSerializer names a generic
+    /// base after its type arguments, and the nested enums all have the name EnumValidateType.
     /// </summary>
     [Serializable]
-    public abstract class MLWatchValidatableDataBase<TValidateType> : MLDataBase
+    public abstract class MLWatchValidatableDataBase<TData, TValidateType> : MLDataBase
         where TValidateType : struct
     {
         /// <summary>
@@ -96,7 +98,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
         }
 
         /// <summary>他のオブジェクトの検証結果を写す</summary>
-        protected void CopyValidationInfos(MLWatchValidatableDataBase<TValidateType> oSource)
+        protected void CopyValidationInfos(MLWatchValidatableDataBase<TData, TValidateType> oSource)
         {
             m_oValidationInfos.Clear();
             foreach (ValidationInformation oInfo in oSource.m_oValidationInfos)

@@ -1,0 +1,118 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using TELRIVIA.MLV5;
+using TELRIVIA.MLV5.MLWatchLibrary.Application;
+using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
+using TELRIVIA.MLV5.MLWatchLibrary.Incident;
+using TELRIVIA.MLV5.MLWatchLibrary.String;
+using TELRIVIA.MLV5.MLWatchSettingTool;
+using Xunit;
+
+namespace MLWatchSettingTool.Tests
+{
+    public class SettingsTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "MLWatchSettingTool.Tests." + Guid.NewGuid().ToString("N"));
+
+        public SettingsTests()
+        {
+            // MLWatchSettings.xml lives in %ProgramData%\TELRIVIA\MLV6; the test points it at a temporary folder.
+            typeof(MLWatchSettings).GetNestedType("Const", BindingFlags.NonPublic)
+                .GetField("FilePath", BindingFlags.Public | BindingFlags.Static)
+                .SetValue(null, Path.Combine(folder, MLWatchSettings.FileName));
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        }
+
+        private static MLWatchSettings CreateSettings()
+        {
+            var settings = new MLWatchSettings();
+            settings.ServiceSettings.WatchType = EnumWatchType.Folder;
+            settings.FolderSettings.FolderInfos.Add(new FolderInfo { FolderPath = @"C:\Watch\In1", DataFileName = "*.csv", MLFileSettingType = EnumMLFileSettingType.Fixed, MLFilePath = @"C:\Layouts\Box.mllayx" });
+            settings.FolderSettings.FolderInfos.Add(new FolderInfo { FolderPath = @"C:\Watch\In2", DataFileName = "order.txt", MLFileSettingType = EnumMLFileSettingType.Data, DividePrintJob = EnumDividePrintJob.Record });
+            settings.FolderSettings.FolderInfos[1].DestinationSettings.Type = EnumDestinationType.Data;
+            settings.JudgeMLFileSettings.JudgeMLFileInfos.Add(new JudgeMLFileInfo { Key = "A01", MLFilePath = @"C:\Layouts\Small.mllayx" });
+            settings.JudgeMLFileSettings.CompareOption.IsIgnoreCase = true;
+            return settings;
+        }
+
+        private static void AssertSameSettings(MLWatchSettings expected, MLWatchSettings actual)
+        {
+            Assert.Equal(expected.ServiceSettings.WatchType, actual.ServiceSettings.WatchType);
+            Assert.Equal(expected.FolderSettings.FolderInfos.Select(f => f.FolderPath), actual.FolderSettings.FolderInfos.Select(f => f.FolderPath));
+            Assert.Equal(expected.FolderSettings.FolderInfos.Select(f => f.DataFileName), actual.FolderSettings.FolderInfos.Select(f => f.DataFileName));
+            Assert.Equal(expected.FolderSettings.FolderInfos.Select(f => f.MLFileSettingType), actual.FolderSettings.FolderInfos.Select(f => f.MLFileSettingType));
+            Assert.Equal(expected.FolderSettings.FolderInfos.Select(f => f.MLFilePath), actual.FolderSettings.FolderInfos.Select(f => f.MLFilePath));
+            Assert.Equal(expected.FolderSettings.FolderInfos.Select(f => f.DividePrintJob), actual.FolderSettings.FolderInfos.Select(f => f.DividePrintJob));
+            Assert.Equal(expected.FolderSettings.FolderInfos.Select(f => f.DestinationSettings.Type), actual.FolderSettings.FolderInfos.Select(f => f.DestinationSettings.Type));
+            Assert.Equal(expected.JudgeMLFileSettings.JudgeMLFileInfos.Select(j => j.Key + "=" + j.MLFilePath), actual.JudgeMLFileSettings.JudgeMLFileInfos.Select(j => j.Key + "=" + j.MLFilePath));
+            Assert.Equal(expected.JudgeMLFileSettings.CompareOption.IsIgnoreCase, actual.JudgeMLFileSettings.CompareOption.IsIgnoreCase);
+        }
+
+        [Fact]
+        public void SavedSettingsLoadAgainTheSame()
+        {
+            // Save in the main window writes the controller's settings to MLWatchSettings.xml; the next start loads that file.
+            var settings = CreateSettings();
+            settings.IsEdit = true;
+            settings.Save();
+
+            Assert.True(File.Exists(MLWatchSettings.FilePath));
+            Assert.False(settings.IsEdit);
+            var loaded = MLWatchSettings.Load();
+            AssertSameSettings(settings, loaded);
+            Assert.False(loaded.IsEdit);
+        }
+
+        [Fact]
+        public void ExportedSettingsImportTheSame()
+        {
+            // Export writes the window's settings to the chosen file; import reads a file into the tool's controller.
+            var settings = CreateSettings();
+            string file = Path.Combine(folder, "Exported.xml");
+            Directory.CreateDirectory(folder);
+            settings.Export(file);
+
+            var root = new RootController(CultureInfo.InvariantCulture, CultureInfo.InvariantCulture);
+            root.ApplicationController.Import(file);
+
+            AssertSameSettings(settings, root.ApplicationController.MLWatchSettings);
+            Assert.True(root.ApplicationController.MLWatchSettings.IsEdit);
+            Assert.False(File.Exists(MLWatchSettings.FilePath));
+        }
+
+        [Fact]
+        public void FileOfANewerVersionIsNotImported()
+        {
+            var settings = CreateSettings();
+            string file = Path.Combine(folder, "Newer.xml");
+            Directory.CreateDirectory(folder);
+            settings.Export(file);
+            File.WriteAllText(file, File.ReadAllText(file).Replace("<FileVersion>1</FileVersion>", "<FileVersion>2</FileVersion>"));
+
+            var root = new RootController(CultureInfo.InvariantCulture, CultureInfo.InvariantCulture);
+            var error = Assert.Throws<InvalidDataException>(() => root.ApplicationController.Import(file));
+            Assert.Equal(InvalidMLWatchSettings.FileVersionForwardCompatibility, error.Message);
+            Assert.Null(root.ApplicationController.MLWatchSettings);
+        }
+
+        [Fact]
+        public void JudgementRuleWithoutKeyIsRefusedWithItsMessage()
+        {
+            // Before saving, the main window validates the layout judgement rules and shows their message instead of saving.
+            var judge = new JudgeMLFileSettings();
+            judge.JudgeMLFileInfos.Add(new JudgeMLFileInfo { Key = string.Empty, MLFilePath = Path.Combine(Path.GetTempPath(), "missing.mllayx") });
+
+            Assert.False(judge.DoValidate(EnumOperateEdition.Enterprise));
+            string message = InvalidMessageFormat.Conbine(judge.GetInvalidMessage());
+            Assert.Contains(InvalidMLWatchSettings.JudgeMLFileSettingsJudgeMLFileInfoKeyEmpty, message);
+            Assert.Contains(InvalidMLWatchSettings.JudgeMLFileSettingsJudgeMLFileInfoMLFilePathNotExists, message);
+        }
+    }
+}
