@@ -1,5 +1,6 @@
-// Written for the build (missing from the first commit): MainWindow.xaml places this control and MainWindow.xaml.cs
-// calls Initialize, BindMLWatchSettings and ShowInvalidMessage on it; no caller names a setting it edits, so it holds none.
+// Written for the build (missing from the first commit): the base of FolderBasicSettings and NetworkBasicSettings.
+// MainWindow.xaml places both controls and MainWindow.xaml.cs calls Initialize, BindMLWatchSettings and
+// ShowInvalidMessage on them; no caller names a setting they edit, so they hold none.
 using System;
 using System.Windows.Controls;
 using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
@@ -7,25 +8,11 @@ using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
 namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
 {
     /// <summary>
-    /// ネットワーク監視の基本設定（メインウィンドウが初期化・再バインド・入力チェックを呼ぶ）
+    /// 基本設定（メインウィンドウが初期化・再バインド・入力チェックを呼ぶ）
     /// </summary>
-    public partial class NetworkBasicSettings : UserControl
+    public abstract class BasicSettingsBase : UserControl
     {
         private RootController m_oRootControlelr;
-
-        public NetworkBasicSettings()
-        {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// バインドされている設定
-        /// </summary>
-        private MLWatchSettings MyData
-        {
-            get { return this.DataContext as MLWatchSettings; }
-            set { this.DataContext = value; }
-        }
 
         /// <summary>
         /// 初期化
@@ -42,7 +29,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
         /// </summary>
         public void BindMLWatchSettings()
         {
-            MyData = m_oRootControlelr.ApplicationController.MLWatchSettings;
+            this.DataContext = m_oRootControlelr.ApplicationController.MLWatchSettings;
         }
 
         /// <summary>
@@ -52,5 +39,19 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
         {
             return false;
         }
+    }
+
+    /// <summary>
+    /// フォルダ監視の基本設定
+    /// </summary>
+    public class FolderBasicSettings : BasicSettingsBase
+    {
+    }
+
+    /// <summary>
+    /// ネットワーク監視の基本設定
+    /// </summary>
+    public class NetworkBasicSettings : BasicSettingsBase
+    {
     }
 }
