@@ -815,7 +815,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
             // 不正な消費税率の指定 かつ 印刷出力指定
             if (this.m_bIsInvalidTaxRate && this.m_bIsPrintOut)
             {
-                MessageBoxBase.ShowWarnningLevelMessage(Manager.App.GetString("MessageBoxText.W_CommandLineInvalidTaxRate"), MessageBoxButton.OK);
+                MessageBoxBase.ShowWarnningLevelMessage(MLPrint.Manager.App.GetString("MessageBoxText.W_CommandLineInvalidTaxRate"), MessageBoxButton.OK);
 
                 // アプリを終了させる
                 bShutdown = true;
@@ -823,10 +823,10 @@ namespace TELRIVIA.MLV5.MLPrint.App
             }
 
             // 消費税設定　指定の有無初期化
-            Manager.App.PrintTaxRateSettings.IsEnableArgumentTaxRate = this.m_nTaxRate != null;
+            MLPrint.Manager.App.PrintTaxRateSettings.IsEnableArgumentTaxRate = this.m_nTaxRate != null;
 
             // 消費税設定のコマンドライン指定を初期化
-            Manager.App.PrintTaxRateSettings.ArgumentTaxRate = (this.m_nTaxRate != null) ? this.m_nTaxRate.Value : 0.00m;
+            MLPrint.Manager.App.PrintTaxRateSettings.ArgumentTaxRate = (this.m_nTaxRate != null) ? this.m_nTaxRate.Value : 0.00m;
 
             // By here the tax settings are written: ArgumentTaxRate is 0.00m when no rate was
             // given, and IsEnableArgumentTaxRate tells that apart from an explicit 0.
@@ -839,7 +839,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                 var isPrintOut = this.m_bIsPrintOut;
 
                 // 指定ファイルのオープン
-                if (Manager.File.Open(this.m_sTargetFilePath, EnumFileType.ALL, isPrintOut, this.m_bIsReferOnly, out ret) != EnumResult.NORMAL)
+                if (MLPrint.Manager.File.Open(this.m_sTargetFilePath, EnumFileType.ALL, isPrintOut, this.m_bIsReferOnly, out ret) != EnumResult.NORMAL)
                 {
                     // 指定ファイルオープン失敗
 
@@ -852,7 +852,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                         // application with no message from here.
                         if (string.IsNullOrEmpty(ret))
                         {
-                            MessageBoxBase.ShowWarnningLevelMessage(Manager.App.GetString("MessageBoxText.W_CommandLineOpenFile"), MessageBoxButton.OK);
+                            MessageBoxBase.ShowWarnningLevelMessage(MLPrint.Manager.App.GetString("MessageBoxText.W_CommandLineOpenFile"), MessageBoxButton.OK);
                         }
                         else
                         {
@@ -869,14 +869,14 @@ namespace TELRIVIA.MLV5.MLPrint.App
             {
                 // Parse cleared every option when there is no target, so the steps below do
                 // nothing in this case.
-                Manager.File.Open();
+                MLPrint.Manager.File.Open();
             }
 
             // 指定ファイルが実行ファイル名から取得した外部ファイル
             if (this.m_bHasExternalFile)
             {
                 // 指定した外部ファイルを読み込む
-                if (Manager.Input.ReadFile(this.m_sExternalFilePath, out ret) == false)
+                if (MLPrint.Manager.Input.ReadFile(this.m_sExternalFilePath, out ret) == false)
                 {
                     // 読み込み失敗
                     // ターゲットファイルまでは、開く・読み込むが成功しているのでメッセージボックスを表示してアプリは起動したままにする
@@ -884,7 +884,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                     // エラーメッセージが存在する場合
                     if (string.IsNullOrEmpty(ret))
                     {
-                        MessageBoxBase.ShowWarnningLevelMessage(Manager.App.GetString("MessageBoxText.W_CommandLineLoadExternalFile"), MessageBoxButton.OK);
+                        MessageBoxBase.ShowWarnningLevelMessage(MLPrint.Manager.App.GetString("MessageBoxText.W_CommandLineLoadExternalFile"), MessageBoxButton.OK);
                     }
                     else
                     {
@@ -899,7 +899,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
             else if (this.m_bHasInternalData)
             {
                 // 指定した内部ファイルを読み込む
-                if (Manager.InternalData.ReadData(this.m_sInternalDataName, out ret) == false)
+                if (MLPrint.Manager.InternalData.ReadData(this.m_sInternalDataName, out ret) == false)
                 {
                     // 読み込み失敗
                     // ターゲットファイルまでは、開く・読み込むが成功しているのでメッセージボックスを表示してアプリは起動したままにする
@@ -907,7 +907,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                     // エラーメッセージが存在する場合
                     if (string.IsNullOrEmpty(ret))
                     {
-                        MessageBoxBase.ShowWarnningLevelMessage(Manager.App.GetString("MessageBoxText.W_CommandLineLoadInternalFile"), MessageBoxButton.OK);
+                        MessageBoxBase.ShowWarnningLevelMessage(MLPrint.Manager.App.GetString("MessageBoxText.W_CommandLineLoadInternalFile"), MessageBoxButton.OK);
                     }
                     else
                     {
@@ -932,7 +932,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                 var cloudPrintDeviceId = -1;
 
                 // 帳票
-                if (Manager.File.FileType == EnumFileType.LAYOUTFILE)
+                if (MLPrint.Manager.File.FileType == EnumFileType.LAYOUTFILE)
                 {
                     // ドライバ指定オプション
 
@@ -943,14 +943,14 @@ namespace TELRIVIA.MLV5.MLPrint.App
                         this.GetPrintParameter(out printerName, out destination, out cloudPrinterName, out cloudPrintDeviceId);
 
                         // プリントレイアウト
-                        if (Manager.Print.PrintLayout(this.m_bIsReferOnly, printerName, destination, cloudPrinterName, string.Empty, cloudPrintDeviceId, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable: false, out ret) != EnumResult.NORMAL)
+                        if (MLPrint.Manager.Print.PrintLayout(this.m_bIsReferOnly, printerName, destination, cloudPrinterName, string.Empty, cloudPrintDeviceId, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable: false, out ret) != EnumResult.NORMAL)
                         {
                             // プリントレイアウト失敗
 
                             // エラーメッセージが存在する場合
                             if (string.IsNullOrEmpty(ret))
                             {
-                                MessageBoxBase.ShowWarnningLevelMessage(Manager.App.GetString("MessageBoxText.W_CommandLineLayoutPrint"), MessageBoxButton.OK);
+                                MessageBoxBase.ShowWarnningLevelMessage(MLPrint.Manager.App.GetString("MessageBoxText.W_CommandLineLayoutPrint"), MessageBoxButton.OK);
                             }
                             else
                             {
@@ -974,23 +974,23 @@ namespace TELRIVIA.MLV5.MLPrint.App
                         if (!this.m_bIsPrintOutCloudPrinter)
                         {
                             printerName = string.Empty;
-                            destination = Manager.File.MLFile.PrintDestination;
+                            destination = MLPrint.Manager.File.MLFile.PrintDestination;
                             cloudPrinterName = string.Empty;
                             cloudPrintDeviceId = -1;
                             // Print properties may be updated only when the file has no default
                             // printer, no cloud printer name and device ID -1.
-                            isPrintPropertyUpdateEnable = string.IsNullOrEmpty(Manager.File.MLFile.DefaultPrinter) && string.IsNullOrEmpty(Manager.File.MLFile.CloudPrinterName) && Manager.File.MLFile.CloudPrinterDeviceID == -1;
+                            isPrintPropertyUpdateEnable = string.IsNullOrEmpty(MLPrint.Manager.File.MLFile.DefaultPrinter) && string.IsNullOrEmpty(MLPrint.Manager.File.MLFile.CloudPrinterName) && MLPrint.Manager.File.MLFile.CloudPrinterDeviceID == -1;
                         }
 
                         // プリントレイアウト
-                        if (Manager.Print.PrintLayout(this.m_bIsReferOnly, printerName, destination, cloudPrinterName, string.Empty, cloudPrintDeviceId, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable, out ret) != EnumResult.NORMAL)
+                        if (MLPrint.Manager.Print.PrintLayout(this.m_bIsReferOnly, printerName, destination, cloudPrinterName, string.Empty, cloudPrintDeviceId, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable, out ret) != EnumResult.NORMAL)
                         {
                             // プリントレイアウト失敗
 
                             // エラーメッセージが存在する場合
                             if (string.IsNullOrEmpty(ret))
                             {
-                                MessageBoxBase.ShowWarnningLevelMessage(Manager.App.GetString("MessageBoxText.W_CommandLineLayoutPrint"), MessageBoxButton.OK);
+                                MessageBoxBase.ShowWarnningLevelMessage(MLPrint.Manager.App.GetString("MessageBoxText.W_CommandLineLayoutPrint"), MessageBoxButton.OK);
                             }
                             else
                             {
@@ -1001,7 +1001,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                     }
                 }
                 // ソートデータ帳票
-                else if (Manager.File.FileType == EnumFileType.SORTFILE)
+                else if (MLPrint.Manager.File.FileType == EnumFileType.SORTFILE)
                 {
                     // ドライバ指定オプション
 
@@ -1012,13 +1012,13 @@ namespace TELRIVIA.MLV5.MLPrint.App
                         // reached only without "/v", which Parse also ensures.
                         this.GetPrintParameter(out printerName, out destination, out cloudPrinterName, out cloudPrintDeviceId);
                         // プリントソート
-                        if (Manager.Print.PrintSort(this.m_bIsReferOnly, printerName, cloudPrinterName, string.Empty, cloudPrintDeviceId, destination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable: false, out ret) != EnumResult.NORMAL)
+                        if (MLPrint.Manager.Print.PrintSort(this.m_bIsReferOnly, printerName, cloudPrinterName, string.Empty, cloudPrintDeviceId, destination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable: false, out ret) != EnumResult.NORMAL)
                         {
                             // プリントソート失敗
                             // エラーメッセージが存在する場合
                             if (string.IsNullOrEmpty(ret))
                             {
-                                MessageBoxBase.ShowWarnningLevelMessage(Manager.App.GetString("MessageBoxText.W_CommandLineSortPrint"), MessageBoxButton.OK);
+                                MessageBoxBase.ShowWarnningLevelMessage(MLPrint.Manager.App.GetString("MessageBoxText.W_CommandLineSortPrint"), MessageBoxButton.OK);
                             }
                             else
                             {
@@ -1033,14 +1033,14 @@ namespace TELRIVIA.MLV5.MLPrint.App
                         this.LoadDestinationFile(this.m_sDestinationFilePath, out var oDestination, out var oCloudPrintDestination);
 
                         // プリントソート
-                        if (Manager.Print.PrintSort(this.m_bIsReferOnly, oDestination, oCloudPrintDestination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, out ret) != EnumResult.NORMAL)
+                        if (MLPrint.Manager.Print.PrintSort(this.m_bIsReferOnly, oDestination, oCloudPrintDestination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, out ret) != EnumResult.NORMAL)
                         {
                             // プリントソート失敗
 
                             // エラーメッセージが存在する場合
                             if (string.IsNullOrEmpty(ret))
                             {
-                                MessageBoxBase.ShowWarnningLevelMessage(Manager.App.GetString("MessageBoxText.W_CommandLineSortPrint"), MessageBoxButton.OK);
+                                MessageBoxBase.ShowWarnningLevelMessage(MLPrint.Manager.App.GetString("MessageBoxText.W_CommandLineSortPrint"), MessageBoxButton.OK);
                             }
                             else
                             {
@@ -1067,14 +1067,14 @@ namespace TELRIVIA.MLV5.MLPrint.App
                         }
 
                         // プリントソート
-                        if (Manager.Print.PrintSort(this.m_bIsReferOnly, printerName, cloudPrinterName, string.Empty, cloudPrintDeviceId, destination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable, out ret) != EnumResult.NORMAL)
+                        if (MLPrint.Manager.Print.PrintSort(this.m_bIsReferOnly, printerName, cloudPrinterName, string.Empty, cloudPrintDeviceId, destination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable, out ret) != EnumResult.NORMAL)
                         {
                             // プリントソート失敗
 
                             // エラーメッセージが存在する場合
                             if (string.IsNullOrEmpty(ret))
                             {
-                                MessageBoxBase.ShowWarnningLevelMessage(Manager.App.GetString("MessageBoxText.W_CommandLineSortPrint"), MessageBoxButton.OK);
+                                MessageBoxBase.ShowWarnningLevelMessage(MLPrint.Manager.App.GetString("MessageBoxText.W_CommandLineSortPrint"), MessageBoxButton.OK);
                             }
                             else
                             {
@@ -1086,7 +1086,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                 }
             }
             // プレビューオプション
-            else if (this.m_bIsPreview && Manager.Preview.ShowPreview(showFooterScreen: true, out ret) == false)
+            else if (this.m_bIsPreview && MLPrint.Manager.Preview.ShowPreview(showFooterScreen: true, out ret) == false)
             {
                 // プレビューウィンドウ起動失敗
                 // エラーメッセージが存在する場合
@@ -1094,7 +1094,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                 {
                     // Preview runs only when neither "/o" nor "/clp" is set. Its failure shuts the
                     // application down.
-                    MessageBoxBase.ShowWarnningLevelMessage(Manager.App.GetString("MessageBoxText.W_CommandLinePreview"), MessageBoxButton.OK);
+                    MessageBoxBase.ShowWarnningLevelMessage(MLPrint.Manager.App.GetString("MessageBoxText.W_CommandLinePreview"), MessageBoxButton.OK);
                 }
                 else
                 {
@@ -1211,7 +1211,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                 // Only the normal-printer list is cleared. Cloud entries read before the failure
                 // stay.
                 oDestination.Clear();
-                Manager.App.HandleException(e, false);
+                MLPrint.Manager.App.HandleException(e, false);
             }
         }
 

@@ -19,5 +19,17 @@ namespace TELRIVIA.MLV5.MLPrint.App
         /// (ラベル)並び替えモードを表す値
         /// </summary>
         PrintSort = 2,
+
+        /// <summary>
+        /// ファイル未オープン（Closed の別名）
+        /// </summary>
+        None = Closed,
+
+        /// <summary>
+        /// 以下は MLPrint では設定されないモード
+        /// </summary>
+        Offline = 3,
+        NewData = 4,
+        PreSetting = 5,
     }
 }

@@ -407,6 +407,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
             }
 
             m_oMainViewModel = new TELRIVIA.MLV5.MLPrint.Windows.UI.MainViewModel();
+            m_oMainViewModel.WorkWindowCommand = TELRIVIA.MLV5.MLPrint.Manager.Input.ViewModel;
             m_oStatusBarViewModel = new TELRIVIA.MLV5.Common.Windows.UI.StatusBarViewModelBase();
 
             if (TELRIVIA.MLV5.MLPrint.Manager.App.IsCreateUIElement)
@@ -426,7 +427,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
 
             if (TELRIVIA.MLV5.MLPrint.Manager.App.IsCreateUIElement)
             {
-                ((this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MLPrint.Input.UI.View.InputViewModel) as TELRIVIA.MLV5.MLPrint.Windows.MainCmdBase).AllCommandCanInvalid();
+                ((this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MLPrint.Input.UI.View.InputViewModel) as TELRIVIA.MLV5.MainCmdBase).AllCommandCanInvalid();
             }
 
             if (TELRIVIA.MLV5.MLPrint.Manager.App.IsCreateUIElement)
@@ -1639,11 +1640,11 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                 switch (eNewOperationMode)
                 {
                     case TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.Closed:
-                        (this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MLPrint.Windows.MainCmdBase).AllCommandCanInvalid();
+                        (this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MainCmdBase).AllCommandCanInvalid();
                         break;
                     case TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.PrintLayout:
                     case TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.PrintSort:
-                        (this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MLPrint.Windows.MainCmdBase).AllCommandCanExecute();
+                        (this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MainCmdBase).AllCommandCanExecute();
                         break;
 
                     default:

@@ -2,6 +2,7 @@ using System;
 
 namespace TELRIVIA.MLV5.MLPrint.App.Data
 {
+	using Manager = TELRIVIA.MLV5.MLPrint.Manager;
 	/// <summary>
 	/// 基準日 をあらわすクラス
 	/// </summary>

@@ -13,6 +13,7 @@ using TELRIVIA.MLV5.Common.Input.Data.TableList;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.Converters
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     /// <summary>
     /// Builds a field's display text for the row whose handle is passed as the converter parameter.
     /// It is bound one-way, and ConvertBack is not supported.

@@ -13,7 +13,6 @@ using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.InternalData.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.MLPrint.InternalData.Data;
-using TELRIVIA.MLV5.MLPrint.Manager;
 
 namespace TELRIVIA.MLV5.MLPrint.InternalData.Dialog {
 	/// <summary>SaveData.xaml の相互作用ロジック</summary>

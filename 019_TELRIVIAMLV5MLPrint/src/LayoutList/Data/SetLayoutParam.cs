@@ -15,6 +15,7 @@ using TELRIVIA.MLV5.Common.Settings;
 
 namespace TELRIVIA.MLV5.MLPrint.LayoutList.Data
 {
+	using Manager = TELRIVIA.MLV5.MLPrint.Manager;
 	#region SetLayoutParam
 
 	/// <summary>

@@ -5,6 +5,7 @@ using System.Windows.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.Windows.Converters
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     /// <summary>
     /// 税率切替コンパーター
     /// </summary>

@@ -6,6 +6,7 @@ using r = TELRIVIA.MLV5.MLPrint.Properties.Resources;
 
 namespace TELRIVIA.MLV5.MLPrint.Windows.UI
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     /// <summary>
     /// メイン画面のリボンのヘルプタブのラベル文言指定クラス
     /// </summary>

@@ -6,6 +6,7 @@ using App = TELRIVIA.MLV5.MLPrint.App;
 
 namespace TELRIVIA.MLV5.MLPrint.Windows.UI
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     #region [MainRibbonHomeCmdクラス]
 
     /// <summary>

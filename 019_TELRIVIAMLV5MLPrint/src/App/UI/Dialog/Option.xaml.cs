@@ -2,7 +2,6 @@ using System;
 using System.CodeDom.Compiler;
 using System.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLPrint.Manager;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -12,6 +11,7 @@ using TELRIVIA.MLV5.Common.App.UI.OptionPages;
 
 namespace TELRIVIA.MLV5.MLPrint.App.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     /// <summary>
     /// Option.xaml の相互作用ロジック
     /// </summary>

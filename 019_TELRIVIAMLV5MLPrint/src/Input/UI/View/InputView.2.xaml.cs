@@ -19,7 +19,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
     using TELRIVIA.MLV5.Common.MLCommon.Macro.Data;
     using TELRIVIA.MLV5.Controls;
     using TELRIVIA.MLV5.MLPrint.Input.UI.ViewModel;
-    using TELRIVIA.MLV5.MLPrint.Manager;
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     using ControlColumn = Common.InputSetting.UI.ViewControls.ColumnInputControl;
     using EnumFilterCondition = Common.App.EnumFilterCondition;
 

@@ -15,6 +15,7 @@ using TELRIVIA.MLV5.Common.Input.Data.InputData;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     public partial class InputView : WorkWindowView
     {
         #region Methods(Public)

@@ -25,6 +25,7 @@ using System.Windows.Input;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     /// <summary>滞留明細画面View</summary>
     public partial class InputView
     {

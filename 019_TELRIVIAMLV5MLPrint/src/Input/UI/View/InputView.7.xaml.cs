@@ -5,7 +5,6 @@ using System.Windows;
 using System.Linq;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using TELRIVIA.MLV5.MLPrint.Manager;
 using TELRIVIA.MLV5.MLPrint.Windows;
 using TELRIVIA.MLV5.Common.Input.Data;
 using DevExpress.Xpf.Editors;
@@ -26,6 +25,7 @@ using System.Xaml.Schema;
 using TELRIVIA.MLV5.MLPrint.Windows.Helper;
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     public partial class InputView : WorkWindowView
     {
         #region Private Methode

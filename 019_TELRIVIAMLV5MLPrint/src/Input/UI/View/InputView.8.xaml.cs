@@ -29,6 +29,7 @@ using TELRIVIA.MLV5.MLPrint.View;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     #region 【InputView_Designer】
     public partial class InputView : WorkWindowView
     {

@@ -15,6 +15,7 @@ using DevExpress.Xpf.Core.Native;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     /// <summary>
     /// 작업영역 화면 클래스
     /// </summary>

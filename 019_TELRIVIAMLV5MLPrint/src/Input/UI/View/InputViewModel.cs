@@ -14,6 +14,7 @@ using TELRIVIA.MLV5.MLPrint.Windows;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     /// <summary>
     /// Input画面用のデータコンテキストクラス
     /// </summary>

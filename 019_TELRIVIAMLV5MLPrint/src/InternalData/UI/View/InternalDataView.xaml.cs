@@ -15,6 +15,7 @@ using DevExpress.Xpf.Grid;
 
 namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
   public partial class InternalDataView : DockWindowView
   {
     #region enum

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using TELRIVIA.MLV5.MLPrint.Manager;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Windows;
 using TELRIVIA.MLV5.Controls;
@@ -12,9 +11,7 @@ using TELRIVIA.MLV5.Common.InternalData.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
 {
-    using InternalData = TELRIVIA.MLV5.MLPrint.Manager.InternalData;
-    using Window = TELRIVIA.MLV5.MLPrint.Manager.Window;
-    using App = TELRIVIA.MLV5.MLPrint.Manager.App;
+    using static TELRIVIA.MLV5.MLPrint.Manager;
 
     /// <summary>
     /// View model behind the printer-stored data panel; each command is bound here and enabled only

@@ -14,6 +14,7 @@ using TELRIVIA.MLV5.MLPrint.LayoutList.Data;
 //----------------------------------------------------------------------
 namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 {
+	using Manager = TELRIVIA.MLV5.MLPrint.Manager;
 	#region -- 定数定義クラス --
 
 	public partial class LayoutListView

@@ -12,6 +12,7 @@ using TELRIVIA.MLV5.MLPrint.LayoutList.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 {
+	using Manager = TELRIVIA.MLV5.MLPrint.Manager;
 	/// <summary>
 	/// LayoutListViewModel
 	/// </summary>

@@ -21,12 +21,12 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Printer.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLPrint.Manager;
 using TELRIVIA.MLV5.MLPrint.Print.Data;
 using TELRIVIA.MLV5.MLPrint.Print.UI.Indicator;
 
 namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     // 6.2.0.0 #11399
     public partial class PrintLayout : ThemedWindowBase
     {

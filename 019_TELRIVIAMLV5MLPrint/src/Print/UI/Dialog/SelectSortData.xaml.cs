@@ -6,7 +6,6 @@ using System.Windows.Input;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Controls.TextEdit;
-using TELRIVIA.MLV5.MLPrint.Manager;
 using TELRIVIA.MLV5.MLPrint.Print.Data;
 
 //*********************************************************************

@@ -88,24 +88,24 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI.View
 						switch( MLPRINT.Manager.Window.ActivePanelType ){
 							// The Error pane is listed explicitly but gets no search command,
 							// which has the same effect as the default case.
-							case TELRIVIA.MLV5.MLPrint.EnumWindowType.Error:
+							case TELRIVIA.MLV5.MLPrint.Windows.EnumWindowType.Error:
 								break;
-							case TELRIVIA.MLV5.MLPrint.EnumWindowType.Input:
+							case TELRIVIA.MLV5.MLPrint.Windows.EnumWindowType.Input:
 								if( MLPRINT.Manager.Input != null && MLPRINT.Manager.Input.ViewModel != null ){
 									return MLPRINT.Manager.Input.ViewModel.SearchNextCommand;
 								}
 								break;
-							case TELRIVIA.MLV5.MLPrint.EnumWindowType.LayoutList:
+							case TELRIVIA.MLV5.MLPrint.Windows.EnumWindowType.LayoutList:
 								if( MLPRINT.Manager.LayoutList != null && MLPRINT.Manager.LayoutList.ViewModel != null ){
 									return MLPRINT.Manager.LayoutList.ViewModel.SearchNextCommand;
 								}
 								break;
-							case TELRIVIA.MLV5.MLPrint.EnumWindowType.InternalData:
+							case TELRIVIA.MLV5.MLPrint.Windows.EnumWindowType.InternalData:
 								if( MLPRINT.Manager.InternalData != null && MLPRINT.Manager.InternalData.ViewModel != null ){
 									return MLPRINT.Manager.InternalData.ViewModel.SearchNextCommand;
 								}
 								break;
-							case TELRIVIA.MLV5.MLPrint.EnumWindowType.Log:
+							case TELRIVIA.MLV5.MLPrint.Windows.EnumWindowType.Log:
 								if( MLPRINT.Manager.Log != null && MLPRINT.Manager.Log.ViewModel != null ){
 									return MLPRINT.Manager.Log.ViewModel.SearchNextCommand;
 								}
@@ -173,22 +173,22 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI.View
 					// keeping the same precondition as the Find branch.
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null ){
 						switch( MLPRINT.Manager.Window.ActivePanelType ){
-							case TELRIVIA.MLV5.MLPrint.EnumWindowType.Input:
+							case TELRIVIA.MLV5.MLPrint.Windows.EnumWindowType.Input:
 								if( MLPRINT.Manager.Input != null && MLPRINT.Manager.Input.ViewModel != null ){
 									return MLPRINT.Manager.Input.ViewModel.SearchPrevCommand;
 								}
 								break;
-							case TELRIVIA.MLV5.MLPrint.EnumWindowType.LayoutList:
+							case TELRIVIA.MLV5.MLPrint.Windows.EnumWindowType.LayoutList:
 								if( MLPRINT.Manager.LayoutList != null && MLPRINT.Manager.LayoutList.ViewModel != null ){
 									return MLPRINT.Manager.LayoutList.ViewModel.SearchPrevCommand;
 								}
 								break;
-							case TELRIVIA.MLV5.MLPrint.EnumWindowType.InternalData:
+							case TELRIVIA.MLV5.MLPrint.Windows.EnumWindowType.InternalData:
 								if( MLPRINT.Manager.InternalData != null && MLPRINT.Manager.InternalData.ViewModel != null ){
 									return MLPRINT.Manager.InternalData.ViewModel.SearchPrevCommand;
 								}
 								break;
-							case TELRIVIA.MLV5.MLPrint.EnumWindowType.Log:
+							case TELRIVIA.MLV5.MLPrint.Windows.EnumWindowType.Log:
 								if( MLPRINT.Manager.Log != null && MLPRINT.Manager.Log.ViewModel != null ){
 									return MLPRINT.Manager.Log.ViewModel.SearchPrevCommand;
 								}
