@@ -6,7 +6,7 @@ using System.Text;
 using System.Windows;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.App.StringResource;
+using static TELRIVIA.MLV5.Common.App.StringResource;
 using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Controls;

@@ -9,7 +9,6 @@ using TELRIVIA.MLV5.Controls;
 using System.Xml.Serialization;
 using TELRIVIA.MLV5.MLPrint.App.Data;
 using TELRIVIA.MLV5.Common.Date.UI.Dialog;
-using TELRIVIA.MLV5.Common.Date.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.App
 {
@@ -25,7 +24,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 		/// Held only in memory; EditDefault swaps this whole instance on OK rather than editing it,
 		/// so the dialog works on a clone and Cancel leaves it untouched.
 		/// </summary>
-		private Common.Date.Data.Default m_oDefault = new Common.Date.Data.Default();
+		private Data.Default m_oDefault = new Data.Default();
 
         /// <summary>
         /// 初期化
@@ -99,7 +98,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 			get => m_oOption;
 		}
 
-        public Common.Date.Data.Default Default
+        public Data.Default Default
 		{
 			get => m_oDefault;
 		}
@@ -204,7 +203,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 		{
 			var window = new UI.Dialog.Default
 			{
-				DataContext = m_oDefault.Clone() as Common.Date.Data.Default,
+				DataContext = m_oDefault.Clone() as Data.Default,
 			};
 
 			window.Width = m_oWindowSettings.SizeSettings.DefaultDialogWidth;
@@ -240,7 +239,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
             // Only OK adopts the edited clone; Cancel or any other result discards the date edits.
             if (result == EnumResult.OK)
 			{
-				m_oDefault = window.DataContext as Common.Date.Data.Default;
+				m_oDefault = window.DataContext as Data.Default;
 			}
 
 			return result;

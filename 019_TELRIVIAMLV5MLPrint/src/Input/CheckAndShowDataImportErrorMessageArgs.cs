@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using TELRIVIA.MLV5.Common.Configs;
-using TELRIVIA.MLV5.Common.Doc;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.MLPrint.Common;
 
 namespace TELRIVIA.MLV5.MLPrint.Input
 {

@@ -8,7 +8,6 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
     using TELRIVIA.MLV5.Common.File.Data;
     using TELRIVIA.MLV5.Common.Input;
     using TELRIVIA.MLV5.Common.Input.Data;
-    using TELRIVIA.MLV5.Common.Management.Data;
     using TELRIVIA.MLV5.Common.MLFileManager;
     using TELRIVIA.MLV5.Common.Sort.Data;
     using TELRIVIA.MLV5.Controls;

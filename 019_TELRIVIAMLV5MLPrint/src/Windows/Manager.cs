@@ -17,7 +17,7 @@ using DevExpress.Xpf.Ribbon;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Docking.Base;
 
-using TELRIVIA.MLV5.Common.App.ExcelSpecification;
+using static TELRIVIA.MLV5.Common.App.ExcelSpecification;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls;
 using TELRIVIA.MLV5.MLPrint.Input.UI.View;

@@ -15,9 +15,11 @@ namespace TELRIVIA.MLV5.MLPrint.App.Data
 
 		/// <summary>
 		/// Read once per instance, when it is created. A clone therefore takes the
-		/// MaintenanceSettings current at clone time, not the source's reference.
+		/// MaintenanceSettings current at clone time, not the source's reference. The first
+		/// instance is made while the application manager itself is being built, before it is
+		/// reachable, and then holds no settings.
 		/// </summary>
-		private TELRIVIA.MLV5.Common.App.Data.MaintenanceSettings m_oSettings = Manager.App.MaintenanceSettings;
+		private TELRIVIA.MLV5.Common.App.Data.MaintenanceSettings m_oSettings = Manager.App?.MaintenanceSettings;
 
 		public Default()
 		{

@@ -1,15 +1,9 @@
 using System;
 using System.Windows.Data;
-using TELRIVIA.MLV5.MLPrint.Input.Common;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Input.Data.LinkObject;
-using TELRIVIA.MLV5.MLPrint.Prefix;
-using TELRIVIA.MLV5.MLPrint.Prefix.Data;
 using TELRIVIA.MLV5.MLPrint.Input;
-using TELRIVIA.MLV5.Common.Data.MLEdit;
 using System.IO;
 using TELRIVIA.MLV5.MLPrint.File;
-using TELRIVIA.MLV5.Common.Input.Data.TableList;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.Converters
 {

@@ -10,8 +10,6 @@ using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Fixed;
-using TELRIVIA.MLV5.Common.Settings;
 
 namespace TELRIVIA.MLV5.MLPrint.LayoutList.Data
 {

@@ -1,8 +1,6 @@
 using TELRIVIA.MLV5.Common.App.UI.Dialog;
-using TELRIVIA.MLV5.Common.Manager;
 using System.Diagnostics;
 using System.Windows;
-using r = TELRIVIA.MLV5.MLPrint.Properties.Resources;
 
 namespace TELRIVIA.MLV5.MLPrint.Windows.UI
 {

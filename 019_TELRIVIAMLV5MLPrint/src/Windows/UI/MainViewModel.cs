@@ -4,12 +4,7 @@ using System.Windows;
 
 using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Database;
-using TELRIVIA.MLV5.Common.App.Windows;
-using TELRIVIA.MLV5.MLPrint.Windows.UI.TreeView;
-using TELRIVIA.MLV5.MLPrint.Windows.UI.GridView;
-using TELRIVIA.MLV5.Common.Base.ServiceModel;
-using TELRIVIA.MLV5.Common.App.ExcelSpecification;
+using static TELRIVIA.MLV5.Common.App.ExcelSpecification;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Docking.Base;

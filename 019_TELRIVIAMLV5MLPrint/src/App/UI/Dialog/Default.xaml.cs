@@ -37,9 +37,9 @@ namespace TELRIVIA.MLV5.MLPrint.App.UI.Dialog
         /// <summary>
         /// Data Binding
         /// </summary>
-        private Common.Date.Data.Default MyData
+        private Data.Default MyData
         {
-            get => (this.DataContext as Common.Date.Data.Default);
+            get => (this.DataContext as Data.Default);
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace TELRIVIA.MLV5.MLPrint.App.UI.Dialog
 		/// </summary>
 		private void ValidateBaseDate()
         {
-            var oBaseDataTime = this.m_oDatePage.DataContext as Common.Date.Data.Default;
+            var oBaseDataTime = this.m_oDatePage.DataContext as Data.Default;
 
             // Convert textbox data into DataTime
             DateTime.TryParse($"{this.m_oDatePage.UserEnteredBaseDate}", out m_dtBaseDateText);
@@ -118,7 +118,7 @@ namespace TELRIVIA.MLV5.MLPrint.App.UI.Dialog
 		/// </summary>
 		/// <param name="pageDataContext">current datacontext of DetaultWindow's page's median</param>
 		/// <param name="dialogResult">dialog's result</param>
-		private void DoPasswordConfirmation(Common.Date.Data.Default pageDataContext, out bool? dialogResult)
+		private void DoPasswordConfirmation(Data.Default pageDataContext, out bool? dialogResult)
         {
             var resultDialog = new TELRIVIA.MLV5.Common.Date.UI.Dialog.PromptPassword().ShowDialog(out Exception exception);
             switch(resultDialog)

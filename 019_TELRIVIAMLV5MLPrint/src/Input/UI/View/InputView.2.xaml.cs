@@ -16,9 +16,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
     using TELRIVIA.MLV5.Common.Input;
     using TELRIVIA.MLV5.Common.Input.Data;
     using TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls;
-    using TELRIVIA.MLV5.Common.MLCommon.Macro.Data;
     using TELRIVIA.MLV5.Controls;
-    using TELRIVIA.MLV5.MLPrint.Input.UI.ViewModel;
     using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     using ControlColumn = Common.InputSetting.UI.ViewControls.ColumnInputControl;
     using EnumFilterCondition = Common.App.EnumFilterCondition;

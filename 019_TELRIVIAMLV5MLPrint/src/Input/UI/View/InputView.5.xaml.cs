@@ -15,12 +15,9 @@ using DevExpress.Xpf.Grid.Native;
 using DevExpress.Xpf.Layout.Core;
 
 using TELRIVIA.MLV5.Common.Input;
-using TELRIVIA.MLV5.Common.Input.Communication;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Input.FileAccess.Entity;
 using TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLPrint.Input.UI.ViewModel;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {

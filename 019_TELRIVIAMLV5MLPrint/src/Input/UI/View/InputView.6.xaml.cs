@@ -4,7 +4,6 @@ using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPrint.App;
-using TELRIVIA.MLV5.MLPrint.Input.UI.ViewModel;
 using System;
 using System.Linq;
 using System.Windows;

@@ -11,9 +11,7 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Bars;
 using System.Windows.Controls.Primitives;
 using TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls;
-using TELRIVIA.MLV5.Common.Utility;
 using System.Windows.Threading;
-using TELRIVIA.MLV5.Common.Prop;
 using System.Collections;
 using TELRIVIA.MLV5.Controls;
 using System.Data;
@@ -22,7 +20,6 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Input;
 using Microsoft.Win32;
 using System.Xaml.Schema;
-using TELRIVIA.MLV5.MLPrint.Windows.Helper;
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
     using Manager = TELRIVIA.MLV5.MLPrint.Manager;

@@ -15,17 +15,10 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.LookUp;
 
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Common.Data.MLEdit;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Input.Data.TableList;
 using TELRIVIA.MLV5.Common.Preview;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPrint.App;
-using TELRIVIA.MLV5.MLPrint.Input.Common;
-using TELRIVIA.MLV5.MLPrint.Input.Events;
-using TELRIVIA.MLV5.MLPrint.Prefix;
-using TELRIVIA.MLV5.MLPrint.Prefix.Data;
-using TELRIVIA.MLV5.MLPrint.View;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {

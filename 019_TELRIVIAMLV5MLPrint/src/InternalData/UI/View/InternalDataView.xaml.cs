@@ -2,7 +2,6 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.InternalData.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLPrint.InternalData.UI.ViewModel;
 using System;
 using System.ComponentModel;
 using System.Linq;

@@ -6,7 +6,6 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Windows;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPrint.Windows;
-using TELRIVIA.MLV5.MLPrint.Common;
 using TELRIVIA.MLV5.Common.InternalData.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View

@@ -14,7 +14,6 @@ using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Input.Rule;
 using TELRIVIA.MLV5.MLPrint.LayoutList.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog

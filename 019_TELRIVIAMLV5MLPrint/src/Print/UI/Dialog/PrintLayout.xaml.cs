@@ -22,7 +22,6 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Printer.Data;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPrint.Print.Data;
-using TELRIVIA.MLV5.MLPrint.Print.UI.Indicator;
 
 namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Controls.TextEdit;
 using TELRIVIA.MLV5.MLPrint.Print.Data;
 
 //*********************************************************************
