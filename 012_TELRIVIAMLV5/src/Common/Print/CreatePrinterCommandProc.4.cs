@@ -5,13 +5,13 @@ using System.IO.MemoryMappedFiles;
 using System.Management;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Interface;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Input.Data;
 using System.IO;
 using TELRIVIA.MLV5.Common.App;
 using System.Linq;
+using Text = TELRIVIA.MLV5.Common.Design.Data.Text;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
