@@ -26,6 +26,10 @@ using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using MLV5DesignData = TELRIVIA.MLV5.Common.Design.Data;
+using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;
+using Library = TELRIVIA.MLV5.Common.File.Library;
+using StringResource = TELRIVIA.MLV5.Common.File.StringResource;
+using ArrayOfCounterItem = TELRIVIA.MLV5.Common.Print.Data.ArrayOfCounterItem;
 
 namespace TELRIVIA.MLV5.MLPrint.File
 {

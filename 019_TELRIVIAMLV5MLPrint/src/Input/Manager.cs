@@ -35,6 +35,8 @@ using TELRIVIA.MLV5.MLPrint.Input.Data;
 using TELRIVIA.MLV5.MLPrint.Input.UI.View;
 using TELRIVIA.MLV5.MLPrint.Windows;
 using LibFile = TELRIVIA.MLV5.Common.File.Library;
+using ManagerBase = TELRIVIA.MLV5.Common.Input.ManagerBase;
+using Environment = System.Environment;
 
 namespace TELRIVIA.MLV5.MLPrint.Input
 {

@@ -18,6 +18,8 @@ using TELRIVIA.MLV5.MLPrint.InternalData.Dialog;
 using TELRIVIA.MLV5.MLPrint.InternalData.UI.View;
 using ManagerBase = TELRIVIA.MLV5.Common.InternalData.ManagerBase;
 using MLPrintManager = TELRIVIA.MLV5.MLPrint.Manager;
+using EnumOperationMode = TELRIVIA.MLV5.MLPrint.App.EnumOperationMode;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLPrint.InternalData
 {

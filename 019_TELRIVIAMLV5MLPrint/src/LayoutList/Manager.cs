@@ -8,6 +8,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
     using TELRIVIA.MLV5.Common.File.Data;
     using TELRIVIA.MLV5.Common.Input;
     using TELRIVIA.MLV5.Common.Input.Data;
+    using ManagerBase = TELRIVIA.MLV5.Common.Input.ManagerBase;
     using TELRIVIA.MLV5.Common.MLFileManager;
     using TELRIVIA.MLV5.Common.Sort.Data;
     using TELRIVIA.MLV5.Controls;

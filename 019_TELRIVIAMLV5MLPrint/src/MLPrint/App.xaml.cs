@@ -7,6 +7,7 @@ using TELRIVIA.MLV5.Common.Transfer;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPrint;
 using TELRIVIA.MLV5.MLPrint.App;
+using Manager = TELRIVIA.MLV5.MLPrint.Manager;
 using System;
 using System.Globalization;
 using System.IO;

@@ -32,6 +32,8 @@ using TELRIVIA.MLV5.MLPrint.Print;
 using TELRIVIA.MLV5.MLPrint.Print.Data;
 using TELRIVIA.MLV5.MLPrint.Print.UI.Dialog;
 using TELRIVIA.MLV5.MLPrint.Windows;
+using EnumOperationMode = TELRIVIA.MLV5.MLPrint.App.EnumOperationMode;
+using ManagerBase = TELRIVIA.MLV5.Common.Preview.ManagerBase;
 
 namespace TELRIVIA.MLV5.MLPrint.Preview
 {

@@ -22,6 +22,9 @@ using TELRIVIA.MLV5.MLPrint.Print.Data;
 using TELRIVIA.MLV5.MLPrint.Print.UI.Dialog;
 using TELRIVIA.MLV5.MLPrint.Printer;
 using TELRIVIA.MLV5.MLPrint.Windows;
+using EnumOperationMode = TELRIVIA.MLV5.MLPrint.App.EnumOperationMode;
+using ManagerBase = TELRIVIA.MLV5.Common.Print.ManagerBase;
+using ArrayOfCounterItem = TELRIVIA.MLV5.Common.Print.Data.ArrayOfCounterItem;
 
 namespace TELRIVIA.MLV5.MLPrint.Print
 {

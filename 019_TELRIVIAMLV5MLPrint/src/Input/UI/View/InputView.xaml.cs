@@ -12,6 +12,7 @@ using System.Windows.Data;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Core.Native;
+using Library = TELRIVIA.MLV5.Common.InputSetting.Library;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
