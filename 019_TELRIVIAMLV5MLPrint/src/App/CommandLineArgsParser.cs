@@ -943,7 +943,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                         this.GetPrintParameter(out printerName, out destination, out cloudPrinterName, out cloudPrintDeviceId);
 
                         // プリントレイアウト
-                        if (MLPrint.Manager.Print.PrintLayout(this.m_bIsReferOnly, printerName, destination, cloudPrinterName, string.Empty, cloudPrintDeviceId, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable: false, out ret) != EnumResult.NORMAL)
+                        if (MLPrint.Manager.Print.PrintLayout(this.m_bIsReferOnly, printerName, destination, cloudPrinterName, string.Empty, cloudPrintDeviceId, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, bNotSetPrintDestination: false, out ret) != EnumResult.NORMAL)
                         {
                             // プリントレイアウト失敗
 
@@ -1012,7 +1012,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                         // reached only without "/v", which Parse also ensures.
                         this.GetPrintParameter(out printerName, out destination, out cloudPrinterName, out cloudPrintDeviceId);
                         // プリントソート
-                        if (MLPrint.Manager.Print.PrintSort(this.m_bIsReferOnly, printerName, cloudPrinterName, string.Empty, cloudPrintDeviceId, destination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable: false, out ret) != EnumResult.NORMAL)
+                        if (MLPrint.Manager.Print.PrintSort(this.m_bIsReferOnly, printerName, cloudPrinterName, string.Empty, cloudPrintDeviceId, destination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, bIsUseLayoutPrintDestination: false, out ret) != EnumResult.NORMAL)
                         {
                             // プリントソート失敗
                             // エラーメッセージが存在する場合
@@ -1086,7 +1086,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                 }
             }
             // プレビューオプション
-            else if (this.m_bIsPreview && MLPrint.Manager.Preview.ShowPreview(showFooterScreen: true, out ret) == false)
+            else if (this.m_bIsPreview && MLPrint.Manager.Preview.ShowPreview(bIsAutoPrint: true, out ret) == false)
             {
                 // プレビューウィンドウ起動失敗
                 // エラーメッセージが存在する場合

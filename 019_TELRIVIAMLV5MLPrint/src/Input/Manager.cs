@@ -1416,7 +1416,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             {
                 HandleException(oException, false);
                 TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExternalFileFailed, oException.Message),
-                    MessageBoxButton.OK, App: "#AppName#");
+                    MessageBoxButton.OK, Caption: "#AppName#");
                 return EnumResult.NG;
             }
         }
@@ -1500,7 +1500,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     catch (Exception ex)
                     {
                         TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ExcelFileLoadFailed, ex.Message),
-                            MessageBoxButton.OK, App: "#AppName#");
+                            MessageBoxButton.OK, Caption: "#AppName#");
                         HandleException(ex, false);
                         return EnumResult.NG;
                     }
@@ -1512,7 +1512,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     if (string.IsNullOrWhiteSpace(InputSettings.ExcelSettings.TableName))
                     {
                         TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ExcelFileSettingsInvalid),
-                            MessageBoxButton.OK, App: "#AppName#");
+                            MessageBoxButton.OK, Caption: "#AppName#");
                         return EnumResult.NG;
                     }
                     try
@@ -1524,7 +1524,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     catch (ExcelTableNotFoundException)
                     {
                         TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ExcelFileTableNotFound, InputSettings.ExcelSettings.TableName),
-                            MessageBoxButton.OK, App: "#AppName#");
+                            MessageBoxButton.OK, Caption: "#AppName#");
                         return EnumResult.NG;
                     }
                 }
@@ -2384,7 +2384,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                       (ViewModel.CurrentPageInfo.RowValues.Count + oRowValues.Count) > 350000)))
             {
                 TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_OverMaxRowCount, 350000),
-                    MessageBoxButton.OK, App: "#AppName#");
+                    MessageBoxButton.OK, Caption: "#AppName#");
                 return;
             }
 
@@ -3530,7 +3530,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             {
                 // 検索対象が見つからない場合
                 MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_SearchNotFound),
-                    MessageBoxButton.OK, App: "#AppName#");
+                    MessageBoxButton.OK, Caption: "#AppName#");
                 // Focus is restored after the message box closes. If the search box had focus it
                 // stays there; otherwise the last searched object is refocused.
                 Dispatcher.CurrentDispatcher.BeginInvoke((System.Action)delegate
@@ -3611,7 +3611,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     {
                         HandleException(oException, false);
                         MessageBoxBase.ShowErrorLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_SavePageFailed, oException.Message),
-                            MessageBoxButton.OK, App: "#AppName#");
+                            MessageBoxButton.OK, Caption: "#AppName#");
                     }
                 }
             }
@@ -3631,7 +3631,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 {
                     HandleException(oException, false);
                     MessageBoxBase.ShowErrorLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_LoadPageFailed, oException.Message),
-                        MessageBoxButton.OK, App: "#AppName#");
+                        MessageBoxButton.OK, Caption: "#AppName#");
                     // A load failure is reported and then falls through to creating a blank page.
                     // The user ends up on an empty page rather than keeping the previous page's
                     // data under the new page number.
@@ -3916,7 +3916,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 {
                     HandleException(oException, false);
                     MessageBoxBase.ShowErrorLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_LoadPageFailed, oException.Message),
-                        MessageBoxButton.OK, App: "#AppName#");
+                        MessageBoxButton.OK, Caption: "#AppName#");
                     oPageList = null;
                 }
             }
@@ -4760,7 +4760,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 if (e.Error != null)
                 {
                     TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExternalFileFailed, e.Error.Message),
-                        MessageBoxButton.OK, App: "#AppName#");
+                        MessageBoxButton.OK, Caption: "#AppName#");
                     return;
                 }
                 // A cancelled run (progress window closed) leaves the current data untouched. The
@@ -4800,7 +4800,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                 if (!TELRIVIA.MLV5.MLPrint.Manager.LayoutList.CreateList(oReadExternalFileResult.DataFolder, out sError))
                                 {
                                     TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(sError,
-                                        MessageBoxButton.OK, App: "#AppName#");
+                                        MessageBoxButton.OK, Caption: "#AppName#");
                                 }
                             }
                             else
@@ -4811,7 +4811,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                     LibFile.DeleteFolder(oReadExternalFileResult.DataFolder);
                                     TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExternalFileFailed,
                                         GetString(Const.ResourceKeys.MessageBoxText.W_InputWindow)),
-                                        MessageBoxButton.OK, App: "#AppName#");
+                                        MessageBoxButton.OK, Caption: "#AppName#");
                                     return;
                                 }
                                 // ReadData returns the previous page folder here, which is now
@@ -4835,7 +4835,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
                         case EnumResult.NG:
                             TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExternalFileFailed,
-                                oReadExternalFileResult.Error), MessageBoxButton.OK, App: "#AppName#");
+                                oReadExternalFileResult.Error), MessageBoxButton.OK, Caption: "#AppName#");
                             break;
                     }
                 }
@@ -4919,7 +4919,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 if (e.Error != null)
                 {
                     TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadOdbcFailed, e.Error.Message),
-                        MessageBoxButton.OK, App: "#AppName#");
+                        MessageBoxButton.OK, Caption: "#AppName#");
                     return;
                 }
                 if (e.Cancelled)
@@ -4942,7 +4942,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                 LibFile.DeleteFolder(oReadOdbcResult.DataFolder);
                                 TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadOdbcFailed,
                                     GetString(Const.ResourceKeys.MessageBoxText.W_InputWindow)),
-                                    MessageBoxButton.OK, App: "#AppName#");
+                                    MessageBoxButton.OK, Caption: "#AppName#");
                                 return;
                             }
                             LibFile.DeleteFolder(sNewDataFolder);
@@ -4962,7 +4962,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
                         case EnumResult.NG:
                             TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadOdbcFailed,
-                                oReadOdbcResult.Error), MessageBoxButton.OK, App: "#AppName#");
+                                oReadOdbcResult.Error), MessageBoxButton.OK, Caption: "#AppName#");
                             break;
                     }
                 }
@@ -5044,7 +5044,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 if (e.Error != null)
                 {
                     TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExcelFailed, e.Error.Message),
-                        MessageBoxButton.OK, App: "#AppName#");
+                        MessageBoxButton.OK, Caption: "#AppName#");
                     return;
                 }
                 if (e.Cancelled)
@@ -5066,7 +5066,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             {
                                 LibFile.DeleteFolder(oReadExcelResult.DataFolder);
                                 TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExcelFailed,
-                                    GetString(Const.ResourceKeys.MessageBoxText.W_InputWindow)), MessageBoxButton.OK, App: "#AppName#");
+                                    GetString(Const.ResourceKeys.MessageBoxText.W_InputWindow)), MessageBoxButton.OK, Caption: "#AppName#");
                                 return;
                             }
                             LibFile.DeleteFolder(sNewDataFolder);
@@ -5086,7 +5086,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
                         case EnumResult.NG:
                             TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExcelFailed,
-                                oReadExcelResult.Error), MessageBoxButton.OK, App: "#AppName#");
+                                oReadExcelResult.Error), MessageBoxButton.OK, Caption: "#AppName#");
                             break;
                     }
                 }

@@ -223,14 +223,14 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         //体験版
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.AuthenticateCloudPrintNotAllow,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                     }
                     else if (!AuthenticateBase.IsPrintOperateEdition(eLicenseOperateEdition))
                     {
                         //印刷オペレーター・認証エラー
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.AuthenticateNotAllow,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
                 }
@@ -245,7 +245,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             //体験版使用ライセンスの有効期限切れの場合（一回使用済み）
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.AuthenticateLocalPrintNotAllow,
-                                caption: "#AppName#");
+                                Caption: "#AppName#");
                         }
                     }
                     else if (!AuthenticateBase.IsPrintOperateEdition(eLicenseOperateEdition))
@@ -253,7 +253,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         //印刷オペレーター・認証エラー
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.AuthenticateNotAllow,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
                 }
@@ -265,14 +265,14 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(
                         MessageBoxText.AuthenticateTrial,
-                        caption: "#AppName#");
+                        Caption: "#AppName#");
                 }
                 else if (!AuthenticateBase.IsPrintOperateEdition(eLicenseOperateEdition))
                 {
                     //印刷オペレーター・認証エラー
                     MessageBoxBase.ShowWarnningLevelMessage(
                         MessageBoxText.AuthenticateNotAllow,
-                        caption: "#AppName#");
+                        Caption: "#AppName#");
                     return EnumResult.Abort;
                 }
             }
@@ -330,7 +330,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.InstalledPrintersNotFound,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -383,7 +383,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             {
                 MessageBoxBase.ShowWarnningLevelMessage(
                     sError,
-                    caption: "#AppName#");
+                    Caption: "#AppName#");
                 // After showing the error, the failing page and field are handed to the input view
                 // so the user can correct them.
                 MLPrint.Manager.Input.DoInputCheckError(sTemplateDataFolder, oInputCheckErrorData);
@@ -393,7 +393,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             {
                 MessageBoxBase.ShowWarnningLevelMessage(
                     MessageBoxText.PrintTargetEmpty,
-                    caption: "#AppName#");
+                    Caption: "#AppName#");
                 return EnumResult.Abort;
             }
 
@@ -441,7 +441,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(
                         sError,
-                        caption: "#AppName#");
+                        Caption: "#AppName#");
                     return EnumResult.Abort;
                 }
             }
@@ -1015,7 +1015,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     //印刷オペレーター・認証エラー
                     MessageBoxBase.ShowWarnningLevelMessage(
                         MessageBoxText.AuthenticateNotAllow,
-                        caption: "#AppName#");
+                        Caption: "#AppName#");
                     return EnumResult.Abort;
                 }
             }
@@ -1026,14 +1026,14 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(
                         MessageBoxText.AuthenticateTrial,
-                        caption: "#AppName#");
+                        Caption: "#AppName#");
                 }
                 else if (!AuthenticateBase.IsPrintOperateEdition(eLicenseOperateEdition))
                 {
                     //印刷オペレーター・認証エラー
                     MessageBoxBase.ShowWarnningLevelMessage(
                         MessageBoxText.AuthenticateNotAllow,
-                        caption: "#AppName#");
+                        Caption: "#AppName#");
                     return EnumResult.Abort;
                 }
             }
@@ -1079,7 +1079,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             {
                 MessageBoxBase.ShowWarnningLevelMessage(
                     sError,
-                    caption: "#AppName#");
+                    Caption: "#AppName#");
                 MLPrint.Manager.Input.DoInputCheckError(sTemplateDataFolder, oInputCheckErrorData);
                 return EnumResult.Abort;
             }
@@ -1087,7 +1087,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             {
                 MessageBoxBase.ShowWarnningLevelMessage(
                     MessageBoxText.PrintTargetEmpty,
-                    caption: "#AppName#");
+                    Caption: "#AppName#");
                 return EnumResult.Abort;
             }
 
@@ -1670,25 +1670,25 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             // NORMAL devices cancel jobs still being sent (submit only). Label
                             // devices clear the printer's job queue. Each case has its own prompt
                             // and failure message.
-                            if (MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetSendCancelPrompt(sPrinterCaption), MessageBoxButton.OKCancel, caption: "#AppName#") == MessageBoxResult.OK)
+                            if (MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetSendCancelPrompt(sPrinterCaption), MessageBoxButton.OKCancel, Caption: "#AppName#") == MessageBoxResult.OK)
                             {
                                 if (PrintJob.CancelPrintJob(sPrinterCaption, true) == PrintJob.EnumClearResult.Successful)
                                 {
                                     return true;
                                 }
 
-                                MessageBoxBase.ShowErrorLevelMessage(MessageBoxText.SendCancelFailed, caption: "#AppName#");
+                                MessageBoxBase.ShowErrorLevelMessage(MessageBoxText.SendCancelFailed, Caption: "#AppName#");
                             }
                             return false;
                         case EnumDeviceType.LABEL:
-                            if (MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetCancelJobPrompt(sPrinterCaption), MessageBoxButton.OKCancel, caption: "#AppName#") == MessageBoxResult.OK)
+                            if (MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetCancelJobPrompt(sPrinterCaption), MessageBoxButton.OKCancel, Caption: "#AppName#") == MessageBoxResult.OK)
                             {
                                 if (PrintJob.CancelPrintJob(sPrinterCaption, false) == PrintJob.EnumClearResult.Successful)
                                 {
                                     return true;
                                 }
 
-                                MessageBoxBase.ShowErrorLevelMessage(MessageBoxText.CancelJobFailed, caption: "#AppName#");
+                                MessageBoxBase.ShowErrorLevelMessage(MessageBoxText.CancelJobFailed, Caption: "#AppName#");
                             }
                             return false;
                         default:
@@ -1753,7 +1753,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.InstalledPrintersNotFound,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1762,7 +1762,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutFailed,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1784,13 +1784,13 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.SortSelectPrinterNotAllow,
-                                caption: "#AppName#");
+                                Caption: "#AppName#");
                             return EnumResult.Abort;
                         }
 
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetOpenFileFailed(sFilePath, sError),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1798,7 +1798,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutMismatch(sFilePath),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1835,7 +1835,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         {
                             MessageBoxBase.ShowErrorLevelMessage(
                                 MessageBoxText.GetSaveFailed(sError),
-                                caption: "#AppName#");
+                                Caption: "#AppName#");
                             return EnumResult.Abort;
                         }
 
@@ -1898,7 +1898,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutFailed,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1917,13 +1917,13 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.SortPrintDetailNotAllow,
-                                caption: "#AppName#");
+                                Caption: "#AppName#");
                             return EnumResult.Abort;
                         }
 
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetOpenFileFailed(sFilePath, sError),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1931,7 +1931,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutMismatch(sFilePath),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1950,7 +1950,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetSaveFailed(sError),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -2005,7 +2005,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutFailed,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -2024,13 +2024,13 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.SortSequenceNotAllow,
-                                caption: "#AppName#");
+                                Caption: "#AppName#");
                             return EnumResult.Abort;
                         }
 
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetOpenFileFailed(sFilePath, sError),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -2038,7 +2038,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutMismatch(sFilePath),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -2057,7 +2057,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetSaveFailed(sError),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -3180,13 +3180,13 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.PrintError,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                     }
                     else
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.GetPrintException(e.Exception.Message),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                     }
                     return;
                 }
@@ -3210,7 +3210,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     case EnumResult.Abort:
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.PrintError,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         break;
                     // After a cancelled print, jobs already handed to the spooler or the cloud
                     // service are also withdrawn. The target is worked out the same way as for the
