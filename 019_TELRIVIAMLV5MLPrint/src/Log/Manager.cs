@@ -73,7 +73,7 @@ namespace TELRIVIA.MLV5.MLPrint.Log
             // another panel's search buttons are not changed.
             if (TELRIVIA.MLV5.MLPrint.Manager.Window.ActivePanelType == Windows.EnumWindowType.Log)
             {
-                TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(Common.Windows.EnumKeyOperation.Search, bCanExecute);
+                TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(Common.Windows.EnumKeyOperation.SearchPrev, bCanExecute);
             }
         }
         /// <summary>

@@ -110,7 +110,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                     MLPrint.Manager.Window.MainViewModel.HomeCommand.PrintImageCommand == null) return;
 
                 MLPrint.Manager.Window.MainViewModel.HomeCommand.PrintImageCommand.UpdateCanExecute();
-                MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintImage, this.PrintImageCanExecute());
+                MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.ImagePrint, this.PrintImageCanExecute());
             }
         }
         #endregion

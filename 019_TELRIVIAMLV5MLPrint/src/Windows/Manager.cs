@@ -1132,7 +1132,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
             }
         }
 
-        public void RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation eKeyOperation, Nullable<bool> bCanExecute)
+        public void RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation eKeyOperation, Nullable<bool> bCanExecute = null)
         {
             if (this.KeyGuidanceViewModel != null)
             {
@@ -1676,7 +1676,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                 }
 
                 // CanExecuteの判定に基づき、キーガイドの表示状態を更新する
-                MLPrint.Manager.Window.RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation.F04, null);
+                MLPrint.Manager.Window.RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation.PrintStart, null);
                 MLPrint.Manager.Window.RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation.ShiftF02, null);
             }
 

@@ -105,7 +105,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 
             #region リアルタイムプレビュー時、必要であれば、オブジェクトの状態をリアルタイムプレビューに転送します。
             /*プレビュータイプがリアルタイムプレビューの場合*/
-            if (Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.Realtime &&
+            if (Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.RealTime &&
                 Manager.Preview.IsRunRealTimeOpenPage == false &&
                 Manager.App.OperationMode == EnumOperationMode.PrintLayout &&
                 CurrentKeyBoardFocusedRowHandle != int.MinValue

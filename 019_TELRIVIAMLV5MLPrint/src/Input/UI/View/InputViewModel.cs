@@ -1191,7 +1191,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                 // This CanExecute has a side effect. Each time WPF requeries it, the Find key
                 // state on the ribbon is pushed to match, but only while the Input panel is
                 // active, so other panels keep their own state.
-                Manager.Window.RefreshCanExecute(EnumKeyOperation.Find, bCanExecute);
+                Manager.Window.RefreshCanExecute(EnumKeyOperation.SearchNext, bCanExecute);
             }
 
             return bCanExecute;
@@ -1229,7 +1229,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             {
                 // The ribbon's previous-search key is kept in step with this routed command's
                 // state whenever the Input panel is the active one.
-                Manager.Window.RefreshCanExecute(EnumKeyOperation.SearchPrevieus, e.CanExecute);
+                Manager.Window.RefreshCanExecute(EnumKeyOperation.SearchPrev, e.CanExecute);
             }
         }
 

@@ -163,7 +163,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
             //ファンクションキーの制御。
             if (Window.ActivePanelType == EnumWindowType.InternalData)
             {
-                Window.RefreshCanExecute(EnumKeyOperation.ShiftF3, e.CanExecute);
+                Window.RefreshCanExecute(EnumKeyOperation.SearchPrev, e.CanExecute);
             }
         }
 
@@ -201,7 +201,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
             //ファンクションキーの制御。
             if (Window.ActivePanelType == EnumWindowType.InternalData)
             {
-                Window.RefreshCanExecute(EnumKeyOperation.F3, e.CanExecute);
+                Window.RefreshCanExecute(EnumKeyOperation.SearchNext, e.CanExecute);
             }
         }
 

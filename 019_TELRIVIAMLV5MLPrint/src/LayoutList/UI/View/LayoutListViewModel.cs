@@ -205,7 +205,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 			// so another panel's key state is not overwritten.
 			if (Manager.Window.ActivePanelType == EnumWindowType.LayoutList)
 			{
-				Manager.Window.RefreshCanExecute(Common.Windows.EnumKeyOperation.LayoutSearchPrev, e.CanExecute);
+				Manager.Window.RefreshCanExecute(Common.Windows.EnumKeyOperation.SearchPrev, e.CanExecute);
 			}
 		}
 		/// <summary>
@@ -248,7 +248,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 			// active panel.
 			if (Manager.Window.ActivePanelType == EnumWindowType.LayoutList)
 			{
-				Manager.Window.RefreshCanExecute(Common.Windows.EnumKeyOperation.LayoutSearchNext, e.CanExecute);
+				Manager.Window.RefreshCanExecute(Common.Windows.EnumKeyOperation.SearchNext, e.CanExecute);
 			}
 		}
 		/// <summary>

@@ -74,14 +74,14 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI.View
 						return MLPRINT.Manager.Window.MainViewModel.FileCommand.AppShowHelpCommand;
 					}
 					break;
-				case MLV5::Windows.EnumKeyOperation.FileOpen:
+				case MLV5::Windows.EnumKeyOperation.Open:
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null && MLPRINT.Manager.Window.MainViewModel.FileCommand != null ){
 						return MLPRINT.Manager.Window.MainViewModel.FileCommand.FileOpenCommand;
 					}
 					break;
 				// Search next is routed to whichever pane is active, so the same key searches
 				// different content depending on focus.
-				case MLV5::Windows.EnumKeyOperation.Find:
+				case MLV5::Windows.EnumKeyOperation.SearchNext:
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null ){
 						// Only the Input, LayoutList, InternalData and Log panes return a command;
 						// the Error pane and any other pane type yield null.
@@ -124,17 +124,17 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI.View
 						return MLPRINT.Manager.Window.MainViewModel.HomeCommand.PrintStartCommand;
 					}
 					break;
-				case MLV5::Windows.EnumKeyOperation.PreviewStart:
+				case MLV5::Windows.EnumKeyOperation.Preview:
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null && MLPRINT.Manager.Window.MainViewModel.HomeCommand != null ){
 						return MLPRINT.Manager.Window.MainViewModel.HomeCommand.PreviewCommand;
 					}
 					break;
-				case MLV5::Windows.EnumKeyOperation.InternalDataCheck:
+				case MLV5::Windows.EnumKeyOperation.DataRead:
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null && MLPRINT.Manager.Window.MainViewModel.HomeCommand != null ){
 						return MLPRINT.Manager.Window.MainViewModel.HomeCommand.ActivateInternalDataViewCommand;
 					}
 					break;
-				case MLV5::Windows.EnumKeyOperation.ExternalDataCheck:
+				case MLV5::Windows.EnumKeyOperation.FileRead:
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null && MLPRINT.Manager.Window.MainViewModel.HomeCommand != null ){
 						return MLPRINT.Manager.Window.MainViewModel.HomeCommand.ReadExternalFileCommand;
 					}
@@ -156,19 +156,19 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI.View
 						return MLPRINT.Manager.Window.MainViewModel.HomeCommand.SetSequenceCommand;
 					}
 					break;
-				case MLV5::Windows.EnumKeyOperation.ItemOperation:
+				case MLV5::Windows.EnumKeyOperation.OperationSetting:
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null && MLPRINT.Manager.Window.MainViewModel.HomeCommand != null ){
 						return MLPRINT.Manager.Window.MainViewModel.HomeCommand.SetOperationCommand;
 					}
 					break;
-				case MLV5::Windows.EnumKeyOperation.Close:
+				case MLV5::Windows.EnumKeyOperation.ApplicationEnd:
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null && MLPRINT.Manager.Window.MainViewModel.FileCommand != null ){
 						return MLPRINT.Manager.Window.MainViewModel.FileCommand.AppExitCommand;
 					}
 					break;
 				// Search previous mirrors the Find routing, but has no explicit Error case; that
 				// pane falls through to the default and gets null.
-				case MLV5::Windows.EnumKeyOperation.FindPrev:
+				case MLV5::Windows.EnumKeyOperation.SearchPrev:
 					// MainViewModel is checked here even though only ActivePanelType is read,
 					// keeping the same precondition as the Find branch.
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null ){
@@ -199,38 +199,38 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI.View
 						}
 					}
 					break;
-				case MLV5::Windows.EnumKeyOperation.SetPrinter:
+				case MLV5::Windows.EnumKeyOperation.SelectPrinter:
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null && MLPRINT.Manager.Window.MainViewModel.HomeCommand != null ){
 						return MLPRINT.Manager.Window.MainViewModel.HomeCommand.SelectPrinterCommand;
 					}
 					break;
-				case MLV5::Windows.EnumKeyOperation.PrintImage:
+				case MLV5::Windows.EnumKeyOperation.ImagePrint:
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null && MLPRINT.Manager.Window.MainViewModel.HomeCommand != null ){
 						return MLPRINT.Manager.Window.MainViewModel.HomeCommand.PrintImageCommand;
 					}
 					break;
-				case MLV5::Windows.EnumKeyOperation.InternalSave:
+				case MLV5::Windows.EnumKeyOperation.DataSave:
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null && MLPRINT.Manager.Window.MainViewModel.HomeCommand != null ){
 						return MLPRINT.Manager.Window.MainViewModel.HomeCommand.SaveInternalDataCommand;
 					}
 					break;
-				case MLV5::Windows.EnumKeyOperation.ExternalSave:
+				case MLV5::Windows.EnumKeyOperation.FileSave:
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null && MLPRINT.Manager.Window.MainViewModel.HomeCommand != null ){
 						return MLPRINT.Manager.Window.MainViewModel.HomeCommand.SaveExternalFileCommand;
 					}
 					break;
-				case MLV5::Windows.EnumKeyOperation.PrevPage:
+				case MLV5::Windows.EnumKeyOperation.PreviousPage:
 					if( MLPRINT.Manager.Input != null && MLPRINT.Manager.Input.ViewModel != null ){
 						return MLPRINT.Manager.Input.ViewModel.PrevPageCommand;
 					}
 					break;
-				case MLV5::Windows.EnumKeyOperation.PrintDetail:
+				case MLV5::Windows.EnumKeyOperation.PrintSetting:
 					if( MLPRINT.Manager.Window != null && MLPRINT.Manager.Window.MainViewModel != null && MLPRINT.Manager.Window.MainViewModel.HomeCommand != null ){
 						return MLPRINT.Manager.Window.MainViewModel.HomeCommand.SetPrintDetailCommand;
 					}
 					break;
 				// Unknown and any unlisted operation deliberately map to no command.
-				case MLV5::Windows.EnumKeyOperation.Unknown:
+				case MLV5::Windows.EnumKeyOperation.None:
 					break;
 				default:
 					break;
