@@ -585,7 +585,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 
                             // When the file does not exist, HasDestinationFile stays true while
                             // the path stays empty.
-                            if (File.Exists(destinationPath))
+                            if (System.IO.File.Exists(destinationPath))
                             {
                                 // 存在する場合のみセット
                                 this.m_sDestinationFilePath = destinationPath;
@@ -1234,7 +1234,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 
                 // Sync exceptions propagate to the caller. From Parse, they end in its catch block
                 // and a false return.
-                if (!File.Exists(filePath))
+                if (!System.IO.File.Exists(filePath))
                 {
                     // ファイキャしてローカルに反映しておく。
                     this.Sync(filePath);

@@ -55,5 +55,6 @@ namespace TELRIVIA.MLV5.MLPrint.App
         Stop = Default,
         Waiting = Default,
         NoExecution = Default,
+        None = Default,
     }
 }

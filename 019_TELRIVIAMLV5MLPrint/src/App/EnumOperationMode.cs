@@ -31,5 +31,6 @@ namespace TELRIVIA.MLV5.MLPrint.App
         Offline = 3,
         NewData = 4,
         PreSetting = 5,
+        RemoteCommmand = 6,
     }
 }

@@ -840,7 +840,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         /// ODBCを設定する
         /// </summary>
         /// <returns>成否</returns>
-        public override TELRIVIA.MLV5.Common.EnumResult SetOdbc()
+        public override EnumResult SetOdbc()
         {
             CloseContextMenu();
 
@@ -852,7 +852,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             return eResult;
         }
 
-        public override TELRIVIA.MLV5.Common.EnumResult SetExcel()
+        public override EnumResult SetExcel()
         {
             CloseContextMenu();
 

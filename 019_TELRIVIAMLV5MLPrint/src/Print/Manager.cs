@@ -851,33 +851,33 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 // Runs in-line with no cancel token, so PrintCancel cannot interrupt it through
                 // the token. Cloud reload is always on here.
                 Common.Print.PrintLayout oPrintLayout = new Common.Print.PrintLayout(
-                    cancelToken: null,
-                    sLayoutFilePath: MLPrint.Manager.File.FilePath,
-                    fsLayoutStream: MLPrint.Manager.File.FileStream,
-                    oFile: MLPrint.Manager.File.MLFile,
+                    oCancelToken: null,
+                    sLayoutPath: MLPrint.Manager.File.FilePath,
+                    oLayoutStream: MLPrint.Manager.File.FileStream,
+                    oLayoutFile: MLPrint.Manager.File.MLFile,
                     oFieldInfos: MLPrint.Manager.Input.FieldInfos,
                     oPrintTargetInfo: oPrintTargetInfo,
-                    oBaseDateTime: oMyBaseDateTime,
-                    oSystemDateTime: oMySystemDateTime,
+                    dtBaseTime: oMyBaseDateTime,
+                    dtSystemTime: oMySystemDateTime,
                     bDetachPrintingInfo: bDetachPrintingInfo,
-                    oMLFileSettingsOutput: oSettings,
+                    oMLFileSettings: oSettings,
                     sPrinterName: oPrintLayoutParam.PrinterName,
-                    oPrinterInfo: MLPrint.Manager.Printer.Printers[sFAXPrinterName],
+                    oPrinter: MLPrint.Manager.Printer.Printers[sFAXPrinterName],
                     bIsOutputFile: false,
                     sOutputFilePath: string.Empty,
-                    bIsExportPreview: false,
-                    isTrialEdition: isTrialEdition,
-                    bIsPortrait: false,
+                    bPreview: false,
+                    bIsTrial: isTrialEdition,
+                    bIsShownSampleCaption: false,
                     sCloudPrinterName: oPrintLayoutParam.CloudPrinterName,
                     sCloudPrinterDeviceName: oPrintLayoutParam.CloudPrinterDeviceName,
                     nCloudPrinterDeviceID: oPrintLayoutParam.CloudPrinterDeviceID,
                     ePrintDestination: oPrintLayoutParam.PrintDestination,
                     sCloudPrinterGroupName: oPrintLayoutParam.CloudPrinterGroupName,
                     sCloudPrinterGroupFilter: oPrintLayoutParam.CloudPrinterGroupFilter,
-                    sThreadIDPrefix: MLPrint.Manager.App.GetSasThreadIDPrefix() + MLPrint.Manager.App.SasPrintThreadIDCharacter,
-                    sCloudPrinterGroupID: oPrintLayoutParam.CloudPrinterGroupID,
-                    bIsCloudPrintReload: true,
-                    bCloudPrintShowDialog: false,
+                    sCloudPrinterThreadId: MLPrint.Manager.App.GetSasThreadIDPrefix() + MLPrint.Manager.App.SasPrintThreadIDCharacter,
+                    sCloudPrinterGroupId: oPrintLayoutParam.CloudPrinterGroupID,
+                    bAutoPrint: true,
+                    bIsCloudPrintTestPrintName: false,
                     bIsPrintReadOnlyAccess: bIsPrintReadOnlyAccess
                      );
 
@@ -1059,7 +1059,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             if (CanShowSelectSortData)
             {
                 SelectSortData.GetInstance().DataContext = oSelectSortDataParam;
-                EnumResult eResult = SelectSortData.GetInstance().ShowSelectSortDataDialog();
+                EnumResult eResult = SelectSortData.GetInstance().ShowSelectSortDataDialog(false);
                 if (eResult != EnumResult.OK)
                 {
                     return eResult;
@@ -2957,34 +2957,34 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             // layout print while it runs. Cloud reload and the cloud dialog are
                             // off because the UI thread has already resolved the printer.
                             Common.Print.PrintLayout oPrintLayout = new Common.Print.PrintLayout(
-                                    cancelToken: oArgs.CancelToken,
-                                    sLayoutFilePath: oArgs.FilePath,
-                                    fsLayoutStream: oArgs.LayoutStream,
-                                    oFile: oArgs.MLFile,
+                                    oCancelToken: oArgs.CancelToken,
+                                    sLayoutPath: oArgs.FilePath,
+                                    oLayoutStream: oArgs.LayoutStream,
+                                    oLayoutFile: oArgs.MLFile,
                                     oFieldInfos: oArgs.FieldInfos,
                                     oPrintTargetInfo: oArgs.PrintTargetInfo,
-                                    oBaseDateTime: oBaseDateTime,
-                                    oSystemDateTime: oSystemDateTime,
+                                    dtBaseTime: oBaseDateTime,
+                                    dtSystemTime: oSystemDateTime,
                                     bDetachPrintingInfo: bDetachPrintingInfo,
-                                    oMLFileSettingsOutput: bDetachPrintingInfo ?
+                                    oMLFileSettings: bDetachPrintingInfo ?
                                             oSettings : null,
                                     sPrinterName: oArgs.Param.PrinterName,
-                                    oPrinterInfo: MLPrint.Manager.Printer.Printers[sFAXPrinterName],
+                                    oPrinter: MLPrint.Manager.Printer.Printers[sFAXPrinterName],
                                     bIsOutputFile: bCloudPagePrint,
                                     sOutputFilePath: oArgs.Param.OutputFilePath,
-                                    bIsExportPreview: false,
-                                    isTrialEdition: isTrialEdition,
-                                    bIsPortrait: false,
+                                    bPreview: false,
+                                    bIsTrial: isTrialEdition,
+                                    bIsShownSampleCaption: false,
                                     sCloudPrinterName: oArgs.Param.CloudPrinterName,
                                     sCloudPrinterDeviceName: oArgs.Param.CloudPrinterDeviceName,
                                     nCloudPrinterDeviceID: oArgs.Param.CloudPrinterDeviceID,
                                     ePrintDestination: oArgs.Param.PrintDestination,
                                     sCloudPrinterGroupName: oArgs.Param.CloudPrinterGroupName,
                                     sCloudPrinterGroupFilter: oArgs.Param.CloudPrinterGroupFilter,
-                                    sThreadIDPrefix: MLPrint.Manager.App.GetSasThreadIDPrefix() + MLPrint.Manager.App.SasPrintThreadIDCharacter,
-                                    sCloudPrinterGroupID: oArgs.Param.CloudPrinterGroupID,
-                                    bIsCloudPrintReload: false,
-                                    bCloudPrintShowDialog: false,
+                                    sCloudPrinterThreadId: MLPrint.Manager.App.GetSasThreadIDPrefix() + MLPrint.Manager.App.SasPrintThreadIDCharacter,
+                                    sCloudPrinterGroupId: oArgs.Param.CloudPrinterGroupID,
+                                    bAutoPrint: false,
+                                    bIsCloudPrintTestPrintName: false,
                                     bIsPrintReadOnlyAccess: false);
 
                             eResult = oPrintLayout.Run();

@@ -1470,7 +1470,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                 case TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.PrintLayout:
                     // Label devices show height, width and sensor type. Other devices show height
                     // and width only, using a different format string.
-                    if (TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == TELRIVIA.MLV5.MLPrint.Generator.EnumDeviceType.Label)
+                    if (TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.Label)
                     {
                         // Height is passed before width, so the format string's placeholder 0 is
                         // the height and placeholder 1 is the width.
@@ -1501,7 +1501,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                     {
                         break;
                     }
-                    if (oFile.DesignSettings.DeviceType == TELRIVIA.MLV5.MLPrint.Generator.EnumDeviceType.Label)
+                    if (oFile.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.Label)
                     {
                         sPaperSensorSize = String.Format(TELRIVIA.MLV5.Common.Windows.StringResource.StatusBar.PaperSensorSizeContent,
                             oFile.DesignSettings.SheetSettings.SheetHeight,

@@ -15,6 +15,7 @@ using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.MLPrint.InternalData.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.InternalData.Dialog {
+	using static TELRIVIA.MLV5.MLPrint.Manager;
 	/// <summary>SaveData.xaml の相互作用ロジック</summary>
 	public partial class SaveData : ThemedWindowBase {
         #region コマンド

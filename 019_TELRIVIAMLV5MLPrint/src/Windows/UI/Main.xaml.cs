@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 
@@ -310,7 +311,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
         /// </summary>
         private void UpdateRecentFiles()
         {
-            foreach (BarItemLink oLink in new List<BarItemLink>(this.dxbspbFileRecent.ItemLinks))
+            foreach (BarItemLink oLink in this.dxbspbFileRecent.ItemLinks.OfType<BarItemLink>().ToList())
             {
                 this.dxbManager.Items.Remove(oLink.Item);
             }
@@ -322,9 +323,8 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
             Manager.App.CreateRecentItemLinks(Manager.File.GetRecentFiles(), this.ViewModel.FileCommand.FileOpenRecentCommand, out oLinkList, true, true);
             foreach (BarItemLink oLink in oLinkList)
             {
-                BarItem oItem = ((BarButtonItemLink)oLink).Item;
-                this.dxbManager.Items.Add(oItem);
-                this.dxbspbFileRecent.ItemLinks.Add(oItem);
+                this.dxbManager.Items.Add(oLink.Item);
+                this.dxbspbFileRecent.ItemLinks.Add(oLink);
             }
         }
 

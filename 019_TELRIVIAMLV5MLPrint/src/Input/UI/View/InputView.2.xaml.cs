@@ -878,7 +878,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             // 目前有鍵盤輸入焦點的物件存在，則試圖顯示快速輸入列表選單。
             // 2021-07-12
             // 「ButtonCommand」的選項不列入。
-            if (findItem.IsShownPopupButton(ButtonCommandVisible: false)) 
+            if (findItem.IsShownPopupButton(false)) 
             {
                 return true;
             }

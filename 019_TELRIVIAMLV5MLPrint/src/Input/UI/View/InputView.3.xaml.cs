@@ -475,14 +475,14 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                 {
                     bool bIsHeadFileExsits = false;
                     var sHeaderCheckedFilename = Path.Combine(sDataFoler, string.Format("InputCheckHeader_{0}.csv", item));
-                    if( File.Exists( sHeaderCheckedFilename ) )
+                    if( System.IO.File.Exists( sHeaderCheckedFilename ) )
                     {
                         bIsHeadFileExsits = true;
                     }
 
                     bool bIsRowFileExsits = false;
                     var sRowCheckedFilename = Path.Combine(sDataFoler, string.Format("InputCheckRow_{0}.csv", item));
-                    if( File.Exists( sRowCheckedFilename ) )
+                    if( System.IO.File.Exists( sRowCheckedFilename ) )
                     {
                         bIsRowFileExsits = true;
                     }

@@ -94,7 +94,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             // テーブル一覧
             if (oInputItem.IsShownTableList(true))
             {
-                new TableListInputData().DefinePopUpWithLayoutFromTableDisplaySettings(oInputItem, oPopup, new Action(Manager.File.UpdateIsEditingMLFile));
+                new TableListInputData().DefinePopUpWithLayoutFromTableDisplaySettings(oInputItem, oPopup, () => Manager.File.UpdateEdit());
                 return;
             }
 

@@ -1186,7 +1186,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             }
 
             // 入力画面の時はリボンメニューのみコマンドを更新する
-            if (Manager.Window.ActivePanelType == InputUseManager.PanelType.Input)
+            if (Manager.Window.ActivePanelType == EnumWindowType.Input)
             {
                 // This CanExecute has a side effect. Each time WPF requeries it, the Find key
                 // state on the ribbon is pushed to match, but only while the Input panel is
@@ -1225,7 +1225,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             }
 
             // 入力画面の時はリボンメニューのみコマンドを更新する
-            if (Manager.Window.ActivePanelType == InputUseManager.PanelType.Input)
+            if (Manager.Window.ActivePanelType == EnumWindowType.Input)
             {
                 // The ribbon's previous-search key is kept in step with this routed command's
                 // state whenever the Input panel is the active one.
@@ -1262,7 +1262,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             }
 
             // 入力画面の時はリボンメニューのみコマンドを更新する
-            if (Manager.Window.ActivePanelType == InputUseManager.PanelType.Input)
+            if (Manager.Window.ActivePanelType == EnumWindowType.Input)
             {
                 // The ribbon's next-search key is kept in step with this routed command's state
                 // whenever the Input panel is the active one.

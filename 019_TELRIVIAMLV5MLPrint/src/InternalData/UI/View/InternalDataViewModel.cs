@@ -123,8 +123,8 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
 
             // The search field can be focused whenever the panel is open, even with no list
             // loaded.
-            if (App.OperationMode != Common.OperationMode.RemoteCommmand &&
-                App.ApplicationStatus == TELRIVIA.MLV5.Common.ApplicationStatus.None)
+            if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
             {
                 if (InternalData.InternalDataView != null)
                 {
@@ -146,8 +146,8 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
         {
             e.CanExecute = false;
 
-            if (App.OperationMode != Common.OperationMode.RemoteCommmand &&
-                App.ApplicationStatus == TELRIVIA.MLV5.Common.ApplicationStatus.None)
+            if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
             {
                 // Searching backwards needs a loaded list and non-empty search text; an empty or
                 // null SearchText disables both Prev and Next.
@@ -186,8 +186,8 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
         /// </summary>
         private void SearchNextCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            if (App.OperationMode != Common.OperationMode.RemoteCommmand &&
-                App.ApplicationStatus == TELRIVIA.MLV5.Common.ApplicationStatus.None)
+            if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
             {
                 if (InternalData.HasList && InternalData.InternalDataView != null)
                 {
@@ -218,8 +218,8 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
         {
             e.CanExecute = false;
 
-            if (App.OperationMode != Common.OperationMode.RemoteCommmand &&
-                App.ApplicationStatus == TELRIVIA.MLV5.Common.ApplicationStatus.None)
+            if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
             {
                 // Read and Delete both require a list and a selected item; the selection is
                 // queried again on every CanExecute pass.
@@ -249,8 +249,8 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
         {
             e.CanExecute = false;
 
-            if (App.OperationMode != Common.OperationMode.RemoteCommmand &&
-                App.ApplicationStatus == TELRIVIA.MLV5.Common.ApplicationStatus.None)
+            if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
             {
                 // Save needs no list or selection, unlike Read and Delete, so it stays available
                 // on an empty panel.
@@ -282,8 +282,8 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
         {
             e.CanExecute = false;
 
-            if (App.OperationMode != Common.OperationMode.RemoteCommmand &&
-                App.ApplicationStatus == TELRIVIA.MLV5.Common.ApplicationStatus.None)
+            if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
             {
                 if (InternalData.HasList && InternalData.InternalDataView != null)
                 {

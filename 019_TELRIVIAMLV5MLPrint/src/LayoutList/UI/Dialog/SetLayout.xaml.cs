@@ -18,6 +18,7 @@ using TELRIVIA.MLV5.MLPrint.LayoutList.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 {
+	using static TELRIVIA.MLV5.MLPrint.Manager;
 	public partial class SetLayout : ThemedWindowBase
 	{
 		#region RoutedCommand
@@ -411,7 +412,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 					SelectPrinterParam oPrinterParam = m_oSelectPrinterPage.DataContext as SelectPrinterParam;
 					// The driver properties dialog is owned by this window's native handle and
 					// edits m_oPrintTicket in place.
-					IntPtr handle = new System.Windows.Interop.WindowInteropHelper(Window.GetWindow(this)).Handle;
+					IntPtr handle = new System.Windows.Interop.WindowInteropHelper(System.Windows.Window.GetWindow(this)).Handle;
 					TELRIVIA.MLV5.MLPrint.Manager.Printer.GetPrinterDriverProperties(handle, oPrinterParam.PrinterName, ref m_oPrintTicket);
 				}
 			}

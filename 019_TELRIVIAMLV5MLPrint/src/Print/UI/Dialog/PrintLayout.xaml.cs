@@ -25,6 +25,7 @@ using TELRIVIA.MLV5.MLPrint.Print.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
 {
+    using static TELRIVIA.MLV5.MLPrint.Manager;
     using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     // 6.2.0.0 #11399
     public partial class PrintLayout : ThemedWindowBase

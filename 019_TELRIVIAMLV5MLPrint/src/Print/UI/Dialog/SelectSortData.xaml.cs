@@ -18,6 +18,7 @@ using TELRIVIA.MLV5.MLPrint.Print.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
 {
+    using static TELRIVIA.MLV5.MLPrint.Manager;
     /// <summary>
     /// 印刷データ選択 出力データ確認画面
     /// </summary>
