@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
+using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
 
 namespace TELRIVIA.MLV5.MLPrint.Input
 {

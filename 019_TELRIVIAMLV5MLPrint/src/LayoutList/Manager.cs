@@ -28,6 +28,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
     using DesignLibrary = TELRIVIA.MLV5.Common.Design.Library;
     using FileLibrary = TELRIVIA.MLV5.Common.File.Library;
     using InputLibrary = TELRIVIA.MLV5.Common.Input.Library;
+    using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
 
     /// <summary>
     /// レイアウトリストを管理する

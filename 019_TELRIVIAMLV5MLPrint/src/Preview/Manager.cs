@@ -34,6 +34,7 @@ using TELRIVIA.MLV5.MLPrint.Print.UI.Dialog;
 using TELRIVIA.MLV5.MLPrint.Windows;
 using EnumOperationMode = TELRIVIA.MLV5.MLPrint.App.EnumOperationMode;
 using ManagerBase = TELRIVIA.MLV5.Common.Preview.ManagerBase;
+using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
 
 namespace TELRIVIA.MLV5.MLPrint.Preview
 {

@@ -25,6 +25,7 @@ using TELRIVIA.MLV5.MLPrint.Windows;
 using EnumOperationMode = TELRIVIA.MLV5.MLPrint.App.EnumOperationMode;
 using ManagerBase = TELRIVIA.MLV5.Common.Print.ManagerBase;
 using ArrayOfCounterItem = TELRIVIA.MLV5.Common.Print.Data.ArrayOfCounterItem;
+using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
 
 namespace TELRIVIA.MLV5.MLPrint.Print
 {

@@ -18,6 +18,7 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls;
 using TELRIVIA.MLV5.Controls;
+using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {

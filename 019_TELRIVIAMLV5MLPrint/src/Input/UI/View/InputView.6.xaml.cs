@@ -14,6 +14,7 @@ using WindowsApplication = System.Windows.Application;
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
     using Manager = TELRIVIA.MLV5.MLPrint.Manager;
+    using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
     public partial class InputView : WorkWindowView
     {
         #region ړ tL[w肵ĈړꍇOR [vʂݒ, w᎞OR GgǉƃtH[Xt

@@ -23,6 +23,7 @@ using TELRIVIA.MLV5.MLPrint.App;
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
     using Manager = TELRIVIA.MLV5.MLPrint.Manager;
+    using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
     #region 【InputView_Designer】
     public partial class InputView : WorkWindowView
     {

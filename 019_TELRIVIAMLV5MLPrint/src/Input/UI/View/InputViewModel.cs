@@ -15,6 +15,7 @@ using TELRIVIA.MLV5.MLPrint.Windows;
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
     using Manager = TELRIVIA.MLV5.MLPrint.Manager;
+    using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
     /// <summary>
     /// Input画面用のデータコンテキストクラス
     /// </summary>
