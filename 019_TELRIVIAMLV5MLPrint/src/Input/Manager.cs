@@ -1114,7 +1114,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         /// 外部データファイルを読み込む
         /// </summary>
         /// <returns>結果</returns>
-        public Common.EnumResult ReadFile()
+        public EnumResult ReadFile()
         {
             CloseContextMenu();
 
@@ -1806,7 +1806,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         /// <param name="ObjectID">入力オブジェクトID</param>
         /// <param name="IsNofityToView">入力値の変更をビューに通知するかどうか</param>
         /// <returns>初期値が設定された場合はTrue</returns>
-        public bool SetInitialRowValue(PageInfo Page, int RowIndex, string ObjectID, bool IsNofityToView, bool IsNewPage)
+        public bool SetInitialRowValue(PageInfo Page, int RowIndex, string ObjectID, bool IsNofityToView, bool IsNewPage = false)
         {
             TELRIVIA.MLV5.Common.Input.Data.Input oItem;
             if (!GetInputItem(ObjectID, out oItem))

@@ -15,6 +15,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
     using DevExpress.Xpf.Layout.Core;
     using TELRIVIA.MLV5.Common.Input;
     using TELRIVIA.MLV5.Common.Input.Data;
+    using TELRIVIA.MLV5.Common.Input.Data.InputData;
     using TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls;
     using TELRIVIA.MLV5.Controls;
     using Manager = TELRIVIA.MLV5.MLPrint.Manager;
