@@ -1,4 +1,3 @@
-using TELRIVIA.MLV5.Common.Infrastructure;
 
 namespace TELRIVIA.MLV5.Common.Table
 {
@@ -31,6 +30,9 @@ namespace TELRIVIA.MLV5.Common.Table
         [DisplayStringAttribute(ResourceKey="EnumTableFieldNumber.ValueI")]
         ValueI,
         [DisplayStringAttribute(ResourceKey="EnumTableFieldNumber.ValueJ")]
-        ValueJ
+        ValueJ,
+        /// <summary>未設定(取得先のフィールドが割り当てられていない)</summary>
+        [DisplayStringAttribute(ResourceKey="EnumTableFieldNumber.NoSet")]
+        NoSet
     }
 }
