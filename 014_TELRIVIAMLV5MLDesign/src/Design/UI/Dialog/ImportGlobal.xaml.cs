@@ -10,16 +10,13 @@ using System.Windows.Media.Animation;
 
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Output;
-using TELRIVIA.MLV5.Common.PreferencesFile;
-using TELRIVIA.MLV5.Common.Resources;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// 大域同梱画面
     /// </summary>
@@ -230,7 +227,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
             if (oDesignObject.ObjectType == EnumObjectType.Graphic)
             {
-                var oGraphic = oDesignObject as Graphic;
+                var oGraphic = oDesignObject as Common.Design.Data.Graphic;
 
                 if (oGraphic != null)
                 {
@@ -311,7 +308,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// </summary>
         /// <param name="oGraphic">グラフィック</param>
         /// <param name="oStrings">同梱先情報格納先</param>
-        private void FormatCallNameString(Graphic oGraphic, ref List<string> oStrings)
+        private void FormatCallNameString(Common.Design.Data.Graphic oGraphic, ref List<string> oStrings)
         {
             if (oGraphic != null &&
                 !String.IsNullOrEmpty(oGraphic.CallName) &&

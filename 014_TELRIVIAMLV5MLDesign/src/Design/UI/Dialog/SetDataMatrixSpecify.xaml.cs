@@ -1,6 +1,5 @@
 using System.Windows;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
@@ -91,7 +90,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 			// Help failures are passed to the base handler instead of escaping the click handler.
 			try
 			{
-				App.ShowHelp(this.HelpId);
+				MLDesign.Manager.App.ShowHelp(this.HelpId);
 			}
 			catch (System.Exception exception)
 			{

@@ -1,5 +1,4 @@
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,6 +8,7 @@ using System.ComponentModel;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// SetGraphicAdjust.xaml の相互作用ロジック
     /// </summary>
@@ -55,12 +55,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
         #region Property
 
-        public Graphic MyData
+        public Common.Design.Data.Graphic MyData
         {
             get
             {
                 // Null unless DataContext is a Graphic.
-                if (this.DataContext is Graphic) { return this.DataContext as Graphic; }
+                if (this.DataContext is Common.Design.Data.Graphic) { return this.DataContext as Common.Design.Data.Graphic; }
 
                 return null;
             }

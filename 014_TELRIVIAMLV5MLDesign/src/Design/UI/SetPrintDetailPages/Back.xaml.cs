@@ -2,17 +2,14 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.ImageObject.Base;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Common;
-using TELRIVIA.MLV5.MLDesign.DevExpressExtension;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages
 {
@@ -206,8 +203,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages
 
             // The path goes to relative form and back, so relative and absolute spellings of one
             // file compare equal to the last validated path.
-            string sRelativeFilePath = File.GetRelativeFilePath((e.Value as string));
-            string sAbsoluteFilePath = File.GetAbsoluteFilePath(sRelativeFilePath);
+            string sRelativeFilePath = MLDesign.Manager.File.GetRelativeFilePath((e.Value as string));
+            string sAbsoluteFilePath = MLDesign.Manager.File.GetAbsoluteFilePath(sRelativeFilePath);
 
             // 前回からファイルパスに変更があるか確認する
             bool isChangedFilePath = Library.EqualsFilePath(sAbsoluteFilePath, m_sOldDoValidateFilePath) == false;

@@ -13,11 +13,11 @@ using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using DesignLibrary = TELRIVIA.MLV5.Common.Design.Library;
 using FileLibrary = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class Front {
         // == Properties, Indexers ==========
 
@@ -685,7 +685,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
                 bool bAvailable;
                 if (m_oFormatFileVersionData != null) {
                     bAvailable = (m_oFormatFileVersionData.FileFormat == EnumMLFileFormat.format2
-                        && m_oFormatFileVersionData.MLFileVersion >= 8);   
+                        && (int)m_oFormatFileVersionData.MLFileVersion >= 8);   
                 }else {
                     // With no version data this reads Manager.File.MLFile directly and expects a
                     // file to be open.
@@ -727,7 +727,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
             bool bAvailable;
             if (m_oFormatFileVersionData != null) {
                 bAvailable = (m_oFormatFileVersionData.FileFormat == EnumMLFileFormat.format2
-                     && m_oFormatFileVersionData.MLFileVersion >= 8);
+                     && (int)m_oFormatFileVersionData.MLFileVersion >= 8);
             } else {
                 bAvailable = Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.format2);
             }

@@ -1,27 +1,15 @@
 using DevExpress.Utils;
 using DevExpress.Xpf.Ribbon;
 using Microsoft.Win32;
-using TELRIVIA.MLV5.Common.Database;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.Libs;
-using TELRIVIA.MLV5.Common.Design.Logic.Rules;
 using TELRIVIA.MLV5.Common.Design.UI.View;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Common.Graphic.Data;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.Common.Rfid;
-using TELRIVIA.MLV5.Common.Security;
-using TELRIVIA.MLV5.Common.Text;
-using TELRIVIA.MLV5.Common.Text.Data;
-using TELRIVIA.MLV5.Common.Utility.Libs;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.MLDesign.Small.Design.UI.Data;
-using TELRIVIA.MLV5.MLDesign.Small.Design.UI.View;
-using TELRIVIA.MLV5.MLDesign.Small.Design.UI.View.Shapes;
-using TELRIVIA.MLV5.MLDesign.Tools;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -33,9 +21,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Resources;
+using TELRIVIA.MLV5.Common.Graphic;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+  using Manager = TELRIVIA.MLV5.MLDesign.Manager;
   /// <summary>
   /// 帳票デザイン画面用のコマンド定義を行う
   /// </summary>
@@ -50,7 +40,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // Defaults to the current group selection; an ArrayOfSelectGroup passed as the parameter
         // replaces it with a copy, so later edits to SelectedGroupObjects do not change the loop
@@ -67,7 +57,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         }
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.UnGroup);
+        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.UnGroup);
 
         // グループについて、シェイプ配列内のすべてのグループを追加する
         foreach (SelectGroupItem item in this.SelectedGroupObjects)
@@ -160,7 +150,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -184,13 +174,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
       
         this.DisplaySettings.ZoomUp();
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -214,13 +204,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
         
         this.DisplaySettings.ZoomDown();
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -241,7 +231,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // When fit-to-sheet is active, leaving it for a fixed ratio counts as an edit; choosing a
         // fixed ratio while already at a fixed ratio does not.
@@ -253,7 +243,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -274,7 +264,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (this.DisplaySettings.AdjustScreen == true)
         {
@@ -284,7 +274,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -305,7 +295,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (this.DisplaySettings.AdjustScreen == true)
         {
@@ -315,7 +305,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -336,7 +326,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (this.DisplaySettings.AdjustScreen == true)
         {
@@ -346,7 +336,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -367,7 +357,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (this.DisplaySettings.AdjustScreen == true)
         {
@@ -377,7 +367,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -398,7 +388,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // Marks an edit only when fit-to-sheet was off, so repeating the command changes nothing.
         if (this.DisplaySettings.AdjustScreen == false)
@@ -410,7 +400,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -422,7 +412,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // The document counts as edited only when the display item dialog reports Success.
         EnumResult eResult = Manager.Design.SetDisplayItem(this.IsBackSheet);
@@ -432,7 +422,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -453,13 +443,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (HasSettings)
         {
           switch (Settings.CoordinateUnit)
           {
-            case EnumCoordinateUnit.MM:
+            case EnumCoordinateUnit.Mm:
               // The unit cycles MM to Dot to Inch to MM for thermal devices; other devices skip
               // Dot and cycle MM to Inch to MM.
               Settings.CoordinateUnit = Settings.DeviceType == EnumDeviceType.Thermal ? EnumCoordinateUnit.Dot : EnumCoordinateUnit.Inch;
@@ -470,7 +460,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
               Settings.CoordinateUnit = EnumCoordinateUnit.Inch;
               break;
             case EnumCoordinateUnit.Inch:
-              Settings.CoordinateUnit = EnumCoordinateUnit.MM;
+              Settings.CoordinateUnit = EnumCoordinateUnit.Mm;
               break;
           }
           // Marks the document edited only when Settings exist; otherwise the command does
@@ -480,7 +470,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -525,17 +515,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (DisplaySettings != null)
         {
-          DisplaySettings.SheetRotation = EnumRotation.R0;
+          DisplaySettings.SheetRotation = EnumRotation.Rotation0;
           Manager.File.UpdateEdit();
         }
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -558,17 +548,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (DisplaySettings != null)
         {
-          DisplaySettings.SheetRotation = EnumRotation.R90;
+          DisplaySettings.SheetRotation = EnumRotation.Rotation90;
           Manager.File.UpdateEdit();
         }
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -592,17 +582,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (DisplaySettings != null)
         {
-          DisplaySettings.SheetRotation = EnumRotation.R180;
+          DisplaySettings.SheetRotation = EnumRotation.Rotation180;
           Manager.File.UpdateEdit();
         }
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -626,17 +616,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         if (DisplaySettings != null)
         {
-          DisplaySettings.SheetRotation = EnumRotation.R270;
+          DisplaySettings.SheetRotation = EnumRotation.Rotation270;
           Manager.File.UpdateEdit();
         }
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -648,13 +638,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         SelectProperty();
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -684,11 +674,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: false);
+        CommandExecuteStart(bCloseContextMenu: false);
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -722,10 +712,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
+        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
         int n = -1;
 
         // シェイプ配列のすべてのオブジェクトを検査
@@ -785,7 +775,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -817,10 +807,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
+        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
         // The loop below matches the right-rotation handler; see the notes there about the undo
         // flag, related objects and the -1 index.
         int n = -1;
@@ -870,7 +860,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 
@@ -902,10 +892,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       try
       {
-        CommandExecuteStart(disableToolControl: true);
+        CommandExecuteStart(bCloseContextMenu: true);
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
+        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
         // Same capture sequence as the 90-degree handlers; only the rotation call below differs.
         int n = -1;
 
@@ -954,7 +944,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       finally
       {
-        CommandExecuteEnd(enableToolControl: true);
+        CommandExecuteEnd(bIsSelectObjectChanged: true);
       }
     }
 

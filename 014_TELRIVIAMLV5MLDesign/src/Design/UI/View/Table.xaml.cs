@@ -1,6 +1,5 @@
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.MLDesign.Windows;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Controls;
@@ -15,9 +14,11 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Window = System.Windows.Window;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// Table.xaml の相互作用ロジック
 	/// </summary>

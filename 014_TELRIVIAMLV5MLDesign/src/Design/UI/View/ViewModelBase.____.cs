@@ -3,7 +3,6 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Design.UI.Control.Shapes;
 using TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes;
 using System;
 using System.Collections.Generic;
@@ -11,9 +10,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using Library = TELRIVIA.MLV5.Common.Design.Library;
+using EnumOperationMode = TELRIVIA.MLV5.Common.Design.EnumOperationMode;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     #region [ public Method : EditCut, EditCopy, EditPaste, EditDelete]
 
     public partial class ViewModelBase
@@ -50,7 +52,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // Undo is recorded before removal because IndexOf must return each object's current
             // stacking position. After removal it would return -1.
-            Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Cut );
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Cut );
             foreach( DesignObject oCutObj in oCutObjects )
             {
                 if( AddRemovedObjectUndoInfo( oUndoInfo, oCutObj, oGroups ) )
@@ -126,7 +128,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 oAllObjects.Add( oPasteObj );
                 // Once one large image is found, no further objects are checked.
-                if( oPasteObj is Graphic && !bHasLargeImage )
+                if( oPasteObj is Common.Design.Data.Graphic && !bHasLargeImage )
                     bHasLargeImage = Manager.Design.CheckLargeImage( oPasteObj );
             }
             if( oPasteGroupObjects != null )
@@ -134,7 +136,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 foreach( DesignObject oPasteGroupObj in oPasteGroupObjects )
                 {
                     oAllObjects.Add( oPasteGroupObj );
-                    if( oPasteGroupObj is Graphic && !bHasLargeImage )
+                    if( oPasteGroupObj is Common.Design.Data.Graphic && !bHasLargeImage )
                         bHasLargeImage = Manager.Design.CheckLargeImage( oPasteGroupObj );
                 }
             }
@@ -249,7 +251,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     if( oImageShape != null )
                         MoveToCenter( oImageShape, EnumCenterMoveType.Center, IntRect.Empty );
 
-                    Graphic oGraphic = oImageObj as Graphic;
+                    Common.Design.Data.Graphic oGraphic = oImageObj as Common.Design.Data.Graphic;
                     if( oGraphic != null )
                     {
                         // The file name is cleared once the image has been created.
@@ -268,7 +270,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // Paste undo is recorded after the objects are added, so IndexOf returns their new
             // stacking positions.
-            Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Paste );
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Paste );
             foreach( DesignObject oUndoObj in oAllObjects )
             {
                 oUndoInfo.Add( DesignObjects.IndexOf( oUndoObj ), oUndoObj );
@@ -337,13 +339,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             bool bHasICChip = false;
             // As in EditCut, undo is recorded before removal so that the recorded indexes are
             // still valid.
-            Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Delete );
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Delete );
             foreach( DesignObject oDeleteObj in oDeleteObjects )
             {
                 if( AddRemovedObjectUndoInfo( oUndoInfo, oDeleteObj, oGroups ) )
                     bHasVariable = true;
                 // RFID objects are noted so that ChangeICChip runs once after they are gone.
-                if( oDeleteObj.ObjectType == EnumObjectType.RFID )
+                if( oDeleteObj.ObjectType == EnumObjectType.Rfid )
                     bHasICChip = true;
             }
             foreach( DesignGroupItem oGroupItem in oGroups )
@@ -369,7 +371,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         /// 把要移除的对象（包括相对对象和所属的组）登记到撤销缓冲
         /// </summary>
         /// <returns>对象是否使用变量</returns>
-        private bool AddRemovedObjectUndoInfo( Manager.DesignUndoBufferInfo oUndoInfo, DesignObject oObject, ArrayOfDesignGroup oGroups )
+        private bool AddRemovedObjectUndoInfo( MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo, DesignObject oObject, ArrayOfDesignGroup oGroups )
         {
             // The object itself is marked as a plain entry. Only the objects added by
             // AddRelativeUndoInfo are marked as relative.
@@ -400,7 +402,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         /// <summary>
         /// 把相对对象登记到撤销缓冲
         /// </summary>
-        private void AddRelativeUndoInfo( Manager.DesignUndoBufferInfo oUndoInfo, DesignObject oObject )
+        private void AddRelativeUndoInfo( MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo, DesignObject oObject )
         {
             // Adds every object that has a relative-position relation to the given one, so undo
             // restores the whole relation.

@@ -16,8 +16,6 @@ using TELRIVIA.MLV5.Common.Table;
 using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.UndoRedo.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Property;
 
 namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 {
@@ -126,7 +124,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			// Import is offered only for Normal and Internal tables and never in the compact
 			// edition; other table types take their rows from an external source.
 			e.CanExecute = false;
-			if ((!App.IsCompactEdition) && (MyData != null))
+			if ((!MLDesign.Manager.App.IsCompactEdition) && (MyData != null))
 			{
 				switch (MyData.Type)
 				{
@@ -204,7 +202,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 		private void ExportCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
 		{
 			e.CanExecute = false;
-			if ((!App.IsCompactEdition) && (MyData != null))
+			if ((!MLDesign.Manager.App.IsCompactEdition) && (MyData != null))
 			{
 				e.CanExecute = true;
 			}
@@ -414,7 +412,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			this.Focus();
 			switch (MyData.Type)
 			{
-				case EnumTableType.ODBC:
+				case EnumTableType.Odbc:
 					{
 						// Settings and rows are backed up before the settings dialog opens,
 						// because accepting it may change both. An undo entry is registered only
@@ -499,7 +497,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 				{
 					case EnumTableType.Text:
 					case EnumTableType.LibMsAccess:
-					case EnumTableType.ODBC:
+					case EnumTableType.Odbc:
 					case EnumTableType.Excel:
 						e.CanExecute = true;
 						break;
@@ -588,7 +586,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			// ﾃﾞｰﾀ成型
 			switch (MyData.Type)
 			{
-				case EnumTableType.ODBC:
+				case EnumTableType.Odbc:
 					// For tables backed by an external source the in-memory rows are discarded on
 					// OK, so only the settings are kept. For ODBC the query text is also rebuilt
 					// from the current field settings.
@@ -662,7 +660,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 		{
 			try
 			{
-				App.ShowHelp(HelpId);
+				MLDesign.Manager.App.ShowHelp(HelpId);
 			}
 			catch (Exception ex)
 			{

@@ -19,13 +19,12 @@ using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager.Resource;
 using TELRIVIA.MLV5.MLDesign.Variable.Data;
 using TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public partial class SetSymbolAI : LingualUserControl
 	{
 		public static RoutedCommand NewCommand = new RoutedCommand();
@@ -181,7 +180,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
 					// Fixed text is checked against the current group's AI using the file's code
 					// page. A fixed row placed before any AI row skips this check.
-					if (oAIEditItemBarcode != null && !oAIEditItemBarcode.AISetting.AISettingInfo.CheckType(oAIEditItem.Fix.FixSettings.FixedData, File.CodePageName))
+					if (oAIEditItemBarcode != null && !oAIEditItemBarcode.AISetting.AISettingInfo.CheckType(oAIEditItem.Fix.FixSettings.FixedData, Manager.File.CodePageName))
 					{
 						MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_AIFormat", new object[] {
 							oAIEditItemBarcode.AISetting.AISettingInfo.AINumber
@@ -193,7 +192,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
 					// Length is counted in encoded bytes, not characters, so multibyte text counts
 					// more than once.
-					MLEncoding enc = new MLEncoding(File.CodePageName);
+					MLEncoding enc = new MLEncoding(Manager.File.CodePageName);
 					iBarcodeLength += enc.LenB(oAIEditItem.Fix.FixSettings.FixedData);
 					break;
 
@@ -250,7 +249,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 			oConfigurationInfos.Add(new ComboBoxEditItem() { Tag = string.Empty, Content = string.Empty, Visibility = System.Windows.Visibility.Collapsed });
 			oConfigurationInfos.Add(new ComboBoxEditItem() { Tag = Const.CustomName, Content = GetString("Configuration.Custom") });
 
-			foreach (AITemplateInfo oAITemplateInfo in App.CommonSettings.AITemplateInfos)
+			foreach (AITemplateInfo oAITemplateInfo in MLDesign.Manager.App.CommonSettings.AITemplateInfos)
 			{
 				oConfigurationInfos.Add(new ComboBoxEditItem()
 				{
@@ -259,7 +258,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				});
 			}
 
-			foreach (AITemplateInfo oAITemplateInfo in App.EanUccSetting.AITemplateInfos)
+			foreach (AITemplateInfo oAITemplateInfo in MLDesign.Manager.App.EanUccSetting.AITemplateInfos)
 			{
 				oConfigurationInfos.Add(new ComboBoxEditItem()
 				{
@@ -279,7 +278,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 			// m_oAISettingInfos, so both lists must be built together.
 			m_oAISettingInfos.Add(new AISettingInfo() { AINumber = string.Empty });
 
-			foreach (AISettingInfo oItem in App.CommonSettings.AISettingInfos)
+			foreach (AISettingInfo oItem in MLDesign.Manager.App.CommonSettings.AISettingInfos)
 			{
 				m_oAISettingInfos.Add(oItem);
 			}
@@ -398,7 +397,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
 				// Make sure a null placeholder row exists for entering new items, but only while
 				// there is room below Design.MaxAiItems.
-				if (!MyData.Items.Contains(null) && MyData.Items.Count < Design.MaxAiItems)
+				if (!MyData.Items.Contains(null) && MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 				{
 					MyData.Items.Add(null);
 				}
@@ -588,7 +587,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 							oEditAIItem.Fix = new VariableItem(EnumVariableType.FixedChild);
 						}
 						oEditAIItem.Fix.FixSettings.FixedData = (string)e.Value;
-						MLEncoding enc = new MLEncoding(File.CodePageName);
+						MLEncoding enc = new MLEncoding(Manager.File.CodePageName);
 						// Fixed length is stored as the byte count in the file's code page, the
 						// same measure ShowMessageBox uses.
 						oEditAIItem.Fix.Length = enc.LenB(oEditAIItem.Fix.FixSettings.FixedData);
@@ -631,7 +630,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 						}
 						else
 						{
-							MLEncoding enc = new MLEncoding(File.CodePageName);
+							MLEncoding enc = new MLEncoding(Manager.File.CodePageName);
 							e.Value = enc.LenB(oEditAIItem.Fix.FixSettings.FixedData);
 						}
 						break;
@@ -716,7 +715,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				{
 					if (e.Value != null && e.Row == null && grdView.FocusedRowHandle >= grdCtrl.VisibleRowCount - 1)
 					{
-						if (MyData.Items.Count < Design.MaxAiItems)
+						if (MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 						{
 							MyData.Items.Insert(MyData.Items.Count - 1, new EditAIItem());
 							grdView.ClearSelection();
@@ -945,7 +944,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				// and there is still room: the placeholder is replaced.
 				if (!MyData.Items.Contains(null))
 				{
-					if (MyData.Items.Count < Design.MaxAiItems)
+					if (MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 					{
 						e.CanExecute = true;
 						return;
@@ -953,7 +952,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				}
 				else
 				{
-					if (MyData.Items.Count <= Design.MaxAiItems)
+					if (MyData.Items.Count <= MLDesign.Manager.Design.MaxAiItems)
 					{
 						e.CanExecute = true;
 						return;
@@ -980,7 +979,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 					grdView.CloseEditor();
 				}
 
-				if (MyData.Items.Count < Design.MaxAiItems)
+				if (MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 				{
 					EditAIItem oEditAIItem = new EditAIItem();
 
@@ -1029,7 +1028,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
 				if (!MyData.Items.Contains(null))
 				{
-					if (MyData.Items.Count < Design.MaxAiItems)
+					if (MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 					{
 						e.CanExecute = true;
 						return;
@@ -1037,7 +1036,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				}
 				else
 				{
-					if (MyData.Items.Count <= Design.MaxAiItems)
+					if (MyData.Items.Count <= MLDesign.Manager.Design.MaxAiItems)
 					{
 						e.CanExecute = true;
 						return;
@@ -1078,7 +1077,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				// there is room.
 				if (!MyData.Items.Contains(null))
 				{
-					if (MyData.Items.Count < Design.MaxAiItems)
+					if (MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 					{
 						MyData.Items.Add(null);
 					}
@@ -1341,10 +1340,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				{
 					// The template is looked up in common settings first, then in EAN/UCC
 					// settings. If neither has it, the selection is reset and a warning is shown.
-					AITemplateInfo oAITemplateInfo = App.CommonSettings.AITemplateInfos.GetAITemplateInfo(MyData.ConfigurationName);
+					AITemplateInfo oAITemplateInfo = MLDesign.Manager.App.CommonSettings.AITemplateInfos.GetAITemplateInfo(MyData.ConfigurationName);
 					if (oAITemplateInfo == null)
 					{
-						oAITemplateInfo = App.EanUccSetting.AITemplateInfos.GetAITemplateInfo(MyData.ConfigurationName);
+						oAITemplateInfo = MLDesign.Manager.App.EanUccSetting.AITemplateInfos.GetAITemplateInfo(MyData.ConfigurationName);
 						if (oAITemplateInfo == null)
 						{
 							m_oAIDetailInfos = null;
@@ -1431,7 +1430,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 						return;
 					}
 
-					if (!MyData.Items.Contains(null) && MyData.Items.Count < Design.MaxAiItems)
+					if (!MyData.Items.Contains(null) && MyData.Items.Count < MLDesign.Manager.Design.MaxAiItems)
 					{
 						MyData.Items.Add(null);
 					}

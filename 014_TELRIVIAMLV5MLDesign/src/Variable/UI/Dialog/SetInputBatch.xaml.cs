@@ -10,8 +10,6 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLCommon;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 {
@@ -456,7 +454,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             }
             catch (Exception ex)
             {
-                App.OutputExceptionLog(ex);
+                MLDesign.Manager.App.OutputExceptionLog(ex);
                 MessageBoxBase.ShowErrorLevelMessage(GetString("Message.Ex_ImportFromFile"), MessageBoxButton.OK, null, "#AppName#");
             }
         }
@@ -573,7 +571,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
         {
             try
             {
-                App.ShowHelp(HelpId);
+                MLDesign.Manager.App.ShowHelp(HelpId);
             }
             catch (Exception ex)
             {

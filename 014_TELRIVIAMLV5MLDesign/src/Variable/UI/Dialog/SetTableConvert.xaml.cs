@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.Barcode.Data;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Printer;
@@ -14,12 +13,12 @@ using TELRIVIA.MLV5.Common.Table.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Manager;
-using TELRIVIA.MLV5.MLDesign.Manager.File;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 using File = System.IO.File;
 
 namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public partial class SetTableConvert : ThemedWindowBase
     {
         #region DependencyProperty
@@ -127,7 +126,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             {
                 string sPath = Manager.File.GetLoadSaveFilePath(this.MyData.GlobalTableFile);
                 oFile = Manager.File.GetReferFile(sPath);
-                if (oFile == null && File.Exists(sPath))
+                if (oFile == null && System.IO.File.Exists(sPath))
                 {
                     string sErrorMessage = null;
                     // The load error message is dropped; a failed load just yields null and the
@@ -160,7 +159,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
                 if (oTables != null)
                 {
-                    foreach (Table oTable in oTables)
+                    foreach (Common.Table.Data.Table oTable in oTables)
                     {
                         ComboBoxEditItem oItem = new ComboBoxEditItem() { Tag = oTable.Name, Content = oTable.Name };
 
@@ -518,7 +517,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                             cmbTableName.Focus();
                             return;
                         }
-                        Table oTable = this.m_oLocalTables.GetTable(MyData.TableName);
+                        Common.Table.Data.Table oTable = this.m_oLocalTables.GetTable(MyData.TableName);
                         if (oTable == null)
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_TableName"));
@@ -534,7 +533,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                             cmbTableName.Focus();
                             return;
                         }
-                        Table oTable = this.m_oGlobalTables.GetTable(MyData.TableName);
+                        Common.Table.Data.Table oTable = this.m_oGlobalTables.GetTable(MyData.TableName);
                         if (oTable == null)
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_TableName"));

@@ -6,10 +6,11 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.MLDesign.Manager;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public class Panel : PanelBase
 	{
 		#region Constructors

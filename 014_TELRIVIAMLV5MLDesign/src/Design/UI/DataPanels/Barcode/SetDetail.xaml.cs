@@ -8,10 +8,11 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
-using TELRIVIA.MLV5.MLDesign.Manager;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	/// <summary>
 	/// SetDetail.xaml の相互作用ロジック
 	/// </summary>
@@ -373,7 +374,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 
 				#region CODE 39
 
-				case EnumSymbolTypes.CODE_39:
+				case EnumSymbolTypes.Code39:
 				{
 					grdStartChar.Visibility = Visibility.Visible;
 					grdStopChar.Visibility = Visibility.Visible;

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Color;
-using TELRIVIA.MLV5.MLDesign.Manager;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     public class SetAttribute : CommonAttribute
     {
         #region ● 디자인

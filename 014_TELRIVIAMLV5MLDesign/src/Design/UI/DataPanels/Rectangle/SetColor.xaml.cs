@@ -1,11 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLDesign.Properties;
-using TELRIVIA.MLV5.MLDesign.Common.Data;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Design.UI.DataPanels;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Resources;
@@ -13,6 +10,7 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// プロパティータブ内の色設定用のコンテンツです。
     /// </summary>

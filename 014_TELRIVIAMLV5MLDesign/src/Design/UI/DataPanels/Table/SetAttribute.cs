@@ -4,10 +4,10 @@ using System.Windows.Controls;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.MLDesign.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public class SetAttribute : CommonAttribute
 	{
 		private Panel m_oParentPanel;
@@ -19,7 +19,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 		public SetAttribute(Panel oParentPanel) : base((DesignObject)oParentPanel.Data, new List<EnumPrintColor>
 		{
 			EnumPrintColor.WHITE,
-			EnumPrintColor.BLACK,
+			EnumPrintColor.Black,
 			EnumPrintColor.NONE
 		})
 		{
@@ -86,9 +86,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			m_oParentPanel.ShowDescription();
 		}
 
-		protected override Manager.DesignUndoBufferInfo OnUpdatingData()
+		protected override Design.Manager.DesignUndoBufferInfo OnUpdatingData()
 		{
-			Manager.DesignUndoBufferInfo result = null;
+			Design.Manager.DesignUndoBufferInfo result = null;
 			// Before the panel is loaded no undo entry is started and null is returned.
 			if (base.IsLoaded)
 			{
@@ -133,7 +133,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			{
 				// Reverse is enabled only for square corners: radius 0 enables it, any other value
 				// disables it.
-				UpdatePrintColorEnabled(EnumPrintColor.REVERSE, table.CornerRadius == 0);
+				UpdatePrintColorEnabled(EnumPrintColor.Reverse, table.CornerRadius == 0);
 			}
 		}
 	}

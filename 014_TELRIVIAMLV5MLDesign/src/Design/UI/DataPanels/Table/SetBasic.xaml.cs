@@ -11,11 +11,12 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table.Data;
 
-using LibUI = TELRIVIA.MLV5.Common.UI.Library;
+using LibUI = TELRIVIA.MLV5.LibUI;
 using Mathf = System.Math;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 {
+	using Manager = TELRIVIA.MLV5.MLDesign.Manager;
 	public partial class SetBasic : PanelContentBase
 	{
 		#region 宣言

@@ -2,6 +2,7 @@ using System.ComponentModel;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 {
+    using Manager = TELRIVIA.MLV5.MLDesign.Manager;
     /// <summary>
     /// パネル
     /// </summary>
@@ -18,7 +19,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
         /// Set by UpdatingData and cleared by UpdatedData after Regist, so it is non-null only
         /// while an edit is open.
         /// </summary>
-        private Manager.DesignUndoBufferInfo m_oUndoBufferReady = null;
+        private Design.Manager.DesignUndoBufferInfo m_oUndoBufferReady = null;
         #endregion
 
         #region コンストラクタ
@@ -75,7 +76,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
         /// <summary>
         /// 取り消しデータ
         /// </summary>
-        public Manager.DesignUndoBufferInfo DesignUndoBufferInfo
+        public Design.Manager.DesignUndoBufferInfo DesignUndoBufferInfo
         {
             get
             {
@@ -185,7 +186,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 // the settings and DetailContent unchanged.
                 switch (eType)
                 {
-                    case Common.Printer.EnumSymbolTypes.PDF417:
+                    case Common.Printer.EnumSymbolTypes.Pdf417:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.PDF417Settings))
                         {
@@ -218,7 +219,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetDataMatrix(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.GS1DataMatrix:
+                    case Common.Printer.EnumSymbolTypes.Gs1_DataMatrix:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.GS1DataMatrixSettings))
                         {
@@ -231,7 +232,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetDataMatrix(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.QRCodeModel1:
+                    case Common.Printer.EnumSymbolTypes.QrCode_Model1:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.QRModelOneSettings))
                         {
@@ -241,7 +242,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetQR(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.QRCodeModel2:
+                    case Common.Printer.EnumSymbolTypes.QrCode_Model2:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.QRModelTwoSettings))
                         {
@@ -261,7 +262,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetQR(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.SecurityQR:
+                    case Common.Printer.EnumSymbolTypes.SecurityQr:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.SecurityQRSettings))
                         {
@@ -273,7 +274,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetQR(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.MAXICode:
+                    case Common.Printer.EnumSymbolTypes.MaxiCode:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.MAXICodeSettings))
                         {
@@ -292,7 +293,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetQR(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.RMQR:
+                    case Common.Printer.EnumSymbolTypes.RmQr:
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.RMQRSettings))
                         {
                             this.Data.TwoDimensionCodeSettings = new Common.Design.Data.RMQRSettings();
@@ -326,7 +327,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
         /// データの変更開始
         /// </summary>
         /// <returns>取り消しデータ</returns>
-        public Manager.DesignUndoBufferInfo UpdatingData()
+        public Design.Manager.DesignUndoBufferInfo UpdatingData()
         {
             // When the panel is not loaded, no new undo record is made, and the previous
             // m_oUndoBufferReady, which may be null, is returned.

@@ -8,6 +8,7 @@ using TELRIVIA.MLV5.Common.Design.Data;
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 {
+    using Graphic = TELRIVIA.MLV5.Common.Design.Data.Graphic;
 	public class GraphicViewModelBase : ShapesViewModelBase
 	{
 		public GraphicViewModelBase(Graphic oObjectData)
@@ -46,7 +47,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 				if (MyData.PrintGraphicData != null && MyData.PrintGraphicData.Length > 0)
 				{
 					// ATKINSON output is read as 32bpp pixels, every other dither method as 1bpp.
-					if (MyData.ActualConvertMethod == EnumDitherAlgorithm.ATKINSON)
+					if (MyData.ActualConvertMethod == EnumConvertMethod.None)
 						oBitmap = LibImage.GetBitmapSourceFrom32bppPixels(MyData.PrintPixelWidth, MyData.PrintPixelHeight, MyData.PrintGraphicData, true);
 					else
 						oBitmap = LibImage.GetBitmapSourceFrom1bppPixels(MyData.PrintPixelWidth, MyData.PrintPixelHeight, MyData.PrintGraphicData);

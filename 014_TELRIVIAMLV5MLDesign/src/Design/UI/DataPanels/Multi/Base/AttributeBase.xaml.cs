@@ -9,8 +9,6 @@ using MLDesignManager = TELRIVIA.MLV5.MLDesign.Manager;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File.Data;
-using TELRIVIA.MLV5.Common.Versioning_S;
-using TELRIVIA.MLV5.Config.Device;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLDesign.Design;
 using TELRIVIA.MLV5.MLDesign.Design.Data;
@@ -18,7 +16,7 @@ using TELRIVIA.MLV5.MLDesign.Design.UI;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Data;
 using TELRIVIA.MLV5.MLDesign.Design.UI.Dialog;
-using TELRIVIA.MLV5.MLDesign.Manager;
+using static TELRIVIA.MLV5.MLDesign.Design.Manager;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
 {
@@ -458,7 +456,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
             var oConvertParam = new Common.Converters.UnitConverter.ConvertParam();
 
             oConvertParam.BaseUnit = EnumCoordinateUnit.Dot;
-            oConvertParam.Unit = EnumCoordinateUnit.MM;
+            oConvertParam.Unit = EnumCoordinateUnit.Mm;
             oConvertParam.Density = MLDesignManager.Design.PrinterInfo.Device.Dpm;
 
             //最小有効範囲
@@ -481,7 +479,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
             var oConvertParam = new Common.Converters.UnitConverter.ConvertParam();
 
             oConvertParam.BaseUnit = EnumCoordinateUnit.Dot;
-            oConvertParam.Unit = EnumCoordinateUnit.MM;
+            oConvertParam.Unit = EnumCoordinateUnit.Mm;
             oConvertParam.Density = MLDesignManager.Design.PrinterInfo.Device.Dpm;
 
             //最小有効範囲
@@ -759,7 +757,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                     break;
                 //チェック印字
                 case EnumConditionType.Check:
-                    if (CheckTable.HasCheckTable(oPrintConditionSettings.CheckTableName) == false)
+                    if (MLDesign.Manager.CheckTable.HasCheckTable(oPrintConditionSettings.CheckTableName) == false)
                     {
                         return true;
                     }
@@ -980,7 +978,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
             this.SetUpdating();
 
             //「回転」が「0度」から変更された場合
-            string rotation0Name = DisplayStringAttributeDesign.GetEnumDisplayString(typeof(EnumRotation), EnumRotation.Rotate0);
+            string rotation0Name = DisplayStringAttributeDesign.GetEnumDisplayString(typeof(EnumRotation), EnumRotation.Rotation0);
             if (MLDesignManager.File.MLFile.DesignSettings.SheetSettings.IsVariableLabel &&
                 (rotation0Name.Equals(this.drpRotation.EditValue.ToString()) == false))
             {
