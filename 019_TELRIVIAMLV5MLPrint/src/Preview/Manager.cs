@@ -341,7 +341,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             PrintTargetInfo oPrintTargetInfo;
             InputData.InputCheckErrorData oInputCheckError;
             // The false passed last here differs from the true passed by OnExecuteRealtimePreview.
-            if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oPrintLayoutParam, out oPrintTargetInfo, out sError, out oInputCheckError, false) != EnumResult.Success)
+            if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oPrintLayoutParam, out oPrintTargetInfo, out sError, out oInputCheckError, false) != EnumGetPrintTragetResult.OK)
             {
                 MessageBoxBase.ShowWarnningLevelMessage(sError, MessageBoxButton.OK, default(MessageBoxResult?), "#AppName#");
                 MLPrint.Manager.Input.DoInputCheckError(sInputData, oInputCheckError);
@@ -467,7 +467,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             InputData.InputCheckErrorData oInputCheckError;
             // The sort overload of GetPrintTraget is called without the final flag that the layout
             // path passes.
-            if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oSelectSortDataParam, out oPrintTargetInfo, out sError, out oInputCheckError) != EnumResult.Success)
+            if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oSelectSortDataParam, out oPrintTargetInfo, out sError, out oInputCheckError) != EnumGetPrintTragetResult.OK)
             {
                 MessageBoxBase.ShowWarnningLevelMessage(sError, MessageBoxButton.OK, default(MessageBoxResult?), "#AppName#");
                 MLPrint.Manager.Input.DoInputCheckError(sInputData, oInputCheckError);
@@ -608,7 +608,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 }
                 PrintTargetInfo oPrintTargetInfo;
                 InputData.InputCheckErrorData oInputCheckError;
-                if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oPrintLayoutParam, out oPrintTargetInfo, out sError, out oInputCheckError, false) != EnumResult.Success)
+                if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oPrintLayoutParam, out oPrintTargetInfo, out sError, out oInputCheckError, false) != EnumGetPrintTragetResult.OK)
                 {
                     // A failed target lookup with no input-check error returns false silently,
                     // apart from sError.
@@ -748,7 +748,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 InputData.InputCheckErrorData oInputCheckError;
                 // A failed sort-target lookup returns false with only sError set. No input-check
                 // dialog is shown here.
-                if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oSelectSortDataParam, out oPrintTargetInfo, out sError, out oInputCheckError) != EnumResult.Success)
+                if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oSelectSortDataParam, out oPrintTargetInfo, out sError, out oInputCheckError) != EnumGetPrintTragetResult.OK)
                     return false;
 
                 if (oPrintTargetInfo.TotalPrintNumber <= 0)
