@@ -925,14 +925,14 @@ namespace TELRIVIA.MLV5.MLPrint.App
             // プリンタへの出力オプション
             if (this.m_bIsPrintOut || this.m_bIsPrintOutCloudPrinter)
             {
-                EnumPrintDestination destination = EnumPrintDestination.NORMAL_PRINTER;
+                EnumPrintDestination destination = EnumPrintDestination.LocalPrinter;
                 var printerName = string.Empty;
                 var cloudPrinterName = string.Empty;
                 // -1 is the device ID used throughout for no cloud device.
                 var cloudPrintDeviceId = -1;
 
                 // 帳票
-                if (MLPrint.Manager.File.FileType == EnumFileType.LAYOUTFILE)
+                if (MLPrint.Manager.File.FileType == EnumFileType.Layout)
                 {
                     // ドライバ指定オプション
 
@@ -1001,7 +1001,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                     }
                 }
                 // ソートデータ帳票
-                else if (MLPrint.Manager.File.FileType == EnumFileType.SORTFILE)
+                else if (MLPrint.Manager.File.FileType == EnumFileType.Sort)
                 {
                     // ドライバ指定オプション
 
@@ -1280,7 +1280,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
         {
             // Returns the printer settings from the options. Defaults are a normal printer, empty
             // names and device ID -1.
-            PrintDestination = EnumPrintDestination.NORMAL_PRINTER;
+            PrintDestination = EnumPrintDestination.LocalPrinter;
             PrintName = string.Empty;
             CloudPrinterName = string.Empty;
             CloudPrintDeviceId = -1;
@@ -1290,7 +1290,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
             {
                 // The driver name is used only for a normal printer. With "/clp", "/v" has no
                 // effect here.
-                PrintDestination = EnumPrintDestination.NORMAL_PRINTER;
+                PrintDestination = EnumPrintDestination.LocalPrinter;
                 // ドライバ指定オプション
                 if (this.m_bHasDriver)
                 {
@@ -1301,7 +1301,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
             // クラウドプリンタ印刷のとき
             else
             {
-                PrintDestination = EnumPrintDestination.CLOUD_PRINTER;
+                PrintDestination = EnumPrintDestination.CloudPrinter;
                 CloudPrinterName = this.m_sCloudPrinterAccountName;
 
                 try

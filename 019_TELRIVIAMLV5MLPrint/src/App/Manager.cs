@@ -323,7 +323,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 				}
 
 				string sError;
-				if (Common.File.Library.SaveFile(OptionFilePath, oData, out sError, FileShare.Read) != Common.File.EnumSaveResult.Saved)
+				if (Common.File.Library.SaveFile(OptionFilePath, oData, out sError, FileShare.Read) != Common.File.EnumSaveResult.Success)
 				{
                     MessageBoxBase.ShowErrorLevelMessage(Common.App.StringResource.MessageBoxText.GetSaveOptionFile(sError), MessageBoxButton.OK, null, "#AppName#");
 					return false;
@@ -363,7 +363,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 				}
 
 				string sError;
-				if (Common.File.Library.SaveFile(WindowSettingsFilePath, m_oWindowSettings, out sError, FileShare.Read) != Common.File.EnumSaveResult.Saved)
+				if (Common.File.Library.SaveFile(WindowSettingsFilePath, m_oWindowSettings, out sError, FileShare.Read) != Common.File.EnumSaveResult.Success)
 				{
                     MessageBoxBase.ShowErrorLevelMessage(Common.App.StringResource.MessageBoxText.GetSaveWindowSettingsFile(sError), MessageBoxButton.OK, null, "#AppName#");
 					return false;
@@ -425,9 +425,9 @@ namespace TELRIVIA.MLV5.MLPrint.App
 			if (!MLPrint.Manager.File.IsOpened) return EnumOperationMode.Closed;
 			switch (MLPrint.Manager.File.FileType)
 			{
-				case EnumFileType.LayoutLabelFile:
+				case EnumFileType.Layout:
 					return EnumOperationMode.PrintLayout;
-				case EnumFileType.SortedLabelFile:
+				case EnumFileType.Sort:
 					return EnumOperationMode.PrintSort;
 				default:// NotSupport
 					// Any file type other than the two label kinds is rejected; the throw reaches

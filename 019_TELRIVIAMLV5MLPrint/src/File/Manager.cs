@@ -216,7 +216,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
             var refLocation = MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation;
             if (MLPrint.Manager.App.IsOnlineLicense == false) refLocation = EnumFileReferenceLocation.Local;
 
-            if (refLocation == EnumFileReferenceLocation.None)
+            if (refLocation == EnumFileReferenceLocation.NotSpecified)
             {
                 if (this.GetFileReferenceLocation(out refLocation) != EnumResult.Success) return EnumResult.Failed;
             }
@@ -244,7 +244,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
             var refLocation = MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation;
             if (MLPrint.Manager.App.IsOnlineLicense == false) refLocation = EnumFileReferenceLocation.Local;
 
-            if (refLocation == EnumFileReferenceLocation.None)
+            if (refLocation == EnumFileReferenceLocation.NotSpecified)
             {
                 if (this.GetFileReferenceLocation(out refLocation) != EnumResult.Success) return EnumResult.Failed;
             }
@@ -277,7 +277,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
             var refLocation = MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation;
             if (MLPrint.Manager.App.IsOnlineLicense == false) refLocation = EnumFileReferenceLocation.Local;
 
-            if (refLocation == EnumFileReferenceLocation.None)
+            if (refLocation == EnumFileReferenceLocation.NotSpecified)
             {
                 if (this.GetFileReferenceLocation(out refLocation) != EnumResult.Success) return EnumResult.Failed;
             }
@@ -360,7 +360,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
             FileStream oFileStream = null;
 
-            var eOpenState = EnumOpenState.Open;
+            var eOpenState = EnumOpenState.OpenedEditOK;
             try
             {
                 if (!System.IO.File.Exists(sFilePath))
@@ -379,7 +379,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 // printing.
                 if (bReferOnly == true)
                 {
-                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.ReadOnly, out sError);
+                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                     if (oFileStream == null)
                     {
                         sError = string.Format(base.GetString(Const.ResourceKey.MessageBoxText.E_OpenFailed), sError);
@@ -387,7 +387,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                         return EnumResult.Error;
                     }
 
-                    eOpenState = EnumOpenState.ReadOnly;
+                    eOpenState = EnumOpenState.OpenedReferOnly;
                 }
                 else if (Library.CheckReadOnly(sFilePath))
                 {
@@ -401,14 +401,14 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
                     if (MessageBoxBase.ShowQuestionLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.Q_OpenReadOnly), MessageBoxButton.OKCancel, null) == MessageBoxResult.Cancel) return EnumResult.Failed;
 
-                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.ReadOnly, out sError);
+                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                     if (oFileStream == null)
                     {
                         MessageBoxBase.ShowErrorLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.E_OpenFailed, sError));
                         return EnumResult.Error;
                     }
 
-                    eOpenState = EnumOpenState.ReadOnly;
+                    eOpenState = EnumOpenState.OpenedReferOnly;
                 }
                 else
                 {
@@ -423,14 +423,14 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
                         if (MessageBoxBase.ShowQuestionLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.Q_OpenReferOnly), MessageBoxButton.OKCancel, null) == MessageBoxResult.Cancel) return EnumResult.Failed;
 
-                        oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.ReadOnly, out sError);
+                        oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                         if (oFileStream == null)
                         {
                             MessageBoxBase.ShowErrorLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.E_OpenFailed, sError));
                             return EnumResult.Error;
                         }
 
-                        eOpenState = EnumOpenState.ReadOnly;
+                        eOpenState = EnumOpenState.OpenedReferOnly;
                     }
                 }
 
@@ -891,7 +891,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
             }
 
             // データ変更状態の場合
-            if (this.IsEditing && this.OpenState == EnumOpenState.Open)
+            if (this.IsEditing && this.OpenState == EnumOpenState.OpenedEditOK)
             {
                 string sError;
 
@@ -1015,7 +1015,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
             MLFile oMLFile = null;
 
-            var oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.ReadOnly, out sError);
+            var oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
             if (oFileStream == null) return null;
 
             try
@@ -1296,10 +1296,10 @@ namespace TELRIVIA.MLV5.MLPrint.File
             // only then is the user asked. Answering with "don't ask again" saves the choice to
             // the options.
             base.GetFileReferenceLocation(out eFileReferenceLocation);
-            if (eFileReferenceLocation != EnumFileReferenceLocation.None) return EnumResult.Success;
+            if (eFileReferenceLocation != EnumFileReferenceLocation.NotSpecified) return EnumResult.Success;
 
             // オプション設定の参照位置が設定されている場合
-            if (MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation != EnumFileReferenceLocation.None)
+            if (MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation != EnumFileReferenceLocation.NotSpecified)
             {
                 eFileReferenceLocation = MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation;
                 return EnumResult.Success;
@@ -1321,7 +1321,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 else
                 {
                     // Cancel
-                    if (dialog.FileReferenceLocation == EnumFileReferenceLocation.None) return EnumResult.Failed;
+                    if (dialog.FileReferenceLocation == EnumFileReferenceLocation.NotSpecified) return EnumResult.Failed;
 
                     // Local
                     if (dialog.FileReferenceLocation == EnumFileReferenceLocation.Local) eFileReferenceLocation = EnumFileReferenceLocation.Local;

@@ -784,16 +784,16 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         {
             CloseContextMenu();
 
-            EnumSetPrintActionType eType = EnumSetPrintActionType.SortPrint;
-            if (TELRIVIA.MLV5.MLPrint.Manager.File.FileType == EnumFileType.SortMLF)
+            EnumSetPrintActionType eType = EnumSetPrintActionType.MLPrintLayout;
+            if (TELRIVIA.MLV5.MLPrint.Manager.File.FileType == EnumFileType.Sort)
             {
-                eType = EnumSetPrintActionType.SortLayoutPrint;
+                eType = EnumSetPrintActionType.MLPrintSort;
             }
 
             // A clone is edited, so cancelling the dialog leaves the stored settings unchanged.
             PrintOperationSettings oSetting = (PrintOperationSettings)GetPrintOperationSettings().Clone();
             // 多面動作
-            if (eType == EnumSetPrintActionType.SortPrint)
+            if (eType == EnumSetPrintActionType.MLPrintLayout)
             {
                 oSetting.IsMultiple = TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.DesignSettings.MultipleSettings.IsMultiple;
             }
@@ -889,7 +889,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         public TELRIVIA.MLV5.Common.Variable.Data.VariableItem GetVariable(EnumVariableReference eReference,
             VariableNumber oVariableNumber)
         {
-            if (eReference == EnumVariableReference.Layout)
+            if (eReference == EnumVariableReference.Local)
             {
                 if (TELRIVIA.MLV5.MLPrint.Manager.File == null)
                 {
@@ -1129,7 +1129,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.InputExternalFile);
                 oDialog.Title = GetString(Const.ResourceKeys.OpenExternalFileDialog.Title);
                 oDialog.FileName = sFileName;
-                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.VariableLength)
+                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
                 {
                     oDialog.Filter = GetString(Const.ResourceKeys.OpenExternalFileDialog.VariableTypeFilter);
                     oDialog.CustomFuncion = EnumFileDialogCustomFuncion.ExternalFileEnc;
@@ -1238,7 +1238,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 ReplaceDateTime oRInfo = TELRIVIA.MLV5.MLPrint.Manager.Input.GetDataSourceValueReplaceInfo();
                 ArrayOfVariable arrayLV = TELRIVIA.MLV5.MLPrint.Manager.File.MLFile != null ? TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.Variables : null;
                 ArrayOfVariable arrayGV = TELRIVIA.MLV5.MLPrint.Manager.File.GlobalFile != null ? TELRIVIA.MLV5.MLPrint.Manager.File.GlobalFile.Variables : null;
-                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.VariableLength)
+                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
                 {
 
                     LoadExternalVariableLengthFile(sExternalFilePath, ViewModel.CurrentFieldInfos, oRInfo, arrayLV, arrayGV, out sNewDataFolder);
@@ -1339,7 +1339,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 CustomSaveFileDialog oDialog = CustomSaveFileDialog.Create(EnumFileDialogType.SaveExternalFileByInput);
                 oDialog.Title = GetString(Const.ResourceKeys.SaveExternalFileDialog.Title);
                 oDialog.FileName = sFilePath;
-                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.VariableLength)
+                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
                 {
                     oDialog.Filter = GetString(Const.ResourceKeys.SaveExternalFileDialog.VariableTypeFilter);
                     oDialog.CustomFuncion = EnumFileDialogCustomFuncion.ExternalFileEnc;
@@ -1397,7 +1397,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             // 外部ファイルを書き込む
             try
             {
-                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.VariableLength)
+                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
                 {
                     // All pages are written from the page info files. That is why SaveData runs
                     // first, so the current page's edits are included.
@@ -1558,7 +1558,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             {
                 return false;
             }
-            if (GetPrintOperationSettings().InputOperationSettings.InitialValueHead != EnumInitialValueHead.AtDisplay)
+            if (GetPrintOperationSettings().InputOperationSettings.InitialValueHead != EnumInitialValueHead.Display)
             {
                 return false;
             }
@@ -1586,7 +1586,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         {
             if (oInputItem.IsRow)
             {
-                if (GetPrintOperationSettings().InputOperationSettings.InitialValueRow != EnumInitialValueRow.AtGotFocus)
+                if (GetPrintOperationSettings().InputOperationSettings.InitialValueRow != EnumInitialValueRow.GetFocus)
                 {
                     return false;
                 }
@@ -1594,7 +1594,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             }
             else
             {
-                if (GetPrintOperationSettings().InputOperationSettings.InitialValueHead != EnumInitialValueHead.AtGotFocus)
+                if (GetPrintOperationSettings().InputOperationSettings.InitialValueHead != EnumInitialValueHead.GetFocus)
                 {
                     return false;
                 }
@@ -1622,14 +1622,14 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         {
             if (oInputItem.IsRow)
             {
-                if (GetPrintOperationSettings().InputOperationSettings.InitialValueRow != EnumInitialValueRow.AtLostFocus)
+                if (GetPrintOperationSettings().InputOperationSettings.InitialValueRow != EnumInitialValueRow.LostFocus)
                 {
                     return false;
                 }
             }
             else
             {
-                if (GetPrintOperationSettings().InputOperationSettings.InitialValueHead != EnumInitialValueHead.AtLostFocus)
+                if (GetPrintOperationSettings().InputOperationSettings.InitialValueHead != EnumInitialValueHead.LostFocus)
                 {
                     return false;
                 }
@@ -3031,7 +3031,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
                     switch (oParameter)
                     {
-                        case EnumDataClearTarget.ClearAll:
+                        case EnumDataClearTarget.All:
                             if (ViewModel.CurrentPageInfo.HeaderValues != null && ViewModel.CurrentPageInfo.HeaderValues.Values != null)
                             {
                                 // IndexOf finds the first equal value, so duplicates resolve to
@@ -3051,7 +3051,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             DeleteRow(ViewModel.CurrentPageInfo.RowValues.ToList());
                             View.grdCtrlRow.RefreshData();
                             break;
-                        case EnumDataClearTarget.ClearRowArea:
+                        case EnumDataClearTarget.Row:
                             if (ViewModel.CurrentPageInfo.RowValues == null)
                             {
                                 continue;
@@ -3059,7 +3059,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             DeleteRow(ViewModel.CurrentPageInfo.RowValues.ToList());
                             View.grdCtrlRow.RefreshData();
                             break;
-                        case EnumDataClearTarget.ClearPageNumber:
+                        case EnumDataClearTarget.PrintNumber:
 
                             //連番入力項目を解除(存在する場合のみ)
                             TELRIVIA.MLV5.Common.Input.Data.Input oInput = GetInputObjects().GetPrintNumberObject();
@@ -3645,7 +3645,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 oNewPageInfo = PageInfo.CreateNewPageInfo(HeaderInputItemsCount, RowInputItemsCount);
 
                 // 新規ページを作成時点の初期値つまり初期値が編集画面の表示時
-                if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueHead == EnumInitialValueHead.AtDisplay)
+                if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueHead == EnumInitialValueHead.Display)
                 {
                     foreach (var oInput in FieldInfos)
                     {
@@ -3669,7 +3669,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 if (!ViewModel.HasHeaderArea && ViewModel.HasRowArea && oNewPageInfo.RowValues != null && View != null)
                 {
                     // 受取時点の初期値の場合
-                    if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueRow == EnumInitialValueRow.AtGotFocus)
+                    if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueRow == EnumInitialValueRow.GetFocus)
                     {
                         // 最初の行
                         IInputViewControl oFirstFocusColumn;
@@ -3927,7 +3927,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 oPageList = PageInfo.CreateNewPageInfo(HeaderInputItemsCount, RowInputItemsCount);
 
                 // 新規ページを作成時点の初期値つまり初期値が編集画面の表示時
-                if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueHead == EnumInitialValueHead.AtDisplay)
+                if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueHead == EnumInitialValueHead.Display)
                 {
                     foreach (var oInput in FieldInfos)
                     {
@@ -3951,7 +3951,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 if (!ViewModel.HasHeaderArea && ViewModel.HasRowArea && oPageList.RowValues != null && View != null)
                 {
                     // 受取時点の初期値の場合
-                    if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueRow == EnumInitialValueRow.AtGotFocus)
+                    if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueRow == EnumInitialValueRow.GetFocus)
                     {
                         // 最初の行
                         IInputViewControl oFirstFocusColumn;
@@ -4061,18 +4061,18 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     ImageBrush oImageBrush = new ImageBrush(oSource);
                     switch (InputSettings.DisplaySettings.DisplayImageSettings.ImageLayout)
                     {
-                        case EnumCanvasImageLayout.None:
+                        case EnumCanvasImageLayout.Display:
                             ViewModel.HeaderAreaImageBrush = oImageBrush;
                             break;
                         // Tile and Stretch both use an absolute viewport of the image's own size.
                         // Tile repeats it, while Stretch draws it once at that size.
-                        case EnumCanvasImageLayout.Tileient:
+                        case EnumCanvasImageLayout.Arrange:
                             oImageBrush.Viewport = new Rect(0.0, 0.0, oSource.Width, oSource.Height);
                             oImageBrush.ViewportUnits = BrushMappingMode.Absolute;
                             oImageBrush.TileMode = TileMode.Tile;
                             ViewModel.HeaderAreaImageBrush = oImageBrush;
                             break;
-                        case EnumCanvasImageLayout.Stretch:
+                        case EnumCanvasImageLayout.TopLeft:
                             oImageBrush.Viewport = new Rect(0.0, 0.0, oSource.Width, oSource.Height);
                             oImageBrush.ViewportUnits = BrushMappingMode.Absolute;
                             oImageBrush.TileMode = TileMode.None;
@@ -4709,7 +4709,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             string sExternalFilePath = TELRIVIA.MLV5.MLPrint.Manager.File.GetLoadSaveFilePath(InputSettings.ExternalFileSettings.FileName);
 
             EnumResult eResult = EnumResult.NG;
-            if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.VariableLength)
+            if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
             {
                 try
                 {

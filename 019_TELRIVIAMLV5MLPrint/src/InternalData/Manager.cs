@@ -683,7 +683,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
             // the default.
             switch (eNewOrder)
             {
-                case EnumSortOrder.NoSort:
+                case EnumSortOrder.None:
                     return EnumResult.Fail;
 
                 case EnumSortOrder.Ascending:

@@ -254,7 +254,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
             FileStream oGlobalStream = null;
             bool bCloseGlobalStream = true;
 
-            OpenEditModeError eEditModeError = OpenEditModeError.None;
+            OpenEditModeError eEditModeError = OpenEditModeError.OK;
 
             try
             {
@@ -329,7 +329,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
                     }
 
                     // グローバルファイルじゃないなら終了
-                    if (oGlobalInformationMLFile.FileType != EnumFileType.GlobalInformation)
+                    if (oGlobalInformationMLFile.FileType != EnumFileType.Global)
                     {
                         MessageBoxBase.ShowErrorLevelMessage(base.GetString(Const.ResourceKeys.MessageBoxText.E_GlobalMismatch, sGlobalInformationFile), MessageBoxButton.OK, null, "#AppName#");
                         return (EnumResult.Error);

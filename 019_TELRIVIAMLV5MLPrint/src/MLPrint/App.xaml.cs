@@ -567,7 +567,7 @@ namespace MLPrint
                 // oServerConnentionSettings is non-null here because a server settings load error
                 // has already shut down.
                 if (oLicenseAuthenticationSettings.License == LicenseAuthenticationType.Cloud
-                    && oServerConnentionSettings.ServerType == EnumServerType.Standalone)
+                    && oServerConnentionSettings.ServerType == EnumServerType.None)
                 {
                     Manager.App.SasClpManager = SasClpManager.GetInstance;
                     Manager.App.SasClpManager.SoftwareName = StaticConst.SOFTWARENAME;

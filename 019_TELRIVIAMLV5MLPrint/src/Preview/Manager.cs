@@ -241,7 +241,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             {
                 // For cloud printing, a trial edition is warned but may still continue. An edition
                 // that is neither trial nor print-operate is refused.
-                if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.Cloud)
+                if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.CloudPrinter)
                 {
                     if (AuthenticateBase.IsTrialEdition(eOperateEdition))
                     {
@@ -531,7 +531,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             //ライセンス認証の判定
             if (MLPrint.Manager.App.IsOnlineLicense && !MLPrint.Manager.App.IsStartTrial)
             {
-                if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.Cloud)
+                if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.CloudPrinter)
                 {
                     if (AuthenticateBase.IsTrialEdition(eOperateEdition))
                     {
@@ -574,7 +574,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             bool bIsTrial = MLPrint.Manager.App.IsTrialEdition;
             // Printer output can skip the trial marking when the app says to ignore the trial
             // edition.
-            if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.Printer && MLPrint.Manager.App.IsIgnoreTrialEdition) bIsTrial = false;
+            if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.LocalPrinter && MLPrint.Manager.App.IsIgnoreTrialEdition) bIsTrial = false;
 
             if (MLPrint.Manager.App.OperationMode == EnumOperationMode.PrintLayout)
             {
@@ -597,7 +597,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
 
                 // The whole data set is previewed, page by page, with no print-layout dialog.
                 oPrintLayoutParam.PrintDataType = EnumPrintDataType.All;
-                oPrintLayoutParam.PrintDataUnit = EnumPrintDataUnit.Page;
+                oPrintLayoutParam.PrintDataUnit = EnumPrintDataUnit.PageRange;
 
                 DateTime dBaseDate, dTargetDate;
                 MLPrint.Manager.Date.GetDateTimeForBaseDateAndNow(out dBaseDate, out dTargetDate);
@@ -735,7 +735,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                          iTotalPageNumber, iRowValueCount, oVisibleRowNumbers);
 
                 oSelectSortDataParam.PrintDataType = EnumPrintDataType.All;
-                oSelectSortDataParam.PrintDataUnit = EnumPrintDataUnit.Page;
+                oSelectSortDataParam.PrintDataUnit = EnumPrintDataUnit.PageRange;
 
                 DateTime dBaseDate, dTargetDate;
                 MLPrint.Manager.Date.GetDateTimeForBaseDateAndNow(out dBaseDate, out dTargetDate);
@@ -788,7 +788,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                         "",
                         "",
                         -1,
-                        EnumPrintDestination.Printer,
+                        EnumPrintDestination.LocalPrinter,
                         "",
                         "",
                         null,
@@ -1303,7 +1303,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                         LayoutArgs oLayoutArgs = m_oPreviewThreadArg as LayoutArgs;
                         try
                         {
-                            if (oLayoutArgs.Param.PrintDestination == EnumPrintDestination.Printer && MLPrint.Manager.App.IsIgnoreTrialEdition)
+                            if (oLayoutArgs.Param.PrintDestination == EnumPrintDestination.LocalPrinter && MLPrint.Manager.App.IsIgnoreTrialEdition)
                                 bIsTrial = false;
                             MLPrint.Manager.Printer.EnablePrinterDriver = (oLayoutArgs.MLFile.DesignSettings.DeviceType != EnumDeviceType.Print);
 
@@ -1424,7 +1424,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                                 "",
                                 "",
                                 -1,
-                                EnumPrintDestination.Printer,
+                                EnumPrintDestination.LocalPrinter,
                                 "",
                                 "",
                                 null,

@@ -83,11 +83,11 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 {
                     return true;
                 }
-                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.Page)
+                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.PageRange)
                 {
                     return true;
                 }
-                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.Range)
+                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.RowRange)
                 {
                     return true;
                 }
@@ -101,7 +101,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 }
                 // An unusable local or cloud printer also forces the dialog, so the user can pick
                 // a valid one and the job does not fail later.
-                if (oFile.PrintDestination != EnumPrintDestination.CloudPrint)
+                if (oFile.PrintDestination != EnumPrintDestination.CloudPrinter)
                 {
                     if (!MLPrint.Manager.Print.IsValidPrinter(oFile.DefaultPrinter, oFile.DesignSettings.DeviceType))
                     {
@@ -135,11 +135,11 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     return false;
                 }
 
-                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.Page)
+                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.PageRange)
                 {
                     return true;
                 }
-                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.Range)
+                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.RowRange)
                 {
                     return true;
                 }
@@ -216,7 +216,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             // operator aborts.
             if (MLPrint.Manager.App.IsOnlineLicense && !MLPrint.Manager.App.IsStartTrial)
             {
-                if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.CloudPrint)
+                if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.CloudPrinter)
                 {
                     // クラウド印刷
                     if (AuthenticateBase.IsTrialEdition(eLicenseOperateEdition))
@@ -435,7 +435,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
 
             // Cloud printing needs a scratch folder. It is created once and reused by later cloud
             // jobs, and a failure to create it aborts the print.
-            if (oPrintLayoutParam != null && oPrintLayoutParam.PrintDestination == EnumPrintDestination.CloudPrint)
+            if (oPrintLayoutParam != null && oPrintLayoutParam.PrintDestination == EnumPrintDestination.CloudPrinter)
             {
                 SetCloudPrintPrintedFolder(out sError);
                 if (!string.IsNullOrEmpty(sError))
@@ -492,7 +492,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
 
                 if (MLPrint.Manager.App.IsOnlineLicense && !MLPrint.Manager.App.IsStartTrial)
                 {
-                    if (ePrintDestination == EnumPrintDestination.CloudPrint)
+                    if (ePrintDestination == EnumPrintDestination.CloudPrinter)
                     {
                         // When the layout's own destination is used, bNotSetPrintDestination is
                         // true and the trial warnings are skipped.
@@ -546,7 +546,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 string sMyCloudPrinterGroupName = string.Empty;
                 string sMyCloudPrinterGroupID = string.Empty;
 
-                if (ePrintDestination != EnumPrintDestination.CloudPrint)
+                if (ePrintDestination != EnumPrintDestination.CloudPrinter)
                 {
                     // An empty printer name falls back to the layout's default printer.
                     sDefaultPrinter = string.IsNullOrEmpty(sPrinterName) ? MLPrint.Manager.File.MLFile.DefaultPrinter : sPrinterName;
@@ -625,7 +625,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 bool bSaveCloudPrinter_GroupFilter = false;
                 MLPrint.Manager.File.MLFile.PrintDestination = eMyPrintDestination;
 
-                if (eMyPrintDestination != EnumPrintDestination.CloudPrint)
+                if (eMyPrintDestination != EnumPrintDestination.CloudPrinter)
                 {
                     // A printer that differs from the stored default is written back after a
                     // successful print.
@@ -656,7 +656,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         // 印刷先が変更されていたら、共有ファイルに記録する
                         if (bNotSetPrintDestination)
                         {
-                            if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.CloudPrint)
+                            if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.CloudPrinter)
                             {
                                 //共有ファイルへ原本から記録する
                                 bSaveAutoPrint = true;
@@ -1166,7 +1166,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 if (MLPrint.Manager.App.IsOnlineLicense && !MLPrint.Manager.App.IsStartTrial)
                 {
 
-                    if (ePrintDestination == EnumPrintDestination.CloudPrint)
+                    if (ePrintDestination == EnumPrintDestination.CloudPrinter)
                     {
                         if (AuthenticateBase.IsTrialEdition(eLicenseOperateEdition) && !bIsUseLayoutPrintDestination)
                         {
@@ -1221,7 +1221,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 string sMyCloudPrinterGroupName = string.Empty;
                 string sMyCloudPrinterGroupID = string.Empty;
 
-                if (ePrintDestination != EnumPrintDestination.CloudPrint)
+                if (ePrintDestination != EnumPrintDestination.CloudPrinter)
                 {
                     if (string.IsNullOrEmpty(sPrinterName))
                     {
@@ -1610,7 +1610,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 CloudPrinterLayoutName = Path.GetFileNameWithoutExtension(MLPrint.Manager.File.FilePath);
             }
 
-            if (PrintDestination != EnumPrintDestination.CloudPrint)
+            if (PrintDestination != EnumPrintDestination.CloudPrinter)
             {
                 if (MLPrint.Manager.Print.IsValidPrinter(PrinterCaption, DeviceType))
                 {
@@ -1658,7 +1658,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 {
                     return false;
                 }
-                if (ePrintDestination != EnumPrintDestination.CloudPrint)
+                if (ePrintDestination != EnumPrintDestination.CloudPrinter)
                 {
                     if (string.IsNullOrEmpty(sPrinterCaption))
                     {
@@ -1720,7 +1720,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             MLFile oFile = null;
             FileStream fsMLFile = null;
             bool bReferVersion = true;
-            OpenEditModeError eOpenError = OpenEditModeError.None;
+            OpenEditModeError eOpenError = OpenEditModeError.OK;
 
             try
             {
@@ -1774,7 +1774,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     if (!MLPrint.Manager.File.OpenEditMode(sFilePath, out fsMLFile, out bReferVersion, out oFile, out sError, out eOpenError))
                     {
                         bool bOpenWrite = false;
-                        if (MLPrint.Manager.File.OpenState == Common.File.EnumOpenState.WRITE)
+                        if (MLPrint.Manager.File.OpenState == Common.File.EnumOpenState.OpenedEditOK)
                         {
                             bOpenWrite = true;
                         }
@@ -1873,7 +1873,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             MLFile oFile = null;
             FileStream fsMLFile = null;
             bool bReferVersion = true;
-            OpenEditModeError eOpenError = OpenEditModeError.None;
+            OpenEditModeError eOpenError = OpenEditModeError.OK;
 
             try
             {
@@ -1907,7 +1907,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     if (!MLPrint.Manager.File.OpenEditMode(sFilePath, out fsMLFile, out bReferVersion, out oFile, out sError, out eOpenError))
                     {
                         bool bOpenWrite = false;
-                        if (MLPrint.Manager.File.OpenState == Common.File.EnumOpenState.WRITE)
+                        if (MLPrint.Manager.File.OpenState == Common.File.EnumOpenState.OpenedEditOK)
                         {
                             bOpenWrite = true;
                         }
@@ -1980,7 +1980,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             MLFile oFile = null;
             FileStream fsMLFile = null;
             bool bReferVersion = true;
-            OpenEditModeError eOpenError = OpenEditModeError.None;
+            OpenEditModeError eOpenError = OpenEditModeError.OK;
 
             try
             {
@@ -2014,7 +2014,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     if (!MLPrint.Manager.File.OpenEditMode(sFilePath, out fsMLFile, out bReferVersion, out oFile, out sError, out eOpenError))
                     {
                         bool bOpenWrite = false;
-                        if (MLPrint.Manager.File.OpenState == Common.File.EnumOpenState.WRITE)
+                        if (MLPrint.Manager.File.OpenState == Common.File.EnumOpenState.OpenedEditOK)
                         {
                             bOpenWrite = true;
                         }
@@ -2220,7 +2220,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         lstPage.Add(nPage);
                     }
                     break;
-                case EnumPrintDataUnit.Current:
+                case EnumPrintDataUnit.CurrentPage:
                     {
                         int nPage = MLPrint.Manager.Input.CurrentPageNumber;
                         eResult = GetPrintTargetPage(sDataFolder, nPage, ePrintDataUnit, ePrintDataType, sRowRage, bIsFiltered, oVisibleRowNumbers, out nTotalNumber, out oTargetRowInfos, out sError, out oInputCheckErrorData);
@@ -2235,7 +2235,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         }
                     }
                     break;
-                case EnumPrintDataUnit.Page:
+                case EnumPrintDataUnit.PageRange:
                     {
                         // Page and row range selection need a UI to enter the range. Without UI
                         // elements these units are refused with a dedicated message.
@@ -2270,7 +2270,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         }
                     }
                     break;
-                case EnumPrintDataUnit.Range:
+                case EnumPrintDataUnit.RowRange:
                     {
                         if (!MLPrint.Manager.App.IsCreateUIElement)
                         {
@@ -2378,8 +2378,8 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 // All prints the page whatever its state. Printed and Unprinted select by the
                 // page's IsPrintExecuted flag.
                 if ((ePrintDataType == EnumPrintDataType.All)
-                    || (ePrintDataType == EnumPrintDataType.Printed && oInputPageInfo.HeaderValues.IsPrintExecuted)
-                    || (ePrintDataType == EnumPrintDataType.Unprinted && !oInputPageInfo.HeaderValues.IsPrintExecuted))
+                    || (ePrintDataType == EnumPrintDataType.RePrint && oInputPageInfo.HeaderValues.IsPrintExecuted)
+                    || (ePrintDataType == EnumPrintDataType.NoPrint && !oInputPageInfo.HeaderValues.IsPrintExecuted))
                 {
                     // 帳票指定で処理済、未処理のチェックをしないといけない
                     if (!oPrintNumberObject.IsUsingPrintNumberSettings)
@@ -2468,7 +2468,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 // For a row range, sRowRage is parsed with the same page-string parser. For
                 // example, "1-3,5" is expected to yield rows 1, 2, 3 and 5.
                 List<int> lstRowRange = new List<int>();
-                if (ePrintDataUnit == EnumPrintDataUnit.Range)
+                if (ePrintDataUnit == EnumPrintDataUnit.RowRange)
                 {
                     int[] arPage = LibString.ParsePageString(sRowRage);
                     foreach (int nPage2 in arPage)
@@ -2567,14 +2567,14 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     for (int nRowIndex = 1; nRowIndex <= oInputPageInfo.RowValues.Count; nRowIndex++)
                     {
                         // With the Current unit, a row filter limits printing to the visible rows.
-                        if (ePrintDataUnit == EnumPrintDataUnit.Current)
+                        if (ePrintDataUnit == EnumPrintDataUnit.CurrentPage)
                         {
                             if (bIsFiltered && !oVisibleRowNumbers.Contains(nRowIndex))
                             {
                                 continue;
                             }
                         }
-                        else if (ePrintDataUnit == EnumPrintDataUnit.Range)
+                        else if (ePrintDataUnit == EnumPrintDataUnit.RowRange)
                         {
                             if (!lstRowRange.Contains(nRowIndex))
                             {
@@ -2587,8 +2587,8 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         }
 
                         if ((ePrintDataType == EnumPrintDataType.All)
-                            || (ePrintDataType == EnumPrintDataType.Printed && oInputPageInfo.RowValues[nRowIndex - 1].IsPrintExecuted)
-                            || (ePrintDataType == EnumPrintDataType.Unprinted && !oInputPageInfo.RowValues[nRowIndex - 1].IsPrintExecuted))
+                            || (ePrintDataType == EnumPrintDataType.RePrint && oInputPageInfo.RowValues[nRowIndex - 1].IsPrintExecuted)
+                            || (ePrintDataType == EnumPrintDataType.NoPrint && !oInputPageInfo.RowValues[nRowIndex - 1].IsPrintExecuted))
                         {
                             if (!oPrintNumberObject.IsUsingPrintNumberSettings)
                             {
@@ -3113,7 +3113,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                                     try
                                     {
                                         string sError;
-                                        using (FileStream fs = Common.File.Library.OpenMLFile(sGlobalInformationFile, EnumOpenMode.Read, out sError))
+                                        using (FileStream fs = Common.File.Library.OpenMLFile(sGlobalInformationFile, EnumOpenMode.Refer, out sError))
                                         {
                                             EnumFileType eFileType = (new XmlCorrectingDeserializer(typeof(MLFile)).Deserialize(fs) as MLFile).FileType;
                                         }
@@ -3233,7 +3233,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             sPrinterCaption = e.PrinterName;
                             eDeviceType = MLPrint.Manager.File.MLFile.DesignSettings.DeviceType;
                             ePrintDestination = MLPrint.Manager.File.MLFile.PrintDestination;
-                            if (ePrintDestination == EnumPrintDestination.CloudPrint)
+                            if (ePrintDestination == EnumPrintDestination.CloudPrinter)
                             {
                                 sCloudPrinterCaption = e.CloudPrinterName;
                                 nCloudPrinterDeviceId = e.CloudPrinterDeviceID;
@@ -3247,7 +3247,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             PrintCancelCanExecute(out sPrinterCaption, out eDeviceType, out ePrintDestination, out nCloudPrinterDeviceId, out sCloudPrinterCaption, out sCloudPrinterLayoutPath, out sCloudPrinterLayoutName);
                         }
 
-                        if (ePrintDestination != EnumPrintDestination.CloudPrint)
+                        if (ePrintDestination != EnumPrintDestination.CloudPrinter)
                         {
                             if (MLPrint.Manager.Print.IsValidPrinter(sPrinterCaption, eDeviceType))
                             {

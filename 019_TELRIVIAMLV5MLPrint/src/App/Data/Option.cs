@@ -291,7 +291,7 @@ namespace TELRIVIA.MLV5.MLPrint.App.Data
 			/// <summary>
 			/// ファイル参照設定をあらわします
 			/// </summary>
-			private TELRIVIA.MLV5.Common.App.EnumFileReferenceLocation m_eFileReferenceLocation = TELRIVIA.MLV5.Common.App.EnumFileReferenceLocation.DefaultPath;
+			private TELRIVIA.MLV5.Common.App.EnumFileReferenceLocation m_eFileReferenceLocation = TELRIVIA.MLV5.Common.App.EnumFileReferenceLocation.NotSpecified;
 			/// <summary>
 			/// ファイル参照設定をあらわします
 			/// </summary>

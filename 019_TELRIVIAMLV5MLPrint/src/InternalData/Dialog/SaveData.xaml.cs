@@ -201,7 +201,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.Dialog {
             switch (eNewOrder) {
                 // Choosing Unsorted leaves the current order untouched instead of restoring any
                 // original order.
-                case EnumSortOrder.Unsorted:
+                case EnumSortOrder.None:
                     // 選択されていない
                     return EnumResult.Warning;
                 case EnumSortOrder.Ascending:
@@ -353,10 +353,10 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.Dialog {
             EnumInternalDataListSortKey eOldSortKey = EnumInternalDataListSortKey.DataName;  // 変更前：ソートキー
             EnumInternalDataListSortKey eNewSortKey = EnumInternalDataListSortKey.DataName;  // 変更後：ソートキー
             // When there is no previous or new sorted column, the key defaults to DataName.
-            if (EnumSortOrder.Unsorted != eOldSortOrder && null != oOldSortedColumn) {
+            if (EnumSortOrder.None != eOldSortOrder && null != oOldSortedColumn) {
                 eOldSortKey = ColumnNameToSortKey(oOldSortedColumn.Name);
             }
-            if (EnumSortOrder.Unsorted != eNewSortOrder && null != oNewSortedColumn) {
+            if (EnumSortOrder.None != eNewSortOrder && null != oNewSortedColumn) {
                 eNewSortKey = ColumnNameToSortKey(oNewSortedColumn.Name);
             }
 
@@ -446,7 +446,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.Dialog {
             }
 
             // 検証
-            EnumValidateResult eResult = LibUI.ValidateString(e.Value, true, 0, this.txtComment.MaxLength, EnumValidateType.Nothing, this.GetString(Const.ResourceKeys.ItemName.Comment), out string sMessage);
+            EnumValidateResult eResult = LibUI.ValidateString(e.Value, true, 0, this.txtComment.MaxLength, EnumValidateType.None, this.GetString(Const.ResourceKeys.ItemName.Comment), out string sMessage);
             // The comment may be empty. The minimum is 0, and Empty is accepted here as well as
             // OK.
             if (EnumValidateResult.OK == eResult || EnumValidateResult.Empty == eResult) {

@@ -684,7 +684,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.Data
             oParam.m_bIsMLV5Layout = (TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.IsMLV5Layout() == true || TELRIVIA.MLV5.MLPrint.Manager.App.IsAvailableCloudPrinter == false || (oDesignSettings != null && oDesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.DigitalSigneageDevice));
             // Set only for a trial edition whose default destination is the cloud. Every other
             // combination leaves it false.
-            oParam.m_bIsCannotConnectToServer = (TELRIVIA.MLV5.MLPrint.Manager.App.IsTrialEdition == true && eDefaultPrintDestination == TELRIVIA.MLV5.Common.App.EnumPrintDestination.Cloud);
+            oParam.m_bIsCannotConnectToServer = (TELRIVIA.MLV5.MLPrint.Manager.App.IsTrialEdition == true && eDefaultPrintDestination == TELRIVIA.MLV5.Common.App.EnumPrintDestination.CloudPrinter);
 
 
             // With a filter active and an empty selection, the unit is forced to All. Without a

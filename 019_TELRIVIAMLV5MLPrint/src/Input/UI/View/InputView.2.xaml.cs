@@ -108,7 +108,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                 foreach (GridColumn column in this.grdCtrlRow.Columns)
                 {
                     if (column is ControlColumn
-                        && (column as ControlColumn).InputFieldType == Common.InputSetting.EnumInputFieldType.InputField)
+                        && (column as ControlColumn).InputFieldType == Common.InputSetting.EnumInputFieldType.Input)
                     {
                         var controlColumn = column as ControlColumn;
                         if (controlColumn != null)
@@ -134,7 +134,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             foreach (GridColumn column in this.grdCtrlRow.Columns)
             {
                 if (column is ControlColumn
-                    && (column as ControlColumn).InputFieldType == Common.InputSetting.EnumInputFieldType.InputField)
+                    && (column as ControlColumn).InputFieldType == Common.InputSetting.EnumInputFieldType.Input)
                 {
                     var controlColumn = column as ControlColumn;
                     if (controlColumn != null)
@@ -199,7 +199,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
         public void RefreshAllHeaderInputEditField()
         {
             // 取得所有的標頭區中的「輸入編輯顯示欄位」讀取欄位
-            var items = MLPrint.Manager.Input.GetInputItems(EnumGetInputItemsMask.HeaderInputEditItem);
+            var items = MLPrint.Manager.Input.GetInputItems(EnumGetInputItemsMask.Head);
             if (items == null || items.Count < 1)
             {
                 // 頁資訊或標頭區無任何讀取欄位。
@@ -333,7 +333,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             }
 
             // 取得所有的內容區中的「輸入編輯顯示欄位」讀取欄位
-            var items = MLPrint.Manager.Input.GetInputItems(EnumGetInputItemsMask.ColumnInputEditItem);
+            var items = MLPrint.Manager.Input.GetInputItems(EnumGetInputItemsMask.Row);
             if (items == null || items.Count < 1)
             {
                 // 頁資訊或內容區無任何讀取欄位。

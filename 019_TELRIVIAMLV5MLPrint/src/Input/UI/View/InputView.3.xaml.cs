@@ -663,7 +663,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             {
                 // Entry objects go in the header canvas or become grid columns; every other type
                 // is header-only.
-                case EnumInputObjectType.Entry:
+                case EnumInputObjectType.Input:
                     if (!oInputObject.IsRow)
                     {
                         // ヘッダー入力欄
@@ -740,7 +740,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                     // ヘッダー三角形
                     this.cnvHeader.Children.Add(new HeaderTriangleControl(this.cnvHeader, oInputObject));
                     break;
-                case EnumInputObjectType.Ellipse:
+                case EnumInputObjectType.Circle:
                     // ヘッダー円、楕円形
                     this.cnvHeader.Children.Add(new HeaderCircleControl(this.cnvHeader, oInputObject));
                     break;

@@ -173,12 +173,12 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             switch (oButtonControl.InputButton.Operation)
             {
                 // ファイルオープン（フォーカスをラベル選択へ遷移させる）
-                case EnumOperation.FileOpen:
+                case EnumOperation.Open:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.FileCommand.FileOpenCommand;
                     break;
 
                 // 印刷開始
-                case EnumOperation.PrintStart:
+                case EnumOperation.Print:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.PrintStartCommand;
                     break;
 
@@ -188,7 +188,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                     break;
 
                 // プリンタ指定
-                case EnumOperation.PrinterSelection:
+                case EnumOperation.SelectPrinter:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.SelectPrinterCommand;
                     break;
 
@@ -198,12 +198,12 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                     break;
 
                 // 内部データ
-                case EnumOperation.InternalData:
+                case EnumOperation.DataRead:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.ActivateInternalDataViewCommand;
                     break;
 
                 // 外部演算ファイル読取
-                case EnumOperation.ExternalFileRead:
+                case EnumOperation.FileRead:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.ReadExternalFileCommand;
                     break;
 
@@ -213,58 +213,58 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                     break;
 
                 // 前画面
-                case EnumOperation.PrevPage:
+                case EnumOperation.PreviousPage:
                     oButtonControl.ButtonControl.Command = Manager.Input.ViewModel.PrevPageCommand;
                     break;
 
                 // 入力ヘルプ
-                case EnumOperation.InputHelp:
+                case EnumOperation.ListInput:
                     oButtonControl.ButtonControl.Command = Manager.Input.ViewModel.ListInputCommand;
 
                     break;
 
                 // 印刷シーケンス設定
-                case EnumOperation.SetSequence:
+                case EnumOperation.SequenceSetting:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.SetSequenceCommand;
                     break;
 
                 // 印刷操作設定
-                case EnumOperation.SetOperation:
+                case EnumOperation.OperationSetting:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.SetOperationCommand;
                     break;
 
                 // 印刷設定（印刷詳細）
-                case EnumOperation.SetPrintDetail:
+                case EnumOperation.PrintSetting:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.SetPrintDetailCommand;
                     break;
 
                 // 日時補正設定
-                case EnumOperation.SetDateTimeCorrection:
+                case EnumOperation.DateTimeSetting:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.SetDateTimeCommand;
                     break;
 
                 // アプリ終了
-                case EnumOperation.AppExit:
+                case EnumOperation.ApplicationEnd:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.FileCommand.AppExitCommand;
                     break;
 
                 // プリントイメージ取込
-                case EnumOperation.GetPrintImage:
+                case EnumOperation.ImagePrint:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.PrintImageCommand;
                     break;
 
                 // 内部データ保存
-                case EnumOperation.InternalDataSave:
+                case EnumOperation.DataSave:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.SaveInternalDataCommand;
                     break;
 
                 // 外部演算ファイル運用
-                case EnumOperation.ExternalFileSave:
+                case EnumOperation.FileSave:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.SaveExternalFileCommand;
                     break;
 
                 // ODBC読取
-                case EnumOperation.ODBCRead:
+                case EnumOperation.OdbcRead:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.ReadOdbcCommand;
                     break;
 
@@ -274,12 +274,12 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                     break;
 
                 // 外部演算ファイル運用設定
-                case EnumOperation.ExternalFileSetting:
+                case EnumOperation.FileSetting:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.SetExternalFileCommand;
                     break;
 
                 // データ連携(ODBC)運用設定
-                case EnumOperation.ODBCSetting:
+                case EnumOperation.OdbcSetting:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.SetOdbcCommand;
                     break;
 
@@ -289,7 +289,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                     break;
 
                 //外部アプリ起動ボタン
-                case EnumOperation.AppRun:
+                case EnumOperation.ApplicationRun:
                     oButtonControl.ButtonControl.Command = Manager.Input.ViewModel.ApplicationRunCommand;
 
                     // A new argument object is built for each AppRun button, so each button
@@ -309,7 +309,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                     break;
 
                 // 判定ボタン
-                case EnumOperation.Judgement:
+                case EnumOperation.JudgeLayout:
                     oButtonControl.ButtonControl.Command = Manager.Window.MainViewModel.HomeCommand.JudgeCommand;
                     break;
 

@@ -191,7 +191,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                         {
                             // Gge͂ꂽꍇAȉAԓły[WToNǍs邩OR Ggv
                             // ΏۂftHge͋zȂĂˑĉCion Enter R[hɂtHJXƂĉCita̍sfOR o[hȂ߃hCA[邫o)ٓ̏͂ݒl
-                            EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = EnumTextChangingTrigger.Default;
+                            EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = EnumTextChangingTrigger.None;
                             // The editor can be null or may not implement IByteLengthLimit; then
                             // the trigger is left alone and only the data is set.
                             if (oEditor != null)
@@ -213,7 +213,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                         {
                             // L[ꍇAȉAԓły[WToNǍs邩OR Ggv
                             // ΏۂftHge͋zȂĂˑĉCion Enter R[hɂtHJXƂĉCita̍sfOR o[hȂ߃hCA[邫o)ٓ̏͂ݒl
-                            EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = EnumTextChangingTrigger.Default;
+                            EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = EnumTextChangingTrigger.None;
                             if (oEditor != null)
                             {
                                 eTextChangingTriggerForOriginalObject = oEditor.TextChangingTrigger;
@@ -602,7 +602,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 
                         // Gge͂ꂽꍇAȉAԓły[WToNǍs邩OR Ggv
                         // ΏۂftHge͋zȂĂˑĉCion Enter R[hɂtHJXƂĉCita̍sfOR o[hȂ߃hCA[邫o)ٓ̏͂ݒl
-                        EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = EnumTextChangingTrigger.Default;
+                        EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = EnumTextChangingTrigger.None;
                         if (oEditor != null)
                         {
                             eTextChangingTriggerForOriginalObject = oEditor.TextChangingTrigger;

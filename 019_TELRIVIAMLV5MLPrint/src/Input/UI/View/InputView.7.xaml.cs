@@ -820,7 +820,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                         {
                             ExcelSettings oExcelSettings = Manager.Input.GetExcelSettings();
 
-                            if (oExcelSettings != null && oExcelSettings.TargetSelection == EnumExcelTargetSelection.Specific && oExcelSettings.AutoReadOnLaunch && !m_bHasExcelAutoReadExecuted)
+                            if (oExcelSettings != null && oExcelSettings.TargetSelection == EnumExcelTargetSelection.Condition && oExcelSettings.AutoReadOnLaunch && !m_bHasExcelAutoReadExecuted)
                             {
                                 Manager.Input.ReadExcel(true);
                                 m_bHasExcelAutoReadExecuted = true;

@@ -523,7 +523,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             SortedList<int, string> oResult = new SortedList<int, string>();
             // Only items on the requested side (row or header) that can be displayed are kept,
             // ordered by InputOrder.
-            IEnumerable<TELRIVIA.MLV5.Common.Input.Data.Input> oFilteredItems = Manager.Input.GetInputItems(EnumGetInputItemsMask.Type).Where(oItem => oItem.IsRow == bIsRow && oItem.CanDisplay).OrderBy(oItem => oItem.InputOrder);
+            IEnumerable<TELRIVIA.MLV5.Common.Input.Data.Input> oFilteredItems = Manager.Input.GetInputItems(EnumGetInputItemsMask.All).Where(oItem => oItem.IsRow == bIsRow && oItem.CanDisplay).OrderBy(oItem => oItem.InputOrder);
             // Returns an empty list, not null, when nothing matches.
             if (oFilteredItems == null || oFilteredItems.Count() < 1)
             {

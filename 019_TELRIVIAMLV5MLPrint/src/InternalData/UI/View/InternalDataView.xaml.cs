@@ -329,9 +329,9 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
 
       // With no old or new sort order, the key stays at DataName; the order then tells the manager
       // that there is no sort.
-      if (eOldSortOrder != EnumSortOrder.NoSort && oOldSortedColumn != null)
+      if (eOldSortOrder != EnumSortOrder.None && oOldSortedColumn != null)
         eOldSortKey = ColumnNameToSortKey(oOldSortedColumn.Name);
-      if (eNewSortOrder != EnumSortOrder.NoSort && oNewSortedColumn != null)
+      if (eNewSortOrder != EnumSortOrder.None && oNewSortedColumn != null)
         eNewSortKey = ColumnNameToSortKey(oNewSortedColumn.Name);
       Manager.InternalData.Sort(eOldSortOrder, eOldSortKey, eNewSortOrder, eNewSortKey);
     }

@@ -121,7 +121,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 			{
 				// With cloud print disabled, the destination is forced to the local printer, and
 				// the combo list drops the cloud entry so it cannot be chosen again.
-				MyData.SelectPrinterParam.PrintDestination = EnumPrintDestination.Printer;
+				MyData.SelectPrinterParam.PrintDestination = EnumPrintDestination.LocalPrinter;
 				this.SetPrintDestinationFilter();
 			}
 
@@ -629,7 +629,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 			//filter クラウドが無効な場合
 			if (this.MyData.SelectPrinterParam.PrintDestination == EnumPrintDestination.CloudPrinter)
 			{
-				this.MyData.SelectPrinterParam.PrintDestination = EnumPrintDestination.Printer;
+				this.MyData.SelectPrinterParam.PrintDestination = EnumPrintDestination.LocalPrinter;
 			}
 
 			if (oComboBoxFilter != null)

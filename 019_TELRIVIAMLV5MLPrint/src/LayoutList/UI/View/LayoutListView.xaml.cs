@@ -293,12 +293,12 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 			EnumLayoutListSortKey eOldKey = EnumLayoutListSortKey.Name;
 			EnumLayoutListSortKey eNewKey = EnumLayoutListSortKey.Name;
 
-			if ( eOldSortOrder != EnumSortOrder.NotSorted && oOldSortedColumn != null )
+			if ( eOldSortOrder != EnumSortOrder.None && oOldSortedColumn != null )
 			{
 				eOldKey = ColumnNameToSortKey( oOldSortedColumn.Name );
 			}
 
-			if ( eNewSortOrder != EnumSortOrder.NotSorted && oNewSortedColumn != null )
+			if ( eNewSortOrder != EnumSortOrder.None && oNewSortedColumn != null )
 			{
 				eNewKey = ColumnNameToSortKey( oNewSortedColumn.Name );
 			}

@@ -1184,7 +1184,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
             //-- 印刷範囲のチェック
             switch (MyData.PrintDataUnit)
             {
-                case EnumPrintDataUnit.PAGE:
+                case EnumPrintDataUnit.PageRange:
                     // ShowMessageBox on the edit control runs first; a true result means it
                     // already reported a problem and OK is abandoned.
                     if (this.txtPage.ShowMessageBox())
@@ -1219,7 +1219,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
                         return;
                     }
                     break;
-                case EnumPrintDataUnit.ROW:
+                case EnumPrintDataUnit.RowRange:
                     if (this.txtRow.ShowMessageBox())
                     {
                         return;

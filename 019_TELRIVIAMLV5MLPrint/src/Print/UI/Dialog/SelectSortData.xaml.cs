@@ -254,7 +254,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
             // and Row fall through and are accepted without any range check.
             switch (this.MyData.PrintDataUnit)
             {
-                case EnumPrintDataUnit.Page:
+                case EnumPrintDataUnit.PageRange:
                     // When the text edit reports an input problem (returns true), OK stops here
                     // and the dialog stays open without a second warning.
                     if (txtPage.ShowMessageBox())
@@ -314,7 +314,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
                     }
                     break;
 
-                case EnumPrintDataUnit.Row:
+                case EnumPrintDataUnit.RowRange:
                     // Same early exit as for the page field: a true result from the text edit
                     // keeps the dialog open.
                     if (txtRow.ShowMessageBox())
