@@ -1729,7 +1729,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     sFilePath = MLPrint.Manager.File.FilePath;
                     oFile = MLPrint.Manager.File.MLFile;
 
-                    EnumResult eResult = base.SelectLayoutPrinter(true, sFilePath, oFile, true, bIsAutoPrint, false, bNotSetPrintDestination);
+                    EnumResult eResult = base.SelectLayoutPrinter(true, sFilePath, oFile, true, bIsAutoPrint, false, bNotSetPrintDestination, MLPrint.Manager.File.GetMLFileSettings(oFile, sFilePath, out _));
                     if (eResult != EnumResult.OK)
                     {
                         return eResult;
@@ -2346,7 +2346,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             }
 
             int nPrintNumberFieldIndex = oFieldInfos[oPrintNumberObject.ObjectID].FieldIndex;
-            List<Common.Input.Data.Input> lstObjects = MLPrint.Manager.Input.GetInputItems();
+            List<Common.Input.Data.Input> lstObjects = MLPrint.Manager.Input.GetInputItems(EnumGetInputItemsMask.All);
 
             // 現ページの入力データ
             InputData.PageInfo oInputPageInfo;

@@ -77,7 +77,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                         // the change notification.
                         if (oSourceControl.InputItem.IsDirectTable == true && oSourceControl.InputItem.TableDisplaySettings.IsConverKey == false)
                         {//tʒuړOfĂԂڂ̍e͈ړ̂Ōl͂Ă邩Ȃo͂
-                            Manager.Input.SetDirectTableConvertedValue(ViewModel.CurrentPageInfo, ViewModel.CurrentFieldInfos, oSourceControl.InputItem, 0);
+                            Manager.Input.SetDirectTableConvertedValue(ViewModel.CurrentPageInfo, ViewModel.CurrentFieldInfos, oSourceControl.InputItem, 0, false);
                         }
 
                         // ʍXVRėNɌ͒lύXʒmꍇS[ύXʒm܂
@@ -274,7 +274,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                         // ULԂɒʉHX͈͂̔Ɉlݒ肷悤Ɍ݁AړꂽɒlݒAēxȉjĂ邱ozۂ߂̏ǉ
                         if (oSourceControl.InputItem.IsDirectTable == true && oSourceControl.InputItem.TableDisplaySettings.IsConverKey == false)
                         {//tʒuړOfĂԂڂ̍e͈ړ̂Ōl͂Ă邩Ȃo͂
-                            Manager.Input.SetDirectTableConvertedValue(ViewModel.CurrentPageInfo, ViewModel.CurrentFieldInfos, oSourceControl.InputItem, nListIndex);
+                            Manager.Input.SetDirectTableConvertedValue(ViewModel.CurrentPageInfo, ViewModel.CurrentFieldInfos, oSourceControl.InputItem, nListIndex, false);
                         }
 
                         // ʍXVRėNɌ͒lύXʒmꍇS[ύXʒm܂
