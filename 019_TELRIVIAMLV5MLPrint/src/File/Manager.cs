@@ -1038,7 +1038,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
             }
 
             // 読み込んだファイルを追加
-            m_oReferFiles.Add(new MLFileInfo(sFilePath, oMLFile));
+            m_oReferFiles.Add(new MLFileInfo(sFilePath, oMLFile, null));
 
             return oMLFile;
         }
