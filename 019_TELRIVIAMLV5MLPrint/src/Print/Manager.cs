@@ -26,6 +26,7 @@ using EnumOperationMode = TELRIVIA.MLV5.MLPrint.App.EnumOperationMode;
 using ManagerBase = TELRIVIA.MLV5.Common.Print.ManagerBase;
 using ArrayOfCounterItem = TELRIVIA.MLV5.Common.Print.Data.ArrayOfCounterItem;
 using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
+using PrintJob = TELRIVIA.MLV5.Common.Component.PrintJob;
 
 namespace TELRIVIA.MLV5.MLPrint.Print
 {
@@ -1673,7 +1674,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             // and failure message.
                             if (MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetSendCancelPrompt(sPrinterCaption), MessageBoxButton.OKCancel, Caption: "#AppName#") == MessageBoxResult.OK)
                             {
-                                if (PrintJob.CancelPrintJob(sPrinterCaption, true) == PrintJob.EnumClearResult.Successful)
+                                if (PrintJob.CancelPrintJob(sPrinterCaption, true) == PrintJob.EnumClearResult.Success)
                                 {
                                     return true;
                                 }
@@ -1684,7 +1685,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         case EnumDeviceType.LABEL:
                             if (MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetCancelJobPrompt(sPrinterCaption), MessageBoxButton.OKCancel, Caption: "#AppName#") == MessageBoxResult.OK)
                             {
-                                if (PrintJob.CancelPrintJob(sPrinterCaption, false) == PrintJob.EnumClearResult.Successful)
+                                if (PrintJob.CancelPrintJob(sPrinterCaption, false) == PrintJob.EnumClearResult.Success)
                                 {
                                     return true;
                                 }
