@@ -839,7 +839,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                 var isPrintOut = this.m_bIsPrintOut;
 
                 // 指定ファイルのオープン
-                if (MLPrint.Manager.File.Open(this.m_sTargetFilePath, EnumFileType.ALL, isPrintOut, this.m_bIsReferOnly, out ret) != EnumResult.NORMAL)
+                if (MLPrint.Manager.File.Open(this.m_sTargetFilePath, EnumFileType.Unknown, isPrintOut, this.m_bIsReferOnly, out ret) != EnumResult.NORMAL)
                 {
                     // 指定ファイルオープン失敗
 

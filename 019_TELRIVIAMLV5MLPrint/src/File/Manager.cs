@@ -1215,7 +1215,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
         {
             sFileName = string.Empty;
 
-            var fileDialogType = EnumFileDialogType.Open;
+            var fileDialogType = EnumFileDialogType.OpenSortOrLayout;
             var title = base.GetString(Const.ResourceKey.FileDialog.OpenTitle);
             var filter = base.GetString(Const.ResourceKey.FileDialog.OpenFilter);
 

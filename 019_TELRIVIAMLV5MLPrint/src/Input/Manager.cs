@@ -1126,7 +1126,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             // パスが存在しない、また、再印刷後連続印刷じゃない場合
             if (string.IsNullOrEmpty(sFileName) || !System.IO.File.Exists(sFileName) || InputSettings.PrintOperationSettings.OtherSettings.IsFileDialog)
             {
-                CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.InputExternalFile);
+                CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectInputData);
                 oDialog.Title = GetString(Const.ResourceKeys.OpenExternalFileDialog.Title);
                 oDialog.FileName = sFileName;
                 if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
@@ -1336,7 +1336,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             // 外部データファイルを書き込む？
             if (bWriteFile)
             {
-                CustomSaveFileDialog oDialog = CustomSaveFileDialog.Create(EnumFileDialogType.SaveExternalFileByInput);
+                CustomSaveFileDialog oDialog = CustomSaveFileDialog.Create(EnumFileDialogType.SaveInputData);
                 oDialog.Title = GetString(Const.ResourceKeys.SaveExternalFileDialog.Title);
                 oDialog.FileName = sFilePath;
                 if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
@@ -1479,7 +1479,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 }
                 if (bOpenExcelFileDialog)
                 {
-                    CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.InputExcelFile);
+                    CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectExcel);
                     oDialog.Title = GetString(Const.ResourceKeys.OpenExcelFileDialog.Title);
                     oDialog.FileName = TELRIVIA.MLV5.MLPrint.Manager.File.GetLoadSaveFilePath(InputSettings.ExcelSettings.FileName);
                     oDialog.Filter = GetString(Const.ResourceKeys.OpenExcelFileDialog.Filter);
@@ -4526,10 +4526,10 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             FocusBehaviorAfterPrint oFocusSetting = TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.InputSettings.PrintOperationSettings.OtherSettings.FocusBehaviorAfterPrint;
                             switch (oFocusSetting.TargetPosition)
                             {
-                                case EnumFocusPositionAfterPrint.TopLeft:
+                                case EnumFocusPositionAfterPrint.MoveToTop:
                                     SetFocusToTopObject();
                                     break;
-                                case EnumFocusPositionAfterPrint.NextFocus:
+                                case EnumFocusPositionAfterPrint.MoveToSpecifiedItem:
                                     string sObjectID = oFocusSetting.TargetInputObjectID;
                                     var oObject = TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.InputSettings.InputObjects.
                                         Where(i => i is Common.Input.Data.Button || i is Common.Input.Data.Input).
@@ -4567,7 +4567,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                         SetFocusToTopObject();
                                     }
                                     break;
-                                case EnumFocusPositionAfterPrint.AfterLastFocusedField:
+                                case EnumFocusPositionAfterPrint.DontMove:
                                     if (View != null && View.CurrentFocusedObject.IsHead)
                                     {
                                         if (View.CurrentFocusedObject is HeaderButtonControl && View.CurrentFocusedObjectRowIndex >= 0)
