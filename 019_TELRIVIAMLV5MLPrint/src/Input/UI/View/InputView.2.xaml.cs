@@ -257,9 +257,9 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                     // notify anything, so the inside-edit display would not be recomputed.
                     targetInputControl.InputField.EditValue = null;
                     targetInputControl.InputField.EditValue = oldEditValue;
-                    // Pushes the restored value back to the binding source with IsSimpleMode
-                    // false, so the refreshed display text reaches the data as well.
-                    targetInputControl.InputField.UpdateSource(IsSimpleMode: false);                    
+                    // Pushes the restored value back to the binding source, so the refreshed
+                    // display text reaches the data as well.
+                    targetInputControl.InputField.UpdateSource();                    
                 }
                 finally
                 {
