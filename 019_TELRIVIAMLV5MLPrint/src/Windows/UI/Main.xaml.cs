@@ -342,6 +342,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
         /// </summary>
         private void Main_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            if (e.Key == Key.LeftShift || e.Key == Key.RightShift) this.ctrlKeyGuidance.ChangeDisplayCommand(true);
             if (Keyboard.Modifiers != ModifierKeys.None && Keyboard.Modifiers != ModifierKeys.Shift) return;
 
             Key eKey = (e.Key == Key.System) ? e.SystemKey : e.Key;
@@ -350,6 +351,14 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
             {
                 e.Handled = true;
             }
+        }
+
+        /// <summary>
+        /// Shift を離したらキーガイダンスを通常の操作の表示に戻す
+        /// </summary>
+        private void Main_PreviewKeyUp(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.LeftShift || e.Key == Key.RightShift) this.ctrlKeyGuidance.ChangeDisplayCommand(false);
         }
 
         /// <summary>
