@@ -61,6 +61,22 @@ namespace DevExpress.Xpf.Editors
     public delegate void OpenPopupEventHandler(object sender, OpenPopupEventArgs e);
     public delegate void ClosePopupEventHandler(object sender, ClosePopupEventArgs e);
     public delegate void SpinEventHandler(object sender, SpinEventArgs e);
+    public delegate void CustomDisplayTextEventHandler(object sender, CustomDisplayTextEventArgs e);
+
+    /// <summary>The text an editor is about to show for its edit value; a handler may set DisplayText and Handled.</summary>
+    public class CustomDisplayTextEventArgs : EventArgs
+    {
+        public CustomDisplayTextEventArgs(object editValue, string displayText)
+        {
+            EditValue = editValue;
+            DisplayText = displayText;
+        }
+
+        public object EditValue { get; }
+        public string DisplayText { get; set; }
+        /// <summary>Set when DisplayText is to be shown as the handler left it.</summary>
+        public bool Handled { get; set; }
+    }
 
     public class EditValueChangedEventArgs : RoutedEventArgs
     {
@@ -256,6 +272,9 @@ namespace DevExpress.Xpf.Editors
 
         public event ValidateEventHandler Validate { add { AddHandler(ValidateEvent, value); } remove { RemoveHandler(ValidateEvent, value); } }
 
+        /// <summary>Raised each time the editor works out the text it shows for its edit value.</summary>
+        public event CustomDisplayTextEventHandler CustomDisplayText;
+
         protected virtual EditStrategyBase CreateEditStrategy()
         {
             return new EditStrategyBase(this);
@@ -302,14 +321,21 @@ namespace DevExpress.Xpf.Editors
         /// <summary>The text that shows <paramref name="value"/>: through DisplayTextConverter, else DisplayFormatString, else NullText for no value.</summary>
         protected internal virtual string GetDisplayText(object value)
         {
+            string text;
             if (DisplayTextConverter != null)
-                return Convert.ToString(DisplayTextConverter.Convert(value, typeof(string), null, CultureInfo.CurrentCulture), CultureInfo.CurrentCulture);
-            if (value == null || value == DBNull.Value)
-                return NullText ?? string.Empty;
-            if (!string.IsNullOrEmpty(DisplayFormatString))
-                return DisplayFormatString.Contains("{") ? string.Format(CultureInfo.CurrentCulture, DisplayFormatString, value)
+                text = Convert.ToString(DisplayTextConverter.Convert(value, typeof(string), null, CultureInfo.CurrentCulture), CultureInfo.CurrentCulture);
+            else if (value == null || value == DBNull.Value)
+                text = NullText ?? string.Empty;
+            else if (!string.IsNullOrEmpty(DisplayFormatString))
+                text = DisplayFormatString.Contains("{") ? string.Format(CultureInfo.CurrentCulture, DisplayFormatString, value)
                     : (value as IFormattable)?.ToString(DisplayFormatString, CultureInfo.CurrentCulture) ?? value.ToString();
-            return Convert.ToString(value, CultureInfo.CurrentCulture);
+            else
+                text = Convert.ToString(value, CultureInfo.CurrentCulture);
+            var handler = CustomDisplayText;
+            if (handler == null) return text;
+            var args = new CustomDisplayTextEventArgs(value, text);
+            handler(this, args);
+            return args.Handled ? args.DisplayText : text;
         }
 
         internal virtual void OnDisplayTextChanged()

@@ -982,6 +982,9 @@ namespace DevExpress.Xpf.Grid
 
         public void CloseEditor() { CloseActiveEditor(true); }
 
+        /// <summary>Leaves row editing without keeping an unposted editor value (cell values are written as they are posted, so no row-level edit is pending).</summary>
+        public void CancelRowEdit() { CloseActiveEditor(false); }
+
         /// <summary>Writes the active editor's value into its cell.</summary>
         public void PostEditor()
         {
@@ -1123,6 +1126,12 @@ namespace DevExpress.Xpf.Grid
 #pragma warning disable CS0618
             return new FormattedText(text, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, typeface, FontSize, Brushes.Black).WidthIncludingTrailingWhitespace;
 #pragma warning restore CS0618
+        }
+
+        /// <summary>The element that shows the cell of row <paramref name="rowHandle"/> in <paramref name="column"/>: the view realizes no cell elements, so none (null).</summary>
+        public FrameworkElement GetCellElementByRowHandleAndColumn(int rowHandle, GridColumn column)
+        {
+            return null;
         }
 
         /// <summary>What lies at the element hit: a column header (and its column) or nothing.</summary>

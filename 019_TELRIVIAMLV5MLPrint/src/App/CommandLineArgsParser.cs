@@ -1256,7 +1256,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
             try
             {
                 client.Open();
-                client.Sync(sPath, EnumSyncType.FILE);
+                client.Sync(sPath, EnumSyncType.Download);
             }
             finally
             {

@@ -473,20 +473,20 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 if (!bPrint)
                 {
                     // Files are readable if their version is at or below what this build supports:
-                    // ML920 files are checked on MLFileVersion and ML500 files on FileVersion. A
+                    // MLV6 files are checked on MLFileVersion and MLV5 files on FileVersion. A
                     // newer file asks the user whether to continue, and cancelling aborts the
                     // open. Files from any other product fall through both branches unchecked.
-                    if ((oMLFile.CreatorProductName == EnumMLFileFormat.ML920.ToString() && oMLFile.MLFileVersion <= Common.File.Data.MLFile.ApplicationFileVersionMLV6)
-                        || (oMLFile.CreatorProductName == EnumMLFileFormat.ML500.ToString() && oMLFile.FileVersion <= Common.File.Data.MLFile.ApplicationFileVersion))
+                    if ((oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && oMLFile.MLFileVersion <= Common.File.Data.MLFile.ApplicationFileVersionMLV6)
+                        || (oMLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && oMLFile.FileVersion <= Common.File.Data.MLFile.ApplicationFileVersion))
                     {
                         // 下位互換性有り
                     }
-                    else if (oMLFile.CreatorProductName == EnumMLFileFormat.ML920.ToString() && oMLFile.MLFileVersion > Common.File.Data.MLFile.ApplicationFileVersionMLV6
-                        || oMLFile.CreatorProductName == EnumMLFileFormat.ML500.ToString() && oMLFile.FileVersion > Common.File.Data.MLFile.ApplicationFileVersion)
+                    else if (oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && oMLFile.MLFileVersion > Common.File.Data.MLFile.ApplicationFileVersionMLV6
+                        || oMLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && oMLFile.FileVersion > Common.File.Data.MLFile.ApplicationFileVersion)
                     {
                         // 下位互換性がない
                         int version = oMLFile.FileVersion;
-                        if (oMLFile.CreatorProductName == EnumMLFileFormat.ML920.ToString()) version = oMLFile.MLFileVersion;
+                        if (oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString()) version = oMLFile.MLFileVersion;
                         MessageBoxForwardCompatible messageBox = new MessageBoxForwardCompatible(string.Format(StringResource.MessageBoxText.NewVersion, oMLFile.GetLastUpdateApplicationVersion(), version, oMLFile.CreatorProductName))
                         {
                             WindowStartupLocation = WindowStartupLocation.CenterScreen
@@ -565,7 +565,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 // デバイス種類によるプリンタードライバーの設定
                 if (oMLFile.DesignSettings != null)
                 {
-                    if (oMLFile.DesignSettings.DeviceType == Common.Design.EnumDeviceType.LabelPrinter)
+                    if (oMLFile.DesignSettings.DeviceType == Common.Design.EnumDeviceType.TelriviaPrinter)
                     {
                         MLPrint.Manager.Printer.EnablePrinterDriver = false;
                     }
@@ -737,9 +737,9 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 // clear FilePath and MLFile, but the timestamp reset at the end still needs them.
                 m_bFilePath_Closing = this.FilePath;
                 m_bDetachPrintingInfo_Closing = false;
-                // Only files of ML920 format version 1 or later carry the detach setting. For
+                // Only files of MLV6 format version 1 or later carry the detach setting. For
                 // older files the flag stays false, so no sync and no timestamp reset happen.
-                if (this.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.ML920))
+                if (this.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6))
                 {
                     try
                     {
@@ -769,7 +769,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 MLPrint.Manager.Input.UpdateDisplaySettings();
 
                 // ラベル情報ファイル(外部出力) に切り出していたものを取得し、新しいものと比較する
-                if (this.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.ML920))
+                if (this.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6))
                 {
                     // 同期が必要かどうか
                     bool bIsSyncNeeded = IsDetachedPrintingInfoChanged();
@@ -1030,8 +1030,8 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
             // A newer referenced file is still used, but a warning is recorded instead of a
             // prompt, since this may run while printing.
-            if ((oMLFile.CreatorProductName == EnumMLFileFormat.ML920.ToString() && oMLFile.MLFileVersion > Common.File.Data.MLFile.ApplicationFileVersionMLV6)
-                    || (oMLFile.CreatorProductName == EnumMLFileFormat.ML500.ToString() && oMLFile.FileVersion > Common.File.Data.MLFile.ApplicationFileVersion))
+            if ((oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && oMLFile.MLFileVersion > Common.File.Data.MLFile.ApplicationFileVersionMLV6)
+                    || (oMLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && oMLFile.FileVersion > Common.File.Data.MLFile.ApplicationFileVersion))
             {
                 // 下位互換性なし
                 MLPrint.Manager.Error.Add("Wrn00000001", sFilePath);
@@ -1065,9 +1065,9 @@ namespace TELRIVIA.MLV5.MLPrint.File
         //******************************************
         public override EnumLoadResult LoadReferFiles()
         {
-            // Always returns Unresolved. Reference files are loaded one at a time through
+            // Always returns OK. Reference files are loaded one at a time through
             // GetReferFile.
-            return EnumLoadResult.Unresolved;
+            return EnumLoadResult.OK;
         }
         #endregion
 
@@ -1306,7 +1306,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
             }
 
             // 確認ダイアログを表示
-            var dialog = new SaveBrowseDialog(SasDialogType.OpenWithMLFileDialog);
+            var dialog = new SaveBrowseDialog(SasDialogType.Open);
             dialog.ShowDialog();
 
             try

@@ -168,7 +168,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         private ProgressMessage m_oProgressMessage;
         private MLEdit m_oMLEdit;
 
-        private EnumCaptureDataType m_eSortDataType = EnumCaptureDataType.DataType;
+        private EnumCaptureDataType m_eSortDataType = EnumCaptureDataType.Numeric;
         private readonly object m_oLockObject = new object();
         private bool m_bIsFilterInitialize;
         #endregion
@@ -952,11 +952,11 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             // other setting leaves data source values unchanged.
             switch (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.DateConvertSettings.DateConvertType)
             {
-                case EnumDateConvertType.AutoYearConvert:
-                    oRInfo.ReplaceType = EnumReplaceType.TransformationYear;
+                case EnumDateConvertType.BaseDate:
+                    oRInfo.ReplaceType = EnumReplaceType.BaseDateTime;
                     break;
-                case EnumDateConvertType.AutoEraConvert:
-                    oRInfo.ReplaceType = EnumReplaceType.TransformationEraYear;
+                case EnumDateConvertType.SystemDate:
+                    oRInfo.ReplaceType = EnumReplaceType.SystemDateTime;
                     break;
                 default:
                     oRInfo.ReplaceType = EnumReplaceType.None;
@@ -1065,8 +1065,8 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             finally
             {
                 ViewModel.AllCommandCanExecute();
-                TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintLayoutOrPreview);
-                TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.ChangeLayoutOrPreview);
+                TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintStart);
+                TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.Preview);
                 ViewModel.PropertyChanged += InputViewModel_PropertyChanged;
             }
         }
@@ -1132,7 +1132,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
                 {
                     oDialog.Filter = GetString(Const.ResourceKeys.OpenExternalFileDialog.VariableTypeFilter);
-                    oDialog.CustomFuncion = EnumFileDialogCustomFuncion.ExternalFileEnc;
+                    oDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
                     oDialog.EncodeType = InputSettings.ExternalFileSettings.VariableFileSettings.EncodingType;
                     if (!string.IsNullOrEmpty(oDialog.FileName))
                     {
@@ -1179,7 +1179,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
                 // The encoding chosen in the dialog is kept only for variable-length files,
                 // because fixed-length files do not offer the choice.
-                if (oDialog.CustomFuncion == EnumFileDialogCustomFuncion.ExternalFileEnc)
+                if (oDialog.CustomFuncion == EnumFileDialogCustomFuncion.Encoding)
                 {
                     InputSettings.ExternalFileSettings.VariableFileSettings.EncodingType = oDialog.EncodeType;
                 }
@@ -1342,7 +1342,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
                 {
                     oDialog.Filter = GetString(Const.ResourceKeys.SaveExternalFileDialog.VariableTypeFilter);
-                    oDialog.CustomFuncion = EnumFileDialogCustomFuncion.ExternalFileEnc;
+                    oDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
                     oDialog.EncodeType = InputSettings.ExternalFileSettings.VariableFileSettings.EncodingType;
                     if (!string.IsNullOrEmpty(oDialog.FileName))
                     {
@@ -1385,7 +1385,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 InputSettings.ExternalFileSettings.FileName = oDialog.FileName;
                 sFilePath = oDialog.FileName;
 
-                if (oDialog.CustomFuncion == EnumFileDialogCustomFuncion.ExternalFileEnc)
+                if (oDialog.CustomFuncion == EnumFileDialogCustomFuncion.Encoding)
                 {
                     InputSettings.ExternalFileSettings.VariableFileSettings.EncodingType = oDialog.EncodeType;
                 }
@@ -1469,7 +1469,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     // The per-read Excel dialog setting exists only from file format 5. On older
                     // files, or if reading the setting fails, no dialog is shown and the
                     // configured workbook is used.
-                    if (TELRIVIA.MLV5.MLPrint.Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.ExportImportExcelFile))
+                    if (TELRIVIA.MLV5.MLPrint.Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.MLV6))
                     {
                         bOpenExcelFileDialog = InputSettings.PrintOperationSettings.OtherSettings.IsExcelDialog;
                     }
@@ -2662,7 +2662,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
             ViewModel.AllCommandCanExecute();
             // In real-time layout mode, the preview is redrawn after the page switch has rendered.
-            if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealtimeLayoutView
+            if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealTime
                 && TELRIVIA.MLV5.MLPrint.Manager.App.OperationMode == App.EnumOperationMode.PrintLayout)
             {
                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Render, (System.Action)delegate
@@ -3138,7 +3138,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             {
                 // The import check exists only in file format 3 and later. Reading the setting on
                 // older files may throw, which leaves the check off.
-                if (TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.InputCheckBeforeOutput))
+                if (TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.MLV6))
                 {
                     bCanInputCheck = TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.InputSettings.PrintOperationSettings.InputOperationSettings.IsInputCheckImport;
                 }
@@ -3744,8 +3744,8 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             }
 
             ViewModel.AllCommandCanExecute();
-            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintLayoutOrPreview);
-            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.ChangeLayoutOrPreview);
+            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintStart);
+            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.Preview);
 
             // Listeners receive the page number before OldPageNumber is updated. OldPageNumber
             // must be updated last, because the next page change uses it to know which page file
@@ -3886,8 +3886,8 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
             // ビューモデルのコマンドの実行可否を更新
             ViewModel.AllCommandCanExecute();
-            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintLayoutOrPreview);
-            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.ChangeLayoutOrPreview);
+            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintStart);
+            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.Preview);
 
             if (SetDataToNewPage != null)
             {
@@ -4668,8 +4668,8 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
             // ビューモデルのコマンドの実行可否を更新
             ViewModel.AllCommandCanExecute();
-            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintLayoutOrPreview);
-            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.ChangeLayoutOrPreview);
+            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintStart);
+            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.Preview);
 
             if (SetDataToNewPage != null)
             {
@@ -4823,7 +4823,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                 CheckAndShowDataImportErrorMessageList();
 
                                 // 外部データ読み込み後にプレビュー表示ジョブを投げる
-                                if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealtimeLayoutView)
+                                if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealTime)
                                 {
                                     Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Render, (System.Action)delegate
                                     {
@@ -4951,7 +4951,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             CheckAndShowDataImportErrorMessageList();
 
                             // 外部データ読み込み後にプレビュー表示ジョブを投げる
-                            if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealtimeLayoutView)
+                            if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealTime)
                             {
                                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Render, (System.Action)delegate
                                 {
@@ -5075,7 +5075,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             CheckAndShowDataImportErrorMessageList();
 
                             // 外部データ読み込み後にプレビュー表示ジョブを投げる
-                            if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealtimeLayoutView)
+                            if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealTime)
                             {
                                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Render, (System.Action)delegate
                                 {

@@ -1033,7 +1033,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
                                 }
 
                                 // X-Transのリアルタイムプレビュー更新
-                                if (MLPrintManager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.XTrans &&
+                                if (MLPrintManager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealTime &&
                                     MLPrintManager.App.OperationMode == EnumOperationMode.PrintLayout)
                                 {
                                     // プレビュー更新

@@ -302,7 +302,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
                 // For this device type, a printer entry is registered when the layout's default
                 // printer is unknown. It is built from the sheet size converted to dots at the
                 // layout's dots-per-mm.
-                if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.Printer3)
+                if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
                 {
                     // プリンタードライバーが未インストールならインストールする
                     if (MLPrint.Manager.Printer.Printers.PrinterInfo(oMLFile.DefaultPrinter) == null)
@@ -355,7 +355,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
                 if (eResult == EnumResult.Success)
                 {
                     #region プリンターの場合はプリンタ情報のプリントチケットへ反映
-                    if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.Printer3)
+                    if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
                     {
                         // The new print ticket goes into the currently open file's sort settings.
                         // The entry is matched by layout path, and nothing is changed when no
@@ -429,7 +429,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
                                     Task.Run(() =>
                                     {
                                         // ファイルをサーバーにアップロード
-                                        SasIO.SyncItem(oGlobalStream.Name, EnumSyncType.BACKGROUND);
+                                        SasIO.SyncItem(oGlobalStream.Name, EnumSyncType.Upload);
                                     });
                                 }
                                 catch (Exception)

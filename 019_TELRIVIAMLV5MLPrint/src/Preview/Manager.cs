@@ -161,9 +161,9 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
         /// <returns>処理結果</returns>
         public EnumResult ChangePreviewType()
         {
-            EnumPreviewType ePreviewType = EnumPreviewType.Layout;
-            if (MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.Sort || MLPrint.Manager.File.FileType == EnumFileType.Data)
-                ePreviewType = EnumPreviewType.Sort;
+            EnumPreviewType ePreviewType = EnumPreviewType.RealTime;
+            if (MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.Manual || MLPrint.Manager.File.FileType == EnumFileType.Sort)
+                ePreviewType = EnumPreviewType.Manual;
             // With no view model, as when the UI elements were never created, the type is not
             // changed and Success is returned.
             if (this.ViewModel == null) return EnumResult.Success;
@@ -176,7 +176,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 MLPrint.Manager.Window.MainViewModel.HomeCommand.PreviewCommand.UpdateCanExecute();
                 MLPrint.Manager.Window.MainViewModel.HomeCommand.PreviewRealtimeOpenPageCommand.UpdateCanExecute();
             }
-            if (this.ViewModel.PreviewType == EnumPreviewType.Layout && !this.ViewModel.IsRealtimeOpenPage)
+            if (this.ViewModel.PreviewType == EnumPreviewType.RealTime && !this.ViewModel.IsRealtimeOpenPage)
                 this.PreviewView.Refresh(true);
             return EnumResult.Success;
         }
@@ -209,7 +209,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                     throw new NotImplementedException();
                 case EnumOperationMode.PrintLayout:
                     // ホーム呼出のプレビュー操作はリアルタイム開を使用する
-                    if (MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.Layout)
+                    if (MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.RealTime)
                         /*レイアウトプレビュー*/
                         return MLPrint.Manager.Preview.PreviewRealtimeOpenClosePage();
                     else
@@ -326,7 +326,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                     // The DataContext is detached even when the dialog is cancelled, so the shared
                     // dialog instance does not keep this parameter object.
                     TELRIVIA.MLV5.MLPrint.Print.UI.Dialog.PrintLayout.GetInstance().DataContext = null;
-                    MLPrint.Manager.Printer.EnablePrinterDriver = (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.Print);
+                    MLPrint.Manager.Printer.EnablePrinterDriver = (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter);
                 }
             }
 
@@ -635,10 +635,10 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 }
 
                 this.UpdatePrintStatus(true);
-                MLPrint.Manager.Printer.EnablePrinterDriver = (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.Print);
+                MLPrint.Manager.Printer.EnablePrinterDriver = (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter);
 
                 //プリンタードライバー名が無い場合の処理
-                if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.Stamp && MLPrint.Manager.Printer.Printers.PrinterInfo(MLPrint.Manager.File.MLFile.DefaultPrinter) == null)
+                if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter && MLPrint.Manager.Printer.Printers.PrinterInfo(MLPrint.Manager.File.MLFile.DefaultPrinter) == null)
                 {
                     if (!MLPrint.Manager.Printer.HasEnablePrinterDriver(MLPrint.Manager.File.MLFile.DesignSettings.ColorPrinterSettings.DriverName)) return false;
                     IntSize szPrintPaper = new IntSize
@@ -652,7 +652,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 try
                 {
                     string sPrinterName;
-                    if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.Print)
+                    if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                         sPrinterName = MLPrint.Manager.File.MLFile.DesignSettings.PrinterModel;
                     else
                         sPrinterName = MLPrint.Manager.File.MLFile.DefaultPrinter;
@@ -666,7 +666,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                     MLFileSettings mlFileSettings = null;
                     // Only files of format V1_3 or later can keep printing info in a separate
                     // settings file.
-                    if (MLPrint.Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.V1_3))
+                    if (MLPrint.Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6))
                     {
                         isDetach = MLPrint.Manager.File.MLFile.InputSettings.PrintOperationSettings.PrintSettings.DetachPrintingInfo;
                         if (isDetach) mlFileSettings = MLPrint.Manager.File.MLFileSettings;
@@ -872,7 +872,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
         public void ShowRealtimePreviewLayout()
         {
             // Only a layout preview has an open/closed real-time state.
-            if (this.ViewModel.PreviewType != EnumPreviewType.Layout) return;
+            if (this.ViewModel.PreviewType != EnumPreviewType.RealTime) return;
             //リアルタイム開状態の場合、クローズ状態に戻す
             if (this.ViewModel.IsRealtimeOpenPage)
             {
@@ -890,7 +890,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
         public override EnumResult OnExecuteRealtimePreview(out List<PreviewWorkInfo> oPreviewWorkInfos)
         {
             oPreviewWorkInfos = new List<PreviewWorkInfo>();
-            if (MLPrint.Manager.File.FileType == EnumFileType.Data) return EnumResult.Cancel;
+            if (MLPrint.Manager.File.FileType == EnumFileType.Sort) return EnumResult.Cancel;
 
             string sLayoutPath = MLPrint.Manager.File.FilePath;
             MLFile oLayout = MLPrint.Manager.File.MLFile;
@@ -927,7 +927,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
 
 
             string sPrinterName;
-            if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.Print)
+            if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 sPrinterName = MLPrint.Manager.File.MLFile.DesignSettings.PrinterModel;
             else
                 sPrinterName = MLPrint.Manager.File.MLFile.DefaultPrinter;
@@ -968,7 +968,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             {
                 curRow = rowHandle;
             }
-            oPrintLayoutParam.PrintDataUnit = EnumPrintDataUnit.ViewData;
+            oPrintLayoutParam.PrintDataUnit = EnumPrintDataUnit.RowRange;
             oPrintLayoutParam.PrintDataType = EnumPrintDataType.All;
             oPrintLayoutParam.RowRange = (curRow + 1).ToString();
 
@@ -985,7 +985,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
 
             bool isDetach = false;
             MLFileSettings mlFileSettings = null;
-            if (oTmpLayout.IsFileVersionAtLeast(1, EnumMLFileFormat.V1_3))
+            if (oTmpLayout.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6))
             {
                 isDetach = oTmpLayout.InputSettings.PrintOperationSettings.PrintSettings.DetachPrintingInfo;
                 if (isDetach) mlFileSettings = MLPrint.Manager.File.GetMLFileSettings(oTmpLayout, sLayoutPath, out bool isExist);
@@ -1030,7 +1030,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
         /// </summary>
         public EnumResult PreviewRealtimeOpenClosePage()
         {
-            if (this.ViewModel.PreviewType != EnumPreviewType.Layout) return EnumResult.Cancel;
+            if (this.ViewModel.PreviewType != EnumPreviewType.RealTime) return EnumResult.Cancel;
             //ボタン押下時はリアルタイム開->クローズか、クローズ->リアルタイム開しかない
             this.ViewModel.IsRealtimeOpenPage = !this.ViewModel.IsRealtimeOpenPage;
             // Old preview data is kept while the base date is out of range.
@@ -1069,7 +1069,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
         public void OnModifyLayoutSetting()
         {
             if (this.ViewModel == null) return;
-            if (this.ViewModel.PreviewType != EnumPreviewType.Layout) return;
+            if (this.ViewModel.PreviewType != EnumPreviewType.RealTime) return;
 
             //リアルタイムプレビュー開の状態の場合は、新規にプレビューを生成し直す
             if (this.ViewModel.IsRealtimeOpenPage)
@@ -1305,10 +1305,10 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                         {
                             if (oLayoutArgs.Param.PrintDestination == EnumPrintDestination.LocalPrinter && MLPrint.Manager.App.IsIgnoreTrialEdition)
                                 bIsTrial = false;
-                            MLPrint.Manager.Printer.EnablePrinterDriver = (oLayoutArgs.MLFile.DesignSettings.DeviceType != EnumDeviceType.Print);
+                            MLPrint.Manager.Printer.EnablePrinterDriver = (oLayoutArgs.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter);
 
                             //プリンタードライバー名が無い場合の処理
-                            if (oLayoutArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.Stamp && MLPrint.Manager.Printer.Printers.PrinterInfo(oLayoutArgs.MLFile.DefaultPrinter) == null)
+                            if (oLayoutArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter && MLPrint.Manager.Printer.Printers.PrinterInfo(oLayoutArgs.MLFile.DefaultPrinter) == null)
                             {
                                 // This break leaves the while(true) loop, not just this branch.
                                 // The finally below still posts the completion to the UI thread
@@ -1324,7 +1324,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                             }
 
                             string sPrinterName;
-                            if (oLayoutArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.Print)
+                            if (oLayoutArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                                 sPrinterName = oLayoutArgs.MLFile.DesignSettings.PrinterModel;
                             else
                                 sPrinterName = oLayoutArgs.MLFile.DefaultPrinter;
@@ -1335,7 +1335,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
 
                             bool isDetach = false;
                             MLFileSettings mlFileSettings = null;
-                            if (oLayoutArgs.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.V1_3))
+                            if (oLayoutArgs.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6))
                             {
                                 isDetach = oLayoutArgs.MLFile.InputSettings.PrintOperationSettings.PrintSettings.DetachPrintingInfo;
                                 if (isDetach) mlFileSettings = MLPrint.Manager.File.GetMLFileSettings(oLayoutArgs.MLFile, oLayoutArgs.FilePath, out bool isExist);

@@ -308,7 +308,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
 
             // The driver switch is set before the dialog so its printer list matches the layout's
             // device type. The finally block restores it, because the dialog may change it.
-            MLPrint.Manager.Printer.EnablePrinterDriver = oPrintLayoutParam.DesignSettings.DeviceType != EnumDeviceType.NORMAL;
+            MLPrint.Manager.Printer.EnablePrinterDriver = oPrintLayoutParam.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
 
             DateTime oBaseDateTime;
             DateTime oSystemDateTime;
@@ -349,7 +349,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     // The dialog is a shared instance. Clearing its DataContext keeps it from
                     // holding this parameter object after it closes, on every path.
                     UI.Dialog.PrintLayout.GetInstance().DataContext = null;
-                    MLPrint.Manager.Printer.EnablePrinterDriver = MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.NORMAL;
+                    MLPrint.Manager.Printer.EnablePrinterDriver = MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
                 }
 
                 if (oPrintLayoutParam.IsOutputFile)
@@ -797,12 +797,12 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 UpdatePrintStatus(true);
 
                 // This sets the driver switch for the layout's device type before printing.
-                MLPrint.Manager.Printer.EnablePrinterDriver = MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.NORMAL;
+                MLPrint.Manager.Printer.EnablePrinterDriver = MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
 
                 // ラベル印刷時 印刷機能切替未対応
 
                 if (
-                    MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.LABEL &&
+                    MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter &&
                     MLPrint.Manager.Printer.Printers.PrinterInfo(MLPrint.Manager.File.MLFile.DefaultPrinter) == null)
                 {
                     //印刷機能未切り替え
@@ -826,7 +826,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 // 印刷
                 //印刷先選択に合わせてプリンター名を取得
                 string sFAXPrinterName;
-                if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.NORMAL)
+                if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     sFAXPrinterName = MLPrint.Manager.File.MLFile.DesignSettings.PrinterModel;
                 }
@@ -1534,7 +1534,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             out string CloudPrinterLayoutName)
         {
             PrinterCaption = string.Empty;
-            DeviceType = EnumDeviceType.NORMAL;
+            DeviceType = EnumDeviceType.TelriviaPrinter;
             PrintDestination = EnumPrintDestination.LocalPrinter;
             CloudPrinterDeviceId = -1;
             CloudPrinterCaption = string.Empty;
@@ -1668,7 +1668,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
 
                     switch (eDeviceType)
                     {
-                        case EnumDeviceType.NORMAL:
+                        case EnumDeviceType.TelriviaPrinter:
                             // NORMAL devices cancel jobs still being sent (submit only). Label
                             // devices clear the printer's job queue. Each case has its own prompt
                             // and failure message.
@@ -1682,7 +1682,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                                 MessageBoxBase.ShowErrorLevelMessage(MessageBoxText.SendCancelFailed, Caption: "#AppName#");
                             }
                             return false;
-                        case EnumDeviceType.LABEL:
+                        case EnumDeviceType.ColorPrinter:
                             if (MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetCancelJobPrompt(sPrinterCaption), MessageBoxButton.OKCancel, Caption: "#AppName#") == MessageBoxResult.OK)
                             {
                                 if (PrintJob.CancelPrintJob(sPrinterCaption, false) == PrintJob.EnumClearResult.Success)
@@ -1782,7 +1782,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
 
                         // 修正モードで開こうとして失敗した理由が、修正モードの可能チェックで失敗
                         // 閲覧モードで開いて処理が継続できるパターン
-                        if ((eOpenError == OpenEditModeError.UnableForEditMode) && (bOpenWrite))
+                        if ((eOpenError == OpenEditModeError.FileOpenFailed) && (bOpenWrite))
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.SortSelectPrinterNotAllow,
@@ -1915,7 +1915,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
 
                         // 修正モードで開こうとして失敗した理由が、修正モードの可能チェックで失敗
                         // 閲覧モードで開いて処理が継続できるパターン
-                        if ((eOpenError == OpenEditModeError.UnableForEditMode) && (bOpenWrite))
+                        if ((eOpenError == OpenEditModeError.FileOpenFailed) && (bOpenWrite))
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.SortPrintDetailNotAllow,
@@ -2022,7 +2022,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
 
                         // 修正モードで開こうとして失敗した理由が、修正モードの可能チェックで失敗
                         // 閲覧モードで開いて処理が継続できるパターン
-                        if ((eOpenError == OpenEditModeError.UnableForEditMode) && (bOpenWrite))
+                        if ((eOpenError == OpenEditModeError.FileOpenFailed) && (bOpenWrite))
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.SortSequenceNotAllow,
@@ -2363,7 +2363,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 return EnumGetPrintTragetResult.GetPrintNumberError;
             }
 
-            bool bIsMLFileVersion6Layout = MLPrint.Manager.File.IsMLFileVersionAtLeast(6, EnumMLFileFormat.MLD);
+            bool bIsMLFileVersion6Layout = MLPrint.Manager.File.IsMLFileVersionAtLeast(6, EnumMLFileFormat.MLV6);
 
             // Row field index 0 means the layout has only header fields. In that case the quantity
             // must be a header field, and the page is counted once.
@@ -2885,11 +2885,11 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         {
                             // The driver switch must follow the file being printed: any device
                             // type other than NORMAL needs the printer driver enabled.
-                            MLPrint.Manager.Printer.EnablePrinterDriver = oArgs.MLFile.DesignSettings.DeviceType != EnumDeviceType.NORMAL;
+                            MLPrint.Manager.Printer.EnablePrinterDriver = oArgs.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
 
                             // ラベル印刷時 印刷機能切替未対応
                             if (
-                                oArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.LABEL &&
+                                oArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter &&
                                 MLPrint.Manager.Printer.Printers.PrinterInfo(oArgs.MLFile.DefaultPrinter) == null)
                             {
                                 //印刷機能未切り替え
@@ -2919,7 +2919,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             string sFAXPrinterName;
                             // NORMAL layouts look up printer information by the design's printer
                             // model. Other device types look it up by the file's default printer.
-                            if (oArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.NORMAL)
+                            if (oArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                             {
                                 sFAXPrinterName = oArgs.MLFile.DesignSettings.PrinterModel;
                             }
@@ -2939,7 +2939,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             // Detached printing info is honoured only when the file meets the MLD
                             // format version check. Counters are then kept in a separate
                             // MLFileSettings instead of the layout itself.
-                            if (oArgs.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLD, false))
+                            if (oArgs.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6, false))
                             {
                                 // 印刷情報を分離する場合にはファイルで保持する
                                 bDetachPrintingInfo = oArgs.MLFile.InputSettings.PrintOperationSettings.PrintSettings.DetachPrintingInfo;
@@ -3219,7 +3219,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     // Cancel command.
                     case EnumResult.Cancel:
                         string sPrinterCaption = string.Empty;
-                        EnumDeviceType eDeviceType = EnumDeviceType.NORMAL;
+                        EnumDeviceType eDeviceType = EnumDeviceType.TelriviaPrinter;
                         EnumPrintDestination ePrintDestination = EnumPrintDestination.LocalPrinter;
                         int nCloudPrinterDeviceId = -1;
                         string sCloudPrinterCaption = string.Empty;
@@ -3256,7 +3256,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                                 // NORMAL devices cancel only jobs still being submitted. Label
                                 // devices clear the printer's queue; this matches the true and
                                 // false passed in PrintCancel().
-                                if (eDeviceType == EnumDeviceType.NORMAL)
+                                if (eDeviceType == EnumDeviceType.TelriviaPrinter)
                                 {
                                     bSubmitOnly = true;
                                 }

@@ -1380,7 +1380,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                         // Detach printing is only read from files whose format is at least version
                         // 1, Sub3. Older files always take their printer settings from the file
                         // itself.
-                        if (oFile.IsFileVersionAtLeast(1, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.Sub3, false))
+                        if (oFile.IsFileVersionAtLeast(1, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.MLV6, false))
                         {
                             bDetachPrinting = oFile.InputSettings.PrintOperationSettings.PrintSettings.DetachPrintingInfo;
                             if (bDetachPrinting)
@@ -1470,7 +1470,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                 case TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.PrintLayout:
                     // Label devices show height, width and sensor type. Other devices show height
                     // and width only, using a different format string.
-                    if (TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.Label)
+                    if (TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.TelriviaPrinter)
                     {
                         // Height is passed before width, so the format string's placeholder 0 is
                         // the height and placeholder 1 is the width.
@@ -1501,7 +1501,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                     {
                         break;
                     }
-                    if (oFile.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.Label)
+                    if (oFile.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.TelriviaPrinter)
                     {
                         sPaperSensorSize = String.Format(TELRIVIA.MLV5.Common.Windows.StringResource.StatusBar.PaperSensorSizeContent,
                             oFile.DesignSettings.SheetSettings.SheetHeight,
@@ -1677,7 +1677,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
 
                 // CanExecuteの判定に基づき、キーガイドの表示状態を更新する
                 MLPrint.Manager.Window.RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation.PrintStart, null);
-                MLPrint.Manager.Window.RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation.ShiftF02, null);
+                MLPrint.Manager.Window.RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation.SearchPrev, null);
             }
 
             //選択されたWindowの判定
@@ -1733,15 +1733,15 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                         {
                             // 可変テキストは並び替え対象項目に対して、ソートが何も指定されていない場合は
                             // 設定を変更して、GridControlが連番並びにしないようにする
-                            if (oColumnInputControl.InputFieldType == TELRIVIA.MLV5.Common.InputSetting.EnumInputFieldType.VariableText)
+                            if (oColumnInputControl.InputFieldType == TELRIVIA.MLV5.Common.InputSetting.EnumInputFieldType.Input)
                             {
                                 // Variable-text columns with no sort order, or an unspecified one,
                                 // are set to Ignore. This keeps the grid from reordering them into
                                 // sequence-number order when the page changes.
                                 if ((oColumnInputControl.SortInputMark == TELRIVIA.MLV5.Common.Input.EnumSortOrderInput.None) ||
-                                    (oColumnInputControl.SortInputMark == TELRIVIA.MLV5.Common.Input.EnumSortOrderInput.NotSpecified))
+                                    (oColumnInputControl.SortInputMark == TELRIVIA.MLV5.Common.Input.EnumSortOrderInput.None))
                                 {
-                                    oColumnInputControl.SortInputMark = TELRIVIA.MLV5.Common.Input.EnumSortOrderInput.Ignore;
+                                    oColumnInputControl.SortInputMark = TELRIVIA.MLV5.Common.Input.EnumSortOrderInput.None;
                                 }
                             }
                         }

@@ -7,7 +7,7 @@ namespace TELRIVIA.MLV5.Common.Windows
     {
         /// <summary>
         /// Every action has an explicit number, and the numbers do not follow the order of any
-        /// menu. Add a new action with the next unused number, currently 30, rather than
+        /// menu. Add a new action with the next unused number, currently 38, rather than
         /// renumbering, so existing values keep their meaning. None = 0 is the default value of an
         /// uninitialized field. It therefore reads as "no operation assigned" and should stay zero.
         /// </summary>
@@ -186,6 +186,54 @@ namespace TELRIVIA.MLV5.Common.Windows
         /// 印刷設定
         /// </summary>
         [DisplayString(ResourceKey = "EnumKeyOperation.SortOperationSetting")]
-        SortOperationSetting = 29
+        SortOperationSetting = 29,
+
+        /// <summary>
+        /// コピー
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumKeyOperation.Copy")]
+        Copy = 30,
+
+        /// <summary>
+        /// 切り取り
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumKeyOperation.Cut")]
+        Cut = 31,
+
+        /// <summary>
+        /// 削除
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumKeyOperation.Delete")]
+        Delete = 32,
+
+        /// <summary>
+        /// 貼り付け
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumKeyOperation.Paste")]
+        Paste = 33,
+
+        /// <summary>
+        /// 行の編集
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumKeyOperation.Edit")]
+        Edit = 34,
+
+        /// <summary>
+        /// 行の削除
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumKeyOperation.DeleteLine")]
+        DeleteLine = 35,
+
+        /// <summary>
+        /// 行の挿入
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumKeyOperation.InsertLine")]
+        InsertLine = 36,
+
+        /// <summary>
+        /// 行の貼り付け
+        /// </summary>
+        [DisplayString(ResourceKey = "EnumKeyOperation.PasteLine")]
+        PasteLine = 37
     }
 }

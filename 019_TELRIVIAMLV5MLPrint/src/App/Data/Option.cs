@@ -142,7 +142,7 @@ namespace TELRIVIA.MLV5.MLPrint.App.Data
 			/// <summary>
 			/// 選別条件のパターンをあらわします
 			/// </summary>
-			private TELRIVIA.MLV5.Common.App.EnumFilterCondition m_eFilterCondition = TELRIVIA.MLV5.Common.App.EnumFilterCondition.AcceptAll;
+			private TELRIVIA.MLV5.Common.App.EnumFilterCondition m_eFilterCondition = TELRIVIA.MLV5.Common.App.EnumFilterCondition.ANDCondition;
 			/// <summary>
 			/// 選別条件のパターンをあらわします
 			/// </summary>
@@ -151,7 +151,7 @@ namespace TELRIVIA.MLV5.MLPrint.App.Data
 			/// </remarks>
 			public TELRIVIA.MLV5.Common.App.EnumFilterCondition FilterCondition
 			{
-				// Defaults in this class are AcceptAll, Numeric, AllKeyboard and PatternMatch,
+				// Defaults in this class are ANDCondition, Numeric, Calculator and ShowEnterOnly,
 				// kept until a value is assigned.
 				get { return m_eFilterCondition; }
 				set { m_eFilterCondition = value; }
@@ -176,7 +176,7 @@ namespace TELRIVIA.MLV5.MLPrint.App.Data
 			/// <summary>
 			/// 数字キー入力の認識パターンを表します
 			/// </summary>
-			private TELRIVIA.MLV5.Common.App.EnumNumericKeyPattern m_eNumericKeyPattern = TELRIVIA.MLV5.Common.App.EnumNumericKeyPattern.AllKeyboard;
+			private TELRIVIA.MLV5.Common.App.EnumNumericKeyPattern m_eNumericKeyPattern = TELRIVIA.MLV5.Common.App.EnumNumericKeyPattern.Calculator;
 			/// <summary>
 			/// 数字キーの認識方法
 			/// </summary>
@@ -189,7 +189,7 @@ namespace TELRIVIA.MLV5.MLPrint.App.Data
 			/// <summary>
 			/// 数字キー入力が認識された場合の動作をあらわします
 			/// </summary>
-			private TELRIVIA.MLV5.Common.App.EnumNumericKeyAction m_eNumericKeyAction = TELRIVIA.MLV5.Common.App.EnumNumericKeyAction.PatternMatch;
+			private TELRIVIA.MLV5.Common.App.EnumNumericKeyAction m_eNumericKeyAction = TELRIVIA.MLV5.Common.App.EnumNumericKeyAction.ShowEnterOnly;
 			/// <summary>
 			/// 数字キー入力が認識された場合の動作
 			/// </summary>
@@ -224,7 +224,7 @@ namespace TELRIVIA.MLV5.MLPrint.App.Data
 			/// <summary>
 			/// プレビューとして起動する際先頭に表示させるデータをあらわします
 			/// </summary>
-			private TELRIVIA.MLV5.Common.Preview.EnumPreviewType m_ePreviewType = TELRIVIA.MLV5.Common.Preview.EnumPreviewType.FrontSide;
+			private TELRIVIA.MLV5.Common.Preview.EnumPreviewType m_ePreviewType = TELRIVIA.MLV5.Common.Preview.EnumPreviewType.RealTime;
 			/// <summary>
 			/// プレビューとして起動する際先頭に表示させるデータをあらわします
 			/// </summary>

@@ -198,7 +198,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.Data
 			string sCloudPrinterGroupID = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterGroupID : oLayout.CloudPrinterGroupID;
 			string sCloudPrinterGroupFilter = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterGroupFilter : oLayout.CloudPrinterGroupFilter;
 			string sCloudPrinterGroupName = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterGroupName : oLayout.CloudPrinterGroupName;
-			if (oLayout.DesignSettings.DeviceType == EnumDeviceType.Printer)
+			if (oLayout.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
 			{
 				// Only the design-time printer may be offered when the layout is an MLV5 layout or
 				// cloud printing is unavailable.
@@ -238,7 +238,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.Data
 			oResult.m_oInputSettings = oLayout.InputSettings;
 			// For a printer device the lookup uses the layout's printer model; otherwise it uses
 			// the selected printer name, matching the model written in the driver branch above.
-			if (oLayout.DesignSettings.DeviceType == EnumDeviceType.Printer)
+			if (oLayout.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
 			{
 				oResult.m_oPrinter = Manager.Printer.Printers[oLayout.DesignSettings.PrinterModel];
 			}

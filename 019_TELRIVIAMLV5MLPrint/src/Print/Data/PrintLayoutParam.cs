@@ -681,7 +681,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.Data
             // True when the file uses the new layout, when cloud printing is unavailable, or when
             // the design targets a digital signage device. A null oDesignSettings skips only the
             // device check.
-            oParam.m_bIsMLV5Layout = (TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.IsMLV5Layout() == true || TELRIVIA.MLV5.MLPrint.Manager.App.IsAvailableCloudPrinter == false || (oDesignSettings != null && oDesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.DigitalSigneageDevice));
+            oParam.m_bIsMLV5Layout = (TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.IsMLV5Layout() == true || TELRIVIA.MLV5.MLPrint.Manager.App.IsAvailableCloudPrinter == false || (oDesignSettings != null && oDesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.ColorPrinter));
             // Set only for a trial edition whose default destination is the cloud. Every other
             // combination leaves it false.
             oParam.m_bIsCannotConnectToServer = (TELRIVIA.MLV5.MLPrint.Manager.App.IsTrialEdition == true && eDefaultPrintDestination == TELRIVIA.MLV5.Common.App.EnumPrintDestination.CloudPrinter);
@@ -689,13 +689,13 @@ namespace TELRIVIA.MLV5.MLPrint.Print.Data
 
             // With a filter active and an empty selection, the unit is forced to All. Without a
             // filter, an empty selection keeps the unit from the print settings. Any selected rows
-            // switch the unit to Select and fill the row range.
+            // switch the unit to RowRange and fill the row range.
             if (TELRIVIA.MLV5.MLPrint.Manager.Input.IsFiltered == true)
             {
                 System.Collections.Generic.List<int> oRowNumbers = TELRIVIA.MLV5.MLPrint.Manager.Input.GetSelectedRowNumbers(false, false);
                 if (oRowNumbers != null && oRowNumbers.Count > 0)
                 {
-                    oParam.m_ePrintDataUnit = TELRIVIA.MLV5.Common.Input.EnumPrintDataUnit.Select;
+                    oParam.m_ePrintDataUnit = TELRIVIA.MLV5.Common.Input.EnumPrintDataUnit.RowRange;
                     oParam.m_sRowRange = LibString.GetPageString(oRowNumbers.ToArray());
                 }
                 else
@@ -708,7 +708,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.Data
                 System.Collections.Generic.List<int> oRowNumbers = TELRIVIA.MLV5.MLPrint.Manager.Input.GetSelectedRowNumbers(false, false);
                 if (oRowNumbers != null && oRowNumbers.Count > 0)
                 {
-                    oParam.m_ePrintDataUnit = TELRIVIA.MLV5.Common.Input.EnumPrintDataUnit.Select;
+                    oParam.m_ePrintDataUnit = TELRIVIA.MLV5.Common.Input.EnumPrintDataUnit.RowRange;
                     oParam.m_sRowRange = LibString.GetPageString(oRowNumbers.ToArray());
                 }
             }

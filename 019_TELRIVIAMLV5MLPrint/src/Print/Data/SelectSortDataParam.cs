@@ -299,7 +299,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.Data
                 System.Collections.Generic.List<int> oRowNumbers = TELRIVIA.MLV5.MLPrint.Manager.Input.GetSelectedRowNumbers(false, false);
                 if (oRowNumbers != null && oRowNumbers.Count > 0)
                 {
-                    oParam.m_ePrintDataUnit = TELRIVIA.MLV5.Common.Input.EnumPrintDataUnit.Select;
+                    oParam.m_ePrintDataUnit = TELRIVIA.MLV5.Common.Input.EnumPrintDataUnit.RowRange;
                     oParam.m_sRowRange = LibString.GetPageString(oRowNumbers.ToArray());
                 }
                 else
@@ -312,7 +312,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.Data
                 System.Collections.Generic.List<int> oRowNumbers = TELRIVIA.MLV5.MLPrint.Manager.Input.GetSelectedRowNumbers(false, false);
                 if (oRowNumbers != null && oRowNumbers.Count > 0)
                 {
-                    oParam.m_ePrintDataUnit = TELRIVIA.MLV5.Common.Input.EnumPrintDataUnit.Select;
+                    oParam.m_ePrintDataUnit = TELRIVIA.MLV5.Common.Input.EnumPrintDataUnit.RowRange;
                     oParam.m_sRowRange = LibString.GetPageString(oRowNumbers.ToArray());
                 }
             }

@@ -413,7 +413,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
             if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false;  // 状態が[待機中]以外は使用できない
             if (Manager.Preview.ViewModel == null) return false;                                // プレビュー画面が使用できない場合は使用できない
             // Page open and close applies only to the simple preview type.
-            if (Manager.Preview.ViewModel.PreviewType != Common.Preview.EnumPreviewType.SimplePreview) return false;// プレビュー画面の表示種別が単純プレビューでない場合は使用できない
+            if (Manager.Preview.ViewModel.PreviewType != Common.Preview.EnumPreviewType.RealTime) return false;// プレビュー画面の表示種別が単純プレビューでない場合は使用できない
 
             return true;
         }
@@ -1250,10 +1250,10 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
             // Requirement is file format version 3 or later for data binding; the same version and
             // format are passed to the disable and enable calls so the shown state matches the
             // test.
-            if (Manager.File.MLFile.IsFileVersionAtLeast(3, Common.App.EnumMLFileFormat.DataBinding, false) != true)
+            if (Manager.File.MLFile.IsFileVersionAtLeast(3, Common.App.EnumMLFileFormat.MLV6, false) != true)
             {
                 // ファイルのバージョンが条件を満たさない場合は使用できない
-                Manager.App.SetUIComponentDisabled(Manager.Window.Main.dxbspDataExcel, 3, Common.App.EnumMLFileFormat.DataBinding);
+                Manager.App.SetUIComponentDisabled(Manager.Window.Main.dxbspDataExcel, 3, Common.App.EnumMLFileFormat.MLV6);
                 // Returns after disabling, so the enable call below is reached only when the
                 // version check passes.
                 return false;
@@ -1261,7 +1261,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
             // Re-enables the panel whenever the check passes, undoing a disable from an earlier
             // query (for example after a newer file is loaded). Without this the panel would stay
             // disabled once an old file had been open.
-            Manager.App.SetUIComponentEnabled(Manager.Window.Main.dxbspDataExcel, 3, Common.App.EnumMLFileFormat.DataBinding);
+            Manager.App.SetUIComponentEnabled(Manager.Window.Main.dxbspDataExcel, 3, Common.App.EnumMLFileFormat.MLV6);
             return true;
         }
         #endregion

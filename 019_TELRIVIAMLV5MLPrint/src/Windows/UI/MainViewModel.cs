@@ -1150,9 +1150,9 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
 
         private void ExcelAutomationExecute(object sender, ExecutedRoutedEventArgs e)
         {
-            // DataPrinting is the fallback for every parameter that names no automation type: a
+            // AllSpecifications is the fallback for every parameter that names no automation type: a
             // null parameter, a value of any other type, or a string that does not parse.
-            EnumAutomationType enType = EnumAutomationType.DataPrinting;
+            EnumAutomationType enType = EnumAutomationType.AllSpecifications;
             // An enum value passed from code or bound in XAML takes this branch; a
             // CommandParameter written as plain text in XAML arrives as a string and takes the
             // next one.
@@ -1165,10 +1165,10 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 // Enum.TryParse matches member names case-sensitively and also accepts numeric
                 // strings, so "1" yields the member with that value even when no member is defined
                 // for it. A failed parse leaves enType at the default value of the enum, which is
-                // why it is reset to DataPrinting below.
+                // why it is reset to AllSpecifications below.
                 if (!Enum.TryParse<EnumAutomationType>(e.Parameter as string, out enType))
                 {
-                    enType = EnumAutomationType.DataPrinting;
+                    enType = EnumAutomationType.AllSpecifications;
                 }
             }
 

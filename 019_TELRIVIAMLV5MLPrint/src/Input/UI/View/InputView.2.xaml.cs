@@ -64,13 +64,13 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             }
 
             EnumCaptureDataType sortDataType;
-            // The first control column sorts as Qty regardless of the shared sort data type
+            // The first control column sorts as Numeric regardless of the shared sort data type
             // setting.
             if (tornColumnIndex == 0)
             {
                 // 數量欄需要與其它欄位排序型態分開
                 // 既使使用者設定了共用的「排序資料型態」，這欄也要採用數值型作排序。
-                sortDataType = EnumCaptureDataType.Qty;
+                sortDataType = EnumCaptureDataType.Numeric;
             }
             else
             {
@@ -101,7 +101,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             // In header-popup mode each column gets its own AutoFilterValue, and the method
             // returns before any combined FilterCriteria is built.
             if (MLPrint.Manager.App.OptionData.InputSettings.FilterCondition
-                == EnumFilterCondition.HeaderFilterPopup)
+                == EnumFilterCondition.ANDCondition)
             {
                 // 不顯示清單視窗方法
 

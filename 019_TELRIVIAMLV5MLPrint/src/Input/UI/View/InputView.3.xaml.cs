@@ -813,7 +813,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 
                 // Only text box input columns and combo box or list box edit columns join the row
                 // input list; other field types get no template.
-                if (oColumnObject is ColumnInputControl && (oColumnObject as ColumnInputControl).InputFieldType == EnumInputFieldType.TextBox)
+                if (oColumnObject is ColumnInputControl && (oColumnObject as ColumnInputControl).InputFieldType == EnumInputFieldType.Input)
                 {
                     ColumnInputControl oInputControl = oColumnObject as ColumnInputControl;
                     if (oInputControl != null)
@@ -822,8 +822,8 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                         this.SetRowInputFieldTemplate(oInputControl);
                     }
                 }
-                else if (oColumnObject is ColumnInputEditControl && ((oColumnObject as ColumnInputEditControl).InputFieldType == EnumInputFieldType.ComboBox
-                    || (oColumnObject as ColumnInputEditControl).InputFieldType == EnumInputFieldType.ListBox))
+                else if (oColumnObject is ColumnInputEditControl && ((oColumnObject as ColumnInputEditControl).InputFieldType == EnumInputFieldType.EditDisplay
+                    || (oColumnObject as ColumnInputEditControl).InputFieldType == EnumInputFieldType.EditDisplay))
                 {
                     ColumnInputEditControl oInputControl = oColumnObject as ColumnInputEditControl;
                     if (oInputControl != null)

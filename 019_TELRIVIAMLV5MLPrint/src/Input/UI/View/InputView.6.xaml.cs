@@ -199,7 +199,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                                 eTextChangingTriggerForOriginalObject = oEditor.TextChangingTrigger;
                                 // Marks the coming text change as caused by the owner control; the
                                 // previous trigger is restored right after the call.
-                                oEditor.TextChangingTrigger = EnumTextChangingTrigger.OwnerControlChanged;
+                                oEditor.TextChangingTrigger = EnumTextChangingTrigger.SetAutoValue;
                             }
 
                             Manager.Input.SetInitialRowValue(ViewModel.CurrentPageInfo, nListIndex, oSourceControl.InputItem.ObjectID, true);
@@ -217,9 +217,9 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                             if (oEditor != null)
                             {
                                 eTextChangingTriggerForOriginalObject = oEditor.TextChangingTrigger;
-                                // A copied value gets its own trigger kind, NewRowCopyInputData,
+                                // A copied value gets its own trigger kind, SetAutoValue,
                                 // which differs from the one used for an initial value.
-                                oEditor.TextChangingTrigger = EnumTextChangingTrigger.NewRowCopyInputData;
+                                oEditor.TextChangingTrigger = EnumTextChangingTrigger.SetAutoValue;
                             }
 
                             // The same visible-to-list mapping as in the check above, so the value
@@ -506,7 +506,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                             EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = oHeaderInputControl.InputField.TextChangingTrigger;
                             // Marks the write as an owner-control change and then restores the
                             // field's own trigger.
-                            oHeaderInputControl.InputField.TextChangingTrigger = EnumTextChangingTrigger.OwnerControlChanged;
+                            oHeaderInputControl.InputField.TextChangingTrigger = EnumTextChangingTrigger.SetAutoValue;
                             Manager.Input.SetInitialHeaderValue(ViewModel.CurrentPageInfo, oHeaderInputControl.InputItem.ObjectID, true);
                             oHeaderInputControl.InputField.TextChangingTrigger = eTextChangingTriggerForOriginalObject;
                         }
@@ -606,7 +606,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                         if (oEditor != null)
                         {
                             eTextChangingTriggerForOriginalObject = oEditor.TextChangingTrigger;
-                            oEditor.TextChangingTrigger = EnumTextChangingTrigger.OwnerControlChanged;
+                            oEditor.TextChangingTrigger = EnumTextChangingTrigger.SetAutoValue;
                         }
                         
                             Manager.Input.SetInitialRowValue(ViewModel.CurrentPageInfo, nNowListIndex, oTargetControl.InputItem.ObjectID, true);

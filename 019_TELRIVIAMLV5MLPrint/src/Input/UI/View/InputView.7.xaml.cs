@@ -816,7 +816,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                 {
                     if (Manager.File != null && Manager.File.MLFile != null)
                     {
-                        if (Manager.File.MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.NXLJ, false))
+                        if (Manager.File.MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.MLV6, false))
                         {
                             ExcelSettings oExcelSettings = Manager.Input.GetExcelSettings();
 

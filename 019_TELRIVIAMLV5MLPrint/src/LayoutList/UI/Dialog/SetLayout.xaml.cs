@@ -77,10 +77,10 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 			var isExpansion = false;
 			var isExpansionGlobal = false;
 			if (oLayoutFile != null)
-				isExpansion = oLayoutFile.IsFileVersionAtLeast(7, EnumMLFileFormat.BinV1);
+				isExpansion = oLayoutFile.IsFileVersionAtLeast(7, EnumMLFileFormat.MLV6);
 
 			if (oGlobalFile != null)
-				isExpansionGlobal = oGlobalFile.IsFileVersionAtLeast(7, EnumMLFileFormat.BinV1);
+				isExpansionGlobal = oGlobalFile.IsFileVersionAtLeast(7, EnumMLFileFormat.MLV6);
 
 			this.m_oSelectPrinterPage = new TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages.SelectPrinter();
 			this.m_oSetHeadTailPage = new TELRIVIA.MLV5.Common.Input.UI.PrintActionPages.SetHeadTailPage(
@@ -126,7 +126,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 			}
 
 			//プリンター選択ページの表示後に実行する処理を登録
-			if (MyData.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.ML)
+			if (MyData.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.ColorPrinter)
 			{
 				// If the design has no saved ticket, one is built from the selected printer and
 				// its driver. This gives the Properties button and OK a ticket to edit and save
@@ -426,7 +426,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 				return;
 			if (MyData.DesignSettings == null)
 				return;
-			if (MyData.DesignSettings.DeviceType != TELRIVIA.MLV5.Common.Design.EnumDeviceType.ML)
+			if (MyData.DesignSettings.DeviceType != TELRIVIA.MLV5.Common.Design.EnumDeviceType.ColorPrinter)
 				return;
 
 			// Properties is available only for ML designs whose current printer model passes
@@ -478,7 +478,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 
 			// The ticket edited in the Properties dialog is stored only for ML designs and only
 			// once every check has passed.
-			if (MyData.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.ML)
+			if (MyData.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.ColorPrinter)
 			{
 				MyData.DesignSettings.OutputPrintTicket = m_oPrintTicket;
 			}
@@ -531,7 +531,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 						grdCloudButton.Visibility = System.Windows.Visibility.Visible;
 					}
 
-					if (MyData.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.ML)
+					if (MyData.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.ColorPrinter)
 					{
 						btnProperty.Visibility = System.Windows.Visibility.Visible;
 					}

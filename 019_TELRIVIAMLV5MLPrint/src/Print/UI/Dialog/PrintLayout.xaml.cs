@@ -253,7 +253,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
         /// <returns></returns>
         public EnumResult ShowPrintLayoutDialog()
         {
-            bool bIsPPLB = this.MyData.DesignSettings.DeviceType == EnumDeviceType.PPLB;
+            bool bIsPPLB = this.MyData.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter;
 
             //-- 6.0.0.0 #5573 add
             this.UpdateLayout();
@@ -1026,7 +1026,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
 
                     // Changing the printer rebuilds the PPLB ticket from the new printer's
                     // settings, discarding edits made for the previous one.
-                    if (MyData.DesignSettings.DeviceType == EnumDeviceType.PPLB)
+                    if (MyData.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
                     {
                         System.Drawing.Printing.PrinterSettings oPrinterSetting = MyData.DesignSettings.LayoutDesignSettings.CreateOutputPrinterSettings(MyData.PrinterName, Printer.GetDriverName(MyData.PrinterName));
                         m_oPrintTicket = Printer.ConvertPrinterSettingsToPrintTicker(oPrinterSetting);
@@ -1084,7 +1084,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
                 }
                 // Driver properties are offered only for PPLB devices, and not while
                 // output-to-file is checked.
-                if (MyData.DesignSettings == null || MyData.DesignSettings.DeviceType != EnumDeviceType.PPLB)
+                if (MyData.DesignSettings == null || MyData.DesignSettings.DeviceType != EnumDeviceType.ColorPrinter)
                 {
                     return;
                 }
@@ -1114,7 +1114,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
                     {
                         return;
                     }
-                    if (MyData.DesignSettings == null || MyData.DesignSettings.DeviceType != EnumDeviceType.PPLB)
+                    if (MyData.DesignSettings == null || MyData.DesignSettings.DeviceType != EnumDeviceType.ColorPrinter)
                     {
                         return;
                     }
@@ -1159,7 +1159,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
 
                     // For PPLB the ticket edited through the Properties button is converted back
                     // and stored in the design settings only once the dialog is accepted.
-                    if (MyData.DesignSettings.DeviceType == EnumDeviceType.PPLB)
+                    if (MyData.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
                     {
                         System.Drawing.Printing.PrinterSettings oPrinterSetting = Printer.ConvertPrintTicketToPrinterSettigns(MyData.PrinterName, m_oPrintTicket);
                         MyData.DesignSettings.UpdatePrinterDriver(oPrinterSetting, Printer.GetDriverName(MyData.PrinterName), true);
