@@ -9,7 +9,6 @@ using TELRIVIA.MLV5.Controls;
 using System.Xml.Serialization;
 using TELRIVIA.MLV5.MLPrint.App.Data;
 using TELRIVIA.MLV5.Common.Date.UI.Dialog;
-using TELRIVIA.MLV5.Common.Date.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.App
 {
@@ -25,7 +24,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 		/// Held only in memory; EditDefault swaps this whole instance on OK rather than editing it,
 		/// so the dialog works on a clone and Cancel leaves it untouched.
 		/// </summary>
-		private Common.Date.Data.Default m_oDefault = new Common.Date.Data.Default();
+		private Data.Default m_oDefault = new Data.Default();
 
         /// <summary>
         /// 初期化
@@ -99,7 +98,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 			get => m_oOption;
 		}
 
-        public Common.Date.Data.Default Default
+        public Data.Default Default
 		{
 			get => m_oDefault;
 		}
@@ -204,7 +203,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 		{
 			var window = new UI.Dialog.Default
 			{
-				DataContext = m_oDefault.Clone() as Common.Date.Data.Default,
+				DataContext = m_oDefault.Clone() as Data.Default,
 			};
 
 			window.Width = m_oWindowSettings.SizeSettings.DefaultDialogWidth;
@@ -240,7 +239,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
             // Only OK adopts the edited clone; Cancel or any other result discards the date edits.
             if (result == EnumResult.OK)
 			{
-				m_oDefault = window.DataContext as Common.Date.Data.Default;
+				m_oDefault = window.DataContext as Data.Default;
 			}
 
 			return result;
@@ -324,7 +323,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 				}
 
 				string sError;
-				if (Common.File.Library.SaveFile(OptionFilePath, oData, out sError, FileShare.Read) != Common.File.EnumSaveResult.Saved)
+				if (Common.File.Library.SaveFile(OptionFilePath, oData, out sError, FileShare.Read) != Common.File.EnumSaveResult.Success)
 				{
                     MessageBoxBase.ShowErrorLevelMessage(Common.App.StringResource.MessageBoxText.GetSaveOptionFile(sError), MessageBoxButton.OK, null, "#AppName#");
 					return false;
@@ -364,7 +363,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 				}
 
 				string sError;
-				if (Common.File.Library.SaveFile(WindowSettingsFilePath, m_oWindowSettings, out sError, FileShare.Read) != Common.File.EnumSaveResult.Saved)
+				if (Common.File.Library.SaveFile(WindowSettingsFilePath, m_oWindowSettings, out sError, FileShare.Read) != Common.File.EnumSaveResult.Success)
 				{
                     MessageBoxBase.ShowErrorLevelMessage(Common.App.StringResource.MessageBoxText.GetSaveWindowSettingsFile(sError), MessageBoxButton.OK, null, "#AppName#");
 					return false;
@@ -426,9 +425,9 @@ namespace TELRIVIA.MLV5.MLPrint.App
 			if (!MLPrint.Manager.File.IsOpened) return EnumOperationMode.Closed;
 			switch (MLPrint.Manager.File.FileType)
 			{
-				case EnumFileType.LayoutLabelFile:
+				case EnumFileType.Layout:
 					return EnumOperationMode.PrintLayout;
-				case EnumFileType.SortedLabelFile:
+				case EnumFileType.Sort:
 					return EnumOperationMode.PrintSort;
 				default:// NotSupport
 					// Any file type other than the two label kinds is rejected; the throw reaches

@@ -26,6 +26,10 @@ using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Controls;
 using MLV5DesignData = TELRIVIA.MLV5.Common.Design.Data;
+using ManagerBase = TELRIVIA.MLV5.Common.File.ManagerBase;
+using Library = TELRIVIA.MLV5.Common.File.Library;
+using StringResource = TELRIVIA.MLV5.Common.File.StringResource;
+using ArrayOfCounterItem = TELRIVIA.MLV5.Common.Print.Data.ArrayOfCounterItem;
 
 namespace TELRIVIA.MLV5.MLPrint.File
 {
@@ -212,7 +216,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
             var refLocation = MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation;
             if (MLPrint.Manager.App.IsOnlineLicense == false) refLocation = EnumFileReferenceLocation.Local;
 
-            if (refLocation == EnumFileReferenceLocation.None)
+            if (refLocation == EnumFileReferenceLocation.NotSpecified)
             {
                 if (this.GetFileReferenceLocation(out refLocation) != EnumResult.Success) return EnumResult.Failed;
             }
@@ -240,7 +244,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
             var refLocation = MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation;
             if (MLPrint.Manager.App.IsOnlineLicense == false) refLocation = EnumFileReferenceLocation.Local;
 
-            if (refLocation == EnumFileReferenceLocation.None)
+            if (refLocation == EnumFileReferenceLocation.NotSpecified)
             {
                 if (this.GetFileReferenceLocation(out refLocation) != EnumResult.Success) return EnumResult.Failed;
             }
@@ -273,7 +277,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
             var refLocation = MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation;
             if (MLPrint.Manager.App.IsOnlineLicense == false) refLocation = EnumFileReferenceLocation.Local;
 
-            if (refLocation == EnumFileReferenceLocation.None)
+            if (refLocation == EnumFileReferenceLocation.NotSpecified)
             {
                 if (this.GetFileReferenceLocation(out refLocation) != EnumResult.Success) return EnumResult.Failed;
             }
@@ -356,7 +360,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
             FileStream oFileStream = null;
 
-            var eOpenState = EnumOpenState.Open;
+            var eOpenState = EnumOpenState.OpenedEditOK;
             try
             {
                 if (!System.IO.File.Exists(sFilePath))
@@ -375,7 +379,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 // printing.
                 if (bReferOnly == true)
                 {
-                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.ReadOnly, out sError);
+                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                     if (oFileStream == null)
                     {
                         sError = string.Format(base.GetString(Const.ResourceKey.MessageBoxText.E_OpenFailed), sError);
@@ -383,7 +387,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                         return EnumResult.Error;
                     }
 
-                    eOpenState = EnumOpenState.ReadOnly;
+                    eOpenState = EnumOpenState.OpenedReferOnly;
                 }
                 else if (Library.CheckReadOnly(sFilePath))
                 {
@@ -397,14 +401,14 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
                     if (MessageBoxBase.ShowQuestionLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.Q_OpenReadOnly), MessageBoxButton.OKCancel, null) == MessageBoxResult.Cancel) return EnumResult.Failed;
 
-                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.ReadOnly, out sError);
+                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                     if (oFileStream == null)
                     {
                         MessageBoxBase.ShowErrorLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.E_OpenFailed, sError));
                         return EnumResult.Error;
                     }
 
-                    eOpenState = EnumOpenState.ReadOnly;
+                    eOpenState = EnumOpenState.OpenedReferOnly;
                 }
                 else
                 {
@@ -419,14 +423,14 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
                         if (MessageBoxBase.ShowQuestionLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.Q_OpenReferOnly), MessageBoxButton.OKCancel, null) == MessageBoxResult.Cancel) return EnumResult.Failed;
 
-                        oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.ReadOnly, out sError);
+                        oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                         if (oFileStream == null)
                         {
                             MessageBoxBase.ShowErrorLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.E_OpenFailed, sError));
                             return EnumResult.Error;
                         }
 
-                        eOpenState = EnumOpenState.ReadOnly;
+                        eOpenState = EnumOpenState.OpenedReferOnly;
                     }
                 }
 
@@ -469,20 +473,20 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 if (!bPrint)
                 {
                     // Files are readable if their version is at or below what this build supports:
-                    // ML920 files are checked on MLFileVersion and ML500 files on FileVersion. A
+                    // MLV6 files are checked on MLFileVersion and MLV5 files on FileVersion. A
                     // newer file asks the user whether to continue, and cancelling aborts the
                     // open. Files from any other product fall through both branches unchecked.
-                    if ((oMLFile.CreatorProductName == EnumMLFileFormat.ML920.ToString() && oMLFile.MLFileVersion <= Common.File.Data.MLFile.ApplicationFileVersionMLV6)
-                        || (oMLFile.CreatorProductName == EnumMLFileFormat.ML500.ToString() && oMLFile.FileVersion <= Common.File.Data.MLFile.ApplicationFileVersion))
+                    if ((oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && oMLFile.MLFileVersion <= Common.File.Data.MLFile.ApplicationFileVersionMLV6)
+                        || (oMLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && oMLFile.FileVersion <= Common.File.Data.MLFile.ApplicationFileVersion))
                     {
                         // 下位互換性有り
                     }
-                    else if (oMLFile.CreatorProductName == EnumMLFileFormat.ML920.ToString() && oMLFile.MLFileVersion > Common.File.Data.MLFile.ApplicationFileVersionMLV6
-                        || oMLFile.CreatorProductName == EnumMLFileFormat.ML500.ToString() && oMLFile.FileVersion > Common.File.Data.MLFile.ApplicationFileVersion)
+                    else if (oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && oMLFile.MLFileVersion > Common.File.Data.MLFile.ApplicationFileVersionMLV6
+                        || oMLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && oMLFile.FileVersion > Common.File.Data.MLFile.ApplicationFileVersion)
                     {
                         // 下位互換性がない
                         int version = oMLFile.FileVersion;
-                        if (oMLFile.CreatorProductName == EnumMLFileFormat.ML920.ToString()) version = oMLFile.MLFileVersion;
+                        if (oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString()) version = oMLFile.MLFileVersion;
                         MessageBoxForwardCompatible messageBox = new MessageBoxForwardCompatible(string.Format(StringResource.MessageBoxText.NewVersion, oMLFile.GetLastUpdateApplicationVersion(), version, oMLFile.CreatorProductName))
                         {
                             WindowStartupLocation = WindowStartupLocation.CenterScreen
@@ -561,7 +565,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 // デバイス種類によるプリンタードライバーの設定
                 if (oMLFile.DesignSettings != null)
                 {
-                    if (oMLFile.DesignSettings.DeviceType == Common.Design.EnumDeviceType.LabelPrinter)
+                    if (oMLFile.DesignSettings.DeviceType == Common.Design.EnumDeviceType.TelriviaPrinter)
                     {
                         MLPrint.Manager.Printer.EnablePrinterDriver = false;
                     }
@@ -733,9 +737,9 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 // clear FilePath and MLFile, but the timestamp reset at the end still needs them.
                 m_bFilePath_Closing = this.FilePath;
                 m_bDetachPrintingInfo_Closing = false;
-                // Only files of ML920 format version 1 or later carry the detach setting. For
+                // Only files of MLV6 format version 1 or later carry the detach setting. For
                 // older files the flag stays false, so no sync and no timestamp reset happen.
-                if (this.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.ML920))
+                if (this.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6))
                 {
                     try
                     {
@@ -765,7 +769,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 MLPrint.Manager.Input.UpdateDisplaySettings();
 
                 // ラベル情報ファイル(外部出力) に切り出していたものを取得し、新しいものと比較する
-                if (this.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.ML920))
+                if (this.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6))
                 {
                     // 同期が必要かどうか
                     bool bIsSyncNeeded = IsDetachedPrintingInfoChanged();
@@ -887,7 +891,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
             }
 
             // データ変更状態の場合
-            if (this.IsEditing && this.OpenState == EnumOpenState.Open)
+            if (this.IsEditing && this.OpenState == EnumOpenState.OpenedEditOK)
             {
                 string sError;
 
@@ -1011,7 +1015,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
             MLFile oMLFile = null;
 
-            var oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.ReadOnly, out sError);
+            var oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
             if (oFileStream == null) return null;
 
             try
@@ -1026,15 +1030,15 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
             // A newer referenced file is still used, but a warning is recorded instead of a
             // prompt, since this may run while printing.
-            if ((oMLFile.CreatorProductName == EnumMLFileFormat.ML920.ToString() && oMLFile.MLFileVersion > Common.File.Data.MLFile.ApplicationFileVersionMLV6)
-                    || (oMLFile.CreatorProductName == EnumMLFileFormat.ML500.ToString() && oMLFile.FileVersion > Common.File.Data.MLFile.ApplicationFileVersion))
+            if ((oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && oMLFile.MLFileVersion > Common.File.Data.MLFile.ApplicationFileVersionMLV6)
+                    || (oMLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && oMLFile.FileVersion > Common.File.Data.MLFile.ApplicationFileVersion))
             {
                 // 下位互換性なし
                 MLPrint.Manager.Error.Add("Wrn00000001", sFilePath);
             }
 
             // 読み込んだファイルを追加
-            m_oReferFiles.Add(new MLFileInfo(sFilePath, oMLFile));
+            m_oReferFiles.Add(new MLFileInfo(sFilePath, oMLFile, null));
 
             return oMLFile;
         }
@@ -1061,9 +1065,9 @@ namespace TELRIVIA.MLV5.MLPrint.File
         //******************************************
         public override EnumLoadResult LoadReferFiles()
         {
-            // Always returns Unresolved. Reference files are loaded one at a time through
+            // Always returns OK. Reference files are loaded one at a time through
             // GetReferFile.
-            return EnumLoadResult.Unresolved;
+            return EnumLoadResult.OK;
         }
         #endregion
 
@@ -1211,7 +1215,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
         {
             sFileName = string.Empty;
 
-            var fileDialogType = EnumFileDialogType.Open;
+            var fileDialogType = EnumFileDialogType.OpenSortOrLayout;
             var title = base.GetString(Const.ResourceKey.FileDialog.OpenTitle);
             var filter = base.GetString(Const.ResourceKey.FileDialog.OpenFilter);
 
@@ -1292,17 +1296,17 @@ namespace TELRIVIA.MLV5.MLPrint.File
             // only then is the user asked. Answering with "don't ask again" saves the choice to
             // the options.
             base.GetFileReferenceLocation(out eFileReferenceLocation);
-            if (eFileReferenceLocation != EnumFileReferenceLocation.None) return EnumResult.Success;
+            if (eFileReferenceLocation != EnumFileReferenceLocation.NotSpecified) return EnumResult.Success;
 
             // オプション設定の参照位置が設定されている場合
-            if (MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation != EnumFileReferenceLocation.None)
+            if (MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation != EnumFileReferenceLocation.NotSpecified)
             {
                 eFileReferenceLocation = MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation;
                 return EnumResult.Success;
             }
 
             // 確認ダイアログを表示
-            var dialog = new SaveBrowseDialog(SasDialogType.OpenWithMLFileDialog);
+            var dialog = new SaveBrowseDialog(SasDialogType.Open);
             dialog.ShowDialog();
 
             try
@@ -1317,7 +1321,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 else
                 {
                     // Cancel
-                    if (dialog.FileReferenceLocation == EnumFileReferenceLocation.None) return EnumResult.Failed;
+                    if (dialog.FileReferenceLocation == EnumFileReferenceLocation.NotSpecified) return EnumResult.Failed;
 
                     // Local
                     if (dialog.FileReferenceLocation == EnumFileReferenceLocation.Local) eFileReferenceLocation = EnumFileReferenceLocation.Local;

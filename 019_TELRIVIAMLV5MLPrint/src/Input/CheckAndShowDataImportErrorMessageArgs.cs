@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using TELRIVIA.MLV5.Common.Configs;
-using TELRIVIA.MLV5.Common.Doc;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.MLPrint.Common;
+using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
 
 namespace TELRIVIA.MLV5.MLPrint.Input
 {

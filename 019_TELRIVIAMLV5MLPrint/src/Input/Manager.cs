@@ -24,7 +24,6 @@ using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Input.Data.InputData;
-using TELRIVIA.MLV5.Common.Input.Data.Lib;
 using TELRIVIA.MLV5.Common.Input.UI.Dialog;
 using TELRIVIA.MLV5.Common.InputSetting;
 using TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls;
@@ -33,10 +32,11 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Common.Windows;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPrint.Input.Data;
-using TELRIVIA.MLV5.MLPrint.Input.UI.Dialog;
 using TELRIVIA.MLV5.MLPrint.Input.UI.View;
 using TELRIVIA.MLV5.MLPrint.Windows;
 using LibFile = TELRIVIA.MLV5.Common.File.Library;
+using ManagerBase = TELRIVIA.MLV5.Common.Input.ManagerBase;
+using Environment = System.Environment;
 
 namespace TELRIVIA.MLV5.MLPrint.Input
 {
@@ -168,7 +168,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         private ProgressMessage m_oProgressMessage;
         private MLEdit m_oMLEdit;
 
-        private EnumCaptureDataType m_eSortDataType = EnumCaptureDataType.DataType;
+        private EnumCaptureDataType m_eSortDataType = EnumCaptureDataType.Numeric;
         private readonly object m_oLockObject = new object();
         private bool m_bIsFilterInitialize;
         #endregion
@@ -784,16 +784,16 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         {
             CloseContextMenu();
 
-            EnumSetPrintActionType eType = EnumSetPrintActionType.SortPrint;
-            if (TELRIVIA.MLV5.MLPrint.Manager.File.FileType == EnumFileType.SortMLF)
+            EnumSetPrintActionType eType = EnumSetPrintActionType.MLPrintLayout;
+            if (TELRIVIA.MLV5.MLPrint.Manager.File.FileType == EnumFileType.Sort)
             {
-                eType = EnumSetPrintActionType.SortLayoutPrint;
+                eType = EnumSetPrintActionType.MLPrintSort;
             }
 
             // A clone is edited, so cancelling the dialog leaves the stored settings unchanged.
             PrintOperationSettings oSetting = (PrintOperationSettings)GetPrintOperationSettings().Clone();
             // 多面動作
-            if (eType == EnumSetPrintActionType.SortPrint)
+            if (eType == EnumSetPrintActionType.MLPrintLayout)
             {
                 oSetting.IsMultiple = TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.DesignSettings.MultipleSettings.IsMultiple;
             }
@@ -840,7 +840,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         /// ODBCを設定する
         /// </summary>
         /// <returns>成否</returns>
-        public override TELRIVIA.MLV5.Common.EnumResult SetOdbc()
+        public override EnumResult SetOdbc()
         {
             CloseContextMenu();
 
@@ -852,7 +852,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             return eResult;
         }
 
-        public override TELRIVIA.MLV5.Common.EnumResult SetExcel()
+        public override EnumResult SetExcel()
         {
             CloseContextMenu();
 
@@ -889,7 +889,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         public TELRIVIA.MLV5.Common.Variable.Data.VariableItem GetVariable(EnumVariableReference eReference,
             VariableNumber oVariableNumber)
         {
-            if (eReference == EnumVariableReference.Layout)
+            if (eReference == EnumVariableReference.Local)
             {
                 if (TELRIVIA.MLV5.MLPrint.Manager.File == null)
                 {
@@ -952,11 +952,11 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             // other setting leaves data source values unchanged.
             switch (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.DateConvertSettings.DateConvertType)
             {
-                case EnumDateConvertType.AutoYearConvert:
-                    oRInfo.ReplaceType = EnumReplaceType.TransformationYear;
+                case EnumDateConvertType.BaseDate:
+                    oRInfo.ReplaceType = EnumReplaceType.BaseDateTime;
                     break;
-                case EnumDateConvertType.AutoEraConvert:
-                    oRInfo.ReplaceType = EnumReplaceType.TransformationEraYear;
+                case EnumDateConvertType.SystemDate:
+                    oRInfo.ReplaceType = EnumReplaceType.SystemDateTime;
                     break;
                 default:
                     oRInfo.ReplaceType = EnumReplaceType.None;
@@ -1065,8 +1065,8 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             finally
             {
                 ViewModel.AllCommandCanExecute();
-                TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintLayoutOrPreview);
-                TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.ChangeLayoutOrPreview);
+                TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintStart);
+                TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.Preview);
                 ViewModel.PropertyChanged += InputViewModel_PropertyChanged;
             }
         }
@@ -1114,7 +1114,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         /// 外部データファイルを読み込む
         /// </summary>
         /// <returns>結果</returns>
-        public Common.EnumResult ReadFile()
+        public EnumResult ReadFile()
         {
             CloseContextMenu();
 
@@ -1126,13 +1126,13 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             // パスが存在しない、また、再印刷後連続印刷じゃない場合
             if (string.IsNullOrEmpty(sFileName) || !System.IO.File.Exists(sFileName) || InputSettings.PrintOperationSettings.OtherSettings.IsFileDialog)
             {
-                CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.InputExternalFile);
+                CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectInputData);
                 oDialog.Title = GetString(Const.ResourceKeys.OpenExternalFileDialog.Title);
                 oDialog.FileName = sFileName;
-                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.VariableLength)
+                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
                 {
                     oDialog.Filter = GetString(Const.ResourceKeys.OpenExternalFileDialog.VariableTypeFilter);
-                    oDialog.CustomFuncion = EnumFileDialogCustomFuncion.ExternalFileEnc;
+                    oDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
                     oDialog.EncodeType = InputSettings.ExternalFileSettings.VariableFileSettings.EncodingType;
                     if (!string.IsNullOrEmpty(oDialog.FileName))
                     {
@@ -1179,7 +1179,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
                 // The encoding chosen in the dialog is kept only for variable-length files,
                 // because fixed-length files do not offer the choice.
-                if (oDialog.CustomFuncion == EnumFileDialogCustomFuncion.ExternalFileEnc)
+                if (oDialog.CustomFuncion == EnumFileDialogCustomFuncion.Encoding)
                 {
                     InputSettings.ExternalFileSettings.VariableFileSettings.EncodingType = oDialog.EncodeType;
                 }
@@ -1238,7 +1238,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 ReplaceDateTime oRInfo = TELRIVIA.MLV5.MLPrint.Manager.Input.GetDataSourceValueReplaceInfo();
                 ArrayOfVariable arrayLV = TELRIVIA.MLV5.MLPrint.Manager.File.MLFile != null ? TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.Variables : null;
                 ArrayOfVariable arrayGV = TELRIVIA.MLV5.MLPrint.Manager.File.GlobalFile != null ? TELRIVIA.MLV5.MLPrint.Manager.File.GlobalFile.Variables : null;
-                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.VariableLength)
+                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
                 {
 
                     LoadExternalVariableLengthFile(sExternalFilePath, ViewModel.CurrentFieldInfos, oRInfo, arrayLV, arrayGV, out sNewDataFolder);
@@ -1336,13 +1336,13 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             // 外部データファイルを書き込む？
             if (bWriteFile)
             {
-                CustomSaveFileDialog oDialog = CustomSaveFileDialog.Create(EnumFileDialogType.SaveExternalFileByInput);
+                CustomSaveFileDialog oDialog = CustomSaveFileDialog.Create(EnumFileDialogType.SaveInputData);
                 oDialog.Title = GetString(Const.ResourceKeys.SaveExternalFileDialog.Title);
                 oDialog.FileName = sFilePath;
-                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.VariableLength)
+                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
                 {
                     oDialog.Filter = GetString(Const.ResourceKeys.SaveExternalFileDialog.VariableTypeFilter);
-                    oDialog.CustomFuncion = EnumFileDialogCustomFuncion.ExternalFileEnc;
+                    oDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
                     oDialog.EncodeType = InputSettings.ExternalFileSettings.VariableFileSettings.EncodingType;
                     if (!string.IsNullOrEmpty(oDialog.FileName))
                     {
@@ -1385,7 +1385,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 InputSettings.ExternalFileSettings.FileName = oDialog.FileName;
                 sFilePath = oDialog.FileName;
 
-                if (oDialog.CustomFuncion == EnumFileDialogCustomFuncion.ExternalFileEnc)
+                if (oDialog.CustomFuncion == EnumFileDialogCustomFuncion.Encoding)
                 {
                     InputSettings.ExternalFileSettings.VariableFileSettings.EncodingType = oDialog.EncodeType;
                 }
@@ -1397,7 +1397,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             // 外部ファイルを書き込む
             try
             {
-                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.VariableLength)
+                if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
                 {
                     // All pages are written from the page info files. That is why SaveData runs
                     // first, so the current page's edits are included.
@@ -1416,7 +1416,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             {
                 HandleException(oException, false);
                 TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExternalFileFailed, oException.Message),
-                    MessageBoxButton.OK, App: "#AppName#");
+                    MessageBoxButton.OK, Caption: "#AppName#");
                 return EnumResult.NG;
             }
         }
@@ -1469,7 +1469,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     // The per-read Excel dialog setting exists only from file format 5. On older
                     // files, or if reading the setting fails, no dialog is shown and the
                     // configured workbook is used.
-                    if (TELRIVIA.MLV5.MLPrint.Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.ExportImportExcelFile))
+                    if (TELRIVIA.MLV5.MLPrint.Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.MLV6))
                     {
                         bOpenExcelFileDialog = InputSettings.PrintOperationSettings.OtherSettings.IsExcelDialog;
                     }
@@ -1479,7 +1479,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 }
                 if (bOpenExcelFileDialog)
                 {
-                    CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.InputExcelFile);
+                    CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectExcel);
                     oDialog.Title = GetString(Const.ResourceKeys.OpenExcelFileDialog.Title);
                     oDialog.FileName = TELRIVIA.MLV5.MLPrint.Manager.File.GetLoadSaveFilePath(InputSettings.ExcelSettings.FileName);
                     oDialog.Filter = GetString(Const.ResourceKeys.OpenExcelFileDialog.Filter);
@@ -1500,7 +1500,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     catch (Exception ex)
                     {
                         TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ExcelFileLoadFailed, ex.Message),
-                            MessageBoxButton.OK, App: "#AppName#");
+                            MessageBoxButton.OK, Caption: "#AppName#");
                         HandleException(ex, false);
                         return EnumResult.NG;
                     }
@@ -1512,7 +1512,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     if (string.IsNullOrWhiteSpace(InputSettings.ExcelSettings.TableName))
                     {
                         TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ExcelFileSettingsInvalid),
-                            MessageBoxButton.OK, App: "#AppName#");
+                            MessageBoxButton.OK, Caption: "#AppName#");
                         return EnumResult.NG;
                     }
                     try
@@ -1524,7 +1524,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     catch (ExcelTableNotFoundException)
                     {
                         TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ExcelFileTableNotFound, InputSettings.ExcelSettings.TableName),
-                            MessageBoxButton.OK, App: "#AppName#");
+                            MessageBoxButton.OK, Caption: "#AppName#");
                         return EnumResult.NG;
                     }
                 }
@@ -1558,7 +1558,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             {
                 return false;
             }
-            if (GetPrintOperationSettings().InputOperationSettings.InitialValueHead != EnumInitialValueHead.AtDisplay)
+            if (GetPrintOperationSettings().InputOperationSettings.InitialValueHead != EnumInitialValueHead.Display)
             {
                 return false;
             }
@@ -1586,7 +1586,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         {
             if (oInputItem.IsRow)
             {
-                if (GetPrintOperationSettings().InputOperationSettings.InitialValueRow != EnumInitialValueRow.AtGotFocus)
+                if (GetPrintOperationSettings().InputOperationSettings.InitialValueRow != EnumInitialValueRow.GetFocus)
                 {
                     return false;
                 }
@@ -1594,7 +1594,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             }
             else
             {
-                if (GetPrintOperationSettings().InputOperationSettings.InitialValueHead != EnumInitialValueHead.AtGotFocus)
+                if (GetPrintOperationSettings().InputOperationSettings.InitialValueHead != EnumInitialValueHead.GetFocus)
                 {
                     return false;
                 }
@@ -1622,14 +1622,14 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         {
             if (oInputItem.IsRow)
             {
-                if (GetPrintOperationSettings().InputOperationSettings.InitialValueRow != EnumInitialValueRow.AtLostFocus)
+                if (GetPrintOperationSettings().InputOperationSettings.InitialValueRow != EnumInitialValueRow.LostFocus)
                 {
                     return false;
                 }
             }
             else
             {
-                if (GetPrintOperationSettings().InputOperationSettings.InitialValueHead != EnumInitialValueHead.AtLostFocus)
+                if (GetPrintOperationSettings().InputOperationSettings.InitialValueHead != EnumInitialValueHead.LostFocus)
                 {
                     return false;
                 }
@@ -1806,7 +1806,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         /// <param name="ObjectID">入力オブジェクトID</param>
         /// <param name="IsNofityToView">入力値の変更をビューに通知するかどうか</param>
         /// <returns>初期値が設定された場合はTrue</returns>
-        public bool SetInitialRowValue(PageInfo Page, int RowIndex, string ObjectID, bool IsNofityToView, bool IsNewPage)
+        public bool SetInitialRowValue(PageInfo Page, int RowIndex, string ObjectID, bool IsNofityToView, bool IsNewPage = false)
         {
             TELRIVIA.MLV5.Common.Input.Data.Input oItem;
             if (!GetInputItem(ObjectID, out oItem))
@@ -2384,7 +2384,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                       (ViewModel.CurrentPageInfo.RowValues.Count + oRowValues.Count) > 350000)))
             {
                 TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_OverMaxRowCount, 350000),
-                    MessageBoxButton.OK, App: "#AppName#");
+                    MessageBoxButton.OK, Caption: "#AppName#");
                 return;
             }
 
@@ -2662,7 +2662,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
             ViewModel.AllCommandCanExecute();
             // In real-time layout mode, the preview is redrawn after the page switch has rendered.
-            if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealtimeLayoutView
+            if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealTime
                 && TELRIVIA.MLV5.MLPrint.Manager.App.OperationMode == App.EnumOperationMode.PrintLayout)
             {
                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Render, (System.Action)delegate
@@ -3031,7 +3031,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
                     switch (oParameter)
                     {
-                        case EnumDataClearTarget.ClearAll:
+                        case EnumDataClearTarget.All:
                             if (ViewModel.CurrentPageInfo.HeaderValues != null && ViewModel.CurrentPageInfo.HeaderValues.Values != null)
                             {
                                 // IndexOf finds the first equal value, so duplicates resolve to
@@ -3051,7 +3051,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             DeleteRow(ViewModel.CurrentPageInfo.RowValues.ToList());
                             View.grdCtrlRow.RefreshData();
                             break;
-                        case EnumDataClearTarget.ClearRowArea:
+                        case EnumDataClearTarget.Row:
                             if (ViewModel.CurrentPageInfo.RowValues == null)
                             {
                                 continue;
@@ -3059,7 +3059,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             DeleteRow(ViewModel.CurrentPageInfo.RowValues.ToList());
                             View.grdCtrlRow.RefreshData();
                             break;
-                        case EnumDataClearTarget.ClearPageNumber:
+                        case EnumDataClearTarget.PrintNumber:
 
                             //連番入力項目を解除(存在する場合のみ)
                             TELRIVIA.MLV5.Common.Input.Data.Input oInput = GetInputObjects().GetPrintNumberObject();
@@ -3138,7 +3138,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             {
                 // The import check exists only in file format 3 and later. Reading the setting on
                 // older files may throw, which leaves the check off.
-                if (TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.InputCheckBeforeOutput))
+                if (TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.MLV6))
                 {
                     bCanInputCheck = TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.InputSettings.PrintOperationSettings.InputOperationSettings.IsInputCheckImport;
                 }
@@ -3530,7 +3530,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             {
                 // 検索対象が見つからない場合
                 MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_SearchNotFound),
-                    MessageBoxButton.OK, App: "#AppName#");
+                    MessageBoxButton.OK, Caption: "#AppName#");
                 // Focus is restored after the message box closes. If the search box had focus it
                 // stays there; otherwise the last searched object is refocused.
                 Dispatcher.CurrentDispatcher.BeginInvoke((System.Action)delegate
@@ -3611,7 +3611,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     {
                         HandleException(oException, false);
                         MessageBoxBase.ShowErrorLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_SavePageFailed, oException.Message),
-                            MessageBoxButton.OK, App: "#AppName#");
+                            MessageBoxButton.OK, Caption: "#AppName#");
                     }
                 }
             }
@@ -3631,7 +3631,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 {
                     HandleException(oException, false);
                     MessageBoxBase.ShowErrorLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_LoadPageFailed, oException.Message),
-                        MessageBoxButton.OK, App: "#AppName#");
+                        MessageBoxButton.OK, Caption: "#AppName#");
                     // A load failure is reported and then falls through to creating a blank page.
                     // The user ends up on an empty page rather than keeping the previous page's
                     // data under the new page number.
@@ -3645,7 +3645,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 oNewPageInfo = PageInfo.CreateNewPageInfo(HeaderInputItemsCount, RowInputItemsCount);
 
                 // 新規ページを作成時点の初期値つまり初期値が編集画面の表示時
-                if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueHead == EnumInitialValueHead.AtDisplay)
+                if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueHead == EnumInitialValueHead.Display)
                 {
                     foreach (var oInput in FieldInfos)
                     {
@@ -3669,7 +3669,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 if (!ViewModel.HasHeaderArea && ViewModel.HasRowArea && oNewPageInfo.RowValues != null && View != null)
                 {
                     // 受取時点の初期値の場合
-                    if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueRow == EnumInitialValueRow.AtGotFocus)
+                    if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueRow == EnumInitialValueRow.GetFocus)
                     {
                         // 最初の行
                         IInputViewControl oFirstFocusColumn;
@@ -3744,8 +3744,8 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             }
 
             ViewModel.AllCommandCanExecute();
-            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintLayoutOrPreview);
-            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.ChangeLayoutOrPreview);
+            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintStart);
+            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.Preview);
 
             // Listeners receive the page number before OldPageNumber is updated. OldPageNumber
             // must be updated last, because the next page change uses it to know which page file
@@ -3886,8 +3886,8 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
             // ビューモデルのコマンドの実行可否を更新
             ViewModel.AllCommandCanExecute();
-            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintLayoutOrPreview);
-            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.ChangeLayoutOrPreview);
+            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintStart);
+            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.Preview);
 
             if (SetDataToNewPage != null)
             {
@@ -3916,7 +3916,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 {
                     HandleException(oException, false);
                     MessageBoxBase.ShowErrorLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_LoadPageFailed, oException.Message),
-                        MessageBoxButton.OK, App: "#AppName#");
+                        MessageBoxButton.OK, Caption: "#AppName#");
                     oPageList = null;
                 }
             }
@@ -3927,7 +3927,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 oPageList = PageInfo.CreateNewPageInfo(HeaderInputItemsCount, RowInputItemsCount);
 
                 // 新規ページを作成時点の初期値つまり初期値が編集画面の表示時
-                if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueHead == EnumInitialValueHead.AtDisplay)
+                if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueHead == EnumInitialValueHead.Display)
                 {
                     foreach (var oInput in FieldInfos)
                     {
@@ -3951,7 +3951,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 if (!ViewModel.HasHeaderArea && ViewModel.HasRowArea && oPageList.RowValues != null && View != null)
                 {
                     // 受取時点の初期値の場合
-                    if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueRow == EnumInitialValueRow.AtGotFocus)
+                    if (InputSettings.PrintOperationSettings.InputOperationSettings.InitialValueRow == EnumInitialValueRow.GetFocus)
                     {
                         // 最初の行
                         IInputViewControl oFirstFocusColumn;
@@ -4061,18 +4061,18 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     ImageBrush oImageBrush = new ImageBrush(oSource);
                     switch (InputSettings.DisplaySettings.DisplayImageSettings.ImageLayout)
                     {
-                        case EnumCanvasImageLayout.None:
+                        case EnumCanvasImageLayout.Display:
                             ViewModel.HeaderAreaImageBrush = oImageBrush;
                             break;
                         // Tile and Stretch both use an absolute viewport of the image's own size.
                         // Tile repeats it, while Stretch draws it once at that size.
-                        case EnumCanvasImageLayout.Tileient:
+                        case EnumCanvasImageLayout.Arrange:
                             oImageBrush.Viewport = new Rect(0.0, 0.0, oSource.Width, oSource.Height);
                             oImageBrush.ViewportUnits = BrushMappingMode.Absolute;
                             oImageBrush.TileMode = TileMode.Tile;
                             ViewModel.HeaderAreaImageBrush = oImageBrush;
                             break;
-                        case EnumCanvasImageLayout.Stretch:
+                        case EnumCanvasImageLayout.TopLeft:
                             oImageBrush.Viewport = new Rect(0.0, 0.0, oSource.Width, oSource.Height);
                             oImageBrush.ViewportUnits = BrushMappingMode.Absolute;
                             oImageBrush.TileMode = TileMode.None;
@@ -4526,10 +4526,10 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             FocusBehaviorAfterPrint oFocusSetting = TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.InputSettings.PrintOperationSettings.OtherSettings.FocusBehaviorAfterPrint;
                             switch (oFocusSetting.TargetPosition)
                             {
-                                case EnumFocusPositionAfterPrint.TopLeft:
+                                case EnumFocusPositionAfterPrint.MoveToTop:
                                     SetFocusToTopObject();
                                     break;
-                                case EnumFocusPositionAfterPrint.NextFocus:
+                                case EnumFocusPositionAfterPrint.MoveToSpecifiedItem:
                                     string sObjectID = oFocusSetting.TargetInputObjectID;
                                     var oObject = TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.InputSettings.InputObjects.
                                         Where(i => i is Common.Input.Data.Button || i is Common.Input.Data.Input).
@@ -4567,7 +4567,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                         SetFocusToTopObject();
                                     }
                                     break;
-                                case EnumFocusPositionAfterPrint.AfterLastFocusedField:
+                                case EnumFocusPositionAfterPrint.DontMove:
                                     if (View != null && View.CurrentFocusedObject.IsHead)
                                     {
                                         if (View.CurrentFocusedObject is HeaderButtonControl && View.CurrentFocusedObjectRowIndex >= 0)
@@ -4668,8 +4668,8 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
             // ビューモデルのコマンドの実行可否を更新
             ViewModel.AllCommandCanExecute();
-            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintLayoutOrPreview);
-            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.ChangeLayoutOrPreview);
+            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintStart);
+            TELRIVIA.MLV5.MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.Preview);
 
             if (SetDataToNewPage != null)
             {
@@ -4709,7 +4709,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             string sExternalFilePath = TELRIVIA.MLV5.MLPrint.Manager.File.GetLoadSaveFilePath(InputSettings.ExternalFileSettings.FileName);
 
             EnumResult eResult = EnumResult.NG;
-            if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.VariableLength)
+            if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
             {
                 try
                 {
@@ -4760,7 +4760,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 if (e.Error != null)
                 {
                     TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExternalFileFailed, e.Error.Message),
-                        MessageBoxButton.OK, App: "#AppName#");
+                        MessageBoxButton.OK, Caption: "#AppName#");
                     return;
                 }
                 // A cancelled run (progress window closed) leaves the current data untouched. The
@@ -4800,7 +4800,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                 if (!TELRIVIA.MLV5.MLPrint.Manager.LayoutList.CreateList(oReadExternalFileResult.DataFolder, out sError))
                                 {
                                     TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(sError,
-                                        MessageBoxButton.OK, App: "#AppName#");
+                                        MessageBoxButton.OK, Caption: "#AppName#");
                                 }
                             }
                             else
@@ -4811,7 +4811,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                     LibFile.DeleteFolder(oReadExternalFileResult.DataFolder);
                                     TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExternalFileFailed,
                                         GetString(Const.ResourceKeys.MessageBoxText.W_InputWindow)),
-                                        MessageBoxButton.OK, App: "#AppName#");
+                                        MessageBoxButton.OK, Caption: "#AppName#");
                                     return;
                                 }
                                 // ReadData returns the previous page folder here, which is now
@@ -4823,7 +4823,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                 CheckAndShowDataImportErrorMessageList();
 
                                 // 外部データ読み込み後にプレビュー表示ジョブを投げる
-                                if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealtimeLayoutView)
+                                if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealTime)
                                 {
                                     Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Render, (System.Action)delegate
                                     {
@@ -4835,7 +4835,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
                         case EnumResult.NG:
                             TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExternalFileFailed,
-                                oReadExternalFileResult.Error), MessageBoxButton.OK, App: "#AppName#");
+                                oReadExternalFileResult.Error), MessageBoxButton.OK, Caption: "#AppName#");
                             break;
                     }
                 }
@@ -4919,7 +4919,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 if (e.Error != null)
                 {
                     TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadOdbcFailed, e.Error.Message),
-                        MessageBoxButton.OK, App: "#AppName#");
+                        MessageBoxButton.OK, Caption: "#AppName#");
                     return;
                 }
                 if (e.Cancelled)
@@ -4942,7 +4942,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                 LibFile.DeleteFolder(oReadOdbcResult.DataFolder);
                                 TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadOdbcFailed,
                                     GetString(Const.ResourceKeys.MessageBoxText.W_InputWindow)),
-                                    MessageBoxButton.OK, App: "#AppName#");
+                                    MessageBoxButton.OK, Caption: "#AppName#");
                                 return;
                             }
                             LibFile.DeleteFolder(sNewDataFolder);
@@ -4951,7 +4951,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             CheckAndShowDataImportErrorMessageList();
 
                             // 外部データ読み込み後にプレビュー表示ジョブを投げる
-                            if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealtimeLayoutView)
+                            if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealTime)
                             {
                                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Render, (System.Action)delegate
                                 {
@@ -4962,7 +4962,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
                         case EnumResult.NG:
                             TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadOdbcFailed,
-                                oReadOdbcResult.Error), MessageBoxButton.OK, App: "#AppName#");
+                                oReadOdbcResult.Error), MessageBoxButton.OK, Caption: "#AppName#");
                             break;
                     }
                 }
@@ -5044,7 +5044,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 if (e.Error != null)
                 {
                     TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExcelFailed, e.Error.Message),
-                        MessageBoxButton.OK, App: "#AppName#");
+                        MessageBoxButton.OK, Caption: "#AppName#");
                     return;
                 }
                 if (e.Cancelled)
@@ -5066,7 +5066,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             {
                                 LibFile.DeleteFolder(oReadExcelResult.DataFolder);
                                 TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExcelFailed,
-                                    GetString(Const.ResourceKeys.MessageBoxText.W_InputWindow)), MessageBoxButton.OK, App: "#AppName#");
+                                    GetString(Const.ResourceKeys.MessageBoxText.W_InputWindow)), MessageBoxButton.OK, Caption: "#AppName#");
                                 return;
                             }
                             LibFile.DeleteFolder(sNewDataFolder);
@@ -5075,7 +5075,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             CheckAndShowDataImportErrorMessageList();
 
                             // 外部データ読み込み後にプレビュー表示ジョブを投げる
-                            if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealtimeLayoutView)
+                            if (TELRIVIA.MLV5.MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealTime)
                             {
                                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Render, (System.Action)delegate
                                 {
@@ -5086,7 +5086,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
 
                         case EnumResult.NG:
                             TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExcelFailed,
-                                oReadExcelResult.Error), MessageBoxButton.OK, App: "#AppName#");
+                                oReadExcelResult.Error), MessageBoxButton.OK, Caption: "#AppName#");
                             break;
                     }
                 }

@@ -18,6 +18,8 @@ using TELRIVIA.MLV5.MLPrint.InternalData.Dialog;
 using TELRIVIA.MLV5.MLPrint.InternalData.UI.View;
 using ManagerBase = TELRIVIA.MLV5.Common.InternalData.ManagerBase;
 using MLPrintManager = TELRIVIA.MLV5.MLPrint.Manager;
+using EnumOperationMode = TELRIVIA.MLV5.MLPrint.App.EnumOperationMode;
+using Library = TELRIVIA.MLV5.Common.File.Library;
 
 namespace TELRIVIA.MLV5.MLPrint.InternalData
 {
@@ -681,7 +683,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
             // the default.
             switch (eNewOrder)
             {
-                case EnumSortOrder.NoSort:
+                case EnumSortOrder.None:
                     return EnumResult.Fail;
 
                 case EnumSortOrder.Ascending:
@@ -1031,7 +1033,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
                                 }
 
                                 // X-Transのリアルタイムプレビュー更新
-                                if (MLPrintManager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.XTrans &&
+                                if (MLPrintManager.App.OptionData.PrintSettings.PreviewType == Common.Preview.EnumPreviewType.RealTime &&
                                     MLPrintManager.App.OperationMode == EnumOperationMode.PrintLayout)
                                 {
                                     // プレビュー更新

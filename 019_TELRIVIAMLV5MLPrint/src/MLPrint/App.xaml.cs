@@ -7,6 +7,7 @@ using TELRIVIA.MLV5.Common.Transfer;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPrint;
 using TELRIVIA.MLV5.MLPrint.App;
+using Manager = TELRIVIA.MLV5.MLPrint.Manager;
 using System;
 using System.Globalization;
 using System.IO;
@@ -565,8 +566,8 @@ namespace MLPrint
                 #region CloudPrinter専用クライアントのマルチが設定されていれば、マネージャーを生成
                 // oServerConnentionSettings is non-null here because a server settings load error
                 // has already shut down.
-                if (oLicenseAuthenticationSettings.License == LicenseAuthenticationType.Cloud
-                    && oServerConnentionSettings.ServerType == EnumServerType.Standalone)
+                if (oLicenseAuthenticationSettings.License == LicenseAuthenticationType.Online
+                    && oServerConnentionSettings.ServerType == EnumServerType.None)
                 {
                     Manager.App.SasClpManager = SasClpManager.GetInstance;
                     Manager.App.SasClpManager.SoftwareName = StaticConst.SOFTWARENAME;

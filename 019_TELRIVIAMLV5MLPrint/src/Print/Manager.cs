@@ -14,16 +14,19 @@ using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Print.Data;
-using TELRIVIA.MLV5.Common.Print.StringResource;
-using TELRIVIA.MLV5.Common.ServiceAgent;
+using static TELRIVIA.MLV5.Common.Print.StringResource;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPrint.App;
 using TELRIVIA.MLV5.MLPrint.LayoutList.Data;
-using TELRIVIA.MLV5.MLPrint.UI;
 using TELRIVIA.MLV5.MLPrint.Print.Data;
 using TELRIVIA.MLV5.MLPrint.Print.UI.Dialog;
 using TELRIVIA.MLV5.MLPrint.Printer;
 using TELRIVIA.MLV5.MLPrint.Windows;
+using EnumOperationMode = TELRIVIA.MLV5.MLPrint.App.EnumOperationMode;
+using ManagerBase = TELRIVIA.MLV5.Common.Print.ManagerBase;
+using ArrayOfCounterItem = TELRIVIA.MLV5.Common.Print.Data.ArrayOfCounterItem;
+using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
+using PrintJob = TELRIVIA.MLV5.Common.Component.PrintJob;
 
 namespace TELRIVIA.MLV5.MLPrint.Print
 {
@@ -81,11 +84,11 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 {
                     return true;
                 }
-                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.Page)
+                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.PageRange)
                 {
                     return true;
                 }
-                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.Range)
+                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.RowRange)
                 {
                     return true;
                 }
@@ -99,7 +102,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 }
                 // An unusable local or cloud printer also forces the dialog, so the user can pick
                 // a valid one and the job does not fail later.
-                if (oFile.PrintDestination != EnumPrintDestination.CloudPrint)
+                if (oFile.PrintDestination != EnumPrintDestination.CloudPrinter)
                 {
                     if (!MLPrint.Manager.Print.IsValidPrinter(oFile.DefaultPrinter, oFile.DesignSettings.DeviceType))
                     {
@@ -133,11 +136,11 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     return false;
                 }
 
-                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.Page)
+                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.PageRange)
                 {
                     return true;
                 }
-                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.Range)
+                if (oFile.InputSettings.PrintOperationSettings.PrintSettings.PrintDataUnit == EnumPrintDataUnit.RowRange)
                 {
                     return true;
                 }
@@ -214,7 +217,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             // operator aborts.
             if (MLPrint.Manager.App.IsOnlineLicense && !MLPrint.Manager.App.IsStartTrial)
             {
-                if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.CloudPrint)
+                if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.CloudPrinter)
                 {
                     // クラウド印刷
                     if (AuthenticateBase.IsTrialEdition(eLicenseOperateEdition))
@@ -222,14 +225,14 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         //体験版
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.AuthenticateCloudPrintNotAllow,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                     }
                     else if (!AuthenticateBase.IsPrintOperateEdition(eLicenseOperateEdition))
                     {
                         //印刷オペレーター・認証エラー
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.AuthenticateNotAllow,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
                 }
@@ -244,7 +247,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             //体験版使用ライセンスの有効期限切れの場合（一回使用済み）
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.AuthenticateLocalPrintNotAllow,
-                                caption: "#AppName#");
+                                Caption: "#AppName#");
                         }
                     }
                     else if (!AuthenticateBase.IsPrintOperateEdition(eLicenseOperateEdition))
@@ -252,7 +255,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         //印刷オペレーター・認証エラー
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.AuthenticateNotAllow,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
                 }
@@ -264,14 +267,14 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(
                         MessageBoxText.AuthenticateTrial,
-                        caption: "#AppName#");
+                        Caption: "#AppName#");
                 }
                 else if (!AuthenticateBase.IsPrintOperateEdition(eLicenseOperateEdition))
                 {
                     //印刷オペレーター・認証エラー
                     MessageBoxBase.ShowWarnningLevelMessage(
                         MessageBoxText.AuthenticateNotAllow,
-                        caption: "#AppName#");
+                        Caption: "#AppName#");
                     return EnumResult.Abort;
                 }
             }
@@ -305,7 +308,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
 
             // The driver switch is set before the dialog so its printer list matches the layout's
             // device type. The finally block restores it, because the dialog may change it.
-            MLPrint.Manager.Printer.EnablePrinterDriver = oPrintLayoutParam.DesignSettings.DeviceType != EnumDeviceType.NORMAL;
+            MLPrint.Manager.Printer.EnablePrinterDriver = oPrintLayoutParam.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
 
             DateTime oBaseDateTime;
             DateTime oSystemDateTime;
@@ -329,7 +332,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.InstalledPrintersNotFound,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -346,7 +349,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     // The dialog is a shared instance. Clearing its DataContext keeps it from
                     // holding this parameter object after it closes, on every path.
                     UI.Dialog.PrintLayout.GetInstance().DataContext = null;
-                    MLPrint.Manager.Printer.EnablePrinterDriver = MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.NORMAL;
+                    MLPrint.Manager.Printer.EnablePrinterDriver = MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
                 }
 
                 if (oPrintLayoutParam.IsOutputFile)
@@ -382,7 +385,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             {
                 MessageBoxBase.ShowWarnningLevelMessage(
                     sError,
-                    caption: "#AppName#");
+                    Caption: "#AppName#");
                 // After showing the error, the failing page and field are handed to the input view
                 // so the user can correct them.
                 MLPrint.Manager.Input.DoInputCheckError(sTemplateDataFolder, oInputCheckErrorData);
@@ -392,7 +395,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             {
                 MessageBoxBase.ShowWarnningLevelMessage(
                     MessageBoxText.PrintTargetEmpty,
-                    caption: "#AppName#");
+                    Caption: "#AppName#");
                 return EnumResult.Abort;
             }
 
@@ -433,14 +436,14 @@ namespace TELRIVIA.MLV5.MLPrint.Print
 
             // Cloud printing needs a scratch folder. It is created once and reused by later cloud
             // jobs, and a failure to create it aborts the print.
-            if (oPrintLayoutParam != null && oPrintLayoutParam.PrintDestination == EnumPrintDestination.CloudPrint)
+            if (oPrintLayoutParam != null && oPrintLayoutParam.PrintDestination == EnumPrintDestination.CloudPrinter)
             {
                 SetCloudPrintPrintedFolder(out sError);
                 if (!string.IsNullOrEmpty(sError))
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(
                         sError,
-                        caption: "#AppName#");
+                        Caption: "#AppName#");
                     return EnumResult.Abort;
                 }
             }
@@ -490,7 +493,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
 
                 if (MLPrint.Manager.App.IsOnlineLicense && !MLPrint.Manager.App.IsStartTrial)
                 {
-                    if (ePrintDestination == EnumPrintDestination.CloudPrint)
+                    if (ePrintDestination == EnumPrintDestination.CloudPrinter)
                     {
                         // When the layout's own destination is used, bNotSetPrintDestination is
                         // true and the trial warnings are skipped.
@@ -544,7 +547,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 string sMyCloudPrinterGroupName = string.Empty;
                 string sMyCloudPrinterGroupID = string.Empty;
 
-                if (ePrintDestination != EnumPrintDestination.CloudPrint)
+                if (ePrintDestination != EnumPrintDestination.CloudPrinter)
                 {
                     // An empty printer name falls back to the layout's default printer.
                     sDefaultPrinter = string.IsNullOrEmpty(sPrinterName) ? MLPrint.Manager.File.MLFile.DefaultPrinter : sPrinterName;
@@ -623,7 +626,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 bool bSaveCloudPrinter_GroupFilter = false;
                 MLPrint.Manager.File.MLFile.PrintDestination = eMyPrintDestination;
 
-                if (eMyPrintDestination != EnumPrintDestination.CloudPrint)
+                if (eMyPrintDestination != EnumPrintDestination.CloudPrinter)
                 {
                     // A printer that differs from the stored default is written back after a
                     // successful print.
@@ -654,7 +657,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         // 印刷先が変更されていたら、共有ファイルに記録する
                         if (bNotSetPrintDestination)
                         {
-                            if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.CloudPrint)
+                            if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.CloudPrinter)
                             {
                                 //共有ファイルへ原本から記録する
                                 bSaveAutoPrint = true;
@@ -794,12 +797,12 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 UpdatePrintStatus(true);
 
                 // This sets the driver switch for the layout's device type before printing.
-                MLPrint.Manager.Printer.EnablePrinterDriver = MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.NORMAL;
+                MLPrint.Manager.Printer.EnablePrinterDriver = MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
 
                 // ラベル印刷時 印刷機能切替未対応
 
                 if (
-                    MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.LABEL &&
+                    MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter &&
                     MLPrint.Manager.Printer.Printers.PrinterInfo(MLPrint.Manager.File.MLFile.DefaultPrinter) == null)
                 {
                     //印刷機能未切り替え
@@ -823,7 +826,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 // 印刷
                 //印刷先選択に合わせてプリンター名を取得
                 string sFAXPrinterName;
-                if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.NORMAL)
+                if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     sFAXPrinterName = MLPrint.Manager.File.MLFile.DesignSettings.PrinterModel;
                 }
@@ -850,33 +853,33 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 // Runs in-line with no cancel token, so PrintCancel cannot interrupt it through
                 // the token. Cloud reload is always on here.
                 Common.Print.PrintLayout oPrintLayout = new Common.Print.PrintLayout(
-                    cancelToken: null,
-                    sLayoutFilePath: MLPrint.Manager.File.FilePath,
-                    fsLayoutStream: MLPrint.Manager.File.FileStream,
-                    oFile: MLPrint.Manager.File.MLFile,
+                    oCancelToken: null,
+                    sLayoutPath: MLPrint.Manager.File.FilePath,
+                    oLayoutStream: MLPrint.Manager.File.FileStream,
+                    oLayoutFile: MLPrint.Manager.File.MLFile,
                     oFieldInfos: MLPrint.Manager.Input.FieldInfos,
                     oPrintTargetInfo: oPrintTargetInfo,
-                    oBaseDateTime: oMyBaseDateTime,
-                    oSystemDateTime: oMySystemDateTime,
+                    dtBaseTime: oMyBaseDateTime,
+                    dtSystemTime: oMySystemDateTime,
                     bDetachPrintingInfo: bDetachPrintingInfo,
-                    oMLFileSettingsOutput: oSettings,
+                    oMLFileSettings: oSettings,
                     sPrinterName: oPrintLayoutParam.PrinterName,
-                    oPrinterInfo: MLPrint.Manager.Printer.Printers[sFAXPrinterName],
+                    oPrinter: MLPrint.Manager.Printer.Printers[sFAXPrinterName],
                     bIsOutputFile: false,
                     sOutputFilePath: string.Empty,
-                    bIsExportPreview: false,
-                    isTrialEdition: isTrialEdition,
-                    bIsPortrait: false,
+                    bPreview: false,
+                    bIsTrial: isTrialEdition,
+                    bIsShownSampleCaption: false,
                     sCloudPrinterName: oPrintLayoutParam.CloudPrinterName,
                     sCloudPrinterDeviceName: oPrintLayoutParam.CloudPrinterDeviceName,
                     nCloudPrinterDeviceID: oPrintLayoutParam.CloudPrinterDeviceID,
                     ePrintDestination: oPrintLayoutParam.PrintDestination,
                     sCloudPrinterGroupName: oPrintLayoutParam.CloudPrinterGroupName,
                     sCloudPrinterGroupFilter: oPrintLayoutParam.CloudPrinterGroupFilter,
-                    sThreadIDPrefix: MLPrint.Manager.App.GetSasThreadIDPrefix() + MLPrint.Manager.App.SasPrintThreadIDCharacter,
-                    sCloudPrinterGroupID: oPrintLayoutParam.CloudPrinterGroupID,
-                    bIsCloudPrintReload: true,
-                    bCloudPrintShowDialog: false,
+                    sCloudPrinterThreadId: MLPrint.Manager.App.GetSasThreadIDPrefix() + MLPrint.Manager.App.SasPrintThreadIDCharacter,
+                    sCloudPrinterGroupId: oPrintLayoutParam.CloudPrinterGroupID,
+                    bAutoPrint: true,
+                    bIsCloudPrintTestPrintName: false,
                     bIsPrintReadOnlyAccess: bIsPrintReadOnlyAccess
                      );
 
@@ -1014,7 +1017,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     //印刷オペレーター・認証エラー
                     MessageBoxBase.ShowWarnningLevelMessage(
                         MessageBoxText.AuthenticateNotAllow,
-                        caption: "#AppName#");
+                        Caption: "#AppName#");
                     return EnumResult.Abort;
                 }
             }
@@ -1025,14 +1028,14 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(
                         MessageBoxText.AuthenticateTrial,
-                        caption: "#AppName#");
+                        Caption: "#AppName#");
                 }
                 else if (!AuthenticateBase.IsPrintOperateEdition(eLicenseOperateEdition))
                 {
                     //印刷オペレーター・認証エラー
                     MessageBoxBase.ShowWarnningLevelMessage(
                         MessageBoxText.AuthenticateNotAllow,
-                        caption: "#AppName#");
+                        Caption: "#AppName#");
                     return EnumResult.Abort;
                 }
             }
@@ -1058,7 +1061,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             if (CanShowSelectSortData)
             {
                 SelectSortData.GetInstance().DataContext = oSelectSortDataParam;
-                EnumResult eResult = SelectSortData.GetInstance().ShowSelectSortDataDialog();
+                EnumResult eResult = SelectSortData.GetInstance().ShowSelectSortDataDialog(false);
                 if (eResult != EnumResult.OK)
                 {
                     return eResult;
@@ -1078,7 +1081,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             {
                 MessageBoxBase.ShowWarnningLevelMessage(
                     sError,
-                    caption: "#AppName#");
+                    Caption: "#AppName#");
                 MLPrint.Manager.Input.DoInputCheckError(sTemplateDataFolder, oInputCheckErrorData);
                 return EnumResult.Abort;
             }
@@ -1086,7 +1089,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             {
                 MessageBoxBase.ShowWarnningLevelMessage(
                     MessageBoxText.PrintTargetEmpty,
-                    caption: "#AppName#");
+                    Caption: "#AppName#");
                 return EnumResult.Abort;
             }
 
@@ -1164,7 +1167,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 if (MLPrint.Manager.App.IsOnlineLicense && !MLPrint.Manager.App.IsStartTrial)
                 {
 
-                    if (ePrintDestination == EnumPrintDestination.CloudPrint)
+                    if (ePrintDestination == EnumPrintDestination.CloudPrinter)
                     {
                         if (AuthenticateBase.IsTrialEdition(eLicenseOperateEdition) && !bIsUseLayoutPrintDestination)
                         {
@@ -1219,7 +1222,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 string sMyCloudPrinterGroupName = string.Empty;
                 string sMyCloudPrinterGroupID = string.Empty;
 
-                if (ePrintDestination != EnumPrintDestination.CloudPrint)
+                if (ePrintDestination != EnumPrintDestination.CloudPrinter)
                 {
                     if (string.IsNullOrEmpty(sPrinterName))
                     {
@@ -1531,7 +1534,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             out string CloudPrinterLayoutName)
         {
             PrinterCaption = string.Empty;
-            DeviceType = EnumDeviceType.NORMAL;
+            DeviceType = EnumDeviceType.TelriviaPrinter;
             PrintDestination = EnumPrintDestination.LocalPrinter;
             CloudPrinterDeviceId = -1;
             CloudPrinterCaption = string.Empty;
@@ -1608,7 +1611,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 CloudPrinterLayoutName = Path.GetFileNameWithoutExtension(MLPrint.Manager.File.FilePath);
             }
 
-            if (PrintDestination != EnumPrintDestination.CloudPrint)
+            if (PrintDestination != EnumPrintDestination.CloudPrinter)
             {
                 if (MLPrint.Manager.Print.IsValidPrinter(PrinterCaption, DeviceType))
                 {
@@ -1656,7 +1659,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 {
                     return false;
                 }
-                if (ePrintDestination != EnumPrintDestination.CloudPrint)
+                if (ePrintDestination != EnumPrintDestination.CloudPrinter)
                 {
                     if (string.IsNullOrEmpty(sPrinterCaption))
                     {
@@ -1665,29 +1668,29 @@ namespace TELRIVIA.MLV5.MLPrint.Print
 
                     switch (eDeviceType)
                     {
-                        case EnumDeviceType.NORMAL:
+                        case EnumDeviceType.TelriviaPrinter:
                             // NORMAL devices cancel jobs still being sent (submit only). Label
                             // devices clear the printer's job queue. Each case has its own prompt
                             // and failure message.
-                            if (MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetSendCancelPrompt(sPrinterCaption), MessageBoxButton.OKCancel, caption: "#AppName#") == MessageBoxResult.OK)
+                            if (MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetSendCancelPrompt(sPrinterCaption), MessageBoxButton.OKCancel, Caption: "#AppName#") == MessageBoxResult.OK)
                             {
-                                if (PrintJob.CancelPrintJob(sPrinterCaption, true) == PrintJob.EnumClearResult.Successful)
+                                if (PrintJob.CancelPrintJob(sPrinterCaption, true) == PrintJob.EnumClearResult.Success)
                                 {
                                     return true;
                                 }
 
-                                MessageBoxBase.ShowErrorLevelMessage(MessageBoxText.SendCancelFailed, caption: "#AppName#");
+                                MessageBoxBase.ShowErrorLevelMessage(MessageBoxText.SendCancelFailed, Caption: "#AppName#");
                             }
                             return false;
-                        case EnumDeviceType.LABEL:
-                            if (MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetCancelJobPrompt(sPrinterCaption), MessageBoxButton.OKCancel, caption: "#AppName#") == MessageBoxResult.OK)
+                        case EnumDeviceType.ColorPrinter:
+                            if (MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetCancelJobPrompt(sPrinterCaption), MessageBoxButton.OKCancel, Caption: "#AppName#") == MessageBoxResult.OK)
                             {
-                                if (PrintJob.CancelPrintJob(sPrinterCaption, false) == PrintJob.EnumClearResult.Successful)
+                                if (PrintJob.CancelPrintJob(sPrinterCaption, false) == PrintJob.EnumClearResult.Success)
                                 {
                                     return true;
                                 }
 
-                                MessageBoxBase.ShowErrorLevelMessage(MessageBoxText.CancelJobFailed, caption: "#AppName#");
+                                MessageBoxBase.ShowErrorLevelMessage(MessageBoxText.CancelJobFailed, Caption: "#AppName#");
                             }
                             return false;
                         default:
@@ -1718,7 +1721,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             MLFile oFile = null;
             FileStream fsMLFile = null;
             bool bReferVersion = true;
-            OpenEditModeError eOpenError = OpenEditModeError.None;
+            OpenEditModeError eOpenError = OpenEditModeError.OK;
 
             try
             {
@@ -1727,7 +1730,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     sFilePath = MLPrint.Manager.File.FilePath;
                     oFile = MLPrint.Manager.File.MLFile;
 
-                    EnumResult eResult = base.SelectLayoutPrinter(true, sFilePath, oFile, true, bIsAutoPrint, false, bNotSetPrintDestination);
+                    EnumResult eResult = base.SelectLayoutPrinter(true, sFilePath, oFile, true, bIsAutoPrint, false, bNotSetPrintDestination, MLPrint.Manager.File.GetMLFileSettings(oFile, sFilePath, out _));
                     if (eResult != EnumResult.OK)
                     {
                         return eResult;
@@ -1752,7 +1755,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.InstalledPrintersNotFound,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1761,7 +1764,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutFailed,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1772,24 +1775,24 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     if (!MLPrint.Manager.File.OpenEditMode(sFilePath, out fsMLFile, out bReferVersion, out oFile, out sError, out eOpenError))
                     {
                         bool bOpenWrite = false;
-                        if (MLPrint.Manager.File.OpenState == Common.File.EnumOpenState.WRITE)
+                        if (MLPrint.Manager.File.OpenState == Common.File.EnumOpenState.OpenedEditOK)
                         {
                             bOpenWrite = true;
                         }
 
                         // 修正モードで開こうとして失敗した理由が、修正モードの可能チェックで失敗
                         // 閲覧モードで開いて処理が継続できるパターン
-                        if ((eOpenError == OpenEditModeError.UnableForEditMode) && (bOpenWrite))
+                        if ((eOpenError == OpenEditModeError.FileOpenFailed) && (bOpenWrite))
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.SortSelectPrinterNotAllow,
-                                caption: "#AppName#");
+                                Caption: "#AppName#");
                             return EnumResult.Abort;
                         }
 
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetOpenFileFailed(sFilePath, sError),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1797,7 +1800,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutMismatch(sFilePath),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1834,7 +1837,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         {
                             MessageBoxBase.ShowErrorLevelMessage(
                                 MessageBoxText.GetSaveFailed(sError),
-                                caption: "#AppName#");
+                                Caption: "#AppName#");
                             return EnumResult.Abort;
                         }
 
@@ -1871,7 +1874,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             MLFile oFile = null;
             FileStream fsMLFile = null;
             bool bReferVersion = true;
-            OpenEditModeError eOpenError = OpenEditModeError.None;
+            OpenEditModeError eOpenError = OpenEditModeError.OK;
 
             try
             {
@@ -1897,7 +1900,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutFailed,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1905,24 +1908,24 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     if (!MLPrint.Manager.File.OpenEditMode(sFilePath, out fsMLFile, out bReferVersion, out oFile, out sError, out eOpenError))
                     {
                         bool bOpenWrite = false;
-                        if (MLPrint.Manager.File.OpenState == Common.File.EnumOpenState.WRITE)
+                        if (MLPrint.Manager.File.OpenState == Common.File.EnumOpenState.OpenedEditOK)
                         {
                             bOpenWrite = true;
                         }
 
                         // 修正モードで開こうとして失敗した理由が、修正モードの可能チェックで失敗
                         // 閲覧モードで開いて処理が継続できるパターン
-                        if ((eOpenError == OpenEditModeError.UnableForEditMode) && (bOpenWrite))
+                        if ((eOpenError == OpenEditModeError.FileOpenFailed) && (bOpenWrite))
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.SortPrintDetailNotAllow,
-                                caption: "#AppName#");
+                                Caption: "#AppName#");
                             return EnumResult.Abort;
                         }
 
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetOpenFileFailed(sFilePath, sError),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1930,7 +1933,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutMismatch(sFilePath),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1949,7 +1952,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetSaveFailed(sError),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -1978,7 +1981,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             MLFile oFile = null;
             FileStream fsMLFile = null;
             bool bReferVersion = true;
-            OpenEditModeError eOpenError = OpenEditModeError.None;
+            OpenEditModeError eOpenError = OpenEditModeError.OK;
 
             try
             {
@@ -2004,7 +2007,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutFailed,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -2012,24 +2015,24 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     if (!MLPrint.Manager.File.OpenEditMode(sFilePath, out fsMLFile, out bReferVersion, out oFile, out sError, out eOpenError))
                     {
                         bool bOpenWrite = false;
-                        if (MLPrint.Manager.File.OpenState == Common.File.EnumOpenState.WRITE)
+                        if (MLPrint.Manager.File.OpenState == Common.File.EnumOpenState.OpenedEditOK)
                         {
                             bOpenWrite = true;
                         }
 
                         // 修正モードで開こうとして失敗した理由が、修正モードの可能チェックで失敗
                         // 閲覧モードで開いて処理が継続できるパターン
-                        if ((eOpenError == OpenEditModeError.UnableForEditMode) && (bOpenWrite))
+                        if ((eOpenError == OpenEditModeError.FileOpenFailed) && (bOpenWrite))
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.SortSequenceNotAllow,
-                                caption: "#AppName#");
+                                Caption: "#AppName#");
                             return EnumResult.Abort;
                         }
 
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetOpenFileFailed(sFilePath, sError),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -2037,7 +2040,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutMismatch(sFilePath),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -2056,7 +2059,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetSaveFailed(sError),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         return EnumResult.Abort;
                     }
 
@@ -2218,7 +2221,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         lstPage.Add(nPage);
                     }
                     break;
-                case EnumPrintDataUnit.Current:
+                case EnumPrintDataUnit.CurrentPage:
                     {
                         int nPage = MLPrint.Manager.Input.CurrentPageNumber;
                         eResult = GetPrintTargetPage(sDataFolder, nPage, ePrintDataUnit, ePrintDataType, sRowRage, bIsFiltered, oVisibleRowNumbers, out nTotalNumber, out oTargetRowInfos, out sError, out oInputCheckErrorData);
@@ -2233,7 +2236,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         }
                     }
                     break;
-                case EnumPrintDataUnit.Page:
+                case EnumPrintDataUnit.PageRange:
                     {
                         // Page and row range selection need a UI to enter the range. Without UI
                         // elements these units are refused with a dedicated message.
@@ -2268,7 +2271,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         }
                     }
                     break;
-                case EnumPrintDataUnit.Range:
+                case EnumPrintDataUnit.RowRange:
                     {
                         if (!MLPrint.Manager.App.IsCreateUIElement)
                         {
@@ -2344,7 +2347,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             }
 
             int nPrintNumberFieldIndex = oFieldInfos[oPrintNumberObject.ObjectID].FieldIndex;
-            List<Common.Input.Data.Input> lstObjects = MLPrint.Manager.Input.GetInputItems();
+            List<Common.Input.Data.Input> lstObjects = MLPrint.Manager.Input.GetInputItems(EnumGetInputItemsMask.All);
 
             // 現ページの入力データ
             InputData.PageInfo oInputPageInfo;
@@ -2360,7 +2363,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 return EnumGetPrintTragetResult.GetPrintNumberError;
             }
 
-            bool bIsMLFileVersion6Layout = MLPrint.Manager.File.IsMLFileVersionAtLeast(6, EnumMLFileFormat.MLD);
+            bool bIsMLFileVersion6Layout = MLPrint.Manager.File.IsMLFileVersionAtLeast(6, EnumMLFileFormat.MLV6);
 
             // Row field index 0 means the layout has only header fields. In that case the quantity
             // must be a header field, and the page is counted once.
@@ -2376,8 +2379,8 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 // All prints the page whatever its state. Printed and Unprinted select by the
                 // page's IsPrintExecuted flag.
                 if ((ePrintDataType == EnumPrintDataType.All)
-                    || (ePrintDataType == EnumPrintDataType.Printed && oInputPageInfo.HeaderValues.IsPrintExecuted)
-                    || (ePrintDataType == EnumPrintDataType.Unprinted && !oInputPageInfo.HeaderValues.IsPrintExecuted))
+                    || (ePrintDataType == EnumPrintDataType.RePrint && oInputPageInfo.HeaderValues.IsPrintExecuted)
+                    || (ePrintDataType == EnumPrintDataType.NoPrint && !oInputPageInfo.HeaderValues.IsPrintExecuted))
                 {
                     // 帳票指定で処理済、未処理のチェックをしないといけない
                     if (!oPrintNumberObject.IsUsingPrintNumberSettings)
@@ -2466,7 +2469,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 // For a row range, sRowRage is parsed with the same page-string parser. For
                 // example, "1-3,5" is expected to yield rows 1, 2, 3 and 5.
                 List<int> lstRowRange = new List<int>();
-                if (ePrintDataUnit == EnumPrintDataUnit.Range)
+                if (ePrintDataUnit == EnumPrintDataUnit.RowRange)
                 {
                     int[] arPage = LibString.ParsePageString(sRowRage);
                     foreach (int nPage2 in arPage)
@@ -2565,14 +2568,14 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     for (int nRowIndex = 1; nRowIndex <= oInputPageInfo.RowValues.Count; nRowIndex++)
                     {
                         // With the Current unit, a row filter limits printing to the visible rows.
-                        if (ePrintDataUnit == EnumPrintDataUnit.Current)
+                        if (ePrintDataUnit == EnumPrintDataUnit.CurrentPage)
                         {
                             if (bIsFiltered && !oVisibleRowNumbers.Contains(nRowIndex))
                             {
                                 continue;
                             }
                         }
-                        else if (ePrintDataUnit == EnumPrintDataUnit.Range)
+                        else if (ePrintDataUnit == EnumPrintDataUnit.RowRange)
                         {
                             if (!lstRowRange.Contains(nRowIndex))
                             {
@@ -2585,8 +2588,8 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         }
 
                         if ((ePrintDataType == EnumPrintDataType.All)
-                            || (ePrintDataType == EnumPrintDataType.Printed && oInputPageInfo.RowValues[nRowIndex - 1].IsPrintExecuted)
-                            || (ePrintDataType == EnumPrintDataType.Unprinted && !oInputPageInfo.RowValues[nRowIndex - 1].IsPrintExecuted))
+                            || (ePrintDataType == EnumPrintDataType.RePrint && oInputPageInfo.RowValues[nRowIndex - 1].IsPrintExecuted)
+                            || (ePrintDataType == EnumPrintDataType.NoPrint && !oInputPageInfo.RowValues[nRowIndex - 1].IsPrintExecuted))
                         {
                             if (!oPrintNumberObject.IsUsingPrintNumberSettings)
                             {
@@ -2882,11 +2885,11 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         {
                             // The driver switch must follow the file being printed: any device
                             // type other than NORMAL needs the printer driver enabled.
-                            MLPrint.Manager.Printer.EnablePrinterDriver = oArgs.MLFile.DesignSettings.DeviceType != EnumDeviceType.NORMAL;
+                            MLPrint.Manager.Printer.EnablePrinterDriver = oArgs.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter;
 
                             // ラベル印刷時 印刷機能切替未対応
                             if (
-                                oArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.LABEL &&
+                                oArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter &&
                                 MLPrint.Manager.Printer.Printers.PrinterInfo(oArgs.MLFile.DefaultPrinter) == null)
                             {
                                 //印刷機能未切り替え
@@ -2916,7 +2919,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             string sFAXPrinterName;
                             // NORMAL layouts look up printer information by the design's printer
                             // model. Other device types look it up by the file's default printer.
-                            if (oArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.NORMAL)
+                            if (oArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                             {
                                 sFAXPrinterName = oArgs.MLFile.DesignSettings.PrinterModel;
                             }
@@ -2936,7 +2939,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             // Detached printing info is honoured only when the file meets the MLD
                             // format version check. Counters are then kept in a separate
                             // MLFileSettings instead of the layout itself.
-                            if (oArgs.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLD, false))
+                            if (oArgs.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6, false))
                             {
                                 // 印刷情報を分離する場合にはファイルで保持する
                                 bDetachPrintingInfo = oArgs.MLFile.InputSettings.PrintOperationSettings.PrintSettings.DetachPrintingInfo;
@@ -2956,34 +2959,34 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             // layout print while it runs. Cloud reload and the cloud dialog are
                             // off because the UI thread has already resolved the printer.
                             Common.Print.PrintLayout oPrintLayout = new Common.Print.PrintLayout(
-                                    cancelToken: oArgs.CancelToken,
-                                    sLayoutFilePath: oArgs.FilePath,
-                                    fsLayoutStream: oArgs.LayoutStream,
-                                    oFile: oArgs.MLFile,
+                                    oCancelToken: oArgs.CancelToken,
+                                    sLayoutPath: oArgs.FilePath,
+                                    oLayoutStream: oArgs.LayoutStream,
+                                    oLayoutFile: oArgs.MLFile,
                                     oFieldInfos: oArgs.FieldInfos,
                                     oPrintTargetInfo: oArgs.PrintTargetInfo,
-                                    oBaseDateTime: oBaseDateTime,
-                                    oSystemDateTime: oSystemDateTime,
+                                    dtBaseTime: oBaseDateTime,
+                                    dtSystemTime: oSystemDateTime,
                                     bDetachPrintingInfo: bDetachPrintingInfo,
-                                    oMLFileSettingsOutput: bDetachPrintingInfo ?
+                                    oMLFileSettings: bDetachPrintingInfo ?
                                             oSettings : null,
                                     sPrinterName: oArgs.Param.PrinterName,
-                                    oPrinterInfo: MLPrint.Manager.Printer.Printers[sFAXPrinterName],
+                                    oPrinter: MLPrint.Manager.Printer.Printers[sFAXPrinterName],
                                     bIsOutputFile: bCloudPagePrint,
                                     sOutputFilePath: oArgs.Param.OutputFilePath,
-                                    bIsExportPreview: false,
-                                    isTrialEdition: isTrialEdition,
-                                    bIsPortrait: false,
+                                    bPreview: false,
+                                    bIsTrial: isTrialEdition,
+                                    bIsShownSampleCaption: false,
                                     sCloudPrinterName: oArgs.Param.CloudPrinterName,
                                     sCloudPrinterDeviceName: oArgs.Param.CloudPrinterDeviceName,
                                     nCloudPrinterDeviceID: oArgs.Param.CloudPrinterDeviceID,
                                     ePrintDestination: oArgs.Param.PrintDestination,
                                     sCloudPrinterGroupName: oArgs.Param.CloudPrinterGroupName,
                                     sCloudPrinterGroupFilter: oArgs.Param.CloudPrinterGroupFilter,
-                                    sThreadIDPrefix: MLPrint.Manager.App.GetSasThreadIDPrefix() + MLPrint.Manager.App.SasPrintThreadIDCharacter,
-                                    sCloudPrinterGroupID: oArgs.Param.CloudPrinterGroupID,
-                                    bIsCloudPrintReload: false,
-                                    bCloudPrintShowDialog: false,
+                                    sCloudPrinterThreadId: MLPrint.Manager.App.GetSasThreadIDPrefix() + MLPrint.Manager.App.SasPrintThreadIDCharacter,
+                                    sCloudPrinterGroupId: oArgs.Param.CloudPrinterGroupID,
+                                    bAutoPrint: false,
+                                    bIsCloudPrintTestPrintName: false,
                                     bIsPrintReadOnlyAccess: false);
 
                             eResult = oPrintLayout.Run();
@@ -3111,7 +3114,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                                     try
                                     {
                                         string sError;
-                                        using (FileStream fs = Common.File.Library.OpenMLFile(sGlobalInformationFile, EnumOpenMode.Read, out sError))
+                                        using (FileStream fs = Common.File.Library.OpenMLFile(sGlobalInformationFile, EnumOpenMode.Refer, out sError))
                                         {
                                             EnumFileType eFileType = (new XmlCorrectingDeserializer(typeof(MLFile)).Deserialize(fs) as MLFile).FileType;
                                         }
@@ -3179,13 +3182,13 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.PrintError,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                     }
                     else
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.GetPrintException(e.Exception.Message),
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                     }
                     return;
                 }
@@ -3209,14 +3212,14 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     case EnumResult.Abort:
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.PrintError,
-                            caption: "#AppName#");
+                            Caption: "#AppName#");
                         break;
                     // After a cancelled print, jobs already handed to the spooler or the cloud
                     // service are also withdrawn. The target is worked out the same way as for the
                     // Cancel command.
                     case EnumResult.Cancel:
                         string sPrinterCaption = string.Empty;
-                        EnumDeviceType eDeviceType = EnumDeviceType.NORMAL;
+                        EnumDeviceType eDeviceType = EnumDeviceType.TelriviaPrinter;
                         EnumPrintDestination ePrintDestination = EnumPrintDestination.LocalPrinter;
                         int nCloudPrinterDeviceId = -1;
                         string sCloudPrinterCaption = string.Empty;
@@ -3231,7 +3234,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             sPrinterCaption = e.PrinterName;
                             eDeviceType = MLPrint.Manager.File.MLFile.DesignSettings.DeviceType;
                             ePrintDestination = MLPrint.Manager.File.MLFile.PrintDestination;
-                            if (ePrintDestination == EnumPrintDestination.CloudPrint)
+                            if (ePrintDestination == EnumPrintDestination.CloudPrinter)
                             {
                                 sCloudPrinterCaption = e.CloudPrinterName;
                                 nCloudPrinterDeviceId = e.CloudPrinterDeviceID;
@@ -3245,7 +3248,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             PrintCancelCanExecute(out sPrinterCaption, out eDeviceType, out ePrintDestination, out nCloudPrinterDeviceId, out sCloudPrinterCaption, out sCloudPrinterLayoutPath, out sCloudPrinterLayoutName);
                         }
 
-                        if (ePrintDestination != EnumPrintDestination.CloudPrint)
+                        if (ePrintDestination != EnumPrintDestination.CloudPrinter)
                         {
                             if (MLPrint.Manager.Print.IsValidPrinter(sPrinterCaption, eDeviceType))
                             {
@@ -3253,7 +3256,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                                 // NORMAL devices cancel only jobs still being submitted. Label
                                 // devices clear the printer's queue; this matches the true and
                                 // false passed in PrintCancel().
-                                if (eDeviceType == EnumDeviceType.NORMAL)
+                                if (eDeviceType == EnumDeviceType.TelriviaPrinter)
                                 {
                                     bSubmitOnly = true;
                                 }

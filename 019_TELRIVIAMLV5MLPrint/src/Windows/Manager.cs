@@ -17,7 +17,7 @@ using DevExpress.Xpf.Ribbon;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Docking.Base;
 
-using TELRIVIA.MLV5.Common.App.ExcelSpecification;
+using static TELRIVIA.MLV5.Common.App.ExcelSpecification;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls;
 using TELRIVIA.MLV5.MLPrint.Input.UI.View;
@@ -407,6 +407,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
             }
 
             m_oMainViewModel = new TELRIVIA.MLV5.MLPrint.Windows.UI.MainViewModel();
+            m_oMainViewModel.WorkWindowCommand = TELRIVIA.MLV5.MLPrint.Manager.Input.ViewModel;
             m_oStatusBarViewModel = new TELRIVIA.MLV5.Common.Windows.UI.StatusBarViewModelBase();
 
             if (TELRIVIA.MLV5.MLPrint.Manager.App.IsCreateUIElement)
@@ -426,7 +427,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
 
             if (TELRIVIA.MLV5.MLPrint.Manager.App.IsCreateUIElement)
             {
-                ((this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MLPrint.Input.UI.View.InputViewModel) as TELRIVIA.MLV5.MLPrint.Windows.MainCmdBase).AllCommandCanInvalid();
+                ((this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MLPrint.Input.UI.View.InputViewModel) as TELRIVIA.MLV5.MainCmdBase).AllCommandCanInvalid();
             }
 
             if (TELRIVIA.MLV5.MLPrint.Manager.App.IsCreateUIElement)
@@ -1131,7 +1132,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
             }
         }
 
-        public void RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation eKeyOperation, Nullable<bool> bCanExecute)
+        public void RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation eKeyOperation, Nullable<bool> bCanExecute = null)
         {
             if (this.KeyGuidanceViewModel != null)
             {
@@ -1379,7 +1380,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                         // Detach printing is only read from files whose format is at least version
                         // 1, Sub3. Older files always take their printer settings from the file
                         // itself.
-                        if (oFile.IsFileVersionAtLeast(1, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.Sub3, false))
+                        if (oFile.IsFileVersionAtLeast(1, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.MLV6, false))
                         {
                             bDetachPrinting = oFile.InputSettings.PrintOperationSettings.PrintSettings.DetachPrintingInfo;
                             if (bDetachPrinting)
@@ -1469,7 +1470,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                 case TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.PrintLayout:
                     // Label devices show height, width and sensor type. Other devices show height
                     // and width only, using a different format string.
-                    if (TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == TELRIVIA.MLV5.MLPrint.Generator.EnumDeviceType.Label)
+                    if (TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.TelriviaPrinter)
                     {
                         // Height is passed before width, so the format string's placeholder 0 is
                         // the height and placeholder 1 is the width.
@@ -1500,7 +1501,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                     {
                         break;
                     }
-                    if (oFile.DesignSettings.DeviceType == TELRIVIA.MLV5.MLPrint.Generator.EnumDeviceType.Label)
+                    if (oFile.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.TelriviaPrinter)
                     {
                         sPaperSensorSize = String.Format(TELRIVIA.MLV5.Common.Windows.StringResource.StatusBar.PaperSensorSizeContent,
                             oFile.DesignSettings.SheetSettings.SheetHeight,
@@ -1639,11 +1640,11 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                 switch (eNewOperationMode)
                 {
                     case TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.Closed:
-                        (this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MLPrint.Windows.MainCmdBase).AllCommandCanInvalid();
+                        (this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MainCmdBase).AllCommandCanInvalid();
                         break;
                     case TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.PrintLayout:
                     case TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.PrintSort:
-                        (this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MLPrint.Windows.MainCmdBase).AllCommandCanExecute();
+                        (this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MainCmdBase).AllCommandCanExecute();
                         break;
 
                     default:
@@ -1675,8 +1676,8 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                 }
 
                 // CanExecuteの判定に基づき、キーガイドの表示状態を更新する
-                MLPrint.Manager.Window.RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation.F04, null);
-                MLPrint.Manager.Window.RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation.ShiftF02, null);
+                MLPrint.Manager.Window.RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation.PrintStart, null);
+                MLPrint.Manager.Window.RefreshCanExecute(TELRIVIA.MLV5.Common.Windows.EnumKeyOperation.SearchPrev, null);
             }
 
             //選択されたWindowの判定
@@ -1732,15 +1733,15 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                         {
                             // 可変テキストは並び替え対象項目に対して、ソートが何も指定されていない場合は
                             // 設定を変更して、GridControlが連番並びにしないようにする
-                            if (oColumnInputControl.InputFieldType == TELRIVIA.MLV5.Common.InputSetting.EnumInputFieldType.VariableText)
+                            if (oColumnInputControl.InputFieldType == TELRIVIA.MLV5.Common.InputSetting.EnumInputFieldType.Input)
                             {
                                 // Variable-text columns with no sort order, or an unspecified one,
                                 // are set to Ignore. This keeps the grid from reordering them into
                                 // sequence-number order when the page changes.
                                 if ((oColumnInputControl.SortInputMark == TELRIVIA.MLV5.Common.Input.EnumSortOrderInput.None) ||
-                                    (oColumnInputControl.SortInputMark == TELRIVIA.MLV5.Common.Input.EnumSortOrderInput.NotSpecified))
+                                    (oColumnInputControl.SortInputMark == TELRIVIA.MLV5.Common.Input.EnumSortOrderInput.None))
                                 {
-                                    oColumnInputControl.SortInputMark = TELRIVIA.MLV5.Common.Input.EnumSortOrderInput.Ignore;
+                                    oColumnInputControl.SortInputMark = TELRIVIA.MLV5.Common.Input.EnumSortOrderInput.None;
                                 }
                             }
                         }

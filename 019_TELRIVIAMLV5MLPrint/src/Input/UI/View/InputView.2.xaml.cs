@@ -15,11 +15,10 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
     using DevExpress.Xpf.Layout.Core;
     using TELRIVIA.MLV5.Common.Input;
     using TELRIVIA.MLV5.Common.Input.Data;
+    using TELRIVIA.MLV5.Common.Input.Data.InputData;
     using TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls;
-    using TELRIVIA.MLV5.Common.MLCommon.Macro.Data;
     using TELRIVIA.MLV5.Controls;
-    using TELRIVIA.MLV5.MLPrint.Input.UI.ViewModel;
-    using TELRIVIA.MLV5.MLPrint.Manager;
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     using ControlColumn = Common.InputSetting.UI.ViewControls.ColumnInputControl;
     using EnumFilterCondition = Common.App.EnumFilterCondition;
 
@@ -65,13 +64,13 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             }
 
             EnumCaptureDataType sortDataType;
-            // The first control column sorts as Qty regardless of the shared sort data type
+            // The first control column sorts as Numeric regardless of the shared sort data type
             // setting.
             if (tornColumnIndex == 0)
             {
                 // 數量欄需要與其它欄位排序型態分開
                 // 既使使用者設定了共用的「排序資料型態」，這欄也要採用數值型作排序。
-                sortDataType = EnumCaptureDataType.Qty;
+                sortDataType = EnumCaptureDataType.Numeric;
             }
             else
             {
@@ -102,14 +101,14 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             // In header-popup mode each column gets its own AutoFilterValue, and the method
             // returns before any combined FilterCriteria is built.
             if (MLPrint.Manager.App.OptionData.InputSettings.FilterCondition
-                == EnumFilterCondition.HeaderFilterPopup)
+                == EnumFilterCondition.ANDCondition)
             {
                 // 不顯示清單視窗方法
 
                 foreach (GridColumn column in this.grdCtrlRow.Columns)
                 {
                     if (column is ControlColumn
-                        && (column as ControlColumn).InputFieldType == Common.InputSetting.EnumInputFieldType.InputField)
+                        && (column as ControlColumn).InputFieldType == Common.InputSetting.EnumInputFieldType.Input)
                     {
                         var controlColumn = column as ControlColumn;
                         if (controlColumn != null)
@@ -135,7 +134,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             foreach (GridColumn column in this.grdCtrlRow.Columns)
             {
                 if (column is ControlColumn
-                    && (column as ControlColumn).InputFieldType == Common.InputSetting.EnumInputFieldType.InputField)
+                    && (column as ControlColumn).InputFieldType == Common.InputSetting.EnumInputFieldType.Input)
                 {
                     var controlColumn = column as ControlColumn;
                     if (controlColumn != null)
@@ -200,7 +199,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
         public void RefreshAllHeaderInputEditField()
         {
             // 取得所有的標頭區中的「輸入編輯顯示欄位」讀取欄位
-            var items = MLPrint.Manager.Input.GetInputItems(EnumGetInputItemsMask.HeaderInputEditItem);
+            var items = MLPrint.Manager.Input.GetInputItems(EnumGetInputItemsMask.Head);
             if (items == null || items.Count < 1)
             {
                 // 頁資訊或標頭區無任何讀取欄位。
@@ -258,9 +257,9 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                     // notify anything, so the inside-edit display would not be recomputed.
                     targetInputControl.InputField.EditValue = null;
                     targetInputControl.InputField.EditValue = oldEditValue;
-                    // Pushes the restored value back to the binding source with IsSimpleMode
-                    // false, so the refreshed display text reaches the data as well.
-                    targetInputControl.InputField.UpdateSource(IsSimpleMode: false);                    
+                    // Pushes the restored value back to the binding source, so the refreshed
+                    // display text reaches the data as well.
+                    targetInputControl.InputField.UpdateSource();                    
                 }
                 finally
                 {
@@ -334,7 +333,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             }
 
             // 取得所有的內容區中的「輸入編輯顯示欄位」讀取欄位
-            var items = MLPrint.Manager.Input.GetInputItems(EnumGetInputItemsMask.ColumnInputEditItem);
+            var items = MLPrint.Manager.Input.GetInputItems(EnumGetInputItemsMask.Row);
             if (items == null || items.Count < 1)
             {
                 // 頁資訊或內容區無任何讀取欄位。
@@ -880,7 +879,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             // 目前有鍵盤輸入焦點的物件存在，則試圖顯示快速輸入列表選單。
             // 2021-07-12
             // 「ButtonCommand」的選項不列入。
-            if (findItem.IsShownPopupButton(ButtonCommandVisible: false)) 
+            if (findItem.IsShownPopupButton(false)) 
             {
                 return true;
             }

@@ -15,6 +15,7 @@ using TELRIVIA.MLV5.Common.Input.Data.InputData;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     public partial class InputView : WorkWindowView
     {
         #region Methods(Public)
@@ -474,14 +475,14 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                 {
                     bool bIsHeadFileExsits = false;
                     var sHeaderCheckedFilename = Path.Combine(sDataFoler, string.Format("InputCheckHeader_{0}.csv", item));
-                    if( File.Exists( sHeaderCheckedFilename ) )
+                    if( System.IO.File.Exists( sHeaderCheckedFilename ) )
                     {
                         bIsHeadFileExsits = true;
                     }
 
                     bool bIsRowFileExsits = false;
                     var sRowCheckedFilename = Path.Combine(sDataFoler, string.Format("InputCheckRow_{0}.csv", item));
-                    if( File.Exists( sRowCheckedFilename ) )
+                    if( System.IO.File.Exists( sRowCheckedFilename ) )
                     {
                         bIsRowFileExsits = true;
                     }
@@ -662,7 +663,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             {
                 // Entry objects go in the header canvas or become grid columns; every other type
                 // is header-only.
-                case EnumInputObjectType.Entry:
+                case EnumInputObjectType.Input:
                     if (!oInputObject.IsRow)
                     {
                         // ヘッダー入力欄
@@ -739,7 +740,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                     // ヘッダー三角形
                     this.cnvHeader.Children.Add(new HeaderTriangleControl(this.cnvHeader, oInputObject));
                     break;
-                case EnumInputObjectType.Ellipse:
+                case EnumInputObjectType.Circle:
                     // ヘッダー円、楕円形
                     this.cnvHeader.Children.Add(new HeaderCircleControl(this.cnvHeader, oInputObject));
                     break;
@@ -812,7 +813,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 
                 // Only text box input columns and combo box or list box edit columns join the row
                 // input list; other field types get no template.
-                if (oColumnObject is ColumnInputControl && (oColumnObject as ColumnInputControl).InputFieldType == EnumInputFieldType.TextBox)
+                if (oColumnObject is ColumnInputControl && (oColumnObject as ColumnInputControl).InputFieldType == EnumInputFieldType.Input)
                 {
                     ColumnInputControl oInputControl = oColumnObject as ColumnInputControl;
                     if (oInputControl != null)
@@ -821,8 +822,8 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                         this.SetRowInputFieldTemplate(oInputControl);
                     }
                 }
-                else if (oColumnObject is ColumnInputEditControl && ((oColumnObject as ColumnInputEditControl).InputFieldType == EnumInputFieldType.ComboBox
-                    || (oColumnObject as ColumnInputEditControl).InputFieldType == EnumInputFieldType.ListBox))
+                else if (oColumnObject is ColumnInputEditControl && ((oColumnObject as ColumnInputEditControl).InputFieldType == EnumInputFieldType.EditDisplay
+                    || (oColumnObject as ColumnInputEditControl).InputFieldType == EnumInputFieldType.EditDisplay))
                 {
                     ColumnInputEditControl oInputControl = oColumnObject as ColumnInputEditControl;
                     if (oInputControl != null)

@@ -15,20 +15,15 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.LookUp;
 
 using TELRIVIA.MLV5.Common;
-using TELRIVIA.MLV5.Common.Data.MLEdit;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Input.Data.TableList;
 using TELRIVIA.MLV5.Common.Preview;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPrint.App;
-using TELRIVIA.MLV5.MLPrint.Input.Common;
-using TELRIVIA.MLV5.MLPrint.Input.Events;
-using TELRIVIA.MLV5.MLPrint.Prefix;
-using TELRIVIA.MLV5.MLPrint.Prefix.Data;
-using TELRIVIA.MLV5.MLPrint.View;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
+    using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
     #region 【InputView_Designer】
     public partial class InputView : WorkWindowView
     {
@@ -111,7 +106,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 
             #region リアルタイムプレビュー時、必要であれば、オブジェクトの状態をリアルタイムプレビューに転送します。
             /*プレビュータイプがリアルタイムプレビューの場合*/
-            if (Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.Realtime &&
+            if (Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.RealTime &&
                 Manager.Preview.IsRunRealTimeOpenPage == false &&
                 Manager.App.OperationMode == EnumOperationMode.PrintLayout &&
                 CurrentKeyBoardFocusedRowHandle != int.MinValue

@@ -12,9 +12,11 @@ using System.Windows.Data;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Core.Native;
+using Library = TELRIVIA.MLV5.Common.InputSetting.Library;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     /// <summary>
     /// 작업영역 화면 클래스
     /// </summary>
@@ -521,7 +523,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             SortedList<int, string> oResult = new SortedList<int, string>();
             // Only items on the requested side (row or header) that can be displayed are kept,
             // ordered by InputOrder.
-            IEnumerable<TELRIVIA.MLV5.Common.Input.Data.Input> oFilteredItems = Manager.Input.GetInputItems(EnumGetInputItemsMask.Type).Where(oItem => oItem.IsRow == bIsRow && oItem.CanDisplay).OrderBy(oItem => oItem.InputOrder);
+            IEnumerable<TELRIVIA.MLV5.Common.Input.Data.Input> oFilteredItems = Manager.Input.GetInputItems(EnumGetInputItemsMask.All).Where(oItem => oItem.IsRow == bIsRow && oItem.CanDisplay).OrderBy(oItem => oItem.InputOrder);
             // Returns an empty list, not null, when nothing matches.
             if (oFilteredItems == null || oFilteredItems.Count() < 1)
             {

@@ -14,6 +14,8 @@ using TELRIVIA.MLV5.MLPrint.Windows;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
+    using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
     /// <summary>
     /// Input画面用のデータコンテキストクラス
     /// </summary>
@@ -1185,12 +1187,12 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             }
 
             // 入力画面の時はリボンメニューのみコマンドを更新する
-            if (Manager.Window.ActivePanelType == InputUseManager.PanelType.Input)
+            if (Manager.Window.ActivePanelType == EnumWindowType.Input)
             {
                 // This CanExecute has a side effect. Each time WPF requeries it, the Find key
                 // state on the ribbon is pushed to match, but only while the Input panel is
                 // active, so other panels keep their own state.
-                Manager.Window.RefreshCanExecute(EnumKeyOperation.Find, bCanExecute);
+                Manager.Window.RefreshCanExecute(EnumKeyOperation.SearchNext, bCanExecute);
             }
 
             return bCanExecute;
@@ -1224,11 +1226,11 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             }
 
             // 入力画面の時はリボンメニューのみコマンドを更新する
-            if (Manager.Window.ActivePanelType == InputUseManager.PanelType.Input)
+            if (Manager.Window.ActivePanelType == EnumWindowType.Input)
             {
                 // The ribbon's previous-search key is kept in step with this routed command's
                 // state whenever the Input panel is the active one.
-                Manager.Window.RefreshCanExecute(EnumKeyOperation.SearchPrevieus, e.CanExecute);
+                Manager.Window.RefreshCanExecute(EnumKeyOperation.SearchPrev, e.CanExecute);
             }
         }
 
@@ -1261,7 +1263,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             }
 
             // 入力画面の時はリボンメニューのみコマンドを更新する
-            if (Manager.Window.ActivePanelType == InputUseManager.PanelType.Input)
+            if (Manager.Window.ActivePanelType == EnumWindowType.Input)
             {
                 // The ribbon's next-search key is kept in step with this routed command's state
                 // whenever the Input panel is the active one.

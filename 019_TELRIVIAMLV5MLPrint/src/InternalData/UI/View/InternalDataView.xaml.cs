@@ -2,7 +2,6 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.InternalData.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLPrint.InternalData.UI.ViewModel;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -15,6 +14,7 @@ using DevExpress.Xpf.Grid;
 
 namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
   public partial class InternalDataView : DockWindowView
   {
     #region enum
@@ -329,9 +329,9 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
 
       // With no old or new sort order, the key stays at DataName; the order then tells the manager
       // that there is no sort.
-      if (eOldSortOrder != EnumSortOrder.NoSort && oOldSortedColumn != null)
+      if (eOldSortOrder != EnumSortOrder.None && oOldSortedColumn != null)
         eOldSortKey = ColumnNameToSortKey(oOldSortedColumn.Name);
-      if (eNewSortOrder != EnumSortOrder.NoSort && oNewSortedColumn != null)
+      if (eNewSortOrder != EnumSortOrder.None && oNewSortedColumn != null)
         eNewSortKey = ColumnNameToSortKey(oNewSortedColumn.Name);
       Manager.InternalData.Sort(eOldSortOrder, eOldSortKey, eNewSortOrder, eNewSortKey);
     }

@@ -2,19 +2,15 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using TELRIVIA.MLV5.MLPrint.Manager;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Windows;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPrint.Windows;
-using TELRIVIA.MLV5.MLPrint.Common;
 using TELRIVIA.MLV5.Common.InternalData.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
 {
-    using InternalData = TELRIVIA.MLV5.MLPrint.Manager.InternalData;
-    using Window = TELRIVIA.MLV5.MLPrint.Manager.Window;
-    using App = TELRIVIA.MLV5.MLPrint.Manager.App;
+    using static TELRIVIA.MLV5.MLPrint.Manager;
 
     /// <summary>
     /// View model behind the printer-stored data panel; each command is bound here and enabled only
@@ -127,8 +123,8 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
 
             // The search field can be focused whenever the panel is open, even with no list
             // loaded.
-            if (App.OperationMode != Common.OperationMode.RemoteCommmand &&
-                App.ApplicationStatus == TELRIVIA.MLV5.Common.ApplicationStatus.None)
+            if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
             {
                 if (InternalData.InternalDataView != null)
                 {
@@ -150,8 +146,8 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
         {
             e.CanExecute = false;
 
-            if (App.OperationMode != Common.OperationMode.RemoteCommmand &&
-                App.ApplicationStatus == TELRIVIA.MLV5.Common.ApplicationStatus.None)
+            if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
             {
                 // Searching backwards needs a loaded list and non-empty search text; an empty or
                 // null SearchText disables both Prev and Next.
@@ -167,7 +163,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
             //ファンクションキーの制御。
             if (Window.ActivePanelType == EnumWindowType.InternalData)
             {
-                Window.RefreshCanExecute(EnumKeyOperation.ShiftF3, e.CanExecute);
+                Window.RefreshCanExecute(EnumKeyOperation.SearchPrev, e.CanExecute);
             }
         }
 
@@ -190,8 +186,8 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
         /// </summary>
         private void SearchNextCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            if (App.OperationMode != Common.OperationMode.RemoteCommmand &&
-                App.ApplicationStatus == TELRIVIA.MLV5.Common.ApplicationStatus.None)
+            if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
             {
                 if (InternalData.HasList && InternalData.InternalDataView != null)
                 {
@@ -205,7 +201,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
             //ファンクションキーの制御。
             if (Window.ActivePanelType == EnumWindowType.InternalData)
             {
-                Window.RefreshCanExecute(EnumKeyOperation.F3, e.CanExecute);
+                Window.RefreshCanExecute(EnumKeyOperation.SearchNext, e.CanExecute);
             }
         }
 
@@ -222,8 +218,8 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
         {
             e.CanExecute = false;
 
-            if (App.OperationMode != Common.OperationMode.RemoteCommmand &&
-                App.ApplicationStatus == TELRIVIA.MLV5.Common.ApplicationStatus.None)
+            if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
             {
                 // Read and Delete both require a list and a selected item; the selection is
                 // queried again on every CanExecute pass.
@@ -253,8 +249,8 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
         {
             e.CanExecute = false;
 
-            if (App.OperationMode != Common.OperationMode.RemoteCommmand &&
-                App.ApplicationStatus == TELRIVIA.MLV5.Common.ApplicationStatus.None)
+            if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
             {
                 // Save needs no list or selection, unlike Read and Delete, so it stays available
                 // on an empty panel.
@@ -286,8 +282,8 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
         {
             e.CanExecute = false;
 
-            if (App.OperationMode != Common.OperationMode.RemoteCommmand &&
-                App.ApplicationStatus == TELRIVIA.MLV5.Common.ApplicationStatus.None)
+            if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
             {
                 if (InternalData.HasList && InternalData.InternalDataView != null)
                 {

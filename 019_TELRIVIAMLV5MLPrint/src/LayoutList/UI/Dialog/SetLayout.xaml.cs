@@ -14,12 +14,11 @@ using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Input.Rule;
-using TELRIVIA.MLV5.MLPrint.Manager;
 using TELRIVIA.MLV5.MLPrint.LayoutList.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 {
+	using static TELRIVIA.MLV5.MLPrint.Manager;
 	public partial class SetLayout : ThemedWindowBase
 	{
 		#region RoutedCommand
@@ -78,10 +77,10 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 			var isExpansion = false;
 			var isExpansionGlobal = false;
 			if (oLayoutFile != null)
-				isExpansion = oLayoutFile.IsFileVersionAtLeast(7, EnumMLFileFormat.BinV1);
+				isExpansion = oLayoutFile.IsFileVersionAtLeast(7, EnumMLFileFormat.MLV6);
 
 			if (oGlobalFile != null)
-				isExpansionGlobal = oGlobalFile.IsFileVersionAtLeast(7, EnumMLFileFormat.BinV1);
+				isExpansionGlobal = oGlobalFile.IsFileVersionAtLeast(7, EnumMLFileFormat.MLV6);
 
 			this.m_oSelectPrinterPage = new TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages.SelectPrinter();
 			this.m_oSetHeadTailPage = new TELRIVIA.MLV5.Common.Input.UI.PrintActionPages.SetHeadTailPage(
@@ -122,12 +121,12 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 			{
 				// With cloud print disabled, the destination is forced to the local printer, and
 				// the combo list drops the cloud entry so it cannot be chosen again.
-				MyData.SelectPrinterParam.PrintDestination = EnumPrintDestination.Printer;
+				MyData.SelectPrinterParam.PrintDestination = EnumPrintDestination.LocalPrinter;
 				this.SetPrintDestinationFilter();
 			}
 
 			//プリンター選択ページの表示後に実行する処理を登録
-			if (MyData.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.ML)
+			if (MyData.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.ColorPrinter)
 			{
 				// If the design has no saved ticket, one is built from the selected printer and
 				// its driver. This gives the Properties button and OK a ticket to edit and save
@@ -413,7 +412,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 					SelectPrinterParam oPrinterParam = m_oSelectPrinterPage.DataContext as SelectPrinterParam;
 					// The driver properties dialog is owned by this window's native handle and
 					// edits m_oPrintTicket in place.
-					IntPtr handle = new System.Windows.Interop.WindowInteropHelper(Window.GetWindow(this)).Handle;
+					IntPtr handle = new System.Windows.Interop.WindowInteropHelper(System.Windows.Window.GetWindow(this)).Handle;
 					TELRIVIA.MLV5.MLPrint.Manager.Printer.GetPrinterDriverProperties(handle, oPrinterParam.PrinterName, ref m_oPrintTicket);
 				}
 			}
@@ -427,7 +426,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 				return;
 			if (MyData.DesignSettings == null)
 				return;
-			if (MyData.DesignSettings.DeviceType != TELRIVIA.MLV5.Common.Design.EnumDeviceType.ML)
+			if (MyData.DesignSettings.DeviceType != TELRIVIA.MLV5.Common.Design.EnumDeviceType.ColorPrinter)
 				return;
 
 			// Properties is available only for ML designs whose current printer model passes
@@ -479,7 +478,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 
 			// The ticket edited in the Properties dialog is stored only for ML designs and only
 			// once every check has passed.
-			if (MyData.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.ML)
+			if (MyData.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.ColorPrinter)
 			{
 				MyData.DesignSettings.OutputPrintTicket = m_oPrintTicket;
 			}
@@ -532,7 +531,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 						grdCloudButton.Visibility = System.Windows.Visibility.Visible;
 					}
 
-					if (MyData.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.ML)
+					if (MyData.DesignSettings.DeviceType == TELRIVIA.MLV5.Common.Design.EnumDeviceType.ColorPrinter)
 					{
 						btnProperty.Visibility = System.Windows.Visibility.Visible;
 					}
@@ -630,7 +629,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.Dialog
 			//filter クラウドが無効な場合
 			if (this.MyData.SelectPrinterParam.PrintDestination == EnumPrintDestination.CloudPrinter)
 			{
-				this.MyData.SelectPrinterParam.PrintDestination = EnumPrintDestination.Printer;
+				this.MyData.SelectPrinterParam.PrintDestination = EnumPrintDestination.LocalPrinter;
 			}
 
 			if (oComboBoxFilter != null)

@@ -12,6 +12,7 @@ using TELRIVIA.MLV5.MLPrint.LayoutList.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 {
+	using Manager = TELRIVIA.MLV5.MLPrint.Manager;
 	/// <summary>
 	/// LayoutListViewModel
 	/// </summary>
@@ -204,7 +205,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 			// so another panel's key state is not overwritten.
 			if (Manager.Window.ActivePanelType == EnumWindowType.LayoutList)
 			{
-				Manager.Window.RefreshCanExecute(Common.Windows.EnumKeyOperation.LayoutSearchPrev, e.CanExecute);
+				Manager.Window.RefreshCanExecute(Common.Windows.EnumKeyOperation.SearchPrev, e.CanExecute);
 			}
 		}
 		/// <summary>
@@ -247,7 +248,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 			// active panel.
 			if (Manager.Window.ActivePanelType == EnumWindowType.LayoutList)
 			{
-				Manager.Window.RefreshCanExecute(Common.Windows.EnumKeyOperation.LayoutSearchNext, e.CanExecute);
+				Manager.Window.RefreshCanExecute(Common.Windows.EnumKeyOperation.SearchNext, e.CanExecute);
 			}
 		}
 		/// <summary>

@@ -21,12 +21,12 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Printer.Data;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.MLPrint.Manager;
 using TELRIVIA.MLV5.MLPrint.Print.Data;
-using TELRIVIA.MLV5.MLPrint.Print.UI.Indicator;
 
 namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
 {
+    using static TELRIVIA.MLV5.MLPrint.Manager;
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     // 6.2.0.0 #11399
     public partial class PrintLayout : ThemedWindowBase
     {
@@ -253,7 +253,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
         /// <returns></returns>
         public EnumResult ShowPrintLayoutDialog()
         {
-            bool bIsPPLB = this.MyData.DesignSettings.DeviceType == EnumDeviceType.PPLB;
+            bool bIsPPLB = this.MyData.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter;
 
             //-- 6.0.0.0 #5573 add
             this.UpdateLayout();
@@ -1026,7 +1026,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
 
                     // Changing the printer rebuilds the PPLB ticket from the new printer's
                     // settings, discarding edits made for the previous one.
-                    if (MyData.DesignSettings.DeviceType == EnumDeviceType.PPLB)
+                    if (MyData.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
                     {
                         System.Drawing.Printing.PrinterSettings oPrinterSetting = MyData.DesignSettings.LayoutDesignSettings.CreateOutputPrinterSettings(MyData.PrinterName, Printer.GetDriverName(MyData.PrinterName));
                         m_oPrintTicket = Printer.ConvertPrinterSettingsToPrintTicker(oPrinterSetting);
@@ -1084,7 +1084,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
                 }
                 // Driver properties are offered only for PPLB devices, and not while
                 // output-to-file is checked.
-                if (MyData.DesignSettings == null || MyData.DesignSettings.DeviceType != EnumDeviceType.PPLB)
+                if (MyData.DesignSettings == null || MyData.DesignSettings.DeviceType != EnumDeviceType.ColorPrinter)
                 {
                     return;
                 }
@@ -1114,7 +1114,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
                     {
                         return;
                     }
-                    if (MyData.DesignSettings == null || MyData.DesignSettings.DeviceType != EnumDeviceType.PPLB)
+                    if (MyData.DesignSettings == null || MyData.DesignSettings.DeviceType != EnumDeviceType.ColorPrinter)
                     {
                         return;
                     }
@@ -1159,7 +1159,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
 
                     // For PPLB the ticket edited through the Properties button is converted back
                     // and stored in the design settings only once the dialog is accepted.
-                    if (MyData.DesignSettings.DeviceType == EnumDeviceType.PPLB)
+                    if (MyData.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
                     {
                         System.Drawing.Printing.PrinterSettings oPrinterSetting = Printer.ConvertPrintTicketToPrinterSettigns(MyData.PrinterName, m_oPrintTicket);
                         MyData.DesignSettings.UpdatePrinterDriver(oPrinterSetting, Printer.GetDriverName(MyData.PrinterName), true);
@@ -1184,7 +1184,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
             //-- 印刷範囲のチェック
             switch (MyData.PrintDataUnit)
             {
-                case EnumPrintDataUnit.PAGE:
+                case EnumPrintDataUnit.PageRange:
                     // ShowMessageBox on the edit control runs first; a true result means it
                     // already reported a problem and OK is abandoned.
                     if (this.txtPage.ShowMessageBox())
@@ -1219,7 +1219,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
                         return;
                     }
                     break;
-                case EnumPrintDataUnit.ROW:
+                case EnumPrintDataUnit.RowRange:
                     if (this.txtRow.ShowMessageBox())
                     {
                         return;
