@@ -43,6 +43,12 @@ namespace TELRIVIA.MLV5.Controls
         public event EventHandler Updated;
 
         /// <summary>
+        /// 値のバインディングでソース更新時の例外を検証エラーにするフィルタ（例外のメッセージをエラー内容にする）。
+        /// </summary>
+        public static readonly UpdateSourceExceptionFilterCallback ValueValidationExceptionFilter =
+            (oBindExpression, oException) => (oException.InnerException ?? oException).Message;
+
+        /// <summary>
         /// コンストラクタ。
         /// </summary>
         public SpinEditBase()
