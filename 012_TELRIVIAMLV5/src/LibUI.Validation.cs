@@ -36,6 +36,14 @@ namespace TELRIVIA.MLV5
         }
 
         /// <summary>
+        /// 数値を検証する（桁数を decimal で渡す呼び出し元用。MLDesign の入力欄が使う）。
+        /// </summary>
+        public static EnumValidateResult ValidateNumber(object value, decimal? minLength, decimal? maxLength, decimal? minValue, decimal? maxValue, string itemName, out string message)
+        {
+            return ValidateNumber(value, (int?)minLength, (int?)maxLength, minValue, maxValue, itemName, out message);
+        }
+
+        /// <summary>
         /// 数値（小数を含む）を検証する。
         /// </summary>
         public static EnumValidateResult ValidateDoubleNumber(object value, int? minLength, int? maxLength, double? minValue, double? maxValue, string itemName, out string message)

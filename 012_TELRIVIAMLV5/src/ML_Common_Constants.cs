@@ -65,6 +65,8 @@ namespace TELRIVIA.MLV5
         Designer = 2,
         Lite = 3,
         Enterprise = 4,
+        // Named by MLDesign (014)
+        BusinessSuite,
     }
 
     public enum EnumEncodingType
@@ -89,6 +91,9 @@ namespace TELRIVIA.MLV5
         None = 0,
         Encoding = 1,
         ImageCompensation = 2,
+        // Named by MLDesign (014)
+        CSV,
+        Default,
     }
 
     /// <summary>
@@ -111,6 +116,86 @@ namespace TELRIVIA.MLV5
         V4Sort = 104,
         // 旧形式ファイル変換（MLConvert）が使う名前
         InternalData,
+        // Named by MLDesign (014)
+        Format,
+        Package,
+        Form,
+        FormLabel,
+        Theme,
+        SmlFile,
+        Print,
+        Slip,
+        Child,
+        Total,
+        Table,
+        Check,
+        ManagerInformation,
+        Preset,
+        Design,
+        Auto,
+        データ作成外部,
+        Graphic,
+        MCD,
+        FormE,
+        SignedLayout,
+        SignedLabel,
+        OriginalGlobalInfoFile,
+        AssignDataFile,
+        Overwrite,
+        MLAP,
+        MLAPZ,
+        FMT,
+        Normal,
+        ResourceFile,
+        Front,
+        Back,
+        FMTset,
+        GLOBALLABELFILE,
+        FormatFile,
+        Template,
+        MLTable,
+        MLTableLib,
+        Dat,
+        ReferenceData,
+        ReferenceDataInfoExt,
+        ReferenceDataSystemInfo,
+        UniqueIdManage,
+        KnockOutPatternCheck,
+        Variable,
+        Default,
+        Mark,
+        Model,
+        Remote,
+        RemoteVariable,
+        Dummy,
+        RemoteDummy,
+        RemoteGlobal,
+        Sequence,
+        RemoteSequence,
+        Settings,
+        HiTaL,
+        HiTaL_Checker,
+        Denso,
+        GlobalObject,
+        FormFile,
+        GraphicFile,
+        MarkupLanguage,
+        MobileLabel,
+        MobileLabelGlobal,
+        SemiHtLabel,
+        Semi,
+        NewLabel,
+        ReadLabel,
+        ReadVariableFile,
+        NewLabelBlueTooth,
+        NewLabelPrinter,
+        Data,
+        Page,
+        MultiLabel,
+        DataFlow,
+        SubLabel,
+        基準,
+        汎用基準,
     }
 
     /// <summary>
@@ -135,6 +220,10 @@ namespace TELRIVIA.MLV5
         // 旧形式ファイル変換（MLConvert）が使う名前
         White,
         Black,
+        // Named by MLDesign (014)
+        FullGrayscale,
+        Mono,
+        DithSqr128,
     }
 
     public enum EnumInputCheckDateResult
@@ -184,6 +273,8 @@ namespace TELRIVIA.MLV5
         Trial = 6,
         Compact = 7,
         NotAllow = 8,
+        // Named by MLDesign (014)
+        PCConnectiveLight,
     }
 
     /// <summary>
@@ -245,6 +336,8 @@ namespace TELRIVIA.MLV5
         Ascending = 0,
         Descending = 1,
         None = 2,
+        // Named by MLDesign (014)
+        TelriviaData,
     }
 
     public enum EnumSortType
@@ -312,6 +405,23 @@ namespace TELRIVIA.MLV5
         TRUE = OK,
         Norm = OK,
         Acceptable = OK,
+        // Named by MLDesign (014)
+        OK_NotExistFile,
+        OK_EmptyText,
+        NG,
+        ErrorString,
+        InfoInvalidCharacter,
+        NO_CHECKED,
+        NeedChangeState,
+        None,
+        Error,
+        Warning,
+        VariableEmbeded,
+        ForceDecision,
+        ErrorOver,
+        Required,
+        ONLY_WARNING,
+        Range,
     }
 
     public enum EnumValidateType
@@ -337,6 +447,33 @@ namespace TELRIVIA.MLV5
         HexRFID = 18,
         BinaryRFID = 19,
         FileName = 20,
+        // Named by MLDesign (014)
+        File,
+        EditingSpecialCharacter,
+        Name,
+        Empty,
+        Default,
+        Normal,
+        Custom,
+        AnyChar,
+        StandardObjectName,
+        ASCII,
+        REQUIRED,
+        CheckExist,
+        Data,
+        Regular,
+        AlphaNumericSpaceToUpper,
+        RangeForLength,
+        NonCRLFTAB,
+        String,
+        NotWhiteSpace,
+        FileRead,
+        ScriptName,
+        CheckByteLength,
+        Binary,
+        Variable,
+        ALL,
+        SingleByteCharWithSpace,
     }
 
     /// <summary>

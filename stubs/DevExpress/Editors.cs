@@ -223,6 +223,8 @@ namespace DevExpress.Xpf.Editors
         }
 
         public object EditValue { get { return GetValue(EditValueProperty); } set { SetValue(EditValueProperty, value); } }
+        /// <summary>The text the editor shows for its edit value.</summary>
+        public string DisplayText { get { return GetDisplayText(EditValue); } }
         public bool IsReadOnly { get { return (bool)GetValue(IsReadOnlyProperty); } set { SetValue(IsReadOnlyProperty, value); } }
         public bool ShowBorder { get { return (bool)GetValue(ShowBorderProperty); } set { SetValue(ShowBorderProperty, value); } }
         public EditMode EditMode { get { return (EditMode)GetValue(EditModeProperty); } set { SetValue(EditModeProperty, value); } }

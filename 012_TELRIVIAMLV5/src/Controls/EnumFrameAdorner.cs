@@ -13,6 +13,11 @@ namespace TELRIVIA.MLV5.Controls
         SelectingLine,
         LineSelected,
         LineMoving,
-        GroupSelected
+        GroupSelected,
+        // Named by MLDesign (014)
+        Selected,
+        Select,
+        LineDash3px,
+        LineDash1px,
     }
 }

@@ -1042,7 +1042,13 @@ namespace TELRIVIA.MLV5.Controls
         {
             TextInput,
             DialogInput,
-            None = -1
+            None = -1,
+            // Named by MLDesign (014)
+            BlankRow,
+            NewRow,
+            Insert,
+            TargetRow,
+            FOCUSED,
         }
         public enum EnumInsertRowTrigger
         {
@@ -1050,6 +1056,14 @@ namespace TELRIVIA.MLV5.Controls
             Add,
             Insert,
             TextInput,
+            // Named by MLDesign (014)
+            Key,
+            ContextMenu,
+            DataView,
+            CreateEditor,
+            TargetRowTop,
+            Command,
+            Button,
         }
         public enum EnumDeleteRowType
         {

@@ -109,7 +109,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 			System.Windows.FrameworkElement oElement = new System.Windows.FrameworkElement();
 			oElement.Resources = LibResource.GetDictionary("App/String.xaml");
 			base.SetRecource(oElement);
-			base.ApplicationType = Common.App.EnumApplicationType.Layout;
+			base.ApplicationType = Common.App.EnumApplicationType.MLDesign;
 			base.Name = Common.App.DisplayStringAttributeApp.GetEnumDisplayString(typeof(Common.App.EnumApplicationType), (object)base.ApplicationType);
 			m_sApplicationVersion = string.Format("{0}", System.Reflection.Assembly.GetExecutingAssembly().GetName().Version);
 		}
@@ -322,7 +322,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 				}
 
 				//カラープリンタと表示&&!IsAvailableColorPrintUIのときはラベルを反映
-				if (!MLDesign.Manager.App.IsAvailableColorPrinter && oOption.DesignSettings.DeviceType == Common.Design.EnumDeviceType.Color)
+				if (!MLDesign.Manager.App.IsAvailableColorPrinter && oOption.DesignSettings.DeviceType == Common.Design.EnumDeviceType.ColorPrinter)
 				{
 					oOption.DesignSettings.DeviceType = Common.Design.EnumDeviceType.Label;
 				}
@@ -747,7 +747,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 							}
 							else
 							{
-								eHeadTailRefPathType = Common.File.EnumPathType.Full;
+								eHeadTailRefPathType = Common.File.EnumPathType.Absolute;
 							}
 							continue;
 						}

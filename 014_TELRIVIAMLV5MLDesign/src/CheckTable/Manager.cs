@@ -560,7 +560,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                 MLDesign.Manager.File.UpdateEdit();
 
                 //設計画面に反映する
-                if (MLDesign.Manager.File.FileType == EnumFileType.Label)
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout)
                 {
                     MLDesign.Manager.Design.CheckTableAdded(checkTables, oBufferItem);
                 }
@@ -623,7 +623,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                 MLDesign.Manager.File.UpdateEdit();
 
                 //設計画面に反映する
-                if (MLDesign.Manager.File.FileType == EnumFileType.Label)
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout)
                 {
                     // Both the layout and the input settings are told about a rename by old and
                     // new name, so references to the table follow the new name.
@@ -867,7 +867,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
             MLDesign.Manager.File.UpdateEdit();
 
             //設計画面に反映する
-            if (MLDesign.Manager.File.FileType == EnumFileType.Label)
+            if (MLDesign.Manager.File.FileType == EnumFileType.Layout)
             {
                 // The layout is updated only for label files. This call is made before
                 // registration so it can add its own undo data to the same buffer item.
@@ -975,7 +975,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
             {
                 // A user-defined order can't be reached by sorting, so asking for it is refused
                 // before anything in the list changes.
-                case EnumSortOrder.NonSorted:
+                case EnumSortOrder.None:
                     MessageBoxBase.ShowWarnningLevelMessage(base.GetString(Const.ResourceKeys.MessageBoxText.W_CheckTableListError), MessageBoxButton.OK, null, "#AppName#");
                     return EnumResult.Error;
 
@@ -994,7 +994,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
             List<string> oNonSortedCheckTableNames = null;
             // When the current order is user-defined, the names are captured in their present
             // order before sorting. Without them, an undo could not bring back a hand-made order.
-            if (eOldOrder == EnumSortOrder.NonSorted)         //変更前が「ユーザ指定」
+            if (eOldOrder == EnumSortOrder.None)         //変更前が「ユーザ指定」
             {
                 oNonSortedCheckTableNames = m_oCheckTableList.GetNames();
             }
@@ -1055,7 +1055,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                     bResult = m_oCheckTableList.Sort(sorted.ToList(), out sMessage);
                 }
             }
-            else if (eNewKey == EnumCheckTableListSortKey.Input)        //利用先
+            else if (eNewKey == EnumCheckTableListSortKey.InputType)        //利用先
             {
                 if (bAscending)
                 {
@@ -1071,7 +1071,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                 }
 
             }
-            else if (eNewKey == EnumCheckTableListSortKey.RecordCount)          //レコード数
+            else if (eNewKey == EnumCheckTableListSortKey.DataRows)          //レコード数
             {
                 if (bAscending)
                 {
@@ -1097,7 +1097,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
         {
             switch (eFileType)
             {
-                case EnumFileType.Label:
+                case EnumFileType.Layout:
                 case EnumFileType.Form:
                 case EnumFileType.FormLabel:
                 case EnumFileType.Theme:
@@ -1125,7 +1125,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
         {
             switch (eFileType)
             {
-                case EnumFileType.Label:
+                case EnumFileType.Layout:
                 case EnumFileType.Form:
                 case EnumFileType.FormLabel:
                 case EnumFileType.Theme:
@@ -1326,7 +1326,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                         // When the earlier order was user-defined, there is no key to sort by
                         // again, so the saved names are used to rebuild the exact earlier
                         // sequence. This needs every saved name to still be in the list.
-                        if (oInfo.OldSortOrder == EnumSortOrder.NonSorted)
+                        if (oInfo.OldSortOrder == EnumSortOrder.None)
                         {
                             List<Common.CheckTable.Data.CheckTable> sortData = new List<Common.CheckTable.Data.CheckTable>();
                             foreach (string oRuleName in oInfo.NonSortedCheckTableNames)
@@ -1430,7 +1430,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
 
                         //逆ソート情報登録
                         List<string> oNonSortedCheckTableNames = null;
-                        if (oInfo.NewSortOrder == EnumSortOrder.NonSorted)         //変更前が「ユーザ指定」
+                        if (oInfo.NewSortOrder == EnumSortOrder.None)         //変更前が「ユーザ指定」
                         {
                             oNonSortedCheckTableNames = m_oCheckTableList.GetNames();
                         }

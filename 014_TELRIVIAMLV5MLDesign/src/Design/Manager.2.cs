@@ -389,7 +389,7 @@ public partial class Manager : ManagerBase
       }
       // Only color devices reject certain variables here. A variable item that cannot be resolved
       // is not reported at this step.
-      if (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.Color)
+      if (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.ColorPrinter)
       {
         variableItem = MLDesign.Manager.Variable.GetVariableItem(conditionSettings.VariableReference, conditionSettings.VariableNumber);
         if (variableItem != null && !this.CheckColorLayoutValidVariable(variableItem, conditionSettings.VariableReference))
@@ -455,14 +455,14 @@ public partial class Manager : ManagerBase
         if (sequenceSettings.SequenceType == EnumSequenceType.Suffix)
           return false;
       }
-      if (oVariableItem.Type == EnumVariableType.CopyVariable)
+      if (oVariableItem.Type == EnumVariableType.Copy)
       {
         CopySettings copySettings = oVariableItem.CopySettings;
         TELRIVIA.MLV5.Common.Variable.Data.VariableItem variableItem = MLDesign.Manager.Variable.GetVariableItem(oReference, copySettings.CopyVariable);
         if (!this.CheckColorLayoutValidVariable(variableItem, oReference))
           return false;
       }
-      if (oVariableItem.Type == EnumVariableType.Conditon)
+      if (oVariableItem.Type == EnumVariableType.Condition)
       {
         ConditionSettings conditionSettings = oVariableItem.ConditionSettings;
         TELRIVIA.MLV5.Common.Variable.Data.VariableItem variableItem1 = MLDesign.Manager.Variable.GetVariableItem(oReference, conditionSettings.VariableOfTrue);

@@ -152,7 +152,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 									else if (oSettings.SheetSettings.AddRFIDObj)
 									{
 										MLV5.MLDesign.Manager.Design.InsertRFIDObject(
-											oSettings.SheetSettings, false, EnumICChip.NOT_USE);
+											oSettings.SheetSettings, false, EnumICChip.None);
 									}
 								}
 								#endregion
@@ -228,7 +228,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 								else if (oSettings.SheetSettings.AddRFIDObj)
 								{
 									MLV5.MLDesign.Manager.Design.InsertRFIDObject(
-										oSettings.SheetSettings, false, EnumICChip.NOT_USE);
+										oSettings.SheetSettings, false, EnumICChip.None);
 								}
 								#endregion
 							}

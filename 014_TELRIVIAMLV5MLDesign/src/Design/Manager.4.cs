@@ -268,7 +268,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                         }
                     case EnumFileReferenceLocation.SaveLoadServer:   // 保存家見ロードサーバ参照
                         {
-                            (EnumResult eResult, string sOpenFilePath, string sFile, EnumImageCompensation? eImageCompensation) tResult = TELRIVIA.MLV5.MLDesign.Manager.File.OpenFromServer(EnumFileType.None, true, false);
+                            (EnumResult eResult, string sOpenFilePath, string sFile, EnumImageCompensation? eImageCompensation) tResult = TELRIVIA.MLV5.MLDesign.Manager.File.OpenFromServer(EnumFileType.Unknown, true, false);
                             if (tResult.eResult == EnumResult.OK)
                             {
                                 sFilePath = tResult.sOpenFilePath;
@@ -954,7 +954,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
             {
                 switch (eRotation)
                 {
-                    case EnumRotation.TurnNone:
+                    case EnumRotation.Rotation0:
                         {
                             oTargetAreaShape.UpdateRotate0();
                             break;

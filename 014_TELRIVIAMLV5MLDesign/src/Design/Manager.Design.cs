@@ -87,7 +87,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                 DesignUndoBufferInfo oUndoBack = UndoBufferInfo(false, EnumOperationMode.ObjectPropertyByUndoRedo);
                 // Only objects printed conditionally through a check table whose name matches
                 // sOldName exactly are touched; the match is case-sensitive.
-                foreach (DesignObject oItem in DesignFrontView.ViewModel.DesignObjects.Where(p => (p.PrintMode.Equals(EnumPrintMode.Condition) && (p.PrintConditionSettings.ConditionType.Equals(EnumConditionType.CheckTable)) && p.PrintConditionSettings.CheckTableName.Equals(sOldName))))
+                foreach (DesignObject oItem in DesignFrontView.ViewModel.DesignObjects.Where(p => (p.PrintMode.Equals(EnumPrintMode.Condition) && (p.PrintConditionSettings.ConditionType.Equals(EnumConditionType.LocalCheckTable)) && p.PrintConditionSettings.CheckTableName.Equals(sOldName))))
                 {
                     // The snapshot is taken before the rename, so undo restores the old table
                     // name. The key is the object's index in the sheet list, which undo uses to
@@ -100,7 +100,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                 }
                 // Same pass for the back sheet, collected into its own undo info so front and back
                 // entries stay separate.
-                foreach (DesignObject oItem in DesignBackView.ViewModel.DesignObjects.Where(p => (p.PrintMode.Equals(EnumPrintMode.Condition) && (p.PrintConditionSettings.ConditionType.Equals(EnumConditionType.CheckTable)) && p.PrintConditionSettings.CheckTableName.Equals(sOldName))))
+                foreach (DesignObject oItem in DesignBackView.ViewModel.DesignObjects.Where(p => (p.PrintMode.Equals(EnumPrintMode.Condition) && (p.PrintConditionSettings.ConditionType.Equals(EnumConditionType.LocalCheckTable)) && p.PrintConditionSettings.CheckTableName.Equals(sOldName))))
                 {
                     if (oBufferItem != null) { oUndoBack.Add(DesignBackView.ViewModel.DesignObjects.IndexOf(oItem), oItem); }
                     if (!LibString.IsEmpty(sNewName)) { oItem.PrintConditionSettings.CheckTableName = sNewName; }

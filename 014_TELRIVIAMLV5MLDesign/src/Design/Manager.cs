@@ -428,9 +428,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				Settings.BackSettings.DesignObjects.ContainsName(sName))
 			{
 				sMessage = GetString("MessageText.W_DuplicateObjectName", sName);
-				return EnumExistsResult.EXISTS;
+				return EnumExistsResult.Exist;
 			}
-			return EnumExistsResult.NOT_EXISTS;
+			return EnumExistsResult.NotExist;
 		}
 
 		/// <summary>
@@ -544,7 +544,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							AppManager.Window.DataPanel = m_oBarcodeDataPanel;
 							AppManager.Window.DataPanel.ShowDescription();
 							break;
-						case EnumObjectType.TDCODE: // 二次元シンボルの場合
+						case EnumObjectType.TwoDimensionCode: // 二次元シンボルの場合
 							if (m_oTwoDimensionCodeDataPanel == null)
 							{
 								m_oTwoDimensionCodeDataPanel = new UI.DataPanels.TwoDimensionCode.Panel(); // TwoDimensionCodeDataPanel.xaml

@@ -410,7 +410,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 switch (eArgs.DialogType)
                 {
                     // サーバーからファイルを開く場合
-                    case SasDialogType.SasOpenFile:
+                    case SasDialogType.Open:
 
                         // The open case also requires the concrete ServerOpenFileArgs type. A base
                         // ServerFileComponentArgs alone is rejected here.
@@ -420,7 +420,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         }
                         // The open dialog starts at the remembered server directory. The save
                         // dialog below starts at the current file's directory instead.
-                        oSasDialog = new SasDialog(SasDialogType.SasOpenFile, eArgs.SasFiles,
+                        oSasDialog = new SasDialog(SasDialogType.Open, eArgs.SasFiles,
                             TELRIVIA.MLV5.MLDesign.Manager.App.ServerDialogSettings.InitialDirectory, sSasHomeFolder, eArgs.IsPublishFile, TELRIVIA.MLV5.MLDesign.Manager.App.ApplicationType, false);
 
                         oSasDialog.ShowDialog();
@@ -436,7 +436,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         break;
 
                     // サーバーにファイルを保存する場合
-                    case SasDialogType.SasSaveFile:
+                    case SasDialogType.Save:
                         ServerSaveFileArgs eSaveArgs = e.Result as ServerSaveFileArgs;
                         // The save case needs a ServerSaveFileArgs. Its IsPublishFile is what gets
                         // passed to SaveFileToServer, while the dialog itself was built with
@@ -458,7 +458,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         }
 
                         // ２．SAS ファイルの保存ダイアログを開く
-                        oSasDialog = new SasDialog(SasDialogType.SasSaveFile, eArgs.SasFiles,
+                        oSasDialog = new SasDialog(SasDialogType.Save, eArgs.SasFiles,
                             sSaveDirectory, Path.GetFileName(m_sFilePath), eArgs.IsPublishFile, TELRIVIA.MLV5.MLDesign.Manager.App.ApplicationType, false);
 
                         // グラフィック一覧の場合

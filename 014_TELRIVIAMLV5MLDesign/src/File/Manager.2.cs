@@ -87,7 +87,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // latest is re-saved in the newest version of the same format. This applies
                     // only to MLV5 files; new files and files created as new always keep their
                     // chosen output version.
-                    if (!IsOpenedAsCreateNew && OpenState != EnumOpenState.CreatedNew && fileVersionInfo.nApplicationFileVersion != fileVersionInfo.nMVFileVersion)
+                    if (!IsOpenedAsCreateNew && OpenState != EnumOpenState.CreateNew && fileVersionInfo.nApplicationFileVersion != fileVersionInfo.nMVFileVersion)
                     {
                         if(fileVersionInfo.eMLFileFormat == EnumMLFileFormat.MLV5)
                         {
@@ -146,7 +146,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             }
                         }
                     }
-                    else if (OpenState == EnumOpenState.CreatedNew)
+                    else if (OpenState == EnumOpenState.CreateNew)
                     {
                         //self-load or server or ...
                         EnumFileReferenceLocation eFilereferenceLocation = MLDesign.Manager.App.OptionData.BasicSetting.FileReferenceLocation;
@@ -157,7 +157,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             eFilereferenceLocation = EnumFileReferenceLocation.Local;
                         }
 
-                        if (eFilereferenceLocation == EnumFileReferenceLocation.Unset)
+                        if (eFilereferenceLocation == EnumFileReferenceLocation.NotSpecified)
                         {
                             //ネットワーク・ローカル未設定
                             SaveBrowseDialog oDialog = new SaveBrowseDialog(SasDialogType.Save)
@@ -179,7 +179,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             {
                                 switch (oDialog.FileReferenceLocation)
                                 {
-                                    case EnumFileReferenceLocation.Unset:
+                                    case EnumFileReferenceLocation.NotSpecified:
                                         return EnumResult.Cancel;
                                     case EnumFileReferenceLocation.Local:
                                         eFilereferenceLocation = EnumFileReferenceLocation.Local;
@@ -320,7 +320,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             }
                         }
                     }
-                    else if( OpenState == EnumOpenState.OpenedAsReferOnly)
+                    else if( OpenState == EnumOpenState.OpenedReferOnly)
                     {
                         //参照のみモードで開かれた
 
@@ -338,7 +338,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             eFilereferenceLocation = EnumFileReferenceLocation.Local;
                         }
 
-                        if (eFilereferenceLocation == EnumFileReferenceLocation.Unset)
+                        if (eFilereferenceLocation == EnumFileReferenceLocation.NotSpecified)
                         {
                             //ネットワーク・ローカル未設定
                             SaveBrowseDialog oDialog = new SaveBrowseDialog(SasDialogType.Save)
@@ -356,7 +356,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             {
                                 switch (oDialog.FileReferenceLocation)
                                 {
-                                    case EnumFileReferenceLocation.Unset:
+                                    case EnumFileReferenceLocation.NotSpecified:
                                         return EnumResult.Cancel;
                                     case EnumFileReferenceLocation.Local:
                                         eFilereferenceLocation = EnumFileReferenceLocation.Local;
@@ -735,7 +735,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     eFilereferenceLocation = EnumFileReferenceLocation.Local;
                 }
 
-                if (eFilereferenceLocation == EnumFileReferenceLocation.Unset)
+                if (eFilereferenceLocation == EnumFileReferenceLocation.NotSpecified)
                 {
                     //ネットワーク・ローカル未設定
                     SaveBrowseDialog oDialog = new SaveBrowseDialog(SasDialogType.Save)
@@ -753,7 +753,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     {
                         switch (oDialog.FileReferenceLocation)
                         {
-                            case EnumFileReferenceLocation.Unset:
+                            case EnumFileReferenceLocation.NotSpecified:
                                 return EnumResult.Cancel;
                             case EnumFileReferenceLocation.Local:
                                 eFilereferenceLocation = EnumFileReferenceLocation.Local;

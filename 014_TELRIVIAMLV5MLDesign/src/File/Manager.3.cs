@@ -54,7 +54,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 bool isOpendRecentFileMode = false;
                 // The question is asked only when a file that was opened rather than created is
                 // being edited and it lies in the design folder.
-                if (IsEditing && OpenState != EnumOpenState.Created && MLFileManager.CommonIO.IsItemInDesignFolder(FilePath))
+                if (IsEditing && OpenState != EnumOpenState.CreateNew && MLFileManager.CommonIO.IsItemInDesignFolder(FilePath))
                 {
                     isOpendRecentFileMode = MessageBoxBase.ShowQuestionLevelMessage(
                         base.GetString("MessageBoxText.Q_EditSaveDesignFileBeforePublish"),
@@ -340,7 +340,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     var offset = MLFile.GetFileFormatFileVersion();
                     if (!IsOpenedAsCreateNew)
                     {
-                        if (OpenState != EnumOpenState.Created)
+                        if (OpenState != EnumOpenState.CreateNew)
                         {
                             // A compatible save happens only for a file that was opened rather
                             // than newly created, whose Item3 and Item2 version values differ, and
@@ -362,7 +362,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     {
                         CustomSaveFileDialog oDialog = CustomSaveFileDialog.Create(this.GetSaveFileDialogType());
                         oDialog.Filter = Library.GetFilter(this.FileType);
-                        if (this.OpenState != EnumOpenState.Created)
+                        if (this.OpenState != EnumOpenState.CreateNew)
                         {
                             oDialog.FileName = Path.GetFileNameWithoutExtension(this.m_sFilePath);
                         }
@@ -371,7 +371,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         // result of NG ends the save.
                         while (true)
                         {
-                            if (!string.IsNullOrWhiteSpace(sSpecifiedFileNameForSas) && this.OpenState == EnumOpenState.Created)
+                            if (!string.IsNullOrWhiteSpace(sSpecifiedFileNameForSas) && this.OpenState == EnumOpenState.CreateNew)
                             {
                                 if (oTargetSasFile == null)
                                 {
@@ -554,7 +554,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                     // Both operands of & are always evaluated; with bools the result is the same
                     // as &&.
-                    if (OpenState == EnumOpenState.Created & bSaveSettingInfoExist)
+                    if (OpenState == EnumOpenState.CreateNew & bSaveSettingInfoExist)
                     {
                         oSaveFile.UpdatePathSetting(Path.GetDirectoryName(sSaveFilePath), Path.GetDirectoryName(sSaveFilePath));
                     }
@@ -608,7 +608,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         MLFile.FileVersion = 30;
                     }
 
-                    if (OpenState == EnumOpenState.Created & bSaveSettingInfoExist)
+                    if (OpenState == EnumOpenState.CreateNew & bSaveSettingInfoExist)
                     {
                         MLFile.UpdatePathSetting(Path.GetDirectoryName(sSaveFilePath), Path.GetDirectoryName(sSaveFilePath));
                     }
@@ -688,7 +688,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 var hasGiFilePath = false;
                 // This is true only for a created (SAS) file when the global file path is to be
                 // reset.
-                bool bIsSasFile = OpenState == EnumOpenState.Created & bResetGlobalFilePath;  //⇐true：SASファイルの状態で共通記入ファイル保管に対して更新
+                bool bIsSasFile = OpenState == EnumOpenState.CreateNew & bResetGlobalFilePath;  //⇐true：SASファイルの状態で共通記入ファイル保管に対して更新
                 if (oSaveFile.DesignSettings != null && !string.IsNullOrWhiteSpace(oSaveFile.DesignSettings.GlobalInformationFile))
                 {
                     hasGiFilePath = true;
@@ -700,7 +700,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     if (!Path.IsPathRooted(giFilePath))
                     {
                         //編集中の時は保管場所から
-                        if (OpenState == EnumOpenState.Created)
+                        if (OpenState == EnumOpenState.CreateNew)
                         {
                             //このファイルを開いて保存する時は、編集状態を終了して保管フォルダを参照して取得する
                             giFilePath = MLDesign.Manager.Design.GetGlobalInformationPath();
@@ -722,7 +722,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         outFilePath = LibString.GetRootedPathFromBaseFolder(targetFolder, oSaveFile.DesignSettings.GlobalInformationFile);
                         // For a created file, the global information file is placed directly in
                         // the target directory under its own name.
-                        if (OpenState == EnumOpenState.Created)
+                        if (OpenState == EnumOpenState.CreateNew)
                         {
                             //アップロード先に対する取得中の共通記入ファイル設定を、SASファイルの場合のみ書き換える
 
@@ -784,7 +784,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                 var fullTargetPath = Path.GetFullPath(Path.Combine(targetFolder_folder, file));
                                 // For a created file, files referred to by the global information
                                 // file also go directly into the target directory.
-                                if(OpenState == EnumOpenState.Created) fullTargetPath = Path.Combine(MLFileManager.CommonIO.GetFullPath(sSaveTargetDirectory.TrimStart(new[] {'/'}).Replace('/', '\\')), Path.GetFileName(fullTargetPath));
+                                if(OpenState == EnumOpenState.CreateNew) fullTargetPath = Path.Combine(MLFileManager.CommonIO.GetFullPath(sSaveTargetDirectory.TrimStart(new[] {'/'}).Replace('/', '\\')), Path.GetFileName(fullTargetPath));
                                 //代入先に複合キーが登録されていれば、共通記入の相対パスと合わせて追加しない（マスクファイルに存在する場合を考慮し）
                                 if (!dicRelatedFilePaths.ContainsKey(design_targetFilePath)) dicRelatedFilePaths.Add(design_targetFilePath, fullTargetPath);
                             }
@@ -824,7 +824,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             {
                 var chkPath = targetPath;
 
-                if (OpenState == EnumOpenState.Created)
+                if (OpenState == EnumOpenState.CreateNew)
                 {
                     // Path.Combine returns chkPath unchanged when it is already rooted.
                     chkPath = Path.Combine(MLFileManager.CommonIO.GetFullPath(sSaveTargetDirectory.TrimStart(new[] { '/' }).Replace('/', '\\')), chkPath);  //保存先情報を考慮

@@ -47,7 +47,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			}
 
 			//收集关联的文件名
-			if(OpenState == EnumOpenState.New)
+			if(OpenState == EnumOpenState.CreateNew)
 			{
 				//Q_2362:已经打开的旧文件，另存为新文件后提示的确认消息有变更
 				StringBuilder oFileNameBuilder = new StringBuilder();
@@ -231,7 +231,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
 				FileInfoDisplayItem oFileInfoDisplayItem = GetFileInfoDisplayItem(OpenState, FilePath, oMLFile);
 				bool bModelConfirmFile = false;
-				if((FileType == EnumFileType.Layout) || (FileType == EnumFileType.Label) || (FileType == EnumFileType.Global)
+				if((FileType == EnumFileType.Layout) || (FileType == EnumFileType.Layout) || (FileType == EnumFileType.Global)
 					|| (FileType == EnumFileType.SignedLayout) || (FileType == EnumFileType.SignedLabel))
 				{
 					// The path setting is offered only for layout, label, global and signed files,
@@ -394,7 +394,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 					//RFIDシンボル
 					if(nRFIDObjectCount > 0)
 					{
-						MLDesign.Manager.Design.DesignFrontView.ViewModel.RefreshShapes(MLCommon.Design.EnumObjectType.RFIDSymbol);
+						MLDesign.Manager.Design.DesignFrontView.ViewModel.RefreshShapes(MLCommon.Design.EnumObjectType.Rfid);
 					}
 
 					UpdateEdit( );
@@ -479,7 +479,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 								if(eSaveResult != EnumResult.Success) { return eSaveResult;}
 							}
 							//名前を付けて保存画面表示
-							else if(m_eOpenState == EnumOpenState.New)
+							else if(m_eOpenState == EnumOpenState.CreateNew)
 							{
 								EnumResult eSaveAsNewResult = SaveAsNew( );
 								if(eSaveAsNewResult != EnumResult.Success) { return eSaveAsNewResult;}
@@ -501,7 +501,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 						base.FilePathBeforeClose = FilePath;
 					}
 					//ファイル関連を全部クリアする
-					SetMyField(EnumOpenState.NotOpened, string.Empty, EnumFileType.None, null, false, null, null, null);
+					SetMyField(EnumOpenState.Closed, string.Empty, EnumFileType.Unknown, null, false, null, null, null);
 					//開く方式をクリアする
 					this.IsOpenedAsCreateNew = false;
 					//一時的上級モード機能解除
@@ -578,7 +578,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			oItem.ApplicationName = MLV5.MLDesign.Manager.App.Name;
 			oItem.ApplicationEdition = MLDesign.Manager.App.InstallEdition.ToString();
 			oItem.ApplicationVersion = MLDesign.Manager.App.ApplicationVersion;
-			oItem.OperationMode = IsBasic ? MLCommon.App.EnumOperationMode.Basic : MLCommon.App.EnumOperationMode.Advanced;
+			oItem.OperationMode = IsBasic ? MLCommon.App.EnumOperationMode.Basic : MLCommon.App.EnumOperationMode.Advance;
 			oItem.IsTrial = MLV5.MLDesign.Manager.App.IsTrialEdition ? true : false;
 			oItem.IsCompact = MLV5.MLDesign.Manager.App.IsCompactEdition;
 
@@ -615,7 +615,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 						if(string.IsNullOrEmpty(sFileName))
 						{
 							MLFile oMLFile = MLFile;
-							if(oMLFile != null && OpenState != EnumOpenState.New && (oMLFile.FileInfoSettings.PathType == EnumPathType.Relative))
+							if(oMLFile != null && OpenState != EnumOpenState.CreateNew && (oMLFile.FileInfoSettings.PathType == EnumPathType.Relative))
 							{
 								sInitialDirectory = Path.GetDirectoryName(FilePath);
 							}
@@ -709,7 +709,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				}
 
 				//レイアウト・ラベルファイルのみ
-				if(FileType != EnumFileType.Layout && FileType != EnumFileType.Label)
+				if(FileType != EnumFileType.Layout && FileType != EnumFileType.Layout)
 				{
 					sError = GetString("MessageBoxText.W_LoadGlobalFileType");
 					return EnumResult.Fail;
@@ -787,7 +787,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				}
 
 				//レイアウト・ラベルファイルのみ
-				if(FileType != EnumFileType.Layout && FileType != EnumFileType.Label)
+				if(FileType != EnumFileType.Layout && FileType != EnumFileType.Layout)
 				{
 					sError = GetString("MessageBoxText.W_LoadGlobalFileType");
 					return EnumResult.Fail;

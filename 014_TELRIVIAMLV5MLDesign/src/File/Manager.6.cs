@@ -146,7 +146,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         MessageBoxBase.ShowErrorLevelMessage(this.GetString("MessageBoxText.E_OpenError", sError), MessageBoxButton.OK);
                         return EnumResult.Error;
                     }
-                    eOpenState = EnumOpenState.ReadOnly;
+                    eOpenState = EnumOpenState.OpenedReferOnly;
                 }
                 else
                 {
@@ -178,7 +178,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             }
                             return EnumResult.Error;
                         }
-                        eOpenState = EnumOpenState.ReadOnly;
+                        eOpenState = EnumOpenState.OpenedReferOnly;
                     }
                     else
                     {
@@ -221,7 +221,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                         MessageBoxBase.ShowErrorLevelMessage(this.GetString("MessageBoxText.E_OpenError", sError), MessageBoxButton.OK);
                                         eEnumResult = EnumResult.Error;
                                     }
-                                    eOpenState = EnumOpenState.ReadOnly;
+                                    eOpenState = EnumOpenState.OpenedReferOnly;
                                     return;
                                 }
 
@@ -260,7 +260,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 MLFile oMLFile = Library.LoadMLFile(oFileStream, out sError);
                 if (oMLFile == null)
                 {
-                    if (eFileType != EnumFileType.Undefined && eFileType != EnumFileType.Label && !bAsCreateNew)
+                    if (eFileType != EnumFileType.Unknown && eFileType != EnumFileType.Layout && !bAsCreateNew)
                     {
                         if (this.IsRestoring == false)
                         {
@@ -300,7 +300,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     else if (nExitCode == 0 || nExitCode == 1) // 0:レイアウト、1:ITEMファイルの変換に成功（ITEMファイルは未対応なので、何もなかった場合と同じ扱い）
                     {
                         // 変換後のラベルファイルを開く
-                        sFilePath = Path.Combine(Path.GetDirectoryName(sFilePath), Path.GetFileNameWithoutExtension(sFilePath)) + "." + Library.GetFileExt(EnumFileType.Label);
+                        sFilePath = Path.Combine(Path.GetDirectoryName(sFilePath), Path.GetFileNameWithoutExtension(sFilePath)) + "." + Library.GetFileExt(EnumFileType.Layout);
                         if (!System.IO.File.Exists(sFilePath))
                         {
                             if (this.IsRestoring == false)
@@ -370,7 +370,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 }
 
                 // 収集ファイル or MLFileManager用ファイル or UniqueID管理ファイル or KnockOutPatternチェック用ファイルの場合は、エラーとする
-                if (oMLFile.FileType == EnumFileType.Undefined ||
+                if (oMLFile.FileType == EnumFileType.Unknown ||
                     oMLFile.FileType == EnumFileType.Dat ||
                     oMLFile.FileType == EnumFileType.ReferenceData ||
                     oMLFile.FileType == EnumFileType.ReferenceDataInfoExt ||
@@ -384,7 +384,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 }
 
                 // ファイルタイプが既知の場合のみ確認する
-                if (eFileType != EnumFileType.Undefined)
+                if (eFileType != EnumFileType.Unknown)
                 {
                     // ファイルタイプが一致しない
                     if (eFileType != oMLFile.FileType)
@@ -541,10 +541,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 }
 
                 // サポート終了プリンターのチェック
-                if (oMLFile.FileType == EnumFileType.Label || oMLFile.FileType == EnumFileType.Form)
+                if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.Form)
                 {
                     if (MLDesign.Manager.App.OptionData.BasicSetting.DisplayEndOfSupportPrinterModel == false &&
-                    oMLFile.DesignSettings.DeviceType == EnumDeviceType.Printer)
+                    oMLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                     {
                         // The printer lookup can return null, which means an unknown model and
                         // skips the end-of-support prompt.
@@ -595,7 +595,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 {
                     // The Compact edition opens only label files whose settings fit the compact
                     // feature set, and both failures show the same warning.
-                    if (oMLFile.FileType != EnumFileType.Label)
+                    if (oMLFile.FileType != EnumFileType.Layout)
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_CompactOpen"), MessageBoxButton.OK);
                         return EnumResult.Error;
@@ -607,7 +607,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     }
                 }
 
-                if (oMLFile.FileType == EnumFileType.Label || oMLFile.FileType == EnumFileType.Form)
+                if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.Form)
                 {
                     eEnumResult = EnumResult.OK;
                     // The printer check, shared-info resolution and font recovery all show
@@ -668,7 +668,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     }
                                     else if (eInnerMessageBoxResult == MessageBoxResult.Yes)
                                     {
-                                        CustomOpenFileDialog customOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.GlobalInformation);
+                                        CustomOpenFileDialog customOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.OpenGlobal);
                                         customOpenFileDialog.Title = this.GetString("FileDialogTitle.OpenGlobal");
                                         customOpenFileDialog.Filter = Library.GetFilter(EnumFileType.Global);
                                         customOpenFileDialog.IsMultiSelect = false;
@@ -885,7 +885,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                     // The document is registered as New and unedited, so the user is prompted for
                     // a path on the first save.
-                    SetMyField(EnumOpenState.New, this.GetCreateBackUpFilePath(oMLFile.FileType), oMLFile.FileType, oMLFile, false, null, null, null);
+                    SetMyField(EnumOpenState.CreateNew, this.GetCreateBackUpFilePath(oMLFile.FileType), oMLFile.FileType, oMLFile, false, null, null, null);
                 }
                 else if (bBackup == true)
                 {
@@ -896,7 +896,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // New and marked as edited, so the content must be saved elsewhere.
                     Library.DeleteFile(sFilePath);
 
-                    SetMyField(EnumOpenState.New, this.GetCreateBackUpFilePath(oMLFile.FileType), oMLFile.FileType, oMLFile, true, null, null, null);
+                    SetMyField(EnumOpenState.CreateNew, this.GetCreateBackUpFilePath(oMLFile.FileType), oMLFile.FileType, oMLFile, true, null, null, null);
                     oGlobalStream = null; // 共通情報ファイルはここで解放されている
                 }
                 else
@@ -950,7 +950,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     this.MLFileSettings = this.LoadDetachedPrintingInfo(this.MLFile, this.FilePath, this.GlobalFile);
                 }
 
-                if (MLDesign.Manager.App.OptionData.BasicSetting.UpdateGlobalInformationOnStart == true && this.FileType == EnumFileType.Label && string.IsNullOrEmpty(MLDesign.Manager.Design.GetGlobalInformationPath()) == false)
+                if (MLDesign.Manager.App.OptionData.BasicSetting.UpdateGlobalInformationOnStart == true && this.FileType == EnumFileType.Layout && string.IsNullOrEmpty(MLDesign.Manager.Design.GetGlobalInformationPath()) == false)
                 {
                     // 起動時に最新の共通情報に合わせて更新する
                     ArrayOfInputObject oInputObjects = (MLDesign.Manager.Input.GetInputSettings()?.InputObjects?.Clone()) as ArrayOfInputObject;

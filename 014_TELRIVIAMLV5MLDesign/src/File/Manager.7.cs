@@ -71,7 +71,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 		/// メンバーを設定する。
 		/// </summary>
 		private void SetMyField(EnumOpenState eOpenState, string sFilePath, EnumFileType eFileType, MLFile oMLFile,
-			bool bEditable, FileStream oFileStream, MLFile oGlobalFile, FileStream oGlobalFileStream)
+			bool bEditable = false, FileStream oFileStream = null, MLFile oGlobalFile = null, FileStream oGlobalFileStream = null)
 		{
 			// ファイル オープン状態
 			if (!(this.m_eOpenState.Equals(eOpenState)))
@@ -260,7 +260,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				oBackUpFileStream = null;
 				// 自動保存ファイルを（コピー先）へ保存する。
 				if (Library.SaveMLFile(oFileStream, oBackUpMLFile, out sError)
-					== EnumSaveResult.Normal)
+					== EnumSaveResult.OK)
                 {
 					return true;
 				}
@@ -398,14 +398,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
             // Color is downgraded to mono before any branch below reads the device type. Without a
             // licensed or available color printer, every later step then follows the mono path.
-            if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.Color &&
+            if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter &&
 				!MLDesign.Manager.App.IsAvailableColorPrinter)
             {
                 oMLFile.DesignSettings.DeviceType = EnumDeviceType.Mono;
             }
             //---プリンタ受け渡しサービスの使用可否設定
 			//---イメージング使用可否
-			if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.Color)
+			if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
 			{
 				// カラーカセットの場合、プリンタドライバ
                 MLDesign.Manager.Printer.EnablePrinterDriver = true;
@@ -535,7 +535,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
 			PrinterInfo oPrinter;
 
-			if (oDesignSettings.DeviceType == EnumDeviceType.Color)
+			if (oDesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
 			{
 				// カラープリンタの場合
 				IntSize oIntSize = default(IntSize);

@@ -40,6 +40,22 @@ namespace TELRIVIA.MLV5.MLDesign.File
             EnumResult eUploadResult = EnumResult.Warning;
             bool completeUploadRelatedFile = false;
 
+            // サーバへのアップロード（MLFileManager サービスが元のファイルを保存先へ送る）。結果は eUploadResult と uploadedMLFile に残す
+            void UploadFile(string sSourceFilePath, string sTargetFilePath, bool bNeedsBackup, bool bShowUI, bool bSaveLocalFileToServer, bool bSaved)
+            {
+                FileManagerServiceClient oService = FileManagerServiceClient.Create();
+                try
+                {
+                    oService.Open();
+                    uploadedMLFile = oService.UploadFile(sSourceFilePath, sTargetFilePath);
+                    eUploadResult = uploadedMLFile ? EnumResult.Success : EnumResult.Error;
+                }
+                finally
+                {
+                    oService.Close();
+                }
+            }
+
             try
             {
                 if (this.MLFile.InputSettings != null) {
@@ -285,7 +301,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         string sLoadMessage;
                         // The server copy is opened read-only only to load and validate it; the
                         // stream is always disposed even if loading throws.
-                        FileStream newFileStream = FMLibrary.OpenMLFile(m_sOriginalFilePath, EnumOpenMode.ReadOnly, out sLoadMessage);
+                        FileStream newFileStream = FMLibrary.OpenMLFile(m_sOriginalFilePath, EnumOpenMode.Refer, out sLoadMessage);
                         try
                         {
                             FMLibrary.LoadMLFile(newFileStream, out sLoadMessage);
@@ -555,7 +571,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             {
                 MLDesign.Manager.App.MainWindow.Dispatcher.Invoke(new Action(() =>
                 {
-                    ExceptionFacade.ThrowException(ex, Environment.StackTrace, this.GetType());
+                    HandleException(ex, true);
                 }));
 
                 return EnumResult.Error;
@@ -672,7 +688,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 {
                     foreach (DesignObject oDesignObject in oDesignSettings.FrontSettings.DesignObjects)
                     {
-                        if (oDesignObject.ObjectType == EnumObjectType.OBJ_2DCODE)
+                        if (oDesignObject.ObjectType == EnumObjectType.TwoDimensionCode)
                         {
                             nCount++;
                         }
@@ -683,7 +699,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 {
                     foreach (DesignObject oDesignObject in oDesignSettings.BackSettings.DesignObjects)
                     {
-                        if (oDesignObject.ObjectType == EnumObjectType.OBJ_2DCODE)
+                        if (oDesignObject.ObjectType == EnumObjectType.TwoDimensionCode)
                         {
                             nCount++;
                         }

@@ -631,7 +631,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         }
 
                     }
-                    else if (enumType == EnumServerType.SAS_NETWORK)
+                    else if (enumType == EnumServerType.SAS)
                     {
                         oSasFiles = ServerFilesIO.GetFiles(oServerConnection);
                     }

@@ -69,14 +69,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_Compact"), MessageBoxButton.OK);
                         return EnumResult.Error;
                     }
-                    MLFile oMLFile = new MLFile(EnumFileType.GlobalCheck);
+                    MLFile oMLFile = new MLFile(EnumFileType.GlobalCheckTable);
                     // The field state is set first. The default version, referenced files and
                     // notifications below all work on this new MLFile.
-                    SetMyField(EnumOpenState.New, GetCreateBackUpFilePath(EnumFileType.GlobalCheck), EnumFileType.GlobalCheck, oMLFile);
+                    SetMyField(EnumOpenState.CreateNew, GetCreateBackUpFilePath(EnumFileType.GlobalCheckTable), EnumFileType.GlobalCheckTable, oMLFile);
                     ApplyDefaultFileVersion(oMLFile);
                     LoadReferFiles();
                     MLDesign.Manager.Edit.ClearBuffer();
-                    NotifyCreated(EnumFileType.GlobalCheck, oMLFile);
+                    NotifyCreated(EnumFileType.GlobalCheckTable, oMLFile);
                     // Autosave starts again only once the new file is fully set up and announced.
                     // CheckTable.AddCheckTable runs after that, so the first table is added to a
                     // file that autosave already tracks.
@@ -111,13 +111,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
             // A value already held by the base class (a choice made in an earlier prompt) wins
             // over both the option setting and a new prompt.
             base.GetFileReferenceLocation(out eFileReferenceLocation);
-            if (EnumFileReferenceLocation.NotSet != eFileReferenceLocation) return EnumResult.OK; // 出現提示對話框後之選項
-            if (MLDesign.Manager.App.OptionData.BasicSetting.FileReferenceLocation != EnumFileReferenceLocation.NotSet)
+            if (EnumFileReferenceLocation.NotSpecified != eFileReferenceLocation) return EnumResult.OK; // 出現提示對話框後之選項
+            if (MLDesign.Manager.App.OptionData.BasicSetting.FileReferenceLocation != EnumFileReferenceLocation.NotSpecified)
             {
                 eFileReferenceLocation = MLDesign.Manager.App.OptionData.BasicSetting.FileReferenceLocation;
                 return EnumResult.OK;
             }
-            SaveBrowseDialog oSaveReferenceLocationDialog = new SaveBrowseDialog(SasDialogType.OpenMLDesign);
+            SaveBrowseDialog oSaveReferenceLocationDialog = new SaveBrowseDialog(SasDialogType.Open);
             oSaveReferenceLocationDialog.ShowDialog();
             // Only when the user asks to remember the choice is it written to the options and
             // saved to disk. Otherwise it applies to this call only.
@@ -133,13 +133,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 {
                     // Closing the dialog without choosing leaves NotSet, which is reported as
                     // Cancel so that callers stop the open.
-                    case EnumFileReferenceLocation.NotSet:
+                    case EnumFileReferenceLocation.NotSpecified:
                         return EnumResult.Cancel;
-                    case EnumFileReferenceLocation.LocalFile:
-                        eFileReferenceLocation = EnumFileReferenceLocation.LocalFile;
+                    case EnumFileReferenceLocation.Local:
+                        eFileReferenceLocation = EnumFileReferenceLocation.Local;
                         break;
-                    case EnumFileReferenceLocation.FileServer:
-                        eFileReferenceLocation = EnumFileReferenceLocation.FileServer;
+                    case EnumFileReferenceLocation.Server:
+                        eFileReferenceLocation = EnumFileReferenceLocation.Server;
                         break;
                 }
             }
@@ -173,7 +173,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     EnumFileReferenceLocation eFileReferenceLocation = MLDesign.Manager.App.OptionData.BasicSetting.FileReferenceLocation;
                     if (!MLDesign.Manager.App.IsOnlineLicense)
                     {
-                        eFileReferenceLocation = EnumFileReferenceLocation.LocalFile;
+                        eFileReferenceLocation = EnumFileReferenceLocation.Local;
                     }
                     if (eFileReferenceLocationArg.HasValue)
                     {
@@ -182,7 +182,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // The location is asked for only when it is still NotSet. In the local-only
                     // fallback the user is never prompted, because the server is the thing that
                     // failed.
-                    if (eFileReferenceLocation == EnumFileReferenceLocation.NotSet && !bOpenLocalFileOnly)
+                    if (eFileReferenceLocation == EnumFileReferenceLocation.NotSpecified && !bOpenLocalFileOnly)
                     {
                         EnumResult eResult = GetFileReferenceLocation(out eFileReferenceLocation);
                         // Cancelling the location dialog ends the whole open, and no activation or
@@ -194,14 +194,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     }
                     string sFilePath = string.Empty;
                     CustomOpenFileDialog oCustomOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.Normal);
-                    if (eFileReferenceLocation == EnumFileReferenceLocation.LocalFile)
+                    if (eFileReferenceLocation == EnumFileReferenceLocation.Local)
                     {
                         oCustomOpenFileDialog.Title = GetString("FileDialogTitle.Open");
                         oCustomOpenFileDialog.Filter = Library.GetFilter(EnumFileType.Unknown);
                         oCustomOpenFileDialog.IsMultiSelect = false;
                         sFilePath = oCustomOpenFileDialog.FileName;
                     }
-                    else if (eFileReferenceLocation == EnumFileReferenceLocation.FileServer && !bOpenLocalFileOnly)
+                    else if (eFileReferenceLocation == EnumFileReferenceLocation.Server && !bOpenLocalFileOnly)
                     {
                         return MLDesign.Manager.File.OpenFromSas(EnumFileType.Unknown);
                     }
@@ -348,11 +348,11 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 lock (m_oAutoSave.LockObject)
                 {
                     m_oAutoSave.Wait();
-                    CustomOpenFileDialog oCustomOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.OpenMLDesignLayoutFile);
+                    CustomOpenFileDialog oCustomOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.OpenLayout);
                     oCustomOpenFileDialog.Title = GetString("FileDialogTitle.OpenLayout");
                     // Both ordinary label files and layout files can be picked, and the result is
                     // opened as Normal.
-                    oCustomOpenFileDialog.Filter = Library.GetFilter(EnumFileType.Normal) + "|" + Library.GetFilter(EnumFileType.MLLayout);
+                    oCustomOpenFileDialog.Filter = Library.GetFilter(EnumFileType.Normal) + "|" + Library.GetFilter(EnumFileType.Layout);
                     oCustomOpenFileDialog.IsMultiSelect = false;
                     EnumOperateEdition eOperateEdition = MLDesign.Manager.App.OperateEdition;
                     if (!AuthenticateBase.IsOperateEdition(Activation(true)))
@@ -612,14 +612,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     }
                     CustomOpenFileDialog oCustomOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.OpenGlobalCheckTable);
                     oCustomOpenFileDialog.Title = GetString("FileDialogTitle.OpenGlobalCheckTable");
-                    oCustomOpenFileDialog.Filter = Library.GetFilter(EnumFileType.GlobalCheck);
+                    oCustomOpenFileDialog.Filter = Library.GetFilter(EnumFileType.GlobalCheckTable);
                     oCustomOpenFileDialog.IsMultiSelect = false;
                     while (true)
                     {
                         if (MLDesign.Manager.App.IsTrialEdition)
                         {
                             Library.CreateTrielFolder();
-                            oCustomOpenFileDialog.FileName = Library.GetTrialFilePath(EnumFileType.GlobalCheck);
+                            oCustomOpenFileDialog.FileName = Library.GetTrialFilePath(EnumFileType.GlobalCheckTable);
                         }
                         if (oCustomOpenFileDialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.OK))
                         {
@@ -635,7 +635,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         }
                         return EnumResult.Cancel;
                     }
-                    return Open(oCustomOpenFileDialog.FileName, EnumFileType.GlobalCheck, false, false, false, false, null, false);
+                    return Open(oCustomOpenFileDialog.FileName, EnumFileType.GlobalCheckTable, false, false, false, false, null, false);
                 }
             }
             catch (Exception e)

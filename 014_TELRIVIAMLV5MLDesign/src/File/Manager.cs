@@ -42,7 +42,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
         private EnumFileType m_eFileType = EnumFileType.Unknown;
 
         // ファイルオープン状態
-        private EnumOpenState m_eOpenState = EnumOpenState.None;
+        private EnumOpenState m_eOpenState = EnumOpenState.Closed;
 
         // MLFile（レイアウトファイルの場合はレイアウトファイルの情報、全体をファイルは全体ファイルの情報を格納する）
         private MLFile m_oMLFile = null;
@@ -141,7 +141,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             {
                 // Any state other than None counts as open, including Build for a newly created,
                 // unsaved document.
-                return (OpenState != EnumOpenState.None);
+                return (OpenState != EnumOpenState.Closed);
             }
         }
 

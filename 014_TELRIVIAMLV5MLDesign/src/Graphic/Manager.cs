@@ -118,7 +118,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
         }
         // Only label, format, print and slip files qualify. A Design file gets a graphics list in
         // File_Created but is still excluded here.
-        if (FileType != EnumFileType.Label && FileType != EnumFileType.Format && FileType != EnumFileType.Print && FileType != EnumFileType.Slip)
+        if (FileType != EnumFileType.Layout && FileType != EnumFileType.Format && FileType != EnumFileType.Print && FileType != EnumFileType.Slip)
         {
           return false;
         }
@@ -230,7 +230,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
 
         MLV5.MLDesign.Manager.File.UpdateEdit();
         // Only label files have design objects that refer to graphics by name.
-        if (MLV5.MLDesign.Manager.File.FileType == EnumFileType.Label)
+        if (MLV5.MLDesign.Manager.File.FileType == EnumFileType.Layout)
         {
           MLV5.MLDesign.Manager.Design.GraphicAdded(oAddedGraphicNames, oBufferItem);
         }
@@ -286,7 +286,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
         oBufferItem.SetBufferItems(base.TypeName, MyUndoRedoItem.CreateBufferItem(oUndoInfo));
 
         MLV5.MLDesign.Manager.File.UpdateEdit();
-        if (MLV5.MLDesign.Manager.File.FileType == EnumFileType.Label)
+        if (MLV5.MLDesign.Manager.File.FileType == EnumFileType.Layout)
         {
           // Design objects are told about the old and new names so references survive a rename.
           MLV5.MLDesign.Manager.Design.GraphicChanged(oOldGraphic.Name, oNewGraphic.Name, oBufferItem);
@@ -390,7 +390,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
       oBufferItem.SetBufferItems(base.TypeName, MyUndoRedoItem.CreateBufferItem(oUndoInfo));
 
       MLV5.MLDesign.Manager.File.UpdateEdit();
-      if (MLV5.MLDesign.Manager.File.FileType == EnumFileType.Label)
+      if (MLV5.MLDesign.Manager.File.FileType == EnumFileType.Layout)
       {
         MLV5.MLDesign.Manager.Design.GraphicRemoved(oDeletedGraphicNames, oBufferItem);
       }
@@ -817,7 +817,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
     {
       // Creating a Design file binds its graphics, but opening one does not. Any other type leaves
       // the manager with no list.
-      if (eFileType == EnumFileType.Label || eFileType == EnumFileType.Design || eFileType == EnumFileType.Format || eFileType == EnumFileType.Print || eFileType == EnumFileType.Slip)
+      if (eFileType == EnumFileType.Layout || eFileType == EnumFileType.Design || eFileType == EnumFileType.Format || eFileType == EnumFileType.Print || eFileType == EnumFileType.Slip)
       {
         m_oGraphicList = oMLFile.Graphics;
       }
@@ -839,7 +839,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
     /// <param name="oMLFile">MLfile</param>
     private void File_Opened(string sFilePath, EnumFileType eFileType, MLFile oMLFile)
     {
-      if (eFileType == EnumFileType.Label || eFileType == EnumFileType.Format || eFileType == EnumFileType.Print || eFileType == EnumFileType.Slip)
+      if (eFileType == EnumFileType.Layout || eFileType == EnumFileType.Format || eFileType == EnumFileType.Print || eFileType == EnumFileType.Slip)
       {
         m_oGraphicList = oMLFile.Graphics;
       }
@@ -886,7 +886,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
           {
             // The +1 counts the incoming graphic. With a limit of 10 and 10 already in the group,
             // the import is refused.
-            if (this.m_oGraphicList.GetGraphics(oImportGraphic.Group).Count + 1 > base.MaxGraphicCountPerGroup)
+            if (this.m_oGraphicList.GetGraphics((EnumGroup)oImportGraphic.Group).Count + 1 > base.MaxGraphicCountPerGroup)
             {
               throw new InvalidOperationException(GetString(Const.ResourceKeys.MessageBoxText.W_GroupCountOver,
                 TELRIVIA.MLV5.Common.Graphic.DisplayStringAttributeGraphic.GetEnumDisplayString(typeof(EnumGroup), eGroup),

@@ -148,7 +148,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print
             {
                 // Only label files can be test printed; any other file type returns B without
                 // opening the dialog.
-                if (MLV5.MLDesign.Manager.File.FileType != EnumFileType.Label) return EnumResult.B;
+                if (MLV5.MLDesign.Manager.File.FileType != EnumFileType.Layout) return EnumResult.B;
 
                 bool bChange;
                 var oGlFileObject = MLV5.MLDesign.Manager.File.GetMLFileSettings(MLV5.MLDesign.Manager.File.MLFile, MLV5.MLDesign.Manager.File.FilePath, out bChange);
@@ -209,7 +209,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print
             var oNewSettings = oDesignSettings.Clone() as MLV5.Common.Design.Data.DesignSettings;
 
             // 印字ギャップ調整
-            if (oNewSettings.DeviceType == MLV5.Common.Design.EnumDeviceType.Printer)
+            if (oNewSettings.DeviceType == MLV5.Common.Design.EnumDeviceType.TelriviaPrinter)
             {
                 var oPrinter = MLV5.MLDesign.Manager.Printer.Printers.PrinterInfo(oNewSettings.PrinterModel);
                 // If the model is not found, PrinterDpm keeps whatever value it already had.

@@ -1088,7 +1088,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table
             switch (eNewOrder)
             {
                 // No is not a valid direction to sort into, so it is reported as an error.
-                case EnumSortOrder.No:
+                case EnumSortOrder.None:
 
                     Controls.MessageBoxBase.ShowWarnningLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.W_TableListError),
                                                                              System.Windows.MessageBoxButton.OK, null, "#AppName#");
@@ -1112,7 +1112,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table
             System.Collections.Generic.List<string> oNonSortedTableNames = null;
 
             // 未ソートの場合のみ、バッファに現在の並び順をバッファに取る
-            if (eOldOrder == EnumSortOrder.No)
+            if (eOldOrder == EnumSortOrder.None)
             {
                 oNonSortedTableNames = m_oTableList.GetNames();
             }
@@ -1536,7 +1536,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table
                         // If the list had been sorted before, the earlier key and direction are
                         // simply reapplied. If it was unsorted, the saved name order is the only
                         // way back, because no key reproduces an arbitrary order.
-                        if (oUndoSortInfo.OldSortOrder != EnumSortOrder.No)
+                        if (oUndoSortInfo.OldSortOrder != EnumSortOrder.None)
                         {
                             bool bIsAscending;
 
@@ -1670,7 +1670,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table
                         System.Collections.Generic.List<string> oNonSortedTableNames = null;
 
                         // 未ソートの場合のみ、バッファに現在の並び順をバッファに取る
-                        if (oRedoSortInfo.NewSortOrder == EnumSortOrder.No)
+                        if (oRedoSortInfo.NewSortOrder == EnumSortOrder.None)
                         {
                             oNonSortedTableNames = m_oTableList.GetNames();
                         }

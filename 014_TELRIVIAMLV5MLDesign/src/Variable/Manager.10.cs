@@ -38,11 +38,11 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
             switch (oVariable.Type)
             {
-                case EnumVariableType.Fixed:
+                case EnumVariableType.Fix:
                     sValue = oVariable.FixSettings.FixedData;
                     break;
                 case EnumVariableType.User:
-                case EnumVariableType.Serial:
+                case EnumVariableType.Sequence:
                 case EnumVariableType.PrinterInformation:
                     // User, serial and printer information values are unknown while designing, so
                     // the preview shows one '?' per character of the variable's length.
@@ -143,10 +143,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 			int length;
             switch (oVariable.Type)
             {
-                case EnumVariableType.Fixed:
+                case EnumVariableType.Fix:
 					// Character data is converted through the printer's code page; any other fixed
 					// data is read as a hex string of raw bytes.
-					if (oVariable.FixSettings.DataType == EnumFixedDataType.Character)
+					if (oVariable.FixSettings.DataType == EnumFixedDataType.Char)
 					{
 						oValue = this.CodePageConvert(oPrinter, oVariable.FixSettings.FixedData);
 					}
@@ -156,7 +156,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					}
 
                     break;
-                case EnumVariableType.Combination:
+                case EnumVariableType.Join:
                     List<VariableItem> childVariables = oArrVariable.GetChildVariables(oVariableNumber);
 
 					// Child values are appended in child order, so the combined bytes follow the
@@ -167,7 +167,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						// Only fixed string children keep their own text; character children
 						// supply stored bytes, and every other child becomes '0' placeholders of
 						// its length.
-						if (oChildVariable.Type == EnumVariableType.Fixed && oChildVariable.FixSettings.IsFixString)
+						if (oChildVariable.Type == EnumVariableType.Fix && oChildVariable.FixSettings.IsFixString)
 						{
 							curValue = this.CodePageConvert(oPrinter, oChildVariable.FixSettings.FixedData);
 						}
@@ -175,13 +175,13 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						{
 							switch (oChildVariable.CharacterSettings.CharacterType)
 							{
-								case EnumCharacterType.CharacterAscii:
+								case EnumCharacterType.Ascii:
 									curValue = oChildVariable.CharacterSettings.CharacterAscii.Values;
 									break;
-								case EnumCharacterType.CharacterCode128:
+								case EnumCharacterType.Code128:
 									curValue = oChildVariable.CharacterSettings.CharacterCode128.Values;
 									break;
-								case EnumCharacterType.CharacterSymbol:
+								case EnumCharacterType.Symbol:
 									if (oChildVariable.CharacterSettings.CharacterSymbol.IsInput)
 									{
 										curValue = oChildVariable.CharacterSettings.InputValues;
@@ -211,7 +211,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
                     foreach (VariableItem oChildVariable in childVariables)
                     {
-                        if (oChildVariable.Type == EnumVariableType.Fixed && oChildVariable.FixSettings.IsFixString)
+                        if (oChildVariable.Type == EnumVariableType.Fix && oChildVariable.FixSettings.IsFixString)
                         {
                             curValue = this.CodePageConvert(oPrinter, oChildVariable.FixSettings.FixedData);
                         }
@@ -259,7 +259,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						oValue = this.CodePageConvert(oPrinter, new string('0', oVariable.Length));
 					}
 					break;
-                case EnumVariableType.RFIDData:
+                case EnumVariableType.RFID:
                     oValue = new byte[0];
 					// length must be zero before the SSCC, GRAI and GIAI branches, which resize
 					// from it without reading oValue.Length first.
@@ -395,7 +395,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     sAINum = new string[0];
                     foreach (VariableItem oChildVariable in childVariables)
                     {
-                        if (oChildVariable.Type == EnumVariableType.Fixed && oChildVariable.FixSettings.IsFixString)
+                        if (oChildVariable.Type == EnumVariableType.Fix && oChildVariable.FixSettings.IsFixString)
                         {
                             curValue = this.CodePageConvert(oPrinter, oChildVariable.FixSettings.FixedData);
                         }
@@ -468,9 +468,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 			int length;
             switch (oVariable.Type)
             {
-				case EnumVariableType.Fixed:
+				case EnumVariableType.Fix:
 					// Fixed captions are built the same way as fixed barcode data.
-					if (oVariable.FixSettings.DataType == EnumFixedDataType.Character)
+					if (oVariable.FixSettings.DataType == EnumFixedDataType.Char)
 					{
 						oValue = this.CodePageConvert(oPrinter, oVariable.FixSettings.FixedData);
 					}
@@ -479,13 +479,13 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						oValue = LibString.FromHexString(oVariable.FixSettings.FixedData);
 					}
 					break;
-				case EnumVariableType.Combination:
+				case EnumVariableType.Join:
                     List<VariableItem> childVariables = oArrVariable.GetChildVariables(oVariableNumber);
 
 					oValue = new byte[0];
 					foreach (VariableItem oChildVariable in childVariables)
 					{
-						if (oChildVariable.Type == EnumVariableType.Fixed && oChildVariable.FixSettings.IsFixString)
+						if (oChildVariable.Type == EnumVariableType.Fix && oChildVariable.FixSettings.IsFixString)
 						{
 							curValue = this.CodePageConvert(oPrinter, oChildVariable.FixSettings.FixedData);
 						}
@@ -493,13 +493,13 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						{
 							switch (oChildVariable.CharacterSettings.CharacterType)
 							{
-								case EnumCharacterType.CharacterAscii:
+								case EnumCharacterType.Ascii:
 									curValue = oChildVariable.CharacterSettings.CharacterAscii.Values;
 									break;
-								case EnumCharacterType.CharacterCode128:
+								case EnumCharacterType.Code128:
 									curValue = oChildVariable.CharacterSettings.CharacterCode128.Values;
 									break;
-								case EnumCharacterType.CharacterSymbol:
+								case EnumCharacterType.Symbol:
 									if (oChildVariable.CharacterSettings.CharacterSymbol.IsInput)
 									{
 										curValue = oChildVariable.CharacterSettings.InputValues;
@@ -527,7 +527,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 					foreach (VariableItem oChildVariable in childVariables)
 					{
-						if (oChildVariable.Type == EnumVariableType.Fixed && oChildVariable.FixSettings.IsFixString)
+						if (oChildVariable.Type == EnumVariableType.Fix && oChildVariable.FixSettings.IsFixString)
 						{
 							curValue = this.CodePageConvert(oPrinter, oChildVariable.FixSettings.FixedData);
 						}
@@ -578,7 +578,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						oValue = this.CodePageConvert(oPrinter, new string('0', oVariable.Length));
 					}
 					break;
-                case EnumVariableType.RFIDData:
+                case EnumVariableType.RFID:
                     // An RFID variable whose linked variables are not found gives an empty array,
                     // not null, and the method still returns true.
                     oValue = new byte[0];

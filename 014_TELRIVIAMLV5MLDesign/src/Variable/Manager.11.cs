@@ -52,7 +52,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         // The copy timing decides which candidate list the source must belong to.
                         // A variable that exists but is not allowed for this timing gives the
                         // Invalid message rather than the NoExist one.
-                        if (varItem.CopySettings.Timing == EnumCopyTiming.CopyBefore)
+                        if (varItem.CopySettings.Timing == EnumCopyTiming.Before)
                         {
                             copyCheck = GetCopyBeforeVariable(EnumSetVariableType.BackLabel, varItem.Number);
                         }
@@ -134,7 +134,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         switch (varItem.SequenceSettings.SequenceType)
                         {
                             case EnumSequenceType.Normal:
-                                if (seq.IncrementsCondition == EnumIncrementsCondition.ByLinkVariable)
+                                if (seq.IncrementsCondition == EnumIncrementsCondition.Link)
                                 {
                                     VariableItem linkVar = m_oVariables.GetVariable(seq.LinkVariable);
                                     if (linkVar == null)
@@ -177,7 +177,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             // are not looked at here.
                             case EnumSequenceType.USheet:
                                 // Uシート
-                                if (seq.IncrementsCondition == EnumIncrementsCondition.ByLinkVariable)
+                                if (seq.IncrementsCondition == EnumIncrementsCondition.Link)
                                 {
                                     VariableItem linkVar = m_oVariables.GetVariable(seq.LinkVariable);
                                     if (linkVar == null)
@@ -260,7 +260,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     #endregion
 
                     #region 計算結果
-                    case EnumVariableType.Calculation:
+                    case EnumVariableType.Calculate:
                         switch (varItem.CalculateSettings.CalculateType)
                         {
                             case EnumCalculateType.Generic:
@@ -550,7 +550,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         bool isFilterSkip = false;
                         if (TELRIVIA.MLV5.MLDesign.Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.Semi) && varItem.RfidSettings.IsUseFilterTargetVariable)
                         {
-                            if (varItem.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Other)
+                            if (varItem.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.AllOthers)
                             {
                                 destVariable = m_oVariables.GetVariable(varItem.RfidSettings.VariableNumberFilterTargetVariable);
                             }

@@ -121,7 +121,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
                                 if (i.FixSettings.IsFixString)
                                 {
-                                    oEditAIItem.ValueType = EnumAIValueType.FixString;
+                                    oEditAIItem.ValueType = EnumAIValueType.Fixed;
                                     oEditAIItem.Fix = i.Clone() as VariableItem;
                                     oEditAIItem.Variable = null;
                                     // OrgDataVariable is a separate clone, distinct from the
@@ -142,7 +142,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             }
                             break;
 
-                        case EnumVariableType.AISetting:
+                        case EnumVariableType.AI:
                             {
                                 // Two AISetting children in a row: the earlier one had no data
                                 // child, so it is added as a row holding only its AI and the
@@ -306,7 +306,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
                     switch (i.ValueType)
                     {
-                        case EnumAIValueType.FixString:
+                        case EnumAIValueType.Fixed:
                             {
                                 i.Fix.Name = GetString("SpecialName.FixString");
                                 i.Fix.FixSettings.IsFixString = true;
@@ -428,7 +428,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 oVariableItem.CharacterSettings = null;
             }
 
-            if (EnumVariableType.AISetting != oVariableItem.Type)
+            if (EnumVariableType.AI != oVariableItem.Type)
             {
                 oVariableItem.AISettingInfo = null;
             }
@@ -455,10 +455,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         oVariableItem.EditParameter.RemoveLineFeed = false;
                         oVariableItem.EditParameter.RemoveCharacterSettings.IsEnabled = false;
                         oVariableItem.EditParameter.TaxEditSettings.IsEnabled = false;
-                        oVariableItem.EditParameter.CommaEdit = EnumCommaEdit.NoEdit;
+                        oVariableItem.EditParameter.CommaEdit = EnumCommaEdit.None;
                         oVariableItem.EditParameter.PriceSymbolSettings.IsEnabled = false;
                         oVariableItem.EditParameter.AddCharacterSettings.IsEnabled = false;
-                        oVariableItem.EditParameter.Alignment = EnumAlignmentEdit.NoEdit;
+                        oVariableItem.EditParameter.Alignment = EnumAlignmentEdit.None;
                         oVariableItem.EditParameter.ReplaceSettings.IsEnabled = false;
                         oVariableItem.EditParameter.ZeroFilling = false;
                     }
@@ -469,10 +469,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         oVariableItem.EditParameter.RemoveLineFeed = false;
                         oVariableItem.EditParameter.RemoveCharacterSettings.IsEnabled = false;
                         oVariableItem.EditParameter.TaxEditSettings.IsEnabled = false;
-                        oVariableItem.EditParameter.CommaEdit = EnumCommaEdit.NoEdit;
+                        oVariableItem.EditParameter.CommaEdit = EnumCommaEdit.None;
                         oVariableItem.EditParameter.PriceSymbolSettings.IsEnabled = false;
                         oVariableItem.EditParameter.AddCharacterSettings.IsEnabled = false;
-                        oVariableItem.EditParameter.Alignment = EnumAlignmentEdit.NoEdit;
+                        oVariableItem.EditParameter.Alignment = EnumAlignmentEdit.None;
                         oVariableItem.EditParameter.ReplaceSettings.IsEnabled = false;
                         oVariableItem.EditParameter.ZeroFilling = false;
                     }

@@ -33,7 +33,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
             try
             {
                 // ヘッドファイル、データファイル等の場合、変数情報を保持する
-                if (eFileType == EnumFileType.Head || eFileType == EnumFileType.Data || eFileType == EnumFileType.Page || eFileType == EnumFileType.MultiLabel || eFileType == EnumFileType.DataFlow)
+                if (eFileType == EnumFileType.HeadTail || eFileType == EnumFileType.Data || eFileType == EnumFileType.Page || eFileType == EnumFileType.MultiLabel || eFileType == EnumFileType.DataFlow)
                 {
                     // 変数一覧情報を更新する
                     m_oVariables = oMLFile.Variables;
@@ -45,7 +45,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     // The check reads the file type from the manager's current file rather than
                     // from eFileType, so only Head and Data layouts get the object refresh, even
                     // though the other file types still load the list.
-                    if ((MLDesign.Manager.File.FileType == EnumFileType.Head || MLDesign.Manager.File.FileType == EnumFileType.Data) && aVariableNumbers.Count > 0)
+                    if ((MLDesign.Manager.File.FileType == EnumFileType.HeadTail || MLDesign.Manager.File.FileType == EnumFileType.Data) && aVariableNumbers.Count > 0)
                     {
                         // Both lists start as null so that the objects below are still updated
                         // when either lookup throws. In that case they receive null for the side
@@ -149,7 +149,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
             try
             {
                 // ヘッドファイルの場合
-                if (oMLFile.FileType == EnumFileType.Head)
+                if (oMLFile.FileType == EnumFileType.HeadTail)
                 {
                     // 元ファイル名変数に関係する入力禁止エリア変数を
                     // 更新したかを保持するリスト

@@ -74,7 +74,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				SetVariable oSetVarialbeDialog = new SetVariable()
 				{
 					Owner = System.Windows.Window.GetWindow(manager.Window.Main),
-					SetVariableType = EnumSetVariableType.Update,
+					SetVariableType = EnumSetVariableType.Edit,
 					VariableAddType = EnumVariableAddType.All,
 					VariableNames = oVariableNames,
 					InsertVariableNumber = null,
@@ -247,7 +247,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									oUndoObjects.Add(UndoObjectInfo.Create(EnumObjectEditType.Edit, iCalcIndex, oVariable));
 									// Rebuilds the expression text so it reflects the updated
 									// variable.
-									oVariable.CalculateSettings.ExpressionSettings.CreateExpression(GetExpressionVariable(EnumSetVariableType.Update, oVariable.Number));
+									oVariable.CalculateSettings.ExpressionSettings.CreateExpression(GetExpressionVariable(EnumSetVariableType.Edit, oVariable.Number));
 									break;
 								case EnumVariableType.ConditionExpression:
 									bool bUsedCondition = false;
@@ -271,7 +271,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									oUndoObjects.Add(UndoObjectInfo.Create(EnumObjectEditType.Edit, iIndex2, oVariable));
 									// Rebuilds the condition expression in the same way as for
 									// calculations.
-									oVariable.ConditionSettings.Condition.CreateExpression(GetExpressionVariable(EnumSetVariableType.Update, oVariable.Number));
+									oVariable.ConditionSettings.Condition.CreateExpression(GetExpressionVariable(EnumSetVariableType.Edit, oVariable.Number));
 									break;
 								// An RFID variable's length is its AI lengths plus the lengths of
 								// the variables it references. It is recalculated when it
@@ -521,7 +521,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				SetVariable oSetVarialbeDialog = new SetVariable()
 				{
 					Owner = System.Windows.Window.GetWindow(manager.Window.Main),
-					SetVariableType = EnumSetVariableType.New,
+					SetVariableType = EnumSetVariableType.Add,
 					VariableAddType = EnumVariableAddType.All,
 					VariableNames = oVariableNames,
 					InsertVariableNumber = oInsertPosVariable.Number.Clone() as VariableNumber,

@@ -209,7 +209,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                 oUndoBufferItem.SetBufferItems(TypeName, MyUndoRedoItem.CreateBufferItem(oUndoInfos));
 
                 // ファイル種別によって呼ぶメソッドが異なる（かも知れない区間）
-                if (MLDesign.Manager.File.FileType == EnumFileType.Label || MLDesign.Manager.File.FileType == EnumFileType.Form)
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout || MLDesign.Manager.File.FileType == EnumFileType.Form)
                 {
                     // Design is notified only for Label and Form files, and Input only for Label
                     // files.
@@ -219,7 +219,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                     }
                 }
 
-                if (MLDesign.Manager.File.FileType == EnumFileType.Label && oVariableNumbers.Count > 0)
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout && oVariableNumbers.Count > 0)
                 {
                     MLDesign.Manager.Input.VariableChanged(oVariableNumbers, oUndoBufferItem);
                 }
@@ -365,13 +365,13 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                 oUndoBufferItem.SetBufferItems(TypeName, MyUndoRedoItem.CreateBufferItem(oUndoInfos));
 
                 // ファイル種別によって呼ぶメソッドが異なる（かも知れない区間）
-                if (MLDesign.Manager.File.FileType == EnumFileType.Label || MLDesign.Manager.File.FileType == EnumFileType.Form) {
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout || MLDesign.Manager.File.FileType == EnumFileType.Form) {
                     if (oVariableNumbers.Count > 0) {
                         MLDesign.Manager.Design.VariableChanged(oVariableNumbers, oUndoBufferItem);
                     }
                 }
 
-                if (MLDesign.Manager.File.FileType == EnumFileType.Label && oVariableNumbers.Count > 0) {
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout && oVariableNumbers.Count > 0) {
                     MLDesign.Manager.Input.VariableChanged(oVariableNumbers, oUndoBufferItem);
                 }
 

@@ -21,7 +21,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				return setVariable.SetVariableType;
 			}
 
-			return EnumSetVariableType.New;
+			return EnumSetVariableType.Add;
 		}
 
 		public override VariableItem GetEditVariable(UIElement oUIElement)
@@ -47,7 +47,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				{
 					// New and Edit both report the number being edited; JoinChild reports the
 					// number where the child is inserted. Any other mode returns null.
-					case EnumSetVariableType.New:
+					case EnumSetVariableType.Add:
 						return setVariable.EditVariableNumber;
 
 					case EnumSetVariableType.Edit:

@@ -33,7 +33,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					if (oVariable.Number.Equals(bSelfNumber))
 					{
 						bSelf = true;
-						if (eSetVariableType == EnumSetVariableType.New)
+						if (eSetVariableType == EnumSetVariableType.Add)
 						{
 							continue;
 						}
@@ -48,7 +48,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					bool bValid = false;
 					switch (oVariable.Type)
 					{
-						case EnumVariableType.InputData:
+						case EnumVariableType.Input:
 							if (oVariable.InputSettings.InputType == EnumVariableInputType.SingleLiteral)
 							{
 								bValid = true;
@@ -62,17 +62,17 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 							}
 
 							break;
-						case EnumVariableType.CopyData:
+						case EnumVariableType.Copy:
 							if(oVariable.CopySettings.Timing == EnumCopyTiming.ByTime)
 							{
 								bValid = true;
 							}
 
 							break;
-						case EnumVariableType.JoinData:
+						case EnumVariableType.Join:
 							bValid = true;
 							break;
-						case EnumVariableType.SequenceData:
+						case EnumVariableType.Sequence:
 							if(oVariable.SequenceSettings.SequenceType == EnumSequenceType.Char 
 								|| oVariable.SequenceSettings.SequenceType == EnumSequenceType.Item)
 							{
@@ -80,7 +80,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 							}
 
 							break;
-						case EnumVariableType.CalculateData:
+						case EnumVariableType.Calculate:
 							if(oVariable.CalculateSettings.CalculateType == EnumCalculateType.Expression
 								&& !bSelf)
 							{
@@ -88,7 +88,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 							}
 
 							break;
-						case EnumVariableType.SystemData:
+						case EnumVariableType.System:
 							if(oVariable.SystemSettings.SystemType == EnumSystemType.Internal)
 							{
 								bValid = true;
@@ -122,7 +122,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					// The variable being edited is left out only in New mode. In edit mode it can
 					// still be chosen.
 					if ((!oVariable.Number.Equals(bSelfNumber))
-						|| eSetVariableType != EnumSetVariableType.New)
+						|| eSetVariableType != EnumSetVariableType.Add)
 					{
 						//子変数データは含めない
 						if (oVariable.IsChild)
@@ -133,20 +133,20 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						bool bValid = false;
 						switch (oVariable.Type)
 						{
-							case EnumVariableType.InputData:
+							case EnumVariableType.Input:
 							case EnumVariableType.SetData:
-							case EnumVariableType.SequenceData:
-							case EnumVariableType.DateTimeData:
-							case EnumVariableType.JoinData:
+							case EnumVariableType.Sequence:
+							case EnumVariableType.DateTime:
+							case EnumVariableType.Join:
 								bValid = true;
 								break;
-							case EnumVariableType.CopyData:
+							case EnumVariableType.Copy:
 								if(oVariable.CopySettings.Timing == EnumCopyTiming.ByTime)
 								{
 									bValid = true;
 								}
 								break;
-							case EnumVariableType.SystemData:
+							case EnumVariableType.System:
 								if(oVariable.SystemSettings.SystemType == EnumSystemType.Internal)
 								{
 									bValid = true;
@@ -178,7 +178,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				foreach (VariableItem oVariable in m_oVariables)
 				{
 					if ((!oVariable.Number.Equals(bSelfNumber))
-						|| eSetVariableType != EnumSetVariableType.New)
+						|| eSetVariableType != EnumSetVariableType.Add)
 					{
 						//子変数データは含めない
 						if (oVariable.IsChild)
@@ -189,15 +189,15 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						bool bValid = false;
 						switch (oVariable.Type)
 						{
-							case EnumVariableType.InputData:
+							case EnumVariableType.Input:
 							case EnumVariableType.SetData:
-							case EnumVariableType.CopyData:
-							case EnumVariableType.SequenceData:
-							case EnumVariableType.DateTimeData:
-							case EnumVariableType.CalculateData:
+							case EnumVariableType.Copy:
+							case EnumVariableType.Sequence:
+							case EnumVariableType.DateTime:
+							case EnumVariableType.Calculate:
 								bValid = true;
 								break;
-							case EnumVariableType.SystemData:
+							case EnumVariableType.System:
 								if(oVariable.SystemSettings.SystemType == EnumSystemType.Internal)
 								{
 									bValid = true;
@@ -229,7 +229,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				foreach (VariableItem oVariable in m_oVariables)
 				{
 					if ((!oVariable.Number.Equals(bSelfNumber))
-						|| eSetVariableType != EnumSetVariableType.New)
+						|| eSetVariableType != EnumSetVariableType.Add)
 					{
 						//子変数データは含めない
 						if (oVariable.IsChild)
@@ -240,16 +240,16 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						bool bValid = false;
 						switch (oVariable.Type)
 						{
-							case EnumVariableType.InputData:
+							case EnumVariableType.Input:
 							case EnumVariableType.SetData:
-							case EnumVariableType.CopyData:
-							case EnumVariableType.JoinData:
-							case EnumVariableType.SequenceData:
-							case EnumVariableType.DateTimeData:
-							case EnumVariableType.CalculateData:
+							case EnumVariableType.Copy:
+							case EnumVariableType.Join:
+							case EnumVariableType.Sequence:
+							case EnumVariableType.DateTime:
+							case EnumVariableType.Calculate:
 								bValid = true;
 								break;
-							case EnumVariableType.SystemData:
+							case EnumVariableType.System:
 								if(oVariable.SystemSettings.SystemType == EnumSystemType.Internal)
 								{
 									bValid = true;
@@ -323,7 +323,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 				switch (oItem.Type)
 				{
-					case EnumVariableType.CopyData:
+					case EnumVariableType.Copy:
 						//参照変数の取得
 						VariableItem oTargetCopyVariable = 
 							oVariables.GetVariable(oItem.CopySettings.CopyVariable);
@@ -348,7 +348,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						}
 						break;
 
-					case EnumVariableType.JoinData:
+					case EnumVariableType.Join:
 						//参照変数の取得
 						foreach(VariableItem oChild in oVariables.GetChildVariables(oItem.Number))
 						{
@@ -400,7 +400,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						}
 						break;
 
-					case EnumVariableType.SequenceData:
+					case EnumVariableType.Sequence:
 						switch (oItem.SequenceSettings.SequenceType)
 						{
 							case EnumSequenceType.Char:
@@ -477,7 +477,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						}
 						break;
 
-					case EnumVariableType.DateTimeData:
+					case EnumVariableType.DateTime:
 						// Input date-time data follows only its increase variable. Non-input data
 						// follows its referenced variable only when the type is Reference. In both
 						// cases a null or invalid number means there is nothing to follow, not an
@@ -542,7 +542,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 						break;
 
-					case EnumVariableType.CalculateData:
+					case EnumVariableType.Calculate:
 						switch(oItem.CalculateSettings.CalculateType)
 						{
 							case EnumCalculateType.Expression:
@@ -638,7 +638,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								break;
 						}
 						break;
-					case EnumVariableType.ConditionalData:
+					case EnumVariableType.Condition:
 						//条件式で使用する変数の取得
 						foreach (MLCalculateOperator item in oItem.ConditionSettings.Condition.Operators)
 						{
@@ -739,10 +739,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 							}
 						}
 						break;
-					case EnumVariableType.RFIDData:
+					case EnumVariableType.RFID:
 						switch(oItem.RfidSettings.RFIDConfiguration)
 						{
-							case EnumRFIDConfiguration.SGTINEncode:
+							case EnumRFIDConfiguration.SGTIN:
 								VariableItem targetSGTINCopyVariableGTIN = oVariables.GetVariable(oItem.RfidSettings.SGTINSettings.VariableNumberGTIN );
 								if(targetSGTINCopyVariableGTIN == null)
 								{
@@ -777,7 +777,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									}
 								}
 								break;
-							case EnumRFIDConfiguration.SSCCEncode:
+							case EnumRFIDConfiguration.SSCC:
 								// The settings are cast to BaseRfidSettings to read VariableNumber
 								// through the base type.
 								VariableItem targetSSCCCopyVariable = oVariables.GetVariable(((BaseRfidSettings)oItem.RfidSettings.SSCCSettings).VariableNumber );
@@ -797,7 +797,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									}
 								}
 								break;
-							case EnumRFIDConfiguration.GRAIEncode:
+							case EnumRFIDConfiguration.GRAI:
 								VariableItem targetGRAICopyVariable = oVariables.GetVariable(((BaseRfidSettings)oItem.RfidSettings.GRAISettings).VariableNumber);
 								if(targetGRAICopyVariable == null)
 								{
@@ -816,7 +816,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								}
 
 								break;
-							case EnumRFIDConfiguration.GIAIEncode:
+							case EnumRFIDConfiguration.GIAI:
 								VariableItem targetGIAICopyVariable = oVariables.GetVariable(((BaseRfidSettings)oItem.RfidSettings.GIAISettings).VariableNumber);
 								if(targetGIAICopyVariable == null)
 								{
@@ -847,7 +847,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						// exist.
 						if(oItem.RfidSettings.IsUseFilterTargetVariable)
 						{
-							if(oItem.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Variables)
+							if(oItem.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Variable)
 							{
 								targetCopyVariableFilter = oVariables.GetVariable(oItem.RfidSettings.VariableNumberFilterTargetVariable);
 							}
@@ -947,7 +947,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 			}
 
 			//日時データ
-			if (oVariable.Type != EnumVariableType.DateTimeData)
+			if (oVariable.Type != EnumVariableType.DateTime)
 			{
 				return false;
 			}

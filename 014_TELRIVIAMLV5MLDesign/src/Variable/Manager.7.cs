@@ -190,7 +190,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     case EnumVariableType.Input:
                         switch (oImportVariable.Local.InputSettings.InputType)
                         {
-                            case EnumVariableInputType.Keybord:
+                            case EnumVariableInputType.FormattedKeyboard:
                             case EnumVariableInputType.BarcodeScanner:
                                 break;
                             case EnumVariableInputType.Graphic:
@@ -283,7 +283,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 oImportVariable.Local.DateTimeSettings.IncreaseVariable = oCorspondingNumber.Clone() as VariableNumber;
                             }
                         }
-                        else if (oImportVariable.Local.DateTimeSettings.DateTimeType == EnumDateTimeType.Refer)
+                        else if (oImportVariable.Local.DateTimeSettings.DateTimeType == EnumDateTimeType.Reference)
                         {
                             // The referenced variable follows the same rule: it is remapped only
                             // when the Local copy holds a valid number.
@@ -320,7 +320,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 // against the old global numbers.
                                 oImportVariable.Local.CalculateSettings.ExpressionSettings.CreateExpression(oImportInfo.ImportVariableInfos.GetImportVariables());
                                 break;
-                            case EnumCalculateType.CheckCode:
+                            case EnumCalculateType.CheckDigit:
                                 // Only check-digit items of the Variable kind carry a variable
                                 // number. Other item kinds are left unchanged.
                                 foreach (CheckDigitItemVariable oItem in oImportVariable.Local.CalculateSettings.CheckDigitSettings.Items)
@@ -340,7 +340,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                     oImportVariable.Local.CalculateSettings.PriceRoundSettings.VariableNumber = oCorspondingNumber.Clone() as VariableNumber;
                                     break;
                                 }
-                            case EnumCalculateType.PriceCheckDigit:
+                            case EnumCalculateType.PriceCheckCode:
                                 {
                                     VariableNumber oCorspondingNumber = oImportInfo.ImportVariableInfos.GetLocalNumber(oImportVariable.Global.CalculateSettings.PriceCheckCodeSettings.VariableNumber);
                                     oImportVariable.Local.CalculateSettings.PriceCheckCodeSettings.VariableNumber = oCorspondingNumber.Clone() as VariableNumber;
@@ -386,7 +386,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             #region GS1 SGTIN
                             // SGTIN refers to two variables, the GTIN and the serial number, and
                             // both are remapped.
-                            case EnumRFIDConfiguration.GS1SGTIN:
+                            case EnumRFIDConfiguration.SGTIN:
                                 {
                                     VariableNumber oCorspondingNumber2 = oImportInfo.ImportVariableInfos.GetLocalNumber(oImportVariable.Global.RfidSettings.SGTINSettings.VariableNumberGTIN);
                                     oImportVariable.Local.RfidSettings.SGTINSettings.VariableNumberGTIN = oCorspondingNumber2.Clone() as VariableNumber;
@@ -396,7 +396,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 break;
                             #endregion
                             #region GS1 SSCC
-                            case EnumRFIDConfiguration.GS1SSCC:
+                            case EnumRFIDConfiguration.SSCC:
                                 {
                                     VariableNumber oCorspondingNumber = oImportInfo.ImportVariableInfos.GetLocalNumber(oImportVariable.Global.RfidSettings.SSCCSettings.VariableNumber);
                                     oImportVariable.Local.RfidSettings.SSCCSettings.VariableNumber = oCorspondingNumber.Clone() as VariableNumber;
@@ -404,7 +404,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 break;
                             #endregion
                             #region GS1 GRAI
-                            case EnumRFIDConfiguration.GS1GRAI:
+                            case EnumRFIDConfiguration.GRAI:
                                 {
                                     VariableNumber oCorspondingNumber = oImportInfo.ImportVariableInfos.GetLocalNumber(oImportVariable.Global.RfidSettings.GRAISettings.VariableNumber);
                                     oImportVariable.Local.RfidSettings.GRAISettings.VariableNumber = oCorspondingNumber.Clone() as VariableNumber;
@@ -412,7 +412,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 break;
                             #endregion
                             #region GS1 GIAI
-                            case EnumRFIDConfiguration.GS1GIAI:
+                            case EnumRFIDConfiguration.GIAI:
                                 {
                                     VariableNumber oCorspondingNumber = oImportInfo.ImportVariableInfos.GetLocalNumber(oImportVariable.Global.RfidSettings.GIAISettings.VariableNumber);
                                     oImportVariable.Local.RfidSettings.GIAISettings.VariableNumber = oCorspondingNumber.Clone() as VariableNumber;
@@ -478,7 +478,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
                 #region 税コードの編集変数
                 // 税コード
-                if (oImportVariable.Local.EditParameter.TaxEditSettings.IsEnabled && oImportVariable.Local.EditParameter.TaxEditSettings.TaxSelectionType == EnumTaxSelectionType.TaxVariable)
+                if (oImportVariable.Local.EditParameter.TaxEditSettings.IsEnabled && oImportVariable.Local.EditParameter.TaxEditSettings.TaxSelectionType == EnumTaxSelectionType.Variable)
                 {
                     var oCorspondingNumber = oImportInfo.ImportVariableInfos.GetLocalNumber(oImportVariable.Global.EditParameter.TaxEditSettings.TaxVariableSelectionNumber);
                     oImportVariable.Local.EditParameter.TaxEditSettings.TaxVariableSelectionNumber = oCorspondingNumber.Clone() as VariableNumber;

@@ -29,7 +29,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					case EnumVariableType.Input: // 入力
 					{
 						switch (oExportVariableInfo.Global.InputSettings.InputType) {
-							case EnumVariableInputType.Keyboard: // キーボード
+							case EnumVariableInputType.FormattedKeyboard: // キーボード
 								break;
 
 							case EnumVariableInputType.Barcode: // バーコード
@@ -68,7 +68,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 							case EnumSequenceType.Increments: // インクリメント
 							{
 								// 連動変数
-								if (oExportVariableInfo.Global.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.LinkVariable) {
+								if (oExportVariableInfo.Global.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.Link) {
 									var oVariableNumber = oExportInfo.ExportVariableInfos.GetGlobalNumber(oExportVariableInfo.Local.SequenceSettings.SequenceDetailSettings.LinkVariable);
 									oExportVariableInfo.Global.SequenceSettings.SequenceDetailSettings.LinkVariable = oVariableNumber.Clone() as VariableNumber;
 								}
@@ -88,7 +88,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 							case EnumSequenceType.CarryOver: // キャリーオーバー
 							{
 								// 連動変数
-								if (oExportVariableInfo.Global.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.LinkVariable) {
+								if (oExportVariableInfo.Global.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.Link) {
 									var oVariableNumber = oExportInfo.ExportVariableInfos.GetGlobalNumber(oExportVariableInfo.Local.SequenceSettings.SequenceDetailSettings.LinkVariable);
 									oExportVariableInfo.Global.SequenceSettings.SequenceDetailSettings.LinkVariable = oVariableNumber.Clone() as VariableNumber;
 								}
@@ -110,7 +110,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						}
 						else {
 							// 設定：指定変数有効時の対象
-							if (oExportVariableInfo.Global.DateTimeSettings.DateTimeType == EnumDateTimeType.VariableReference) {
+							if (oExportVariableInfo.Global.DateTimeSettings.DateTimeType == EnumDateTimeType.Reference) {
 								if (oExportVariableInfo.Global.DateTimeSettings.ReferencedVariable != null && oExportVariableInfo.Global.DateTimeSettings.ReferencedVariable.IsValid) {
 									var oVariableNumber = oExportInfo.ExportVariableInfos.GetGlobalNumber(oExportVariableInfo.Local.DateTimeSettings.ReferencedVariable);
 									oExportVariableInfo.Global.DateTimeSettings.ReferencedVariable = oVariableNumber.Clone() as VariableNumber;
@@ -223,7 +223,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								break;
 						}
 						if (MLDesign.Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MD3_0_EX13) && oExportVariableInfo.Global.RfidSettings.IsUseFilterTargetVariable) {
-							if (oExportVariableInfo.Global.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.TargetVariable) {
+							if (oExportVariableInfo.Global.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Variable) {
 								var oVariableNumber = oExportInfo.ExportVariableInfos.GetGlobalNumber(oExportVariableInfo.Global.RfidSettings.VariableNumberFilterTargetVariable);
 								if (oVariableNumber != null) {
 									oExportVariableInfo.Global.RfidSettings.VariableNumberFilterTargetVariable = oVariableNumber.Clone() as VariableNumber;
@@ -253,19 +253,19 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				}
 
 				// 税金編集：変数指定
-				if (oExportVariableInfo.Global.EditParameter.TaxEditSettings.IsEnabled && oExportVariableInfo.Global.EditParameter.TaxEditSettings.TaxSelectionType == EnumTaxSelectionType.VariableSelection) {
+				if (oExportVariableInfo.Global.EditParameter.TaxEditSettings.IsEnabled && oExportVariableInfo.Global.EditParameter.TaxEditSettings.TaxSelectionType == EnumTaxSelectionType.Variable) {
 					var oVariableNumber = oExportInfo.ExportVariableInfos.GetGlobalNumber(oExportVariableInfo.Local.EditParameter.TaxEditSettings.TaxVariableSelectionNumber);
 					oExportVariableInfo.Global.EditParameter.TaxEditSettings.TaxVariableSelectionNumber = oVariableNumber.Clone() as VariableNumber;
 
 					// 参照先の切替
 					if (oExportVariableInfo.Global.EditParameter.TaxEditSettings.TaxVariableReference == EnumVariableReference.ParentVariable) {
-						oExportVariableInfo.Global.EditParameter.TaxEditSettings.TaxVariableReference = EnumVariableReference.ThisVariable;
+						oExportVariableInfo.Global.EditParameter.TaxEditSettings.TaxVariableReference = EnumVariableReference.Local;
 					}
 				}
 
 				// テーブル変換
 				if (oExportVariableInfo.Global.EditParameter.TableConvertSettings.IsEnabled && oExportVariableInfo.Global.EditParameter.TableConvertSettings.TableReference == EnumTableReference.TableFile) {
-					oExportVariableInfo.Global.EditParameter.TableConvertSettings.TableReference = EnumTableReference.GlobalTableFile;
+					oExportVariableInfo.Global.EditParameter.TableConvertSettings.TableReference = EnumTableReference.Global;
 					oExportVariableInfo.Global.EditParameter.TableConvertSettings.GlobalTableFile = oExportInfo.GlobalTableFilePath;
 					oExportVariableInfo.Global.EditParameter.TableConvertSettings.TableName = oExportInfo.ExportTableInfos.GetGlobalName(oExportVariableInfo.Global.EditParameter.TableConvertSettings.TableName);
 

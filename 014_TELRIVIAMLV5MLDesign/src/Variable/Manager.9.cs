@@ -88,7 +88,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 else
                 {
                     // 定数
-                    oConstantItem = new VariableItem(EnumVariableType.Constant)
+                    oConstantItem = new VariableItem(EnumVariableType.Fix)
                     {
                         Number = new VariableNumber() { Number = nNumber, Child = 0 },
                         Name = oJanEanItemInfo.VariableName,
@@ -264,7 +264,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 // 定数
                 if (oRFIDVariableItemInfo.RFIDVariableItemType == EnumRFIDVariableItemType.Constant)
                 {
-                    oNewItem = new VariableItem(EnumVariableType.Constant)
+                    oNewItem = new VariableItem(EnumVariableType.Fix)
                     {
                         Number = new VariableNumber() { Number = nNumber, Child = 0 },
                         Name = oRFIDVariableItemInfo.VariableName,
@@ -281,7 +281,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 // 固定
                 else if (oRFIDVariableItemInfo.RFIDVariableItemType == EnumRFIDVariableItemType.FixString)
                 {
-                    oNewItem = new VariableItem(EnumVariableType.FixedData)
+                    oNewItem = new VariableItem(EnumVariableType.Fix)
                     {
                         Number = new VariableNumber() { Number = nNumber, Child = 0 },
                         Name = GetString("SpecialName.FixString"),
@@ -301,7 +301,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     bCreateFlag = true;
                 }
                 // 計算項目
-                else if (oRFIDVariableItemInfo.RFIDVariableItemType == EnumRFIDVariableItemType.Caluculate)
+                else if (oRFIDVariableItemInfo.RFIDVariableItemType == EnumRFIDVariableItemType.JoinCalculate)
                 {
                     oNewItem = new VariableItem(EnumVariableType.CalculateCode)
                     {
@@ -312,7 +312,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
                     if (oNewItem.CalculateSettings != null)
                     {
-                        oNewItem.CalculateSettings.CalculateType = EnumCalculateType.Check;
+                        oNewItem.CalculateSettings.CalculateType = EnumCalculateType.CheckDigit;
                         oNewItem.CalculateSettings.ExpressionSettings = new ExpressionSettings();
                         // Check-digit items are appended to CheckDigitSettings.Items further down,
                         // so it must exist here.
@@ -331,7 +331,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 // AI
                 else
                 {
-                    oCDItem = new VariableItem(EnumVariableType.Constant)
+                    oCDItem = new VariableItem(EnumVariableType.Fix)
                     {
                         Number = new VariableNumber() { Number = nNumber, Child = 0 },
                         Name = oRFIDVariableItemInfo.VariableName,
@@ -354,7 +354,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     VariableItem oItemCopy = oNewItem.Clone() as VariableItem; // ここの順番が必要
                     // FixedData copies get no OriginalVariableNumber, as their number is not
                     // reserved and does not identify a standalone item.
-                    if (oNewItem.Type != EnumVariableType.FixedData) // バリアブル固定データは...
+                    if (oNewItem.Type != EnumVariableType.Fix) // バリアブル固定データは...
                         oItemCopy.OriginalVariableNumber = (oNewItem.Number.Clone() as VariableNumber);
                     nLength += oItemCopy.Length;
                     oTargetVariableItems.Add(oItemCopy);
@@ -386,7 +386,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 {
                     CheckDigitItemVariable oCheckItem = new CheckDigitItemVariable();
 
-                    if (target.Type == EnumVariableType.FixedData)
+                    if (target.Type == EnumVariableType.Fix)
                     {
                         oCheckItem.ItemType = EnumCheckDigitItemType.Fixed;
                         oCheckItem.FixedData = target.FixSettings.FixedData;

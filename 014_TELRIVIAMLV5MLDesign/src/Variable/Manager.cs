@@ -200,7 +200,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     case EnumVariableAddType.All:
                         // For Label files a plain add starts as a table input item; other file
                         // types start with a keyboard input item.
-                        if (MLDesign.Manager.File.FileType == EnumFileType.Label)
+                        if (MLDesign.Manager.File.FileType == EnumFileType.Layout)
                         {
                             vi = new VariableItem(EnumVariableType.TableInput);
                         }
@@ -221,7 +221,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             vi.Name = sName;
                         }
                         vi.Length = 1;
-                        vi.InputSettings.InputType = EnumVariableInputType.Keyboard;
+                        vi.InputSettings.InputType = EnumVariableInputType.FormattedKeyboard;
                         break;
                     case EnumVariableAddType.Text_Sequence:
                         vi = new VariableItem(EnumVariableType.Sequence);
@@ -250,7 +250,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             vi.Name = sName;
                         }
                         vi.Length = 13;
-                        vi.InputSettings.InputType = EnumVariableInputType.Keyboard;
+                        vi.InputSettings.InputType = EnumVariableInputType.FormattedKeyboard;
                         break;
                     case EnumVariableAddType.Barcode_Gs1Databar:
                         vi = new VariableItem(EnumVariableType.Symbol);
@@ -277,7 +277,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             vi.Name = sName;
                         }
                         vi.Length = 10;
-                        vi.InputSettings.InputType = EnumVariableInputType.Keyboard;
+                        vi.InputSettings.InputType = EnumVariableInputType.FormattedKeyboard;
                         break;
                     case EnumVariableAddType.TwoDimensionCode_Input:
                         vi = new VariableItem(EnumVariableType.Input);
@@ -286,7 +286,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             vi.Name = sName;
                         }
                         vi.Length = 10;
-                        vi.InputSettings.InputType = EnumVariableInputType.Keyboard;
+                        vi.InputSettings.InputType = EnumVariableInputType.FormattedKeyboard;
                         break;
                     case EnumVariableAddType.CompositeSymbol_Input:
                         vi = new VariableItem(EnumVariableType.Input);
@@ -295,7 +295,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             vi.Name = sName;
                         }
                         vi.Length = 10;
-                        vi.InputSettings.InputType = EnumVariableInputType.Keyboard;
+                        vi.InputSettings.InputType = EnumVariableInputType.FormattedKeyboard;
                         break;
                     case EnumVariableAddType.Graphic_Input:
                         vi = new VariableItem(EnumVariableType.Input);
@@ -469,7 +469,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         // Design objects exist for Mark and Label files and the input screen only
                         // for Mark files; nothing is sent when no numbers changed.
                         if (MLDesign.Manager.File.FileType == EnumFileType.Mark ||
-                            MLDesign.Manager.File.FileType == EnumFileType.Label)
+                            MLDesign.Manager.File.FileType == EnumFileType.Layout)
                         {
                             if (oChangeVariableNumbers.Count > 0)
                             {
@@ -555,7 +555,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         VariableItem item = new VariableItem(EnumVariableType.Input);
                         item.Name = bc.Name;
                         item.Length = bc.Length;
-                        item.InputSettings.InputType = EnumVariableInputType.Keyboard;
+                        item.InputSettings.InputType = EnumVariableInputType.FormattedKeyboard;
 
                         VariableNumber vn;
                         // An item is created only when a new number can be got; if none is
@@ -581,7 +581,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     }
 
                     if (MLDesign.Manager.File.FileType == EnumFileType.Mark ||
-                        MLDesign.Manager.File.FileType == EnumFileType.Label)
+                        MLDesign.Manager.File.FileType == EnumFileType.Layout)
                     {
                         //変更箇所がある時だけ
                         if (oChangeVariableNumbers.Count > 0)
@@ -670,7 +670,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 }
 
                 if (MLDesign.Manager.File.FileType == EnumFileType.Mark ||
-                    MLDesign.Manager.File.FileType == EnumFileType.Label)
+                    MLDesign.Manager.File.FileType == EnumFileType.Layout)
                 {
                     //変更箇所がある時だけ
                     if (oChangeVariableNumbers.Count > 0)

@@ -379,7 +379,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows
         public void ShowCloseWindow()
         {
             //終了画面を表示する
-            Main.UpdateClosedScreen(EnumFileType.NONE);
+            Main.UpdateClosedScreen(EnumFileType.Unknown);
         }
 
         #endregion

@@ -78,5 +78,7 @@ namespace TELRIVIA.MLV5.Common.App
 
         // Named by the print code: a caller whose data is already edited before printing.
         PowerSWLight,
+        // Named by MLDesign (014)
+        Server,
     }
 }

@@ -22,5 +22,12 @@ namespace TELRIVIA.MLV5.Common.App
         /// </summary>
         [DisplayString(ResourceKey = "EnumFileReferenceLocation.Server")]
         Server,
+        // Named by MLDesign (014)
+        File,
+        Network,
+        ConvergenceServer,
+        ServerMLG,
+        FileRef,
+        SaveLoadServer,
     }
 }

@@ -14,5 +14,7 @@ namespace TELRIVIA.MLV5.Common.App
         /// 価格CD
         /// </summary>
         PriceCd,
+        // Named by MLDesign (014)
+        FixString,
     }
 }

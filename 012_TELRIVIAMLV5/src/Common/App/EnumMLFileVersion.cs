@@ -184,5 +184,7 @@ namespace TELRIVIA.MLV5.Common.App
         /// </summary>
         [DisplayString(ResourceKey = "EnumMLFileVersion.30")]
         Ver30 = 30,
+        // Named by MLDesign (014)
+        MLV5_0301,
     }
 }

@@ -16,5 +16,7 @@ namespace TELRIVIA.MLV5.Common.App
         /// </summary>
         [DisplayString(ResourceKey = "EnumPrintDestination.CloudPrinter")]
         CloudPrinter,
+        // Named by MLDesign (014)
+        SERVER,
     }
 }

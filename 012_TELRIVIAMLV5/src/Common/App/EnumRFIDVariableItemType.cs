@@ -16,5 +16,8 @@ namespace TELRIVIA.MLV5.Common.App
 
         /// <summary>入力</summary>
         Input,
+        // Named by MLDesign (014)
+        FixString,
+        Constant,
     }
 }

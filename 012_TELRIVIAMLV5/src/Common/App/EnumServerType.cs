@@ -48,5 +48,10 @@ namespace TELRIVIA.MLV5.Common.App
         /// SAS のクラウドプリント配信サービス
         /// </summary>
         SASCPSDispatchService = 6,
+        // Named by MLDesign (014)
+        Cloud,
+        SmartSas,
+        Legacy,
+        LOCAL_CACHE,
     }
 }

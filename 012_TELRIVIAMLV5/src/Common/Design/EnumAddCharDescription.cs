@@ -49,5 +49,16 @@ namespace TELRIVIA.MLV5.Common.Design
         // 旧形式ファイル変換（MLConvert）が使う名前
         BelowInsertAndInput,
         ReloadData,
+        // Named by MLDesign (014)
+        ExpireDateDefault,
+        AddFromAttachedString,
+        AddCharDescription,
+        HRI,
+        PurchaseOrderNumber,
+        SupplierCode,
+        UnpackingTitleDefault,
+        ChangeMode,
+        ActivationBetween,
+        ActivationSeparateFont,
     }
 }

@@ -15,6 +15,9 @@ namespace TELRIVIA.MLV5.Common.Design
         /// 行or列数
         /// </summary>
         [DisplayString(ResourceKey = "EnumArrangement.Number")]
-        Number
+        Number,
+        // Named by MLDesign (014)
+        Horizontal,
+        Vertical,
     }
 }

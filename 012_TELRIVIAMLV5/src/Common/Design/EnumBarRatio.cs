@@ -30,5 +30,7 @@ namespace TELRIVIA.MLV5.Common.Design
         AnyRatio,
         // 旧形式ファイル変換（MLConvert）が使う名前
         ZeroFixed,
+        // Named by MLDesign (014)
+        Ttratio,
     }
 }

@@ -22,5 +22,16 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumCallType.Global")]
         Global,
+        // Named by MLDesign (014)
+        Graphic,
+        UseCall,
+        Reference,
+        Register,
+        Library,
+        Library_Size,
+        Name,
+        LocalBitmap,
+        INTERNAL,
+        PROFILE,
     }
 }

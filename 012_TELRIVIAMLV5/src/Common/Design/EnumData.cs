@@ -19,6 +19,59 @@ namespace TELRIVIA.MLV5.Common.Design
         /// <summary>カラープリンタ</summary>
         [DisplayString(ResourceKey = "EnumDeviceType.ColorPrinter")]
         ColorPrinter = 1,
+        // Named by MLDesign (014)
+        LABEL,
+        Monochrome,
+        Label,
+        Control,
+        DRV,
+        None,
+        Mono,
+        DRIVER,
+        Reader,
+        Grayscale,
+        MicroSPD,
+        Virtual,
+        DPM,
+        CLP,
+        SBPL,
+        THERMAL_TRANS,
+        MOBILE,
+        PRINTER_DRIVER,
+        Standard,
+        Text,
+        Driver,
+        M,
+        MonochromeSmimg,
+        Uform,
+        MLPrinter,
+        Interpreter,
+        DrawRecorder,
+        Printer_4inch,
+        GP,
+        BitMap,
+        PrinterPlus,
+        LabelMax,
+        WindowsDriver,
+        DirectThermal,
+        Generic,
+        Electrostatic,
+        PM,
+        eLP,
+        eSP,
+        TB,
+        PrintControl,
+        PCプリンタ,
+        MobilePrinter,
+        ラベルプリンタ,
+        Thermal,
+        LabelCom,
+        CPCL,
+        Disp,
+        HT,
+        Hybrid,
+        RP,
+        ZM400,
     }
     #endregion
 
@@ -52,6 +105,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// <summary>縦方向印刷</summary>
         [DisplayString(ResourceKey = "EnumOrientation.Vertical")]
         Vertical = 1,
+        // Named by MLDesign (014)
+        LeftRot,
     }
     #endregion
 
@@ -183,6 +238,12 @@ namespace TELRIVIA.MLV5.Common.Design
         CodeBarABCStartST,
         Codablock,
         Auto,
+        // Named by MLDesign (014)
+        Yes,
+        NW_7_20,
+        NW_7_24,
+        NW_7_32,
+        BarId915,
     }
     #endregion
 
@@ -337,6 +398,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumErrorCorrectionLevel.Q_25")]
         Q_25,
+        // Named by MLDesign (014)
+        Undefined,
     }
     #endregion
 
@@ -372,6 +435,9 @@ namespace TELRIVIA.MLV5.Common.Design
         One,
         Two,
         Three,
+        // Named by MLDesign (014)
+        Mode2,
+        Mode3,
     }
     #endregion
 
@@ -415,6 +481,12 @@ namespace TELRIVIA.MLV5.Common.Design
         // 旧形式ファイル変換（MLConvert）が使う名前
         Font8x12,
         Vector,
+        // Named by MLDesign (014)
+        WPF,
+        ESCFont,
+        Text,
+        MLFontVariableQRCode,
+        MLFontVariableSSCC128,
     }
     #endregion
 
@@ -486,6 +558,15 @@ namespace TELRIVIA.MLV5.Common.Design
         /// Implicitly 14, the last value; new kinds appended after it keep existing numbers stable.
         /// </summary>
         Rfid,
+        // Named by MLDesign (014)
+        Paragraph,
+        TextArea,
+        CharacterLayout,
+        CONSTANT,
+        GVL,
+        ShapeObject,
+        Svg,
+        GraphicalSymbol,
     }
     /// @~VarEnd@
     #endregion
@@ -555,6 +636,20 @@ namespace TELRIVIA.MLV5.Common.Design
         VeryDarkGray,
         塗り潰し縦,
         塗り潰し横,
+        // Named by MLDesign (014)
+        Position,
+        Black2,
+        BlackRed,
+        Monochrome,
+        Under,
+        ReversePrint,
+        Two,
+        TriangleColor,
+        WHITE,
+        NONE,
+        P3,
+        P2,
+        P1,
     }
     /// @~VarEnd@
     #endregion
@@ -749,6 +844,11 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey="EnumEntryMethod.Path")]
         Path = 1,
+        // Named by MLDesign (014)
+        Load,
+        NotEmbed,
+        Compile,
+        ImmediateValue,
     }
     #endregion
 
@@ -769,6 +869,9 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumImageEntryMethod.Path")]
         Path = 1,
+        // Named by MLDesign (014)
+        Preview,
+        Input,
     }
     #endregion
 
@@ -856,6 +959,21 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumConvertMethod.HalfTone")]
         HalfTone = 2,
+        // Named by MLDesign (014)
+        M,
+        PlaneMatrix,
+        Ditherization1Bpp,
+        Binarization8Bpp,
+        FullGrayscale,
+        Mono,
+        DithSqr128,
+        Value8,
+        OrderDithering,
+        ErrorDiffusion,
+        Interpolation,
+        Dithering,
+        DITHER,
+        BOT_128,
     }
     #endregion
 
@@ -904,6 +1022,17 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey="EnumPrintMode.NotPrint")]
         NotPrint = 2,
+        // Named by MLDesign (014)
+        CUT,
+        PEEL,
+        Edit,
+        Variable,
+        Text,
+        GIF,
+        BITMAP,
+        Rfid,
+        Write,
+        WriteIfNotAlreadyWritten,
     }
     #endregion
 
@@ -933,6 +1062,11 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumPrintMethod.Printer")]
         Printer = 3,
+        // Named by MLDesign (014)
+        Stretch,
+        Fit,
+        Ratio,
+        StretchRatio,
     }
     #endregion
 
@@ -963,6 +1097,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumCharSet.CodeC")]
         CodeC = 3,
+        // Named by MLDesign (014)
+        Auto,
     }
     #endregion
 
@@ -1073,6 +1209,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumInputMode.Binary")]
         Binary = 4,
+        // Named by MLDesign (014)
+        MixedMode,
     }
     /// @~VarEnd@
     #endregion
@@ -1100,6 +1238,10 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumOutsidePaletteVisibility.VisibleAtBottomSide")]
         VisibleAtBottomSide = 2,       
+        // Named by MLDesign (014)
+        LeftDock,
+        TopDock,
+        Always,
     }
     #endregion
 
@@ -1193,6 +1335,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumInputFormat.BINARY")]
         BINARY,
+        // Named by MLDesign (014)
+        TXT,
     }
     /// @~VarEnd@
     #endregion
@@ -1232,6 +1376,8 @@ namespace TELRIVIA.MLV5.Common.Design
         // 旧形式ファイル変換（MLConvert）が使う名前
         IC,
         LabelTop,
+        // Named by MLDesign (014)
+        HandFeedFalse,
     }
     /// @~VarEnd@
     #endregion
@@ -1263,6 +1409,23 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumICChip.M750")]
         M750 = 3,
+        // Named by MLDesign (014)
+        AUTO,
+        I_Code,
+        EPC,
+        OTHER,
+        ALIEN_Higgs3,
+        NXP_G2XM_XL_IL,
+        ALIEN_G9611,
+        NXP_G2XL,
+        Alien_Higgs,
+        Impinj_Monza,
+        SUMITOMO_S167,
+        Monza_X_2K,
+        UCODE_EPCGEN2,
+        ALIEN_HIGGS_3,
+        ALIEN_OTHERS,
+        TI,
     }
     /// @~VarEnd@
     #endregion
@@ -1330,6 +1493,12 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumDataType.Variable")]
         Variable = 1,
+        // Named by MLDesign (014)
+        Fixed,
+        Copy,
+        Set,
+        StoredData,
+        Data,
     }
     #endregion
 
@@ -1349,6 +1518,9 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumCoditionDataType.Tax")]
         Tax = 1,
+        // Named by MLDesign (014)
+        ValueCompare,
+        BleDeviceAddress,
     }
     #endregion 条件印刷設計 EnumCoditionDataType
 
@@ -1372,6 +1544,19 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumGraphicType.Input")]
         Input = 2,
+        // Named by MLDesign (014)
+        BARCODE,
+        PRESET,
+        ProcessLink,
+        Symbol,
+        Bitmap,
+        VariableBitmap,
+        Variable,
+        Simple,
+        Normal,
+        Path,
+        TEMPLATE,
+        Graphic,
     }
     #endregion
 
@@ -1398,6 +1583,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumCommandDataType.File")]
         File = 2,
+        // Named by MLDesign (014)
+        Fixed,
     }
     #endregion
 
@@ -1416,6 +1603,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// グラフィック印刷
         /// </summary>
         Graphic = 1,
+        // Named by MLDesign (014)
+        PrintingOK,
     }
     #endregion
 
@@ -1463,6 +1652,15 @@ namespace TELRIVIA.MLV5.Common.Design
         // 旧形式ファイル変換（MLConvert）が使う名前
         VariableValue,
         ReferTable,
+        // Named by MLDesign (014)
+        Item,
+        MultiItem,
+        Print,
+        NoPrint,
+        PercentPrint,
+        Check,
+        Expression,
+        Expression2,
     }
     #endregion
 
@@ -1495,6 +1693,17 @@ namespace TELRIVIA.MLV5.Common.Design
         /// その他のメソッド
         /// </summary>
         Other = 4,
+        // Named by MLDesign (014)
+        Undefined,
+        Normal,
+        Invalid,
+        NotFound,
+        ByVariable,
+        Combine,
+        CurrentDataReference,
+        FixedDataReference,
+        FIX,
+        INPUT,
     }
     #endregion
 
@@ -1739,6 +1948,68 @@ namespace TELRIVIA.MLV5.Common.Design
         /// 操作無効
         /// </summary>
         None = 31,
+        // Named by MLDesign (014)
+        Arrange,
+        DesignWindow,
+        ParamsChanged,
+        RelationVariableChanged,
+        ChangeLayoutSettingValue,
+        ChangedSelectedObject,
+        ItemAdd,
+        TableAdd,
+        ItemDelete,
+        GroupObject,
+        GroupClear,
+        KeyChange,
+        ChangeImage,
+        ChangeData,
+        ObjectRemoveAll,
+        ChangeDataLabel,
+        TableDelete,
+        InsertGroup,
+        DeleteGroup,
+        LayoutSetting,
+        InsertObject,
+        Move,
+        MoveRelativeCoordinate,
+        OriginalAttribute,
+        Matrix,
+        Rotation,
+        Alignment,
+        MoveToGroup,
+        GroupSetting,
+        GroupRelease,
+        ChangeSetting,
+        PlacingEnd,
+        ObjectPropertyByUndoRedo,
+        Null,
+        SetUnderlyingObject,
+        SetDistanceFromObject,
+        SetCorrectionPosition,
+        UpdateObject,
+        Multiple,
+        Resize,
+        add,
+        Rotate,
+        Insert,
+        GraphicWizardAlert,
+        RemoveToAreaOutside,
+        IntraAreaMoving,
+        CopyMove,
+        CopyPaste,
+        CreateMove,
+        AssignVariable,
+        Add,
+        CreateMoveSize,
+        ADDVARIABLE,
+        ADDGRAPHIC,
+        ASSIGNGRAPHIC,
+        ADDIMAGE,
+        ASSIGNIMAGE,
+        Modify,
+        ArrangeAlignVertical,
+        CenterOfHorizontal,
+        ArrangeLocationAlignLeft,
     }
     #endregion
 
@@ -1791,6 +2062,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// <summary>文字密度による制限</summary>
         [DisplayString(ResourceKey = "EnumDisplayRangeType.NumberOfText")]
         NumberOfText = 2,
+        // Named by MLDesign (014)
+        Num,
     };
     #endregion
 

@@ -27,6 +27,9 @@ namespace TELRIVIA.MLV5.Common.Design
         /// 270°
         /// </summary>
         [DisplayString(ResourceKey = "EnumRotation.Rotation270")]
-        Rotation270
+        Rotation270,
+        // Named by MLDesign (014)
+        Right,
+        Left,
     }
 }

@@ -24,5 +24,9 @@ namespace TELRIVIA.MLV5.Common.Design
         After,
         // 旧形式ファイル変換（MLConvert）が使う名前
         Nothing,
+        // Named by MLDesign (014)
+        AssemblyCommand,
+        Timing,
+        StartPrint,
     }
 }

@@ -15,7 +15,9 @@ namespace TELRIVIA.MLV5.Common.Design
         /// 後方
         /// </summary>
         [DisplayString(ResourceKey = "EnumSheetDirection.Backward")]
-        Backward
+        Backward,
 
+        // Named by MLDesign (014)
+        Cross,
     }
 }

@@ -21,7 +21,14 @@ namespace TELRIVIA.MLV5.Common.Design
         /// ジャーナル
         /// </summary>
         [DisplayString(ResourceKey = "EnumSheetType.Journal")]
-        Journal
+        Journal,
 
+        // Named by MLDesign (014)
+        Variable,
+        ROLL,
+        WEIGHING,
+        SpecialShapeLabel,
+        MEDIATAG,
+        ThermalLabel,
     }
 }

@@ -27,6 +27,9 @@ namespace TELRIVIA.MLV5.Common.Design
         /// D
         /// </summary>
         [DisplayString(ResourceKey = "EnumStartCharForNW7.D")]
-        D
+        D,
+        // Named by MLDesign (014)
+        N_D_T_PLUS,
+        AT_TECHNO_FLAG,
     }
 }

@@ -9,6 +9,8 @@ namespace TELRIVIA.MLV5.Common.Design
         /// *
         /// </summary>
         [DisplayString(ResourceKey = "EnumStopCharForCode39.Aster")]
-        Aster
+        Aster,
+        // Named by MLDesign (014)
+        AT_TECHNO_FLAG,
     }
 }

@@ -27,6 +27,9 @@ namespace TELRIVIA.MLV5.Common.Design
         /// D
         /// </summary>
         [DisplayString(ResourceKey = "EnumStopCharForNW7.D")]
-        D
+        D,
+        // Named by MLDesign (014)
+        N_T_STAR,
+        AT_TECHNO_FLAG,
     }
 }

@@ -21,6 +21,11 @@ namespace TELRIVIA.MLV5.Common.Design
         /// 書込まない
         /// </summary>
         [DisplayString(ResourceKey = "EnumWriteMode.NotWrite")]
-        NotWrite
+        NotWrite,
+        // Named by MLDesign (014)
+        INIT,
+        CUT,
+        PEEL,
+        WriteIfNotAlreadyWritten,
     }
 }

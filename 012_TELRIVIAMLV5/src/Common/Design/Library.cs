@@ -218,6 +218,11 @@ namespace TELRIVIA.MLV5.Common.Design {
 
 		#endregion
 
+		/// <summary>整数のミリ値（定数など）をドットに変換する</summary>
+		public static int MmToDot(double nDensity, int nMm) {
+			return MmToDot(nDensity, (double)nMm);
+		}
+
 		#region public static int MmToDot(double nDensity, decimal nMm)
 
 		public static int MmToDot(double nDensity, decimal nMm) {

@@ -275,6 +275,32 @@ namespace TELRIVIA.MLV5.Common.File
         /// <summary>
         /// Select Excel
         /// </summary>
-        SelectExcel
+        SelectExcel,
+        // Named by MLDesign (014)
+        MLAM,
+        PipeDocument,
+        PopupGlobalTable,
+        PopupGlobalCheckTable,
+        PopupGlobalInformation,
+        ML,
+        SetCheckTableInport,
+        TABLE,
+        CHECKTABLE,
+        GRAPHIC,
+        GraphicTemplate,
+        MLDSave,
+        MLFSave,
+        MLVSave,
+        MLRSave,
+        MLGSave,
+        MLVSSave,
+        Normal,
+        DATATABLEFILEIMPORT,
+        MLDesignOpenOtherFileThanUsbHost,
+        File_WithEncode_User,
+        CanSelectNumberKind,
+        VariableBatch,
+        NoAddQuate,
+        IsDelimiteredFileMode,
     }
 }

@@ -13,6 +13,15 @@ namespace TELRIVIA.MLV5.Common.File
         /// <summary>
         /// Refer only mode
         /// </summary>
-        Refer
+        Refer,
+        // Named by MLDesign (014)
+        Exclusive,
+        Write,
+        ReadWrite,
+        Read,
+        Overwrite,
+        Normal,
+        Load,
+        Create,
     }
 }

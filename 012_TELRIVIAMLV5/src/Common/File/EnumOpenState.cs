@@ -26,6 +26,27 @@ namespace TELRIVIA.MLV5.Common.File
         OpenedReferOnly,
 
         /// <summary>開いていない（Closed の別名）</summary>
-        NotOpen = Closed
+        NotOpen = Closed,
+        // Named by MLDesign (014)
+        ListPrint,
+        Opened,
+        OpenLatestFile,
+        Edit,
+        Exists,
+        Saved,
+        SasFile,
+        OPEN,
+        UnData,
+        Standard,
+        EDIT,
+        Normal,
+        Only,
+        Model,
+        OpenedFile,
+        OpenedPublishFile,
+        OpenedBackupFile,
+        Build,
+        Empty,
+        ReOpen,
     }
 }

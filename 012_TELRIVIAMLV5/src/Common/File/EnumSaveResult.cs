@@ -28,6 +28,8 @@ namespace TELRIVIA.MLV5.Common.File
         /// <summary>
         /// 保存成功（OK と同じ値）
         /// </summary>
-        Success = OK
+        Success = OK,
+        // Named by MLDesign (014)
+        CommonError,
     }
 }

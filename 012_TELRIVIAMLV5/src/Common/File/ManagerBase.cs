@@ -1240,7 +1240,7 @@ namespace TELRIVIA.MLV5.Common.File
 		}
 
 		/// <summary>ML-FileManager表示で出力先を開く</summary>
-		public (EnumResult,string,string,EnumImageCompensation?) OpenFromServer(EnumFileType fileType, bool showImageFiles, bool showAllFiles = false)
+		public (EnumResult,string,string,EnumImageCompensation?) OpenFromServer(EnumFileType fileType, bool showImageFiles = false, bool showAllFiles = false)
 		{
 			try {
 				if (!Common.MLFileManager.ServiceManager.IsRunning()) {

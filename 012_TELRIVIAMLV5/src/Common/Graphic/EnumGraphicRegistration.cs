@@ -13,6 +13,9 @@ namespace TELRIVIA.MLV5.Common.Graphic
         /// <summary>
         /// Global
         /// </summary>
-        Global
+        Global,
+        // Named by MLDesign (014)
+        FileOnly,
+        INTERNAL,
     }
 }

@@ -10,6 +10,15 @@ namespace TELRIVIA.MLV5.Common.Graphic
         [DisplayString(ResourceKey = "EnumGroup.Group1")]
         Group1,
         [DisplayString(ResourceKey = "EnumGroup.Group2")]
-        Group2
+        Group2,
+        // Named by MLDesign (014)
+        Graphic1,
+        Unknown,
+        Barcode,
+        Line,
+        Form,
+        GraphicOriginal,
+        Character,
+        Object,
     }
 }

@@ -363,6 +363,10 @@ namespace TELRIVIA.MLV5.Common.Input
         OPERATOR = 3,
         STRING = 4,
         VARIABLE = 5,
+        // Named by MLDesign (014)
+        InputVariable,
+        Value,
+        InputObject,
     }
 
     /// <summary>
@@ -699,6 +703,8 @@ namespace TELRIVIA.MLV5.Common.Input
         Application = 1,
         [DisplayString(ResourceKey = "EnumTaxSelectionType.Variable")]
         Variable = 2,
+        // Named by MLDesign (014)
+        NoTax,
     }
 
     /// <summary>
@@ -882,6 +888,8 @@ namespace TELRIVIA.MLV5.Common.Input
         None,
         EnableSearchKeyData,
         GetByVariable,
+        // Named by MLDesign (014)
+        SetVariableNumber,
     }
 
     /// <summary>

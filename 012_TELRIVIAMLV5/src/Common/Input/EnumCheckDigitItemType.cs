@@ -16,6 +16,8 @@ namespace TELRIVIA.MLV5.Common.Input
         /// 可変値
         /// </summary>
         [DisplayString(ResourceKey = "EnumCheckDigitItemType.Variable")]
-        Variable
+        Variable,
+        // Named by MLDesign (014)
+        ExFormat2,
     }
 }

@@ -8,6 +8,9 @@ namespace TELRIVIA.MLV5.Common.MLConvert
         None,
         OverWrite,
         Stop,
-        Skip
+        Skip,
+        // Named by MLDesign (014)
+        Prompt,
+        Cancel,
     }
 }

@@ -7,5 +7,10 @@ public enum EnumSyncType
     /// </summary>
     Upload,
     Download,
-    All    
+    All,    
+    // Named by MLDesign (014)
+    UpdateOnly,
+    LocalSync,
+    SyncFileFromServer,
+    UploadQueued,
 }

@@ -23,6 +23,9 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// <summary>
         /// コードC
         /// </summary>
-        CodeC
+        CodeC,
+        // Named by MLDesign (014)
+        C98Shelby,
+        Auto,
     }
 }

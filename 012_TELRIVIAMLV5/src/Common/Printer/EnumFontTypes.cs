@@ -46,5 +46,8 @@ namespace TELRIVIA.MLV5.Common.Printer
         CharacterFont,
         SymbolFont,
         MangaFont,
+        // Named by MLDesign (014)
+        PCF,
+        MultiByte,
     }
 }

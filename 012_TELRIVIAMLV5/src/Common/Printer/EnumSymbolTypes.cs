@@ -23,7 +23,10 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// <summary>
         /// 複合
         /// </summary>
-        Composition = 2 
+        Composition = 2, 
+        // Named by MLDesign (014)
+        B,
+        GrpSymbol,
     }
 
     /// <summary>
@@ -241,5 +244,44 @@ namespace TELRIVIA.MLV5.Common.Printer
         Aztec_code,
         Postnet,
         AUTOMATIC,
+        // Named by MLDesign (014)
+        NW7,
+        NW7_WITH_NO_CHECK_FULL_ASCII,
+        NW7_WITH_CHECK_FULL_ASCII,
+        RSS_EXPANDED,
+        MicroQRCode,
+        QRCodeSecurity,
+        GS1QRCodeModel2,
+        UPDF417NormalA,
+        UPDF417TruncatedA,
+        UPDF417MacroA,
+        UPDF417NormalC,
+        UPDF417TruncatedC,
+        UPDF417MacroC,
+        UPDF417Enhancement,
+        EAN,
+        JAN,
+        Qb,
+        Qb2,
+        Gs1CompDecBox,
+        GsaiCompDecBox,
+        DotStatement,
+        ITF_14,
+        CdbUser,
+        MQR,
+        MicroPDF417,
+        GS1QR,
+        Printer_Query_Barcode,
+        GS1DATABAR,
+        QRCODE,
+        RSSBarCode,
+        RSSBarCodeLinear,
+        PDF417SymbolCode,
+        CompositeSymbologyCodabar,
+        CompositeSymbologyEANUPC,
+        QRcode,
+        HinsiNo,
+        TwoDimensional_QR_MODEL2,
+        EncodePDF417Variable,
     }
 }

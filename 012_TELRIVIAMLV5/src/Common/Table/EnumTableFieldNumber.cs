@@ -33,6 +33,10 @@ namespace TELRIVIA.MLV5.Common.Table
         ValueJ,
         /// <summary>未設定(取得先のフィールドが割り当てられていない)</summary>
         [DisplayStringAttribute(ResourceKey="EnumTableFieldNumber.NoSet")]
-        NoSet
+        NoSet,
+        // Named by MLDesign (014)
+        No,
+        Cut,
+        Volatility,
     }
 }

@@ -5,6 +5,10 @@ namespace TELRIVIA.MLV5.Common.Table
     /// </summary>
     public enum EnumTableListSortKey
     {
-        Name, InputType, Type, DataRows
+        Name, InputType, Type, DataRows,
+        // Named by MLDesign (014)
+        DataType,
+        TypeName,
+        RecordCount,
     }
 }

@@ -15,6 +15,9 @@ namespace TELRIVIA.MLV5.Common.Table
         /// グローバル参照（変数）
         /// </summary>
         [DisplayStringAttribute(ResourceKey="EnumTableReference.Global")]
-        Global = 1
+        Global = 1,
+        // Named by MLDesign (014)
+        File,
+        TableFile,
     }
 }

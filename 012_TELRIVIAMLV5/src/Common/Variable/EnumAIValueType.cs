@@ -14,6 +14,10 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// 可変
         /// </summary>
         [DisplayStringAttribute(ResourceKey="EnumAIValueType.Variable")]
-        Variable
+        Variable,
+        // Named by MLDesign (014)
+        String,
+        Text,
+        List,
     }
 }

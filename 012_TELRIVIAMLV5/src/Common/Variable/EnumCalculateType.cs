@@ -16,6 +16,13 @@ namespace TELRIVIA.MLV5.Common.Variable
         PriceCheckCode = 2,
         /// <summary>価格算出</summary>
         [DisplayStringAttribute(ResourceKey="EnumCalculateType.PriceRound")]
-        PriceRound = 3
+        PriceRound = 3,
+        // Named by MLDesign (014)
+        Generic,
+        PriceInfomation,
+        Round,
+        Form,
+        Count,
+        Pass,
     }
 }

@@ -8,6 +8,9 @@ namespace TELRIVIA.MLV5.Common.Variable
         [DisplayStringAttribute(ResourceKey="EnumCharType.SingleByte")]
         SingleByte = 0,
         [DisplayStringAttribute(ResourceKey="EnumCharType.MultiByte")]
-        MultiByte = 1
+        MultiByte = 1,
+        // Named by MLDesign (014)
+        AlphaNumeric,
+        Basic,
     }
 }

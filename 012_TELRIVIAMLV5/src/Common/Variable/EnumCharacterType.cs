@@ -13,6 +13,9 @@ namespace TELRIVIA.MLV5.Common.Variable
         Code128 = 1,
         /// <summary>記号文字</summary>
         [DisplayStringAttribute(ResourceKey="EnumCharacterType.Symbol")]
-        Symbol = 2
+        Symbol = 2,
+        // Named by MLDesign (014)
+        SpecialSymbols,
+        TELRIVIA,
     }
 }

@@ -20,7 +20,10 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// 全角
         /// </summary>
         [DisplayString(ResourceKey = "EnumCommaEdit.Full")]
-        Full = 2
+        Full = 2,
+        // Named by MLDesign (014)
+        AddAndLeft,
+        AddAndRight,
     };
     #endregion
 }

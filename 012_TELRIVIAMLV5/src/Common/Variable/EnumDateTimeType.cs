@@ -25,6 +25,10 @@ namespace TELRIVIA.MLV5.Common.Variable
         Variable,
         // 旧形式ファイル変換（MLConvert）が使う名前
         Number,
+        // Named by MLDesign (014)
+        Reference,
+        TimeEntryVariable,
+        CurrentOrStart,
     };
     #endregion
     #endregion

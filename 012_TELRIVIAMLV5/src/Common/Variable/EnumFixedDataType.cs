@@ -17,7 +17,11 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// 16進数
         /// </summary>
         [DisplayString(ResourceKey = "EnumFixedDataType.Hex")]
-        Hex
+        Hex,
+        // Named by MLDesign (014)
+        Ascii,
+        SetData,
+        CONST_ALPHA,
     };
     #endregion
     #endregion

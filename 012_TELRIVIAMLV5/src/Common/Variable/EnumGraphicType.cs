@@ -31,6 +31,14 @@ namespace TELRIVIA.MLV5.Common.Variable
         // 旧形式ファイル変換（MLConvert）が使う名前
         MasterData,
         CommonFile,
+        // Named by MLDesign (014)
+        Reference,
+        Katakana,
+        Alphabet,
+        ShiftJIS1Byte,
+        UnconvertToKanjiSerial,
+        UnconvertToKanji,
+        Upper,
     };
     #endregion
 }

@@ -33,6 +33,13 @@ namespace TELRIVIA.MLV5.Common.Variable
         IsNotJudged,
         EveryJudgment,
         Logic,
+        // Named by MLDesign (014)
+        None,
+        Random,
+        Number,
+        ConstantLink,
+        DataChange,
+        ConsecutiveStringRecords,
     };
 
     #endregion

@@ -16,5 +16,9 @@ namespace TELRIVIA.MLV5.Common.Variable
         Variable,
         [DisplayString(ResourceKey = "EnumJoinValueType.Character")]
         Character,
+        // Named by MLDesign (014)
+        ClockValue,
+        FixString,
+        FIX,
     }
 }

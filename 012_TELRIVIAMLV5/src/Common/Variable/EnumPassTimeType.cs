@@ -13,5 +13,7 @@ namespace TELRIVIA.MLV5.Common.Variable
         Fixed = 0,
         [DisplayString(ResourceKey = "EnumPassTimeType.Variable")]
         Variable = 1,
+        // Named by MLDesign (014)
+        SpecifyVariable,
     }
 }

@@ -29,7 +29,14 @@ namespace TELRIVIA.MLV5.Common.Variable
         [DisplayString(ResourceKey = "EnumRFIDFilterValue.Component")]
         Component = 6,
         [DisplayString(ResourceKey = "EnumRFIDFilterValue.Variable")]
-        Variable = 7
+        Variable = 7,
+        // Named by MLDesign (014)
+        All,
+        None,
+        SGTIN,
+        UPC,
+        Zero,
+        ALL_BLANK,
     }
     #endregion
 
@@ -51,6 +58,13 @@ namespace TELRIVIA.MLV5.Common.Variable
         GRAI = 2,
         [DisplayString(ResourceKey = "EnumRFIDConfiguration.GIAI")]
         GIAI = 3,
+        // Named by MLDesign (014)
+        HEX,
+        RepeateCode128LowDensityDigit,
+        UnusedTag,
+        WrittenTag,
+        DefectiveTag,
+        AdjacentTag,
     }
 
     #endregion

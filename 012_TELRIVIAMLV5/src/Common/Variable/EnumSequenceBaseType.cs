@@ -27,7 +27,10 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// その他の指定
         /// </summary>
         [DisplayString(ResourceKey = "EnumSequenceBaseType.Other")]
-        Other = 3
+        Other = 3,
+        // Named by MLDesign (014)
+        Static,
+        Envirionment,
     };
     #endregion
     #endregion

@@ -22,7 +22,14 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// 条件アイテム
         /// </summary>
         [DisplayString(ResourceKey = "EnumSequenceSaveMethod.CondtionItem")]
-        CondtionItem = 2
+        CondtionItem = 2,
+        // Named by MLDesign (014)
+        SequenceItem,
+        SaveAfterReuse,
+        Save,
+        Judge,
+        ByJudge,
+        Text,
     };
     #endregion
     #endregion

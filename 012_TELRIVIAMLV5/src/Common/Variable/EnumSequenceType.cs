@@ -25,5 +25,19 @@ namespace TELRIVIA.MLV5.Common.Variable
         Char,
         // 旧形式ファイル変換（MLConvert）が使う名前
         None,
+        // Named by MLDesign (014)
+        Suffix,
+        Numeric,
+        Custom,
+        Normal,
+        USheet,
+        Row_Colum,
+        Constant,
+        Item,
+        Code,
+        Number,
+        Increments,
+        CarryOver,
+        UpCount,
     }
 }

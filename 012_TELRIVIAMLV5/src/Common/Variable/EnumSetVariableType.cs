@@ -10,6 +10,12 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         Add = 0,
         Edit = 1,
-        Insert = 2
+        Insert = 2,
+        // Named by MLDesign (014)
+        Copy,
+        BackLabel,
+        DateTime,
+        JoinChild,
+        OnlyEdit,
     }
 }

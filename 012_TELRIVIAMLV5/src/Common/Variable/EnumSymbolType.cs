@@ -20,6 +20,10 @@ namespace TELRIVIA.MLV5.Common.Variable
         HighCapacityADCMedia,
         // 旧形式ファイル変換（MLConvert）が使う名前
         Barcode,
+        // Named by MLDesign (014)
+        RSS,
+        Standard,
+        DataField,
     };
     #endregion
     #endregion

@@ -22,7 +22,15 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// レイアウト名
         /// </summary>
         [DisplayString(ResourceKey = "EnumSystemType.LayoutName")]
-        LayoutName = 2                           // レイアウト名
+        LayoutName = 2,                           // レイアウト名
+        // Named by MLDesign (014)
+        PrintCntDiv,
+        Filename,
+        AutoLabel,
+        Gs1DataBarApplicationIdentifier,
+        OriginalFile,
+        Lap,
+        Internal,
     };
     #endregion
 }

@@ -17,7 +17,10 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// 当月
         /// </summary>
         [DisplayString(ResourceKey = "EnumEndOfMonth.CurrentMonth")]
-        CurrentMonth = 1
+        CurrentMonth = 1,
+        // Named by MLDesign (014)
+        Max,
+        Min,
     };
     #endregion
     #endregion

@@ -26,6 +26,16 @@ namespace TELRIVIA.MLV5.Common.Variable
         // 旧形式ファイル変換（MLConvert）が使う名前
         FormattedKeyboard,
         Kanji,
+        // Named by MLDesign (014)
+        GraphicPositioning,
+        UserGraphicSelection,
+        EditParameter,
+        Binary,
+        Random,
+        Register,
+        SingleLiteral,
+        BarcodeScanner,
+        Barcode,
     };
     #endregion
     #endregion

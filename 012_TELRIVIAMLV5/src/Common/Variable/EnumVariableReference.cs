@@ -24,6 +24,19 @@ namespace TELRIVIA.MLV5.Common.Variable
         Number,
         CurrentFileOnly,
         Address,
+        // Named by MLDesign (014)
+        Input,
+        TriggerSignal,
+        Internal,
+        Setting,
+        File,
+        GlobalSystem,
+        GlobalInformation,
+        None,
+        Front,
+        Back,
+        Text,
+        ParentVariable,
     };
     #endregion
     #endregion

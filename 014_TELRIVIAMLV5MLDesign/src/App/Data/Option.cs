@@ -277,8 +277,8 @@ namespace TELRIVIA.MLV5.MLDesign.App.Data
             /// </summary>
             public BasicSettingParam()
             {
-                this.m_eOperationMode = EnumOperationMode.Standard;
-                this.m_eFileReferenceLocation = EnumFileReferenceLocation.None;
+                this.m_eOperationMode = EnumOperationMode.Basic;
+                this.m_eFileReferenceLocation = EnumFileReferenceLocation.NotSpecified;
                 m_bDisplayEndOfSupportPrinterModel = false;
                 this.m_bUpdateGlobalInformationOnStart = false;
                 this.m_bDisplayFileVersionConfirmationMessage = true;
@@ -360,7 +360,7 @@ namespace TELRIVIA.MLV5.MLDesign.App.Data
             /// </summary>
             public DefaultLayoutParam()
             {
-                m_eDeviceType = EnumDeviceType.Printer;
+                m_eDeviceType = EnumDeviceType.TelriviaPrinter;
                 m_eCoordinateUnit = EnumCoordinateUnit.Mm;
                 m_sPrinterModel = string.Empty;
                 m_oSheetSettings = new SheetSettings();

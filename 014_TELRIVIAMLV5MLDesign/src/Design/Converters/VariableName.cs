@@ -33,8 +33,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
             SelectVariableItem oVariableItem = new SelectVariableItem();
             EnumGraphicType eGraphicType = default(EnumGraphicType);
             // Defaults of FIX and LOCAL mean a missing binding shows no variable name.
-            EnumDataType eDataType = EnumDataType.FIX;
-            EnumCommandDataType eCommandDataType = EnumCommandDataType.FIX;
+            EnumDataType eDataType = EnumDataType.Fixed;
+            EnumCommandDataType eCommandDataType = EnumCommandDataType.Fixed;
             EnumCallType eCallType = EnumCallType.Local;
             EnumVariableReference eVariableReference = EnumVariableReference.Local;
             VariableNumber oVariableNumber = null;

@@ -46,7 +46,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
         {
             // Write mode back to print mode: INIT and any unmapped mode become NORMAL, so a round
             // trip of a mode other than CUT or PEEL does not keep its value.
-            EnumPrintMode Result = EnumPrintMode.NORMAL;
+            EnumPrintMode Result = EnumPrintMode.Print;
 
             if (oValue is EnumWriteMode)
             {

@@ -142,7 +142,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
                         // 入力の種類を確認する
                         switch (oInputSettings.InputType)
                         {
-                            case EnumVariableInputType.Character:
+                            case EnumVariableInputType.Char:
                                 // 文字
                                 sResult = string.Format(MyManager.GetString(Const.ResourceKeys.VariableDetail.InputCharFormat), strInputType);
                                 break;

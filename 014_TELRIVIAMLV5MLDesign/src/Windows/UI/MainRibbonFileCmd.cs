@@ -564,7 +564,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
             }
             else if (oFileOpenLocation == App.EnumFileReferenceLocation.Server)
             {
-                Manager.File.OpenFromSas(EnumFileType.CheckTable);
+                Manager.File.OpenFromSas(EnumFileType.GlobalCheckTable);
             }
         }
 

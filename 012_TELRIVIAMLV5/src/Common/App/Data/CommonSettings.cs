@@ -33,6 +33,8 @@ namespace TELRIVIA.MLV5.Common.App.Data
         private ArrayOfFunctionInfo m_oFunctionInfos;
         private ArrayOfAISettingInfo m_oAISettingInfos;
         private ArrayOfAITemplateInfo m_oAITemplateInfos;
+        private ArrayOfJanEanTemplateInfo m_oJanEanTemplateInfos;
+        private ArrayOfRFIDVariableTemplateInfo m_oRFIDVariableTemplateInfos;
         private CharacterInfo m_oCharacterInfo;
         private ArrayOfDatePresetFormatInfo m_oDatePresetFormatInfos;
         private ArrayOfTaxInfo m_oTaxInfos;
@@ -62,6 +64,8 @@ namespace TELRIVIA.MLV5.Common.App.Data
             m_oFunctionInfos = new ArrayOfFunctionInfo();
             m_oAISettingInfos = new ArrayOfAISettingInfo();
             m_oAITemplateInfos = new ArrayOfAITemplateInfo();
+            m_oJanEanTemplateInfos = new ArrayOfJanEanTemplateInfo();
+            m_oRFIDVariableTemplateInfos = new ArrayOfRFIDVariableTemplateInfo();
             m_oCharacterInfo = new CharacterInfo();
             m_oDatePresetFormatInfos = new ArrayOfDatePresetFormatInfo();
             m_oTaxInfos = new ArrayOfTaxInfo();
@@ -115,6 +119,24 @@ namespace TELRIVIA.MLV5.Common.App.Data
         {
             get { return m_oAITemplateInfos; }
             set { m_oAITemplateInfos = value; }
+        }
+
+        /// <summary>
+        /// JAN/EAN テンプレート情報（シンボルウィザードの JAN/EAN 選択ページが使う）
+        /// </summary>
+        public ArrayOfJanEanTemplateInfo JanEanTemplateInfos
+        {
+            get { return m_oJanEanTemplateInfos; }
+            set { m_oJanEanTemplateInfos = value; }
+        }
+
+        /// <summary>
+        /// RFID 変数テンプレート情報（シンボルウィザードの RFID 変数選択ページが使う）
+        /// </summary>
+        public ArrayOfRFIDVariableTemplateInfo RFIDVariableTemplateInfos
+        {
+            get { return m_oRFIDVariableTemplateInfos; }
+            set { m_oRFIDVariableTemplateInfos = value; }
         }
 
         /// <summary>

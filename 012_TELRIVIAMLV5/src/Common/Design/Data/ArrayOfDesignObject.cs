@@ -69,6 +69,45 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         }
         #endregion
 
+        #region Range
+        /// <summary>
+        /// オブジェクトをまとめて加える（bCollectionChangedEvent が true で複数なら、変更通知を止めて最後に一度だけ通知する）
+        /// </summary>
+        public void Add(ArrayOfDesignObject oObjects, bool bCollectionChangedEvent)
+        {
+            if (oObjects == null)
+                return;
+            bool bChangeControlAtOnce = oObjects.Count > 1 && bCollectionChangedEvent;
+            try
+            {
+                if (bChangeControlAtOnce)
+                    this.DisableCollectionChangedEvent();
+                foreach (DesignObject oObject in oObjects.ToList())
+                    base.Add(oObject);
+            }
+            finally
+            {
+                if (bChangeControlAtOnce)
+                    this.EnableCollectionChangedEvent(true);
+            }
+        }
+
+        /// <summary>オブジェクトをまとめて取り除く（後ろから一つずつ）</summary>
+        public void Remove(ArrayOfDesignObject oObjects)
+        {
+            if (oObjects == null)
+                return;
+            foreach (DesignObject oObject in oObjects.Reverse().ToList())
+                base.Remove(oObject);
+        }
+
+        /// <summary>各オブジェクトの位置（無いものは -1）</summary>
+        public List<int> IndexOf(ArrayOfDesignObject oObjects)
+        {
+            return oObjects == null ? new List<int>() : oObjects.Select(oObject => base.IndexOf(oObject)).ToList();
+        }
+        #endregion
+
         #region Lookup
         /// <summary>種別ごとのオブジェクト数</summary>
         public int GetCount(EnumObjectType eObjectType)

@@ -175,7 +175,7 @@ namespace TELRIVIA.MLV5.MLDesign.App.UI.OptionPages
                 case EnumMLFileFormat.MLH:
                     return true;
                 case EnumMLFileFormat.MLD:
-                    if (eVersion < EnumMLFileVersion.V20) return true;
+                    if (eVersion < EnumMLFileVersion.Ver20) return true;
                     break;
             }
 
@@ -275,7 +275,7 @@ namespace TELRIVIA.MLV5.MLDesign.App.UI.OptionPages
                                             if (i.Tag is EnumMLFileVersion)
                                             {
                                                 EnumMLFileVersion Version = (EnumMLFileVersion)i.Tag;
-                                                return Version >= EnumMLFileVersion.V30;
+                                                return Version >= EnumMLFileVersion.Ver30;
                                             }
                                             return false;
                                         })

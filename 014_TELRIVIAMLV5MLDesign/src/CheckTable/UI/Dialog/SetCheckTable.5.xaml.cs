@@ -501,7 +501,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                 else
                 {
                     // None以外の場合は、ソートの向きに合わせて、昇順、降順のソートを行う
-                    bool bIsAsc = ((oInfo.OldSortOrder == EnumSortOrder.Asc) ? true : false);
+                    bool bIsAsc = ((oInfo.OldSortOrder == EnumSortOrder.Ascending) ? true : false);
                     SortExecute(bIsAsc, oInfo.OldSortKey, out sMessage);
                 }
 
@@ -654,7 +654,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                     oInfo.OldSortOrder, oInfo.OldSortKey, oCheckTable));
 
                 // ソートを行う（昇順、降順のみ）
-                bool bIsAsc = ((oInfo.OldSortOrder == EnumSortOrder.Asc) ? true : false);
+                bool bIsAsc = ((oInfo.OldSortOrder == EnumSortOrder.Ascending) ? true : false);
                 // The entry passed in was stored with its fields swapped by ExecuteUndoSort, so
                 // its Old fields hold the order to re-apply. SortExecute is given only Asc or Desc
                 // through bIsAsc, so None is treated as descending here.
@@ -905,7 +905,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
             if (this.MyData == null) return;
 
             // 文字数のチェック
-            if (LibUI.ValidateString(e.Value, false, 1, txtName.MaxLength, EnumValidateType.MultiByte,
+            if (LibUI.ValidateString(e.Value, false, 1, txtName.MaxLength, EnumValidateType.Wide,
                 GetString("ItemName.CheckTableName"), out sMessage) != EnumValidateResult.OK)
             {
                 e.IsValid = false;

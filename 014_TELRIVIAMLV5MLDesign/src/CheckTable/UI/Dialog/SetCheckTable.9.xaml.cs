@@ -338,7 +338,7 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 		var oFileDialog = CustomOpenFileDialog.Create(Common.File.EnumFileDialogType.SetCheckTableInport);
 		oFileDialog.Title = GetString("FileDialog.OpenFile.Title");
 		oFileDialog.Filter = GetString("FileDialog.OpenFile.Filter");
-		oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.EncodeType;
+		oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
 
 		// [開く]ダイアログボックスを開く
 		EnumResult eResult = oFileDialog.ShowDialog(GetWindow(this));
@@ -440,10 +440,10 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 		Focus();
 
 		// [名前を付けて保存]ダイアログボックスの作成
-		var oFileDialog = CustomSaveFileDialog.Create(Common.File.EnumFileDialogType.SetCheckTableExport);
+		var oFileDialog = CustomSaveFileDialog.Create(Common.File.EnumFileDialogType.SaveCheckTableData);
 		oFileDialog.Title = GetString("FileDialog.SaveFile.Title");
 		oFileDialog.Filter = GetString("FileDialog.SaveFile.Filter");
-		oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.EncodeType;
+		oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
 
 		// [名前を付けて保存]ダイアログボックスを開く
 		EnumResult eResult = oFileDialog.ShowDialog(GetWindow(this));

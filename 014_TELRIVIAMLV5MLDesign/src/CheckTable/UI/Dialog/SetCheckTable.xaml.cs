@@ -181,7 +181,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                                     EnumCheckTableDataColumnType.Value))
                                 {
                                     enumValidateResult = LibUI.ValidateString(oCheckTableData[j].Value,
-                                        true, 0, CheckTableDataItem.GetMaxByteLength(), EnumValidateType.Numeric,
+                                        true, 0, CheckTableDataItem.GetMaxByteLength(), EnumValidateType.Digit,
                                         GetString("ItemName.Value", j + 1), out sMessage);
                                     // EmptyOK is accepted because the call passes true for
                                     // allowing empty input. An empty Value or Range cell is
@@ -200,7 +200,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                                     EnumCheckTableDataColumnType.Range))
                                 {
                                     enumValidateResult = LibUI.ValidateString(oCheckTableData[j].Range,
-                                        true, 0, CheckTableDataItem.GetMaxByteLength(), EnumValidateType.Numeric,
+                                        true, 0, CheckTableDataItem.GetMaxByteLength(), EnumValidateType.Digit,
                                         GetString("ItemName.Range", j + 1), out sMessage);
                                     if (enumValidateResult != EnumValidateResult.OK &&
                                         enumValidateResult != EnumValidateResult.EmptyOK)

@@ -697,16 +697,16 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                 // field. If this is called after the handler is attached and loading has finished,
                 // the coupling applies in this order, and a later Range assignment can override an
                 // earlier Value assignment.
-                IsVisibleValue1 = Data.GetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_VALUE1);
-                IsVisibleRange1 = Data.GetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_RANGE1);
-                IsVisibleValue2 = Data.GetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_VALUE2);
-                IsVisibleRange2 = Data.GetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_RANGE2);
-                IsVisibleValue3 = Data.GetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_VALUE3);
-                IsVisibleRange3 = Data.GetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_RANGE3);
-                IsVisibleValue4 = Data.GetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_VALUE4);
-                IsVisibleRange4 = Data.GetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_RANGE4);
-                IsVisibleValue5 = Data.GetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_VALUE5);
-                IsVisibleRange5 = Data.GetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_RANGE5);
+                IsVisibleValue1 = Data.GetColumnVisibility(EnumCheckTableDataColumn.Value1);
+                IsVisibleRange1 = Data.GetColumnVisibility(EnumCheckTableDataColumn.Range1);
+                IsVisibleValue2 = Data.GetColumnVisibility(EnumCheckTableDataColumn.Value2);
+                IsVisibleRange2 = Data.GetColumnVisibility(EnumCheckTableDataColumn.Range2);
+                IsVisibleValue3 = Data.GetColumnVisibility(EnumCheckTableDataColumn.Value3);
+                IsVisibleRange3 = Data.GetColumnVisibility(EnumCheckTableDataColumn.Range3);
+                IsVisibleValue4 = Data.GetColumnVisibility(EnumCheckTableDataColumn.Value4);
+                IsVisibleRange4 = Data.GetColumnVisibility(EnumCheckTableDataColumn.Range4);
+                IsVisibleValue5 = Data.GetColumnVisibility(EnumCheckTableDataColumn.Value5);
+                IsVisibleRange5 = Data.GetColumnVisibility(EnumCheckTableDataColumn.Range5);
             }
 
             /// <summary>
@@ -718,16 +718,16 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
 
                 // Every value and range column is written explicitly, so the result does not
                 // depend on the defaults of a new ColumnSelection.
-                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_VALUE1, IsVisibleValue1);
-                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_RANGE1, IsVisibleRange1);
-                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_VALUE2, IsVisibleValue2);
-                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_RANGE2, IsVisibleRange2);
-                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_VALUE3, IsVisibleValue3);
-                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_RANGE3, IsVisibleRange3);
-                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_VALUE4, IsVisibleValue4);
-                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_RANGE4, IsVisibleRange4);
-                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_VALUE5, IsVisibleValue5);
-                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.COL_COMP_RANGE5, IsVisibleRange5);
+                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.Value1, IsVisibleValue1);
+                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.Range1, IsVisibleRange1);
+                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.Value2, IsVisibleValue2);
+                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.Range2, IsVisibleRange2);
+                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.Value3, IsVisibleValue3);
+                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.Range3, IsVisibleRange3);
+                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.Value4, IsVisibleValue4);
+                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.Range4, IsVisibleRange4);
+                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.Value5, IsVisibleValue5);
+                columnSelection.SetColumnVisibility(EnumCheckTableDataColumn.Range5, IsVisibleRange5);
 
                 return columnSelection;
             }

@@ -240,7 +240,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.View
 				case EnumCheckTableListSortKey.InputType:
 					colInputType.MlSortOrder = eSortedOrder;
 					break;
-				case EnumCheckTableListSortKey.RecordCount:
+				case EnumCheckTableListSortKey.DataRows:
 					colRecordCount.MlSortOrder = eSortedOrder;
 					break;
 			}
@@ -446,7 +446,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.View
 						oldSortedKey = EnumCheckTableListSortKey.InputType;
 						break;
 					case "colRecordCount":
-						oldSortedKey = EnumCheckTableListSortKey.RecordCount;
+						oldSortedKey = EnumCheckTableListSortKey.DataRows;
 						break;
 				}
 			}
@@ -464,7 +464,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.View
 						newSortedKey = EnumCheckTableListSortKey.InputType;
 						break;
 					case "colRecordCount":
-						newSortedKey = EnumCheckTableListSortKey.RecordCount;
+						newSortedKey = EnumCheckTableListSortKey.DataRows;
 						break;
 				}
 			}

@@ -58,8 +58,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
             // is two arcs: a large 270-degree sweep from 0,12 to 12,0, then a 90-degree arc back
             // to 0,12.
             arcData.Data = Geometry.Parse("M 0,12 A 12,12 270 1 0 12,0 A 12,12 90 0 0 0,12");
-            arcData.Text = Common.Design.DisplayStringAttributeDesign.GetEnumDisplayString(typeof(Common.Design.EnumArc), Common.Design.EnumArc.Ellipse);
-            arcData.Value = Common.Design.EnumArc.Ellipse;
+            arcData.Text = Common.Design.DisplayStringAttributeDesign.GetEnumDisplayString(typeof(Common.Design.EnumArc), Common.Design.EnumArc.FullCircle);
+            arcData.Value = Common.Design.EnumArc.FullCircle;
             // Copying is what lets the next block overwrite Data, Text and Value without changing
             // this entry.
             listComboBoxItem.Add(new ArcType.ArcData(arcData));

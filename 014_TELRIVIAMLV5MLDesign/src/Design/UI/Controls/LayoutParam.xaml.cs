@@ -101,7 +101,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
     {
       if (!(this.DataContext is DesignSettings dataContext))
         return;
-      if (this.IsEditOptionMode || dataContext.DeviceType == EnumDeviceType.PRINTER)
+      if (this.IsEditOptionMode || dataContext.DeviceType == EnumDeviceType.TelriviaPrinter)
       {
         this.lblSensorType.Visibility = Visibility.Visible;
         this.drpSensorType.Visibility = Visibility.Visible;
@@ -197,7 +197,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
     /// </summary>
     private void SetValidationRange()
     {
-      if (!Manager.Printer.HasPrinters || string.IsNullOrEmpty(this.m_oDesignSettings.PrinterModel) || !this.IsEditOptionMode && this.m_oDesignSettings.DeviceType != EnumDeviceType.PRINTER)
+      if (!Manager.Printer.HasPrinters || string.IsNullOrEmpty(this.m_oDesignSettings.PrinterModel) || !this.IsEditOptionMode && this.m_oDesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter)
         return;
       // If no sheet is selected, both limits stay at 0 dots, so the maximum becomes 0 mm and sits
       // below the 0.1 minimum.
@@ -212,7 +212,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           // For labels in printer mode, the left and right label gaps are taken off the usable
           // width. For example, a 1000-dot width with gaps of 20 and 30 leaves 950 dots.
-          if ((this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.PRINTER) && selectedItem.SheetType == EnumSheetType.Label)
+          if ((this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) && selectedItem.SheetType == EnumSheetType.Label)
           {
             num1 = (decimal) sheetSizeMax.Height;
             num2 = (decimal) (sheetSizeMax.Width - this.m_oDesignSettings.PrintDetailSettings.LabelGapL - this.m_oDesignSettings.PrintDetailSettings.LabelGapR);
@@ -341,7 +341,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         MLV5.Common.Printer.Printer oPrinter = Manager.Printer.Printers[this.m_oDesignSettings.PrinterModel];
         if (oPrinter != null && oPrinter.HasPrinterInfo)
         {
-          if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.PRINTER)
+          if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
           {
             if (oPrinter.PrinterInfo.Sensor.LabelSupport)
               this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.IMarkLabel, (Templates) null, this.IsEditOptionMode));
@@ -437,7 +437,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
     {
       this.drpSheetType.SelectedIndex = -1;
       SheetItem sheetItem1 = (SheetItem) null;
-      if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.PRINTER)
+      if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
       {
         foreach (SheetItem sheetItem2 in this.m_oSheetItems)
         {
@@ -486,7 +486,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         this.drpSheetType.SelectedItem = (object) sheetItem1;
         this.m_oDesignSettings.SheetSettings.SheetTypeID = sheetItem1.Id;
         this.m_oDesignSettings.SheetSettings.AddRFIDObj = false;
-        this.m_oDesignSettings.SheetSettings.RFIDICChip = EnumRFIDICChipTypes.RFIC_None;
+        this.m_oDesignSettings.SheetSettings.RFIDICChip = EnumRFIDICChipTypes.None;
       }
       else
         this.drpSheetType.UnselectAllItems();
@@ -797,7 +797,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
             this.SetValidationRange();
             this.m_oDesignSettings.SheetSettings.SheetTypeID = mOSheetItem.Id;
             this.m_oDesignSettings.SheetSettings.AddRFIDObj = false;
-            this.m_oDesignSettings.SheetSettings.RFIDICChip = EnumRFIDICChipTypes.RFIC_None;
+            this.m_oDesignSettings.SheetSettings.RFIDICChip = EnumRFIDICChipTypes.None;
             break;
           }
         }
@@ -814,7 +814,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
             this.SetValidationRange();
             this.m_oDesignSettings.SheetSettings.SheetTypeID = mOSheetItem.Id;
             this.m_oDesignSettings.SheetSettings.AddRFIDObj = false;
-            this.m_oDesignSettings.SheetSettings.RFIDICChip = EnumRFIDICChipTypes.RFIC_None;
+            this.m_oDesignSettings.SheetSettings.RFIDICChip = EnumRFIDICChipTypes.None;
             break;
           }
         }
@@ -840,7 +840,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       if (this.m_oDesignSettings.PrinterModel != oNewPrinter.Device.Model)
       {
         PrinterInfo printerInfo = Manager.Printer.Printers[oNewPrinter.Device.Model].PrinterInfo;
-        if (this.m_oDesignSettings.DeviceType == EnumDeviceType.PRINTER)
+        if (this.m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
         {
           Manager.Design.ConvertLayoutParameter(this.m_oDesignSettings, nOldDpm, this.m_oDesignSettings.PrinterBothSide, oNewPrinter, aoVariables, false, false);
           this.m_oDesignSettings.PrinterModel = printerInfo.Device.Model;
@@ -920,7 +920,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
             this.m_oDesignSettings.SheetSettings.AddRFIDObj = selectedItem.Template.AddRFIDObj;
             this.m_oDesignSettings.SheetSettings.RFIDICChip = selectedItem.Template.RFIDICChip;
           }
-          if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.PRINTER)
+          if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
           {
             this.spnSizeH.IsEnabled = true;
             this.spnSizeW.IsEnabled = true;
@@ -952,13 +952,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
             if (selectedItem.Id == 0 || selectedItem.Template == null)
             {
               this.m_oDesignSettings.SheetSettings.AddRFIDObj = false;
-              this.m_oDesignSettings.SheetSettings.RFIDICChip = EnumRFIDICChipTypes.RFIC_None;
+              this.m_oDesignSettings.SheetSettings.RFIDICChip = EnumRFIDICChipTypes.None;
             }
           }
           else
             this.m_oDesignSettings.ColorPrinterSettings.PaperKind = selectedItem.PaperKindForDriver;
         }
-        if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.PRINTER)
+        if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
         {
           this.SetSensorItems();
           this.SetSensorTypeBySheetType();
@@ -1076,7 +1076,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         if (this.bteGlobalInfoFile.Visibility != Visibility.Visible)
           return;
         string Explanation;
-        EnumValidateResult enumValidateResult = LibUI.ValidateString((object) path, false, new int?(0), new int?(this.bteGlobalInfoFile.MaxLength), EnumValidateType.FileName | EnumValidateType.REQUIRED | EnumValidateType.FILENAME_RULE, this.GetString("ItemName.FileName"), out Explanation);
+        EnumValidateResult enumValidateResult = LibUI.ValidateString((object) path, false, new int?(0), new int?(this.bteGlobalInfoFile.MaxLength), EnumValidateType.FileName | EnumValidateType.REQUIRED | EnumValidateType.FileName, this.GetString("ItemName.FileName"), out Explanation);
         if (enumValidateResult == EnumValidateResult.OK)
         {
           if (flag)
@@ -1184,7 +1184,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         this.m_oDesignSettings.SheetSettings = oDesignSettings.SheetSettings.Clone() as SheetSettings;
         this.m_oDesignSettings.PrintDetailSettings = oDesignSettings.PrintDetailSettings.Clone() as PrintDetailSettings;
         this.m_oDesignSettings.BackPrintDetailSettings = oDesignSettings.BackPrintDetailSettings.Clone() as BackPrintDetailSettings;
-        if (this.m_oDesignSettings.DeviceType == EnumDeviceType.PRINTER)
+        if (this.m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
         {
           foreach (SheetItem mOSheetItem in this.m_oSheetItems)
           {
@@ -1233,7 +1233,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       {
         this.SetSheetItems();
         this.SetSelectSheetItem();
-        if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.PRINTER)
+        if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
         {
           this.SetSensorItems();
           this.SetSelectSensorItem();

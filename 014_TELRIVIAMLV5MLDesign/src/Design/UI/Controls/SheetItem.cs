@@ -15,7 +15,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
     public class SheetItem
     {
         private bool m_bIsEditOptionMode = false;
-        private EnumDeviceType m_eDeviceType = EnumDeviceType.Printer;
+        private EnumDeviceType m_eDeviceType = EnumDeviceType.TelriviaPrinter;
 
         public int Id
         {
@@ -134,7 +134,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
 
             // Printer items and option-mode items show a template name or a free-size text; a
             // Control item outside option mode shows the driver paper name.
-            if (m_bIsEditOptionMode || m_eDeviceType == EnumDeviceType.Printer)
+            if (m_bIsEditOptionMode || m_eDeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 if (Template != null)
                 {

@@ -230,7 +230,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             if (MLDesign.Manager.App.IsCompactEdition)
             {
                 // The compact edition keeps the conditional-print item but disables it.
-                LibUI.SetIsEnabledItemSource(PrintConditionItems, EnumPrintMode.ConditionningPrint, false);
+                LibUI.SetIsEnabledItemSource(PrintConditionItems, EnumPrintMode.Condition, false);
             }
 
             // プリンタに応じた色一覧の表示
@@ -610,7 +610,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 }
 
                 // 印字条件ボタンの活性状態制御
-                if (PrintMode == EnumPrintMode.ConditionningPrint)
+                if (PrintMode == EnumPrintMode.Condition)
                 {
                     btnPrintDetail.IsEnabled = true;
 
@@ -627,7 +627,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 }
 
                 // 変数参照番号の初期化
-                if (PrintMode != EnumPrintMode.ConditionningPrint
+                if (PrintMode != EnumPrintMode.Condition
                     && MyData.PrintConditionSettings.VariableNumber != null)
                 {
                     //印字条件なしの場合のみ、初期化する。
@@ -688,7 +688,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     }
                 }
                 // プリンタフォントの場合
-                else if (oText.FontType == EnumFontType.PrinterFont)
+                else if (oText.FontType == EnumFontType.Printer)
                 {
                     // フォント情報取得
                     Font oPrinterFont

@@ -1185,7 +1185,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 
             // The font type of the first text object decides which setter is used for the whole
             // selection. There must be at least one text object.
-            if (MyData.SourceDatasOnlyText.First().FontType == EnumFontType.PrinterFont)
+            if (MyData.SourceDatasOnlyText.First().FontType == EnumFontType.Printer)
             {
                 // Only objects whose settings match the chosen font type are passed as the old
                 // state.
@@ -1210,7 +1210,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     }
                 }
             }
-            else if (MyData.SourceDatasOnlyText.First().FontType == EnumFontType.WindowsFont)
+            else if (MyData.SourceDatasOnlyText.First().FontType == EnumFontType.Windows)
             {
                 var oOldDatas = from n in MyData.SourceDatasOnlyText where n.FontTypeSettings is WindowsFontSettings select n.FontTypeSettings as WindowsFontSettings;
                 var oSourceDatas = MyData.SourceDatasOnlyText;
@@ -1735,12 +1735,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 
                 // テキストが無ければここで処理を終了する
                 if (MyData.SourceDatasOnlyText.Count() == 0) return;
-                if (MyData.SourceDatasOnlyText.First().FontType == EnumFontType.WindowsFont)
+                if (MyData.SourceDatasOnlyText.First().FontType == EnumFontType.Windows)
                 {
                     // Windowsフォント
                     sSizeUnit = GetString(Const.LblFontUnit.Windows);
                 }
-                else if (MyData.SourceDatasOnlyText.First().FontType == EnumFontType.WindowsFontGDI)
+                else if (MyData.SourceDatasOnlyText.First().FontType == EnumFontType.WindowsGDI)
                 {
                     // Windowsフォント
                     sSizeUnit = GetString(Const.LblFontUnit.Windows);

@@ -52,7 +52,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 // wording.
                 warningMessage = this.GetString("ChangeFontTypeInfo.WPF.Text");
             }
-            else if (fontType == Common.Design.EnumFontType.GDI)
+            else if (fontType == Common.Design.EnumFontType.WindowsGDI)
             {
                 warningMessage = this.GetString("ChangeFontTypeInfo.GDI.Text");
             }

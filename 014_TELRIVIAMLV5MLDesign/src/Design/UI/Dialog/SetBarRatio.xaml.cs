@@ -57,7 +57,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 			// the design's dot density; it is read once here, so a density change while the dialog
 			// is open is not reflected.
 			narrowSpaceDisplayMmParam.BaseUnit = EnumCoordinateUnit.Dot;
-			narrowSpaceDisplayMmParam.Unit = EnumCoordinateUnit.Millimeter;
+			narrowSpaceDisplayMmParam.Unit = EnumCoordinateUnit.Mm;
 			// The display format string comes from the localized resources, keyed by the label's
 			// name.
 			narrowSpaceDisplayMmParam.StringFormat = GetString("NarrowSpaceDisplayMm.Content");
@@ -71,7 +71,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 			wideSpaceDisplayMmBinding.Converter = new UnitConverter();
 			UnitConverter.ConvertParam wideSpaceDisplayMmParam = new UnitConverter.ConvertParam();
 			wideSpaceDisplayMmParam.BaseUnit = EnumCoordinateUnit.Dot;
-			wideSpaceDisplayMmParam.Unit = EnumCoordinateUnit.Millimeter;
+			wideSpaceDisplayMmParam.Unit = EnumCoordinateUnit.Mm;
 			wideSpaceDisplayMmParam.StringFormat = GetString("WideSpaceDisplayMm.Content");
 			wideSpaceDisplayMmParam.Density = Manager.Design.DotDensity;
 			wideSpaceDisplayMmBinding.ConverterParameter = wideSpaceDisplayMmParam;
@@ -83,7 +83,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 			narrowBarDisplayMmBinding.Converter = new UnitConverter();
 			UnitConverter.ConvertParam narrowBarDisplayMmParam = new UnitConverter.ConvertParam();
 			narrowBarDisplayMmParam.BaseUnit = EnumCoordinateUnit.Dot;
-			narrowBarDisplayMmParam.Unit = EnumCoordinateUnit.Millimeter;
+			narrowBarDisplayMmParam.Unit = EnumCoordinateUnit.Mm;
 			narrowBarDisplayMmParam.StringFormat = GetString("NarrowBarDisplayMm.Content");
 			narrowBarDisplayMmParam.Density = Manager.Design.DotDensity;
 			narrowBarDisplayMmBinding.ConverterParameter = narrowBarDisplayMmParam;
@@ -95,7 +95,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 			wideBarDisplayMmBinding.Converter = new UnitConverter();
 			UnitConverter.ConvertParam wideBarDisplayMmParam = new UnitConverter.ConvertParam();
 			wideBarDisplayMmParam.BaseUnit = EnumCoordinateUnit.Dot;
-			wideBarDisplayMmParam.Unit = EnumCoordinateUnit.Millimeter;
+			wideBarDisplayMmParam.Unit = EnumCoordinateUnit.Mm;
 			wideBarDisplayMmParam.StringFormat = GetString("WideBarDisplayMm.Content");
 			wideBarDisplayMmParam.Density = Manager.Design.DotDensity;
 			wideBarDisplayMmBinding.ConverterParameter = wideBarDisplayMmParam;

@@ -508,7 +508,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 }
 
                 // Expand alignment spreads the characters itself, so the pitch box is disabled.
-                if (oArea.AreaHorizontalAlignment == EnumAreaHorizontalAlignment.Expand)
+                if (oArea.AreaHorizontalAlignment == EnumAreaHorizontalAlignment.Even)
                 {
                     this.CharPitchView = false;
                 }

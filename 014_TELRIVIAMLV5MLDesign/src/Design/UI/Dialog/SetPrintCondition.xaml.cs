@@ -895,7 +895,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             this.m_sOldDoValidateGlobalCheckTableFilePath = sAbsoluteFilePath;
             
             string sMessage;
-            var eResult = LibUI.ValidateString(sAbsoluteFilePath, false, null, null, EnumValidateType.FullPath, this.GetString(Const.ResourceKeys.ItemName.GlobalCheckTablePath), out sMessage);
+            var eResult = LibUI.ValidateString(sAbsoluteFilePath, false, null, null, EnumValidateType.FilePath, this.GetString(Const.ResourceKeys.ItemName.GlobalCheckTablePath), out sMessage);
             switch (eResult)
             {
                 case EnumValidateResult.OK:

@@ -703,7 +703,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             // Picking a new family resets style to its first face and the character set to
             // default. Any earlier choices for these fields are dropped.
             this.lstStyle.SelectedIndex = 0;
-            drpGdiCharSet.SelectedValue = EnumFontCharSetTypes.DEFAULT_CHARSET;
+            drpGdiCharSet.SelectedValue = EnumFontCharSetTypes.Default;
         }
         #endregion
 

@@ -602,7 +602,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                                     DataContext = oObjectBarcode;
                                     break;
 
-                                case EnumSymbolGroup.CompositeSymbol:
+                                case EnumSymbolGroup.Composition:
                                     CompositeSymbol oObjectCompositeSymbol = new CompositeSymbol();
                                     oObjectCompositeSymbol.Name = this.m_oSetBasic.txtObjectItemName.Text;
                                     oObjectCompositeSymbol.DataType = EnumDataType.Variable;

@@ -158,7 +158,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.ObjectBars
 
             // Input is shown for every file type except Label. It is set both ways so the outcome
             // depends only on the current file type.
-            if (Manager.File.FileType == EnumFileType.Label)
+            if (Manager.File.FileType == EnumFileType.Layout)
             {
                 this.lstInput.Visibility = Visibility.Collapsed;
             }

@@ -114,7 +114,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.ObjectBars
             if (!Manager.App.IsInitialized) return;
             if (Manager.Design.Settings == null) return;
 
-            bool bIsPrinter = (Manager.Design.Settings.DeviceType == Common.Design.EnumDeviceType.Printer);
+            bool bIsPrinter = (Manager.Design.Settings.DeviceType == Common.Design.EnumDeviceType.TelriviaPrinter);
             bool bIsAdvanceMode = Manager.App.IsAdvanceMode;
             bool bIsCompactEdition = Manager.App.IsCompactEdition;
             bool bIsFormE = Manager.File.FileType == EnumFileType.FormE;
@@ -132,11 +132,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.ObjectBars
             if (Manager.Design.PrinterInfo != null)
             {
                 Common.Printer.Symbol[] oCodes = null;
-                oCodes = Manager.Design.PrinterInfo.GetSymbols(Common.Printer.EnumSymbolGroup.LinearBarcode);
+                oCodes = Manager.Design.PrinterInfo.GetSymbols(Common.Printer.EnumSymbolGroup.Barcode);
                 bExistsBarcode = (oCodes != null && oCodes.Length > 0);
-                oCodes = Manager.Design.PrinterInfo.GetSymbols(Common.Printer.EnumSymbolGroup.TwoDimensionCode);
+                oCodes = Manager.Design.PrinterInfo.GetSymbols(Common.Printer.EnumSymbolGroup.Dimension);
                 bExistsTwoDimensionCode = (oCodes != null && oCodes.Length > 0);
-                oCodes = Manager.Design.PrinterInfo.GetSymbols(Common.Printer.EnumSymbolGroup.CompositeSymbol);
+                oCodes = Manager.Design.PrinterInfo.GetSymbols(Common.Printer.EnumSymbolGroup.Composition);
                 bExistsCompositeSymbol = (oCodes != null && oCodes.Length > 0);
             }
 

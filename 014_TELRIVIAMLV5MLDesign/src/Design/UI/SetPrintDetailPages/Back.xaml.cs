@@ -173,7 +173,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages
 
         private void bteImageFileName_DefaultButtonClick(object sender, RoutedEventArgs e)
         {
-            CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.LoadImage);
+            CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectImage);
 
             oDialog.Title = GetString("ImageFileOpenDialog.Title");
             oDialog.Filter = LibUI.GetLoadImageFileFilterString();

@@ -71,7 +71,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
         public bool ShowMessageBox() {
             // Returns true to cancel saving. Printers check gap or feed length, other devices
             // check page margins, and all devices then check the background image.
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Printer) {
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) {
                 var oPrintDetailSettings = DataContext as PrintDetailSettings;
                 if (oPrintDetailSettings != null) {
                     // The slider index is written back as the printer's speed string. An
@@ -225,7 +225,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
             //-------------
             string sContent = string.Empty;
 
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Printer) {
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) {
                 sContent = GetString("LabelGap.Header");
                 grpLabelGap.Header = string.Format(sContent, sCoordinateUnitString);
             } else {
@@ -256,7 +256,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
             SheetDirectionItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumSheetDirection));
             PrinterKanjiCodeItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumPrinterKanjiCode));
 
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Printer) {
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) {
                 // スピードの設定
                 chkHasSpeed.IsEnabled = oPrinterInfo.SpeedSupport;
                 if (oPrinterInfo.SpeedSupport) {
@@ -292,7 +292,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
             }
 
 
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Printer && 
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter && 
                 oDesignSettings.SheetSettings.SheetType == EnumSheetType.Label) {
                 // ラベルプリンタ
                 grpLabelGap.Visibility = Visibility.Visible;
@@ -386,12 +386,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
 
             // カットポジション対応プリンターの判定
             var bCutPos = false;
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Printer) {
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) {
                 switch (oDesignSettings.SheetSettings.SensorType) {
                 case EnumSensorTypes.LINE_LAPEL:
                 case EnumSensorTypes.LINE_LAPEL2:
                 case EnumSensorTypes.LINE_MARK:
-                case EnumSensorTypes.NO_SENSOR_LAPEL:
+                case EnumSensorTypes.NonSensor:
                     bCutPos = true;
                     break;
                 }
@@ -486,7 +486,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
             // 印刷方向の表示切替え
             UpdateSheetDirection();
 
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Printer) {
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) {
                 // 右送り対応プリンターの表示切替え
                 chkRightFlow.Visibility = Visibility.Visible;
 
@@ -510,7 +510,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
             // 鏡像印刷対応プリンターの表示切替え
             chkMillarRotation.Visibility = oPrinterInfo.Device.MirrorImage ? Visibility.Visible : Visibility.Collapsed;
 
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Printer) {
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) {
                 // プリンターに送る漢字コードドロップダウンの表示切替え
                 grdPrinterKanjiCode.Visibility = oPrinterInfo.FontCommand.JisToShiftJis ? Visibility.Visible : Visibility.Collapsed;
             }else {
@@ -548,7 +548,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
             // 設定に応じて、背景に表示するイメージを切り替える
             UriKind enUriKind = UriKind.Relative;
             Uri oUri;
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Printer) {
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) {
                 if (oDesignSettings.SheetSettings.SheetType == EnumSheetType.Label) {
                     oUri = new Uri(Const.Setting.Image.Label, enUriKind);
                 } else if (oDesignSettings.SheetSettings.SheetType == EnumSheetType.Journal) {
@@ -710,8 +710,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
                 return;
             }            
 
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Printer) {
-                if (m_oPrinterInfo.Device.BasePoint == EnumBasePointTypes.leftmost) {
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) {
+                if (m_oPrinterInfo.Device.BasePoint == EnumBasePointTypes.Left) {
                     // プリンターが左ベースだった場合
                     chkClearingHorizontalAlignment.Visibility = Visibility.Visible;
                 } else {
@@ -1047,7 +1047,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
                     var dDevicePpm = m_oPrinterInfo.Device.Dpm;
 
                     switch (m_eUnit) {
-                    case EnumCoordinateUnit.Millimeter:
+                    case EnumCoordinateUnit.Mm:
                         dMaxValue = DesignLibrary.DotToMm(dDevicePpm, dMaxValue);
                         break;
 

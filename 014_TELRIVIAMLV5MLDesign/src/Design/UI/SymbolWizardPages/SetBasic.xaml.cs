@@ -88,19 +88,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
             // PDF417二次元コード
             if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.PDF417SymbolCode)))
             {
-                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.PDF417SymbolCode, AddCharDescriptionType = EnumAddCharDescription.Under });
+                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.PDF417SymbolCode, AddCharDescriptionType = EnumAddCharDescription.Bottom });
             }
 
             // GS1-DataMatrix
             if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.Gs1_DataMatrix)))
             {
-                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.Gs1_DataMatrix, AddCharDescriptionType = EnumAddCharDescription.Under });
+                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.Gs1_DataMatrix, AddCharDescriptionType = EnumAddCharDescription.Bottom });
             }
 
             // GS1-QRCode
             if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.Gs1_QrCode)))
             {
-                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.Gs1_QrCode, AddCharDescriptionType = EnumAddCharDescription.Under });
+                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.Gs1_QrCode, AddCharDescriptionType = EnumAddCharDescription.Bottom });
             }
 
             // Composite Symbology/Codabar

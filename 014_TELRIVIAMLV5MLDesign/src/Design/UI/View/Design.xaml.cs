@@ -464,7 +464,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             this.RefreshLeftRuler();
 
             // Sheet rotation is only offered when the device type is a printer.
-            this.btnSheetRotation.IsEnabled = this.ViewModel.Settings.DeviceType == EnumDeviceType.Printer;
+            this.btnSheetRotation.IsEnabled = this.ViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter;
         }
 
         /// <summary>
@@ -477,7 +477,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             switch (this.ViewModel.DisplaySettings.ItemSettings.OutsidePalleteVisibility)
             {
-                case EnumOutsidePaletteVisibility.Hidden:
+                case EnumOutsidePaletteVisibility.Collapsed:
                     this.dxdOutsidePanel.Visibility = Visibility.Collapsed;
                     break;
 

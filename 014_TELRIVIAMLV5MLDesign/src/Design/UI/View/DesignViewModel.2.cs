@@ -978,7 +978,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
           bResult = true;
         }
       }
-      else if (vfDragDrop.VariableReference == EnumVariableReference.GlobalFile)
+      else if (vfDragDrop.VariableReference == EnumVariableReference.Global)
       {
         string sAbsoluteGlobalFilePath = Manager.File.GetAbsoluteFilePath(Manager.Design.Settings.GlobalInformationFile);
         if (vfDragDrop.DragFilePath.Equals(sAbsoluteGlobalFilePath))

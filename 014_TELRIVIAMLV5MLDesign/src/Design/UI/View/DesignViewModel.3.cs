@@ -59,7 +59,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Text_Input, out oVarRef, out oDelVariableList, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Text oText = CreateNewText(oDrawArea, eRotation);
-						oDataRef = DesignViewModel.AssignVariableToText(oText, EnumVariableReference.None, oVarRef);
+						oDataRef = this.AssignVariableToText(oText, EnumVariableReference.None, oVarRef);
 					}
 					break;
 				//--------------
@@ -71,7 +71,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Text_Sequence, out oVarRef2, out oDelVariableList2, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Text oText = CreateNewText(oDrawArea, eRotation);
-						oDataRef = DesignViewModel.AssignVariableToText(oText, EnumVariableReference.None, oVarRef2);
+						oDataRef = this.AssignVariableToText(oText, EnumVariableReference.None, oVarRef2);
 					}
 					break;
 				//--------------
@@ -83,7 +83,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Text_DateTime, out oVarRef3, out oDelVariableList3, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Text oText = CreateNewText(oDrawArea, eRotation);
-						oDataRef = DesignViewModel.AssignVariableToText(oText, EnumVariableReference.None, oVarRef3);
+						oDataRef = this.AssignVariableToText(oText, EnumVariableReference.None, oVarRef3);
 					}
 					break;
 				//--------------
@@ -101,7 +101,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Barcode_Input, out oVarRef4, out oDelVariableList4, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Barcode oBarcode = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Code39);
-						oDataRef = DesignViewModel.AssignVariableToBarcode(oBarcode, EnumVariableReference.None, oVarRef4);
+						oDataRef = this.AssignVariableToBarcode(oBarcode, EnumVariableReference.None, oVarRef4);
 					}
 					break;
 				//--------------
@@ -126,7 +126,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Barcode_Gs1128, out oGs1128VariableRef, out oGs1128DelVariableList, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Barcode oGs1128Ref = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Gs1_128);
-						oDataRef = DesignViewModel.AssignVariableToBarcode(oGs1128Ref, EnumVariableReference.None, oGs1128VariableRef);
+						oDataRef = this.AssignVariableToBarcode(oGs1128Ref, EnumVariableReference.None, oGs1128VariableRef);
 					}
 					break;
 				//--------------
@@ -138,7 +138,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Barcode_Code128, out oCodeVariableRef, out oCodeDelVariableList, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Barcode oCodeRef = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Code128);
-						oDataRef = DesignViewModel.AssignVariableToBarcode(oCodeRef, EnumVariableReference.None, oCodeVariableRef);
+						oDataRef = this.AssignVariableToBarcode(oCodeRef, EnumVariableReference.None, oCodeVariableRef);
 					}
 					break;
 				//--------------
@@ -156,7 +156,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.TwoDimensionCode_Input, out oVarRef6, out oDelVariableList6, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						TwoDimensionCode oTwoDimensionCode = CreateNewTwoDimensionCode(oDrawArea, eRotation, EnumSymbolTypes.QRCODE);
-						oDataRef = DesignViewModel.AssignVariableToTwoDimensionCode(oTwoDimensionCode, EnumVariableReference.None, oVarRef6);
+						oDataRef = this.AssignVariableToTwoDimensionCode(oTwoDimensionCode, EnumVariableReference.None, oVarRef6);
 					}
 					break;
 				//--------------
@@ -212,7 +212,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 						//----------
 						// 入力
 						//----------
-						oDataRef = DesignViewModel.AssignVariableToCompositeSymbol(oCompositeSymbol, EnumVariableReference.None, oVarRef8, oVarRef9);
+						oDataRef = this.AssignVariableToCompositeSymbol(oCompositeSymbol, EnumVariableReference.None, oVarRef8, oVarRef9);
 					}
 					break;
 				//--------------
@@ -290,7 +290,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Graphic_Input, out oVarRef7, out oDelVariableList7, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Common.Design.Data.Graphic oGraphic = CreateNewGraphicInput(oDrawArea, eRotation, EnumVariableReference.None, oVarRef7.Number);
-						oDataRef = DesignViewModel.AssignVariableToGraphic(oGraphic, EnumVariableReference.None, oVarRef7);
+						oDataRef = this.AssignVariableToGraphic(oGraphic, EnumVariableReference.None, oVarRef7);
 					}
 					break;
 				//--------------

@@ -493,7 +493,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             oCreateObject = AssignVariableToText(oText, oVariableDrop.VariableReference, oVariable);
                         }
                         break;
-                    case EnumVariableType.Serial:
+                    case EnumVariableType.Sequence:
                     case EnumVariableType.Date:
                     case EnumVariableType.Time:
                     case EnumVariableType.Counter:

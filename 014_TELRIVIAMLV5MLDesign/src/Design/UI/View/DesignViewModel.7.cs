@@ -224,7 +224,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 if (Settings != null)
                 {
                     // The value is left unchanged when there are no settings.
-                    IsTelriviaPrinter = (Settings.DeviceType == EnumDeviceType.TELRIVIA);
+                    IsTelriviaPrinter = (Settings.DeviceType == EnumDeviceType.TelriviaPrinter);
                 }
             }
             finally

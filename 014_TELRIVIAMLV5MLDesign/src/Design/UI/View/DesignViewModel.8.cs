@@ -433,7 +433,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
 				// An ungrouped inverse rectangle is measured on a clone and is not moved, so only
 				// its width advances the offset.
-				if (oAreaShpe.GroupId == 0 && oAreaShpe.Shapes[0].ObjectData.ObjectType == EnumObjectType.InverseRectangle)
+				if (oAreaShpe.GroupId == 0 && oAreaShpe.Shapes[0].ObjectData.ObjectType == EnumObjectType.Reverse)
 				{
 					AreaShapeBase oAreaShape = oAreaShpe.Shapes.TopShape;
 					addShape = new AreaShapeBase(oAreaShape.ShapeType, new ShapesViewModelBase(oAreaShape.ObjectData.Clone() as DesignObject), null);

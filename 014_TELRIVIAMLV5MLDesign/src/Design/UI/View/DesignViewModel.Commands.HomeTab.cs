@@ -101,7 +101,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					// Data coordinates stay in sheet space. At 0 and 180 degrees, screen vertical
 					// alignment works on Y. At 90 and 270 degrees the axes swap, so X is evened
 					// instead. Any other rotation value leaves the shapes unmoved.
-					case Common.Design.EnumRotation.None:
+					case Common.Design.EnumRotation.Rotation0:
 					case Common.Design.EnumRotation.Rotation180:
 						AlignEvenY(oAreaRect);
 						break;

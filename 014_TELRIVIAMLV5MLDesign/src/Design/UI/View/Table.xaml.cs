@@ -521,7 +521,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 										int nY;
 										switch (Manager.Design.CoordinateUnit)
 										{
-											case EnumCoordinateUnit.Millimeter:
+											case EnumCoordinateUnit.Mm:
 												nY = Library.MmToDot(Manager.Design.DotDensity, dValue);
 												dValue = Library.DotToMm(Manager.Design.DotDensity, oSelItem2.SourceDesignObject.Y - nY);
 												break;

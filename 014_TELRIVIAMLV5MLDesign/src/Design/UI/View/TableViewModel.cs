@@ -848,11 +848,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 {
                     // Each run moves on to the next unit in the cycle: millimetre to dot, dot to
                     // inch, inch to millimetre.
-                    case EnumCoordinateUnit.Millimeter:      // mm → dot
+                    case EnumCoordinateUnit.Mm:      // mm → dot
                         Manager.Design.Settings.CoordinateUnit = EnumCoordinateUnit.Dot;
                         break;
                     case EnumCoordinateUnit.Inch:      // inc → mm
-                        Manager.Design.Settings.CoordinateUnit = EnumCoordinateUnit.Millimeter;
+                        Manager.Design.Settings.CoordinateUnit = EnumCoordinateUnit.Mm;
                         break;
                     case EnumCoordinateUnit.Dot:      // dot → inc
                         Manager.Design.Settings.CoordinateUnit = EnumCoordinateUnit.Inch;
@@ -902,7 +902,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             // shown. In Dot the result depends on DotDensity, so the limits must be recalculated
             // after a unit or density change.
             UnitConverter.ConvertParam oParam = new UnitConverter.ConvertParam();
-            oParam.BaseUnit = EnumCoordinateUnit.Millimeter;
+            oParam.BaseUnit = EnumCoordinateUnit.Mm;
             oParam.Unit = Manager.Design.CoordinateUnit;
             oParam.Density = Manager.Design.DotDensity;
 
@@ -1510,7 +1510,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                         // 編集可能
                         if (this.SourceDesignObject.CanEditPos == true)
                         {
-                            if (Manager.Design.CoordinateUnit == EnumCoordinateUnit.Millimeter)
+                            if (Manager.Design.CoordinateUnit == EnumCoordinateUnit.Mm)
                             {
                                 oValue = DesignLibrary.DotToMm(Manager.Design.DotDensity, this.SourceDesignObject.Y).ToString("##0.####");
                             }
@@ -1544,7 +1544,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     // A failed parse leaves dValue at 0, so text that is not a number moves the
                     // object to 0 rather than being rejected.
                     double.TryParse(value.ToString(), out dValue);
-                    if (Manager.Design.CoordinateUnit == EnumCoordinateUnit.Millimeter)
+                    if (Manager.Design.CoordinateUnit == EnumCoordinateUnit.Mm)
                     {
                         this.SourceDesignObject.Y = DesignLibrary.MmToDot(Manager.Design.DotDensity, dValue);
                     }
@@ -1582,7 +1582,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                         // 編集可能
                         if (this.SourceDesignObject.CanEditPos == true)
                         {
-                            if (Manager.Design.CoordinateUnit == EnumCoordinateUnit.Millimeter)
+                            if (Manager.Design.CoordinateUnit == EnumCoordinateUnit.Mm)
                             {
                                 oValue = DesignLibrary.DotToMm(Manager.Design.DotDensity, this.SourceDesignObject.X).ToString("##0.####");
                             }
@@ -1611,7 +1611,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 {
                     double dValue = 0;
                     double.TryParse(value.ToString(), out dValue);
-                    if (Manager.Design.CoordinateUnit == EnumCoordinateUnit.Millimeter)
+                    if (Manager.Design.CoordinateUnit == EnumCoordinateUnit.Mm)
                     {
                         this.SourceDesignObject.X = DesignLibrary.MmToDot(Manager.Design.DotDensity, dValue);
                     }

@@ -175,7 +175,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // The offset option is in millimetres, so the dot position is converted to mm,
                 // shifted and converted back. For example, an object at 10 mm with a PastePosition
                 // of 2 lands at 12 mm on both axes.
-                if( ePasteType != EnumPasteType.SamePosition && ePasteType != EnumPasteType.Center )
+                if( ePasteType != EnumPasteType.SamePosition && ePasteType != EnumPasteType.CeneterOfPaper )
                 {
                     double dOffset = (double)Manager.App.OptionData.DesignScreen.PastePosition;
                     double dX = Library.DotToMm( Manager.Design.DotDensity, oNewObj.X );
@@ -200,7 +200,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 DesignGroup.Add( oNewPasteGrp, false );
             }
 
-            if( ePasteType == EnumPasteType.Center )
+            if( ePasteType == EnumPasteType.CeneterOfPaper )
             {
                 ArrayOfAreaShape oPasteShapes = new ArrayOfAreaShape();
                 // Root ids are gathered without duplicates, so each top-level group is centred

@@ -595,7 +595,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     {
                         // For printers, the adjustment dialog is shown for each file. Any result
                         // other than OK stops the loop, and the method then returns false.
-                        if( Settings.DeviceType == EnumDeviceType.Printer )
+                        if( Settings.DeviceType == EnumDeviceType.TelriviaPrinter )
                         {
                             Common.Design.Data.Graphic oGraphic = new Common.Design.Data.Graphic();
                             oGraphic.FileName = sFile;
@@ -631,7 +631,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     BitmapSource oImage = Clipboard.GetImage();
                     if( oImage != null )
                     {
-                        if( Settings.DeviceType == EnumDeviceType.Printer )
+                        if( Settings.DeviceType == EnumDeviceType.TelriviaPrinter )
                         {
                             oNewObj = CreateNewGraphicPaste( oDotRect, GetCreationShapeRotation(), "", EnumConvertMethod.Simple, "", null, oImage, 128 );
                         }
@@ -1117,7 +1117,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // Printers and multiple sheets centre on the full sheet. Other devices centre inside
             // the printable area, with the margins subtracted.
-            if( Settings.DeviceType == EnumDeviceType.Printer || Settings.MultipleSettings.IsMultiple )
+            if( Settings.DeviceType == EnumDeviceType.TelriviaPrinter || Settings.MultipleSettings.IsMultiple )
             {
                 if( bHorizon )
                     oShape.DotLeft = ( nSheetWidth - oRect.Width ) / 2;

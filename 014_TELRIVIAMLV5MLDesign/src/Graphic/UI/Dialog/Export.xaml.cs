@@ -1520,7 +1520,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			bool flag = Library.EqualsFilePath(text, this.m_sOldFilePath);
 			this.m_sOldFilePath = text;
 			string text2;
-			EnumValidateResult enumValidateResult = LibUI.ValidateString(text, false, new int?(0), new int?(this.bteExportFile.MaxLength), EnumValidateType.FileFullPath, base.GetString("ItemName.FileName"), out text2);
+			EnumValidateResult enumValidateResult = LibUI.ValidateString(text, false, new int?(0), new int?(this.bteExportFile.MaxLength), EnumValidateType.FilePath, base.GetString("ItemName.FileName"), out text2);
 			switch (enumValidateResult)
 			{
 			case EnumValidateResult.Error:
@@ -1566,7 +1566,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 						}
 						break;
 					case Export.EnumExportObject.Graphic:
-						if (mLFile is null || mLFile.FileType != EnumFileType.GLOBAL_INFORMATION)
+						if (mLFile is null || mLFile.FileType != EnumFileType.Global)
 						{
 							e.IsValid = false;
 							this.m_sOldFilePathValidationError = base.GetString("Validate.InvalidGlobalInformation");
@@ -1581,7 +1581,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			}
 			// An empty path is accepted here. ExportCommandCanExecute keeps the export button
 			// disabled until a path is entered.
-			if (enumValidateResult == EnumValidateResult.NotEntered)
+			if (enumValidateResult == EnumValidateResult.Empty)
 			{
 				this.m_sOldFilePathValidationError = string.Empty;
                 e.IsValid = true;
@@ -1672,7 +1672,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 				{
 					CustomOpenFileDialog customOpenFileDialog3 = CustomOpenFileDialog.Create(EnumFileDialogType.GRAPHIC);
 					customOpenFileDialog3.Title = base.GetString("FileDialog.Graphic.Title");
-					customOpenFileDialog3.Filter = Library.GetFilter(EnumFileType.GLOBAL_INFORMATION);
+					customOpenFileDialog3.Filter = Library.GetFilter(EnumFileType.Global);
 					customOpenFileDialog3.IsCheckFileExists = false;
 					customOpenFileDialog3.IsCheckCreateFile = false;
 					if (customOpenFileDialog3.ShowDialog(this) == EnumResult.OK)
@@ -1684,7 +1684,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 				}
 				else if (location == EnumFileReferenceLocation.Server)
 				{
-						var (result, fileName, _, _) = Manager.File.OpenFromServer(EnumFileType.GLOBAL_INFORMATION, false, false);
+						var (result, fileName, _, _) = Manager.File.OpenFromServer(EnumFileType.Global, false, false);
 						if (result == EnumResult.OK)
 						{
 							this.bteExportFile.EditValue = fileName;

@@ -808,7 +808,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
             this.ImportList = new ObservableCollection<ImportItem>();
             try
             {
-                if (this.ImportSourceFile == null || this.ImportSourceFile.FileType != EnumFileType.CheckTable || (this.ImportSourceFile.CheckTables == null || this.ImportSourceFile.CheckTables.Count < 1))
+                if (this.ImportSourceFile == null || this.ImportSourceFile.FileType != EnumFileType.GlobalCheckTable || (this.ImportSourceFile.CheckTables == null || this.ImportSourceFile.CheckTables.Count < 1))
                 {
                     return;
                 }
@@ -977,7 +977,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                             return true;
 
                         case EnumImportObject.CheckTable:
-                            if (oMLFile == null || oMLFile.FileType != EnumFileType.CheckTable)
+                            if (oMLFile == null || oMLFile.FileType != EnumFileType.GlobalCheckTable)
                             {
                                 this.OldFilePathValidationError = this.GetString(Const.ResourceKeys.Validate.InvalidGlobalCheckTable);
                                 sInvalidMessage = this.OldFilePathValidationError;
@@ -1001,7 +1001,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                 // An empty path is accepted here, so the field can be cleared without a warning.
                 // ShowMessageBox and ImportCommandCanExecute block the merge while the path is
                 // empty.
-                case EnumValidateResult.NG_Empty:
+                case EnumValidateResult.Empty:
                     this.OldFilePathValidationError = string.Empty;
                     return true;
 
@@ -1496,7 +1496,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                         case EnumImportObject.CheckTable:
                             oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.PopupGlobalCheckTable);
                             oDialog.Title = this.GetString(Const.ResourceKeys.FileDialog.CheckTable.Title);
-                            oDialog.Filter = Library.GetFilter(EnumFileType.CheckTable);
+                            oDialog.Filter = Library.GetFilter(EnumFileType.GlobalCheckTable);
                             break;
 
                         case EnumImportObject.Graphic:
@@ -1528,7 +1528,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                             break;
 
                         case EnumImportObject.CheckTable:
-                            eMLGType = EnumFileType.CheckTable;
+                            eMLGType = EnumFileType.GlobalCheckTable;
                             break;
 
                         case EnumImportObject.Graphic:

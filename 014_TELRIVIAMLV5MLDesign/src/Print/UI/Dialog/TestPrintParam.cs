@@ -7,6 +7,7 @@ using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Input.Data;
+using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
 using TELRIVIA.MLV5.Common.Design.UI.View;
 using TELRIVIA.MLV5.Common.Input;
 
@@ -172,7 +173,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
             get
             {
                 string s = "({0})";
-                string ss = (Manager.App.IsAvailableCloudPrinter) ? string.Format(s, (this.PrintDestination == Common.App.EnumPrintDestination.CLOUD) ? this.PrinterTypeString[1] : this.PrinterTypeString[0]) : string.Empty;
+                string ss = (Manager.App.IsAvailableCloudPrinter) ? string.Format(s, (this.PrintDestination == Common.App.EnumPrintDestination.CloudPrinter) ? this.PrinterTypeString[1] : this.PrinterTypeString[0]) : string.Empty;
                 if (Manager.File != null && Manager.File.MLFile != null)
                 {
                     MLFile file = Manager.File.MLFile;
@@ -477,9 +478,9 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
             // matching driver is enabled.
             if (oLayoutFile.DesignSettings.DeviceType == Common.Design.EnumDeviceType.None)
             {
-                if (Manager.App.IsAvailableCloudPrinter == true && eDestination == Common.App.EnumPrintDestination.CLOUD)
+                if (Manager.App.IsAvailableCloudPrinter == true && eDestination == Common.App.EnumPrintDestination.CloudPrinter)
                 {
-                    oParam.PrintDestination = Common.App.EnumPrintDestination.CLOUD;
+                    oParam.PrintDestination = Common.App.EnumPrintDestination.CloudPrinter;
                     // Cloud names are shown as "group/printer", e.g. "GroupA/Printer1".
                     oParam.PrinterName = sCloudGroupName + "/" + sCloudPrinterName;
                     // Cloudプリンタを印刷先として登録する場合は、プリンタ情報も切り替える

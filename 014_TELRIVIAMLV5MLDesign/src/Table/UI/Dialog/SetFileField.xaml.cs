@@ -51,7 +51,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             this.MyData.PropertyChanged += MyData_PropertyChanged;
 
             // Update bteFileName Source
-            this.bteFileName.UpdateSource(updateBindingSource: false);
+            this.bteFileName.UpdateSource();
         }
 
         #endregion Constructors
@@ -228,8 +228,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
             EnumValidateResult eValidateResult = LibUI.ValidateString(newAbsoluteFilePath, allowEmpty: false, minLength: 0,
                 maxLength: this.bteFileName.MaxLength,
-                validateType: EnumValidateType.ScriptName | EnumValidateType.CheckByteLength, displayName: GetString(Const.ResourceKeys.ItemName.FileName),
-                invalidMessage: out string invalidMessage);
+                valid_type: EnumValidateType.ScriptName | EnumValidateType.CheckByteLength, sparam: GetString(Const.ResourceKeys.ItemName.FileName),
+                error: out string invalidMessage);
             switch (eValidateResult)
             {
                 case EnumValidateResult.OK:
@@ -619,12 +619,12 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             // Only Csv and Tsv have file dialog texts. Any other table type throws.
             switch (MyData.TableType)
             {
-                case EnumTableType.Csv:
+                case EnumTableType.Comma:
                     dialog.Title = GetString(Const.ResourceKeys.FileDialog.OpenFile.Csv.Title);
                     dialog.Filter = GetString(Const.ResourceKeys.FileDialog.OpenFile.Csv.Filter);
                     break;
 
-                case EnumTableType.Tsv:
+                case EnumTableType.Tab:
                     dialog.Title = GetString(Const.ResourceKeys.FileDialog.OpenFile.Tab.Title);
                     dialog.Filter = GetString(Const.ResourceKeys.FileDialog.OpenFile.Tab.Filter);
                     break;
@@ -645,7 +645,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             MyData.EncodingType = dialog.EncodeType;
 
             this.bteFileName.EditValue = dialog.FileName;
-            this.bteFileName.UpdateSource(updateBindingSource: false);
+            this.bteFileName.UpdateSource();
         }
 
         private void bteFileName_Validate(object sender, DevExpress.Xpf.Editors.ValidationEventArgs e)
@@ -1065,7 +1065,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             /// <summary>
             /// Assigned only in the constructor. It picks the delimiter and the file dialog texts.
             /// </summary>
-            private readonly EnumTableType m_eTableType = EnumTableType.Csv;
+            private readonly EnumTableType m_eTableType = EnumTableType.Comma;
 
             #endregion Field
 

@@ -348,23 +348,23 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 						if (MenuItemMlTable.IsChecked != true) MenuItemMlTable.IsChecked = true;
 						break;
 
-					case EnumTableType.TableCSV:
+					case EnumTableType.Comma:
 						if (MenuItemCsvTable.IsChecked != true) MenuItemCsvTable.IsChecked = true;
 						break;
 
-					case EnumTableType.TableTAB:
+					case EnumTableType.Tab:
 						if (MenuItemTabTable.IsChecked != true) MenuItemTabTable.IsChecked = true;
 						break;
 
-					case EnumTableType.TableCompatible:
+					case EnumTableType.Compatible:
 						if (MenuItemCompatibleTable.IsChecked != true) MenuItemCompatibleTable.IsChecked = true;
 						break;
 
-					case EnumTableType.TableODBC:
+					case EnumTableType.Odbc:
 						if (MenuItemOdbcTable.IsChecked != true) MenuItemOdbcTable.IsChecked = true;
 						break;
 
-					case EnumTableType.TableExcel:
+					case EnumTableType.Excel:
 						if (MenuItemExcelTable.IsChecked != true) MenuItemExcelTable.IsChecked = true;
 						break;
 				}
@@ -385,7 +385,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
 			switch (MyData.Type)
 			{
-				case EnumTableType.TableODBC:
+				case EnumTableType.Odbc:
 					BackupInputType(); MyData.InputType = EnumInputType.String; this.SetUndoBuffre(EnumBufferType.InputType, oUndo);
 					// The grid is rebound because DataRows is replaced with a new list rather than
 					// cleared in place.
@@ -396,14 +396,14 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 					BackupOdbcSettings(); if (this.ShowOdbcSettingDialog() != EnumResult.OK) return; this.SetUndoBuffre(EnumBufferType.OdbcSettings, oUndo);
 					break;
 
-				case EnumTableType.TableCSV:
-				case EnumTableType.TableTAB:
+				case EnumTableType.Comma:
+				case EnumTableType.Tab:
 					BackupInputType(); MyData.InputType = EnumInputType.String; this.SetUndoBuffre(EnumBufferType.InputType, oUndo);
 					BackupDataRows(); MyData.DataRows = new ArrayOfTableItem(); this.SetUndoBuffre(EnumBufferType.DataRows, oUndo); this.grdCtrl.ItemsSource = MyData.DataRows;
 					BackupFieldSettings(); if (this.ShowFieldSettingDialog() != EnumResult.OK) return; this.SetUndoBuffre(EnumBufferType.FieldSettings, oUndo);
 					break;
 
-				case EnumTableType.TableExcel:
+				case EnumTableType.Excel:
 					BackupInputType(); MyData.InputType = EnumInputType.String; this.SetUndoBuffre(EnumBufferType.InputType, oUndo);
 					BackupDataRows(); MyData.DataRows = new ArrayOfTableItem(); this.SetUndoBuffre(EnumBufferType.DataRows, oUndo); this.grdCtrl.ItemsSource = MyData.DataRows;
 					BackupExcelSettings(); if (this.ShowExcelSettingDialog() != EnumResult.OK) return; this.SetUndoBuffre(EnumBufferType.ExcelSettings, oUndo);
@@ -436,7 +436,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			{
 				switch (MyData.InputType)
 				{
-					case EnumInputType.Int:
+					case EnumInputType.Numeric:
 						if (MenuItemNumeric.IsChecked != true) MenuItemNumeric.IsChecked = true;
 						break;
 

@@ -242,43 +242,43 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 }
                 if (!MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueA))
                 {
-                    InitializeHiddenColumnData(EnumTableCell.CellA, item, oTableDefaultValue);
+                    InitializeHiddenColumnData(EnumTableCell.A, item, oTableDefaultValue);
                 }
                 if (!MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueB))
                 {
-                    InitializeHiddenColumnData(EnumTableCell.CellB, item, oTableDefaultValue);
+                    InitializeHiddenColumnData(EnumTableCell.B, item, oTableDefaultValue);
                 }
                 if (!MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueC))
                 {
-                    InitializeHiddenColumnData(EnumTableCell.CellC, item, oTableDefaultValue);
+                    InitializeHiddenColumnData(EnumTableCell.C, item, oTableDefaultValue);
                 }
                 if (!MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueD))
                 {
-                    InitializeHiddenColumnData(EnumTableCell.CellD, item, oTableDefaultValue);
+                    InitializeHiddenColumnData(EnumTableCell.D, item, oTableDefaultValue);
                 }
                 if (!MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueE))
                 {
-                    InitializeHiddenColumnData(EnumTableCell.CellE, item, oTableDefaultValue);
+                    InitializeHiddenColumnData(EnumTableCell.E, item, oTableDefaultValue);
                 }
                 if (!MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueF))
                 {
-                    InitializeHiddenColumnData(EnumTableCell.CellF, item, oTableDefaultValue);
+                    InitializeHiddenColumnData(EnumTableCell.F, item, oTableDefaultValue);
                 }
                 if (!MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueG))
                 {
-                    InitializeHiddenColumnData(EnumTableCell.CellG, item, oTableDefaultValue);
+                    InitializeHiddenColumnData(EnumTableCell.G, item, oTableDefaultValue);
                 }
                 if (!MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueH))
                 {
-                    InitializeHiddenColumnData(EnumTableCell.CellH, item, oTableDefaultValue);
+                    InitializeHiddenColumnData(EnumTableCell.H, item, oTableDefaultValue);
                 }
                 if (!MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueI))
                 {
-                    InitializeHiddenColumnData(EnumTableCell.CellI, item, oTableDefaultValue);
+                    InitializeHiddenColumnData(EnumTableCell.I, item, oTableDefaultValue);
                 }
                 if (!MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueJ))
                 {
-                    InitializeHiddenColumnData(EnumTableCell.CellJ, item, oTableDefaultValue);
+                    InitializeHiddenColumnData(EnumTableCell.J, item, oTableDefaultValue);
                 }
             }
         }
@@ -495,7 +495,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             }
             else if (oColumn.Equals(colValueA))
             {
-                int nColumn = (int)EnumTableCell.CellA;
+                int nColumn = (int)EnumTableCell.A;
                 // Rows whose Values array is shorter than the cell index are skipped rather than
                 // indexed out of range; a null entry inside the array is not checked.
                 if ((oItem.Values != null) && (((oItem.Values.Length > nColumn) && (oItem.Values[nColumn].IndexOf(sSerchData) >= 0))))
@@ -509,7 +509,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             }
             else if (oColumn.Equals(colValueB))
             {
-                int nColumn = (int)EnumTableCell.CellB;
+                int nColumn = (int)EnumTableCell.B;
                 if ((oItem.Values != null) && (((oItem.Values.Length > nColumn) && (oItem.Values[nColumn].IndexOf(sSerchData) >= 0))))
                 {
                     if (bIsMoveFocus)
@@ -521,7 +521,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             }
             else if (oColumn.Equals(colValueC))
             {
-                int nColumn = (int)EnumTableCell.CellC;
+                int nColumn = (int)EnumTableCell.C;
                 if ((oItem.Values != null) && (((oItem.Values.Length > nColumn) && (oItem.Values[nColumn].IndexOf(sSerchData) >= 0))))
                 {
                     if (bIsMoveFocus)
@@ -533,7 +533,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             }
             else if (oColumn.Equals(colValueD))
             {
-                int nColumn = (int)EnumTableCell.CellD;
+                int nColumn = (int)EnumTableCell.D;
                 if ((oItem.Values != null) && (((oItem.Values.Length > nColumn) && (oItem.Values[nColumn].IndexOf(sSerchData) >= 0))))
                 {
                     if (bIsMoveFocus)
@@ -545,7 +545,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             }
             else if (oColumn.Equals(colValueE))
             {
-                int nColumn = (int)EnumTableCell.CellE;
+                int nColumn = (int)EnumTableCell.E;
                 if ((oItem.Values != null) && (((oItem.Values.Length > nColumn) && (oItem.Values[nColumn].IndexOf(sSerchData) >= 0))))
                 {
                     if (bIsMoveFocus)
@@ -557,7 +557,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             }
             else if (oColumn.Equals(colValueF))
             {
-                int nColumn = (int)EnumTableCell.CellF;
+                int nColumn = (int)EnumTableCell.F;
                 if ((oItem.Values != null) && (((oItem.Values.Length > nColumn) && (oItem.Values[nColumn].IndexOf(sSerchData) >= 0))))
                 {
                     if (bIsMoveFocus)
@@ -569,7 +569,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             }
             else if (oColumn.Equals(colValueG))
             {
-                int nColumn = (int)EnumTableCell.CellG;
+                int nColumn = (int)EnumTableCell.G;
                 if ((oItem.Values != null) && (((oItem.Values.Length > nColumn) && (oItem.Values[nColumn].IndexOf(sSerchData) >= 0))))
                 {
                     if (bIsMoveFocus)
@@ -581,7 +581,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             }
             else if (oColumn.Equals(colValueH))
             {
-                int nColumn = (int)EnumTableCell.CellH;
+                int nColumn = (int)EnumTableCell.H;
                 if ((oItem.Values != null) && (((oItem.Values.Length > nColumn) && (oItem.Values[nColumn].IndexOf(sSerchData) >= 0))))
                 {
                     if (bIsMoveFocus)
@@ -593,7 +593,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             }
             else if (oColumn.Equals(colValueI))
             {
-                int nColumn = (int)EnumTableCell.CellI;
+                int nColumn = (int)EnumTableCell.I;
                 if ((oItem.Values != null) && (((oItem.Values.Length > nColumn) && (oItem.Values[nColumn].IndexOf(sSerchData) >= 0))))
                 {
                     if (bIsMoveFocus)
@@ -605,7 +605,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             }
             else if (oColumn.Equals(colValueJ))
             {
-                int nColumn = (int)EnumTableCell.CellJ;
+                int nColumn = (int)EnumTableCell.J;
                 if ((oItem.Values != null) && (((oItem.Values.Length > nColumn) && (oItem.Values[nColumn].IndexOf(sSerchData) >= 0))))
                 {
                     if (bIsMoveFocus)

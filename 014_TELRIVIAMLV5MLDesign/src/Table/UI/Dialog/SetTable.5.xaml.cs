@@ -448,7 +448,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 if (oUndoInfo.OldSortOrder != EnumSortOrder.TelriviaData)
                 {
                     // 昇順かどうか
-                    bool bIsAsc = (oUndoInfo.OldSortOrder == EnumSortOrder.Asc) ? true : false;
+                    bool bIsAsc = (oUndoInfo.OldSortOrder == EnumSortOrder.Ascending) ? true : false;
                     SortExecute(bIsAsc, oUndoInfo.OldSortKey, out sUncheckKey);
                 }
                 else
@@ -689,7 +689,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
                 string sUncheckKey;
                 // 昇順かどうか
-                bool bIsAsc = (oUndoInfo.OldSortOrder == EnumSortOrder.Asc) ? true : false;
+                bool bIsAsc = (oUndoInfo.OldSortOrder == EnumSortOrder.Ascending) ? true : false;
                 // Every path here sorts, including TelriviaData, using the stored ascending flag
                 // and key.
                 SortExecute(bIsAsc, oUndoInfo.OldSortKey, out sUncheckKey);

@@ -45,9 +45,9 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 }
                 else if (sender.Equals(MenuItemCsvTable))
                 {
-                    if (MenuItemCsvTable.IsChecked == true && MyData.Type != EnumTableType.Csv)
+                    if (MenuItemCsvTable.IsChecked == true && MyData.Type != EnumTableType.Comma)
                     {
-                        BarItemTableType.EditValue = DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableType), EnumTableType.Csv);
+                        BarItemTableType.EditValue = DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableType), EnumTableType.Comma);
                         return;
                     }
                 }

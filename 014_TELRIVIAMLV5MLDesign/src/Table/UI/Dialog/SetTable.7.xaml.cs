@@ -154,7 +154,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			}
 
 			this.Focus();
-			var dialog = CustomSaveFileDialog.Create(EnumFileDialogType.DATATABLEFILEEXPORT);
+			var dialog = CustomSaveFileDialog.Create(EnumFileDialogType.SaveTableData);
 			dialog.Title = GetString("FileDialog.SaveFile.Title");
 			dialog.Filter = GetString("FileDialog.SaveFile.Filter");
 			dialog.CustomFuncion = EnumFileDialogCustomFuncion.CSV;

@@ -123,15 +123,15 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             {
                 switch (MyData.Type)
                 {
-                    case EnumTableType.MLTable:
-                    case EnumTableType.TabTable:
+                    case EnumTableType.ML:
+                    case EnumTableType.Tab:
                         return HasErrorTableSetting();
-                    case EnumTableType.OdbcTable:
+                    case EnumTableType.Odbc:
                         return HasErrorOdbcSetting();
-                    case EnumTableType.CSVTable:
+                    case EnumTableType.Comma:
                     case EnumTableType.FixedLenTable:
                         return HasErrorFieldSetting();
-                    case EnumTableType.ExcelTable:
+                    case EnumTableType.Excel:
                         return HasErrorExcelSetting();
                 }
             }
@@ -183,7 +183,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                         {
                             if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ConversionValue))
                             {
-                                enResult = LibUI.ValidateString(oItem.ConversionValue, true, 0, TableItem.GetMaxByteLength(), EnumValidateType.Numeric, GetString("ItemName.ConversionValue"), out sMessage);
+                                enResult = LibUI.ValidateString(oItem.ConversionValue, true, 0, TableItem.GetMaxByteLength(), EnumValidateType.Digit, GetString("ItemName.ConversionValue"), out sMessage);
                                 // Only results other than OK and NG stop validation. An NG result
                                 // lets the row pass here, so the first other failure in row order
                                 // and column order is the one reported and focused.
@@ -196,7 +196,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                             }
                             if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ConversionRange))
                             {
-                                enResult = LibUI.ValidateString(oItem.ConversionRange, true, 0, TableItem.GetMaxByteLength(), EnumValidateType.Numeric, GetString("ItemName.ConversionRange"), out sMessage);
+                                enResult = LibUI.ValidateString(oItem.ConversionRange, true, 0, TableItem.GetMaxByteLength(), EnumValidateType.Digit, GetString("ItemName.ConversionRange"), out sMessage);
                                 if (enResult != EnumValidateResult.OK && enResult != EnumValidateResult.NG)
                                 {
                                     MessageBoxBase.ShowWarnningLevelMessage(sMessage, MessageBoxButton.OK, null, "#AppName#");
@@ -239,7 +239,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                                 EnumTableCell enTableCell = (EnumTableCell)Enum.Parse(typeof(EnumTableCell), iCell.ToString());
                                 if (MyData.ColumnSelection.GetColumnVisibility(enTableCell))
                                 {
-                                    enResult = LibUI.ValidateString(oItem.Values[iCell], true, 0, TableItem.GetMaxByteLength(), EnumValidateType.Numeric, GetString("ItemName.Values", DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableCell), enTableCell)), out sMessage);
+                                    enResult = LibUI.ValidateString(oItem.Values[iCell], true, 0, TableItem.GetMaxByteLength(), EnumValidateType.Digit, GetString("ItemName.Values", DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableCell), enTableCell)), out sMessage);
                                     if (enResult != EnumValidateResult.OK && enResult != EnumValidateResult.NG)
                                     {
                                         MessageBoxBase.ShowWarnningLevelMessage(sMessage, MessageBoxButton.OK, null, "#AppName#");
@@ -402,8 +402,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             {
                 switch (MyData.Type)
                 {
-                    case EnumTableType.MLTable:
-                    case EnumTableType.TabTable:
+                    case EnumTableType.ML:
+                    case EnumTableType.Tab:
                         if (MyData.DataRows.Count < Manager.Table.MaxRecordCount)
                         {
                             MyData.DataRows.Add(null);

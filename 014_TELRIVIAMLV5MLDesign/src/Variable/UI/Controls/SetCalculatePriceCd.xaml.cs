@@ -538,7 +538,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 					true,
 					1,
 					1,
-					EnumValidateType.Alphabet,
+					EnumValidateType.Alpha,
 					this.GetString(Const.ResourceKeys.ItemName.ErrorChar),
 					out sMessage);
 				switch (nResult)

@@ -557,7 +557,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 					true,
 					iMinValue,
 					iMinValue,
-					EnumValidateType.SingleByteCharWithSpace | EnumValidateType.AlphaNumeric,
+					EnumValidateType.SingleByteCharWithSpace | EnumValidateType.NumericAlpha,
 					GetString(Const.ResourceKeys.ItemName.ErrorChar),
 					out errmsg
 				);

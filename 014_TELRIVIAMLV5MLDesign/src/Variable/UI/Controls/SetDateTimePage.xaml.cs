@@ -180,7 +180,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // Referenced-variable checks apply only to that date source. A stale selection is
             // ignored under Basic or System.
-            if (MyData.DateTimeType == EnumDateTimeType.ReferencedVariable)
+            if (MyData.DateTimeType == EnumDateTimeType.Reference)
             {
                 if (MyData.ReferencedVariable == null || MyData.ReferencedVariable.IsValid == false)
                 {
@@ -226,7 +226,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                     // choices, so the user cannot pick anything else.
                     if (Manager.App.IsBasicMode)
                     {
-                        MyData.DateTimeType = EnumDateTimeType.Basic;
+                        MyData.DateTimeType = EnumDateTimeType.Base;
                         MyData.CharType = EnumCharType.Basic;
 
                         lblDateType.Visibility = Visibility.Collapsed;

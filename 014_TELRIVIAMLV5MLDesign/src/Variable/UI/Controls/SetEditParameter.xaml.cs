@@ -1254,7 +1254,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 										MyData.SpecialEditSettings.ClassName,
 										argument,
 										out outData,
-										out outError) == EnumSpecialEditResult.Success)
+										out outError) == EnumSpecialEditResult.OK)
 					{
 						buffer = outData;
 					}

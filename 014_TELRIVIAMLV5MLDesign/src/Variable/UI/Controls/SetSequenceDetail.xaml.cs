@@ -156,7 +156,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
             // A linked variable counts as valid only when it is set, reports itself valid and
             // matches the tag of an item in the link combo; otherwise a warning is shown and the
             // caller is told to stop.
-            if(MyData.IncrementsCondition == EnumIncrementsCondition.LinkVariable)
+            if(MyData.IncrementsCondition == EnumIncrementsCondition.Link)
             {
                 bool bCheckedComboItem = false;
 
@@ -240,7 +240,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                         // random, number and link items stay listed but cannot be selected.
                         LibUI.SetIsEnabledItemSource(IncrementsConditionItems, EnumIncrementsCondition.Random, false);
                         LibUI.SetIsEnabledItemSource(IncrementsConditionItems, EnumIncrementsCondition.Number, false);
-                        LibUI.SetIsEnabledItemSource(IncrementsConditionItems, EnumIncrementsCondition.LinkVariable, false);
+                        LibUI.SetIsEnabledItemSource(IncrementsConditionItems, EnumIncrementsCondition.Link, false);
                     }
 
                     if (TELRIVIA.MLV5.MLDesign.Manager.App.IsCompactEdition) // [Compact Edition]判定値設定では;変数連動は選択させない。
@@ -261,7 +261,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                     }
 
                     // 増分条件がランダムまたは変数連動時の場合は、上書き + 再利用を使用不可にする。
-                    if (MyData.IncrementsCondition == EnumIncrementsCondition.Random || MyData.IncrementsCondition == EnumIncrementsCondition.LinkVariable)
+                    if (MyData.IncrementsCondition == EnumIncrementsCondition.Random || MyData.IncrementsCondition == EnumIncrementsCondition.Link)
                     {
                         LibUI.SetIsEnabledItemSource(SaveMethodItems, EnumSequenceSaveMethod.SaveAfterReuse, false);
                     }
@@ -378,7 +378,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 // 保存方法の上書き + 再利用を使用不可にする。
                 if (TELRIVIA.MLV5.MLDesign.Manager.App.IsCompactEdition// [Compact Edition]
                     || (EnumIncrementsCondition)this.cmbIncrementsCondition.SelectedValue == EnumIncrementsCondition.Random
-                    || (EnumIncrementsCondition)this.cmbIncrementsCondition.SelectedValue == EnumIncrementsCondition.LinkVariable)
+                    || (EnumIncrementsCondition)this.cmbIncrementsCondition.SelectedValue == EnumIncrementsCondition.Link)
                 {
                     LibUI.SetIsEnabledItemSource(this.SaveMethodItems, EnumSequenceSaveMethod.SaveAfterReuse, false);
 

@@ -148,7 +148,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
         public bool ShowMessageBox()
         {
             // その他進数1
-            if (MyData.BaseType == EnumSequenceBaseType.OtherBase)
+            if (MyData.BaseType == EnumSequenceBaseType.Other)
             {
                 // Returns true as soon as one editor shows a message, so the user sees one warning
                 // at a time, in the order of the checks below.
@@ -271,10 +271,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             switch (MyData.BaseType)
             {
-                case EnumSequenceBaseType.Decimal: nBase = 10; break;
-                case EnumSequenceBaseType.Hexadecimal: nBase = 16; break;
-                case EnumSequenceBaseType.Alphanumeric: nBase = 36; break;
-                case EnumSequenceBaseType.OtherBase:
+                case EnumSequenceBaseType.Base10: nBase = 10; break;
+                case EnumSequenceBaseType.Base16: nBase = 16; break;
+                case EnumSequenceBaseType.Base36: nBase = 36; break;
+                case EnumSequenceBaseType.Other:
                     // An invalid other-base value is treated as no base, which empties and
                     // disables the base-N text boxes instead of converting with a bad radix.
                     if (this.spnOtherBaseType.HasValidationError) return false;
@@ -432,9 +432,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                     // hides the loop option.
                     if (Manager.App.IsCompactEdition)
                     {
-                        LibUI.SetIsEnabledItemSource(this.BaseTypeItems, EnumSequenceBaseType.Hexadecimal, false);
-                        LibUI.SetIsEnabledItemSource(this.BaseTypeItems, EnumSequenceBaseType.Alphanumeric, false);
-                        LibUI.SetIsEnabledItemSource(this.BaseTypeItems, EnumSequenceBaseType.OtherBase, false);
+                        LibUI.SetIsEnabledItemSource(this.BaseTypeItems, EnumSequenceBaseType.Base16, false);
+                        LibUI.SetIsEnabledItemSource(this.BaseTypeItems, EnumSequenceBaseType.Base36, false);
+                        LibUI.SetIsEnabledItemSource(this.BaseTypeItems, EnumSequenceBaseType.Other, false);
 
                         this.chkLoopFlag.IsEnabled = false;
                     }

@@ -112,10 +112,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls {
 
             switch ( MyData.BaseType )
             {
-                case Common.Variable.EnumSequenceBaseType.Decimal:
+                case Common.Variable.EnumSequenceBaseType.Base10:
                     nBase = 10;
                     break;
-                case Common.Variable.EnumSequenceBaseType.Hex:
+                case Common.Variable.EnumSequenceBaseType.Base16:
                     nBase = 16;
                     break;
                 case Common.Variable.EnumSequenceBaseType.Static:

@@ -475,7 +475,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 					{
 						if (oEditAIItem.AISetting == null)
 						{
-							oEditAIItem.AISetting = new VariableItem(EnumVariableType.AISetting);
+							oEditAIItem.AISetting = new VariableItem(EnumVariableType.AI);
 							// A new AISetting starts with the length of its default AISettingInfo.
 							oEditAIItem.AISetting.Length = oEditAIItem.AISetting.AISettingInfo.AILength;
 						}

@@ -311,7 +311,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 				}
 				else if ( this.cmbItemFix.Equals(oClass) )
 				{
-					eType = EnumVariableType.Fixed;
+					eType = EnumVariableType.Fix;
 				}
 				else if ( this.cmbItemCopy.Equals(oClass) )
 				{
@@ -319,7 +319,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 				}
 				else if ( this.cmbItemJoin.Equals(oClass) )
 				{
-					eType = EnumVariableType.Combination;
+					eType = EnumVariableType.Join;
 				}
 				else if ( this.cmbItemSequence.Equals(oClass) )
 				{
@@ -407,9 +407,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 						case EnumVariableType.Calculate://計算
 							if ( oVariable.CalculateSettings.CalculateType != EnumCalculateType.Form ) continue;//フォームは変数にできない
 							break;
-						case EnumVariableType.Fixed://固定
+						case EnumVariableType.Fix://固定
 						case EnumVariableType.Copy://複写
-						case EnumVariableType.Combination://結合
+						case EnumVariableType.Join://結合
 						case EnumVariableType.Condition://条件
 							break;
 						default://その他は色設定に使えない

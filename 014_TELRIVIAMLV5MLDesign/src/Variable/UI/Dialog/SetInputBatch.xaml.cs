@@ -374,7 +374,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             loDialog.Title = GetString(Const.ResourceKey.Dialog.Title);
             loDialog.Filter = GetString(Const.ResourceKey.Dialog.Filter);
             loDialog.IsMultiSelect = false;
-            loDialog.CustomFuncion = EnumFileDialogCustomFuncion.EncodeType;
+            loDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
             if (!loDialog.ShowDialog(this).Equals(EnumResult.OK)) return;
 
             var loImportItems = new List<BatchCreateItem>();

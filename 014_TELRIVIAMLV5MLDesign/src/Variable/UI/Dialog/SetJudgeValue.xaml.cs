@@ -835,7 +835,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             ofd.Title = this.GetString(Const_ResourceKey_Import.Title);
             ofd.Filter = this.GetString(Const_ResourceKey_Import.Filter);
             ofd.IsMultiSelect = false;
-            ofd.CustomFuncion = EnumFileDialogCustomFuncion.EncodingType;
+            ofd.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
             if (!ofd.ShowDialog(this).Equals(EnumResult.OK)) { return; }
 
             // Rows are read into a separate list first, and the current values are replaced only
@@ -929,7 +929,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             var sfd = CustomSaveFileDialog.Create(EnumFileDialogType.NoAddQuate | EnumFileDialogType.IsDelimiteredFileMode);
             sfd.Title = this.GetString(Const_ResourceKey_Export.Title);
             sfd.Filter = this.GetString(Const_ResourceKey_Export.Filter);
-            sfd.CustomFuncion = EnumFileDialogCustomFuncion.EncodingType;
+            sfd.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
             if (!sfd.ShowDialog(this).Equals(EnumResult.OK)) { return; }
 
             var encoding = LibString.GetEncoding(sfd.EncodeType);

@@ -97,18 +97,18 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 					EnumCheckParamResult result = LibString.IsFilePath(libraryName, true);
 					switch (result)
 					{
-						case EnumCheckParamResult.NG_IsNull:
+						case EnumCheckParamResult.Empty:
 							MessageBoxBase.ShowWarnningLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.W_LibrayNameEmpty), MessageBoxButton.OK);
 							this.txtLibraryName.Focus();
 							return;
-						case EnumCheckParamResult.NG_ExistNotCorrespond:
+						case EnumCheckParamResult.NotExist:
 							MessageBoxBase.ShowWarnningLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.W_LibrayNameNotExist), MessageBoxButton.OK);
 							this.txtLibraryName.Focus();
 							return;
 						// Any other result that is not AllOK shows the generic invalid-name
 						// message, so new enum values still block acceptance.
 						default:
-							if (result != EnumCheckParamResult.AllOK)
+							if (result != EnumCheckParamResult.OK)
 							{
 								MessageBoxBase.ShowWarnningLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.W_LibrayNameInvalid), MessageBoxButton.OK);
 								this.txtLibraryName.Focus();
@@ -131,7 +131,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 					EnumSpecialEditResult specialEditResult = SpecialEdit.Validate(this.MyData.LibraryName, this.MyData.ClassName, out exceptionMessage);
 					// Only LoadError passes the exception text into the message. Other failures
 					// use a fixed message.
-					if (specialEditResult == EnumSpecialEditResult.LoadError)
+					if (specialEditResult == EnumSpecialEditResult.LoadFailed)
 					{
 						MessageBoxBase.ShowWarnningLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.W_LoadError, exceptionMessage), MessageBoxButton.OK);
 						this.txtClassName.Focus();
@@ -139,7 +139,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 					}
 					// Focus goes back to the class name because the path itself has already
 					// passed.
-					if (specialEditResult != EnumSpecialEditResult.Success)
+					if (specialEditResult != EnumSpecialEditResult.OK)
 					{
 						MessageBoxBase.ShowWarnningLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.W_LoadFailed), MessageBoxButton.OK);
 						this.txtClassName.Focus();

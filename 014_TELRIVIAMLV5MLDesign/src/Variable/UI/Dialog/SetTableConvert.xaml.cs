@@ -152,9 +152,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             ArrayOfTable oTables = null;
             if (this.MyData != null)
             {
-                if (MyData.TableReference == EnumTableReference.ThisFile)
+                if (MyData.TableReference == EnumTableReference.Local)
                     oTables = m_oLocalTables;
-                else if (MyData.TableReference == EnumTableReference.GlobalFile)
+                else if (MyData.TableReference == EnumTableReference.Global)
                     oTables = m_oGlobalTables;
 
                 if (oTables != null)
@@ -224,7 +224,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                 // forced and both radio buttons are locked.
                 if (Manager.File.FileType == EnumFileType.MobileLabel)
                 {
-                    this.MyData.TableReference = EnumTableReference.GlobalFile;
+                    this.MyData.TableReference = EnumTableReference.Global;
                     rdoLocal.IsEnabled = false;
                     rdoGlobal.IsEnabled = false;
                 }
@@ -297,7 +297,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                 {
                     case EnumFileReferenceLocation.Local:
                         {
-                            CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.MLGlobalTable);
+                            CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.OpenGlobalTable);
                             oDialog.Title = GetString("GlobalDialog.Title");
                             oDialog.Filter = Library.GetFilter(EnumFileType.MobileLabelGlobal);
                             if (bteFile.EditValue != null)
@@ -354,7 +354,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                 return;
             }
 
-            if (MyData.TableReference != EnumTableReference.GlobalFile)
+            if (MyData.TableReference != EnumTableReference.Global)
             {
                 return;
             }
@@ -474,7 +474,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                 // once.
                 if (MyData.IsEnabled)
                 {
-                    if (MyData.TableReference == EnumTableReference.GlobalFile)
+                    if (MyData.TableReference == EnumTableReference.Global)
                     {
                         // When the file field still fails validation its message is shown, the
                         // table selection is cleared and focus goes back to the file field.
@@ -509,7 +509,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                         return;
                     }
 
-                    if (MyData.TableReference == EnumTableReference.ThisFile)
+                    if (MyData.TableReference == EnumTableReference.Local)
                     {
                         if (this.m_oLocalTables == null)
                         {
@@ -525,7 +525,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                             return;
                         }
                     }
-                    else if (MyData.TableReference == EnumTableReference.GlobalFile)
+                    else if (MyData.TableReference == EnumTableReference.Global)
                     {
                         if (this.m_oGlobalTables == null)
                         {

@@ -116,7 +116,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
         public static readonly DependencyProperty SetVariableTypeProperty =
             DependencyProperty.Register("SetVariableType", typeof(EnumSetVariableType), typeof(SetVariable),
-                new PropertyMetadata(EnumSetVariableType.New));
+                new PropertyMetadata(EnumSetVariableType.Add));
         /// <summary>変数の設定方法</summary>
         public EnumSetVariableType SetVariableType
         {
@@ -217,7 +217,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             // have no case here, so their current length is kept.
             switch (GetVariableType())
             {
-                case EnumVariableType.Fixed:
+                case EnumVariableType.Fix:
                     if (MyData.FixSettings.DataType == EnumFixedDataType.Ascii)
                     {
                         MLEncoding encode = new MLEncoding(Manager.File.CodePageName);
@@ -291,7 +291,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                     }
 
                     //ファイル名
-                    if ((Manager.File.OpenState != EnumOpenState.New) && (Manager.File.OpenState != EnumOpenState.Empty))
+                    if ((Manager.File.OpenState != EnumOpenState.CreateNew) && (Manager.File.OpenState != EnumOpenState.Empty))
                     {
                         if (Manager.File.FileType == EnumFileType.Layout)
                         {
@@ -461,7 +461,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                 case EnumVariableType.Input:
                     tabCtrl.SelectedValue = tabItemInput;
                     break;
-                case EnumVariableType.Fixed:
+                case EnumVariableType.Fix:
                     tabCtrl.SelectedValue = tabItemFix;
                     break;
                 case EnumVariableType.Copy:
@@ -506,7 +506,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             }
             else if (tabItemFix.Equals(tabCtrl.SelectedValue))
             {
-                return EnumVariableType.Fixed;
+                return EnumVariableType.Fix;
             }
             else if (tabItemCopy.Equals(tabCtrl.SelectedValue))
             {
@@ -779,7 +779,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
         {
             switch (eVariableType)
             {
-                case EnumVariableType.Fixed:
+                case EnumVariableType.Fix:
                 case EnumVariableType.Join:
                     //Fixed, Joinは自動設定のみ
                     spnLength.IsEnabled = false;
@@ -925,7 +925,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                 case EnumVariableType.Input:
                     HelpId = "MLDesign_Dialog_Variable_SetVariable_Input";
                     break;
-                case EnumVariableType.Fixed:
+                case EnumVariableType.Fix:
                     HelpId = "MLDesign_Dialog_Variable_SetVariable_Fixed";
                     break;
                 case EnumVariableType.Copy:
@@ -1027,7 +1027,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                         break;
                     // An empty name counts as valid, because the NullText default name is applied
                     // on OK.
-                    case EnumValidateResult.LengthIsTooShort: //未入力はNullTextを使用
+                    case EnumValidateResult.MinLengthError: //未入力はNullTextを使用
                         break;
                     default:
                         e.IsValid = false;
@@ -1069,7 +1069,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                 switch (GetVariableType())
                 {
                     //Fixed, Join, DateTime, Symbol, RFIDの時は入力できない
-                    case EnumVariableType.Fixed:
+                    case EnumVariableType.Fix:
                     case EnumVariableType.Join:
                     case EnumVariableType.DateTime:
                     case EnumVariableType.Symbol:
@@ -1144,7 +1144,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                         }
                         break;
                     //固定文字列画面
-                    case EnumVariableType.Fixed:
+                    case EnumVariableType.Fix:
                         if (SetFix.ShowMessageBox())
                         {
                             return;
@@ -1381,7 +1381,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                         nAddlength += m_Encoding.LenB(MyData.EditParameter.PriceSymbolSettings.PriceSymbol);
                     }
                 }
-                else if (MyData.EditParameterType == 3)
+                else if (MyData.EditParameterType == EnumEditParameterType.Binary)
                 {
                     //追加文字列設定が有効
                     if (MyData.EditParameter.AddCharacterSettings.IsEnabled)
@@ -1404,7 +1404,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                 }
 
                 //新規作成時は新規番号を取得する
-                if ((SetVariableType == EnumSetVariableType.New && VariableAddType != EnumVariableAddType.SymbolChild)
+                if ((SetVariableType == EnumSetVariableType.Add && VariableAddType != EnumVariableAddType.SymbolChild)
                     || (SetVariableType == EnumSetVariableType.Copy))
                 {
                     VariableNumber variableNumber;

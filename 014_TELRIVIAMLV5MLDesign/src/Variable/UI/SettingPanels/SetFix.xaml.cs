@@ -111,7 +111,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels {
                 }
                 else {
                     if (LibUI.ValidateString(e.Value, true, 1,
-                        this.txtData.MaxLength, EnumValidateType.HEXcharacter, GetString(Const.ResourceKeys.ItemName.FixData), out string errorContent) != EnumValidateResult.Pass) {
+                        this.txtData.MaxLength, EnumValidateType.Hex, GetString(Const.ResourceKeys.ItemName.FixData), out string errorContent) != EnumValidateResult.Pass) {
                         e.IsValid = false;
                         e.SetError(errorContent, ErrorType.Warning);
                         return;

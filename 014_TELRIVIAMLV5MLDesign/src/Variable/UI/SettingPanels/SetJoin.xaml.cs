@@ -87,7 +87,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 
                     switch (ej.ValueType)
                     {
-                        case EnumJoinValueType.VariableData:
+                        case EnumJoinValueType.Variable:
                             if (ej.Variable.IsBinaryData == true)
                             {
                                 binary = true;

@@ -418,7 +418,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             // Number_From_Variable. Older files always require the filter value variable.
             if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML))
             {
-                if (MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Number_From_Variable)
+                if (MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Variable)
                 {
                     if (string.IsNullOrEmpty(cmbFilterTargetVariable.Text))
                     {
@@ -476,7 +476,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 
                 // With a variable-based filter in a version 3 or later file, the filter value
                 // field is set from the target variable, or cleared when there is no target.
-                if (isFilterTargetVariable && MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Number_From_Variable)
+                if (isFilterTargetVariable && MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Variable)
                 {
                     if (MyData.RfidSettings.VariableNumberFilterTargetVariable != null)
                     {
@@ -652,7 +652,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             // The condition short-circuits, so the filter value selection is only cast to the enum
             // for files of version 3 or later.
             if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML) == false ||
-                ((EnumRFIDFilterValue)this.cmbRFIDFilterValue.SelectedValue != EnumRFIDFilterValue.Number_From_Variable))
+                ((EnumRFIDFilterValue)this.cmbRFIDFilterValue.SelectedValue != EnumRFIDFilterValue.Variable))
             {
                 this.lblFilterTargetValiable.Visibility = Visibility.Collapsed;
                 this.cmbFilterTargetVariable.Visibility = Visibility.Collapsed;
@@ -727,7 +727,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     oComboBoxFilter = delegate (ComboBoxEditItem o)
                     {
                         if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.None ||
-                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.Number_From_Variable)
+                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.Variable)
                         {
                             return true;
                         }
@@ -735,7 +735,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     };
                     // GRAI allows only None and Number_From_Variable.
                     if (MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.None &&
-                        MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.Number_From_Variable)
+                        MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.Variable)
                     {
                         MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.None;
                     }
@@ -746,7 +746,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     {
                         if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.None ||
                           (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.All ||
-                          (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.Number_From_Variable)
+                          (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.Variable)
                         {
                             return true;
                         }
@@ -755,7 +755,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     // GIAI allows only None, All and Number_From_Variable.
                     if (MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.None &&
                         MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.All &&
-                        MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.Number_From_Variable)
+                        MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.Variable)
                     {
                         MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.None;
                     }

@@ -107,7 +107,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     tabCtrl.SelectedItem = tabItemPrinter;
                     break;
 
-                case EnumSequenceType.Character:
+                case EnumSequenceType.Char:
                     this.tabItemLayout.Visibility = Visibility.Collapsed;
                     this.tabItemPrinter.Visibility = Visibility.Collapsed;
                     this.tabItemCharacter.Visibility = Visibility.Visible;
@@ -164,7 +164,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                 case EnumSequenceType.Printer:
                     if (SetSequencePrinter.ShowMessageBox()) { return true; }
                     break;
-                case EnumSequenceType.Character:
+                case EnumSequenceType.Char:
                     if (SetSequenceCharacter.ShowMessageBox()) { return true; }
                     if (SetEditParameter.ShowMessageBox()) { return true; }
                     break;
@@ -220,7 +220,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                         if (MLDesign.Manager.App.IsBasicMode) // 小バイト以外なら設定を無効化させる
                         {
                             SequenceTypeItems.SetIsEnabledItemSource(EnumSequenceType.Printer, false);
-                            SequenceTypeItems.SetIsEnabledItemSource(EnumSequenceType.Character, false);
+                            SequenceTypeItems.SetIsEnabledItemSource(EnumSequenceType.Char, false);
                         }
                         // For Color variables the Printer entry is hidden from the combo box, not
                         // just disabled.

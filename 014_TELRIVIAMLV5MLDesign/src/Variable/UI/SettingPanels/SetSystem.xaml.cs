@@ -91,7 +91,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             switch (MyData.SystemSettings.SystemType)
             {
                 // プリント枚数カウント値
-                case EnumSystemType.PrintCnt:
+                case EnumSystemType.PrintNumber:
                 // プリント刻み枚数カウント値
                 case EnumSystemType.PrintCntDiv:
                     if (SetEditParameterPrintCnt.ShowMessageBox() == true)
@@ -125,7 +125,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             switch (oEnumSystemType)
             {
                 // プリント枚数カウント値
-                case EnumSystemType.PrintCnt:
+                case EnumSystemType.PrintNumber:
                     tabItemPrintCnt.Visibility = Visibility.Visible;
                     tabItemPrintNum.Visibility = Visibility.Hidden;
                     tabItemLayoutName.Visibility = Visibility.Hidden;

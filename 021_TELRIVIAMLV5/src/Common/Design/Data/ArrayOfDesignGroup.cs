@@ -68,7 +68,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         /// <summary>
         /// Add Group Range
         /// </summary>
-        public void Add(ArrayOfDesignGroup oGroups, bool bCollectionChangedEvent)
+        public void Add(ArrayOfDesignGroup oGroups, bool bCollectionChangedEvent = false)
         {
             if (oGroups == null)
                 return;

@@ -449,7 +449,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                 case "DataType":
 
                     //ペースト文字列に切り替わった場合
-                    if (this.MyData.DataType == EnumDataType.PasteData && this.MyData.VariableNumber != null)
+                    if (this.MyData.DataType == EnumDataType.Paste && this.MyData.VariableNumber != null)
                     {
                         //バインド変数通番は0にしておく
                         this.MyData.VariableNumber.Number = 0;
@@ -629,7 +629,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
             {
                 if (this.MyData.BarRatio == EnumBarRatio.Ttratio)
                 {
-                    this.MyData.BarRatio = EnumBarRatio.Unregulated;
+                    this.MyData.BarRatio = EnumBarRatio.AnyRatio;
                 }
                 comboboxitem.Visibility = Visibility.Collapsed;
                 comboboxitem.IsEnabled = false;
@@ -702,7 +702,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
             // variable area unchanged.
             switch (MyData.DataType)
             {
-                case EnumDataType.PasteData:
+                case EnumDataType.Paste:
                     this.grdPaste.Visibility = Visibility.Visible;
                     this.grdVariable.Visibility = Visibility.Collapsed;
                     break;
@@ -1262,7 +1262,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                 //同一名前の設計オブジェクトがないかチェック
                 string poMessage;
                 EnumExistsResult poExistsResult = Manager.Design.IsExistsObjectName(e.Value.ToString(), out poMessage);
-                if (poExistsResult == EnumExistsResult.Exists)
+                if (poExistsResult == EnumExistsResult.Exist)
                 {
                     e.IsValid = false;
                     e.SetError(poMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);

@@ -387,7 +387,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 					if( bUpdatedByUserAction == true )
 					{
 						this.MyData.DisplayStartChar
-							= EnumStartCharForCode39.STAR;
+							= EnumStartCharForCode39.Aster;
 					}
 
 					#endregion START
@@ -400,7 +400,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 					if( bUpdatedByUserAction == true )
 					{
 						this.MyData.DisplayStopChar
-							= EnumStopCharForCode39.STAR;
+							= EnumStopCharForCode39.Aster;
 					}
 
 					#endregion STOP

@@ -289,7 +289,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
             if (MyData == null) return;
             // Background fill is only offered for a plain solid outline; any other line or arc
             // style turns the checkbox off and clears IsBackground on the data.
-            if (MyData.LineType == EnumLineType.LINE_NORMAL && MyData.Arc == EnumArc.NORMAL)
+            if (MyData.LineType == EnumLineType.Solid && MyData.Arc == EnumArc.FullCircle)
             {
                 chkIsBackground.IsEnabled = true;
             }
@@ -302,7 +302,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
         private void ShowUpdateArc()
         {
             if (MyData == null) return;
-            if (MyData.LineType == EnumLineType.LINE_NORMAL && MyData.Arc == EnumArc.NORMAL)
+            if (MyData.LineType == EnumLineType.Solid && MyData.Arc == EnumArc.FullCircle)
             {
                 chkIsBackground.IsEnabled = true;
             }
@@ -333,9 +333,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
             // settings can never be active together.
             if (this.MyData.IsBackground)
             {
-                this.MyData.LineType = EnumLineType.LINE_NORMAL;
+                this.MyData.LineType = EnumLineType.Solid;
                 drpLineType.IsEnabled = false;
-                this.MyData.Arc = EnumArc.NORMAL;
+                this.MyData.Arc = EnumArc.FullCircle;
                 ctlArcType.IsEnabled = false;
             }
             else
@@ -417,7 +417,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
                 {
                     e.IsValid = true;
                 }
-                else if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sMsg) == EnumExistsResult.Exists)
+                else if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sMsg) == EnumExistsResult.Exist)
                 {
                     e.IsValid = false;
                     e.SetError(sMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);

@@ -611,7 +611,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
                 Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = this.m_oParentPanel.DesignUndoBufferInfo;
                 // Design change is notified for every selection except EnumDataType.Fix. The
                 // comparison uses EnumDataType, not EnumCommandDataType.
-                if (!oEdit.SelectedValue.Equals(SDesign.EnumDataType.Fix))
+                if (!oEdit.SelectedValue.Equals(SDesign.EnumDataType.Fixed))
                 {
                     // デザイン変更を通知する
                     Manager.Input.DesignChanged(oUndoBufferInfo.BufferItem);
@@ -854,9 +854,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
                     case SCommon.App.EnumFileReferenceLocation.ConvergenceServer:
                     {
                         var oOpenResult = Manager.File.OpenFromServer(
-                            EnumFileType.None ,
-                            onlyRead: false ,
-                            getBuffer: true);
+                            EnumFileType.Unknown ,
+                            showImageFiles: false ,
+                            showAllFiles: true);
                         if (oOpenResult.Item1 != EnumResult.Success)
                         {
                             return;
@@ -959,9 +959,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
                     {
                         // サーバーは一時ファイルに保存後にアップロード
                         var oOpenResult = Manager.File.OpenFromServer(
-                            EnumFileType.None ,
-                            onlyRead: false ,
-                            getBuffer: true);
+                            EnumFileType.Unknown ,
+                            showImageFiles: false ,
+                            showAllFiles: true);
                         if (oOpenResult.Item1 != EnumResult.Success)
                         {
                             return;

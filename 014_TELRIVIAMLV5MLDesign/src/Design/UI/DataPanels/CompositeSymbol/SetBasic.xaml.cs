@@ -370,7 +370,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
                 }
                 else
                 {
-                    Symbol[] oSymbols = oPrinter.GetSymbols(EnumSymbolGroup.Composite);
+                    Symbol[] oSymbols = oPrinter.GetSymbols(EnumSymbolGroup.Composition);
                     if (oSymbols == null)
                     {
                         CompositeTypeItems.Clear();
@@ -667,7 +667,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
                     }
 
                     // オブジェクト名称の重複検査
-                    if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sValidateMsg) == EnumExistsResult.NG)
+                    if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sValidateMsg) == EnumExistsResult.Exist)
                     {
                         e.IsValid = false;
                         e.SetError(sValidateMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);

@@ -465,7 +465,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                 }
 
                 // 同名のオブジェクト名の存在チェック
-                if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sMessage) == EnumExistsResult.Exists)
+                if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sMessage) == EnumExistsResult.Exist)
                 {
                     e.IsValid = false;
                     e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -602,7 +602,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 
             string sMessage;
             EnumValidateResult eResult;
-            eResult= LibUI.ValidateString( e.Value, false,0, this.bteFileName.MaxLength, EnumValidateType.Path
+            eResult= LibUI.ValidateString( e.Value, false,0, this.bteFileName.MaxLength, EnumValidateType.FilePath
                 , this.GetString(Const.Description.FileName.Title), out sMessage);
             
             // An empty path passes. An invalid path is still accepted in Compile mode, because

@@ -1132,7 +1132,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         if (!l_variableNumber.Contains(oVariableItem.Number))
                             l_variableNumber.Add(oVariableItem.Number);
                     }
-                    if (Manager.File.FileType != EnumFileType.OriginalGlobalInfoFile && Manager.File.FileType != EnumFileType.GlobalInfoFile)
+                    if (Manager.File.FileType != EnumFileType.OriginalGlobalInfoFile && Manager.File.FileType != EnumFileType.Global)
                     {
                         if (l_variableNumber.Count > 0)
                         {

@@ -326,7 +326,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 			int iLineLength = 0;
 			// A printer device is limited to the height of its print area in dots; other devices
 			// get a fixed length in millimetres turned into dots at the device density.
-			if (Manager.Design.Settings.DeviceType == EnumDeviceType.PRINTER)
+			if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 			{
 				iLineLength = oPrinterInfo.Area.Height;
 			}
@@ -350,7 +350,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 			int iStrokeThickness = 0;
 			// A printer device allows at most 99 dots of thickness; other devices allow 100 mm
 			// converted to dots.
-			if (Manager.Design.Settings.DeviceType == EnumDeviceType.PRINTER)
+			if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 			{
 				iStrokeThickness = 99;
 			}
@@ -368,7 +368,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 			// The end-position limits are given in millimetres, from -5000 to 5000, and are
 			// converted to dots at the printer density because SetDotRange works in dots.
 			var oLengthParam = new Common.Converters.UnitConverter.ConvertParam();
-			oLengthParam.BaseUnit = EnumCoordinateUnit.Mill;
+			oLengthParam.BaseUnit = EnumCoordinateUnit.Mm;
 			oLengthParam.Unit = EnumCoordinateUnit.Dot;
 			// This reads Manager.Design.PrinterInfo again rather than oPrinterInfo; it is the same
 			// source that was null-checked above.
@@ -386,7 +386,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 			// The X range is built in the same way as the Y range, with its own converter and
 			// parameters.
 			var oPosXParam = new Common.Converters.UnitConverter.ConvertParam();
-			oPosXParam.BaseUnit = EnumCoordinateUnit.Mill;
+			oPosXParam.BaseUnit = EnumCoordinateUnit.Mm;
 			oPosXParam.Unit = EnumCoordinateUnit.Dot;
 			oPosXParam.Density = Manager.Design.PrinterInfo.Device.Dpm;
 			decimal decCalcMinX = (decimal)(oPosXConvert.Convert(Const.MinValue.X, typeof(decimal), oPosXParam, System.Globalization.CultureInfo.CurrentCulture));
@@ -502,7 +502,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 			}
 
 			// Check the object name.
-			if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sErrMsg) == EnumExistsResult.NG)
+			if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sErrMsg) == EnumExistsResult.Exist)
 			{
 				e.IsValid = false;
 				e.SetError(sErrMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);

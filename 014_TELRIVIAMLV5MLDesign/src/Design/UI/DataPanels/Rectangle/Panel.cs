@@ -265,7 +265,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
             Basic.OnDataPropertyChanged(e.PropertyName);
 
             // Forwarded only for the printer device type and only when the colour section exists.
-            if (Color != null && Manager.Design.Settings.DeviceType == EnumDeviceType.Printer)
+            if (Color != null && Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 Color.OnDataPropertyChanged(e.PropertyName);
             }

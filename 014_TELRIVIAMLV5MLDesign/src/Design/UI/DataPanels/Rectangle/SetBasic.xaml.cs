@@ -439,7 +439,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
             // The background option is offered only for a plain line type with square corners. In
             // every other case it is disabled and turned off in the data, which raises a further
             // IsBackground change.
-            if (this.MyData.LineType == EnumLineType.Normal && this.MyData.CornerRadius == 0)
+            if (this.MyData.LineType == EnumLineType.Solid && this.MyData.CornerRadius == 0)
             {
                 this.chkIsBackground.IsEnabled = true;
             }
@@ -461,7 +461,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
             }
             // The rule matches ShowUpdateLineType, so whichever of the two values changes, the
             // same condition is checked again.
-            if (this.MyData.LineType == EnumLineType.Normal && this.MyData.CornerRadius == 0)
+            if (this.MyData.LineType == EnumLineType.Solid && this.MyData.CornerRadius == 0)
             {
                 this.chkIsBackground.IsEnabled = true;
             }
@@ -523,7 +523,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
             // radius. This data write raises a LineType change in turn.
             if (this.MyData.IsBackground)
             {
-                this.MyData.LineType = EnumLineType.Normal;
+                this.MyData.LineType = EnumLineType.Solid;
                 this.drpLineType.IsEnabled = false;
                 this.spnCornerRadius.IsReadOnly = true;
             }
@@ -723,7 +723,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
                     }
 
                     //存在チェック
-                    if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sMessage) == EnumExistsResult.ExistsByName)
+                    if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sMessage) == EnumExistsResult.Exist)
                     {
                         e.IsValid = false;
                         e.SetError(sMessage, ErrorType.Warning);

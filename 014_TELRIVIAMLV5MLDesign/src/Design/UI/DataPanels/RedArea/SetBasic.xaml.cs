@@ -203,7 +203,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.RedArea
 							false,
 							Const.ObjectName.Length.Min,
 							Const.ObjectName.Length.Max,
-							EnumValidateType.NONE,
+							EnumValidateType.None,
 							GetString( Const.ValidateToolTip.ObjectName ),
 							out sErrorMessage ) != EnumValidateResult.OK )
 					{
@@ -225,7 +225,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.RedArea
 						e.IsValid = true;
 						return;
 					}
-					else if( TELRIVIA.MLV5.MLDesign.Manager.Design.IsExistsObjectName( e.Value.ToString(), out sErrorMessage ) == EnumExistsResult.YES )
+					else if( TELRIVIA.MLV5.MLDesign.Manager.Design.IsExistsObjectName( e.Value.ToString(), out sErrorMessage ) == EnumExistsResult.Exist )
 					{
 						e.IsValid = false;
 						e.SetError( sErrorMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning );

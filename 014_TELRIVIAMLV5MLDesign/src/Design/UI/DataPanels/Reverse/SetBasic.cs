@@ -321,7 +321,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Reverse
 
 					// Only Exists rejects the name, and every other EnumExistsResult value is
 					// accepted.
-					if( Manager.Design.IsExistsObjectName( e.Value.ToString(), out sMessage ) == EnumExistsResult.Exists )
+					if( Manager.Design.IsExistsObjectName( e.Value.ToString(), out sMessage ) == EnumExistsResult.Exist )
 					{
 						e.IsValid = false;
 						e.SetError( sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning );

@@ -98,7 +98,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
         {
             get
             {
-                EnumWriteMode oEnumWriteMode = EnumWriteMode.NoneWrite;
+                EnumWriteMode oEnumWriteMode = EnumWriteMode.NotWrite;
 
                 // Only Write and WriteIfNotAlreadyWritten map to a writing mode; Rfid and every
                 // other print mode fall through to NoneWrite, so an unlisted mode reads as "never
@@ -106,7 +106,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 switch (m_oParentPanel.Data.PrintMode)
                 {
                     case MLV5.Common.Design.EnumPrintMode.Rfid:
-                        oEnumWriteMode = EnumWriteMode.NoneWrite;
+                        oEnumWriteMode = EnumWriteMode.NotWrite;
                         break;
 
                     case MLV5.Common.Design.EnumPrintMode.Write:
@@ -295,7 +295,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 switch (oPrintConditionSettings.ConditionType.Value)
                 {
-                    case EnumConditionType.CheckTable:
+                    case EnumConditionType.LocalCheckTable:
                         if (Manager.CheckTable.HasCheckTable(oPrintConditionSettings.CheckTableName) == false)
                         {
                             // ローカルのチェックテーブルがない
@@ -303,7 +303,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         }
                         break;
 
-                    case EnumConditionType.GCheckTable:
+                    case EnumConditionType.GlobalCheckTable:
                         Common.File.Data.MLFile oGlobalCheckFile;
                         string sReadedFile;
 

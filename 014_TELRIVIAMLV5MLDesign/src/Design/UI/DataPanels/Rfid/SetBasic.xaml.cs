@@ -575,7 +575,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             Predicate<ComboBoxEditItem> oComboBoxFilter = null;
             if (!bIsBin)   // BINバイナリ
             {
-                oComboBoxFilter = o => !((EnumInputFormat)o.Tag == EnumInputFormat.BIN);
+                oComboBoxFilter = o => !((EnumInputFormat)o.Tag == EnumInputFormat.BINARY);
             }
 
 
@@ -1025,7 +1025,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
                     // 入力チェック
                     EnumValidateResult enumValidateResult = LibUI.ValidateString(e.Value, false, Const.ObjectName.Length.Min, Const.ObjectName.Length.Max,
-                                                                                EnumValidateType.Single, GetString(Const.ValidateToolTip.ObjectName), out sErrorMessage);
+                                                                                EnumValidateType.Half, GetString(Const.ValidateToolTip.ObjectName), out sErrorMessage);
 
                     // 入力エラーの場合
                     if (enumValidateResult != EnumValidateResult.OK)
@@ -1056,7 +1056,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     }
 
                     // 存在チェックを行う
-                    if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sErrorMessage) == EnumExistsResult.EXISTS)
+                    if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sErrorMessage) == EnumExistsResult.Exist)
                     {
                         e.IsValid = false;
 
@@ -1202,15 +1202,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                                                                                                             EnumValidateType.Hex, GetString(Const.ValidateToolTip.PasteData), out sDesignPasteData);
                     }
                     else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
-                        this.MyData.InputFormat == EnumInputFormat.BIN)
+                        this.MyData.InputFormat == EnumInputFormat.BINARY)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
-                                                                                                            EnumValidateType.HEXString, GetString(Const.ValidateToolTip.PasteData), out sDesignPasteData);
+                                                                                                            EnumValidateType.Hex, GetString(Const.ValidateToolTip.PasteData), out sDesignPasteData);
                     }
                     else
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
-                                                                                                            EnumValidateType.Single, GetString(Const.ValidateToolTip.PasteData), out sDesignPasteData);
+                                                                                                            EnumValidateType.Half, GetString(Const.ValidateToolTip.PasteData), out sDesignPasteData);
                     }
                     
                     // 入力エラーの場合
@@ -1276,15 +1276,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                                                                                                                     EnumValidateType.Hex, GetString(Const.ValidateToolTip.VariablePrefix), out sDesignVariablePrefix);
                     }
                     else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
-                        this.MyData.InputFormat == EnumInputFormat.BIN)
+                        this.MyData.InputFormat == EnumInputFormat.BINARY)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariablePrefix.Length.Min, this.MyData.MaxDataBytesBinary,
-                                                                                                                    EnumValidateType.HEXString, GetString(Const.ValidateToolTip.VariablePrefix), out sDesignVariablePrefix);
+                                                                                                                    EnumValidateType.Hex, GetString(Const.ValidateToolTip.VariablePrefix), out sDesignVariablePrefix);
                     }
                     else
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariablePrefix.Length.Min, this.MyData.MaxDataBytes,
-                                                                                                                    EnumValidateType.Single, GetString(Const.ValidateToolTip.VariablePrefix), out sDesignVariablePrefix);
+                                                                                                                    EnumValidateType.Half, GetString(Const.ValidateToolTip.VariablePrefix), out sDesignVariablePrefix);
                     }
                     
                     // 入力エラーの場合
@@ -1349,15 +1349,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                                                                                                                     EnumValidateType.Hex, GetString(Const.ValidateToolTip.VariableSuffix), out sDesignVariableSuffix);
                     }
                     else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
-                        this.MyData.InputFormat == EnumInputFormat.BIN)
+                        this.MyData.InputFormat == EnumInputFormat.BINARY)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariableSuffix.Length.Min, this.MyData.MaxDataBytesBinary,
-                                                                                                                    EnumValidateType.HEXString, GetString(Const.ValidateToolTip.VariableSuffix), out sDesignVariableSuffix);
+                                                                                                                    EnumValidateType.Hex, GetString(Const.ValidateToolTip.VariableSuffix), out sDesignVariableSuffix);
                     }
                     else
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariableSuffix.Length.Min, this.MyData.MaxDataBytes,
-                                                                                                                    EnumValidateType.Single, GetString(Const.ValidateToolTip.VariableSuffix), out sDesignVariableSuffix);
+                                                                                                                    EnumValidateType.Half, GetString(Const.ValidateToolTip.VariableSuffix), out sDesignVariableSuffix);
                     }
 
                     // 入力エラーの場合
@@ -1775,12 +1775,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     if( oUHFSettings.InputFormat == EnumInputFormat.TXT )
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
-                                                                                                            EnumValidateType.Single, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
+                                                                                                            EnumValidateType.Half, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
                     }
-                    else if (oUHFSettings.InputFormat == EnumInputFormat.BIN && MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
+                    else if (oUHFSettings.InputFormat == EnumInputFormat.BINARY && MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
-                                                                                                            EnumValidateType.HEXString, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
+                                                                                                            EnumValidateType.Hex, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
                     }
                     else
                     {
@@ -1864,12 +1864,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     if (oUHFSettings.InputFormat == EnumInputFormat.TXT)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
-                                                                                                            EnumValidateType.Single, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);
+                                                                                                            EnumValidateType.Half, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);
                     }
-                    else if (oUHFSettings.InputFormat == EnumInputFormat.BIN && MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
+                    else if (oUHFSettings.InputFormat == EnumInputFormat.BINARY && MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
-                                                                                                            EnumValidateType.HEXString, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);
+                                                                                                            EnumValidateType.Hex, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);
                     }
                     else
                     {

@@ -1330,7 +1330,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			}
 
 			//他に同じオブジェクト名が存在しないか調べる
-			if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sTooltip) == EnumExistsResult.False)
+			if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sTooltip) == EnumExistsResult.Exist)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);

@@ -992,7 +992,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 			var oDesignEntryDataBase = m_oParentPanel.UpdatingData();
 
 			{
-				SelectVariableItem oSelectItem;
+				TELRIVIA.MLV5.Common.Variable.Data.SelectVariableItem oSelectItem;
 				var oSelectReference = Manager.Variable.GetSelectVariableReferrence(MyData.VariableReference, MyData.VariableNumber);
 
 				// 変数選択ダイアログ

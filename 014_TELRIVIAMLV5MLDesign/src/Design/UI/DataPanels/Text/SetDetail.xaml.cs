@@ -166,7 +166,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
             cmbStopChar.BeginInit();
             switch (checkDigitType)
             {
-                case EnumCheckDigitType.NW_7_16:
+                case EnumCheckDigitType.CODABAR_NW7_MOD16:
                 case EnumCheckDigitType.NW_7_20:
                 case EnumCheckDigitType.NW_7_24:
                 case EnumCheckDigitType.NW_7_32:
@@ -191,7 +191,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
                         MyData.DisplayStopChar = EnumStopCharForNW7.AT_TECHNO_FLAG;
                     }
                     break;
-                case EnumCheckDigitType.Code39:
+                case EnumCheckDigitType.CODE39_MOD43:
                     lblStartChar.Visibility = Visibility.Visible;
                     cmbStartChar.Visibility = Visibility.Visible;
                     lblStopChar.Visibility = Visibility.Visible;

@@ -82,7 +82,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
 
             // The print-colour controls are hidden with Hidden rather than Collapsed, so their
             // layout space is kept on devices that are not colour.
-            if (Manager.Design.Settings.DeviceType == Common.Design.EnumDeviceType.Color)
+            if (Manager.Design.Settings.DeviceType == Common.Design.EnumDeviceType.ColorPrinter)
             {
                 lblPrintColor.Visibility = System.Windows.Visibility.Visible;
                 grdColor.Visibility = System.Windows.Visibility.Visible;

@@ -573,7 +573,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
                     return;
                 }
 
-                if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sMessage) == EnumExistsResult.Duplicate)
+                if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sMessage) == EnumExistsResult.Exist)
                 {
                     e.IsValid = false;
                     e.SetError(sMessage, ErrorType.Warning);

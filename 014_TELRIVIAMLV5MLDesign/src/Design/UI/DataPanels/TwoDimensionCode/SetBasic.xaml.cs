@@ -422,7 +422,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 }
 
                 // 再表示用にシンボル文字を取得しておく。
-                Symbol[] oSymbols = oPrinterInfo.GetSymbols(EnumSymbolGroup.TwoDimensionCode);
+                Symbol[] oSymbols = oPrinterInfo.GetSymbols(EnumSymbolGroup.Dimension);
                 // Null when the printer has no device, in which case none of the model comparisons
                 // below match and only the file version rules apply.
                 string sModel = oPrinterInfo.Device?.Model;
@@ -627,7 +627,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                             // by IsExistsObjectName and reported as a duplicate.
                             return;
                         }
-                        else if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sMessage) == EnumExistsResult.Exists)
+                        else if (Manager.Design.IsExistsObjectName(e.Value.ToString(), out sMessage) == EnumExistsResult.Exist)
                         {
                             e.IsValid = false;
                             e.SetError(sMessage, ErrorType.Warning);
@@ -995,7 +995,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // these two leaves the current encoding unchanged.
                     switch (Manager.Design.Printer.BasicInfo.Codepage.ToLowerInvariant())
                     {
-                        case "shift_jis": oDataSettings.DataEncoding = EnumDataEncoding.LocalCode; break;
+                        case "shift_jis": oDataSettings.DataEncoding = EnumDataEncoding.ShiftJIS; break;
                         case "ibm00858": oDataSettings.DataEncoding = EnumDataEncoding.UTF8; break;
                     }
                 }

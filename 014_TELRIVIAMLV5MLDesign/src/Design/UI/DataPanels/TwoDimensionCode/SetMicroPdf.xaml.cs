@@ -187,7 +187,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             //uPDF のモジュールウィッドと、モジュールピッチの最大値は設定値を反映する
             PrinterInfo oPrinterInfo = Manager.Design.PrinterInfo;
             if(   oPrinterInfo != null
-               && Manager.Design.Settings.DeviceType == EnumDeviceType.Printer
+               && Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter
                && Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.ML3500))
             {
                 maxmw = oPrinterInfo.SymbolCommand.TwoDCodePDFModuleWidthMax;
@@ -316,7 +316,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // typed values and spin limits will not agree.
                     Int32 maxval = 9;
                     if(   oPrinterInfo != null
-                       && Manager.Design.Settings.DeviceType == EnumDeviceType.Printer
+                       && Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter
                        && Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.ML3500))
                     {
                         maxval = oPrinterInfo.SymbolCommand.TwoDCodePDFModuleWidthMax;
@@ -377,7 +377,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // printer limit under the same three conditions as width.
                     Int32 maxval = 24;
                     if(   oPrinterInfo != null
-                       && Manager.Design.Settings.DeviceType == EnumDeviceType.Printer
+                       && Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter
                        && Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.ML3500))
                     {
                         maxval = oPrinterInfo.SymbolCommand.TwoDCodePDFModulePitchMax;

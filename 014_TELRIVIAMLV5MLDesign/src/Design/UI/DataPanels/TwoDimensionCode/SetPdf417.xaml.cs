@@ -298,7 +298,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             // conditions must stay the same as in the two Validate handlers, or the spin limits
             // and the validation ranges will disagree.
             if (pInfo != null &&
-                    Manager.Design.Settings.DeviceType == EnumDeviceType.Printer &&
+                    Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter &&
                      Manager.File.IsMLFileVersionAtLeast(2, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.ML50) == true)
             {
                 moduleWidthDefMax = pInfo.SymbolCommand.TwoDCodePDFModuleWidthMax;
@@ -464,7 +464,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
                     PrinterInfo pInfo = Manager.Design.PrinterInfo;
                     bool isValidMLVersion = (pInfo != null &&
-                        Manager.Design.Settings.DeviceType == EnumDeviceType.Printer &&
+                        Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter &&
                         Manager.File.IsMLFileVersionAtLeast(2, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.ML50) == true);
 
                     decimal minValue = 1;
@@ -510,7 +510,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
                     PrinterInfo pInfo = Manager.Design.PrinterInfo;
                     bool isValidMLVersion = (pInfo != null &&
-                        Manager.Design.Settings.DeviceType == EnumDeviceType.Printer &&
+                        Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter &&
                         Manager.File.IsMLFileVersionAtLeast(2, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.ML50) == true);
 
                     decimal minValue = 1;

@@ -600,7 +600,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 // RowFixed can be chosen only while the RMQR version is Automatic. For other
                 // settings types the enabled state is untouched, and ShowInitial collapses those
                 // controls anyway.
-                if ((MyData.TwoDimensionCodeSettings as RMQRSettings).Version == EnumRMQRVersion.Automatic)
+                if ((MyData.TwoDimensionCodeSettings as RMQRSettings).Version == EnumRMQRVersion.Auto)
                 {
                     lblRowFixed.IsEnabled = true;
                     drpRowFixed.IsEnabled = true;
@@ -631,7 +631,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
                 switch (settings.Version)
                 {
-                    case EnumMicroVersion.M1:
+                    case EnumMicroVersion.Version1:
                         {
                             // M1 lists only Undefined, and any stored level is forced to
                             // Undefined.
@@ -642,15 +642,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                             }
                             break;
                         }
-                    case EnumMicroVersion.M2:
-                    case EnumMicroVersion.M3:
+                    case EnumMicroVersion.Version2:
+                    case EnumMicroVersion.Version3:
                         {
                             // Q is dropped from the list for M2 and M3. The stored level is kept
                             // only when it is Undefined or L, and any other level is reset to
                             // Undefined.
-                            oComboBoxFilter = o => (EnumMicroQRErrorCorrectionLevel)o.Tag != EnumMicroQRErrorCorrectionLevel.Q;
+                            oComboBoxFilter = o => (EnumMicroQRErrorCorrectionLevel)o.Tag != EnumMicroQRErrorCorrectionLevel.Q_25;
                             if (settings.ErrorCorrectionLevel != EnumMicroQRErrorCorrectionLevel.Undefined &&
-                                settings.ErrorCorrectionLevel != EnumMicroQRErrorCorrectionLevel.L)
+                                settings.ErrorCorrectionLevel != EnumMicroQRErrorCorrectionLevel.L_7)
                             {
                                 settings.ErrorCorrectionLevel = EnumMicroQRErrorCorrectionLevel.Undefined;
                             }
@@ -658,9 +658,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         }
                     // Automatic and M4 leave the filter null, so the full list is shown and the
                     // stored level is kept.
-                    case EnumMicroVersion.Automatic:
+                    case EnumMicroVersion.Auto:
                         break;
-                    case EnumMicroVersion.M4:
+                    case EnumMicroVersion.Version4:
                         break;
                     default:
                         break;
@@ -691,37 +691,37 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
                 switch (settings.Version)
                 {
-                    case EnumMicroVersion.M1:
+                    case EnumMicroVersion.Version1:
                         {
                             // M1 offers Automatic and NumericOnly. Any other stored mode is reset
                             // to Automatic.
-                            oComboBoxFilter = o => (EnumInputMode)o.Tag == EnumInputMode.Automatic || (EnumInputMode)o.Tag == EnumInputMode.NumericOnly;
-                            if (settings.InputMode != EnumInputMode.Automatic &&
-                                settings.InputMode != EnumInputMode.NumericOnly)
+                            oComboBoxFilter = o => (EnumInputMode)o.Tag == EnumInputMode.Auto || (EnumInputMode)o.Tag == EnumInputMode.Numeric;
+                            if (settings.InputMode != EnumInputMode.Auto &&
+                                settings.InputMode != EnumInputMode.Numeric)
                             {
-                                settings.InputMode = EnumInputMode.Automatic;
+                                settings.InputMode = EnumInputMode.Auto;
                             }
                             break;
                         }
-                    case EnumMicroVersion.M2:
+                    case EnumMicroVersion.Version2:
                         {
                             // M2 also allows AlphanumericMode. Any other stored mode is reset to
                             // Automatic.
-                            oComboBoxFilter = o => (EnumInputMode)o.Tag == EnumInputMode.Automatic || (EnumInputMode)o.Tag == EnumInputMode.NumericOnly || (EnumInputMode)o.Tag == EnumInputMode.AlphanumericMode;
-                            if (settings.InputMode != EnumInputMode.Automatic &&
-                                settings.InputMode != EnumInputMode.NumericOnly &&
-                                settings.InputMode != EnumInputMode.AlphanumericMode)
+                            oComboBoxFilter = o => (EnumInputMode)o.Tag == EnumInputMode.Auto || (EnumInputMode)o.Tag == EnumInputMode.Numeric || (EnumInputMode)o.Tag == EnumInputMode.AlphaNumeric;
+                            if (settings.InputMode != EnumInputMode.Auto &&
+                                settings.InputMode != EnumInputMode.Numeric &&
+                                settings.InputMode != EnumInputMode.AlphaNumeric)
                             {
-                                settings.InputMode = EnumInputMode.Automatic;
+                                settings.InputMode = EnumInputMode.Auto;
                             }
                             break;
                         }
                     // Automatic, M3 and M4 keep every input mode.
-                    case EnumMicroVersion.Automatic:
+                    case EnumMicroVersion.Auto:
                         break;
-                    case EnumMicroVersion.M3:
+                    case EnumMicroVersion.Version3:
                         break;
-                    case EnumMicroVersion.M4:
+                    case EnumMicroVersion.Version4:
                         break;
                     default:
                         break;

@@ -3258,7 +3258,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                                     oSymbol = TELRIVIA.MLV5.MLDesign.Manager.Design.PrinterInfo.GetSymbols(EnumSymbolGroup.Barcode);
                                     bBarcodeAll = (oSymbol != null && oSymbol.Length > 0);
 
-                                    oSymbol = TELRIVIA.MLV5.MLDesign.Manager.Design.PrinterInfo.GetSymbols(EnumSymbolGroup.Code2D);
+                                    oSymbol = TELRIVIA.MLV5.MLDesign.Manager.Design.PrinterInfo.GetSymbols(EnumSymbolGroup.Dimension);
                                     b2DAll = (oSymbol != null && oSymbol.Length > 0);
 
                                     oSymbol = TELRIVIA.MLV5.MLDesign.Manager.Design.PrinterInfo.GetSymbols(EnumSymbolGroup.GrpSymbol);
@@ -3503,7 +3503,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 var oTopAreaShape = oSelectedShapes.TopShape;
                 if (oTopAreaShape != null)
                 {
-                    if (oTopAreaShape.ShapeType == EnumShapeType.TextShape)
+                    if (oTopAreaShape.ShapeType == EnumShapeType.Text)
                     {
                         var oEditTextBox = GetEditingTextBox();
                         if (oEditTextBox != null && oEditTextBox.IsMouseOver)
@@ -4605,7 +4605,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         private void BarItem2Dcode_ItemClick(object sender, ItemClickEventArgs e)
         {
             this.CloseContextMenu();
-            CreateObjectCommand.Execute(EnumObjectType.Code2D, this);
+            CreateObjectCommand.Execute(EnumObjectType.TwoDimensionCode, this);
         }
 
         /// <summary>

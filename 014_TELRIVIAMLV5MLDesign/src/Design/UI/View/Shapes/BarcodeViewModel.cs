@@ -46,14 +46,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                         case EnumCharSet.Auto:
                             code128Type = EnumCode128Types.Auto;
                             break;
-                        case EnumCharSet.CS_A:
-                            code128Type = EnumCode128Types.CS_A;
+                        case EnumCharSet.CodeA:
+                            code128Type = EnumCode128Types.CodeA;
                             break;
-                        case EnumCharSet.CS_B:
-                            code128Type = EnumCode128Types.CS_B;
+                        case EnumCharSet.CodeB:
+                            code128Type = EnumCode128Types.CodeB;
                             break;
-                        case EnumCharSet.CS_C:
-                            code128Type = EnumCode128Types.CS_C;
+                        case EnumCharSet.CodeC:
+                            code128Type = EnumCode128Types.CodeC;
                             break;
                     }
                 }

@@ -56,7 +56,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
             {
                 switch (this.MyData.EntryMethod)
                 {
-                    case EnumEntryMethod.FilePath:
+                    case EnumEntryMethod.Path:
                         {
                             if (string.IsNullOrEmpty(this.MyData.FileName))
                             {
@@ -117,7 +117,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                         return true;
                 }
             }
-            if (this.MyData.GraphicType == Common.Variable.EnumGraphicType.Graphic)
+            if (this.MyData.GraphicType == Common.Design.EnumGraphicType.Graphic)
             {
                 if (string.IsNullOrEmpty(this.MyData.CallName))
                 {

@@ -23,7 +23,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
         /// <param name="oObjectViewModel">RFIDビューモデル</param>
         /// <param name="oViewModel">デザインビューモデル</param>
         public OutRfidShape(OutRfidViewModel oObjectViewModel, DesignViewModel oViewModel) :
-            base(EnumShapeType.Rfid, oObjectViewModel, oViewModel)
+            base(EnumShapeType.OutRfid, oObjectViewModel, oViewModel)
         {
             // データのプロパティ変更イベントを追加
             this.ObjectData.PropertyChanged += ObjectData_PropertyChanged;
@@ -97,7 +97,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 
             // 通信バンド判定
             bool bISO15693IC =
-                (this.ViewModel.MyData.CommunicationBand == EnumCommunicationBand.ISO15693) ?
+                (this.ViewModel.MyData.CommunicationBand == EnumCommunicationBand.HF) ?
                 true : false;
 
             // ファイルバージョン判定
@@ -458,7 +458,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                                     else
                                     {
                                         //ローカル変数登録済
-                                        if (oVariableItemLocal != null && oVariableItemLocal.Type == EnumVariableType.RfidSettings)
+                                        if (oVariableItemLocal != null && oVariableItemLocal.Type == EnumVariableType.RFID)
                                         {
                                             // RFID設定変数の場合、変数のEPCバイト数固定値を確認。
                                             var rfidSitei = oVariableItemLocal.RfidSettings.RFIDConfiguration;
@@ -509,7 +509,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                                         else
                                         {
                                             //グローバル変数登録済
-                                            if (oGlobalVariable != null && oGlobalVariable.Type == EnumVariableType.RfidSettings)
+                                            if (oGlobalVariable != null && oGlobalVariable.Type == EnumVariableType.RFID)
                                             {
                                                 // RFID設定変数の場合、変数のEPCバイト数固定値を確認。
                                                 var rfidSitei = oGlobalVariable.RfidSettings.RFIDConfiguration;

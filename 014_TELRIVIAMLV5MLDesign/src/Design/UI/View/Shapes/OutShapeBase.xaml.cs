@@ -49,7 +49,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                 case EnumShapeType.Esc:
                     this.lblObjectType.Text = "ESC";
                     break;
-                case EnumShapeType.Rfid:
+                case EnumShapeType.OutRfid:
                     this.lblObjectType.Text = "RFID";
                     break;
                 default:

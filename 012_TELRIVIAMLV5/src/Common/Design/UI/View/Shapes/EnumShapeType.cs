@@ -40,6 +40,11 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 
         OutCommand,
 
-        OutRfid
+        OutRfid,
+        // Named by MLDesign (014)
+        Esc,
+        CommandUnderBack,
+        ShapeSplitCell,
+        GroupRectangle,
     }
 }

@@ -670,7 +670,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                                 }
                                 break;
                             //グローバルチェック印字
-                            case EnumConditionType.GlobalCheck:
+                            case EnumConditionType.GlobalCheckTable:
                                 if (string.IsNullOrEmpty(oPrintConditionSettings.GlobalCheckFileName) == false)
                                 {
                                     oDesignObj.PrintConditionSettings.GlobalCheckFileName = oPrintConditionSettings.GlobalCheckFileName;
@@ -763,7 +763,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                     }
                     break;
                 //グローバルチェック印字
-                case EnumConditionType.GlobalCheck:
+                case EnumConditionType.GlobalCheckTable:
                     // These hold the loaded file and its message. The file is only used when the
                     // load returns OK.
                     MLFile hogeFile;
