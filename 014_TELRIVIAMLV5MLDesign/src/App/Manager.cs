@@ -308,7 +308,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 				MLDesign.Manager.Printer.EnablePrinterDriver = false;
 
 				EnumResult eResult;
-				Common.Design.EnumDeviceType oOldDeviceType = Common.Design.EnumDeviceType.Label;
+				Common.Design.EnumDeviceType oOldDeviceType = Common.Design.EnumDeviceType.TelriviaPrinter;
 				Data.Option oOldOption = m_oOption.Clone();
 				Data.Option oOption = m_oOption.Clone();
 				
@@ -324,7 +324,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 				//カラープリンタと表示&&!IsAvailableColorPrintUIのときはラベルを反映
 				if (!MLDesign.Manager.App.IsAvailableColorPrinter && oOption.DesignSettings.DeviceType == Common.Design.EnumDeviceType.ColorPrinter)
 				{
-					oOption.DesignSettings.DeviceType = Common.Design.EnumDeviceType.Label;
+					oOption.DesignSettings.DeviceType = Common.Design.EnumDeviceType.TelriviaPrinter;
 				}
 
 				oOption.DesignSettings.CoordinateUnit = oOption.DefaultLayout.CoordinateUnit;
@@ -335,7 +335,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 				oOption.DesignSettings.PrintDetailSettings = oOption.DefaultLayout.PrintDetailSettings;
 				oOption.DesignSettings.BackPrintDetailSettings = oOption.DefaultLayout.BackPrintDetailSettings;
 
-				if (oOption.DesignSettings.DeviceType == Common.Design.EnumDeviceType.Label)
+				if (oOption.DesignSettings.DeviceType == Common.Design.EnumDeviceType.TelriviaPrinter)
 				{
 					Common.Printer.PrinterInfo oPrinter = MLDesign.Manager.Printer.Printers[oOption.DefaultLayout.PrinterModel].PrinterInfo;
 					if (oPrinter != null)
@@ -608,7 +608,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 		{
 			if (m_eNextDeviceType != null && m_eNextDeviceType != m_oOption.DefaultLayout.DeviceType)
 			{
-				m_oOption.DefaultLayout.DeviceType = m_eNextDeviceType ?? Common.Design.EnumDeviceType.Label;
+				m_oOption.DefaultLayout.DeviceType = m_eNextDeviceType ?? Common.Design.EnumDeviceType.TelriviaPrinter;
 			}
 		}
 
@@ -1008,7 +1008,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 				{
 					// ラベルの用紙タイプIDファイルバージョンは無色プリンタ用は、5.3から6.1まで変更しているので、それを対応すべき。
 					// 該当プリンターは、2017年4月と2018年12月発売で、互換ファイルバージョンが発売以降使用していないので、高速起動で十分判断できます。
-					if (m_oOption.DefaultLayout.DeviceType == Common.Design.EnumDeviceType.Label)
+					if (m_oOption.DefaultLayout.DeviceType == Common.Design.EnumDeviceType.TelriviaPrinter)
 					{
 						if (eOldMLFileFormat == Common.App.EnumMLFileFormat.MLXGround ||
 							(eOldMLFileFormat == Common.App.EnumMLFileFormat.MLXNormal && (int)eOldMLFileVersion < 8))
@@ -1148,7 +1148,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 				if (MLDesign.Manager.App.IsEnterpriseEdition
 					|| ((MLDesign.Manager.App.InstallEdition == EnumEdition.BusinessSuite) && MLDesign.Manager.App.IsTrialEdition))
 				{
-					m_oOption.DefaultLayout.DeviceType = Common.Design.EnumDeviceType.Label;
+					m_oOption.DefaultLayout.DeviceType = Common.Design.EnumDeviceType.TelriviaPrinter;
 					SaveOptionData(m_oOption);
 				}
 			}

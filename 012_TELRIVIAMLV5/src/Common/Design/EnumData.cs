@@ -20,9 +20,7 @@ namespace TELRIVIA.MLV5.Common.Design
         [DisplayString(ResourceKey = "EnumDeviceType.ColorPrinter")]
         ColorPrinter = 1,
         // Named by MLDesign (014)
-        LABEL,
         Monochrome,
-        Label,
         Control,
         DRV,
         None,
@@ -63,7 +61,6 @@ namespace TELRIVIA.MLV5.Common.Design
         PrintControl,
         PCプリンタ,
         MobilePrinter,
-        ラベルプリンタ,
         Thermal,
         LabelCom,
         CPCL,

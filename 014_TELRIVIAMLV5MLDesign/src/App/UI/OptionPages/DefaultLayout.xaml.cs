@@ -115,7 +115,7 @@ namespace TELRIVIA.MLV5.MLDesign.App.UI.OptionPages
             // For LABEL the layout parameters always show, and run mode shows only when a color
             // printer is available. For other device types the two swap: a color printer shows run
             // mode and hides the layout parameters.
-            if (this.MyData.DeviceType == EnumDeviceType.LABEL)
+            if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 myLayoutParam.Visibility = Visibility.Visible;
 

@@ -747,7 +747,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                            (MyData.GetPrintingMode(Manager.Design.PrinterInfo) == EnumPrintingMode.PrintingOK)
                            ||
                            // デバイスタイプがシールの時は簡易拡大縮小非表示、拡大縮小表示
-                           (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.Label)
+                           (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                     )
                     {
                         btnSimpleGraphicPrint.Visibility = Visibility.Collapsed;

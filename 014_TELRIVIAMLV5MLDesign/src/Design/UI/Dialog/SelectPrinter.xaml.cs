@@ -193,7 +193,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         {
             if (!this.IsInitialized) { return; }
 
-            if (this.m_oSettings.DeviceType == EnumDeviceType.LABEL)
+            if (this.m_oSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 if (this.lstSearchResult.SelectedItems.Count == Convert.ToInt32(1))
                 {
@@ -388,7 +388,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 #region 正更新処理
                 // Label mode returns without closing the dialog unless exactly one item is
                 // selected.
-                if (this.m_oSettings.DeviceType == EnumDeviceType.LABEL)
+                if (this.m_oSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     if (this.lstSearchResult.SelectedItems == null || this.lstSearchResult.SelectedItems.Count <= 0)
                     {
@@ -511,7 +511,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                     // is not repeated on a later Loaded.
                     SelectCurrentSettingPrinter();
 
-                    if (this.m_oSettings.DeviceType == EnumDeviceType.LABEL)
+                    if (this.m_oSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                         this.expSearch.MoveFocus(new TraversalRequest(FocusNavigationDirection.First));
                     else
                     {

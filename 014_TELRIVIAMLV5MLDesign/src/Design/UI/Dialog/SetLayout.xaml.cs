@@ -38,7 +38,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 { return; }
 
                 #region GNJ005 Update
-                if (this.m_oSettings.DeviceType == EnumDeviceType.LABEL)
+                if (this.m_oSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     // The change prompt is shown only for label devices with a file open or being
                     // edited.

@@ -187,7 +187,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             sWord = GetString("SizeCal.Text");
             txtSizeCal.Text = string.Format(sWord, sSheetType);
 
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Label)
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 ///「Dot」単位を追加
                 spnSheetHeight.CoordinateUnit = oDesignSettings.CoordinateUnit;
@@ -216,7 +216,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                     m_nDensity, P_MIN, nMax);
             }
 
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Label)
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 ///「Dot」単位を追加
                 spnSheetWidth.CoordinateUnit = oDesignSettings.CoordinateUnit;
@@ -483,7 +483,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             {
                 int nWidth = 0;
 
-                if (m_oDesignSettings.DeviceType == EnumDeviceType.Label)
+                if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     nWidth = TELRIVIA.MLV5.Common.Design.Library.MmToDot(m_nDensity,
                         m_oDesignSettings.SheetSettings.SheetWidth);
@@ -535,7 +535,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
             if (MyData.Arrangement == EnumArrangement.Horizontal)
             {
-                if (m_oDesignSettings.DeviceType == EnumDeviceType.Label)
+                if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     // The gap limit leaves at least one dot per sheet. It splits the remaining
                     // height over the spaces between sheets: (height - count) / (count - 1). For
@@ -582,7 +582,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
             if (MyData.Arrangement == EnumArrangement.Horizontal)
             {
-                if (m_oDesignSettings.DeviceType == EnumDeviceType.Label)
+                if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     // The horizontal gap limit uses the same formula as the vertical one, on the
                     // sheet width and the across count. A count of 1 forces a limit of 0 so that
@@ -656,7 +656,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         {
             int nHeight = 0;
 
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Label)
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 nHeight = TELRIVIA.MLV5.Common.Design.Library.MmToDot(m_nDensity,
                     m_oDesignSettings.SheetSettings.SheetHeight);
@@ -682,7 +682,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         {
             int nHeight = 0;
 
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Label)
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 nHeight = TELRIVIA.MLV5.Common.Design.Library.MmToDot(m_nDensity,
                     m_oDesignSettings.SheetSettings.SheetHeight);
@@ -706,7 +706,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         private void SheetWidthAutoCalc()
         {
             int nWidth = 0;
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.Label)
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 nWidth = TELRIVIA.MLV5.Common.Design.Library.MmToDot(m_nDensity,
                     m_oDesignSettings.SheetSettings.SheetWidth);

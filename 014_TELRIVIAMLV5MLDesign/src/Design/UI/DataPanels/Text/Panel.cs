@@ -285,7 +285,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
                 {
                     // Variable checks on colours run only for label printers, though the colour
                     // tab exists for every device but PC printers.
-                    case Common.Design.EnumDeviceType.ラベルプリンタ:
+                    case Common.Design.EnumDeviceType.TelriviaPrinter:
                         this.Color.OnDataPropertyChanged(e.PropertyName);
                         break;
                     default:
