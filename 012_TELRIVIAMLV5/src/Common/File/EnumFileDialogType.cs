@@ -295,6 +295,32 @@ namespace TELRIVIA.MLV5.Common.File
         /// <summary>
         /// MLWatch settings import / export (XML file)
         /// </summary>
-        Xml
+        Xml,
+        // Named by MLDesign (014)
+        MLAM,
+        PipeDocument,
+        PopupGlobalTable,
+        PopupGlobalCheckTable,
+        PopupGlobalInformation,
+        ML,
+        SetCheckTableInport,
+        TABLE,
+        CHECKTABLE,
+        GRAPHIC,
+        GraphicTemplate,
+        MLDSave,
+        MLFSave,
+        MLVSave,
+        MLRSave,
+        MLGSave,
+        MLVSSave,
+        Normal,
+        DATATABLEFILEIMPORT,
+        MLDesignOpenOtherFileThanUsbHost,
+        File_WithEncode_User,
+        CanSelectNumberKind,
+        VariableBatch,
+        NoAddQuate,
+        IsDelimiteredFileMode,
     }
 }

@@ -25,9 +25,12 @@ namespace TELRIVIA.MLV5.Common.File
         /// </summary>
         CopyError,
 
+        // Named by MLDesign (014)
+        CommonError,
+
         /// <summary>
         /// 保存成功（OK と同じ値）
         /// </summary>
-        Success = OK
+        Success = OK,
     }
 }

@@ -115,7 +115,7 @@ namespace TELRIVIA.MLV5.MLDesign.App.UI.OptionPages
             // For LABEL the layout parameters always show, and run mode shows only when a color
             // printer is available. For other device types the two swap: a color printer shows run
             // mode and hides the layout parameters.
-            if (this.MyData.DeviceType == EnumDeviceType.LABEL)
+            if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 myLayoutParam.Visibility = Visibility.Visible;
 
@@ -175,7 +175,7 @@ namespace TELRIVIA.MLV5.MLDesign.App.UI.OptionPages
                 case EnumMLFileFormat.MLH:
                     return true;
                 case EnumMLFileFormat.MLD:
-                    if (eVersion < EnumMLFileVersion.V20) return true;
+                    if (eVersion < EnumMLFileVersion.Ver20) return true;
                     break;
             }
 
@@ -275,7 +275,7 @@ namespace TELRIVIA.MLV5.MLDesign.App.UI.OptionPages
                                             if (i.Tag is EnumMLFileVersion)
                                             {
                                                 EnumMLFileVersion Version = (EnumMLFileVersion)i.Tag;
-                                                return Version >= EnumMLFileVersion.V30;
+                                                return Version >= EnumMLFileVersion.Ver30;
                                             }
                                             return false;
                                         })
