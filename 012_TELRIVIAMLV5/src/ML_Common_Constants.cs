@@ -356,6 +356,7 @@ namespace TELRIVIA.MLV5
         Syncing = 1,
         Complete = 2,
         CompleteOffline = 3,
+        Locked = 4,
     }
 
     public enum OpenEditModeError

@@ -1143,10 +1143,12 @@ namespace DevExpress.Xpf.Grid
         public static readonly DependencyProperty AllowCardResizingProperty = Dp.Register<CardView, bool>("AllowCardResizing", true);
         public static readonly DependencyProperty CardLayoutProperty = Dp.Register<CardView, CardLayout>("CardLayout");
         public static readonly DependencyProperty CardMarginProperty = Dp.Register<CardView, Thickness>("CardMargin");
+        public static readonly DependencyProperty CardTemplateProperty = Dp.Register<CardView, DataTemplate>("CardTemplate");
 
         public bool AllowCardResizing { get { return (bool)GetValue(AllowCardResizingProperty); } set { SetValue(AllowCardResizingProperty, value); } }
         public CardLayout CardLayout { get { return (CardLayout)GetValue(CardLayoutProperty); } set { SetValue(CardLayoutProperty, value); } }
         public Thickness CardMargin { get { return (Thickness)GetValue(CardMarginProperty); } set { SetValue(CardMarginProperty, value); } }
+        public DataTemplate CardTemplate { get { return (DataTemplate)GetValue(CardTemplateProperty); } set { SetValue(CardTemplateProperty, value); } }
     }
 }
 

@@ -43,9 +43,9 @@ namespace TELRIVIA.MLV5.MLFileManager.Dialogs
         /// </summary>
         public bool DisplayNameIsReadOnly
         {
-            // The name can be edited only when all three hold: the item's status is Download, it
+            // The name can be edited only when all three hold: the item's status is Pending (marked for download), it
             // is not a system folder, and admin mode is on.
-            get => MyData.FileSyncStatus != FileSyncStatus.Download || MyData.IsSystemFolder() || !IsAdminMode;
+            get => MyData.FileSyncStatus != FileSyncStatus.Pending || MyData.IsSystemFolder() || !IsAdminMode;
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Dialogs
             imgItemIcon.Source = image.ImageToBitmapSource();
 
             // 更新日時
-            this.lblUpdatedDateTime.Content = MyData.FileSyncStatus == FileSyncStatus.New || MyData.FileSyncStatus == FileSyncStatus.Upload ? string.Empty : MyData.UpdatedDate == DateTime.MinValue ? string.Empty : MyData.UpdatedDate.ToLocalTime().ToString("g");
+            this.lblUpdatedDateTime.Content = MyData.FileSyncStatus == FileSyncStatus.Syncing ? string.Empty : MyData.UpdatedDate == DateTime.MinValue ? string.Empty : MyData.UpdatedDate.ToLocalTime().ToString("g");
 
             // 同期ステータス
             this.lblSyncStatus.Content = MyData.FileSyncStatusString;
@@ -162,8 +162,8 @@ namespace TELRIVIA.MLV5.MLFileManager.Dialogs
         private void txtDisplayName_Validate(object sender, ValidationEventArgs e)
         {
             // The rule allows at least 1 character and at most the editor's MaxLength; file name
-            // characters and limited strings are both checked.
-            EnumValidateResult result = e.Value.ValidateString(false, 1, txtDisplayName.MaxLength, EnumValidateType.FileName | EnumValidateType.LimitString, GetString("PropertyName.DisplayName"), out string message);
+            // characters are checked.
+            EnumValidateResult result = LibUI.ValidateString(e.Value, false, 1, txtDisplayName.MaxLength, EnumValidateType.FileName, GetString("PropertyName.DisplayName"), out string message);
 
             // エラー以外の場合、検証は成功
             if (result != EnumValidateResult.Success)

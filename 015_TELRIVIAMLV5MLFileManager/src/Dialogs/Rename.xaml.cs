@@ -133,7 +133,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Dialogs
                 {
                     // Name rules beyond empty and forbidden characters, such as duplicates, are
                     // left to CanDoRename; its own result decides whether the dialog closes.
-                    can = Manager.Windows.CanDoRename(Item, txtNewItemName.Text, true, isTargetParent: false);
+                    can = Manager.Windows.CanDoRename(Item, txtNewItemName.Text, true, escKeyPressed: false);
                 }
 
                 if (can)

@@ -1,5 +1,5 @@
 using TELRIVIA.MLV5.Common.MLFileManager;
-using TELRIVIA.MLV5.MLFileManager.Manager;
+using AppManager = TELRIVIA.MLV5.MLFileManager.Manager;
 using System;
 using System.IO;
 using System.Windows;
@@ -33,9 +33,9 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
                     if (file.IsLocked())
                     {
                         if (file.IsFile)
-                            Manager.Windows.ShowCannotRenameFileDueToFileBeingOpenedWarningMessage();
+                            AppManager.Windows.ShowCannotRenameFileDueToFileBeingOpenedWarningMessage();
                         else
-                            Manager.Windows.ShowCannotRenameFolderWarningMessage();
+                            AppManager.Windows.ShowCannotRenameFolderWarningMessage();
 
                         return;
                     }
@@ -43,23 +43,23 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
                     // rejected or failed rename shows the original name again.
                     try
                     {
-                        if (Manager.Windows.CanDoRename(file, txtFileName.Text, false, _escKeyPressed))
+                        if (AppManager.Windows.CanDoRename(file, txtFileName.Text, false, _escKeyPressed))
                         {
                             string newParentDir;
-                            Manager.Windows.RenameItem(file, txtFileName.Text, out newParentDir);
+                            AppManager.Windows.RenameItem(file, txtFileName.Text, out newParentDir);
                             // 上次操作文件所在文件夹
                             string lastParentDir = CommonIO.GetRelativePath(file.BreadcrumbPath);
                             // The old parent folder is reloaded first, because the item left it.
-                            await Manager.Windows.ViewModel.SyncDirectoryAsync(lastParentDir, true); // 重新加载文件
+                            await AppManager.Windows.ViewModel.SyncDirectoryAsync(lastParentDir, true); // 重新加载文件
 
                             // A different parent folder is reloaded only when RenameItem reports
                             // one.
                             if (!string.IsNullOrWhiteSpace(newParentDir))
                             {
-                                await Manager.Windows.ViewModel.SyncDirectoryAsync(newParentDir, true); // 重新加载文件                    
+                                await AppManager.Windows.ViewModel.SyncDirectoryAsync(newParentDir, true); // 重新加载文件                    
                             }
                             // 刷新视图
-                            Manager.Windows.ViewModel.MainWindow.RefreshDirectoryView(CommonIO.GetFullPath(Manager.Windows.ViewModel.SelectedItemPath));
+                            AppManager.Windows.ViewModel.MainWindow.RefreshDirectoryView(CommonIO.GetFullPath(AppManager.Windows.ViewModel.SelectedItemPath));
                         }
                     }
                     finally

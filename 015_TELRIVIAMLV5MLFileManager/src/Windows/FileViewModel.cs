@@ -14,7 +14,6 @@ using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Common.MLFileManager.Data;
 using TELRIVIA.MLV5.Common.MLFileManager.Helper;
 using TELRIVIA.MLV5.MLFileManager.App.Data;
-using TELRIVIA.MLV5.MLFileManager.Manager;
 
 namespace TELRIVIA.MLV5.MLFileManager.Windows;
 
@@ -209,7 +208,7 @@ public class FileViewModel : BindableBase, IChildSelector, IEquatable<FileViewMo
         {
             FileSyncLatestThreshold fileSyncLatestThreshold = FileSyncLatestThreshold;
             // A recent-change label takes priority over the plain sync status text.
-            if (fileSyncLatestThreshold == FileSyncLatestThreshold.OneTime || fileSyncLatestThreshold == FileSyncLatestThreshold.TwoTime || fileSyncLatestThreshold == FileSyncLatestThreshold.ThreeTime)
+            if (fileSyncLatestThreshold == FileSyncLatestThreshold.One || fileSyncLatestThreshold == FileSyncLatestThreshold.Two || fileSyncLatestThreshold == FileSyncLatestThreshold.Three)
             {
                 return global::TELRIVIA.MLV5.MLFileManager.Manager.Windows.GetLatestSyncThresholdString(FileSyncLatestThreshold);
             }
@@ -337,8 +336,8 @@ public class FileViewModel : BindableBase, IChildSelector, IEquatable<FileViewMo
         {
             StringBuilder stringBuilder = new StringBuilder(10);
             CardViewExplorerIconManager.StrFormatByteSize(ItemSize, stringBuilder, stringBuilder.Capacity);
-            // Size is shown only for files that have a sync state other than None or NotSynced.
-            if (FileSyncStatus == FileSyncStatus.None || FileSyncStatus == FileSyncStatus.NotSynced || !IsFile)
+            // Size is shown only for files whose sync state is not Pending.
+            if (FileSyncStatus == FileSyncStatus.Pending || !IsFile)
             {
                 return string.Empty;
             }
@@ -536,7 +535,7 @@ public class FileViewModel : BindableBase, IChildSelector, IEquatable<FileViewMo
         // leaves a Local value unchanged but treats an Unspecified value as UTC and shifts it.
         TimeSpan timeSpan = DateTime.Now.Subtract(createdDate.ToLocalTime());
         FileSyncLatestThreshold fileSyncLatestThreshold;
-        if (CommonIO.IsFile(fullPath) && fileSyncStatus == FileSyncStatus.Synced)
+        if (CommonIO.IsFile(fullPath) && fileSyncStatus == FileSyncStatus.Complete)
         {
             global::TELRIVIA.MLV5.MLFileManager.App.Data.Option option = global::TELRIVIA.MLV5.MLFileManager.Manager.App.Option;
             int num = -1;
@@ -550,15 +549,15 @@ public class FileViewModel : BindableBase, IChildSelector, IEquatable<FileViewMo
                 num3 = view.ThresholdThreeTimeValue;
                 // Thresholds are compared in minutes, so hour-based settings are scaled by 60, for
                 // example 2 hours becomes 120.
-                if (view.ThresholdOneTimeUnit == EnumThresholdViewTimeUnit.Hour)
+                if (view.ThresholdOneTimeUnit == EnumThresholdViewTimeUnit.Hours)
                 {
                     num *= 60;
                 }
-                if (view.ThresholdTwoTimeUnit == EnumThresholdViewTimeUnit.Hour)
+                if (view.ThresholdTwoTimeUnit == EnumThresholdViewTimeUnit.Hours)
                 {
                     num2 *= 60;
                 }
-                if (view.ThresholdThreeTimeUnit == EnumThresholdViewTimeUnit.Hour)
+                if (view.ThresholdThreeTimeUnit == EnumThresholdViewTimeUnit.Hours)
                 {
                     num3 *= 60;
                 }
@@ -567,11 +566,11 @@ public class FileViewModel : BindableBase, IChildSelector, IEquatable<FileViewMo
             // ascending order. With no options every limit stays -1, no age is below it, and the
             // result is None. Example: limits 30 min, 2 h (120 min) and 1 day; a file last written
             // 90 minutes ago fails the 30 test, passes the 120 test and becomes TwoTime.
-            fileSyncLatestThreshold = ((!(timeSpan.TotalMinutes < (double)num)) ? ((!(timeSpan.TotalMinutes < (double)num2)) ? ((!(timeSpan.TotalMinutes < (double)num3)) ? FileSyncLatestThreshold.None : FileSyncLatestThreshold.ThreeTime) : FileSyncLatestThreshold.TwoTime) : FileSyncLatestThreshold.OneTime);
+            fileSyncLatestThreshold = ((!(timeSpan.TotalMinutes < (double)num)) ? ((!(timeSpan.TotalMinutes < (double)num2)) ? ((!(timeSpan.TotalMinutes < (double)num3)) ? FileSyncLatestThreshold.Zero : FileSyncLatestThreshold.Three) : FileSyncLatestThreshold.Two) : FileSyncLatestThreshold.One);
         }
         else
         {
-            fileSyncLatestThreshold = FileSyncLatestThreshold.None;
+            fileSyncLatestThreshold = FileSyncLatestThreshold.Zero;
         }
         return new FileViewModel
         {
@@ -592,13 +591,13 @@ public class FileViewModel : BindableBase, IChildSelector, IEquatable<FileViewMo
     }
 
     /// <summary>
-    /// LatestSynced also counts as synced.
+    /// CompleteOffline also counts as synced.
     /// </summary>
     public bool IsSynced()
     {
-        if (FileSyncStatus != FileSyncStatus.Synced)
+        if (FileSyncStatus != FileSyncStatus.Complete)
         {
-            return FileSyncStatus == FileSyncStatus.LatestSynced;
+            return FileSyncStatus == FileSyncStatus.CompleteOffline;
         }
         return true;
     }

@@ -4,7 +4,8 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.MLFileManager.App.Data;
-using TELRIVIA.MLV5.MLFileManager.Manager;
+using TELRIVIA.MLV5.Common.MLFileManager.Helper;
+using AppManager = TELRIVIA.MLV5.MLFileManager.Manager;
 using TELRIVIA.MLV5.MLFileManager.Dialogs;
 using System;
 using System.Collections.Generic;
@@ -85,20 +86,20 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 				string newPath;
 				// Input that is not a full cache path is rewritten as "<CacheFolderName>\rest". A
 				// leading Home segment is dropped first so it is not doubled.
-				if (!value.StartsWith(Manager.App.CacheRootPath))
+				if (!value.StartsWith(AppManager.App.CacheRootPath))
 				{
-					if (string.Equals(value, Manager.App.CacheFolderName, StringComparison.InvariantCultureIgnoreCase))
+					if (string.Equals(value, AppManager.App.CacheFolderName, StringComparison.InvariantCultureIgnoreCase))
 					{
-						newPath = Manager.Windows.HomeFolderName;
+						newPath = AppManager.Windows.HomeFolderName;
 					}
 					else
 					{
-						var p = value.TrimStart(Manager.App.CacheFolderName.ToCharArray());
+						var p = value.TrimStart(AppManager.App.CacheFolderName.ToCharArray());
 						p = p.TrimStart('\\');
 						var splittedPaths = p.Split('\\');
 
 						var list = new List<string>();
-						if (splittedPaths != null && splittedPaths.Length != 0 && string.Equals(splittedPaths[0], Manager.Windows.HomeFolderName, StringComparison.InvariantCultureIgnoreCase))
+						if (splittedPaths != null && splittedPaths.Length != 0 && string.Equals(splittedPaths[0], AppManager.Windows.HomeFolderName, StringComparison.InvariantCultureIgnoreCase))
 						{
 							for (int i = 1; i < splittedPaths.Length; i++)
 							{
@@ -106,7 +107,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 							}
 							p = string.Join('\\'.ToString(), list);
 						}
-						p = Path.Combine(Manager.App.CacheFolderName, p);
+						p = Path.Combine(AppManager.App.CacheFolderName, p);
 						newPath = p;
 					}
 				}
@@ -114,16 +115,16 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 				{
 					// Example: "<CacheRootPath>\Design\x" becomes "Design\x", then
 					// "<CacheFolderName>\Design\x".
-					newPath = value.Replace(Manager.App.CacheRootPath, string.Empty).TrimStart('\\');
-					newPath = Path.Combine(Manager.App.CacheFolderName, newPath);
+					newPath = value.Replace(AppManager.App.CacheRootPath, string.Empty).TrimStart('\\');
+					newPath = Path.Combine(AppManager.App.CacheFolderName, newPath);
 				}
 
 				// The first segment, the cache folder name, is replaced by the Home name.
 				// "<CacheFolderName>\Design\x" becomes "<Home>\Design\x".
 				var splitted = newPath.Split('\\');
 				var list2 = new List<string>();
-				list2.Add(Manager.Windows.HomeFolderName);
-				if (splitted != null && splitted.Length != 0 && string.Equals(splitted[0], Manager.App.CacheFolderName, StringComparison.InvariantCultureIgnoreCase))
+				list2.Add(AppManager.Windows.HomeFolderName);
+				if (splitted != null && splitted.Length != 0 && string.Equals(splitted[0], AppManager.App.CacheFolderName, StringComparison.InvariantCultureIgnoreCase))
 				{
 					for (int i = 1; i < splitted.Length; i++)
 					{
@@ -159,9 +160,9 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 				var val = value;
 				// At the Home level the folder shown is always the Home name, whatever value is
 				// passed.
-				if (string.Equals(SelectedItemPath, Manager.Windows.HomeFolderName, StringComparison.InvariantCultureIgnoreCase))
+				if (string.Equals(SelectedItemPath, AppManager.Windows.HomeFolderName, StringComparison.InvariantCultureIgnoreCase))
 				{
-					val = Manager.Windows.HomeFolderName;
+					val = AppManager.Windows.HomeFolderName;
 				}
 				SetValue(val);
 			}
@@ -353,7 +354,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 				return _maintenanceSettings.ServerSettings.SyncSettings.GetFolderSyncItemSettings(FolderSyncItem.Histories);
 			}
 		}
-		private FileManagerSettings FileManagerSettings { get { return Manager.App.FileManagerSettings; } }
+		private FileManagerSettings FileManagerSettings { get { return AppManager.App.FileManagerSettings; } }
 		#endregion
 
 		#region Commands
@@ -539,7 +540,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 			this.ViewStyle = FileManagerSettings.ViewStyle;
 
-			this.ServerType = EnumServerType.Local;
+			this.ServerType = EnumServerType.None;
 
 			#endregion
 		}
@@ -570,7 +571,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 					}
 
 					FileManagerSettings.LastAccessedPath = path;
-					exist = Directory.Exists(Manager.Windows.GetFullPath(path));
+					exist = Directory.Exists(AppManager.Windows.GetFullPath(path));
 				}
 				catch (Exception)
 				{
@@ -620,9 +621,9 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 				// The display form starts with Home, not the cache folder name, so it is prefixed
 				// again. Path.Combine gives "<CacheFolderName>\<Home>\...". The setter strips the
 				// Home segment again.
-				if (!processedNewPath2.StartsWith(Manager.App.CacheFolderName, StringComparison.InvariantCultureIgnoreCase))
+				if (!processedNewPath2.StartsWith(AppManager.App.CacheFolderName, StringComparison.InvariantCultureIgnoreCase))
 				{
-					processedNewPath2 = Path.Combine(Manager.App.CacheFolderName, processedNewPath2.TrimStart('\\'));
+					processedNewPath2 = Path.Combine(AppManager.App.CacheFolderName, processedNewPath2.TrimStart('\\'));
 				}
 
 				if (this.FileFolderLists.Count > 0)
@@ -726,7 +727,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 		{
 			// Settings are saved before starting the new process so it starts from this window's
 			// state.
-			Manager.Windows.SaveFileManagerInformation();
+			AppManager.Windows.SaveFileManagerInformation();
 			// The new instance starts in admin mode only if this one is in admin mode.
 			var bArgument = IsAdminMode ? "/admin" : string.Empty;
 			try
@@ -735,7 +736,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			}
 			catch (Exception ex)
 			{
-				Manager.Windows.HandleException(ex, true);
+				AppManager.Windows.HandleException(ex, true);
 			}
 			await Task.CompletedTask;
 		}
@@ -791,7 +792,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			var selectedFiles = GetSelectedFileViewModels(MainWindow.GetGridControl());
 			List<string> syncTargetDirectories;
 			List<FileViewModel> deletedItems;
-			var result = Manager.Windows.DeleteItems(selectedFiles, out syncTargetDirectories, out deletedItems);
+			var result = AppManager.Windows.DeleteItems(selectedFiles, out syncTargetDirectories, out deletedItems);
 			if (result == true)
 			{
 				// Deleted items are removed from the list first. Each parent folder is then synced
@@ -843,7 +844,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 			if (IsOnline == false)
 			{
-				Manager.Windows.ShowExecutingCommandInOfflineModeMessage();
+				AppManager.Windows.ShowExecutingCommandInOfflineModeMessage();
 			}
 
 			// Items that are not synced are skipped without a message.
@@ -852,7 +853,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 				if (selectedFile.IsSynced())
 				{
 					var folder = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-					Manager.Windows.CreateShortcut(selectedFile.RelativePath, folder);
+					AppManager.Windows.CreateShortcut(selectedFile.RelativePath, folder);
 				}
 			}
 
@@ -936,7 +937,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			var selectedItems = GetSelectedFileViewModels(MainWindow.GetGridControl())
 				.Where(f => f.IsSynced());
 
-			Manager.Windows.CutItems(selectedItems);
+			AppManager.Windows.CutItems(selectedItems);
 
 			await RefreshAsync();
 		}
@@ -983,14 +984,14 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			var selectedItems = GetSelectedFileViewModels(MainWindow.GetGridControl())
 				.Where(f => f.IsSynced());
 
-			Manager.Windows.CopyItems(selectedItems);
+			AppManager.Windows.CopyItems(selectedItems);
 
 			await Task.CompletedTask;
 		}
 
 		public bool CanPaste()
 		{
-			var canPaste = Manager.Windows.FileFolderCutStack.Count > 0 || Manager.Windows.FileFolderCopyStack.Count > 0;
+			var canPaste = AppManager.Windows.FileFolderCutStack.Count > 0 || AppManager.Windows.FileFolderCopyStack.Count > 0;
 			if (IsOnline != true)
 			{
 				canPaste = false;
@@ -999,7 +1000,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 			// Nothing can be pasted directly into Home. The same holds in search results, where
 			// there is no single target folder.
-			if (SelectedItemPath.Equals(Manager.Windows.HomeFolderName, StringComparison.OrdinalIgnoreCase))
+			if (SelectedItemPath.Equals(AppManager.Windows.HomeFolderName, StringComparison.OrdinalIgnoreCase))
 			{
 				canPaste = false;
 			}
@@ -1009,18 +1010,18 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 		public async Task PasteAsync()
 		{
-			var currentFolderName = Manager.Windows.GetFullPath(SelectedItemPath);
+			var currentFolderName = AppManager.Windows.GetFullPath(SelectedItemPath);
 
 			var shouldSync = true;
 			// A pending cut takes precedence over a pending copy. After a cut, the folder is
 			// synced only if PasteFileFromCut returns true.
-			if (Manager.Windows.FileFolderCutStack.Any())
+			if (AppManager.Windows.FileFolderCutStack.Any())
 			{
-				shouldSync = Manager.Windows.PasteFileFromCut(currentFolderName);
+				shouldSync = AppManager.Windows.PasteFileFromCut(currentFolderName);
 			}
-			else if (Manager.Windows.FileFolderCopyStack.Any())
+			else if (AppManager.Windows.FileFolderCopyStack.Any())
 			{
-				Manager.Windows.PasteFileFromCopy(currentFolderName);
+				AppManager.Windows.PasteFileFromCopy(currentFolderName);
 			}
 
 			if (shouldSync)
@@ -1057,10 +1058,10 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 				if (IsOnline == false)
 				{
-					Manager.Windows.ShowExecutingCommandInOfflineModeMessage();
+					AppManager.Windows.ShowExecutingCommandInOfflineModeMessage();
 				}
 
-				await Manager.Windows.ShowPropertiesAsync(SelectedItem);
+				await AppManager.Windows.ShowPropertiesAsync(SelectedItem);
 			}
 			catch (Exception ex)
 			{
@@ -1089,7 +1090,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			var selectedPath = CommonIO.GetFullPath(SelectedItemPath);
 			selectedPath = CommonIO.GetRelativePath(selectedPath);
 
-			await Manager.Windows.UploadFilesAsync(selectedPath, allowMultipleSelection: true);
+			await AppManager.Windows.UploadFilesAsync(selectedPath, isUploadFile: true);
 		}
 
 		public bool CanUploadFolder()
@@ -1107,7 +1108,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			var selectedPath = CommonIO.GetFullPath(SelectedItemPath);
 			selectedPath = CommonIO.GetRelativePath(selectedPath);
 
-			await Manager.Windows.UploadFilesAsync(selectedPath, allowMultipleSelection: false);
+			await AppManager.Windows.UploadFilesAsync(selectedPath, isUploadFile: false);
 		}
 
 		public bool CanDownload()
@@ -1129,10 +1130,10 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 			if (IsOnline == false)
 			{
-				Manager.Windows.ShowExecutingCommandInOfflineModeMessage();
+				AppManager.Windows.ShowExecutingCommandInOfflineModeMessage();
 			}
 
-			Manager.Windows.DownloadFiles(selectedFiles);
+			AppManager.Windows.DownloadFiles(selectedFiles);
 
 			await Task.CompletedTask;
 		}
@@ -1152,7 +1153,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			try
 			{
 				string fullItemPath;
-				var result = Manager.Windows.CreateNewFolder(SelectedItemPath, out fullItemPath);
+				var result = AppManager.Windows.CreateNewFolder(SelectedItemPath, out fullItemPath);
 				if (result == true)
 				{
 					var path = CommonIO.GetRelativePath(fullItemPath);
@@ -1201,7 +1202,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			var selectedFiles = GetSelectedFileViewModels(MainWindow.GetGridControl());
 			if (IsOnline == false)
 			{
-				Manager.Windows.ShowExecutingCommandInOfflineModeMessage();
+				AppManager.Windows.ShowExecutingCommandInOfflineModeMessage();
 			}
 
 			foreach (var selectedFile in selectedFiles)
@@ -1215,7 +1216,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 						return;
 					}
 
-					Manager.Windows.LaunchApplicationWithArgs("MLDesign.exe", selectedFile);
+					AppManager.Windows.LaunchApplicationWithArgs("MLDesign.exe", selectedFile);
 				}
 			}
 
@@ -1251,7 +1252,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			var selectedFiles = GetSelectedFileViewModels(MainWindow.GetGridControl());
 			if (IsOnline == false)
 			{
-				Manager.Windows.ShowExecutingCommandInOfflineModeMessage();
+				AppManager.Windows.ShowExecutingCommandInOfflineModeMessage();
 			}
 
 			foreach (var selectedFile in selectedFiles)
@@ -1263,7 +1264,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 						return;
 					}
 
-					Manager.Windows.LaunchApplicationWithArgs("MLPrint.exe", selectedFile);
+					AppManager.Windows.LaunchApplicationWithArgs("MLPrint.exe", selectedFile);
 				}
 			}
 
@@ -1307,7 +1308,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 						return;
 					}
 
-					Manager.Windows.LaunchApplicationWithArgs("MLPresetMaintenance.exe", selectedFile);
+					AppManager.Windows.LaunchApplicationWithArgs("MLPresetMaintenance.exe", selectedFile);
 				}
 			}
 
@@ -1351,7 +1352,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 						return;
 					}
 
-					Manager.Windows.LaunchApplicationWithArgs("MLSort.exe", selectedFile);
+					AppManager.Windows.LaunchApplicationWithArgs("MLSort.exe", selectedFile);
 				}
 			}
 
@@ -1393,7 +1394,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 		public async Task ShowOptionAsync()
 		{
-			Manager.App.ShowOption();
+			AppManager.App.ShowOption();
 
 			await Task.CompletedTask;
 		}
@@ -1405,7 +1406,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 		public async Task ShowHelpAsync()
 		{
-			Manager.App.ShowHelp("MLFileManager_ApplicationMenu");
+			AppManager.App.ShowHelp("MLFileManager_ApplicationMenu");
 
 			await Task.CompletedTask;
 		}
@@ -1417,7 +1418,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 		public async Task ShowVersionInfoAsync()
 		{
-			Manager.App.ShowVersionInfo();
+			AppManager.App.ShowVersionInfo();
 
 			await Task.CompletedTask;
 		}
@@ -1431,7 +1432,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 		{
 			try
 			{
-				await SyncDirectoryAsync(Manager.Windows.GetFullPath(SelectedItemPath));
+				await SyncDirectoryAsync(AppManager.Windows.GetFullPath(SelectedItemPath));
 			}
 			catch (Exception e)
 			{
@@ -1477,7 +1478,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 		public void EnableAdminMode()
 		{
-			if (!IsAdminMode && Manager.Windows.CanEnableAdminMode())
+			if (!IsAdminMode && AppManager.Windows.CanEnableAdminMode())
 			{
 				IsAdminMode = true;
 				MainWindow.UpdateChkAdminMode();
@@ -1500,7 +1501,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 				{
 					if (IsOnline == false)
 					{
-						Manager.Windows.ShowExecutingCommandInOfflineModeMessage();
+						AppManager.Windows.ShowExecutingCommandInOfflineModeMessage();
 					}
 
 					MainWindow.BeforeSearch();
@@ -1525,7 +1526,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 			DispatcherService.Invoke(() => FileFolderLists.Clear());
 
-			bool isOnlineMode = Manager.Windows.IsOnline() == true;
+			bool isOnlineMode = AppManager.Windows.IsOnline() == true;
 
 			var stringtemplate = 
 				MainWindow.GetStringWithKey("SearchBreadcrumb.Content.SearchTitle");
@@ -1535,7 +1536,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			// searching.
 			while (!SearchCommand.IsCancellationRequested)
 			{
-				var listFilesAndFolders = Manager.Windows.SearchItemInCache(SearchString);
+				var listFilesAndFolders = AppManager.Windows.SearchItemInCache(SearchString);
 
 				if (isOnlineMode)
 				{
@@ -1653,7 +1654,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 				}
 
 				// The cache root itself has no parent to move to.
-				return !string.Equals(CommonIO.GetFullPath(SelectedItemPath), Manager.App.CacheRootPath, StringComparison.InvariantCultureIgnoreCase);
+				return !string.Equals(CommonIO.GetFullPath(SelectedItemPath), AppManager.App.CacheRootPath, StringComparison.InvariantCultureIgnoreCase);
 			}
 			catch (Exception)
 			{
@@ -1709,7 +1710,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 				foreach (var i in items)
 				{
-					Manager.Windows.MoveSelectedItem(CommonIO.GetFullPath(SelectedItemPath), i.BreadcrumbPath);
+					AppManager.Windows.MoveSelectedItem(CommonIO.GetFullPath(SelectedItemPath), i.BreadcrumbPath);
 				}
 
 				foreach (var srcPath in srcPathArray)
@@ -1719,7 +1720,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 						Exception exception;
 						// Sync errors here are reported through the out value only and are not
 						// shown.
-						Manager.Windows.Sync(srcPath, EnumSyncType.OnlySyncSpecifiedPath, out exception);
+						AppManager.Windows.Sync(srcPath, EnumSyncType.All, out exception);
 					});
 				}
 			}
@@ -1736,7 +1737,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 				return;
 			}
 
-			var selectedItemBreadcrumbpath = Manager.Windows.GetFullPath(selectedItem.BreadcrumbPath);
+			var selectedItemBreadcrumbpath = AppManager.Windows.GetFullPath(selectedItem.BreadcrumbPath);
 			var itemDirectory = Path.GetDirectoryName(selectedItemBreadcrumbpath);
 			// Walks up to the nearest cached ancestor, because the item's own folder may not exist
 			// locally.
@@ -1758,15 +1759,15 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			// The cache folder name on its own means the cache root. Paths starting with that name
 			// are resolved from the base root instead. For example, "<CacheFolderName>\a" becomes
 			// "<BaseRootPath>\<CacheFolderName>\a".
-			if (processedRelativePath.Equals(Manager.App.CacheFolderName, StringComparison.InvariantCultureIgnoreCase))
+			if (processedRelativePath.Equals(AppManager.App.CacheFolderName, StringComparison.InvariantCultureIgnoreCase))
 			{
 				processedRelativePath = string.Empty;
 			}
 
-			var fullPath = Path.Combine(Manager.App.CacheRootPath, processedRelativePath);
-			if (processedRelativePath.StartsWith(Manager.App.CacheFolderName, StringComparison.InvariantCultureIgnoreCase))
+			var fullPath = Path.Combine(AppManager.App.CacheRootPath, processedRelativePath);
+			if (processedRelativePath.StartsWith(AppManager.App.CacheFolderName, StringComparison.InvariantCultureIgnoreCase))
 			{
-				fullPath = Path.Combine(Manager.App.BaseRootPath, processedRelativePath);
+				fullPath = Path.Combine(AppManager.App.BaseRootPath, processedRelativePath);
 			}
 
 			// Keeps the original target, possibly a file, for the path-only sync.
@@ -1784,14 +1785,14 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 				{
 					if (!string.IsNullOrWhiteSpace(syncAbsolutePath))
 					{
-						Manager.Windows.Sync(syncAbsolutePath, EnumSyncType.OnlySyncSpecifiedPath, out exception);
+						AppManager.Windows.Sync(syncAbsolutePath, EnumSyncType.All, out exception);
 					}
 				}
 				else
 				{
 					// Without the path-only flag, the whole cache is synced and relativePath is
 					// not used.
-					Manager.Windows.Sync(out exception);
+					AppManager.Windows.Sync(out exception);
 				}
 			});
 		}
@@ -1802,14 +1803,14 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			// Accepts both full and relative paths with either separator. The sync always receives
 			// the full path.
 			path = path.Replace('/', '\\');
-			if (path.StartsWith(Manager.App.CacheRootPath))
+			if (path.StartsWith(AppManager.App.CacheRootPath))
 			{
 				absolutePath = path;
-				path = Manager.Windows.GetRelativePath(path);
+				path = AppManager.Windows.GetRelativePath(path);
 			}
 			else
 			{
-				absolutePath = Manager.Windows.GetFullPath(path);
+				absolutePath = AppManager.Windows.GetFullPath(path);
 			}
 
 			// Queued on the UI thread and not awaited, so opening continues while the sync runs.
@@ -1835,9 +1836,9 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			var shouldSaveSettigns = false;
 			if (item.BreadcrumbPath.IsItemInPublicFolder() && !PublicFolderSyncItemSettings.CanBrowse)
 			{
-				if (Manager.Windows.CanBrowseFolderSyncItem(FolderSyncItem.Public))
+				if (AppManager.Windows.CanBrowseFolderSyncItem(FolderSyncItem.Public))
 				{
-					if (Manager.Windows.SetCanBrowseFolderSyncItem(FolderSyncItem.Public))
+					if (AppManager.Windows.SetCanBrowseFolderSyncItem(FolderSyncItem.Public))
 					{
 						shouldSaveSettigns = true;
 					}
@@ -1850,9 +1851,9 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 			if (item.BreadcrumbPath.IsItemInDesignFolder() && !DesignFolderSyncItemSettings.CanBrowse)
 			{
-				if (Manager.Windows.CanBrowseFolderSyncItem(FolderSyncItem.Design))
+				if (AppManager.Windows.CanBrowseFolderSyncItem(FolderSyncItem.Design))
 				{
-					if (Manager.Windows.SetCanBrowseFolderSyncItem(FolderSyncItem.Design))
+					if (AppManager.Windows.SetCanBrowseFolderSyncItem(FolderSyncItem.Design))
 					{
 						shouldSaveSettigns = true;
 					}
@@ -1865,9 +1866,9 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 			if (item.BreadcrumbPath.IsItemInConfigFolder() && !ConfigFolderSyncItemSettings.CanBrowse)
 			{
-				if (Manager.Windows.CanBrowseFolderSyncItem(FolderSyncItem.Config))
+				if (AppManager.Windows.CanBrowseFolderSyncItem(FolderSyncItem.Config))
 				{
-					if (Manager.Windows.SetCanBrowseFolderSyncItem(FolderSyncItem.Config))
+					if (AppManager.Windows.SetCanBrowseFolderSyncItem(FolderSyncItem.Config))
 					{
 						shouldSaveSettigns = true;
 					}
@@ -1880,9 +1881,9 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 			if (item.BreadcrumbPath.IsItemInHistoriesFolder() && !HistoriesFolderSyncItemSettings.CanBrowse)
 			{
-				if (Manager.Windows.CanBrowseFolderSyncItem(FolderSyncItem.Histories))
+				if (AppManager.Windows.CanBrowseFolderSyncItem(FolderSyncItem.Histories))
 				{
-					if (Manager.Windows.SetCanBrowseFolderSyncItem(FolderSyncItem.Histories))
+					if (AppManager.Windows.SetCanBrowseFolderSyncItem(FolderSyncItem.Histories))
 					{
 						shouldSaveSettigns = true;
 					}
@@ -1929,18 +1930,18 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 				// opened.
 				if (CommonIO.IsFileMarkedForDownload(filePath))
 				{
-					Manager.Windows.DownloadFileBackground(filePath);
+					AppManager.Windows.DownloadFileBackground(filePath);
 					return;
 				}
 
 				if (IsOnline == false)
 				{
-					Manager.Windows.ShowExecutingCommandInOfflineModeMessage();
+					AppManager.Windows.ShowExecutingCommandInOfflineModeMessage();
 				}
 
 				if (CommonIO.IsFileMLFile(filePath))
 				{
-					Manager.Windows.OpenFile(filePath);
+					AppManager.Windows.OpenFile(filePath);
 				}
 				else
 				{
@@ -1961,11 +1962,11 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 						{
 							CommonIO.CreateEmptyFile(writeFilePath + ".workfile");
 						}
-						Manager.Windows.OpenFile(writeFilePath);
+						AppManager.Windows.OpenFile(writeFilePath);
 					}
 					else
 					{
-						Manager.Windows.OpenFileAsReadOnly(filePath);
+						AppManager.Windows.OpenFileAsReadOnly(filePath);
 					}
 				}
 			}
@@ -2007,11 +2008,11 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			{
 				if(item.IsFile)
 				{
-					Manager.Windows.ShowCannotRenameFileDueToFileBeingOpenedWarningMessage();
+					AppManager.Windows.ShowCannotRenameFileDueToFileBeingOpenedWarningMessage();
 				}
 				else
 				{
-					Manager.Windows.ShowCannotRenameFolderWarningMessage();
+					AppManager.Windows.ShowCannotRenameFolderWarningMessage();
 				}
 				return;
 			}
@@ -2049,19 +2050,19 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 			{
 				if (item.IsFile)
 				{
-					Manager.Windows.ShowCannotRenameFileDueToFileBeingOpenedWarningMessage();
+					AppManager.Windows.ShowCannotRenameFileDueToFileBeingOpenedWarningMessage();
 				}
 				else
 				{
-					Manager.Windows.ShowCannotRenameFolderWarningMessage();
+					AppManager.Windows.ShowCannotRenameFolderWarningMessage();
 				}
 				return;
 			}
 
-			if (Manager.Windows.CanDoRename(item, newDisplayName))
+			if (AppManager.Windows.CanDoRename(item, newDisplayName))
 			{
 				string newParentDir;
-				Manager.Windows.RenameItem(item, newDisplayName, out newParentDir);
+				AppManager.Windows.RenameItem(item, newDisplayName, out newParentDir);
 				// The relative path is taken after RenameItem. Its folder is synced, and when the
 				// item moved to another parent, that parent is synced too.
 				var path = CommonIO.GetRelativePath(item.BreadcrumbPath);
@@ -2097,22 +2098,22 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 					var selectedItems = new List<DirectoryInfo>();
 					foreach (var i in directory)
 					{
-						if (i.FullName.StartsWith(Manager.Windows.PublicFolderPath) && !PublicFolderSyncItemSettings.CanBrowse)
+						if (i.FullName.StartsWith(AppManager.Windows.PublicFolderPath) && !PublicFolderSyncItemSettings.CanBrowse)
 						{
 							// this is in "Public" folder, skip
 							continue;
 						}
-						if (i.FullName.StartsWith(Manager.Windows.DesignFolderPath) && !DesignFolderSyncItemSettings.CanBrowse)
+						if (i.FullName.StartsWith(AppManager.Windows.DesignFolderPath) && !DesignFolderSyncItemSettings.CanBrowse)
 						{
 							// this is in "Design" folder, skip
 							continue;
 						}
-						if (i.FullName.StartsWith(Manager.Windows.HistoriesFolderPath) && !HistoriesFolderSyncItemSettings.CanBrowse)
+						if (i.FullName.StartsWith(AppManager.Windows.HistoriesFolderPath) && !HistoriesFolderSyncItemSettings.CanBrowse)
 						{
 							// this is in "Histories" folder, skip
 							continue;
 						}
-						if (i.FullName.StartsWith(Manager.Windows.ConfigFolderPath) && !ConfigFolderSyncItemSettings.CanBrowse)
+						if (i.FullName.StartsWith(AppManager.Windows.ConfigFolderPath) && !ConfigFolderSyncItemSettings.CanBrowse)
 						{
 							// this is in "Config" folder, skip
 							continue;
@@ -2138,25 +2139,25 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 		{
 			// When the window was launched for a specific path, only that path and its subfolders
 			// can be browsed. If a file name was also given, the file's folder is used.
-			if (Manager.Windows.WindowLaunchArgs == null)
+			if (AppManager.Windows.WindowLaunchArgs == null)
 			{
 				return true;
 			}
 
-			var args = Manager.Windows.WindowLaunchArgs;
+			var args = AppManager.Windows.WindowLaunchArgs;
 			if(!string.IsNullOrWhiteSpace(args.SpecifiedPath))
 			{
 				string processedSpecifiedPath;
 				if(!string.IsNullOrWhiteSpace(args.SpecifiedFileName))
 				{
 					processedSpecifiedPath = args.SpecifiedPath.Replace('/', '\\').TrimStart('\\');
-					processedSpecifiedPath = Path.Combine(Manager.App.CacheRootPath, processedSpecifiedPath);
+					processedSpecifiedPath = Path.Combine(AppManager.App.CacheRootPath, processedSpecifiedPath);
 					processedSpecifiedPath = Path.GetDirectoryName(processedSpecifiedPath);
 				}
 				else
 				{
 					processedSpecifiedPath = args.SpecifiedPath.Replace('/', '\\').TrimStart('\\');
-					processedSpecifiedPath = Path.Combine(Manager.App.CacheRootPath, processedSpecifiedPath);
+					processedSpecifiedPath = Path.Combine(AppManager.App.CacheRootPath, processedSpecifiedPath);
 				}
 
 				return fullPath.StartsWith(processedSpecifiedPath, StringComparison.InvariantCultureIgnoreCase);
@@ -2297,7 +2298,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 				if (disableOfflineAccess)
 				{
-					Manager.Windows.ShowOfflineUnavailableWarningMessage();
+					AppManager.Windows.ShowOfflineUnavailableWarningMessage();
 					return false;
 				}
 				else

@@ -15,6 +15,7 @@ using TELRIVIA.MLV5.Controls;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -700,7 +701,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
             }
 
             Dialogs.Properties window = new Dialogs.Properties { DataContext = selectedItem, IsAdminMode = ViewModel.IsAdminMode };
-            if (window.ShowDialog(AppManager.App.MainWindow) == EnumResult.Success)
+            if (window.ShowDialog(AppManager.App.MainWindow) == EnumResult.OK)
             {
                 if (!string.Equals(window.DisplayName, selectedItem.DisplayName, StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -745,7 +746,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
             newFolderPath = string.Empty;
 
             CreateNewFolder dialog = new CreateNewFolder();
-            if (dialog.ShowDialog() == EnumResult.Success)
+            if (dialog.ShowDialog() == EnumResult.OK)
             {
                 string newFolderDummyFile = Path.Combine(currentDirectory, dialog.NewFolderName);
                 string newFolderFullPath = GetFullPath(newFolderDummyFile);
@@ -2129,15 +2130,15 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
                     string thresholdTime = string.Empty;
                     switch (fileSyncLatestThreshold)
                     {
-                        case FileSyncLatestThreshold.ThresholdOne:
+                        case FileSyncLatestThreshold.One:
                             thresholdLessThanTime = optionView.ThresholdOneTimeUnit == EnumThresholdViewTimeUnit.Minutes ? thresholdTimeUnitMinutes : thresholdTimeUnitHours;
                             thresholdTime = optionView.ThresholdOneTimeValue.ToString();
                             break;
-                        case FileSyncLatestThreshold.ThresholdTwo:
+                        case FileSyncLatestThreshold.Two:
                             thresholdLessThanTime = optionView.ThresholdTwoTimeUnit == EnumThresholdViewTimeUnit.Minutes ? thresholdTimeUnitMinutes : thresholdTimeUnitHours;
                             thresholdTime = optionView.ThresholdTwoTimeValue.ToString();
                             break;
-                        case FileSyncLatestThreshold.ThresholdThree:
+                        case FileSyncLatestThreshold.Three:
                             thresholdLessThanTime = optionView.ThresholdThreeTimeUnit == EnumThresholdViewTimeUnit.Minutes ? thresholdTimeUnitMinutes : thresholdTimeUnitHours;
                             thresholdTime = optionView.ThresholdThreeTimeValue.ToString();
                             break;
@@ -2693,7 +2694,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
         {
             EnableAdminMode window = new EnableAdminMode();
             var result = window.ShowDialog();
-            return result == EnumResult.Success;
+            return result == EnumResult.OK;
         }
         #endregion
 
@@ -2790,7 +2791,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
                         try
                         {
                             // An item that fails to build is silently left out of the list.
-                            FileViewModel newItem = FileViewModel.Create(file, FileType.File, fileSyncStatus, serviceSyncLog, skipQueryFileAttributes: skipQueryFileAttributes);
+                            FileViewModel newItem = FileViewModel.Create(file, FileType.File, fileSyncStatus, serviceSyncLog, isSkipQueryFileAttributes: skipQueryFileAttributes);
                             fileItems.Add(newItem);
                         }
                         catch (Exception)
@@ -2802,6 +2803,40 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
             }
 
             return fileItems;
+        }
+
+        /// <summary>
+        /// The main window's listing of a cache folder: its subfolders (hidden and system folders
+        /// left out, .data folders only with hidden files shown), then its files (GetFiles, backup
+        /// files only with hidden files shown), ordered by the view's sort property and direction.
+        /// </summary>
+        public List<FileViewModel> GetDirectoryItems(DirectoryInfo directoryInfo, bool showHiddenFiles, string sortByPropertyName, ListSortDirection sortDirection, bool skipQueryFileAttributes = false)
+        {
+            List<FileViewModel> items = new List<FileViewModel>();
+            if (!directoryInfo.Exists)
+            {
+                return items;
+            }
+
+            ServiceSyncLog serviceSyncLog = this.ServiceSyncLog;
+            foreach (DirectoryInfo folder in directoryInfo.EnumerateDirectories().Where(d => (d.Attributes & (FileAttributes.Hidden | FileAttributes.System)) == 0))
+            {
+                if (CommonIO.IsDataFolder(folder.FullName) && !showHiddenFiles)
+                {
+                    continue;
+                }
+                items.Add(FileViewModel.Create(folder.FullName, FileType.Folder, this.GetItemSyncStatus(folder.FullName), serviceSyncLog, isSkipQueryFileAttributes: skipQueryFileAttributes));
+            }
+            items.AddRange(this.GetFiles(directoryInfo, skipQueryFileAttributes: skipQueryFileAttributes).Where(f => showHiddenFiles || !CommonIO.IsFileBackupFile(f.BreadcrumbPath)));
+
+            PropertyDescriptor sortProperty = string.IsNullOrWhiteSpace(sortByPropertyName) ? null : TypeDescriptor.GetProperties(typeof(FileViewModel)).Find(sortByPropertyName, false);
+            if (sortProperty == null)
+            {
+                return items;
+            }
+            return (sortDirection == ListSortDirection.Ascending
+                ? items.OrderBy(i => sortProperty.GetValue(i))
+                : items.OrderByDescending(i => sortProperty.GetValue(i))).ToList();
         }
 
         public FileSyncStatus GetItemSyncStatus(string name)

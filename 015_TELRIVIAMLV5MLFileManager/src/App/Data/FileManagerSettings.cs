@@ -112,9 +112,9 @@ namespace TELRIVIA.MLV5.MLFileManager.App.Data
             // cannot tell that nothing was written.
             if (CommonIO.IsFileLocked(new FileInfo(FilePath))) return;
 
-            // Any result other than SUCCESS becomes an IOException carrying the library's error
+            // Any result other than OK becomes an IOException carrying the library's error
             // text.
-            if (Common.File.Library.SaveFile(FilePath, this, out string error, System.IO.FileShare.ReadWrite) != Common.File.EnumSaveResult.SUCCESS)
+            if (Common.File.Library.SaveFile(FilePath, this, out string error, System.IO.FileShare.ReadWrite) != Common.File.EnumSaveResult.OK)
                 throw new System.IO.IOException(error);
         }
         /// <summary>

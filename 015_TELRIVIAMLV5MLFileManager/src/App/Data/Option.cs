@@ -72,7 +72,7 @@ namespace TELRIVIA.MLV5.MLFileManager.App.Data
             /// <summary>
             /// 阀门阀值3 时间单位
             /// </summary>
-            public EnumThresholdViewTimeUnit ThresholdThreeTimeUnit { get; set; } = EnumThresholdViewTimeUnit.Hour; // 小时
+            public EnumThresholdViewTimeUnit ThresholdThreeTimeUnit { get; set; } = EnumThresholdViewTimeUnit.Hours; // 小时
 
             #endregion
 
@@ -89,9 +89,9 @@ namespace TELRIVIA.MLV5.MLFileManager.App.Data
                 // Only Hour is scaled, to minutes; every other unit is compared as a raw number.
                 // For example, with defaults of 1, 60 and 24 hours, the values become 1, 60 and
                 // 1440, which passes the check.
-                if (ThresholdOneTimeUnit == EnumThresholdViewTimeUnit.Hour) x *= 60;
-                if (ThresholdTwoTimeUnit == EnumThresholdViewTimeUnit.Hour) y *= 60;
-                if (ThresholdThreeTimeUnit == EnumThresholdViewTimeUnit.Hour) z *= 60;
+                if (ThresholdOneTimeUnit == EnumThresholdViewTimeUnit.Hours) x *= 60;
+                if (ThresholdTwoTimeUnit == EnumThresholdViewTimeUnit.Hours) y *= 60;
+                if (ThresholdThreeTimeUnit == EnumThresholdViewTimeUnit.Hours) z *= 60;
                 // The thresholds must strictly increase from one to three; equal values fail the
                 // check.
                 return (z > y && y > x);

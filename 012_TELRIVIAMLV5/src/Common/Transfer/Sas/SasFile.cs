@@ -49,6 +49,10 @@ namespace TELRIVIA.MLV5.Common.Transfer.Sas
         public string[] DeliveryGroupId { get; set; } = new string[0];
 
         [DataMember]
+        [JsonProperty("registered_at")]
+        public DateTime? RegisteredAt { get; set; }
+
+        [DataMember]
         [JsonProperty("updated_at")]
         public DateTime? UpdateAt { get; set; }
 

@@ -7,6 +7,7 @@ using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Controls;
+using AppManager = TELRIVIA.MLV5.MLFileManager.Manager;
 
 namespace TELRIVIA.MLV5.MLFileManager.Windows.UI.Dialog
 {
@@ -42,7 +43,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows.UI.Dialog
             HelpId = HelpAnchor.MLFileManager_Windows_Dialog_SyncPendingList.ToString();
 
             // 同期待ちファイルのリストを取得
-            var fileList = Manager.Windows.ViewModel.PendingFileList;
+            var fileList = AppManager.Windows.ViewModel.PendingFileList;
 
             // グリッド用リスト
             var list = new List<SyncPendingItemViewModel>();
@@ -69,7 +70,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows.UI.Dialog
                     continue;
                 }
 
-                var relativePath = CommonIO.GetRelativePath(file, Manager.App.CachePendingPath).Replace('\\', '/');
+                var relativePath = CommonIO.GetRelativePath(file, AppManager.App.CachePendingPath).Replace('\\', '/');
 
                 list.Add(new SyncPendingItemViewModel()
                 {
@@ -106,7 +107,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows.UI.Dialog
             try
             {
                 // ヘルプを表示する
-                Manager.App.ShowHelp(HelpId);
+                AppManager.App.ShowHelp(HelpId);
             }
             catch (Exception ex)
             {

@@ -93,17 +93,17 @@ namespace TELRIVIA.MLV5.MLFileManager.App.UI.Dialog.OptionPages
 
             // Hours are scaled to minutes before any comparison so that mixed units can be ranked.
             // This reads the unit stored in MyData, not the combo box's current text.
-            if (MyData.ThresholdOneTimeUnit == EnumThresholdViewTimeUnit.Hour)
+            if (MyData.ThresholdOneTimeUnit == EnumThresholdViewTimeUnit.Hours)
             {
                 nFirstThresholdValue = nFirstThresholdValue * 60; 
             }
 
-            if (MyData.ThresholdTwoTimeUnit == EnumThresholdViewTimeUnit.Hour)
+            if (MyData.ThresholdTwoTimeUnit == EnumThresholdViewTimeUnit.Hours)
             {
                 nSecondThresholdValue = nSecondThresholdValue * 60; 
             }
 
-            if (MyData.ThresholdThreeTimeUnit == EnumThresholdViewTimeUnit.Hour)
+            if (MyData.ThresholdThreeTimeUnit == EnumThresholdViewTimeUnit.Hours)
             {
                 nThirdThresholdValue = nThirdThresholdValue * 60;
             }
@@ -137,17 +137,17 @@ namespace TELRIVIA.MLV5.MLFileManager.App.UI.Dialog.OptionPages
             int.TryParse(e.Value.ToString(), out nSecondThresholdValue);
             int.TryParse(sebThresholdThree.Text, out nThirdThresholdValue);
 
-            if (MyData.ThresholdOneTimeUnit == EnumThresholdViewTimeUnit.Hour)
+            if (MyData.ThresholdOneTimeUnit == EnumThresholdViewTimeUnit.Hours)
             {
                 nFirstThresholdValue = nFirstThresholdValue * 60;
             }
 
-            if (MyData.ThresholdTwoTimeUnit == EnumThresholdViewTimeUnit.Hour)
+            if (MyData.ThresholdTwoTimeUnit == EnumThresholdViewTimeUnit.Hours)
             {
                 nSecondThresholdValue = nSecondThresholdValue * 60;
             }
 
-            if (MyData.ThresholdThreeTimeUnit == EnumThresholdViewTimeUnit.Hour)
+            if (MyData.ThresholdThreeTimeUnit == EnumThresholdViewTimeUnit.Hours)
             {
                 nThirdThresholdValue = nThirdThresholdValue * 60;
             }
@@ -177,17 +177,17 @@ namespace TELRIVIA.MLV5.MLFileManager.App.UI.Dialog.OptionPages
             int.TryParse(sebThresholdTwo.Text, out nSecondThresholdValue);
             int.TryParse(e.Value.ToString(), out nThirdThresholdValue);
 
-            if (MyData.ThresholdOneTimeUnit == EnumThresholdViewTimeUnit.Hour)
+            if (MyData.ThresholdOneTimeUnit == EnumThresholdViewTimeUnit.Hours)
             {
                 nFirstThresholdValue = nFirstThresholdValue * 60;
             }
 
-            if (MyData.ThresholdTwoTimeUnit == EnumThresholdViewTimeUnit.Hour)
+            if (MyData.ThresholdTwoTimeUnit == EnumThresholdViewTimeUnit.Hours)
             {
                 nSecondThresholdValue = nSecondThresholdValue * 60;
             }
 
-            if (MyData.ThresholdThreeTimeUnit == EnumThresholdViewTimeUnit.Hour)
+            if (MyData.ThresholdThreeTimeUnit == EnumThresholdViewTimeUnit.Hours)
             {
                 nThirdThresholdValue = nThirdThresholdValue * 60;
             }
@@ -211,7 +211,7 @@ namespace TELRIVIA.MLV5.MLFileManager.App.UI.Dialog.OptionPages
             int nHighSecondTimeUnit = 60;
             int nHighHourTimeUnit = 24;
 
-            if (MyData.ThresholdOneTimeUnit == EnumThresholdViewTimeUnit.Minute)
+            if (MyData.ThresholdOneTimeUnit == EnumThresholdViewTimeUnit.Minutes)
             {
                 sebThresholdOne.MinValue = nLowSecondTimeUnit;
                 sebThresholdOne.MaxValue = nHighSecondTimeUnit;
@@ -237,7 +237,7 @@ namespace TELRIVIA.MLV5.MLFileManager.App.UI.Dialog.OptionPages
             int nHighSecondTimeUnit = 60;
             int nHighHourTimeUnit = 24;
 
-            if (MyData.ThresholdTwoTimeUnit == EnumThresholdViewTimeUnit.Minute)
+            if (MyData.ThresholdTwoTimeUnit == EnumThresholdViewTimeUnit.Minutes)
             {
                 sebThresholdTwo.MinValue = nLowSecondTimeUnit;
                 sebThresholdTwo.MaxValue = nHighSecondTimeUnit;
@@ -260,7 +260,7 @@ namespace TELRIVIA.MLV5.MLFileManager.App.UI.Dialog.OptionPages
             int nHighSecondTimeUnit = 60;
             int nHighHourTimeUnit = 24;
 
-            if (MyData.ThresholdThreeTimeUnit == EnumThresholdViewTimeUnit.Minute)
+            if (MyData.ThresholdThreeTimeUnit == EnumThresholdViewTimeUnit.Minutes)
             {
                 sebThresholdThree.MinValue = nLowSecondTimeUnit;
                 sebThresholdThree.MaxValue = nHighSecondTimeUnit;
