@@ -39,7 +39,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
                         continue;
                     }
                     launchArgs.SpecifiedPath = path;
-                    if (!Directory.Exists(Path.Combine(cacheRootPath, path.Replace('/', '\\'))))
+                    if (!Directory.Exists(Path.Combine(cacheRootPath, path.Replace('/', Path.DirectorySeparatorChar))))
                     {
                         launchArgs.SpecifiedFileName = path.Split('/').Last();
                     }
