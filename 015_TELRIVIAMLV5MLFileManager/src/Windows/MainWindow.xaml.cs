@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -64,6 +65,11 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
             if (forceSyncronize)
             {
                 ViewModel.IsOnline = AppManager.Windows.IsOnline();
+                // IsOnline gives null when the service cannot be reached at all
+                if (ViewModel.IsOnline == null)
+                {
+                    AppManager.App.ShowServiceStoppedMessageBox();
+                }
                 ViewModel.IsSyncing = true;
                 Task.Run(() =>
                 {
@@ -236,6 +242,33 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
             }
         }
 
+        /// <summary>一覧から引いてきた項目を、落としたフォルダーへ移し、元と先のフォルダーを同期する</summary>
+        private async void trvFolders_Drop(object sender, DragEventArgs e)
+        {
+            List<FileViewModel> items = e.Data.GetData(typeof(List<FileViewModel>)) as List<FileViewModel>;
+            DependencyObject element = e.OriginalSource as DependencyObject;
+            while (element != null && !(element is TreeViewItem))
+            {
+                element = System.Windows.Media.VisualTreeHelper.GetParent(element);
+            }
+            DirectoryInfo target = (element as TreeViewItem)?.Tag as DirectoryInfo;
+            if (items == null || target == null)
+            {
+                return;
+            }
+            foreach (FileViewModel item in items)
+            {
+                string sourceFolder = Path.GetDirectoryName(item.BreadcrumbPath);
+                string parentDir, resultFileNameFullPath;
+                if (AppManager.Windows.MoveItemsByDragDrop(item.BreadcrumbPath, target.FullName, out parentDir, out resultFileNameFullPath))
+                {
+                    await ViewModel.SyncDirectoryAsync(sourceFolder, onlySyncSpecifiedRelativePath: true);
+                    await ViewModel.SyncDirectoryAsync(string.IsNullOrWhiteSpace(resultFileNameFullPath) ? target.FullName : resultFileNameFullPath, onlySyncSpecifiedRelativePath: true);
+                }
+            }
+            RefreshCurrentDirectory();
+        }
+
         private void trvFolders_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
             DirectoryInfo directory = (e.NewValue as TreeViewItem)?.Tag as DirectoryInfo;
@@ -252,6 +285,43 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
             if (ViewModel.OpenCommand.CanExecute(null))
             {
                 ViewModel.OpenCommand.Execute(null);
+            }
+        }
+
+        private Point _dragStart;
+
+        private void grdFiles_PreviewMouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            _dragStart = e.GetPosition(grdFiles);
+        }
+
+        /// <summary>選んだ項目を引く(移動は切り取りと同じく、切り取れるときだけ)</summary>
+        private void grdFiles_PreviewMouseMove(object sender, System.Windows.Input.MouseEventArgs e)
+        {
+            Vector moved = e.GetPosition(grdFiles) - _dragStart;
+            if (e.LeftButton != System.Windows.Input.MouseButtonState.Pressed
+                || (Math.Abs(moved.X) < SystemParameters.MinimumHorizontalDragDistance && Math.Abs(moved.Y) < SystemParameters.MinimumVerticalDragDistance)
+                || !ViewModel.CutCommand.CanExecute(null))
+            {
+                return;
+            }
+            List<FileViewModel> items = ViewModel.GetSelectedFileViewModels(grdFiles);
+            if (items.Any())
+            {
+                DragDrop.DoDragDrop(grdFiles, new DataObject(typeof(List<FileViewModel>), items), DragDropEffects.Move);
+            }
+        }
+
+        /// <summary>ほかのフォルダーから引いてきた項目を、今のフォルダーへ移す</summary>
+        private void grdFiles_Drop(object sender, DragEventArgs e)
+        {
+            List<FileViewModel> items = e.Data.GetData(typeof(List<FileViewModel>)) as List<FileViewModel>;
+            string currentFolder = AppManager.Windows.GetFullPath(ViewModel.SelectedItemPath);
+            if (items != null && !ViewModel.IsSearchView
+                && items.Any(i => !string.Equals(Path.GetDirectoryName(i.BreadcrumbPath), currentFolder, StringComparison.InvariantCultureIgnoreCase))
+                && ViewModel.MoveItemCommand.CanExecute(items))
+            {
+                ViewModel.MoveItemCommand.Execute(items);
             }
         }
 
