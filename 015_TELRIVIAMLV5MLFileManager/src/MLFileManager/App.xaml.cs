@@ -159,7 +159,7 @@ namespace MLFileManager
                     {
                         sFolder = Path.GetDirectoryName(sFolder);
                     }
-                    Manager.App.FileManagerSettings.LastAccessedPath = Path.Combine("\\" + FileManagerSettings.Home, sFolder);
+                    Manager.App.FileManagerSettings.LastAccessedPath = Path.Combine(FileManagerSettings.Home, sFolder);
                 }
 
                 // メインウィンドウ
