@@ -8,7 +8,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
     using TELRIVIA.MLV5.Common.File.Data;
     using TELRIVIA.MLV5.Common.Input;
     using TELRIVIA.MLV5.Common.Input.Data;
-    using TELRIVIA.MLV5.Common.Management.Data;
+    using ManagerBase = TELRIVIA.MLV5.Common.Input.ManagerBase;
     using TELRIVIA.MLV5.Common.MLFileManager;
     using TELRIVIA.MLV5.Common.Sort.Data;
     using TELRIVIA.MLV5.Controls;
@@ -28,6 +28,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
     using DesignLibrary = TELRIVIA.MLV5.Common.Design.Library;
     using FileLibrary = TELRIVIA.MLV5.Common.File.Library;
     using InputLibrary = TELRIVIA.MLV5.Common.Input.Library;
+    using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
 
     /// <summary>
     /// レイアウトリストを管理する
@@ -253,7 +254,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
             FileStream oGlobalStream = null;
             bool bCloseGlobalStream = true;
 
-            OpenEditModeError eEditModeError = OpenEditModeError.None;
+            OpenEditModeError eEditModeError = OpenEditModeError.OK;
 
             try
             {
@@ -301,7 +302,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
                 // For this device type, a printer entry is registered when the layout's default
                 // printer is unknown. It is built from the sheet size converted to dots at the
                 // layout's dots-per-mm.
-                if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.Printer3)
+                if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
                 {
                     // プリンタードライバーが未インストールならインストールする
                     if (MLPrint.Manager.Printer.Printers.PrinterInfo(oMLFile.DefaultPrinter) == null)
@@ -328,7 +329,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
                     }
 
                     // グローバルファイルじゃないなら終了
-                    if (oGlobalInformationMLFile.FileType != EnumFileType.GlobalInformation)
+                    if (oGlobalInformationMLFile.FileType != EnumFileType.Global)
                     {
                         MessageBoxBase.ShowErrorLevelMessage(base.GetString(Const.ResourceKeys.MessageBoxText.E_GlobalMismatch, sGlobalInformationFile), MessageBoxButton.OK, null, "#AppName#");
                         return (EnumResult.Error);
@@ -354,7 +355,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
                 if (eResult == EnumResult.Success)
                 {
                     #region プリンターの場合はプリンタ情報のプリントチケットへ反映
-                    if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.Printer3)
+                    if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
                     {
                         // The new print ticket goes into the currently open file's sort settings.
                         // The entry is matched by layout path, and nothing is changed when no
@@ -428,7 +429,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
                                     Task.Run(() =>
                                     {
                                         // ファイルをサーバーにアップロード
-                                        SasIO.SyncItem(oGlobalStream.Name, EnumSyncType.BACKGROUND);
+                                        SasIO.SyncItem(oGlobalStream.Name, EnumSyncType.Upload);
                                     });
                                 }
                                 catch (Exception)

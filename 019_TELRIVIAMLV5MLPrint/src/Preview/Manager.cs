@@ -6,18 +6,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
-using TELRIVIA.Resources.ML;
 
 using TELRIVIA.MLV5.Common.App;
-using TELRIVIA.MLV5.Common.App.ExcelSpecification;
+using static TELRIVIA.MLV5.Common.App.ExcelSpecification;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.Common.Drawing;
-using TELRIVIA.MLV5.Common.Drawing.ObjectData;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.IO;
 using TELRIVIA.MLV5.Common.Preview;
 using TELRIVIA.MLV5.Common.Preview.UI.View;
 using TELRIVIA.MLV5.Common.Print;
@@ -26,21 +22,19 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Windows;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPrint.App;
-using TELRIVIA.MLV5.MLPrint.Architecture;
 using TELRIVIA.MLV5.MLPrint.Error;
 using TELRIVIA.MLV5.MLPrint.File;
 using TELRIVIA.MLV5.MLPrint.Input;
 using TELRIVIA.MLV5.MLPrint.Log;
-using TELRIVIA.MLV5.MLPrint.Option;
-using TELRIVIA.MLV5.MLPrint.Option.UI.Window;
 using TELRIVIA.MLV5.MLPrint.Preview.UI.View;
 using TELRIVIA.MLV5.MLPrint.Printer;
 using TELRIVIA.MLV5.MLPrint.Print;
 using TELRIVIA.MLV5.MLPrint.Print.Data;
-using TELRIVIA.MLV5.MLPrint.Print.Layout;
-using TELRIVIA.MLV5.MLPrint.Print.MultiSort;
 using TELRIVIA.MLV5.MLPrint.Print.UI.Dialog;
 using TELRIVIA.MLV5.MLPrint.Windows;
+using EnumOperationMode = TELRIVIA.MLV5.MLPrint.App.EnumOperationMode;
+using ManagerBase = TELRIVIA.MLV5.Common.Preview.ManagerBase;
+using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
 
 namespace TELRIVIA.MLV5.MLPrint.Preview
 {
@@ -117,7 +111,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                     MLPrint.Manager.Window.MainViewModel.HomeCommand.PrintImageCommand == null) return;
 
                 MLPrint.Manager.Window.MainViewModel.HomeCommand.PrintImageCommand.UpdateCanExecute();
-                MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.PrintImage, this.PrintImageCanExecute());
+                MLPrint.Manager.Window.RefreshCanExecute(EnumKeyOperation.ImagePrint, this.PrintImageCanExecute());
             }
         }
         #endregion
@@ -167,9 +161,9 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
         /// <returns>処理結果</returns>
         public EnumResult ChangePreviewType()
         {
-            EnumPreviewType ePreviewType = EnumPreviewType.Layout;
-            if (MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.Sort || MLPrint.Manager.File.FileType == EnumFileType.Data)
-                ePreviewType = EnumPreviewType.Sort;
+            EnumPreviewType ePreviewType = EnumPreviewType.RealTime;
+            if (MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.Manual || MLPrint.Manager.File.FileType == EnumFileType.Sort)
+                ePreviewType = EnumPreviewType.Manual;
             // With no view model, as when the UI elements were never created, the type is not
             // changed and Success is returned.
             if (this.ViewModel == null) return EnumResult.Success;
@@ -182,7 +176,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 MLPrint.Manager.Window.MainViewModel.HomeCommand.PreviewCommand.UpdateCanExecute();
                 MLPrint.Manager.Window.MainViewModel.HomeCommand.PreviewRealtimeOpenPageCommand.UpdateCanExecute();
             }
-            if (this.ViewModel.PreviewType == EnumPreviewType.Layout && !this.ViewModel.IsRealtimeOpenPage)
+            if (this.ViewModel.PreviewType == EnumPreviewType.RealTime && !this.ViewModel.IsRealtimeOpenPage)
                 this.PreviewView.Refresh(true);
             return EnumResult.Success;
         }
@@ -215,7 +209,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                     throw new NotImplementedException();
                 case EnumOperationMode.PrintLayout:
                     // ホーム呼出のプレビュー操作はリアルタイム開を使用する
-                    if (MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.Layout)
+                    if (MLPrint.Manager.App.OptionData.PrintSettings.PreviewType == EnumPreviewType.RealTime)
                         /*レイアウトプレビュー*/
                         return MLPrint.Manager.Preview.PreviewRealtimeOpenClosePage();
                     else
@@ -247,7 +241,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             {
                 // For cloud printing, a trial edition is warned but may still continue. An edition
                 // that is neither trial nor print-operate is refused.
-                if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.Cloud)
+                if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.CloudPrinter)
                 {
                     if (AuthenticateBase.IsTrialEdition(eOperateEdition))
                     {
@@ -332,7 +326,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                     // The DataContext is detached even when the dialog is cancelled, so the shared
                     // dialog instance does not keep this parameter object.
                     TELRIVIA.MLV5.MLPrint.Print.UI.Dialog.PrintLayout.GetInstance().DataContext = null;
-                    MLPrint.Manager.Printer.EnablePrinterDriver = (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.Print);
+                    MLPrint.Manager.Printer.EnablePrinterDriver = (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter);
                 }
             }
 
@@ -347,7 +341,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             PrintTargetInfo oPrintTargetInfo;
             InputData.InputCheckErrorData oInputCheckError;
             // The false passed last here differs from the true passed by OnExecuteRealtimePreview.
-            if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oPrintLayoutParam, out oPrintTargetInfo, out sError, out oInputCheckError, false) != EnumResult.Success)
+            if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oPrintLayoutParam, out oPrintTargetInfo, out sError, out oInputCheckError, false) != EnumGetPrintTragetResult.OK)
             {
                 MessageBoxBase.ShowWarnningLevelMessage(sError, MessageBoxButton.OK, default(MessageBoxResult?), "#AppName#");
                 MLPrint.Manager.Input.DoInputCheckError(sInputData, oInputCheckError);
@@ -473,7 +467,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             InputData.InputCheckErrorData oInputCheckError;
             // The sort overload of GetPrintTraget is called without the final flag that the layout
             // path passes.
-            if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oSelectSortDataParam, out oPrintTargetInfo, out sError, out oInputCheckError) != EnumResult.Success)
+            if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oSelectSortDataParam, out oPrintTargetInfo, out sError, out oInputCheckError) != EnumGetPrintTragetResult.OK)
             {
                 MessageBoxBase.ShowWarnningLevelMessage(sError, MessageBoxButton.OK, default(MessageBoxResult?), "#AppName#");
                 MLPrint.Manager.Input.DoInputCheckError(sInputData, oInputCheckError);
@@ -537,7 +531,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             //ライセンス認証の判定
             if (MLPrint.Manager.App.IsOnlineLicense && !MLPrint.Manager.App.IsStartTrial)
             {
-                if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.Cloud)
+                if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.CloudPrinter)
                 {
                     if (AuthenticateBase.IsTrialEdition(eOperateEdition))
                     {
@@ -580,7 +574,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             bool bIsTrial = MLPrint.Manager.App.IsTrialEdition;
             // Printer output can skip the trial marking when the app says to ignore the trial
             // edition.
-            if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.Printer && MLPrint.Manager.App.IsIgnoreTrialEdition) bIsTrial = false;
+            if (MLPrint.Manager.File.MLFile.PrintDestination == EnumPrintDestination.LocalPrinter && MLPrint.Manager.App.IsIgnoreTrialEdition) bIsTrial = false;
 
             if (MLPrint.Manager.App.OperationMode == EnumOperationMode.PrintLayout)
             {
@@ -603,7 +597,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
 
                 // The whole data set is previewed, page by page, with no print-layout dialog.
                 oPrintLayoutParam.PrintDataType = EnumPrintDataType.All;
-                oPrintLayoutParam.PrintDataUnit = EnumPrintDataUnit.Page;
+                oPrintLayoutParam.PrintDataUnit = EnumPrintDataUnit.PageRange;
 
                 DateTime dBaseDate, dTargetDate;
                 MLPrint.Manager.Date.GetDateTimeForBaseDateAndNow(out dBaseDate, out dTargetDate);
@@ -614,7 +608,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 }
                 PrintTargetInfo oPrintTargetInfo;
                 InputData.InputCheckErrorData oInputCheckError;
-                if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oPrintLayoutParam, out oPrintTargetInfo, out sError, out oInputCheckError, false) != EnumResult.Success)
+                if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oPrintLayoutParam, out oPrintTargetInfo, out sError, out oInputCheckError, false) != EnumGetPrintTragetResult.OK)
                 {
                     // A failed target lookup with no input-check error returns false silently,
                     // apart from sError.
@@ -641,10 +635,10 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 }
 
                 this.UpdatePrintStatus(true);
-                MLPrint.Manager.Printer.EnablePrinterDriver = (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.Print);
+                MLPrint.Manager.Printer.EnablePrinterDriver = (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter);
 
                 //プリンタードライバー名が無い場合の処理
-                if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.Stamp && MLPrint.Manager.Printer.Printers.PrinterInfo(MLPrint.Manager.File.MLFile.DefaultPrinter) == null)
+                if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter && MLPrint.Manager.Printer.Printers.PrinterInfo(MLPrint.Manager.File.MLFile.DefaultPrinter) == null)
                 {
                     if (!MLPrint.Manager.Printer.HasEnablePrinterDriver(MLPrint.Manager.File.MLFile.DesignSettings.ColorPrinterSettings.DriverName)) return false;
                     IntSize szPrintPaper = new IntSize
@@ -658,7 +652,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 try
                 {
                     string sPrinterName;
-                    if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.Print)
+                    if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                         sPrinterName = MLPrint.Manager.File.MLFile.DesignSettings.PrinterModel;
                     else
                         sPrinterName = MLPrint.Manager.File.MLFile.DefaultPrinter;
@@ -672,7 +666,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                     MLFileSettings mlFileSettings = null;
                     // Only files of format V1_3 or later can keep printing info in a separate
                     // settings file.
-                    if (MLPrint.Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.V1_3))
+                    if (MLPrint.Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6))
                     {
                         isDetach = MLPrint.Manager.File.MLFile.InputSettings.PrintOperationSettings.PrintSettings.DetachPrintingInfo;
                         if (isDetach) mlFileSettings = MLPrint.Manager.File.MLFileSettings;
@@ -741,7 +735,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                          iTotalPageNumber, iRowValueCount, oVisibleRowNumbers);
 
                 oSelectSortDataParam.PrintDataType = EnumPrintDataType.All;
-                oSelectSortDataParam.PrintDataUnit = EnumPrintDataUnit.Page;
+                oSelectSortDataParam.PrintDataUnit = EnumPrintDataUnit.PageRange;
 
                 DateTime dBaseDate, dTargetDate;
                 MLPrint.Manager.Date.GetDateTimeForBaseDateAndNow(out dBaseDate, out dTargetDate);
@@ -754,7 +748,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 InputData.InputCheckErrorData oInputCheckError;
                 // A failed sort-target lookup returns false with only sError set. No input-check
                 // dialog is shown here.
-                if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oSelectSortDataParam, out oPrintTargetInfo, out sError, out oInputCheckError) != EnumResult.Success)
+                if (MLPrint.Manager.Print.GetPrintTraget(sInputData, oSelectSortDataParam, out oPrintTargetInfo, out sError, out oInputCheckError) != EnumGetPrintTragetResult.OK)
                     return false;
 
                 if (oPrintTargetInfo.TotalPrintNumber <= 0)
@@ -794,7 +788,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                         "",
                         "",
                         -1,
-                        EnumPrintDestination.Printer,
+                        EnumPrintDestination.LocalPrinter,
                         "",
                         "",
                         null,
@@ -878,7 +872,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
         public void ShowRealtimePreviewLayout()
         {
             // Only a layout preview has an open/closed real-time state.
-            if (this.ViewModel.PreviewType != EnumPreviewType.Layout) return;
+            if (this.ViewModel.PreviewType != EnumPreviewType.RealTime) return;
             //リアルタイム開状態の場合、クローズ状態に戻す
             if (this.ViewModel.IsRealtimeOpenPage)
             {
@@ -896,7 +890,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
         public override EnumResult OnExecuteRealtimePreview(out List<PreviewWorkInfo> oPreviewWorkInfos)
         {
             oPreviewWorkInfos = new List<PreviewWorkInfo>();
-            if (MLPrint.Manager.File.FileType == EnumFileType.Data) return EnumResult.Cancel;
+            if (MLPrint.Manager.File.FileType == EnumFileType.Sort) return EnumResult.Cancel;
 
             string sLayoutPath = MLPrint.Manager.File.FilePath;
             MLFile oLayout = MLPrint.Manager.File.MLFile;
@@ -933,7 +927,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
 
 
             string sPrinterName;
-            if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.Print)
+            if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 sPrinterName = MLPrint.Manager.File.MLFile.DesignSettings.PrinterModel;
             else
                 sPrinterName = MLPrint.Manager.File.MLFile.DefaultPrinter;
@@ -974,7 +968,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             {
                 curRow = rowHandle;
             }
-            oPrintLayoutParam.PrintDataUnit = EnumPrintDataUnit.ViewData;
+            oPrintLayoutParam.PrintDataUnit = EnumPrintDataUnit.RowRange;
             oPrintLayoutParam.PrintDataType = EnumPrintDataType.All;
             oPrintLayoutParam.RowRange = (curRow + 1).ToString();
 
@@ -991,7 +985,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
 
             bool isDetach = false;
             MLFileSettings mlFileSettings = null;
-            if (oTmpLayout.IsFileVersionAtLeast(1, EnumMLFileFormat.V1_3))
+            if (oTmpLayout.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6))
             {
                 isDetach = oTmpLayout.InputSettings.PrintOperationSettings.PrintSettings.DetachPrintingInfo;
                 if (isDetach) mlFileSettings = MLPrint.Manager.File.GetMLFileSettings(oTmpLayout, sLayoutPath, out bool isExist);
@@ -1036,7 +1030,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
         /// </summary>
         public EnumResult PreviewRealtimeOpenClosePage()
         {
-            if (this.ViewModel.PreviewType != EnumPreviewType.Layout) return EnumResult.Cancel;
+            if (this.ViewModel.PreviewType != EnumPreviewType.RealTime) return EnumResult.Cancel;
             //ボタン押下時はリアルタイム開->クローズか、クローズ->リアルタイム開しかない
             this.ViewModel.IsRealtimeOpenPage = !this.ViewModel.IsRealtimeOpenPage;
             // Old preview data is kept while the base date is out of range.
@@ -1075,7 +1069,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
         public void OnModifyLayoutSetting()
         {
             if (this.ViewModel == null) return;
-            if (this.ViewModel.PreviewType != EnumPreviewType.Layout) return;
+            if (this.ViewModel.PreviewType != EnumPreviewType.RealTime) return;
 
             //リアルタイムプレビュー開の状態の場合は、新規にプレビューを生成し直す
             if (this.ViewModel.IsRealtimeOpenPage)
@@ -1309,12 +1303,12 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                         LayoutArgs oLayoutArgs = m_oPreviewThreadArg as LayoutArgs;
                         try
                         {
-                            if (oLayoutArgs.Param.PrintDestination == EnumPrintDestination.Printer && MLPrint.Manager.App.IsIgnoreTrialEdition)
+                            if (oLayoutArgs.Param.PrintDestination == EnumPrintDestination.LocalPrinter && MLPrint.Manager.App.IsIgnoreTrialEdition)
                                 bIsTrial = false;
-                            MLPrint.Manager.Printer.EnablePrinterDriver = (oLayoutArgs.MLFile.DesignSettings.DeviceType != EnumDeviceType.Print);
+                            MLPrint.Manager.Printer.EnablePrinterDriver = (oLayoutArgs.MLFile.DesignSettings.DeviceType != EnumDeviceType.TelriviaPrinter);
 
                             //プリンタードライバー名が無い場合の処理
-                            if (oLayoutArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.Stamp && MLPrint.Manager.Printer.Printers.PrinterInfo(oLayoutArgs.MLFile.DefaultPrinter) == null)
+                            if (oLayoutArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter && MLPrint.Manager.Printer.Printers.PrinterInfo(oLayoutArgs.MLFile.DefaultPrinter) == null)
                             {
                                 // This break leaves the while(true) loop, not just this branch.
                                 // The finally below still posts the completion to the UI thread
@@ -1330,7 +1324,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                             }
 
                             string sPrinterName;
-                            if (oLayoutArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.Print)
+                            if (oLayoutArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                                 sPrinterName = oLayoutArgs.MLFile.DesignSettings.PrinterModel;
                             else
                                 sPrinterName = oLayoutArgs.MLFile.DefaultPrinter;
@@ -1341,7 +1335,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
 
                             bool isDetach = false;
                             MLFileSettings mlFileSettings = null;
-                            if (oLayoutArgs.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.V1_3))
+                            if (oLayoutArgs.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6))
                             {
                                 isDetach = oLayoutArgs.MLFile.InputSettings.PrintOperationSettings.PrintSettings.DetachPrintingInfo;
                                 if (isDetach) mlFileSettings = MLPrint.Manager.File.GetMLFileSettings(oLayoutArgs.MLFile, oLayoutArgs.FilePath, out bool isExist);
@@ -1430,7 +1424,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                                 "",
                                 "",
                                 -1,
-                                EnumPrintDestination.Printer,
+                                EnumPrintDestination.LocalPrinter,
                                 "",
                                 "",
                                 null,

@@ -2,7 +2,6 @@ using DevExpress.Xpf.Core;
 using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.App.UI.Dialog;
-using TELRIVIA.MLV5.Common.CloudPrinter.UI.Dialog;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Print.Data;
@@ -10,7 +9,7 @@ using TELRIVIA.MLV5.Common.Print.UI.Dialog;
 using TELRIVIA.MLV5.Common.Transfer.Error;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLWatchSettingTool;
-using TELRIVIA.MLV5.MLWatchSettingTool.String;
+using TELRIVIA.MLV5.MLWatchUILibrary.String;
 using TELRIVIA.MLV5.MLWatchSettingTool.Windows;
 using System;
 using System.Globalization;
@@ -83,7 +82,7 @@ namespace MLWatchSettingTool
 
                 // The first element is the executable path; it matches neither switch and is
                 // passed over.
-                string[] args = Environment.GetCommandLineArgs();
+                string[] args = System.Environment.GetCommandLineArgs();
                 if (args == null)
                     return;
 

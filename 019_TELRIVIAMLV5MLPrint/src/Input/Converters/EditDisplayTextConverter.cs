@@ -1,18 +1,13 @@
 using System;
 using System.Windows.Data;
-using TELRIVIA.MLV5.MLPrint.Input.Common;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Common.Input.Data.LinkObject;
-using TELRIVIA.MLV5.MLPrint.Prefix;
-using TELRIVIA.MLV5.MLPrint.Prefix.Data;
 using TELRIVIA.MLV5.MLPrint.Input;
-using TELRIVIA.MLV5.Common.Data.MLEdit;
 using System.IO;
 using TELRIVIA.MLV5.MLPrint.File;
-using TELRIVIA.MLV5.Common.Input.Data.TableList;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.Converters
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     /// <summary>
     /// Builds a field's display text for the row whose handle is passed as the converter parameter.
     /// It is bound one-way, and ConvertBack is not supported.

@@ -4,7 +4,6 @@ using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLPrint.App;
-using TELRIVIA.MLV5.MLPrint.Input.UI.ViewModel;
 using System;
 using System.Linq;
 using System.Windows;
@@ -14,6 +13,8 @@ using WindowsApplication = System.Windows.Application;
 
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
+    using InputData = TELRIVIA.MLV5.Common.Input.Data.InputData;
     public partial class InputView : WorkWindowView
     {
         #region ړ tL[w肵ĈړꍇOR [vʂݒ, w᎞OR GgǉƃtH[Xt
@@ -76,7 +77,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                         // the change notification.
                         if (oSourceControl.InputItem.IsDirectTable == true && oSourceControl.InputItem.TableDisplaySettings.IsConverKey == false)
                         {//tʒuړOfĂԂڂ̍e͈ړ̂Ōl͂Ă邩Ȃo͂
-                            Manager.Input.SetDirectTableConvertedValue(ViewModel.CurrentPageInfo, ViewModel.CurrentFieldInfos, oSourceControl.InputItem, 0);
+                            Manager.Input.SetDirectTableConvertedValue(ViewModel.CurrentPageInfo, ViewModel.CurrentFieldInfos, oSourceControl.InputItem, 0, false);
                         }
 
                         // ʍXVRėNɌ͒lύXʒmꍇS[ύXʒm܂
@@ -190,7 +191,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                         {
                             // Gge͂ꂽꍇAȉAԓły[WToNǍs邩OR Ggv
                             // ΏۂftHge͋zȂĂˑĉCion Enter R[hɂtHJXƂĉCita̍sfOR o[hȂ߃hCA[邫o)ٓ̏͂ݒl
-                            EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = EnumTextChangingTrigger.Default;
+                            EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = EnumTextChangingTrigger.None;
                             // The editor can be null or may not implement IByteLengthLimit; then
                             // the trigger is left alone and only the data is set.
                             if (oEditor != null)
@@ -198,7 +199,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                                 eTextChangingTriggerForOriginalObject = oEditor.TextChangingTrigger;
                                 // Marks the coming text change as caused by the owner control; the
                                 // previous trigger is restored right after the call.
-                                oEditor.TextChangingTrigger = EnumTextChangingTrigger.OwnerControlChanged;
+                                oEditor.TextChangingTrigger = EnumTextChangingTrigger.SetAutoValue;
                             }
 
                             Manager.Input.SetInitialRowValue(ViewModel.CurrentPageInfo, nListIndex, oSourceControl.InputItem.ObjectID, true);
@@ -212,13 +213,13 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                         {
                             // L[ꍇAȉAԓły[WToNǍs邩OR Ggv
                             // ΏۂftHge͋zȂĂˑĉCion Enter R[hɂtHJXƂĉCita̍sfOR o[hȂ߃hCA[邫o)ٓ̏͂ݒl
-                            EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = EnumTextChangingTrigger.Default;
+                            EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = EnumTextChangingTrigger.None;
                             if (oEditor != null)
                             {
                                 eTextChangingTriggerForOriginalObject = oEditor.TextChangingTrigger;
-                                // A copied value gets its own trigger kind, NewRowCopyInputData,
+                                // A copied value gets its own trigger kind, SetAutoValue,
                                 // which differs from the one used for an initial value.
-                                oEditor.TextChangingTrigger = EnumTextChangingTrigger.NewRowCopyInputData;
+                                oEditor.TextChangingTrigger = EnumTextChangingTrigger.SetAutoValue;
                             }
 
                             // The same visible-to-list mapping as in the check above, so the value
@@ -273,7 +274,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                         // ULԂɒʉHX͈͂̔Ɉlݒ肷悤Ɍ݁AړꂽɒlݒAēxȉjĂ邱ozۂ߂̏ǉ
                         if (oSourceControl.InputItem.IsDirectTable == true && oSourceControl.InputItem.TableDisplaySettings.IsConverKey == false)
                         {//tʒuړOfĂԂڂ̍e͈ړ̂Ōl͂Ă邩Ȃo͂
-                            Manager.Input.SetDirectTableConvertedValue(ViewModel.CurrentPageInfo, ViewModel.CurrentFieldInfos, oSourceControl.InputItem, nListIndex);
+                            Manager.Input.SetDirectTableConvertedValue(ViewModel.CurrentPageInfo, ViewModel.CurrentFieldInfos, oSourceControl.InputItem, nListIndex, false);
                         }
 
                         // ʍXVRėNɌ͒lύXʒmꍇS[ύXʒm܂
@@ -505,7 +506,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                             EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = oHeaderInputControl.InputField.TextChangingTrigger;
                             // Marks the write as an owner-control change and then restores the
                             // field's own trigger.
-                            oHeaderInputControl.InputField.TextChangingTrigger = EnumTextChangingTrigger.OwnerControlChanged;
+                            oHeaderInputControl.InputField.TextChangingTrigger = EnumTextChangingTrigger.SetAutoValue;
                             Manager.Input.SetInitialHeaderValue(ViewModel.CurrentPageInfo, oHeaderInputControl.InputItem.ObjectID, true);
                             oHeaderInputControl.InputField.TextChangingTrigger = eTextChangingTriggerForOriginalObject;
                         }
@@ -601,11 +602,11 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 
                         // Gge͂ꂽꍇAȉAԓły[WToNǍs邩OR Ggv
                         // ΏۂftHge͋zȂĂˑĉCion Enter R[hɂtHJXƂĉCita̍sfOR o[hȂ߃hCA[邫o)ٓ̏͂ݒl
-                        EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = EnumTextChangingTrigger.Default;
+                        EnumTextChangingTrigger eTextChangingTriggerForOriginalObject = EnumTextChangingTrigger.None;
                         if (oEditor != null)
                         {
                             eTextChangingTriggerForOriginalObject = oEditor.TextChangingTrigger;
-                            oEditor.TextChangingTrigger = EnumTextChangingTrigger.OwnerControlChanged;
+                            oEditor.TextChangingTrigger = EnumTextChangingTrigger.SetAutoValue;
                         }
                         
                             Manager.Input.SetInitialRowValue(ViewModel.CurrentPageInfo, nNowListIndex, oTargetControl.InputItem.ObjectID, true);

@@ -5,16 +5,13 @@ using System.Windows;
 using System.Linq;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using TELRIVIA.MLV5.MLPrint.Manager;
 using TELRIVIA.MLV5.MLPrint.Windows;
 using TELRIVIA.MLV5.Common.Input.Data;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Bars;
 using System.Windows.Controls.Primitives;
 using TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls;
-using TELRIVIA.MLV5.Common.Utility;
 using System.Windows.Threading;
-using TELRIVIA.MLV5.Common.Prop;
 using System.Collections;
 using TELRIVIA.MLV5.Controls;
 using System.Data;
@@ -23,9 +20,9 @@ using TELRIVIA.MLV5.Common.App;
 using TELRIVIA.MLV5.Common.Input;
 using Microsoft.Win32;
 using System.Xaml.Schema;
-using TELRIVIA.MLV5.MLPrint.Windows.Helper;
 namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 {
+    using Manager = TELRIVIA.MLV5.MLPrint.Manager;
     public partial class InputView : WorkWindowView
     {
         #region Private Methode
@@ -819,11 +816,11 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                 {
                     if (Manager.File != null && Manager.File.MLFile != null)
                     {
-                        if (Manager.File.MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.NXLJ, false))
+                        if (Manager.File.MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.MLV6, false))
                         {
                             ExcelSettings oExcelSettings = Manager.Input.GetExcelSettings();
 
-                            if (oExcelSettings != null && oExcelSettings.TargetSelection == EnumExcelTargetSelection.Specific && oExcelSettings.AutoReadOnLaunch && !m_bHasExcelAutoReadExecuted)
+                            if (oExcelSettings != null && oExcelSettings.TargetSelection == EnumExcelTargetSelection.Condition && oExcelSettings.AutoReadOnLaunch && !m_bHasExcelAutoReadExecuted)
                             {
                                 Manager.Input.ReadExcel(true);
                                 m_bHasExcelAutoReadExecuted = true;

@@ -5,8 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Controls;
-using TELRIVIA.MLV5.Controls.TextEdit;
-using TELRIVIA.MLV5.MLPrint.Manager;
 using TELRIVIA.MLV5.MLPrint.Print.Data;
 
 //*********************************************************************
@@ -20,6 +18,7 @@ using TELRIVIA.MLV5.MLPrint.Print.Data;
 
 namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
 {
+    using static TELRIVIA.MLV5.MLPrint.Manager;
     /// <summary>
     /// 印刷データ選択 出力データ確認画面
     /// </summary>
@@ -255,7 +254,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
             // and Row fall through and are accepted without any range check.
             switch (this.MyData.PrintDataUnit)
             {
-                case EnumPrintDataUnit.Page:
+                case EnumPrintDataUnit.PageRange:
                     // When the text edit reports an input problem (returns true), OK stops here
                     // and the dialog stays open without a second warning.
                     if (txtPage.ShowMessageBox())
@@ -315,7 +314,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
                     }
                     break;
 
-                case EnumPrintDataUnit.Row:
+                case EnumPrintDataUnit.RowRange:
                     // Same early exit as for the page field: a true result from the text edit
                     // keeps the dialog open.
                     if (txtRow.ShowMessageBox())

@@ -5,7 +5,6 @@ using System.Text;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
-using TELRIVIA.MLV5.MLWatchLibrary.Application.Data.Collections.Generic;
 using TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls;
 using TELRIVIA.MLV5.MLWatchUILibrary.Application;
 using System.Windows;
@@ -735,7 +734,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
 
                 if (oNewSortedColumn == this.colKey)
                 {
-                    if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Ascend)
+                    if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Ascending)
                     {
                         var SortData =
                             from oSortItem in this.MyData
@@ -743,7 +742,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                             select oSortItem;
                         sortResult = this.MyData.Sort(SortData.ToList(), out errorMessage);
                     }
-                    else if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Descend)
+                    else if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Descending)
                     {
                         var SortData =
                             from oSortItem in this.MyData
@@ -754,7 +753,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                 }
                 else if (oNewSortedColumn == this.colMLFilePath)
                 {
-                    if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Ascend)
+                    if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Ascending)
                     {
                         var SortData =
                             from oSortItem in this.MyData
@@ -762,7 +761,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                             select oSortItem;
                         sortResult = this.MyData.Sort(SortData.ToList(), out errorMessage);
                     }
-                    else if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Descend)
+                    else if (oNewSortedColumn.MlSortOrder == EnumSortOrder.Descending)
                     {
                         var SortData =
                             from oSortItem in this.MyData

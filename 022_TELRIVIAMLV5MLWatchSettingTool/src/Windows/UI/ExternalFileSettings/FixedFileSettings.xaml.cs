@@ -3,8 +3,6 @@ using DevExpress.Xpf.Grid;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
-using TELRIVIA.MLV5.MLWatchLibrary.Constant;
-using TELRIVIA.MLV5.MLWatchLibrary.Function;
 using TELRIVIA.MLV5.MLWatchLibrary.Incident;
 using System;
 using System.Collections.Generic;
@@ -153,7 +151,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
                 var intValue = Convert.ToInt32(e.Value);
 
                 List<string> oResult;
-                if (!DataMLFileSettings.DoValidateFixedFileSettingsRecordSize(EnumExternalFileType.Fix, intValue, out oResult))
+                if (!DataMLFileSettings.DoValidateFixedFileSettingsRecordSize(EnumExternalFileType.Fixed, intValue, out oResult))
                 {
                     bIsValid = false;
                     strErrorMsg = InvalidMessageFormat.Conbine(oResult);
@@ -206,7 +204,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
                 }
 
                 List<string> oResult;
-                if (!DataMLFileSettings.DoValidateFixedFileSettingsEncodingName(EnumExternalFileType.Fix, strValue, out oResult))
+                if (!DataMLFileSettings.DoValidateFixedFileSettingsEncodingName(EnumExternalFileType.Fixed, strValue, out oResult))
                 {
                     bIsValid = false;
                     strErrorMsg = InvalidMessageFormat.Conbine(oResult);
