@@ -117,6 +117,7 @@ namespace TELRIVIA.MLV5
         // 旧形式ファイル変換（MLConvert）が使う名前
         InternalData,
         // Named by MLDesign (014)
+        Graphic,
         Format,
         Package,
         Form,
@@ -127,19 +128,13 @@ namespace TELRIVIA.MLV5
         Slip,
         Child,
         Total,
-        Table,
-        Check,
-        ManagerInformation,
         Preset,
         Design,
-        Auto,
         データ作成外部,
-        Graphic,
         MCD,
         FormE,
         SignedLayout,
         SignedLabel,
-        OriginalGlobalInfoFile,
         AssignDataFile,
         Overwrite,
         MLAP,
@@ -150,7 +145,6 @@ namespace TELRIVIA.MLV5
         Front,
         Back,
         FMTset,
-        GLOBALLABELFILE,
         FormatFile,
         Template,
         MLTable,
@@ -220,10 +214,6 @@ namespace TELRIVIA.MLV5
         // 旧形式ファイル変換（MLConvert）が使う名前
         White,
         Black,
-        // Named by MLDesign (014)
-        FullGrayscale,
-        Mono,
-        DithSqr128,
     }
 
     public enum EnumInputCheckDateResult

@@ -256,7 +256,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
 							// Only driver devices get the driver conversion and the color printer
 							// settings. Uform devices with the same model skip it.
-							if (Settings.DeviceType == EnumDeviceType.Driver)
+							if (Settings.DeviceType == EnumDeviceType.ColorPrinter)
 							{
 								// プリンタ情報、プリントドライバー情報取得
 								printerInfo = MLV5.MLDesign.Manager.Printer.Printers[oSettings.PrinterModel].PrinterInfo;

@@ -160,7 +160,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
         public EnumResult SelectPasteGraphicFile(Window oOwnerWindow, ref string sFilePath, ref EnumConvertMethod eConvertMethod, out int nSimpleGraphicAdjust)
         {
             // 128 is the value the caller receives whenever no adjustment is chosen. That covers
-            // cancel, error, a conversion method other than Mono, a non-GP device, or an adjust
+            // cancel, error, a conversion method other than Simple, a non-GP device, or an adjust
             // dialog that does not return OK.
             nSimpleGraphicAdjust = 128;
 
@@ -191,19 +191,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                             // method, and the method returns Error.
                             switch (eConvertMethod)
                             {
-                                case EnumConvertMethod.FullGrayscale:
+                                case EnumConvertMethod.None:
                                     {
-                                        oCustomOpenFileDialog.ImageCompensation = EnumImageCompensation.FullGrayscale;
+                                        oCustomOpenFileDialog.ImageCompensation = EnumImageCompensation.None;
                                         break;
                                     }
-                                case EnumConvertMethod.Mono:
+                                case EnumConvertMethod.Simple:
                                     {
-                                        oCustomOpenFileDialog.ImageCompensation = EnumImageCompensation.Mono;
+                                        oCustomOpenFileDialog.ImageCompensation = EnumImageCompensation.SimpleBinarization;
                                         break;
                                     }
-                                case EnumConvertMethod.DithSqr128:
+                                case EnumConvertMethod.HalfTone:
                                     {
-                                        oCustomOpenFileDialog.ImageCompensation = EnumImageCompensation.DithSqr128;
+                                        oCustomOpenFileDialog.ImageCompensation = EnumImageCompensation.Halftone;
                                         break;
                                     }
                                 default:
@@ -218,16 +218,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                                 sFilePath = oCustomOpenFileDialog.FileName;
                                 switch (oCustomOpenFileDialog.ImageCompensation)
                                 {
-                                    case EnumImageCompensation.FullGrayscale:
+                                    case EnumImageCompensation.None:
                                         {
-                                            eConvertMethod = EnumConvertMethod.FullGrayscale;
+                                            eConvertMethod = EnumConvertMethod.None;
                                             break;
                                         }
-                                    case EnumImageCompensation.Mono:
+                                    case EnumImageCompensation.SimpleBinarization:
                                         {
-                                            eConvertMethod = EnumConvertMethod.Mono;
+                                            eConvertMethod = EnumConvertMethod.Simple;
 
-                                            // Only for Mono on a GP device is the adjust dialog
+                                            // Only for Simple on a GP device is the adjust dialog
                                             // opened, using a temporary Graphic that points at the
                                             // chosen file. The graphic's adjust value is kept only
                                             // if that dialog returns OK.
@@ -250,9 +250,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
                                             break;
                                         }
-                                    case EnumImageCompensation.DithSqr128:
+                                    case EnumImageCompensation.Halftone:
                                         {
-                                            eConvertMethod = EnumConvertMethod.DithSqr128;
+                                            eConvertMethod = EnumConvertMethod.HalfTone;
                                             break;
                                         }
                                     default:
@@ -277,14 +277,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                                 // reported through the catch block below.
                                 switch (tResult.eImageCompensation.Value)
                                 {
-                                    case EnumImageCompensation.FullGrayscale:
+                                    case EnumImageCompensation.None:
                                         {
-                                            eConvertMethod = EnumConvertMethod.FullGrayscale;
+                                            eConvertMethod = EnumConvertMethod.None;
                                             break;
                                         }
-                                    case EnumImageCompensation.Mono:
+                                    case EnumImageCompensation.SimpleBinarization:
                                         {
-                                            eConvertMethod = EnumConvertMethod.Mono;
+                                            eConvertMethod = EnumConvertMethod.Simple;
 
                                             if (Settings.DeviceType == EnumDeviceType.GP)
                                             {
@@ -305,9 +305,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
                                             break;
                                         }
-                                    case EnumImageCompensation.DithSqr128:
+                                    case EnumImageCompensation.Halftone:
                                         {
-                                            eConvertMethod = EnumConvertMethod.DithSqr128;
+                                            eConvertMethod = EnumConvertMethod.HalfTone;
                                             break;
                                         }
                                     default:
@@ -349,7 +349,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
             if (oObject is Common.Design.Data.Graphic)
             {
                 Common.Design.Data.Graphic oGraphic = oObject as Common.Design.Data.Graphic;
-                if (oGraphic.ConvertMethod == EnumConvertMethod.FullGrayscale)
+                if (oGraphic.ConvertMethod == EnumConvertMethod.None)
                 {
                     try
                     {
@@ -363,7 +363,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                                                                                                                     oGraphic.GraphicData, true),
                                                                             false);
 
-                        if (oGraphic.ConvertMethod == EnumConvertMethod.FullGrayscale
+                        if (oGraphic.ConvertMethod == EnumConvertMethod.None
                             && oGraphic.GraphicData != null)
                         {
                             if (arrPixels.Length >= 2000000)

@@ -240,7 +240,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
           && m_oTwoDimensionCodeDataPanel != null
           && m_oTwoDimensionCodeDataPanel.Basic != null
           && m_oTwoDimensionCodeDataPanel.Basic.MyData != null
-          && m_oTwoDimensionCodeDataPanel.Basic.MyData.TwoDimensionCodeType == EnumSymbolTypes.MQR)
+          && m_oTwoDimensionCodeDataPanel.Basic.MyData.TwoDimensionCodeType == EnumSymbolTypes.MicroQr)
       {
         bResult = true;
       }

@@ -142,8 +142,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                 DesignUndoBufferInfo oUndoBack = UndoBufferInfo(false, EnumOperationMode.ObjectPropertyByUndoRedo);
                 // The "as Graphic" casts run only after the ObjectType check passes, so they are
                 // applied only to graphic objects. Matching is by exact, case-sensitive CallName
-                // and only for graphics called by name.
-                foreach (DesignObject oItem in DesignFrontView.ViewModel.DesignObjects.Where(p => p.ObjectType.Equals(EnumObjectType.Graphic) && (p as Common.Design.Data.Graphic).CallType.Equals(EnumCallType.Name) && (p as Common.Design.Data.Graphic).CallName.Equals(sOldName)))
+                // and only for graphics called from the local list.
+                foreach (DesignObject oItem in DesignFrontView.ViewModel.DesignObjects.Where(p => p.ObjectType.Equals(EnumObjectType.Graphic) && (p as Common.Design.Data.Graphic).CallType.Equals(EnumCallType.Local) && (p as Common.Design.Data.Graphic).CallName.Equals(sOldName)))
                 {
                     // Snapshot before the change so undo brings back the old CallName.
                     if (oBufferItem != null) { oUndoFront.Add(DesignFrontView.ViewModel.DesignObjects.IndexOf(oItem), oItem); }
@@ -156,7 +156,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                     // under its new name.
                     oItem.GraphicChanged();
                 }
-                foreach (DesignObject oItem in DesignBackView.ViewModel.DesignObjects.Where(p => p.ObjectType.Equals(EnumObjectType.Graphic) && (p as Common.Design.Data.Graphic).CallType.Equals(EnumCallType.Name) && (p as Common.Design.Data.Graphic).CallName.Equals(sOldName)))
+                foreach (DesignObject oItem in DesignBackView.ViewModel.DesignObjects.Where(p => p.ObjectType.Equals(EnumObjectType.Graphic) && (p as Common.Design.Data.Graphic).CallType.Equals(EnumCallType.Local) && (p as Common.Design.Data.Graphic).CallName.Equals(sOldName)))
                 {
                     if (oBufferItem != null) { oUndoBack.Add(DesignBackView.ViewModel.DesignObjects.IndexOf(oItem), oItem); }
                     if (!LibString.IsEmpty(sNewName) && (oItem is Common.Design.Data.Graphic)) { (oItem as Common.Design.Data.Graphic).CallName = sNewName; }

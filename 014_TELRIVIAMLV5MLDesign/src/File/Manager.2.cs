@@ -135,7 +135,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         else
                         {
                             oFileStreamTemp = Library.OpenMLFile(Library.GetTrialFilePath(MLFile.FileType),
-                                EnumOpenMode.Exclusive, out sError);
+                                EnumOpenMode.Edit, out sError);
 
                             if (oFileStreamTemp == null)
                             {
@@ -207,7 +207,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     return EnumResult.Cancel;
                                 }
 
-                                oFileStreamTemp = Library.OpenMLFile(oCustomSaveFileDialog.FileName, EnumOpenMode.Exclusive, out sError);
+                                oFileStreamTemp = Library.OpenMLFile(oCustomSaveFileDialog.FileName, EnumOpenMode.Edit, out sError);
 
                                 if (oFileStreamTemp != null)
                                 {
@@ -266,7 +266,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     oFileStreamTemp = Library.OpenMLFile(
                                         CommonIO.GetFullPath(
                                             (sServerFolder + sFileName).TrimStart(new char[] { '/' }).Replace("/", @"\")),
-                                        EnumOpenMode.Exclusive, out sError);
+                                        EnumOpenMode.Edit, out sError);
 
                                     if (oFileStreamTemp != null)
                                     {
@@ -299,7 +299,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                             return EnumResult.Cancel;
                                         }
 
-                                        oFileStreamTemp = Library.OpenMLFile(oCustomSaveFileDialog.FileName, EnumOpenMode.Exclusive, out sError);
+                                        oFileStreamTemp = Library.OpenMLFile(oCustomSaveFileDialog.FileName, EnumOpenMode.Edit, out sError);
 
                                         if (oFileStreamTemp != null)
                                         {
@@ -381,7 +381,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     return EnumResult.Cancel;
                                 }
 
-                                oFileStreamTemp = Library.OpenMLFile(oCustomSaveFileDialog.FileName, EnumOpenMode.Exclusive, out sError);
+                                oFileStreamTemp = Library.OpenMLFile(oCustomSaveFileDialog.FileName, EnumOpenMode.Edit, out sError);
 
                                 if (oFileStreamTemp != null)
                                 {
@@ -432,7 +432,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     oFileStreamTemp = Library.OpenMLFile(
                                         CommonIO.GetFullPath(
                                             (sServerFolder + sFileName).TrimStart(new char[] { '/' }).Replace("/", @"\")),
-                                        EnumOpenMode.Exclusive, out sError);
+                                        EnumOpenMode.Edit, out sError);
 
                                     if (oFileStreamTemp != null)
                                     {
@@ -465,7 +465,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                             return EnumResult.Cancel;
                                         }
 
-                                        oFileStreamTemp = Library.OpenMLFile(oCustomSaveFileDialog.FileName, EnumOpenMode.Exclusive, out sError);
+                                        oFileStreamTemp = Library.OpenMLFile(oCustomSaveFileDialog.FileName, EnumOpenMode.Edit, out sError);
 
                                         if (oFileStreamTemp != null)
                                         {

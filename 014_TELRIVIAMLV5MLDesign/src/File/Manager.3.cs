@@ -465,7 +465,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                     // An overwrite save reuses the stream already held open, and only in the Edit
                     // state.
-                    if (this.IsOpened && Library.EqualsFilePath(this.FilePath, sFilePath) && this.m_eOpenState == EnumOpenState.Edit)
+                    if (this.IsOpened && Library.EqualsFilePath(this.FilePath, sFilePath) && this.m_eOpenState == EnumOpenState.OpenedEditOK)
                     {
                         oFileStream = this.m_oFileStream;
                         bIsOverwriteSave = true;
@@ -481,7 +481,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         {
                             Directory.CreateDirectory(parentPath);
                         }
-                        oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Write, out sMessage);
+                        oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Edit, out sMessage);
                         if (oFileStream == null)
                         {
                             if (!isSaveForRestore)
@@ -620,7 +620,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                     string LastFilePath = this.FilePath;
 
-                    this.SetMyField(EnumOpenState.Edit, sSaveFilePath, this.FileType, this.MLFile, false, oFileStream, this.m_oGlobalFile, this.m_oGlobalFileStream);
+                    this.SetMyField(EnumOpenState.OpenedEditOK, sSaveFilePath, this.FileType, this.MLFile, false, oFileStream, this.m_oGlobalFile, this.m_oGlobalFileStream);
 
                     // The stream now belongs to the manager through SetMyField. Clearing the local
                     // keeps the finally block from closing it.

@@ -719,7 +719,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				string sTypeGetFileError;
 				// Opened read-write, unlike the other overloads, because this stream is kept as
 				// the document's held global file.
-				EnumResult eResult = LoadGlobalInformationFile(sTargetPath, EnumOpenMode.ReadWrite, out oFileStream, out oGlobalFile, out sTypeGetFileError);
+				EnumResult eResult = LoadGlobalInformationFile(sTargetPath, EnumOpenMode.Edit, out oFileStream, out oGlobalFile, out sTypeGetFileError);
 				if(eResult != EnumResult.Success)
 				{
 					sError = sTypeGetFileError;
@@ -794,7 +794,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				}
 
 				string sTargetPath = GetLoadSaveFilePath(MLFile.DesignSettings.GlobalInformationFile);
-				EnumResult eResult = LoadGlobalInformationFile(sTargetPath, EnumOpenMode.Read, out oFileStream, out oGlobalFile, out sError);
+				EnumResult eResult = LoadGlobalInformationFile(sTargetPath, EnumOpenMode.Refer, out oFileStream, out oGlobalFile, out sError);
 				if(eResult != EnumResult.Success)
 				{
 					sError = string.Format(GetString("MessageBoxText.W_SaveGlobalFile"), sError);
@@ -836,7 +836,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			try
 			{
 				string sLoadSaveFilePath = GetLoadSaveFilePath(sFilePath);
-				EnumResult eResult = LoadGlobalInformationFile(sLoadSaveFilePath, EnumOpenMode.Read, out oFileStream, out oGlobalFile, out sError);
+				EnumResult eResult = LoadGlobalInformationFile(sLoadSaveFilePath, EnumOpenMode.Refer, out oFileStream, out oGlobalFile, out sError);
 				if(eResult != EnumResult.Success)
 				{
 					sError = string.Format(GetString("MessageBoxText.W_LoadGlobalFile"), sError);

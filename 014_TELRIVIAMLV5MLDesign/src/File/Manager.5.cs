@@ -32,7 +32,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             sError = string.Empty;
             try
             {
-                oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Overwrite, out sError);
+                oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Edit, out sError);
                 if (oFileStream == null) return EnumResult.Failed;
 
                 // Path settings are updated against the folder the file is really being written
@@ -87,7 +87,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     return EnumResult.Failed;
                 }
 
-                EnumResult result = LoadMLFile(sGlobalFilePath, EnumOpenMode.Read, out oFileStream, out oGlobalTableFile, out sError);
+                EnumResult result = LoadMLFile(sGlobalFilePath, EnumOpenMode.Refer, out oFileStream, out oGlobalTableFile, out sError);
                 if (result != EnumResult.Ok) return result;
 
                 if (oGlobalTableFile.FileType != EnumFileType.GlobalTable)
@@ -124,7 +124,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             sError = string.Empty;
             try
             {
-                oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Overwrite, out sError);
+                oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Edit, out sError);
                 if (oFileStream == null) return EnumResult.Failed;
                 oGlobalTableFile = new TELRIVIA.MLV5.Common.File.Data.MLFile(EnumFileType.GlobalTable);
                 return EnumResult.Ok;
@@ -148,7 +148,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             sError = string.Empty;
             try
             {
-                EnumResult result = LoadMLFile(sFilePath, EnumOpenMode.Overwrite, out oFileStream, out oGlobalTableFile, out sError);
+                EnumResult result = LoadMLFile(sFilePath, EnumOpenMode.Edit, out oFileStream, out oGlobalTableFile, out sError);
                 if (result != EnumResult.Ok) return result;
 
                 if (oGlobalTableFile.FileType != EnumFileType.GlobalTable)
@@ -225,7 +225,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             sError = string.Empty;
             try
             {
-                EnumResult result = LoadMLFile(GetLoadSaveFilePath(sFilePath), EnumOpenMode.Read, out oFileStream, out oGlobalCheckTableFile, out sError);
+                EnumResult result = LoadMLFile(GetLoadSaveFilePath(sFilePath), EnumOpenMode.Refer, out oFileStream, out oGlobalCheckTableFile, out sError);
                 if (result != EnumResult.Ok) return result;
 
                 if (oGlobalCheckTableFile.FileType != EnumFileType.GlobalCheckTable)
@@ -260,7 +260,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             sError = string.Empty;
             try
             {
-                oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Overwrite, out sError);
+                oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Edit, out sError);
                 if (oFileStream == null) return EnumResult.Failed;
                 oGlobalCheckTableFile = new TELRIVIA.MLV5.Common.File.Data.MLFile(EnumFileType.GlobalCheckTable);
                 return EnumResult.Ok;
@@ -280,7 +280,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             sError = string.Empty;
             try
             {
-                EnumResult result = LoadMLFile(sFilePath, EnumOpenMode.Overwrite, out oFileStream, out oGlobalCheckTableFile, out sError);
+                EnumResult result = LoadMLFile(sFilePath, EnumOpenMode.Edit, out oFileStream, out oGlobalCheckTableFile, out sError);
                 if (result != EnumResult.Ok) return result;
 
                 if (oGlobalCheckTableFile.FileType != EnumFileType.GlobalCheckTable)

@@ -49,7 +49,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             DateTime? dtGlobalWriteTime = null;
             FileStream oFileStream = null;
             FileStream oGlobalStream = null;
-            EnumOpenState eOpenState = EnumOpenState.Normal;
+            EnumOpenState eOpenState = EnumOpenState.OpenedEditOK;
             MLFile oGlobalFile = null;
             bool bChangeGlobal = false;
             EnumResult eEnumResult = EnumResult.OK;
@@ -139,7 +139,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 {
                     // Opening as a new file only reads the source as a template, so it is always
                     // opened read-only and no auto-backup or read-only prompts apply.
-                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Read, out sError);
+                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                     if (oFileStream == null)
                     {
                         // なにやら失敗
@@ -168,7 +168,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             return EnumResult.Cancel;
                         }
 
-                        oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Read, out sError);
+                        oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                         if (oFileStream == null)
                         {
                             // なにやら失敗
@@ -202,7 +202,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                 // Open, retry and backup prompts all run in one UI-thread block.
                                 // Results leave the block only through eEnumResult, oFileStream
                                 // and eOpenState, and each "return" leaves only the lambda.
-                                oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Normal, out sError);
+                                oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Edit, out sError);
                                 if (oFileStream == null)
                                 {
                                     // 読み取り専用で再度開かせて見る
@@ -214,7 +214,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     // This read-only retry runs even when the user pressed Cancel.
                                     // Cancel only sets eEnumResult, which the caller checks after
                                     // Invoke, and that stream is then closed by the finally block.
-                                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Read, out sError);
+                                    oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                                     if (oFileStream == null)
                                     {
                                         // なにやら失敗
@@ -310,7 +310,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             return EnumResult.Error;
                         }
 
-                        oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Normal, out sError);
+                        oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Edit, out sError);
                         if (oFileStream == null)
                         {
                             if (this.IsRestoring == false)
@@ -322,7 +322,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                         // The converted file was opened in normal mode, so any ReadOnly state from
                         // before the conversion no longer applies.
-                        eOpenState = EnumOpenState.Normal;
+                        eOpenState = EnumOpenState.OpenedEditOK;
 
                         oMLFile = Library.LoadMLFile(oFileStream, out sError);
                         if (oMLFile == null)
@@ -581,7 +581,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                 // Files for the colour device type cannot be opened when no colour printer is
                 // available. Unlike the other checks, this one tests DesignSettings for null.
-                if (MLDesign.Manager.App.IsAvailableColorPrinter == false && oMLFile.DesignSettings != null && oMLFile.DesignSettings.DeviceType == EnumDeviceType.PrinterPlus)
+                if (MLDesign.Manager.App.IsAvailableColorPrinter == false && oMLFile.DesignSettings != null && oMLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
                 {
                     if (this.IsRestoring == false)
                     {
@@ -709,7 +709,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     string sError2;
                                     string sSaveFilePath = this.GetLoadSaveFilePath(oMLFile.DesignSettings.GlobalInformationFile);
                                     dtGlobalWriteTime = Library.TryGetLastWriteTime(sSaveFilePath);
-                                    eInnerResult = LoadGlobalInformationFile(sSaveFilePath, EnumOpenMode.Read, out oGlobalStream, out oGlobalFile, out sError2);
+                                    eInnerResult = LoadGlobalInformationFile(sSaveFilePath, EnumOpenMode.Refer, out oGlobalStream, out oGlobalFile, out sError2);
                                     if (eInnerResult != EnumResult.OK)
                                     {
                                         // 共通情報ファイルのロードエラー
@@ -922,7 +922,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 this.IsOpenedAsCreateNew = bAsCreateNew;
 
                 // プリンターの解像度によるデザイン設定値の変換処理を行う（現在の解像度で開いた場合）
-                if (MLFile.DesignSettings != null && MLFile.DesignSettings.DeviceType == EnumDeviceType.PrinterPlus)
+                if (MLFile.DesignSettings != null && MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
                 {
                     MLDesign.Manager.Printer.UpdatePrinterDriverDpm(MLFile.DesignSettings.PrinterModel, MLFile.DesignSettings.PrinterDpm);
                 }

@@ -238,7 +238,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
 				// オープンする
 				oBackUpFileStream = Library.OpenMLFile(sBackUpFilePath,
-					EnumOpenMode.Read, out sError);
+					EnumOpenMode.Refer, out sError);
 				if (oBackUpFileStream == null)
 				{
 					// エラー発生のため、終了
@@ -401,7 +401,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter &&
 				!MLDesign.Manager.App.IsAvailableColorPrinter)
             {
-                oMLFile.DesignSettings.DeviceType = EnumDeviceType.Mono;
+                oMLFile.DesignSettings.DeviceType = EnumDeviceType.TelriviaPrinter;
             }
             //---プリンタ受け渡しサービスの使用可否設定
 			//---イメージング使用可否
@@ -432,7 +432,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             }
             // The defaults are cloned so that edits to the new layout never write back into the
             // option settings.
-            if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.Mono)
+            if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 oMLFile.DesignSettings.SheetSettings = oDefault.SheetSettings.Clone() as SheetSettings;
                 oMLFile.DesignSettings.MultipleSettings = oDefault.MultipleSettings.Clone() as MultipleSettings;
@@ -517,7 +517,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			DesignSettings oDesignSettings = oMLFile.DesignSettings;
 			// The driver mode is switched before the lookup below, so the lookup runs in the mode
 			// that matches the layout's device type.
-			if (oDesignSettings.DeviceType == EnumDeviceType.Mono)
+			if (oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 // モノクロ
                 MLDesign.Manager.Printer.EnablePrinterDriver = false;

@@ -365,7 +365,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 if (oFileStream == null)
                 {
                     string sOpenErrorMessage;
-                    oFileStream = FMLibrary.OpenMLFile(sourceFilePath, EnumOpenMode.ReadWrite, out sOpenErrorMessage);
+                    oFileStream = FMLibrary.OpenMLFile(sourceFilePath, EnumOpenMode.Edit, out sOpenErrorMessage);
 
                     if (!string.IsNullOrWhiteSpace(sOpenErrorMessage))
                     {
@@ -407,7 +407,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         string sBackupMessage;
                         // Otherwise the cache copy is opened, loaded, backed up and saved back so
                         // its backup reflects the version about to be replaced.
-                        FileStream m_foriginalFileStream = FMLibrary.OpenMLFile(localFilePath, EnumOpenMode.ReadWrite, out sBackupMessage);
+                        FileStream m_foriginalFileStream = FMLibrary.OpenMLFile(localFilePath, EnumOpenMode.Edit, out sBackupMessage);
                         MLFile originalMlfile = FMLibrary.LoadMLFile(m_foriginalFileStream, out sBackupMessage);
 
                         Backup(localFilePath, m_foriginalFileStream, originalMlfile);
@@ -492,7 +492,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             else
                             {
                                 string sTempOpenMessage;
-                                FileStream tempFileStream = FMLibrary.OpenMLFile(tempFilePath, EnumOpenMode.ReadWrite, out sTempOpenMessage);
+                                FileStream tempFileStream = FMLibrary.OpenMLFile(tempFilePath, EnumOpenMode.Edit, out sTempOpenMessage);
                                 saveResult = FMLibrary.SaveFile(tempFileStream, MLFile, out sSaveErrorMessage);
                                 FMLibrary.CloseMLFile(tempFileStream);
 

@@ -695,7 +695,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     case EnumFileType.Global:
                         extension = "mlglex";
                         break;
-                    case EnumFileType.Table:
+                    case EnumFileType.GlobalTable:
                         extension = "mltblx";
                         break;
                     case EnumFileType.HiTaL_Checker:

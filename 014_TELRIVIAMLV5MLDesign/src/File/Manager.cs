@@ -298,7 +298,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     }
 
                     // 明示された全体情報ファイルから、ローカルの全体ファイルを取得する
-                    if (LoadGlobalInformationFile(sGlobalPath, EnumOpenMode.Load, out var oNewGlobalFileStream, out var oNewGlobalFile, out var _) == EnumResult.OK)
+                    if (LoadGlobalInformationFile(sGlobalPath, EnumOpenMode.Refer, out var oNewGlobalFileStream, out var oNewGlobalFile, out var _) == EnumResult.OK)
                     {
                         // 全体情報オブジェクトを保存するメンバー変数の開放
                         if (m_oGlobalFileStream != null)
@@ -714,7 +714,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         //ファイルパスがなくデフォルト保存パスがない状態でバックアップを最初に取っていたので、
                         //先にOpenMLFileを行いファイルパスを作ってもらう
                         // オープンした状態をセットする
-                        SetMyField(EnumOpenState.Build, GetCreateBackUpFilePath(oNewMLFileHead.FileType), oNewMLFileHead.FileType, oNewMLFileHead, false);
+                        SetMyField(EnumOpenState.CreateNew, GetCreateBackUpFilePath(oNewMLFileHead.FileType), oNewMLFileHead.FileType, oNewMLFileHead, false);
 
                         // リファ―ファイルを開く
                         LoadReferFiles();
@@ -888,7 +888,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         sTempLayoutPath = Common.App.ManagerBase.TempFile;
 
                         // レイアウトファイルの一時保存先のパスのストリームを開く
-                        oTempLayoutStream = Library.OpenMLFile(sTempLayoutPath, EnumOpenMode.Create, out sError);
+                        oTempLayoutStream = Library.OpenMLFile(sTempLayoutPath, EnumOpenMode.Edit, out sError);
                         if (oTempLayoutStream == null)
                         {
                             MessageBoxBase.ShowErrorLevelMessage(this.GetString("MessageBoxText.E_LayoutTemporarySave", sError), MessageBoxButton.OK, null, "#AppName#");
@@ -978,7 +978,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                 if (oParam.CreateHeadTailCondition == EnumCreateHeadTailCondition.Layout)
                 {
-                    oTempLayoutStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Load, out sError);
+                    oTempLayoutStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                     if (oTempLayoutStream == null)
                     {
                         MessageBoxBase.ShowErrorLevelMessage(this.GetString("MessageBoxText.E_LayoutTemporaryLoad", sError), MessageBoxButton.OK, null, "#AppName#");
@@ -994,7 +994,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     else
                     {
                         // Notice: 読み込んだタイミングで、プリンタドライバを有効にすると、TBのみ動くが、PBのレイアウト情報になってしまう
-                        if (oTempLayoutMLFileHead.DesignSettings.DeviceType == EnumDeviceType.TB && !MLDesign.Manager.Printer.EnablePrinterDriver)
+                        if (oTempLayoutMLFileHead.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter && !MLDesign.Manager.Printer.EnablePrinterDriver)
                         {
                             MLDesign.Manager.Printer.EnablePrinterDriver = true;
                         }
@@ -1044,7 +1044,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                     // 全体情報ファイルの情報を取得する
                     (oNewMLFileHead ?? oTempLayoutMLFileHead).DesignSettings.GlobalInformationFile = oParam.GlobalFilePath;
-                    oGlobalStream = Library.OpenMLFile(((oNewMLFileHead != null) ? oNewMLFileHead.DesignSettings.GlobalInformationFile : oTempLayoutMLFileHead.DesignSettings.GlobalInformationFile), EnumOpenMode.Load, out sError);
+                    oGlobalStream = Library.OpenMLFile(((oNewMLFileHead != null) ? oNewMLFileHead.DesignSettings.GlobalInformationFile : oTempLayoutMLFileHead.DesignSettings.GlobalInformationFile), EnumOpenMode.Refer, out sError);
                     if (oGlobalStream == null)
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_GlobalOpen", sError), MessageBoxButton.OK, null, "#AppName#");
@@ -1073,7 +1073,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 }
 
                 // オープンした状態をセットする
-                SetMyField(EnumOpenState.Build, GetCreateBackUpFilePath(eFileType), eFileType, (oNewMLFileHead ?? oTempLayoutMLFileHead), false, null, oGlobalMLFileHead, oGlobalStream);
+                SetMyField(EnumOpenState.CreateNew, GetCreateBackUpFilePath(eFileType), eFileType, (oNewMLFileHead ?? oTempLayoutMLFileHead), false, null, oGlobalMLFileHead, oGlobalStream);
 
                 // ストリームは上記関数の中で開放を行っているので、後処理で実行しないように nullを代入しておく
                 oGlobalStream = null;
@@ -1172,7 +1172,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         MLFile oMLFileHead = new MLFile(eFileType);
 
                         // オープンした状態をセットする
-                        SetMyField(EnumOpenState.Build, GetCreateBackUpFilePath(eFileType), eFileType, oMLFileHead, false);
+                        SetMyField(EnumOpenState.CreateNew, GetCreateBackUpFilePath(eFileType), eFileType, oMLFileHead, false);
 
                         // デフォルトのファイルバージョンを適用する
                         ApplyDefaultFileVersion(oMLFileHead);
@@ -1273,7 +1273,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         MLFile oMLFileHead = new MLFile(eFileType);
 
                         // オープンした状態をセットする
-                        SetMyField(EnumOpenState.Build, GetCreateBackUpFilePath(eFileType), eFileType, oMLFileHead, false);
+                        SetMyField(EnumOpenState.CreateNew, GetCreateBackUpFilePath(eFileType), eFileType, oMLFileHead, false);
 
                         // デフォルトのファイルバージョンを適用する
                         ApplyDefaultFileVersion(oMLFileHead);

@@ -666,7 +666,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
         return result;
       }
 
-      oItem = new SelectGraphicItem(EnumCallType.Graphic, oGraphic, false);
+      oItem = new SelectGraphicItem(EnumCallType.Local, oGraphic, false);
       return result;
     }
 
@@ -697,7 +697,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
         return result;
       }
 
-      oItem = new SelectGraphicItem(EnumCallType.Graphic, oGraphic, false);
+      oItem = new SelectGraphicItem(EnumCallType.Local, oGraphic, false);
       return result;
     }
 

@@ -23,15 +23,9 @@ namespace TELRIVIA.MLV5.Common.Design
         [DisplayString(ResourceKey = "EnumCallType.Global")]
         Global,
         // Named by MLDesign (014)
-        Graphic,
         UseCall,
         Reference,
         Register,
-        Library,
         Library_Size,
-        Name,
-        LocalBitmap,
-        INTERNAL,
-        PROFILE,
     }
 }

@@ -20,12 +20,8 @@ namespace TELRIVIA.MLV5.Common.Design
         [DisplayString(ResourceKey = "EnumDeviceType.ColorPrinter")]
         ColorPrinter = 1,
         // Named by MLDesign (014)
-        Monochrome,
         Control,
-        DRV,
         None,
-        Mono,
-        DRIVER,
         Reader,
         Grayscale,
         MicroSPD,
@@ -33,12 +29,9 @@ namespace TELRIVIA.MLV5.Common.Design
         DPM,
         CLP,
         SBPL,
-        THERMAL_TRANS,
         MOBILE,
-        PRINTER_DRIVER,
         Standard,
         Text,
-        Driver,
         M,
         MonochromeSmimg,
         Uform,
@@ -48,20 +41,16 @@ namespace TELRIVIA.MLV5.Common.Design
         Printer_4inch,
         GP,
         BitMap,
-        PrinterPlus,
         LabelMax,
-        WindowsDriver,
         DirectThermal,
         Generic,
         Electrostatic,
         PM,
         eLP,
         eSP,
-        TB,
         PrintControl,
         PCプリンタ,
         MobilePrinter,
-        Thermal,
         LabelCom,
         CPCL,
         Disp,
@@ -102,8 +91,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// <summary>縦方向印刷</summary>
         [DisplayString(ResourceKey = "EnumOrientation.Vertical")]
         Vertical = 1,
-        // Named by MLDesign (014)
-        LeftRot,
     }
     #endregion
 
@@ -432,9 +419,6 @@ namespace TELRIVIA.MLV5.Common.Design
         One,
         Two,
         Three,
-        // Named by MLDesign (014)
-        Mode2,
-        Mode3,
     }
     #endregion
 
@@ -479,7 +463,6 @@ namespace TELRIVIA.MLV5.Common.Design
         Font8x12,
         Vector,
         // Named by MLDesign (014)
-        WPF,
         ESCFont,
         Text,
         MLFontVariableQRCode,
@@ -557,7 +540,6 @@ namespace TELRIVIA.MLV5.Common.Design
         Rfid,
         // Named by MLDesign (014)
         Paragraph,
-        TextArea,
         CharacterLayout,
         CONSTANT,
         GVL,
@@ -635,11 +617,8 @@ namespace TELRIVIA.MLV5.Common.Design
         塗り潰し横,
         // Named by MLDesign (014)
         Position,
-        Black2,
-        BlackRed,
         Monochrome,
         Under,
-        ReversePrint,
         Two,
         TriangleColor,
         WHITE,
@@ -841,11 +820,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey="EnumEntryMethod.Path")]
         Path = 1,
-        // Named by MLDesign (014)
-        Load,
-        NotEmbed,
-        Compile,
-        ImmediateValue,
     }
     #endregion
 
@@ -866,9 +840,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumImageEntryMethod.Path")]
         Path = 1,
-        // Named by MLDesign (014)
-        Preview,
-        Input,
     }
     #endregion
 
@@ -960,17 +931,9 @@ namespace TELRIVIA.MLV5.Common.Design
         M,
         PlaneMatrix,
         Ditherization1Bpp,
-        Binarization8Bpp,
-        FullGrayscale,
-        Mono,
-        DithSqr128,
-        Value8,
-        OrderDithering,
-        ErrorDiffusion,
         Interpolation,
         Dithering,
         DITHER,
-        BOT_128,
     }
     #endregion
 
@@ -1059,11 +1022,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumPrintMethod.Printer")]
         Printer = 3,
-        // Named by MLDesign (014)
-        Stretch,
-        Fit,
-        Ratio,
-        StretchRatio,
     }
     #endregion
 
@@ -1094,8 +1052,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumCharSet.CodeC")]
         CodeC = 3,
-        // Named by MLDesign (014)
-        Auto,
     }
     #endregion
 
@@ -1332,8 +1288,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumInputFormat.BINARY")]
         BINARY,
-        // Named by MLDesign (014)
-        TXT,
     }
     /// @~VarEnd@
     #endregion
@@ -1490,12 +1444,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumDataType.Variable")]
         Variable = 1,
-        // Named by MLDesign (014)
-        Fixed,
-        Copy,
-        Set,
-        StoredData,
-        Data,
     }
     #endregion
 
@@ -1542,17 +1490,9 @@ namespace TELRIVIA.MLV5.Common.Design
         [DisplayString(ResourceKey = "EnumGraphicType.Input")]
         Input = 2,
         // Named by MLDesign (014)
-        BARCODE,
-        PRESET,
         ProcessLink,
         Symbol,
         Bitmap,
-        VariableBitmap,
-        Variable,
-        Simple,
-        Normal,
-        Path,
-        TEMPLATE,
         Graphic,
     }
     #endregion
@@ -1580,8 +1520,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumCommandDataType.File")]
         File = 2,
-        // Named by MLDesign (014)
-        Fixed,
     }
     #endregion
 
@@ -2059,8 +1997,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// <summary>文字密度による制限</summary>
         [DisplayString(ResourceKey = "EnumDisplayRangeType.NumberOfText")]
         NumberOfText = 2,
-        // Named by MLDesign (014)
-        Num,
     };
     #endregion
 

@@ -28,8 +28,5 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumRotation.Rotation270")]
         Rotation270,
-        // Named by MLDesign (014)
-        Right,
-        Left,
     }
 }

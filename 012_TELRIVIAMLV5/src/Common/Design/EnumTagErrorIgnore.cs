@@ -24,7 +24,5 @@ namespace TELRIVIA.MLV5.Common.Design
         Number = 2,
         // 旧形式ファイル変換（MLConvert）が使う名前
         Alltimes,
-        // Named by MLDesign (014)
-        CanIgnoreSpecifiedNumber,
     }
 }

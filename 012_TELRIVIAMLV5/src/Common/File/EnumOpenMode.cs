@@ -14,14 +14,5 @@ namespace TELRIVIA.MLV5.Common.File
         /// Refer only mode
         /// </summary>
         Refer,
-        // Named by MLDesign (014)
-        Exclusive,
-        Write,
-        ReadWrite,
-        Read,
-        Overwrite,
-        Normal,
-        Load,
-        Create,
     }
 }

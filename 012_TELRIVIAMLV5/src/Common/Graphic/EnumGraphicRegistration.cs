@@ -14,8 +14,5 @@ namespace TELRIVIA.MLV5.Common.Graphic
         /// Global
         /// </summary>
         Global,
-        // Named by MLDesign (014)
-        FileOnly,
-        INTERNAL,
     }
 }

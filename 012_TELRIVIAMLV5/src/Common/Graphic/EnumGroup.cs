@@ -14,11 +14,5 @@ namespace TELRIVIA.MLV5.Common.Graphic
         // Named by MLDesign (014)
         Graphic1,
         Unknown,
-        Barcode,
-        Line,
-        Form,
-        GraphicOriginal,
-        Character,
-        Object,
     }
 }

@@ -24,8 +24,5 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// コードC
         /// </summary>
         CodeC,
-        // Named by MLDesign (014)
-        C98Shelby,
-        Auto,
     }
 }

@@ -25,7 +25,6 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// </summary>
         Composition = 2, 
         // Named by MLDesign (014)
-        B,
         GrpSymbol,
     }
 
@@ -245,13 +244,8 @@ namespace TELRIVIA.MLV5.Common.Printer
         Postnet,
         AUTOMATIC,
         // Named by MLDesign (014)
-        NW7,
         NW7_WITH_NO_CHECK_FULL_ASCII,
         NW7_WITH_CHECK_FULL_ASCII,
-        RSS_EXPANDED,
-        MicroQRCode,
-        QRCodeSecurity,
-        GS1QRCodeModel2,
         UPDF417NormalA,
         UPDF417TruncatedA,
         UPDF417MacroA,
@@ -261,19 +255,13 @@ namespace TELRIVIA.MLV5.Common.Printer
         UPDF417Enhancement,
         EAN,
         JAN,
-        Qb,
-        Qb2,
         Gs1CompDecBox,
         GsaiCompDecBox,
         DotStatement,
         ITF_14,
         CdbUser,
-        MQR,
-        MicroPDF417,
-        GS1QR,
         Printer_Query_Barcode,
         GS1DATABAR,
-        QRCODE,
         RSSBarCode,
         RSSBarCodeLinear,
         PDF417SymbolCode,
@@ -281,7 +269,6 @@ namespace TELRIVIA.MLV5.Common.Printer
         CompositeSymbologyEANUPC,
         QRcode,
         HinsiNo,
-        TwoDimensional_QR_MODEL2,
         EncodePDF417Variable,
     }
 }

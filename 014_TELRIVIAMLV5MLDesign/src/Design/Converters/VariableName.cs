@@ -32,9 +32,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
             string VariableName = string.Empty;
             SelectVariableItem oVariableItem = new SelectVariableItem();
             EnumGraphicType eGraphicType = default(EnumGraphicType);
-            // Defaults of FIX and LOCAL mean a missing binding shows no variable name.
-            EnumDataType eDataType = EnumDataType.Fixed;
-            EnumCommandDataType eCommandDataType = EnumCommandDataType.Fixed;
+            // Defaults of Paste and Local mean a missing binding shows no variable name.
+            EnumDataType eDataType = EnumDataType.Paste;
+            EnumCommandDataType eCommandDataType = EnumCommandDataType.Paste;
             EnumCallType eCallType = EnumCallType.Local;
             EnumVariableReference eVariableReference = EnumVariableReference.Local;
             VariableNumber oVariableNumber = null;
@@ -72,8 +72,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
                 }
             }
 
-            // A barcode always shows its variable, even when both data types are FIX.
-            if (eDataType == EnumDataType.Variable || eCommandDataType == EnumCommandDataType.Variable || eGraphicType == EnumGraphicType.BARCODE)
+            // An input (variable) graphic always shows its variable, even when both data types are Paste.
+            if (eDataType == EnumDataType.Variable || eCommandDataType == EnumCommandDataType.Variable || eGraphicType == EnumGraphicType.Input)
             {
                 // A variable number of zero or below, or an invalid one, counts as no variable and
                 // leaves the text empty.
@@ -95,9 +95,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
                     Name = FormatVariableName(eVariableReference, VariableName);
                 }
             }
-            else if (eGraphicType == EnumGraphicType.PRESET)
+            else if (eGraphicType == EnumGraphicType.Call)
             {
-                // A preset graphic shows the name in the form of its call type.
+                // A called graphic shows the name in the form of its call type.
                 Name = FormatCallName(eCallType, sVariableName);
             }
 

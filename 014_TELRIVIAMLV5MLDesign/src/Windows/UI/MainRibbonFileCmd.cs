@@ -479,7 +479,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
             }
             else if (oFileOpenLocation == App.EnumFileReferenceLocation.Server)
             {
-                Manager.File.OpenFromSas(EnumFileType.Auto);
+                Manager.File.OpenFromSas(EnumFileType.Unknown);
             }
         }
 
@@ -547,7 +547,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
             }
             else if (oFileOpenLocation == App.EnumFileReferenceLocation.Server)
             {
-                Manager.File.OpenFromSas(EnumFileType.Table);
+                Manager.File.OpenFromSas(EnumFileType.GlobalTable);
             }
         }
 
@@ -707,7 +707,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
         /// <summary>「サーバーファイルを開く」コマンド実行時</summary>
         public void FileOpenFromSasExecuted(object oParameter)
         {
-            Manager.File.OpenFromSas(EnumFileType.Auto);
+            Manager.File.OpenFromSas(EnumFileType.Unknown);
         }
 
         /// <summary>「サーバーファイルとして保存」コマンドが可能か返す</summary>

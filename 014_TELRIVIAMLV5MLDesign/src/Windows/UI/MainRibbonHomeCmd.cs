@@ -994,7 +994,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 
 			// ファイルタイプがChildとTableの場合のみ可能
 			if (Manager.File.FileType != EnumFileType.Child
-				&& Manager.File.FileType != EnumFileType.Table)
+				&& Manager.File.FileType != EnumFileType.GlobalTable)
 			{
 				return false;
 			}
@@ -1031,7 +1031,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 
 			// ファイルタイプがChildとCheckの場合のみ可能
 			if (Manager.File.FileType != EnumFileType.Child
-				&& Manager.File.FileType != EnumFileType.Check)
+				&& Manager.File.FileType != EnumFileType.GlobalCheckTable)
 			{
 				return false;
 			}

@@ -164,7 +164,7 @@ namespace TELRIVIA.MLV5.MLDesign.App.UI.Dialog
             if (!ML.Manager.App.IsAvailableColorPrinter)
             {
                 // 白黒プリンターを設定する。
-                m_oOption.DesignSettings.DeviceType = Common.Design.EnumDeviceType.Monochrome;
+                m_oOption.DesignSettings.DeviceType = Common.Design.EnumDeviceType.TelriviaPrinter;
             }
 
             this.DataContext = m_oOption;

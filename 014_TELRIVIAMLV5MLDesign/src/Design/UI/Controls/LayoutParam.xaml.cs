@@ -167,7 +167,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       {
         // For the same model, only a driver outside option edit mode is refreshed. Its
         // capabilities are reread because the driver's paper list or dpm may have changed.
-        if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType != EnumDeviceType.DRIVER)
+        if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType != EnumDeviceType.ColorPrinter)
           return;
         PrinterSettings settings = new PrinterSettings()
         {
@@ -601,7 +601,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
     private void SetPaperSourceItems()
     {
       this.m_oPaperSourceItems.Clear();
-      if (this.m_oDesignSettings == null || !this.IsEditOptionMode && this.m_oDesignSettings.DeviceType != EnumDeviceType.DRIVER)
+      if (this.m_oDesignSettings == null || !this.IsEditOptionMode && this.m_oDesignSettings.DeviceType != EnumDeviceType.ColorPrinter)
         return;
       if (Manager.Printer.HasPrinters && !string.IsNullOrEmpty(this.m_oDesignSettings.PrinterModel))
       {
@@ -862,7 +862,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       }
       else
       {
-        if (this.m_oDesignSettings.DeviceType != EnumDeviceType.DRIVER)
+        if (this.m_oDesignSettings.DeviceType != EnumDeviceType.ColorPrinter)
           return;
         PrinterInfo printerInfo = Manager.Printer.Printers[oNewPrinter.Device.Model].PrinterInfo;
         PrinterSettings printerSettings = this.m_oDesignSettings.CreatePrinterModelSettings();
@@ -1102,7 +1102,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
               this.m_sOldGlobalFilePathValidationError = this.GetString("Validate.W_GlobalInfoReadFailed", (object) errorMessage);
               e.SetError((object) this.m_sOldGlobalFilePathValidationError, ErrorType.Warning);
             }
-            else if (mlFile.FileType != EnumFileType.GLOBALLABELFILE)
+            else if (mlFile.FileType != EnumFileType.Global)
             {
               e.IsValid = false;
               this.m_sOldGlobalFilePathValidationError = this.GetString("Validate.W_GlobalInfoFileType");

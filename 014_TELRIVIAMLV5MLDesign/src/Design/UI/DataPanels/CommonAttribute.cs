@@ -475,13 +475,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     switch (eColor)
                     {
                         // Reverse print stays enabled only if the printer has a reverse command.
-                        case EnumPrintColor.Black2: // 逆印
+                        case EnumPrintColor.Reverse: // 逆印
                             bEnabled = printerInfo.ReverseCommand.Exist;
                             break;
 
                         // Two-colour stays enabled only if the printer supports two colours. Other
                         // colours keep the caller's bEnabled unchanged.
-                        case EnumPrintColor.BlackRed: // 2色
+                        case EnumPrintColor.Red: // 2色
                             // 2色コマンドがあるかどうか
                             bEnabled = printerInfo.ObjectCommon.TwoColor;
                             break;
@@ -655,7 +655,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 DesignObject oDesignObject = this.DataContext as DesignObject;
 
                 // 逆印だったら警告表示
-                if (oDesignObject != null && oDesignObject.PrintColor == EnumPrintColor.Black2)
+                if (oDesignObject != null && oDesignObject.PrintColor == EnumPrintColor.Reverse)
                 {
                     btnColorWarn.Visibility = Visibility.Visible;
                 }
@@ -674,13 +674,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 if (oText.FontType == EnumFontType.ESCFont)
                 {
                     // 逆印を無効化
-                    ChangePrintColorEnabled(EnumPrintColor.Black2, false);
+                    ChangePrintColorEnabled(EnumPrintColor.Reverse, false);
                     // ESC fonts cannot reverse-print, so the option is hidden. Any colour other
-                    // than Black or BlackRed, including a reverse print already set, falls back to
+                    // than Black or Red, including a reverse print already set, falls back to
                     // Black.
                     if (!oText.PrintColor.Equals(EnumPrintColor.Black))
                     {
-                        if (!oText.PrintColor.Equals(EnumPrintColor.BlackRed))
+                        if (!oText.PrintColor.Equals(EnumPrintColor.Red))
                         {
                             // This writes to the data object directly, outside any undo snapshot.
                             oText.PrintColor = EnumPrintColor.Black;
@@ -700,10 +700,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                         if (oPrinterFont.IsMultilingualFont || oPrinterFont.IsScalableFont)
                         {
                             // 逆印を無効化
-                            ChangePrintColorEnabled(EnumPrintColor.Black2, false);
+                            ChangePrintColorEnabled(EnumPrintColor.Reverse, false);
                             if (!oText.PrintColor.Equals(EnumPrintColor.Black))
                             {
-                                if (!oText.PrintColor.Equals(EnumPrintColor.BlackRed))
+                                if (!oText.PrintColor.Equals(EnumPrintColor.Red))
                                 {
                                     oText.PrintColor = EnumPrintColor.Black;
                                 }
@@ -768,12 +768,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                             if (data != null && data.ActualConvertMethod == EnumConvertMethod.M)
                             {
                                 // 「ビットマップ」かつ「コマンド埋め込みなし」
-                                if (data.GraphicType == EnumGraphicType.Bitmap && data.EntryMethod == EnumEntryMethod.NotEmbed)
+                                if (data.GraphicType == EnumGraphicType.Bitmap && data.EntryMethod == EnumEntryMethod.Path)
                                 {
                                     bEmbedSettable = true;
                                 }
                                 // 「変数に登録されているBMPデータ」かつ「変数パスグラフィック」
-                                else if (data.GraphicType == EnumGraphicType.VariableBitmap)
+                                else if (data.GraphicType == EnumGraphicType.Input)
                                 {
 
                                     // The variable may have been deleted since the design was
@@ -1559,7 +1559,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             // The change is matched by display text, not by enum value. The reverse-print item's
             // display string is compared with e.NewValue.ToString(), so this check only holds
             // while the combo's items render as those display strings.
-            string comparatorItem = DisplayStringAttributeDesign.GetEnumDisplayString(typeof(EnumPrintColor), EnumPrintColor.Black2);
+            string comparatorItem = DisplayStringAttributeDesign.GetEnumDisplayString(typeof(EnumPrintColor), EnumPrintColor.Reverse);
 
             if (MLDesign.Manager.File.MLFile.DesignSettings.SheetSettings.IsVariableLabel
                 && comparatorItem.Equals(e.NewValue.ToString()))
@@ -1630,16 +1630,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             if (oPrinterInfo != null)
             {
                 // 逆印
-                if (m_oInvalidColors == null || !m_oInvalidColors.Contains(EnumPrintColor.Black2))
+                if (m_oInvalidColors == null || !m_oInvalidColors.Contains(EnumPrintColor.Reverse))
                 {
-                    ChangePrintColorEnabled(EnumPrintColor.Black2
+                    ChangePrintColorEnabled(EnumPrintColor.Reverse
                         , oPrinterInfo.ReverseCommand.Exist);
                 }
 
                 // 2色
-                if (m_oInvalidColors == null || !m_oInvalidColors.Contains(EnumPrintColor.BlackRed))
+                if (m_oInvalidColors == null || !m_oInvalidColors.Contains(EnumPrintColor.Red))
                 {
-                    ChangePrintColorEnabled(EnumPrintColor.BlackRed
+                    ChangePrintColorEnabled(EnumPrintColor.Red
                     , oPrinterInfo.ObjectCommon.TwoColor);
                 }
             }

@@ -46,7 +46,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
             // 警告メッセージ対応
             string warningMessage = string.Empty;
-            if (fontType == Common.Design.EnumFontType.WPF)
+            if (fontType == Common.Design.EnumFontType.Windows)
             {
                 // The resource key must match the font type, since each type gets its own warning
                 // wording.
@@ -56,7 +56,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             {
                 warningMessage = this.GetString("ChangeFontTypeInfo.GDI.Text");
             }
-            // For any font type other than WPF or GDI no resource is looked up, so the warning
+            // For any font type other than Windows or WindowsGDI no resource is looked up, so the warning
             // stays an empty string and the dialog shows no warning text.
             this.WarningMessage = warningMessage;
         }

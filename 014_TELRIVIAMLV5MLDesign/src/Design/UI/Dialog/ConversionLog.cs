@@ -42,7 +42,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             InitializeComponent();
             this.Title = GetString("Window.Title");
 
-            if (Manager.Design.Settings.DeviceType == Common.Design.EnumDeviceType.DRV)
+            if (Manager.Design.Settings.DeviceType == Common.Design.EnumDeviceType.ColorPrinter)
             {
                 this.ctlContent.GuideText = GetString("HeaderPrtDrv.GuideText");
             }
@@ -69,7 +69,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             InitializeComponent();
             this.Title = GetString("Window.Title");
 
-            if (oDesignSettings.DeviceType == Common.Design.EnumDeviceType.DRV)
+            if (oDesignSettings.DeviceType == Common.Design.EnumDeviceType.ColorPrinter)
             {
                 this.ctlContent.GuideText = GetString("HeaderPrtDrv.GuideText");
             }

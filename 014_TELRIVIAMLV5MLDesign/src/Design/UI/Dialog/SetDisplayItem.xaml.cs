@@ -192,7 +192,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
             //●印字範囲(文字数)入力値チェック
             if (this.chkObjectName.IsChecked.Equals(true) &&
-                (DisplayStringAttributeDesign.GetEnumValue(typeof(EnumDisplayRangeType), this.cmbRange.EditValue as string)).Equals(EnumDisplayRangeType.Num))
+                (DisplayStringAttributeDesign.GetEnumValue(typeof(EnumDisplayRangeType), this.cmbRange.EditValue as string)).Equals(EnumDisplayRangeType.NumberOfText))
             {
                 var data1 = this.m_oConverter.Convert(1m,
                     typeof(decimal), this.m_oParameter, System.Globalization.CultureInfo.CurrentCulture);
@@ -258,9 +258,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// <param name="e">イベントデータ</param>
         private void cmbRange_EditValueChanged(object sender, EditValueChangedEventArgs e)
         {
-            // Only Num shows the character count panel. Any other value, or a value that is not a
+            // Only NumberOfText shows the character count panel. Any other value, or a value that is not a
             // string, collapses it.
-            if (DisplayStringAttributeDesign.GetEnumValue(typeof(EnumDisplayRangeType), e.NewValue as string).Equals(EnumDisplayRangeType.Num))
+            if (DisplayStringAttributeDesign.GetEnumValue(typeof(EnumDisplayRangeType), e.NewValue as string).Equals(EnumDisplayRangeType.NumberOfText))
             {
                 this.stkChars.Visibility = Visibility.Visible;
             }

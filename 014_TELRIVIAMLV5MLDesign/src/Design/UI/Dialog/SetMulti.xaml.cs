@@ -624,7 +624,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
             if (m_eSheetType == EnumSheetType.Label | m_eSheetType == EnumSheetType.ThermalLabel)
             {
-                if (MyData.Orientation == EnumOrientation.LeftRot)
+                if (MyData.Orientation == EnumOrientation.Vertical)
                 {
                     oUri = new Uri(Const.Setting.Image.LabelVertical, UriKind.Relative);
                 }
@@ -635,7 +635,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             }
             else
             {
-                if (MyData.Orientation == EnumOrientation.LeftRot)
+                if (MyData.Orientation == EnumOrientation.Vertical)
                 {
                     oUri = new Uri(Const.Setting.Image.TagVertical, UriKind.Relative);
                 }

@@ -197,9 +197,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages
             if (MyData == default(BackPrintDetailSettings)) return;
             if (MyData.HasBackgroundImage == false) return;
 
-            // With the Input entry method, validation only goes ahead after an Updated handler has
+            // With the Capture entry method, validation only goes ahead after an Updated handler has
             // set the capture flag. Until then, typing alone does not load or check the file.
-            if (MyData.ImageEntryMethod == EnumImageEntryMethod.Input && m_bIsDoValidateFilePathOnCapture == false) return;
+            if (MyData.ImageEntryMethod == EnumImageEntryMethod.Capture && m_bIsDoValidateFilePathOnCapture == false) return;
 
             // The path goes to relative form and back, so relative and absolute spellings of one
             // file compare equal to the last validated path.

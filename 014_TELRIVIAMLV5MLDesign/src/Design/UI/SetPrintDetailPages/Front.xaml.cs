@@ -849,9 +849,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
                 return;
             }
 
-            // Preview entry is validated only once a capture-driven update has set the flag.
+            // Capture entry is validated only once a capture-driven update has set the flag.
             // Typing alone does not load the image.
-            if (MyData.ImageEntryMethod == EnumImageEntryMethod.Preview && !m_bIsDoValidateFilePathOnCapture) {
+            if (MyData.ImageEntryMethod == EnumImageEntryMethod.Capture && !m_bIsDoValidateFilePathOnCapture) {
                 return;
             }
             #endregion

@@ -238,9 +238,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
                 SymbolSetting oSymbolSetting = (SymbolSetting)this.drpSymbolType.SelectedItem;
                 if (!oSymbolSetting.IsRFIDVariable)
                 {
-                    // Only symbols in group B can carry a human-readable character line. Every
+                    // Only symbols in the Barcode group can carry a human-readable character line. Every
                     // other group, and every RFID entry, disables the checkbox.
-                    if (Manager.Printer.Symbols[oSymbolSetting.SymbolType].SymbolBasic.Group == EnumSymbolGroup.B)
+                    if (Manager.Printer.Symbols[oSymbolSetting.SymbolType].SymbolBasic.Group == EnumSymbolGroup.Barcode)
                         this.chkAddCharDescription.IsEnabled = true;
                     else
                         this.chkAddCharDescription.IsEnabled = false;

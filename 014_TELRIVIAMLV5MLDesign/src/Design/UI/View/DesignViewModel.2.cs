@@ -452,7 +452,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             case EnumCoordinateUnit.Mm:
               // The unit cycles MM to Dot to Inch to MM for thermal devices; other devices skip
               // Dot and cycle MM to Inch to MM.
-              Settings.CoordinateUnit = Settings.DeviceType == EnumDeviceType.Thermal ? EnumCoordinateUnit.Dot : EnumCoordinateUnit.Inch;
+              Settings.CoordinateUnit = Settings.DeviceType == EnumDeviceType.TelriviaPrinter ? EnumCoordinateUnit.Dot : EnumCoordinateUnit.Inch;
               break;
             // A Dot setting also moves on to Inch, so a non-thermal device already set to Dot
             // still leaves the cycle correctly.
@@ -482,7 +482,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     public bool DesignAngleCanExecute()
     {
       return HasSettings && 
-        Settings.DeviceType == EnumDeviceType.Thermal;
+        Settings.DeviceType == EnumDeviceType.TelriviaPrinter;
     }
 
     /// <summary>
@@ -504,7 +504,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       // DisplaySettings.
       return HasSettings && 
         DisplaySettings != null &&
-        Settings.DeviceType == EnumDeviceType.Thermal;
+        Settings.DeviceType == EnumDeviceType.TelriviaPrinter;
     }
 
     /// <summary>
@@ -537,7 +537,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       return HasSettings && 
         DisplaySettings != null &&
-        Settings.DeviceType == EnumDeviceType.Thermal;
+        Settings.DeviceType == EnumDeviceType.TelriviaPrinter;
     }
 
     /// <summary>
@@ -571,7 +571,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       return HasSettings && 
         DisplaySettings != null &&
-        Settings.DeviceType == EnumDeviceType.Thermal;
+        Settings.DeviceType == EnumDeviceType.TelriviaPrinter;
     }
 
     /// <summary>
@@ -605,7 +605,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
     {
       return HasSettings && 
         DisplaySettings != null &&
-        Settings.DeviceType == EnumDeviceType.Thermal;
+        Settings.DeviceType == EnumDeviceType.TelriviaPrinter;
     }
 
     /// <summary>
@@ -1021,9 +1021,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
 
       GraphicDragDrop vfDragDrop = oData.GetData(typeof(GraphicDragDrop)) as GraphicDragDrop;
-      // Graphics follow the same source-file rule as variables: FileOnly must come from the open
+      // Graphics follow the same source-file rule as variables: Local must come from the open
       // file, Global from the global information file.
-      if (vfDragDrop.GraphicRegistration == EnumGraphicRegistration.FileOnly)
+      if (vfDragDrop.GraphicRegistration == EnumGraphicRegistration.Local)
       {
         if (vfDragDrop.DragFilePath.Equals(Manager.File.FilePath))
         {

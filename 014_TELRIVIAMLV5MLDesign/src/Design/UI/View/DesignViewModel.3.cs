@@ -145,7 +145,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				// 二次元コード貼付
 				//--------------
 				case EnumMouseClickMode.InsertTwoDimensionCodePaste:
-					oDataRef = CreateNewTwoDimensionCode(oDrawArea, eRotation, EnumSymbolTypes.QRCODE);
+					oDataRef = CreateNewTwoDimensionCode(oDrawArea, eRotation, EnumSymbolTypes.QrCode_Model2);
 					break;
 				//--------------
 				// 二次元コード入力
@@ -155,7 +155,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					List<VariableItem> oDelVariableList6;
 					if (Manager.Variable.AddVariable(EnumVariableAddType.TwoDimensionCode_Input, out oVarRef6, out oDelVariableList6, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						TwoDimensionCode oTwoDimensionCode = CreateNewTwoDimensionCode(oDrawArea, eRotation, EnumSymbolTypes.QRCODE);
+						TwoDimensionCode oTwoDimensionCode = CreateNewTwoDimensionCode(oDrawArea, eRotation, EnumSymbolTypes.QrCode_Model2);
 						oDataRef = this.AssignVariableToTwoDimensionCode(oTwoDimensionCode, EnumVariableReference.None, oVarRef6);
 					}
 					break;

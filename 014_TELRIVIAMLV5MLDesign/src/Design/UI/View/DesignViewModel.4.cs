@@ -107,7 +107,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                 if (oAreaObject != null)
                 {
-                    if (oAreaObject.Rotation == EnumRotation.Right || oAreaObject.Rotation == EnumRotation.Left)
+                    if (oAreaObject.Rotation == EnumRotation.Rotation90 || oAreaObject.Rotation == EnumRotation.Rotation270)
                     {
                         // For Right or Left rotation the area rectangle is re-centred on the same
                         // middle with width and height swapped. For example, X=100, Y=50, W=40,
@@ -275,7 +275,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                 if (oOutObject != null)
                 {
-                    if (oOutObject.Rotation == EnumRotation.Right || oOutObject.Rotation == EnumRotation.Left)
+                    if (oOutObject.Rotation == EnumRotation.Rotation90 || oOutObject.Rotation == EnumRotation.Rotation270)
                     {
                         // Same swap as in CopyAreaSelectedShapes. It runs before X and Y are
                         // overwritten below, so only the swapped size carries over into the
@@ -330,31 +330,31 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         {
             bool bCheckAssign = false;
 
-            // Assignment is accepted without asking only for data-type content, a normal graphic,
+            // Assignment is accepted without asking only for pasted (fixed) content, a pasted graphic,
             // or a command that is not yet a data variable. Every other case, including object
             // types not listed, needs the user to confirm.
             switch (oAssginObject.ObjectType)
             {
                 case EnumObjectType.Text:
-                    if ((oAssginObject as Text).DataType == EnumDataType.Data) bCheckAssign = true;
+                    if ((oAssginObject as Text).DataType == EnumDataType.Paste) bCheckAssign = true;
                     break;
                 case EnumObjectType.Barcode:
-                    if ((oAssginObject as Barcode).DataType == EnumDataType.Data) bCheckAssign = true;
+                    if ((oAssginObject as Barcode).DataType == EnumDataType.Paste) bCheckAssign = true;
                     break;
                 case EnumObjectType.TwoDimensionCode:
-                    if ((oAssginObject as TwoDimensionCode).DataType == EnumDataType.Data) bCheckAssign = true;
+                    if ((oAssginObject as TwoDimensionCode).DataType == EnumDataType.Paste) bCheckAssign = true;
                     break;
                 case EnumObjectType.CompositeSymbol:
-                    if ((oAssginObject as CompositeSymbol).DataType == EnumDataType.Data) bCheckAssign = true;
+                    if ((oAssginObject as CompositeSymbol).DataType == EnumDataType.Paste) bCheckAssign = true;
                     break;
                 case EnumObjectType.Graphic:
-                    if ((oAssginObject as Common.Design.Data.Graphic).GraphicType == EnumGraphicType.Normal) bCheckAssign = true;
+                    if ((oAssginObject as Common.Design.Data.Graphic).GraphicType == EnumGraphicType.Paste) bCheckAssign = true;
                     break;
                 case EnumObjectType.Command:
                     if (!(oAssginObject as Command).IsDataVariable) bCheckAssign = true;
                     break;
                 case EnumObjectType.Rfid:
-                    if ((oAssginObject as Rfid).DataType == EnumDataType.Data) bCheckAssign = true;
+                    if ((oAssginObject as Rfid).DataType == EnumDataType.Paste) bCheckAssign = true;
                     break;
             }
 
@@ -561,7 +561,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                         {
                             // Without the symbol wizard, a symbol variable always becomes a QR
                             // Model 2 barcode.
-                            Barcode oTempBarcode = CreateNewBarcode(oDotRect, eRotation, EnumSymbolTypes.TwoDimensional_QR_MODEL2);
+                            Barcode oTempBarcode = CreateNewBarcode(oDotRect, eRotation, EnumSymbolTypes.QrCode_Model2);
 
                             oCreateObject = AssignVariableToBarcode(oTempBarcode, oVariableDrop.VariableReference, oVariable);
                         }

@@ -127,9 +127,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       DesignObject oInsertObject = null;
       foreach (Common.Graphic.Data.Graphic oItem in oGraphicDrop.GraphicItemList)
       {
-        // Graphics registered internally are called with the INTERNAL call type; every other
-        // registration kind maps to PROFILE.
-        SelectGraphicItem oGraphicItem = new SelectGraphicItem((oGraphicDrop.GraphicRegistration == Common.Graphic.EnumGraphicRegistration.INTERNAL) ? EnumCallType.INTERNAL : EnumCallType.PROFILE, oItem, false);
+        // Graphics registered locally are called with the Local call type; every other
+        // registration kind maps to Global.
+        SelectGraphicItem oGraphicItem = new SelectGraphicItem((oGraphicDrop.GraphicRegistration == Common.Graphic.EnumGraphicRegistration.Local) ? EnumCallType.Local : EnumCallType.Global, oItem, false);
         oInsertObject = CreateNewGraphicCall(oDotRect, eRotation, oGraphicItem, oItem.Name);
         // CreateNewGraphicCall returns null after showing a read error, and that graphic is then
         // skipped while the rest of the drop continues.
@@ -159,9 +159,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       Common.Graphic.Data.Graphic oItem = oDropGraphic.GraphicItemList[0];
 
-      // Replacing a graphic that is not already a PATH graphic asks for confirmation first, and
+      // Replacing a graphic that is not already a called (Call) graphic asks for confirmation first, and
       // anything but OK leaves the object untouched.
-      if (oGraphic.GraphicType != EnumGraphicType.Path)
+      if (oGraphic.GraphicType != EnumGraphicType.Call)
       {
         MessageBoxResult resultWarningMessage = MessageBoxBase.ShowQuestionLevelMessage(Manager.Design.GetString("MessageText.Q_CheckAssignGraphic", oGraphic.Name, oItem.Name), MessageBoxButton.OKCancel, null, "#AppName#");
         if (resultWarningMessage != MessageBoxResult.OK)
@@ -194,12 +194,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         }
       }
 
-      EnumCallType eCallType = oDropGraphic.GraphicRegistration == Common.Graphic.EnumGraphicRegistration.INTERNAL ? Common.Design.EnumCallType.INTERNAL : Common.Design.EnumCallType.PROFILE;
+      EnumCallType eCallType = oDropGraphic.GraphicRegistration == Common.Graphic.EnumGraphicRegistration.Local ? Common.Design.EnumCallType.Local : Common.Design.EnumCallType.Global;
       SelectGraphicItem oGraphicItem = new SelectGraphicItem(eCallType, oItem, false);
       // The old type is kept because leaving INPUT changes the input definitions, and the input
       // manager must be told before Regist.
       EnumGraphicType eOldGraphicType = oGraphic.GraphicType;
-      oGraphic.GraphicType = EnumGraphicType.Path;
+      oGraphic.GraphicType = EnumGraphicType.Call;
       oGraphic.CallType = eCallType;
       oGraphic.CallName = oGraphicItem.SelectedRegisterdGraphic.Name;
 
@@ -230,7 +230,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       {
         DesignObject oInsertObject = null;
         // On SBPL devices the adjust dialog runs on a temporary graphic to get the simple adjust
-        // value, and DITHER conversion is used; other devices use BOT_128 with a fixed value of
+        // value, and DITHER conversion is used; other devices use Simple with a fixed value of
         // 128.
         if (Settings.DeviceType == EnumDeviceType.SBPL)
         {
@@ -250,7 +250,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         }
         else
         {
-          oInsertObject = CreateNewGraphicPaste(oDotRect, eRotation, file, EnumConvertMethod.BOT_128, System.IO.Path.GetFileNameWithoutExtension(file), null, null, 128);
+          oInsertObject = CreateNewGraphicPaste(oDotRect, eRotation, file, EnumConvertMethod.Simple, System.IO.Path.GetFileNameWithoutExtension(file), null, null, 128);
         }
 
         if (oInsertObject != null)
@@ -287,8 +287,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         return;
       }
 
-      // Replacing an object that is not already a TEMPLATE graphic asks for confirmation first.
-      if (oGraphic.GraphicType != EnumGraphicType.TEMPLATE)
+      // Replacing an object that is not already a pasted (Paste) graphic asks for confirmation first.
+      if (oGraphic.GraphicType != EnumGraphicType.Paste)
       {
         MessageBoxResult resultWarningMessage = MessageBoxBase.ShowQuestionLevelMessage(Manager.Design.GetString("MessageText.Q_CheckAssignImage", oGraphic.Name, sFileName), MessageBoxButton.OKCancel, null, "#AppName#");
         if (resultWarningMessage != MessageBoxResult.OK)
@@ -333,7 +333,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         }
       }
       EnumGraphicType eOldGraphicType = oGraphic.GraphicType;
-      oGraphic.GraphicType = EnumGraphicType.TEMPLATE;
+      oGraphic.GraphicType = EnumGraphicType.Paste;
 
       oGraphic.FileName = sFileName;
       // The adjust value is copied before UpdateGraphicData reloads the image, so the reload can
@@ -464,11 +464,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
       oNewGraphic.IsCreating = true;
       oNewGraphic.SetInputParameter(Manager.Design.GetCreatedNewName(oNewGraphic.NameString), eVariableReference, oVariableNumber, bIsPathGraphicVariable, oDotRect, eRotation, GraphicViewModel.DefaultGraphicBitmapSource, Manager.Design.PrinterInfo);
-      // On Hybrid devices, path graphic variables are forced to BOT_128 conversion after
+      // On Hybrid devices, path graphic variables are forced to Simple conversion after
       // SetInputParameter has set its own values.
       if (Manager.Design.Settings.DeviceType == EnumDeviceType.Hybrid && oNewGraphic.IsPathGraphicVariable)
       {
-        oNewGraphic.ConvertMethod = EnumConvertMethod.BOT_128;
+        oNewGraphic.ConvertMethod = EnumConvertMethod.Simple;
       }
 
       return oNewGraphic;

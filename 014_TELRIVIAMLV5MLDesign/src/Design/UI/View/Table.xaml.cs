@@ -366,8 +366,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					// per row.
 					e.Cancel = oItem.GroupId > 0;       //グループ化されているオブジェクトは編集できない
 				}
-				// TextArea rows have no editable X; cancel without marking the cell as editing.
-				if (oItem.SourceDesignObject.ObjectType == EnumObjectType.TextArea)
+				// Text rows have no editable X; cancel without marking the cell as editing.
+				if (oItem.SourceDesignObject.ObjectType == EnumObjectType.Text)
 				{
 					if (e.Column.FieldName.Equals("XObject"))
 					{
@@ -631,7 +631,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 						if (oTableItem != null)
 						{
 							//文字列オブジェクトは、双方向で飛ばす
-							if (oTableItem.SourceDesignObject.ObjectType == EnumObjectType.TextArea &&
+							if (oTableItem.SourceDesignObject.ObjectType == EnumObjectType.Text &&
 								e.NewColumn.FieldName == "XObject")
 							{
 								//下に移動させる

@@ -155,7 +155,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.CreateHeadTailPages
 			}
 			else if (location == EnumFileReferenceLocation.Server)
 			{
-				var ret = Manager.File.OpenFromServer(EnumFileType.ManagerInformation, false, false);
+				var ret = Manager.File.OpenFromServer(EnumFileType.Global, false, false);
 				if (ret.Item1 == EnumResult.OK)
 				{
 					dxebedFilePath.EditValue = ret.Item2;
@@ -241,7 +241,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.CreateHeadTailPages
 						var oGlobalMLFile = Library.LoadMLFile(sAbsoluteFilePath, out _);
 						// A file that fails to load or is not a manager information file is
 						// rejected, and the message is cached for the unchanged-path case above.
-						if (oGlobalMLFile == null || oGlobalMLFile.FileType != EnumFileType.ManagerInformation)
+						if (oGlobalMLFile == null || oGlobalMLFile.FileType != EnumFileType.Global)
 						{
 							e.IsValid = false;
 							m_sOldFilePathValidationError = GetString(Const.ResourceKey.Validate.W_InvalidGlobalInfoFile);

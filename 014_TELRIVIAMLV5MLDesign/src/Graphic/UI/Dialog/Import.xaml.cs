@@ -769,7 +769,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
             {
                 // No source, a file of another type, or a file without tables all leave the list
                 // empty.
-                if (this.ImportSourceFile == null || this.ImportSourceFile.FileType != EnumFileType.Table || (this.ImportSourceFile.Tables == null || this.ImportSourceFile.Tables.Count < 1))
+                if (this.ImportSourceFile == null || this.ImportSourceFile.FileType != EnumFileType.GlobalTable || (this.ImportSourceFile.Tables == null || this.ImportSourceFile.Tables.Count < 1))
                 {
                     return;
                 }
@@ -845,7 +845,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
             this.ImportList = new ObservableCollection<ImportItem>();
             try
             {
-                if (this.ImportSourceFile == null || this.ImportSourceFile.FileType != EnumFileType.Graphic || (this.ImportSourceFile.Graphics == null || this.ImportSourceFile.Graphics.Count < 1))
+                if (this.ImportSourceFile == null || this.ImportSourceFile.FileType != EnumFileType.Global || (this.ImportSourceFile.Graphics == null || this.ImportSourceFile.Graphics.Count < 1))
                 {
                     return;
                 }
@@ -856,7 +856,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                     oImportItem.SourceName = oGraphic.Name;
                     // Graphics start in the GraphicOriginal group. Tables and check tables leave
                     // TargetGroup at its default, which is not used for them.
-                    oImportItem.TargetGroup = EnumGroup.GraphicOriginal;
+                    oImportItem.TargetGroup = EnumGroup.Group0;
                     oImportItem.TargetName = oGraphic.Name;
                     oImportItem.Status = string.Empty;
                     this.ImportList.Add(oImportItem);
@@ -968,7 +968,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                     switch (this.ImportObject)
                     {
                         case EnumImportObject.Table:
-                            if (oMLFile == null || oMLFile.FileType != EnumFileType.Table)
+                            if (oMLFile == null || oMLFile.FileType != EnumFileType.GlobalTable)
                             {
                                 this.OldFilePathValidationError = this.GetString(Const.ResourceKeys.Validate.InvalidGlobalTable);
                                 sInvalidMessage = this.OldFilePathValidationError;
@@ -986,7 +986,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                             return true;
 
                         case EnumImportObject.Graphic:
-                            if (oMLFile == null || oMLFile.FileType != EnumFileType.Graphic)
+                            if (oMLFile == null || oMLFile.FileType != EnumFileType.Global)
                             {
                                 this.OldFilePathValidationError = this.GetString(Const.ResourceKeys.Validate.InvalidGlobalInformation);
                                 sInvalidMessage = this.OldFilePathValidationError;
@@ -1070,15 +1070,15 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                     {
                         switch (oItem.TargetGroup)
                         {
-                            case EnumGroup.GraphicOriginal:
+                            case EnumGroup.Group0:
                                 iSelectedGroupCount0++;
                                 break;
 
-                            case EnumGroup.Character:
+                            case EnumGroup.Group1:
                                 iSelectedGroupCount1++;
                                 break;
 
-                            case EnumGroup.Object:
+                            case EnumGroup.Group2:
                                 iSelectedGroupCount2++;
                                 break;
 
@@ -1122,21 +1122,21 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                     // Graphics are limited per target group, each group checked separately against
                     // MaxGraphicCountPerGroup. The first group over its limit is reported with its
                     // display name and remaining count.
-                    if (iSelectedGroupCount0 + MLDesign.Manager.Graphic.GetGraphics().GetGraphics(EnumGroup.GraphicOriginal).Count > Manager.Graphic.MaxGraphicCountPerGroup)
+                    if (iSelectedGroupCount0 + MLDesign.Manager.Graphic.GetGraphics().GetGraphics(EnumGroup.Group0).Count > Manager.Graphic.MaxGraphicCountPerGroup)
                     {
-                        sValidMessage = this.GetString(Const.ResourceKeys.MessageBoxText.W_OverTargetGroupMaxCount, this.ImportObjectString, DisplayStringAttributeGraphic.GetEnumDisplayString(typeof(EnumGroup), EnumGroup.GraphicOriginal), (Manager.Graphic.MaxGraphicCountPerGroup - MLDesign.Manager.Graphic.GetGraphics().GetGraphics(EnumGroup.GraphicOriginal).Count));
+                        sValidMessage = this.GetString(Const.ResourceKeys.MessageBoxText.W_OverTargetGroupMaxCount, this.ImportObjectString, DisplayStringAttributeGraphic.GetEnumDisplayString(typeof(EnumGroup), EnumGroup.Group0), (Manager.Graphic.MaxGraphicCountPerGroup - MLDesign.Manager.Graphic.GetGraphics().GetGraphics(EnumGroup.Group0).Count));
                         return false;
                     }
 
-                    if (iSelectedGroupCount1 + MLDesign.Manager.Graphic.GetGraphics().GetGraphics(EnumGroup.Character).Count > Manager.Graphic.MaxGraphicCountPerGroup)
+                    if (iSelectedGroupCount1 + MLDesign.Manager.Graphic.GetGraphics().GetGraphics(EnumGroup.Group1).Count > Manager.Graphic.MaxGraphicCountPerGroup)
                     {
-                        sValidMessage = this.GetString(Const.ResourceKeys.MessageBoxText.W_OverTargetGroupMaxCount, this.ImportObjectString, DisplayStringAttributeGraphic.GetEnumDisplayString(typeof(EnumGroup), EnumGroup.Character), (Manager.Graphic.MaxGraphicCountPerGroup - MLDesign.Manager.Graphic.GetGraphics().GetGraphics(EnumGroup.Character).Count));
+                        sValidMessage = this.GetString(Const.ResourceKeys.MessageBoxText.W_OverTargetGroupMaxCount, this.ImportObjectString, DisplayStringAttributeGraphic.GetEnumDisplayString(typeof(EnumGroup), EnumGroup.Group1), (Manager.Graphic.MaxGraphicCountPerGroup - MLDesign.Manager.Graphic.GetGraphics().GetGraphics(EnumGroup.Group1).Count));
                         return false;
                     }
 
-                    if (iSelectedGroupCount2 + MLDesign.Manager.Graphic.GetGraphics().GetGraphics(EnumGroup.Object).Count > Manager.Graphic.MaxGraphicCountPerGroup)
+                    if (iSelectedGroupCount2 + MLDesign.Manager.Graphic.GetGraphics().GetGraphics(EnumGroup.Group2).Count > Manager.Graphic.MaxGraphicCountPerGroup)
                     {
-                        sValidMessage = this.GetString(Const.ResourceKeys.MessageBoxText.W_OverTargetGroupMaxCount, this.ImportObjectString, DisplayStringAttributeGraphic.GetEnumDisplayString(typeof(EnumGroup), EnumGroup.Object), (Manager.Graphic.MaxGraphicCountPerGroup - MLDesign.Manager.Graphic.GetGraphics().GetGraphics(EnumGroup.Object).Count));
+                        sValidMessage = this.GetString(Const.ResourceKeys.MessageBoxText.W_OverTargetGroupMaxCount, this.ImportObjectString, DisplayStringAttributeGraphic.GetEnumDisplayString(typeof(EnumGroup), EnumGroup.Group2), (Manager.Graphic.MaxGraphicCountPerGroup - MLDesign.Manager.Graphic.GetGraphics().GetGraphics(EnumGroup.Group2).Count));
                         return false;
                     }
                     break;
@@ -1280,7 +1280,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                             oImportGraphic.Name = oImportItem.TargetName;
                             switch (oImportItem.TargetGroup)
                             {
-                                case EnumGroup.GraphicOriginal:
+                                case EnumGroup.Group0:
                                     // The number is the group's enum value times 1000 plus the
                                     // first free short number of that group. For example, a group
                                     // whose enum value is 2 with first free number 7 gives 2007.
@@ -1290,11 +1290,11 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                                     iEmptyNumberOfGroup0.RemoveAt(0);
                                     break;
 
-                                case EnumGroup.Character:
+                                case EnumGroup.Group1:
                                     oImportGraphic.Number = ((Int32)oImportItem.TargetGroup * 1000) + iEmptyNumberOfGroup1[0];
                                     iEmptyNumberOfGroup1.RemoveAt(0);
                                     break;
-                                case EnumGroup.Object:
+                                case EnumGroup.Group2:
                                     oImportGraphic.Number = ((Int32)oImportItem.TargetGroup * 1000) + iEmptyNumberOfGroup2[0];
                                     iEmptyNumberOfGroup2.RemoveAt(0);
                                     break;
@@ -1490,7 +1490,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                         case EnumImportObject.Table:
                             oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.PopupGlobalTable);
                             oDialog.Title = this.GetString(Const.ResourceKeys.FileDialog.Table.Title);
-                            oDialog.Filter = Library.GetFilter(EnumFileType.Table);
+                            oDialog.Filter = Library.GetFilter(EnumFileType.GlobalTable);
                             break;
 
                         case EnumImportObject.CheckTable:
@@ -1502,7 +1502,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                         case EnumImportObject.Graphic:
                             oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.PopupGlobalInformation);
                             oDialog.Title = this.GetString(Const.ResourceKeys.FileDialog.Graphic.Title);
-                            oDialog.Filter = Library.GetFilter(EnumFileType.Graphic);
+                            oDialog.Filter = Library.GetFilter(EnumFileType.Global);
                             break;
 
                         default:
@@ -1524,7 +1524,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                     switch (this.ImportObject)
                     {
                         case EnumImportObject.Table:
-                            eMLGType = EnumFileType.Table;
+                            eMLGType = EnumFileType.GlobalTable;
                             break;
 
                         case EnumImportObject.CheckTable:
@@ -1532,7 +1532,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                             break;
 
                         case EnumImportObject.Graphic:
-                            eMLGType = EnumFileType.Graphic;
+                            eMLGType = EnumFileType.Global;
                             break;
                     }
                     // On the server route the returned name is put into server form.

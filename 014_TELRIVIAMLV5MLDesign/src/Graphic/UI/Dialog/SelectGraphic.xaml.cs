@@ -524,18 +524,18 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
                 },
                 new ComboBoxEditItem
                 {
-                    Tag = EnumGroup.Barcode,
-                    Content = Common.Graphic.DisplayStringAttributeGraphic.GetEnumDisplayString(typeof(EnumGroup), EnumGroup.Barcode)
+                    Tag = EnumGroup.Group0,
+                    Content = Common.Graphic.DisplayStringAttributeGraphic.GetEnumDisplayString(typeof(EnumGroup), EnumGroup.Group0)
                 },
                 new ComboBoxEditItem
                 {
-                    Tag = EnumGroup.Line,
-                    Content = Common.Graphic.DisplayStringAttributeGraphic.GetEnumDisplayString(typeof(EnumGroup), EnumGroup.Line)
+                    Tag = EnumGroup.Group1,
+                    Content = Common.Graphic.DisplayStringAttributeGraphic.GetEnumDisplayString(typeof(EnumGroup), EnumGroup.Group1)
                 },
                 new ComboBoxEditItem
                 {
-                    Tag = EnumGroup.Form,
-                    Content = Common.Graphic.DisplayStringAttributeGraphic.GetEnumDisplayString(typeof(EnumGroup), EnumGroup.Form)
+                    Tag = EnumGroup.Group2,
+                    Content = Common.Graphic.DisplayStringAttributeGraphic.GetEnumDisplayString(typeof(EnumGroup), EnumGroup.Group2)
                 }
             };
             #endregion

@@ -1212,7 +1212,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 						MLFile oMLFile = Library.LoadMLFile(sFilePath, out sErrorLine);
 						// A file that fails to load, or that loads but is not a table file, shows
 						// the preview error marker instead of an exception.
-						if (oMLFile == null || oMLFile.FileType != EnumFileType.Table)
+						if (oMLFile == null || oMLFile.FileType != EnumFileType.GlobalTable)
 						{
 							txtResultText.Text = Const.StringPreviewError;
 							return;

@@ -243,7 +243,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 
 			if( (IsGS1DataBar == true)
 					&& (m_oData.BarcodeType
-						!= EnumSymbolTypes.RSS_EXPANDED) )
+						!= EnumSymbolTypes.Gs1DataBar_Expanded) )
 			{
 				return Visibility.Collapsed;
 			}

@@ -659,8 +659,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                     EnumSymbolTypes enmBarType = this.MyData.BarcodeType;
                     if (enmBarType == EnumSymbolTypes.Pdf417 ||      // PDF-417:PDF-417
                         enmBarType == EnumSymbolTypes.DataMatrix ||
-                        enmBarType == EnumSymbolTypes.Qb ||          // QR-1:QR Code
-                        enmBarType == EnumSymbolTypes.Qb2 ||         // QR-2:QR Code2
+                        enmBarType == EnumSymbolTypes.QrCode_Model1 ||          // QR-1:QR Code
+                        enmBarType == EnumSymbolTypes.QrCode_Model2 ||         // QR-2:QR Code2
                         enmBarType == EnumSymbolTypes.Gs1CompDecBox ||  // GS1 Composite Symbols
                         enmBarType == EnumSymbolTypes.GsaiCompDecBox ||  // GSAI Composite Symbols
                         enmBarType == EnumSymbolTypes.DotStatement
@@ -706,7 +706,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                     this.grdPaste.Visibility = Visibility.Visible;
                     this.grdVariable.Visibility = Visibility.Collapsed;
                     break;
-                case EnumDataType.StoredData:
+                case EnumDataType.Variable:
                     this.grdPaste.Visibility = Visibility.Collapsed;
                     this.grdVariable.Visibility = Visibility.Visible;
                     break;
@@ -971,7 +971,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 
             //倍率の推奨値情報を非表示にする/しない
             if (Manager.Design.HasSettings &&
-                Manager.Design.Settings.DeviceType == EnumDeviceType.Driver)
+                Manager.Design.Settings.DeviceType == EnumDeviceType.ColorPrinter)
             {
                 // When the current barcode type cannot be found in BarcodeTypeItems, useRatio
                 // stays false and the minimum width is computed without the ratio.
@@ -1334,9 +1334,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 
             Design.Manager.DesignUndoBufferInfo poUndo = this.m_oParentPanel.DesignUndoBufferInfo;
 
-            // Switching to stored data does not report a design change here. Any other selection
+            // Switching to variable data does not report a design change here. Any other selection
             // reports one through the undo buffer's item.
-            if (poComboBoxEx.SelectedValue.Equals(EnumDataType.StoredData))
+            if (poComboBoxEx.SelectedValue.Equals(EnumDataType.Variable))
             {
                 //データ名はバインド変数に変わらないので、処理を終了
                 return;

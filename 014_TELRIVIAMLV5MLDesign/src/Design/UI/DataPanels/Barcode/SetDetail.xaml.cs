@@ -332,7 +332,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 			{
 				#region NW7
 
-				case EnumSymbolTypes.NW7:
+				case EnumSymbolTypes.Codabar:
 				case EnumSymbolTypes.NW7_WITH_NO_CHECK_FULL_ASCII:
 				case EnumSymbolTypes.NW7_WITH_CHECK_FULL_ASCII:
 				{
@@ -439,7 +439,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 			cmbStopChar.EndInit();
 
 			// The segment setting applies only to RSS Expanded.
-			if( enSymbolType == EnumSymbolTypes.RSS_EXPANDED )
+			if( enSymbolType == EnumSymbolTypes.Gs1DataBar_Expanded )
 			{
 				grdSegment.Visibility = System.Windows.Visibility.Visible;
 			}

@@ -38,7 +38,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
 
             // Monochrome devices get no color content, so Color returns null and callers must
             // check it.
-            if (TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.Mono)
+            if (TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.ColorContent = null;
                 this.ColorVisibility = Visibility.Collapsed;
@@ -137,7 +137,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
 
             this.Basic.MyData = this.m_oData;
 
-            if (TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.Mono)
+            if (TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.ColorVisibility = Visibility.Collapsed;
             }

@@ -71,7 +71,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
         {
             // The print color row is shown only on monochrome devices; on color devices the color
             // section edits colors instead.
-            if (TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.Mono)
+            if (TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 //モノクロ設定時は無条件表示
                 this.lblPrintColor.Visibility = Visibility.Visible;

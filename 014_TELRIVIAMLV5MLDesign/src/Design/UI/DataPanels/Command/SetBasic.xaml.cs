@@ -322,13 +322,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
         /// </summary>
         private void ShowUpdateDataType()
         {
-            // An enum value other than Fixed, Variable or File leaves the current visibility
+            // An enum value other than Paste, Variable or File leaves the current visibility
             // unchanged.
             if (this.MyData == null) return;
             switch (this.MyData.CommandDataType)
             {
-                case SDesign.EnumCommandDataType.Fixed:
-                    // The fixed-text guide is shown for both Fixed and Variable, and hidden only
+                case SDesign.EnumCommandDataType.Paste:
+                    // The fixed-text guide is shown for both Paste and Variable, and hidden only
                     // for File.
                     this.lblFixedGuide.Visibility = Visibility.Visible;
                     this.grdPaste.Visibility = Visibility.Visible;
@@ -609,9 +609,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
             {
                 // UNDOボタン、REDOボタン有効チェック用
                 Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = this.m_oParentPanel.DesignUndoBufferInfo;
-                // Design change is notified for every selection except EnumDataType.Fix. The
+                // Design change is notified for every selection except EnumDataType.Paste. The
                 // comparison uses EnumDataType, not EnumCommandDataType.
-                if (!oEdit.SelectedValue.Equals(SDesign.EnumDataType.Fixed))
+                if (!oEdit.SelectedValue.Equals(SDesign.EnumDataType.Paste))
                 {
                     // デザイン変更を通知する
                     Manager.Input.DesignChanged(oUndoBufferInfo.BufferItem);

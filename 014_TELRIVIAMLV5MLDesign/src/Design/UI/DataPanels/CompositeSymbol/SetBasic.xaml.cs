@@ -278,7 +278,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
                     break;
                 case "DataType":
                     // 貼り付け方法が変数データ以外の場合、変数の番号をクリア
-                    if (MyData.DataType == EnumDataType.Copy)
+                    if (MyData.DataType == EnumDataType.Paste)
                     {
                         if (MyData.VariableNumber1 != null) MyData.VariableNumber1.Number = 0;
                         if (MyData.VariableNumber2 != null) MyData.VariableNumber2.Number = 0;
@@ -497,14 +497,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
         {
             if (MyData == null) return;
 
-            // Any DataType other than Copy or Set leaves both groups as they are.
+            // Any DataType other than Paste or Variable leaves both groups as they are.
             switch (MyData.DataType)
             {
-                case EnumDataType.Copy:
+                case EnumDataType.Paste:
                     grdPaste.Visibility = Visibility.Visible;
                     grdVariable.Visibility = Visibility.Collapsed;
                     break;
-                case EnumDataType.Set:
+                case EnumDataType.Variable:
                     grdPaste.Visibility = Visibility.Collapsed;
                     grdVariable.Visibility = Visibility.Visible;
                     break;
@@ -735,7 +735,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
                 Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = m_oParentPanel.DesignUndoBufferInfo;
 
                 // 変数データから変数データ以外に変更した場合、編集ステップを登録する
-                if (!editor.SelectedValue.Equals(EnumDataType.Set))
+                if (!editor.SelectedValue.Equals(EnumDataType.Variable))
                 {
                     // プレビュー画面に描画内容を更新を通知する
                     Manager.Input.DesignChanged(oUndoBufferInfo.BufferItem);

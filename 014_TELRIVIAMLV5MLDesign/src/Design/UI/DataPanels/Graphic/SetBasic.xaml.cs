@@ -209,11 +209,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                             if (Manager.File.FileType == EnumFileType.Overwrite &&
                                 this.MyData.CallType == EnumCallType.Register)
                             {
-                                this.MyData.CallType = EnumCallType.Library;
+                                this.MyData.CallType = EnumCallType.Preset;
                             }
                             
                             // 呼び出し名をプリセット文字列のものに変更する
-                            if (this.MyData.CallType == EnumCallType.Library)
+                            if (this.MyData.CallType == EnumCallType.Preset)
                             {
                                 PresetGraphic oPreset = null;
 
@@ -274,7 +274,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                     this.MyData.GraphicType = EnumGraphicType.Paste;
                     this.drpGraphicType.IsEnabled = false;
 
-                    this.MyData.EntryMethod = EnumEntryMethod.Compile;
+                    this.MyData.EntryMethod = EnumEntryMethod.Capture;
                     this.drpEntryMethod.IsEnabled = false;
                 }
             }
@@ -308,7 +308,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                     this.grdCall.Visibility = Visibility.Visible;
                     this.grdVariable.Visibility = Visibility.Collapsed;
                     break;
-                case EnumGraphicType.Variable:
+                case EnumGraphicType.Input:
                     this.grdPaste.Visibility = Visibility.Collapsed;
                     this.grdCall.Visibility = Visibility.Collapsed;
                     this.grdVariable.Visibility = Visibility.Visible;
@@ -522,10 +522,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
             if (oTarget != null)
             {
                 var oBuffer = m_oParentPanel.DesignUndoBufferInfo;
-                // The design is marked as changed for every graphic type except Variable. For
-                // Variable, the change is reported after a variable is picked in
+                // The design is marked as changed for every graphic type except Input. For
+                // Input, the change is reported after a variable is picked in
                 // bteVariableName_DefaultButtonClick.
-                if (!oTarget.SelectedValue.Equals(EnumGraphicType.Variable))
+                if (!oTarget.SelectedValue.Equals(EnumGraphicType.Input))
                     Manager.Input.DesignChanged(oBuffer.BufferItem);
             }
         }
@@ -546,14 +546,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
             // 変換方法
             EnumConvertMethod eCnvMethod;
             // Only the 4-inch printer defaults to 1bpp dithering; every other device defaults to
-            // 8bpp binarization. The dialog can change either value.
+            // 8bpp data (None). The dialog can change either value.
             if (Manager.Design.Settings.DeviceType == EnumDeviceType.Printer_4inch)
             {
                 eCnvMethod = EnumConvertMethod.Ditherization1Bpp;
             }
             else
             {
-                eCnvMethod = EnumConvertMethod.Binarization8Bpp;
+                eCnvMethod = EnumConvertMethod.None;
             }
 
             // コントラスト調整値
@@ -614,7 +614,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
             }
 
             // メモリのみの登録でない場合は、NG
-            if (this.MyData.EntryMethod != EnumEntryMethod.Compile)
+            if (this.MyData.EntryMethod != EnumEntryMethod.Capture)
             {
                 e.IsValid = false;
                 e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -634,7 +634,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                                 string.Empty : this.bteFileName.EditValue.ToString();
 
             // 登録メソッドが"コンパイラ"かつ、入力内容が空の場合のみ、スルー処理をする
-            if (this.MyData.EntryMethod == EnumEntryMethod.Compile && string.IsNullOrEmpty(sEditValue))
+            if (this.MyData.EntryMethod == EnumEntryMethod.Capture && string.IsNullOrEmpty(sEditValue))
             {
                 return;
             }
@@ -658,7 +658,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                                 string.Empty : this.bteFileName.EditValue.ToString();
 
             // 登録メソッドが"コンパイラ"かつ、入力内容が空の場合のみ、スルー処理をする
-            if (this.MyData.EntryMethod == EnumEntryMethod.Compile && string.IsNullOrEmpty(sEditValue))
+            if (this.MyData.EntryMethod == EnumEntryMethod.Capture && string.IsNullOrEmpty(sEditValue))
             {
                 return;
             }
@@ -681,7 +681,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                 if (this.MyData != null)
                 {
                     // 登録メソッド「コンパイラ」
-                    if (this.MyData.EntryMethod == EnumEntryMethod.Compile)
+                    if (this.MyData.EntryMethod == EnumEntryMethod.Capture)
                     {
                         string sFilepath = Manager.File.GetAbsoluteFilePath(this.MyData.FileName);
                         this.MyData.UpdateGraphicData(sFilepath, false);
@@ -709,7 +709,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
         /// </summary>
         private void btnStartPaintEditor_Click(object sender, RoutedEventArgs e)
         {
-            bool bIsCompile = (this.MyData.EntryMethod == EnumEntryMethod.Compile);
+            bool bIsCompile = (this.MyData.EntryMethod == EnumEntryMethod.Capture);
             string sFilePath = string.Empty;
             
             try
@@ -725,9 +725,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                     try
                     {
                         System.Windows.Media.Imaging.BitmapSource oImage = null;
-                        // Any convert method other than Binarization8Bpp is treated as 1bpp pixel
-                        // data. Only Binarization8Bpp data is read as 32bpp pixels.
-                        if (this.MyData.ActualConvertMethod != EnumConvertMethod.Binarization8Bpp)
+                        // Any convert method other than None is treated as 1bpp pixel
+                        // data. Only None data is read as 32bpp pixels.
+                        if (this.MyData.ActualConvertMethod != EnumConvertMethod.None)
                         {
                             oImage = LibImage.GetBitmapSourceFrom1bppPixels(this.MyData.PastePixelWidth,
                                                                             this.MyData.PastePixelHeight,
@@ -818,7 +818,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
             this.MyData.CallType = oSelectGraphic.CallType;
             switch (this.MyData.CallType)
             {
-                case EnumCallType.Library:
+                case EnumCallType.Preset:
 
                     // A preset with no binarized data clears size and pixels to zero and null, so
                     // no stale image from the previous graphic stays behind.
@@ -840,10 +840,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 
                     break;
 
-                // Library_Size and Register both take their name from the registered graphic and
+                // Local and Global both take their name from the registered graphic and
                 // leave the pixel data untouched.
-                case EnumCallType.Library_Size:
-                case EnumCallType.Register:
+                case EnumCallType.Local:
+                case EnumCallType.Global:
                     this.MyData.CallName = oSelectGraphic.SelectedRegisterdGraphic.Name;
                     break;
             }

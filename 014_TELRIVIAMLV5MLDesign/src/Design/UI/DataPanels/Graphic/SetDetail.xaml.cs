@@ -198,7 +198,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                 case GraphicPropertyName.ConvertMethod:
                     // Changing the conversion method rebuilds the graphic data from its file only
                     // for symbols loaded from a file. Other graphics are left as they are.
-                    if ((MyData.GraphicType == EnumGraphicType.Symbol) && (MyData.EntryMethod == EnumEntryMethod.Load))
+                    if ((MyData.GraphicType == EnumGraphicType.Symbol) && (MyData.EntryMethod == EnumEntryMethod.Path))
                     {
                         MyData.UpdateGraphicData(Manager.File.GetAbsoluteFilePath(MyData.FileName), false);
                     }
@@ -319,10 +319,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 
             #region IF_PrintMethod.Stretch
 
-            // Each print method selects which editors are visible. Stretch shows size and
-            // alignment, Fit shows size only, Ratio shows the ratio group only, and StretchRatio
+            // Each print method selects which editors are visible. Area shows size and
+            // alignment, Size shows size only, Rate shows the ratio group only, and Printer
             // and any other method show none of them.
-            if (MyData.PrintMethod == EnumPrintMethod.Stretch)
+            if (MyData.PrintMethod == EnumPrintMethod.Area)
             {
                 this.grpSize.Visibility = Visibility.Visible;
                 this.grpRatio.Visibility = Visibility.Collapsed;
@@ -334,7 +334,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 
             #region IF_PrintMethod.Fit
 
-            else if (MyData.PrintMethod == EnumPrintMethod.Fit)
+            else if (MyData.PrintMethod == EnumPrintMethod.Size)
             {
                 this.grpSize.Visibility = Visibility.Visible;
                 this.grpRatio.Visibility = Visibility.Collapsed;
@@ -346,7 +346,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 
             #region IF_PrintMethod.Ratio
 
-            else if (MyData.PrintMethod == EnumPrintMethod.Ratio)
+            else if (MyData.PrintMethod == EnumPrintMethod.Rate)
             {
                 this.grpSize.Visibility = Visibility.Collapsed;
                 this.grpRatio.Visibility = Visibility.Visible;
@@ -358,7 +358,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 
             #region IF_PrintMethod.StretchRatio
 
-            else if (MyData.PrintMethod == EnumPrintMethod.StretchRatio)
+            else if (MyData.PrintMethod == EnumPrintMethod.Printer)
             {
                 this.grpSize.Visibility = Visibility.Collapsed;
                 this.grpRatio.Visibility = Visibility.Collapsed;
@@ -452,7 +452,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 
             // The alignment buttons are enabled only for Stretch with IsFinenessRatio on. In every
             // other state all six are disabled.
-            if (this.MyData.PrintMethod == EnumPrintMethod.Stretch && this.MyData.IsFinenessRatio)
+            if (this.MyData.PrintMethod == EnumPrintMethod.Area && this.MyData.IsFinenessRatio)
             {
                 this.tglAlignT.IsEnabled = true;
                 this.tglAlignM.IsEnabled = true;

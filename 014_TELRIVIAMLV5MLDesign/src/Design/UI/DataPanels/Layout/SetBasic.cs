@@ -106,7 +106,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                     this.SetSelectSheetItem();
                     if (this.MyData != null)
                     {
-                        if (this.MyData.DeviceType == EnumDeviceType.THERMAL_TRANS)
+                        if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter)
                         {
                             // A file-version change re-derives the sensor from the sheet, but not
                             // while the user is working in the sheet combo, where the selection
@@ -236,7 +236,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                
                 this.SetSheetItems();
                 this.SetSelectSheetItem();
-                if (this.MyData.DeviceType == EnumDeviceType.THERMAL_TRANS)
+                if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     // センサの種類の初期化
                     this.SetSensorItems();
@@ -315,7 +315,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             this.SetSheetItems();
             this.SetSelectSheetItem();
 
-            if (this.MyData.DeviceType == EnumDeviceType.THERMAL_TRANS)
+            if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.SetSensorItems();
                 this.SetSelectSensorItem();
@@ -354,7 +354,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             if (Manager.Printer.HasPrinters
                 && !string.IsNullOrEmpty(this.MyData.PrinterModel))
             {
-                if (this.MyData.DeviceType == EnumDeviceType.THERMAL_TRANS)
+                if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     Common.Printer.Printer oPrinter = Manager.Printer.Printers[this.MyData.PrinterModel];
                     if (oPrinter != null && oPrinter.HasPrinterInfo)
@@ -518,7 +518,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                 return;
             }
 
-            if (this.MyData.DeviceType == EnumDeviceType.THERMAL_TRANS)
+            if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 // 熱転写プリンタの場合
                 foreach (SheetItem oSheet in this.m_oSheetItems)
@@ -581,7 +581,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             {
                 return;
             }
-            if (this.MyData.DeviceType != EnumDeviceType.THERMAL_TRANS)
+            if (this.MyData.DeviceType != EnumDeviceType.TelriviaPrinter)
             {
                 return;
             }
@@ -678,7 +678,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             {
                 return;
             }
-            if (this.MyData.DeviceType != EnumDeviceType.PRINTER_DRIVER)
+            if (this.MyData.DeviceType != EnumDeviceType.ColorPrinter)
             {
                 return;
             }
@@ -758,7 +758,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                 return;
             }
 
-            if (this.MyData.DeviceType == EnumDeviceType.THERMAL_TRANS)
+            if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.lblPrinterModelContent.Content = this.GetString("LblPrinterModel.Content");
                 this.grdSensorType.Visibility = System.Windows.Visibility.Visible;
@@ -777,7 +777,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             {
                 return;
             }
-            if (this.MyData.DeviceType != EnumDeviceType.THERMAL_TRANS)
+            if (this.MyData.DeviceType != EnumDeviceType.TelriviaPrinter)
             {
                 return;
             }
@@ -802,7 +802,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                     SheetItem oSheet = (this.drpSheetType.SelectedItem as SheetItem);
                     if (oSheet != null)
                     {
-                        if (this.MyData.DeviceType == EnumDeviceType.THERMAL_TRANS && oSheet.SheetType == EnumSheetType.ROLL)
+                        if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter && oSheet.SheetType == EnumSheetType.ROLL)
                         {
                             decMax = oMaxSheetSize.Height;
                             // For a roll sheet, the usable width is the maximum width minus the
@@ -975,13 +975,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                     string sPrinterModel = oPrinterInfo.Device.Model;
                     if (this.MyData.PrinterModel != sPrinterModel)
                     {
-                        if (MessageBoxBase.ShowQuestionLevelMessage(this.MyData.DeviceType == EnumDeviceType.THERMAL_TRANS ? this.GetString("Message.Q_ChangePrinter") : this.GetString("Message.Q_ChangePrinterDriver"),
+                        if (MessageBoxBase.ShowQuestionLevelMessage(this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter ? this.GetString("Message.Q_ChangePrinter") : this.GetString("Message.Q_ChangePrinterDriver"),
                             MessageBoxButton.YesNo, MessageBoxResult.No, "#AppName#") != MessageBoxResult.Yes)
                         {
                             return;
                         }
 
-                        if (this.MyData.DeviceType == EnumDeviceType.THERMAL_TRANS)
+                        if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter)
                         {
                             try
                             {
@@ -1020,7 +1020,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                     }
                     // The driver branch runs even when the model is unchanged, so driver paper and
                     // layout are re-read for the same driver.
-                    if (this.MyData.DeviceType == EnumDeviceType.PRINTER_DRIVER)
+                    if (this.MyData.DeviceType == EnumDeviceType.ColorPrinter)
                     {
                         try
                         {
@@ -1078,7 +1078,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                             oDesignObject.BeginInit();
                         }
 
-                        if (this.MyData.DeviceType == EnumDeviceType.THERMAL_TRANS)
+                        if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter)
                         {
                             Manager.Design.ConvertLayoutParameter(this.MyData, Manager.Design.DotDensity, Manager.Design.HasBack, oPrinterInfo, oSrcVariableItem, true, false);
                             Manager.Design.RemoveRFIDVariable(oSrcVariableItem, oPrinterInfo, true, this.MyData.SheetSettings.IsVariableLabel);
@@ -1132,7 +1132,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         if (!l_variableNumber.Contains(oVariableItem.Number))
                             l_variableNumber.Add(oVariableItem.Number);
                     }
-                    if (Manager.File.FileType != EnumFileType.OriginalGlobalInfoFile && Manager.File.FileType != EnumFileType.Global)
+                    if (Manager.File.FileType != EnumFileType.Global)
                     {
                         if (l_variableNumber.Count > 0)
                         {
@@ -1188,7 +1188,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             SheetItem oItem = this.drpSheetType.SelectedItem as SheetItem;
             if (oItem != null)
             {
-                if (this.MyData.DeviceType == EnumDeviceType.THERMAL_TRANS)
+                if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     this.spnSheetHeight.IsEnabled = true;
                     this.spnSheetWidth.IsEnabled = true;
@@ -1889,7 +1889,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                             else
                             {
                                 // ファイル種別を確認します
-                                if (oFile.FileType != EnumFileType.OriginalGlobalInfoFile)
+                                if (oFile.FileType != EnumFileType.Global)
                                 {
                                     e.IsValid = false;
                                     m_sOldGlobalFilePathValidationError = GetString("Validate.W_GlobalInfoFileType");

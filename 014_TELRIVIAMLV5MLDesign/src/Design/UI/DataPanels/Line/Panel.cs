@@ -39,7 +39,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 
             // Monochrome devices get no color content at all, so the Color property returns null
             // and callers must check it before use.
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Mono)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.ColorContent = null;
                 this.ColorVisibility = Visibility.Collapsed;
@@ -140,7 +140,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 
             this.Basic.MyData = this.m_oData;
 
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Mono)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.ColorVisibility = Visibility.Collapsed;
             }

@@ -191,7 +191,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
             if (oRectangle != null)
             {
                 // 角丸が角形の場合
-                UpdatePrintColorEnabled(EnumPrintColor.ReversePrint, oRectangle.CornerRadius == 0);
+                UpdatePrintColorEnabled(EnumPrintColor.Reverse, oRectangle.CornerRadius == 0);
             }
         }
         #endregion

@@ -598,7 +598,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 return;
             }
 
-            if (this.MyData.TagErrorIgnore == EnumTagErrorIgnore.CanIgnoreSpecifiedNumber)
+            if (this.MyData.TagErrorIgnore == EnumTagErrorIgnore.Number)
             {
                 // 指定印字が「指定回数」の場合は回数を表示する
                 this.spnErrorNum.Visibility = Visibility.Visible;
@@ -1772,7 +1772,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     
                     // For UHF the fallback is HEX, unlike HF where it is Single; BIN also falls
                     // back to HEX on files below version 6.
-                    if( oUHFSettings.InputFormat == EnumInputFormat.TXT )
+                    if( oUHFSettings.InputFormat == EnumInputFormat.ASCII )
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.Half, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
@@ -1861,7 +1861,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
                     // The same rule as EPC: TXT uses Single, BIN from version 6 uses HEXString and
                     // everything else uses HEX.
-                    if (oUHFSettings.InputFormat == EnumInputFormat.TXT)
+                    if (oUHFSettings.InputFormat == EnumInputFormat.ASCII)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.Half, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);

@@ -466,7 +466,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 				case nameof(MyData.DataType):
 					// Switching to fixed text resets the variable number to 0, so that no variable
 					// link remains. This is skipped when VariableNumber is null.
-					if (MyData.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Fixed)
+					if (MyData.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Paste)
 					{
 						if (MyData.VariableNumber != null)
 						{
@@ -684,11 +684,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 				return;
 			}
 
-			// Only Fixed and Variable change the visible section. Any other value leaves both
+			// Only Paste and Variable change the visible section. Any other value leaves both
 			// grids as they were.
 			switch (MyData.DataType)
 			{
-				case EnumDataType.Fixed:
+				case EnumDataType.Paste:
 					this.grdPaste.Visibility = Visibility.Visible;
 					this.grdVariable.Visibility = Visibility.Collapsed;
 					break;
@@ -966,7 +966,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 			if (item != null)
 			{
 				var oBuffering = m_oParentPanel.DesignUndoBufferInfo;
-				if (item.SelectedValue.Equals(EnumDataType.Fixed))
+				if (item.SelectedValue.Equals(EnumDataType.Paste))
 				{
 					Manager.Input.DesignChanged(oBuffering.BufferItem);
 				}

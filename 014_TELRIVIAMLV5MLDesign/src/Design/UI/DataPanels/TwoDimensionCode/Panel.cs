@@ -199,7 +199,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetPdf417(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.MicroPDF417:
+                    case Common.Printer.EnumSymbolTypes.MicroPdf:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.MicroPDFSettings))
                         {
@@ -252,7 +252,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetQR(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.MicroQRCode:
+                    case Common.Printer.EnumSymbolTypes.MicroQr:
 
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.MicroQRSettings))
                         {
@@ -284,7 +284,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.DetailContent = new SetMaxi(this);
 
                         break;
-                    case Common.Printer.EnumSymbolTypes.GS1QR:
+                    case Common.Printer.EnumSymbolTypes.Gs1_QrCode:
                         if (!(this.Data.TwoDimensionCodeSettings is Common.Design.Data.GS1QRSettings))
                         {
                             this.Data.TwoDimensionCodeSettings = new Common.Design.Data.GS1QRSettings();

@@ -140,7 +140,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             // items would break this cast.
             switch ((EnumMAXICodeMode)this.drpMode.SelectedIndex)
             {
-                case EnumMAXICodeMode.Mode2:
+                case EnumMAXICodeMode.Delivery_Numeric:
                     this.grdMode.Visibility = Visibility.Visible;
                     this.grdServiceClass.Visibility = Visibility.Visible;
                     this.grdCountryCode.Visibility = Visibility.Visible;
@@ -152,7 +152,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     this.spnPostCode.UpdateTarget();
                     break;
 
-                case EnumMAXICodeMode.Mode3:
+                case EnumMAXICodeMode.Delivery_AlphaNumeric:
                     this.grdMode.Visibility = Visibility.Visible;
                     this.grdServiceClass.Visibility = Visibility.Visible;
                     this.grdCountryCode.Visibility = Visibility.Visible;
@@ -186,13 +186,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
             switch ((EnumMAXICodeMode)this.drpMode.SelectedIndex)
             {
-                case EnumMAXICodeMode.Mode2:
+                case EnumMAXICodeMode.Delivery_Numeric:
                     // Zero lies inside the 0 to 999999999 range allowed by spnPostCode_Validate,
                     // so a fresh Mode 2 value is already valid.
                     oSettings.PostCodeMode2 = default(Int32);
                     break;
 
-                case EnumMAXICodeMode.Mode3:
+                case EnumMAXICodeMode.Delivery_AlphaNumeric:
                     // Six characters, the exact length txtPostCode_Validate requires, so the reset
                     // Mode 3 value passes validation.
                     oSettings.PostCodeMode3 = "000000";

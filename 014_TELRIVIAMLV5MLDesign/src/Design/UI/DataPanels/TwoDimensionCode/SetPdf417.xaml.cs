@@ -256,7 +256,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             // The mm label and the unreadable-width warning apply only to the Windows driver
             // device type; any other device, or no settings at all, hides both and stops here.
             if (Manager.Design.HasSettings == false ||
-                Manager.Design.Settings.DeviceType != EnumDeviceType.WindowsDriver)
+                Manager.Design.Settings.DeviceType != EnumDeviceType.ColorPrinter)
             {
                 lblMinModuleWidthValue.Visibility = Visibility.Collapsed;
                 btnMinModuleWidthWarning.Visibility = Visibility.Collapsed;

@@ -265,7 +265,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             // Security and GS1 all use the default level list.
             switch (MyData.TwoDimensionCodeType)
             {
-                case EnumSymbolTypes.MicroQRCode:
+                case EnumSymbolTypes.MicroQr:
                     {
                         this.ErrorCorrectionLevelItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumMicroQRErrorCorrectionLevel));
                     }
@@ -296,7 +296,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.VersionItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumModel1Version));
                         break;
                     }
-                case EnumSymbolTypes.MicroQRCode:
+                case EnumSymbolTypes.MicroQr:
                     {
                         this.VersionItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumMicroVersion));
                         break;
@@ -384,7 +384,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 {
                     case EnumSymbolTypes.QrCode_Model1:
                     case EnumSymbolTypes.QrCode_Model2:
-                    case EnumSymbolTypes.MicroQRCode:
+                    case EnumSymbolTypes.MicroQr:
                         this.lblEncryptionKey.Visibility = Visibility.Collapsed;
                         this.txtEncryptionKey.Visibility = Visibility.Collapsed;
                         this.lblSeparatorSymbol.Visibility = Visibility.Collapsed;
@@ -396,7 +396,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.lblRowFixed.Visibility = Visibility.Collapsed;
                         this.drpRowFixed.Visibility = Visibility.Collapsed;
                         break;
-                    case EnumSymbolTypes.QRCodeSecurity:
+                    case EnumSymbolTypes.SecurityQr:
                         this.lblEncryptionKey.Visibility = Visibility.Visible;
                         this.txtEncryptionKey.Visibility = Visibility.Visible;
                         this.lblSeparatorSymbol.Visibility = Visibility.Visible;
@@ -408,7 +408,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                         this.lblRowFixed.Visibility = Visibility.Collapsed;
                         this.drpRowFixed.Visibility = Visibility.Collapsed;
                         break;
-                    case EnumSymbolTypes.GS1QRCodeModel2:
+                    case EnumSymbolTypes.Gs1_QrCode:
                         this.lblEncryptionKey.Visibility = Visibility.Collapsed;
                         this.txtEncryptionKey.Visibility = Visibility.Collapsed;
                         this.lblSeparatorSymbol.Visibility = Visibility.Collapsed;
@@ -444,7 +444,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 if (Manager.Design.Settings.DeviceType == EnumDeviceType.Reader)
                 {
                     if (MyData.TwoDimensionCodeType == EnumSymbolTypes.QrCode_Model2 ||
-                            MyData.TwoDimensionCodeType == EnumSymbolTypes.GS1QRCodeModel2)
+                            MyData.TwoDimensionCodeType == EnumSymbolTypes.Gs1_QrCode)
                     {
                         this.lblVersion.IsEnabled = true;
                         this.drpVersion.IsEnabled = true;
@@ -458,7 +458,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 // Only Model 2 and GS1 show the size in millimetres, and ShowUpdateCellSize
                 // returns early for any other type.
                 if (MyData.TwoDimensionCodeType == EnumSymbolTypes.QrCode_Model2 || 
-                    MyData.TwoDimensionCodeType == EnumSymbolTypes.GS1QRCodeModel2)
+                    MyData.TwoDimensionCodeType == EnumSymbolTypes.Gs1_QrCode)
                 {
                     this.ShowUpdateCellSize();
                 }
@@ -515,7 +515,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     mm = settings.CellSize / Manager.Design.DotDensity;
                 }
             }
-            else if (MyData.TwoDimensionCodeType == EnumSymbolTypes.GS1QRCodeModel2)
+            else if (MyData.TwoDimensionCodeType == EnumSymbolTypes.Gs1_QrCode)
             {
                 var settings = MyData.TwoDimensionCodeSettings as GS1QRSettings;
                 if (settings != null)
@@ -757,13 +757,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 case EnumSymbolTypes.QrCode_Model2:
                     iCellSizeMax = 99;
                     break;
-                case EnumSymbolTypes.MicroQRCode:
+                case EnumSymbolTypes.MicroQr:
                     iCellSizeMax = 99;
                     break;
-                case EnumSymbolTypes.QRCodeSecurity:
+                case EnumSymbolTypes.SecurityQr:
                     iCellSizeMax = 99;
                     break;
-                case EnumSymbolTypes.GS1QRCodeModel2:
+                case EnumSymbolTypes.Gs1_QrCode:
                     iCellSizeMax = 99;
                     break;
                 case EnumSymbolTypes.RmQr:
@@ -783,11 +783,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 {
                     case EnumSymbolTypes.QrCode_Model1:
                     case EnumSymbolTypes.QrCode_Model2:
-                    case EnumSymbolTypes.GS1QRCodeModel2:
-                    case EnumSymbolTypes.MicroQRCode:
+                    case EnumSymbolTypes.Gs1_QrCode:
+                    case EnumSymbolTypes.MicroQr:
                         iCellSizeMax = oPrinterInfo.SymbolCommand.TwoDCodeQRCodeCellSizeMax;
                         break;
-                    case EnumSymbolTypes.QRCodeSecurity:
+                    case EnumSymbolTypes.SecurityQr:
                         iCellSizeMax = oPrinterInfo.SymbolCommand.TwoDCodeSecurityQRCellSizeMax;
                         break;
                 }
@@ -1061,15 +1061,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                             value1 = 1;
                             value2 = canUseFWFunction ? oPrinterInfo.SymbolCommand.TwoDCodeQRCodeCellSizeMax : 99;
                             break;
-                        case EnumSymbolTypes.MicroQRCode:
+                        case EnumSymbolTypes.MicroQr:
                             value1 = 1;
                             value2 = canUseFWFunction ? oPrinterInfo.SymbolCommand.TwoDCodeQRCodeCellSizeMax : 99;
                             break;
-                        case EnumSymbolTypes.QRCodeSecurity:
+                        case EnumSymbolTypes.SecurityQr:
                             value1 = 1;
                             value2 = canUseFWFunction ? oPrinterInfo.SymbolCommand.TwoDCodeSecurityQRCellSizeMax : 99;
                             break;
-                        case EnumSymbolTypes.GS1QRCodeModel2:
+                        case EnumSymbolTypes.Gs1_QrCode:
                             value1 = 1;
                             value2 = canUseFWFunction ? oPrinterInfo.SymbolCommand.TwoDCodeQRCodeCellSizeMax : 99;
                             break;
@@ -1170,13 +1170,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     {
                         case EnumSymbolTypes.QrCode_Model1:
                         case EnumSymbolTypes.QrCode_Model2:
-                        case EnumSymbolTypes.MicroQRCode:
-                        case EnumSymbolTypes.GS1QRCodeModel2:
+                        case EnumSymbolTypes.MicroQr:
+                        case EnumSymbolTypes.Gs1_QrCode:
                         case EnumSymbolTypes.RmQr:
                             // For these types the key field is collapsed, so validation returns
                             // without touching e.IsValid.
                             return;
-                        case EnumSymbolTypes.QRCodeSecurity:
+                        case EnumSymbolTypes.SecurityQr:
                             // A Security key must be exactly 16 characters. This matches the XAML
                             // MaxLength of 16.
                             iMinLength = 16;
@@ -1230,13 +1230,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     {
                         case EnumSymbolTypes.QrCode_Model1:
                         case EnumSymbolTypes.QrCode_Model2:
-                        case EnumSymbolTypes.MicroQRCode:
-                        case EnumSymbolTypes.GS1QRCodeModel2:
+                        case EnumSymbolTypes.MicroQr:
+                        case EnumSymbolTypes.Gs1_QrCode:
                         case EnumSymbolTypes.RmQr:
                             // The separator field is shown only for Security, so the other types
                             // skip validation.
                             return;
-                        case EnumSymbolTypes.QRCodeSecurity:
+                        case EnumSymbolTypes.SecurityQr:
                             // Zero or one character is allowed, so the separator may be left
                             // empty.
                             iMinLength = 0;

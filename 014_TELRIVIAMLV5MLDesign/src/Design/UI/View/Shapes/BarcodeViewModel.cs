@@ -36,15 +36,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
             {
                 byte[] pasteData = encoding.GetBytes(this.MyData.PasteData);
                 EnumSymbolTypes symbolTypeId = this.MyData.BarcodeType;
-                EnumCode128Types code128Type = EnumCode128Types.Auto;
+                EnumCode128Types code128Type = EnumCode128Types.Default;
                 // Only Code 128 maps its character-set setting. Every other symbol is checked in
                 // auto mode.
                 if (symbolTypeId == EnumSymbolTypes.Code128)
                 {
                     switch (this.MyData.CharSet)
                     {
-                        case EnumCharSet.Auto:
-                            code128Type = EnumCode128Types.Auto;
+                        case EnumCharSet.CodeNone:
+                            code128Type = EnumCode128Types.Default;
                             break;
                         case EnumCharSet.CodeA:
                             code128Type = EnumCode128Types.CodeA;

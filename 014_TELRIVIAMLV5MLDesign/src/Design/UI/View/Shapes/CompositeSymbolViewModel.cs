@@ -34,7 +34,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
             {
                 // The first part is checked with Code 128 auto mode, because a composite has no
                 // character-set setting of its own.
-                if (!symbol.InCharRange(data1, EnumCode128Types.Auto))
+                if (!symbol.InCharRange(data1, EnumCode128Types.Default))
                 {
                     // 对应された印字方法で印字できない文字がペースト文字列内に含まれています。
                     return false;

@@ -52,7 +52,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 
             bool result;
 
-            if (this.MyData.GraphicType == Common.Design.EnumGraphicType.Simple)
+            if (this.MyData.GraphicType == Common.Design.EnumGraphicType.Paste)
             {
                 switch (this.MyData.EntryMethod)
                 {
@@ -79,7 +79,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 
                             return true;
                         }
-                    case EnumEntryMethod.ImmediateValue:
+                    case EnumEntryMethod.Capture:
                         // Reset so that a null after the branches below means nothing could be
                         // produced.
                         oBitmap = null;
@@ -94,9 +94,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                         }
                         else
                         {
-                            // Pasted pixel data is 32bpp when the convert method is Value8,
+                            // Pasted pixel data is 32bpp when the convert method is None,
                             // otherwise 1bpp, so it must be decoded in the same format.
-                            if (this.MyData.ActualConvertMethod == EnumConvertMethod.Value8)
+                            if (this.MyData.ActualConvertMethod == EnumConvertMethod.None)
                             {
                                 oBitmap = LibImage.GetBitmapSourceFrom32bppPixels(this.MyData.PastePixelWidth, this.MyData.PastePixelHeight, this.MyData.GraphicData, true);
                             }
@@ -128,7 +128,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 
                 switch (this.MyData.CallType)
                 {
-                    case EnumCallType.LocalBitmap:
+                    case EnumCallType.Preset:
                         // Pasted 1bpp data may not match the stored width and height. The
                         // exception is logged and handled as invalid data.
                         try
@@ -205,7 +205,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
             }
             // Variable graphics produce no preview here. A true result only means the variable
             // exists and is a graphic input.
-            if (this.MyData.GraphicType == Common.Design.EnumGraphicType.Variable)
+            if (this.MyData.GraphicType == Common.Design.EnumGraphicType.Input)
             {
                 if (!this.MyData.VariableNumber.IsValid)
                 {
@@ -319,16 +319,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
             {
                 byte[] pixels;
                 // Converts the image the same way the printer will receive it, so the preview
-                // shows the printed result: 32bpp for Value8, 1bpp otherwise.
+                // shows the printed result: 32bpp for None, 1bpp otherwise.
                 switch (this.MyData.ActualConvertMethod)
                 {
-                    case EnumConvertMethod.Value8:
+                    case EnumConvertMethod.None:
                         pixels = LibImage.Get32bppPixelsFromBitmapSource(result, true);
                         break;
-                    case EnumConvertMethod.OrderDithering:
+                    case EnumConvertMethod.Simple:
                         pixels = LibImage.Get1bppPixelsFromBitmapSource(result, ((DesignObject)this.MyData).SimpleGraphicAdjust);
                         break;
-                    case EnumConvertMethod.ErrorDiffusion:
+                    case EnumConvertMethod.HalfTone:
                         pixels = LibImage.Get1bppPixelsFromHalftonBitmapSource(result);
                         break;
                     default:
@@ -338,7 +338,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                 }
                 if (pixels != null)
                 {
-                    if (this.MyData.ActualConvertMethod == EnumConvertMethod.Value8)
+                    if (this.MyData.ActualConvertMethod == EnumConvertMethod.None)
                     {
                         // The source's pixel width and height are used, so the pixel buffer and
                         // the bitmap dimensions match.

@@ -80,7 +80,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
             if (symbol != null)
             {
                 byte[] bytValues = encoding.GetBytes(this.MyData.PasteData);
-                if (!symbol.InCharRange(bytValues, EnumCode128Types.C98Shelby))
+                if (!symbol.InCharRange(bytValues, EnumCode128Types.Default))
                 {
                     blnResult = false;
                 }
