@@ -1588,14 +1588,10 @@ namespace TELRIVIA.MLV5.Common.Design
         VariableValue,
         ReferTable,
         // Named by MLDesign (014)
-        Item,
-        MultiItem,
         Print,
         NoPrint,
         PercentPrint,
         Check,
-        Expression,
-        Expression2,
     }
     #endregion
 

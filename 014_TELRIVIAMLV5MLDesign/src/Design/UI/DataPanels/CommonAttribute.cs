@@ -1126,14 +1126,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             }
 
             // 項目の場合は、グローバルが存在するか、チェックテーブルが存在するか、
-            if (oPrintConditionSettings.ConditionType == EnumConditionType.Item)
+            if (oPrintConditionSettings.ConditionType == EnumConditionType.LocalCheckTable)
             {
                 if (!MLDesign.Manager.CheckTable.HasCheckTable(oPrintConditionSettings.CheckTableName))
                 {
                     return true;
                 }
             }
-            else if (oPrintConditionSettings.ConditionType == EnumConditionType.MultiItem)
+            else if (oPrintConditionSettings.ConditionType == EnumConditionType.GlobalCheckTable)
             {
                 string sErrorMessage;
                 MLFile oCheckFile = null;

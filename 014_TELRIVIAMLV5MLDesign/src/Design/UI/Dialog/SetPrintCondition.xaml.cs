@@ -291,12 +291,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
             switch (this.MyData.ConditionType)
             {
-                case EnumConditionType.Expression:
+                case EnumConditionType.ExpressionTrue:
                     {
                         // Expression types are enabled only when the selected variable is a Buffer
                         // (see UpdateVariable). A disabled choice that is still selected is
                         // rejected here.
-                        if (!LibUI.GetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.Expression))
+                        if (!LibUI.GetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionTrue))
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.W_NotExpression));
                             this.drpConditionType.Focus();
@@ -304,9 +304,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                         }
                     }
                     break;
-                case EnumConditionType.Expression2:
+                case EnumConditionType.ExpressionFalse:
                     {
-                        if (!LibUI.GetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.Expression2))
+                        if (!LibUI.GetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionFalse))
                         {
                             MessageBoxBase.ShowWarnningLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.W_NotExpression));
                             this.drpConditionType.Focus();
@@ -410,8 +410,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 this.bteVariable.Visibility = Visibility.Visible;
                 LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.Exist, Visibility.Visible);
                 LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.NotExist, Visibility.Visible);
-                LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.Expression, Visibility.Visible);
-                LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.Expression2, Visibility.Visible);
+                LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionTrue, Visibility.Visible);
+                LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionFalse, Visibility.Visible);
             }
             else if (this.MyData.ConditionDataType == EnumCoditionDataType.BleDeviceAddress)
             {
@@ -419,8 +419,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 this.bteVariable.Visibility = Visibility.Collapsed;
                 LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.Exist, Visibility.Collapsed);
                 LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.NotExist, Visibility.Collapsed);
-                LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.Expression, Visibility.Collapsed);
-                LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.Expression2, Visibility.Collapsed);
+                LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionTrue, Visibility.Collapsed);
+                LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionFalse, Visibility.Collapsed);
             }
             else
             {
@@ -428,8 +428,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 this.bteVariable.Visibility = Visibility.Collapsed;
                 LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.Exist, Visibility.Visible);
                 LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.NotExist, Visibility.Visible);
-                LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.Expression, Visibility.Visible);
-                LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.Expression2, Visibility.Visible);
+                LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionTrue, Visibility.Visible);
+                LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionFalse, Visibility.Visible);
             }
 
             string sVariableTextFormat;
@@ -462,13 +462,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             // disables both expression choices.
             if ((oVariableItem != null) && (oVariableItem.Type == EnumVariableType.Buffer))
             {
-                LibUI.SetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.Expression, true);
-                LibUI.SetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.Expression2, true);
+                LibUI.SetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionTrue, true);
+                LibUI.SetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionFalse, true);
             }
             else
             {
-                LibUI.SetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.Expression, false);
-                LibUI.SetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.Expression2, false);
+                LibUI.SetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionTrue, false);
+                LibUI.SetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionFalse, false);
             }
         }
 
