@@ -25,10 +25,8 @@ namespace TELRIVIA.MLV5.Common.Design
 
         // Named by MLDesign (014)
         Variable,
-        ROLL,
         WEIGHING,
         SpecialShapeLabel,
-        MEDIATAG,
         ThermalLabel,
     }
 }

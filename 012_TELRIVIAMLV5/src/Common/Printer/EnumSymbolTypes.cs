@@ -264,7 +264,6 @@ namespace TELRIVIA.MLV5.Common.Printer
         GS1DATABAR,
         RSSBarCode,
         RSSBarCodeLinear,
-        PDF417SymbolCode,
         CompositeSymbologyCodabar,
         CompositeSymbologyEANUPC,
         QRcode,

@@ -86,9 +86,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
             }
 
             // PDF417二次元コード
-            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.PDF417SymbolCode)))
+            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.Pdf417)))
             {
-                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.PDF417SymbolCode, AddCharDescriptionType = EnumAddCharDescription.Bottom });
+                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.Pdf417, AddCharDescriptionType = EnumAddCharDescription.Bottom });
             }
 
             // GS1-DataMatrix

@@ -802,7 +802,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                     SheetItem oSheet = (this.drpSheetType.SelectedItem as SheetItem);
                     if (oSheet != null)
                     {
-                        if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter && oSheet.SheetType == EnumSheetType.ROLL)
+                        if (this.MyData.DeviceType == EnumDeviceType.TelriviaPrinter && oSheet.SheetType == EnumSheetType.Label)
                         {
                             decMax = oMaxSheetSize.Height;
                             // For a roll sheet, the usable width is the maximum width minus the
@@ -1199,7 +1199,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                     if ((oItem.Id != 0)
                         && (oItem.Template != null))
                     {
-                        if (oItem.SheetType == EnumSheetType.ROLL)
+                        if (oItem.SheetType == EnumSheetType.Label)
                         {
                             this.MyData.PrintDetailSettings.LabelGapV =
                                 oItem.Template.GapHeight;
@@ -1233,7 +1233,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                     }
 
                     // 通常紙のサイズ確認
-                    if ((oItem.SheetType == EnumSheetType.ROLL)
+                    if ((oItem.SheetType == EnumSheetType.Label)
                         && (oItem.Id != 0)
                         && (oItem.Template != null))
                     {
@@ -1249,7 +1249,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                                 foreach (SheetItem oNomalItem in this.m_oSheetItems)
                                 {
                                     if (oNomalItem.Id == 0
-                                    && oNomalItem.SheetType == EnumSheetType.ROLL)
+                                    && oNomalItem.SheetType == EnumSheetType.Label)
                                     {
                                         this.drpSheetType.SelectedItem = oNomalItem;
                                         break;
@@ -1397,11 +1397,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             SheetItem oItem = this.drpSheetType.SelectedItem as SheetItem;
             if (oItem != null)
             {
-                if ((oItem.Id == 0) && (oItem.SheetType == EnumSheetType.ROLL))
+                if ((oItem.Id == 0) && (oItem.SheetType == EnumSheetType.Label))
                 {
                     foreach (SensorItem oSensor in this.m_oSensorItems)
                     {
-                        if (oSensor.SheetType == EnumSheetType.ROLL)
+                        if (oSensor.SheetType == EnumSheetType.Label)
                         {
                             this.drpSensorType.SelectedItem = oSensor;
                             this.MyData.SheetSettings.SensorType = oSensor.Type;
@@ -1409,11 +1409,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         }
                     }
                 }
-                else if ((oItem.Id == 0) && (oItem.SheetType == EnumSheetType.MEDIATAG))
+                else if ((oItem.Id == 0) && (oItem.SheetType == EnumSheetType.Tag))
                 {
                     foreach (SensorItem oSensor in this.m_oSensorItems)
                     {
-                        if (oSensor.SheetType == EnumSheetType.MEDIATAG)
+                        if (oSensor.SheetType == EnumSheetType.Tag)
                         {
                             this.drpSensorType.SelectedItem = oSensor;
                             this.MyData.SheetSettings.SensorType = oSensor.Type;
@@ -1583,11 +1583,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             if (oItem != null)
             {
                 // テンプレートを選択
-                if (oItem.SheetType == EnumSheetType.ROLL)
+                if (oItem.SheetType == EnumSheetType.Label)
                 {
                     foreach (SheetItem oSheet in this.m_oSheetItems)
                     {
-                        if (oSheet.Id == 0 && oSheet.SheetType == EnumSheetType.ROLL)
+                        if (oSheet.Id == 0 && oSheet.SheetType == EnumSheetType.Label)
                         {
                             this.drpSheetType.SelectedItem = oSheet;
                             SetValidationRange();// 有効値を取り直さないと、使われているシートの一番小さい有効値の実用外の数値になるので
@@ -1595,11 +1595,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         }
                     }
                 }
-                else if (oItem.SheetType == EnumSheetType.MEDIATAG)
+                else if (oItem.SheetType == EnumSheetType.Tag)
                 {
                     foreach (SheetItem oSheet in this.m_oSheetItems)
                     {
-                        if (oSheet.Id == 0 && oSheet.SheetType == EnumSheetType.MEDIATAG)
+                        if (oSheet.Id == 0 && oSheet.SheetType == EnumSheetType.Tag)
                         {
                             this.drpSheetType.SelectedItem = oSheet;
                             SetValidationRange();
