@@ -15,9 +15,6 @@ namespace TELRIVIA.MLV5.Controls
         LineMoving,
         GroupSelected,
         // Named by MLDesign (014)
-        Selected,
-        Select,
-        LineDash3px,
         LineDash1px,
     }
 }

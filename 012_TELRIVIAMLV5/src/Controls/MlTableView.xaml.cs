@@ -1046,12 +1046,6 @@ namespace TELRIVIA.MLV5.Controls
             // Other names the callers use: a row added after the last row (Add with DialogInput inserts under the bottom row).
             LastRow = DialogInput,
             Last = DialogInput,
-            // Named by MLDesign (014)
-            BlankRow,
-            NewRow,
-            Insert,
-            TargetRow,
-            FOCUSED,
         }
         public enum EnumInsertRowTrigger
         {
@@ -1060,13 +1054,7 @@ namespace TELRIVIA.MLV5.Controls
             Insert,
             TextInput,
             // Named by MLDesign (014)
-            Key,
-            ContextMenu,
             DataView,
-            CreateEditor,
-            TargetRowTop,
-            Command,
-            Button,
             // Other names the callers use for an added row.
             AddButton = Add,
             Program = Add,

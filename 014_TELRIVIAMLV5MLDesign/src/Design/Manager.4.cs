@@ -171,7 +171,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
                 switch (eFileRefLocation)
                 {
-                    case EnumFileReferenceLocation.FileRef:   // ファイル参照
+                    case EnumFileReferenceLocation.Local:   // ファイル参照
                         {
                             CustomOpenFileDialog oCustomOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.GraphicTemplate);
                             oCustomOpenFileDialog.Title = GetString("DialogMessage.InsertGraphicPasteTitle");
@@ -266,7 +266,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                             // from the file dialog, both ref values are left as they were.
                             return eResult;
                         }
-                    case EnumFileReferenceLocation.SaveLoadServer:   // 保存家見ロードサーバ参照
+                    case EnumFileReferenceLocation.Server:   // 保存家見ロードサーバ参照
                         {
                             (EnumResult eResult, string sOpenFilePath, string sFile, EnumImageCompensation? eImageCompensation) tResult = TELRIVIA.MLV5.MLDesign.Manager.File.OpenFromServer(EnumFileType.Unknown, true, false);
                             if (tResult.eResult == EnumResult.OK)

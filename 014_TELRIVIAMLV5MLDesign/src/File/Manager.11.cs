@@ -244,7 +244,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                 // The sync runs on a thread-pool thread so the WCF call does not
                                 // block the UI. ConfigureAwait(false) means the code after it may
                                 // continue off the UI thread.
-                                client.Sync(destPathFull, EnumSyncType.SyncFileFromServer);
+                                client.Sync(destPathFull, EnumSyncType.Download);
 
                                 // MLIFファイルで問題なければ、アップロードペンディングに
                                 // ある情報を削除する
@@ -277,7 +277,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                 try
                                 {
                                     bakupClient.Open();
-                                    bakupClient.Sync(path, EnumSyncType.SyncFileFromServer);
+                                    bakupClient.Sync(path, EnumSyncType.Download);
                                     // The pending cache entry removed here is the one for the
                                     // design file, not for the backup folder.
                                     bakupClient.DeletePendingCache(CommonIO.GetRelativePath(destPathFull));

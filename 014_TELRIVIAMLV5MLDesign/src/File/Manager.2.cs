@@ -184,8 +184,8 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     case EnumFileReferenceLocation.Local:
                                         eFilereferenceLocation = EnumFileReferenceLocation.Local;
                                         break;
-                                    case EnumFileReferenceLocation.Network:
-                                        eFilereferenceLocation = EnumFileReferenceLocation.Network;
+                                    case EnumFileReferenceLocation.Server:
+                                        eFilereferenceLocation = EnumFileReferenceLocation.Server;
                                         break;
                                 }
                             }
@@ -221,7 +221,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                 }
                             }
                         }
-                        else if (eFilereferenceLocation == EnumFileReferenceLocation.Network)
+                        else if (eFilereferenceLocation == EnumFileReferenceLocation.Server)
                         {
                             //サーバ
                             if (ServiceManager.IsRunning() == false)
@@ -361,8 +361,8 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     case EnumFileReferenceLocation.Local:
                                         eFilereferenceLocation = EnumFileReferenceLocation.Local;
                                         break;
-                                    case EnumFileReferenceLocation.Network:
-                                        eFilereferenceLocation = EnumFileReferenceLocation.Network;
+                                    case EnumFileReferenceLocation.Server:
+                                        eFilereferenceLocation = EnumFileReferenceLocation.Server;
                                         break;
                                 }
                             }
@@ -395,7 +395,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                 }
                             }
                         }
-                        else if (eFilereferenceLocation == EnumFileReferenceLocation.Network)
+                        else if (eFilereferenceLocation == EnumFileReferenceLocation.Server)
                         {
                             //サーバ
                             if (ServiceManager.IsRunning() == false)
@@ -758,8 +758,8 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             case EnumFileReferenceLocation.Local:
                                 eFilereferenceLocation = EnumFileReferenceLocation.Local;
                                 break;
-                            case EnumFileReferenceLocation.Network:
-                                eFilereferenceLocation = EnumFileReferenceLocation.Network;
+                            case EnumFileReferenceLocation.Server:
+                                eFilereferenceLocation = EnumFileReferenceLocation.Server;
                                 break;
                         }
                     }
@@ -770,7 +770,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     //ローカル
                     return SaveAs(null);
                 }
-                else if (eFilereferenceLocation == EnumFileReferenceLocation.Network)
+                else if (eFilereferenceLocation == EnumFileReferenceLocation.Server)
                 {
                     //サーバ
                     if (ServiceManager.IsRunning() == false)

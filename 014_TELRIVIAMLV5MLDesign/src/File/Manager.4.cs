@@ -127,7 +127,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 						}
 
 						if(bIsNewFolder)
-							service.Sync(sTargetDir, EnumSyncType.LocalSync);
+							service.Sync(sTargetDir, EnumSyncType.Upload);
 
 						service.UploadFile(oReferFile.Key, oReferFile.Value);
 					}
@@ -917,7 +917,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 					CommonIO.MarkFileForUpload(sFileName);
 					// The sync runs in the background and is not awaited; a sync failure does not
 					// change this method's result.
-					Task.Run(() => { SasIO.SyncItem(sFileName, EnumSyncType.LocalSync); });
+					Task.Run(() => { SasIO.SyncItem(sFileName, EnumSyncType.Upload); });
 				}
 
 				return EnumResult.Success;

@@ -205,7 +205,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // finishes and any exception thrown inside SyncItem is not caught by the
                     // surrounding try. The file name is copied into a local first so the lambda
                     // does not capture the stream.
-                    Task.Run(() => SasIO.SyncItem(sFileName, EnumSyncType.UploadQueued));
+                    Task.Run(() => SasIO.SyncItem(sFileName, EnumSyncType.Upload));
                 }
 
                 return EnumResult.Ok;
@@ -332,7 +332,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // Runs on a thread-pool thread, so this method returns before the upload
                     // finishes and any exception thrown inside SyncItem is not caught here. The
                     // file is marked for upload before the sync starts.
-                    Task.Run(() => SasIO.SyncItem(sFileName, EnumSyncType.UploadQueued));
+                    Task.Run(() => SasIO.SyncItem(sFileName, EnumSyncType.Upload));
                 }
 
                 return EnumResult.Ok;

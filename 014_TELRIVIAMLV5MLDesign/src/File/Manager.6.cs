@@ -822,7 +822,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 {
                     // If the layout uses a shared-info file, variable selection defaults to shared
                     // information.
-                    MLDesign.Manager.Variable.LastSelectVariableReferrence = EnumVariableReference.GlobalInformation;
+                    MLDesign.Manager.Variable.LastSelectVariableReferrence = EnumVariableReference.Global;
                 }
 
                 // 履歴ファイルにファイルパスを保存する

@@ -1245,7 +1245,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table
                 }
             }
             // データタイプ順
-            else if (eNewKey == MLTable.EnumTableListSortKey.TypeName)
+            else if (eNewKey == MLTable.EnumTableListSortKey.Type)
             {
                 if (bAscending == true)
                 {
@@ -1265,7 +1265,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table
                 }
             }
             // 記録数順
-            else if (eNewKey == MLTable.EnumTableListSortKey.RecordCount)
+            else if (eNewKey == MLTable.EnumTableListSortKey.DataRows)
             {
                 if (bAscending == true)
                 {

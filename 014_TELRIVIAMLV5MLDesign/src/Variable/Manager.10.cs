@@ -205,7 +205,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						Array.Copy(curValue, 0, oValue, length, curValue.Length);
 					}
                     break;
-                case EnumVariableType.Link:
+                case EnumVariableType.Symbol:
                     childVariables = oArrVariable.GetChildVariables(oVariableNumber);
                     oValue = new byte[0];
 
@@ -215,7 +215,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         {
                             curValue = this.CodePageConvert(oPrinter, oChildVariable.FixSettings.FixedData);
                         }
-                        else if (oChildVariable.Type == EnumVariableType.BarcodeAI)
+                        else if (oChildVariable.Type == EnumVariableType.AI)
                         {
                             curValue = this.CodePageConvert(oPrinter, oChildVariable.AISettingInfo.AINumber.ToString());
                         }
@@ -383,14 +383,14 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
             bool result = false;
             byte[] curValue = null;
-            // Only Link variables can form a GTIN entry; any other type leaves result false and
+            // Only Symbol variables can form a GTIN entry; any other type leaves result false and
             // the outputs null.
             switch (oVariable.Type)
             {
-                case EnumVariableType.Link:
+                case EnumVariableType.Symbol:
                     List<VariableItem> childVariables = oArrVariable.GetChildVariables(oVariableNumber);
                     oValue = new byte[0];
-                    // Starts empty rather than null so that a link with no children fails the
+                    // Starts empty rather than null so that a symbol with no children fails the
                     // count check instead of throwing.
                     sAINum = new string[0];
                     foreach (VariableItem oChildVariable in childVariables)
@@ -399,7 +399,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         {
                             curValue = this.CodePageConvert(oPrinter, oChildVariable.FixSettings.FixedData);
                         }
-                        else if (oChildVariable.Type == EnumVariableType.BarcodeAI)
+                        else if (oChildVariable.Type == EnumVariableType.AI)
                         {
                             curValue = this.CodePageConvert(oPrinter, oChildVariable.AISettingInfo.AINumber.ToString());
                             // Every AI number is collected, not just "01", because the single GTIN
@@ -521,7 +521,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						Array.Copy(curValue, 0, oValue, length, curValue.Length);
 					}
                     break;
-                case EnumVariableType.Link:
+                case EnumVariableType.Symbol:
                     childVariables = oArrVariable.GetChildVariables(oVariableNumber);
 					oValue = new byte[0];
 
@@ -531,7 +531,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						{
 							curValue = this.CodePageConvert(oPrinter, oChildVariable.FixSettings.FixedData);
 						}
-						else if (oChildVariable.Type == EnumVariableType.BarcodeAI)
+						else if (oChildVariable.Type == EnumVariableType.AI)
 						{
 							// Captions show the AI number in round brackets, e.g. AI 01 becomes
 							// "(01)", while the barcode data in GetDesignBarcodeValue carries the

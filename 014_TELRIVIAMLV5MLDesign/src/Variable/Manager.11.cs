@@ -133,7 +133,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         SequenceDetailSettings seq = varItem.SequenceSettings.SequenceDetailSettings;
                         switch (varItem.SequenceSettings.SequenceType)
                         {
-                            case EnumSequenceType.Normal:
+                            case EnumSequenceType.Layout:
                                 if (seq.IncrementsCondition == EnumIncrementsCondition.Link)
                                 {
                                     VariableItem linkVar = m_oVariables.GetVariable(seq.LinkVariable);
@@ -150,7 +150,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 }
                                 // Only enabled judge items are checked; disabled items may point
                                 // to missing variables without blocking the save.
-                                if (seq.SaveMethod == EnumSequenceSaveMethod.Judge)
+                                if (seq.SaveMethod == EnumSequenceSaveMethod.CondtionItem)
                                 {
                                     // 条件付値
                                     foreach (JudgeItem judgeItem in seq.JudgeValueSettings.JudgeItems)
@@ -173,9 +173,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
                                 }
                                 break;
-                            // For USheet sequences only the link variable is checked; judge values
+                            // For Char sequences only the link variable is checked; judge values
                             // are not looked at here.
-                            case EnumSequenceType.USheet:
+                            case EnumSequenceType.Char:
                                 // Uシート
                                 if (seq.IncrementsCondition == EnumIncrementsCondition.Link)
                                 {
@@ -221,7 +221,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         }
                         else
                         {
-                            if (varItem.DateTimeSettings.DateTimeType == EnumDateTimeType.TimeEntryVariable)
+                            if (varItem.DateTimeSettings.DateTimeType == EnumDateTimeType.Variable)
                             {
                                 if (varItem.DateTimeSettings.ReferencedVariable != null && varItem.DateTimeSettings.ReferencedVariable.IsValid)
                                 {
@@ -263,7 +263,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     case EnumVariableType.Calculate:
                         switch (varItem.CalculateSettings.CalculateType)
                         {
-                            case EnumCalculateType.Generic:
+                            case EnumCalculateType.Expression:
                                 foreach (MLCalculateOperator c in varItem.CalculateSettings.ExpressionSettings.Operators)
                                 {
                                     if (c.TokenClass == EnumTokenClass.InputVariable)
@@ -337,7 +337,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                     return false;
                                 }
                                 break;
-                            case EnumCalculateType.PriceInfomation:
+                            case EnumCalculateType.PriceRound:
                                 VariableItem priceVar = m_oVariables.GetVariable(varItem.CalculateSettings.PriceRoundSettings.VariableNumber);
                                 if (priceVar == null)
                                 {

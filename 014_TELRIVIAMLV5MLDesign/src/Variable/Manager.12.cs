@@ -45,7 +45,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         case EnumVariableType.Fix:
                             if (i.FixSettings.IsFixString)
                             {
-                                oEditJoinItem.ValueType = EnumJoinValueType.FixString;
+                                oEditJoinItem.ValueType = EnumJoinValueType.Fixed;
                                 // Each row holds a clone for editing and keeps the stored child in
                                 // OrgVariable, so edits do not touch the stored child until
                                 // commit.
@@ -263,7 +263,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 {
                     switch (i.ValueType)
                     {
-                        case EnumJoinValueType.FixString:
+                        case EnumJoinValueType.Fixed:
                             {
                                 i.Fix.Name = GetString("SpecialName.FixString");
                                 i.Fix.FixSettings.IsFixString = true;
@@ -589,7 +589,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 return true;
             }
 
-            if (EnumPassTimeType.SpecifyVariable != oPassTimeSettings.Type)
+            if (EnumPassTimeType.Variable != oPassTimeSettings.Type)
             {
                 return true;
             }
@@ -644,7 +644,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 return;
             }
 
-            if (EnumPassTimeType.SpecifyVariable != oImportVariableSettings.Type)
+            if (EnumPassTimeType.Variable != oImportVariableSettings.Type)
             {
                 return;
             }
@@ -709,7 +709,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 return;
             }
 
-            if (EnumPassTimeType.SpecifyVariable != oExportVariableSettings.Type)
+            if (EnumPassTimeType.Variable != oExportVariableSettings.Type)
             {
                 return;
             }
@@ -774,7 +774,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 return true;
             }
 
-            if (EnumPassTimeType.SpecifyVariable != oPassTimeSettings.Type)
+            if (EnumPassTimeType.Variable != oPassTimeSettings.Type)
             {
                 return true;
             }

@@ -56,8 +56,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         {
                             // If the Front lookup throws, the Back lookup is skipped and both
                             // lists stay null.
-                            oFrontVariables = MLDesign.Manager.Variable.GetVariables(EnumVariableReference.Front);
-                            oBackVariables = MLDesign.Manager.Variable.GetVariables(EnumVariableReference.Back);
+                            oFrontVariables = MLDesign.Manager.Variable.GetVariables(EnumVariableReference.Local);
+                            oBackVariables = MLDesign.Manager.Variable.GetVariables(EnumVariableReference.Global);
                         }
                         catch
                         {

@@ -249,7 +249,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									// variable.
 									oVariable.CalculateSettings.ExpressionSettings.CreateExpression(GetExpressionVariable(EnumSetVariableType.Edit, oVariable.Number));
 									break;
-								case EnumVariableType.ConditionExpression:
+								case EnumVariableType.Condition:
 									bool bUsedCondition = false;
 									foreach (MLCalculateOperator oEOpe in oVariable.ConditionSettings.Condition.Operators)
 									{

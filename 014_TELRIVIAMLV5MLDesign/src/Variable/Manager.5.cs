@@ -45,7 +45,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 			{
 				switch (setVariable.SetVariableType)
 				{
-					// New and Edit both report the number being edited; JoinChild reports the
+					// New and Edit both report the number being edited; Insert (a join child) reports the
 					// number where the child is inserted. Any other mode returns null.
 					case EnumSetVariableType.Add:
 						return setVariable.EditVariableNumber;
@@ -53,7 +53,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					case EnumSetVariableType.Edit:
 						return setVariable.EditVariableNumber;
 
-					case EnumSetVariableType.JoinChild:
+					case EnumSetVariableType.Insert:
 						return setVariable.InsertVariableNumber;
 				}
 			}
@@ -125,7 +125,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				bool bPrevious = false;
 				foreach (VariableItem oVariableItem in m_oVariables)
 				{
-					// In Edit the item itself is skipped. In New or JoinChild an item with the
+					// In Edit the item itself is skipped. In New or Insert an item with the
 					// same number is still tested, with bPrevious already true, so only Function,
 					// Counter, input Sequence/DateTime and similar always-eligible types pass for
 					// it.
@@ -403,16 +403,16 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 			if (this.HasVariables)
 			{
-				// Only non-constant, non-child sequences that are not themselves ConstantLink
+				// Only non-constant, non-child sequences that are not themselves Link
 				// followers qualify. This keeps a link from pointing at another linking sequence.
 				foreach (VariableItem oItem in this.m_oVariables.Where(oItem =>
 					!oItem.IsChild &&
 					oItem.Type == EnumVariableType.Sequence &&
 					oItem.SequenceSettings.SequenceType != EnumSequenceType.Constant &&
-					oItem.SequenceSettings.SequenceDetailSettings.IncrementsCondition != EnumIncrementsCondition.ConstantLink &&
+					oItem.SequenceSettings.SequenceDetailSettings.IncrementsCondition != EnumIncrementsCondition.Link &&
 					!(eSetVariableType == EnumSetVariableType.Edit && oItem.Number.Equals(bSelfNumber))))
 				{
-					// A sequence already named as LinkVariable by another ConstantLink sequence is
+					// A sequence already named as LinkVariable by another Link sequence is
 					// left out, so each sequence has at most one follower. The linking sequence
 					// that is bSelfNumber is ignored, so the current variable keeps its own chosen
 					// target when edited.
@@ -421,7 +421,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						!oLink.IsChild &&
 						!oLink.Number.Equals(bSelfNumber) &&
 						oLink.SequenceSettings.SequenceType != EnumSequenceType.Constant &&
-						oLink.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.ConstantLink &&
+						oLink.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.Link &&
 						oItem.Number.Equals(oLink.SequenceSettings.SequenceDetailSettings.LinkVariable)).Count() == 0)
 					{
 						oItems.Add(oItem);

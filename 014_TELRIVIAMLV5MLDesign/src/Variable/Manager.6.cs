@@ -404,7 +404,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						switch (oItem.SequenceSettings.SequenceType)
 						{
 							case EnumSequenceType.Char:
-								if (oItem.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.DataChange)
+								if (oItem.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.Link)
 								{
 									VariableItem oTargetVariable =
 										oVariables.GetVariable(oItem.SequenceSettings.SequenceDetailSettings.LinkVariable);
@@ -427,7 +427,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								}
 								// Judge items are walked only when saving by judge, and disabled
 								// items are skipped even if their variable is missing.
-								if (oItem.SequenceSettings.SequenceDetailSettings.SaveMethod == EnumSequenceSaveMethod.ByJudge)
+								if (oItem.SequenceSettings.SequenceDetailSettings.SaveMethod == EnumSequenceSaveMethod.CondtionItem)
 								{
 									foreach (JudgeItem item in oItem.SequenceSettings.SequenceDetailSettings.JudgeValueSettings.JudgeItems)
 									{
@@ -452,7 +452,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								}
 								break;
 							case EnumSequenceType.Item:
-								if (oItem.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.DataChange)
+								if (oItem.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.Link)
 								{
 									VariableItem oTargetVariable =
 										oVariables.GetVariable(oItem.SequenceSettings.SequenceDetailSettings.LinkVariable);
@@ -506,7 +506,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						}
 						else
 						{
-							if (oItem.DateTimeSettings.DateTimeType == EnumDateTimeType.Reference)
+							if (oItem.DateTimeSettings.DateTimeType == EnumDateTimeType.Variable)
 							{
 								if (oItem.DateTimeSettings.ReferencedVariable != null && oItem.DateTimeSettings.ReferencedVariable.IsValid)
 								{
@@ -959,7 +959,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 			}
 
 			//参照指定の日時データはエラーとしない
-			if ((!oVariable.DateTimeSettings.IsInput) && (oVariable.DateTimeSettings.DateTimeType == EnumDateTimeType.Reference))
+			if ((!oVariable.DateTimeSettings.IsInput) && (oVariable.DateTimeSettings.DateTimeType == EnumDateTimeType.Variable))
 			{
 				return false;
 			}

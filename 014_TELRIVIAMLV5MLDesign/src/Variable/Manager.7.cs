@@ -237,16 +237,16 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         switch (oImportVariable.Local.SequenceSettings.SequenceType)
                         {
                             case EnumSequenceType.Code:
-                                // The link variable matters only when increments follow
-                                // consecutive string records.
-                                if (oImportVariable.Local.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.ConsecutiveStringRecords)
+                                // The link variable matters only when the increments condition is
+                                // Link.
+                                if (oImportVariable.Local.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.Link)
                                 {
                                     VariableNumber oCorspondingNumber = oImportInfo.ImportVariableInfos.GetLocalNumber(oImportVariable.Global.SequenceSettings.SequenceDetailSettings.LinkVariable);
                                     oImportVariable.Local.SequenceSettings.SequenceDetailSettings.LinkVariable = oCorspondingNumber.Clone() as VariableNumber;
                                 }
                                 // Judge values refer to variables only when the save method is
-                                // Text.
-                                if (oImportVariable.Local.SequenceSettings.SequenceDetailSettings.SaveMethod == EnumSequenceSaveMethod.Text)
+                                // CondtionItem (saved per judge condition).
+                                if (oImportVariable.Local.SequenceSettings.SequenceDetailSettings.SaveMethod == EnumSequenceSaveMethod.CondtionItem)
                                 {
                                     // Judge items are remapped in place on the Local copy, using
                                     // the number each item already holds. The paired Global object
@@ -262,7 +262,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 }
                                 break;
                             case EnumSequenceType.Number:
-                                if (oImportVariable.Local.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.ConsecutiveStringRecords)
+                                if (oImportVariable.Local.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.Link)
                                 {
                                     VariableNumber oCorspondingNumber = oImportInfo.ImportVariableInfos.GetLocalNumber(oImportVariable.Global.SequenceSettings.SequenceDetailSettings.LinkVariable);
                                     oImportVariable.Local.SequenceSettings.SequenceDetailSettings.LinkVariable = oCorspondingNumber.Clone() as VariableNumber;
@@ -283,7 +283,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 oImportVariable.Local.DateTimeSettings.IncreaseVariable = oCorspondingNumber.Clone() as VariableNumber;
                             }
                         }
-                        else if (oImportVariable.Local.DateTimeSettings.DateTimeType == EnumDateTimeType.Reference)
+                        else if (oImportVariable.Local.DateTimeSettings.DateTimeType == EnumDateTimeType.Variable)
                         {
                             // The referenced variable follows the same rule: it is remapped only
                             // when the Local copy holds a valid number.

@@ -74,7 +74,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								}
 
 								// 発行条件：ジャッジ
-								if (oExportVariableInfo.Global.SequenceSettings.SequenceDetailSettings.SaveMethod == EnumSequenceSaveMethod.Judge) {
+								if (oExportVariableInfo.Global.SequenceSettings.SequenceDetailSettings.SaveMethod == EnumSequenceSaveMethod.CondtionItem) {
 									foreach (var oJudgeItem in oExportVariableInfo.Global.SequenceSettings.SequenceDetailSettings.JudgeValueSettings.JudgeItems) {
 										if (oJudgeItem.IsEnabled) {
 											var oVariableNumber = oExportInfo.ExportVariableInfos.GetGlobalNumber(oJudgeItem.Variable);
@@ -110,7 +110,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						}
 						else {
 							// 設定：指定変数有効時の対象
-							if (oExportVariableInfo.Global.DateTimeSettings.DateTimeType == EnumDateTimeType.Reference) {
+							if (oExportVariableInfo.Global.DateTimeSettings.DateTimeType == EnumDateTimeType.Variable) {
 								if (oExportVariableInfo.Global.DateTimeSettings.ReferencedVariable != null && oExportVariableInfo.Global.DateTimeSettings.ReferencedVariable.IsValid) {
 									var oVariableNumber = oExportInfo.ExportVariableInfos.GetGlobalNumber(oExportVariableInfo.Local.DateTimeSettings.ReferencedVariable);
 									oExportVariableInfo.Global.DateTimeSettings.ReferencedVariable = oVariableNumber.Clone() as VariableNumber;
@@ -264,7 +264,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				}
 
 				// テーブル変換
-				if (oExportVariableInfo.Global.EditParameter.TableConvertSettings.IsEnabled && oExportVariableInfo.Global.EditParameter.TableConvertSettings.TableReference == EnumTableReference.TableFile) {
+				if (oExportVariableInfo.Global.EditParameter.TableConvertSettings.IsEnabled && oExportVariableInfo.Global.EditParameter.TableConvertSettings.TableReference == EnumTableReference.Local) {
 					oExportVariableInfo.Global.EditParameter.TableConvertSettings.TableReference = EnumTableReference.Global;
 					oExportVariableInfo.Global.EditParameter.TableConvertSettings.GlobalTableFile = oExportInfo.GlobalTableFilePath;
 					oExportVariableInfo.Global.EditParameter.TableConvertSettings.TableName = oExportInfo.ExportTableInfos.GetGlobalName(oExportVariableInfo.Global.EditParameter.TableConvertSettings.TableName);
@@ -391,7 +391,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 			// 記号変数生成
 			var oParentVariable = new VariableItem(EnumVariableType.Symbol) { Number = new VariableNumber { Number = nParentNumber, Child = 0 }, Name = sSymbolVariableName, Length = nAIVariableTotalLength };
-			oParentVariable.SymbolSettings.SymbolType = EnumSymbolType.Standard;
+			oParentVariable.SymbolSettings.SymbolType = EnumSymbolType.AI;
 			oParentVariable.SymbolSettings.IsSymbolWizard = true;
 			oParentVariable.SymbolSettings.BarcodeType = eSymbolType;
 			oParentVariable.SymbolSettings.AIParameter = new AIParameter { ConfigurationName = sConfigurationName, IsManual = false };
@@ -412,7 +412,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 			}
 
 			// AI構成チェック
-			if (oParentVariable.SymbolSettings.SymbolType == EnumSymbolType.Standard && !IsValidSymbolAI(oParentVariable, oNestVariableItems)) {
+			if (oParentVariable.SymbolSettings.SymbolType == EnumSymbolType.AI && !IsValidSymbolAI(oParentVariable, oNestVariableItems)) {
 				sError = GetString("MessageBoxText.W_AIConfiguration");
 				return false;
 			}

@@ -250,9 +250,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     return false;
                 }
 
-                // A FixString entry takes a number for this pass but does not reserve it, so the
+                // A JoinFixed entry takes a number for this pass but does not reserve it, so the
                 // next entry may be given the same number.
-                if (oRFIDVariableItemInfo.RFIDVariableItemType != EnumRFIDVariableItemType.FixString) // 固定でなければ
+                if (oRFIDVariableItemInfo.RFIDVariableItemType != EnumRFIDVariableItemType.JoinFixed) // 固定でなければ
                 {
                     nLastNumber = nNumber;
 
@@ -279,7 +279,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     bCreateFlag = true;
                 }
                 // 固定
-                else if (oRFIDVariableItemInfo.RFIDVariableItemType == EnumRFIDVariableItemType.FixString)
+                else if (oRFIDVariableItemInfo.RFIDVariableItemType == EnumRFIDVariableItemType.JoinFixed)
                 {
                     oNewItem = new VariableItem(EnumVariableType.Fix)
                     {
@@ -291,7 +291,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     if (oNewItem.FixSettings != null)
                     {
                         oNewItem.FixSettings.FixedData = oRFIDVariableItemInfo.FixedData;
-                        oNewItem.FixSettings.DataType = EnumFixedDataType.CONST_ALPHA;
+                        oNewItem.FixSettings.DataType = EnumFixedDataType.Char;
                         oNewItem.FixSettings.IsFixString = true;
                     }
                    

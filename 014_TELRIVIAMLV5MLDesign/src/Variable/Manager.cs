@@ -240,7 +240,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         }
                         vi.Length = 16;
                         vi.DateTimeSettings.IsInput = false;
-                        vi.DateTimeSettings.DateTimeType = EnumDateTimeType.CurrentOrStart;
+                        vi.DateTimeSettings.DateTimeType = EnumDateTimeType.System;
                         vi.DateTimeSettings.DateTimeFormatSettings.Format = "%YYYY%/%0M%/%0D% %02H%:%0F%";
                         break;
                     case EnumVariableAddType.Barcode_Input:
@@ -258,7 +258,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         {
                             vi.Name = sName;
                         }
-                        vi.SymbolSettings.SymbolType = EnumSymbolType.DataField;
+                        vi.SymbolSettings.SymbolType = EnumSymbolType.AI;
                         vi.SymbolSettings.AIParameter.IsManual = true;
                         break;
                     case EnumVariableAddType.Barcode_Gs1128:
@@ -267,7 +267,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         {
                             vi.Name = sName;
                         }
-                        vi.SymbolSettings.SymbolType = EnumSymbolType.DataField;
+                        vi.SymbolSettings.SymbolType = EnumSymbolType.AI;
                         vi.SymbolSettings.AIParameter.IsManual = true;
                         break;
                     case EnumVariableAddType.Barcode_Code128:

@@ -22,12 +22,5 @@ namespace TELRIVIA.MLV5.Common.App
         /// </summary>
         [DisplayString(ResourceKey = "EnumFileReferenceLocation.Server")]
         Server,
-        // Named by MLDesign (014)
-        File,
-        Network,
-        ConvergenceServer,
-        ServerMLG,
-        FileRef,
-        SaveLoadServer,
     }
 }

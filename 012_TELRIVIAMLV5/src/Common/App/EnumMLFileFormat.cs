@@ -21,7 +21,6 @@ namespace TELRIVIA.MLV5.Common.App
         Standard,
         MLH,
         MLD,
-        LBL5,
         SettingFile,
         MLFileFormat113080801,
         MLXGround,

@@ -17,7 +17,6 @@ namespace TELRIVIA.MLV5.Common.App
         [DisplayString(ResourceKey = "EnumPasteType.CeneterOfPaper")]
         CeneterOfPaper,
         // Named by MLDesign (014)
-        POSITION,
         SameSheet,
     }
 }

@@ -17,7 +17,6 @@ namespace TELRIVIA.MLV5.Common.App
         /// <summary>入力</summary>
         Input,
         // Named by MLDesign (014)
-        FixString,
         Constant,
     }
 }

@@ -70,36 +70,6 @@ namespace TELRIVIA.MLV5.Common.CheckTable
         /// 条件5
         [DisplayString(ResourceKey = "EnumCheckTableDataColumn.Condition5")]
         Condition5,
-        // Named by MLDesign (014)
-        Value,
-        Range,
-        ValueDC,
-        RangeDC,
-        Cutter,
-        Cutter2,
-        Tear,
-        Tear2,
-        Peel,
-        Peel2,
-        Condition,
-        ConditionDC,
-        Cutter3,
-        Tear3,
-        Peel3,
-        TestValue,
-        CheckCondition,
-        TestValue01,
-        Range01,
-        CheckCondition01,
-        TestValue02,
-        Range02,
-        CheckCondition02,
-        TestValue03,
-        Range03,
-        CheckCondition03,
-        TestValue04,
-        Range04,
-        CheckCondition04,
     }
 
     /// <summary>

@@ -15,7 +15,5 @@ namespace TELRIVIA.MLV5.Common.CheckTable
         // 旧形式ファイル変換（MLConvert）が使う名前
         Check,
         List,
-        // Named by MLDesign (014)
-        String,
     }
 }

@@ -25,8 +25,6 @@ namespace TELRIVIA.MLV5.Common.InputSetting
         Variable = 0,
         Input = 1,
         PrintNumber = 2,
-        // Named by MLDesign (014)
-        System,
     }
 
     /// <summary>
@@ -120,9 +118,6 @@ namespace TELRIVIA.MLV5.Common.InputSetting
         EditDisplay = 0,
         VariableInput = 1,
         VariableNoInput = 2,
-        // Named by MLDesign (014)
-        Date,
-        DateFormat,
     }
 
     /// <summary>

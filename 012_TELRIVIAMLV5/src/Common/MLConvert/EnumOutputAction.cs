@@ -10,7 +10,6 @@ namespace TELRIVIA.MLV5.Common.MLConvert
         Stop,
         Skip,
         // Named by MLDesign (014)
-        Prompt,
         Cancel,
     }
 }

@@ -8,9 +8,4 @@ public enum EnumSyncType
     Upload,
     Download,
     All,    
-    // Named by MLDesign (014)
-    UpdateOnly,
-    LocalSync,
-    SyncFileFromServer,
-    UploadQueued,
 }

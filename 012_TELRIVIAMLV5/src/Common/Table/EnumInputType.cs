@@ -15,7 +15,4 @@ public enum EnumInputType
     // 旧形式ファイル変換（MLConvert）が使う名前
     NoInput,
     ValueInput,
-    // Named by MLDesign (014)
-    String,
-    Numbering,
 }

@@ -34,9 +34,5 @@ namespace TELRIVIA.MLV5.Common.Table
         /// <summary>未設定(取得先のフィールドが割り当てられていない)</summary>
         [DisplayStringAttribute(ResourceKey="EnumTableFieldNumber.NoSet")]
         NoSet,
-        // Named by MLDesign (014)
-        No,
-        Cut,
-        Volatility,
     }
 }

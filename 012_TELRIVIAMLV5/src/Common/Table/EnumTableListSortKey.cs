@@ -6,9 +6,5 @@ namespace TELRIVIA.MLV5.Common.Table
     public enum EnumTableListSortKey
     {
         Name, InputType, Type, DataRows,
-        // Named by MLDesign (014)
-        DataType,
-        TypeName,
-        RecordCount,
     }
 }

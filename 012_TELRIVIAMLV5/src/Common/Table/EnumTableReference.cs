@@ -16,8 +16,5 @@ namespace TELRIVIA.MLV5.Common.Table
         /// </summary>
         [DisplayStringAttribute(ResourceKey="EnumTableReference.Global")]
         Global = 1,
-        // Named by MLDesign (014)
-        File,
-        TableFile,
     }
 }

@@ -16,7 +16,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         [DisplayStringAttribute(ResourceKey="EnumAIValueType.Variable")]
         Variable,
         // Named by MLDesign (014)
-        String,
         Text,
         List,
     }

@@ -9,8 +9,5 @@ namespace TELRIVIA.MLV5.Common.Variable
         SingleByte = 0,
         [DisplayStringAttribute(ResourceKey="EnumCharType.MultiByte")]
         MultiByte = 1,
-        // Named by MLDesign (014)
-        AlphaNumeric,
-        Basic,
     }
 }

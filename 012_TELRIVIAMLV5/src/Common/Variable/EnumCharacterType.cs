@@ -14,8 +14,5 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// <summary>記号文字</summary>
         [DisplayStringAttribute(ResourceKey="EnumCharacterType.Symbol")]
         Symbol = 2,
-        // Named by MLDesign (014)
-        SpecialSymbols,
-        TELRIVIA,
     }
 }

@@ -25,10 +25,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         Variable,
         // 旧形式ファイル変換（MLConvert）が使う名前
         Number,
-        // Named by MLDesign (014)
-        Reference,
-        TimeEntryVariable,
-        CurrentOrStart,
     };
     #endregion
     #endregion

@@ -19,9 +19,7 @@ namespace TELRIVIA.MLV5.Common.Variable
         [DisplayString(ResourceKey = "EnumFixedDataType.Hex")]
         Hex,
         // Named by MLDesign (014)
-        Ascii,
         SetData,
-        CONST_ALPHA,
     };
     #endregion
     #endregion

@@ -37,9 +37,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         None,
         Random,
         Number,
-        ConstantLink,
-        DataChange,
-        ConsecutiveStringRecords,
     };
 
     #endregion

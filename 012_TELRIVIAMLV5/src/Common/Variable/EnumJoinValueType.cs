@@ -18,7 +18,5 @@ namespace TELRIVIA.MLV5.Common.Variable
         Character,
         // Named by MLDesign (014)
         ClockValue,
-        FixString,
-        FIX,
     }
 }

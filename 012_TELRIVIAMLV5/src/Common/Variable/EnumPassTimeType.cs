@@ -13,7 +13,5 @@ namespace TELRIVIA.MLV5.Common.Variable
         Fixed = 0,
         [DisplayString(ResourceKey = "EnumPassTimeType.Variable")]
         Variable = 1,
-        // Named by MLDesign (014)
-        SpecifyVariable,
     }
 }

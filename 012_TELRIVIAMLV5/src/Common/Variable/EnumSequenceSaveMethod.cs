@@ -24,12 +24,8 @@ namespace TELRIVIA.MLV5.Common.Variable
         [DisplayString(ResourceKey = "EnumSequenceSaveMethod.CondtionItem")]
         CondtionItem = 2,
         // Named by MLDesign (014)
-        SequenceItem,
         SaveAfterReuse,
         Save,
-        Judge,
-        ByJudge,
-        Text,
     };
     #endregion
     #endregion

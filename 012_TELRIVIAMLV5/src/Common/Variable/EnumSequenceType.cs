@@ -28,9 +28,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         // Named by MLDesign (014)
         Suffix,
         Numeric,
-        Custom,
-        Normal,
-        USheet,
         Row_Colum,
         Constant,
         Item,

@@ -15,7 +15,5 @@ namespace TELRIVIA.MLV5.Common.Variable
         Copy,
         BackLabel,
         DateTime,
-        JoinChild,
-        OnlyEdit,
     }
 }

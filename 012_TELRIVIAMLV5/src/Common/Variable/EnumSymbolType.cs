@@ -22,8 +22,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         Barcode,
         // Named by MLDesign (014)
         RSS,
-        Standard,
-        DataField,
     };
     #endregion
     #endregion

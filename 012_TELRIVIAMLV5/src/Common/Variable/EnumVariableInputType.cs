@@ -29,8 +29,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         // Named by MLDesign (014)
         GraphicPositioning,
         UserGraphicSelection,
-        EditParameter,
-        Binary,
         Random,
         Register,
         SingleLiteral,

@@ -28,13 +28,7 @@ namespace TELRIVIA.MLV5.Common.Variable
         Input,
         TriggerSignal,
         Internal,
-        Setting,
-        File,
         GlobalSystem,
-        GlobalInformation,
-        None,
-        Front,
-        Back,
         Text,
         ParentVariable,
     };

@@ -70,7 +70,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI
             this.m_sTargetPath = sTargetPath;
 
             // 出力時のアクション
-            this.m_eOutPutAction = Common.MLConvert.EnumOutputAction.Prompt;
+            this.m_eOutPutAction = Common.MLConvert.EnumOutputAction.None;
 
             // 終了ステータス初期化
             this.m_nConvertResult = -1;
@@ -378,20 +378,20 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI
         /// <param name="sFullPath">ファイルのフルパス</param>
         /// <returns>アクション</returns>
         /// <remarks>
-        /// m_eOutPutAction が Prompt時のみチェックを行う。<br />
-        /// Promptは初期値。<br />
+        /// m_eOutPutAction が None時のみチェックを行う。<br />
+        /// Noneは初期値。<br />
         /// OverWrite, RenameAllFileは一度だけチェックを行う。
         /// <br />
         /// </remarks>
         private Common.MLConvert.EnumOutputAction CheckFile(string sFullPath)
         {
             // A missing file is always reported as OverWrite without a prompt. An existing file
-            // prompts only while the stored action is Prompt; otherwise the stored choice is
+            // prompts only while the stored action is None; otherwise the stored choice is
             // reused.
             if (System.IO.File.Exists(sFullPath))
             {
                 // ファイルあり
-                if (this.m_eOutPutAction == Common.MLConvert.EnumOutputAction.Prompt)
+                if (this.m_eOutPutAction == Common.MLConvert.EnumOutputAction.None)
                 {
                     // 一度だけのチェック
                     Common.MLConvert.Data.OutPutFile oOutPutFile = new Common.MLConvert.Data.OutPutFile

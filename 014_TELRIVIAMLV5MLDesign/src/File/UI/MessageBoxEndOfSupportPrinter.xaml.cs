@@ -80,8 +80,8 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI
             else
             {
                 // The format follows the file itself: MLV6 layouts stay MLV6 and everything else
-                // is treated as LBL5.
-                eFileFormat = (this.m_oMLFile.IsMLV6Layout()) ? Common.App.EnumMLFileFormat.MLV6 : Common.App.EnumMLFileFormat.LBL5;
+                // is treated as MLV5.
+                eFileFormat = (this.m_oMLFile.IsMLV6Layout()) ? Common.App.EnumMLFileFormat.MLV6 : Common.App.EnumMLFileFormat.MLV5;
                 eFileVersion = (Common.App.EnumMLFileVersion)this.m_oMLFile.MLFileVersion;
             }
 

@@ -295,7 +295,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
                             // 入力
                             strDateTimeType = MyManager.GetString(Const.ResourceKeys.VariableDetail.Input);
                         }
-                        else if (oDateTimeSettings.DateTimeType == EnumDateTimeType.Reference && oDateTimeSettings.ReferencedVariable.IsValid == true)
+                        else if (oDateTimeSettings.DateTimeType == EnumDateTimeType.Variable && oDateTimeSettings.ReferencedVariable.IsValid == true)
                         {
                             // 参照
                             string strReferencedName;
@@ -475,7 +475,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
                         string strCharacterType = oCharacterSettings.CharacterType.GetEnumDisplayString();
 
                         string strSettingChar = string.Empty;
-                        // Only ASCII, Code128 and SpecialSymbols fill in the character. Code128
+                        // Only Ascii, Code128 and Symbol fill in the character. Code128
                         // shows its number rather than a glyph.
                         switch (oCharacterSettings.CharacterType)
                         {
@@ -485,7 +485,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
                             case EnumCharacterType.Code128:
                                 strSettingChar = oCharacterSettings.CharacterCode128.Number.ToString();
                                 break;
-                            case EnumCharacterType.SpecialSymbols:
+                            case EnumCharacterType.Symbol:
                                 strSettingChar = oCharacterSettings.CharacterSymbol.Char;
                                 break;
                         }

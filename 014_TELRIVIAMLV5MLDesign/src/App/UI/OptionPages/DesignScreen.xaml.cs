@@ -42,9 +42,9 @@ namespace TELRIVIA.MLV5.MLDesign.App.UI.OptionPages
         /// <param name="e"></param>
         private void drpPasteType_EditValueChanged(object sender, EditValueChangedEventArgs e)
         {
-            // The position controls show only for POSITION. The new value is passed as a string,
-            // so a non-string EditValue becomes null before the lookup.
-            if (DisplayStringAttributeApp.GetEnumValue(typeof(EnumPasteType), e.NewValue as string).Equals(EnumPasteType.POSITION))
+            // The position controls show only for LowerRightPosition. The new value is passed as
+            // a string, so a non-string EditValue becomes null before the lookup.
+            if (DisplayStringAttributeApp.GetEnumValue(typeof(EnumPasteType), e.NewValue as string).Equals(EnumPasteType.LowerRightPosition))
             {
                 stkPastePosition.Visibility = Visibility.Visible;
             }

@@ -31,9 +31,9 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog {
             grdCtrl.BeginDataUpdate();
             try {
                 // Each row is indexed by check type: 0 for the first type, 1 for DC, 2 for Cutter,
-                // 3 for Tear and 4 for Peel. For each type, the plain key sorts by Value and the
-                // "Range"/"2" key sorts by Range.
-                if (eNewKey == EnumCheckTableDataColumn.Value) {
+                // 3 for Tear and 4 for Peel. Key ValueN sorts type N-1 by Value and RangeN by
+                // Range.
+                if (eNewKey == EnumCheckTableDataColumn.Value1) {
                     int nIndex = 0;
                     if (bAscending) {
                         // ToList builds the ordered copy before Sort is called, so the collection
@@ -47,7 +47,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderByDescending(oSortItem => oSortItem[nIndex].Value).ToList(), out sMessage);
                     }
                 }
-                else if (eNewKey == EnumCheckTableDataColumn.Range) {
+                else if (eNewKey == EnumCheckTableDataColumn.Range1) {
                     int nIndex = 0;
                     if (bAscending) {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderBy(oSortItem => oSortItem[nIndex].Range).ToList(), out sMessage);
@@ -56,9 +56,9 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderByDescending(oSortItem => oSortItem[nIndex].Range).ToList(), out sMessage);
                     }
                 }
-                else if (eNewKey == EnumCheckTableDataColumn.ValueDC) {
-                    // Index 1 holds the DC settings. ValueDC and RangeDC use the same columns as
-                    // Value and Range on the first type.
+                else if (eNewKey == EnumCheckTableDataColumn.Value2) {
+                    // Index 1 holds the DC settings. Value2 and Range2 use the same columns as
+                    // Value1 and Range1 on the first type.
                     int nIndex = 1;
                     if (bAscending) {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderBy(oSortItem => oSortItem[nIndex].Value).ToList(), out sMessage);
@@ -67,7 +67,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderByDescending(oSortItem => oSortItem[nIndex].Value).ToList(), out sMessage);
                     }
                 }
-                else if (eNewKey == EnumCheckTableDataColumn.RangeDC) {
+                else if (eNewKey == EnumCheckTableDataColumn.Range2) {
                     int nIndex = 1;
                     if (bAscending) {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderBy(oSortItem => oSortItem[nIndex].Range).ToList(), out sMessage);
@@ -76,9 +76,9 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderByDescending(oSortItem => oSortItem[nIndex].Range).ToList(), out sMessage);
                     }
                 }
-                else if (eNewKey == EnumCheckTableDataColumn.Cutter) {
-                    // For Cutter, Tear and Peel, the "2" key means the Range of the same index,
-                    // not a second value.
+                else if (eNewKey == EnumCheckTableDataColumn.Value3) {
+                    // For Cutter, Tear and Peel (Value3 to Value5), the RangeN key means the Range
+                    // of the same index, not a second value.
                     int nIndex = 2;
                     if (bAscending) {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderBy(oSortItem => oSortItem[nIndex].Value).ToList(), out sMessage);
@@ -87,7 +87,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderByDescending(oSortItem => oSortItem[nIndex].Value).ToList(), out sMessage);
                     }
                 }
-                else if (eNewKey == EnumCheckTableDataColumn.Cutter2) {
+                else if (eNewKey == EnumCheckTableDataColumn.Range3) {
                     int nIndex = 2;
                     if (bAscending) {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderBy(oSortItem => oSortItem[nIndex].Range).ToList(), out sMessage);
@@ -96,7 +96,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderByDescending(oSortItem => oSortItem[nIndex].Range).ToList(), out sMessage);
                     }
                 }
-                else if (eNewKey == EnumCheckTableDataColumn.Tear) {
+                else if (eNewKey == EnumCheckTableDataColumn.Value4) {
                     int nIndex = 3;
                     if (bAscending) {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderBy(oSortItem => oSortItem[nIndex].Value).ToList(), out sMessage);
@@ -105,7 +105,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderByDescending(oSortItem => oSortItem[nIndex].Value).ToList(), out sMessage);
                     }
                 }
-                else if (eNewKey == EnumCheckTableDataColumn.Tear2) {
+                else if (eNewKey == EnumCheckTableDataColumn.Range4) {
                     int nIndex = 3;
                     if (bAscending) {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderBy(oSortItem => oSortItem[nIndex].Range).ToList(), out sMessage);
@@ -114,7 +114,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderByDescending(oSortItem => oSortItem[nIndex].Range).ToList(), out sMessage);
                     }
                 }
-                else if (eNewKey == EnumCheckTableDataColumn.Peel) {
+                else if (eNewKey == EnumCheckTableDataColumn.Value5) {
                     int nIndex = 4;
                     if (bAscending) {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderBy(oSortItem => oSortItem[nIndex].Value).ToList(), out sMessage);
@@ -123,7 +123,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderByDescending(oSortItem => oSortItem[nIndex].Value).ToList(), out sMessage);
                     }
                 }
-                else if (eNewKey == EnumCheckTableDataColumn.Peel2) {
+                else if (eNewKey == EnumCheckTableDataColumn.Range5) {
                     int nIndex = 4;
                     if (bAscending) {
                         bResult = MyData.DataRows.Sort(MyData.DataRows.OrderBy(oSortItem => oSortItem[nIndex].Range).ToList(), out sMessage);
@@ -155,51 +155,51 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog {
             // All marks are cleared first, so at most one column shows a sort symbol at a time.
             grdView.AllClearMlSortSymbol();
             switch(eSortedKey) {
-                case EnumCheckTableDataColumn.Value:
+                case EnumCheckTableDataColumn.Value1:
                     col1Value.MlSortOrder = eSortedOrder;
                     break;
-                case EnumCheckTableDataColumn.Range:
+                case EnumCheckTableDataColumn.Range1:
                     col1Range.MlSortOrder = eSortedOrder;
                     break;
                 // The Condition columns of each type have their own keys, separate from the Value
                 // and Range keys.
-                case EnumCheckTableDataColumn.Condition:
+                case EnumCheckTableDataColumn.Condition1:
                     col1Condition.MlSortOrder = eSortedOrder;
                     break;
-                case EnumCheckTableDataColumn.ValueDC:
+                case EnumCheckTableDataColumn.Value2:
                     col2Value.MlSortOrder = eSortedOrder;
                     break;
-                case EnumCheckTableDataColumn.RangeDC:
+                case EnumCheckTableDataColumn.Range2:
                     col2Range.MlSortOrder = eSortedOrder;
                     break;
-                case EnumCheckTableDataColumn.ConditionDC:
+                case EnumCheckTableDataColumn.Condition2:
                     col2Condition.MlSortOrder = eSortedOrder;
                     break;
-                case EnumCheckTableDataColumn.Cutter:
+                case EnumCheckTableDataColumn.Value3:
                     col3Value.MlSortOrder = eSortedOrder;
                     break;
-                case EnumCheckTableDataColumn.Cutter2:
+                case EnumCheckTableDataColumn.Range3:
                     col3Range.MlSortOrder = eSortedOrder;
                     break;
-                case EnumCheckTableDataColumn.Cutter3:
+                case EnumCheckTableDataColumn.Condition3:
                     col3Condition.MlSortOrder = eSortedOrder;
                     break;
-                case EnumCheckTableDataColumn.Tear:
+                case EnumCheckTableDataColumn.Value4:
                     col4Value.MlSortOrder = eSortedOrder;
                     break;
-                case EnumCheckTableDataColumn.Tear2:
+                case EnumCheckTableDataColumn.Range4:
                     col4Range.MlSortOrder = eSortedOrder;
                     break;
-                case EnumCheckTableDataColumn.Tear3:
+                case EnumCheckTableDataColumn.Condition4:
                     col4Condition.MlSortOrder = eSortedOrder;
                     break;
-                case EnumCheckTableDataColumn.Peel:
+                case EnumCheckTableDataColumn.Value5:
                     col5Value.MlSortOrder = eSortedOrder;
                     break;
-                case EnumCheckTableDataColumn.Peel2:
+                case EnumCheckTableDataColumn.Range5:
                     col5Range.MlSortOrder = eSortedOrder;
                     break;
-                case EnumCheckTableDataColumn.Peel3:
+                case EnumCheckTableDataColumn.Condition5:
                     col5Condition.MlSortOrder = eSortedOrder;
                     break;
             }

@@ -562,7 +562,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                         if (MenuItemNumeric.IsChecked != true)
                             MenuItemNumeric.IsChecked = true;
                         break;
-                    case EnumInputType.String:
+                    case EnumInputType.Char:
                         if (MenuItemString.IsChecked != true)
                             MenuItemString.IsChecked = true;
                         break;

@@ -51,7 +51,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                 if (oEditItems != null && oEditItems.Count == oInitItems.Count)
                 {
                     // テスト値
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.TestValue) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Value1) == false)
                     {
                         // Item index 0 feeds the unsuffixed columns, and item index n feeds the
                         // columns with suffix 0n, up to 04.
@@ -59,85 +59,85 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                     }
 
                     // 範囲
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Range) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Range1) == false)
                     {
                         oEditItems[0].Range = oInitItems[0].Range;
                     }
 
                     // 条件
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.CheckCondition) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Condition1) == false)
                     {
                         oEditItems[0].Condition = oInitItems[0].Condition;
                     }
 
                     // テスト値01
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.TestValue01) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Value2) == false)
                     {
                         oEditItems[1].Value = oInitItems[1].Value;
                     }
 
                     // 範囲01
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Range01) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Range2) == false)
                     {
                         oEditItems[1].Range = oInitItems[1].Range;
                     }
 
                     // 条件01
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.CheckCondition01) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Condition2) == false)
                     {
                         oEditItems[1].Condition = oInitItems[1].Condition;
                     }
 
                     // テスト値02
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.TestValue02) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Value3) == false)
                     {
                         oEditItems[2].Value = oInitItems[2].Value;
                     }
 
                     // 範囲02
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Range02) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Range3) == false)
                     {
                         oEditItems[2].Range = oInitItems[2].Range;
                     }
 
                     // 条件02
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.CheckCondition02) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Condition3) == false)
                     {
                         oEditItems[2].Condition = oInitItems[2].Condition;
                     }
 
                     // テスト値03
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.TestValue03) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Value4) == false)
                     {
                         oEditItems[3].Value = oInitItems[3].Value;
                     }
 
                     // 範囲03
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Range03) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Range4) == false)
                     {
                         oEditItems[3].Range = oInitItems[3].Range;
                     }
 
                     // 条件03
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.CheckCondition03) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Condition4) == false)
                     {
                         oEditItems[3].Condition = oInitItems[3].Condition;
                     }
 
                     // テスト値04
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.TestValue04) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Value5) == false)
                     {
                         oEditItems[4].Value = oInitItems[4].Value;
                     }
 
                     // 範囲04
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Range04) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Range5) == false)
                     {
                         oEditItems[4].Range = oInitItems[4].Range;
                     }
 
                     // 条件04
-                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.CheckCondition04) == false)
+                    if (MyData.ColumnSelection.GetColumnVisibility(EnumCheckTableDataColumn.Condition5) == false)
                     {
                         oEditItems[4].Condition = oInitItems[4].Condition;
                     }

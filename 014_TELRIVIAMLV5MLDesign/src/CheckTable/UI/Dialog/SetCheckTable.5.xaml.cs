@@ -824,9 +824,9 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                     // Updating and Updated events then take care of the backup and the undo
                     // commit, so there is a single undo path.
                     if (MenuItemString.IsChecked == true &&
-                        MyData.InputType != EnumInputType.String)
+                        MyData.InputType != EnumInputType.Char)
                     {
-                        this.BarItemInputType.EditValue = DisplayStringAttributeCheckTable.GetEnumDisplayString(typeof(EnumInputType), EnumInputType.String);
+                        this.BarItemInputType.EditValue = DisplayStringAttributeCheckTable.GetEnumDisplayString(typeof(EnumInputType), EnumInputType.Char);
                     }
                 }
                 else if (sender.Equals(MenuItemNumeric))

@@ -519,7 +519,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
             if (grdCtrl.VisibleRowCount < Manager.CheckTable.MaxRecordCount)
             {
                 // 最終行より前にInsert
-                grdView.InsertRow(MlTableView.EnumNewRowType.NewRow, MlTableView.EnumInsertRowTrigger.ContextMenu, Common.CheckTable.Data.ArrayOfCheckTableDataItem.Create());
+                grdView.InsertRow(MlTableView.EnumNewRowType.TextInput, MlTableView.EnumInsertRowTrigger.Insert, Common.CheckTable.Data.ArrayOfCheckTableDataItem.Create());
             }
             else if (MyData.DataRows.Contains(null))
             {

@@ -201,7 +201,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 }
 
                 AIEditItem oData = new AIEditItem();
-                grdView.InsertRow(TELRIVIA.MLV5.Controls.MlTableView.EnumNewRowType.BlankRow, TELRIVIA.MLV5.Controls.MlTableView.EnumInsertRowTrigger.Key, oData);
+                grdView.InsertRow(TELRIVIA.MLV5.Controls.MlTableView.EnumNewRowType.TextInput, TELRIVIA.MLV5.Controls.MlTableView.EnumInsertRowTrigger.Insert, oData);
             }
             catch (Exception ex)
             {

@@ -971,7 +971,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
       // A variable is accepted only when dragged from the open file or, for global references,
       // from the absolute path of the global information file; other reference kinds are rejected.
-      if (vfDragDrop.VariableReference == EnumVariableReference.File)
+      if (vfDragDrop.VariableReference == EnumVariableReference.Local)
       {
         if (vfDragDrop.DragFilePath.Equals(Manager.File.FilePath))
         {

@@ -59,7 +59,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Text_Input, out oVarRef, out oDelVariableList, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Text oText = CreateNewText(oDrawArea, eRotation);
-						oDataRef = this.AssignVariableToText(oText, EnumVariableReference.None, oVarRef);
+						oDataRef = this.AssignVariableToText(oText, EnumVariableReference.Local, oVarRef);
 					}
 					break;
 				//--------------
@@ -71,7 +71,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Text_Sequence, out oVarRef2, out oDelVariableList2, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Text oText = CreateNewText(oDrawArea, eRotation);
-						oDataRef = this.AssignVariableToText(oText, EnumVariableReference.None, oVarRef2);
+						oDataRef = this.AssignVariableToText(oText, EnumVariableReference.Local, oVarRef2);
 					}
 					break;
 				//--------------
@@ -83,7 +83,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Text_DateTime, out oVarRef3, out oDelVariableList3, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Text oText = CreateNewText(oDrawArea, eRotation);
-						oDataRef = this.AssignVariableToText(oText, EnumVariableReference.None, oVarRef3);
+						oDataRef = this.AssignVariableToText(oText, EnumVariableReference.Local, oVarRef3);
 					}
 					break;
 				//--------------
@@ -101,7 +101,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Barcode_Input, out oVarRef4, out oDelVariableList4, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Barcode oBarcode = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Code39);
-						oDataRef = this.AssignVariableToBarcode(oBarcode, EnumVariableReference.None, oVarRef4);
+						oDataRef = this.AssignVariableToBarcode(oBarcode, EnumVariableReference.Local, oVarRef4);
 					}
 					break;
 				//--------------
@@ -114,7 +114,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 						oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Barcode oBarcode = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.GS1DATABAR);
-						oDataRef = AssignVariableToBarcode(oBarcode, EnumVariableReference.None, oVarRef5);
+						oDataRef = AssignVariableToBarcode(oBarcode, EnumVariableReference.Local, oVarRef5);
 					}
 					break;
 				//--------------
@@ -126,7 +126,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Barcode_Gs1128, out oGs1128VariableRef, out oGs1128DelVariableList, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Barcode oGs1128Ref = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Gs1_128);
-						oDataRef = this.AssignVariableToBarcode(oGs1128Ref, EnumVariableReference.None, oGs1128VariableRef);
+						oDataRef = this.AssignVariableToBarcode(oGs1128Ref, EnumVariableReference.Local, oGs1128VariableRef);
 					}
 					break;
 				//--------------
@@ -138,7 +138,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Barcode_Code128, out oCodeVariableRef, out oCodeDelVariableList, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						Barcode oCodeRef = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Code128);
-						oDataRef = this.AssignVariableToBarcode(oCodeRef, EnumVariableReference.None, oCodeVariableRef);
+						oDataRef = this.AssignVariableToBarcode(oCodeRef, EnumVariableReference.Local, oCodeVariableRef);
 					}
 					break;
 				//--------------
@@ -156,7 +156,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.TwoDimensionCode_Input, out oVarRef6, out oDelVariableList6, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
 						TwoDimensionCode oTwoDimensionCode = CreateNewTwoDimensionCode(oDrawArea, eRotation, EnumSymbolTypes.QRCODE);
-						oDataRef = this.AssignVariableToTwoDimensionCode(oTwoDimensionCode, EnumVariableReference.None, oVarRef6);
+						oDataRef = this.AssignVariableToTwoDimensionCode(oTwoDimensionCode, EnumVariableReference.Local, oVarRef6);
 					}
 					break;
 				//--------------
@@ -212,7 +212,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 						//----------
 						// 入力
 						//----------
-						oDataRef = this.AssignVariableToCompositeSymbol(oCompositeSymbol, EnumVariableReference.None, oVarRef8, oVarRef9);
+						oDataRef = this.AssignVariableToCompositeSymbol(oCompositeSymbol, EnumVariableReference.Local, oVarRef8, oVarRef9);
 					}
 					break;
 				//--------------
@@ -289,8 +289,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					List<VariableItem> oDelVariableList7;
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Graphic_Input, out oVarRef7, out oDelVariableList7, oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						Common.Design.Data.Graphic oGraphic = CreateNewGraphicInput(oDrawArea, eRotation, EnumVariableReference.None, oVarRef7.Number);
-						oDataRef = this.AssignVariableToGraphic(oGraphic, EnumVariableReference.None, oVarRef7);
+						Common.Design.Data.Graphic oGraphic = CreateNewGraphicInput(oDrawArea, eRotation, EnumVariableReference.Local, oVarRef7.Number);
+						oDataRef = this.AssignVariableToGraphic(oGraphic, EnumVariableReference.Local, oVarRef7);
 					}
 					break;
 				//--------------

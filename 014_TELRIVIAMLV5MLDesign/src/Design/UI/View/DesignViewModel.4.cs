@@ -494,7 +494,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                         }
                         break;
                     case EnumVariableType.Sequence:
-                    case EnumVariableType.Date:
+                    case EnumVariableType.DateTime:
                     case EnumVariableType.Time:
                     case EnumVariableType.Counter:
                     case EnumVariableType.FixedLang:

@@ -258,7 +258,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				// above.
 				try
 				{
-					oObject.UpdateVariableSetting(MLDesign.Manager.Variable.GetVariables(EnumVariableReference.Front), MLDesign.Manager.Variable.GetVariables(EnumVariableReference.Back));
+					oObject.UpdateVariableSetting(MLDesign.Manager.Variable.GetVariables(EnumVariableReference.Local), MLDesign.Manager.Variable.GetVariables(EnumVariableReference.Global));
 				}
 				catch { }
 			}

@@ -137,7 +137,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.CreateHeadTailPages
 			// picker; other locations do nothing.
 			Manager.File.GetFileReferenceLocation(out EnumFileReferenceLocation location);
 
-			if (location == EnumFileReferenceLocation.File)
+			if (location == EnumFileReferenceLocation.Local)
 			{
 				var oDlg = CustomOpenFileDialog.Create(EnumFileDialogType.MLAM);
 				oDlg.Title = GetString(Const.ResourceKey.FileDialog.Title);

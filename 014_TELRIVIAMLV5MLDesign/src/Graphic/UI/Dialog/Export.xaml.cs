@@ -794,7 +794,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			    CommonIO.MarkFileForUpload(fileName);
 			    Task.Run(() =>
 			    {
-			        SasIO.SyncItem(fileName, EnumSyncType.UpdateOnly);
+			        SasIO.SyncItem(fileName, EnumSyncType.Upload);
 			    });
 			}
 			return result;
@@ -858,7 +858,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                 CommonIO.MarkFileForUpload(fileName);
                 Task.Run(() =>
                 {
-                    SasIO.SyncItem(fileName, EnumSyncType.UpdateOnly);
+                    SasIO.SyncItem(fileName, EnumSyncType.Upload);
                 });
             }
             return result;
@@ -916,7 +916,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                 CommonIO.MarkFileForUpload(fileName);
                 Task.Run(() =>
                 {
-                    SasIO.SyncItem(fileName, EnumSyncType.UpdateOnly);
+                    SasIO.SyncItem(fileName, EnumSyncType.Upload);
                 });
             }
             return result;

@@ -1519,7 +1519,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 
                     break;
 
-                case EnumFileReferenceLocation.ServerMLG:
+                case EnumFileReferenceLocation.Server:
                     EnumFileType eMLGType = EnumFileType.Unknown;
                     switch (this.ImportObject)
                     {

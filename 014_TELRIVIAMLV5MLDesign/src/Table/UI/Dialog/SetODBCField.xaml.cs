@@ -136,7 +136,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             DependencyProperty.Register("InputType",
             typeof(EnumInputType),
             typeof(SetODBCField),
-            new PropertyMetadata(EnumInputType.Numbering));
+            new PropertyMetadata(EnumInputType.Numeric));
 
         /// <summary>
         /// 입력 타입
@@ -319,33 +319,33 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             sMessage = String.Empty;
 
             //번호 열거에 있는 객체들이 없는 컬럼이 없으면 통과
-            var oNo = MyData.OdbcFields.Where(oItem => oItem.Number == EnumTableFieldNumber.No && !string.IsNullOrEmpty(oItem.FieldName));
-            // Exactly one field of type No must have a DB column. Zero or two or more both fail
-            // with the same message, so duplicate key mappings are rejected.
+            var oNo = MyData.OdbcFields.Where(oItem => oItem.Number == EnumTableFieldNumber.ConversionValue && !string.IsNullOrEmpty(oItem.FieldName));
+            // Exactly one ConversionValue field must have a DB column. Zero or two or more both
+            // fail with the same message, so duplicate key mappings are rejected.
             if (oNo == null || oNo.Count() != 1)
             {
                 //에러 메시지는 
                 //{0} 필드는(은) 1개만 선택되어야 합니다.
                 sMessage = this.GetString(
                     Const.ResourceKeys.MessageBoxText.W_DbFieldNoConversionValue,
-                    DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.No));
+                    DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.ConversionValue));
                 return true;
             }
 
             //열거에 있는 값들이 비어있는 컬럼이 있는지 확인합니다.
             var oValues = MyData.OdbcFields.Where(
-                oItem => oItem.Number != EnumTableFieldNumber.No
-                && oItem.Number != EnumTableFieldNumber.Cut
+                oItem => oItem.Number != EnumTableFieldNumber.ConversionValue
+                && oItem.Number != EnumTableFieldNumber.ConversionRange
                 && !string.IsNullOrEmpty(oItem.FieldName));
-            // At least one field other than No and Cut must have a column. Cut is excluded, so
-            // mapping only No and Cut still fails.
+            // At least one field other than ConversionValue and ConversionRange must have a column.
+            // ConversionRange is excluded, so mapping only those two still fails.
             if (oValues == null || oValues.Count() < 1)
             {
                 //에러 메시지는 
                 //{0} 필드는(은) 최소 1개 이상 선택되어야 합니다.
                 sMessage = this.GetString(
                     Const.ResourceKeys.MessageBoxText.W_DbFieldNoValues,
-                    DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.ValueA), DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.Volatility));
+                    DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.ValueA), DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableFieldNumber), EnumTableFieldNumber.ValueJ));
                 return true;
             }
             return false;

@@ -344,7 +344,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			{
 				switch (MyData.Type)
 				{
-					case EnumTableType.TableCommand:
+					case EnumTableType.ML:
 						if (MenuItemMlTable.IsChecked != true) MenuItemMlTable.IsChecked = true;
 						break;
 
@@ -386,7 +386,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			switch (MyData.Type)
 			{
 				case EnumTableType.Odbc:
-					BackupInputType(); MyData.InputType = EnumInputType.String; this.SetUndoBuffre(EnumBufferType.InputType, oUndo);
+					BackupInputType(); MyData.InputType = EnumInputType.Char; this.SetUndoBuffre(EnumBufferType.InputType, oUndo);
 					// The grid is rebound because DataRows is replaced with a new list rather than
 					// cleared in place.
 					BackupDataRows(); MyData.DataRows = new ArrayOfTableItem(); this.SetUndoBuffre(EnumBufferType.DataRows, oUndo); this.grdCtrl.ItemsSource = MyData.DataRows;
@@ -398,13 +398,13 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
 				case EnumTableType.Comma:
 				case EnumTableType.Tab:
-					BackupInputType(); MyData.InputType = EnumInputType.String; this.SetUndoBuffre(EnumBufferType.InputType, oUndo);
+					BackupInputType(); MyData.InputType = EnumInputType.Char; this.SetUndoBuffre(EnumBufferType.InputType, oUndo);
 					BackupDataRows(); MyData.DataRows = new ArrayOfTableItem(); this.SetUndoBuffre(EnumBufferType.DataRows, oUndo); this.grdCtrl.ItemsSource = MyData.DataRows;
 					BackupFieldSettings(); if (this.ShowFieldSettingDialog() != EnumResult.OK) return; this.SetUndoBuffre(EnumBufferType.FieldSettings, oUndo);
 					break;
 
 				case EnumTableType.Excel:
-					BackupInputType(); MyData.InputType = EnumInputType.String; this.SetUndoBuffre(EnumBufferType.InputType, oUndo);
+					BackupInputType(); MyData.InputType = EnumInputType.Char; this.SetUndoBuffre(EnumBufferType.InputType, oUndo);
 					BackupDataRows(); MyData.DataRows = new ArrayOfTableItem(); this.SetUndoBuffre(EnumBufferType.DataRows, oUndo); this.grdCtrl.ItemsSource = MyData.DataRows;
 					BackupExcelSettings(); if (this.ShowExcelSettingDialog() != EnumResult.OK) return; this.SetUndoBuffre(EnumBufferType.ExcelSettings, oUndo);
 					break;
@@ -440,7 +440,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 						if (MenuItemNumeric.IsChecked != true) MenuItemNumeric.IsChecked = true;
 						break;
 
-					case EnumInputType.String:
+					case EnumInputType.Char:
 						if (MenuItemString.IsChecked != true) MenuItemString.IsChecked = true;
 						break;
 				}

@@ -37,9 +37,9 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 {
                     // Clicking the item of the type already in MyData does nothing, so
                     // re-selecting the current type adds no undo entry.
-                    if (MenuItemMlTable.IsChecked == true && MyData.Type != EnumTableType.MLDesign)
+                    if (MenuItemMlTable.IsChecked == true && MyData.Type != EnumTableType.ML)
                     {
-                        BarItemTableType.EditValue = DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableType), EnumTableType.MLDesign);
+                        BarItemTableType.EditValue = DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableType), EnumTableType.ML);
                         return;
                     }
                 }
@@ -137,9 +137,9 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             {
                 if (sender.Equals(MenuItemString))
                 {
-                    if (MenuItemString.IsChecked == true && MyData.InputType != EnumInputType.String)
+                    if (MenuItemString.IsChecked == true && MyData.InputType != EnumInputType.Char)
                     {
-                        BarItemInputType.EditValue = DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumInputType), EnumInputType.String);
+                        BarItemInputType.EditValue = DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumInputType), EnumInputType.Char);
                         return;
                     }
                 }

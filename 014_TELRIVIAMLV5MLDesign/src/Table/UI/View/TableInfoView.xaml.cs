@@ -176,7 +176,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.View
                     colInputType.MlSortOrder = eSortedOrder;
                     break;
                 // データ形式
-                case EnumTableListSortKey.DataType:
+                case EnumTableListSortKey.Type:
                     colType.MlSortOrder = eSortedOrder;
                     break;
                 // データ数
@@ -401,7 +401,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.View
                         break;
                     // データ形式
                     case "colType":
-                        eTableListOldSortKey = EnumTableListSortKey.DataType;
+                        eTableListOldSortKey = EnumTableListSortKey.Type;
                         break;
                     // データ数
                     case "colDataRows":
@@ -428,7 +428,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.View
                         break;
                     // データ形式
                     case "colType":
-                        eTableListNewSortKey = EnumTableListSortKey.DataType;
+                        eTableListNewSortKey = EnumTableListSortKey.Type;
                         break;
                     // データ数
                     case "colDataRows":

@@ -322,7 +322,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
         var win = new SetDateFormat
         {
           Owner = Window.GetWindow(this),
-          DateTimeFormatType = EnumDateTimeFormatType.Date,
+          DateTimeFormatType = EnumDateTimeFormatType.VariableInput,
           DataContext = this.MyData.DateTimeFormatSettings.Clone(),
         };
         string result;

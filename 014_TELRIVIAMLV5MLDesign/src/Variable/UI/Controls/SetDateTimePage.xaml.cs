@@ -180,7 +180,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // Referenced-variable checks apply only to that date source. A stale selection is
             // ignored under Basic or System.
-            if (MyData.DateTimeType == EnumDateTimeType.Reference)
+            if (MyData.DateTimeType == EnumDateTimeType.Variable)
             {
                 if (MyData.ReferencedVariable == null || MyData.ReferencedVariable.IsValid == false)
                 {
@@ -222,12 +222,12 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 // check below runs on every load.
                 if (m_bInitialLoad == false)
                 {
-                    // Basic mode pins the date source and character width to Basic and hides their
-                    // choices, so the user cannot pick anything else.
+                    // Basic mode pins the date source to Base and the character width to
+                    // SingleByte and hides their choices, so the user cannot pick anything else.
                     if (Manager.App.IsBasicMode)
                     {
                         MyData.DateTimeType = EnumDateTimeType.Base;
-                        MyData.CharType = EnumCharType.Basic;
+                        MyData.CharType = EnumCharType.SingleByte;
 
                         lblDateType.Visibility = Visibility.Collapsed;
                         grdDateType.Visibility = Visibility.Collapsed;
@@ -273,7 +273,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 SetDateFormat dlg = new SetDateFormat()
                 {
                     Owner = Window.GetWindow(this),
-                    DateTimeFormatType = EnumDateTimeFormatType.DateFormat,
+                    DateTimeFormatType = EnumDateTimeFormatType.VariableNoInput,
                     DataContext = MyData.DateTimeFormatSettings.Clone()
                 };
 

@@ -1193,10 +1193,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 					string sFilePath = string.Empty;
 
 					ArrayOfTable tables;
-					// File reads the tables of the open document. Any other value loads the global
+					// Local reads the tables of the open document. Any other value loads the global
 					// table file, resolved first to a relative and then to an absolute path from
 					// the current file.
-					if (MyData.TableConvertSettings.TableReference == EnumTableReference.File)
+					if (MyData.TableConvertSettings.TableReference == EnumTableReference.Local)
 					{
 						// ローカル参照
 						tables = Manager.Table.GetTables();

@@ -134,7 +134,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
                     switch (oData.ValueType)
                     {
-                        case EnumJoinValueType.FIX:
+                        case EnumJoinValueType.Fixed:
                             if (oData.Fix == null)
                             {
                                 MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_FixStringEmpty), MessageBoxButton.OK);
@@ -370,10 +370,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 {
                     return;
                 }
-                // For a FIX part, a missing Fix variable and settings are created on demand.
+                // For a Fixed part, a missing Fix variable and settings are created on demand.
                 // Length is then set to the byte length of the text under the file's code page,
                 // not the character count.
-                if (oData.ValueType == EnumJoinValueType.FIX)
+                if (oData.ValueType == EnumJoinValueType.Fixed)
                 {
                     if (!(e.Value is string))
                         return;
@@ -421,7 +421,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 }
                 switch (oData.ValueType)
                 {
-                    case EnumJoinValueType.FIX:
+                    case EnumJoinValueType.Fixed:
                         if (oData.Fix != null)
                         {
                             if (oData.Fix.FixSettings != null)
@@ -694,7 +694,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 {
                     DialogUndoRedoManager.Backup(this);
                     EditJoinItem oItem = new EditJoinItem();
-                    grdView.InsertRow(MlTableView.EnumNewRowType.FOCUSED, MlTableView.EnumInsertRowTrigger.Button, oItem);
+                    grdView.InsertRow(MlTableView.EnumNewRowType.TextInput, MlTableView.EnumInsertRowTrigger.Insert, oItem);
                     DialogUndoRedoManager.Commit(this);
                 }
                 else

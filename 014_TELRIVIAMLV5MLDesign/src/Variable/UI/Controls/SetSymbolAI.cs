@@ -169,7 +169,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
 				switch (oAIEditItem.ValueType)
 				{
-				case EnumAIValueType.String:
+				case EnumAIValueType.Fixed:
 					if (oAIEditItem.Fix == null || string.IsNullOrEmpty(oAIEditItem.Fix.FixSettings.FixedData))
 					{
 						MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_FixStringEmpty"));
@@ -550,7 +550,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				{
 					switch (oEditAIItem.ValueType)
 					{
-					case EnumAIValueType.String:
+					case EnumAIValueType.Fixed:
 						if (oEditAIItem.Fix == null)
 						{
 							e.Value = string.Empty;
@@ -581,10 +581,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				{
 					switch (oEditAIItem.ValueType)
 					{
-					case EnumAIValueType.String:
+					case EnumAIValueType.Fixed:
 						if (oEditAIItem.Fix == null)
 						{
-							oEditAIItem.Fix = new VariableItem(EnumVariableType.FixedChild);
+							oEditAIItem.Fix = new VariableItem(EnumVariableType.Fix);
 						}
 						oEditAIItem.Fix.FixSettings.FixedData = (string)e.Value;
 						MLEncoding enc = new MLEncoding(Manager.File.CodePageName);
@@ -623,7 +623,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				{
 					switch (oEditAIItem.ValueType)
 					{
-					case EnumAIValueType.String:
+					case EnumAIValueType.Fixed:
 						if (oEditAIItem.Fix == null)
 						{
 							e.Value = 0;
@@ -909,7 +909,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				// undo step.
 				DialogUndoRedoManager.Backup(this);
 
-				grdView.InsertRow(MlTableView.EnumNewRowType.NewRow, MlTableView.EnumInsertRowTrigger.CreateEditor, oEditAIItem);
+				grdView.InsertRow(MlTableView.EnumNewRowType.TextInput, MlTableView.EnumInsertRowTrigger.Insert, oEditAIItem);
 
 				Manager.Variable.SetEditVariableLength(this);
 
@@ -985,7 +985,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
 					DialogUndoRedoManager.Backup(this);
 
-					grdView.InsertRow(MlTableView.EnumNewRowType.NewRow, MlTableView.EnumInsertRowTrigger.CreateEditor, oEditAIItem);
+					grdView.InsertRow(MlTableView.EnumNewRowType.TextInput, MlTableView.EnumInsertRowTrigger.Insert, oEditAIItem);
 
 					DialogUndoRedoManager.Commit(this);
 				}

@@ -162,7 +162,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
             switch (enumCharacterType)
             {
-                case EnumCharacterType.TELRIVIA:
+                case EnumCharacterType.Ascii:
 
                     grdInput.Visibility = Visibility.Collapsed;
                     #region 設置元のグリッド
@@ -401,7 +401,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                 // row is type-checked against it before it is kept.
                 switch (MyData.CharacterType)
                 {
-                    case EnumCharacterType.TELRIVIA:
+                    case EnumCharacterType.Ascii:
 
                         if (targetObject is CharacterAscii characterAscii)
                         {

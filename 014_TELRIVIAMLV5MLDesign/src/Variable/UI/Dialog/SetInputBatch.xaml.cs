@@ -193,7 +193,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                     grdView.CloseEditor();
                 }
                 var loItem = new BatchCreateItem();
-                grdView.InsertRow(MlTableView.EnumNewRowType.NewRow, MlTableView.EnumInsertRowTrigger.Command, loItem);
+                grdView.InsertRow(MlTableView.EnumNewRowType.TextInput, MlTableView.EnumInsertRowTrigger.Insert, loItem);
             }
             catch (Exception ex)
             {

@@ -519,7 +519,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                 if (this.MyData.JudgeValues.Count < Manager.Variable.JudgeValueItemMax)
                 {
                     var jItem = new JudgeValue();
-                    this.grdView.InsertRow(MlTableView.EnumNewRowType.TargetRow, MlTableView.EnumInsertRowTrigger.TargetRowTop, jItem);
+                    this.grdView.InsertRow(MlTableView.EnumNewRowType.TextInput, MlTableView.EnumInsertRowTrigger.Insert, jItem);
                 }
                 else if (this.MyData.JudgeValues.Contains(null))
                 {

@@ -501,7 +501,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                 }
 
                 ReplaceItem item = new ReplaceItem();
-                this.grdView.InsertRow(MlTableView.EnumNewRowType.Insert, MlTableView.EnumInsertRowTrigger.ContextMenu, item);
+                this.grdView.InsertRow(MlTableView.EnumNewRowType.TextInput, MlTableView.EnumInsertRowTrigger.Insert, item);
             }
             catch (Exception oExp)
             {

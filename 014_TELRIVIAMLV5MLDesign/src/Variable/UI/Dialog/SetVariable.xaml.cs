@@ -218,7 +218,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             switch (GetVariableType())
             {
                 case EnumVariableType.Fix:
-                    if (MyData.FixSettings.DataType == EnumFixedDataType.Ascii)
+                    if (MyData.FixSettings.DataType == EnumFixedDataType.Char)
                     {
                         MLEncoding encode = new MLEncoding(Manager.File.CodePageName);
                         MyData.Length = encode.LenB(MyData.FixSettings.FixedData.ToString());
@@ -226,7 +226,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                     else
                     {
                         MLEncoding encode = new MLEncoding(Manager.File.CodePageName);
-                        // For non-ASCII fixed data, the byte length from the file's code page is
+                        // For non-Char (hex) fixed data, the byte length from the file's code page is
                         // halved to get a character count. For example, 8 bytes gives a length of
                         // 4. Integer division drops an odd trailing byte, so 9 bytes also gives 4.
                         MyData.Length = encode.LenB(MyData.FixSettings.FixedData.ToString()) / 2; //長さにするので 2 で割る
@@ -246,16 +246,16 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                     {
                         // When the date/time value is decided by input, the single-byte MaxLength
                         // is used whatever the char type is. This is the same value as the
-                        // AlphaNumeric branch below.
+                        // SingleByte branch below.
                         MyData.Length = MyData.DateTimeSettings.DateTimeFormatSettings.MaxLength; //入力値判断しますと、文字が必ずある筈ですから
                     }
-                    else if (MyData.DateTimeSettings.CharType == EnumCharType.AlphaNumeric)
+                    else if (MyData.DateTimeSettings.CharType == EnumCharType.SingleByte)
                     {
                         MyData.Length = MyData.DateTimeSettings.DateTimeFormatSettings.MaxLength;
                     }
                     else
                     {
-                        // Non-alphanumeric char types use the multi-byte maximum of the format
+                        // Multi-byte char types use the multi-byte maximum of the format
                         // instead of the single-byte maximum.
                         MyData.Length = MyData.DateTimeSettings.DateTimeFormatSettings.MaxMultiByteLength;
                     }
@@ -1170,11 +1170,11 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                         {
                             return;
                         }
-                        // A custom sequence saved per sequence item is always stopped here after
+                        // A Char sequence saved per condition item is always stopped here after
                         // the warning. This is an OK-only warning, so the user cannot continue
                         // past it.
-                        if (MyData.SequenceSettings.SequenceType == EnumSequenceType.Custom &&
-                            MyData.SequenceSettings.SequenceDetailSettings.SaveMethod == EnumSequenceSaveMethod.SequenceItem)
+                        if (MyData.SequenceSettings.SequenceType == EnumSequenceType.Char &&
+                            MyData.SequenceSettings.SequenceDetailSettings.SaveMethod == EnumSequenceSaveMethod.CondtionItem)
                         {
                            //警告ダイアログ表示
                             MessageBoxBase.ShowWarnningLevelMessage(

@@ -84,7 +84,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     if (SetCalculatePriceCd.ShowMessageBox())
                         return true;
                     break;
-                case EnumCalculateType.Round:
+                case EnumCalculateType.PriceRound:
                     if (SetCalculatePriceRound.ShowMessageBox())
                         return true;
                     break;
@@ -129,7 +129,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     this.tabItemEditPram.Visibility = System.Windows.Visibility.Collapsed;
                     this.tabCtrl.SelectedItem = this.tabItemPriceCd;
                     break;
-                case EnumCalculateType.Round:
+                case EnumCalculateType.PriceRound:
                     this.tabItemExpression.Visibility = System.Windows.Visibility.Collapsed;
                     this.tabItemCheckDigit.Visibility = System.Windows.Visibility.Collapsed;
                     this.tabItemPriceCd.Visibility = System.Windows.Visibility.Collapsed;
@@ -161,7 +161,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     {
                         // In basic mode these types stay listed but cannot be picked.
                         LibUI.SetIsEnabledItemSource(CalculateTypeItems, EnumCalculateType.PriceCheckCode, false);
-                        LibUI.SetIsEnabledItemSource(CalculateTypeItems, EnumCalculateType.Round, false);
+                        LibUI.SetIsEnabledItemSource(CalculateTypeItems, EnumCalculateType.PriceRound, false);
                     }
 
                     // Colour variables keep only the expression type; the others are hidden rather
@@ -170,7 +170,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     {
                         LibUI.SetVisibilityItemSource(CalculateTypeItems, EnumCalculateType.CheckDigit, Visibility.Collapsed);
                         LibUI.SetVisibilityItemSource(CalculateTypeItems, EnumCalculateType.PriceCheckCode, Visibility.Collapsed);
-                        LibUI.SetVisibilityItemSource(CalculateTypeItems, EnumCalculateType.Round, Visibility.Collapsed);
+                        LibUI.SetVisibilityItemSource(CalculateTypeItems, EnumCalculateType.PriceRound, Visibility.Collapsed);
                     }
 
                     // Binds the edit parameters to this variable so their changes apply to it.

@@ -178,7 +178,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
         public bool ShowMessageBox()
         {
             // 編集パラメータ
-            if (MyData.InputSettings.InputType == EnumVariableInputType.EditParameter)
+            if (MyData.InputSettings.InputType == EnumVariableInputType.Char)
             {
                 if (SetEditParameter.ShowMessageBox() == true)
                 {
@@ -220,7 +220,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             switch (oEnumVariableInputType)
             {
                 // 編集パラメータ
-                case EnumVariableInputType.EditParameter:
+                case EnumVariableInputType.Char:
 
                     //画像タブ非表示
                     tabItemGraphic.Visibility = Visibility.Hidden;
@@ -232,7 +232,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     break;
 
                 // バイナリ
-                case EnumVariableInputType.Binary:
+                case EnumVariableInputType.Hex:
                     //画像タブ非表示
                     tabItemGraphic.Visibility = Visibility.Hidden;
                     
@@ -294,7 +294,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                         // shows up.
                         if (IsCompactOrBasic == true)
                         {
-                            LibUI.SetIsEnabledItemSource(this.InputTypeItems, EnumVariableInputType.Binary, false);
+                            LibUI.SetIsEnabledItemSource(this.InputTypeItems, EnumVariableInputType.Hex, false);
                             LibUI.SetIsEnabledItemSource(this.InputTypeItems, EnumVariableInputType.Graphic, false);
                         }
 
@@ -307,7 +307,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     }
                     // This must be set before ShowTab so the edit parameter tab already has its
                     // target when it becomes visible.
-                    SetEditParameter.ThisItem = new object[] { EnumEditObjectType.System, this.MyData };
+                    SetEditParameter.ThisItem = new object[] { EnumEditObjectType.Variable, this.MyData };
                     //タブの表示
                     ShowTab();
                 }

@@ -851,7 +851,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
                         sPath = oDialog.FileName;
                         break;
                     }
-                    case SCommon.App.EnumFileReferenceLocation.ConvergenceServer:
+                    case SCommon.App.EnumFileReferenceLocation.Server:
                     {
                         var oOpenResult = Manager.File.OpenFromServer(
                             EnumFileType.Unknown ,
@@ -955,7 +955,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
                         sFileName = oDialog.FileName;
                         break;
                     }
-                    case SCommon.App.EnumFileReferenceLocation.ConvergenceServer:
+                    case SCommon.App.EnumFileReferenceLocation.Server:
                     {
                         // サーバーは一時ファイルに保存後にアップロード
                         var oOpenResult = Manager.File.OpenFromServer(

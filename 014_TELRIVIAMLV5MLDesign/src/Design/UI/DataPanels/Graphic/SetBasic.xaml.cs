@@ -880,7 +880,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                         this.MyData.VariableReference = oSelectVariableItem.VariableReference;
 
                         // 文字列（リスト）
-                        this.MyData.UpdateVariableSetting(Manager.Variable.GetVariables(EnumVariableReference.Setting), Manager.Variable.GetVariables(EnumVariableReference.File));
+                        this.MyData.UpdateVariableSetting(Manager.Variable.GetVariables(EnumVariableReference.Local), Manager.Variable.GetVariables(EnumVariableReference.Global));
 
                         Manager.Input.DesignChanged(oBuffer.BufferItem);
                     }

@@ -146,8 +146,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             Manager.Design.EditingObjectsStarted += new TELRIVIA.MLV5.MLDesign.Design.Manager.EditingObjectsEventHandler(Design_EditingObjectsStarted);
             Manager.Design.EditingObjectsCompleted += new TELRIVIA.MLV5.MLDesign.Design.Manager.EditingObjectsEventHandler(Design_EditingObjectsCompleted);
 
-            // One dashed adorner is reused for every selection rectangle.
-            m_oSelectingAreaAdorner = new FrameAdorner(this.cnvArea, EnumFrameAdorner.LineDash3px);
+            // One selecting-area adorner is reused for every selection rectangle.
+            m_oSelectingAreaAdorner = new FrameAdorner(this.cnvArea, EnumFrameAdorner.SelectingArea);
 
             this.cnvArea.SheetChanged += new EventHandler(cnvArea_SheetChanged);
             this.cnvArea.AreaChanged += new EventHandler(Shape_AreaChanged);

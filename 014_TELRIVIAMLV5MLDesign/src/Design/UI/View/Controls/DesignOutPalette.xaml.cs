@@ -70,7 +70,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             this.InitializeComponent();
             this.SnapsToDevicePixels = true;
 
-            this.m_oSelectingAreaAdorner = new FrameAdorner(this.dxlcLayout, EnumFrameAdorner.Select);
+            this.m_oSelectingAreaAdorner = new FrameAdorner(this.dxlcLayout, EnumFrameAdorner.SelectingArea);
         }
         #endregion
 

@@ -41,7 +41,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
             this.ObjectData.PropertyChanged += ObjectData_PropertyChanged;
 
             // 選択枠アドーナー作成
-            m_oSelectedAdorner = new FrameAdorner(this, EnumFrameAdorner.Selected);
+            m_oSelectedAdorner = new FrameAdorner(this, EnumFrameAdorner.ShapeSelected);
 
             // オブジェクトタイプ表示設定
             switch (eShapeType)
