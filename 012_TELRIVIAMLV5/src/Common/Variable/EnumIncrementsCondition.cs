@@ -34,7 +34,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         EveryJudgment,
         Logic,
         // Named by MLDesign (014)
-        None,
         Random,
         Number,
     };

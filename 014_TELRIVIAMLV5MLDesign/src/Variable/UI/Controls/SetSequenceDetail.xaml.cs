@@ -147,7 +147,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
         public bool ShowMessageBox()
         {
             // 連結印刷枚数チェック
-            if ((MyData.IncrementsCondition == EnumIncrementsCondition.None)
+            if ((MyData.IncrementsCondition == EnumIncrementsCondition.PrintNumber)
                     && spnPrintNumber.ShowMessageBox())
             {
                 return true;
@@ -277,10 +277,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                     // In the compact edition, stored data is forced back to its defaults so a file
                     // saved by a fuller edition cannot keep options that this edition cannot edit.
                     if (TELRIVIA.MLV5.MLDesign.Manager.App.IsCompactEdition &&
-                        MyData.IncrementsCondition != EnumIncrementsCondition.None
+                        MyData.IncrementsCondition != EnumIncrementsCondition.PrintNumber
                         )
                     {
-                        MyData.IncrementsCondition = EnumIncrementsCondition.None;
+                        MyData.IncrementsCondition = EnumIncrementsCondition.PrintNumber;
 
                     }
 
