@@ -34,12 +34,8 @@ namespace TELRIVIA.MLV5.Common.Variable
         EveryJudgment,
         Logic,
         // Named by MLDesign (014)
-        None,
         Random,
         Number,
-        ConstantLink,
-        DataChange,
-        ConsecutiveStringRecords,
     };
 
     #endregion
