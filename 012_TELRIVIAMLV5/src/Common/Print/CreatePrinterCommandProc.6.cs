@@ -925,7 +925,7 @@ namespace TELRIVIA.MLV5.Common.Print {
                                                 !string.IsNullOrEmpty(strSN) &&
                                                 (nSerial != -1)) {
                                                 // 取得に成功した場合
-                                                sEPC = Conversion.Data.RFIDBinaryEncode.Encode_SGTIN96(strGTIN, strSN, nGS1PrefixDigit, nSerial);
+                                                sEPC = TELRIVIA.MLV5.RFIDBinaryEncode.Encode_SGTIN96(strGTIN, strSN, nGS1PrefixDigit, nSerial);
                                                 // 失敗の場合
                                                 if (string.IsNullOrEmpty(sEPC)) {
                                                     ShowError("Err06080102", new object[] { Manager.Error.GetErrorMessageInfo("SGTINFormatName"), oItemEPC.Name });
@@ -963,7 +963,7 @@ namespace TELRIVIA.MLV5.Common.Print {
                                             if (!string.IsNullOrEmpty(strGTIN) &&
                                                 (nSerial != -1)) {
                                                 // 取得に成功した場合
-                                                sEPC = Conversion.Data.RFIDBinaryEncode.Encode_SSCC96(strGTIN, nGS1PrefixDigit, nSerial);
+                                                sEPC = TELRIVIA.MLV5.RFIDBinaryEncode.Encode_SSCC96(strGTIN, nGS1PrefixDigit, nSerial);
                                                 // 失敗の場合
                                                 if (string.IsNullOrEmpty(sEPC)) {
                                                     ShowError("Err06080102", new object[] { Manager.Error.GetErrorMessageInfo("SSCCFormatName"), oItemEPC.Name });
@@ -1017,7 +1017,7 @@ namespace TELRIVIA.MLV5.Common.Print {
                                             if (!string.IsNullOrEmpty(strGTIN) &&
                                                 (nSerial != -1)) {
                                                 // 取得に成功した場合
-                                                sEPC = Conversion.Data.RFIDBinaryEncode.Encode_GRAI96(strGTIN, nGS1PrefixDigit, nSerial);
+                                                sEPC = TELRIVIA.MLV5.RFIDBinaryEncode.Encode_GRAI96(strGTIN, nGS1PrefixDigit, nSerial);
                                                 // 失敗の場合
                                                 if (string.IsNullOrEmpty(sEPC)) {
                                                     ShowError("Err06080102", new object[] { Manager.Error.GetErrorMessageInfo("GRAIFormatName"), oItemEPC.Name });
@@ -1054,7 +1054,7 @@ namespace TELRIVIA.MLV5.Common.Print {
                                             if (!string.IsNullOrEmpty(strGTIN) &&
                                                 (nSerial != -1)) {
                                                 // 取得に成功した場合
-                                                sEPC = Conversion.Data.RFIDBinaryEncode.Encode_GIAI96(strGTIN, nGS1PrefixDigit, nSerial);
+                                                sEPC = TELRIVIA.MLV5.RFIDBinaryEncode.Encode_GIAI96(strGTIN, nGS1PrefixDigit, nSerial);
                                                 // 失敗の場合
                                                 if (string.IsNullOrEmpty(sEPC)) {
                                                     ShowError("Err06080102", new object[] { Manager.Error.GetErrorMessageInfo("GIAIFormatName"), oItemEPC.Name });
