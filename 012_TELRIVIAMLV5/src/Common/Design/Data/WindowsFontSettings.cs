@@ -594,7 +594,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         /// </summary>
         public static bool CanChangeLigatureSettings(EnumDeviceType eDeviceType, bool? bIsSharp)
         {
-            return bIsSharp == false;
+            return TextDrawingParam.CanChangeLigatureSettings(bIsSharp);
         }
 
         /// <summary>
@@ -603,8 +603,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         /// </summary>
         public static bool IsEnabaleAlignGlyphSettings(EnumDeviceType eDeviceType, bool? bIsSharp, bool? bIsLigature)
         {
-            bool? bLigature = CanChangeLigatureSettings(eDeviceType, bIsSharp) ? bIsLigature : false;
-            return TextDrawingParam.IsEnabaleAlignGlyphSettings(bIsSharp, bLigature);
+            return TextDrawingParam.IsEnabaleAlignGlyphSettings(bIsSharp, bIsLigature);
         }
 
         /// <summary>文字位置揃えを使えるかどうか</summary>

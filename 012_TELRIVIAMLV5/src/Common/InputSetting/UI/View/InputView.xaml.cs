@@ -30,9 +30,6 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.View
     /// </summary>
     public partial class InputView : UserControl
     {
-        /// <summary>ドロップで受け取る画像ファイルの拡張子</summary>
-        private static readonly string[] ImageExtensions = { ".bmp", ".dib", ".jpg", ".jpeg", ".jpe", ".png", ".gif", ".tif", ".tiff" };
-
         /// <summary>ドラッグと見なす移動量（画面のピクセル）</summary>
         private const double DragThreshold = 3.0;
 
@@ -767,8 +764,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.View
             {
                 return null;
             }
-            string sExtension = Path.GetExtension(oFiles[0]).ToLowerInvariant();
-            return ImageExtensions.Contains(sExtension) ? oFiles[0] : null;
+            return LibImage.IsSupportSaveImageFile(oFiles[0]) ? oFiles[0] : null;
         }
 
         #endregion
