@@ -210,7 +210,6 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			if (oLayoutBarcode.AutoStartStopBehavior == AutoStartStopBehaviors.Use)
 			{
 				if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Codabar ||
-					oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Codabar ||
 					oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Abc_codabar)
 				{
 					oTarget.StartChar = ConvertCodarbarStartStop(oLayoutBarcode.AutoStartCharacter);

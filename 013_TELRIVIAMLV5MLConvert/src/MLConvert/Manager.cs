@@ -391,7 +391,6 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 eFileType == EnumFileType.Layout ||
                 eFileType == EnumFileType.Unknown ||
                 eFileType == EnumFileType.Sort ||
-                eFileType == EnumFileType.HeadTail ||
                 eFileType == EnumFileType.HeadTail
                 ) {
                 return Path.Combine(Path.GetDirectoryName(sFullPath), Path.GetFileNameWithoutExtension(sFullPath)) + "." + TELRIVIA.MLV5.Common.File.Library.GetFileExt(eFileType);

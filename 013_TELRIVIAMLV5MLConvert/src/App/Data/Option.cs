@@ -122,7 +122,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.Data
         public override bool Equals(object obj)
         {
             Option oOption = obj as Option;
-            return (oOption != null) && (ToXml(this) == ToXml(oOption));
+            return (oOption != null) && (LibString.ToXmlString(this) == LibString.ToXmlString(oOption));
         }
 
         /// <summary>
@@ -131,15 +131,6 @@ namespace TELRIVIA.MLV5.MLConvert.App.Data
         public override int GetHashCode()
         {
             return this.FileVersion;
-        }
-
-        private static string ToXml(Option oOption)
-        {
-            using (StringWriter oWriter = new StringWriter())
-            {
-                new XmlSerializer(typeof(Option)).Serialize(oWriter, oOption);
-                return oWriter.ToString();
-            }
         }
 
         #endregion
