@@ -154,13 +154,23 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
             {
                 return;
             }
-            if (m_eActiveWorkWindow != eWorkWindow && m_oWorkPanels.ContainsKey(m_eActiveWorkWindow))
+            if (m_eActiveWorkWindow != eWorkWindow)
             {
-                (m_oWorkPanels[m_eActiveWorkWindow].Content as WindowViewBase)?.OnDeactivated();
+                DeactivateActiveWorkWindow();
             }
             m_eActiveWorkWindow = eWorkWindow;
             dxdLayoutManager.ActiveDockItem = oPanel;
             (oPanel.Content as WindowViewBase)?.OnActivated();
+        }
+
+        /// <summary>アクティブな作業ウィンドウに非アクティブになったことを知らせる</summary>
+        private void DeactivateActiveWorkWindow()
+        {
+            LayoutPanel oPanel;
+            if (m_oWorkPanels.TryGetValue(m_eActiveWorkWindow, out oPanel))
+            {
+                (oPanel.Content as WindowViewBase)?.OnDeactivated();
+            }
         }
 
         /// <summary>一覧ウィンドウをアクティブにする</summary>
@@ -221,10 +231,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
         /// <summary>ファイルを閉じた画面: 作業ウィンドウ、一覧ウィンドウ、データパネルを隠す</summary>
         public void UpdateClosedScreen(EnumFileType eFileType)
         {
-            if (m_oWorkPanels.ContainsKey(m_eActiveWorkWindow))
-            {
-                (m_oWorkPanels[m_eActiveWorkWindow].Content as WindowViewBase)?.OnDeactivated();
-            }
+            DeactivateActiveWorkWindow();
             m_eActiveWorkWindow = EnumWorkWindow.None;
             foreach (LayoutPanel oPanel in m_oWorkPanels.Values) { oPanel.Visibility = Visibility.Collapsed; }
             foreach (LayoutPanel oPanel in m_oListPanels.Values) { oPanel.Visibility = Visibility.Collapsed; }
