@@ -260,7 +260,7 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
             return bRet;
         }
 
-        public void PrintRequest(string threadId, int saveFile, int deviceId, string documentName, bool bClearSession = false)
+        public virtual void PrintRequest(string threadId, int saveFile, int deviceId, string documentName, bool bClearSession = false)
         {
             SasPrintRequest(threadId, saveFile, deviceId, documentName, bClearSession);
         }
@@ -270,12 +270,12 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
             SasDownloadCompleteRequest(threadId, printReqId, fileName, bClearSession);
         }
 
-        public void UploadCompleteRequest(string threadId, int printReqId, List<UploadCompleteResponseFileInfo> fileInfos, bool bClearSession = false)
+        public virtual void UploadCompleteRequest(string threadId, int printReqId, List<UploadCompleteResponseFileInfo> fileInfos, bool bClearSession = false)
         {
             SasUploadCompleteRequest(threadId, printReqId, fileInfos, bClearSession);
         }
 
-        public void PrintRequestComplete(string threadId, int printReqId, int fileCount, bool bClearSession = false)
+        public virtual void PrintRequestComplete(string threadId, int printReqId, int fileCount, bool bClearSession = false)
         {
             SasPrintRequestComplete(threadId, printReqId, fileCount, bClearSession);
         }
@@ -310,7 +310,7 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
             SasPasscode(threadId, companyId, loginId, password, bClearSession);
         }
 
-        public void UploadFile(string threadId, string directoryUrl, string filePath, bool bClearSession = false)
+        public virtual void UploadFile(string threadId, string directoryUrl, string filePath, bool bClearSession = false)
         {
             SasUploadFile(threadId, directoryUrl, filePath, bClearSession);
         }

@@ -128,8 +128,6 @@ namespace TELRIVIA.MLV5.Common.Print
         /// </summary>
         public void Start()
         {
-            // Only Printer and CommandFile are handled. A cloud-print instance throws
-            // NotImplementedException here and in Output.
             switch (m_eOutputType)
             {
                 case EnumOutputType.Printer:
@@ -156,6 +154,10 @@ namespace TELRIVIA.MLV5.Common.Print
                     // FileMode.Create overwrites an existing command file, and FileShare.None
                     // keeps others from opening it until End closes it.
                     m_oFileStream = new FileStream(m_sCommandFilePath, FileMode.Create, FileAccess.Write, FileShare.None);
+                    break;
+
+                case EnumOutputType.CloudPrinter:
+                    StartCloudPrint();
                     break;
                 default:
                     throw new NotImplementedException();
@@ -192,6 +194,12 @@ namespace TELRIVIA.MLV5.Common.Print
                     WriteFile(BodyCommandList);
                     WriteFile(FooterCommandList);
                     break;
+
+                case EnumOutputType.CloudPrinter:
+                    WriteFileForCloudPrint(HeaderCommandList);
+                    WriteFileForCloudPrint(BodyCommandList);
+                    WriteFileForCloudPrint(FooterCommandList);
+                    break;
                 default:
                     throw new NotImplementedException();
             }
@@ -202,6 +210,10 @@ namespace TELRIVIA.MLV5.Common.Print
         /// </summary>
         public void Complete()
         {
+            if (m_eOutputType == EnumOutputType.CloudPrinter)
+            {
+                CompleteCloudPrint();
+            }
         }
 
 
