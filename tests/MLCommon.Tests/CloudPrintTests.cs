@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using TELRIVIA.MLV5.Common.CloudPrinter;
+using TELRIVIA.MLV5.Common.Print;
+using TELRIVIA.MLV5.Common.Transfer.SasClp;
+using Xunit;
+
+namespace MLCommon.Tests
+{
+    /// <summary>
+    /// A print to a cloud printer (CreatePrinterCommandProc: Start, Output per page, Complete, End) through
+    /// SasClpManager, whose shared instance the test replaces with one that records the requests.
+    /// </summary>
+    public class CloudPrintTests
+    {
+        private sealed class RecordingClpManager : SasClpManager
+        {
+            public readonly List<string> Requests = new List<string>();
+            public string UploadedPath;
+            public byte[] UploadedBytes;
+
+            public override void PrintRequest(string threadId, int saveFile, int deviceId, string documentName, bool bClearSession = false)
+            {
+                Requests.Add($"PrintRequest {threadId} {deviceId} {documentName}");
+                Data.PrintRequestResponse = new PrintRequestResponse { print_req_id = 7, directory_url = "http://localhost/clp/7/", shared_access_signature = "?sig" };
+            }
+
+            public override void UploadFile(string threadId, string directoryUrl, string filePath, bool bClearSession = false)
+            {
+                Requests.Add($"UploadFile {directoryUrl}");
+                UploadedPath = filePath;
+                // Read as the uploader (HttpPutFileRequest) reads it, while the job's stream is still open.
+                using (var oStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (var oCopy = new MemoryStream())
+                {
+                    oStream.CopyTo(oCopy);
+                    UploadedBytes = oCopy.ToArray();
+                }
+            }
+
+            public override void UploadCompleteRequest(string threadId, int printReqId, List<UploadCompleteResponseFileInfo> fileInfos, bool bClearSession = false)
+            {
+                Requests.Add($"UploadCompleteRequest {printReqId} " + string.Join(",", fileInfos.Select(f => f.file_name + ":" + f.md5_checksum)));
+            }
+
+            public override void PrintRequestComplete(string threadId, int printReqId, int fileCount, bool bClearSession = false)
+            {
+                Requests.Add($"PrintRequestComplete {printReqId} {fileCount}");
+            }
+        }
+
+        private static byte[] Ascii(string s) => Encoding.ASCII.GetBytes(s);
+
+        [Fact]
+        public void CloudPrintUploadsTheJobsCommandFileAndRemovesItAtTheEnd()
+        {
+            var server = new RecordingClpManager();
+            FieldInfo instance = typeof(SasClpManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+            object previous = instance.GetValue(null);
+            instance.SetValue(null, server);
+            try
+            {
+                var output = new OutputCommand("Label", "/layouts/Label.mllay", "Printer1", "Group", "3", 42, "thread1", false, false);
+                output.Start();
+                foreach (string body in new[] { "\u001bH0100\u001bL0101A", "\u001bH0100\u001bL0101B" })
+                {
+                    output.UpdatePageNumber();
+                    output.Output(new[] { Ascii("\u0002\u001bA") }, new[] { Ascii(body) }, new[] { Ascii("\u001bQ1\u001bZ\u0003") });
+                }
+                output.Complete();
+                string folder = Path.GetDirectoryName(server.UploadedPath);
+                output.End();
+
+                string job = "\u0002\u001bA\u001bH0100\u001bL0101A\u001bQ1\u001bZ\u0003\u0002\u001bA\u001bH0100\u001bL0101B\u001bQ1\u001bZ\u0003";
+                Assert.Equal(job, Encoding.ASCII.GetString(server.UploadedBytes));
+                string md5;
+                using (var oMD5 = MD5.Create())
+                {
+                    md5 = BitConverter.ToString(oMD5.ComputeHash(Ascii(job))).Replace("-", "").ToLower();
+                }
+                Assert.Equal(new[]
+                {
+                    "PrintRequest thread1 42 Label",
+                    "UploadFile http://localhost/clp/7/Label?sig",
+                    "UploadCompleteRequest 7 Label:" + md5,
+                    "PrintRequestComplete 7 1",
+                }, server.Requests);
+                Assert.Equal(new[] { 7 }, output.CloudPrintReqID);
+                Assert.False(Directory.Exists(folder));
+            }
+            finally
+            {
+                instance.SetValue(null, previous);
+            }
+        }
+    }
+}
