@@ -55,36 +55,36 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
         #region 依存関係プロパティ
 
         public static readonly DependencyProperty LayoutNameItemsProperty = DependencyProperty.Register("LayoutNameItems", typeof(List<LayoutString>), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty IsEnableValue1Property = DependencyProperty.Register("IsEnableValue1", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
+        public static readonly DependencyProperty IsEnableValue1Property = DependencyProperty.Register("IsEnableValue1", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
         public static readonly DependencyProperty TxtUpperValue1Property = DependencyProperty.Register("TxtUpperValue1", typeof(string), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
         public static readonly DependencyProperty TxtLowerValue1Property = DependencyProperty.Register("TxtLowerValue1", typeof(string), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty MaxLength1Property = DependencyProperty.Register("MaxLength1", typeof(int), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty IsEnableRange1Property = DependencyProperty.Register("IsEnableRange1", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty AllowFocus1Property = DependencyProperty.Register("AllowFocus1", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty IsEnableValue2Property = DependencyProperty.Register("IsEnableValue2", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
+        public static readonly DependencyProperty MaxLength1Property = DependencyProperty.Register("MaxLength1", typeof(int), typeof(SetLayoutJudgeValue), new PropertyMetadata(0));
+        public static readonly DependencyProperty IsEnableRange1Property = DependencyProperty.Register("IsEnableRange1", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
+        public static readonly DependencyProperty AllowFocus1Property = DependencyProperty.Register("AllowFocus1", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
+        public static readonly DependencyProperty IsEnableValue2Property = DependencyProperty.Register("IsEnableValue2", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
         public static readonly DependencyProperty TxtUpperValue2Property = DependencyProperty.Register("TxtUpperValue2", typeof(string), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
         public static readonly DependencyProperty TxtLowerValue2Property = DependencyProperty.Register("TxtLowerValue2", typeof(string), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty MaxLength2Property = DependencyProperty.Register("MaxLength2", typeof(int), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty IsEnableRange2Property = DependencyProperty.Register("IsEnableRange2", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty AllowFocus2Property = DependencyProperty.Register("AllowFocus2", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty IsEnableValue3Property = DependencyProperty.Register("IsEnableValue3", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
+        public static readonly DependencyProperty MaxLength2Property = DependencyProperty.Register("MaxLength2", typeof(int), typeof(SetLayoutJudgeValue), new PropertyMetadata(0));
+        public static readonly DependencyProperty IsEnableRange2Property = DependencyProperty.Register("IsEnableRange2", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
+        public static readonly DependencyProperty AllowFocus2Property = DependencyProperty.Register("AllowFocus2", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
+        public static readonly DependencyProperty IsEnableValue3Property = DependencyProperty.Register("IsEnableValue3", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
         public static readonly DependencyProperty TxtUpperValue3Property = DependencyProperty.Register("TxtUpperValue3", typeof(string), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
         public static readonly DependencyProperty TxtLowerValue3Property = DependencyProperty.Register("TxtLowerValue3", typeof(string), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty MaxLength3Property = DependencyProperty.Register("MaxLength3", typeof(int), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty IsEnableRange3Property = DependencyProperty.Register("IsEnableRange3", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty AllowFocus3Property = DependencyProperty.Register("AllowFocus3", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty IsEnableValue4Property = DependencyProperty.Register("IsEnableValue4", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
+        public static readonly DependencyProperty MaxLength3Property = DependencyProperty.Register("MaxLength3", typeof(int), typeof(SetLayoutJudgeValue), new PropertyMetadata(0));
+        public static readonly DependencyProperty IsEnableRange3Property = DependencyProperty.Register("IsEnableRange3", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
+        public static readonly DependencyProperty AllowFocus3Property = DependencyProperty.Register("AllowFocus3", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
+        public static readonly DependencyProperty IsEnableValue4Property = DependencyProperty.Register("IsEnableValue4", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
         public static readonly DependencyProperty TxtUpperValue4Property = DependencyProperty.Register("TxtUpperValue4", typeof(string), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
         public static readonly DependencyProperty TxtLowerValue4Property = DependencyProperty.Register("TxtLowerValue4", typeof(string), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty MaxLength4Property = DependencyProperty.Register("MaxLength4", typeof(int), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty IsEnableRange4Property = DependencyProperty.Register("IsEnableRange4", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty AllowFocus4Property = DependencyProperty.Register("AllowFocus4", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty IsEnableValue5Property = DependencyProperty.Register("IsEnableValue5", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
+        public static readonly DependencyProperty MaxLength4Property = DependencyProperty.Register("MaxLength4", typeof(int), typeof(SetLayoutJudgeValue), new PropertyMetadata(0));
+        public static readonly DependencyProperty IsEnableRange4Property = DependencyProperty.Register("IsEnableRange4", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
+        public static readonly DependencyProperty AllowFocus4Property = DependencyProperty.Register("AllowFocus4", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
+        public static readonly DependencyProperty IsEnableValue5Property = DependencyProperty.Register("IsEnableValue5", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
         public static readonly DependencyProperty TxtUpperValue5Property = DependencyProperty.Register("TxtUpperValue5", typeof(string), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
         public static readonly DependencyProperty TxtLowerValue5Property = DependencyProperty.Register("TxtLowerValue5", typeof(string), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty MaxLength5Property = DependencyProperty.Register("MaxLength5", typeof(int), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty IsEnableRange5Property = DependencyProperty.Register("IsEnableRange5", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
-        public static readonly DependencyProperty AllowFocus5Property = DependencyProperty.Register("AllowFocus5", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
+        public static readonly DependencyProperty MaxLength5Property = DependencyProperty.Register("MaxLength5", typeof(int), typeof(SetLayoutJudgeValue), new PropertyMetadata(0));
+        public static readonly DependencyProperty IsEnableRange5Property = DependencyProperty.Register("IsEnableRange5", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
+        public static readonly DependencyProperty AllowFocus5Property = DependencyProperty.Register("AllowFocus5", typeof(bool), typeof(SetLayoutJudgeValue), new PropertyMetadata(false));
         public static readonly DependencyProperty ConditionItemsProperty = DependencyProperty.Register("ConditionItems", typeof(List<string>), typeof(SetLayoutJudgeValue), new PropertyMetadata(null));
 
         #endregion 依存関係プロパティ
