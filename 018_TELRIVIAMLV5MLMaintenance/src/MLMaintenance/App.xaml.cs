@@ -304,6 +304,11 @@ namespace MLMaintenance {
                     this.Shutdown();
                     return;
                 }
+                // /s (/ss) skips only the password: the licence is still authorised, so the edition below is known
+                if (!Manager.App.IsExecutedAuthenticate && Manager.App.AuthorizeLicenseAndErrorCheck() != EnumResult.OK) {
+                    this.Shutdown();
+                    return;
+                }
                 // パスワードが正しい場合のエディションチェック
                 string sAppEditionError;
                 if ( !Manager.App.CanStartUpEdition(out sAppEditionError) ) {
