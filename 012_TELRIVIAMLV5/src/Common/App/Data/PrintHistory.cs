@@ -122,21 +122,21 @@ namespace TELRIVIA.MLV5.Common.App.Data
         /// <summary>
         /// レイアウト印刷履歴ファイルの一覧（保持期間が有効なら期限切れのもののみ）
         /// </summary>
-        /// <param name="bIsAddPath">true ならフルパス、false ならファイル名</param>
+        /// <param name="bIsAddPath">呼び出し元の区別のみ。どちらでもフルパスを返す（印刷時の削除も履歴画面のバックアップ・クリアもパスとして使う）</param>
         /// <param name="dtBase">基準日時</param>
         public string[] GetLayoutHistories(bool bIsAddPath, DateTime dtBase)
         {
-            return GetHistories(m_sLayoutFolder, bIsAddPath, m_bIsEnableLayoutRetention, m_nLayoutRetentionDays, dtBase);
+            return GetHistories(m_sLayoutFolder, m_bIsEnableLayoutRetention, m_nLayoutRetentionDays, dtBase);
         }
 
         public string[] GetSortHistories(bool bIsAddPath, DateTime dtBase)
         {
-            return GetHistories(m_sSortFolder, bIsAddPath, m_bIsEnableSortRetention, m_nSortRetentionDays, dtBase);
+            return GetHistories(m_sSortFolder, m_bIsEnableSortRetention, m_nSortRetentionDays, dtBase);
         }
 
         public string[] GetSequenceHistories(bool bIsAddPath, DateTime dtBase)
         {
-            return GetHistories(m_sSequenceFolder, bIsAddPath, m_bIsEnableSequenceRetention, m_nSequenceRetentionDays, dtBase);
+            return GetHistories(m_sSequenceFolder, m_bIsEnableSequenceRetention, m_nSequenceRetentionDays, dtBase);
         }
 
         private static string GetHistory(string sFolder, DateTime dtTime)
@@ -144,7 +144,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
             return Path.Combine(sFolder, dtTime.ToString(Const.DateFormat, CultureInfo.InvariantCulture) + Const.Extension);
         }
 
-        private static string[] GetHistories(string sFolder, bool bIsAddPath, bool bIsRetention, int nRetentionDays, DateTime dtBase)
+        private static string[] GetHistories(string sFolder, bool bIsRetention, int nRetentionDays, DateTime dtBase)
         {
             if (string.IsNullOrEmpty(sFolder) || !Directory.Exists(sFolder))
             {
@@ -163,7 +163,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
                 {
                     continue;
                 }
-                arrHistory.Add(bIsAddPath ? sPath : Path.GetFileName(sPath));
+                arrHistory.Add(sPath);
             }
             return arrHistory.OrderBy(s => s, StringComparer.OrdinalIgnoreCase).ToArray();
         }
