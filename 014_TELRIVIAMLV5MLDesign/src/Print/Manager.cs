@@ -158,12 +158,9 @@ namespace TELRIVIA.MLV5.MLDesign.Print
                                                                         MLV5.MLDesign.Manager.File.GlobalFile,
                                                                         PreviousTestPrintParam, oGlFileObject);
 
-                // The dialog is static and created once; later calls reuse it, so this call's
-                // oTestPrintParam is used only the first time.
-                if (m_oTestPrintDialog == null)
-                {
-                    m_oTestPrintDialog = new MLDesign.Print.UI.Dialog.TestPrint(oTestPrintParam);
-                }
+                // A closed window cannot be shown again, so each test print opens a new dialog on
+                // this call's oTestPrintParam, which carries the previous settings over.
+                m_oTestPrintDialog = new MLDesign.Print.UI.Dialog.TestPrint(oTestPrintParam);
 
                 m_oTestPrintDialog.ShowTestDialog();
 
