@@ -107,9 +107,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 								sheetVariableLabel = oSettings.SheetSettings.IsVariableLabel;
 								#region ラベル設定のコピー
 
-								if (Settings.DeviceType == EnumDeviceType.Uform)
+								if (Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 								{
-									// For Uform devices, the layout is converted while Settings
+									// For label printers, the layout is converted while Settings
 									// still holds the old DPI and duplex values. Only after that
 									// are the new model, DPI and duplex values written. Swapping
 									// this order would convert from the new values instead of the
@@ -191,7 +191,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 								}
 
 								// PrinterModel is written again after EndInit, even though the
-								// Uform branch already set it during init. Views that ignored the
+								// label-printer branch already set it during init. Views that ignored the
 								// write made while notifications were held still see this write.
 								// The two Notify calls then refresh the front view for the new
 								// printer.
@@ -255,7 +255,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 							SetGlobalInformationFile(oSettings.GlobalInformationFile, out _);
 
 							// Only driver devices get the driver conversion and the color printer
-							// settings. Uform devices with the same model skip it.
+							// settings. Label printers with the same model skip it.
 							if (Settings.DeviceType == EnumDeviceType.ColorPrinter)
 							{
 								// プリンタ情報、プリントドライバー情報取得
@@ -362,7 +362,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				SelectPrinter oDialog;
 
 				// UFORM専用定義
-				if (oSettings.DeviceType == EnumDeviceType.Uform)
+				if (oSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
 				{
 					oDialog = new SelectPrinter(
 						oSettings.Clone() as DesignSettings, bUnselectPrinter, eMLFileFormat, eMLFileVersion);
@@ -443,10 +443,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 					case EnumResult.OK:
 						#region OK
 
-						// For Uform devices, changing any gap, cut, fill or perforation value
+						// For label printers, changing any gap, cut, fill or perforation value
 						// marks the sheet type as custom (ID 0). Print details then no longer
 						// match a predefined sheet. Driver devices keep their sheet type.
-						if (oDesignSettings.DeviceType == EnumDeviceType.Uform)
+						if (oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
 						{
 							if (oDesignSettings.SheetSettings.SheetType == EnumSheetType.Label)
 							{
