@@ -1010,8 +1010,8 @@ namespace TELRIVIA.MLV5.MLDesign.App
 					// 該当プリンターは、2017年4月と2018年12月発売で、互換ファイルバージョンが発売以降使用していないので、高速起動で十分判断できます。
 					if (m_oOption.DefaultLayout.DeviceType == Common.Design.EnumDeviceType.TelriviaPrinter)
 					{
-						if (eOldMLFileFormat == Common.App.EnumMLFileFormat.MLXGround ||
-							(eOldMLFileFormat == Common.App.EnumMLFileFormat.MLXNormal && (int)eOldMLFileVersion < 8))
+						if (eOldMLFileFormat == Common.App.EnumMLFileFormat.MLV5 ||
+							(eOldMLFileFormat == Common.App.EnumMLFileFormat.MLV6 && (int)eOldMLFileVersion < 8))
 						{
 							Common.Printer.PrinterInfo oDefaultPrinter = MLDesign.Manager.Printer.Printers.PrinterInfo(m_oOption.DefaultLayout.PrinterModel);
 							if (oDefaultPrinter != null)
@@ -1146,7 +1146,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 			if (IsCreateOptionFileAtStartup == true)
 			{
 				if (MLDesign.Manager.App.IsEnterpriseEdition
-					|| ((MLDesign.Manager.App.InstallEdition == EnumEdition.BusinessSuite) && MLDesign.Manager.App.IsTrialEdition))
+					|| ((MLDesign.Manager.App.InstallEdition == EnumEdition.Enterprise) && MLDesign.Manager.App.IsTrialEdition))
 				{
 					m_oOption.DefaultLayout.DeviceType = Common.Design.EnumDeviceType.TelriviaPrinter;
 					SaveOptionData(m_oOption);

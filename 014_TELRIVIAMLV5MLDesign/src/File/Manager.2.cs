@@ -495,7 +495,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         // A direct-licensed session that is offline and still cannot reach the
                         // server falls back to Save As. It returns that result, and the in-place
                         // save is skipped.
-                        if ((MLDesign.Manager.App.LicenseAuthenticationSettings.License == LicenseAuthenticationType.Direct) && (IsOffline == true))
+                        if ((MLDesign.Manager.App.LicenseAuthenticationSettings.License == LicenseAuthenticationType.Online) && (IsOffline == true))
                         {
                             //ネットワークサーバ接続出来ない場合はローカルに保存
                             if (NetworkIO.CanConnectToServer())
@@ -525,7 +525,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 }
 
                 // An old MLV5 file is stamped with version 30, and the live settings are also
-                // switched to MLV5_0301, so later saves keep writing that version without asking
+                // switched to Ver30, so later saves keep writing that version without asking
                 // again.
                 if (bIsSaveAsLatestMLV5FileVersion == true)
                 {
@@ -533,7 +533,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     oMLFile.FileVersion = 30;
 
                     MLDesign.Manager.File.MLFile.FileInfoSettings.FileFormat = EnumMLFileFormat.MLV5;
-                    MLDesign.Manager.File.MLFile.FileInfoSettings.OutputFileVersion = EnumMLFileVersion.MLV5_0301;
+                    MLDesign.Manager.File.MLFile.FileInfoSettings.OutputFileVersion = EnumMLFileVersion.Ver30;
                 }
 
                 UpdateHistoryItem oItem = CreateUpdateHistoryItem(oMLFile.FileInfoSettings, false);
@@ -599,7 +599,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                 // The stream passes to the manager here. The local is then set to null, so that
                 // finally does not close the stream that is now the open file.
-                SetMyField(EnumOpenState.Opened, sFilePath, FileType, MLFile,
+                SetMyField(EnumOpenState.OpenedEditOK, sFilePath, FileType, MLFile,
                     false, oOriginalFileStream, m_oGlobalFile,
                     m_oGlobalFileStream);
 

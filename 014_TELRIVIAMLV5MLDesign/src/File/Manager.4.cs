@@ -276,9 +276,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
 						Common.File.Library.ChangeFileVersion(oFileInfoDisplayItem.FileInfoSettings.FileFormat, (int) oFileInfoDisplayItem.FileInfoSettings.OutputFileVersion, false
 							, null, ref oMLFile, out printerConvertLog);
 
-						// Converting to the simple format drops printer-link variables and
+						// Converting to the MLV5 format drops printer-link variables and
 						// switches tables and button operations to their compatible forms.
-						if(oFileInfoDisplayItem.FileInfoSettings.FileFormat == MLCommon.App.EnumMLFileFormat.Simple)
+						if(oFileInfoDisplayItem.FileInfoSettings.FileFormat == MLCommon.App.EnumMLFileFormat.MLV5)
 						{
 							if(oMLFile.Variables != null && oMLFile.Variables.Count > 0)
 							{
@@ -320,9 +320,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
 						//按键操作
 						MLDesign.Manager.Input.ChangeButtonOperationToOpen();
 
-						// Full-format files below output version 8 also lose the relative-position
-						// adorner, as simple-format files do.
-						if((oFileInfoDisplayItem.FileInfoSettings.FileFormat == MLCommon.App.EnumMLFileFormat.Full) &&
+						// MLV6 files below output version 8 also lose the relative-position
+						// adorner, as MLV5 files do.
+						if((oFileInfoDisplayItem.FileInfoSettings.FileFormat == MLCommon.App.EnumMLFileFormat.MLV6) &&
 							((int) oFileInfoDisplayItem.FileInfoSettings.OutputFileVersion < 8))
 						{
 							if(MLDesign.Manager.Design != null && MLDesign.Manager.Design.DesignFrontView != null && MLDesign.Manager.Design.DesignFrontView.cnvDesign != null)
@@ -461,7 +461,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 						if(eResult == MessageBoxResult.Yes)
 						{
 							//保存済みのファイルは上書き保存する。
-							if((m_eOpenState == EnumOpenState.Saved) || (m_eOpenState == EnumOpenState.SasFile) || MLDesign.Manager.App.IsTrialEdition)
+							if((m_eOpenState == EnumOpenState.OpenedEditOK) || MLDesign.Manager.App.IsTrialEdition)
 							{
 								EnumResult eSaveResult = EnumResult.Fail;
 								if(IsSavedOnServer && !MLDesign.Manager.App.IsTrialEdition)
@@ -526,9 +526,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
 					{
 						if((MLDesign.Manager.App != null) && (MLDesign.Manager.App.OptionData != null) && (MLDesign.Manager.App.OptionData.DefaultLayout != null))
 						{
-							MLDesign.Manager.App.OptionData.DefaultLayout.FileFormat = MLCommon.App.EnumMLFileFormat.Full;
+							MLDesign.Manager.App.OptionData.DefaultLayout.FileFormat = MLCommon.App.EnumMLFileFormat.MLV6;
 							// Closing a document opened as an old version restores the default
-							// layout to full format at the current application version.
+							// layout to MLV6 at the current application version.
 							MLDesign.Manager.App.OptionData.DefaultLayout.FileVersion = (MLCommon.App.EnumMLFileVersion) MLFile.ApplicationFileVersionMLV6;
 							MLDesign.Manager.App.SaveOptionData();
 						}

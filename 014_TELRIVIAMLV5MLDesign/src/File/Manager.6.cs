@@ -409,19 +409,19 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 // If TryParse fails, eMLFileFormat is left at its default value and is then
                 // compared as that format. Format order decides everything first: a format older
                 // than the application's is never treated as newer, whatever its version numbers.
-                // Within the same format, the MLDesign format compares FileVersion and the
-                // MLDesignV6 format compares MLFileVersion.
+                // Within the same format, the MLV5 format compares FileVersion and the
+                // MLV6 format compares MLFileVersion.
                 Enum.TryParse(oMLFile.CreatorProductName, out eMLFileFormat);
                 if (eMLFileFormat < MLFile.ApplicationFileFormat)
                 {
                     // バージョンアップする必要がない
                     bIsVersionup = false;
                 }
-                else if (eMLFileFormat == EnumMLFileFormat.MLDesign && oMLFile.FileVersion > MLFile.ApplicationFileVersion) // MLDesignファイルフォーマットの後方バージョンアップ
+                else if (eMLFileFormat == EnumMLFileFormat.MLV5 && oMLFile.FileVersion > MLFile.ApplicationFileVersion) // MLDesignファイルフォーマットの後方バージョンアップ
                 {
                     bIsVersionup = true;
                 }
-                else if (eMLFileFormat == EnumMLFileFormat.MLDesignV6 && oMLFile.MLFileVersion > MLFile.ApplicationFileVersionMLV6) // MLDesignV6ファイルフォーマットの後方バージョンアップ
+                else if (eMLFileFormat == EnumMLFileFormat.MLV6 && oMLFile.MLFileVersion > MLFile.ApplicationFileVersionMLV6) // MLDesignV6ファイルフォーマットの後方バージョンアップ
                 {
                     bIsVersionup = true;
                 }
@@ -437,11 +437,11 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // ファイルフォーマット種別が異なると古い
                     bIsVersiondown = true;
                 }
-                else if (eMLFileFormat == EnumMLFileFormat.MLDesign && oMLFile.FileVersion < MLFile.ApplicationFileVersion) // MLDesignファイルフォーマットの前方バージョンアップ
+                else if (eMLFileFormat == EnumMLFileFormat.MLV5 && oMLFile.FileVersion < MLFile.ApplicationFileVersion) // MLDesignファイルフォーマットの前方バージョンアップ
                 {
                     bIsVersiondown = true;
                 }
-                else if (eMLFileFormat == EnumMLFileFormat.MLDesignV6 && oMLFile.MLFileVersion < MLFile.ApplicationFileVersionMLV6) // MLDesignV6ファイルフォーマットの前方バージョンアップ
+                else if (eMLFileFormat == EnumMLFileFormat.MLV6 && oMLFile.MLFileVersion < MLFile.ApplicationFileVersionMLV6) // MLDesignV6ファイルフォーマットの前方バージョンアップ
                 {
                     bIsVersiondown = true;
                 }
@@ -452,7 +452,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     {
                         // MLFile形式に渡すバージョンはMLDesignもMLDesignV6も更新日のバージョンとする
                         int nFileVersion = oMLFile.FileVersion;
-                        if (oMLFile.CreatorProductName == EnumMLFileFormat.MLDesignV6.ToString())
+                        if (oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString())
                         {
                             nFileVersion = oMLFile.MLFileVersion;
                         }
@@ -475,7 +475,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     {
                         // MLFile形式に渡すバージョンはMLDesignもMLDesignV6も更新日のバージョンとする
                         int nFileVersion = oMLFile.FileVersion;
-                        if (oMLFile.CreatorProductName == EnumMLFileFormat.MLDesignV6.ToString())
+                        if (oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString())
                         {
                             nFileVersion = oMLFile.MLFileVersion;
                         }
@@ -509,23 +509,23 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             // OK upgrades the in-memory file to the application's V6 version.
                             // Cancel keeps the old format and applies the compatibility
                             // adjustments. Any other result aborts the open.
-                            Library.ChangeFileVersion(EnumMLFileFormat.MLDesignV6, MLFile.ApplicationFileVersionMLV6, true, null, ref oMLFile, out lstWarn);
+                            Library.ChangeFileVersion(EnumMLFileFormat.MLV6, MLFile.ApplicationFileVersionMLV6, true, null, ref oMLFile, out lstWarn);
                         }
                         else if (eEnumResult == EnumResult.Cancel)
                         {
                             int nOldFileVersion = oMLFile.FileVersion;
-                            if (oMLFile.CreatorProductName == EnumMLFileFormat.MLDesignV6.ToString())
+                            if (oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString())
                             {
                                 nOldFileVersion = oMLFile.MLFileVersion;
                             }
                             EnumMLFileFormat oOldMLFileFormat;
                             Enum.TryParse(oMLFile.CreatorProductName, out oOldMLFileFormat);
                             // The file's own format and version are written back, so a later save
-                            // keeps the older format. For MLDesign files, the settings are then
+                            // keeps the older format. For MLV5 files, the settings are then
                             // made compatible with the current designer.
                             Library.SetFileVersion(oOldMLFileFormat, nOldFileVersion, ref oMLFile);
 
-                            if (oMLFile.CreatorProductName == EnumMLFileFormat.MLDesign.ToString())
+                            if (oMLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString())
                             {
                                 Library.ExecuteDesignSettingsCompatible(ref oMLFile);
                                 Library.ExecuteIsExcelDialogSettingsCompatible(ref oMLFile);
@@ -541,7 +541,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 }
 
                 // サポート終了プリンターのチェック
-                if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.Form)
+                if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.HeadTail)
                 {
                     if (MLDesign.Manager.App.OptionData.BasicSetting.DisplayEndOfSupportPrinterModel == false &&
                     oMLFile.DesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
@@ -607,7 +607,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     }
                 }
 
-                if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.Form)
+                if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.HeadTail)
                 {
                     eEnumResult = EnumResult.OK;
                     // The printer check, shared-info resolution and font recovery all show
@@ -845,7 +845,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     oMLFile.CreatorProductName = eFormat.ToString();
                     // The field that matches the chosen default format takes the default version.
                     // The other field takes the application's own version for its format.
-                    if (eFormat == EnumMLFileFormat.MLDesign)
+                    if (eFormat == EnumMLFileFormat.MLV5)
                     {
                         oMLFile.FileVersion = (int)eVersion;
                         oMLFile.MLFileVersion = MLFile.ApplicationFileVersionMLV6;

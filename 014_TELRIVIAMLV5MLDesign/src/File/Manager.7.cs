@@ -35,17 +35,17 @@ namespace TELRIVIA.MLV5.MLDesign.File
 		{
 			// sError stays empty when every check passes.
 			sError = string.Empty;
-			if ((this.MLFile.FileType == EnumFileType.Design) ||
-				(this.MLFile.FileType == EnumFileType.Format))
+			if ((this.MLFile.FileType == EnumFileType.Layout) ||
+				(this.MLFile.FileType == EnumFileType.HeadTail))
 			{
 				if (!MLDesign.Manager.Design.CanSave(out sError))
 				{
 					return false;
 				}
 			}
-			if ((this.MLFile.FileType == EnumFileType.Design) ||
-				(this.MLFile.FileType == EnumFileType.Format) ||
-				(this.MLFile.FileType == EnumFileType.Variable))
+			if ((this.MLFile.FileType == EnumFileType.Layout) ||
+				(this.MLFile.FileType == EnumFileType.HeadTail) ||
+				(this.MLFile.FileType == EnumFileType.Global))
 			{
 				if (!MLDesign.Manager.Variable.CanSave(out sError))
 				{
@@ -54,8 +54,8 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			}
 
 			// RFIDコマンドを10進数にしているので、データとして固定する
-			if ((this.MLFile.FileType == EnumFileType.Design) ||
-				(this.MLFile.FileType == EnumFileType.Format))
+			if ((this.MLFile.FileType == EnumFileType.Layout) ||
+				(this.MLFile.FileType == EnumFileType.HeadTail))
 			{
 				// The fixed RFID data is generated last, only after both the design and variable
 				// checks have succeeded.
@@ -371,7 +371,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				}
 
 				// ファイルタイプを確認する
-				if (oGlobalFile.FileType != EnumFileType.Variable)
+				if (oGlobalFile.FileType != EnumFileType.Global)
 				{
 					sError = GetString("MessageBoxText.W_GlobalMismatch");
 					return EnumResult.Error;
@@ -492,9 +492,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 oMLFile.CreatorProductName = p.FileFormat.ToString();
                 int version = (int)p.FileVersion;
 
-                // MLS files keep their version in FileVersion. Every other format uses
+                // MLV5 files keep their version in FileVersion. Every other format uses
                 // MLFileVersion. OutputFileVersion always gets the same number.
-                if (p.FileFormat == EnumMLFileFormat.MLS)
+                if (p.FileFormat == EnumMLFileFormat.MLV5)
                 {
                     oMLFile.FileVersion = version;
                 }
@@ -621,35 +621,35 @@ namespace TELRIVIA.MLV5.MLDesign.File
 		private EnumFileDialogType GetSaveFileDialogType()
 		{
 			EnumFileDialogType eFileDialog;
-			// Remote file types share the dialog of their local counterpart. Unknown types fall
+			// MLV4 file types share the dialog of their current counterpart. Unknown types fall
 			// back to the layout dialog.
 			switch (FileType)
 			{
-				case EnumFileType.Design:
-				case EnumFileType.Remote:
-					eFileDialog = EnumFileDialogType.MLDSave;
+				case EnumFileType.Layout:
+				case EnumFileType.V4Layout:
+					eFileDialog = EnumFileDialogType.SaveLayout;
 					break;
-				case EnumFileType.Format:
-					eFileDialog = EnumFileDialogType.MLFSave;
-					break;
-				case EnumFileType.Variable:
-				case EnumFileType.RemoteVariable:
-					eFileDialog = EnumFileDialogType.MLVSave;
-					break;
-				case EnumFileType.Dummy:
-				case EnumFileType.RemoteDummy:
-					eFileDialog = EnumFileDialogType.MLRSave;
+				case EnumFileType.HeadTail:
+					eFileDialog = EnumFileDialogType.SaveHeadTail;
 					break;
 				case EnumFileType.Global:
-				case EnumFileType.RemoteGlobal:
-					eFileDialog = EnumFileDialogType.MLGSave;
+				case EnumFileType.V4Global:
+					eFileDialog = EnumFileDialogType.SaveGlobal;
 					break;
-				case EnumFileType.Sequence:
-				case EnumFileType.RemoteSequence:
-					eFileDialog = EnumFileDialogType.MLVSSave;
+				case EnumFileType.GlobalTable:
+				case EnumFileType.V4GlobalTable:
+					eFileDialog = EnumFileDialogType.SaveGlobalTable;
+					break;
+				case EnumFileType.GlobalCheckTable:
+				case EnumFileType.V4CheckTable:
+					eFileDialog = EnumFileDialogType.SaveGlobalCheckTable;
+					break;
+				case EnumFileType.Sort:
+				case EnumFileType.V4Sort:
+					eFileDialog = EnumFileDialogType.SaveSort;
 					break;
 				default:
-					eFileDialog = EnumFileDialogType.MLDSave;
+					eFileDialog = EnumFileDialogType.SaveLayout;
 					break;
 			}
 			return eFileDialog;
@@ -678,7 +678,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				ServerConnectionSettings oConnectioSettings = MLDesign.Manager.App.ServerConnectionSettings;
 				EnumServerType serverType = oConnectioSettings.ServerType;
 
-				if (serverType == EnumServerType.SmartSas)
+				if (serverType == EnumServerType.SAS)
 				{
 					FileManagerServiceClient oSvcClient = null;
 					try
@@ -792,7 +792,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 						return;
 					}
 				}
-				else if (serverType == EnumServerType.Legacy)
+				else if (serverType == EnumServerType.SharedFolder)
 				{
 					string relativeFilePath = System.IO.Path.Combine(selectedSasFileViewModel.SasFile.Directory,
 						selectedSasFileViewModel.SasFile.FileName).Replace(@"\", "/").TrimStart('/');

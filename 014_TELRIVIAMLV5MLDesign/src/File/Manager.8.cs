@@ -465,7 +465,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     this.SkipBackupOnRestore = false;
                 }
 
-                saveResult = EnumSaveResult.CommonError;
+                saveResult = EnumSaveResult.SaveError;
                 string sSaveErrorMessage = string.Empty;
                 string savedLocalFilePath = oFileStream.Name;
 
@@ -487,7 +487,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                             if (!System.IO.File.Exists(tempFilePath))
                             {
-                                saveResult = EnumSaveResult.CommonError;
+                                saveResult = EnumSaveResult.SaveError;
                             }
                             else
                             {
@@ -643,8 +643,8 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
         private void Backup(string sFilePath, FileStream oSaveFileStream, MLFile oSaveFile)
         {
-            // Files older than the MLCard2012_V320 format are never backed up.
-            if (!this.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLCard2012_V320, false))
+            // Files older than the MLV6 format are never backed up.
+            if (!this.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6, false))
                 return;
 
             // Prepare to Backup

@@ -480,14 +480,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     // unknown values fall back to NONE.
                                     switch (template.RFIDICChip)
                                     {
-                                        case EnumRFIDICChipTypes.I_Code:
-                                            enumICChip = EnumICChip.I_Code;
+                                        case EnumRFIDICChipTypes.MonzaR6:
+                                            enumICChip = EnumICChip.MonzaR6;
                                             break;
-                                        case EnumRFIDICChipTypes.EPC:
-                                            enumICChip = EnumICChip.EPC;
+                                        case EnumRFIDICChipTypes.M730:
+                                            enumICChip = EnumICChip.M730;
                                             break;
-                                        case EnumRFIDICChipTypes.Other:
-                                            enumICChip = EnumICChip.OTHER;
+                                        case EnumRFIDICChipTypes.M750:
+                                            enumICChip = EnumICChip.M750;
                                             break;
                                         case EnumRFIDICChipTypes.None:
                                         default:
@@ -595,7 +595,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 oFilesInCache = oClient.GetAllFilesFromCache();
                 try
                 {
-                    if (enumType == EnumServerType.LOCAL_CACHE)
+                    if (enumType == EnumServerType.SharedFolder)
                     {
                         try
                         {
@@ -681,7 +681,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
             }
 
-            if (oSasFiles != null && argument.FileType != EnumFileType.Settings)
+            if (oSasFiles != null && argument.FileType != EnumFileType.Unknown)
             {
                 string extension = string.Empty;
                 switch (argument.FileType)
@@ -689,7 +689,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     case EnumFileType.Layout:
                         extension = "mllayx";
                         break;
-                    case EnumFileType.HiTaL:
+                    case EnumFileType.HeadTail:
                         extension = "mlhtlx";
                         break;
                     case EnumFileType.Global:
@@ -698,10 +698,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     case EnumFileType.GlobalTable:
                         extension = "mltblx";
                         break;
-                    case EnumFileType.HiTaL_Checker:
+                    case EnumFileType.GlobalCheckTable:
                         extension = "mlchkx";
                         break;
-                    case EnumFileType.Denso:
+                    case EnumFileType.Sort:
                         extension = "mldenx";
                         break;
                     default:

@@ -193,7 +193,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         }
                     }
                     string sFilePath = string.Empty;
-                    CustomOpenFileDialog oCustomOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.Normal);
+                    CustomOpenFileDialog oCustomOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.OpenMLFile);
                     if (eFileReferenceLocation == EnumFileReferenceLocation.Local)
                     {
                         oCustomOpenFileDialog.Title = GetString("FileDialogTitle.Open");
@@ -350,9 +350,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     m_oAutoSave.Wait();
                     CustomOpenFileDialog oCustomOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.OpenLayout);
                     oCustomOpenFileDialog.Title = GetString("FileDialogTitle.OpenLayout");
-                    // Both ordinary label files and layout files can be picked, and the result is
-                    // opened as Normal.
-                    oCustomOpenFileDialog.Filter = Library.GetFilter(EnumFileType.Normal) + "|" + Library.GetFilter(EnumFileType.Layout);
+                    // Both ordinary label files and MLV4 layout files can be picked, and the result
+                    // is opened as Layout (an MLV4 layout goes through the ML conversion).
+                    oCustomOpenFileDialog.Filter = Library.GetFilter(EnumFileType.Layout) + "|" + Library.GetFilter(EnumFileType.V4Layout);
                     oCustomOpenFileDialog.IsMultiSelect = false;
                     EnumOperateEdition eOperateEdition = MLDesign.Manager.App.OperateEdition;
                     if (!AuthenticateBase.IsOperateEdition(Activation(true)))
@@ -372,7 +372,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             // Trial editions start the dialog on a preset path inside the trial
                             // folder. The loop below rejects any pick outside that folder and asks
                             // again.
-                            oCustomOpenFileDialog.FileName = Library.GetTrialFilePath(EnumFileType.Normal);
+                            oCustomOpenFileDialog.FileName = Library.GetTrialFilePath(EnumFileType.Layout);
                         }
                         if (oCustomOpenFileDialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.OK))
                         {
@@ -388,7 +388,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         }
                         return EnumResult.Cancel;
                     }
-                    return Open(oCustomOpenFileDialog.FileName, EnumFileType.Normal, false, false, false, false, null, false);
+                    return Open(oCustomOpenFileDialog.FileName, EnumFileType.Layout, false, false, false, false, null, false);
                 }
             }
             catch (Exception e)
@@ -489,14 +489,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     }
                     CustomOpenFileDialog oCustomOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.OpenGlobal);
                     oCustomOpenFileDialog.Title = GetString("FileDialogTitle.OpenGlobal");
-                    oCustomOpenFileDialog.Filter = Library.GetFilter(EnumFileType.GlobalObject);
+                    oCustomOpenFileDialog.Filter = Library.GetFilter(EnumFileType.Global);
                     oCustomOpenFileDialog.IsMultiSelect = false;
                     while (true)
                     {
                         if (MLDesign.Manager.App.IsTrialEdition)
                         {
                             Library.CreateTrielFolder();
-                            oCustomOpenFileDialog.FileName = Library.GetTrialFilePath(EnumFileType.GlobalObject);
+                            oCustomOpenFileDialog.FileName = Library.GetTrialFilePath(EnumFileType.Global);
                         }
                         if (oCustomOpenFileDialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.OK))
                         {
@@ -512,7 +512,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         }
                         return EnumResult.Cancel;
                     }
-                    return Open(oCustomOpenFileDialog.FileName, EnumFileType.GlobalObject, false, false, false, false, null, false);
+                    return Open(oCustomOpenFileDialog.FileName, EnumFileType.Global, false, false, false, false, null, false);
                 }
             }
             catch (Exception e)

@@ -199,7 +199,7 @@ namespace MLDesign
                 Manager.App.LicenseAuthenticationSettings = oLicenseSettings;
                 // Dereferences both settings objects. By this point each Load has succeeded,
                 // because the earlier checks return on any load error.
-                if (oLicenseSettings.License == LicenseAuthenticationType.Cloud
+                if (oLicenseSettings.License == LicenseAuthenticationType.Online
                     && oServerSettings.ServerType == TELRIVIA.MLV5.Common.App.EnumServerType.None)
                 {
                     Manager.App.SasClpManager = SasClpManager.GetInstance;

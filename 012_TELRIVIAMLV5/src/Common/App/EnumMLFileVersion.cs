@@ -184,7 +184,5 @@ namespace TELRIVIA.MLV5.Common.App
         /// </summary>
         [DisplayString(ResourceKey = "EnumMLFileVersion.30")]
         Ver30 = 30,
-        // Named by MLDesign (014)
-        MLV5_0301,
     }
 }

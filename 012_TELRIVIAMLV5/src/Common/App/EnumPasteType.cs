@@ -16,7 +16,5 @@ namespace TELRIVIA.MLV5.Common.App
         /// <summary>用紙の中心</summary>
         [DisplayString(ResourceKey = "EnumPasteType.CeneterOfPaper")]
         CeneterOfPaper,
-        // Named by MLDesign (014)
-        SameSheet,
     }
 }

@@ -16,7 +16,5 @@ namespace TELRIVIA.MLV5.Common.App
         /// </summary>
         [DisplayString(ResourceKey = "EnumPrintDestination.CloudPrinter")]
         CloudPrinter,
-        // Named by MLDesign (014)
-        SERVER,
     }
 }

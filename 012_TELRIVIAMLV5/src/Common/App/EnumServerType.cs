@@ -50,8 +50,5 @@ namespace TELRIVIA.MLV5.Common.App
         SASCPSDispatchService = 6,
         // Named by MLDesign (014)
         Cloud,
-        SmartSas,
-        Legacy,
-        LOCAL_CACHE,
     }
 }

@@ -21,7 +21,6 @@ namespace TELRIVIA.MLV5.Common.Design
         ColorPrinter = 1,
         // Named by MLDesign (014)
         Control,
-        None,
         Reader,
         Grayscale,
         MicroSPD,
@@ -34,7 +33,6 @@ namespace TELRIVIA.MLV5.Common.Design
         Text,
         M,
         MonochromeSmimg,
-        Uform,
         MLPrinter,
         Interpreter,
         DrawRecorder,
@@ -1362,9 +1360,6 @@ namespace TELRIVIA.MLV5.Common.Design
         M750 = 3,
         // Named by MLDesign (014)
         AUTO,
-        I_Code,
-        EPC,
-        OTHER,
         ALIEN_Higgs3,
         NXP_G2XM_XL_IL,
         ALIEN_G9611,

@@ -297,7 +297,6 @@ namespace TELRIVIA.MLV5.Common.File
         /// </summary>
         Xml,
         // Named by MLDesign (014)
-        MLAM,
         PipeDocument,
         PopupGlobalTable,
         PopupGlobalCheckTable,
@@ -308,13 +307,6 @@ namespace TELRIVIA.MLV5.Common.File
         CHECKTABLE,
         GRAPHIC,
         GraphicTemplate,
-        MLDSave,
-        MLFSave,
-        MLVSave,
-        MLRSave,
-        MLGSave,
-        MLVSSave,
-        Normal,
         DATATABLEFILEIMPORT,
         MLDesignOpenOtherFileThanUsbHost,
         File_WithEncode_User,

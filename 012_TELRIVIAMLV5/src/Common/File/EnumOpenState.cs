@@ -28,10 +28,7 @@ namespace TELRIVIA.MLV5.Common.File
         // Named by MLDesign (014)
         ListPrint,
         Opened,
-        OpenLatestFile,
         Exists,
-        Saved,
-        SasFile,
         OPEN,
         UnData,
         Standard,

@@ -26,7 +26,6 @@ namespace TELRIVIA.MLV5.Common.File
         CopyError,
 
         // Named by MLDesign (014)
-        CommonError,
 
         /// <summary>
         /// 保存成功（OK と同じ値）

@@ -9,7 +9,5 @@ namespace TELRIVIA.MLV5.Common.MLConvert
         OverWrite,
         Stop,
         Skip,
-        // Named by MLDesign (014)
-        Cancel,
     }
 }

@@ -25,9 +25,5 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// M750
         /// </summary>
         M750,
-        // Named by MLDesign (014)
-        I_Code,
-        EPC,
-        Other,
     }
 }

@@ -367,7 +367,7 @@ namespace TELRIVIA.MLV5.MLDesign.App.Data
                 m_oMultipleSettings = new MultipleSettings();
                 m_oPrintDetailSettings = new PrintDetailSettings();
                 m_oBackPrintDetailSettings = new BackPrintDetailSettings();
-                m_eFileFormat = EnumMLFileFormat.Standard;
+                m_eFileFormat = EnumMLFileFormat.MLV6;
                 // The default file version comes from the shared MLFile constant, cast to the
                 // enum; the constant and the enum values must stay in step for the cast to name a
                 // real member.
@@ -675,7 +675,7 @@ namespace TELRIVIA.MLV5.MLDesign.App.Data
             /// </summary>
             public DesignScreenParam()
             {
-                this.m_ePasteType = EnumPasteType.SameSheet;
+                this.m_ePasteType = EnumPasteType.LowerRightPosition;
                 // Default offset of 5 mm for pasted items.
                 this.m_nPastePosition = 5;
             }

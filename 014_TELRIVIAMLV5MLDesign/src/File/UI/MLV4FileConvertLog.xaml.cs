@@ -420,7 +420,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI
                     else
                     {
                         // キャンセルボタンが押されたときはキャンセルということ
-                        this.m_eOutPutAction = Common.MLConvert.EnumOutputAction.Cancel;
+                        this.m_eOutPutAction = Common.MLConvert.EnumOutputAction.Stop;
                         return this.m_eOutPutAction;
                     }
                 }

@@ -713,17 +713,23 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
         /// <summary>「サーバーファイルとして保存」コマンドが可能か返す</summary>
         public bool FileSaveToSasCanExecute()
         {
-            // Saving to the server follows the same order as Save As: edition first, then file
-            // format, then whether a file is open.
+            // Saving to the server checks the edition first, then whether a file is open, then
+            // its file format.
             if (Manager.App.IsTrialEdition)
             {
                 // トライアル版では共有ファイルは使用できない
                 return false;
             }
 
+            // The version of a file can only be read while one is open.
+            if (!Manager.File.IsOpened)
+            {
+                return false;
+            }
+
             // The comparison is written as != true, so any result other than true disables the
             // command, including false and, if the call returns a nullable value, null.
-            if (Manager.File.IsMLFileVersionAtLeast(1, App.EnumMLFileFormat.MLFileFormat113080801) != true)
+            if (Manager.File.IsMLFileVersionAtLeast(1, App.EnumMLFileFormat.MLV6) != true)
             {
                 // 形式が最新ではない場合、共有フォルダ関連の機能は使用できない
                 return false;
@@ -761,17 +767,17 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 
             // The button is disabled with the required file format before the license checks. A
             // user on an older format is then shown that cause rather than a license reason.
-            if (Manager.File.IsMLFileVersionAtLeast(1, App.EnumMLFileFormat.MLFileFormat113080801) != true)
+            if (Manager.File.IsMLFileVersionAtLeast(1, App.EnumMLFileFormat.MLV6) != true)
             {
                 Manager.App.SetUIComponentDisabled(Manager.Window.Main.dxbbtnFilePublishToPublicFolder,
-                    1, App.EnumMLFileFormat.MLFileFormat113080801);
+                    1, App.EnumMLFileFormat.MLV6);
                 return false;
             }
 
             // The button is re-enabled as soon as the format check passes. This undoes a disable
             // from an earlier evaluation even when a later check still returns false.
             Manager.App.SetUIComponentEnabled(Manager.Window.Main.dxbbtnFilePublishToPublicFolder,
-                1, App.EnumMLFileFormat.MLFileFormat113080801);
+                1, App.EnumMLFileFormat.MLV6);
 
             // The license check comes before the offline check. A non-online license is refused
             // regardless of connection state.
@@ -808,17 +814,17 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 
             // As with publishing, the disable call here sets the button state as a side effect of
             // evaluating CanExecute.
-            if (Manager.File.IsMLFileVersionAtLeast(1, App.EnumMLFileFormat.MLFileFormat113080801) != true)
+            if (Manager.File.IsMLFileVersionAtLeast(1, App.EnumMLFileFormat.MLV6) != true)
             {
                 // 形式が最新ではない場合、バックアップ関連の機能は使用できない
                 Manager.App.SetUIComponentDisabled(Manager.Window.Main.dxbbtnFileRestoreBackup,
-                    1, App.EnumMLFileFormat.MLFileFormat113080801);
+                    1, App.EnumMLFileFormat.MLV6);
                 return false;
             }
 
             // Restoring is refused unless the opened file is the latest one. In that case the
             // button is left without the format-enabled call below.
-            if (Manager.File.OpenState != CommonFile.EnumOpenState.OpenLatestFile)
+            if (Manager.File.OpenState != CommonFile.EnumOpenState.OpenedEditOK)
             {
                 // 最新のファイルを開いていない場合
                 // 過去版の復元はサポート外のため
@@ -828,7 +834,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
             // The button is enabled only after every format and state check has passed. The
             // command can still return false below if no backup exists.
             Manager.App.SetUIComponentEnabled(Manager.Window.Main.dxbbtnFileRestoreBackup,
-                1, App.EnumMLFileFormat.MLFileFormat113080801);
+                1, App.EnumMLFileFormat.MLV6);
 
             // This queries the backup store on every re-evaluation. With no backups for this path
             // and login, Any() is false and the command stays disabled.

@@ -564,7 +564,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 			}
 
 			// ファイル種類はChildか
-			if (Manager.File.FileType != EnumFileType.Child)
+			if (Manager.File.FileType != EnumFileType.Layout)
 			{
 				return false;
 			}
@@ -651,7 +651,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 			}
 
 			// ファイルタイプがChildかTotalのみ、動作する
-			if (Manager.File.FileType != EnumFileType.Child && Manager.File.FileType != EnumFileType.Total)
+			if (Manager.File.FileType != EnumFileType.Layout && Manager.File.FileType != EnumFileType.HeadTail)
 			{
 				return false;
 			}
@@ -674,7 +674,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 			try
 			{
 				// ファイルタイプがChildの場合のみ可能
-				if (Manager.File.FileType == EnumFileType.Child)
+				if (Manager.File.FileType == EnumFileType.Layout)
 				{
 					blRET = true;
 				}
@@ -735,7 +735,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 			bool blRET = false;
 
 			// ファイルタイプがChildの場合のみ可能
-			if (Manager.File.FileType == EnumFileType.Child)
+			if (Manager.File.FileType == EnumFileType.Layout)
 			{
 				blRET = true;
 			}
@@ -767,7 +767,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 			bool blRET = false;
 
 			// ファイルタイプがChildの場合のみ可能
-			if (Manager.File.FileType == EnumFileType.Child)
+			if (Manager.File.FileType == EnumFileType.Layout)
 			{
 				blRET = true;
 			}
@@ -847,7 +847,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 			}
 
 			// ファイルタイプがChildの場合のみ可能
-			if (Manager.File.FileType != EnumFileType.Child)
+			if (Manager.File.FileType != EnumFileType.Layout)
 			{
 				return false;
 			}
@@ -922,7 +922,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 			}
 
 			// ファイルタイプがChildかTotalの場合のみ可能
-			if (Manager.File.FileType != EnumFileType.Child && Manager.File.FileType != EnumFileType.Total)
+			if (Manager.File.FileType != EnumFileType.Layout && Manager.File.FileType != EnumFileType.HeadTail)
 			{
 				return false;
 			}
@@ -955,8 +955,8 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 			}
 
 			// ファイルタイプがChildとTotalとGlobalの場合のみ可能
-			if (Manager.File.FileType != EnumFileType.Child
-				&& Manager.File.FileType != EnumFileType.Total
+			if (Manager.File.FileType != EnumFileType.Layout
+				&& Manager.File.FileType != EnumFileType.HeadTail
 				&& Manager.File.FileType != EnumFileType.Global)
 			{
 				return false;
@@ -993,7 +993,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 			}
 
 			// ファイルタイプがChildとTableの場合のみ可能
-			if (Manager.File.FileType != EnumFileType.Child
+			if (Manager.File.FileType != EnumFileType.Layout
 				&& Manager.File.FileType != EnumFileType.GlobalTable)
 			{
 				return false;
@@ -1030,7 +1030,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 			}
 
 			// ファイルタイプがChildとCheckの場合のみ可能
-			if (Manager.File.FileType != EnumFileType.Child
+			if (Manager.File.FileType != EnumFileType.Layout
 				&& Manager.File.FileType != EnumFileType.GlobalCheckTable)
 			{
 				return false;
@@ -1067,7 +1067,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
 			}
 
 			// ファイルタイプがChildとGlobalの場合のみ可能
-			if (Manager.File.FileType != EnumFileType.Child
+			if (Manager.File.FileType != EnumFileType.Layout
 				&& Manager.File.FileType != EnumFileType.Global)
 			{
 				return false;

@@ -13,8 +13,5 @@ namespace TELRIVIA.MLV5.Common.App.Data
         Online,
         /// <summary>トライアル</summary>
         Trial,
-        // Named by MLDesign (014)
-        Cloud,
-        Direct,
     }
 }

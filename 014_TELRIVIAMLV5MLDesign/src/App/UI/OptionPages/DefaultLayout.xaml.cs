@@ -168,13 +168,13 @@ namespace TELRIVIA.MLV5.MLDesign.App.UI.OptionPages
         /// <returns></returns>
         private bool IsSensorTypeCompatible(EnumMLFileFormat eFormat, EnumMLFileVersion eVersion)
         {
-            // MLH is compatible with any version. MLD is compatible only below V20. Every other
+            // MLV5 is compatible with any version. MLV6 is compatible only below V20. Every other
             // format is incompatible.
             switch (eFormat)
             {
-                case EnumMLFileFormat.MLH:
+                case EnumMLFileFormat.MLV5:
                     return true;
-                case EnumMLFileFormat.MLD:
+                case EnumMLFileFormat.MLV6:
                     if (eVersion < EnumMLFileVersion.Ver20) return true;
                     break;
             }
@@ -264,9 +264,9 @@ namespace TELRIVIA.MLV5.MLDesign.App.UI.OptionPages
                 {
                     switch (eOutputFileFormat)
                     {
-                        // MLH offers versions from V30 upward, and MLD offers versions up to
+                        // MLV5 offers versions from V30 upward, and MLV6 offers versions up to
                         // ApplicationFileVersionMLV6. Any other format keeps the current list.
-                        case EnumMLFileFormat.MLH:
+                        case EnumMLFileFormat.MLV5:
                             //MLH出力の場合、MLV3システムNo以降に対応
                             this.OutputFileVersionItems =
                                         DisplayStringAttributeApp.CreateComboBoxEditItemsForEnum(typeof(EnumMLFileVersion))
@@ -281,7 +281,7 @@ namespace TELRIVIA.MLV5.MLDesign.App.UI.OptionPages
                                         })
                                         .ToList();
                             break;
-                        case EnumMLFileFormat.MLD:
+                        case EnumMLFileFormat.MLV6:
                             // MLD出力の場合、MLV6システムNoまで対応
                             this.OutputFileVersionItems =
                                         DisplayStringAttributeApp.CreateComboBoxEditItemsForEnum(typeof(EnumMLFileVersion))

@@ -139,7 +139,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.CreateHeadTailPages
 
 			if (location == EnumFileReferenceLocation.Local)
 			{
-				var oDlg = CustomOpenFileDialog.Create(EnumFileDialogType.MLAM);
+				var oDlg = CustomOpenFileDialog.Create(EnumFileDialogType.SelectGlobal);
 				oDlg.Title = GetString(Const.ResourceKey.FileDialog.Title);
 				oDlg.Filter = GetString(Const.ResourceKey.FileDialog.Filter);
 				oDlg.FileName = dxebedFilePath.Text;

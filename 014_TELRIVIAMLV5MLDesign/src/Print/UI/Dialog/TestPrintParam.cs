@@ -165,7 +165,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
         /// <summary>
         /// Display name with a "(type)" prefix taken from PrinterTypeString (index 1 for cloud, 0
         /// otherwise). The prefix is shown only when cloud printing is available, the open file is
-        /// not an MLV5 layout with no device type, and a printer name is set. Example: "(Cloud)" +
+        /// not an MLV5 layout, it is laid out for a label printer, and a printer name is set. Example: "(Cloud)" +
         /// "GroupA/Printer1" gives "(Cloud)GroupA/Printer1".
         /// </summary>
         public string PrinterNameView
@@ -183,7 +183,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
                     }
                     if (file.DesignSettings != null)
                     {
-                        if (file.DesignSettings.DeviceType != Common.Design.EnumDeviceType.None)
+                        if (file.DesignSettings.DeviceType != Common.Design.EnumDeviceType.TelriviaPrinter)
                         {
                             ss = string.Empty;
                         }
@@ -473,10 +473,10 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
             string sCloudGroupFilter = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterGroupFilter : oLayoutFile.CloudPrinterGroupFilter;
             string sCloudGroupName = (oMLFileSettings != null) ? oMLFileSettings.CloudPrinterGroupName : oLayoutFile.CloudPrinterGroupName;
 
-            // Layouts with no device type pick a cloud or local printer. Layouts with a device
-            // type always use their printer model as the default, and the name is blank when no
-            // matching driver is enabled.
-            if (oLayoutFile.DesignSettings.DeviceType == Common.Design.EnumDeviceType.None)
+            // Label-printer layouts pick a cloud or local printer. Driver-printer layouts always
+            // use their printer model as the default, and the name is blank when no matching
+            // driver is enabled.
+            if (oLayoutFile.DesignSettings.DeviceType == Common.Design.EnumDeviceType.TelriviaPrinter)
             {
                 if (Manager.App.IsAvailableCloudPrinter == true && eDestination == Common.App.EnumPrintDestination.CloudPrinter)
                 {
@@ -493,7 +493,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
                 }
                 else
                 {
-                    oParam.PrintDestination = Common.App.EnumPrintDestination.SERVER;
+                    oParam.PrintDestination = Common.App.EnumPrintDestination.LocalPrinter;
                     oParam.PrinterName = sDefalutPrinter;
                 }
             }
