@@ -1098,9 +1098,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
             switch (eFileType)
             {
                 case EnumFileType.Layout:
-                case EnumFileType.Form:
-                case EnumFileType.FormLabel:
-                case EnumFileType.Theme:
+                case EnumFileType.GlobalCheckTable:
                     // Only these file types carry check tables; for any other type the list is set
                     // to null, and the operations above rely on HasCheckTables to stop.
                     m_oCheckTableList = oMLFile.CheckTables;
@@ -1126,9 +1124,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
             switch (eFileType)
             {
                 case EnumFileType.Layout:
-                case EnumFileType.Form:
-                case EnumFileType.FormLabel:
-                case EnumFileType.Theme:
+                case EnumFileType.GlobalCheckTable:
                     m_oCheckTableList = oMLFile.CheckTables;
                     break;
 

@@ -815,9 +815,9 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
     /// <param name="oMLFile">MLfile</param>
     private void File_Created(EnumFileType eFileType, MLFile oMLFile)
     {
-      // Creating a Design file binds its graphics, but opening one does not. Any other type leaves
+      // Layout and global files carry graphics. Any other type leaves
       // the manager with no list.
-      if (eFileType == EnumFileType.Layout || eFileType == EnumFileType.Design || eFileType == EnumFileType.Format || eFileType == EnumFileType.Print || eFileType == EnumFileType.Slip)
+      if (eFileType == EnumFileType.Layout || eFileType == EnumFileType.Global)
       {
         m_oGraphicList = oMLFile.Graphics;
       }
@@ -839,7 +839,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
     /// <param name="oMLFile">MLfile</param>
     private void File_Opened(string sFilePath, EnumFileType eFileType, MLFile oMLFile)
     {
-      if (eFileType == EnumFileType.Layout || eFileType == EnumFileType.Format || eFileType == EnumFileType.Print || eFileType == EnumFileType.Slip)
+      if (eFileType == EnumFileType.Layout || eFileType == EnumFileType.Global)
       {
         m_oGraphicList = oMLFile.Graphics;
       }

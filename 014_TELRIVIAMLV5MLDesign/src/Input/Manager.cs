@@ -1172,19 +1172,15 @@ namespace TELRIVIA.MLV5.MLDesign.Input
             {
                 switch (eFileType)
                 {
-                    case EnumFileType.Normal:
-                    case EnumFileType.ResourceFile:
-                    case EnumFileType.Front:
-                    case EnumFileType.Back:
+                    case EnumFileType.Layout:
                         {
-                            // The view is bound to the new file's settings and objects for every
-                            // file kind that has a form.
+                            // The view is bound to the new file's settings and objects.
                             InputSettings = oMLFile.InputSettings;
                             InputViewBase.DisplaySettings = InputSettings.DisplaySettings;
                             InputViewBase.InputObjects = InputSettings.InputObjects;
-                            // Only normal files get the print quantity field, and only when they
+                            // Layout files get the print quantity field when they
                             // are created, not when opened.
-                            if (eFileType == EnumFileType.Normal)
+                            if (eFileType == EnumFileType.Layout)
                             {
                                 //プリント量
                                 string sPrintNumber = GetBaseString("ItemName.PrintNumber");
@@ -1224,10 +1220,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
             {
                 switch (eFileType)
                 {
-                    case EnumFileType.Normal:
-                    case EnumFileType.ResourceFile:
-                    case EnumFileType.Front:
-                    case EnumFileType.Back:
+                    case EnumFileType.Layout:
                         {
                             InputSettings = oMLFile.InputSettings;
                             InputViewBase.DisplaySettings = InputSettings.DisplaySettings;

@@ -670,7 +670,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table
                 MLDesign.Manager.File.UpdateEdit();
 
                 // ファイルタイプが登録画面であれば、クラス変数変更を行う
-                if (MLDesign.Manager.File.FileType == EnumFileType.AssignDataFile)
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout)
                 {
                     // 変数変更時処理
                     MLDesign.Manager.Variable.TableChanged(oOldTable, oNewTable, oBufferItem);
@@ -1298,10 +1298,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table
             // Tables are taken from newly created files only for these types. Any other type
             // leaves the manager with no list, which makes HasTables-guarded actions report
             // W_TableListError.
-            if (eFileType == EnumFileType.AssignDataFile || 
-                eFileType == EnumFileType.FormatFile || 
-                eFileType == EnumFileType.Template ||
-                eFileType == EnumFileType.MLTable)
+            if (eFileType == EnumFileType.Layout || 
+                eFileType == EnumFileType.GlobalTable)
             {
                 // クラス変数セット
                 m_oTableList = oMLFile.Tables;
@@ -1324,12 +1322,10 @@ namespace TELRIVIA.MLV5.MLDesign.Table
         /// <param name="oMLFile">oMLFile</param>
         private void File_Opened(string sFilePath, EnumFileType eFileType, Common.File.Data.MLFile oMLFile)
         {
-            // On open, MLTableLib takes the place of MLTable in the accepted types. For other
+            // On open, the same types as on creation keep their tables. For other
             // types the list is cleared.
-            if (eFileType == EnumFileType.AssignDataFile || 
-                eFileType == EnumFileType.FormatFile || 
-                eFileType == EnumFileType.Template ||
-                eFileType == EnumFileType.MLTableLib)
+            if (eFileType == EnumFileType.Layout || 
+                eFileType == EnumFileType.GlobalTable)
             {
                 // クラス変数セット
                 m_oTableList = oMLFile.Tables;

@@ -885,11 +885,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
             {
                 // Only file types that carry variables keep the file's variable list; any other
                 // file clears it, so the view never shows the variables of an earlier file.
-                if (EnumFileType.NewLabel == eFileType
-                 || EnumFileType.ReadLabel == eFileType
-                 || EnumFileType.ReadVariableFile == eFileType
-                 || EnumFileType.NewLabelBlueTooth == eFileType
-                 || EnumFileType.NewLabelPrinter == eFileType)
+                if (EnumFileType.Layout == eFileType
+                 || EnumFileType.HeadTail == eFileType
+                 || EnumFileType.Global == eFileType)
                 {
                     m_oVariables = oMLFile.Variables;
                 }

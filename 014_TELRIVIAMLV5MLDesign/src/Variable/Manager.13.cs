@@ -33,7 +33,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
             try
             {
                 // ヘッドファイル、データファイル等の場合、変数情報を保持する
-                if (eFileType == EnumFileType.HeadTail || eFileType == EnumFileType.Data || eFileType == EnumFileType.Page || eFileType == EnumFileType.MultiLabel || eFileType == EnumFileType.DataFlow)
+                if (eFileType == EnumFileType.Layout || eFileType == EnumFileType.HeadTail || eFileType == EnumFileType.Global)
                 {
                     // 変数一覧情報を更新する
                     m_oVariables = oMLFile.Variables;
@@ -43,9 +43,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     // skipped.
                     var aVariableNumbers = m_oVariables.Select(oItem => { return oItem.Number; }).ToList();
                     // The check reads the file type from the manager's current file rather than
-                    // from eFileType, so only Head and Data layouts get the object refresh, even
-                    // though the other file types still load the list.
-                    if ((MLDesign.Manager.File.FileType == EnumFileType.HeadTail || MLDesign.Manager.File.FileType == EnumFileType.Data) && aVariableNumbers.Count > 0)
+                    // from eFileType, so only layout and head/tail files get the object refresh, even
+                    // though a global file still loads the list.
+                    if ((MLDesign.Manager.File.FileType == EnumFileType.HeadTail || MLDesign.Manager.File.FileType == EnumFileType.Layout) && aVariableNumbers.Count > 0)
                     {
                         // Both lists start as null so that the objects below are still updated
                         // when either lookup throws. In that case they receive null for the side
