@@ -51,6 +51,40 @@ namespace MLDesign.Tests
             Assert.Throws<ExcelTableNotFoundException>(() => LibExcelReader.GetDataTable(path, "Stock", true));
         }
 
+        /// <summary>
+        /// Export to text and import back (SetTable's Export and Import: SaveTextFile and LoadTextFile). SetTable is a
+        /// WPF window, and Mono cannot even load its type (Visual's field of type UncommonField is missing from Mono's
+        /// WindowsBase), so the rows are written and read here as its ToStringTableItem and ParseTableItem do: the
+        /// table's columns in EnumTableDataColumn order, only those ColumnSelection shows, through TableItem's
+        /// GetStringValue/SetStringValue, LibString.MakeSeparatorText and CustomStreamReader.
+        /// </summary>
+        [Fact]
+        public void TableRowsExportedAsTextComeBackInTheirColumns()
+        {
+            var table = new Table { Type = EnumTableType.ML };
+            var row = new TableItem { ConversionValue = "4901", ConversionRange = "4999" };
+            for (int i = 0; i < row.Values.Length; i++)
+                row.Values[i] = "v" + i + ",\"q\"";
+            foreach (EnumTableDataColumn column in Enum.GetValues(typeof(EnumTableDataColumn)))
+                table.ColumnSelection.SetColumnVisibility(column, column != EnumTableDataColumn.ValueC);
+            var columns = Enum.GetValues(typeof(EnumTableDataColumn)).Cast<EnumTableDataColumn>()
+                .Where(c => table.ColumnSelection.GetColumnVisibility(c)).ToList();
+
+            File.WriteAllLines(path, new[] { "header", LibString.MakeSeparatorText(columns.Select(c => row.GetStringValue(c)).ToList(), ',', '"', true, false) });
+            var read = new TableItem();
+            using (var reader = new CustomStreamReader(path, Encoding.UTF8) { DelimiteredCharacter = ',', QuotedCharacter = '"', HasFieldsEnclosedInQuotes = true, TrimWhiteSpace = false })
+            {
+                reader.ReadFields();
+                string[] fields = reader.ReadFields();
+                for (int i = 0; i < columns.Count && i < fields.Length; i++)
+                    read.SetStringValue(columns[i], fields[i]);
+            }
+
+            Assert.Equal(12, columns.Count);
+            Assert.All(columns, c => Assert.Equal(row.GetStringValue(c), read.GetStringValue(c)));
+            Assert.Equal(string.Empty, read.GetStringValue(EnumTableDataColumn.ValueC));
+        }
+
         /// <summary>Writes the plainest .xlsx: one sheet of inline-string cells.</summary>
         private void WriteWorkbook(string sheetName, params string[][] cells)
         {

@@ -70,21 +70,6 @@ namespace TELRIVIA.MLV5.Common.Table
         /// J欄
         /// </summary>
         [DisplayStringAttribute(ResourceKey="EnumTableDataColumn.ValueJ")]
-        ValueJ,
-        // Named by MLDesign (014)
-        Check,
-        FixedData,
-        Field1,
-        Field2,
-        Field3,
-        Field4,
-        Field5,
-        AscID,
-        CalculateID,
-        PrintQuantity,
-        IgnoreValidation,
-        NotDuplicate,
-        NotSerialInterlock,
-        Value,
+        ValueJ
     }
 }

@@ -51,14 +51,5 @@ namespace TELRIVIA.MLV5.Common.Table
         Data,
         DB,
         Fixed,
-        定数,
-        Normal,
-        Internal,
-        Text,
-        LibMsAccess,
-        NativeTable,
-        TableMergeFile,
-        FixedLenTable,
-        FixedData,
     }
 }

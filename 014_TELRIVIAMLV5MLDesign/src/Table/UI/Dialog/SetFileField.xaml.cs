@@ -200,10 +200,10 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 (fieldSettings.ValueFields[9] < 1))
             {
                 MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_FieldNoValues,
-                    DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.Value),
+                    DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ValueA),
                     DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ValueJ)));
 
-                var fileFieldItems = MyData.FileFieldItems.Where(oItem => oItem.TableColumn == EnumTableDataColumn.Value);
+                var fileFieldItems = MyData.FileFieldItems.Where(oItem => oItem.TableColumn == EnumTableDataColumn.ValueA);
                 if (fileFieldItems == null || fileFieldItems.Count() > 0)
                 {
                     this.grdViewField.SetGridFocus(fileFieldItems.First());
@@ -861,7 +861,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
             if ((e.Column == this.colPreviewValueA) && e.IsGetData)
             {
-                e.Value = item.GetStringValue(EnumTableDataColumn.Value);
+                e.Value = item.GetStringValue(EnumTableDataColumn.ValueA);
                 return;
             }
 
@@ -1194,7 +1194,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 this.Add(new FileFieldItem(EnumTableDataColumn.ConversionValue, Settings.ConversionValueField));
                 this.Add(new FileFieldItem(EnumTableDataColumn.ConversionRange, Settings.ConversionRangeField));
                 this.Add(new FileFieldItem(EnumTableDataColumn.Condition, Settings.ConditionField));
-                this.Add(new FileFieldItem(EnumTableDataColumn.Value, Settings.ValueFields[0]));
+                this.Add(new FileFieldItem(EnumTableDataColumn.ValueA, Settings.ValueFields[0]));
                 this.Add(new FileFieldItem(EnumTableDataColumn.ValueB, Settings.ValueFields[1]));
                 this.Add(new FileFieldItem(EnumTableDataColumn.ValueC, Settings.ValueFields[2]));
                 this.Add(new FileFieldItem(EnumTableDataColumn.ValueD, Settings.ValueFields[3]));
@@ -1234,7 +1234,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 Settings.ConversionValueField = GetFileFieldNumber(EnumTableDataColumn.ConversionValue);
                 Settings.ConversionRangeField = GetFileFieldNumber(EnumTableDataColumn.ConversionRange);
                 Settings.ConditionField = GetFileFieldNumber(EnumTableDataColumn.Condition);
-                Settings.ValueFields[0] = GetFileFieldNumber(EnumTableDataColumn.Value);
+                Settings.ValueFields[0] = GetFileFieldNumber(EnumTableDataColumn.ValueA);
                 Settings.ValueFields[1] = GetFileFieldNumber(EnumTableDataColumn.ValueB);
                 Settings.ValueFields[2] = GetFileFieldNumber(EnumTableDataColumn.ValueC);
                 Settings.ValueFields[3] = GetFileFieldNumber(EnumTableDataColumn.ValueD);

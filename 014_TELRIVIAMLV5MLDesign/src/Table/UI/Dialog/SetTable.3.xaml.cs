@@ -141,57 +141,57 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 		private string ToStringTableHeader(char cDelimitedChar, char cQuotedChar, bool bHasFieldsEnclosedInQuotes, bool bAddQuateMarkAllField)
 		{
 			List<string> listItems = new List<string>();
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Check))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ConversionValue))
 			{
-				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.Check));
+				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ConversionValue));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.FixedData))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ConversionRange))
 			{
-				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.FixedData));
+				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ConversionRange));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field1))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Condition))
 			{
-				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.Field1));
+				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.Condition));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field2))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueA))
 			{
-				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.Field2));
+				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ValueA));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field3))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueB))
 			{
-				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.Field3));
+				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ValueB));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field4))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueC))
 			{
-				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.Field4));
+				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ValueC));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field5))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueD))
 			{
-				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.Field5));
+				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ValueD));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.AscID))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueE))
 			{
-				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.AscID));
+				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ValueE));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.CalculateID))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueF))
 			{
-				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.CalculateID));
+				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ValueF));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.PrintQuantity))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueG))
 			{
-				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.PrintQuantity));
+				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ValueG));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.IgnoreValidation))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueH))
 			{
-				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.IgnoreValidation));
+				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ValueH));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.NotDuplicate))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueI))
 			{
-				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.NotDuplicate));
+				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ValueI));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.NotSerialInterlock))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueJ))
 			{
-				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.NotSerialInterlock));
+				listItems.Add(DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableDataColumn), EnumTableDataColumn.ValueJ));
 			}
 
 			return LibString.MakeSeparatorText<string>(listItems, cDelimitedChar, cQuotedChar, bHasFieldsEnclosedInQuotes, bAddQuateMarkAllField);
@@ -204,57 +204,57 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 		private string ToStringTableItem(TableItem oTableItem, char cDelimitedChar, char cQuotedChar, bool bHasFieldsEnclosedInQuotes, bool bAddQuateMarkAllField)
 		{
 			List<string> listItems = new List<string>();
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Check))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ConversionValue))
 			{
-				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.Check));
+				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.ConversionValue));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.FixedData))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ConversionRange))
 			{
-				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.FixedData));
+				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.ConversionRange));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field1))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Condition))
 			{
-				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.Field1));
+				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.Condition));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field2))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueA))
 			{
-				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.Field2));
+				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.ValueA));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field3))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueB))
 			{
-				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.Field3));
+				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.ValueB));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field4))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueC))
 			{
-				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.Field4));
+				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.ValueC));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field5))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueD))
 			{
-				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.Field5));
+				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.ValueD));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.AscID))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueE))
 			{
-				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.AscID));
+				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.ValueE));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.CalculateID))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueF))
 			{
-				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.CalculateID));
+				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.ValueF));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.PrintQuantity))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueG))
 			{
-				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.PrintQuantity));
+				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.ValueG));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.IgnoreValidation))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueH))
 			{
-				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.IgnoreValidation));
+				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.ValueH));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.NotDuplicate))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueI))
 			{
-				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.NotDuplicate));
+				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.ValueI));
 			}
-			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.NotSerialInterlock))
+			if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueJ))
 			{
-				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.NotSerialInterlock));
+				listItems.Add(oTableItem.GetStringValue(EnumTableDataColumn.ValueJ));
 			}
 
 			return LibString.MakeSeparatorText<string>(listItems, cDelimitedChar, cQuotedChar, bHasFieldsEnclosedInQuotes, bAddQuateMarkAllField);
@@ -278,58 +278,58 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			}
 
 			// index only advances when a visible column consumes a field. For example, with only
-			// Check and Field2 visible, field 0 goes to Check and field 1 goes to Field2.
-			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Check))
+			// ConversionValue and ValueA visible, field 0 goes to ConversionValue and field 1 goes to ValueA.
+			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ConversionValue))
 			{
-				oItem.SetStringValue(EnumTableDataColumn.Check, oFields[index]); index++;
+				oItem.SetStringValue(EnumTableDataColumn.ConversionValue, oFields[index]); index++;
 			}
-			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.FixedData))
+			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ConversionRange))
 			{
-				oItem.SetStringValue(EnumTableDataColumn.FixedData, oFields[index]); index++;
+				oItem.SetStringValue(EnumTableDataColumn.ConversionRange, oFields[index]); index++;
 			}
-			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field1))
+			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Condition))
 			{
-				oItem.SetStringValue(EnumTableDataColumn.Field1, oFields[index]); index++;
+				oItem.SetStringValue(EnumTableDataColumn.Condition, oFields[index]); index++;
 			}
-			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field2))
+			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueA))
 			{
-				oItem.SetStringValue(EnumTableDataColumn.Field2, oFields[index]); index++;
+				oItem.SetStringValue(EnumTableDataColumn.ValueA, oFields[index]); index++;
 			}
-			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field3))
+			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueB))
 			{
-				oItem.SetStringValue(EnumTableDataColumn.Field3, oFields[index]); index++;
+				oItem.SetStringValue(EnumTableDataColumn.ValueB, oFields[index]); index++;
 			}
-			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field4))
+			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueC))
 			{
-				oItem.SetStringValue(EnumTableDataColumn.Field4, oFields[index]); index++;
+				oItem.SetStringValue(EnumTableDataColumn.ValueC, oFields[index]); index++;
 			}
-			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.Field5))
+			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueD))
 			{
-				oItem.SetStringValue(EnumTableDataColumn.Field5, oFields[index]); index++;
+				oItem.SetStringValue(EnumTableDataColumn.ValueD, oFields[index]); index++;
 			}
-			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.AscID))
+			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueE))
 			{
-				oItem.SetStringValue(EnumTableDataColumn.AscID, oFields[index]); index++;
+				oItem.SetStringValue(EnumTableDataColumn.ValueE, oFields[index]); index++;
 			}
-			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.CalculateID))
+			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueF))
 			{
-				oItem.SetStringValue(EnumTableDataColumn.CalculateID, oFields[index]); index++;
+				oItem.SetStringValue(EnumTableDataColumn.ValueF, oFields[index]); index++;
 			}
-			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.PrintQuantity))
+			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueG))
 			{
-				oItem.SetStringValue(EnumTableDataColumn.PrintQuantity, oFields[index]); index++;
+				oItem.SetStringValue(EnumTableDataColumn.ValueG, oFields[index]); index++;
 			}
-			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.IgnoreValidation))
+			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueH))
 			{
-				oItem.SetStringValue(EnumTableDataColumn.IgnoreValidation, oFields[index]); index++;
+				oItem.SetStringValue(EnumTableDataColumn.ValueH, oFields[index]); index++;
 			}
-			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.NotDuplicate))
+			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueI))
 			{
-				oItem.SetStringValue(EnumTableDataColumn.NotDuplicate, oFields[index]); index++;
+				oItem.SetStringValue(EnumTableDataColumn.ValueI, oFields[index]); index++;
 			}
-			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.NotSerialInterlock))
+			if (index < oFields.Length && MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ValueJ))
 			{
-				oItem.SetStringValue(EnumTableDataColumn.NotSerialInterlock, oFields[index]); index++;
+				oItem.SetStringValue(EnumTableDataColumn.ValueJ, oFields[index]); index++;
 			}
 			return oItem;
 		}

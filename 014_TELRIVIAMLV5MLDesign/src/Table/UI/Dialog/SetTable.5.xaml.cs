@@ -830,9 +830,9 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             // 種類によっては空行を追加
             switch (MyData.Type)
             {
-                // Only the 定数 and ML types get an empty row appended for input. Other types
+                // Only the Compatible and ML types get an empty row appended for input. Other types
                 // are left unchanged.
-                case EnumTableType.定数:
+                case EnumTableType.Compatible:
                 case EnumTableType.ML:
                     AddNullRowToTableData();
                     break;

@@ -121,15 +121,15 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 		/// <param name="e"></param>
 		private void ImportCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
 		{
-			// Import is offered only for Normal and Internal tables and never in the compact
+			// Import is offered only for ML and Compatible tables and never in the compact
 			// edition; other table types take their rows from an external source.
 			e.CanExecute = false;
 			if ((!MLDesign.Manager.App.IsCompactEdition) && (MyData != null))
 			{
 				switch (MyData.Type)
 				{
-					case EnumTableType.Normal:
-					case EnumTableType.Internal:
+					case EnumTableType.ML:
+					case EnumTableType.Compatible:
 						e.CanExecute = true;
 						break;
 
@@ -436,8 +436,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 					}
 					break;
 
-				case EnumTableType.Text:
-				case EnumTableType.LibMsAccess:
+				case EnumTableType.Comma:
+				case EnumTableType.Tab:
 					{
 						BackupFieldSettings();
 						BackupDataRows();
@@ -495,8 +495,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			{
 				switch (MyData.Type)
 				{
-					case EnumTableType.Text:
-					case EnumTableType.LibMsAccess:
+					case EnumTableType.Comma:
+					case EnumTableType.Tab:
 					case EnumTableType.Odbc:
 					case EnumTableType.Excel:
 						e.CanExecute = true;
@@ -594,8 +594,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 					MyData.OdbcSettings.SqlCommand = Common.Table.Library.CreateQueryStringForTableSerch(MyData.OdbcSettings.TableName, MyData.OdbcSettings.OdbcFields, MyData.OdbcSettings.IsExcel, MyData.InputType, MyData.OdbcSettings.QuoteText);
 					break;
 
-				case EnumTableType.LibMsAccess:
-				case EnumTableType.Text:
+				case EnumTableType.Tab:
+				case EnumTableType.Comma:
 				case EnumTableType.Excel:
 					MyData.DataRows = new ArrayOfTableItem();
 					break;

@@ -354,8 +354,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
             switch ( this.MyData.Type )
             {
-                case EnumTableType.NativeTable:
-                case EnumTableType.TableMergeFile:
+                case EnumTableType.ML:
+                case EnumTableType.Compatible:
 
                     if ( !(this.grdCtrl.ItemsSource is ArrayOfTableItem) )
                     {
@@ -444,8 +444,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
             switch ( this.MyData.Type )
             {
-                case EnumTableType.NativeTable:
-                case EnumTableType.TableMergeFile:
+                case EnumTableType.ML:
+                case EnumTableType.Compatible:
 
                     if ( !this.grdView.IsSelectedDataRow(false) )
                     {
@@ -509,8 +509,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
             switch ( this.MyData.Type )
             {
-                case EnumTableType.NativeTable:
-                case EnumTableType.TableMergeFile:
+                case EnumTableType.ML:
+                case EnumTableType.Compatible:
                     
                     if ( !this.grdView.IsSelectedDataRow(false) )
                     {
@@ -661,8 +661,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
             switch ( this.MyData.Type )
             {
-                case EnumTableType.NativeTable:
-                case EnumTableType.TableMergeFile:
+                case EnumTableType.ML:
+                case EnumTableType.Compatible:
 
                     // Paste is enabled only when the selection is the focused row alone, because
                     // that row sets the insert position.
@@ -752,8 +752,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
             switch ( this.MyData.Type )
             {
-                case EnumTableType.NativeTable:
-                case EnumTableType.TableMergeFile:
+                case EnumTableType.ML:
+                case EnumTableType.Compatible:
 
                     if ( !this.grdView.IsSelectedDataRow(false) )
                     {

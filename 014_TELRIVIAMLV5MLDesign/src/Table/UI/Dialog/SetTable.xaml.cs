@@ -124,12 +124,12 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 switch (MyData.Type)
                 {
                     case EnumTableType.ML:
-                    case EnumTableType.Tab:
+                    case EnumTableType.Compatible:
                         return HasErrorTableSetting();
                     case EnumTableType.Odbc:
                         return HasErrorOdbcSetting();
                     case EnumTableType.Comma:
-                    case EnumTableType.FixedLenTable:
+                    case EnumTableType.Tab:
                         return HasErrorFieldSetting();
                     case EnumTableType.Excel:
                         return HasErrorExcelSetting();
@@ -403,7 +403,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 switch (MyData.Type)
                 {
                     case EnumTableType.ML:
-                    case EnumTableType.Tab:
+                    case EnumTableType.Compatible:
                         if (MyData.DataRows.Count < Manager.Table.MaxRecordCount)
                         {
                             MyData.DataRows.Add(null);

@@ -163,7 +163,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                     {
                         ComboBoxEditItem oItem = new ComboBoxEditItem() { Tag = oTable.Name, Content = oTable.Name };
 
-                        if (oTable.Type == EnumTableType.FixedData)
+                        if (oTable.Type == EnumTableType.Excel)
                         {
                             bool bEnabled = false;
 
