@@ -144,7 +144,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						bool bOk = false;
 
 						// Function, Counter and input-mode Sequence/DateTime are allowed from any
-						// position. Plain Input, start-timing Copy, non-input Sequence/DateTime
+						// position. Plain Input, before-timing Copy, non-input Sequence/DateTime
 						// and Lap System items are allowed only before the self position.
 						switch (oVariableItem.Type)
 						{
@@ -160,10 +160,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								break;
 
 							case EnumVariableType.Copy:
-								// A Copy source must have Start timing and come before the self
+								// A Copy source must have Before timing and come before the self
 								// position. Copies of other timings never qualify as a "before"
 								// source.
-								if (oVariableItem.CopySettings.Timing == EnumCopyTiming.Start && !bPrevious)
+								if (oVariableItem.CopySettings.Timing == EnumCopyTiming.Before && !bPrevious)
 								{
 									bOk = true;
 								}
@@ -550,7 +550,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								break;
 
 							case EnumVariableType.Copy:
-								if (oVariableItem.CopySettings.Timing == EnumCopyTiming.Start)
+								if (oVariableItem.CopySettings.Timing == EnumCopyTiming.Before)
 								{
 									bOk = true;
 								}
@@ -612,7 +612,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									break;
 
 								case EnumVariableType.Copy:
-									if (oVariableItem.CopySettings.Timing == EnumCopyTiming.Start)
+									if (oVariableItem.CopySettings.Timing == EnumCopyTiming.Before)
 									{
 										bOk = true;
 									}
@@ -726,7 +726,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									break;
 
 								case EnumVariableType.Copy:
-									if (oVariableItem.CopySettings.Timing == EnumCopyTiming.Start)
+									if (oVariableItem.CopySettings.Timing == EnumCopyTiming.Before)
 									{
 										bOk = true;
 									}
@@ -780,7 +780,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									break;
 
 								case EnumVariableType.Copy:
-									if (oVariableItem.CopySettings.Timing == EnumCopyTiming.Start)
+									if (oVariableItem.CopySettings.Timing == EnumCopyTiming.Before)
 									{
 										bOk = true;
 									}

@@ -230,7 +230,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             vi.Name = sName;
                         }
                         vi.Length = 2;
-                        vi.SequenceSettings.SequenceType = EnumSequenceType.UpCount;
+                        vi.SequenceSettings.SequenceType = EnumSequenceType.Layout;
                         break;
                     case EnumVariableAddType.Text_DateTime:
                         vi = new VariableItem(EnumVariableType.DateTime);

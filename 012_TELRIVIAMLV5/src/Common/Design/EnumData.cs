@@ -1464,7 +1464,6 @@ namespace TELRIVIA.MLV5.Common.Design
         [DisplayString(ResourceKey = "EnumCoditionDataType.Tax")]
         Tax = 1,
         // Named by MLDesign (014)
-        ValueCompare,
         BleDeviceAddress,
     }
     #endregion 条件印刷設計 EnumCoditionDataType

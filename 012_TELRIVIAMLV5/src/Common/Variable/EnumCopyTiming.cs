@@ -20,7 +20,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         Record,
         Once,
         // Named by MLDesign (014)
-        Start,
         ByTime,
     }
     #endregion

@@ -33,9 +33,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         IsNotJudged,
         EveryJudgment,
         Logic,
-        // Named by MLDesign (014)
-        Random,
-        Number,
     };
 
     #endregion

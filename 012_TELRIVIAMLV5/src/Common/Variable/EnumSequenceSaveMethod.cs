@@ -22,10 +22,7 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// 条件アイテム
         /// </summary>
         [DisplayString(ResourceKey = "EnumSequenceSaveMethod.CondtionItem")]
-        CondtionItem = 2,
-        // Named by MLDesign (014)
-        SaveAfterReuse,
-        Save,
+        CondtionItem = 2
     };
     #endregion
     #endregion

@@ -35,6 +35,5 @@ namespace TELRIVIA.MLV5.Common.Variable
         Number,
         Increments,
         CarryOver,
-        UpCount,
     }
 }

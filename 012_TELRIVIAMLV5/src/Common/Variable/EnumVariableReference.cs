@@ -27,7 +27,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         // Named by MLDesign (014)
         Input,
         TriggerSignal,
-        Internal,
         GlobalSystem,
         Text,
         ParentVariable,

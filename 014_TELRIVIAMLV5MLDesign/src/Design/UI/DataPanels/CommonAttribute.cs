@@ -1099,9 +1099,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         private bool CheckError(PrintConditionSettings oPrintConditionSettings)
         {
             // 値判定の場合は、すでに存在しているか確認
-            if (oPrintConditionSettings.ConditionDataType == EnumCoditionDataType.ValueCompare)
+            if (oPrintConditionSettings.ConditionDataType == EnumCoditionDataType.Variable)
             {
-                if (oPrintConditionSettings.VariableReference == EnumVariableReference.Internal)
+                if (oPrintConditionSettings.VariableReference == EnumVariableReference.Local)
                 {
                     VariableItem oVariableItem;
                     if (!MLDesign.Manager.Variable.GetVariable(oPrintConditionSettings.VariableNumber, out oVariableItem))

@@ -458,9 +458,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 this.bteVariable.Text = string.Empty;
             }
 
-            // Expression conditions need a Buffer variable. Any other type, or no variable at all,
-            // disables both expression choices.
-            if ((oVariableItem != null) && (oVariableItem.Type == EnumVariableType.Buffer))
+            // Expression conditions need a Condition variable (printing reads its True/False). Any
+            // other type, or no variable at all, disables both expression choices.
+            if ((oVariableItem != null) && (oVariableItem.Type == EnumVariableType.Condition))
             {
                 LibUI.SetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionTrue, true);
                 LibUI.SetIsEnabledItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionFalse, true);

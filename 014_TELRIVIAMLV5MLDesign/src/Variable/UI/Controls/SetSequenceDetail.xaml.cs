@@ -237,9 +237,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                     if (TELRIVIA.MLV5.MLDesign.Manager.App.IsCompactEdition || TELRIVIA.MLV5.MLDesign.Manager.App.IsBasicMode) // [Compact Edition][エンハンス][rev.582]
                     {
                         // Compact and basic editions can choose only the plain increment, so the
-                        // random, number and link items stay listed but cannot be selected.
-                        LibUI.SetIsEnabledItemSource(IncrementsConditionItems, EnumIncrementsCondition.Random, false);
-                        LibUI.SetIsEnabledItemSource(IncrementsConditionItems, EnumIncrementsCondition.Number, false);
+                        // operation, item and link items stay listed but cannot be selected.
+                        LibUI.SetIsEnabledItemSource(IncrementsConditionItems, EnumIncrementsCondition.Operation, false);
+                        LibUI.SetIsEnabledItemSource(IncrementsConditionItems, EnumIncrementsCondition.Item, false);
                         LibUI.SetIsEnabledItemSource(IncrementsConditionItems, EnumIncrementsCondition.Link, false);
                     }
 
@@ -257,19 +257,19 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                     // hidden outright instead of only greyed out.
                     if (!m_bIsJudgeValueSetting)
                     {
-                        LibUI.SetVisibilityItemSource(SaveMethodItems, EnumSequenceSaveMethod.SaveAfterReuse, System.Windows.Visibility.Collapsed);
+                        LibUI.SetVisibilityItemSource(SaveMethodItems, EnumSequenceSaveMethod.CondtionItem, System.Windows.Visibility.Collapsed);
                     }
 
                     // 増分条件がランダムまたは変数連動時の場合は、上書き + 再利用を使用不可にする。
-                    if (MyData.IncrementsCondition == EnumIncrementsCondition.Random || MyData.IncrementsCondition == EnumIncrementsCondition.Link)
+                    if (MyData.IncrementsCondition == EnumIncrementsCondition.Operation || MyData.IncrementsCondition == EnumIncrementsCondition.Link)
                     {
-                        LibUI.SetIsEnabledItemSource(SaveMethodItems, EnumSequenceSaveMethod.SaveAfterReuse, false);
+                        LibUI.SetIsEnabledItemSource(SaveMethodItems, EnumSequenceSaveMethod.CondtionItem, false);
                     }
 
                     if (TELRIVIA.MLV5.MLDesign.Manager.App.IsCompactEdition) // [Compact Edition]判定値設定では;上書きは選択させない。
                     {
-                        LibUI.SetIsEnabledItemSource(SaveMethodItems, EnumSequenceSaveMethod.Save, false);
-                        LibUI.SetIsEnabledItemSource(SaveMethodItems, EnumSequenceSaveMethod.SaveAfterReuse, false);
+                        LibUI.SetIsEnabledItemSource(SaveMethodItems, EnumSequenceSaveMethod.SingleItem, false);
+                        LibUI.SetIsEnabledItemSource(SaveMethodItems, EnumSequenceSaveMethod.CondtionItem, false);
                     }
 
                     InitialValueTimingItems = DisplayStringAttributeVariable.CreateComboBoxEditItemsForEnum(typeof(EnumSequenceInitialValueTiming));
@@ -377,13 +377,13 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 // 増分条件がランダムまたは変数連動の場合は、
                 // 保存方法の上書き + 再利用を使用不可にする。
                 if (TELRIVIA.MLV5.MLDesign.Manager.App.IsCompactEdition// [Compact Edition]
-                    || (EnumIncrementsCondition)this.cmbIncrementsCondition.SelectedValue == EnumIncrementsCondition.Random
+                    || (EnumIncrementsCondition)this.cmbIncrementsCondition.SelectedValue == EnumIncrementsCondition.Operation
                     || (EnumIncrementsCondition)this.cmbIncrementsCondition.SelectedValue == EnumIncrementsCondition.Link)
                 {
-                    LibUI.SetIsEnabledItemSource(this.SaveMethodItems, EnumSequenceSaveMethod.SaveAfterReuse, false);
+                    LibUI.SetIsEnabledItemSource(this.SaveMethodItems, EnumSequenceSaveMethod.CondtionItem, false);
 
                     // ランダムまたは変数連動への変更時に選択している保存方法が上書き + 再利用になっていた場合は保存方法に「保存しない」を設定する。
-                    if (this.MyData.SaveMethod == EnumSequenceSaveMethod.SaveAfterReuse)
+                    if (this.MyData.SaveMethod == EnumSequenceSaveMethod.CondtionItem)
                     {
                         // A save method that has just been disabled is reset to no saving, so the
                         // data never keeps an option that cannot be chosen.
@@ -394,7 +394,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 {
                     // Any other condition re-enables reuse, but it stays disabled when the compact
                     // edition test above is true.
-                    LibUI.SetIsEnabledItemSource(this.SaveMethodItems, EnumSequenceSaveMethod.SaveAfterReuse, true);
+                    LibUI.SetIsEnabledItemSource(this.SaveMethodItems, EnumSequenceSaveMethod.CondtionItem, true);
                 }
             }
         }

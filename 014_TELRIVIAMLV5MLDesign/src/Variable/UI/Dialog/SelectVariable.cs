@@ -339,7 +339,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 				}
 				else if ( this.cmbItemSymbol.Equals(oClass) )
 				{
-					eType = EnumVariableType.SubString;
+					eType = EnumVariableType.Symbol;
 				}
 				else if ( this.cmbItemSystem.Equals(oClass) )
 				{
