@@ -9,8 +9,8 @@ namespace DevExpress.Xpf.Editors.Settings
     /// <summary>Settings of an editor shown in a grid cell or a bar.</summary>
     public abstract class BaseEditSettings : FrameworkContentElement
     {
-        /// <summary>Makes an editor with these settings.</summary>
-        public abstract BaseEdit CreateEditor();
+        /// <summary>Makes the editor these settings describe, set up from them; a grid cell or a bar item binds its EditValue to its value.</summary>
+        public virtual BaseEdit CreateEditor() { return new TextEdit(); }
     }
 
     public class TextEditSettings : BaseEditSettings
@@ -46,6 +46,7 @@ namespace DevExpress.Xpf.Editors.Settings
         {
             Apply(editor);
             editor.AllowDefaultButton = AllowDefaultButton;
+            foreach (ButtonInfo button in Buttons) editor.Buttons.Add(button);
             return editor;
         }
     }

@@ -1,7 +1,8 @@
 // Stand-in for the DevExpress WPF library v21.2 (not the real one): the editors of
 // DevExpress.Xpf.Editors and DevExpress.Xpf.Editors.Validation, as far as the suite uses them.
-// Each editor is a plain WPF control (nothing is drawn beyond what Control draws): it holds its
-// edit value, text and selection, raises the events when they change, and validates on request.
+// Each editor holds its edit value, text and selection, raises the events when they change, and
+// validates on request; Themes/Editors.xaml draws it with plain WPF controls (a TextBox, CheckBox,
+// ListBox, PasswordBox, ProgressBar, Slider, Popup ...) bound to those values.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,6 +14,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Markup;
@@ -50,7 +52,7 @@ namespace DevExpress.Xpf.Editors.EditStrategy
 namespace DevExpress.Xpf.Editors
 {
     public enum EditMode { Standalone, InplaceActive }
-    public enum MaskType { None, Simple, DateTime }
+    public enum MaskType { None, Simple, Regular, DateTime }
     public enum PopupCloseMode { Normal, Cancel }
     public enum ValidationMode { Default, RaiseException }
     public enum UndoRedoMode { Default, Undo }
@@ -287,6 +289,14 @@ namespace DevExpress.Xpf.Editors
         {
         }
 
+        /// <summary>Focus given to the editor goes on to the control of its template that edits the value.</summary>
+        protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)
+        {
+            base.OnGotKeyboardFocus(e);
+            FrameworkElement core = EditCore;
+            if (e.NewFocus == this && core != null && core.Focusable && core.IsEnabled) core.Focus();
+        }
+
         /// <summary>Raises Validate for the edit value and keeps the outcome in HasValidationError and ValidationError.</summary>
         public bool DoValidate()
         {
@@ -348,6 +358,11 @@ namespace DevExpress.Xpf.Editors
     /// <summary>A one- or many-line text editor with caret, selection, mask settings and a one-step undo: the text shows the edit value and typing into it sets the edit value.</summary>
     public class TextEdit : BaseEdit
     {
+        static TextEdit()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(TextEdit), new FrameworkPropertyMetadata(typeof(TextEdit)));
+        }
+
         public static readonly DependencyProperty AcceptsReturnProperty = Dp.Register<TextEdit, bool>("AcceptsReturn");
         public static readonly DependencyProperty AcceptsTabProperty = Dp.Register<TextEdit, bool>("AcceptsTab");
         public static readonly DependencyProperty TextWrappingProperty = Dp.Register<TextEdit, TextWrapping>("TextWrapping", TextWrapping.NoWrap);
@@ -377,6 +392,7 @@ namespace DevExpress.Xpf.Editors
         public static readonly DependencyProperty MaxLengthProperty = Dp.Register<TextEdit, int>("MaxLength");
 
         private bool showingDisplayText;
+        private bool typing;
 
         public string Text { get { return (string)GetValue(TextProperty); } set { SetValue(TextProperty, value); } }
         public int MaxLength { get { return (int)GetValue(MaxLengthProperty); } set { SetValue(MaxLengthProperty, value); } }
@@ -390,20 +406,20 @@ namespace DevExpress.Xpf.Editors
 
         public int CaretIndex
         {
-            get { return Math.Min(selectionStart + selectionLength, TextLength); }
+            get { return Box != null ? Box.CaretIndex : Math.Min(selectionStart + selectionLength, TextLength); }
             set { Select(value, 0); }
         }
 
         public int SelectionStart
         {
-            get { return Math.Min(selectionStart, TextLength); }
-            set { Select(value, selectionLength); }
+            get { return Box != null ? Box.SelectionStart : Math.Min(selectionStart, TextLength); }
+            set { Select(value, SelectionLength); }
         }
 
         public int SelectionLength
         {
-            get { return Math.Max(0, Math.Min(selectionLength, TextLength - SelectionStart)); }
-            set { Select(selectionStart, value); }
+            get { return Box != null ? Box.SelectionLength : Math.Max(0, Math.Min(selectionLength, TextLength - SelectionStart)); }
+            set { Select(SelectionStart, value); }
         }
 
         public string SelectedText
@@ -421,10 +437,21 @@ namespace DevExpress.Xpf.Editors
 
         private int TextLength { get { return (Text ?? string.Empty).Length; } }
 
+        /// <summary>The text box of the template, which holds the caret and selection while it is there.</summary>
+        private TextBox Box { get { return EditCore as TextBox; } }
+
+        /// <summary>The text box of the template shows and edits Text (bound here, so text the code writes into it directly reaches Text too).</summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            Box?.SetBinding(TextBox.TextProperty, new Binding("Text") { Source = this, Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+        }
+
         public void Select(int start, int length)
         {
             selectionStart = Math.Max(0, Math.Min(start, TextLength));
             selectionLength = Math.Max(0, Math.Min(length, TextLength - selectionStart));
+            Box?.Select(selectionStart, selectionLength);
         }
 
         public override void SelectAll() { Select(0, TextLength); }
@@ -469,23 +496,40 @@ namespace DevExpress.Xpf.Editors
             finally { showingDisplayText = false; }
         }
 
+        /// <summary>Shows the display text, except while the user types (the typed text stays until the editor loses focus).</summary>
         internal override void OnDisplayTextChanged()
         {
-            ShowDisplayText();
+            if (!typing) ShowDisplayText();
         }
 
-        /// <summary>Typed text becomes the edit value, in the editor's own way.</summary>
+        /// <summary>Typed text becomes the edit value, in the editor's own way; a value refused or changed on its way in is shown at once.</summary>
         protected virtual void OnTextChanged(string oldText, string newText)
         {
             if (showingDisplayText) return;
-            EditValue = ParseEditValue(newText);
+            object value = ParseEditValue(newText);
+            typing = true;
+            try { EditValue = value; }
+            finally { typing = false; }
+            if (!Equals(EditValue, value)) ShowDisplayText();
             if (ValidateOnTextInput && CausesValidation) DoValidate();
         }
 
-        /// <summary>The edit value for a typed text (the text itself for a plain text editor).</summary>
+        /// <summary>The edit value for a typed text: the text itself for a plain text editor, a date under a DateTime mask.</summary>
         internal virtual object ParseEditValue(string text)
         {
+            DateTime date;
+            if (MaskType == MaskType.DateTime && DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out date))
+                return date;
             return text;
+        }
+
+        /// <summary>A date under a DateTime mask used as display format is shown in the mask's format.</summary>
+        protected internal override string GetDisplayText(object value)
+        {
+            if (MaskType == MaskType.DateTime && MaskUseAsDisplayFormat && !string.IsNullOrEmpty(Mask)
+                && string.IsNullOrEmpty(DisplayFormatString) && DisplayTextConverter == null && value is DateTime)
+                return ((DateTime)value).ToString(Mask, CultureInfo.CurrentCulture);
+            return base.GetDisplayText(value);
         }
 
         protected override void OnLostKeyboardFocus(KeyboardFocusChangedEventArgs e)
@@ -502,13 +546,41 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
-    /// <summary>A password editor; Password and Text are the same string.</summary>
+    /// <summary>A password editor; Password and Text are the same string, typed into the PasswordBox of its template.</summary>
     public class PasswordBoxEdit : TextEdit
     {
         public static readonly DependencyProperty PasswordProperty = Dp.Register<PasswordBoxEdit, string>("Password", string.Empty,
-            (d, e) => ((PasswordBoxEdit)d).Text = (string)e.NewValue, true);
+            (d, e) => ((PasswordBoxEdit)d).OnPasswordChanged((string)e.NewValue), true);
+
+        static PasswordBoxEdit()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(PasswordBoxEdit), new FrameworkPropertyMetadata(typeof(PasswordBoxEdit)));
+        }
 
         public string Password { get { return (string)GetValue(PasswordProperty); } set { SetValue(PasswordProperty, value); } }
+
+        private PasswordBox Box { get { return EditCore as PasswordBox; } }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            PasswordBox box = Box;
+            if (box == null) return;
+            box.Password = Password ?? string.Empty;
+            box.PasswordChanged += (s, e) => Password = ((PasswordBox)s).Password;
+        }
+
+        public override void SelectAll()
+        {
+            Box?.SelectAll();
+        }
+
+        private void OnPasswordChanged(string password)
+        {
+            Text = password;
+            PasswordBox box = Box;
+            if (box != null && box.Password != (password ?? string.Empty)) box.Password = password ?? string.Empty;
+        }
 
         protected override void OnTextChanged(string oldText, string newText)
         {
@@ -517,7 +589,7 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
-    /// <summary>A button of a <see cref="ButtonEdit"/> (not drawn, so never pressed).</summary>
+    /// <summary>A button of a <see cref="ButtonEdit"/>, drawn beside its text (GlyphKind as its caption); pressing it runs Command and raises Click.</summary>
     public class ButtonInfo : FrameworkContentElement
     {
         public static readonly RoutedEvent ClickEvent = EventManager.RegisterRoutedEvent(
@@ -538,6 +610,11 @@ namespace DevExpress.Xpf.Editors
     /// <summary>A text editor with buttons; the default button raises DefaultButtonClick.</summary>
     public class ButtonEdit : TextEdit
     {
+        static ButtonEdit()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ButtonEdit), new FrameworkPropertyMetadata(typeof(ButtonEdit)));
+        }
+
         public static readonly DependencyProperty AllowDefaultButtonProperty = Dp.Register<ButtonEdit, bool>("AllowDefaultButton", true);
         public static readonly DependencyProperty IsTextEditableProperty = Dp.Register<ButtonEdit, bool?>("IsTextEditable", true);
         public static readonly RoutedEvent DefaultButtonClickEvent = EventManager.RegisterRoutedEvent(
@@ -550,6 +627,8 @@ namespace DevExpress.Xpf.Editors
         public ButtonEdit()
         {
             Buttons = new ButtonInfoCollection();
+            AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(OnTemplateButtonClick));
+            AddHandler(MouseLeftButtonUpEvent, new MouseButtonEventHandler((s, e) => RaiseEvent(new RoutedEventArgs(ClickEvent, this))), true);
         }
 
         public ButtonInfoCollection Buttons { get; }
@@ -575,16 +654,32 @@ namespace DevExpress.Xpf.Editors
             if (AllowDefaultButton) RaiseEvent(new RoutedEventArgs(DefaultButtonClickEvent, this));
         }
 
-        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+        /// <summary>A button of the template was pressed: one of Buttons raises its Click, the others are the template's parts.</summary>
+        private void OnTemplateButtonClick(object sender, RoutedEventArgs e)
         {
-            base.OnMouseLeftButtonUp(e);
-            RaiseEvent(new RoutedEventArgs(ClickEvent, this));
+            var button = e.OriginalSource as FrameworkElement;
+            var info = button?.DataContext as ButtonInfo;
+            if (info != null && Buttons.Contains(info))
+                info.RaiseEvent(new RoutedEventArgs(ButtonInfo.ClickEvent, info));
+            else if (button != null && button.TemplatedParent == this)
+                OnPartClick(button.Name, e);
+        }
+
+        /// <summary>A named button of the template was pressed (PART_DefaultButton is the default button).</summary>
+        internal virtual void OnPartClick(string partName, RoutedEventArgs e)
+        {
+            if (partName == "PART_DefaultButton") OnDefaultButtonClick(this, e);
         }
     }
 
     /// <summary>A button editor with a popup that opens and closes, raising the popup events.</summary>
     public class PopupBaseEdit : ButtonEdit
     {
+        static PopupBaseEdit()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(PopupBaseEdit), new FrameworkPropertyMetadata(typeof(PopupBaseEdit)));
+        }
+
         public static readonly DependencyProperty IsPopupOpenProperty = Dp.Register<PopupBaseEdit, bool>("IsPopupOpen", false,
             (d, e) => ((PopupBaseEdit)d).OnIsPopupOpenChanged((bool)e.NewValue), true, (d, v) => ((PopupBaseEdit)d).CoerceIsPopupOpen((bool)v));
         public static readonly DependencyProperty FocusPopupOnOpenProperty = Dp.Register<PopupBaseEdit, bool>("FocusPopupOnOpen");
@@ -596,6 +691,7 @@ namespace DevExpress.Xpf.Editors
             "PopupClosed", RoutingStrategy.Direct, typeof(ClosePopupEventHandler), typeof(PopupBaseEdit));
 
         private PopupCloseMode closeMode;
+        private bool fillingPopupList;
 
         public bool IsPopupOpen { get { return (bool)GetValue(IsPopupOpenProperty); } set { SetValue(IsPopupOpenProperty, value); } }
         public bool FocusPopupOnOpen { get { return (bool)GetValue(FocusPopupOnOpenProperty); } set { SetValue(FocusPopupOnOpenProperty, value); } }
@@ -640,14 +736,70 @@ namespace DevExpress.Xpf.Editors
         {
             if (open)
             {
+                FillPopupList();
                 OnPopupOpened();
                 RaiseEvent(new RoutedEventArgs(PopupOpenedEvent, this));
             }
             else
             {
+                if (closeMode == PopupCloseMode.Normal && PopupList != null) ApplyPopupListSelection(PopupList);
                 RaiseEvent(new ClosePopupEventArgs(PopupClosedEvent, closeMode));
                 closeMode = PopupCloseMode.Normal;
             }
+        }
+
+        /// <summary>The list in the popup of the template (PART_PopupList), if it has one.</summary>
+        internal ListBox PopupList { get { return GetTemplateChild("PART_PopupList") as ListBox; } }
+
+        /// <summary>A popup closed from outside (a click elsewhere) is cancelled; an item picked in its list closes it normally.</summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            var popup = GetTemplateChild("PART_Popup") as Popup;
+            if (popup != null) popup.Closed += (s, e) => { if (IsPopupOpen) CancelPopup(); };
+            ListBox list = PopupList;
+            if (list != null) list.SelectionChanged += (s, e) => { if (!fillingPopupList && IsPopupOpen && e.OriginalSource == s) ClosePopup(); };
+        }
+
+        /// <summary>Moves the selection of the popup list by <paramref name="step"/> items, without closing the popup.</summary>
+        internal void MovePopupListSelection(int step)
+        {
+            ListBox list = PopupList;
+            if (list == null || list.Items.Count == 0) return;
+            fillingPopupList = true;
+            try
+            {
+                list.SelectedIndex = Math.Max(0, Math.Min(list.Items.Count - 1, list.SelectedIndex + step));
+                list.ScrollIntoView(list.SelectedItem);
+            }
+            finally { fillingPopupList = false; }
+        }
+
+        private void FillPopupList()
+        {
+            ListBox list = PopupList;
+            if (list == null) return;
+            fillingPopupList = true;
+            try
+            {
+                int selectedIndex;
+                list.ItemsSource = CreatePopupListItems(out selectedIndex);
+                list.SelectedIndex = selectedIndex;
+                if (list.SelectedItem != null) list.ScrollIntoView(list.SelectedItem);
+            }
+            finally { fillingPopupList = false; }
+        }
+
+        /// <summary>The items the popup list shows (each ListBoxItem made anew) and the index of the current value's.</summary>
+        internal virtual IList<ListBoxItem> CreatePopupListItems(out int selectedIndex)
+        {
+            selectedIndex = -1;
+            return new List<ListBoxItem>();
+        }
+
+        /// <summary>Takes the item selected in the popup list as the editor's value (when the popup closes normally).</summary>
+        internal virtual void ApplyPopupListSelection(ListBox list)
+        {
         }
 
         protected virtual void OnPopupOpened()
@@ -655,12 +807,64 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
-    /// <summary>A popup editor that picks a colour.</summary>
+    /// <summary>A popup editor that picks a colour (a Color edit value) from a list of colours, or takes a typed colour name or #RRGGBB.</summary>
     public class PopupColorEdit : PopupBaseEdit
     {
+        private static readonly string[] ColorNames =
+        {
+            "Black", "Gray", "Silver", "White", "Maroon", "Red", "Olive", "Yellow",
+            "Green", "Lime", "Teal", "Aqua", "Navy", "Blue", "Purple", "Fuchsia",
+        };
+
+        static PopupColorEdit()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(PopupColorEdit), new FrameworkPropertyMetadata(typeof(PopupColorEdit)));
+        }
+
         protected override EditStrategyBase CreateEditStrategy()
         {
             return new PopupColorEditStrategy(this);
+        }
+
+        internal override IList<ListBoxItem> CreatePopupListItems(out int selectedIndex)
+        {
+            var items = new List<ListBoxItem>();
+            selectedIndex = -1;
+            foreach (string name in ColorNames)
+            {
+                var color = (Color)ColorConverter.ConvertFromString(name);
+                if (Equals(EditValue, color)) selectedIndex = items.Count;
+                var swatch = new Border { Width = 16, Height = 12, Margin = new Thickness(0, 0, 4, 0), BorderThickness = new Thickness(1),
+                    BorderBrush = SystemColors.ControlDarkBrush, Background = new SolidColorBrush(color) };
+                var content = new StackPanel { Orientation = Orientation.Horizontal };
+                content.Children.Add(swatch);
+                content.Children.Add(new TextBlock { Text = name });
+                items.Add(new ListBoxItem { Content = content, Tag = color, Focusable = false });
+            }
+            return items;
+        }
+
+        internal override void ApplyPopupListSelection(ListBox list)
+        {
+            var item = list.SelectedItem as ListBoxItem;
+            if (item != null) EditValue = item.Tag;
+        }
+
+        /// <summary>A colour of the list is shown by its name, others as #AARRGGBB.</summary>
+        protected internal override string GetDisplayText(object value)
+        {
+            if (DisplayTextConverter == null && value is Color)
+            {
+                string name = ColorNames.FirstOrDefault(n => Equals(ColorConverter.ConvertFromString(n), value));
+                if (name != null) return name;
+            }
+            return base.GetDisplayText(value);
+        }
+
+        internal override object ParseEditValue(string text)
+        {
+            try { return ColorConverter.ConvertFromString(text); }
+            catch (FormatException) { return text; }
         }
     }
 
@@ -711,6 +915,11 @@ namespace DevExpress.Xpf.Editors
             "Spin", RoutingStrategy.Direct, typeof(SpinEventHandler), typeof(ComboBoxEdit));
 
         private bool syncing;
+
+        static ComboBoxEdit()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ComboBoxEdit), new FrameworkPropertyMetadata(typeof(ComboBoxEdit)));
+        }
 
         public ComboBoxEdit()
         {
@@ -841,6 +1050,55 @@ namespace DevExpress.Xpf.Editors
             return text;
         }
 
+        /// <summary>The popup lists the items by their display text (DisplayMember), the selected one selected.</summary>
+        internal override IList<ListBoxItem> CreatePopupListItems(out int selectedIndex)
+        {
+            selectedIndex = SelectedIndex;
+            return ActualItems.Select(item => new ListBoxItem
+            {
+                Content = Convert.ToString(MemberValue(item, DisplayMember), CultureInfo.CurrentCulture),
+                Focusable = false,
+            }).ToList();
+        }
+
+        internal override void ApplyPopupListSelection(ListBox list)
+        {
+            if (list.SelectedIndex >= 0) SelectedIndex = list.SelectedIndex;
+        }
+
+        /// <summary>F4 or Alt+Down opens and closes the popup; Up and Down pick the item before or after (raising Spin while the popup is closed); Enter and Escape close the popup.</summary>
+        protected override void OnPreviewKeyDown(KeyEventArgs e)
+        {
+            base.OnPreviewKeyDown(e);
+            if (e.Handled || IsReadOnly) return;
+            Key key = e.Key == Key.System ? e.SystemKey : e.Key;
+            if (key == Key.F4 || (key == Key.Down && Keyboard.Modifiers == ModifierKeys.Alt)) IsPopupOpen = !IsPopupOpen;
+            else if ((key == Key.Up || key == Key.Down) && IsPopupOpen) MovePopupListSelection(key == Key.Up ? -1 : 1);
+            else if (key == Key.Up || key == Key.Down) Step(key == Key.Up);
+            else if (key == Key.Escape && IsPopupOpen) CancelPopup();
+            else if (key == Key.Enter && IsPopupOpen) { ClosePopup(); return; }
+            else return;
+            e.Handled = true;
+        }
+
+        private void Step(bool up)
+        {
+            int index = SelectedIndex + (up ? -1 : 1);
+            if (index < 0 || index >= ActualItems.Count) return;
+            RaiseEvent(new SpinEventArgs(SpinEvent, up));
+            SelectedIndex = index;
+        }
+
+        /// <summary>A click on the text of an editor whose text is not editable opens the popup.</summary>
+        protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnPreviewMouseLeftButtonDown(e);
+            FrameworkElement core = EditCore;
+            var source = e.OriginalSource as DependencyObject;
+            if (IsTextEditable == false && !IsReadOnly && !IsPopupOpen && core != null && (source == core || (source is Visual && core.IsAncestorOf(source))))
+                ShowPopup();
+        }
+
         /// <summary>The value of member <paramref name="path"/> of <paramref name="item"/> (the content of a ComboBoxEditItem, or the item itself without a path).</summary>
         internal static object MemberValue(object item, string path)
         {
@@ -892,9 +1150,48 @@ namespace DevExpress.Xpf.Editors
 
         public event SpinEventHandler Spin { add { AddHandler(SpinEvent, value); } remove { RemoveHandler(SpinEvent, value); } }
 
+        static SpinEdit()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(SpinEdit), new FrameworkPropertyMetadata(typeof(SpinEdit)));
+        }
+
         protected override EditStrategyBase CreateEditStrategy()
         {
             return new SpinEditStrategy(this);
+        }
+
+        internal override void OnPartClick(string partName, RoutedEventArgs e)
+        {
+            if (partName == "PART_SpinUp" || partName == "PART_SpinDown") DoSpin(partName == "PART_SpinUp");
+            else base.OnPartClick(partName, e);
+        }
+
+        /// <summary>Up and Down spin the value.</summary>
+        protected override void OnPreviewKeyDown(KeyEventArgs e)
+        {
+            base.OnPreviewKeyDown(e);
+            if (e.Handled || (e.Key != Key.Up && e.Key != Key.Down)) return;
+            DoSpin(e.Key == Key.Up);
+            e.Handled = true;
+        }
+
+        /// <summary>Raises Spin, then runs SpinUpCommand/SpinDownCommand when set, else steps the value by Increment within MinValue and MaxValue.</summary>
+        private void DoSpin(bool up)
+        {
+            if (IsReadOnly) return;
+            var args = new SpinEventArgs(SpinEvent, up);
+            RaiseEvent(args);
+            if (args.Handled) return;
+            ICommand command = up ? SpinUpCommand : SpinDownCommand;
+            if (command != null)
+            {
+                if (command.CanExecute(null)) command.Execute(null);
+                return;
+            }
+            decimal value = (ToDecimal(EditValue) ?? Value) + (up ? Increment : -Increment);
+            if (MaxValue.HasValue) value = Math.Min(value, MaxValue.Value);
+            if (MinValue.HasValue) value = Math.Max(value, MinValue.Value);
+            EditValue = IsFloatValue ? value : decimal.Truncate(value);
         }
 
         protected virtual void OnMaxValueChanged(decimal? value)
@@ -935,12 +1232,12 @@ namespace DevExpress.Xpf.Editors
     {
     }
 
-    /// <summary>A list of items, of which one (or, with SelectionMode, several) are selected.</summary>
+    /// <summary>A list of items, of which one (or, with SelectionMode, several) are selected; its template's ListBox shows them.</summary>
     [ContentProperty("Items")]
     public class ListBoxEdit : BaseEdit
     {
         public static readonly DependencyProperty ItemsSourceProperty = Dp.Register<ListBoxEdit, IEnumerable>("ItemsSource", null,
-            (d, e) => ((ListBoxEdit)d).OnItemsSourceChanged(e.OldValue, e.NewValue));
+            (d, e) => ((ListBoxEdit)d).ItemsSourceChanged(e.OldValue, e.NewValue));
         public static readonly DependencyProperty SelectedItemProperty = Dp.Register<ListBoxEdit, object>("SelectedItem", null,
             (d, e) => ((ListBoxEdit)d).SelectedItemChanged(e.OldValue, e.NewValue), true);
         public static readonly DependencyProperty SelectedIndexProperty = Dp.Register<ListBoxEdit, int>("SelectedIndex", -1,
@@ -954,6 +1251,13 @@ namespace DevExpress.Xpf.Editors
 
         private readonly ObservableCollection<object> selectedItems = new ObservableCollection<object>();
         private bool syncing;
+        private bool fromList;
+        private ListBox list;
+
+        static ListBoxEdit()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ListBoxEdit), new FrameworkPropertyMetadata(typeof(ListBoxEdit)));
+        }
 
         public ListBoxEdit()
         {
@@ -976,15 +1280,62 @@ namespace DevExpress.Xpf.Editors
 
         private IList<object> ActualItems { get { return Items.InUse(ItemsSource); } }
 
-        /// <summary>Brings <paramref name="item"/> into view (the list draws nothing, so there is nothing to scroll).</summary>
+        /// <summary>Brings <paramref name="item"/> into view.</summary>
         public void ScrollIntoView(object item)
         {
+            list?.ScrollIntoView(item);
         }
 
         public void UnSelectAll()
         {
             SelectedItem = null;
             selectedItems.Clear();
+            list?.UnselectAll();
+        }
+
+        /// <summary>The template's ListBox (PART_Editor) shows the items; what the user selects in it is the selection.</summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            if (list != null) list.SelectionChanged -= ListSelectionChanged;
+            list = EditCore as ListBox;
+            if (list == null) return;
+            list.ItemsSource = ItemsSource ?? Items;
+            ShowSelection();
+            list.SelectionChanged += ListSelectionChanged;
+        }
+
+        private void ItemsSourceChanged(object oldValue, object itemsSource)
+        {
+            if (list != null) list.ItemsSource = ItemsSource ?? Items;
+            OnItemsSourceChanged(oldValue, itemsSource);
+        }
+
+        private void ListSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (syncing || e.OriginalSource != list) return;
+            fromList = true;
+            try
+            {
+                SelectedItem = list.SelectedItem;
+                selectedItems.Clear();
+                foreach (object item in list.SelectedItems) selectedItems.Add(item);
+            }
+            finally { fromList = false; }
+        }
+
+        /// <summary>Selects the selected item in the template's ListBox.</summary>
+        private void ShowSelection()
+        {
+            if (list == null || fromList) return;
+            bool wasSyncing = syncing;
+            syncing = true;
+            try
+            {
+                if (SelectionMode == SelectionMode.Single || SelectedItem == null) list.SelectedItem = SelectedItem;
+                else if (!list.SelectedItems.Contains(SelectedItem)) list.SelectedItems.Add(SelectedItem);
+            }
+            finally { syncing = wasSyncing; }
         }
 
         protected virtual void OnItemsSourceChanged(object oldValue, object itemsSource)
@@ -1011,6 +1362,7 @@ namespace DevExpress.Xpf.Editors
                 }
                 finally { syncing = false; }
             }
+            ShowSelection();
             OnSelectedItemChanged(oldValue, newValue);
         }
 
@@ -1027,9 +1379,14 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
-    /// <summary>A check box editor: IsChecked is the edit value; Checked and Unchecked are raised when it changes.</summary>
+    /// <summary>A check box editor: IsChecked is the edit value (the CheckBox of its template toggles it); Checked and Unchecked are raised when it changes.</summary>
     public class CheckEdit : BaseEdit
     {
+        static CheckEdit()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(CheckEdit), new FrameworkPropertyMetadata(typeof(CheckEdit)));
+        }
+
         public static readonly DependencyProperty IsCheckedProperty = Dp.Register<CheckEdit, bool?>("IsChecked", false,
             (d, e) => ((CheckEdit)d).OnIsCheckedChanged((bool?)e.NewValue), true);
         public static readonly RoutedEvent CheckedEvent = EventManager.RegisterRoutedEvent(
@@ -1057,12 +1414,6 @@ namespace DevExpress.Xpf.Editors
             IsChecked = newValue as bool?;
             base.OnEditValueChanged(oldValue, newValue);
         }
-
-        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
-        {
-            base.OnMouseLeftButtonUp(e);
-            if (!IsReadOnly) IsChecked = IsChecked != true;
-        }
     }
 
     /// <summary>How a <see cref="ProgressBarEdit"/> shows progress.</summary>
@@ -1080,23 +1431,34 @@ namespace DevExpress.Xpf.Editors
     {
     }
 
-    /// <summary>A range editor: a value between Minimum and Maximum.</summary>
+    /// <summary>A range editor: a value between Minimum and Maximum (a track bar, drawn as a Slider on the edit value).</summary>
     public class RangeBaseEdit : BaseEdit
     {
         public static readonly DependencyProperty MinimumProperty = Dp.Register<RangeBaseEdit, double>("Minimum");
         public static readonly DependencyProperty MaximumProperty = Dp.Register<RangeBaseEdit, double>("Maximum", 100d);
         public static readonly DependencyProperty ValueProperty = Dp.Register<RangeBaseEdit, double>("Value", 0d, null, true);
 
+        static RangeBaseEdit()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(RangeBaseEdit), new FrameworkPropertyMetadata(typeof(RangeBaseEdit)));
+        }
+
         public double Minimum { get { return (double)GetValue(MinimumProperty); } set { SetValue(MinimumProperty, value); } }
         public double Maximum { get { return (double)GetValue(MaximumProperty); } set { SetValue(MaximumProperty, value); } }
         public double Value { get { return (double)GetValue(ValueProperty); } set { SetValue(ValueProperty, value); } }
     }
 
-    /// <summary>A progress bar editor.</summary>
+    /// <summary>A progress bar editor (a ProgressBar showing the edit value; marquee style settings make it indeterminate).</summary>
     public class ProgressBarEdit : RangeBaseEdit
     {
-        public static readonly DependencyProperty StyleSettingsProperty = Dp.Register<ProgressBarEdit, BaseEditStyleSettings>("StyleSettings");
+        public static readonly DependencyProperty StyleSettingsProperty = Dp.Register<ProgressBarEdit, BaseEditStyleSettings>("StyleSettings", null,
+            (d, e) => { if (e.NewValue is ProgressBarMarqueeStyleSettings) ((ProgressBarEdit)d).IsIndeterminate = true; });
         public static readonly DependencyProperty IsIndeterminateProperty = Dp.Register<ProgressBarEdit, bool>("IsIndeterminate");
+
+        static ProgressBarEdit()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ProgressBarEdit), new FrameworkPropertyMetadata(typeof(ProgressBarEdit)));
+        }
 
         public BaseEditStyleSettings StyleSettings { get { return (BaseEditStyleSettings)GetValue(StyleSettingsProperty); } set { SetValue(StyleSettingsProperty, value); } }
         public bool IsIndeterminate { get { return (bool)GetValue(IsIndeterminateProperty); } set { SetValue(IsIndeterminateProperty, value); } }
@@ -1134,6 +1496,8 @@ namespace DevExpress.Xpf.Editors.DateNavigator.Controls
     {
         public DateNavigatorCalendarMonthCellViewModel(DateTime dateTime) { DateTime = dateTime; }
         public DateTime DateTime { get; }
+        /// <summary>Whether the day is the selected date (drawn highlighted).</summary>
+        public bool IsSelected { get; internal set; }
     }
 
     /// <summary>A cell (day) button of a date navigator.</summary>
@@ -1146,17 +1510,30 @@ namespace DevExpress.Xpf.Editors.DateNavigator
 {
     using DevExpress.Xpf.Editors.DateNavigator.Controls;
 
-    /// <summary>A calendar: the focused date and the selected dates; SelectedDatesChanged is raised when they change.</summary>
+    /// <summary>A calendar: the focused date and the selected dates; SelectedDatesChanged is raised when they change.
+    /// Its template shows the month of the focused date (PART_Days: the weekday names, then a DateNavigatorCellButton a day)
+    /// with buttons to the month before and after; clicking a day focuses and selects it.</summary>
     public class DateNavigator : Control
     {
-        public static readonly DependencyProperty FocusedDateProperty = Dp.Register<DateNavigator, DateTime>("FocusedDate", DateTime.Today, null, true);
+        public static readonly DependencyProperty FocusedDateProperty = Dp.Register<DateNavigator, DateTime>("FocusedDate", DateTime.Today,
+            (d, e) => ((DateNavigator)d).OnFocusedDateChanged((DateTime)e.OldValue, (DateTime)e.NewValue), true);
         public static readonly DependencyProperty CalendarViewProperty = Dp.Register<DateNavigator, DateNavigatorCalendarView>("CalendarView");
+
+        static DateNavigator()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(DateNavigator), new FrameworkPropertyMetadata(typeof(DateNavigator)));
+        }
 
         public DateNavigator()
         {
             var dates = new ObservableCollection<DateTime>();
-            dates.CollectionChanged += (s, e) => SelectedDatesChanged?.Invoke(this, EventArgs.Empty);
+            dates.CollectionChanged += (s, e) =>
+            {
+                ShowMonth();
+                SelectedDatesChanged?.Invoke(this, EventArgs.Empty);
+            };
             SelectedDates = dates;
+            AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(OnButtonClick));
         }
 
         public DateTime FocusedDate { get { return (DateTime)GetValue(FocusedDateProperty); } set { SetValue(FocusedDateProperty, value); } }
@@ -1164,5 +1541,45 @@ namespace DevExpress.Xpf.Editors.DateNavigator
         public IList<DateTime> SelectedDates { get; }
 
         public event EventHandler SelectedDatesChanged;
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            ShowMonth();
+        }
+
+        private void OnFocusedDateChanged(DateTime oldDate, DateTime newDate)
+        {
+            if (oldDate.Year != newDate.Year || oldDate.Month != newDate.Month) ShowMonth();
+        }
+
+        /// <summary>Fills PART_Days with the weekday names, blanks up to the first day, and a cell a day of the focused month.</summary>
+        private void ShowMonth()
+        {
+            var days = GetTemplateChild("PART_Days") as ItemsControl;
+            if (days == null) return;
+            DateTimeFormatInfo format = CultureInfo.CurrentCulture.DateTimeFormat;
+            var cells = new List<object>();
+            for (int i = 0; i < 7; i++) cells.Add(format.ShortestDayNames[((int)format.FirstDayOfWeek + i) % 7]);
+            var first = new DateTime(FocusedDate.Year, FocusedDate.Month, 1);
+            for (int i = ((int)first.DayOfWeek - (int)format.FirstDayOfWeek + 7) % 7; i > 0; i--) cells.Add(string.Empty);
+            for (DateTime day = first; day.Month == first.Month; day = day.AddDays(1))
+                cells.Add(new DateNavigatorCalendarMonthCellViewModel(day) { IsSelected = SelectedDates.Contains(day) });
+            days.ItemsSource = cells;
+        }
+
+        private void OnButtonClick(object sender, RoutedEventArgs e)
+        {
+            var button = e.OriginalSource as FrameworkElement;
+            if (button == null) return;
+            if (button.Name == "PART_PreviousMonth") FocusedDate = FocusedDate.AddMonths(-1);
+            else if (button.Name == "PART_NextMonth") FocusedDate = FocusedDate.AddMonths(1);
+            var cell = (button as DateNavigatorCellButton)?.Content as DateNavigatorCalendarMonthCellViewModel;
+            if (cell == null) return;
+            FocusedDate = cell.DateTime;
+            if (SelectedDates.Count == 0) SelectedDates.Add(cell.DateTime);
+            else if (SelectedDates[0] != cell.DateTime) SelectedDates[0] = cell.DateTime;
+            while (SelectedDates.Count > 1) SelectedDates.RemoveAt(1);
+        }
     }
 }
