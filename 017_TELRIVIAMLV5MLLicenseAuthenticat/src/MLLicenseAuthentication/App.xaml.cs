@@ -74,6 +74,9 @@ namespace MLLicenseAuthentication {
                     return;
                 }
 
+                // 稼働エディション（ライセンス認証プログラムは認証せず、インストールエディションとする。評価版の開始に使う）
+                Manager.App.AuthorizeLicense();
+
                 // ソフトウェアキーのライセンスサーバーとの通信
                 Manager.App.LicenseTransfer = new TELRIVIA.MLV5.Common.Transfer.LicenseTransfer();
 
