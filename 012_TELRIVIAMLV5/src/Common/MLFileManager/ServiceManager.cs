@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.ServiceProcess;
 
 namespace TELRIVIA.MLV5.Common.MLFileManager
@@ -55,6 +56,12 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
 
         public static bool IsStopped()
         {
+            // A service that is not installed yet (its registration batch has not run) counts as
+            // stopped.
+            if (!ServiceController.GetServices().Any(oService => oService.ServiceName == SERVICE_NAME))
+            {
+                return true;
+            }
             serviceController.Refresh();
             return serviceController.Status == ServiceControllerStatus.Stopped;
         }

@@ -528,7 +528,8 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI
                 try
                 {
                     // The service is stopped before its registration batch runs. The batch is
-                    // skipped if the service is still running after the stop.
+                    // skipped if the service is still running after the stop; a service not yet
+                    // installed counts as stopped, so the batch creates it.
                     if(!ServiceManager.IsStopped())
                     {
                         ServiceManager.Stop();
