@@ -16,7 +16,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
-using StaticConst = TELRIVIA.MLV5.Common.Transfer.StaticConst;
 
 namespace MLDesign
 {
@@ -199,12 +198,7 @@ namespace MLDesign
                 Manager.App.LicenseAuthenticationSettings = oLicenseSettings;
                 // Dereferences both settings objects. By this point each Load has succeeded,
                 // because the earlier checks return on any load error.
-                if (oLicenseSettings.License == LicenseAuthenticationType.Cloud
-                    && oServerSettings.ServerType == TELRIVIA.MLV5.Common.App.EnumServerType.None)
-                {
-                    Manager.App.SasClpManager = SasClpManager.GetInstance;
-                    Manager.App.SasClpManager.SoftwareName = StaticConst.SOFTWARENAME;
-                }
+                Manager.App.SetSasClpManager();
 
                 if (!Manager.App.CheckPasswordAuthentication())
                 {

@@ -134,7 +134,8 @@ namespace MLFileManager
                     return;
                 }
 
-                // ライセンス認証とエディション
+                // ライセンス認証とエディション(オンラインライセンスの認証はクラウドクライアントで行う)
+                Manager.App.SetSasClpManager();
                 if (Manager.App.AuthorizeLicenseAndErrorCheck() != EnumResult.OK)
                 {
                     Shutdown();

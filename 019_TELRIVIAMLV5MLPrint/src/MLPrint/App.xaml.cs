@@ -566,12 +566,7 @@ namespace MLPrint
                 #region CloudPrinter専用クライアントのマルチが設定されていれば、マネージャーを生成
                 // oServerConnentionSettings is non-null here because a server settings load error
                 // has already shut down.
-                if (oLicenseAuthenticationSettings.License == LicenseAuthenticationType.Online
-                    && oServerConnentionSettings.ServerType == EnumServerType.None)
-                {
-                    Manager.App.SasClpManager = SasClpManager.GetInstance;
-                    Manager.App.SasClpManager.SoftwareName = StaticConst.SOFTWARENAME;
-                }
+                Manager.App.SetSasClpManager();
                 #endregion
 
 

@@ -113,6 +113,8 @@ namespace MLSort
                     return;
                 }
                 Manager.App.LicenseAuthenticationSettings = oLicenseSettings;
+                // オンラインライセンスの認証に使うクラウドクライアント
+                Manager.App.SetSasClpManager();
 
                 // パスワード(/s で省く)、ライセンス、エディションの確認
                 if (!Manager.App.CheckPasswordAuthentication())

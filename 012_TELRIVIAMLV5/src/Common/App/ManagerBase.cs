@@ -2241,6 +2241,19 @@ namespace TELRIVIA.MLV5.Common.App
             }
         }
         /// <summary>
+        /// オンラインライセンス（SASサーバー）の場合、ライセンス認証に使うクラウドクライアントを生成する。
+        /// 起動時、設定を読み込んだ後、ライセンス認証の前に呼ぶ。
+        /// </summary>
+        public void SetSasClpManager()
+        {
+            if (LicenseAuthenticationSettings.License == LicenseAuthenticationType.Online
+                && ServerConnectionSettings.ServerType == EnumServerType.SAS)
+            {
+                SasClpManager = SasClpManager.GetInstance;
+                SasClpManager.SoftwareName = Transfer.StaticConst.SOFTWARENAME;
+            }
+        }
+        /// <summary>
         /// Thread-ID接頭文字の取得
         /// </summary>
         /// <returns></returns>

@@ -14,7 +14,6 @@ namespace TELRIVIA.MLV5.Common.App.Data
         /// <summary>トライアル</summary>
         Trial,
         // Named by MLDesign (014)
-        Cloud,
         Direct,
     }
 }
