@@ -160,8 +160,8 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                 rdoHASP.IsChecked = true;
             }
 
-            // This runs after the choices above, so hiding the trial option overrides them; with
-            // CanTrial always false, the first branch leaves no choice visible.
+            // This runs after the choices above, so hiding the trial option overrides them; where
+            // the trial is not offered, the first branch leaves no choice visible.
             if (!CanTrial())
             {
                 rdoTrial.Visibility = Visibility.Collapsed;
@@ -343,9 +343,10 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             else
             {
                 // Any choice other than HASP closes the dialog with DialogResult true without
-                // authenticating here.
+                // authenticating here; the trial, where it is offered, starts as a trial.
                 try
                 {
+                    StartTrial();
                     this.DialogResult = true;
 
                     this.Close();
@@ -789,9 +790,9 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
         /// </summary>
         private bool CanTrial()
         {
-            // Trial licences are never offered: every caller hides the trial choice and the HASP
-            // path hides the button for other methods.
-            return false;
+            // The monitoring tool's dialog (given a controller) never offers the trial; the dialog
+            // opened at start offers it by application type and edition.
+            return m_oController == null && CanStartTrial();
         }
 
         /// <summary>
