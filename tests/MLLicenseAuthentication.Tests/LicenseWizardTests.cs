@@ -1,10 +1,15 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization;
+using TELRIVIA.MLV5;
+using TELRIVIA.MLV5.Common.App;
+using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Authenticate;
 using TELRIVIA.MLV5.MLLicenseAuthentication.App;
 using TELRIVIA.MLV5.MLLicenseAuthentication.App.CLIArguments.Extensions;
 using Xunit;
+using WizardManager = TELRIVIA.MLV5.MLLicenseAuthentication.App.Manager;
 
 namespace MLLicenseAuthentication.Tests
 {
@@ -24,17 +29,49 @@ namespace MLLicenseAuthentication.Tests
 
         public void Dispose() => Directory.Delete(folder, true);
 
-        [Fact]
-        public void StartedEvaluationIsInForce()
+        /// <summary>
+        /// The wizard's manager as its start leaves it: initialised (the installed edition of CommonSettings, Plus, as
+        /// bin/CommonSettings.bin has no Edition) and authorised. Its constructor loads a WPF string dictionary, which
+        /// Mono cannot run, so the test takes the manager without it, with the fields the constructor sets.
+        /// </summary>
+        private static WizardManager StartedWizard()
         {
-            // As the evaluation page does for a PC with no licence file.
-            Assert.True(ActivateSoftwareKeys.ActivateEvaluation(new LicenseSettings(), true, Edition.Plus));
+            var wizard = (WizardManager)FormatterServices.GetUninitializedObject(typeof(WizardManager));
+            wizard.ApplicationType = EnumApplicationType.LicenseAuthentication;
+            wizard.CommonSettings = new CommonSettings();
+            wizard.SetOperateEdition(EnumOperateEdition.NotAllow);
+            wizard.AuthorizeLicense();
+            return wizard;
+        }
+
+        /// <summary>The check a program's start runs for a Trial licence (ManagerBase.AuthorizeLicense → AuthenticateEvaluation).</summary>
+        private static EnumOperateEdition StartUpCheck(out EnumLicenseAuthResult result)
+        {
+            return new SoftwareKeys(EnumApplicationType.MLDesign, EnumEdition.Plus, EnumOperateEdition.NotAllow).AuthenticateEvaluation(false, out result);
+        }
+
+        [Fact]
+        public void StartedEvaluationIsAcceptedAtStartUpUntilItsPeriodIsOver()
+        {
+            // As the evaluation page does for a PC with no licence file, with the edition the wizard's start set.
+            WizardManager wizard = StartedWizard();
+            Assert.True(ActivateSoftwareKeys.ActivateEvaluation(new LicenseSettings(), true, wizard.GetEdition(wizard.OperateEdition)));
 
             var license = LicenseSettings.Load(out _);
             Assert.False(license.IsFalsificated);
             Assert.True(license.IsEvaluationLicense);
             Assert.Equal(Edition.Plus, license.EvaluationHistory.Edition);
             Assert.Equal(DateTime.Today.AddDays(EvaluationHistory.EVALUATION_PERIOD_DAYS), license.EvaluationHistory.EndDate);
+
+            Assert.Equal(EnumOperateEdition.Plus, StartUpCheck(out EnumLicenseAuthResult result));
+            Assert.Equal(EnumLicenseAuthResult.OK, result);
+
+            // The period over: the start-up check refuses it, and the start opens the licence-check dialog.
+            license.EvaluationHistory.StartDate = DateTime.Today.AddDays(-EvaluationHistory.EVALUATION_PERIOD_DAYS - 1);
+            license.EvaluationHistory.EndDate = DateTime.Today.AddDays(-1);
+            license.Save();
+            Assert.False(AuthenticateBase.IsOperateEdition(StartUpCheck(out result)));
+            Assert.Equal(EnumLicenseAuthResult.SoftwareKeyExpired, result);
         }
 
         [Fact]
