@@ -597,7 +597,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
 
                 // The whole data set is previewed, page by page, with no print-layout dialog.
                 oPrintLayoutParam.PrintDataType = EnumPrintDataType.All;
-                oPrintLayoutParam.PrintDataUnit = EnumPrintDataUnit.PageRange;
+                oPrintLayoutParam.PrintDataUnit = EnumPrintDataUnit.All;
 
                 DateTime dBaseDate, dTargetDate;
                 MLPrint.Manager.Date.GetDateTimeForBaseDateAndNow(out dBaseDate, out dTargetDate);
@@ -735,7 +735,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                          iTotalPageNumber, iRowValueCount, oVisibleRowNumbers);
 
                 oSelectSortDataParam.PrintDataType = EnumPrintDataType.All;
-                oSelectSortDataParam.PrintDataUnit = EnumPrintDataUnit.PageRange;
+                oSelectSortDataParam.PrintDataUnit = EnumPrintDataUnit.All;
 
                 DateTime dBaseDate, dTargetDate;
                 MLPrint.Manager.Date.GetDateTimeForBaseDateAndNow(out dBaseDate, out dTargetDate);
