@@ -65,7 +65,9 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
         private void InputField_PopupOpening(object sender, OpenPopupEventArgs e)
         {
             CustomPopupBase oPopup = sender as CustomPopupBase;
-            Common.Input.Data.Input oInputItem = this.GetHeaderInputItem(oPopup);
+            // A row cell's editor (the row templates of InputView.xaml) is the row grid's active editor, in the focused column.
+            Common.Input.Data.Input oInputItem = this.GetHeaderInputItem(oPopup)
+                ?? (object.ReferenceEquals(this.grdViewRow.ActiveEditor, oPopup) ? (this.grdViewRow.FocusedColumn as ColumnInputControl)?.InputItem : null);
             if (oPopup == null || oInputItem == null)
             {
                 e.Cancel = true;
