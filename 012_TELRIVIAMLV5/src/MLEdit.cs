@@ -1045,6 +1045,22 @@ namespace TELRIVIA.MLV5
                     }
                     dTaxRate = oUserTaxes[nIndex].Rate;
                     sName = oUserTaxes[nIndex].Caption;
+                    // User taxes 1 and 2 set as print taxes take the rate of the print: the command line's
+                    // rate (/z), else the print tax chosen for rate 1 or 2 (its number in PrintTaxes).
+                    if (nIndex < 2 && oUserTaxes[nIndex].IsPrintTaxSet)
+                    {
+                        var oPrintTaxRate = Manager.App.PrintTaxRateSettings;
+                        var oPrintTaxes = Manager.App.MaintenanceSettings.PrintTaxes;
+                        decimal dPrintTaxRate;
+                        if (oPrintTaxRate.IsEnableArgumentTaxRate)
+                        {
+                            dTaxRate = oPrintTaxRate.ArgumentTaxRate;
+                        }
+                        else if (oPrintTaxes != null && oPrintTaxes.GetTaxRate(nIndex == 0 ? oPrintTaxRate.SelectedUserTaxRate1Number : oPrintTaxRate.SelectedUserTaxRate2Number, out dPrintTaxRate))
+                        {
+                            dTaxRate = dPrintTaxRate;
+                        }
+                    }
                     return true;
                 case EnumTaxSelectionType.Application:
                     var oTaxInfos = Manager.App.CommonSettings.TaxInfos;

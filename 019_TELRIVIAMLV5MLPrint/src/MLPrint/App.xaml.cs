@@ -170,6 +170,9 @@ namespace MLPrint
                 //シングルトン発動
                 Manager.Create(!opt.IsPrintOut && !opt.IsPrintOutCloudPrinter);
 
+                // Settings that hold no print taxes offer the two default ones on the tax-rate buttons.
+                if (oMaintenanceSettings != null && oMaintenanceSettings.PrintTaxes != null && oMaintenanceSettings.PrintTaxes.Count == 0) oMaintenanceSettings.PrintTaxes.Initialize();
+
                 // This is assigned before the maintenance error check, so Manager.App may hold
                 // null when the check below shuts down.
                 Manager.App.MaintenanceSettings = oMaintenanceSettings;
