@@ -218,22 +218,22 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
             if (refLocation == EnumFileReferenceLocation.NotSpecified)
             {
-                if (this.GetFileReferenceLocation(out refLocation) != EnumResult.Success) return EnumResult.Failed;
+                if (this.GetFileReferenceLocation(out refLocation) != EnumResult.OK) return EnumResult.Cancel;
             }
 
             string filename = string.Empty;
             if (refLocation == EnumFileReferenceLocation.Local)
             {
                 // ローカルMLファイルを開く
-                if (OpenLocalMLFile(out filename, EnumFileType.Unknown) == EnumResult.Failed) return EnumResult.Failed;
+                if (OpenLocalMLFile(out filename, EnumFileType.Unknown) == EnumResult.Cancel) return EnumResult.Cancel;
             }
             else if(refLocation == EnumFileReferenceLocation.Server)
             {
                 // サーバーMLファイルを開く
-                if (OpenServerMLFile(out filename, EnumFileType.Unknown) == EnumResult.Failed) return EnumResult.Failed;
+                if (OpenServerMLFile(out filename, EnumFileType.Unknown) == EnumResult.Cancel) return EnumResult.Cancel;
             }
 
-            if (string.IsNullOrWhiteSpace(filename)) return EnumResult.Failed;
+            if (string.IsNullOrWhiteSpace(filename)) return EnumResult.Cancel;
 
             return Open(filename, EnumFileType.Unknown);
         }
@@ -246,7 +246,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
             if (refLocation == EnumFileReferenceLocation.NotSpecified)
             {
-                if (this.GetFileReferenceLocation(out refLocation) != EnumResult.Success) return EnumResult.Failed;
+                if (this.GetFileReferenceLocation(out refLocation) != EnumResult.OK) return EnumResult.Cancel;
             }
 
             string filename = string.Empty;
@@ -257,17 +257,17 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 dialog.Filter = Library.GetFilter(EnumFileType.Layout);
 
                 dialog.IsMultiSelect = false;
-                if(!dialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.Success)) return EnumResult.Failed;
+                if(!dialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.OK)) return EnumResult.Cancel;
 
                 filename = dialog.FileName;
             }
             else if (refLocation == EnumFileReferenceLocation.Server)
             {
                 // サーバーMLファイルを開く
-                if (OpenServerMLFile(out filename, EnumFileType.Layout) == EnumResult.Failed) return EnumResult.Failed;
+                if (OpenServerMLFile(out filename, EnumFileType.Layout) == EnumResult.Cancel) return EnumResult.Cancel;
             }
 
-            if (string.IsNullOrWhiteSpace(filename)) return EnumResult.Failed;
+            if (string.IsNullOrWhiteSpace(filename)) return EnumResult.Cancel;
 
             return Open(filename, EnumFileType.Layout);
         }
@@ -279,7 +279,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
             if (refLocation == EnumFileReferenceLocation.NotSpecified)
             {
-                if (this.GetFileReferenceLocation(out refLocation) != EnumResult.Success) return EnumResult.Failed;
+                if (this.GetFileReferenceLocation(out refLocation) != EnumResult.OK) return EnumResult.Cancel;
             }
 
             string filename = string.Empty;
@@ -305,17 +305,17 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 }
 
                 dialog.IsMultiSelect = false;
-                if (!dialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.Success)) return EnumResult.Failed;
+                if (!dialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.OK)) return EnumResult.Cancel;
 
                 filename = dialog.FileName;
             }
             else if (refLocation == EnumFileReferenceLocation.Server)
             {
                 // サーバーMLファイルを開く
-                if (this.OpenServerMLFile(out filename, EnumFileType.Sort) == EnumResult.Failed) return EnumResult.Failed;
+                if (this.OpenServerMLFile(out filename, EnumFileType.Sort) == EnumResult.Cancel) return EnumResult.Cancel;
             }
 
-            if (string.IsNullOrWhiteSpace(filename)) return EnumResult.Failed;
+            if (string.IsNullOrWhiteSpace(filename)) return EnumResult.Cancel;
 
             return this.Open(filename, EnumFileType.Sort);
         }
@@ -335,10 +335,10 @@ namespace TELRIVIA.MLV5.MLPrint.File
             // on so a cancelled close also cancels the open.
             if (this.IsOpened)
             {
-                if (String.Equals(this.FilePath, sFilePath, StringComparison.CurrentCultureIgnoreCase)) return EnumResult.Failed;
+                if (String.Equals(this.FilePath, sFilePath, StringComparison.CurrentCultureIgnoreCase)) return EnumResult.Cancel;
 
                 var result = Close();
-                if (result != EnumResult.Success) return result;
+                if (result != EnumResult.OK) return result;
             }
 
             string sError;
@@ -399,7 +399,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                         return EnumResult.Error;
                     }
 
-                    if (MessageBoxBase.ShowQuestionLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.Q_OpenReadOnly), MessageBoxButton.OKCancel, null) == MessageBoxResult.Cancel) return EnumResult.Failed;
+                    if (MessageBoxBase.ShowQuestionLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.Q_OpenReadOnly), MessageBoxButton.OKCancel, null) == MessageBoxResult.Cancel) return EnumResult.Cancel;
 
                     oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                     if (oFileStream == null)
@@ -421,7 +421,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                             return EnumResult.Error;
                         }
 
-                        if (MessageBoxBase.ShowQuestionLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.Q_OpenReferOnly), MessageBoxButton.OKCancel, null) == MessageBoxResult.Cancel) return EnumResult.Failed;
+                        if (MessageBoxBase.ShowQuestionLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.Q_OpenReferOnly), MessageBoxButton.OKCancel, null) == MessageBoxResult.Cancel) return EnumResult.Cancel;
 
                         oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Refer, out sError);
                         if (oFileStream == null)
@@ -492,10 +492,10 @@ namespace TELRIVIA.MLV5.MLPrint.File
                             WindowStartupLocation = WindowStartupLocation.CenterScreen
                         };
                         EnumResult eMessageBoxResult = messageBox.ShowDialog();
-                        if (eMessageBoxResult == EnumResult.Failed)
+                        if (eMessageBoxResult == EnumResult.Cancel)
                         {
                             // キャンセル
-                            return EnumResult.Failed;
+                            return EnumResult.Cancel;
                         }
                     }
                 }
@@ -518,9 +518,9 @@ namespace TELRIVIA.MLV5.MLPrint.File
                         string message = StringResource.MessageBoxText.FontRecovery;
                         string informationMessage = string.Join(Environment.NewLine, new string[] { string.Join(Environment.NewLine, designItemsInformation), string.Join(Environment.NewLine, inputItemsInformation) });
                         var dialog = new FontRecovery(MLPrint.Manager.App.Name, message, informationMessage) { ShowInTaskbar = MLPrint.Manager.Print.FromCommandLine ? true : false };
-                        if (dialog.ShowDialog() == EnumResult.Failed)
+                        if (dialog.ShowDialog() == EnumResult.Cancel)
                         {
-                            return EnumResult.Failed;
+                            return EnumResult.Cancel;
                         }
 
                     }
@@ -531,9 +531,9 @@ namespace TELRIVIA.MLV5.MLPrint.File
                         string message = StringResource.MessageBoxText.FontRecovery;
                         string informationMessage = string.Join(Environment.NewLine, new string[] { string.Join(Environment.NewLine, inputItemsInformation) });
                         var dialog = new FontRecovery(MLPrint.Manager.App.Name, message, informationMessage) { ShowInTaskbar = MLPrint.Manager.Print.FromCommandLine ? true : false };
-                        if (dialog.ShowDialog() == EnumResult.Failed)
+                        if (dialog.ShowDialog() == EnumResult.Cancel)
                         {
-                            return EnumResult.Failed;
+                            return EnumResult.Cancel;
                         }
                     }
                     else
@@ -543,9 +543,9 @@ namespace TELRIVIA.MLV5.MLPrint.File
                         string message = StringResource.MessageBoxText.FontRecovery;
                         string informationMessage = string.Join(Environment.NewLine, new string[] { string.Join(Environment.NewLine, designItemsInformation) });
                         var dialog = new FontRecovery(MLPrint.Manager.App.Name, message, informationMessage) { ShowInTaskbar = MLPrint.Manager.Print.FromCommandLine ? true : false };
-                        if (dialog.ShowDialog() == EnumResult.Failed)
+                        if (dialog.ShowDialog() == EnumResult.Cancel)
                         {
-                            return EnumResult.Failed;
+                            return EnumResult.Cancel;
                         }
 
                     }
@@ -645,7 +645,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                     }
                 }
                 MLPrint.Manager.Preview.ChangePreviewType();
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
@@ -730,7 +730,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 if (this.IsOpened == false)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(StringResource.MessageBoxText.NotOpened);
-                    return EnumResult.Failed;
+                    return EnumResult.Cancel;
                 }
 
                 // The path and the detach flag are cached before any close steps run. Later steps
@@ -759,11 +759,11 @@ namespace TELRIVIA.MLV5.MLPrint.File
                     var messageResult = MessageBoxBase.ShowQuestionLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.Q_SaveInternalData), MessageBoxButton.YesNoCancel, null);
                     if (messageResult == MessageBoxResult.Yes)
                     {
-                        if (MLPrint.Manager.InternalData.ShowSaveData() == EnumResult.Failed) return EnumResult.Failed;
+                        if (MLPrint.Manager.InternalData.ShowSaveData() == EnumResult.Cancel) return EnumResult.Cancel;
                     }
                     else if (messageResult == MessageBoxResult.Cancel)
                     {
-                        return EnumResult.Failed;
+                        return EnumResult.Cancel;
                     }
                 }
                 MLPrint.Manager.Input.UpdateDisplaySettings();
@@ -817,7 +817,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                             
                             // 保存時の印字情報の和集合が保存済みの集合よりも広がっている可能性がある。
                             // そのため、保存前に退避したものの、保存後の印字情報の和集合を保存前の印字情報の和集合で更新する。
-                            if (eResult == EnumResult.Success && base.ClonedMLFile != null)
+                            if (eResult == EnumResult.OK && base.ClonedMLFile != null)
                             {
                                 // 1. ファイル上の変数
                                 foreach (var item1 in this.MLFile.Variables)
@@ -856,7 +856,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                                 else
                                 {
                                     bool bSyncFinished = false;
-                                    if (eResult == EnumResult.Success)
+                                    if (eResult == EnumResult.OK)
                                     {
                                         this.UpdateSyncStatus(false);
                                         bSyncFinished = true;
@@ -871,7 +871,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                     }
                 }
 
-                // Skipped while a background sync is still running: this returns Failed so the
+                // Skipped while a background sync is still running: this returns Cancel so the
                 // caller keeps the file open, and the task's dispatcher callback closes it later.
                 // Once the task has finished, the handle is cleared here so the next close does
                 // not wait on it again.
@@ -880,7 +880,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                     if (m_oTaskSync.IsCompleted == false)
                     {
                         // 同期中の場合
-                        return EnumResult.Failed;
+                        return EnumResult.Cancel;
                     }
                     var eRes = m_oTaskSync.Result;
 
@@ -901,7 +901,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 do
                 {
                     // 保存実行
-                    if (this.Save(out sError) == EnumResult.Success) break;
+                    if (this.Save(out sError) == EnumResult.OK) break;
 
                     // 保存エラー、リトライするかを確認する
                     messageResult = MessageBoxBase.ShowWarnningLevelMessage(
@@ -913,7 +913,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
 
                 if (messageResult == MessageBoxResult.Cancel)
                 {
-                    return EnumResult.Failed;
+                    return EnumResult.Cancel;
                 }
 
                
@@ -940,7 +940,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 this.ResetFileLastWriteTime(m_bFilePath_Closing);
             }
 
-            return EnumResult.Success;
+            return EnumResult.OK;
         }
 
         //******************************************
@@ -1114,7 +1114,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 oMLFile = Library.LoadMLFile(oFileStream, out sError);
                 if (oMLFile == null) return EnumResult.Error;
 
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
@@ -1237,10 +1237,10 @@ namespace TELRIVIA.MLV5.MLPrint.File
             dialog.Filter = filter;
 
             dialog.IsMultiSelect = false;
-            if (!dialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.Success)) return EnumResult.Failed;
+            if (!dialog.ShowDialog(Application.Current.MainWindow).Equals(EnumResult.OK)) return EnumResult.Cancel;
 
             sFileName = dialog.FileName;
-            return EnumResult.Success;
+            return EnumResult.OK;
 
         }
 
@@ -1268,12 +1268,12 @@ namespace TELRIVIA.MLV5.MLPrint.File
             {
                 // オフラインアクセス禁止の設定でオフラインならアクセス禁止
                 var msgRes = MessageBoxBase.ShowQuestionLevelMessage(base.GetString(Const.ResourceKey.MessageBoxText.Q_CannotConnectToServerOpenLocalFile), MessageBoxButton.YesNo, null);
-                if (msgRes != MessageBoxResult.Yes) return EnumResult.Failed;
+                if (msgRes != MessageBoxResult.Yes) return EnumResult.Cancel;
 
                 // ローカル上のファイルを開く
-                if (OpenLocalMLFile(out sFileName, eFileType) == EnumResult.Failed) return EnumResult.Failed;
+                if (OpenLocalMLFile(out sFileName, eFileType) == EnumResult.Cancel) return EnumResult.Cancel;
 
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
 
             var result = this.OpenFileOnServer(eFileType, false, false);
@@ -1282,7 +1282,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
             // failure.
             sFileName = result.Item2;
 
-            return EnumResult.Success;
+            return EnumResult.OK;
         }
 
         /// <summary>
@@ -1296,13 +1296,13 @@ namespace TELRIVIA.MLV5.MLPrint.File
             // only then is the user asked. Answering with "don't ask again" saves the choice to
             // the options.
             base.GetFileReferenceLocation(out eFileReferenceLocation);
-            if (eFileReferenceLocation != EnumFileReferenceLocation.NotSpecified) return EnumResult.Success;
+            if (eFileReferenceLocation != EnumFileReferenceLocation.NotSpecified) return EnumResult.OK;
 
             // オプション設定の参照位置が設定されている場合
             if (MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation != EnumFileReferenceLocation.NotSpecified)
             {
                 eFileReferenceLocation = MLPrint.Manager.App.OptionData.OtherSettings.FileReferenceLocation;
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
 
             // 確認ダイアログを表示
@@ -1321,7 +1321,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 else
                 {
                     // Cancel
-                    if (dialog.FileReferenceLocation == EnumFileReferenceLocation.NotSpecified) return EnumResult.Failed;
+                    if (dialog.FileReferenceLocation == EnumFileReferenceLocation.NotSpecified) return EnumResult.Cancel;
 
                     // Local
                     if (dialog.FileReferenceLocation == EnumFileReferenceLocation.Local) eFileReferenceLocation = EnumFileReferenceLocation.Local;
@@ -1336,7 +1336,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
                 return EnumResult.Error;
             }
 
-            return EnumResult.Success;
+            return EnumResult.OK;
         }
 
         private bool IsDetachedPrintingInfoChanged()
