@@ -281,8 +281,6 @@ namespace TELRIVIA.MLV5
         Error = 2,
         /// <summary>否定の結果（処理は行われたが条件を満たさない）。Error と分けて扱う呼び出し元がある</summary>
         NG = 3,
-        /// <summary>中止（エラーを表示して打ち切った）。Cancel と分けて扱う呼び出し元がある</summary>
-        Abort = 4,
 
         // Other names the callers use for the same results.
         Success = OK,
@@ -293,7 +291,6 @@ namespace TELRIVIA.MLV5
         RESULT_SUCCESS = OK,
         Normal = OK,
         NORMAL = OK,
-        Complete = OK,
         Yes = OK,
         Regist = OK,
         NoWarning = OK,

@@ -839,7 +839,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                 var isPrintOut = this.m_bIsPrintOut;
 
                 // 指定ファイルのオープン
-                if (MLPrint.Manager.File.Open(this.m_sTargetFilePath, EnumFileType.Unknown, isPrintOut, this.m_bIsReferOnly, out ret) != EnumResult.NORMAL)
+                if (MLPrint.Manager.File.Open(this.m_sTargetFilePath, EnumFileType.Unknown, isPrintOut, this.m_bIsReferOnly, out ret) != EnumResult.OK)
                 {
                     // 指定ファイルオープン失敗
 
@@ -943,7 +943,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                         this.GetPrintParameter(out printerName, out destination, out cloudPrinterName, out cloudPrintDeviceId);
 
                         // プリントレイアウト
-                        if (MLPrint.Manager.Print.PrintLayout(this.m_bIsReferOnly, printerName, destination, cloudPrinterName, string.Empty, cloudPrintDeviceId, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, bNotSetPrintDestination: false, out ret) != EnumResult.NORMAL)
+                        if (MLPrint.Manager.Print.PrintLayout(this.m_bIsReferOnly, printerName, destination, cloudPrinterName, string.Empty, cloudPrintDeviceId, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, bNotSetPrintDestination: false, out ret) != EnumResult.OK)
                         {
                             // プリントレイアウト失敗
 
@@ -983,7 +983,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                         }
 
                         // プリントレイアウト
-                        if (MLPrint.Manager.Print.PrintLayout(this.m_bIsReferOnly, printerName, destination, cloudPrinterName, string.Empty, cloudPrintDeviceId, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable, out ret) != EnumResult.NORMAL)
+                        if (MLPrint.Manager.Print.PrintLayout(this.m_bIsReferOnly, printerName, destination, cloudPrinterName, string.Empty, cloudPrintDeviceId, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable, out ret) != EnumResult.OK)
                         {
                             // プリントレイアウト失敗
 
@@ -1012,7 +1012,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                         // reached only without "/v", which Parse also ensures.
                         this.GetPrintParameter(out printerName, out destination, out cloudPrinterName, out cloudPrintDeviceId);
                         // プリントソート
-                        if (MLPrint.Manager.Print.PrintSort(this.m_bIsReferOnly, printerName, cloudPrinterName, string.Empty, cloudPrintDeviceId, destination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, bIsUseLayoutPrintDestination: false, out ret) != EnumResult.NORMAL)
+                        if (MLPrint.Manager.Print.PrintSort(this.m_bIsReferOnly, printerName, cloudPrinterName, string.Empty, cloudPrintDeviceId, destination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, bIsUseLayoutPrintDestination: false, out ret) != EnumResult.OK)
                         {
                             // プリントソート失敗
                             // エラーメッセージが存在する場合
@@ -1033,7 +1033,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                         this.LoadDestinationFile(this.m_sDestinationFilePath, out var oDestination, out var oCloudPrintDestination);
 
                         // プリントソート
-                        if (MLPrint.Manager.Print.PrintSort(this.m_bIsReferOnly, oDestination, oCloudPrintDestination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, out ret) != EnumResult.NORMAL)
+                        if (MLPrint.Manager.Print.PrintSort(this.m_bIsReferOnly, oDestination, oCloudPrintDestination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, out ret) != EnumResult.OK)
                         {
                             // プリントソート失敗
 
@@ -1067,7 +1067,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
                         }
 
                         // プリントソート
-                        if (MLPrint.Manager.Print.PrintSort(this.m_bIsReferOnly, printerName, cloudPrinterName, string.Empty, cloudPrintDeviceId, destination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable, out ret) != EnumResult.NORMAL)
+                        if (MLPrint.Manager.Print.PrintSort(this.m_bIsReferOnly, printerName, cloudPrinterName, string.Empty, cloudPrintDeviceId, destination, this.m_bIsCloudPrinterReload, isGetCloudPrinterInformationEnabled, isPrintPropertyUpdateEnable, out ret) != EnumResult.OK)
                         {
                             // プリントソート失敗
 

@@ -39,22 +39,5 @@ namespace TELRIVIA.MLV5.MLPrint.App
         /// 実行中（入力値チェック）
         /// </summary>
         RunningInputCheck = 6,
-
-        /// <summary>
-        /// 実行中（クラウド印刷）
-        /// </summary>
-        RunningCloudPrint = 7,
-
-        /// <summary>
-        /// 待機中（初期状態の別名）
-        /// </summary>
-        Free = Default,
-        Idle = Default,
-        Normal = Default,
-        Ready = Default,
-        Stop = Default,
-        Waiting = Default,
-        NoExecution = Default,
-        None = Default,
     }
 }

@@ -21,11 +21,6 @@ namespace TELRIVIA.MLV5.MLPrint.App
         PrintSort = 2,
 
         /// <summary>
-        /// ファイル未オープン（Closed の別名）
-        /// </summary>
-        None = Closed,
-
-        /// <summary>
         /// 以下は MLPrint では設定されないモード
         /// </summary>
         Offline = 3,

@@ -78,7 +78,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 		/// <summary>
 		/// 現在の動作状態
 		/// </summary>
-		private EnumApplicationStatus m_eApplicationStatus = EnumApplicationStatus.NoExecution;
+		private EnumApplicationStatus m_eApplicationStatus = EnumApplicationStatus.Default;
 
 		/// <summary>
 		/// オプション
@@ -323,7 +323,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 				}
 
 				string sError;
-				if (Common.File.Library.SaveFile(OptionFilePath, oData, out sError, FileShare.Read) != Common.File.EnumSaveResult.Success)
+				if (Common.File.Library.SaveFile(OptionFilePath, oData, out sError, FileShare.Read) != Common.File.EnumSaveResult.OK)
 				{
                     MessageBoxBase.ShowErrorLevelMessage(Common.App.StringResource.MessageBoxText.GetSaveOptionFile(sError), MessageBoxButton.OK, null, "#AppName#");
 					return false;
@@ -363,7 +363,7 @@ namespace TELRIVIA.MLV5.MLPrint.App
 				}
 
 				string sError;
-				if (Common.File.Library.SaveFile(WindowSettingsFilePath, m_oWindowSettings, out sError, FileShare.Read) != Common.File.EnumSaveResult.Success)
+				if (Common.File.Library.SaveFile(WindowSettingsFilePath, m_oWindowSettings, out sError, FileShare.Read) != Common.File.EnumSaveResult.OK)
 				{
                     MessageBoxBase.ShowErrorLevelMessage(Common.App.StringResource.MessageBoxText.GetSaveWindowSettingsFile(sError), MessageBoxButton.OK, null, "#AppName#");
 					return false;

@@ -22,7 +22,7 @@ namespace TELRIVIA.MLV5.MLPrint.Date
 			{
 				// The command is available only when both hold: not in PreSetting mode and status
 				// is Stop. Any other status, or PreSetting, disables it.
-				if (MLPrint.Manager.App.OperationMode != EnumOperationMode.PreSetting && MLPrint.Manager.App.ApplicationStatus == EnumApplicationStatus.Stop)
+				if (MLPrint.Manager.App.OperationMode != EnumOperationMode.PreSetting && MLPrint.Manager.App.ApplicationStatus == EnumApplicationStatus.Default)
 				{
 					return true;
 				}
@@ -80,7 +80,7 @@ namespace TELRIVIA.MLV5.MLPrint.Date
 		{
 			// Only the new status matters here; the operation mode is ignored, so the panel is
 			// enabled in Stop even during PreSetting.
-			if (eNewApplicationStatus == EnumApplicationStatus.Stop)
+			if (eNewApplicationStatus == EnumApplicationStatus.Default)
 			{
 				this.ViewModel.IsEnabled = true;
 			}

@@ -27,8 +27,8 @@ namespace TELRIVIA.MLV5.MLPrint.Error
             {
                 // Error commands are enabled only while an operation mode is set and the
                 // application status is Normal.
-                if (TELRIVIA.MLV5.MLPrint.Manager.App.OperationMode != TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.None
-                  && TELRIVIA.MLV5.MLPrint.Manager.App.ApplicationStatus == TELRIVIA.MLV5.MLPrint.App.EnumApplicationStatus.Normal)
+                if (TELRIVIA.MLV5.MLPrint.Manager.App.OperationMode != TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.Closed
+                  && TELRIVIA.MLV5.MLPrint.Manager.App.ApplicationStatus == TELRIVIA.MLV5.MLPrint.App.EnumApplicationStatus.Default)
                 {
                     return true;
                 }

@@ -810,7 +810,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     // 印刷方法設定
                     if (!SetPrintOperationSettings(oNewSetting))
                     {
-                        return EnumResult.NG;
+                        return EnumResult.Error;
                     }
                     // データ更新
                     TELRIVIA.MLV5.MLPrint.Manager.File.UpdateEdit();
@@ -1417,7 +1417,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 HandleException(oException, false);
                 TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExternalFileFailed, oException.Message),
                     MessageBoxButton.OK, Caption: "#AppName#");
-                return EnumResult.NG;
+                return EnumResult.Error;
             }
         }
 
@@ -1502,7 +1502,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                         TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ExcelFileLoadFailed, ex.Message),
                             MessageBoxButton.OK, Caption: "#AppName#");
                         HandleException(ex, false);
-                        return EnumResult.NG;
+                        return EnumResult.Error;
                     }
 
                     InputSettings.ExcelSettings.FileName = TELRIVIA.MLV5.MLPrint.Manager.File.GetDisplayFilePath(oDialog.FileName);
@@ -1513,7 +1513,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     {
                         TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ExcelFileSettingsInvalid),
                             MessageBoxButton.OK, Caption: "#AppName#");
-                        return EnumResult.NG;
+                        return EnumResult.Error;
                     }
                     try
                     {
@@ -1525,7 +1525,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                     {
                         TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ExcelFileTableNotFound, InputSettings.ExcelSettings.TableName),
                             MessageBoxButton.OK, Caption: "#AppName#");
-                        return EnumResult.NG;
+                        return EnumResult.Error;
                     }
                 }
             }
@@ -2587,7 +2587,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             {
                 return false;
             }
-            if (TELRIVIA.MLV5.MLPrint.Manager.App.ApplicationStatus != App.EnumApplicationStatus.Idle)
+            if (TELRIVIA.MLV5.MLPrint.Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default)
             {
                 return false;
             }
@@ -3850,7 +3850,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
         private void ChangedRowValues()
         {
             //通常モードじゃない時はSTOP
-            if (TELRIVIA.MLV5.MLPrint.Manager.App.OperationMode == App.EnumOperationMode.None)
+            if (TELRIVIA.MLV5.MLPrint.Manager.App.OperationMode == App.EnumOperationMode.Closed)
             {
                 return;
             }
@@ -4503,10 +4503,10 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             TELRIVIA.MLV5.MLPrint.App.EnumOperationMode eNewOperationMode, TELRIVIA.MLV5.MLPrint.App.EnumApplicationStatus eNewApplicationStatus)
         {
             // Input is disabled whenever the application is busy.
-            ViewModel.IsEnabled = eNewApplicationStatus == App.EnumApplicationStatus.Idle;
+            ViewModel.IsEnabled = eNewApplicationStatus == App.EnumApplicationStatus.Default;
             if (eOldApplicationStatus != eNewApplicationStatus)
             {
-                if (eNewApplicationStatus == App.EnumApplicationStatus.Idle)
+                if (eNewApplicationStatus == App.EnumApplicationStatus.Default)
                 {
                     switch (eOldApplicationStatus)
                     {
@@ -4708,7 +4708,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             ArrayOfVariable arrayGV = TELRIVIA.MLV5.MLPrint.Manager.File.GlobalFile != null ? TELRIVIA.MLV5.MLPrint.Manager.File.GlobalFile.Variables : null;
             string sExternalFilePath = TELRIVIA.MLV5.MLPrint.Manager.File.GetLoadSaveFilePath(InputSettings.ExternalFileSettings.FileName);
 
-            EnumResult eResult = EnumResult.NG;
+            EnumResult eResult = EnumResult.Error;
             if (InputSettings.ExternalFileSettings.FileType == EnumExternalFileType.Variable)
             {
                 try
@@ -4718,7 +4718,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 catch (Exception oException)
                 {
                     HandleException(oException, false);
-                    eResult = EnumResult.NG;
+                    eResult = EnumResult.Error;
                     sError = oException.Message;
                 }
             }
@@ -4731,7 +4731,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                 catch (Exception oException)
                 {
                     HandleException(oException, false);
-                    eResult = EnumResult.NG;
+                    eResult = EnumResult.Error;
                     sError = oException.Message;
                 }
             }
@@ -4833,7 +4833,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             }
                             break;
 
-                        case EnumResult.NG:
+                        case EnumResult.Error:
                             TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExternalFileFailed,
                                 oReadExternalFileResult.Error), MessageBoxButton.OK, Caption: "#AppName#");
                             break;
@@ -4893,7 +4893,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             ArrayOfVariable arrayLV = TELRIVIA.MLV5.MLPrint.Manager.File.MLFile != null ? TELRIVIA.MLV5.MLPrint.Manager.File.MLFile.Variables : null;
             ArrayOfVariable arrayGV = TELRIVIA.MLV5.MLPrint.Manager.File.GlobalFile != null ? TELRIVIA.MLV5.MLPrint.Manager.File.GlobalFile.Variables : null;
 
-            EnumResult eResult = EnumResult.NG;
+            EnumResult eResult = EnumResult.Error;
             // ODBC and Excel reads receive the current page, while file reads do not.
             eResult = ReadOdbc(m_oOdbcWorker, oReadArgs.FieldInfos, oReadArgs.CurrentPageInfo, oRInfo, arrayLV, arrayGV, out sDataFolder, out sError);
 
@@ -4960,7 +4960,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             }
                             break;
 
-                        case EnumResult.NG:
+                        case EnumResult.Error:
                             TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadOdbcFailed,
                                 oReadOdbcResult.Error), MessageBoxButton.OK, Caption: "#AppName#");
                             break;
@@ -5084,7 +5084,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             }
                             break;
 
-                        case EnumResult.NG:
+                        case EnumResult.Error:
                             TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ReadExcelFailed,
                                 oReadExcelResult.Error), MessageBoxButton.OK, Caption: "#AppName#");
                             break;

@@ -29,10 +29,5 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
         /// コメント
         /// </summary>
         Comment,
-
-        /// <summary>
-        /// 状態（最終読込：IsLastRead の別名）
-        /// </summary>
-        EditStatus = IsLastRead,
     }
 }

@@ -413,7 +413,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
                 out sError,
                 isDetach,
                 MLPrintManager.File.LoginId)
-                == EnumResult.Success)
+                == EnumResult.OK)
             {
                 // 記録票入力データ情報へ割り当てて、入力領域に戻す
                 if (!MLPrintManager.Input.ReadData(
@@ -523,7 +523,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
                         MessageBoxButton.OK,
                         default(MessageBoxResult?),
                         "#AppName#");
-                return EnumResult.Fail;
+                return EnumResult.Error;
             }
             
             // キャッシュからの場合は、印刷物管理情報を残しておく
@@ -550,7 +550,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
                         MessageBoxButton.OK,
                         default(MessageBoxResult?),
                         "#AppName#");
-                return EnumResult.Fail;
+                return EnumResult.Error;
             }
 
             // 記録票一覧管理ファイルの更新
@@ -570,7 +570,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
                         MessageBoxButton.OK,
                         default(MessageBoxResult?),
                         "#AppName#");
-                return EnumResult.Fail;
+                return EnumResult.Error;
             }
 
             // 最終読み込みデータ設定
@@ -580,7 +580,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
             MLPrintManager.Input.IsDataEdited = false;
 
             // 完了
-            return EnumResult.Success;
+            return EnumResult.OK;
         }
 
         /// <summary>
@@ -650,11 +650,11 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
                         MessageBoxButton.OK,
                         default(MessageBoxResult?),
                         "#AppName#");
-                return EnumResult.Fail;
+                return EnumResult.Error;
             }
 
             // 完了
-            return EnumResult.Success;
+            return EnumResult.OK;
         }
 
         /// <summary>
@@ -674,7 +674,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
             // 一覧データがあるかどうか
             if (!this.HasList)
             {
-                return EnumResult.Fail;
+                return EnumResult.Error;
             }
 
             // 昇降順なしにした場合は処理しない
@@ -684,7 +684,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
             switch (eNewOrder)
             {
                 case EnumSortOrder.None:
-                    return EnumResult.Fail;
+                    return EnumResult.Error;
 
                 case EnumSortOrder.Ascending:
                     bAscending = true;
@@ -707,11 +707,11 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
                     MessageBoxButton.OK,
                     default(MessageBoxResult?),
                     "#AppName#");
-                return EnumResult.Fail;
+                return EnumResult.Error;
             }
 
             // 完了
-            return EnumResult.Success;
+            return EnumResult.OK;
         }
                 
         /// <summary>
@@ -735,7 +735,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
             switch (eNewKey)
             {
                 // 状態
-                case EnumInternalDataListSortKey.EditStatus:
+                case EnumInternalDataListSortKey.IsLastRead:
                     if (bAscending)
                     {
                         // Ordering by IsLastRead puts false before true, so ascending places the
@@ -1001,7 +1001,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
                         switch (oReadResult.Result)
                         {
                             // 読込完了
-                            case EnumResult.Success:
+                            case EnumResult.OK:
 
                                 // 実際のデータ読込を実施
                                 String sError;
@@ -1047,7 +1047,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
                                 break;
 
                             // 失敗
-                            case EnumResult.Fail:
+                            case EnumResult.Error:
                                 MessageBoxBase.ShowErrorLevelMessage(
                                     base.GetString(
                                         Const.ResourceKeys.MessageBoxText.E_ReadFailed,

@@ -212,7 +212,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
                 MLPrint.Manager.Window.ActiveListWindow(EnumListWindow.LayoutList);
 
                 // 各ページに適用するレイアウトを判定する
-                if (JudgeLayout(null, sDataFolder, out oLayoutItems, out sNewDataFolder, out sError) != EnumResult.Success) return (false);
+                if (JudgeLayout(null, sDataFolder, out oLayoutItems, out sNewDataFolder, out sError) != EnumResult.OK) return (false);
 
                 // 判定結果のデータを読み込み、一時フォルダを削除する
                 string sNewInputDataFolder;
@@ -352,7 +352,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
 
                 // レイアウト設定画面を開く
                 EnumResult eResult = new SetLayout(sFilePath, oParam, oMLFile, oGlobalInformationMLFile).ShowDialog();
-                if (eResult == EnumResult.Success)
+                if (eResult == EnumResult.OK)
                 {
                     #region プリンターの場合はプリンタ情報のプリントチケットへ反映
                     if (oMLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter)
@@ -384,7 +384,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
                         EnumResult eDetachResult;
                         MLFileSettings oDetachPrintingInfo;
                         eDetachResult = MLPrint.Manager.File.DetachPrintingInfo(oMLFile, sFilePath, out oDetachPrintingInfo);
-                        if (eDetachResult != EnumResult.Success) return (eDetachResult);
+                        if (eDetachResult != EnumResult.OK) return (eDetachResult);
 
                         // レイアウト印刷情報をキャッシュする
                         MLPrint.Manager.File.SetReferFile(sFilePath, oMLFile);
@@ -395,7 +395,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
                         eResult = MLPrint.Manager.File.SaveMLFilePartially(oLayoutStream, oMLFile, out sError);
                         // A Cancel result from the partial save skips both the caching and the
                         // error message, and the method goes on to the global file.
-                        if (eResult == EnumResult.Success)
+                        if (eResult == EnumResult.OK)
                         {
                             // レイアウト印刷情報をキャッシュする
                             MLPrint.Manager.File.SetReferFile(sFilePath, oMLFile);
@@ -411,7 +411,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
                     {
                         eResult = MLPrint.Manager.File.SaveMLFilePartially(oGlobalStream, oGlobalInformationMLFile, out sError);
 
-                        if (eResult == EnumResult.Success)
+                        if (eResult == EnumResult.OK)
                         {
                             // グローバルファイル情報をキャッシュする
                             MLPrint.Manager.File.SetReferFile(sGlobalInformationFile, oGlobalInformationMLFile);
@@ -520,7 +520,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
                 return (EnumResult.Error);
             }
 
-            return (EnumResult.Success);
+            return (EnumResult.OK);
         }
 
         /// <summary>
@@ -773,7 +773,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
 
                 // 全て無事に終了したのでここで成功で
                 bSuccessed = true;
-                return (EnumResult.Success);
+                return (EnumResult.OK);
             }
             catch (Exception oex)
             {
@@ -977,11 +977,11 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
             EnumResult eResult = JudgeLayout(m_oWorker, sDataFolder, out oLayoutItems, out sNewDataFolder, out sError);
 
             // 成功はここで終了
-            if (eResult == EnumResult.Success)
+            if (eResult == EnumResult.OK)
             {
                 // Only a successful run passes on a data folder. On error or cancel, JudgeLayout
                 // has already deleted that folder.
-                e.Result = new CreateResult { Result = EnumResult.Success, LayoutItems = oLayoutItems, DataFolder = sNewDataFolder, Error = string.Empty };
+                e.Result = new CreateResult { Result = EnumResult.OK, LayoutItems = oLayoutItems, DataFolder = sNewDataFolder, Error = string.Empty };
                 return;
             }
             // 失敗はここで終了
@@ -1040,7 +1040,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList
 
                 switch (oCreateResult.Result)
                 {
-                    case EnumResult.Success:
+                    case EnumResult.OK:
                         #region 成功…
                         {
                             // 判定結果のデータを読み込み、一時フォルダを削除する

@@ -24,8 +24,8 @@ namespace TELRIVIA.MLV5.MLPrint.Log
             {
                 // Log commands are enabled only while an operation mode is set and the application
                 // status is Normal.
-                if (TELRIVIA.MLV5.MLPrint.Manager.App.OperationMode != TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.None
-                  && TELRIVIA.MLV5.MLPrint.Manager.App.ApplicationStatus == TELRIVIA.MLV5.MLPrint.App.EnumApplicationStatus.Normal)
+                if (TELRIVIA.MLV5.MLPrint.Manager.App.OperationMode != TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.Closed
+                  && TELRIVIA.MLV5.MLPrint.Manager.App.ApplicationStatus == TELRIVIA.MLV5.MLPrint.App.EnumApplicationStatus.Default)
                 {
                     return true;
                 }

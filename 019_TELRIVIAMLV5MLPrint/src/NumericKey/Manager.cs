@@ -76,7 +76,7 @@ namespace TELRIVIA.MLV5.MLPrint.NumericKey
         /// </summary>
         private void App_StatusChanged(App.EnumOperationMode eOldOperationMode, App.EnumApplicationStatus eOldApplicationStatus, App.EnumOperationMode eNewOperationMode, App.EnumApplicationStatus eNewApplicationStatus)
         {
-            if (eNewApplicationStatus == App.EnumApplicationStatus.Normal)
+            if (eNewApplicationStatus == App.EnumApplicationStatus.Default)
             {
                 base.ViewModel.IsEnabled = true;
             }

@@ -166,7 +166,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 ePreviewType = EnumPreviewType.Manual;
             // With no view model, as when the UI elements were never created, the type is not
             // changed and Success is returned.
-            if (this.ViewModel == null) return EnumResult.Success;
+            if (this.ViewModel == null) return EnumResult.OK;
             if (this.ViewModel.PreviewType != ePreviewType)
             {
                 this.ViewModel.PreviewType = ePreviewType;
@@ -178,7 +178,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             }
             if (this.ViewModel.PreviewType == EnumPreviewType.RealTime && !this.ViewModel.IsRealtimeOpenPage)
                 this.PreviewView.Refresh(true);
-            return EnumResult.Success;
+            return EnumResult.OK;
         }
         /// <summary>
         /// プレビューデータなどのクリア
@@ -316,7 +316,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 {
                     TELRIVIA.MLV5.MLPrint.Print.UI.Dialog.PrintLayout.GetInstance().DataContext = oPrintLayoutParam;
                     EnumResult eResult = TELRIVIA.MLV5.MLPrint.Print.UI.Dialog.PrintLayout.GetInstance().ShowPrintLayoutDialog();
-                    if (eResult != EnumResult.Success)
+                    if (eResult != EnumResult.OK)
                     {
                         return eResult;
                     }
@@ -396,7 +396,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
 
             #endregion
 
-            return EnumResult.Success;
+            return EnumResult.OK;
         }
         /// <summary>
         /// プレビューを表示する
@@ -453,7 +453,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 SelectSortData.GetInstance().DataContext = oSelectSortDataParam;
                 EnumResult eResult = SelectSortData.GetInstance().ShowSelectSortDataDialog(true);
                 // A cancelled or failed sort-data dialog returns its own result unchanged.
-                if (eResult != EnumResult.Success) return eResult;
+                if (eResult != EnumResult.OK) return eResult;
             }
 
             DateTime dBaseDate, dTargetDate;
@@ -509,7 +509,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 // スレッドを起動する
                 Monitor.PulseAll(m_oLockObject);
             }
-            return EnumResult.Success;
+            return EnumResult.OK;
         }
         /// <summary>
         /// プレビューを表示する
@@ -699,7 +699,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
 
                     // Input-check errors are cleared only when the layout run succeeds. The
                     // preview data is parsed either way.
-                    if (oPrintLayout.Run() == EnumResult.Success)
+                    if (oPrintLayout.Run() == EnumResult.OK)
                     {
                         MLPrint.Manager.Print.ClearInputCheckError(oPreviewInputCheckInfo.PrintDataFolder, oPreviewInputCheckInfo.PageNumberInfo);
                     }
@@ -795,7 +795,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                         MLPrint.Manager.App.GetSasThreadIDPrefix() + MLPrint.Manager.App.SasThreadIDCharacter,
                         false, false, false, false, false);
 
-                    if (oPrintMultiLayout.Run() == EnumResult.Success)
+                    if (oPrintMultiLayout.Run() == EnumResult.OK)
                     {
                         MLPrint.Manager.Print.ClearInputCheckError(oPreviewInputCheckInfo.PrintDataFolder, oPreviewInputCheckInfo.PageNumberInfo);
                     }
@@ -1010,7 +1010,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 oPrintLayoutParam.CloudPrinterGroupFilter,
                 MLPrint.Manager.App.GetSasThreadIDPrefix() + MLPrint.Manager.App.SasPrintThreadIDCharacter,
                 oPrintLayoutParam.CloudPrinterGroupID, false, false, false).RealTimePreviewRun(oCurrentPageInfo, oPrintTargetInfo, oGlobal, null, null, iCurPage, curRow, out string[] outFields); //データ格納ファイル名
-            if (eResult != EnumResult.Success) return eResult;
+            if (eResult != EnumResult.OK) return eResult;
 
             PreviewWorkInfo oInfo = new PreviewWorkInfo();
             oInfo.Fields = outFields;
@@ -1047,7 +1047,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                     {
                         MLPrint.Manager.Log.ViewModel.ShowLog();
                         MLPrint.Manager.Window.ActivePrevieWindow();
-                        return EnumResult.Success;
+                        return EnumResult.OK;
                     }
                     return EnumResult.Cancel;
                 }
@@ -1059,7 +1059,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             else
             {
                 this.PreviewView.Refresh(true);
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
         }
 
@@ -1089,7 +1089,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
         public bool PrintImageCanExecute()
         {
             if (MLPrint.Manager.App.OperationMode != EnumOperationMode.Closed &&
-                MLPrint.Manager.App.ApplicationStatus == EnumApplicationStatus.Normal &&
+                MLPrint.Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
                 MLPrint.Manager.Preview.HasPreviewData && this.PreviewView != null &&
                 this.PreviewView.IsVisible)
                 return true;
@@ -1126,7 +1126,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
         public bool ExcelAutomationCanExecute()
         {
             if (MLPrint.Manager.App.OperationMode != EnumOperationMode.Closed &&
-                MLPrint.Manager.App.ApplicationStatus == EnumApplicationStatus.Normal &&
+                MLPrint.Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
                 MLPrint.Manager.Preview.HasPreviewData && this.PreviewView != null &&
                 this.PreviewView.IsVisible && MLPrint.Manager.App.AllowExcelAutomation)
                 return true;
@@ -1486,7 +1486,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 }
                 switch (e.Result)
                 {
-                    case EnumResult.Success:
+                    case EnumResult.OK:
                         // プレビューデータを既存プレビューデータに上書きする（追加されるデータ用のファイルも上書きすること）
                         PreviewDataParser oPreviewDataParser = new PreviewDataParser(e.PreviewDataFileInfo, MLPrint.Manager.Printer);
                         if (!oPreviewDataParser.Parse())

@@ -190,7 +190,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 case EnumOperationMode.PrintSort:
                     return PrintSort();
                 default:
-                    return EnumResult.Abort;
+                    return EnumResult.Error;
             }
         }
 
@@ -233,7 +233,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.AuthenticateNotAllow,
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
                 }
                 else
@@ -256,7 +256,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.AuthenticateNotAllow,
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
                 }
             }
@@ -275,7 +275,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     MessageBoxBase.ShowWarnningLevelMessage(
                         MessageBoxText.AuthenticateNotAllow,
                         Caption: "#AppName#");
-                    return EnumResult.Abort;
+                    return EnumResult.Error;
                 }
             }
 
@@ -333,7 +333,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.InstalledPrintersNotFound,
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     // 印刷条件指定ダイアログ
@@ -376,7 +376,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             // actually stops printing.
             if (IsBaseDateLimitError(oBaseDateTime, oSystemDateTime))
             {
-                if (MLPrint.Manager.Date.GenerateBaseDateRangeErrorMessage(oBaseDateTime, oSystemDateTime)) return EnumResult.Abort;
+                if (MLPrint.Manager.Date.GenerateBaseDateRangeErrorMessage(oBaseDateTime, oSystemDateTime)) return EnumResult.Error;
             }
 
             // 印刷対象取得
@@ -389,14 +389,14 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 // After showing the error, the failing page and field are handed to the input view
                 // so the user can correct them.
                 MLPrint.Manager.Input.DoInputCheckError(sTemplateDataFolder, oInputCheckErrorData);
-                return EnumResult.Abort;
+                return EnumResult.Error;
             }
             if (oPrintTargetInfo.TotalPrintNumber <= 0)
             {
                 MessageBoxBase.ShowWarnningLevelMessage(
                     MessageBoxText.PrintTargetEmpty,
                     Caption: "#AppName#");
-                return EnumResult.Abort;
+                return EnumResult.Error;
             }
 
             // Earlier log and error lists are cleared only after every check has passed. A print
@@ -444,7 +444,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     MessageBoxBase.ShowWarnningLevelMessage(
                         sError,
                         Caption: "#AppName#");
-                    return EnumResult.Abort;
+                    return EnumResult.Error;
                 }
             }
 
@@ -507,7 +507,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         {
                             //印刷オペレーター・認証エラー
                             sError = MessageBoxText.AuthenticateNotAllow;
-                            return EnumResult.Abort;
+                            return EnumResult.Error;
                         }
                     }
                     else
@@ -525,7 +525,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         {
                             //印刷オペレーター・認証エラー
                             sError = MessageBoxText.AuthenticateNotAllow;
-                            return EnumResult.Abort;
+                            return EnumResult.Error;
                         }
                     }
                 }
@@ -536,7 +536,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         //印刷オペレーター・認証エラー
                         sError = MessageBoxText.AuthenticateNotAllow;
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
                 }
 
@@ -768,7 +768,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 MLPrint.Manager.Date.GetDateTimeForBaseDateAndNow(out oBaseDateTime, out oSystemDateTime);
                 if (IsBaseDateLimitError(oBaseDateTime, oSystemDateTime))
                 {
-                    if (MLPrint.Manager.Date.GenerateBaseDateRangeErrorMessage(oBaseDateTime, oSystemDateTime)) return EnumResult.Abort;
+                    if (MLPrint.Manager.Date.GenerateBaseDateRangeErrorMessage(oBaseDateTime, oSystemDateTime)) return EnumResult.Error;
                 }
 
                 // 印刷対象取得
@@ -776,12 +776,12 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 InputData.InputCheckErrorData oInputCheckErrorData;
                 if (GetPrintTraget(sTemplateDataFolder, oPrintLayoutParam, out oPrintTargetInfo, out sError, out oInputCheckErrorData) != EnumGetPrintTragetResult.OK)
                 {
-                    return EnumResult.Abort;
+                    return EnumResult.Error;
                 }
                 if (oPrintTargetInfo.TotalPrintNumber <= 0)
                 {
                     sError = MessageBoxText.PrintTargetEmpty;
-                    return EnumResult.Abort;
+                    return EnumResult.Error;
                 }
 
                 MLPrint.Manager.Log.Clear();
@@ -808,7 +808,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     //印刷機能未切り替え
                     if (!MLPrint.Manager.Printer.HasEnablePrinterDriver(MLPrint.Manager.File.MLFile.DesignSettings.ColorPrinterSettings.DriverName))
                     {
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     //シート幅・高
@@ -904,7 +904,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         if (!Common.File.Library.SaveDefaultPrinter(MLPrint.Manager.File.FileStream, MLPrint.Manager.File.MLFile, out sError2))
                         {
                             sError = sError2;
-                            return EnumResult.Abort;
+                            return EnumResult.Error;
                         }
                     }
                 }
@@ -915,7 +915,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     if (!Common.File.Library.SavePrintDestination(MLPrint.Manager.File.FileStream, MLPrint.Manager.File.MLFile, out sError2))
                     {
                         sError = sError2;
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
                     else
                     {
@@ -943,7 +943,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         out sError2))
                     {
                         sError = sError2;
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
                     else
                     {
@@ -971,7 +971,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             catch (System.Exception e)
             {
                 sError = e.Message;
-                return EnumResult.Abort;
+                return EnumResult.Error;
             }
             finally
             {
@@ -1018,7 +1018,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     MessageBoxBase.ShowWarnningLevelMessage(
                         MessageBoxText.AuthenticateNotAllow,
                         Caption: "#AppName#");
-                    return EnumResult.Abort;
+                    return EnumResult.Error;
                 }
             }
             else
@@ -1036,7 +1036,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     MessageBoxBase.ShowWarnningLevelMessage(
                         MessageBoxText.AuthenticateNotAllow,
                         Caption: "#AppName#");
-                    return EnumResult.Abort;
+                    return EnumResult.Error;
                 }
             }
 
@@ -1072,7 +1072,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             MLPrint.Manager.Date.GetDateTimeForBaseDateAndNow(out oBaseDateTime, out oSystemDateTime);
             if (IsBaseDateLimitError(oBaseDateTime, oSystemDateTime))
             {
-                if (MLPrint.Manager.Date.GenerateBaseDateRangeErrorMessage(oBaseDateTime, oSystemDateTime)) return EnumResult.Abort;
+                if (MLPrint.Manager.Date.GenerateBaseDateRangeErrorMessage(oBaseDateTime, oSystemDateTime)) return EnumResult.Error;
             }
 
             // 印刷対象取得
@@ -1083,14 +1083,14 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     sError,
                     Caption: "#AppName#");
                 MLPrint.Manager.Input.DoInputCheckError(sTemplateDataFolder, oInputCheckErrorData);
-                return EnumResult.Abort;
+                return EnumResult.Error;
             }
             if (oPrintTargetInfo.TotalPrintNumber <= 0)
             {
                 MessageBoxBase.ShowWarnningLevelMessage(
                     MessageBoxText.PrintTargetEmpty,
                     Caption: "#AppName#");
-                return EnumResult.Abort;
+                return EnumResult.Error;
             }
 
             MLPrint.Manager.Log.Clear();
@@ -1179,7 +1179,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         {
                             //印刷オペレーター・認証エラー
                             sError = MessageBoxText.AuthenticateNotAllow;
-                            return EnumResult.Abort;
+                            return EnumResult.Error;
                         }
                     }
                     else
@@ -1197,7 +1197,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         {
                             //印刷オペレーター・認証エラー
                             sError = MessageBoxText.AuthenticateNotAllow;
-                            return EnumResult.Abort;
+                            return EnumResult.Error;
                         }
                     }
                 }
@@ -1208,7 +1208,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         //印刷オペレーター・認証エラー
                         sError = MessageBoxText.AuthenticateNotAllow;
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
                 }
 
@@ -1274,7 +1274,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 MLPrint.Manager.Date.GetDateTimeForBaseDateAndNow(out oBaseDateTime, out oSystemDateTime);
                 if (IsBaseDateLimitError(oBaseDateTime, oSystemDateTime))
                 {
-                    if (MLPrint.Manager.Date.GenerateBaseDateRangeErrorMessage(oBaseDateTime, oSystemDateTime)) return EnumResult.Abort;
+                    if (MLPrint.Manager.Date.GenerateBaseDateRangeErrorMessage(oBaseDateTime, oSystemDateTime)) return EnumResult.Error;
                 }
 
                 // 印刷対象取得
@@ -1282,12 +1282,12 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 InputData.InputCheckErrorData oInputCheckErrorData;
                 if (GetPrintTraget(sTemplateDataFolder, oSelectSortDataParam, out oPrintTargetInfo, out sError, out oInputCheckErrorData) != EnumGetPrintTragetResult.OK)
                 {
-                    return EnumResult.Abort;
+                    return EnumResult.Error;
                 }
                 if (oPrintTargetInfo.TotalPrintNumber <= 0)
                 {
                     sError = MessageBoxText.PrintTargetEmpty;
-                    return EnumResult.Abort;
+                    return EnumResult.Error;
                 }
 
                 MLPrint.Manager.Log.Clear();
@@ -1354,7 +1354,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             catch (System.Exception e)
             {
                 sError = e.Message;
-                return EnumResult.Abort;
+                return EnumResult.Error;
             }
             finally
             {
@@ -1405,7 +1405,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         //印刷オペレーター・認証エラー
                         sError = MessageBoxText.AuthenticateNotAllow;
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
                 }
                 else
@@ -1415,7 +1415,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         //印刷オペレーター・認証エラー
                         sError = MessageBoxText.AuthenticateNotAllow;
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
                 }
 
@@ -1436,7 +1436,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 MLPrint.Manager.Date.GetDateTimeForBaseDateAndNow(out oBaseDateTime, out oSystemDateTime);
                 if (IsBaseDateLimitError(oBaseDateTime, oSystemDateTime))
                 {
-                    if (MLPrint.Manager.Date.GenerateBaseDateRangeErrorMessage(oBaseDateTime, oSystemDateTime)) return EnumResult.Abort;
+                    if (MLPrint.Manager.Date.GenerateBaseDateRangeErrorMessage(oBaseDateTime, oSystemDateTime)) return EnumResult.Error;
                 }
 
                 // 印刷対象取得
@@ -1444,12 +1444,12 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                 InputData.InputCheckErrorData oInputCheckErrorData;
                 if (GetPrintTraget(sTemplateDataFolder, oSelectSortDataParam, out oPrintTargetInfo, out sError, out oInputCheckErrorData) != EnumGetPrintTragetResult.OK)
                 {
-                    return EnumResult.Abort;
+                    return EnumResult.Error;
                 }
                 if (oPrintTargetInfo.TotalPrintNumber <= 0)
                 {
                     sError = MessageBoxText.PrintTargetEmpty;
-                    return EnumResult.Abort;
+                    return EnumResult.Error;
                 }
 
                 MLPrint.Manager.Log.Clear();
@@ -1509,7 +1509,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             catch (System.Exception e)
             {
                 sError = e.Message;
-                return EnumResult.Abort;
+                return EnumResult.Error;
             }
             finally
             {
@@ -1561,7 +1561,6 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             switch (MLPrint.Manager.App.ApplicationStatus)
             {
                 case EnumApplicationStatus.RunningPrint:
-                case EnumApplicationStatus.RunningCloudPrint:
                     //MLP実行中or MLCPB実行中 判定
                     bHasMLCPBFlag = true;
                     break;
@@ -1624,7 +1623,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
             {
                 // The cloud cancel-in-progress flag is reset once the application is idle again,
                 // so the next cloud job can be cancelled.
-                if (MLPrint.Manager.App.ApplicationStatus == EnumApplicationStatus.Ready)
+                if (MLPrint.Manager.App.ApplicationStatus == EnumApplicationStatus.Default)
                 {
                     m_bIsCloudPrintCancel = false;
                 }
@@ -1756,7 +1755,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.InstalledPrintersNotFound,
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     LayoutItem oLayout = MLPrint.Manager.LayoutList.GetLayout(MLPrint.Manager.Input.CurrentPageNumber);
@@ -1765,7 +1764,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutFailed,
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     sFilePath = oLayout.FullPath;
@@ -1787,13 +1786,13 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.SortSelectPrinterNotAllow,
                                 Caption: "#AppName#");
-                            return EnumResult.Abort;
+                            return EnumResult.Error;
                         }
 
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetOpenFileFailed(sFilePath, sError),
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     if (oFile.FileType != EnumFileType.Layout)
@@ -1801,7 +1800,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutMismatch(sFilePath),
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     MLFileSettings oSettings = MLPrint.Manager.File.GetMLFileSettings(oFile, sFilePath, out bool bIsReferBaseFile);
@@ -1826,19 +1825,19 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     }
                     else
                     {
-                        // A partial save result other than OK or Abort is neither registered nor
+                        // A partial save result other than OK or Error is neither registered nor
                         // reported, and the selector result is still returned.
                         EnumResult eResult2 = MLPrint.Manager.File.SaveMLFilePartially(fsMLFile, oFile, out sError);
                         if (eResult2 == EnumResult.OK)
                         {
                             MLPrint.Manager.File.SetReferFile(sFilePath, oFile);
                         }
-                        else if (eResult2 == EnumResult.Abort)
+                        else if (eResult2 == EnumResult.Error)
                         {
                             MessageBoxBase.ShowErrorLevelMessage(
                                 MessageBoxText.GetSaveFailed(sError),
                                 Caption: "#AppName#");
-                            return EnumResult.Abort;
+                            return EnumResult.Error;
                         }
 
                         MLPrint.Manager.Window.MainViewModel.HomeCommand.AllCommandCanExecute();
@@ -1901,7 +1900,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutFailed,
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     sFilePath = oLayout.FullPath;
@@ -1920,13 +1919,13 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.SortPrintDetailNotAllow,
                                 Caption: "#AppName#");
-                            return EnumResult.Abort;
+                            return EnumResult.Error;
                         }
 
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetOpenFileFailed(sFilePath, sError),
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     if (oFile.FileType != EnumFileType.Layout)
@@ -1934,7 +1933,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutMismatch(sFilePath),
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     EnumResult eResult = base.SetLayoutPrintAdjust(true, sFilePath, oFile);
@@ -1948,12 +1947,12 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MLPrint.Manager.File.SetReferFile(sFilePath, oFile);
                     }
-                    else if (eResult2 == EnumResult.Abort)
+                    else if (eResult2 == EnumResult.Error)
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetSaveFailed(sError),
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     return eResult;
@@ -2008,7 +2007,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutFailed,
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     sFilePath = oLayout.FullPath;
@@ -2027,13 +2026,13 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                             MessageBoxBase.ShowWarnningLevelMessage(
                                 MessageBoxText.SortSequenceNotAllow,
                                 Caption: "#AppName#");
-                            return EnumResult.Abort;
+                            return EnumResult.Error;
                         }
 
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetOpenFileFailed(sFilePath, sError),
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     if (oFile.FileType != EnumFileType.Layout)
@@ -2041,7 +2040,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetLayoutMismatch(sFilePath),
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     EnumResult eResult = base.SetLayoutSequence(true, sFilePath, oFile);
@@ -2055,12 +2054,12 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                     {
                         MLPrint.Manager.File.SetReferFile(sFilePath, oFile);
                     }
-                    else if (eResult2 == EnumResult.Abort)
+                    else if (eResult2 == EnumResult.Error)
                     {
                         MessageBoxBase.ShowErrorLevelMessage(
                             MessageBoxText.GetSaveFailed(sError),
                             Caption: "#AppName#");
-                        return EnumResult.Abort;
+                        return EnumResult.Error;
                     }
 
                     return eResult;
@@ -3209,7 +3208,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print
                         }
 
                         break;
-                    case EnumResult.Abort:
+                    case EnumResult.Error:
                         MessageBoxBase.ShowWarnningLevelMessage(
                             MessageBoxText.PrintError,
                             Caption: "#AppName#");

@@ -1529,7 +1529,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
             // Excel automation needs an open mode, normal status and the application's permission
             // all at once.
             if (TELRIVIA.MLV5.MLPrint.Manager.App.OperationMode != TELRIVIA.MLV5.MLPrint.App.EnumOperationMode.Closed &&
-                TELRIVIA.MLV5.MLPrint.Manager.App.ApplicationStatus == TELRIVIA.MLV5.MLPrint.App.EnumApplicationStatus.Normal &&
+                TELRIVIA.MLV5.MLPrint.Manager.App.ApplicationStatus == TELRIVIA.MLV5.MLPrint.App.EnumApplicationStatus.Default &&
                 TELRIVIA.MLV5.MLPrint.Manager.App.AllowExcelAutomation)
             {
                 return true;

@@ -188,13 +188,13 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.Dialog {
         /// <returns></returns>
         private EnumResult Sort(EnumSortOrder eOldOrder, EnumInternalDataListSortKey eOldKey,
                                 EnumSortOrder eNewOrder, EnumInternalDataListSortKey eNewKey) {
-            // Warning is returned for no data or an empty list, so sorting an empty grid does
+            // Cancel is returned for no data or an empty list, so sorting an empty grid does
             // nothing and shows no message.
             if (null == MyData) {
-                return EnumResult.Warning;
+                return EnumResult.Cancel;
             }
 			if (0 >= MyData.InternalDataItems.Count) {
-                return EnumResult.Warning;
+                return EnumResult.Cancel;
 			}
 
             bool bIsAscending = true;
@@ -203,7 +203,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.Dialog {
                 // original order.
                 case EnumSortOrder.None:
                     // 選択されていない
-                    return EnumResult.Warning;
+                    return EnumResult.Cancel;
                 case EnumSortOrder.Ascending:
                     // 昇順
                     bIsAscending = true;
@@ -219,10 +219,10 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.Dialog {
                 // A failed sort keeps the list as Sort left it and only reports the message as a
                 // warning.
                 MessageBoxBase.ShowWarnningLevelMessage(sErrorMessage, MessageBoxButton.OK, null, "#AppName#");
-                return EnumResult.Warning;
+                return EnumResult.Cancel;
             }
 
-            return EnumResult.Complete;
+            return EnumResult.OK;
         }
 
         /// <summary>ソートの実行</summary>
@@ -475,9 +475,9 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.Dialog {
                 return;
             }
 
-            // The dialog stays open if saving does not return Complete, so the user can change the
+            // The dialog stays open if saving does not return OK, so the user can change the
             // inputs and try again.
-            if (TELRIVIA.MLV5.MLPrint.Manager.InternalData.SaveData(this.DataContext as SaveDataParam) != EnumResult.Complete) {
+            if (TELRIVIA.MLV5.MLPrint.Manager.InternalData.SaveData(this.DataContext as SaveDataParam) != EnumResult.OK) {
                 return;
             }
 

@@ -366,14 +366,14 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
         /// </summary>
         private void Main_Closing(object sender, CancelEventArgs e)
         {
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free)
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default)
             {
                 MessageBoxBase.ShowWarnningLevelMessage((string)this.FindResource("MessageBoxText.W_WarnClosingMainWindow"), MessageBoxButton.OK, null, "#AppName#");
                 e.Cancel = true;
                 return;
             }
 
-            if (Manager.File.IsOpened && Manager.File.Close(true) != EnumResult.Success)
+            if (Manager.File.IsOpened && Manager.File.Close(true) != EnumResult.OK)
             {
                 e.Cancel = true;
                 return;

@@ -138,7 +138,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
         private bool IsFree()
         {
             if (Manager.App == null) return false;
-            return (Manager.App.ApplicationStatus == App.EnumApplicationStatus.Free);
+            return (Manager.App.ApplicationStatus == App.EnumApplicationStatus.Default);
         }
 
         /// <summary>

@@ -190,8 +190,8 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                     return false;
             }
             // Status is checked after the mode switch, so both conditions must hold; any status
-            // other than Free, such as printing or preview, disables the button.
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false;
+            // other than Default, such as printing or preview, disables the button.
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false;
 
             return true;
         }
@@ -229,7 +229,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
             // buttons in that mode stay disabled until it has run and produced a layout for the
             // current page.
             if (Manager.App.OperationMode != App.EnumOperationMode.PrintSort) return false; // 「ソート印刷」モード以外は使用できない
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false;
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false;
             
             return true;
         }
@@ -270,7 +270,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 // その他は使用できない
                 default: return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false;
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false;
 
             return true;
         }
@@ -299,7 +299,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
         bool PrintCancelCanExecute()
         {
             // Cancel is allowed in any mode and status; the decision is left entirely to
-            // Manager.Print, unlike the other commands, which require Free.
+            // Manager.Print, unlike the other commands, which require Default.
             if (Manager.Print == null) return false;
 
             // These out values are collected only because the PrintCancelCanExecute signature
@@ -337,7 +337,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
         {
             // Cancel has two targets. During a running preview only the preview is stopped; in
             // every other state the print job is cancelled and the cloud print record is updated.
-            // The print branch is also taken when the app is Free, since this overload does no
+            // The print branch is also taken when the app is Default, since this overload does no
             // CanExecute check of its own.
             if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.RunningPreview)
             {
@@ -375,7 +375,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 // その他は使用できない
                 default: return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false;  // 状態が[待機中]以外は使用できない
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false;  // 状態が[待機中]以外は使用できない
             // Without a preview view model there is nowhere to show the preview, so the button is
             // off.
             if (Manager.Preview.ViewModel == null) return false;                                // プレビュー画面が使用できない場合は使用できない
@@ -410,7 +410,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
             // Only layout printing supports opening and closing pages in real-time preview; sort
             // printing is excluded here, unlike plain preview.
             if (Manager.App.OperationMode != App.EnumOperationMode.PrintLayout) return false;   // 印刷モードがレイアウト印刷でない場合は使用できない
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false;  // 状態が[待機中]以外は使用できない
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false;  // 状態が[待機中]以外は使用できない
             if (Manager.Preview.ViewModel == null) return false;                                // プレビュー画面が使用できない場合は使用できない
             // Page open and close applies only to the simple preview type.
             if (Manager.Preview.ViewModel.PreviewType != Common.Preview.EnumPreviewType.RealTime) return false;// プレビュー画面の表示種別が単純プレビューでない場合は使用できない
@@ -569,9 +569,9 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 // その他は使用できない
                 default: return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false;  // 状態が[待機中]以外は使用できない
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false;  // 状態が[待機中]以外は使用できない
             if (Manager.Input == null) return false;                                            // 本体設定印刷動作情報が使用できない場合は使用できない
-            // Print settings can be blocked by the input side even when the app is Free; both
+            // Print settings can be blocked by the input side even when the app is Default; both
             // conditions are required.
             if (Manager.Input.CanSetPrintAction != true) return false;                          // 本体設定印刷動作情報の編集が許可されていない場合は使用できない
 
@@ -614,7 +614,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 default:
                     return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false;
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false;
 
             return true;
         }
@@ -658,7 +658,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 default:
                     return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false;
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false;
 
             return true;
         }
@@ -697,7 +697,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 default: return false;
             }
 
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false;
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false;
             return true;
         }
         #endregion
@@ -732,7 +732,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
             if (Manager.App.PrintTaxRateSettings == null) return false;
             if (Manager.App.MaintenanceSettings == null) return false;
             if (Manager.App.MaintenanceSettings.PrintTaxes == null) return false;
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false;
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false;
 
             int iPrintUserTaxNo;
             // A null parameter or one that does not parse as an int disables the button rather
@@ -945,7 +945,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 default:
                     return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false; // 状態が[待機中]以外は使用できない
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false; // 状態が[待機中]以外は使用できない
             // Both the data object and its list view must exist before the list window can be
             // brought forward.
             if (Manager.InternalData == null) return false;                                     // 内部データが使用できない場合は使用できない
@@ -988,7 +988,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 default:
                     return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false; // 状態が[待機中]以外は使用できない
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false; // 状態が[待機中]以外は使用できない
             // Saving needs only the data object, not its view, so this is looser than the display
             // check.
             if (Manager.InternalData == null) return false;                                     // 内部データが使用できない場合は使用できない
@@ -1032,7 +1032,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 default:
                     return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false; // 状態が[待機中]以外は使用できない
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false; // 状態が[待機中]以外は使用できない
             if (Manager.Input == null) return false;                                            // 外部データが使用できない場合は使用できない
             // File read, save and format settings all depend on CanSetExData. Database and Excel
             // commands do not check it, so they remain usable when external data editing is
@@ -1077,7 +1077,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 default:
                     return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false; // 状態が[待機中]以外は使用できない
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false; // 状態が[待機中]以外は使用できない
             if (Manager.Input == null) return false;                                            // 外部データが使用できない場合は使用できない
             if (Manager.Input.CanSetExData != true) return false;                               // 外部データの編集が許可されていない場合は使用できない
 
@@ -1120,7 +1120,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 default:
                     return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false; // 状態が[待機中]以外は使用できない
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false; // 状態が[待機中]以外は使用できない
             if (Manager.Input == null) return false;                                            // 外部データが使用できない場合は使用できない
             if (Manager.Input.CanSetExData != true) return false;                               // 外部データの編集が許可されていない場合は使用できない
 
@@ -1163,7 +1163,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 default:
                     return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false; // 状態が[待機中]以外は使用できない
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false; // 状態が[待機中]以外は使用できない
             if (Manager.Input == null) return false;                                            // 外部データが使用できない場合は使用できない
             return true;
         }
@@ -1203,7 +1203,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 default:
                     return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false; // 状態が[待機中]以外は使用できない
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false; // 状態が[待機中]以外は使用できない
             if (Manager.Input == null) return false;                                            // 外部データが使用できない場合は使用できない
             return true;
         }
@@ -1243,7 +1243,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 default:
                     return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false; // 状態が[待機中]以外は使用できない
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false; // 状態が[待機中]以外は使用できない
             if (Manager.Input == null) return false;                                            // 外部データが使用できない場合は使用できない
             // This check runs inside CanExecute, so it both answers and toggles the Excel ribbon
             // part as a side effect: each re-query of command state disables or enables the panel.
@@ -1301,7 +1301,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows.UI
                 default:
                     return false;
             }
-            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Free) return false; // 状態が[待機中]以外は使用できない
+            if (Manager.App.ApplicationStatus != App.EnumApplicationStatus.Default) return false; // 状態が[待機中]以外は使用できない
             // Excel settings have no file version check, unlike Excel reading, so they stay usable
             // on older files.
             if (Manager.Input == null) return false;                                            // 外部データが使用できない場合は使用できない

@@ -124,7 +124,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
             // The search field can be focused whenever the panel is open, even with no list
             // loaded.
             if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
-                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.Default)
             {
                 if (InternalData.InternalDataView != null)
                 {
@@ -147,7 +147,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
             e.CanExecute = false;
 
             if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
-                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.Default)
             {
                 // Searching backwards needs a loaded list and non-empty search text; an empty or
                 // null SearchText disables both Prev and Next.
@@ -187,7 +187,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
         private void SearchNextCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
-                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.Default)
             {
                 if (InternalData.HasList && InternalData.InternalDataView != null)
                 {
@@ -219,7 +219,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
             e.CanExecute = false;
 
             if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
-                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.Default)
             {
                 // Read and Delete both require a list and a selected item; the selection is
                 // queried again on every CanExecute pass.
@@ -250,7 +250,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
             e.CanExecute = false;
 
             if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
-                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.Default)
             {
                 // Save needs no list or selection, unlike Read and Delete, so it stays available
                 // on an empty panel.
@@ -283,7 +283,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
             e.CanExecute = false;
 
             if (App.OperationMode != MLPrint.App.EnumOperationMode.RemoteCommmand &&
-                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.None)
+                App.ApplicationStatus == MLPrint.App.EnumApplicationStatus.Default)
             {
                 if (InternalData.HasList && InternalData.InternalDataView != null)
                 {

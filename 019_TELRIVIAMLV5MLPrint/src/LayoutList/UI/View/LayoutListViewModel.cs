@@ -157,7 +157,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 			//操作モード：待機
 			//パネルが生成されていること
 			if (Manager.App.OperationMode == EnumOperationMode.PrintSort &&
-				Manager.App.ApplicationStatus == EnumApplicationStatus.Waiting &&
+				Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
 				Manager.LayoutList.LayoutListView != null)
 			{
 				e.CanExecute = true;
@@ -193,7 +193,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 			//パネルが生成されていること
 			//検索文字列が存在する
 			if (Manager.App.OperationMode == EnumOperationMode.PrintSort &&
-				Manager.App.ApplicationStatus == EnumApplicationStatus.Waiting &&
+				Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
 				Manager.LayoutList.HasList &&
 				Manager.LayoutList.LayoutListView != null &&
 				!string.IsNullOrEmpty(SearchText))
@@ -236,7 +236,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 			//パネルが生成されていること
 			//検索文字列が存在する
 			if (Manager.App.OperationMode == EnumOperationMode.PrintSort &&
-				Manager.App.ApplicationStatus == EnumApplicationStatus.Waiting &&
+				Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
 				Manager.LayoutList.HasList &&
 				Manager.LayoutList.LayoutListView != null &&
 				!string.IsNullOrEmpty(SearchText))
@@ -279,7 +279,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 			//操作モード：待機
 			//パネルが生成されていること
 			if (Manager.App.OperationMode == EnumOperationMode.PrintSort &&
-				Manager.App.ApplicationStatus == EnumApplicationStatus.Waiting &&
+				Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
 				Manager.LayoutList.LayoutListView != null)
 			{
 				e.CanExecute = true;
@@ -323,7 +323,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 			//パネルが生成されていること
 			//選択中のレイアウトがあること
 			if (Manager.App.OperationMode == EnumOperationMode.PrintSort &&
-				Manager.App.ApplicationStatus == EnumApplicationStatus.Waiting &&
+				Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
 				Manager.LayoutList.LayoutListView != null &&
 				Manager.LayoutList.LayoutListView.GetSelectedLayoutItem() != null)
 			{
@@ -368,7 +368,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 			//パネルが生成されていること
 			//選択中のレイアウトがあること
 			if (Manager.App.OperationMode == EnumOperationMode.PrintSort &&
-				Manager.App.ApplicationStatus == EnumApplicationStatus.Waiting &&
+				Manager.App.ApplicationStatus == EnumApplicationStatus.Default &&
 				Manager.LayoutList.LayoutListView != null &&
 				Manager.LayoutList.LayoutListView.GetSelectedLayoutItem() != null)
 			{

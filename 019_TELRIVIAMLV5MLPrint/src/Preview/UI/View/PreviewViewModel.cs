@@ -26,7 +26,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview.UI.View
             // The parser is read only inside this gate, so CanMoveTop is never queried when there
             // is no preview data.
             if (MLPrintManager.App.OperationMode != App.EnumOperationMode.Offline 
-                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Normal
+                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Default
                 && MLPrintManager.Preview.HasPreviewData == true)
             {
                 e.CanExecute = MLPrintManager.Preview.PreviewDataParser.CanMoveTop;
@@ -45,7 +45,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview.UI.View
             // Same three-part gate as the other navigation commands. Keep all of them in step when
             // changing the rule.
             if (MLPrintManager.App.OperationMode != App.EnumOperationMode.Offline 
-                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Normal
+                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Default
                 && MLPrintManager.Preview.HasPreviewData == true)
             {
                 e.CanExecute = MLPrintManager.Preview.PreviewDataParser.CanMovePrevPage;
@@ -62,7 +62,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview.UI.View
             e.CanExecute = false;
 
             if (MLPrintManager.App.OperationMode != App.EnumOperationMode.Offline 
-                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Normal
+                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Default
                 && MLPrintManager.Preview.HasPreviewData == true)
             {
                 // Moving to the previous detail is a finer step than moving to the previous page,
@@ -81,7 +81,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview.UI.View
             e.CanExecute = false;
 
             if (MLPrintManager.App.OperationMode != App.EnumOperationMode.Offline 
-                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Normal
+                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Default
                 && MLPrintManager.Preview.HasPreviewData == true)
             {
                 // Moving to the next detail is a finer step than moving to the next page, and has
@@ -100,7 +100,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview.UI.View
             e.CanExecute = false;
 
             if (MLPrintManager.App.OperationMode != App.EnumOperationMode.Offline 
-                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Normal
+                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Default
                 && MLPrintManager.Preview.HasPreviewData == true)
             {
                 e.CanExecute = MLPrintManager.Preview.PreviewDataParser.CanMoveNextPage;
@@ -117,7 +117,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview.UI.View
             e.CanExecute = false;
 
             if (MLPrintManager.App.OperationMode != App.EnumOperationMode.Offline 
-                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Normal
+                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Default
                 && MLPrintManager.Preview.HasPreviewData == true)
             {
                 e.CanExecute = MLPrintManager.Preview.PreviewDataParser.CanMoveLast;
@@ -135,7 +135,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview.UI.View
             e.CanExecute = false;
 
             if (MLPrintManager.App.OperationMode != App.EnumOperationMode.Offline 
-                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Normal
+                && MLPrintManager.App.ApplicationStatus == App.EnumApplicationStatus.Default
                 && MLPrintManager.Preview.HasPreviewData == true)
             {
                 e.CanExecute = true;

@@ -37,7 +37,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
 
         private PrintTicket m_oPrintTicket;
         private static PrintLayout m_oPrintLayoutDialog = null;
-        private EnumResult m_eResult = EnumResult.CANCEL;
+        private EnumResult m_eResult = EnumResult.Cancel;
         private bool m_bIsLoad;
 
         public static readonly DependencyProperty PrintDestinationItemsProperty =
@@ -399,7 +399,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
             MyData.PropertyChanged += MyData_PropertyChanged;
 
             // Defaults to cancel so closing with the window's close box returns CANCEL.
-            this.m_eResult = EnumResult.CANCEL;
+            this.m_eResult = EnumResult.Cancel;
 
             m_bIsLoad = true;
             this.ShowDialog();
@@ -1331,7 +1331,7 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
         /// <param name="e">イベント引数</param>
         private void CancelCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            this.m_eResult = EnumResult.CANCEL;
+            this.m_eResult = EnumResult.Cancel;
             this.HideDialog();
         }
 
