@@ -1,7 +1,7 @@
 // Stand-in for the DevExpress WPF library v21.2 (not the real one): the layout panels of
 // DevExpress.Xpf.LayoutControl, as far as the suite uses them. They are plain WPF panels: a
 // layout control or group stacks its children, a flow layout control wraps them, and a layout
-// item shows a label beside its content.
+// item shows a label beside its content (its style is in Themes/Docking.xaml).
 using System.Windows;
 using System.Windows.Controls;
 
@@ -60,6 +60,11 @@ namespace DevExpress.Xpf.LayoutControl
     /// <summary>Content with a label (Label) at its left or top.</summary>
     public class LayoutItem : HeaderedContentControl
     {
+        static LayoutItem()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(LayoutItem), new FrameworkPropertyMetadata(typeof(LayoutItem)));
+        }
+
         public static readonly DependencyProperty LabelProperty = Dp.Register<LayoutItem, object>("Label", null, (d, e) => ((LayoutItem)d).Header = e.NewValue);
         public static readonly DependencyProperty LabelPositionProperty = Dp.Register<LayoutItem, LayoutItemLabelPosition>("LabelPosition");
 
