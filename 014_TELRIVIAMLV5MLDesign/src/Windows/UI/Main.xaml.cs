@@ -96,6 +96,7 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
             ApplyPanelSettings(dxdDataPanel, m_oViewModel.DataPanelSettings);
             dxdLayoutManager.FloatingMode = m_oViewModel.DockingWindowSettings.FloatingMode;
             DXSerializer.SetLayoutVersion(dxdLayoutManager, Manager.Window.WindowLayoutAppVersion.ToString());
+            dxdLayoutManager.DockItemActivated += dxdLayoutManager_DockItemActivated;
 
             Manager.File.Created += (eFileType, oMLFile) => UpdateOpenedScreen();
             Manager.File.Opened += (sFilePath, eFileType, oMLFile) => UpdateOpenedScreen();
@@ -414,6 +415,19 @@ namespace TELRIVIA.MLV5.MLDesign.Windows.UI
         #endregion
 
         #region イベント
+        /// <summary>作業ウィンドウのタブがアクティブになったら、その作業ウィンドウをアクティブにする</summary>
+        private void dxdLayoutManager_DockItemActivated(object sender, DevExpress.Xpf.Docking.Base.DockItemActivatedEventArgs e)
+        {
+            foreach (KeyValuePair<EnumWorkWindow, LayoutPanel> oPair in m_oWorkPanels)
+            {
+                if (oPair.Value == e.Item && oPair.Key != m_eActiveWorkWindow)
+                {
+                    ActiveWorkWindow(oPair.Key);
+                    break;
+                }
+            }
+        }
+
         private void dxrMainWindow_SourceInitialized(object sender, EventArgs e)
         {
             // クリップボードの変更を受け取り、一覧と編集コマンドに知らせる
