@@ -110,20 +110,23 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
         /// </summary>
         private void CreateEncodingItems()
         {
-            // Assigned before the loop so the bound ComboBoxEditEx reads the list through the
-            // dependency property.
-            EncodingItems = new List<ComboBoxEditItem>();
+            // Filled before it is assigned: ComboBoxEditEx selects the item whose Tag is the bound
+            // EncodingName when its ItemsSource changes, and a plain list does not tell it of
+            // items added later.
+            var oEncodingItems = new List<ComboBoxEditItem>();
 
             // Sorted by DisplayName so the drop-down is alphabetical for the user; Tag keeps the
             // Name that the validator receives.
             foreach (var oItem in Encoding.GetEncodings().OrderBy(oItem => oItem.DisplayName))
             {
-                EncodingItems.Add(new ComboBoxEditItem()
+                oEncodingItems.Add(new ComboBoxEditItem()
                 {
                     Content = oItem.DisplayName,
                     Tag = oItem.Name,
                 });
             }
+
+            EncodingItems = oEncodingItems;
         }
 
         #endregion Init
