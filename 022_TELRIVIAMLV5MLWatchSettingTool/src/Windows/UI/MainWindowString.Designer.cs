@@ -32,6 +32,60 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI {
             }
         }
         
+        internal static string BasicSettingsCommandFileRetentionLabel {
+            get {
+                return ResourceManager.GetString("BasicSettingsCommandFileRetentionLabel", resourceCulture);
+            }
+        }
+        
+        internal static string BasicSettingsCommandFolderPathLabel {
+            get {
+                return ResourceManager.GetString("BasicSettingsCommandFolderPathLabel", resourceCulture);
+            }
+        }
+        
+        internal static string BasicSettingsDaysUnit {
+            get {
+                return ResourceManager.GetString("BasicSettingsDaysUnit", resourceCulture);
+            }
+        }
+        
+        internal static string BasicSettingsErrorRetryCountLabel {
+            get {
+                return ResourceManager.GetString("BasicSettingsErrorRetryCountLabel", resourceCulture);
+            }
+        }
+        
+        internal static string BasicSettingsErrorRetryWaitTimeLabel {
+            get {
+                return ResourceManager.GetString("BasicSettingsErrorRetryWaitTimeLabel", resourceCulture);
+            }
+        }
+        
+        internal static string BasicSettingsIntervalLabel {
+            get {
+                return ResourceManager.GetString("BasicSettingsIntervalLabel", resourceCulture);
+            }
+        }
+        
+        internal static string BasicSettingsIPAddressLabel {
+            get {
+                return ResourceManager.GetString("BasicSettingsIPAddressLabel", resourceCulture);
+            }
+        }
+        
+        internal static string BasicSettingsPrintQueueSizeLabel {
+            get {
+                return ResourceManager.GetString("BasicSettingsPrintQueueSizeLabel", resourceCulture);
+            }
+        }
+        
+        internal static string BasicSettingsSecondsUnit {
+            get {
+                return ResourceManager.GetString("BasicSettingsSecondsUnit", resourceCulture);
+            }
+        }
+        
         internal static string EvaluationEdition {
             get {
                 return ResourceManager.GetString("EvaluationEdition", resourceCulture);

@@ -1,18 +1,38 @@
 // Written for the build (missing from the first commit): the base of FolderBasicSettings and NetworkBasicSettings.
 // MainWindow.xaml places both controls and MainWindow.xaml.cs calls Initialize, BindMLWatchSettings and
-// ShowInvalidMessage on them; no caller names a setting they edit, so they hold none.
+// ShowInvalidMessage on them; their views (FolderBasicSettings.xaml, NetworkBasicSettings.xaml) edit the settings
+// the watch service reads that no other panel edits.
 using System;
+using System.Windows;
 using System.Windows.Controls;
+using TELRIVIA.MLV5.Controls;
 using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
+using TELRIVIA.MLV5.MLWatchLibrary.Incident;
 
 namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
 {
     /// <summary>
     /// 基本設定（メインウィンドウが初期化・再バインド・入力チェックを呼ぶ）
     /// </summary>
-    public abstract class BasicSettingsBase : UserControl
+    public class BasicSettingsBase : UserControl
     {
         private RootController m_oRootControlelr;
+
+        /// <summary>
+        /// ルートコントローラ
+        /// </summary>
+        protected RootController RootControlelr
+        {
+            get { return m_oRootControlelr; }
+        }
+
+        /// <summary>
+        /// バインドされている設定
+        /// </summary>
+        protected MLWatchSettings MyData
+        {
+            get { return this.DataContext as MLWatchSettings; }
+        }
 
         /// <summary>
         /// 初期化
@@ -21,6 +41,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
         public void Initialize(RootController RootControlelr)
         {
             m_oRootControlelr = RootControlelr;
+            InitializeEditors();
             BindMLWatchSettings();
         }
 
@@ -33,25 +54,45 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
         }
 
         /// <summary>
-        /// 入力エラーがあればメッセージを表示する（入力項目はない）
+        /// 入力エラーがあればメッセージを表示する
         /// </summary>
-        public Boolean ShowInvalidMessage()
+        public virtual Boolean ShowInvalidMessage()
         {
             return false;
         }
-    }
 
-    /// <summary>
-    /// フォルダ監視の基本設定
-    /// </summary>
-    public class FolderBasicSettings : BasicSettingsBase
-    {
-    }
+        /// <summary>
+        /// 表示文字列と入力範囲を設定する
+        /// </summary>
+        protected virtual void InitializeEditors()
+        {
+        }
 
-    /// <summary>
-    /// ネットワーク監視の基本設定
-    /// </summary>
-    public class NetworkBasicSettings : BasicSettingsBase
-    {
+        /// <summary>
+        /// 検証に失敗した設定のメッセージを表示する
+        /// </summary>
+        /// <returns>メッセージを表示したか</returns>
+        protected static Boolean ShowInvalidMessage(Boolean IsValid, MLWatchDataBase Settings)
+        {
+            if (IsValid)
+            {
+                return false;
+            }
+            MessageBoxBase.ShowWarnningLevelMessage(InvalidMessageFormat.Conbine(Settings.GetInvalidMessage()), MessageBoxButton.OK);
+            return true;
+        }
+
+        /// <summary>
+        /// 設定変更時
+        /// </summary>
+        protected void Setting_Updated(object sender, EventArgs e)
+        {
+            if (m_oRootControlelr == null || m_oRootControlelr.ApplicationController == null
+                || m_oRootControlelr.ApplicationController.MLWatchSettings == null)
+            {
+                return;
+            }
+            m_oRootControlelr.ApplicationController.MLWatchSettings.IsEdit = true;
+        }
     }
 }
