@@ -59,12 +59,12 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool
         /// <returns>ML-Watchの初期化処理の処理結果</returns>
         public override TELRIVIA.MLV5.MLWatchLibrary.EnumResult Initialize()
         {
-            TELRIVIA.MLV5.MLWatchLibrary.EnumResult eResult = TELRIVIA.MLV5.MLWatchLibrary.EnumResult.Success;
+            TELRIVIA.MLV5.MLWatchLibrary.EnumResult eResult = TELRIVIA.MLV5.MLWatchLibrary.EnumResult.OK;
 
             // If base initialization fails, the window is never built. App then reads the error
             // from IncidentController.
             eResult = base.Initialize();
-            if (eResult != TELRIVIA.MLV5.MLWatchLibrary.EnumResult.Success)
+            if (eResult != TELRIVIA.MLV5.MLWatchLibrary.EnumResult.OK)
             {
                 return eResult;
             }
@@ -77,9 +77,9 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool
             catch (Exception ex)
             {
                 // The incident controller decides whether a window-creation failure is fatal. If
-                // it returns Success, initialization is reported as successful.
-                eResult = IncidentController.OnOccured(EnumIncidentKeys.InternalProgramError, ex);
-                if (eResult != TELRIVIA.MLV5.MLWatchLibrary.EnumResult.Success)
+                // it returns OK, initialization is reported as successful.
+                eResult = IncidentController.OnOccured(EnumIncidentKeys.InitializeWindowControllerFailed, ex);
+                if (eResult != TELRIVIA.MLV5.MLWatchLibrary.EnumResult.OK)
                 {
                     return eResult;
                 }

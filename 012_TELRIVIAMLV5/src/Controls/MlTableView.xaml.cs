@@ -1042,10 +1042,7 @@ namespace TELRIVIA.MLV5.Controls
         {
             TextInput,
             DialogInput,
-            None = -1,
-            // Other names the callers use: a row added after the last row (Add with DialogInput inserts under the bottom row).
-            LastRow = DialogInput,
-            Last = DialogInput,
+            None = -1
         }
         public enum EnumInsertRowTrigger
         {
@@ -1055,10 +1052,6 @@ namespace TELRIVIA.MLV5.Controls
             TextInput,
             // Named by MLDesign (014)
             DataView,
-            // Other names the callers use for an added row.
-            AddButton = Add,
-            Program = Add,
-            Other = Add,
         }
         public enum EnumDeleteRowType
         {

@@ -8,10 +8,6 @@ namespace TELRIVIA.MLV5.MLWatchLibrary
         /// <summary>処理スキップ(処理を必要としない、続き処理実施)</summary>
         Skip = 1,
         /// <summary>処理停止(閉じる指令あり)</summary>
-        Stop = 2,
-
-        // Other names the callers use for the same results.
-        Success = OK,
-        Error = Stop
+        Stop = 2
     }
 }

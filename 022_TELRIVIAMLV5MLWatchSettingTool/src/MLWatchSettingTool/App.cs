@@ -155,9 +155,9 @@ namespace MLWatchSettingTool
 
             try
             {
-                // Anything other than Success, including an exception, returns false, and the
+                // Anything other than OK, including an exception, returns false, and the
                 // caller then shuts the application down.
-                if (new TELRIVIA.MLV5.Common.App.UI.Dialog.Password() { DataContext = m_oRootController.ApplicationController.MaintenanceSettings }.ShowDialog() != EnumResult.Success)
+                if (new TELRIVIA.MLV5.Common.App.UI.Dialog.Password() { DataContext = m_oRootController.ApplicationController.MaintenanceSettings }.ShowDialog() != EnumResult.OK)
                     return false;
                 else
                     return true;
@@ -183,12 +183,12 @@ namespace MLWatchSettingTool
 
                 // When no licence is associated, no saved settings are loaded and the dialog
                 // receives null.
-                if (eLicenseAuthResult != EnumLicenseAuthResult.NotAssociatedWithLicense)
+                if (eLicenseAuthResult != EnumLicenseAuthResult.LicenseNotSelected)
                 {
                     oSetting = TELRIVIA.MLV5.Common.App.Data.LicenseAuthenticationSettings.Load();
                 }
 
-                if (new TELRIVIA.MLV5.Common.App.UI.Dialog.CheckAuthorizeLicense(m_oRootController.ApplicationController, oSetting, eOperateEdition, eLicenseAuthResult, oAuthenticationErrorData).ShowDialog() != EnumResult.Success)
+                if (new TELRIVIA.MLV5.Common.App.UI.Dialog.CheckAuthorizeLicense(m_oRootController.ApplicationController, oSetting, eOperateEdition, eLicenseAuthResult, oAuthenticationErrorData).ShowDialog() != EnumResult.OK)
                     return false;
                 else
                     return true;
@@ -264,9 +264,9 @@ namespace MLWatchSettingTool
                 // cultures here.
                 m_oRootController = new RootController(Current.Dispatcher.Thread.CurrentCulture, Current.Dispatcher.Thread.CurrentUICulture);
 
-                if (m_oRootController.Initialize() == TELRIVIA.MLV5.MLWatchLibrary.EnumResult.Error)
+                if (m_oRootController.Initialize() == TELRIVIA.MLV5.MLWatchLibrary.EnumResult.Stop)
                 {
-                    TELRIVIA.MLV5.MLWatchLibrary.EnumResult eResult = TELRIVIA.MLV5.MLWatchLibrary.EnumResult.Success;
+                    TELRIVIA.MLV5.MLWatchLibrary.EnumResult eResult = TELRIVIA.MLV5.MLWatchLibrary.EnumResult.OK;
                     string sMessage = null;
 
                     // エラー情報を取得
@@ -286,8 +286,8 @@ namespace MLWatchSettingTool
                 TELRIVIA.MLV5.MLWatchLibrary.Application.Controller.AutheticateTimeInfo oAutheticateTimeInfo = null;
 
                 // If authentication fails, the licence dialog gives the user a chance to fix the
-                // licence. Startup continues only if that dialog reports Success.
-                if (m_oRootController.ApplicationController.Authenticate(sThreadID, out oOperateEdition, out oLicenseAuthResult, out oAuthenticationErrorData, ref oAutheticateTimeInfo, true) != TELRIVIA.MLV5.MLWatchLibrary.EnumResult.Success)
+                // licence. Startup continues only if that dialog reports OK.
+                if (m_oRootController.ApplicationController.Authenticate(sThreadID, out oOperateEdition, out oLicenseAuthResult, out oAuthenticationErrorData, ref oAutheticateTimeInfo, true) != TELRIVIA.MLV5.MLWatchLibrary.EnumResult.OK)
                 {
                     if (CheckAuthorizeLicense(oOperateEdition, oLicenseAuthResult, oAuthenticationErrorData) == false)
                     {

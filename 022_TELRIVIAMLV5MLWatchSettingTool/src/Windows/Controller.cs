@@ -162,7 +162,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows
            , false);
             EnumResult eResult = new SelectCloudPrinter(oParam, false, false, sThreadId).ShowDialog();
 
-            if (eResult == EnumResult.Success)
+            if (eResult == EnumResult.OK)
             {
                 // On success, the caller's filter is replaced. The "(ALL_Groups)" choice maps to
                 // the group ID "All"; any other choice uses the chosen group ID.

@@ -276,26 +276,6 @@ namespace TELRIVIA.MLV5.Common.File
         /// Select Excel
         /// </summary>
         SelectExcel,
-
-        /// <summary>
-        /// Select folder (MLWatch network-watch folders)
-        /// </summary>
-        SelectFolder,
-
-        /// <summary>
-        /// MLWatch folder settings (watched folder, layout file)
-        /// </summary>
-        FolderSettings,
-
-        /// <summary>
-        /// MLWatch judgement rules (XML file)
-        /// </summary>
-        XmlFile,
-
-        /// <summary>
-        /// MLWatch settings import / export (XML file)
-        /// </summary>
-        Xml,
         // Named by MLDesign (014)
         MLAM,
         PipeDocument,

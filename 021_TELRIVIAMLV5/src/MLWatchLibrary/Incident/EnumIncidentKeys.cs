@@ -132,10 +132,6 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Incident
         /// <summary>再起動、システムのメモリ使用率閾値を超えたことで再起動</summary>
         RestartingForSystemMemoryUsageError = 63,
         /// <summary>UnexpectedIncident、想定外のインシデント</summary>
-        UnexpectedIncident = 64,
-
-        // Other names the callers use for the same incidents.
-        /// <summary>ウィンドウコントローラの初期化失敗（設定ツールの RootController が呼ぶ名前）</summary>
-        InternalProgramError = InitializeWindowControllerFailed
+        UnexpectedIncident = 64
     }
 }

@@ -815,7 +815,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI
 
 			try
 			{
-				CustomOpenFileDialog openFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.Xml);
+				CustomOpenFileDialog openFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.ImportEnvironmentSettings);
 				openFileDialog.Title	= MainWindowString.ImportFileDialogTitle;
 				openFileDialog.Filter	= MainWindowString.ImportFileDialogFilter;
 				if( openFileDialog.ShowDialog(this) != EnumResult.OK)
@@ -886,7 +886,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI
 
 			try
 			{
-				CustomSaveFileDialog saveFileDialog = CustomSaveFileDialog.Create(EnumFileDialogType.Xml);
+				CustomSaveFileDialog saveFileDialog = CustomSaveFileDialog.Create(EnumFileDialogType.ExportEnvironmentSettings);
 				saveFileDialog.Title	= MainWindowString.ExportFileDialogTitle;
 				saveFileDialog.Filter	= MainWindowString.ExportFileDialogFilter;
 				if( saveFileDialog.ShowDialog(this) != EnumResult.OK)

@@ -532,7 +532,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
       {
         // 最大数に満たない場合はそのまま追加
         ViewModelInfo oData = new ViewModelInfo();
-        this.grdView.InsertRow(MlTableView.EnumNewRowType.LastRow, MlTableView.EnumInsertRowTrigger.AddButton, oData);
+        this.grdView.InsertRow(MlTableView.EnumNewRowType.DialogInput, MlTableView.EnumInsertRowTrigger.Add, oData);
       }
       else if (this.MyData.Contains(null) == true)
       {
@@ -1707,7 +1707,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
         sPath = oRow.FolderPath;
       }
 
-      CustomOpenFolderDialog oOpenFileDialog = CustomOpenFolderDialog.Create(EnumFileDialogType.FolderSettings);
+      CustomOpenFolderDialog oOpenFileDialog = CustomOpenFolderDialog.Create(EnumFileDialogType.SelectFileSearchFolder);
       oOpenFileDialog.Title = FolderSettingsString.FolderPathFolderDialogTitle;
       oOpenFileDialog.InitialDirectory = sPath;
 
@@ -1740,7 +1740,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
         sFileName = oRow.DataFileName;
       }
 
-      CustomOpenFileDialog oOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.FolderSettings);
+      CustomOpenFileDialog oOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectInputData);
       oOpenFileDialog.Title = FolderSettingsString.DataFileNameFileDialogTitle;
       oOpenFileDialog.InitialDirectory = sPath;
       oOpenFileDialog.FileName = sFileName;
@@ -1800,7 +1800,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
         oldPath = oRow.MLFilePath;
       }
 
-      CustomOpenFileDialog oOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.FolderSettings);
+      CustomOpenFileDialog oOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectLayout);
       oOpenFileDialog.Title = FolderSettingsString.MLFilePathFileDialogTitle;
       oOpenFileDialog.Filter = FolderSettingsString.MLFilePathFileDialogFilter;
       oOpenFileDialog.FileName = oldPath;

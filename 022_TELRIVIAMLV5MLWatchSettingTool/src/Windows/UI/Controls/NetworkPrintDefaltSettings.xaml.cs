@@ -290,7 +290,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
 
 		private void txtLayoutFolderPath_DefaultButtonClick(object sender, RoutedEventArgs e)
 		{
-			var oFileDialog = CustomOpenFolderDialog.Create(EnumFileDialogType.SelectFolder);
+			var oFileDialog = CustomOpenFolderDialog.Create(EnumFileDialogType.SelectFileSearchFolder);
 			oFileDialog.Title = NetworkPrintDefaltSettingsString.LayoutFolderDialogTitle;
 			// The dialog opens at the path already typed, whatever it is.
 			oFileDialog.InitialDirectory = this.txtLayoutFolderPath.Text;
@@ -362,7 +362,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
 
 		private void txtDataFolderPath_DefaultButtonClick(object sender, RoutedEventArgs e)
 		{
-			var oFileDialog = CustomOpenFolderDialog.Create(EnumFileDialogType.SelectFolder);
+			var oFileDialog = CustomOpenFolderDialog.Create(EnumFileDialogType.SelectFileSearchFolder);
 			oFileDialog.Title = NetworkPrintDefaltSettingsString.DataFolderDialogTitle;
 			oFileDialog.InitialDirectory = this.txtDataFolderPath.Text;
 			if (oFileDialog.ShowDialog(System.Windows.Application.Current.MainWindow) != EnumResult.OK)

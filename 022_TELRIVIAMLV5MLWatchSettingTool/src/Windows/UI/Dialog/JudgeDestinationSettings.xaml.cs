@@ -706,7 +706,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                     IsEnableOnlineLicense = this.m_bIsEnableOnlineLicense
                 };
 
-                this.grdView.InsertRow(MlTableView.EnumNewRowType.LastRow, MlTableView.EnumInsertRowTrigger.Program, oViewModel);
+                this.grdView.InsertRow(MlTableView.EnumNewRowType.DialogInput, MlTableView.EnumInsertRowTrigger.Add, oViewModel);
             }
             else
             {

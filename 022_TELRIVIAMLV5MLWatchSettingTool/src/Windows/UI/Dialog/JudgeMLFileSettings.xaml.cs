@@ -49,7 +49,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
             if (this.MyData.Count < this.MaxCount)
             {
                 JudgeMLFileSettings.ViewModelInfo newRecord = new JudgeMLFileSettings.ViewModelInfo();
-                this.grdView.InsertRow(MlTableView.EnumNewRowType.Last, MlTableView.EnumInsertRowTrigger.Other, newRecord);
+                this.grdView.InsertRow(MlTableView.EnumNewRowType.DialogInput, MlTableView.EnumInsertRowTrigger.Add, newRecord);
             }
             else
             {
@@ -693,11 +693,11 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                 currentPath = this.grdCtrl.View.ActiveEditor.EditValue as string;
             }
             var File = TELRIVIA.MLV5.Controls.CustomOpenFileDialog.Create(
-                EnumFileDialogType.XmlFile);
+                EnumFileDialogType.SelectLayout);
             File.Title = TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls.FolderSettingsString.MLFilePathFileDialogTitle;
             File.Filter = TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls.FolderSettingsString.MLFilePathFileDialogFilter;
             File.FileName = currentPath;
-            if (File.ShowDialog(this) != EnumResult.Yes)
+            if (File.ShowDialog(this) != EnumResult.OK)
             {
                 return;
             }
