@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using TELRIVIA.MLV5;
+using EnumExternalFileType = TELRIVIA.MLV5.Common.Input.EnumExternalFileType;
 using TELRIVIA.MLV5.MLWatchLibrary.Application;
 using TELRIVIA.MLV5.MLWatchLibrary.Application.Data;
 using TELRIVIA.MLV5.MLWatchLibrary.Incident;
@@ -100,6 +102,90 @@ namespace MLWatchSettingTool.Tests
             var error = Assert.Throws<InvalidDataException>(() => root.ApplicationController.Import(file));
             Assert.Equal(InvalidMLWatchSettings.FileVersionForwardCompatibility, error.Message);
             Assert.Null(root.ApplicationController.MLWatchSettings);
+        }
+
+        [Fact]
+        public void PanelSettingsSaveAndLoadTheSame()
+        {
+            // The fixed-length page, the folder basic and advanced panels, the network basic panel and the
+            // print defaults write into these settings; Save writes MLWatchSettings.xml, which the service loads.
+            var settings = CreateSettings();
+            var dataFile = settings.FolderSettings.FolderInfos[1].DataMLFileSettings;
+            dataFile.FileType = EnumExternalFileType.Fixed;
+            dataFile.FixedFileSettings.RecordSize = 120;
+            dataFile.FixedFileSettings.EncodingName = "utf-8";
+            var monitoring = settings.MonitoringSettings;
+            monitoring.IntervalSettings.Interval = 30;
+            monitoring.ErrorRetryCount = 5;
+            monitoring.ErrorRetryWaitTime = 10;
+            monitoring.SetFileSettings.IsEnable = true;
+            monitoring.SetFileSettings.Extension = "ok";
+            monitoring.MultiThreadSettings.IsEnable = true;
+            monitoring.CancellationRequest = EnumCancellationRequest.Record;
+            var network = settings.NetworkWatchSettings;
+            network.IPAddress = "127.0.0.1";
+            network.PrintQueueSize = 20;
+            network.LayoutFolderPath = Path.Combine(folder, "Layouts");
+            network.DataFolderPath = Path.Combine(folder, "Data");
+            network.CommandFolderPath = Path.Combine(folder, "Command");
+            network.CommandFileRetention = 30;
+            settings.PrintSettings.Darkness = "5";
+            settings.PrintSettings.Speed = PrintSettings.SpeedValuePrinterDpendent;
+            settings.PrintSettings.Cut = PrintSettings.CutValueEachRecord;
+            settings.PrintSettings.OffsetX = "-12";
+            settings.PrintSettings.OffsetY = PrintSettings.OffsetValueLayoutDpendent;
+
+            settings.Save();
+            var loaded = MLWatchSettings.Load();
+
+            AssertSameSettings(settings, loaded);
+            Assert.Equal(PanelValues(settings), PanelValues(loaded));
+        }
+
+        private static object[] PanelValues(MLWatchSettings s)
+        {
+            var d = s.FolderSettings.FolderInfos[1].DataMLFileSettings;
+            var m = s.MonitoringSettings;
+            var n = s.NetworkWatchSettings;
+            var p = s.PrintSettings;
+            return new object[] { d.FileType, d.FixedFileSettings.RecordSize, d.FixedFileSettings.EncodingName,
+                m.IntervalSettings.Interval, m.ErrorRetryCount, m.ErrorRetryWaitTime, m.SetFileSettings.IsEnable, m.SetFileSettings.Extension,
+                m.MultiThreadSettings.IsEnable, m.CancellationRequest,
+                n.IPAddress, n.PrintQueueSize, n.LayoutFolderPath, n.DataFolderPath, n.CommandFolderPath, n.CommandFileRetention,
+                p.Darkness, p.Speed, p.Cut, p.OffsetX, p.OffsetY };
+        }
+
+        [Fact]
+        public void InvalidIntervalRetriesOrExtensionAreRefusedWithTheirMessages()
+        {
+            // Before saving, the folder basic settings validate the monitoring settings and show their messages.
+            var monitoring = new MonitoringSettings();
+            Assert.True(monitoring.DoValidate(EnumOperateEdition.Enterprise));
+
+            monitoring.IntervalSettings.Interval = IntervalSettings.IntervalMinValue - 1;
+            monitoring.ErrorRetryCount = MonitoringSettings.ErrorRetryCountMaxValue + 1;
+            monitoring.SetFileSettings.IsEnable = true;
+            monitoring.SetFileSettings.Extension = "a.b";
+
+            Assert.False(monitoring.DoValidate(EnumOperateEdition.Enterprise));
+            Assert.Equal(new[] { InvalidMLWatchSettings.MonitoringSettingsIntervalSettingsIntervalOutofRange,
+                InvalidMLWatchSettings.MonitoringSettingsErrorRetryCountOutOfRange,
+                InvalidMLWatchSettings.MonitoringSettingsSetFileSettingsSetFileExtentionInvalidChars }, monitoring.GetInvalidMessage());
+        }
+
+        [Fact]
+        public void InvalidNetworkFolderOrAddressIsRefusedWithItsMessage()
+        {
+            // The layout folder box checks its text as typed; on saving, the main window validates the network settings.
+            List<string> messages;
+            Assert.True(NetworkWatchSettings.DoValidateLayoutFolderPath(Path.GetTempPath(), out messages));
+            Assert.False(NetworkWatchSettings.DoValidateLayoutFolderPath("Layouts", out messages));
+            Assert.Equal(new[] { InvalidMLWatchSettings.NetworkWatchSettingsLayoutFolderPathInvalid }, messages);
+
+            var network = new NetworkWatchSettings { IPAddress = "localhost:9100", CommandFolderPath = "Command" };
+            Assert.False(network.DoValidate());
+            Assert.Equal(new[] { InvalidMLWatchSettings.NetworkWatchSettingsIPAddressInvalid,
+                InvalidMLWatchSettings.NetworkWatchSettingsCommandFolderPathInvalid }, network.GetInvalidMessage());
         }
 
         [Fact]
