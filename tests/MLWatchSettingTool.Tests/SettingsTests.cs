@@ -189,6 +189,17 @@ namespace MLWatchSettingTool.Tests
         }
 
         [Fact]
+        public void EncodingChosenInTheNetworkDialogIsValidAndUsedByTheService()
+        {
+            // The network dialog's encoding combo boxes bind the encoding's display name (ValueMember Content).
+            string name = System.Text.Encoding.UTF8.EncodingName;
+            var network = new NetworkWatchSettings { MessageEncodingName = name, DataFileEncodingName = name };
+            Assert.True(network.DoValidate());
+            Assert.Equal("utf-8", network.GetMessageEncoding().WebName);
+            Assert.Equal("utf-8", network.GetDataFileEncoding().WebName);
+        }
+
+        [Fact]
         public void JudgementRuleWithoutKeyIsRefusedWithItsMessage()
         {
             // Before saving, the main window validates the layout judgement rules and shows their message instead of saving.

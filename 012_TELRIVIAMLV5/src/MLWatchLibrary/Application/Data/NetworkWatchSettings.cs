@@ -74,12 +74,12 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
 
         public Encoding GetMessageEncoding()
         {
-            return Encoding.GetEncoding(m_sMessageEncodingName);
+            return FindAvailableEncoding(m_sMessageEncodingName) ?? Encoding.GetEncoding(m_sMessageEncodingName);
         }
 
         public Encoding GetDataFileEncoding()
         {
-            return Encoding.GetEncoding(m_sDataFileEncodingName);
+            return FindAvailableEncoding(m_sDataFileEncodingName) ?? Encoding.GetEncoding(m_sDataFileEncodingName);
         }
 
         /// <summary>選べる文字コード</summary>
@@ -174,8 +174,13 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application.Data
 
         private static bool IsAvailableEncoding(string sEncodingName)
         {
-            return !string.IsNullOrEmpty(sEncodingName)
-                && GetAvailableEncodings().Any(o => string.Equals(o.WebName, sEncodingName, StringComparison.OrdinalIgnoreCase));
+            return !string.IsNullOrEmpty(sEncodingName) && FindAvailableEncoding(sEncodingName) != null;
+        }
+
+        /// <summary>選べる文字コードを名前で探す: WebName、または設定画面のコンボボックスが値とする表示名 (EncodingName)</summary>
+        private static Encoding FindAvailableEncoding(string sEncodingName)
+        {
+            return GetAvailableEncodings().FirstOrDefault(o => string.Equals(o.WebName, sEncodingName, StringComparison.OrdinalIgnoreCase) || o.EncodingName == sEncodingName);
         }
 
         /// <summary>空、または長さの範囲内で使えない文字を含まない絶対パス</summary>
