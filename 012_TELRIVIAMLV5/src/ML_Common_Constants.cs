@@ -114,8 +114,6 @@ namespace TELRIVIA.MLV5
         V4GlobalTable = 102,
         V4CheckTable = 103,
         V4Sort = 104,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        InternalData,
         // Named by MLDesign (014)
         Graphic,
         Format,
@@ -211,9 +209,6 @@ namespace TELRIVIA.MLV5
         None = 0,
         SimpleBinarization = 1,
         Halftone = 2,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        White,
-        Black,
     }
 
     public enum EnumInputCheckDateResult

@@ -157,7 +157,7 @@ namespace MLConvert
                                 return;
                             }
                             // ミニファイル  or ライトミニファイル
-                            if (oLayoutMainData.DataType != LayoutDataTypes.NORMAL)
+                            if (oLayoutMainData.DataType != LayoutDataTypes.Layout)
                             {
                                 Environment.ExitCode = 11;
                                 Shutdown();
@@ -165,7 +165,7 @@ namespace MLConvert
                             }
 
                             // 枚葉ファイル以外はNG
-                            if (oLayoutMainData.LayoutMain.SheetPurpose != SheetPurposes.MAIEGAMI)
+                            if (oLayoutMainData.LayoutMain.SheetPurpose != SheetPurposes.Normal)
                             {
                                 Environment.ExitCode = 11;
                                 Shutdown();

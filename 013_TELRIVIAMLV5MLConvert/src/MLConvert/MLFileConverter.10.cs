@@ -18,16 +18,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 		/// <returns></returns>
 		private static Common.Input.EnumTaxRoundPoint ConvertTaxRoundPoint(Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes eTaxRoundingPointTypes) {
 			switch (eTaxRoundingPointTypes) {
-				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.Ichi:
+				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.OnesPlace:
 					return Common.Input.EnumTaxRoundPoint.OnesPlace;
-				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.Ten:
+				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.TensPlace:
 					return Common.Input.EnumTaxRoundPoint.TensPlace;
-				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.Hyaku:
+				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.HundredsPlace:
 					return Common.Input.EnumTaxRoundPoint.HundredsPlace;
-				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.Sen:
+				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.ThousandsPlace:
 					return Common.Input.EnumTaxRoundPoint.ThousandsPlace;
-				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.Man:
-					return Common.Input.EnumTaxRoundPoint.Man;
 				default:
 					throw new MLConverterErrorException("MLConverterErrorException.ConvertTaxRoundPoint");
 			}
@@ -79,7 +77,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 		/// <param name="oSettings">付加文字設定情報。</param>
 		private void ConvertAddCharacterSettings(Telrivia.MultiLabelist.LayoutFile.VariableObject oVariableObject, ref Common.Variable.Data.AddCharacterSettings oSettings) {
 			// Any addition type other than NotAdd or Prefix is placed at the tail.
-			oSettings.IsEnabled = oVariableObject.CharacterAdditionType != Telrivia.MultiLabelist.LayoutFile.CharacterAdditionTypes.NotAdd;
+			oSettings.IsEnabled = oVariableObject.CharacterAdditionType != Telrivia.MultiLabelist.LayoutFile.CharacterAdditionTypes.None;
 			if (oSettings.IsEnabled) {
 				oSettings.AddChar = oVariableObject.AdditionalCharacter;
 				if (oVariableObject.CharacterAdditionType == Telrivia.MultiLabelist.LayoutFile.CharacterAdditionTypes.Prefix) {
@@ -97,7 +95,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 		/// <returns></returns>
 		private static Common.Variable.EnumAlignmentEdit ConvertAlignmentEdit(Telrivia.MultiLabelist.LayoutFile.AlignmentTypes eAlignmentTypes) {
 			switch (eAlignmentTypes) {
-				case Telrivia.MultiLabelist.LayoutFile.AlignmentTypes.NotAlignment:
+				case Telrivia.MultiLabelist.LayoutFile.AlignmentTypes.None:
 					return Common.Variable.EnumAlignmentEdit.None;
 				case Telrivia.MultiLabelist.LayoutFile.AlignmentTypes.Left:
 					return Common.Variable.EnumAlignmentEdit.Left;
@@ -137,14 +135,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 								oReplaceItem.AfterChar = oReplaceItem.AfterChar.Substring(0, 1);
 							}
 						}
-						if (oVariableObject.ReplaceSettings[iIndex].ReplaceType == Telrivia.MultiLabelist.LayoutFile.ReplaceTypes.SingleByte) {
-							oReplaceItem.Direction = Common.Variable.EnumReplaceDirection.SingleByte;
+						if (oVariableObject.ReplaceSettings[iIndex].ReplaceType == Telrivia.MultiLabelist.LayoutFile.ReplaceTypes.FromHead) {
+							oReplaceItem.Direction = Common.Variable.EnumReplaceDirection.Left;
 						}
-						else if (oVariableObject.ReplaceSettings[iIndex].ReplaceType == Telrivia.MultiLabelist.LayoutFile.ReplaceTypes.DoubleByte) {
-							oReplaceItem.Direction = Common.Variable.EnumReplaceDirection.DoubleByte;
+						else if (oVariableObject.ReplaceSettings[iIndex].ReplaceType == Telrivia.MultiLabelist.LayoutFile.ReplaceTypes.FromTailEnd) {
+							oReplaceItem.Direction = Common.Variable.EnumReplaceDirection.Right;
 						}
 						else {
-							oReplaceItem.Direction = Common.Variable.EnumReplaceDirection.Iso646;
+							oReplaceItem.Direction = Common.Variable.EnumReplaceDirection.All;
 						}
 						// Entries with an empty side, or whose search and replacement are equal,
 						// are not added, so the resulting list can hold fewer than ten items or
@@ -359,28 +357,28 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 		private void ConvertSheetSettings(Telrivia.MultiLabelist.LayoutFile.LayoutMainData oFileData, ref Common.Design.Data.SheetSettings oSettings) {
 			oSettings.SheetTypeID = 0;
 			switch (oFileData.LayoutMain.SheetType) {
-				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.NonSensor:
-					oSettings.SensorType = EnumSensorTypes.NonSensor;
+				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.CenterHoleTag:
+					oSettings.SensorType = EnumSensorTypes.CenterHoleTag;
 					break;
-				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.BlackLineSensor:
+				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.IMarkLabel:
 					oSettings.SensorType = EnumSensorTypes.IMarkLabel;
 					break;
-				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.GapSensor:
+				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.GapLabel:
 					oSettings.SensorType = EnumSensorTypes.GapLabel;
 					break;
-				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.NotchSensor:
-					oSettings.SensorType = EnumSensorTypes.NotchSensor;
+				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.SideHoleTag:
+					oSettings.SensorType = EnumSensorTypes.SideHoleTag;
 					break;
-				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.BlackBarSensor:
-					oSettings.SensorType = EnumSensorTypes.BlackBarSensor;
+				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.IMarkTag:
+					oSettings.SensorType = EnumSensorTypes.IMarkTag;
 					break;
-				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.ReflectiveSensor:
-					oSettings.SensorType = EnumSensorTypes.ReflectiveSensor;
+				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.RAngleTag:
+					oSettings.SensorType = EnumSensorTypes.RoundRectTag;
 					break;
-				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.Infraredsensor:
+				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.SingleThreadTag:
 				// These sheet types have no counterpart and abort the conversion rather than being
 				// approximated.
-				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.ConinuousSheet:
+				case Telrivia.MultiLabelist.LayoutFile.SheetTypes.SingleTag:
 					throw new MLConverterErrorException("MLConverterErrorException.InvalidSheetType");
 				default:
 					throw new MLConverterErrorException("MLConverterErrorException.ConvertSheetSettings");
@@ -501,7 +499,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 			oSettings.HasPerforatedLineDisplay = oFileData.LayoutMain.PerforationLocation != 0;				//	波線位置
 			oSettings.PerforatedLinePos = m_oPrinter.PrinterInfo.Device.MM2Dot((double)oFileData.LayoutMain.PerforationLocation);	//	波線位置
 			oSettings.HasBackgroundImage = false;			//	背景画像
-			if (oFileData.LayoutMain.PrintDirection == Telrivia.MultiLabelist.LayoutFile.PrintDirections.Ascending) {
+			if (oFileData.LayoutMain.PrintDirection == Telrivia.MultiLabelist.LayoutFile.PrintDirections.Forward) {
 				oSettings.SheetDirection = EnumSheetDirection.Forward;			//	印刷方向 昇順
 			}
 			else {
@@ -517,7 +515,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 			// Shift-JIS is chosen only when the printer needs JIS converted to Shift-JIS and at
 			// least one text object uses a kanji font.
 			if (!m_oPrinter.PrinterInfo.FontCommand.JisToShiftJis) {
-				oSettings.PrinterKanjiCode = EnumPrinterKanjiCode.None;			//	KANJIコード
+				oSettings.PrinterKanjiCode = EnumPrinterKanjiCode.JIS;			//	KANJIコード
 			}
 			else {
 				bool bHasKanjiObject = HasKanjiObject(oFileData.LayoutMain.LayoutObjects[0]);
@@ -530,7 +528,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 					oSettings.PrinterKanjiCode = EnumPrinterKanjiCode.S_JIS;		//	KANJIコード
 				}
 				else {
-					oSettings.PrinterKanjiCode = EnumPrinterKanjiCode.None;			//	KANJIコード
+					oSettings.PrinterKanjiCode = EnumPrinterKanjiCode.JIS;			//	KANJIコード
 				}
 			}
 
@@ -547,13 +545,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 		private bool HasKanjiObject(IList<Telrivia.MultiLabelist.LayoutFile.LayoutObject> oLayoutObjects) {
 			bool bRet = false;
 			foreach (Telrivia.MultiLabelist.LayoutFile.LayoutObject oObject in oLayoutObjects) {
-				if (oObject.ObjectType == Telrivia.MultiLabelist.LayoutFile.LayoutObjectTypes.Text) {
+				if (oObject.ObjectType == Telrivia.MultiLabelist.LayoutFile.LayoutObjectTypes.String) {
 					Telrivia.MultiLabelist.LayoutFile.LayoutString oLayoutString = oObject as Telrivia.MultiLabelist.LayoutFile.LayoutString;
 					foreach (Telrivia.MultiLabelist.PrinterFile.PrinterFont oFont in m_oPrinterObject.Fonts.Items) {
 						// Stops at the first font whose number matches; a text object with no
 						// matching font counts as non-kanji.
 						if (oFont.No == oLayoutString.FontKind) {
-							if (oFont.FontType == Telrivia.MultiLabelist.PrinterFile.FontTypes.JISKanji || oFont.FontType == Telrivia.MultiLabelist.PrinterFile.FontTypes.ShiftJisKanji) {
+							if (oFont.FontType == Telrivia.MultiLabelist.PrinterFile.FontTypes.HorizontalKanji || oFont.FontType == Telrivia.MultiLabelist.PrinterFile.FontTypes.VerticalKanji) {
 								bRet = true;
 							}
 							break;
@@ -623,7 +621,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 			// A rotation value outside the four listed leaves the existing sheet rotation
 			// unchanged.
 			oSettings.ZoomRatio = (int)oLayoutData.ZoomPoint;
-			oSettings.AdjustScreen = oLayoutData.ZoomMode == Telrivia.MultiLabelist.LayoutFile.ZoomModes.Screen;
+			oSettings.AdjustScreen = false;
 			switch (oLayoutData.ViewRotation) {
 				case Telrivia.MultiLabelist.LayoutFile.RotationTypes.Rotation0:
 					oSettings.SheetRotation = EnumRotation.Rotation0;

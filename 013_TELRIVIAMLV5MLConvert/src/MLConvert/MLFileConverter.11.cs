@@ -563,7 +563,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             oText.VariableReference = EnumVariableReference.Local;
                             // The layout name maps to the fixed-reference variable number returned
                             // by GetLayoutNameNo, always with a local reference.
-                            oText.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.ReferenceLocationTypesFixed, GetLayoutNameNo());
+                            oText.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, GetLayoutNameNo());
                         }
                         // 処理終了
                         break;
@@ -575,7 +575,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             oText.VariableReference = EnumVariableReference.Local;
                             // The total sheet count maps to the fixed-reference variable number
                             // returned by GetTotalSheetCountNo, always with a local reference.
-                            oText.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.ReferenceLocationTypesFixed, GetTotalSheetCountNo());
+                            oText.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, GetTotalSheetCountNo());
                         }
                         // 処理終了
                         break;
@@ -658,10 +658,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     // Only outline and scalable font types carry a height and width in
                     // millimetres. These are turned into points at 72 per inch; for example, 25.4
                     // mm becomes 72. Every other font type keeps the default size.
-                    if (oPinterFont.FontType == FontTypes.OutlineFont ||
-                        oPinterFont.FontType == FontTypes.ArabicOutlineFont ||
-                        oPinterFont.FontType == FontTypes.HebrewOutlineFont ||
-                        oPinterFont.FontType == FontTypes.ScalableThaiFont)
+                    if (oPinterFont.FontType == FontTypes.OutlineFixed ||
+                        oPinterFont.FontType == FontTypes.OutlineProportional ||
+                        oPinterFont.FontType == FontTypes.OutlineHorizontalKanji ||
+                        oPinterFont.FontType == FontTypes.OutlineVerticalKanji)
                     {
                         // Windows フォントの文字高さ文字間隔
                         oWindowsFontSettings.FontHeight = TELRIVIA.MLV5.Common.Design.Library.MmToInch(oLayoutString.OutlineFontHeight) * 72;
@@ -704,15 +704,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // 自動開始/停止するかどうか
-            if (oLayoutString.AutoStartStopBehavior == AutoStartStopBehaviors.Applied)
+            if (oLayoutString.AutoStartStopBehavior == AutoStartStopBehaviors.Addition)
             {
                 // 文字列定義領域のチェックデジットタイプが
                 // CODEBAR(ABC A)、CODEBAR(ABC B)、CODEBAR(ABC C)、CODEBAR(ABC D)、CODEBAR(ABC T*)の場合
-                if (oText.CheckDigitType == EnumCheckDigitType.CodeBarABCStartA ||
-                    oText.CheckDigitType == EnumCheckDigitType.CodeBarABCStartB ||
-                    oText.CheckDigitType == EnumCheckDigitType.CodeBarABCStartC ||
-                    oText.CheckDigitType == EnumCheckDigitType.CodeBarABCStartD ||
-                    oText.CheckDigitType == EnumCheckDigitType.CodeBarABCStartST)
+                if (oText.CheckDigitType == EnumCheckDigitType.CODABAR_NW7_MOD16 ||
+                    oText.CheckDigitType == EnumCheckDigitType.CODABAR_NW7_7DR ||
+                    oText.CheckDigitType == EnumCheckDigitType.CODABAR_NW7_7DSR ||
+                    oText.CheckDigitType == EnumCheckDigitType.CODABAR_NW7_9DR ||
+                    oText.CheckDigitType == EnumCheckDigitType.CODABAR_NW7_9DSR)
                 {
                     // 開始文字のコンバート
                     oText.StartChar = ConvertCodarbarStartStop(oLayoutString.AutoStartCharacter);
@@ -755,7 +755,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 }
                 // 文字列定義領域のチェックデジットタイプが
                 // CODABLOCK-Fの場合
-                else if (oText.CheckDigitType == EnumCheckDigitType.Codablock)
+                else if (oText.CheckDigitType == EnumCheckDigitType.CODE39_MOD43)
                 {
                     // 文字列スタート文字と文字列終了文字がスタート文字:*または終了文字:* 場合
                     string[] sArray = { "*" };
@@ -1002,23 +1002,23 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch (ePrintableTypes)
             {
                 // 印刷可能、マスクの全てに対し
-                case PrintableTypes.Yes:
+                case PrintableTypes.Condition:
                 // Masked objects are converted to print-condition mode just like printable ones.
                 // The actual condition is carried over separately in
                 // ConvertPrintConditionSettings.
-                case PrintableTypes.Masked:
+                case PrintableTypes.Tax:
                     {
                         // 印刷条件にコンバートします
                         return EnumPrintMode.Condition;
                     }
                 // 印刷不可に対し
-                case PrintableTypes.No:
+                case PrintableTypes.Hide:
                     {
                         // 印刷しないにコンバートします
                         return EnumPrintMode.NotPrint;
                     }
                 // 常に印刷に対し
-                case PrintableTypes.Always:
+                case PrintableTypes.Printing:
                     {
                         // 常に印刷にコンバートします
                         return EnumPrintMode.Print;

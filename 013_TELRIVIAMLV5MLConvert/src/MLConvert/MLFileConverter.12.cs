@@ -38,7 +38,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 || m_eConvertFileType == EnumConvertFileType.Tail)
             {
                 //条件項目の変数が存在しない場合→無条件印刷に強制変更
-                if ((int)oLayoutObject.ConditionItemType == (int)ReferenceLocationTypes.Fixed)
+                if ((int)oLayoutObject.ConditionItemType == (int)ReferenceLocationTypes.Local)
                 {
                     VariableNumber oVarNo
                         = this.ConvertVariableNumber(oLayoutObject.ConditionItemType, oLayoutObject.ConditionVariableNo);
@@ -49,7 +49,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 }
 
                 //チェック値が固定指定の場合→無条件印刷に強制変更
-                if ((int)oLayoutObject.CheckTableType == (int)ReferenceLocationTypes.Fixed)
+                if ((int)oLayoutObject.CheckTableType == (int)ReferenceLocationTypes.Local)
                 {
                     oObject.PrintMode = EnumPrintMode.Print;
                 }
@@ -83,13 +83,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             //------チェック指定--------------------------------
-            if (oLayoutObject.CheckTableType == ReferenceLocationTypes.Fixed)
+            if (oLayoutObject.CheckTableType == ReferenceLocationTypes.Local)
             {
-                oPrintCondition.ConditionType = EnumConditionType.VariableValue;
+                oPrintCondition.ConditionType = EnumConditionType.LocalCheckTable;
             }
             else
             {
-                oPrintCondition.ConditionType = EnumConditionType.ReferTable;
+                oPrintCondition.ConditionType = EnumConditionType.GlobalCheckTable;
             }
             oPrintCondition.GlobalCheckFileName
                 = ConvertCheckTablePath(oLayoutObject.CheckTableType, this.GetAbsolutePath(oLayoutObject.CheckTableFileName));
@@ -98,7 +98,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             oPrintCondition.ConditionNumber = ConvertConditionNumber(oLayoutObject.CheckTableCell);
             // The check-table warning fires for a table reference with no file, and also for any
             // condition with an empty table name, even a variable-value check.
-            if (((oPrintCondition.ConditionType == EnumConditionType.ReferTable && string.IsNullOrEmpty(oPrintCondition.GlobalCheckFileName)) ||
+            if (((oPrintCondition.ConditionType == EnumConditionType.GlobalCheckTable && string.IsNullOrEmpty(oPrintCondition.GlobalCheckFileName)) ||
                 (string.IsNullOrEmpty(oPrintCondition.CheckTableName))))
             {
                 if (m_oLogoutItemInfo.LayoutObjectDataTypes == DataTypes.Fixed)
@@ -162,17 +162,17 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // An unknown font number, like any non-vector printer font, maps to Font8x12.
-            if (_oPrinterFont == null) return EnumFontType.Font8x12;
+            if (_oPrinterFont == null) return EnumFontType.Printer;
 
-            if (_oPrinterFont.FontType == FontTypes.Vector)
+            if (_oPrinterFont.FontType == FontTypes.WindowsFont)
             {
                 //前向きベクトルフォントの場合
-                return EnumFontType.Vector;
+                return EnumFontType.Windows;
             }
             else
             {
                 //その他の場合
-                return EnumFontType.Font8x12;
+                return EnumFontType.Printer;
             }
         }
 

@@ -57,7 +57,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // 「プリンタインスタンス解像度」と「L2ファイル解像度」が異なった場合
-            else if ((hd > 0) && (hd != oPrinterInfo.Device.Dpm) && (oPrinterFont.FontBasic.Type != EnumFontTypes.Outline) && (oPrinterFont.FontBasic.Type != EnumFontTypes.BitmapFont))
+            else if ((hd > 0) && (hd != oPrinterInfo.Device.Dpm) && (oPrinterFont.FontBasic.Type != EnumFontTypes.Outline) && (oPrinterFont.FontBasic.Type != EnumFontTypes.OutlineKanji))
             {
                 // プリンタフォント設定のフォント乗算値を編集
                 double l2dpm = hd;
@@ -139,8 +139,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // For double-byte and JIS soft fonts the line length is doubled, so that it counts in
             // the same units as single-byte characters. For example, a line length of 10 becomes
             // 20.
-            if (oOldFont.FontType == Telrivia.MultiLabelist.PrinterFile.FontTypes.DoubleByte ||
-                oOldFont.FontType == Telrivia.MultiLabelist.PrinterFile.FontTypes.JisSoftFont)
+            if (oOldFont.FontType == Telrivia.MultiLabelist.PrinterFile.FontTypes.VerticalKanji ||
+                oOldFont.FontType == Telrivia.MultiLabelist.PrinterFile.FontTypes.HorizontalKanji)
                 oSettings.LineFeedCharNumber = (int)oLayoutString.LineLength * 2;
             else
                 oSettings.LineFeedCharNumber = (int)oLayoutString.LineLength;
@@ -154,35 +154,35 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // layout says. Font types not listed here keep IsVertical false.
             switch (oOldFont.FontType)
             {
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.DoubleByte:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.Default:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.VerticalKanji:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.VerticalAnkKanji:
                     {
                         oSettings.IsVertical = true;
                         break;
                     }
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.CharFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.JisSoftFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.FarEastasianFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.MathematicalFormulaFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.KoreanFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.ArabicFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.StaticBarcode:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.Ank:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.HorizontalKanji:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OcrA:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OcrB:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.HorizontalAnkKanji:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OutlineFixed:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OutlineHorizontalKanji:
                     {
                         oSettings.IsVertical = false;
                         break;
                     }
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.ChineseTraditionalFont:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OutlineProportional:
                     {
                         oSettings.IsVertical = false;
                         oSettings.IsProportional = true;
                         break;
                     }
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.LaoFont:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OutlineVerticalKanji:
                     {
                         oSettings.IsVertical = true;
                         break;
                     }
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.DynamicBarcode:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.WindowsFont:
                     {
                         // Dynamic barcode fonts cannot be converted into printer-font settings, so
                         // the whole conversion stops with an error.
@@ -258,40 +258,40 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             {
                 // Each source font type can only map to one target font category. A type that is
                 // not listed leaves the candidate list empty, and the method then returns null.
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.CharFont:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.Ank:
                     {
-                        lstPrinterFonts = oPrinterInfo.Fonts.Where(oFont => oFont.FontBasic.Type == TELRIVIA.MLV5.Common.Printer.EnumFontTypes.MappingCharacterFont).ToList();
+                        lstPrinterFonts = oPrinterInfo.Fonts.Where(oFont => oFont.FontBasic.Type == TELRIVIA.MLV5.Common.Printer.EnumFontTypes.Ank).ToList();
                         break;
                     }
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.FarEastasianFont:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OcrA:
                     {
-                        lstPrinterFonts = oPrinterInfo.Fonts.Where(oFont => oFont.FontBasic.Type == TELRIVIA.MLV5.Common.Printer.EnumFontTypes.CharacterFont).ToList();
+                        lstPrinterFonts = oPrinterInfo.Fonts.Where(oFont => oFont.FontBasic.Type == TELRIVIA.MLV5.Common.Printer.EnumFontTypes.OcrA).ToList();
                         break;
                     }
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.MathematicalFormulaFont:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OcrB:
                     {
-                        lstPrinterFonts = oPrinterInfo.Fonts.Where(oFont => oFont.FontBasic.Type == TELRIVIA.MLV5.Common.Printer.EnumFontTypes.SymbolFont).ToList();
+                        lstPrinterFonts = oPrinterInfo.Fonts.Where(oFont => oFont.FontBasic.Type == TELRIVIA.MLV5.Common.Printer.EnumFontTypes.OcrB).ToList();
                         break;
                     }
 
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.JisSoftFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.DoubleByte:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.KoreanFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.Default:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.HorizontalKanji:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.VerticalKanji:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.HorizontalAnkKanji:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.VerticalAnkKanji:
                     {
-                        lstPrinterFonts = oPrinterInfo.Fonts.Where(oFont => oFont.FontBasic.Type == TELRIVIA.MLV5.Common.Printer.EnumFontTypes.MangaFont).ToList();
+                        lstPrinterFonts = oPrinterInfo.Fonts.Where(oFont => oFont.FontBasic.Type == TELRIVIA.MLV5.Common.Printer.EnumFontTypes.Kanji).ToList();
                         break;
                     }
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.ArabicFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.ChineseTraditionalFont:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OutlineFixed:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OutlineProportional:
                     {
                         lstPrinterFonts = oPrinterInfo.Fonts.Where(oFont => oFont.FontBasic.Type == TELRIVIA.MLV5.Common.Printer.EnumFontTypes.Outline).ToList();
                         break;
                     }
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.StaticBarcode:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.LaoFont:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OutlineHorizontalKanji:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OutlineVerticalKanji:
                     {
-                        lstPrinterFonts = oPrinterInfo.Fonts.Where(oFont => oFont.FontBasic.Type == TELRIVIA.MLV5.Common.Printer.EnumFontTypes.BitmapFont).ToList();
+                        lstPrinterFonts = oPrinterInfo.Fonts.Where(oFont => oFont.FontBasic.Type == TELRIVIA.MLV5.Common.Printer.EnumFontTypes.OutlineKanji).ToList();
                         break;
                     }
             }
@@ -299,9 +299,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // フォント属性毎にマッチング判定
             switch (oPrinterFont.FontType)
             {
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.CharFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.FarEastasianFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.MathematicalFormulaFont:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.Ank:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OcrA:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OcrB:
                     // 参照24323/24445対応  09/05/29▼
                     // プリンタインスタンスフォント情報のコマンド欄が一致するフォント情報を探す
                     if (oMinDif == null && oPrinterFont.DescriptionAvailable)
@@ -409,10 +409,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     }
 
                     break;
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.JisSoftFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.DoubleByte:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.KoreanFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.Default:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.HorizontalKanji:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.VerticalKanji:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.HorizontalAnkKanji:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.VerticalAnkKanji:
                     // プリンタインスタンスフォント情報の幅/高の差が最も少ないフォントを探す
                     foreach (TELRIVIA.MLV5.Common.Printer.Font oElement in lstPrinterFonts)
                     {
@@ -438,8 +438,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         }
                     }
                     break;
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.ArabicFont:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.ChineseTraditionalFont:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OutlineFixed:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OutlineProportional:
                     // フォント情報のインデックスが0の情報を取得
                     if (lstPrinterFonts.Count > 0)
                     {
@@ -449,8 +449,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     }
                     break;
 
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.StaticBarcode:
-                case Telrivia.MultiLabelist.PrinterFile.FontTypes.LaoFont:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OutlineHorizontalKanji:
+                case Telrivia.MultiLabelist.PrinterFile.FontTypes.OutlineVerticalKanji:
                     // フォント情報のインデックスが0の情報を取得
                     if (lstPrinterFonts.Count > 0)
                     {
@@ -513,43 +513,43 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eOutlineFontShapes)
             {
-                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.UpperLeft:
+                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Standard:
                     {
                         return EnumOutlineShape.Standard;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Upper:
+                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.White:
                     {
                         return EnumOutlineShape.Reverse;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.UpperRight:
+                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Gray1:
                     {
                         return EnumOutlineShape.Gray1;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Right:
+                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Gray2:
                     {
                         return EnumOutlineShape.Gray2;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.LowerRight:
+                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Gray3:
                     {
                         return EnumOutlineShape.Gray3;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Bottom:
+                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Shadow:
                     {
                         return EnumOutlineShape.Shade;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.LowerLeft:
+                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.WhiteShadow:
                     {
                         return EnumOutlineShape.Reverse_Shade;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Left:
+                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Reverse:
                     {
                         return EnumOutlineShape.Mirror;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Original1:
+                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Oblique:
                     {
                         return EnumOutlineShape.Italic;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.Original2:
+                case Telrivia.MultiLabelist.LayoutFile.OutlineFontShapes.WhiteShadowOblique:
                     {
                         return EnumOutlineShape.Reverse_Shade_Italic;
                     }
@@ -579,7 +579,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     {
                         return EnumCharPitchType.Fixed;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.PitchTypes.EqualInterval:
+                case Telrivia.MultiLabelist.LayoutFile.PitchTypes.Even:
                     {
                         return EnumCharPitchType.Uniform;
                     }
@@ -599,51 +599,37 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eCheckDigitTypes)
             {
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.ATypeAutomatic:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.Jan:
                     {
-                        return EnumCheckDigitType.TypeA;
+                        return EnumCheckDigitType.JAN_EAN_MOD10;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.BTypeAutomatic:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.Modulus11:
                     {
-                        return EnumCheckDigitType.TypeB;
+                        return EnumCheckDigitType.JAN_EAN_MOD11;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.CTypeAutomatic:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.UpcE:
                     {
-                        return EnumCheckDigitType.TypeC;
+                        return EnumCheckDigitType.UPC_E_MOD10;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.GSTypeAutomatic:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.NW7:
                     {
-                        // GS, Codabar and Code32 automatic types all become Original in the
-                        // target, so they cannot be told apart after conversion.
-                        return EnumCheckDigitType.Original;
+                        return EnumCheckDigitType.CODABAR_NW7_MOD16;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.Original:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.Check7:
                     {
-                        return EnumCheckDigitType.Original;
+                        return EnumCheckDigitType.CODABAR_NW7_7DR;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.Original1:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.Check9:
                     {
-                        return EnumCheckDigitType.Original1;
+                        return EnumCheckDigitType.CODABAR_NW7_9DR;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.Original2:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.Code39:
                     {
-                        return EnumCheckDigitType.Original2;
+                        return EnumCheckDigitType.CODE39_MOD43;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.PZN:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.Special:
                     {
-                        return EnumCheckDigitType.PZN;
-                    }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.DecimalAutomatic:
-                    {
-                        return EnumCheckDigitType.Decimal;
-                    }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.CodabarAutomatic:
-                    {
-                        return EnumCheckDigitType.Original;
-                    }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitTypes.Code32Automatic:
-                    {
-                        return EnumCheckDigitType.Original;
+                        return EnumCheckDigitType.CUSTOM;
                     }
                 default:
                     {
@@ -663,7 +649,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             oSettings.Modulus = (int)oCheckDigit.Modulus;
             // Only the Standard complement type counts as complement. Every other value becomes
             // false.
-            oSettings.IsComplement = (oCheckDigit.ComplementType == Telrivia.MultiLabelist.LayoutFile.CheckDigitComplementTypes.Standard);
+            oSettings.IsComplement = (oCheckDigit.ComplementType == Telrivia.MultiLabelist.LayoutFile.CheckDigitComplementTypes.Complement);
             oSettings.Replace = ConvertReplace(oCheckDigit.ReplacementType);
             oSettings.Weight = oCheckDigit.Weight;
             // Repeat is always off because the layout check digit has no value to carry over.
@@ -679,21 +665,21 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eCheckDigitAdditionTypes)
             {
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitAdditionTypes.OddPlaceMultiply:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitAdditionTypes.Division:
                     {
-                        return EnumAddType.OddPlace;
+                        return EnumAddType.Division;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitAdditionTypes.EvenPlaceMultiply:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitAdditionTypes.Bulk:
                     {
-                        return EnumAddType.EvenPlace;
+                        return EnumAddType.Batch;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitAdditionTypes.OriginalWeight:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitAdditionTypes.LastDigit:
                     {
-                        return EnumAddType.Original;
+                        return EnumAddType.LastDigit;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitAdditionTypes.MeshCodeWeight:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitAdditionTypes.Number:
                     {
-                        return EnumAddType.MeshCode;
+                        return EnumAddType.Numeric;
                     }
                 default:
                     {
@@ -711,19 +697,17 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eCheckDigitReplacementTypes)
             {
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitReplacementTypes.NotRepplaced:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitReplacementTypes.ReplaceBy0:
                     {
-                        return EnumReplace.Nothing;
+                        return EnumReplace.TenAndElevenToZero;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitReplacementTypes.NoLeftZeroSuppression:
-                // Both of these stored types map to left suppression.
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitReplacementTypes.PostalAlgorithm:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitReplacementTypes.ReplaceBy1:
                     {
-                        return EnumReplace.LeftSuppress;
+                        return EnumReplace.TenToZeroElevenToOne;
                     }
-                case Telrivia.MultiLabelist.LayoutFile.CheckDigitReplacementTypes.ZipNumber:
+                case Telrivia.MultiLabelist.LayoutFile.CheckDigitReplacementTypes.ErrorJudgment:
                     {
-                        return EnumReplace.ZipNum;
+                        return EnumReplace.Error;
                     }
                 default:
                     {

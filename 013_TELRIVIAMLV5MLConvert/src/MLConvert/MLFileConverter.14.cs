@@ -44,7 +44,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			oTwoDimensionCode.PasteData = oLayoutBarcode.FixedString;
 
 			//可変情報を設定
-			oTwoDimensionCode.VariableReference = EnumVariableReference.ItemIndependence;
+			oTwoDimensionCode.VariableReference = EnumVariableReference.Local;
 			// These are the defaults for fixed data. They are replaced below only when the data
 			// type is Variable and the input type matches one of the switch cases. Any other input
 			// type keeps ItemIndependence with an empty VariableNumber.
@@ -77,24 +77,24 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				switch (oLayoutBarcode.InputType)
 				{
 					//可変オブジェクト
-					case LayoutInputTypes.Variable:
+					case LayoutInputTypes.Normal:
 						oTwoDimensionCode.VariableReference = ConvertVariableReference(oLayoutBarcode.VariableType);
 						oTwoDimensionCode.VariableNumber = ConvertVariableNumber(oLayoutBarcode.VariableType, oLayoutBarcode.VariableNo);
 						break;
 
 					//レイアウト名
 					case LayoutInputTypes.LayoutName:
-						oTwoDimensionCode.VariableReference = EnumVariableReference.ItemIndependence;
+						oTwoDimensionCode.VariableReference = EnumVariableReference.Local;
 						// The layout name and the total label count are taken from
 						// item-independent variables whose numbers come from this converter, not
 						// from the legacy variable number.
-						oTwoDimensionCode.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.ItemIndependence, MLFileConverter.GetLayoutNameNo());
+						oTwoDimensionCode.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, MLFileConverter.GetLayoutNameNo());
 						break;
 
 					//総ラベル枚数
-					case LayoutInputTypes.TotalLabels:
-						oTwoDimensionCode.VariableReference = EnumVariableReference.ItemIndependence;
-						oTwoDimensionCode.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.ItemIndependence, MLFileConverter.GetTotalSheetCountNo());
+					case LayoutInputTypes.TotalSheetCount:
+						oTwoDimensionCode.VariableReference = EnumVariableReference.Local;
+						oTwoDimensionCode.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, MLFileConverter.GetTotalSheetCountNo());
 						break;
 				}
 			}
@@ -133,19 +133,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					oMicroPDFSettings.MinModuleWidth = (int)oLayoutBarcode.PdfCode.Width;
 					oMicroPDFSettings.MinModulePitch = (int)oLayoutBarcode.PdfCode.Pitch;
 					// Unlike PDF417, MicroPDF copies the row code-word and row counts even when
-					// they are 0, because it has no automatic flags. The legacy Cut flag chooses
-					// Truncation mode and not a truncation option.
+					// they are 0, because it has no automatic flags. MicroPDF has no truncated
+					// form, so the legacy Cut flag is not carried over.
 					oMicroPDFSettings.DataCodeWord = (int)oLayoutBarcode.PdfCode.RowDataCodeWord;
 					oMicroPDFSettings.SymbolLineCount = (int)oLayoutBarcode.PdfCode.SymbolRowCount;
 					//モード
-					if (!oLayoutBarcode.PdfCode.Cut)
-					{
-						oMicroPDFSettings.Mode = EnumMicroPDFMode.Normal;
-					}
-					else
-					{
-						oMicroPDFSettings.Mode = EnumMicroPDFMode.Truncation;
-					}
+					oMicroPDFSettings.Mode = EnumMicroPDFMode.Normal;
 
 					oTwoDimensionCode.TwoDimensionCodeSettings = oMicroPDFSettings;
 					break;
@@ -262,7 +255,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 			// Automatic start/stop handling is also dropped in the conversion, and it is reported
 			// the same way as the check-digit setting above.
-			if (oLayoutBarcode.AutoStartStopBehavior == AutoStartStopBehaviors.Use)
+			if (oLayoutBarcode.AutoStartStopBehavior == AutoStartStopBehaviors.Addition)
 			{
 				if (this.m_oLogoutItemInfo.LayoutObjectDataTypes == DataTypes.Fixed)
 				{
@@ -286,20 +279,17 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		{
 			switch (eQRErrorCorrectionLevels)
 			{
-				case QRErrorCorrectionLevels.Low:
+				case QRErrorCorrectionLevels.Low_7:
 					return EnumErrorCorrectionLevel.L_7;
 
-				case QRErrorCorrectionLevels.Normal:
+				case QRErrorCorrectionLevels.Middle_15:
 					return EnumErrorCorrectionLevel.M_15;
 
-				case QRErrorCorrectionLevels.Maximum:
+				case QRErrorCorrectionLevels.High_30:
 					return EnumErrorCorrectionLevel.H_30;
 
-				case QRErrorCorrectionLevels.High:
-					// QR levels are not mapped by name order: the legacy "Maximum" becomes H and
-					// the legacy "High" becomes Q, so H is the strongest level and Q sits between
-					// M and H. Swapping these two cases would silently change the error correction
-					// of every converted symbol.
+				case QRErrorCorrectionLevels.Quality_25:
+					// Each legacy level maps to the target level of the same strength.
 					return EnumErrorCorrectionLevel.Q_25;
 			}
 
@@ -316,16 +306,16 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		{
 			switch (eQRErrorCorrectionLevels)
 			{
-				case QRErrorCorrectionLevels.Low:
+				case QRErrorCorrectionLevels.Low_7:
 					return EnumMicroQRErrorCorrectionLevel.L_7;
 
-				case QRErrorCorrectionLevels.Normal:
+				case QRErrorCorrectionLevels.Middle_15:
 					return EnumMicroQRErrorCorrectionLevel.M_15;
 
-				// Micro QR has no H level, so the legacy "Maximum" has no case here and reaches
+				// Micro QR has no H level, so the legacy High_30 has no case here and reaches
 				// the throw, which aborts conversion of the whole symbol instead of picking a
 				// weaker level.
-				case QRErrorCorrectionLevels.High:
+				case QRErrorCorrectionLevels.Quality_25:
 					return EnumMicroQRErrorCorrectionLevel.Q_25;
 			}
 
@@ -342,20 +332,19 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		{
 			switch (eMaxiModes)
 			{
-				case MaxiModes.Mode2:
-					// The mapping is shifted: legacy Mode2, Mode3, Mode4 and Mode6 become Zero,
-					// One, Two and Three in that order. Mode6 maps to Three, not to a sixth value,
-					// and every legacy mode not listed here throws.
-					return EnumMAXICodeMode.Zero;
+				case MaxiModes.DeliveryNumeric:
+					// The legacy modes 2, 3, 4 and 6 become the four target modes of the same
+					// names; every legacy mode not listed here throws.
+					return EnumMAXICodeMode.Delivery_Numeric;
 
-				case MaxiModes.Mode3:
-					return EnumMAXICodeMode.One;
+				case MaxiModes.DeliveryAlphaNumeric:
+					return EnumMAXICodeMode.Delivery_AlphaNumeric;
 
-				case MaxiModes.Mode4:
-					return EnumMAXICodeMode.Two;
+				case MaxiModes.Standard:
+					return EnumMAXICodeMode.Standard;
 
-				case MaxiModes.Mode6:
-					return EnumMAXICodeMode.Three;
+				case MaxiModes.Reader:
+					return EnumMAXICodeMode.Reader;
 			}
 
 			//以上以外は変換が正しく行われない可能性があるため、例外発生
@@ -415,9 +404,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			oCompositeSymbol.PasteData2 = saValue2;
 
 			//可変情報を設定
-			oCompositeSymbol.VariableReference1 = EnumVariableReference.ItemIndependence;
+			oCompositeSymbol.VariableReference1 = EnumVariableReference.Local;
 			oCompositeSymbol.VariableNumber1 = new VariableNumber();
-			oCompositeSymbol.VariableReference2 = EnumVariableReference.ItemIndependence;
+			oCompositeSymbol.VariableReference2 = EnumVariableReference.Local;
 			oCompositeSymbol.VariableNumber2 = new VariableNumber();
 			// Variable-length printing is mapped to trimming trailing spaces. The composite stores
 			// this once, and it covers both data parts.
@@ -472,7 +461,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				switch (oLayoutBarcode.InputType)
 				{
 					//可変オブジェクト
-					case LayoutInputTypes.Variable:
+					case LayoutInputTypes.Normal:
 						// Only the first data source of the composite is linked to a variable. The
 						// second source always keeps the item-independent default and uses
 						// PasteData2, which is taken from the text after '|'.
@@ -482,14 +471,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 					//レイアウト名
 					case LayoutInputTypes.LayoutName:
-						oCompositeSymbol.VariableReference1 = EnumVariableReference.ItemIndependence;
-						oCompositeSymbol.VariableNumber1 = ConvertVariableNumber(ReferenceLocationTypes.ItemIndependence, MLFileConverter.GetLayoutNameNo());
+						oCompositeSymbol.VariableReference1 = EnumVariableReference.Local;
+						oCompositeSymbol.VariableNumber1 = ConvertVariableNumber(ReferenceLocationTypes.Local, MLFileConverter.GetLayoutNameNo());
 						break;
 
 					//総ラベル枚数
-					case LayoutInputTypes.TotalLabels:
-						oCompositeSymbol.VariableReference1 = EnumVariableReference.ItemIndependence;
-						oCompositeSymbol.VariableNumber1 = ConvertVariableNumber(ReferenceLocationTypes.ItemIndependence, MLFileConverter.GetTotalSheetCountNo());
+					case LayoutInputTypes.TotalSheetCount:
+						oCompositeSymbol.VariableReference1 = EnumVariableReference.Local;
+						oCompositeSymbol.VariableNumber1 = ConvertVariableNumber(ReferenceLocationTypes.Local, MLFileConverter.GetTotalSheetCountNo());
 						break;
 				}
 			}
@@ -509,7 +498,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				}
 			}
 
-			if (oLayoutBarcode.AutoStartStopBehavior == AutoStartStopBehaviors.Use)
+			if (oLayoutBarcode.AutoStartStopBehavior == AutoStartStopBehaviors.Addition)
 			{
 				if (this.m_oLogoutItemInfo.LayoutObjectDataTypes == DataTypes.Fixed)
 				{

@@ -38,14 +38,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             e.CallType = ConvertCallType(oLayoutGraphic.GraphicType);
             // Default reference and an empty variable number are set here so that file and call
             // graphics still carry valid values; only the variable branch below overwrites them.
-            e.VariableReference = MLCommon.Variable.EnumVariableReference.Layout;
+            e.VariableReference = MLCommon.Variable.EnumVariableReference.Local;
             e.VariableNumber = new MLCommon.Variable.Data.VariableNumber();
             e.PrintMethod = ConvertPrintMethod(oLayoutGraphic.SizeMode);
             // Only Exactly keeps an independent width and height; Actual, Scale and FitScale all
             // keep the aspect ratio fixed.
-            e.IsFinenessRatio = ((oLayoutGraphic.SizeMode == MultiLabelist.LayoutFile.GraphicSizeModes.Actual) ||
-                                 (oLayoutGraphic.SizeMode == MultiLabelist.LayoutFile.GraphicSizeModes.Scale) ||
-                                 (oLayoutGraphic.SizeMode == MultiLabelist.LayoutFile.GraphicSizeModes.FitScale));
+            e.IsFinenessRatio = ((oLayoutGraphic.SizeMode == MultiLabelist.LayoutFile.GraphicSizeModes.OriginalSize) ||
+                                 (oLayoutGraphic.SizeMode == MultiLabelist.LayoutFile.GraphicSizeModes.SpecifiedRatio) ||
+                                 (oLayoutGraphic.SizeMode == MultiLabelist.LayoutFile.GraphicSizeModes.HighQualityOriginalSize));
 
             // ML層はPaintStretchまたはPaintNone
             e.StretchMode = MLCommon.Design.EnumStretchMode.GDI;
@@ -72,7 +72,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         // Embedded image data that cannot be converted leaves the object with zero
                         // paste size and no data and logs a warning instead of failing the whole
                         // layout.
-                        ConvertBimap(oLayoutGraphic.BitmapData.Bitmap, EnumImageCompensation.White, out nPastePixelWidth, out nPastePixelHeight, out oGraphicData);
+                        ConvertBimap(oLayoutGraphic.BitmapData.Bitmap, EnumImageCompensation.SimpleBinarization, out nPastePixelWidth, out nPastePixelHeight, out oGraphicData);
                         e.PastePixelWidth = nPastePixelWidth;
                         e.PastePixelHeight = nPastePixelHeight;
                         e.GraphicData = oGraphicData;
@@ -108,19 +108,19 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 // set above.
                 switch (oLayoutGraphic.InputType)
                 {
-                    case MultiLabelist.LayoutFile.LayoutInputTypes.NormalVariable:
+                    case MultiLabelist.LayoutFile.LayoutInputTypes.Normal:
                         e.VariableReference = ConvertVariableReference(oLayoutGraphic.VariableType);
                         e.VariableNumber = ConvertVariableNumber(oLayoutGraphic.VariableType, oLayoutGraphic.VariableNo);
                         break;
-                    case MultiLabelist.LayoutFile.LayoutInputTypes.LayoutNameVariable:
+                    case MultiLabelist.LayoutFile.LayoutInputTypes.LayoutName:
                         // レイアウト名使用か？
-                        e.VariableReference = MLCommon.Variable.EnumVariableReference.Layout;
-                        e.VariableNumber = ConvertVariableNumber(MultiLabelist.LayoutFile.ReferenceLocationTypes.Layout, GetLayoutNameNo());
+                        e.VariableReference = MLCommon.Variable.EnumVariableReference.Local;
+                        e.VariableNumber = ConvertVariableNumber(MultiLabelist.LayoutFile.ReferenceLocationTypes.Local, GetLayoutNameNo());
                         break;
-                    case MultiLabelist.LayoutFile.LayoutInputTypes.TotalSheetsCountVariable:
+                    case MultiLabelist.LayoutFile.LayoutInputTypes.TotalSheetCount:
                         // 変数使用 枚数指定変数
-                        e.VariableReference = MLCommon.Variable.EnumVariableReference.Layout;
-                        e.VariableNumber = ConvertVariableNumber(MultiLabelist.LayoutFile.ReferenceLocationTypes.Layout, GetTotalSheetCountNo());
+                        e.VariableReference = MLCommon.Variable.EnumVariableReference.Local;
+                        e.VariableNumber = ConvertVariableNumber(MultiLabelist.LayoutFile.ReferenceLocationTypes.Local, GetTotalSheetCountNo());
                         break;
                 }
             }
@@ -129,8 +129,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             IntSize oGraphicPrintSize;
             // For 90 and 270 degree rotation the stored graphic size is swapped so width and
             // height match the printed orientation.
-            if ((oLayoutGraphic.Rotation == MultiLabelist.LayoutFile.RotationTypes.ClockWise0) ||
-               (oLayoutGraphic.Rotation == MultiLabelist.LayoutFile.RotationTypes.ClockWise180))
+            if ((oLayoutGraphic.Rotation == MultiLabelist.LayoutFile.RotationTypes.Rotation0) ||
+               (oLayoutGraphic.Rotation == MultiLabelist.LayoutFile.RotationTypes.Rotation180))
             {
                 oGraphicPrintSize = new IntSize(oLayoutGraphic.GraphicSize.Width, oLayoutGraphic.GraphicSize.Height);
             }
@@ -142,7 +142,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // 印刷サイズ設定
             switch (oLayoutGraphic.SizeMode)
             {
-                case MultiLabelist.LayoutFile.GraphicSizeModes.Actual:
+                case MultiLabelist.LayoutFile.GraphicSizeModes.OriginalSize:
                     // Actual size treats the source graphic size as units of 4.5 per millimetre,
                     // so a width of 450 becomes 100 mm before conversion to printer dots.
                     e.SizeWidth = m_oPrinter.PrinterInfo.Device.MM2Dot((double)oGraphicPrintSize.Width / 4.5);
@@ -154,13 +154,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         OutputWarningLog(string.Format(GetString("W_GraphicSizeModesOriginalSize.log"), oLayoutGraphic.VariableName));
                     }
                     break;
-                case MultiLabelist.LayoutFile.GraphicSizeModes.Exactly:
+                case MultiLabelist.LayoutFile.GraphicSizeModes.SpecifiedSize:
                     e.SizeWidth = m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutGraphic.Width);
                     e.SizeHeight = m_oPrinter.PrinterInfo.Device.MM2Dot(oLayoutGraphic.Height);
                     e.RatioWidth = 100;
                     e.RatioHeight = 100;
                     break;
-                case MultiLabelist.LayoutFile.GraphicSizeModes.Scale:
+                case MultiLabelist.LayoutFile.GraphicSizeModes.SpecifiedRatio:
                     // Scale mode reads the percentage from the layout Height field; for example a
                     // width of 450 at 200 percent gives 450 * 200 / 100 / 4.5 = 200 mm before dot
                     // conversion.
@@ -175,7 +175,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     e.RatioWidth = Math.Max(dRatioWidth, dRatioHeight);
                     e.RatioHeight = e.RatioWidth;
                     break;
-                case MultiLabelist.LayoutFile.GraphicSizeModes.FitScale:
+                case MultiLabelist.LayoutFile.GraphicSizeModes.HighQualityOriginalSize:
                     // Fit scale converts the source size to inches at the library image
                     // resolution, so the printed size depends on the printer dots per inch.
                     e.SizeWidth = m_oPrinter.PrinterInfo.Device.Inch2Dot((double)oGraphicPrintSize.Width / (double)LibImage.DpiX);
@@ -214,9 +214,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eGraphicDataTypes)
             {
-                case GraphicDataTypes.File:
+                case GraphicDataTypes.Fixed:
                     return MLCommon.Design.EnumGraphicType.Paste;
-                case GraphicDataTypes.Call:
+                case GraphicDataTypes.Registered:
                     // Version5ではコール登録グラフィック
                     return MLCommon.Design.EnumGraphicType.Call;
                 case GraphicDataTypes.Variable:
@@ -235,9 +235,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eGraphicDataTypes)
             {
-                case GraphicLoadTypes.Internal:
+                case GraphicLoadTypes.Import:
                     return MLCommon.Design.EnumEntryMethod.Capture;
-                case GraphicLoadTypes.External:
+                case GraphicLoadTypes.FileName:
                     return MLCommon.Design.EnumEntryMethod.Path;
                 default:
                     break;
@@ -255,9 +255,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             switch (eReferenceLocationTypes)
             {
-                case ReferenceLocationTypes.FormCommon:
+                case ReferenceLocationTypes.Global:
                     return MLCommon.Design.EnumCallType.Global;
-                case ReferenceLocationTypes.Layout:
+                case ReferenceLocationTypes.Local:
                     return MLCommon.Design.EnumCallType.Local;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertCallType");
@@ -274,12 +274,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eGraphicSizeModes)
             {
-                case GraphicSizeModes.Exactly:
-                case GraphicSizeModes.Actual:
+                case GraphicSizeModes.SpecifiedSize:
+                case GraphicSizeModes.OriginalSize:
                     return MLCommon.Design.EnumPrintMethod.Printer;
-                case GraphicSizeModes.Scale:
+                case GraphicSizeModes.SpecifiedRatio:
                     return MLCommon.Design.EnumPrintMethod.Rate;
-                case GraphicSizeModes.FitScale:
+                case GraphicSizeModes.HighQualityOriginalSize:
                     return MLCommon.Design.EnumPrintMethod.Area;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertPrintMethod");
@@ -359,11 +359,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			// 色によって、色を反転するかどうか
 			if (oColor == System.Drawing.Color.Black)
 			{
-				eImageCompensation = EnumImageCompensation.White;
+				eImageCompensation = EnumImageCompensation.SimpleBinarization;
 			}
 			else
 			{
-				eImageCompensation = EnumImageCompensation.Black;
+				eImageCompensation = EnumImageCompensation.Halftone;
 			}
 
 
@@ -388,7 +388,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     case MultiLabelist.LayoutFile.FigureTypes.Triangle:
                         oBitmap = CreateTriangleFigureGraphic(oColor, oAreaShapeSize, nStrokeThickness);
                         break;
-                    case MultiLabelist.LayoutFile.FigureTypes.Ledge:
+                    case MultiLabelist.LayoutFile.FigureTypes.Oval:
                         oBitmap = CreateOvalFigureGraphic(oColor, oAreaShapeSize, nStrokeThickness);
                         break;
                     default:
@@ -830,25 +830,25 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             int[] nPattern = new int[4];
             switch (eType)
             {
-                case MultiLabelist.LayoutFile.LineTypes.SmootDot:
+                case MultiLabelist.LayoutFile.LineTypes.Dot:
                     nPattern[0] = nDot;
                     nPattern[1] = nDot;
                     nPattern[2] = nDot;
                     nPattern[3] = nDot;
                     break;
-                case MultiLabelist.LayoutFile.LineTypes.LedgeLine:
+                case MultiLabelist.LayoutFile.LineTypes.Dash:
                     nPattern[0] = nDot * 6;
                     nPattern[1] = nDot * 2;
                     nPattern[2] = nDot * 6;
                     nPattern[3] = nDot * 2;
                     break;
-                case MultiLabelist.LayoutFile.LineTypes.CenterLine:
+                case MultiLabelist.LayoutFile.LineTypes.DashDot:
                     nPattern[0] = nDot * 3;
                     nPattern[1] = nDot * 2;
                     nPattern[2] = nDot;
                     nPattern[3] = nDot * 2;
                     break;
-                case MultiLabelist.LayoutFile.LineTypes.PerfectCircle:
+                case MultiLabelist.LayoutFile.LineTypes.Solid:
                     // Null here means a solid line; the drawing loop checks for null before using
                     // the pattern.
                     nPattern = null;
@@ -873,11 +873,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // drawn black.
             switch (ePrintColor)
             {
-                case MLCommon.Design.EnumPrintColor.Gray:
+                case MLCommon.Design.EnumPrintColor.LightGray:
                     return System.Drawing.Color.FromArgb(255, 192, 192, 192);
-                case MLCommon.Design.EnumPrintColor.DarkGray:
+                case MLCommon.Design.EnumPrintColor.Gray:
                     return System.Drawing.Color.FromArgb(255, 128, 128, 128);
-                case MLCommon.Design.EnumPrintColor.VeryDarkGray:
+                case MLCommon.Design.EnumPrintColor.DarkGray:
                     return System.Drawing.Color.FromArgb(255, 64, 64, 64);
                 default:
                     return System.Drawing.Color.Black;

@@ -189,21 +189,21 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 // points unrotated.
                 switch (oLayoutFigure.Rotation)
                 {
-                    case RotationTypes.rot90:
+                    case RotationTypes.Rotation90:
 
                         oStartPoint= BodyCommandBuilder.TransformPoint(EnumRotation.Rotation90, oBeforePoint, oStartPoint);
                         oEndPoint = BodyCommandBuilder.TransformPoint(EnumRotation.Rotation90, oBeforePoint, oEndPoint);
                         break;
-                    case RotationTypes.rot180:
+                    case RotationTypes.Rotation180:
 
                         oStartPoint = BodyCommandBuilder.TransformPoint(EnumRotation.Rotation180, oBeforePoint, oStartPoint);
                         oEndPoint = BodyCommandBuilder.TransformPoint(EnumRotation.Rotation180, oBeforePoint, oEndPoint);
                         break;
-                    case RotationTypes.rot270:
+                    case RotationTypes.Rotation270:
                         oStartPoint = BodyCommandBuilder.TransformPoint(EnumRotation.Rotation270, oBeforePoint, oStartPoint);
                         oEndPoint = BodyCommandBuilder.TransformPoint(EnumRotation.Rotation270, oBeforePoint, oEndPoint);
                         break;
-                    case RotationTypes.rot0:
+                    case RotationTypes.Rotation0:
                         break;
                 }
 
@@ -257,16 +257,16 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // the conversion with an exception.
             switch (eLineTypes)
             {
-                case LineTypes.Normal:
+                case LineTypes.Solid:
                     return EnumLineType.Solid;
 
-                case LineTypes.Dotted:
+                case LineTypes.Dash:
                     return EnumLineType.Dash;
 
-                case LineTypes.Broken:
+                case LineTypes.Dot:
                     return EnumLineType.Dot;
 
-                case LineTypes.Solid:
+                case LineTypes.DashDot:
                     return EnumLineType.Chain;
 
                 default:
@@ -289,12 +289,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // throws an exception.
             switch (eLineDirections)
             {
-                case LineDirections.VialLine:
+                case LineDirections.Vertical:
 
                     // Vertical
                     return EnumDirection.Vertical;
 
-                case LineDirections.HorizontalLine:
+                case LineDirections.Horizontal:
 
                     // Horizontal 
                     return EnumDirection.Horizontal;
@@ -519,10 +519,6 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         /// <returns>TELRIVIA.MLV5.Common.Design.EnumPrintColor</returns>
         private static EnumPrintColor ConvertPrintColor(bool bCommandUse, PrintColors ePrintColors, LinePatterns eLinePatterns)
         {
-            // Gray takes priority over the line pattern, whether or not the figure uses commands.
-            if (ePrintColors == PrintColors.Gray)
-                return EnumPrintColor.Gray;
-
             // for do not manage the ML command is used the color
             if (bCommandUse)
             {
@@ -531,14 +527,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     case LinePatterns.Black:
                         return EnumPrintColor.Black;
 
-                    case LinePatterns.White:
-                        return EnumPrintColor.Reverse;
+                    case LinePatterns.Gray1:
+                        return EnumPrintColor.LightGray;
 
-                    case LinePatterns.Vertical:
-                        return EnumPrintColor.塗り潰し縦;
+                    case LinePatterns.Gray2:
+                        return EnumPrintColor.Gray;
 
-                    case LinePatterns.Horizontal:
-                        return EnumPrintColor.塗り潰し横;
+                    case LinePatterns.Gray3:
+                        return EnumPrintColor.DarkGray;
 
                     default:
                         // An unknown pattern aborts the conversion with an exception instead of
@@ -617,31 +613,31 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 // stops the conversion.
                 switch (eArcTypes)
                 {
-                    case ArcTypes.OpenRight:
+                    case ArcTypes.Full:
                         return EnumArc.FullCircle;
 
-                    case ArcTypes.OpenUP:
+                    case ArcTypes.QuarterRightTop:
                         return EnumArc.UpperRightQuadrant;
 
-                    case ArcTypes.OpenLeft:
+                    case ArcTypes.QuarterRightBottom:
                         return EnumArc.LowerRightQuadrant;
 
-                    case ArcTypes.OpenBottom:
+                    case ArcTypes.QuarterLeftBottom:
                         return EnumArc.LowerLeftQuadrant;
 
-                    case ArcTypes.Right:
+                    case ArcTypes.QuarterLeftTop:
                         return EnumArc.UpperLeftQuadrant;
 
-                    case ArcTypes.UP:
+                    case ArcTypes.HalfRight:
                         return EnumArc.RightSemicircle;
 
-                    case ArcTypes.Left:
+                    case ArcTypes.HalfBottom:
                         return EnumArc.LowerSemicircle;
 
-                    case ArcTypes.Bottom:
+                    case ArcTypes.HalfLeft:
                         return EnumArc.LeftSemicircle;
 
-                    case ArcTypes.All:
+                    case ArcTypes.HalfTop:
                         return EnumArc.UpperSemicircle;
 
                     default:

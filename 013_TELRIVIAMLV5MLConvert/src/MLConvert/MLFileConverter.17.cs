@@ -42,12 +42,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 CanMouseOperation = oLayoutCommand.MouseUnlock,
                 DataType = ConvertDataType(oLayoutCommand.DataType),
                 PasteCommand = oLayoutCommand.Command,
-                VariableReference = EnumVariableReference.Number,
+                VariableReference = EnumVariableReference.Local,
                 VariableNumber = new VariableNumber(),
                 VariablePrefix = string.Empty,
                 VariableSuffix = string.Empty,
                 IsDesignArea = false,
-                SendTiming = EnumSendTiming.Nothing
+                SendTiming = EnumSendTiming.Data
             };
             // Runs after the data type is set in the initialiser and before the variable checks
             // below read the object's state.
@@ -69,20 +69,20 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 // Source input types not listed here leave the default number reference and an
                 // empty VariableNumber.
                 switch (oLayoutCommand.InputType) {
-                    case LayoutInputTypes.Local:
+                    case LayoutInputTypes.Normal:
                         oCommand.VariableReference = ConvertVariableReference(oLayoutCommand.VariableType);
                         oCommand.VariableNumber = ConvertVariableNumber(oLayoutCommand.VariableType, oLayoutCommand.VariableNo);
                         break;
 
-                    case LayoutInputTypes.RirekiLayout:
-                        oCommand.VariableReference = EnumVariableReference.Number;
+                    case LayoutInputTypes.LayoutName:
+                        oCommand.VariableReference = EnumVariableReference.Local;
                         // A history-layout source is mapped to the local variable that holds the
                         // layout name.
                         oCommand.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, MLFileConverter.GetLayoutNameNo());
                         break;
 
-                    case LayoutInputTypes.RirekiSheet:
-                        oCommand.VariableReference = EnumVariableReference.Number;
+                    case LayoutInputTypes.TotalSheetCount:
+                        oCommand.VariableReference = EnumVariableReference.Local;
                         // A history-sheet source is mapped to the local variable that holds the
                         // total sheet count.
                         oCommand.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, MLFileConverter.GetTotalSheetCountNo());
@@ -110,7 +110,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 CanMouseOperation = oLayoutCommand.MouseUnlock,
                 DataType = ConvertDataType(oLayoutCommand.DataType),
                 PasteData = oLayoutCommand.Command,
-                VariableReference = EnumVariableReference.Number,
+                VariableReference = EnumVariableReference.Local,
                 VariableNumber = new VariableNumber(),
                 VariablePrefix = string.Empty,
                 VariableSuffix = string.Empty,
@@ -136,18 +136,18 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             // 動的変数の場合に可変項目情報を変換する
             if (oRfid.DataType == EnumDataType.Variable) {
                 switch (oLayoutCommand.InputType) {
-                    case LayoutInputTypes.Local:
+                    case LayoutInputTypes.Normal:
                         oRfid.VariableReference = ConvertVariableReference(oLayoutCommand.VariableType);
                         oRfid.VariableNumber = ConvertVariableNumber(oLayoutCommand.VariableType, oLayoutCommand.VariableNo);
                         break;
 
-                    case LayoutInputTypes.RirekiLayout:
-                        oRfid.VariableReference = EnumVariableReference.Number;
+                    case LayoutInputTypes.LayoutName:
+                        oRfid.VariableReference = EnumVariableReference.Local;
                         oRfid.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, MLFileConverter.GetLayoutNameNo());
                         break;
 
-                    case LayoutInputTypes.RirekiSheet:
-                        oRfid.VariableReference = EnumVariableReference.Number;
+                    case LayoutInputTypes.TotalSheetCount:
+                        oRfid.VariableReference = EnumVariableReference.Local;
                         oRfid.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, MLFileConverter.GetTotalSheetCountNo());
                         break;
                 }
@@ -164,15 +164,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         /// <returns>挿入口タイプ</returns>
         private static EnumInletType ConvertInletType(RfidInletTypes eRfidInletTypes) {
             switch (eRfidInletTypes) {
-                case RfidInletTypes.Cell:
-                    return EnumInletType.IC;
+                case RfidInletTypes.ICodeSli:
+                    return EnumInletType.I_CODE_SLI;
 
-                case RfidInletTypes.LabelTop:
-                    return EnumInletType.LabelTop;
+                case RfidInletTypes.TagitHfI:
+                    return EnumInletType.TAG_IT_HF_I;
 
-                case RfidInletTypes.None:
-                case RfidInletTypes.Auto:
-                case RfidInletTypes.Other:
+                case RfidInletTypes.ICode:
+                case RfidInletTypes.TagIt:
+                case RfidInletTypes.myd:
                     // Source inlet types with no counterpart stop conversion with an error, as do
                     // unknown values.
                     throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.InvalidInletType");
@@ -192,7 +192,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 // 0 maps to None and 1 to Alltimes; any other value, negatives included, maps to
                 // OrTimes.
                 case 0: return EnumTagErrorIgnore.None;
-                case 1: return EnumTagErrorIgnore.Alltimes;
+                case 1: return EnumTagErrorIgnore.AutoRetry;
                 default:return EnumTagErrorIgnore.Number;
             }
         }
@@ -230,16 +230,16 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         private static EnumHeadBlock ConvertHeadBlock(RedAreaTypes eRedAreaTypes) {
             // 赤印刷領域種別
             switch (eRedAreaTypes) {
-                // The names do not line up one to one: RedArea maps to HeadBlockLeft, HeadBlock to
-                // HeadBlockRight and BlockLeft to PrintingPosition.
-                case RedAreaTypes.RedArea:
+                // The left side, the right side and the whole width map to the head block of
+                // the same side.
+                case RedAreaTypes.LeftSide:
                     return EnumHeadBlock.LeftSide;
 
-                case RedAreaTypes.HeadBlock:
+                case RedAreaTypes.RightSide:
                     return EnumHeadBlock.RightSide;
 
-                case RedAreaTypes.BlockLeft:
-                    return EnumHeadBlock.PrintingPosition;
+                case RedAreaTypes.Whole:
+                    return EnumHeadBlock.BothSides;
 
                 default:
                     // Any other red area type stops conversion with an error.
@@ -660,7 +660,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 // A calculated selection input and an input using print-number settings each have
                 // their operators rebuilt against the full input list, with "shift_jis" as the
                 // encoding.
-                if (oInput.EditDisplayType == EnumEditDisplayType.SelectionDisplay && oInput.EditDisplaySettings.EditType == EnumEditType.Expression) {
+                if (oInput.EditDisplayType == EnumEditDisplayType.EditDisplay && oInput.EditDisplaySettings.EditType == EnumEditType.Expression) {
                     string sExpression;
                     ((ExpressionSettings)(object)oInput.EditDisplaySettings.EditTypeSettings).CreateOperators(oInputList, "shift_jis", true, out sExpression);
                 }

@@ -26,20 +26,20 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		{
 			switch (eSortCutPositions)
 			{
-			case SortCutPositions.TopForward:
-				return EnumSortingMarkCutType.TopForward;
-			case SortCutPositions.TopBackward:
-				return EnumSortingMarkCutType.TopBackward;
-			case SortCutPositions.LeftForward:
-				return EnumSortingMarkCutType.LeftForward;
-			case SortCutPositions.LeftBackward:
-				return EnumSortingMarkCutType.LeftBackward;
-			case SortCutPositions.RightForward:
-				return EnumSortingMarkCutType.RightForward;
-			case SortCutPositions.RightBackward:
-				return EnumSortingMarkCutType.RightBackward;
-			case SortCutPositions.Center:
-				return EnumSortingMarkCutType.Center;
+			case SortCutPositions.Default:
+				return EnumSortingMarkCutType.Printer;
+			case SortCutPositions.None:
+				return EnumSortingMarkCutType.Disable;
+			case SortCutPositions.Row:
+				return EnumSortingMarkCutType.Row;
+			case SortCutPositions.Page:
+				return EnumSortingMarkCutType.Page;
+			case SortCutPositions.Item:
+				return EnumSortingMarkCutType.ItemValue;
+			case SortCutPositions.PrintOperation:
+				return EnumSortingMarkCutType.Operation;
+			case SortCutPositions.Specified:
+				return EnumSortingMarkCutType.PrintNumber;
 			}
 			// Any unmapped position throws, so a new old-format value cannot be silently dropped.
 			throw new MLConverterErrorException("MLConverterErrorException.ConvertSortingMarkCutType");
@@ -49,12 +49,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		{
 			switch (ePrintedStatusSaveModes)
 			{
-			case PrintedStatusSaveModes.Print:
+			case PrintedStatusSaveModes.AllPrinted:
 				return EnumPrintDataType.All;
-			case PrintedStatusSaveModes.Cancel:
-				return EnumPrintDataType.Cancel;
-			case PrintedStatusSaveModes.End:
-				return EnumPrintDataType.Closing;
+			case PrintedStatusSaveModes.NotPrinted:
+				return EnumPrintDataType.NoPrint;
+			case PrintedStatusSaveModes.Printed:
+				return EnumPrintDataType.RePrint;
 			default:
 				throw new MLConverterErrorException("MLConverterErrorException.ConvertPrintDataType");
 			}
@@ -64,18 +64,18 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		{
 			switch (ePrintMode)
 			{
-			case PrintModes.Printing:
-				return EnumPrintDataUnit.Normal;
-			case PrintModes.Reprint:
-				return EnumPrintDataUnit.Reprint;
-			case PrintModes.Repeat:
-				// Repeat and PrintAndPreview both map to Temporary, so the difference between them
-				// is lost after conversion.
-				return EnumPrintDataUnit.Temporary;
-			case PrintModes.Preview:
-				return EnumPrintDataUnit.Preview;
-			case PrintModes.PrintAndPreview:
-				return EnumPrintDataUnit.Temporary;
+			case PrintModes.AllPages:
+				return EnumPrintDataUnit.All;
+			case PrintModes.PageRange:
+				return EnumPrintDataUnit.PageRange;
+			case PrintModes.Page:
+				// Page and Search both map to CurrentPage, so the difference between them is lost
+				// after conversion.
+				return EnumPrintDataUnit.CurrentPage;
+			case PrintModes.Row:
+				return EnumPrintDataUnit.RowRange;
+			case PrintModes.Search:
+				return EnumPrintDataUnit.CurrentPage;
 			default:
 				throw new MLConverterErrorException("MLConverterErrorException.ConvertPrintDataUnit");
 			}
@@ -83,10 +83,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 		private static void ConvertInputOperationSettings(LayoutPrintSettings oLayoutPrintSettings, ref InputOperationSettings oSettings)
 		{
-			// The initial value always starts at row one, whatever the old layout held.
-			oSettings.InitialValueHead = EnumInitialValueHead.RowOne;
-			oSettings.InitialValueRow = EnumInitialValueRow.RowOne;
-			oSettings.IsInputCheck = (oLayoutPrintSettings.InputCheckMode == InputCheckModes.Execution);
+			// The initial values always take the default timing, whatever the old layout held.
+			oSettings.InitialValueHead = EnumInitialValueHead.Display;
+			oSettings.InitialValueRow = EnumInitialValueRow.GetFocus;
+			oSettings.IsInputCheck = (oLayoutPrintSettings.InputCheckMode == InputCheckModes.Inputting);
 			oSettings.IsFullFocusMove = oLayoutPrintSettings.AutoInputFocus;
 		}
 
@@ -94,20 +94,20 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		{
 			LayoutPrintSettings layoutPrintMain = oFileData.LayoutPrintMain;
 			oSettings.HasHeaderOutput = oFileData.LayoutMain.HeadSheetPrint;
-			// BothEnds means the header is printed once at the start and the tail once at the end.
-			// Every other mode prints them around each input record.
-			if (layoutPrintMain.HeadTailPrintMode == HeadTailPrintModes.BothEnds)
+			// EveryPrintOperation means the header and the tail are printed once per print
+			// operation. Every other mode prints them around each input record.
+			if (layoutPrintMain.HeadTailPrintMode == HeadTailPrintModes.EveryPrintOperation)
 			{
-				oSettings.HeaderOutputTiming = EnumHeaderOutputTiming.FirstPages;
+				oSettings.HeaderOutputTiming = EnumHeaderOutputTiming.Operation;
 			}
 			else
 			{
 				oSettings.HeaderOutputTiming = EnumHeaderOutputTiming.Row;
 			}
 			oSettings.HasTailOutput = oFileData.LayoutMain.TailSheetPrint;
-			if (layoutPrintMain.HeadTailPrintMode == HeadTailPrintModes.BothEnds)
+			if (layoutPrintMain.HeadTailPrintMode == HeadTailPrintModes.EveryPrintOperation)
 			{
-				oSettings.TailOutputTiming = EnumTailOutputTiming.FinalPage;
+				oSettings.TailOutputTiming = EnumTailOutputTiming.Operation;
 				return;
 			}
 			oSettings.TailOutputTiming = EnumTailOutputTiming.Row;
@@ -188,14 +188,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 		private static void ConvertDisplaySettings(InputGridIntervals eInputGridIntervals, LayoutPrintSettings oLayoutPrintSettings, ref DisplaySettings oSettings)
 		{
-			// This depends on None being the lowest enum value. GridSpace is set only for Fine (8)
-			// and Normal (16); any other value keeps the existing spacing.
-			oSettings.IsGrid = (eInputGridIntervals > InputGridIntervals.None);
-			if (eInputGridIntervals == InputGridIntervals.Fine)
+			// This depends on NoGrid being the lowest enum value. GridSpace is set only for
+			// Interval8 and Interval16; any other value keeps the existing spacing.
+			oSettings.IsGrid = (eInputGridIntervals > InputGridIntervals.NoGrid);
+			if (eInputGridIntervals == InputGridIntervals.Interval8)
 			{
 				oSettings.GridSpace = 8;
 			}
-			else if (eInputGridIntervals == InputGridIntervals.Normal)
+			else if (eInputGridIntervals == InputGridIntervals.Interval16)
 			{
 				oSettings.GridSpace = 16;
 			}
@@ -235,7 +235,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					result = ConvertInputObjectText(inputFont);
 					break;
 				}
-				case Telrivia.MultiLabelist.LayoutFile.InputObjectTypes.Figure:
+				case Telrivia.MultiLabelist.LayoutFile.InputObjectTypes.Line:
 				{
 					InputLine inputLine = oInputObject as InputLine;
 					// Any figure that is not a frame becomes a line; a frame becomes a rectangle.
@@ -249,7 +249,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					}
 					break;
 				}
-				case Telrivia.MultiLabelist.LayoutFile.InputObjectTypes.Graphics:
+				case Telrivia.MultiLabelist.LayoutFile.InputObjectTypes.Graphic:
 				{
 					InputGraphic inputGraphic = oInputObject as InputGraphic;
 					result = ConvertInputObjectImage(inputGraphic);
@@ -312,8 +312,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				InputGuidContent = string.Empty,
 				HasToolTip = false,
 				ToolTipContent = string.Empty,
-				CanDisplay = (oInputEdit.InputAvailabilityType != InputAvailabilityTypes.Printer),
-				CanInput = (oInputEdit.InputAvailabilityType == InputAvailabilityTypes.All),
+				CanDisplay = (oInputEdit.InputAvailabilityType != InputAvailabilityTypes.Hidden),
+				CanInput = (oInputEdit.InputAvailabilityType == InputAvailabilityTypes.Available),
 				InputOrder = (int)oInputEdit.FieldOrder,
 				CanTabStop = true,
 				IsRow = (oInputEdit.LocationType == InputLocationTypes.Row),
@@ -341,7 +341,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			}
 			// HasVariableTable is set here, before the table display settings, because those
 			// settings read it to choose the global file path.
-			if (oInputEdit.TableViewType == TableViewTypes.Table)
+			if (oInputEdit.TableViewType == TableViewTypes.EditConversion)
 			{
 				input.HasVariableTable = true;
 			}
@@ -525,7 +525,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 		private void ConvertEditDisplaySettings(InputEdit oInputEdit, ref EditDisplaySettings oSettings)
 		{
-			if (oInputEdit.EditviewType == EditViewTypes.None || oInputEdit.EditviewType == EditViewTypes.Hidden)
+			if (oInputEdit.EditviewType == EditViewTypes.None)
 			{
 				oSettings.IsEditDisplay = false;
 			}

@@ -25,15 +25,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eEditviewTypes)
             {
-                case EditViewTypes.Normal:
-                        return EnumEditType.Normal;
-                case EditViewTypes.GapOut:
-                        return EnumEditType.GapOut;
-                case EditViewTypes.PriceValidation:
-                        return EnumEditType.PriceValidation;
-                case EditViewTypes.Date:
+                case EditViewTypes.CheckDigit:
+                        return EnumEditType.CheckDigit;
+                case EditViewTypes.PriceExponent:
+                        return EnumEditType.PriceRound;
+                case EditViewTypes.Price:
+                        return EnumEditType.Price;
+                case EditViewTypes.DateTime:
                         return EnumEditType.Date;
-                case EditViewTypes.Arithmetic:
+                case EditViewTypes.Calculation:
                         return EnumEditType.Expression;
 
                 default:
@@ -63,7 +63,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             if (oInputEdit.PriceCommaEdit)
             {
-                oSettings.CommaEdit = EnumCommaEdit.CommaPosition;
+                oSettings.CommaEdit = EnumCommaEdit.Half;
             }
             else
             {
@@ -82,7 +82,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             // Disabled tax returns at once, so the type, rounding and rate fields keep whatever
             // values the target object already had.
-            oSettings.IsEnabled = oInputEdit.TaxCalculationType != TaxCalculationTypes.NoCalculation;
+            oSettings.IsEnabled = oInputEdit.TaxCalculationType != TaxCalculationTypes.None;
             if(!oSettings.IsEnabled)
             {
                 return;
@@ -125,8 +125,6 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     return EnumAlignmentEdit.Left;
                 case AlignmentTypes.Right:
                     return EnumAlignmentEdit.Right;
-                case AlignmentTypes.BothAlignment:
-                    return EnumAlignmentEdit.BothAlignment;
                 case AlignmentTypes.Center:
                     return EnumAlignmentEdit.Center;
                 default:
@@ -196,41 +194,27 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             oSettings.CheckDigitType = ConvertCheckDigitTypeInput(oCheckDigit.CheckDigitType);
 
-            // A Custom type with any replacement other than OnlyInsert can only be expressed as
-            // CustomInsert in the new format. Defaults are applied first, then the type and
-            // replace type are overwritten, so the default values for Custom don't survive. The
-            // early return skips the switch below, which would otherwise reset the settings to
-            // defaults.
-            if(oSettings.CheckDigitType == EnumCheckDigitType.CUSTOM && oCheckDigit.ReplacementType != CheckDigitReplacementTypes.OnlyInsert)
-            {
-                oSettings.SetCheckDigitTypeDefaultValue();
-
-                oSettings.CheckDigitType = EnumCheckDigitType.CustomInsert;
-                oSettings.ReplaceType = ConvertCheckDigitReplaceType(oCheckDigit.ReplacementType);
-                return;
-            }
-
-            // Predefined types and plain Custom keep only their defaults, and the old modulus,
-            // weight and add settings are dropped. Only CustomInsert, the one value not listed
-            // here, copies the old parameters.
+            // Predefined types keep only their defaults, and the old modulus, weight and add
+            // settings are dropped. Only CUSTOM, the one value not listed here, copies the old
+            // parameters.
             switch(oSettings.CheckDigitType)
             {
-                case EnumCheckDigitType.None:
-                case EnumCheckDigitType.CUSTOM:
-                case EnumCheckDigitType.EAN_JAN_7:
-                case EnumCheckDigitType.EAN_JAN_8:
-                case EnumCheckDigitType.TfGTIN_Modulus_10:
-                case EnumCheckDigitType.VariableLengthWeight2_Mod10:
-                case EnumCheckDigitType.VariableLengthWeight3_Mod10:
-                case EnumCheckDigitType.VariableLengthWeight3_Mod10_ForIATA:
+                case EnumCheckDigitType.JAN_EAN_MOD10:
+                case EnumCheckDigitType.JAN_EAN_MOD11:
+                case EnumCheckDigitType.UPC_E_MOD10:
+                case EnumCheckDigitType.CODABAR_NW7_MOD16:
+                case EnumCheckDigitType.CODABAR_NW7_7DR:
+                case EnumCheckDigitType.CODABAR_NW7_9DR:
+                case EnumCheckDigitType.CODE39_MOD43:
+                case EnumCheckDigitType.QRParity:
                     oSettings.SetCheckDigitTypeDefaultValue();
                     break;
                 default:
                     oSettings.AddType = ConvertCheckDigitAddType(oCheckDigit.AdditionType);
                     oSettings.Modulus = (int)oCheckDigit.Modulus;
-                    // Only ComplementTypes.Add maps to true, and every other complement type
-                    // becomes false.
-                    oSettings.IsComplement = (oCheckDigit.ComplementType == CheckDigitComplementTypes.Add);
+                    // Only Complement maps to true, and every other complement type becomes
+                    // false.
+                    oSettings.IsComplement = (oCheckDigit.ComplementType == CheckDigitComplementTypes.Complement);
                     oSettings.ReplaceType = ConvertCheckDigitReplaceType(oCheckDigit.ReplacementType);
                     oSettings.Weight = oCheckDigit.Weight;
                     // Repetition is never enabled on conversion, whatever the old weight length.
@@ -248,29 +232,24 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eCheckDigitTypes)
             {
-                case CheckDigitTypes.None:
-                    return EnumCheckDigitType.None;
-                case CheckDigitTypes.Custom:
+                case CheckDigitTypes.Jan:
+                    return EnumCheckDigitType.JAN_EAN_MOD10;
+                case CheckDigitTypes.Modulus11:
+                    return EnumCheckDigitType.JAN_EAN_MOD11;
+                case CheckDigitTypes.UpcE:
+                    return EnumCheckDigitType.UPC_E_MOD10;
+                case CheckDigitTypes.NW7:
+                    return EnumCheckDigitType.CODABAR_NW7_MOD16;
+                case CheckDigitTypes.Check7:
+                    return EnumCheckDigitType.CODABAR_NW7_7DR;
+                case CheckDigitTypes.Check9:
+                    return EnumCheckDigitType.CODABAR_NW7_9DR;
+                case CheckDigitTypes.Code39:
+                    return EnumCheckDigitType.CODE39_MOD43;
+                case CheckDigitTypes.Parity:
+                    return EnumCheckDigitType.QRParity;
+                case CheckDigitTypes.Special:
                     return EnumCheckDigitType.CUSTOM;
-                case CheckDigitTypes.EAN_JAN_7:
-                    return EnumCheckDigitType.EAN_JAN_7;
-                case CheckDigitTypes.EAN_JAN_8:
-                    return EnumCheckDigitType.EAN_JAN_8;
-                case CheckDigitTypes.VariableLengthWeight2_Room10:
-                    return EnumCheckDigitType.VariableLengthWeight2_Mod10;
-                case CheckDigitTypes.TfGTIN_Modulus_10:
-                    return EnumCheckDigitType.TfGTIN_Modulus_10;
-                case CheckDigitTypes.VariableLengthWeight3_Room10:
-                    return EnumCheckDigitType.VariableLengthWeight3_Mod10;
-                case CheckDigitTypes.VariableLengthWeight3_Room10_ForIATA:
-                    return EnumCheckDigitType.VariableLengthWeight3_Mod10_ForIATA;
-                // Both weight-10 mod-11 variants collapse into CustomInsert. Their parameters are
-                // then taken from the old settings by the default branch of
-                // ConvertCheckDigitSettingsBase.
-                case CheckDigitTypes.CustomInsert:
-                case CheckDigitTypes.VariableLengthWeight10_Room11:
-                case CheckDigitTypes.VariableLengthWeight10_Room11_CUST:
-                    return EnumCheckDigitType.CustomInsert;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertCheckDigitTypeInput");
             }
@@ -285,14 +264,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eCheckDigitAdditionTypes)
             {
-                case CheckDigitAdditionTypes.Add:
-                    return EnumCheckDigitAddType.Add;
-                case CheckDigitAdditionTypes.Ignore:
-                    return EnumCheckDigitAddType.Ignore;
-                case CheckDigitAdditionTypes.Subtract:
-                    return EnumCheckDigitAddType.Subtract;
-                case CheckDigitAdditionTypes.Modulus:
-                    return EnumCheckDigitAddType.Modulus;
+                case CheckDigitAdditionTypes.Division:
+                    return EnumCheckDigitAddType.Division;
+                case CheckDigitAdditionTypes.Bulk:
+                    return EnumCheckDigitAddType.Batch;
+                case CheckDigitAdditionTypes.LastDigit:
+                    return EnumCheckDigitAddType.LastDigit;
+                case CheckDigitAdditionTypes.Number:
+                    return EnumCheckDigitAddType.Numeric;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertCheckDigitAddType");
             }
@@ -307,15 +286,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eCheckDigitReplacementTypes)
             {
-                case CheckDigitReplacementTypes.OnlyInsert:
-                // WithoutCheckDigitCharacter has no separate target value and is converted as
-                // OnlyInsert.
-                case CheckDigitReplacementTypes.WithoutCheckDigitCharacter:
-                    return EnumCheckDigitReplaceType.OnlyInsert;
-                case CheckDigitReplacementTypes.NonZeroSupression:
-                    return EnumCheckDigitReplaceType.NonZeroSupression;
-                case CheckDigitReplacementTypes.ZeroSupression:
-                    return EnumCheckDigitReplaceType.ZeroSupression;
+                case CheckDigitReplacementTypes.ReplaceBy0:
+                    return EnumCheckDigitReplaceType.TenAndElevenToZero;
+                case CheckDigitReplacementTypes.ReplaceBy1:
+                    return EnumCheckDigitReplaceType.TenToZeroElevenToOne;
+                case CheckDigitReplacementTypes.ErrorJudgment:
+                    return EnumCheckDigitReplaceType.Error;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertCheckDigitReplaceType");
             }
@@ -337,15 +313,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 oSettings.IsAddDate = false;
 
                 oSettings.AddTarget = ConvertAddTarget(oInputEdit.EditDateTimePart);
-                // A WeekDay date type maps to CalculateDate.June, and every other type maps to
-                // April.
-                if (oInputEdit.EditDateTimeType == DateTimeTypes.WeekDay)
+                // A base-date type calculates from the base date, and every other type from the
+                // system date.
+                if (oInputEdit.EditDateTimeType == DateTimeTypes.Base)
                 {
-                    oSettings.CalculateDate = EnumCalculateDate.June;
+                    oSettings.CalculateDate = EnumCalculateDate.Base;
                 }
                 else
                 {
-                    oSettings.CalculateDate = EnumCalculateDate.April;
+                    oSettings.CalculateDate = EnumCalculateDate.System;
                 }
             }
             else
@@ -353,9 +329,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 bool bEqualPrintDate = false;
 
                 //ラベルレイアウトの場合は印刷日、作業指示日なら
-                if (oVariableObject.VariableType == VariableTypes.PrintingTime
-                    || oVariableObject.VariableType == VariableTypes.User
-                    && oVariableObject.InputType == VariableInputTypes.JobInstructionDate)
+                if (oVariableObject.VariableType == VariableTypes.DateTime
+                    || oVariableObject.VariableType == VariableTypes.Input
+                    && oVariableObject.InputType == VariableInputTypes.DateTime)
                 {
                     bEqualPrintDate = true;
                 }
@@ -364,21 +340,21 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 {
                     oSettings.DateTimeFormatSettings.Format = "%YYYY%/%MM%/%DD%";
 
-                    // For print and job-instruction dates, WeekDay targets the print date and
-                    // every other type targets the current system time. The add target is then
+                    // For date/time fields, a base-date type targets the base date and every other
+                    // type targets the current system time. The add target is then
                     // fixed to Year and not taken from the file.
-                    if (oInputEdit.EditDateTimeType == DateTimeTypes.WeekDay)
+                    if (oInputEdit.EditDateTimeType == DateTimeTypes.Base)
                     {
-                        oSettings.TargetDate = EnumTargetDate.PrintDate;
+                        oSettings.TargetDate = EnumTargetDate.Base;
                     }
                     else
                     {
-                        oSettings.TargetDate = EnumTargetDate.SystemCurrent;
+                        oSettings.TargetDate = EnumTargetDate.System;
                     }
 
                     oSettings.IsAddDate = false;
                     oSettings.AddTarget = EnumAddTarget.Year;
-                    oSettings.CalculateDate = EnumCalculateDate.June;
+                    oSettings.CalculateDate = EnumCalculateDate.Base;
                 }
                 //ラベルレイアウトの場合は印刷日、作業指示日以外なら
                 else
@@ -388,13 +364,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     oSettings.IsAddDate = false;
                     oSettings.AddTarget = ConvertAddTarget(oInputEdit.EditDateTimePart);
 
-                    if (oInputEdit.EditDateTimeType == DateTimeTypes.WeekDay)
+                    if (oInputEdit.EditDateTimeType == DateTimeTypes.Base)
                     {
-                        oSettings.CalculateDate = EnumCalculateDate.June;
+                        oSettings.CalculateDate = EnumCalculateDate.Base;
                     }
                     else
                     {
-                        oSettings.CalculateDate = EnumCalculateDate.April;
+                        oSettings.CalculateDate = EnumCalculateDate.System;
                     }
                 }
             }
@@ -431,7 +407,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
             else
             {
-                if (eReferenceLocationTypes == ReferenceLocationTypes.Label)
+                if (eReferenceLocationTypes == ReferenceLocationTypes.Local)
                 {
                     lstVariables = m_oCurrentLayoutMainData.VariableMain.VariableDatas;
                 }
@@ -501,11 +477,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 case RoundingTypes.RoundDown:
                     sbExpression.Append("ROUNDDOWN(");
                     break;
-                case RoundingTypes.RoundOff:
+                case RoundingTypes.RoundUpNearest:
                     sbExpression.Append("ROUND(");
                     break;
              }
-            if (oInputEdit.ArithmeticSettings.ArithmeticOperator == ArithmeticOperators.Mod)
+            if (oInputEdit.ArithmeticSettings.ArithmeticOperator == ArithmeticOperators.Modulo)
             {
                 sbExpression.Append("MOD(");
             }
@@ -548,12 +524,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 case ArithmeticOperators.Division:
                     sbExpression.Append(" / ");
                     break;
-                case ArithmeticOperators.Mod:
+                case ArithmeticOperators.Modulo:
                     sbExpression.Append(",");
                     break;
             }
             sbExpression.Append(oInputEdit.EditArithmeticText);
-            if (oInputEdit.ArithmeticSettings.ArithmeticOperator == ArithmeticOperators.Mod)
+            if (oInputEdit.ArithmeticSettings.ArithmeticOperator == ArithmeticOperators.Modulo)
             {
                 sbExpression.Append(")");
             }
@@ -561,7 +537,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             switch (oInputEdit.ArithmeticSettings.RoundingPointTypes)
             {
-                case ArithmeticRoundingPointTypes.Free:
+                case ArithmeticRoundingPointTypes.OneDecimalPlace:
                     sbExpression.Append(oInputEdit.ArithmeticSettings.DecimalPosition.ToString());
                     // A positive decimal count gets an extra ",1" argument, e.g. 2 gives ",2,1",
                     // while 0 gives just ",0".
@@ -572,13 +548,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     break;
                 // The rounding position for whole-number places is written as a negative digit
                 // count: ones → -1, tens → -2, hundreds → -3.
-                case ArithmeticRoundingPointTypes.Ones:
+                case ArithmeticRoundingPointTypes.OnesPlace:
                     sbExpression.Append("-1");
                     break;
-                case ArithmeticRoundingPointTypes.Tens:
+                case ArithmeticRoundingPointTypes.TensPlace:
                     sbExpression.Append("-2");
                     break;
-                case ArithmeticRoundingPointTypes.Hundreds:
+                case ArithmeticRoundingPointTypes.HundredsPlace:
                     sbExpression.Append("-3");
                     break;
             }
@@ -614,11 +590,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eExponentPositions)
             {
-                // Comma maps to AfterComma and Exponent maps to BeforeComma.
-                case ExponentPositions.Comma:
-                    return EnumInputExponentPos.AfterComma;
-                case ExponentPositions.Exponent:
-                    return EnumInputExponentPos.BeforeComma;
+                case ExponentPositions.Head:
+                    return EnumInputExponentPos.Top;
+                case ExponentPositions.TailEnd:
+                    return EnumInputExponentPos.End;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertInputExponentPos");
             }
@@ -633,10 +608,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eExponentRoundingPriorityTypes)
             {
-                case ExponentRoundingPriorityTypes.RoundDown:
-                    return EnumInputRoundType.RoundDown;
-                case ExponentRoundingPriorityTypes.Round:
-                    return EnumInputRoundType.Round;
+                case ExponentRoundingPriorityTypes.Exponent:
+                    return EnumInputRoundType.Exponent;
+                case ExponentRoundingPriorityTypes.Length:
+                    return EnumInputRoundType.Digit;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertInputRoundType");
             }
@@ -656,7 +631,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             // With no check, the method returns before writing any other field, so they keep their
             // previous values.
-            if (oInputEdit.DataCheckType == InputDataCheckTypes.None)
+            if (oInputEdit.DataCheckType == InputDataCheckTypes.DontCare)
             {
                 oSettings.IsInputCheck = false;
                 return;
@@ -665,10 +640,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             oSettings.IsInputCheck = true;
 
             oSettings.InputTypeCheck = ConvertInputTypeCheck(oInputEdit.DataCheckType);
-            // Required and CheckDigit1PieceYama are not handled by ConvertInputTypeCheck, so they
-            // become None there and are carried only by these flags.
+            // Required and Complete are not handled by ConvertInputTypeCheck, so they become None
+            // there and are carried only by these flags.
             oSettings.IsInputRequired = oInputEdit.DataCheckType == InputDataCheckTypes.Required;
-            oSettings.IsCompletion = oInputEdit.DataCheckType == InputDataCheckTypes.CheckDigit1PieceYama;
+            oSettings.IsCompletion = oInputEdit.DataCheckType == InputDataCheckTypes.Complete;
 
             oSettings.OtherCheckType = ConvertOtherCheckType(oInputEdit.DataCheckType);
 
@@ -694,10 +669,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     oPriceRoundCheckSettings.Length = (int)oInputEdit.ExponentCheckLength;
                     oSettings.OtherCheckTypeSettings = oPriceRoundCheckSettings;
                     break;
-                // ConvertOtherCheckType never produces DateCheck or TimeCheck, so this branch is
-                // reached only if that mapping gains them.
+                // ConvertOtherCheckType never produces DateRange, so this branch is reached only
+                // if that mapping gains it.
                 case EnumOtherCheckType.DateRange:
-                case EnumOtherCheckType.TimeCheck:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertInputCheckSettings");
                 case EnumOtherCheckType.None:
                     break;
@@ -713,24 +687,24 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eInputDataCheckTypes)
             {
-                case InputDataCheckTypes.TypeCheckNumber:
+                case InputDataCheckTypes.Numeric:
                     return EnumInputTypeCheck.Numeric;
-                case InputDataCheckTypes.TypeCheckAlphabetNumber:
+                case InputDataCheckTypes.AlphabeticNumeric:
                     return EnumInputTypeCheck.AlphaNumeric;
-                case InputDataCheckTypes.TypeCheckKana:
-                    return EnumInputTypeCheck.Kana;
-                case InputDataCheckTypes.TypeCheckAlphabetKana:
-                    return EnumInputTypeCheck.AlphabetKana;
-                case InputDataCheckTypes.TypeCheckPrice:
-                    return EnumInputTypeCheck.Price;
-                case InputDataCheckTypes.RequiredType0:
-                    return EnumInputTypeCheck.RequiredType0;
-                case InputDataCheckTypes.RequiredType1:
-                    return EnumInputTypeCheck.RequiredType1;
-                case InputDataCheckTypes.RequiredType2:
-                    return EnumInputTypeCheck.RequiredType2;
-                case InputDataCheckTypes.RequiredType3:
-                    return EnumInputTypeCheck.RequiredType3;
+                case InputDataCheckTypes.Alphabetic:
+                    return EnumInputTypeCheck.Alpha;
+                case InputDataCheckTypes.SingleByteCharacter:
+                    return EnumInputTypeCheck.SingleByte;
+                case InputDataCheckTypes.DoubleByteCharacter:
+                    return EnumInputTypeCheck.MultiByte;
+                case InputDataCheckTypes.DateTime:
+                    return EnumInputTypeCheck.Date;
+                case InputDataCheckTypes.Hexadecimal:
+                    return EnumInputTypeCheck.Hex;
+                case InputDataCheckTypes.Code39:
+                    return EnumInputTypeCheck.CODE39;
+                case InputDataCheckTypes.NW7:
+                    return EnumInputTypeCheck.CODEBER_NW7;
                 // Check kinds that are not character types, such as table or check-digit checks,
                 // get no type check.
                 default:
@@ -747,15 +721,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eInputDataCheckTypes)
             {
-                // SpecialCheckData maps to a check-digit check, while UserDefinedCheck maps to
-                // Special with the raw SpecialCheck parameter.
-                case InputDataCheckTypes.SpecialCheckData:
+                // Special maps to Special with the raw SpecialCheck parameter.
+                case InputDataCheckTypes.CheckDigit:
                     return EnumOtherCheckType.CheckDigit;
-                case InputDataCheckTypes.ChecktableCheck:
+                case InputDataCheckTypes.Table:
                     return EnumOtherCheckType.CheckTable;
-                case InputDataCheckTypes.ExponentCheck:
+                case InputDataCheckTypes.Exponent:
                     return EnumOtherCheckType.PriceRound;
-                case InputDataCheckTypes.UserDefinedCheck:
+                case InputDataCheckTypes.Special:
                     return EnumOtherCheckType.Special;
                 default:
                     return EnumOtherCheckType.None;

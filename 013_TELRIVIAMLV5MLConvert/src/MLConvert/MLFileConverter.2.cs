@@ -661,7 +661,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                                     string sOutputInternalDataPath = this.GetOutputFilePath(
                                                                 sInternalDataPath,
-                                                                EnumFileType.InternalData
+                                                                EnumFileType.Unknown
                                                                 );
 
                                     if (string.IsNullOrEmpty(sOutputInternalDataPath))

@@ -28,8 +28,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         /// <param name="oSettings">CheckTableSettings</param>
         private void ConvertCheckTableSettings(InputEdit oInputEdit, ref CheckTableSettings oSettings)
         {
-            // Every reference type other than ReferenceLayout is mapped to the global table file.
-            if (oInputEdit.CheckTableType == ReferenceLocationTypes.ReferenceLayout)
+            // Every reference type other than Local is mapped to the global table file.
+            if (oInputEdit.CheckTableType == ReferenceLocationTypes.Local)
             {
                 oSettings.CheckTableReference = Common.CheckTable.EnumCheckTableReference.Local;
             }
@@ -80,12 +80,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     case RoundingTypes.RoundDown:
                         sbValue.Append("ROUNDDOWN(");
                         break;
-                    case RoundingTypes.Round:
+                    case RoundingTypes.RoundUpNearest:
                         sbValue.Append("ROUND(");
                         break;
                 }
             }
-            if (oInputEdit.SheetCountCalcArithmeticOperator == ArithmeticOperators.Remainder)
+            if (oInputEdit.SheetCountCalcArithmeticOperator == ArithmeticOperators.Modulo)
             {
                 sbValue.Append("MOD(");
             }
@@ -93,11 +93,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // A variable operand takes the form "[name,1,length]": the name, a start position of
             // 1, and the variable's full length. For example, a 5-character input becomes
             // "[NAME,1,5]".
-            if (oInputEdit.SheetCountCalc1Type == SheetCountCalc1Types.FixedValue)
+            if (oInputEdit.SheetCountCalc1Type == SheetCountCalc1Types.Fixed)
             {
                 sbValue.Append(oInputEdit.SheetCountCalcTarget1FixedValue.ToString());
             }
-            else if (oInputEdit.SheetCountCalc1Type == SheetCountCalc1Types.InputVariable)
+            else if (oInputEdit.SheetCountCalc1Type == SheetCountCalc1Types.Input)
             {
                 sbValue.Append("[");
                 sbValue.Append(oInputEdit.VariableName);
@@ -124,7 +124,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     sbValue.Append(" + ");
                     break;
 
-                case ArithmeticOperators.Subtract:
+                case ArithmeticOperators.Subtraction:
                     sbValue.Append(" - ");
                     break;
 
@@ -138,14 +138,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                 // For MOD, the operands are arguments rather than infix terms, so they are
                 // separated by a bare comma.
-                case ArithmeticOperators.Remainder:
+                case ArithmeticOperators.Modulo:
                     sbValue.Append(",");
                     break;
             }
 
             // The second operand has no InputVariable case, so anything other than a fixed value
             // is read as a typed variable number.
-            if (oInputEdit.SheetCountCalc2Type == SheetCountCalc2Types.FixedValue)
+            if (oInputEdit.SheetCountCalc2Type == SheetCountCalc2Types.Fixed)
             {
                 sbValue.Append(oInputEdit.SheetCountCalc2FixedValue);
             }
@@ -161,7 +161,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // This closes the "MOD(" opened above. It must stay paired with that condition.
-            if (oInputEdit.SheetCountCalcArithmeticOperator == ArithmeticOperators.Remainder)
+            if (oInputEdit.SheetCountCalcArithmeticOperator == ArithmeticOperators.Modulo)
             {
                 sbValue.Append(")");
             }
@@ -261,7 +261,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                 // Edit elements are identified by their variable name. Other element types are
                 // identified by their text, which is cut to 20 bytes for the log.
-                if (m_oLogoutItemInfo.InputObjectTypes != InputObjectTypes.InputEdit)
+                if (m_oLogoutItemInfo.InputObjectTypes != InputObjectTypes.Edit)
                 {
                     // 要素タイプが文字、日付・時刻、計算式の場合のログメッセージ
                     if (string.IsNullOrWhiteSpace(oText))
@@ -304,7 +304,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             oSettings.IsVertical = false;       // フォント設定で縦が指定されていても縦にしない
             if (bVertical == true)
             {
-                if (m_oLogoutItemInfo.InputObjectTypes != InputObjectTypes.InputEdit)
+                if (m_oLogoutItemInfo.InputObjectTypes != InputObjectTypes.Edit)
                 {
                     OutputWarningLog(string.Format(GetString("W_InputFontVertical.log"), GetInputObjectTypeString(m_oLogoutItemInfo.InputObjectTypes)));
                 }
@@ -509,11 +509,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eInputGraphicTypes)
             {
-                case InputGraphicTypes.Database:
-                    return Common.Input.EnumEntryMethod.Database;
+                case InputGraphicTypes.FileName:
+                    return Common.Input.EnumEntryMethod.Path;
 
-                case InputGraphicTypes.File:
-                    // Graphic types other than Database and File stop the conversion with an
+                case InputGraphicTypes.Import:
+                    // Graphic types other than FileName and Import stop the conversion with an
                     // exception.
                     if (m_eConvertFileType == EnumConvertFileType.Sort)
                     {
@@ -560,7 +560,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             oInputObject.Content = ConvertEncodingText(oInputCommand.ByteText, (int)oInputCommand.Font.LogFontCharSet);
             oInputObject.ForeColor = System.Windows.Media.Colors.Black;
             oInputObject.ApplicationName = string.Empty;
-            oInputObject.StartMethod = EnumStartMethod.None;
+            oInputObject.StartMethod = EnumStartMethod.Relative;
             oInputObject.CommandArguments = string.Empty;
             oInputObject.BackgroundType = ConvertBackgroundType(oInputCommand.CommandType);
             oInputObject.BackColor = System.Windows.Media.Colors.LightGray;
@@ -592,7 +592,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 }
                 catch
                 {
-                    oInputObject.BackgroundType = EnumBackgroundType.FreeString;
+                    oInputObject.BackgroundType = EnumBackgroundType.Color;
                     oInputObject.ButtonImageSettings = new TELRIVIA.MLV5.Common.Input.Data.ButtonImageSettings();
 
                     OutputWarningLog(GetString("W_ButtonObjectImageSettings.log"));
@@ -609,130 +609,43 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         /// <returns>SendOperation</returns>
         private Common.Input.EnumOperation ConvertOperation(uint nNo, bool bMultiLayout = false)
         {
-            // Command numbers up to 13 map the same way in both modes, except for 13 itself. In a
-            // multi-layout (Sort) file, 14 is SwitchLayout and numbers 15 to 21 are the
-            // single-layout meanings of 13 to 19 shifted up by two. For example, Right is 13
-            // single but 15 multi, and ChangeNext is 19 single but 21 multi.
+            // Only the operations the new format also has are carried over; for example command
+            // 4 stays Preview. The others (F5/F6 confirm, label-position preview, all clear, edit
+            // cancel, cursor moves, byte up/down, ticks, layout switch, change next, extended
+            // clear) still produce a working button: a warning is logged and the operation
+            // becomes EXE. This holds in single- and multi-layout files alike.
             switch (nNo)
             {
                 case 1:
                     return Common.Input.EnumOperation.Print;
-                case 2:
-                    return Common.Input.EnumOperation.ConfirmF5;
-                case 3:
-                    return Common.Input.EnumOperation.ConfirmF6;
                 case 4:
                     return Common.Input.EnumOperation.Preview;
-                case 5:
-                    return Common.Input.EnumOperation.PreviewLabelPosition;
                 case 6:
                     return Common.Input.EnumOperation.DataClear;
-                case 7:
-                    return Common.Input.EnumOperation.AllClear;
-                // Operations that cannot be carried over still produce a working button: a warning
-                // is logged and the operation becomes EXE.
-                case 8:
-                    OutputWarningLog(GetString("W_InvalidCommandOperation.log"));
-                    return Common.Input.EnumOperation.Print;
-                case 9:
-                    return Common.Input.EnumOperation.EditCancel;
                 case 10:
                     return Common.Input.EnumOperation.NextPage;
                 case 11:
                     return Common.Input.EnumOperation.PreviousPage;
+                case 2:
+                case 3:
+                case 5:
+                case 7:
+                case 8:
+                case 9:
                 case 12:
-                    return Common.Input.EnumOperation.Left;
                 case 13:
-                    // In a multi-layout file, 13 is an unsupported operation, because Right moves
-                    // to 15 there.
-                    if (!bMultiLayout)
-                    {
-                        return Common.Input.EnumOperation.Right;
-                    }
-                    else
-                    {
-                        OutputWarningLog(GetString("W_InvalidCommandOperation.log"));
-                        return Common.Input.EnumOperation.Print;
-                    }
                 case 14:
-                    if (!bMultiLayout)
-                    {
-                        return Common.Input.EnumOperation.GroupPrintByteUp;
-                    }
-                    else
-                    {
-                        return Common.Input.EnumOperation.SwitchLayout;
-                    }
                 case 15:
-                    if (!bMultiLayout)
-                    {
-                        return Common.Input.EnumOperation.SinglePrintByteDown;
-                    }
-                    else
-                    {
-                        return Common.Input.EnumOperation.Right;
-                    }
                 case 16:
-                    if (!bMultiLayout)
-                    {
-                        return Common.Input.EnumOperation.OtherTick;
-                    }
-                    else
-                    {
-                        return Common.Input.EnumOperation.GroupPrintByteUp;
-                    }
                 case 17:
-                    if (!bMultiLayout)
-                    {
-                        return Common.Input.EnumOperation.PreviewTick;
-                    }
-                    else
-                    {
-                        return Common.Input.EnumOperation.SinglePrintByteDown;
-                    }
                 case 18:
-                    if (!bMultiLayout)
-                    {
-                        OutputWarningLog(GetString("W_InvalidCommandOperation.log"));
-                        return Common.Input.EnumOperation.Print;
-                    }
-                    else
-                    {
-                        return Common.Input.EnumOperation.OtherTick;
-                    }
                 case 19:
-                    if (!bMultiLayout)
-                    {
-                        return Common.Input.EnumOperation.ChangeNext;
-                    }
-                    else
-                    {
-                        return Common.Input.EnumOperation.PreviewTick;
-                    }
                 case 20:
+                case 21:
+                case 22:
+                case 23:
                     OutputWarningLog(GetString("W_InvalidCommandOperation.log"));
                     return Common.Input.EnumOperation.Print;
-                case 21:
-                    if (!bMultiLayout)
-                    {
-                        return Common.Input.EnumOperation.ClearExt;
-                    }
-                    else
-                    {
-                        return Common.Input.EnumOperation.ChangeNext;
-                    }
-                case 22:
-                    if (!bMultiLayout)
-                    {
-                        return Common.Input.EnumOperation.GroupPrintByteUp;
-                    }
-                    else
-                    {
-                        OutputWarningLog(GetString("W_InvalidCommandOperation.log"));
-                        return Common.Input.EnumOperation.Print;
-                    }
-                case 23:
-                    return Common.Input.EnumOperation.ClearExt;
                 // Numbers outside 1 to 23 stop the conversion with an exception, unlike the
                 // unsupported numbers above, which only log a warning.
                 default:
@@ -749,10 +662,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             switch (eCommandTypes)
             {
-                case CommandTypes.Free:
-                    return Common.Input.EnumBackgroundType.FreeString;
+                case CommandTypes.Text:
+                    return Common.Input.EnumBackgroundType.Color;
 
-                case CommandTypes.Image:
+                case CommandTypes.Graphic:
                     return Common.Input.EnumBackgroundType.Image;
 
                 default:
@@ -791,7 +704,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     OutputWarningLog(string.Format(GetString("W_ButtonObjectImagePath.log"), oInputCommand.GraphicFileName));
                 }
             }
-            oSettings.PosAndSizeType = Common.Input.EnumPosAndSizeType.OriginalSize;
+            oSettings.PosAndSizeType = Common.Input.EnumPosAndSizeType.Center;
         }
 
         /// <summary>
@@ -875,8 +788,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             oSettings.FileName = oLayoutPrintSettings.ExternalFileName;
             oSettings.FileType = ConvertExternalFileType(oLayoutPrintSettings.ExternalFileType);
-            // Only the Auto mode sets IsAuto. Every other mode is converted as manual.
-            oSettings.IsAuto = oLayoutPrintSettings.ExternalFileMode == ExternalFileModes.Auto;
+            // Only the Automatic mode sets IsAuto. Every other mode is converted as manual.
+            oSettings.IsAuto = oLayoutPrintSettings.ExternalFileMode == ExternalFileModes.Automatic;
 
             // 固定長のとき
             if (oSettings.FileType == Common.Input.EnumExternalFileType.Fixed)

@@ -55,9 +55,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			oSettings.HeaderSize = ( int )( ( oLayoutPrintSettings.ExternalFileHeaderItemCount <= 1 ) ? 0 : oLayoutPrintSettings.ExternalFileHeaderItemCount - 1 );
 			oSettings.LineSize = ( int )oLayoutPrintSettings.ExternalFileRecordItemCount;
 			oSettings.LineCount = ( int )oLayoutPrintSettings.ExternalFileRecordCount;
-			// Line wrapping is carried over only when the old file was in input mode; in any other
+			// Line wrapping is carried over only when the old file was in user-specified mode; in any other
 			// mode range-over reading is always turned off, whatever the old setting said.
-			oSettings.IsRangeOverRead = ( oLayoutPrintSettings.ExternalFileMode == ExternalFileModes.Input ) ? oLayoutPrintSettings.ExternalFileLineWrapping : false;   // 入力モードだけで折返を判断(デグレですが、元々の動作に合わせました・・・)
+			oSettings.IsRangeOverRead = ( oLayoutPrintSettings.ExternalFileMode == ExternalFileModes.UserSpecified ) ? oLayoutPrintSettings.ExternalFileLineWrapping : false;   // 入力モードだけで折返を判断(デグレですが、元々の動作に合わせました・・・)
 
 			FixedFieldSettings oFixedFieldSettings = oSettings.FixedFieldSettings;
 			ConvertFixedFieldSettings( ref oFixedFieldSettings );
@@ -131,7 +131,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 			// Fields are added in input order, so the field list follows the order of the input
 			// items, not their order in the old file.
-			foreach ( TELRIVIA.MLV5.Common.Input.Data.Input oInput in aoCurrentMLV5InputObjects.GetInputItems( EnumGetInputItemsMask.GetByVariable ).OrderBy( oInput => oInput.InputOrder ) )
+			foreach ( TELRIVIA.MLV5.Common.Input.Data.Input oInput in aoCurrentMLV5InputObjects.GetInputItems( EnumGetInputItemsMask.All ).OrderBy( oInput => oInput.InputOrder ) )
 			{
 				InputItemInfo oInputItemInfo = ( from oInfo in m_oCurrentInputItemInfos where oInfo.ObjectID == oInput.ObjectID select oInfo ).FirstOrDefault();
 				if ( oInputItemInfo == null )
@@ -163,8 +163,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			}
 
 			// MLV4までは固定で演算として設定されていたので上記以外のパラメータは固定値
-			oSettings.TargetSelection = EnumExternalFileTargetSelection.FieldsUsedForOperation;
-			oSettings.ConditionType = EnumExternalFileConditionType.NoCondition;
+			oSettings.TargetSelection = EnumExternalFileTargetSelection.All;
+			oSettings.ConditionType = EnumExternalFileConditionType.OR;
 			oSettings.ConditionItems.Clear();
 		}
 
@@ -178,7 +178,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			IList<LayoutFile.InputObject> oCurrentMLV4InputObjects = this.GetCurrentMLV4InputObjects();
 			ArrayOfInputObject aoCurrentMLV5InputObjects = this.GetCurrentMLV5InputObjects();
 
-			foreach ( TELRIVIA.MLV5.Common.Input.Data.Input oInput in aoCurrentMLV5InputObjects.GetInputItems( EnumGetInputItemsMask.GetByVariable ).OrderBy( oInput => oInput.InputOrder ) )
+			foreach ( TELRIVIA.MLV5.Common.Input.Data.Input oInput in aoCurrentMLV5InputObjects.GetInputItems( EnumGetInputItemsMask.All ).OrderBy( oInput => oInput.InputOrder ) )
 			{
 				// Same lookup and failure rules as the fixed-length case; only the field number is
 				// carried over, not a start and end position.
@@ -205,8 +205,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			}
 
 			// MLV4までは固定で演算として設定されていたので上記以外のパラメータは固定値
-			oSettings.TargetSelection = EnumExternalFileTargetSelection.FieldsUsedForOperation;
-			oSettings.ConditionType = EnumExternalFileConditionType.NoCondition;
+			oSettings.TargetSelection = EnumExternalFileTargetSelection.All;
+			oSettings.ConditionType = EnumExternalFileConditionType.OR;
 			oSettings.ConditionItems.Clear();
 		}
 
@@ -252,7 +252,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 						// 日付チェックの場合
 						VariableItem oVariableItem = null;
 						// 変数参照タイプに応じて対象変数を取得
-						if ( oInput.VariableReference == EnumVariableReference.CurrentFileOnly )
+						if ( oInput.VariableReference == EnumVariableReference.Local )
 						{
 							oVariableItem = oMLFile.Variables.GetVariable( oInput.VariableNumber );
 						}
@@ -330,7 +330,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					AssignmentItem oAssignmentItem = new AssignmentItem
 					{
 						ObjectID = ConvertInputItemObjectID( GetAbsolutePath( oItem.LayoutPath ), oFuriwakeItem.VariableType, oFuriwakeItem.VariableNo ),
-						SortObjectID = ConvertInputItemObjectID( LayoutFile.ReferenceLocationTypes.InputVariable, oFuriwakeItem.FuriwakeNo ),
+						SortObjectID = ConvertInputItemObjectID( LayoutFile.ReferenceLocationTypes.Local, oFuriwakeItem.FuriwakeNo ),
 						StartPos = ( int )oFuriwakeItem.FuriwakeStart,
 						EndPos = ( int )oFuriwakeItem.FuriwakeEnd
 					};
@@ -359,7 +359,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					var oMLV5Item = oLayoutJudgeInfo.JudgeItems[iIndex];
 
 					// 種類
-					oMLV5Item.SortObjectID = ConvertInputItemObjectID( LayoutFile.ReferenceLocationTypes.InputVariable, oItem.FuriwakeNo );
+					oMLV5Item.SortObjectID = ConvertInputItemObjectID( LayoutFile.ReferenceLocationTypes.Local, oItem.FuriwakeNo );
 					// 開始
 					oMLV5Item.StartPos = ( int )oItem.JudgeStart;
 					// 終了
@@ -457,7 +457,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 						// than five judge items can throw here.
 						if ( !String.IsNullOrEmpty( oJudgeValueA.Range ) && oJudgeValueA.Condition != EnumCondition.Non )
 						{
-							if ( oLayoutJudgeInfo.JudgeItems[0].ItemType == EnumItemType.Variable )
+							if ( oLayoutJudgeInfo.JudgeItems[0].ItemType == EnumItemType.Numeric )
 							{
 								bRange = true;
 							}
@@ -474,7 +474,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 						if ( !String.IsNullOrEmpty( oJudgeValueB.Range ) && oJudgeValueB.Condition != EnumCondition.Non )
 						{
-							if ( oLayoutJudgeInfo.JudgeItems[1].ItemType == EnumItemType.Variable )
+							if ( oLayoutJudgeInfo.JudgeItems[1].ItemType == EnumItemType.Numeric )
 							{
 								bRange = true;
 							}
@@ -491,7 +491,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 						if ( !String.IsNullOrEmpty( oJudgeValueC.Range ) && oJudgeValueC.Condition != EnumCondition.Non )
 						{
-							if ( oLayoutJudgeInfo.JudgeItems[2].ItemType == EnumItemType.Variable )
+							if ( oLayoutJudgeInfo.JudgeItems[2].ItemType == EnumItemType.Numeric )
 							{
 								bRange = true;
 							}
@@ -508,7 +508,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 						if ( !String.IsNullOrEmpty( oJudgeValueD.Range ) && oJudgeValueD.Condition != EnumCondition.Non )
 						{
-							if ( oLayoutJudgeInfo.JudgeItems[3].ItemType == EnumItemType.Variable )
+							if ( oLayoutJudgeInfo.JudgeItems[3].ItemType == EnumItemType.Numeric )
 							{
 								bRange = true;
 							}
@@ -525,7 +525,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 						if ( !String.IsNullOrEmpty( oJudgeValueE.Range ) && oJudgeValueE.Condition != EnumCondition.Non )
 						{
-							if ( oLayoutJudgeInfo.JudgeItems[4].ItemType == EnumItemType.Variable )
+							if ( oLayoutJudgeInfo.JudgeItems[4].ItemType == EnumItemType.Numeric )
 							{
 								bRange = true;
 							}
@@ -618,11 +618,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		{
 			switch ( eTableKeyTypes )
 			{
-				case TableKeyTypes.Variable:
-					return EnumItemType.Variable;
+				case TableKeyTypes.Number:
+					return EnumItemType.Numeric;
 
-				case TableKeyTypes.Input:
-					return EnumItemType.Input;
+				case TableKeyTypes.String:
+					return EnumItemType.Char;
 
 				default:
 					// Only Variable and Input key types can be converted; any other type throws,
@@ -638,17 +638,17 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		{
 			switch ( eJudgeTypes )
 			{
-				case JudgeTypes.Include:
-					return EnumCondition.Include;
-
-				case JudgeTypes.Eq:
+				case JudgeTypes.Including:
 					return EnumCondition.Equal;
 
-				case JudgeTypes.None:
+				case JudgeTypes.Excluding:
+					return EnumCondition.NotEqual;
+
+				case JudgeTypes.Invalidating:
 					return EnumCondition.Non;
 
 				default:
-					// Any judge type other than Include, Eq or None stops the conversion.
+					// Any judge type other than Including, Excluding or Invalidating stops the conversion.
 					throw new MLConverterErrorException( "MLConverterErrorException.ConvertJudgeCondition" );
 			}
 		}

@@ -87,13 +87,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     // In Layout mode, header and tail sheets are only converted as part of the
                     // layout that uses them. When one is selected directly it is skipped with its
                     // own result instead of raising an error.
-                    if (m_eConvertFileMode == EnumConvertFileMode.Layout && oMainData.LayoutMain.SheetPurpose != SheetPurposes.None)
+                    if (m_eConvertFileMode == EnumConvertFileMode.Layout && oMainData.LayoutMain.SheetPurpose != SheetPurposes.Normal)
                     {
                         return EnumConvertResult.SkipHeadTail;
                     }
 
                     //レイアウトのみ変換可能。
-                    if (oMainData.DataType != LayoutDataTypes.Layout || oMainData.LayoutMain.SheetPurpose != SheetPurposes.None)
+                    if (oMainData.DataType != LayoutDataTypes.Layout || oMainData.LayoutMain.SheetPurpose != SheetPurposes.Normal)
                     {
                         SetMLConvertExceptionHeader(EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.Layout);
                         throw new MLConverterErrorException("MLConverterErrorException.InvalidLayoutType");
@@ -925,7 +925,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                     string sOutFile = Common.InternalData.ManagerBase.GetInternalDataFilePath(sOutFilePath, EnumFileType.Layout,
                                                                                                   Path.GetFileNameWithoutExtension(file),
                                                                                                   false, string.Empty);
-                                    string sOutInternalPath = GetOutputFilePath(sOutFile, EnumFileType.InternalData);
+                                    string sOutInternalPath = GetOutputFilePath(sOutFile, EnumFileType.Unknown);
                                     if (string.IsNullOrEmpty(sOutInternalPath))
                                     {
                                         SetReferFileErrorCause(EnumProgressErrorCause.W_InternalPath);

@@ -53,9 +53,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 						//A3_3_1 amend start 
 						string sTableFileName;
 
-						// Only an absolute-path table type yields a file name; any other type
+						// Only a global table type yields a file name; any other type
 						// gives an empty name and is skipped.
-						if (current.TableType == ReferenceLocationTypes.AbsolutePath)//A3_3_1 add
+						if (current.TableType == ReferenceLocationTypes.Global)//A3_3_1 add
 						{
 							sTableFileName = current.TableFileName;
 						}
@@ -83,12 +83,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					InputEdit inputEdit = current2 as InputEdit;
 					// Only edit inputs with a dynamic or static table view add a path; other input
 					// kinds and view types are ignored.
-					if (inputEdit != null && (inputEdit.TableViewType == TableViewTypes.Dynamic || inputEdit.TableViewType == TableViewTypes.Static))
+					if (inputEdit != null && (inputEdit.TableViewType == TableViewTypes.EditConversion || inputEdit.TableViewType == TableViewTypes.InputConversion))
 					{
 						//A3_3_1 amend start 
 						string sTableFileName;
 
-						if (inputEdit.TableType == ReferenceLocationTypes.AbsolutePath)//A3_3_1 add
+						if (inputEdit.TableType == ReferenceLocationTypes.Global)//A3_3_1 add
 						{
 							sTableFileName = inputEdit.TableFileName;
 						}
@@ -117,13 +117,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		private static string[] GetGlobalTableFiles(string sFuriwakeFilePath, FuriwakeMainData oFuriwakeFileData)
 		{
 			List<string> list = new List<string>();
-			// Unlike the layout overload, this one takes any table view other than _NA and does
+			// Unlike the layout overload, this one takes any table view other than None and does
 			// not check the table type, so a relative sort-file entry is kept and resolved against
 			// the sort file path. It also has no null check on the data.
 			foreach (InputObject current in oFuriwakeFileData.InputObjects)
 			{
 				InputEdit inputEdit = current as InputEdit;
-				if (inputEdit != null && inputEdit.TableViewType != TableViewTypes._NA)
+				if (inputEdit != null && inputEdit.TableViewType != TableViewTypes.None)
 				{
 					//A3_3_1 ameend start 
 					string sTableFileName;
@@ -167,7 +167,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 							//A3_3_1 amend start
 							string sCheckTableFileName;
 
-							if (current2.CheckTableType == ReferenceLocationTypes.AbsolutePath)//A3_3_1 add
+							if (current2.CheckTableType == ReferenceLocationTypes.Global)//A3_3_1 add
 							{
 								sCheckTableFileName = current2.CheckTableFileName;
 							}
@@ -191,13 +191,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				foreach (InputObject current3 in oLayoutFileData.LayoutMain.InputObjects)
 				{
 					InputEdit inputEdit = current3 as InputEdit;
-					// An input adds a check-table path only when its data check type is AllCheck.
-					if (inputEdit != null && inputEdit.DataCheckType == InputDataCheckTypes.AllCheck)
+					// An input adds a check-table path only when its data check type is Table.
+					if (inputEdit != null && inputEdit.DataCheckType == InputDataCheckTypes.Table)
 					{
 						//A3_3_1 amend start
 						string sCheckTableFileName;
 
-						if (inputEdit.CheckTableType == ReferenceLocationTypes.AbsolutePath)//A3_3_1 add
+						if (inputEdit.CheckTableType == ReferenceLocationTypes.Global)//A3_3_1 add
 						{
 							sCheckTableFileName = inputEdit.CheckTableFileName;
 						}
@@ -229,7 +229,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				InputEdit inputEdit = current as InputEdit;
 				// Here any non-empty check-table name is taken, whatever its table type, and is
 				// resolved against the sort file path when relative.
-				if (inputEdit != null && inputEdit.DataCheckType == InputDataCheckTypes.AllCheck)
+				if (inputEdit != null && inputEdit.DataCheckType == InputDataCheckTypes.Table)
 				{
 					//A3_3_1 amend start
 					string sCheckTableFileName;
@@ -452,7 +452,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			// this class read it.
 			this.m_oSortFile = mLFile;
 			this.ConvertInputSettings(mLFile, oFileData);
-			List<Input> inputItems = mLFile.InputSettings.InputObjects.GetInputItems(EnumGetInputItemsMask.None);
+			List<Input> inputItems = mLFile.InputSettings.InputObjects.GetInputItems(EnumGetInputItemsMask.All);
 			if (inputItems != null || inputItems.Count > 0)
 			{
 				foreach (Input current in inputItems)
@@ -488,7 +488,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				// The data type is checked before any state is set, so a wrong file leaves the
 				// previous file's paths and data in place. The header set here selects the message
 				// text that the catch block reads.
-				if (oFileData.DataType != LayoutDataTypes.GlobalCheckSheet)
+				if (oFileData.DataType != LayoutDataTypes.GlobakCheck)
 				{
 					this.SetMLConvertExceptionHeader(MLFileConverter.EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.GlobalCheckTable);
 					throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.InvalidLayoutType");
@@ -574,7 +574,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			sError = string.Empty;
 			try
 			{
-				if (oFileData.DataType != LayoutDataTypes.Global)
+				if (oFileData.DataType != LayoutDataTypes.GlobalData)
 				{
 					this.SetMLConvertExceptionHeader(MLFileConverter.EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.Global);
 					throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.InvalidLayoutType");
@@ -631,8 +631,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			sError = string.Empty;
 			try
 			{
-				// A head/tail sheet whose purpose is Global is rejected here as a wrong type.
-				if (oFileData.DataType != LayoutDataTypes.LayoutHeadTail || oFileData.LayoutMain.SheetPurpose == SheetPurposes.Global)
+				// A sheet whose purpose is Normal is rejected here as a wrong type.
+				if (oFileData.DataType != LayoutDataTypes.Layout || oFileData.LayoutMain.SheetPurpose == SheetPurposes.Normal)
 				{
 					this.SetMLConvertExceptionHeader(MLFileConverter.EnumMLConverterErrorExceptionHeaderType.MLV4FileType, EnumFileType.HeadTail);
 					throw new MLFileConverter.MLConverterErrorException("MLConverterErrorException.InvalidLayoutType");

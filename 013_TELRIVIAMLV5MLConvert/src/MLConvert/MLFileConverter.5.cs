@@ -416,7 +416,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         if (nRow == 0)
                         {
                             ArrayOfInputObject inputObjects = this.GetCurrentMLV5InputObjects();
-                            var oEnableSearchKeyInputItems = inputObjects.GetInputItems(EnumGetInputItemsMask.EnableSearchKeyData);
+                            var oEnableSearchKeyInputItems = inputObjects.GetInputItems(EnumGetInputItemsMask.All);
                             oNewFieldSettings = Preset.Data.FieldSettings.Create(oEnableSearchKeyInputItems);
                             oOldFieldSettings = this.CreateOldFieldSettings(arrayFileData, oNewFieldSettings);
                             oNewFieldSettings.Update(oOldFieldSettings);
@@ -854,13 +854,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     names.Add(sNewName);
 
                     TableKeyTypes eTableKeyTypes = oCheckObject.KeyType;
-                    if (eTableKeyTypes == TableKeyTypes.Check)
+                    if (eTableKeyTypes == TableKeyTypes.Number)
                     {
-                        oCheckTable.InputType = EnumInputType.Check;
+                        oCheckTable.InputType = EnumInputType.Numeric;
                     }
                     else
                     {
-                        oCheckTable.InputType = EnumInputType.List;
+                        oCheckTable.InputType = EnumInputType.Char;
                     }
 
                     // チェック表表示列を変換
@@ -871,23 +871,23 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     foreach (CheckRecord oCheckRecord in oCheckObject.Records)
                     {
                         // Each record fills the five columns A to E, in that order, with the
-                        // condition cleared.
+                        // default condition.
                         ArrayOfCheckTableDataItem oDataRow = ArrayOfCheckTableDataItem.Create();
                         oDataRow[0].Value = oCheckRecord.DataA;
                         oDataRow[0].Range = oCheckRecord.DataARange;
-                        oDataRow[0].Condition = EnumCheckTableCondition.NONE;
+                        oDataRow[0].Condition = EnumCheckTableCondition.Equal;
                         oDataRow[1].Value = oCheckRecord.DataB;
                         oDataRow[1].Range = oCheckRecord.DataBRange;
-                        oDataRow[1].Condition = EnumCheckTableCondition.NONE;
+                        oDataRow[1].Condition = EnumCheckTableCondition.Equal;
                         oDataRow[2].Value = oCheckRecord.DataC;
                         oDataRow[2].Range = oCheckRecord.DataCRange;
-                        oDataRow[2].Condition = EnumCheckTableCondition.NONE;
+                        oDataRow[2].Condition = EnumCheckTableCondition.Equal;
                         oDataRow[3].Value = oCheckRecord.DataD;
                         oDataRow[3].Range = oCheckRecord.DataDRange;
-                        oDataRow[3].Condition = EnumCheckTableCondition.NONE;
+                        oDataRow[3].Condition = EnumCheckTableCondition.Equal;
                         oDataRow[4].Value = oCheckRecord.DataE;
                         oDataRow[4].Range = oCheckRecord.DataERange;
-                        oDataRow[4].Condition = EnumCheckTableCondition.NONE;
+                        oDataRow[4].Condition = EnumCheckTableCondition.Equal;
                         oCheckTable.DataRows.Add(oDataRow);
 
 
@@ -906,7 +906,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                     if(isRangeSettings)
                     {
-                        if(oCheckTable.InputType == EnumInputType.List)
+                        if(oCheckTable.InputType == EnumInputType.Char)
                         {
                             OutputWarningLog(string.Format(GetString("W_CheckTableValueRangeExist.log"), oCheckTable.Name));
                         }

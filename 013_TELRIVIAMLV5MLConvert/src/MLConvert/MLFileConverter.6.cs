@@ -107,7 +107,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // Subfolder references from non-sort files get no path, only a name. The name is
             // resolved by ConvertCheckTableName, so callers must not treat the empty path as a
             // failed lookup.
-            if (eReferenceLocationTypes== ReferenceLocationTypes.サブフォルダ && m_eConvertFileType != EnumConvertFileType.Sort)
+            if (eReferenceLocationTypes== ReferenceLocationTypes.Local && m_eConvertFileType != EnumConvertFileType.Sort)
             {
                 return string.Empty;
             }
@@ -129,7 +129,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         /// <returns>表示名</returns>
         private string ConvertCheckTableName(ReferenceLocationTypes eReferenceLocationTypes, string sCheckTablePath, string sCheckTableNo)
         {
-            if (eReferenceLocationTypes == ReferenceLocationTypes.サブフォルダ && m_eConvertFileType != EnumConvertFileType.Sort)
+            if (eReferenceLocationTypes == ReferenceLocationTypes.Local && m_eConvertFileType != EnumConvertFileType.Sort)
             {
                 switch (m_eConvertFileType)
                 {
@@ -168,15 +168,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // conversion.
             switch (eCheckTableCells)
             {
-                case CheckTableCells.チェック1:
+                case CheckTableCells.Condition1:
                     return 1;
-                case CheckTableCells.チェック2:
+                case CheckTableCells.Condition2:
                     return 2;
-                case CheckTableCells.チェック3:
+                case CheckTableCells.Condition3:
                     return 3;
-                case CheckTableCells.チェック4:
+                case CheckTableCells.Condition4:
                     return 4;
-                case CheckTableCells.チェック5:
+                case CheckTableCells.Condition5:
                     return 5;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertConditionNumber");
@@ -228,12 +228,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         }
                     switch (oTableInfo.KeyType)
                     {
-                        // Only a number-keyed table uses NoInput. Every other key type becomes
-                        // ValueInput, which decides whether the range warning below fires.
-                        case TableKeyTypes.Ｎｏ:
-                            oTable.InputType = TELRIVIA.MLV5.Common.Table.EnumInputType.NoInput; break;
+                        // Only a number-keyed table takes numeric input. Every other key type takes
+                        // character input, which decides whether the range warning below fires.
+                        case TableKeyTypes.Number:
+                            oTable.InputType = TELRIVIA.MLV5.Common.Table.EnumInputType.Numeric; break;
                         default:
-                            oTable.InputType = TELRIVIA.MLV5.Common.Table.EnumInputType.ValueInput; break;
+                            oTable.InputType = TELRIVIA.MLV5.Common.Table.EnumInputType.Char; break;
                     }
 
                     ConvertTableColumnVisibility(oTableInfo, ref oTable);
@@ -290,7 +290,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         }
                     }
                     // The warning is only logged, and the range data is still copied.
-                    if (haveRange && oTable.InputType == TELRIVIA.MLV5.Common.Table.EnumInputType.ValueInput)
+                    if (haveRange && oTable.InputType == TELRIVIA.MLV5.Common.Table.EnumInputType.Char)
                     {
                         OutputWarningLog(String.Format(GetString("W_TableValueRangeExist.log"), oTableInfo.Name));
                     }
@@ -393,7 +393,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         /// <returns>変換後の値(V5のパス)</returns>
         private string ConvertTablePath(ReferenceLocationTypes eReferenceLocationTypes, String sTablePath) 
         {
-            if (eReferenceLocationTypes == ReferenceLocationTypes.サブフォルダ && m_eConvertFileType != EnumConvertFileType.Sort)
+            if (eReferenceLocationTypes == ReferenceLocationTypes.Local && m_eConvertFileType != EnumConvertFileType.Sort)
             {
                 return  string.Empty;
             }
@@ -415,7 +415,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             // Head and tail files are excluded here as well as sort files, so they fall through to
             // the path-based lookup below. The check table version excludes only sort files.
-            if (eReferenceLocationTypes == ReferenceLocationTypes.サブフォルダ && m_eConvertFileType != EnumConvertFileType.Sort && m_eConvertFileType != EnumConvertFileType.Head && m_eConvertFileType != EnumConvertFileType.Tail)
+            if (eReferenceLocationTypes == ReferenceLocationTypes.Local && m_eConvertFileType != EnumConvertFileType.Sort && m_eConvertFileType != EnumConvertFileType.Head && m_eConvertFileType != EnumConvertFileType.Tail)
             {
                 switch (m_eConvertFileType)
                 {
@@ -447,15 +447,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // Any cell other than データＡ to データＥ has no V5 column and throws.
             switch (eTableCells)
             {
-                case TableCells.データＡ:
+                case TableCells.ConversionA:
                     return EnumTableCell.A;
-                case TableCells.データＢ:
+                case TableCells.ConversionB:
                     return EnumTableCell.B;
-                case TableCells.データＣ:
+                case TableCells.ConversionC:
                     return EnumTableCell.C;
-                case TableCells.データＤ:
+                case TableCells.ConversionD:
                     return EnumTableCell.D;
-                case TableCells.データＥ:
+                case TableCells.ConversionE:
                     return EnumTableCell.E;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertTableCell");

@@ -70,7 +70,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         if (m_eConvertFileType == EnumConvertFileType.Head ||
                             m_eConvertFileType == EnumConvertFileType.Tail)
                         {
-                            if (oVariable.VariableType != VariableTypes.System)
+                            if (oVariable.VariableType != VariableTypes.SheetCount)
                             {
                                 continue;
                             }
@@ -80,16 +80,16 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         Common.Variable.Data.VariableItem oNewVariable = null;
                         switch (oVariable.VariableType)
                         {
-                            case VariableTypes.Database:
+                            case VariableTypes.Input:
                                 switch (oVariable.InputType)
                                 {
-                                    case VariableInputTypes.AlphaNumeric:
-                                    case VariableInputTypes.Kanji:
-                                    case VariableInputTypes.FormattedAlphaNumeric:
-                                    case VariableInputTypes.FormattedKana:
+                                    case VariableInputTypes.String:
+                                    case VariableInputTypes.Graphic:
+                                    case VariableInputTypes.Binary:
+                                    case VariableInputTypes.Data:
                                         oNewVariable = ConvertVariableInput(oVariable, oConvertedVariableNum, oConvertedVariableName);
                                         break;
-                                    case VariableInputTypes.AutomaticSequence:
+                                    case VariableInputTypes.Counter:
                                         oNewVariable = ConvertVariableSequence(oVariable, oConvertedVariableNum, oConvertedVariableName);
                                         //順送のインクリメントタイミングに論理式が指定されている場合
                                         if (IsValidVariableNo(oVariable.CounterInterlockedVariableNo))
@@ -120,14 +120,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             case VariableTypes.Eudc:
                             default:
                                 throw new MLConverterErrorException("MLConverterErrorException.VariableEudc");
-                            case VariableTypes.Alias:
-                            case VariableTypes.Copy:
+                            case VariableTypes.CopiedBeforeEdit:
+                            case VariableTypes.CopiedAfterEdit:
                                 oNewVariable = ConvertVariableCopy(oVariable, oConvertedVariableNum, oConvertedVariableName);
                                 break;
-                            case VariableTypes.System:
+                            case VariableTypes.SheetCount:
                                 oNewVariable = ConvertVariableSystem(oVariable, oConvertedVariableNum, oConvertedVariableName);
                                 break;
-                            case VariableTypes.Calculate:
+                            case VariableTypes.Calculation:
                                 oNewVariable = ConvertVariableCalculate(oVariable, oConvertedVariableNum, oConvertedVariableName);
                                 break;
                             case VariableTypes.Join:
@@ -137,7 +137,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                 // exist.
                                 oChildVariablesList.Add(new VariableChildInfo() { VariableObject = oVariable, VariableItem = oNewVariable });
                                 break;
-                            case VariableTypes.Merge:
+                            case VariableTypes.MergeVariable:
                                 // Merge fields are converted like joins. Their children are copied
                                 // later from the source entries that share the parent's first
                                 // number.
@@ -147,7 +147,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             case VariableTypes.DateTime:
                                 oNewVariable = ConvertVariableDateTime(oVariable, oConvertedVariableNum, oConvertedVariableName);
                                 break;
-                            case VariableTypes.TimeSettings:
+                            case VariableTypes.Counter:
                                 oNewVariable = ConvertVariableSequence(oVariable, oConvertedVariableNum, oConvertedVariableName);
                                 //順送のインクリメントタイミングに論理式が指定されている場合
                                 if (IsValidVariableNo(oVariable.CounterInterlockedVariableNo))
@@ -156,21 +156,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                     oConvertedSequencesNumber.Add(oNewVariable.Number);
                                 }
                                 break;
-                            case VariableTypes.AIVariable:
+                            case VariableTypes.Ean128:
                                 oNewVariable = ConvertVariableSymbol(oVariable, oConvertedVariableNum, oConvertedVariableName);
                                 oChildVariablesList.Add(new VariableChildInfo() { VariableObject = oVariable, VariableItem = oNewVariable });
                                 break;
-                            //未実装
-                            case VariableTypes.Driver:
-                                throw new MLConverterErrorException("MLConverterErrorException.ConvertVariablesVariableType");
-                            case VariableTypes.DBCopy:
-                                throw new MLConverterErrorException("MLConverterErrorException.ConvertVariablesVariableType");
-                            case VariableTypes.ForceInput:
-                                throw new MLConverterErrorException("MLConverterErrorException.ConvertVariablesVariableType");
-                            case VariableTypes.ExternalDevice:
-                                throw new MLConverterErrorException("MLConverterErrorException.ConvertVariablesVariableType");
-                            case VariableTypes.MPCCarriageShape:
-                                throw new MLConverterErrorException("MLConverterErrorException.ConvertVariablesVariableType");
                         }
                         if (CanEditParameter(oVariable))
                         {
@@ -205,8 +194,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     int iIndex = oChildSequencesNumber.IndexOf(oVariable.Number);
                     if (iIndex >= 0 &&
                         oVariable.Type == Common.Variable.EnumVariableType.Sequence &&
-                        oVariable.SequenceSettings.SequenceType != Common.Variable.EnumSequenceType.None &&
-                        oVariable.SequenceSettings.SequenceDetailSettings.IncrementsCondition == Common.Variable.EnumIncrementsCondition.Logic)
+                        oVariable.SequenceSettings.SequenceDetailSettings.IncrementsCondition == Common.Variable.EnumIncrementsCondition.Link)
                     {
                         // The link is set only when the item is still a Logic-triggered counter
                         // after conversion. A clone is stored so the link does not share the
@@ -277,7 +265,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         Common.Variable.Data.VariableItem oDTVariable = null;
                         switch (oData.MergeType)
                         {
-                            case MergeTypes.FixString:
+                            case MergeTypes.FixedString:
                                 oDTVariable = new Common.Variable.Data.VariableItem(Common.Variable.EnumVariableType.Fix);
                                 oDTVariable.Number.Number = info.VariableItem.Number.Number;
                                 oDTVariable.Number.Child = iCounter;
@@ -308,8 +296,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                                     }
                                 }
                                 break;
-                            case MergeTypes.AISymbol:
-                                oDTVariable = new Common.Variable.Data.VariableItem(Common.Variable.EnumVariableType.DataMatrix);
+                            case MergeTypes.ApplicationIdentifier:
+                                oDTVariable = new Common.Variable.Data.VariableItem(Common.Variable.EnumVariableType.AI);
                                 oDTVariable.Number.Number = info.VariableItem.Number.Number;
                                 oDTVariable.Number.Child = iCounter;
                                 iCounter++;
@@ -361,10 +349,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         {
                             switch (oLayout.InputType)
                             {
-                                case LayoutInputTypes.PrintName:
+                                case LayoutInputTypes.LayoutName:
                                     bFindPrintNameAndNamePattren = true;
                                     break;
-                                case LayoutInputTypes.TotalCount:
+                                case LayoutInputTypes.TotalSheetCount:
                                     bFindTotalSheet = true;
                                     break;
                                 default:
@@ -385,10 +373,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                             {
                                 switch (oLayout.InputType)
                                 {
-                                    case LayoutInputTypes.PrintName:
+                                    case LayoutInputTypes.LayoutName:
                                         bFindPrintNameAndNamePattren = true;
                                         break;
-                                    case LayoutInputTypes.TotalCount:
+                                    case LayoutInputTypes.TotalSheetCount:
                                         bFindTotalSheet = true;
                                         break;
                                     default:
@@ -745,38 +733,38 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             Common.Variable.Data.InputSettings oNewInputSettings = oNewVariable.InputSettings;
             switch (oVariable.InputType)
             {
-                case VariableInputTypes.AlphaNumeric:
+                case VariableInputTypes.String:
                     oNewInputSettings.InputType = Common.Variable.EnumVariableInputType.Char;
                     break;
-                case VariableInputTypes.FormattedAlphaNumeric:
-                    oNewInputSettings.InputType = Common.Variable.EnumVariableInputType.FormattedKeyboard;
+                case VariableInputTypes.Binary:
+                    oNewInputSettings.InputType = Common.Variable.EnumVariableInputType.Hex;
                     break;
-                case VariableInputTypes.FormattedKana:
-                    // Formatted kana becomes formatted input only for the double-byte
-                    // katakana/kanji format. Every other format becomes plain keyboard input.
-                    if (oVariable.InputDataFormat == InputDataFormats.double_byte_kata_kanji)
+                case VariableInputTypes.Data:
+                    // Data input becomes hexadecimal input only for the binary format. Every other
+                    // format becomes plain character input.
+                    if (oVariable.InputDataFormat == InputDataFormats.Binary)
                     {
-                        oNewInputSettings.InputType = Common.Variable.EnumVariableInputType.FormattedKeyboard;
+                        oNewInputSettings.InputType = Common.Variable.EnumVariableInputType.Hex;
                     }
                     else
                     {
                         oNewInputSettings.InputType = Common.Variable.EnumVariableInputType.Char;
                     }
                     break;
-                case VariableInputTypes.Kanji:
-                    oNewInputSettings.InputType = Common.Variable.EnumVariableInputType.Kanji;
+                case VariableInputTypes.Graphic:
+                    oNewInputSettings.InputType = Common.Variable.EnumVariableInputType.Graphic;
                     break;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertVariableInput");
             }
-            if (oNewInputSettings.InputType == Common.Variable.EnumVariableInputType.Kanji)
+            if (oNewInputSettings.InputType == Common.Variable.EnumVariableInputType.Graphic)
             {
-                // Graphic data takes priority. Otherwise a local table means the layout file, or
+                // A file name takes priority. Otherwise a local table means the layout file, or
                 // the global file when a global file is being converted, and anything else means
-                // the common file.
-                if (oVariable.InputGraphicType == VariableGraphicTypes.GraphicData)
+                // the global file.
+                if (oVariable.InputGraphicType == VariableGraphicTypes.FileName)
                 {
-                    oNewInputSettings.GraphicType = Common.Variable.EnumGraphicType.MasterData;
+                    oNewInputSettings.GraphicType = Common.Variable.EnumGraphicType.Path;
                 }
                 else if (oVariable.InputGraphicTableType == ReferenceLocationTypes.Local)
                 {
@@ -791,7 +779,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 }
                 else
                 {
-                    oNewInputSettings.GraphicType = Common.Variable.EnumGraphicType.CommonFile;
+                    oNewInputSettings.GraphicType = Common.Variable.EnumGraphicType.Global;
                 }
             }
             return oNewVariable;

@@ -31,10 +31,10 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // conversion with an error.
             switch (oVariable.FixedDataFormat)
             {
-                case DataFormatTypes.Ascii:
+                case DataFormatTypes.Normal:
                     setting.DataType = EnumFixedDataType.Char;
                     break;
-                case DataFormatTypes.Hexadecimal:
+                case DataFormatTypes.Binary:
                     setting.DataType = EnumFixedDataType.Hex;
                     break;
                 default:
@@ -44,15 +44,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // are kept exactly as written.
             setting.FixedData = setting.DataType == EnumFixedDataType.Char ? new MLEdit().GetLengthString(oVariable.FixedString, item.Length) : oVariable.FixedString;
 
-            // Only the DataString variable type is converted as non-fixed text.
-            if (oVariable.VariableType != VariableTypes.DataString)
-            {
-                setting.IsFixString = true;
-            }
-            else
-            {
-                setting.IsFixString = false;
-            }
+            setting.IsFixString = true;
             return item;
         }
 
@@ -67,27 +59,26 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             CopySettings setting = item.CopySettings;
 
-            // Only the two date/time copy types are accepted. Any other type aborts the
-            // conversion.
-            if (oVariable.VariableType == VariableTypes.DateTimeCopy)
+            // Only the two copy types are accepted. Any other type aborts the conversion.
+            if (oVariable.VariableType == VariableTypes.CopiedBeforeEdit)
             {
-                setting.Timing = EnumCopyTiming.Record;
+                setting.Timing = EnumCopyTiming.Before;
             }
-            else if (oVariable.VariableType == VariableTypes.DateTimeCopyConstant)
+            else if (oVariable.VariableType == VariableTypes.CopiedAfterEdit)
             {
-                setting.Timing = EnumCopyTiming.Once;
+                setting.Timing = EnumCopyTiming.After;
             }
             else
             {
                 throw new MLConverterErrorException("MLConverterErrorException.ConvertVariableCopy");
             }
 
-            setting.CopyVariable = ConvertVariableNumber(ReferenceLocationTypes.Layout, oVariable.CopyVariableNo);
+            setting.CopyVariable = ConvertVariableNumber(ReferenceLocationTypes.Local, oVariable.CopyVariableNo);
 
-            // Length-based copying is carried over only for per-record copies. It becomes
+            // Length-based copying is carried over only for copies taken before editing. It becomes
             // positions 1 to CopyLength and a warning is logged, because the new copy settings
             // hold only a start and end position.
-            bool is_length = oVariable.CopyType == VariableCopyTypes.Length && setting.Timing == EnumCopyTiming.Record;
+            bool is_length = oVariable.CopyType == VariableCopyTypes.Length && setting.Timing == EnumCopyTiming.Before;
             if (is_length)
             {
                 setting.StartPos = 1;
@@ -115,7 +106,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             JoinSettings setting = item.JoinSettings;
             // The join options are mutually exclusive in the source. Each one is enabled only when
             // DivideType selects it.
-            setting.RemoveCharacterSettings.IsEnabled = (oVariable.DivideType == VariableDivideTypes.RemoveChar);
+            setting.RemoveCharacterSettings.IsEnabled = (oVariable.DivideType == VariableDivideTypes.Trim);
             if (setting.RemoveCharacterSettings.IsEnabled)
             {
                 setting.RemoveCharacterSettings.RemoveChar = oVariable.DivideTrimmedCharacter;
@@ -126,19 +117,19 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             {
                 switch (oVariable.DivideAlignmentType)
                 {
-                    case AlignmentTypes.LeftAlignmentType:
+                    case AlignmentTypes.Left:
                         setting.AlignmentJoinSettings.Alignment = EnumJoinAlignment.Left;
                         break;
-                    case AlignmentTypes.RightAlignmentType:
+                    case AlignmentTypes.Right:
                         setting.AlignmentJoinSettings.Alignment = EnumJoinAlignment.Right;
                         break;
-                    case AlignmentTypes.CenterAlignmentType:
+                    case AlignmentTypes.Center:
                         setting.AlignmentJoinSettings.Alignment = EnumJoinAlignment.Center;
                         break;
                     // The "remove" alignment has no direct counterpart. With space trimming it
                     // becomes left alignment with space packing. Without space trimming, alignment
                     // is disabled.
-                    case AlignmentTypes.RemoveAlignmentType:
+                    case AlignmentTypes.None:
                         if (oVariable.DivideAlignmentTrimSpace)
                         {
                             setting.AlignmentJoinSettings.Alignment = EnumJoinAlignment.Left;
@@ -154,14 +145,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 }
                 setting.AlignmentJoinSettings.IsSpacePack = oVariable.DivideAlignmentTrimSpace;
             }
-            setting.CrossCheckSettings.IsEnabled = (oVariable.DivideType == VariableDivideTypes.Compare);
+            setting.CrossCheckSettings.IsEnabled = (oVariable.DivideType == VariableDivideTypes.CrossCheck);
             if (setting.CrossCheckSettings.IsEnabled)
             {
                 setting.CrossCheckSettings.ConvertPos = (int)oVariable.DivideCrossCheckPosition;
                 // The source character is converted to its digit value, for example '7' becomes 7.
                 // A non-digit character gives an offset from '0' rather than a digit.
                 setting.CrossCheckSettings.ConvertChar = oVariable.DivideCrossCheckCharacter - '0';
-                setting.CrossCheckSettings.CompareVariable = ConvertVariableNumber(ReferenceLocationTypes.Layout, oVariable.DivideCrossCheckVariableNo);
+                setting.CrossCheckSettings.CompareVariable = ConvertVariableNumber(ReferenceLocationTypes.Local, oVariable.DivideCrossCheckVariableNo);
             }
             // Trailing-space removal is always off for converted joins.
             setting.IsRemoveEndSpace = false;
@@ -180,11 +171,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             CalculateSettings setting = item.CalculateSettings;
 
             // Exactly one sub-setting is kept for the chosen calculation type and the others are
-            // set to null. Ruby calculations are not converted: only a warning is logged and the
+            // set to null. Special calculations are not converted: only a warning is logged and the
             // sub-settings stay untouched.
             switch (oVariable.CalculationType)
             {
-                case VariableCalculationTypes.Normal:
+                case VariableCalculationTypes.Arithmetic:
                     setting.CalculateType = EnumCalculateType.Expression;
                     Common.Input.Data.ExpressionSettings exp = new Common.Input.Data.ExpressionSettings();
                     ConvertExpressionSettings(oVariable, oConvertedVariableNum, oConvertedVariableName, ref exp);
@@ -202,7 +193,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     setting.PriceCheckCodeSettings = null;
                     setting.PriceRoundSettings = null;
                     break;
-                case VariableCalculationTypes.PriceCheckCode:
+                case VariableCalculationTypes.PriceCheck:
                     setting.CalculateType = EnumCalculateType.PriceCheckCode;
                     PriceCheckCodeSettings pri = new PriceCheckCodeSettings();
                     ConvertPriceCheckCodeSettings(oVariable, oConvertedVariableNum, oConvertedVariableName, ref pri);
@@ -211,7 +202,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     setting.PriceCheckCodeSettings = pri;
                     setting.PriceRoundSettings = null;
                     break;
-                case VariableCalculationTypes.PriceExponent:
+                case VariableCalculationTypes.Exponent:
                     setting.CalculateType = EnumCalculateType.PriceRound;
                     PriceRoundSettings round = new PriceRoundSettings();
                     ConvertPriceRoundSettings(oVariable, oConvertedVariableNum, oConvertedVariableName, ref round);
@@ -220,7 +211,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     setting.PriceCheckCodeSettings = null;
                     setting.PriceRoundSettings = round;
                     break;
-                case VariableCalculationTypes.Ruby:
+                case VariableCalculationTypes.Special:
                     OutputWarningLog(string.Format(GetString("W_CalculationTypeSpecial.log"), this.m_oLogoutItemInfo.VariableName));
                     break;
             }
@@ -235,25 +226,25 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // function is opened first, so the closing parenthesis at the end pairs with it.
             switch (oVariable.ArithmeticSettings.RoundingType)
             {
-                case RoundingTypes.Up:
+                case RoundingTypes.RoundUp:
                     builder.Append("ROUNDUP(");
                     break;
-                case RoundingTypes.Down:
+                case RoundingTypes.RoundDown:
                     builder.Append("ROUNDDOWN(");
                     break;
-                case RoundingTypes.FourSetFiveEnter:
+                case RoundingTypes.RoundUpNearest:
                     builder.Append("ROUND(");
                     break;
             }
 
             // MOD wraps both operands. It is closed right after the second operand, before the
             // rounding argument.
-            if (oVariable.ArithmeticSettings.ArithmeticOperator == ArithmeticOperators.Surplus)
+            if (oVariable.ArithmeticSettings.ArithmeticOperator == ArithmeticOperators.Modulo)
             {
                 builder.Append("MOD(");
             }
 
-            if (oVariable.ArithmeticData1Type == VariableArithmeticDataTypes.Constant)
+            if (oVariable.ArithmeticData1Type == VariableArithmeticDataTypes.Value)
             {
                 // An empty constant operand aborts the conversion. A null operand is not caught by
                 // this check.
@@ -271,7 +262,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 // A variable operand is written as [name,start,end]. Operand 1 always uses edit
                 // object 0 and operand 2 uses edit object 1.
                 builder.Append("[");
-                builder.Append(ConvertVariableName(ReferenceLocationTypes.Layout, oVariable.CheckDigitEditObjects[0].EditObject));
+                builder.Append(ConvertVariableName(ReferenceLocationTypes.Local, oVariable.CheckDigitEditObjects[0].EditObject));
                 builder.Append(",");
                 builder.Append(oVariable.CheckDigitEditObjects[0].Start);
                 builder.Append(",");
@@ -293,12 +284,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 case ArithmeticOperators.Division:
                     builder.Append(" / ");
                     break;
-                case ArithmeticOperators.Surplus:
+                case ArithmeticOperators.Modulo:
                     builder.Append(",");
                     break;
             }
 
-            if (oVariable.ArithmeticData2Type == VariableArithmeticDataTypes.Constant)
+            if (oVariable.ArithmeticData2Type == VariableArithmeticDataTypes.Value)
             {
                 if (oVariable.ArithmeticData2 == string.Empty)
                 {
@@ -312,7 +303,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             else
             {
                 builder.Append("[");
-                builder.Append(ConvertVariableName(ReferenceLocationTypes.Layout, oVariable.CheckDigitEditObjects[1].EditObject));
+                builder.Append(ConvertVariableName(ReferenceLocationTypes.Local, oVariable.CheckDigitEditObjects[1].EditObject));
                 builder.Append(",");
                 builder.Append(oVariable.CheckDigitEditObjects[1].Start);
                 builder.Append(",");
@@ -320,7 +311,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 builder.Append("]");
             }
 
-            if (oVariable.ArithmeticSettings.ArithmeticOperator == ArithmeticOperators.Surplus)
+            if (oVariable.ArithmeticSettings.ArithmeticOperator == ArithmeticOperators.Modulo)
             {
                 builder.Append(")");
             }
@@ -337,13 +328,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         builder.Append(",1");
                     }
                     break;
-                case ArithmeticRoundingPointTypes.Unit:
+                case ArithmeticRoundingPointTypes.OnesPlace:
                     builder.Append("-1");
                     break;
-                case ArithmeticRoundingPointTypes.Ten:
+                case ArithmeticRoundingPointTypes.TensPlace:
                     builder.Append("-2");
                     break;
-                case ArithmeticRoundingPointTypes.Hundred:
+                case ArithmeticRoundingPointTypes.HundredsPlace:
                     builder.Append("-3");
                     break;
             }
@@ -376,7 +367,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     {
                         item.ItemType = Common.Input.EnumCheckDigitItemType.Variable;
                         int object_index = int.Parse(checkdigit.Substring(1, checkdigit.Length - 1)) - 1;
-                        item.Number = ConvertVariableNumber(ReferenceLocationTypes.Layout, oVariable.CheckDigitEditObjects[object_index].EditObject);
+                        item.Number = ConvertVariableNumber(ReferenceLocationTypes.Local, oVariable.CheckDigitEditObjects[object_index].EditObject);
                         item.StartPos = (int)oVariable.CheckDigitEditObjects[object_index].Start;
                         item.EndPos = (int)oVariable.CheckDigitEditObjects[object_index].End;
                     }
@@ -395,7 +386,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         private void ConvertPriceCheckCodeSettings(Telrivia.MultiLabelist.LayoutFile.VariableObject oVariable, SortedList<string, VariableNumber> oConvertedVariableNum, SortedList<string, string> oConvertedVariableName, ref PriceCheckCodeSettings oSettings)
         {
             // The price check takes its source from edit object 0 only.
-            oSettings.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Layout, oVariable.CheckDigitEditObjects[0].EditObject);
+            oSettings.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, oVariable.CheckDigitEditObjects[0].EditObject);
             oSettings.StartPos = (int)oVariable.CheckDigitEditObjects[0].Start;
             oSettings.EndPos = (int)oVariable.CheckDigitEditObjects[0].End;
             oSettings.ErrorChar = oVariable.PriceCheckErrorCharacter;
@@ -409,26 +400,26 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             ExponentPositions expponentPos = oVariable.PriceExponentSettings.ExponentPosition;
             switch (expponentPos)
             {
-                case ExponentPositions.Maximum:
-                    oSettings.ExponentPos = EnumExponentPos.Max;
+                case ExponentPositions.Head:
+                    oSettings.ExponentPos = EnumExponentPos.Top;
                     break;
-                case ExponentPositions.Minimum:
-                    oSettings.ExponentPos = EnumExponentPos.Min;
+                case ExponentPositions.TailEnd:
+                    oSettings.ExponentPos = EnumExponentPos.End;
                     break;
             }
 
             switch (oVariable.PriceExponentSettings.RoundingPriorityType)
             {
-                case ExponentRoundingPriorityTypes.Stop:
-                    oSettings.RoundType = EnumRoundType.Round;
+                case ExponentRoundingPriorityTypes.Exponent:
+                    oSettings.RoundType = EnumRoundType.Exponent;
                     break;
-                case ExponentRoundingPriorityTypes.Continue:
+                case ExponentRoundingPriorityTypes.Length:
                     oSettings.RoundType = EnumRoundType.Digit;
                     break;
             }
 
             // Price rounding, like the price check, reads its source range from edit object 0.
-            oSettings.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Layout, oVariable.CheckDigitEditObjects[0].EditObject);
+            oSettings.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, oVariable.CheckDigitEditObjects[0].EditObject);
             oSettings.StartPos = (int)oVariable.CheckDigitEditObjects[0].Start;
             oSettings.EndPos = (int)oVariable.CheckDigitEditObjects[0].End;
             oSettings.ErrorChar = oVariable.PriceExponentSettings.ErrorReplaceCharacter;
@@ -460,11 +451,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             #region 変数通番
 
-            // Only Serial maps to the numbered type. Every other old date/time type becomes an RTC
+            // Only Base maps to the base-date type. Every other old date/time type becomes an RTC
             // date.
-            if (oVariable.DateTime.DateTimeType == DateTimeTypes.Serial)
+            if (oVariable.DateTime.DateTimeType == DateTimeTypes.Base)
             {
-                setting.DateTimeType = EnumDateTimeType.Number;
+                setting.DateTimeType = EnumDateTimeType.Base;
             }
             else
             {
@@ -478,7 +469,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             if (setting.IsInput)
             {
                 bool ispasstime = false;
-                if (oVariable.InputDateTimeErapseType == DateTimeErapseTypes.Constant)
+                if (oVariable.InputDateTimeErapseType == DateTimeErapseTypes.FixedValue)
                 {
                     PassTimeSettings pass_time_settings = setting.PassTimeSettings;
                     pass_time_settings.Type = EnumPassTimeType.Fixed;
@@ -530,7 +521,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 else if (IsValidVariableNo(oVariable.InputDateTimeErapseValue))
                 {
                     setting.PassTimeSettings.Type = EnumPassTimeType.Variable;
-                    VariableNumber correct_num = ConvertVariableNumber(ReferenceLocationTypes.Layout, oVariable.InputDateTimeErapseValue);
+                    VariableNumber correct_num = ConvertVariableNumber(ReferenceLocationTypes.Local, oVariable.InputDateTimeErapseValue);
                     // For input variables the variable-based offset goes to the coarsest unit in
                     // the format (MaxLevel 0 = minutes, up to 4 = years). The old format carries
                     // no explicit unit for this case.
@@ -559,7 +550,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             else
             {
                 bool is_pass_time = false;
-                if (oVariable.DateTimeErapseType == DateTimeErapseTypes.Constant)
+                if (oVariable.DateTimeErapseType == DateTimeErapseTypes.FixedValue)
                 {
                     PassTimeSettings pass_time_settings = setting.PassTimeSettings;
                     pass_time_settings.Type = EnumPassTimeType.Fixed;
@@ -573,7 +564,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 else if (IsValidVariableNo(oVariable.DateTimeErapseVariableNo))
                 {
                     setting.PassTimeSettings.Type = EnumPassTimeType.Variable;
-                    VariableNumber correct_num = ConvertVariableNumber(ReferenceLocationTypes.Layout, oVariable.DateTimeErapseVariableNo);
+                    VariableNumber correct_num = ConvertVariableNumber(ReferenceLocationTypes.Local, oVariable.DateTimeErapseVariableNo);
                     switch (oVariable.DateTimeErapsePart)
                     {
                         case DateTimeErapseParts.Year:
@@ -588,7 +579,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         case DateTimeErapseParts.Hour:
                             setting.PassTimeSettings.VariableHour = correct_num;
                             break;
-                        case DateTimeErapseParts.MIN:
+                        case DateTimeErapseParts.Minute:
                             setting.PassTimeSettings.VariableMin = correct_num;
                             break;
                     }
@@ -605,14 +596,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // InputDateTimeErapseVariableNo.
             if (setting.IsInput && IsValidVariableNo(oVariable.InputDateTimeErapseVariableNo))
             {
-                setting.IncreaseVariable = ConvertVariableNumber(ReferenceLocationTypes.Layout, oVariable.InputDateTimeErapseVariableNo);
+                setting.IncreaseVariable = ConvertVariableNumber(ReferenceLocationTypes.Local, oVariable.InputDateTimeErapseVariableNo);
             }
 
             #endregion
 
             #region 半角全角区分
 
-            if (oVariable.DateTime.CharacterType == CharacterTypes.SBC)
+            if (oVariable.DateTime.CharacterType == CharacterTypes.SingleByte)
             {
                 setting.CharType = EnumCharType.SingleByte;
             }

@@ -20,21 +20,21 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             // Maps a single date/time part to its token in the new format. Any part that is not
             // listed throws, so adding a new enum member needs a case here.
             switch (eVariableDateTimeParts) {
-                case VariableDateTimeParts.Year_full:
+                case VariableDateTimeParts.Year4:
                     return "%YYYY%";
-                case VariableDateTimeParts.Year_Low:
+                case VariableDateTimeParts.Year2:
                     return "%YY%";
-                case VariableDateTimeParts.Month_Zero_Supplement:
+                case VariableDateTimeParts.Month:
                     return "%0M%";
-                case VariableDateTimeParts.Date_Zero_Supplement:
+                case VariableDateTimeParts.Day:
                     return "%0D%";
-                case VariableDateTimeParts.Hour_Zero_Supplement:
+                case VariableDateTimeParts.Hour:
                     return "%02H%";
-                case VariableDateTimeParts.Minu_Zero_supplement:
+                case VariableDateTimeParts.Minute:
                     return "%0F%";
-                case VariableDateTimeParts.Week_Numerical_value:
+                case VariableDateTimeParts.DayOfWeek:
                     return "%W%";
-                case VariableDateTimeParts.Clock_year_month_day_IgnoreDelimiter:
+                case VariableDateTimeParts.All:
                     // Combined clock value with no delimiters, in year, month, day, hour, minute
                     // order. For example 2024-03-05 09:07 gives "202403050907".
                     return "%YYYY%%0M%%0D%%02H%%0F%";
@@ -237,11 +237,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         /// <param name="eCounterTypes">連番の変数情報</param>
         /// <returns>変換後の連番の変数情報</returns>
         private static Variable.EnumSequenceType ConvertSequenceType(CounterTypes eCounterTypes) {
-            // AnyString counters become Character sequences. Any other counter type throws.
+            // Internal counters become layout sequences, command counters printer sequences and
+            // AnyString counters character sequences.
             switch (eCounterTypes) {
-                case CounterTypes.Layout:
+                case CounterTypes.Internal:
                     return Variable.EnumSequenceType.Layout;
-                case CounterTypes.Printer:
+                case CounterTypes.Command:
                     return Variable.EnumSequenceType.Printer;
                 case CounterTypes.AnyString:
                     return Variable.EnumSequenceType.Char;
@@ -355,7 +356,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             oSettings.SaveMethod = ConvertSaveMathod(oVariable.CounterSaveType);
 
             // 初期値設定
-            oSettings.InitialValueTiming = Variable.EnumSequenceInitialValueTiming.AfterPrintPreparation;
+            oSettings.InitialValueTiming = Variable.EnumSequenceInitialValueTiming.None;
 
             // 判定値設定
             Variable.Data.JudgeValueSettings oJudgeValueSettings = oSettings.JudgeValueSettings;
@@ -374,13 +375,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         /// <returns>連番の基本モードの情報</returns>
         private static Variable.EnumSequenceBaseType ConvertSequenceBaseType(CounterNotationSystemTypes eCounterNotationSystemTypes) {
             switch (eCounterNotationSystemTypes) {
-                case CounterNotationSystemTypes.Decimal:
+                case CounterNotationSystemTypes.Base10:
                     return Variable.EnumSequenceBaseType.Base10;
-                case CounterNotationSystemTypes.Hexadecimal:
+                case CounterNotationSystemTypes.Base16:
                     return Variable.EnumSequenceBaseType.Base16;
-                case CounterNotationSystemTypes.Alphabet:
+                case CounterNotationSystemTypes.Base36:
                     return Variable.EnumSequenceBaseType.Base36;
-                case CounterNotationSystemTypes.Other:
+                case CounterNotationSystemTypes.BaseAny:
                     return Variable.EnumSequenceBaseType.Other;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertSequenceBaseType");
@@ -394,14 +395,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         /// <returns>変換後の連番の増加条件の種別の情報</returns>
         private static Variable.EnumIncrementsCondition ConvertIncrementsCondition(CounterModes eCounterModes) {
             switch (eCounterModes) {
-                case CounterModes.EachPrint:
+                case CounterModes.SpecifiedSheetCount:
                     return Variable.EnumIncrementsCondition.PrintNumber;
-                case CounterModes.PrinterSetupCounts:
-                    return Variable.EnumIncrementsCondition.EveryPrinterSetting;
-                case CounterModes.JudgeNone:
-                    return Variable.EnumIncrementsCondition.IsNotJudged;
-                case CounterModes.EachJudge:
-                    return Variable.EnumIncrementsCondition.EveryJudgment;
+                case CounterModes.Row:
+                    return Variable.EnumIncrementsCondition.Operation;
+                case CounterModes.Item:
+                    return Variable.EnumIncrementsCondition.Item;
+                case CounterModes.Interlock:
+                    return Variable.EnumIncrementsCondition.Link;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertIncrementsCondition");
             }
@@ -414,11 +415,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         /// <returns>変換後の連番の保存の条件の種別の情報</returns>
         private static Variable.EnumSequenceSaveMethod ConvertSaveMathod(CounterSaveTypes eCounterSaveTypes) {
             switch (eCounterSaveTypes) {
-                case CounterSaveTypes.None:
+                case CounterSaveTypes.NoSave:
                     return Variable.EnumSequenceSaveMethod.None;
-                case CounterSaveTypes.CounterValueOnly:
+                case CounterSaveTypes.Save:
                     return Variable.EnumSequenceSaveMethod.SingleItem;
-                case CounterSaveTypes.SpecifyValueUse:
+                case CounterSaveTypes.Discriminant:
                     return Variable.EnumSequenceSaveMethod.CondtionItem;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertSaveMathod");
@@ -442,17 +443,17 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 if (oSettings.JudgeItems[i].IsEnabled) {
                     // ML4層側の判定条件と、ML5層側の判定条件が逆の意味になっているため
                     switch (oVariable.JudgeCounterItems.KeyType) {
-                        // Value keys map to LessThanOrEqualTo, and every other key type maps to
-                        // GreaterThanOrEqual.
-                        case TableKeyTypes.Value:
-                            oSettings.JudgeItems[i].Condition = Variable.EnumJudgeCondition.LessThanOrEqualTo;
+                        // Number keys map to a numeric judgement, and every other key type to a
+                        // character judgement.
+                        case TableKeyTypes.Number:
+                            oSettings.JudgeItems[i].Condition = Variable.EnumJudgeCondition.Numeric;
                             break;
                         default:
-                            oSettings.JudgeItems[i].Condition = Variable.EnumJudgeCondition.GreaterThanOrEqual;
+                            oSettings.JudgeItems[i].Condition = Variable.EnumJudgeCondition.Char;
                             break;
                     }
                     // The judge variable is always looked up in the current format.
-                    oSettings.JudgeItems[i].Variable = ConvertVariableNumber(ReferenceLocationTypes.CurrentFormat, oVariable.JudgeCounterItems.VariableNo[i]);
+                    oSettings.JudgeItems[i].Variable = ConvertVariableNumber(ReferenceLocationTypes.Local, oVariable.JudgeCounterItems.VariableNo[i]);
                 }
             }
 
@@ -499,34 +500,34 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             Variable.Data.SymbolSettings oSymbolSettings = oVariableItem.SymbolSettings;
 
             // 記号の種別
-            oSymbolSettings.SymbolType = Variable.EnumSymbolType.Barcode;
+            oSymbolSettings.SymbolType = Variable.EnumSymbolType.AI;
             // バーコードウィザードは未サポート 
             oSymbolSettings.IsSymbolWizard = false;
 
             // バーコード種別
-            oSymbolSettings.BarcodeType = Common.Printer.EnumSymbolTypes.AUTOMATIC;
+            oSymbolSettings.BarcodeType = Common.Printer.EnumSymbolTypes.Gs1_128;
 
             // GS1フォーマットの変換
             switch (oVariable.GS1Format) {
-                // GS1 formats A to E map in order to AITemplate0 to AITemplate4. Any other value
+                // The five fixed GS1 formats map in order to AITemplate0 to AITemplate4. Custom
                 // switches to manual AI entry with no configuration name.
-                case GS1FormatTypes.A:
+                case GS1FormatTypes.MedicalBatchNumber:
                     oSymbolSettings.AIParameter.IsManual = false;
                     oSymbolSettings.AIParameter.ConfigurationName = "AITemplate0";
                     break;
-                case GS1FormatTypes.B:
+                case GS1FormatTypes.MedicalSerialNumber:
                     oSymbolSettings.AIParameter.IsManual = false;
                     oSymbolSettings.AIParameter.ConfigurationName = "AITemplate1";
                     break;
-                case GS1FormatTypes.C:
+                case GS1FormatTypes.MeatStandardBase:
                     oSymbolSettings.AIParameter.IsManual = false;
                     oSymbolSettings.AIParameter.ConfigurationName = "AITemplate2";
                     break;
-                case GS1FormatTypes.D:
+                case GS1FormatTypes.MeatStandardSub:
                     oSymbolSettings.AIParameter.IsManual = false;
                     oSymbolSettings.AIParameter.ConfigurationName = "AITemplate3";
                     break;
-                case GS1FormatTypes.E:
+                case GS1FormatTypes.MeatStandardDetail:
                     oSymbolSettings.AIParameter.IsManual = false;
                     oSymbolSettings.AIParameter.ConfigurationName = "AITemplate4";
                     break;
@@ -583,65 +584,34 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             switch (oVariableObject.VariableType) {
                 case VariableTypes.Input:
                     switch (oVariableObject.InputType) {
-                        case VariableInputTypes.Advanced:
-                        case VariableInputTypes.Sheet:
-                        case VariableInputTypes.Cut:
-                        case VariableInputTypes.Peel:
+                        case VariableInputTypes.String:
+                        case VariableInputTypes.DateTime:
+                        case VariableInputTypes.Binary:
+                        case VariableInputTypes.Data:
                             break;
                         // A printer counter is excluded whether it appears as an input sequence or
                         // as a Counter variable below. The same rule applies to both.
-                        case VariableInputTypes.Sequence:
+                        case VariableInputTypes.Counter:
                             // プリンタ式の連番の時は、対象外
-                            if (oVariableObject.CounterType == CounterTypes.Printer) {
+                            if (oVariableObject.CounterType == CounterTypes.Command) {
                                 return false;
                             }
                             break;
-                        case VariableInputTypes.SkipInput:
-                        case VariableInputTypes.Shared:
+                        case VariableInputTypes.Graphic:
+                        case VariableInputTypes.Eudc:
                             return false;    // 変換対象外
                         default:
                             return false;    // 漏れ
                     }
                     break;
-                case VariableTypes.Process:
-                    return false;    // 変換対象外
                 case VariableTypes.DateTime:
                     break;    // 変換対象
-                case VariableTypes.Graphic:
-                    return false;    // 変換対象外
-                case VariableTypes.Parts:
-                    // For Parts, only area word count and area line count go on to conversion.
-                    if (oVariableObject.CalculationType != VariableCalculationTypes.AreaWordCount &&
-                        oVariableObject.CalculationType != VariableCalculationTypes.AreaLineCount) {
-                        return false;    // 文字数、行数以外は変換対象外
-                    }
-                    break;
-                case VariableTypes.Companion:
-                    return false;    // 変換対象外
-                case VariableTypes.Line:
-                    return false;    // 変換対象外
-                case VariableTypes.Symbol:
-                    return false;    // 変換対象外
                 case VariableTypes.Counter:
                     // プリンタ式の連番の時は、対象外
-                    if (oVariableObject.CounterType == CounterTypes.Printer) {
+                    if (oVariableObject.CounterType == CounterTypes.Command) {
                         return false;
                     }
                     break;
-                case VariableTypes.ExtendedInput:
-                    break;    // 変換対象
-                case VariableTypes.System:
-                    return false;    // 変換対象外
-                case VariableTypes.UnformattedInput:
-                    return false;    // 変換対象外
-                case VariableTypes.Template:
-                    return false;    // 変換対象外
-                case VariableTypes.COM:
-                    return false;    // 変換対象外
-                case VariableTypes.IncrementCounter:
-                    return false;    // 変換対象外
-                case VariableTypes.VoiceActor:
-                    return false;    // 変換対象外
                 default:
                     return false;    // 漏れ
             }
@@ -712,7 +682,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                     oSettings.TableReference = Common.Table.EnumTableReference.Global;
                 } else {
                     // テーブル
-                    if (oVariableObject.TableType == Telrivia.MultiLabelist.LayoutFile.ReferenceLocationTypes.CurrentFormat) {
+                    if (oVariableObject.TableType == Telrivia.MultiLabelist.LayoutFile.ReferenceLocationTypes.Local) {
                         oSettings.TableReference = Common.Table.EnumTableReference.Local;
                     } else {
                         oSettings.TableReference = Common.Table.EnumTableReference.Global;
@@ -761,7 +731,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         /// <param name="oSettings">変換先の税金編集情報</param>
         private void ConvertTaxEditSettings(VariableObject oVariableObject, ref Common.Input.Data.TaxEditSettings oSettings) {
             // 税金編集
-            oSettings.IsEnabled = oVariableObject.TaxCalculationType != TaxCalculationTypes.Nothing;
+            oSettings.IsEnabled = oVariableObject.TaxCalculationType != TaxCalculationTypes.None;
 
             // The remaining tax fields are set only when tax is enabled. Otherwise they keep the
             // values they had before.
@@ -777,7 +747,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 // ML4層の計算方法では機能しないが固定値を設定する
                 oSettings.TaxSelectionType = Common.Input.EnumTaxSelectionType.User;
                 // 計算範囲
-                oSettings.TaxSelectionNumber = oVariableObject.TaxRateType == TaxRateTypes.Tax1 ? 1 : 2;    // 税率１以外は税率２と判断
+                oSettings.TaxSelectionNumber = oVariableObject.TaxRateType == TaxRateTypes.TaxRate1 ? 1 : 2;    // 税率１以外は税率２と判断
             }
         }
 
@@ -790,13 +760,13 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
             // Each source calculation type maps to exactly one target type. Nothing is unset by
             // this step, and any value not listed throws.
             switch (eTaxCalculationTypes) {
-                case TaxCalculationTypes.TaxInclude:
+                case TaxCalculationTypes.TaxIncludedPrice:
                     return Common.Input.EnumTaxType.Included;            // 税込み金額
-                case TaxCalculationTypes.TaxExclude:
+                case TaxCalculationTypes.TaxExcludedPrice:
                     return Common.Input.EnumTaxType.Excluded;         // 税抜き金額
-                case TaxCalculationTypes.OnlyTaxInclude:           // 税込み金額から税金を分離
+                case TaxCalculationTypes.ExcludedTax:           // 税込み金額から税金を分離
                     return Common.Input.EnumTaxType.Outside;
-                case TaxCalculationTypes.OnlyTax:                  // 消費税
+                case TaxCalculationTypes.IncludedTax:                  // 消費税
                     return Common.Input.EnumTaxType.Inside;
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertTaxType");
@@ -809,17 +779,17 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         /// <param name="eTaxRoundingTypes">端数処理方式情報</param>
         /// <returns>変換後の端数処理方式情報</returns>
         private static Common.Input.EnumTaxRoundType ConvertTaxRoundType(TaxRoundingTypes eTaxRoundingTypes) {
-            // The source names do not match the target meaning: Omit means round down, RoundUp
-            // means round half up, and AddUp means round up. For example, 12.5 gives 12, 13 and
-            // 13, and banker's rounding gives 12.
+            // The source names do not match the target meaning: RoundUp means round half up, and
+            // RoundUpNearest means round up. For example, 12.5 gives 12, 13 and 13, and
+            // RoundDownNearest (banker's rounding) gives 12.
             switch (eTaxRoundingTypes) {
-                case TaxRoundingTypes.Omit:
+                case TaxRoundingTypes.RoundDown:
                     return Common.Input.EnumTaxRoundType.RoundDown;          // 切り捨て
                 case TaxRoundingTypes.RoundUp:
                     return Common.Input.EnumTaxRoundType.RoundedNearest;         // 四捨五入
-                case TaxRoundingTypes.AddUp:
+                case TaxRoundingTypes.RoundUpNearest:
                     return Common.Input.EnumTaxRoundType.RoundUp;            // 切り上げ
-                case TaxRoundingTypes.BanquersRounding:
+                case TaxRoundingTypes.RoundDownNearest:
                     return Common.Input.EnumTaxRoundType.RoundedEnhance;  // 偶数取り
                 default:
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertTaxRoundType");

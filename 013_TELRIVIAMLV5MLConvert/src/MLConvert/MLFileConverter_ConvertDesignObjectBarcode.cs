@@ -31,7 +31,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			// MLV5 バーコード  
 			oTarget.DataType = ConvertDataType(oLayoutBarcode.DataType);
 			oTarget.PasteData = oLayoutBarcode.FixedString;
-			oTarget.VariableReference = TELRIVIA.MLV5.Common.Variable.EnumVariableReference.Address;
+			oTarget.VariableReference = TELRIVIA.MLV5.Common.Variable.EnumVariableReference.Local;
 			oTarget.VariableNumber = new TELRIVIA.MLV5.Common.Variable.Data.VariableNumber();
 			oTarget.VariablePrefix = string.Empty;
 			oTarget.VariableSuffix = string.Empty;
@@ -79,25 +79,25 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				// 変数番号情報
 				switch (oLayoutBarcode.InputType)
 				{
-					case LayoutInputTypes.LD:
+					case LayoutInputTypes.Normal:
 						// 変数タイプ
 						oTarget.VariableReference = ConvertVariableReference(oLayoutBarcode.VariableType);
 						// 変数番号
 						oTarget.VariableNumber = ConvertVariableNumber(oLayoutBarcode.VariableType, oLayoutBarcode.VariableNo);
 						break;
 
-					case LayoutInputTypes.LN:
+					case LayoutInputTypes.LayoutName:
 						// 変数タイプ
-						oTarget.VariableReference = TELRIVIA.MLV5.Common.Variable.EnumVariableReference.Address;
+						oTarget.VariableReference = TELRIVIA.MLV5.Common.Variable.EnumVariableReference.Local;
 						// 変数番号
-						oTarget.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.User, GetLayoutNameNo());
+						oTarget.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, GetLayoutNameNo());
 						break;
 
-					case LayoutInputTypes.TP:
+					case LayoutInputTypes.TotalSheetCount:
 						// 変数タイプ
-						oTarget.VariableReference = TELRIVIA.MLV5.Common.Variable.EnumVariableReference.Address;
+						oTarget.VariableReference = TELRIVIA.MLV5.Common.Variable.EnumVariableReference.Local;
 						// 変数番号
-						oTarget.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.User, GetTotalSheetCountNo());
+						oTarget.VariableNumber = ConvertVariableNumber(ReferenceLocationTypes.Local, GetTotalSheetCountNo());
 						break;
 				}
 			}
@@ -134,16 +134,16 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			// at the value the new Barcode gives it.
 			switch (GetBarcodeTypes(oLayoutBarcode.Kind))
 			{
-				case BarcodeTypes.Set_A:
+				case BarcodeTypes.Code128A:
 					oTarget.CharSet = EnumCharSet.CodeA;
 					break;
-				case BarcodeTypes.Set_B:
+				case BarcodeTypes.Code128B:
 					oTarget.CharSet = EnumCharSet.CodeB;
 					break;
-				case BarcodeTypes.Set_C:
+				case BarcodeTypes.Code128C:
 					oTarget.CharSet = EnumCharSet.CodeC;
 					break;
-				case BarcodeTypes.Code_128:
+				case BarcodeTypes.Code128:
 					oTarget.CharSet = EnumCharSet.CodeNone;
 					break;
 			}
@@ -170,7 +170,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.JanEan13 && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.None
 					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Paste && oTarget.PasteData.Length == 12)
 			{
-				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.Auto;
+				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.JAN_EAN_MOD10;
 				// A fresh settings object replaces any earlier one; only its CheckDigitType is
 				// copied from the target, and the other members keep their defaults.
 				oTarget.CdAutomaticSettings = new TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings();
@@ -181,7 +181,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.JanEan8 && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.None
 					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Paste && oTarget.PasteData.Length == 7)
 			{
-				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.Auto;
+				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.JAN_EAN_MOD10;
 				oTarget.CdAutomaticSettings = new TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings();
 				oTarget.CdAutomaticSettings.CheckDigitType = oTarget.CheckDigitType;
 
@@ -190,7 +190,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.UpcA && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.None
 					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Paste && oTarget.PasteData.Length == 11)
 			{
-				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.Auto;
+				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.JAN_EAN_MOD10;
 				oTarget.CdAutomaticSettings = new TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings();
 				oTarget.CdAutomaticSettings.CheckDigitType = oTarget.CheckDigitType;
 
@@ -199,7 +199,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			else if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.UpcE && oTarget.CheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.None
 					&& oTarget.DataType == TELRIVIA.MLV5.Common.Design.EnumDataType.Paste && oTarget.PasteData.Length == 11)
 			{
-				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.Auto;
+				oTarget.CheckDigitType = TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.UPC_E_MOD10;
 				oTarget.CdAutomaticSettings = new TELRIVIA.MLV5.Common.Design.Data.CdAutomaticSettings();
 				oTarget.CdAutomaticSettings.CheckDigitType = oTarget.CheckDigitType;
 
@@ -207,10 +207,11 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			}
 
 
-			if (oLayoutBarcode.AutoStartStopBehavior == AutoStartStopBehaviors.Use)
+			if (oLayoutBarcode.AutoStartStopBehavior == AutoStartStopBehaviors.Addition)
 			{
 				if (oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Codabar ||
-					oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Abc_codabar)
+					oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.ShortCodabar ||
+					oTarget.BarcodeType == TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.SatocCodabar)
 				{
 					oTarget.StartChar = ConvertCodarbarStartStop(oLayoutBarcode.AutoStartCharacter);
 					// A warning is logged only when the source had a character and the conversion
@@ -336,173 +337,149 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		{
 			switch (this.GetBarcodeTypes(nKind))
 			{
-				case BarcodeTypes.Jan13_Ean13:
-				case BarcodeTypes.Jan13_Ean13_Top:
-				case BarcodeTypes.Jan13_Ean13_Bottom:
+				case BarcodeTypes.Jan13:
+				case BarcodeTypes.Jan13Extension:
+				case BarcodeTypes.Jan13Description:
 					return EnumSymbolTypes.JanEan13;
 
-				case BarcodeTypes.Jan8_Ean8:
-				case BarcodeTypes.Jan8_Ean8_Top:
-				case BarcodeTypes.Jan8_Ean8_Bottom:
+				case BarcodeTypes.Jan8:
+				case BarcodeTypes.Jan8Extension:
+				case BarcodeTypes.Jan8Description:
 					return EnumSymbolTypes.JanEan8;
 
-				case BarcodeTypes.NW_7:
+				case BarcodeTypes.NW7:
 					return EnumSymbolTypes.Codabar;
 
-				case BarcodeTypes.Code_39_std:
+				case BarcodeTypes.Code39:
 					return EnumSymbolTypes.Code39;
 
-				case BarcodeTypes.Interleave_2_of5:
+				case BarcodeTypes.Itf:
 					return EnumSymbolTypes.Itf;
 
-				case BarcodeTypes.Matrix_2_of5:
+				case BarcodeTypes.Matrix2of5:
 					return EnumSymbolTypes.Matrix2of5;
 
-				case BarcodeTypes.Code_93:
+				case BarcodeTypes.Code93:
 					return EnumSymbolTypes.Code93;
 
-				case BarcodeTypes.Codabar:
-					return EnumSymbolTypes.Codabar;
+				case BarcodeTypes.NW7Short:
+					return EnumSymbolTypes.ShortCodabar;
 
-				case BarcodeTypes.Codabar_Abc:
-					return EnumSymbolTypes.Abc_codabar;
+				case BarcodeTypes.NW7Satoc:
+					return EnumSymbolTypes.SatocCodabar;
 
-				case BarcodeTypes.Jan14_Ean14:
-					return EnumSymbolTypes.Jan14_Ean14;
-
-				case BarcodeTypes.Code_128:
+				case BarcodeTypes.Code128:
 					return EnumSymbolTypes.Code128;
 
-				case BarcodeTypes.Set_A:
+				case BarcodeTypes.Code128A:
 					return EnumSymbolTypes.Code128;
 
-				case BarcodeTypes.Set_B:
+				case BarcodeTypes.Code128B:
 					return EnumSymbolTypes.Code128;
 
-				case BarcodeTypes.Set_C:
+				case BarcodeTypes.Code128C:
 					return EnumSymbolTypes.Code128;
 
-				case BarcodeTypes.Code_2_of5:
+				case BarcodeTypes.Msi:
 					throw new MLConverterErrorException("MLConverterErrorException.ConvertSymbolTypesMsi"); // 指定されたバーコードの種類は定義されていません。
 
-				case BarcodeTypes.Code_2_of5K:
+				case BarcodeTypes.Industrial2of5:
 					return EnumSymbolTypes.Industrial2of5;
 
-				case BarcodeTypes.Code_2_of5SJ:
-					return EnumSymbolTypes.Code_2_of5_sj;
-
-				case BarcodeTypes.Code_2_of5CD:
-				// EcoCode and LapidCode share the Code_2_of5_cd symbol. They differ only in how
-				// the description text is added.
-				case BarcodeTypes.EcoCode:
-				case BarcodeTypes.LapidCode:
-					return EnumSymbolTypes.Code_2_of5_cd;
-
-				case BarcodeTypes.Code_2_of5Index:
+				case BarcodeTypes.Code11:
 					throw new MLConverterErrorException("MLConverterErrorException.ConvertSymbolTypesCode11"); // 指定されたバーコードの種類は定義されていません。
 
-				case BarcodeTypes.UPCA_UCCEC1:
-				case BarcodeTypes.UPCA_UCCEC1_Top:
-				case BarcodeTypes.UPCA_UCCEC1_Bottom:
+				case BarcodeTypes.UpcA:
+				case BarcodeTypes.UpcAExtension:
+				case BarcodeTypes.UpcADescription:
 					return EnumSymbolTypes.UpcA;
 
-				case BarcodeTypes.UPCE_UCCEC1:
-				case BarcodeTypes.UPCE_UCCEC1_Top:
-				case BarcodeTypes.UPCE_UCCEC1_Bottom:
+				case BarcodeTypes.UpcE:
 					return EnumSymbolTypes.UpcE;
 
-				case BarcodeTypes.Ean_128:
+				case BarcodeTypes.Ean128:
 					return EnumSymbolTypes.Gs1_128;
 
-				case BarcodeTypes.GS1_DATABAR_OMNI_CC:
+				case BarcodeTypes.GS1DataBarOmnidirectionalWithCCAB:
 					return EnumSymbolTypes.Gs1DataBar_OmnidirectionalComposite;
 
-				case BarcodeTypes.GS1_DATABAR_OMNI:
+				case BarcodeTypes.GS1DataBarOmnidirectional:
 					return EnumSymbolTypes.Gs1DataBar_Omnidirectional;
 
-				case BarcodeTypes.GS1_DATABAR_TRUNCATED_CC:
+				case BarcodeTypes.GS1DataBarTrancatedWithCCAB:
 					return EnumSymbolTypes.Gs1DataBar_TruncatedComposite;
 
-				case BarcodeTypes.GS1_DATABAR_TRUNCATED:
+				case BarcodeTypes.GS1DataBarTrancated:
 					return EnumSymbolTypes.Gs1DataBar_Truncated;
 
-				case BarcodeTypes.GS1_DATABAR_STACKED_CC:
+				case BarcodeTypes.GS1DataBarStackedWithCCAB:
 					return EnumSymbolTypes.Gs1DataBar_StackedComposite;
 
-				case BarcodeTypes.GS1_DATABAR_STACKED:
+				case BarcodeTypes.GS1DataBarStacked:
 					return EnumSymbolTypes.Gs1DataBar_Stacked;
 
-				case BarcodeTypes.GS1_DATABAR_STACKEDOMNI_CC:
+				case BarcodeTypes.GS1DataBarStackedOmnidirectionalWithCCAB:
 					return EnumSymbolTypes.Gs1DataBar_StackedOmnidirectionalComposite;
 
-				case BarcodeTypes.GS1_DATABAR_STACKEDOMNI:
+				case BarcodeTypes.GS1DataBarStackedOmnidirectional:
 					return EnumSymbolTypes.Gs1DataBar_StackedOmnidirectional;
 
-				case BarcodeTypes.GS1_DATABAR_LIM_CC:
+				case BarcodeTypes.GS1DataBarLimitedWithCCAB:
 					return EnumSymbolTypes.Gs1DataBar_LimitedComposite;
 
-				case BarcodeTypes.GS1_DATABAR_LIM:
+				case BarcodeTypes.GS1DataBarLimited:
 					return EnumSymbolTypes.Gs1DataBar_Limited;
 
-				case BarcodeTypes.JAN13_CC:
+				case BarcodeTypes.Ean13WithCCAB:
 					return EnumSymbolTypes.Ean13_Composite;
 
-				case BarcodeTypes.JAN8_CC:
+				case BarcodeTypes.Ean8WithCCAB:
 					return EnumSymbolTypes.Ean8_Composite;
 
-				case BarcodeTypes.UPCA_CC:
+				case BarcodeTypes.UpcAWithCCAB:
 					return EnumSymbolTypes.UpcA_Composite;
 
-				case BarcodeTypes.UPCE_CC:
+				case BarcodeTypes.UpcEWithCCAB:
 					return EnumSymbolTypes.UpcE_Composite;
 
-				case BarcodeTypes.GS1_128_CC_AB:
+				case BarcodeTypes.UccEan128WithCCAB:
 					return EnumSymbolTypes.Gs1_128_CompositeCCAB;
 
-				case BarcodeTypes.GS1_128_CC_C:
+				case BarcodeTypes.UccEan128WithCCC:
 					return EnumSymbolTypes.Gs1_128_CompositeCCC;
 
-				case BarcodeTypes.GS1_DATABAR_EXP_CC:
+				case BarcodeTypes.GS1DataBarExpandedWithCCAB:
 					return EnumSymbolTypes.Gs1DataBar_ExpandedComposite;
 
-				case BarcodeTypes.GS1_DATABAR_EXP:
+				case BarcodeTypes.GS1DataBarExpanded:
 					return EnumSymbolTypes.Gs1DataBar_Expanded;
 
-				case BarcodeTypes.GS1_DATABAR_EXP_STACKED_CC:
+				case BarcodeTypes.GS1DataBarExpandedStackedWithCCAB:
 					return EnumSymbolTypes.Gs1DataBar_ExpandedStackedComposite;
 
-				case BarcodeTypes.GS1_DATABAR_EXP_STACKED:
+				case BarcodeTypes.GS1DataBarExpandedStacked:
 					return EnumSymbolTypes.Gs1DataBar_ExpandedStacked;
 
-				case BarcodeTypes.Pdf_417:
+				case BarcodeTypes.Pdf417:
 					return EnumSymbolTypes.Pdf417;
 
-				case BarcodeTypes.Mic_pdf_417:
+				case BarcodeTypes.MicroPDF:
 					return EnumSymbolTypes.MicroPdf;
 
-				case BarcodeTypes.QR_Model2:
+				case BarcodeTypes.QR2:
 					return EnumSymbolTypes.QrCode_Model2;
 
-				case BarcodeTypes.MICRO_QR_CODE:
+				case BarcodeTypes.MicroQR:
 					return EnumSymbolTypes.MicroQr;
 
 				case BarcodeTypes.VeryCode:
 					throw new MLConverterErrorException("MLConverterErrorException.ConvertSymbolTypesVeryCode");
 
-				case BarcodeTypes.Data_Matrix_ECCxx:
-					return EnumSymbolTypes.Data_matrix_eecxxx;
+				case BarcodeTypes.DataMatrix:
+					return EnumSymbolTypes.DataMatrix;
 
-				case BarcodeTypes.Maxi_code:
+				case BarcodeTypes.MaxiCode:
 					return EnumSymbolTypes.MaxiCode;
-
-				case BarcodeTypes.AZTEC_CODE:
-					return EnumSymbolTypes.Aztec_code;
-
-				case BarcodeTypes.JAPANESEPOST:
-					return EnumSymbolTypes.CustomerBarcode;
-
-				case BarcodeTypes.POSTNET:
-					return EnumSymbolTypes.Postnet;
 
 				default:
 					throw new MLConverterErrorException("MLConverterErrorException.ConvertSymbolTypes"); // 指定されたバーコードの種類は定義されていません。
@@ -518,23 +495,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		{
 			switch (this.GetBarcodeTypes(nKind))
 			{
-				case BarcodeTypes.Jan13_Ean13_Bottom:
-				case BarcodeTypes.Jan8_Ean8_Bottom:
-				case BarcodeTypes.UPCA_UCCEC1_Bottom:
-				case BarcodeTypes.UPCE_UCCEC1_Bottom:
+				case BarcodeTypes.Jan13Description:
+				case BarcodeTypes.Jan8Description:
+				case BarcodeTypes.UpcADescription:
 					return EnumAddCharDescription.Bottom;
 
-				case BarcodeTypes.Jan13_Ean13_Top:
-				case BarcodeTypes.Jan8_Ean8_Top:
-				case BarcodeTypes.UPCA_UCCEC1_Top:
-				case BarcodeTypes.UPCE_UCCEC1_Top:
+				case BarcodeTypes.Jan13Extension:
+				case BarcodeTypes.Jan8Extension:
+				case BarcodeTypes.UpcAExtension:
 					return EnumAddCharDescription.Top;
-
-				case BarcodeTypes.EcoCode:
-					return EnumAddCharDescription.BelowInsertAndInput;
-
-				case BarcodeTypes.LapidCode:
-					return EnumAddCharDescription.ReloadData;
 
 				default:
 					return EnumAddCharDescription.None;
@@ -586,15 +555,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 		{
 			switch (eBarRatioTypes)
 			{
-				case BarRatioTypes.BarRatio2To1:
+				case BarRatioTypes.Narrow1_Wide2:
 					return EnumBarRatio.Narrow1_Wide2;
-				case BarRatioTypes.BarRatio2To5To1:
+				case BarRatioTypes.Narrow2_Wide5:
 					return EnumBarRatio.Narrow2_Wide5;
-				case BarRatioTypes.BarRatio3To1:
+				case BarRatioTypes.Narrow1_Wide3:
 					return EnumBarRatio.Narrow1_Wide3;
-				case BarRatioTypes.BarRatioFixedInGS1Databar:
-				case BarRatioTypes.BarRatioFixedInSymbolSettings:
-					return EnumBarRatio.ZeroFixed;
+				case BarRatioTypes.Specified:
+					return EnumBarRatio.AnyRatio;
 				default: throw new MLConverterErrorException("MLConverterErrorException.ConvertBarRatio"); // 指定されたバー細／太比の指定を設定する定義された値がありません
 			}
 		}

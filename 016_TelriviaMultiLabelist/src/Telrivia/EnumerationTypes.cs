@@ -12,11 +12,7 @@ namespace LayoutFile
 	{
 		Including,
 		Excluding,
-		Invalidating,
-		// Further names the converter (MLConvert) reads.
-		Eq = 3,
-		Include,
-		None
+		Invalidating
 	};
 
 	public enum PrintModes
@@ -25,13 +21,7 @@ namespace LayoutFile
 		PageRange,
 		Page,
 		Row,
-		Search,
-		// Further names the converter (MLConvert) reads.
-		Preview = 5,
-		PrintAndPreview,
-		Printing,
-		Repeat,
-		Reprint
+		Search
 	};
 
 	public enum PositionTypes
@@ -49,39 +39,20 @@ namespace LayoutFile
 	public enum ReferenceLocationTypes
 	{
 		Local,
-		Global,
-		// Further names the converter (MLConvert) reads.
-		AbsolutePath = 2,
-		CurrentFormat,
-		Fixed,
-		FormCommon,
-		InputVariable,
-		ItemIndependence,
-		Label,
-		Layout,
-		ReferenceLayout,
-		ReferenceLocationTypesFixed,
-		User,
-		サブフォルダ
+		Global
 	};
 
 	public enum PrintDirections
 	{
 		Forward,
-		Backward,
-		// Further names the converter (MLConvert) reads.
-		Ascending = 2
+		Backward
 	};
 
 	public enum RedAreaTypes
 	{
 		Whole,
 		LeftSide,
-		RightSide,
-		// Further names the converter (MLConvert) reads.
-		BlockLeft = 3,
-		HeadBlock,
-		RedArea
+		RightSide
 	};
 
 	public enum LineTypes
@@ -89,15 +60,7 @@ namespace LayoutFile
 		Solid,
 		Dot,
 		Dash,
-		DashDot,
-		// Further names the converter (MLConvert) reads.
-		Broken = 4,
-		CenterLine,
-		Dotted,
-		LedgeLine,
-		Normal,
-		PerfectCircle,
-		SmootDot
+		DashDot
 	};
 
 	public enum LinePatterns
@@ -105,20 +68,13 @@ namespace LayoutFile
 		Black,
 		Gray1,
 		Gray2,
-		Gray3,
-		// Further names the converter (MLConvert) reads.
-		Horizontal = 4,
-		Vertical,
-		White
+		Gray3
 	};
 
 	public enum LineDirections
 	{
 		Vertical,
-		Horizontal,
-		// Further names the converter (MLConvert) reads.
-		HorizontalLine = 2,
-		VialLine
+		Horizontal
 	};
 
 	public enum ArcTypes
@@ -131,17 +87,7 @@ namespace LayoutFile
 		HalfRight,
 		HalfBottom,
 		HalfLeft,
-		HalfTop,
-		// Further names the converter (MLConvert) reads.
-		All = 9,
-		Bottom,
-		Left,
-		OpenBottom,
-		OpenLeft,
-		OpenRight,
-		OpenUP,
-		Right,
-		UP
+		HalfTop
 	};
 
 	public enum BitmapLoadTypes
@@ -155,17 +101,13 @@ namespace LayoutFile
 		Line,
 		Circle,
 		Triangle,
-		Oval,
-		// Further names the converter (MLConvert) reads.
-		Ledge = 4
+		Oval
 	};
 
 	public enum PrintColors
 	{
 		Black,
-		Red,
-		// Further names the converter (MLConvert) reads.
-		Gray = 2
+		Red
 	};
 
 	public enum ThermalActivityPatterns
@@ -193,22 +135,13 @@ namespace LayoutFile
 		/// The explicit 9 leaves 4 to 8 unnamed, so casting one of those numbers gives a value that
 		/// matches no member.
 		/// </summary>
-		Specified = 9,
-		// Further names the converter (MLConvert) reads.
-		BarRatio2To1 = 10,
-		BarRatio2To5To1,
-		BarRatio3To1,
-		BarRatioFixedInGS1Databar,
-		BarRatioFixedInSymbolSettings
+		Specified = 9
 	};
 
 	public enum CheckDigitComplementTypes
 	{
 		Complement,
-		NonComplement,
-		// Further names the converter (MLConvert) reads.
-		Add = 2,
-		Standard
+		NonComplement
 	};
 
 	public enum CheckDigitAdditionTypes
@@ -216,16 +149,7 @@ namespace LayoutFile
 		Division,
 		Bulk,
 		LastDigit,
-		Number,
-		// Further names the converter (MLConvert) reads.
-		Add = 4,
-		EvenPlaceMultiply,
-		Ignore,
-		MeshCodeWeight,
-		Modulus,
-		OddPlaceMultiply,
-		OriginalWeight,
-		Subtract
+		Number
 	};
 
 	public enum CheckDigitTypes
@@ -240,30 +164,7 @@ namespace LayoutFile
 		Check7,
 		Check9,
 		Special,
-		Parity,
-		// Further names the converter (MLConvert) reads.
-		ATypeAutomatic = 11,
-		BTypeAutomatic,
-		CTypeAutomatic,
-		CodabarAutomatic,
-		Code32Automatic,
-		Custom,
-		CustomInsert,
-		DecimalAutomatic,
-		EAN_JAN_7,
-		EAN_JAN_8,
-		GSTypeAutomatic,
-		None,
-		Original,
-		Original1,
-		Original2,
-		PZN,
-		TfGTIN_Modulus_10,
-		VariableLengthWeight10_Room11,
-		VariableLengthWeight10_Room11_CUST,
-		VariableLengthWeight2_Room10,
-		VariableLengthWeight3_Room10,
-		VariableLengthWeight3_Room10_ForIATA
+		Parity
 	};
 
 	public enum CheckDigitReplacementTypes
@@ -271,16 +172,7 @@ namespace LayoutFile
 		ReplaceBy0,
 		ReplaceBy1,
 		ErrorJudgment,
-		Other,
-		// Further names the converter (MLConvert) reads.
-		NoLeftZeroSuppression = 4,
-		NonZeroSupression,
-		NotRepplaced,
-		OnlyInsert,
-		PostalAlgorithm,
-		WithoutCheckDigitCharacter,
-		ZeroSupression,
-		ZipNumber
+		Other
 	};
 
 	public enum MaxiModes
@@ -292,21 +184,13 @@ namespace LayoutFile
 		DeliveryNumeric = 2,
 		DeliveryAlphaNumeric = 3,
 		Standard = 4,
-		Reader = 6,
-		// The names the converter (MLConvert) reads these modes by.
-		Mode2 = DeliveryNumeric,
-		Mode3 = DeliveryAlphaNumeric,
-		Mode4 = Standard,
-		Mode6 = Reader
+		Reader = 6
 	};
 
 	public enum CommandTypes
 	{
 		Text,
-		Graphic,
-		// Further names the converter (MLConvert) reads.
-		Free = 2,
-		Image
+		Graphic
 	};
 
 	public enum ModeTableTypes
@@ -318,17 +202,13 @@ namespace LayoutFile
 	public enum PitchTypes
 	{
 		Fixed,
-		Even,
-		// Further names the converter (MLConvert) reads.
-		EqualInterval = 2
+		Even
 	};
 
 	public enum CharacterTypes
 	{
 		SingleByte,
-		DoubleByte,
-		// Further names the converter (MLConvert) reads.
-		SBC = 2
+		DoubleByte
 	};
 
 	public enum SheetTypes
@@ -340,16 +220,7 @@ namespace LayoutFile
 		RAngleTag,
 		IMarkTag,
 		SingleThreadTag,
-		SingleTag,
-		// Further names the converter (MLConvert) reads.
-		BlackBarSensor = 8,
-		BlackLineSensor,
-		ConinuousSheet,
-		GapSensor,
-		Infraredsensor,
-		NonSensor,
-		NotchSensor,
-		ReflectiveSensor
+		SingleTag
 	};
 
 	public enum RfidInletTypes
@@ -361,13 +232,7 @@ namespace LayoutFile
 		/// <summary>
 		/// Fixed at 5, which leaves 4 unnamed.
 		/// </summary>
-		myd = 5,
-		// Further names the converter (MLConvert) reads.
-		Auto = 6,
-		Cell,
-		LabelTop,
-		None,
-		Other
+		myd = 5
 	};
 
 	public enum RotationTypes
@@ -375,14 +240,7 @@ namespace LayoutFile
 		Rotation0,
 		Rotation90,
 		Rotation180,
-		Rotation270,
-		// Further names the converter (MLConvert) reads.
-		rot0 = Rotation0,
-		rot90 = Rotation90,
-		rot180 = Rotation180,
-		rot270 = Rotation270,
-		ClockWise0 = 4,
-		ClockWise180
+		Rotation270
 	};
 
 	public enum PrinterDriverTypes
@@ -394,10 +252,7 @@ namespace LayoutFile
 	public enum DataFormatTypes
 	{
 		Normal,
-		Binary,
-		// Further names the converter (MLConvert) reads.
-		Ascii = 2,
-		Hexadecimal
+		Binary
 	};
 
 	public enum EditViewTypes
@@ -408,14 +263,7 @@ namespace LayoutFile
 		Calculation,
 		PriceExponent,
 		DateTime,
-		SheetCount,
-		// Further names the converter (MLConvert) reads.
-		Arithmetic = 7,
-		Date,
-		GapOut,
-		Hidden,
-		Normal,
-		PriceValidation
+		SheetCount
 	};
 
 	public enum EditViewPositions
@@ -447,38 +295,7 @@ namespace LayoutFile
 		/// </summary>
 		Ean128ApplicationIdentifier = 15,
 		Ean128Variable,
-		Ean128String,
-		// Further names the converter (MLConvert) reads.
-		AIVariable = 18,
-		Alias,
-		COM,
-		Calculate,
-		Companion,
-		Copy,
-		DBCopy,
-		DataString,
-		Database,
-		DateTimeCopy,
-		DateTimeCopyConstant,
-		Driver,
-		ExtendedInput,
-		ExternalDevice,
-		ForceInput,
-		Graphic,
-		IncrementCounter,
-		Line,
-		MPCCarriageShape,
-		Merge,
-		Parts,
-		PrintingTime,
-		Process,
-		Symbol,
-		System,
-		Template,
-		TimeSettings,
-		UnformattedInput,
-		User,
-		VoiceActor
+		Ean128String
 	};
 
 	public enum VariableCopyTypes
@@ -493,14 +310,7 @@ namespace LayoutFile
 		PriceCheck,
 		Exponent,
 		Arithmetic,
-		Special,
-		// Further names the converter (MLConvert) reads.
-		AreaLineCount = 5,
-		AreaWordCount,
-		Normal,
-		PriceCheckCode,
-		PriceExponent,
-		Ruby
+		Special
 	};
 
 	public enum VariableDivideTypes
@@ -508,10 +318,7 @@ namespace LayoutFile
 		None = 0,
 		Trim,
 		Alignment,
-		CrossCheck,
-		// Further names the converter (MLConvert) reads.
-		Compare = 4,
-		RemoveChar
+		CrossCheck
 	};
 
 	public enum SearchModes
@@ -524,10 +331,7 @@ namespace LayoutFile
 	{
 		FromHead = 0,
 		FromTailEnd,
-		Exact,
-		// Further names the converter (MLConvert) reads.
-		DoubleByte = 3,
-		SingleByte
+		Exact
 	};
 
 	public enum VariableInputTypes
@@ -538,21 +342,7 @@ namespace LayoutFile
 		Graphic,
 		Eudc,
 		Binary,
-		Data,
-		// Further names the converter (MLConvert) reads.
-		Advanced = 7,
-		AlphaNumeric,
-		AutomaticSequence,
-		Cut,
-		FormattedAlphaNumeric,
-		FormattedKana,
-		JobInstructionDate,
-		Kanji,
-		Peel,
-		Sequence,
-		Shared,
-		Sheet,
-		SkipInput
+		Data
 	};
 
 	public enum VariableDateTimeParts
@@ -564,24 +354,13 @@ namespace LayoutFile
 		Hour,
 		Minute,
 		DayOfWeek,
-		All,
-		// Further names the converter (MLConvert) reads.
-		Clock_year_month_day_IgnoreDelimiter = 8,
-		Date_Zero_Supplement,
-		Hour_Zero_Supplement,
-		Minu_Zero_supplement,
-		Month_Zero_Supplement,
-		Week_Numerical_value,
-		Year_Low,
-		Year_full
+		All
 	};
 
 	public enum VariableArithmeticDataTypes
 	{
 		Value,
-		Variable,
-		// Further names the converter (MLConvert) reads.
-		Constant = 2
+		Variable
 	};
 
 	public enum AlignmentTypes
@@ -589,14 +368,7 @@ namespace LayoutFile
 		None = 0,
 		Right,
 		Left,
-		Center,
-		// Further names the converter (MLConvert) reads.
-		BothAlignment = 4,
-		CenterAlignmentType,
-		LeftAlignmentType,
-		NotAlignment,
-		RemoveAlignmentType,
-		RightAlignmentType
+		Center
 	};
 
 	public enum ArithmeticRoundingPointTypes
@@ -604,15 +376,7 @@ namespace LayoutFile
 		OneDecimalPlace = 0,
 		OnesPlace,
 		TensPlace,
-		HundredsPlace,
-		// Further names the converter (MLConvert) reads.
-		Free = 4,
-		Hundred,
-		Hundreds,
-		Ones,
-		Ten,
-		Tens,
-		Unit
+		HundredsPlace
 	};
 
 	public enum TaxCalculationTypes
@@ -622,21 +386,12 @@ namespace LayoutFile
 		TaxExcludedPrice,
 		ExcludedTax,
 		IncludedTax,
-		// Further names the converter (MLConvert) reads.
-		NoCalculation = 5,
-		Nothing,
-		OnlyTax,
-		OnlyTaxInclude,
-		TaxExclude,
-		TaxInclude
 	};
 
 	public enum TaxRateTypes
 	{
 		TaxRate1,
-		TaxRate2,
-		// Further names the converter (MLConvert) reads.
-		Tax1 = 2
+		TaxRate2
 	};
 
 	public enum TaxRoundingTypes
@@ -644,11 +399,7 @@ namespace LayoutFile
 		RoundDown,
 		RoundUp,
 		RoundUpNearest,
-		RoundDownNearest,
-		// Further names the converter (MLConvert) reads.
-		AddUp = 4,
-		BanquersRounding,
-		Omit
+		RoundDownNearest
 	};
 
 	/// <summary>
@@ -661,35 +412,19 @@ namespace LayoutFile
 		OnesPlace,
 		TensPlace,
 		HundredsPlace,
-		ThousandsPlace,
-		// Further names the converter (MLConvert) reads.
-		Hyaku = 5,
-		Ichi,
-		Man,
-		Sen,
-		Ten
+		ThousandsPlace
 	};
 
 	public enum ExponentRoundingPriorityTypes
 	{
 		Exponent = 0,
-		Length,
-		// Further names the converter (MLConvert) reads.
-		Continue = 2,
-		Round,
-		RoundDown,
-		Stop
+		Length
 	};
 
 	public enum ExponentPositions
 	{
 		Head = 0,
-		TailEnd,
-		// Further names the converter (MLConvert) reads.
-		Comma = 2,
-		Exponent,
-		Maximum,
-		Minimum
+		TailEnd
 	};
 
 	/// <summary>
@@ -700,39 +435,27 @@ namespace LayoutFile
 	{
 		Input,
 		Fixed,
-		Variable,
-		// Further names the converter (MLConvert) reads.
-		FixedValue = 3,
-		InputVariable
+		Variable
 	};
 
 	public enum SheetCountCalc2Types
 	{
 		Fixed,
-		Variable,
-		// Further names the converter (MLConvert) reads.
-		FixedValue = 2
+		Variable
 	};
 
 	public enum CounterTypes
 	{
 		Command = 0,
 		Internal,
-		AnyString,
-		// Further names the converter (MLConvert) reads.
-		Layout = 3,
-		Printer
+		AnyString
 	};
 
 	public enum CounterSaveTypes
 	{
 		NoSave = 0,
 		Save,
-		Discriminant,
-		// Further names the converter (MLConvert) reads.
-		CounterValueOnly = 3,
-		None,
-		SpecifyValueUse
+		Discriminant
 	};
 
 	public enum CounterModes
@@ -740,12 +463,7 @@ namespace LayoutFile
 		SpecifiedSheetCount = 0,
 		Item,
 		Interlock,
-		Row,
-		// Further names the converter (MLConvert) reads.
-		EachJudge = 4,
-		EachPrint,
-		JudgeNone,
-		PrinterSetupCounts
+		Row
 	};
 
 	public enum CounterNotationSystemTypes
@@ -753,12 +471,7 @@ namespace LayoutFile
 		Base10 = 0,
 		Base16,
 		Base36,
-		BaseAny,
-		// Further names the converter (MLConvert) reads.
-		Alphabet = 4,
-		Decimal,
-		Hexadecimal,
-		Other
+		BaseAny
 	};
 
 	public enum PrintableTypes
@@ -770,29 +483,19 @@ namespace LayoutFile
 		Tax = -2,
 		Condition = -1,
 		Hide,
-		Printing,
-		// Further names the converter (MLConvert) reads.
-		Always = 2,
-		Masked,
-		No,
-		Yes
+		Printing
 	};
 
 	public enum DateTimeTypes
 	{
 		System = 0,
-		Base,
-		// Further names the converter (MLConvert) reads.
-		Serial = 2,
-		WeekDay
+		Base
 	};
 
 	public enum DateTimeErapseTypes
 	{
 		FixedValue = 0,
-		Reference,
-		// Further names the converter (MLConvert) reads.
-		Constant = 2
+		Reference
 	};
 
 	public enum DateTimeErapseParts
@@ -801,9 +504,7 @@ namespace LayoutFile
 		Month,
 		Day,
 		Hour,
-		Minute,
-		// Further names the converter (MLConvert) reads.
-		MIN = 5
+		Minute
 	};
 
 	public enum DateTimeParts
@@ -822,29 +523,20 @@ namespace LayoutFile
 	public enum ExternalFileModes
 	{
 		Automatic,
-		UserSpecified,
-		// Further names the converter (MLConvert) reads.
-		Auto = 2,
-		Input
+		UserSpecified
 	};
 
 	public enum GraphicDataTypes
 	{
 		Fixed = 0,
 		Variable,
-		Registered,
-		// Further names the converter (MLConvert) reads.
-		Call = 3,
-		File
+		Registered
 	};
 
 	public enum GraphicLoadTypes
 	{
 		Import,
-		FileName,
-		// Further names the converter (MLConvert) reads.
-		External = 2,
-		Internal
+		FileName
 	};
 
 	public enum GraphicSizeModes
@@ -852,20 +544,13 @@ namespace LayoutFile
 		SpecifiedSize,
 		OriginalSize,
 		SpecifiedRatio,
-		HighQualityOriginalSize,
-		// Further names the converter (MLConvert) reads.
-		Actual = 4,
-		Exactly,
-		FitScale,
-		Scale
+		HighQualityOriginalSize
 	};
 
 	public enum VariableGraphicTypes
 	{
 		Name,
-		FileName,
-		// Further names the converter (MLConvert) reads.
-		GraphicData = 2
+		FileName
 	};
 
 	public enum LayoutObjectTypes
@@ -879,20 +564,14 @@ namespace LayoutFile
 		Reverse,
 		Red,
 		Command,
-		DigitalMark,
-		// Further names the converter (MLConvert) reads.
-		Text = 10
+		DigitalMark
 	};
 
 	public enum PrintedStatusSaveModes
 	{
 		AllPrinted = 0,
 		NotPrinted,
-		Printed,
-		// Further names the converter (MLConvert) reads.
-		Cancel = 3,
-		End,
-		Print
+		Printed
 	};
 
 	public enum DigitalMarkKinds
@@ -910,12 +589,7 @@ namespace LayoutFile
 		Low_7,
 		Middle_15,
 		Quality_25,
-		High_30,
-		// Further names the converter (MLConvert) reads.
-		High = 4,
-		Low,
-		Maximum,
-		Normal
+		High_30
 	};
 
 	public enum QRConnectionModes
@@ -931,23 +605,14 @@ namespace LayoutFile
 		MedicalSerialNumber,
 		MeatStandardBase,
 		MeatStandardSub,
-		MeatStandardDetail,
-		// Further names the converter (MLConvert) reads.
-		A = 6,
-		B,
-		C,
-		D,
-		E
+		MeatStandardDetail
 	};
 
 	public enum InputAvailabilityTypes
 	{
 		Available = 0,
 		Unavailable,
-		Hidden,
-		// Further names the converter (MLConvert) reads.
-		All = 3,
-		Printer
+		Hidden
 	};
 
 	public enum LayoutInputTypes
@@ -955,21 +620,7 @@ namespace LayoutFile
 		Normal = 0,
 		LayoutName,
 		TotalSheetCount,
-		Special,
-		// Further names the converter (MLConvert) reads.
-		LD = 4,
-		LN,
-		LayoutNameVariable,
-		Local,
-		NormalVariable,
-		PrintName,
-		RirekiLayout,
-		RirekiSheet,
-		TP,
-		TotalCount,
-		TotalLabels,
-		TotalSheetsCountVariable,
-		Variable
+		Special
 	};
 
 	public enum InputObjectTypes
@@ -978,11 +629,7 @@ namespace LayoutFile
 		Font,
 		Line,
 		Graphic,
-		Command,
-		// Further names the converter (MLConvert) reads.
-		Figure = 5,
-		Graphics,
-		InputEdit
+		Command
 	};
 
 	public enum InputVariableTypes
@@ -997,10 +644,7 @@ namespace LayoutFile
 	{
 		Variable = 0,
 		FixedString,
-		ApplicationIdentifier,
-		// Further names the converter (MLConvert) reads.
-		AISymbol = 3,
-		FixString
+		ApplicationIdentifier
 	};
 
 	public enum InputLocationTypes
@@ -1016,9 +660,7 @@ namespace LayoutFile
 	public enum InputDataFormats
 	{
 		Binary,
-		Normal,
-		// Further names the converter (MLConvert) reads.
-		double_byte_kata_kanji = 2
+		Normal
 	};
 
 	public enum InputDataCheckTypes
@@ -1038,33 +680,13 @@ namespace LayoutFile
 		Complete,
 		Code39,
 		NW7,
-		Special,
-		// Further names the converter (MLConvert) reads.
-		AllCheck = 16,
-		CheckDigit1PieceYama,
-		ChecktableCheck,
-		ExponentCheck,
-		None,
-		RequiredType0,
-		RequiredType1,
-		RequiredType2,
-		RequiredType3,
-		SpecialCheckData,
-		TypeCheckAlphabetKana,
-		TypeCheckAlphabetNumber,
-		TypeCheckKana,
-		TypeCheckNumber,
-		TypeCheckPrice,
-		UserDefinedCheck
+		Special
 	};
 
 	public enum InputGraphicTypes
 	{
 		FileName = 0,
-		Import,
-		// Further names the converter (MLConvert) reads.
-		Database = 2,
-		File
+		Import
 	};
 
 	public enum InputLineTypes
@@ -1082,13 +704,7 @@ namespace LayoutFile
 	{
 		RoundDown,
 		RoundUp,
-		RoundUpNearest,
-		// Further names the converter (MLConvert) reads.
-		Down = 3,
-		FourSetFiveEnter,
-		Round,
-		RoundOff,
-		Up
+		RoundUpNearest
 	};
 
 	public enum CheckTableCells
@@ -1097,25 +713,13 @@ namespace LayoutFile
 		Condition2,
 		Condition3,
 		Condition4,
-		Condition5,
-		// The names the converter (MLConvert) reads these cells by.
-		チェック1 = Condition1,
-		チェック2 = Condition2,
-		チェック3 = Condition3,
-		チェック4 = Condition4,
-		チェック5 = Condition5
+		Condition5
 	};
 
 	public enum TableKeyTypes
 	{
 		String,
-		Number,
-		// Further names the converter (MLConvert) reads.
-		Check = 2,
-		Input,
-		Value,
-		Variable,
-		Ｎｏ
+		Number
 	};
 
 	public enum TableCells
@@ -1124,33 +728,20 @@ namespace LayoutFile
 		ConversionB,
 		ConversionC,
 		ConversionD,
-		ConversionE,
-		// The names the converter (MLConvert) reads these cells by.
-		データＡ = ConversionA,
-		データＢ = ConversionB,
-		データＣ = ConversionC,
-		データＤ = ConversionD,
-		データＥ = ConversionE
+		ConversionE
 	};
 
 	public enum TableViewTypes
 	{
 		None,
 		EditConversion,
-		InputConversion,
-		// Further names the converter (MLConvert) reads.
-		Dynamic = 3,
-		Static,
-		Table,
-		_NA
+		InputConversion
 	};
 
 	public enum HeadTailPrintModes
 	{
 		EveryPrintOperation,
-		EverySortCut,
-		// Further names the converter (MLConvert) reads.
-		BothEnds = 2
+		EverySortCut
 	};
 
 	/// <summary>
@@ -1164,54 +755,33 @@ namespace LayoutFile
 		Page,
 		Item,
 		PrintOperation,
-		Specified,
-		// Further names the converter (MLConvert) reads.
-		Center = 7,
-		LeftBackward,
-		LeftForward,
-		RightBackward,
-		RightForward,
-		TopBackward,
-		TopForward
+		Specified
 	};
 
 	public enum InputGridIntervals
 	{
 		NoGrid,
 		Interval8,
-		Interval16,
-		// Further names the converter (MLConvert) reads.
-		Fine = 3,
-		None,
-		Normal
+		Interval16
 	};
 
 	public enum AutoStartStopBehaviors
 	{
 		NoAddition,
-		Addition,
-		// Further names the converter (MLConvert) reads.
-		Applied = 2,
-		Use
+		Addition
 	};
 
 	public enum InputCheckModes
 	{
 		Printing,
-		Inputting,
-		// Further names the converter (MLConvert) reads.
-		Execution = 2
+		Inputting
 	};
 
 	public enum SheetPurposes
 	{
 		Normal,
 		Header,
-		Tail,
-		// Further names the converter (MLConvert) reads.
-		Global = 3,
-		MAIEGAMI,
-		None
+		Tail
 	};
 
 	public enum OutlineFontTypes
@@ -1227,12 +797,7 @@ namespace LayoutFile
 		Layout,
 		GlobalData,
 		GlobalTable,
-		GlobakCheck,
-		// Further names the converter (MLConvert) reads.
-		Global = 4,
-		GlobalCheckSheet,
-		LayoutHeadTail,
-		NORMAL
+		GlobakCheck
 	};
 
 	public enum OutlineFontShapes
@@ -1246,26 +811,13 @@ namespace LayoutFile
 		WhiteShadow,
 		Reverse,
 		Oblique,
-		WhiteShadowOblique,
-		// Further names the converter (MLConvert) reads.
-		Bottom = 10,
-		Left,
-		LowerLeft,
-		LowerRight,
-		Original1,
-		Original2,
-		Right,
-		Upper,
-		UpperLeft,
-		UpperRight
+		WhiteShadowOblique
 	};
 
 	public enum ZoomModes
 	{
 		Normal,
-		Real,
-		// Further names the converter (MLConvert) reads.
-		Screen = 2
+		Real
 	};
 
 	public enum ComparisonOperators
@@ -1284,12 +836,7 @@ namespace LayoutFile
 		Subtraction,
 		Multiplication,
 		Division,
-		Modulo,
-		// Further names the converter (MLConvert) reads.
-		Mod = 5,
-		Remainder,
-		Subtract,
-		Surplus
+		Modulo
 	};
 
 	public enum LogicalOperators
@@ -1302,9 +849,7 @@ namespace LayoutFile
 	{
 		None = 0,
 		Suffix,
-		Prefix,
-		// Further names the converter (MLConvert) reads.
-		NotAdd = 3
+		Prefix
 	};
 }
 }

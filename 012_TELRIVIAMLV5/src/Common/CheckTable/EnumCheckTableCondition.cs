@@ -12,7 +12,5 @@ namespace TELRIVIA.MLV5.Common.CheckTable
         /// <summary> &lt;&gt; </summary>
         [DisplayString(ResourceKey = "EnumCheckTableCondition.NotEqual")]
         NotEqual,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        NONE,
     }
 }

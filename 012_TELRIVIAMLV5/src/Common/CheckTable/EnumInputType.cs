@@ -12,8 +12,5 @@ namespace TELRIVIA.MLV5.Common.CheckTable
         /// 文字
         [DisplayString(ResourceKey = "EnumInputType.Char")]
         Char,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Check,
-        List,
     }
 }

@@ -46,9 +46,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumAddCharDescription.Bottom")]
         Bottom,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        BelowInsertAndInput,
-        ReloadData,
         // Named by MLDesign (014)
         ExpireDateDefault,
         AddFromAttachedString,

@@ -28,10 +28,5 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumAddType.Numeric")]
         Numeric,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        OddPlace,
-        EvenPlace,
-        Original,
-        MeshCode,
     }
 }

@@ -28,8 +28,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumBarRatio.AnyRatio")]
         AnyRatio,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        ZeroFixed,
         // Named by MLDesign (014)
         Ttratio,
     }

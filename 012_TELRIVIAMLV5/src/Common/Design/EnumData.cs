@@ -206,22 +206,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumCheckDigitType.CUSTOM")]
         CUSTOM,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        TypeA,
-        TypeB,
-        TypeC,
-        Original,
-        Original1,
-        Original2,
-        PZN,
-        Decimal,
-        CodeBarABCStartA,
-        CodeBarABCStartB,
-        CodeBarABCStartC,
-        CodeBarABCStartD,
-        CodeBarABCStartST,
-        Codablock,
-        Auto,
         // Named by MLDesign (014)
         Yes,
         NW_7_20,
@@ -414,11 +398,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumMAXICodeMode.Reader")]
         Reader = 3,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Zero,
-        One,
-        Two,
-        Three,
     }
     #endregion
 
@@ -438,8 +417,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumMicroPDFMode.Binary")]
         Binary = 1,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Truncation,
     }
     #endregion
 
@@ -459,9 +436,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// <summary>ウィンドウズGDIフォント</summary>
         [DisplayString(ResourceKey = "EnumFontType.WindowsGDI")]
         WindowsGDI = 2,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Font8x12,
-        Vector,
         // Named by MLDesign (014)
         ESCFont,
         Text,
@@ -567,8 +541,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumPrinterKanjiCode.JIS")]
         JIS = 1,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        None,
     }
     /// @~VarEnd@
     #endregion
@@ -611,10 +583,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumPrintColor.Red")]
         Red,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        VeryDarkGray,
-        塗り潰し縦,
-        塗り潰し横,
         // Named by MLDesign (014)
         Position,
         Monochrome,
@@ -798,8 +766,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumHeadBlock.RightSide")]
         RightSide,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        PrintingPosition,
     }
     #endregion
 
@@ -1324,9 +1290,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumInletType.TAG_IT_HF_F")]
         TAG_IT_HF_F = 4,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        IC,
-        LabelTop,
         // Named by MLDesign (014)
         HandFeedFalse,
     }
@@ -1584,9 +1547,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey ="EnumConditionType.GlobalCheckTable")]
         GlobalCheckTable = 5,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        VariableValue,
-        ReferTable,
         // Named by MLDesign (014)
         Print,
         NoPrint,

@@ -22,9 +22,5 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumReplace.Error")]
         Error,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Nothing,
-        LeftSuppress,
-        ZipNum,
     }
 }

@@ -22,7 +22,5 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumTagErrorIgnore.Number")]
         Number = 2,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Alltimes,
     }
 }

@@ -28,14 +28,6 @@ namespace TELRIVIA.MLV5.Common.Input
         CODE39 = 8,
         [DisplayString(ResourceKey = "EnumInputTypeCheck.CODEBER_NW7")]
         CODEBER_NW7 = 9,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Kana,
-        AlphabetKana,
-        Price,
-        RequiredType0,
-        RequiredType1,
-        RequiredType2,
-        RequiredType3,
     }
 
     /// <summary>
@@ -60,8 +52,6 @@ namespace TELRIVIA.MLV5.Common.Input
         DateRange = 5,
         [DisplayString(ResourceKey = "EnumOtherCheckType.Special")]
         Special = 6,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        TimeCheck,
     }
 
     /// <summary>
@@ -155,8 +145,6 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumInitialValueHead.LostFocus")]
         LostFocus = 2,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        RowOne,
     }
 
     /// <summary>
@@ -174,8 +162,6 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumInitialValueRow.LostFocus")]
         LostFocus = 1,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        RowOne,
     }
 
     /// <summary>

@@ -246,9 +246,6 @@ namespace TELRIVIA.MLV5.Common.Input
         NoPrint = 1,
         [DisplayString(ResourceKey = "EnumPrintDataType.RePrint")]
         RePrint = 2,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Cancel,
-        Closing,
     }
 
     /// <summary>
@@ -328,8 +325,6 @@ namespace TELRIVIA.MLV5.Common.Input
         Relative = 0,
         [DisplayString(ResourceKey = "EnumStartMethod.Absolute")]
         Absolute = 1,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        None,
     }
 
     /// <summary>
@@ -517,21 +512,6 @@ namespace TELRIVIA.MLV5.Common.Input
         JudgeLayout = 24,
         [DisplayString(ResourceKey = "EnumOperation.DataClear")]
         DataClear = 25,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        ConfirmF5,
-        ConfirmF6,
-        PreviewLabelPosition,
-        AllClear,
-        EditCancel,
-        Left,
-        Right,
-        GroupPrintByteUp,
-        SwitchLayout,
-        SinglePrintByteDown,
-        OtherTick,
-        PreviewTick,
-        ChangeNext,
-        ClearExt,
     }
 
     /// <summary>
@@ -551,11 +531,6 @@ namespace TELRIVIA.MLV5.Common.Input
         CurrentPage = 2,
         [DisplayString(ResourceKey = "EnumPrintDataUnit.RowRange")]
         RowRange = 3,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Normal,
-        Reprint,
-        Temporary,
-        Preview,
     }
 
     /// <summary>
@@ -613,14 +588,6 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumSortingMarkCutType.PrintNumber")]
         PrintNumber = 6,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        TopForward,
-        TopBackward,
-        LeftForward,
-        LeftBackward,
-        RightForward,
-        RightBackward,
-        Center,
     }
 
     /// <summary>
@@ -653,8 +620,6 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumHeaderOutputTiming.ItemValue")]
         ItemValue = 4,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        FirstPages,
     }
 
     /// <summary>
@@ -687,8 +652,6 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumTailOutputTiming.ItemValue")]
         ItemValue = 4,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        FinalPage,
     }
 
     /// <summary>
@@ -723,9 +686,6 @@ namespace TELRIVIA.MLV5.Common.Input
         Base = 1,
         [DisplayString(ResourceKey = "EnumTargetDate.System")]
         System = 2,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        PrintDate,
-        SystemCurrent,
     }
 
     /// <summary>
@@ -789,8 +749,6 @@ namespace TELRIVIA.MLV5.Common.Input
         HundredsPlace = 5,
         [DisplayString(ResourceKey = "EnumTaxRoundPoint.ThousandsPlace")]
         ThousandsPlace = 6,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Man,
     }
 
     /// <summary>
@@ -827,9 +785,6 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumInputRoundType.Digit")]
         Digit = 1,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        RoundDown,
-        Round,
     }
 
     /// <summary>
@@ -861,9 +816,6 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumInputExponentPos.End")]
         End = 1,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        AfterComma,
-        BeforeComma,
     }
 
     /// <summary>
@@ -886,10 +838,6 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumGetInputItemsMask.All")]
         All = 2,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        None,
-        EnableSearchKeyData,
-        GetByVariable,
         // Named by MLDesign (014)
         SetVariableNumber,
     }
@@ -961,8 +909,6 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumPosAndSizeType.Custom")]
         Custom = 3,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        OriginalSize,
     }
 
     /// <summary>

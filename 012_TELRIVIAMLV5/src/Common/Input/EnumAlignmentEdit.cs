@@ -29,7 +29,5 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumAlignmentEdit.Center")]
         Center,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        BothAlignment,
     }
 }

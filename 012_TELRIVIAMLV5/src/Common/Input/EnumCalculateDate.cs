@@ -16,8 +16,5 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumCalculateDate.System")]
         System,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        June,
-        April,
     }
 }

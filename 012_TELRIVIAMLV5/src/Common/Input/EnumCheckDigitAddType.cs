@@ -29,10 +29,5 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumCheckDigitAddType.Numeric")]
         Numeric,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Add,
-        Ignore,
-        Subtract,
-        Modulus,
     }
 }

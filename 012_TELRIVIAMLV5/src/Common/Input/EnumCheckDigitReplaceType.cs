@@ -23,9 +23,5 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumCheckDigitReplaceType.Error")]
         Error,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        OnlyInsert,
-        NonZeroSupression,
-        ZeroSupression,
     }
 }

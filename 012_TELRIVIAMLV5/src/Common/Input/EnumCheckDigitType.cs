@@ -73,14 +73,5 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumCheckDigitType.CUSTOM")]
         CUSTOM,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        CustomInsert,
-        None,
-        EAN_JAN_7,
-        EAN_JAN_8,
-        TfGTIN_Modulus_10,
-        VariableLengthWeight2_Mod10,
-        VariableLengthWeight3_Mod10,
-        VariableLengthWeight3_Mod10_ForIATA,
     }
 }

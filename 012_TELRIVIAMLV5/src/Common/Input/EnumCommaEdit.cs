@@ -24,7 +24,5 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumCommaEdit.Full")]
         Full,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        CommaPosition,
     }
 }

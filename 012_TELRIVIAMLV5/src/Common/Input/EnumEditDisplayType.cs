@@ -24,7 +24,5 @@ namespace TELRIVIA.MLV5.Common.Input
         /// 印字式番号
         /// </summary>
         PrintNumber,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        SelectionDisplay,
     }
 }

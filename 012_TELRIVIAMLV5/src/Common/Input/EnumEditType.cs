@@ -34,9 +34,5 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumEditType.PriceRound")]
         PriceRound,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Normal,
-        GapOut,
-        PriceValidation,
     }
 }

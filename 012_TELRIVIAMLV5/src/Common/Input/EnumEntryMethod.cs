@@ -22,7 +22,5 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumEntryMethod.Path")]
         Path,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Database,
     }
 }

@@ -16,7 +16,5 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumExternalFileTargetSelection.Condition")]
         Condition,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        FieldsUsedForOperation,
     }
 }

@@ -40,12 +40,6 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// 拡大縮小文字
         /// </summary>
         Scalable,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        BitmapFont,
-        MappingCharacterFont,
-        CharacterFont,
-        SymbolFont,
-        MangaFont,
         // Named by MLDesign (014)
         PCF,
         MultiByte,

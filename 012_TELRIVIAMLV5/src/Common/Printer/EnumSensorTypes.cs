@@ -60,9 +60,6 @@ namespace TELRIVIA.MLV5.Common.Printer
         JournalLabel,
         // 旧形式ファイル変換（MLConvert）が使う名前
         NonSensor,
-        NotchSensor,
-        BlackBarSensor,
-        ReflectiveSensor,
         // Named by MLDesign (014)
         LabelScan,
         LabelLoad,

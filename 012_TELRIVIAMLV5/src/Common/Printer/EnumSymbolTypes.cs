@@ -234,15 +234,6 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// rMQRコード      [2二次元]
         /// </summary>
         RmQr = 49,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Abc_codabar,
-        Jan14_Ean14,
-        Code_2_of5_sj,
-        Code_2_of5_cd,
-        Data_matrix_eecxxx,
-        Aztec_code,
-        Postnet,
-        AUTOMATIC,
         // Named by MLDesign (014)
         NW7_WITH_NO_CHECK_FULL_ASCII,
         NW7_WITH_CHECK_FULL_ASCII,

@@ -12,7 +12,5 @@ namespace TELRIVIA.MLV5.Common.Sort
         Equal = 1,
         [DisplayStringAttribute(ResourceKey="EnumCondition.NotEqual")]
         NotEqual = 2,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Include,
     }
 }

@@ -13,8 +13,5 @@ namespace TELRIVIA.MLV5.Common.Sort
         /// <summary>文字列</summary>
         [DisplayStringAttribute(ResourceKey="EnumItemType.Char")]
         Char = 1,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Variable,
-        Input,
     }
 }

@@ -12,7 +12,4 @@ public enum EnumInputType
     /// <summary>文字列</summary>
     [DisplayStringAttribute(ResourceKey = "EnumInputType.Char")]
     Char = 1,
-    // 旧形式ファイル変換（MLConvert）が使う名前
-    NoInput,
-    ValueInput,
 }

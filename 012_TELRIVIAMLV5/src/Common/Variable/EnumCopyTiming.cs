@@ -16,9 +16,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumCopyTiming.After")]
         After = 1,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Record,
-        Once,
         // Named by MLDesign (014)
         Start,
         ByTime,

@@ -23,8 +23,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumDateTimeType.Variable")]
         Variable,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Number,
     };
     #endregion
     #endregion

@@ -18,9 +18,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumExponentPos.End")]
         End,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Max,
-        Min,
     };
     #endregion
     #endregion

@@ -28,9 +28,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumGraphicType.Graphic")]
         Graphic = 3,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        MasterData,
-        CommonFile,
         // Named by MLDesign (014)
         Reference,
         Katakana,

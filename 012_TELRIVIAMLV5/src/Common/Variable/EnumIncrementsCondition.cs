@@ -28,11 +28,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumIncrementsCondition.Link")]
         Link = 3,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        EveryPrinterSetting,
-        IsNotJudged,
-        EveryJudgment,
-        Logic,
         // Named by MLDesign (014)
         Random,
         Number,

@@ -22,10 +22,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumReplaceDirection.All")]
         All = 2,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        SingleByte,
-        DoubleByte,
-        Iso646,
     };
     #endregion
 }

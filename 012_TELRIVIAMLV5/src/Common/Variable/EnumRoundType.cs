@@ -18,8 +18,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumRoundType.Digit")]
         Digit,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Round,
     };
     #endregion
     #endregion

@@ -28,8 +28,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumSequenceInitialValueTiming.Day")]
         Day = 3,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        AfterPrintPreparation,
     };
     #endregion
     #endregion

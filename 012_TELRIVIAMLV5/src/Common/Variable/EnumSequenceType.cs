@@ -23,8 +23,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumSequenceType.Char")]
         Char,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        None,
         // Named by MLDesign (014)
         Suffix,
         Numeric,

@@ -18,8 +18,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumSymbolType.HighCapacityADCMedia")]
         HighCapacityADCMedia,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Barcode,
         // Named by MLDesign (014)
         RSS,
     };

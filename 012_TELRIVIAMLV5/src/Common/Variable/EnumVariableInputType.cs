@@ -25,7 +25,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         Graphic,
         // 旧形式ファイル変換（MLConvert）が使う名前
         FormattedKeyboard,
-        Kanji,
         // Named by MLDesign (014)
         GraphicPositioning,
         UserGraphicSelection,

@@ -18,12 +18,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumVariableReference.Global")]
         Global,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Layout,
-        ItemIndependence,
-        Number,
-        CurrentFileOnly,
-        Address,
         // Named by MLDesign (014)
         Input,
         TriggerSignal,

@@ -73,8 +73,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumVariableType.RFID")]
         RFID = 12,                              // RFID
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        DataMatrix,
         // Named by MLDesign (014)
         Counter,
         USER_INPUT,
