@@ -76,9 +76,52 @@ namespace TELRIVIA.MLV5.Common.MLConvert
                     return sConvertErrorMessage;
                 case EnumProgressErrorCause.E_FileSave:
                     return this.GetBaseString("Sts.E_FileSave");
+
+                // The causes IMConvert and PrinterConvert report: the key is the cause name after
+                // "Sts.".
+                case EnumProgressErrorCause.ExistOutPutFile:
+                case EnumProgressErrorCause.UnConvertLayout:
+                case EnumProgressErrorCause.ConvertFormat:
+                case EnumProgressErrorCause.BasisVersion:
+                case EnumProgressErrorCause.UnsupportedFileVersion:
+                case EnumProgressErrorCause.FontData:
+                case EnumProgressErrorCause.UnSupportedData_Warn:
+                case EnumProgressErrorCause.TooMuchVariable:
+                case EnumProgressErrorCause.NotFindDefaultFont:
+                case EnumProgressErrorCause.PrintDirection:
+                case EnumProgressErrorCause.StringData:
+                case EnumProgressErrorCause.UnsupportedData:
+                case EnumProgressErrorCause.UnSupportedCommand:
+                case EnumProgressErrorCause.Warn:
+                case EnumProgressErrorCause.ConvertMLToImage:
+                case EnumProgressErrorCause.InvalidParameter:
+                case EnumProgressErrorCause.UnexpectedStatement:
+                case EnumProgressErrorCause.DesignSettingFileDirectoryWrite:
+                case EnumProgressErrorCause.DesignSettingFileRead:
+                case EnumProgressErrorCause.DesignSettingFileWrite:
+                case EnumProgressErrorCause.ColorDesignSettingConvert:
+                case EnumProgressErrorCause.ColorDesignSettingConvert2:
+                case EnumProgressErrorCause.PrintAreaVariableVariableConvert:
+                case EnumProgressErrorCause.PageRepeatSettingsVariableConvert:
+                case EnumProgressErrorCause.FixedContentSettingsVariableConvert:
+                case EnumProgressErrorCause.VariableSettingsCalculateEquationConvert:
+                case EnumProgressErrorCause.VariableSettingsVariableConvert:
+                case EnumProgressErrorCause.VariableSettingsTextSettingsVariableConvert:
+                case EnumProgressErrorCause.VariableSettingsImageSettingsVariableConvert:
+                case EnumProgressErrorCause.VariableSettingsBarcodeSettingsVariableConvert:
+                case EnumProgressErrorCause.VariableInputExpressionConvert:
+                case EnumProgressErrorCause.EventExpressionConvert:
+                case EnumProgressErrorCause.EventImageSettingsVariableConvert:
+                case EnumProgressErrorCause.ColorDesignSettingNotConvert:
+                case EnumProgressErrorCause.ColorDesignSettingNotConvert2:
+                case EnumProgressErrorCause.PrinterCheck1:
+                case EnumProgressErrorCause.PrinterCheck2:
+                case EnumProgressErrorCause.VariableInputPromptFlagConvert:
+                case EnumProgressErrorCause.EventFilterConvert:
+                case EnumProgressErrorCause.EventCalledDataVariableConvert:
+                    return this.GetBaseString("Sts." + eProgressErrorCause);
                 case EnumProgressErrorCause.E_Exception:
-                // Any cause not listed, including values added later, shows the generic exception
-                // text.
+                // Any cause not listed shows the generic exception text.
                 default:
                     return this.GetBaseString("Sts.E_Exception");
             }

@@ -153,7 +153,19 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 					oProgress.Status = EnumProgressStatus.EndError;
 					oProgress.ErrorCause = eCause.Value;
 					oProgress.ConvertErrorMessage = sErrorMessage;
-					this.OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsError.log", Manager.Convert.GetStatusDetailString(eCause.Value, sErrorMessage)));
+					string sDetail = Manager.Convert.GetStatusDetailString(eCause.Value, sErrorMessage);
+					// 読み書きのエラーとスキップ以外は、保存した上での警告
+					if (this.IsSkipCause(eCause.Value)
+						|| eCause.Value == EnumProgressErrorCause.DesignSettingFileDirectoryWrite
+						|| eCause.Value == EnumProgressErrorCause.DesignSettingFileRead
+						|| eCause.Value == EnumProgressErrorCause.DesignSettingFileWrite)
+					{
+						this.OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsError.log", sDetail));
+					}
+					else
+					{
+						this.OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsEnd.log") + ": " + sDetail);
+					}
 				}
 				else
 				{
