@@ -2,10 +2,14 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Xml.Linq;
+using Telrivia.MultiLabelist.LayoutFile;
 using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Common;
+using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.MLConvert;
 using TELRIVIA.MLV5.Common.MLConvert.Data;
 using TELRIVIA.MLV5.MLConvert.App.Data;
@@ -171,6 +175,60 @@ namespace MLConvert.Tests
             // A missing file is reported the same way.
             Assert.Equal(EnumConvertResult.Error, converter.ConvertLayoutFile(Path.Combine(folder, "none.mllay"), ""));
             Assert.Equal(EnumProgressErrorCause.E_FileOpen, converter.ProgressErrorCause);
+        }
+
+        [Fact]
+        public unsafe void PrintModeIsConvertedFromTheReadersPrintableValues()
+        {
+            // The MLV4 reader's object (here a red area) hands its native int out as PrintableTypes: only Tax (-2),
+            // Condition (-1), Hide (0) and Printing (1) can come back.
+            var convertPrintMode = typeof(MLFileConverter).GetMethod("ConvertPrintMode", BindingFlags.NonPublic | BindingFlags.Static);
+            CLayoutRed* native = (CLayoutRed*)Marshal.AllocHGlobal(sizeof(CLayoutRed));
+            try
+            {
+                *native = default(CLayoutRed);
+                var red = (LayoutRed)typeof(LayoutRed).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(CLayoutRed*) }, null)
+                    .Invoke(new object[] { (IntPtr)native });
+                Func<int, object> convert = value =>
+                {
+                    native->Base.m_iPrintable = value;
+                    return convertPrintMode.Invoke(null, new object[] { red.Printable });
+                };
+                Assert.Equal(EnumPrintMode.Print, convert(1));
+                Assert.Equal(EnumPrintMode.NotPrint, convert(0));
+                Assert.Equal(EnumPrintMode.Condition, convert(-1));
+                Assert.Equal(EnumPrintMode.Condition, convert(-2));
+            }
+            finally
+            {
+                Marshal.FreeHGlobal((IntPtr)native);
+            }
+        }
+
+        [Fact]
+        public void ConverterCausesHaveTheirOwnStatusText()
+        {
+            // IMConvert and PrinterConvert show GetStatusDetailString's text for the causes they report ("Sts." and the
+            // cause name, e.g. Warn or ColorDesignSettingConvert for a file saved with warnings). Its dictionary is
+            // WPF XAML, so it is read here as the XML it is.
+            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(folder, "012_TELRIVIAMLV5")))
+            {
+                folder = Path.GetDirectoryName(folder);
+            }
+            XNamespace x = "http://schemas.microsoft.com/winfx/2006/xaml";
+            var texts = XDocument.Load(Path.Combine(folder, "012_TELRIVIAMLV5", "src", "Common", "MLConvert", "String.xaml")).Root
+                .Elements().ToDictionary(e => (string)e.Attribute(x + "Key"), e => e.Value);
+
+            var causes = Enum.GetValues(typeof(EnumProgressErrorCause)).Cast<EnumProgressErrorCause>()
+                .Where(c => c > EnumProgressErrorCause.E_Exception).ToList();
+            Assert.Contains(EnumProgressErrorCause.Warn, causes);
+            Assert.Contains(EnumProgressErrorCause.ColorDesignSettingConvert, causes);
+            foreach (var cause in causes)
+            {
+                Assert.True(texts.TryGetValue("Sts." + cause, out string text), cause.ToString());
+                Assert.NotEqual(texts["Sts.E_Exception"], text);
+            }
         }
     }
 }

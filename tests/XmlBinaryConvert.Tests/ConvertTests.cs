@@ -36,9 +36,7 @@ namespace XmlBinaryConvert.Tests
         }
 
         /// <summary>
-        /// A printer list in binary form can't be written or read under Mono (Printer.PrinterImage names a WPF image type,
-        /// and Mono's formatter resolves every method signature of the type), so the binary file itself is left out here:
-        /// the list is loaded, rewritten to .bin names, then rewritten back and saved as XML, as the two conversions do.
+        /// The printer list goes to binary and back, its printer-information and icon names rewritten to .bin and back.
         /// </summary>
         [Fact]
         public void PrinterListFileNamesAreRewrittenBothWays()
@@ -52,15 +50,12 @@ namespace XmlBinaryConvert.Tests
             oPrinters.Save(sXml, FileFormat.XML);
             string sOriginal = File.ReadAllText(sXml);
 
-            XmlBinaryConverter oToBinary = new XmlBinaryConverter(EnumConvertFileType.PrinterList, sXml, EnumConvertMode.XML2Bin, false);
-            object oData = oToBinary.Load();
-            oToBinary.ChangeExtension(oData);
-            Assert.Equal("ML100.bin", ((Printers)oData).Printer[0].PathInfo.PrinterInfo);
+            Convert(EnumConvertFileType.PrinterList, sXml, EnumConvertMode.XML2Bin);
+            string sBin = Path.ChangeExtension(sXml, "bin");
+            Assert.Equal("ML100.bin", Printers.Load(sBin, FileFormat.Binary).Printer[0].PathInfo.PrinterInfo);
 
             File.Delete(sXml);
-            XmlBinaryConverter oToXml = new XmlBinaryConverter(EnumConvertFileType.PrinterList, Path.ChangeExtension(sXml, "bin"), EnumConvertMode.Bin2XML, false);
-            oToXml.ChangeExtension(oData);
-            oToXml.Save(oData);
+            Convert(EnumConvertFileType.PrinterList, sBin, EnumConvertMode.Bin2XML);
             Assert.Equal(sOriginal, File.ReadAllText(sXml));
         }
 
