@@ -136,7 +136,7 @@ namespace MLConvert
                         // ↓ 終了コードが例外でない限りExit()は呼ばれないので全て設定しなければならない
                         Environment.ExitCode = 10;
                         // Exit code 10 means the data file is missing or unreadable; 11 means it
-                        // is readable but not a NORMAL full-sheet layout.
+                        // is readable but not a normal full-sheet layout.
                         Shutdown();
                         return;
                     }

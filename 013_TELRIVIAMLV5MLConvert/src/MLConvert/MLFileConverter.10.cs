@@ -76,7 +76,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 		/// <param name="oVariableObject">変数文字列情報。</param>
 		/// <param name="oSettings">付加文字設定情報。</param>
 		private void ConvertAddCharacterSettings(Telrivia.MultiLabelist.LayoutFile.VariableObject oVariableObject, ref Common.Variable.Data.AddCharacterSettings oSettings) {
-			// Any addition type other than NotAdd or Prefix is placed at the tail.
+			// Any addition type other than None or Prefix is placed at the tail.
 			oSettings.IsEnabled = oVariableObject.CharacterAdditionType != Telrivia.MultiLabelist.LayoutFile.CharacterAdditionTypes.None;
 			if (oSettings.IsEnabled) {
 				oSettings.AddChar = oVariableObject.AdditionalCharacter;

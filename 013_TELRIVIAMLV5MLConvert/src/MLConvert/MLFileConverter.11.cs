@@ -707,7 +707,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             if (oLayoutString.AutoStartStopBehavior == AutoStartStopBehaviors.Addition)
             {
                 // 文字列定義領域のチェックデジットタイプが
-                // CODEBAR(ABC A)、CODEBAR(ABC B)、CODEBAR(ABC C)、CODEBAR(ABC D)、CODEBAR(ABC T*)の場合
+                // CODABAR(NW-7)のチェックデジットの場合
                 if (oText.CheckDigitType == EnumCheckDigitType.CODABAR_NW7_MOD16 ||
                     oText.CheckDigitType == EnumCheckDigitType.CODABAR_NW7_7DR ||
                     oText.CheckDigitType == EnumCheckDigitType.CODABAR_NW7_7DSR ||
@@ -754,12 +754,12 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     }
                 }
                 // 文字列定義領域のチェックデジットタイプが
-                // CODABLOCK-Fの場合
+                // CODE39のチェックデジットの場合
                 else if (oText.CheckDigitType == EnumCheckDigitType.CODE39_MOD43)
                 {
                     // 文字列スタート文字と文字列終了文字がスタート文字:*または終了文字:* 場合
                     string[] sArray = { "*" };
-                    // For Codablock, the only start or stop character kept is "*". Any other
+                    // For Code 39 check digits, the only start or stop character kept is "*". Any other
                     // non-empty value is cleared and logged.
                     oText.StartChar = oLayoutString.AutoStartCharacter;
                     if (!string.IsNullOrEmpty(oText.StartChar) && !sArray.Contains(oText.StartChar))
@@ -1003,9 +1003,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             {
                 // 印刷可能、マスクの全てに対し
                 case PrintableTypes.Condition:
-                // Masked objects are converted to print-condition mode just like printable ones.
-                // The actual condition is carried over separately in
-                // ConvertPrintConditionSettings.
+                // Objects printed on a tax condition are converted to print-condition mode just
+                // like those on a variable condition. The actual condition is carried over
+                // separately in ConvertPrintConditionSettings.
                 case PrintableTypes.Tax:
                     {
                         // 印刷条件にコンバートします

@@ -161,7 +161,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 }
             }
 
-            // An unknown font number, like any non-vector printer font, maps to Font8x12.
+            // An unknown font number, like any font other than a Windows font, maps to Printer.
             if (_oPrinterFont == null) return EnumFontType.Printer;
 
             if (_oPrinterFont.FontType == FontTypes.WindowsFont)

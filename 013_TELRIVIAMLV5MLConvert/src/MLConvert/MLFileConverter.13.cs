@@ -184,7 +184,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     }
                 case Telrivia.MultiLabelist.PrinterFile.FontTypes.WindowsFont:
                     {
-                        // Dynamic barcode fonts cannot be converted into printer-font settings, so
+                        // Windows fonts cannot be converted into printer-font settings, so
                         // the whole conversion stops with an error.
                         throw new MLConverterErrorException("MLConverterErrorException.ConvertPrinterFontSettings"); // レイアウト定義ファイルオブジェクトのコンバート中にエラーが発生しました。
                     }
@@ -554,7 +554,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         return EnumOutlineShape.Reverse_Shade_Italic;
                     }
 
-                // Shapes outside the ten listed ones fall back to UpperLeft for non-outline fonts.
+                // Shapes outside the ten listed ones fall back to Standard for non-outline fonts.
                 // For outline fonts they stop the conversion, because a shape must be given.
                 default:
                     // アウトラインフォントは指定が必須
@@ -647,7 +647,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             oSettings.AddType = ConvertAddType(oCheckDigit.AdditionType);
             oSettings.Modulus = (int)oCheckDigit.Modulus;
-            // Only the Standard complement type counts as complement. Every other value becomes
+            // Only the Complement type counts as complement. Every other value becomes
             // false.
             oSettings.IsComplement = (oCheckDigit.ComplementType == Telrivia.MultiLabelist.LayoutFile.CheckDigitComplementTypes.Complement);
             oSettings.Replace = ConvertReplace(oCheckDigit.ReplacementType);

@@ -47,7 +47,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			oTwoDimensionCode.VariableReference = EnumVariableReference.Local;
 			// These are the defaults for fixed data. They are replaced below only when the data
 			// type is Variable and the input type matches one of the switch cases. Any other input
-			// type keeps ItemIndependence with an empty VariableNumber.
+			// type keeps Local with an empty VariableNumber.
 			oTwoDimensionCode.VariableNumber = new VariableNumber();
 			oTwoDimensionCode.VariablePrefix = string.Empty;
 			oTwoDimensionCode.VariableSuffix = string.Empty;

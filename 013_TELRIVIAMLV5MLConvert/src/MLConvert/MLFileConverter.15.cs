@@ -41,8 +41,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             e.VariableReference = MLCommon.Variable.EnumVariableReference.Local;
             e.VariableNumber = new MLCommon.Variable.Data.VariableNumber();
             e.PrintMethod = ConvertPrintMethod(oLayoutGraphic.SizeMode);
-            // Only Exactly keeps an independent width and height; Actual, Scale and FitScale all
-            // keep the aspect ratio fixed.
+            // Only SpecifiedSize keeps an independent width and height; OriginalSize,
+            // SpecifiedRatio and HighQualityOriginalSize all keep the aspect ratio fixed.
             e.IsFinenessRatio = ((oLayoutGraphic.SizeMode == MultiLabelist.LayoutFile.GraphicSizeModes.OriginalSize) ||
                                  (oLayoutGraphic.SizeMode == MultiLabelist.LayoutFile.GraphicSizeModes.SpecifiedRatio) ||
                                  (oLayoutGraphic.SizeMode == MultiLabelist.LayoutFile.GraphicSizeModes.HighQualityOriginalSize));
@@ -143,7 +143,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             switch (oLayoutGraphic.SizeMode)
             {
                 case MultiLabelist.LayoutFile.GraphicSizeModes.OriginalSize:
-                    // Actual size treats the source graphic size as units of 4.5 per millimetre,
+                    // Original size treats the source graphic size as units of 4.5 per millimetre,
                     // so a width of 450 becomes 100 mm before conversion to printer dots.
                     e.SizeWidth = m_oPrinter.PrinterInfo.Device.MM2Dot((double)oGraphicPrintSize.Width / 4.5);
                     e.SizeHeight = m_oPrinter.PrinterInfo.Device.MM2Dot((double)oGraphicPrintSize.Height / 4.5);

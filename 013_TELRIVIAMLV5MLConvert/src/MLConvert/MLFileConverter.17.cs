@@ -129,7 +129,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 
             // タグエラー無視
             if (oRfid.TagErrorIgnore == EnumTagErrorIgnore.Number) {
-                // With the OrTimes setting the raw source value, 2 or more, is kept as the retry
+                // With the Number setting the raw source value, 2 or more, is kept as the retry
                 // count.
                 oRfid.TagErrorIgnoreNumber = oLayoutCommand.TagErrorNeglect;
             }
@@ -189,8 +189,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         /// <returns>タグエラー無し</returns>
         private static EnumTagErrorIgnore ConvertTagErrorIgnore(int nTagErrorNeglect) {
             switch (nTagErrorNeglect) {
-                // 0 maps to None and 1 to Alltimes; any other value, negatives included, maps to
-                // OrTimes.
+                // 0 maps to None and 1 to AutoRetry; any other value, negatives included, maps to
+                // Number.
                 case 0: return EnumTagErrorIgnore.None;
                 case 1: return EnumTagErrorIgnore.AutoRetry;
                 default:return EnumTagErrorIgnore.Number;

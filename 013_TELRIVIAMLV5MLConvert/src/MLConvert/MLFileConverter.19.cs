@@ -38,7 +38,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                 default:
                     // Any unmapped old value stops the conversion instead of falling back to
-                    // Normal.
+                    // another type.
                     throw new MLConverterErrorException("MLConverterErrorException.ConvertEditType");
             }
         }

@@ -64,7 +64,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             // The expression is built in three pieces: an optional wrapper function, operand 1,
             // operator, operand 2, then the wrapper's closing arguments. For example, Division
-            // with RoundUp and fixed values 10 and 3 gives "ROUNDUP(10 / 3,0)". Remainder with the
+            // with RoundUp and fixed values 10 and 3 gives "ROUNDUP(10 / 3,0)". Modulo with the
             // same values gives "MOD(10,3)".
             System.Text.StringBuilder sbValue = new System.Text.StringBuilder();
 
@@ -143,7 +143,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                     break;
             }
 
-            // The second operand has no InputVariable case, so anything other than a fixed value
+            // The second operand has no Input case, so anything other than a fixed value
             // is read as a typed variable number.
             if (oInputEdit.SheetCountCalc2Type == SheetCountCalc2Types.Fixed)
             {

@@ -625,7 +625,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 					return EnumItemType.Char;
 
 				default:
-					// Only Variable and Input key types can be converted; any other type throws,
+					// Only Number and String key types can be converted; any other type throws,
 					// and the caller adds the judge item's name to the error.
 					throw new MLConverterErrorException( "MLConverterErrorException.ConvertJudgeItemType" );
 			}

@@ -65,7 +65,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 {
                     try
                     {
-                        // Head and tail files carry only System fields over. Every other type is
+                        // Head and tail files carry only sheet-count fields over. Every other type is
                         // skipped before any conversion or logging happens.
                         if (m_eConvertFileType == EnumConvertFileType.Head ||
                             m_eConvertFileType == EnumConvertFileType.Tail)

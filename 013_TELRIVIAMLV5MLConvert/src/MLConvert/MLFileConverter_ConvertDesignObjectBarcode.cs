@@ -280,7 +280,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				}
 				else
 				{
-					// Symbols other than NW-7, Codabar and Code 39 cannot carry an automatic
+					// Symbols other than the Codabar kinds and Code 39 cannot carry an automatic
 					// start/stop character. Both characters are cleared and one combined warning
 					// is logged.
 					oTarget.StartChar = string.Empty;
