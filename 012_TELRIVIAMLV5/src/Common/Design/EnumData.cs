@@ -204,22 +204,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumCheckDigitType.CUSTOM")]
         CUSTOM,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        TypeA,
-        TypeB,
-        TypeC,
-        Original,
-        Original1,
-        Original2,
-        PZN,
-        Decimal,
-        CodeBarABCStartA,
-        CodeBarABCStartB,
-        CodeBarABCStartC,
-        CodeBarABCStartD,
-        CodeBarABCStartST,
-        Codablock,
-        Auto,
         // Named by MLDesign (014)
         Yes,
         NW_7_20,
@@ -412,11 +396,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumMAXICodeMode.Reader")]
         Reader = 3,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Zero,
-        One,
-        Two,
-        Three,
     }
     #endregion
 
@@ -436,8 +415,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumMicroPDFMode.Binary")]
         Binary = 1,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Truncation,
     }
     #endregion
 
@@ -457,9 +434,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// <summary>ウィンドウズGDIフォント</summary>
         [DisplayString(ResourceKey = "EnumFontType.WindowsGDI")]
         WindowsGDI = 2,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Font8x12,
-        Vector,
         // Named by MLDesign (014)
         ESCFont,
         Text,
@@ -565,8 +539,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumPrinterKanjiCode.JIS")]
         JIS = 1,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        None,
     }
     /// @~VarEnd@
     #endregion
@@ -609,10 +581,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumPrintColor.Red")]
         Red,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        VeryDarkGray,
-        塗り潰し縦,
-        塗り潰し横,
         // Named by MLDesign (014)
         Position,
         Monochrome,
@@ -796,8 +764,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumHeadBlock.RightSide")]
         RightSide,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        PrintingPosition,
     }
     #endregion
 
@@ -1322,9 +1288,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumInletType.TAG_IT_HF_F")]
         TAG_IT_HF_F = 4,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        IC,
-        LabelTop,
         // Named by MLDesign (014)
         HandFeedFalse,
     }
@@ -1578,9 +1541,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey ="EnumConditionType.GlobalCheckTable")]
         GlobalCheckTable = 5,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        VariableValue,
-        ReferTable,
         // Named by MLDesign (014)
         Print,
         NoPrint,
