@@ -228,9 +228,6 @@ namespace TELRIVIA.MLV5
         OnlineAuthFailed = 12,
         OnlineLicenseExpired = 13,
         OnlineEditionFailed = 14,
-        /// <summary>ソフトウェアキーの認証で内部エラーが発生した（ライセンス確認画面が案内番号4で示す）</summary>
-        AUTH_INTERNAL_ERROR = 15,
-
         // Other names the callers use for the same results.
         NotAssociatedWithLicense = LicenseNotSelected,
     }

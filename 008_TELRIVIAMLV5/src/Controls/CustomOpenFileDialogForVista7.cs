@@ -248,7 +248,7 @@ namespace TELRIVIA.MLV5.Controls
                     this.GetPropertyFromFileDialog(this.m_FileDialog);
 
                     string sResultMessage;
-                    if (EnumValidateResult.Success != IsValidFileNames(out sResultMessage))
+                    if (EnumValidateResult.OK != IsValidFileNames(out sResultMessage))
                     {
                         //メッセージ通知
                         MessageBoxBase.ShowWarnningLevelMessage(sResultMessage, MessageBoxButton.OK, null, "#AppName#");
@@ -261,7 +261,7 @@ namespace TELRIVIA.MLV5.Controls
                     return EnumResult.OK;
                 }
 
-                return EnumResult.CANCEL;
+                return EnumResult.Cancel;
             }
         }
 

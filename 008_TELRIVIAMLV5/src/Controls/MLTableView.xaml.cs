@@ -465,18 +465,18 @@ namespace TELRIVIA.MLV5.Controls
             if (null != RequestSort && EnumSortOrder.None != eRequestOrder)
             {
                 // 現在のソされている列取得
-                if (EnumResult.Success == GetSortedColumn(out eOldSortOrder, out oOldSortedColumn))
+                if (EnumResult.OK == GetSortedColumn(out eOldSortOrder, out oOldSortedColumn))
                 {
                     // 列ソートイベント実行
                     if (true == ExchangeMlSortOrderProperty(eRequestOrder, RequestColumn))
                     {
                         NotifyRequestSort(eOldSortOrder, oOldSortedColumn, eRequestOrder, RequestColumn);
-                        return EnumResult.Success;
+                        return EnumResult.OK;
                     }
                 }
             }
 
-            return EnumResult.Failure;
+            return EnumResult.Error;
         }
 
         /// <summary>
@@ -504,7 +504,7 @@ namespace TELRIVIA.MLV5.Controls
             // 表示し始めはソート行がなくても良い
             if (0 == oSortedColumns.Count)
             {
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             else if (1 == oSortedColumns.Count)
             {
@@ -513,11 +513,11 @@ namespace TELRIVIA.MLV5.Controls
                     oSortedColumn = oSortedColumns[0];
                     eSortOrder = oSortedColumns[0].MlSortOrder;
                 }
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
 
             // ソート行が複数以上あるのはおかしい
-            return EnumResult.Failure;
+            return EnumResult.Error;
         }
 
         // ISO対応ソートシンボル全消去
@@ -1076,7 +1076,7 @@ namespace TELRIVIA.MLV5.Controls
                     EnumSortOrder eOldSortOrder;
                     MlGridColumn oOldSortedColumn;
                     // 現在ソートされている列取得
-                    if (EnumResult.Success == GetSortedColumn(out eOldSortOrder, out oOldSortedColumn))
+                    if (EnumResult.OK == GetSortedColumn(out eOldSortOrder, out oOldSortedColumn))
                     {
                         // 列ソートイベント実行
                         if (true == ExchangeMlSortOrderProperty(eRequestSortOrder, oColumn))
@@ -1173,7 +1173,7 @@ namespace TELRIVIA.MLV5.Controls
 
             // 列順序交換が成功したらソートイベント実行
             // ソートイベント実行
-            if (EnumResult.Success == GetSortedColumn(out eOldSortOrder, out oOldSortedColumn))
+            if (EnumResult.OK == GetSortedColumn(out eOldSortOrder, out oOldSortedColumn))
             {
                 // プロパティ列ソートイベント実行
                 if (true == ExchangeMlSortOrderProperty(EnumSortOrder.Ascending, m_oColumnMenuOpendColumn))
@@ -1195,7 +1195,7 @@ namespace TELRIVIA.MLV5.Controls
 
             // 列順序交換が成功したらソートイベント実行
             // ソートイベント実行
-            if (EnumResult.Success == GetSortedColumn(out eOldSortOrder, out oOldSortedColumn))
+            if (EnumResult.OK == GetSortedColumn(out eOldSortOrder, out oOldSortedColumn))
             {
                 // プロパティ列ソートイベント実行
                 if (true == ExchangeMlSortOrderProperty(EnumSortOrder.Descending, m_oColumnMenuOpendColumn))

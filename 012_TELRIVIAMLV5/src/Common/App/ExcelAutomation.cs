@@ -3371,10 +3371,6 @@ namespace TELRIVIA.MLV5.Common.App
             InputSpecification,
             ExternalFileSpecification,
             AllSpecifications,
-            /// <summary>外部ファイル(可変長)の仕様書</summary>
-            ExternalFileVariableSpecification,
-            /// <summary>外部ファイル(固定長)の仕様書</summary>
-            ExternalFileFixedSpecification,
         }
         #endregion
         #region Const定数

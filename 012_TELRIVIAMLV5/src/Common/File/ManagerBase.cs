@@ -519,7 +519,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 				// 新規作成中の場合は相対パス変換を行わない
 				switch (this.OpenState) {
-					case EnumOpenState.NotOpen:
+					case EnumOpenState.Closed:
 					case EnumOpenState.CreateNew:
 						return sFilePath;
 				}
@@ -567,7 +567,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 				// 新規作成中の場合は相対パス変換を行わない
 				switch (this.OpenState) {
-					case EnumOpenState.NotOpen:
+					case EnumOpenState.Closed:
 					case EnumOpenState.CreateNew:
 						return sFilePath;
 				}
@@ -628,7 +628,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 			// 新規作成中の場合は相対パス変換を行わない
 			switch (this.OpenState) {
-				case EnumOpenState.NotOpen:
+				case EnumOpenState.Closed:
 				case EnumOpenState.CreateNew:
 					return sFilePath;
 			}
@@ -653,7 +653,7 @@ namespace TELRIVIA.MLV5.Common.File
 			}
 
 			switch (this.OpenState) {
-				case EnumOpenState.NotOpen:
+				case EnumOpenState.Closed:
 				case EnumOpenState.CreateNew:
 					return sFilePath;
 			}
@@ -1580,7 +1580,7 @@ namespace TELRIVIA.MLV5.Common.File
 
 				FileInfoDisplayItem oItem = new FileInfoDisplayItem();
 				// New and unopened files show no name or path, only their type.
-				if (eOpenState == EnumOpenState.CreateNew || eOpenState == EnumOpenState.NotOpen) {
+				if (eOpenState == EnumOpenState.CreateNew || eOpenState == EnumOpenState.Closed) {
 					oItem.FileName = string.Empty;
 					oItem.FileType = Library.GetFileTypeName(oMLFile.FileType);
 					oItem.FilePath = string.Empty;

@@ -60,7 +60,7 @@ namespace TELRIVIA.MLV5.Common.Print
             nSheetCopyCount = oRecordHead.PrintQty;
 
             // MLWatchにより部数指定されているか
-            if (IsMLComponent && m_oMLComponentPrintInfo.MLWatchDividePrintJob != EnumMLWatchDividePrintJob.None)
+            if (IsMLComponent && m_oMLComponentPrintInfo.MLWatchDividePrintJob != EnumMLWatchDividePrintJob.Layout)
             {
                 // Only CopyCount and Record change the defaults here; Layout and File leave the
                 // job undivided at this level, so the split for those is decided elsewhere.

@@ -5,8 +5,6 @@ namespace TELRIVIA.MLV5.Common.Print
     /// </summary>
     public enum EnumMLWatchDividePrintJob
     {
-        /// <summary>MLWatch からの指定なし（部品の出力で分割しない）</summary>
-        None = -1,
         /// <summary>レイアウト毎に印刷ジョブ生成</summary>        
         Layout = 0,
         /// <summary>ファイル毎に印刷ジョブ生成</summary>

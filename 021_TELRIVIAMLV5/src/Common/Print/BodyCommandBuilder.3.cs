@@ -151,7 +151,7 @@ namespace TELRIVIA.MLV5.Common.Print
 							// The looked-up variable is not used afterwards; the error message
 							// chosen depends only on VariableReference.
 							VariableItem variableItem = null;
-							if (oRfid.VariableReference == EnumVariableReference.Layout)
+							if (oRfid.VariableReference == EnumVariableReference.Local)
 							{
 								if (m_oLayoutFile != null)
 								{
@@ -179,7 +179,7 @@ namespace TELRIVIA.MLV5.Common.Print
 						if (oRfid.DataType == EnumDataType.Variable && !LibString.IsBinaryString(sDesignObjectData))
 						{
 							VariableItem variableItem2 = null;
-							if (oRfid.VariableReference == EnumVariableReference.Layout)
+							if (oRfid.VariableReference == EnumVariableReference.Local)
 							{
 								if (m_oLayoutFile != null)
 								{
@@ -292,7 +292,7 @@ namespace TELRIVIA.MLV5.Common.Print
 					VariableItem variableItem2 = null;
 					if (uHFSettings.DataTypeUHF == EnumDataType.Variable)
 					{
-						if (uHFSettings.VariableReferenceEPC == EnumVariableReference.Layout)
+						if (uHFSettings.VariableReferenceEPC == EnumVariableReference.Local)
 						{
 							if (m_oLayoutFile != null)
 							{
@@ -303,7 +303,7 @@ namespace TELRIVIA.MLV5.Common.Print
 						{
 							variableItem = m_oGlobalFile.Variables.GetVariable(uHFSettings.VariableNumberEPC);
 						}
-						if (uHFSettings.VariableReferenceUSER == EnumVariableReference.Layout)
+						if (uHFSettings.VariableReferenceUSER == EnumVariableReference.Local)
 						{
 							if (m_oLayoutFile != null)
 							{

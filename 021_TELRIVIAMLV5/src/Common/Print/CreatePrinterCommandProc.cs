@@ -339,7 +339,7 @@ namespace TELRIVIA.MLV5.Common.Print
 							continue;
 						}
 
-						if (oVariable.SequenceSettings.SequenceType == EnumSequenceType.Number
+						if (oVariable.SequenceSettings.SequenceType == EnumSequenceType.Layout
 							|| oVariable.SequenceSettings.SequenceType == EnumSequenceType.Char )
 						{}
 						else
@@ -368,7 +368,7 @@ namespace TELRIVIA.MLV5.Common.Print
 								continue;
 							}
 
-							if (oVariable.SequenceSettings.SequenceType == EnumSequenceType.Number
+							if (oVariable.SequenceSettings.SequenceType == EnumSequenceType.Layout
 								|| oVariable.SequenceSettings.SequenceType == EnumSequenceType.Char )
 							{}
 							else

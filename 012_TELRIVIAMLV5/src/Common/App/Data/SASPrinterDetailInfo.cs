@@ -103,7 +103,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
             string sError;
             // Any failure result from SaveFile is turned into an IOException carrying its error
             // text, so callers handle only exceptions.
-            if (File.Library.SaveFile(SASPrinterDetailInfo.FilePath, this, out sError, FileShare.Read) != File.EnumSaveResult.Success)
+            if (File.Library.SaveFile(SASPrinterDetailInfo.FilePath, this, out sError, FileShare.Read) != File.EnumSaveResult.OK)
             {
                 throw new System.IO.IOException(sError);
             }

@@ -140,7 +140,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
                 if (isNeedSave == true)
                 {
                     string sError;
-                    if (File.Library.SaveFile(FilePath, this, out sError, FileShare.Read) != File.EnumSaveResult.Success)
+                    if (File.Library.SaveFile(FilePath, this, out sError, FileShare.Read) != File.EnumSaveResult.OK)
                     {
                         throw new System.IO.IOException(sError);
                     }

@@ -181,7 +181,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
             try
             {
                 string sError;
-                if (File.Library.SaveFile(ServerConnectionSettings.FilePath, this, out sError, FileShare.Read) != File.EnumSaveResult.Success)
+                if (File.Library.SaveFile(ServerConnectionSettings.FilePath, this, out sError, FileShare.Read) != File.EnumSaveResult.OK)
                 {
                     throw new System.IO.IOException(sError);
                 }

@@ -212,7 +212,7 @@ namespace TELRIVIA.MLV5.Common.Preset.Data
 			FileVersion = ApplicationFileVersion;
 
 			string Message;
-			if (Common.File.Library.SaveFile(FilePath, this, out Message, FileShare.Read) != Common.File.EnumSaveResult.Success)
+			if (Common.File.Library.SaveFile(FilePath, this, out Message, FileShare.Read) != Common.File.EnumSaveResult.OK)
 			{
 				// Save reports failure only by throwing; the message comes from SaveFile.
 				throw new IOException(Message);

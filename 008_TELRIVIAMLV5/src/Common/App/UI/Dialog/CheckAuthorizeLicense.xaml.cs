@@ -867,7 +867,6 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                 // キーは初期化されていません。キーが認識できません。
                 // キーは初期化されていません。キーの認証でエラーが発生しました。
                 case EnumLicenseAuthResult.SoftwareKeyNotExistsKey:
-                case EnumLicenseAuthResult.AUTH_INTERNAL_ERROR:
                     sErrorMessage = string.Format(CheckAuthorizeLicenseString.GuideSoftwareKeyInitializedError, "4", sLicenseType);
                     break;
 

@@ -525,8 +525,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 
                 switch (automationType)
                 {
-                    case EnumAutomationType.ExternalFileVariableSpecification:
-                    case EnumAutomationType.ExternalFileFixedSpecification:
+                    case EnumAutomationType.ExternalFileSpecification:
 
                         ExternalFileInfo oExcelParams = new ExternalFileInfo();
                         oExcelParams.LayoutFilePath = Manager.File.FilePath;
