@@ -121,7 +121,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                 foreach (TELRIVIA.MLV5.Common.Preset.Data.PresetRecord oPresetRecord in PresetRecords)
                 {
                     // 完全削除済みレコードは対象外
-                    if (oPresetRecord == null || oPresetRecord.Status == TELRIVIA.MLV5.Common.Preset.EnumPresetRecordStatus.Deleted)
+                    if (oPresetRecord == null || oPresetRecord.Status == TELRIVIA.MLV5.Common.Preset.EnumPresetRecordStatus.Delete)
                     {
                         continue;
                     }
@@ -133,7 +133,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                     sw.WriteLine(exportRecordText);
                 }
             }
-            return EnumResult.RESULT_OK;
+            return EnumResult.OK;
         }
 
         #endregion
@@ -178,11 +178,11 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                     string[] sColumns = oReader.ReadFields();
 
                     // レコード追加
-                    LstPresetRecord.Add(Common.Preset.Data.PresetRecord.Create(sColumns, Settings, ByteLengthEncoding, TELRIVIA.MLV5.Common.Preset.EnumPresetRecordStatus.Added));
+                    LstPresetRecord.Add(Common.Preset.Data.PresetRecord.Create(sColumns, Settings, ByteLengthEncoding, TELRIVIA.MLV5.Common.Preset.EnumPresetRecordStatus.New));
                 }
             }
 
-            return EnumResult.RESULT_OK;
+            return EnumResult.OK;
         }
 
         #endregion

@@ -40,9 +40,9 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                 // than Page or List is rejected.
                 switch (m_oPresetDataViewModel.DataViewType)
                 {
-                    case EnumDataView.Page:
+                    case EnumDataView.PageView:
                         return DataPageView;
-                    case EnumDataView.List:
+                    case EnumDataView.ListView:
                         return DataListView;
                     default:
                         throw new InvalidOperationException();
@@ -130,10 +130,10 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
         public override void CreateUIElement()
         {
             //レイアウトファイル一覧の初期化
-            LayoutListViewModel = new MLFileListViewModel(EnumPresetMLFileList.Layout, true);
+            LayoutListViewModel = new MLFileListViewModel(EnumPresetMLFileList.LayoutFiles, true);
 
             //ソートファイル一覧の初期化
-            SortListViewModel = new MLFileListViewModel(EnumPresetMLFileList.Sort, true);
+            SortListViewModel = new MLFileListViewModel(EnumPresetMLFileList.SortFiles, true);
 
             //入力項目の管理データ ビュー モデルの初期化
             m_oPresetDataViewModel = new PresetDataViewModel();
@@ -210,7 +210,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
             //新規の入力項目を追加
             if (m_oPresetDataViewModel.PresetRecords.Count < PresetRecordBase.MaxRecordCount)
             {
-                PresetRecord oRecord = PresetRecord.Create(m_oPresetDataViewModel.FieldSettings, EnumPresetRecordStatus.Created);
+                PresetRecord oRecord = PresetRecord.Create(m_oPresetDataViewModel.FieldSettings, EnumPresetRecordStatus.New);
                 m_oPresetDataViewModel.PresetRecords.Add(oRecord);
             }
 
@@ -224,11 +224,11 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
             //スライダー編集部品を編集可状態で初期化
             switch (m_oPresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     DataPageView.ActivateEditor(null);
                     DataPageView.RefreshEditor();
                     break;
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     DataListView.ActivateEditor(null);
                     DataListView.RefreshEditor();
                     break;
@@ -375,13 +375,13 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                 switch (PresetDataViewModel.DataViewType)
                 {
                     //ページ形式ビューの場合
-                    case EnumDataView.Page:
+                    case EnumDataView.PageView:
 
                         //ページ形式入力値を編集終了状態に更新
                         return MLPresetMaintenance.Manager.Preset.DataPageView.Commit(false);
 
                     //リスト形式ビューの場合
-                    case EnumDataView.List:
+                    case EnumDataView.ListView:
 
                         //リスト形式入力編集終了
                         return MLPresetMaintenance.Manager.Preset.DataListView.Commit();
@@ -398,14 +398,14 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
             switch (PresetDataViewModel.DataViewType)
             {
                 //ページ形式ビューの場合
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
 
                     //ページ形式入力値を編集終了状態に更新
                     MLPresetMaintenance.Manager.Preset.DataPageView.PostEditor();
                     break;
 
                 //リスト形式ビューの場合
-                case EnumDataView.List:
+                case EnumDataView.ListView:
 
                     //リスト形式入力値を編集終了状態に更新
                     MLPresetMaintenance.Manager.Preset.DataListView.PostEditor();
@@ -421,14 +421,14 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
             switch (PresetDataViewModel.DataViewType)
             {
                 //ページ形式ビューの場合
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
 
                     //ページ形式入力値を編集終了状態に更新
                     MLPresetMaintenance.Manager.Preset.DataPageView.CloseEditor();
                     break;
 
                 //リスト形式ビューの場合
-                case EnumDataView.List:
+                case EnumDataView.ListView:
 
                     //リスト形式入力値を編集終了状態に更新
                     MLPresetMaintenance.Manager.Preset.DataListView.CloseEditor();
@@ -656,7 +656,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
             //入力項目ビューの種類
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
 
                     //入力項目ビューの種類がページ形式の場合
                     if (DataPageView == null) return;
@@ -665,7 +665,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                     DataPageView.RefreshInputEditField(RecordIndex, Field, InputItem, true, true);
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
 
                     //入力項目ビューの種類がリスト形式の場合
                     if (DataListView == null) return;
@@ -703,11 +703,11 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
 
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     if (DataPageView == null) return;
                     DataPageView.DoInputCheckError(oLayoutFile, oInput, oRecord);
                     break;
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     if (DataListView == null) return;
                     DataListView.DoInputCheckError(oLayoutFile, oInput, oRecord);
                     break;
@@ -723,7 +723,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
             // With no view model, page view is reported as the default.
             if (PresetDataViewModel == null) return true;
 
-            if (PresetDataViewModel.DataViewType == EnumDataView.Page)
+            if (PresetDataViewModel.DataViewType == EnumDataView.PageView)
             {
                 return true;
             }
@@ -741,11 +741,11 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
 
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     if (DataPageView == null) return;
                     DataPageView.ClearInputCheckError(oRecord);
                     break;
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     if (DataListView == null) return;
                     DataListView.ClearInputCheckError(oRecord);
                     break;
@@ -768,7 +768,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                 // Page.
                 switch (m_eOldViewType)
                 {
-                    case EnumDataView.Page:
+                    case EnumDataView.PageView:
 
                         //編集終了状態に更新
                         DataPageView.PostEditor();
@@ -778,7 +778,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                         oOldEditorSettings = DataPageView.DeactivateEditor();
                         break;
 
-                    case EnumDataView.List:
+                    case EnumDataView.ListView:
 
                         //編集終了状態に更新
                         DataListView.PostEditor();
@@ -792,14 +792,14 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                 //入力項目の編集部品の状態を復元
                 switch (m_oPresetDataViewModel.DataViewType)
                 {
-                    case EnumDataView.Page:
+                    case EnumDataView.PageView:
 
                         //スライダー編集部品の状態を復元
                         DataPageView.ActivateEditor(oOldEditorSettings);
                         DataPageView.RefreshEditor();
                         break;
 
-                    case EnumDataView.List:
+                    case EnumDataView.ListView:
 
                         //スライダー編集部品の状態を復元
                         DataListView.ActivateEditor(oOldEditorSettings);
@@ -905,7 +905,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
         private void OnFocusedRecordIndexPropertyChanged()
         {
             //ページ形式でフォーカスがあるレコードが存在する場合
-            if (m_oPresetDataViewModel.FocusedRecordIndex != null && m_oPresetDataViewModel.DataViewType == EnumDataView.Page)
+            if (m_oPresetDataViewModel.FocusedRecordIndex != null && m_oPresetDataViewModel.DataViewType == EnumDataView.PageView)
             {
                 m_oPresetDataViewModel.SetSelectedRecordIndexesForPageView();
             }
@@ -949,7 +949,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
 
         #region フィールド - private
 
-        private EnumDataView m_eOldViewType = EnumDataView.Page;
+        private EnumDataView m_eOldViewType = EnumDataView.PageView;
 
         /// <summary>
         /// 入力項目の管理データ ビュー モデルのインスタンスを格納するフィールドです。

@@ -216,7 +216,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
                 this.PreviewView.Refresh(true);
             }
 
-            return EnumResult.RESULT_OK;
+            return EnumResult.OK;
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
             // Collects records, quantities and the trial flag on the UI thread; the worker only
             // receives these lists and does not query the managers.
             EnumResult oResult = MLPresetMaintenance.Manager.Print.GetPrintTarget(EnumPrintType.PreviewManual, out bTrial, out lstTargetRecord, out lstTargetQuantity);
-            if (oResult != EnumResult.RESULT_OK)
+            if (oResult != EnumResult.OK)
             {
                 return oResult;
             }
@@ -270,7 +270,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
                 Monitor.PulseAll(this.m_oLockObject);
             }
 
-            return EnumResult.RESULT_OK;
+            return EnumResult.OK;
         }
 
         /// <summary>
@@ -283,13 +283,13 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
             // stale source from a finished run is never cancelled.
             if (this.m_oCancelTokenSource == null || MLPresetMaintenance.Manager.App.ApplicationStatus != EnumApplicationStatus.RunningPreview)
             {
-                return EnumResult.RESULT_NG;
+                return EnumResult.Error;
             }
 
             //キャンセル実行
             this.m_oCancelTokenSource.Cancel();
 
-            return EnumResult.RESULT_OK;
+            return EnumResult.OK;
         }
 
         /// <summary>
@@ -310,7 +310,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
             // A record without a resolvable layout cannot be previewed; NG leaves the list empty.
             if (oPresetRecord == null || oLayoutFile == null)
             {
-                return EnumResult.RESULT_NG;
+                return EnumResult.Error;
             }
 
             SetPreviewSettings();
@@ -355,7 +355,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
 
             // プレビュー実行
             EnumResult oResult = oPreview.RunRealtimePreview(sLayoutFullPath, oLayoutFileForPreview, oMLFileGlobalInfromationFile, out string[] sFields);
-            if (oResult != EnumResult.RESULT_OK)
+            if (oResult != EnumResult.OK)
             {
                 return oResult;
             }
@@ -389,7 +389,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
         {
             if (this.ViewModel.PreviewType != EnumPreviewType.RealTime)
             {
-                return EnumResult.RESULT_NG;
+                return EnumResult.Error;
             }
 
             // ページ表示/非表示
@@ -407,7 +407,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
             else
             {
                 this.PreviewView.Refresh(true);
-                return EnumResult.RESULT_OK;
+                return EnumResult.OK;
             }
         }
 
@@ -739,7 +739,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
                 switch (e.Result)
                 {
                     // 正常時
-                    case EnumResult.RESULT_OK:
+                    case EnumResult.OK:
                         // 新プレビューデータ取得
                         var oNewPreviewDataParser = new PreviewDataParser(e.PreviewDataFileInfo, MLPresetMaintenance.Manager.Printer);
 
@@ -769,7 +769,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
                         break;
 
                     // 失敗時
-                    case EnumResult.RESULT_NG:
+                    case EnumResult.Error:
                         // プレビューデータ作成失敗
                         MessageBoxBase.ShowWarnningLevelMessage(Common.Preview.StringResource.MessageBoxText.CreatePreviewDataFailed, MessageBoxButton.OK, null, "#AppName#");
                         break;

@@ -132,7 +132,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
       if (PrintType == EnumPrintType.PrintDump)
       {
         enResult = MLPresetMaintenance.Manager.Preset.CommitEditingFocusedData();
-        if (enResult != EnumResult.Succeed)
+        if (enResult != EnumResult.OK)
         {
           return enResult;
         }
@@ -330,7 +330,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         }
       }
 
-      return EnumResult.Succeed;
+      return EnumResult.OK;
     }
 
     /// <summary>
@@ -408,7 +408,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         (MLPresetMaintenance.Manager.App.ApplicationStatus == App.EnumApplicationStatus.RunningPrint))
       {
         m_oCancelTokenSource.Cancel();
-        return EnumResult.Succeed;
+        return EnumResult.OK;
       }
 
       string sPrinterCaption; EnumDeviceType enDeviceType;
@@ -439,7 +439,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           }
 
           // 取消
-          if (PrintJob.CancelPrintJob(sPrinterCaption, true) != PrintJob.EnumClearResult.Success)
+          if (PrintJob.CancelPrintJob(sPrinterCaption, true) != PrintJob.EnumClearResult.OK)
           {
             Controls.MessageBoxBase.ShowErrorLevelMessage(
                 Common.Print.StringResource.MessageBoxText.SendCancelFailed,
@@ -465,7 +465,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           }
 
           // 取消
-          if (PrintJob.CancelPrintJob(sPrinterCaption, false) != PrintJob.EnumClearResult.Success)
+          if (PrintJob.CancelPrintJob(sPrinterCaption, false) != PrintJob.EnumClearResult.OK)
           {
             Controls.MessageBoxBase.ShowErrorLevelMessage(
                 Common.Print.StringResource.MessageBoxText.CancelJobFailed,
@@ -479,7 +479,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           break;
       }
 
-      return EnumResult.Succeed;
+      return EnumResult.OK;
     }
 
     #endregion
@@ -509,7 +509,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           false,               // Referidno設定專用
           oLayoutSettings, null);
 
-        if (enSelectResult != EnumResult.Succeed)
+        if (enSelectResult != EnumResult.OK)
         {
           return enSelectResult;
         }
@@ -522,7 +522,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         {
           // 取出列印資訊
           EnumResult enResult = MLPresetMaintenance.Manager.File.DetachPrintingInfo(oLayoutFile, sLayoutFilePath, out _);
-          if (enResult != EnumResult.Succeed)
+          if (enResult != EnumResult.OK)
           {
             return enResult;
           }
@@ -534,7 +534,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         MLPresetMaintenance.Manager.Window.SetStatusBarDriverName();
         MLPresetMaintenance.Manager.Preview.OnModifyLayoutSetting();
 
-        return EnumResult.Succeed;
+        return EnumResult.OK;
 
       }
       catch (Exception eException)
@@ -561,7 +561,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         //
         EnumResult enResult = MLPresetMaintenance.Manager.File.OpenSortedLayout(out string sTargetSortFilePath,
           out oFS, out isClose, out MLFile oTargetSortMLFile, out MLFileSettings oTargetSortSettings);
-        if (enResult != EnumResult.Succeed)
+        if (enResult != EnumResult.OK)
         {
           return enResult;
         }
@@ -578,7 +578,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           false,               // Referidno設定專用
           oTargetLayoutSettings, MLPresetMaintenance.Manager.File.MLFile);
 
-        if (enSelectResult != EnumResult.Succeed)
+        if (enSelectResult != EnumResult.OK)
         {
           return enSelectResult;
         }
@@ -594,7 +594,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
           EnumResult enDetach = MLPresetMaintenance.Manager.File.DetachPrintingInfo(
             oTargetSortMLFile, sTargetSortFilePath, out _);
 
-          if (enDetach != EnumResult.Succeed)
+          if (enDetach != EnumResult.OK)
           {
             return enDetach;
           }
@@ -603,7 +603,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         {
           // 保存貨批次排序檔
           EnumResult enSave = MLPresetMaintenance.Manager.File.SaveSortedLayout(oFS, oTargetSortMLFile);
-          if (enSave != EnumResult.Succeed)
+          if (enSave != EnumResult.OK)
           {
             return enSave;
           }
@@ -615,7 +615,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         MLPresetMaintenance.Manager.Window.SetStatusBarDriverName();
         MLPresetMaintenance.Manager.Preview.OnModifyLayoutSetting();
 
-        return EnumResult.Succeed;
+        return EnumResult.OK;
 
       }
       catch (Exception eException)
@@ -647,7 +647,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         EnumResult enSelectResult = SetLayoutPrintAdjust(
           true, sLayoutFilePath, oLayoutFile);
 
-        if (enSelectResult != EnumResult.Succeed)
+        if (enSelectResult != EnumResult.OK)
         {
           return enSelectResult;
         }
@@ -656,7 +656,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         MLPresetMaintenance.Manager.File.UpdateIsEditingMLFile();
         MLPresetMaintenance.Manager.Preview.OnModifyLayoutSetting();
 
-        return EnumResult.Succeed;
+        return EnumResult.OK;
       }
       catch (Exception eException)
       {
@@ -683,7 +683,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         EnumResult enResult = MLPresetMaintenance.Manager.File.OpenSortedLayout(out string sTargetSortFilePath,
           out oFS, out isClose, out MLFile oTargetSortMLFile, out MLFileSettings oTargetSortSettings);
 
-        if (enResult != EnumResult.Succeed)
+        if (enResult != EnumResult.OK)
         {
           return enResult;
         }
@@ -692,14 +692,14 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         EnumResult enSelectResult = SetLayoutPrintAdjust(
           true, sTargetSortFilePath, oTargetSortMLFile);
 
-        if (enSelectResult != EnumResult.Succeed)
+        if (enSelectResult != EnumResult.OK)
         {
           return enSelectResult;
         }
 
         // 保存貨批次排序檔
         EnumResult enSave = MLPresetMaintenance.Manager.File.SaveSortedLayout(oFS, oTargetSortMLFile);
-        if (enSave != EnumResult.Succeed)
+        if (enSave != EnumResult.OK)
         {
           return enSave;
         }
@@ -708,7 +708,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         MLPresetMaintenance.Manager.File.SetReferFile(sTargetSortFilePath, oTargetSortMLFile);
         MLPresetMaintenance.Manager.Preview.OnModifyLayoutSetting();
 
-        return EnumResult.Succeed;
+        return EnumResult.OK;
 
       }
       catch (Exception eException)
@@ -753,7 +753,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         out bool bIsTrial, out List<object> oPrintTargetRecords,
         out List<int> oPrintTargetQuantities);
 
-      if (enResult != EnumResult.Succeed)
+      if (enResult != EnumResult.OK)
       {
         return enResult;
       }
@@ -791,7 +791,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
         Monitor.PulseAll(m_oLockObject);
       }
 
-      return EnumResult.Succeed;
+      return EnumResult.OK;
     }
 
     /// <summary>
@@ -913,7 +913,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
 
         switch (e.Result)
         {
-          case EnumResult.Succeed:
+          case EnumResult.OK:
             break;
 
           case EnumResult.Error:

@@ -281,7 +281,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.App.Data
                 // save, so a file loaded with an older version number is written back as the
                 // current one.
                 this.FileVersion = Option.ApplicationFileVersion;
-                if (Library.SaveFile(FilePath, this, out sError, FileShare.Read) != EnumSaveResult.Success)
+                if (Library.SaveFile(FilePath, this, out sError, FileShare.Read) != EnumSaveResult.OK)
                 {
                     sError = Common.App.StringResource.MessageBoxText.GetSaveOptionFile(sError);
                     return false;
@@ -490,7 +490,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.App.Data
                 string sError = string.Empty;
                 // This writes only the print settings object to the same path Option uses,
                 // replacing the whole option file with this object's serialized form.
-                if (Common.File.Library.SaveFile(Option.FilePath, this, out sError, FileShare.Read) != EnumSaveResult.Success)
+                if (Common.File.Library.SaveFile(Option.FilePath, this, out sError, FileShare.Read) != EnumSaveResult.OK)
                 {
                     // Unlike Option.Save, failure is thrown as IOException rather than returned,
                     // so callers must catch it.

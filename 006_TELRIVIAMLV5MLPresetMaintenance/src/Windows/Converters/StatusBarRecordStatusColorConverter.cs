@@ -44,22 +44,22 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.Converters
             switch (e_RecordStatus.Value)
             {
                 // 登録または読込（追加）の場合
-                case EnumPresetRecordStatus.CREATE:
+                case EnumPresetRecordStatus.New:
                 // Both create states share the light blue background. The text converter is what
                 // tells them apart.
-                case EnumPresetRecordStatus.CREATE_EDITING:
+                case EnumPresetRecordStatus.NewEditing:
                     {
                         // 水色
                         return (new SolidColorBrush(Color.FromRgb(0xC0, 0xff, 0xff)));
                     }
                 // 編集中の場合
-                case EnumPresetRecordStatus.EDITING:
+                case EnumPresetRecordStatus.EntryEditing:
                     {
                         // 赤色
                         return (new SolidColorBrush(Color.FromRgb(0xFF, 0xC0, 0xC0)));
                     }
                 // 通常（編集しておらず、レイアウトが決まっていない）の場合
-                case EnumPresetRecordStatus.NORMAL:
+                case EnumPresetRecordStatus.Entry:
                 // NORMAL and any unknown status value both fall back to transparent.
                 default:
                     {

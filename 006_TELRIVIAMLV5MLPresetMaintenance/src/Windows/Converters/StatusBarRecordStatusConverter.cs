@@ -68,22 +68,22 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.Converters
             switch (e_RecordStatus.Value)
             {
                 // 登録
-                case EnumPresetRecordStatus.CREATE:
+                case EnumPresetRecordStatus.New:
                     {
                         return (StringResource.StatusBar.PresetRecord.New);
                     }
                 // 読込（追加）
-                case EnumPresetRecordStatus.CREATE_EDITING:
+                case EnumPresetRecordStatus.NewEditing:
                     {
                         return (StringResource.StatusBar.PresetRecord.NewEditing);
                     }
                 // 通常
-                case EnumPresetRecordStatus.NORMAL:
+                case EnumPresetRecordStatus.Entry:
                     {
                         return (StringResource.StatusBar.PresetRecord.GetEntry(n_RecordNumber.Value));
                     }
                 // 編集
-                case EnumPresetRecordStatus.EDITING:
+                case EnumPresetRecordStatus.EntryEditing:
                     {
                         return (StringResource.StatusBar.PresetRecord.GetEntryEditing(n_RecordNumber.Value));
                     }

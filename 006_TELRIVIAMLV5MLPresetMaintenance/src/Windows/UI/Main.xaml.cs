@@ -2227,7 +2227,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
                 out sErrorText);
 
             // 型変換エラー・値域上限エラー・値域下限エラー
-            if (eResult != EnumValidateResult.NoError)
+            if (eResult != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 // The error is shown as a warning. Because IsValid is false, the Enter key handler

@@ -72,7 +72,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
         {
             // Add reuses the main window's file-open command with a null argument, so the user
             // picks the file to open.
-            if( PresetMLFileType == EnumPresetMLFileList.Layout )
+            if( PresetMLFileType == EnumPresetMLFileList.LayoutFiles )
             {
                 Window.MainViewModel.FileCommand.FileOpenLayoutCommand.Execute( null );
             }
@@ -105,7 +105,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                 return;
             }
             // The preset settings may forbid adding a file type; e.CanExecute then stays false.
-            if( PresetMLFileType == EnumPresetMLFileList.Layout )
+            if( PresetMLFileType == EnumPresetMLFileList.LayoutFiles )
             {
                 if( !Manager.Preset.PresetSettings.IsAbleToAddLayout )
                 {
@@ -135,7 +135,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
         protected override void OpenCommandExecuted( object sender,
             ExecutedRoutedEventArgs e )
         {
-            if( PresetMLFileType == EnumPresetMLFileList.Layout )
+            if( PresetMLFileType == EnumPresetMLFileList.LayoutFiles )
             {
                 // Open passes the selected file's path, so the file opens directly with no picker.
                 Window.MainViewModel.FileCommand.FileOpenLayoutCommand
@@ -172,7 +172,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             {
                 return;
             }
-            if( PresetMLFileType == EnumPresetMLFileList.Layout )
+            if( PresetMLFileType == EnumPresetMLFileList.LayoutFiles )
             {
                 e.CanExecute =
                     Window.MainViewModel.FileCommand.FileOpenLayoutCommand.CanExecute( null );
@@ -199,7 +199,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             CloseContextMenu();
 
             MLFileListView view = null;
-            if( PresetMLFileType == EnumPresetMLFileList.Layout )
+            if( PresetMLFileType == EnumPresetMLFileList.LayoutFiles )
             {
                 view = Manager.Preset.LayoutListView;
             }
@@ -250,7 +250,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                 return;
             }
 
-            if( PresetMLFileType == EnumPresetMLFileList.Layout )
+            if( PresetMLFileType == EnumPresetMLFileList.LayoutFiles )
             {
                 e.CanExecute = Manager.Preset.LayoutListView.IsDeleteCommandCanExecute;
             }
@@ -274,7 +274,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
             // The selected rows of the matching list toggle their enabled state, and the preset is
             // saved at once.
-            if( PresetMLFileType == EnumPresetMLFileList.Layout )
+            if( PresetMLFileType == EnumPresetMLFileList.LayoutFiles )
             {
                 Manager.Preset.LayoutListView.ChangeIsEnabeledState();
             }
@@ -299,7 +299,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                 return;
             }
 
-            if( PresetMLFileType == EnumPresetMLFileList.Layout )
+            if( PresetMLFileType == EnumPresetMLFileList.LayoutFiles )
             {
                 e.CanExecute = Manager.Preset.LayoutListView.IsIsEnabeledCommandCanExecute;
             }
@@ -321,7 +321,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
         {
             CloseContextMenu();
 
-            if( PresetMLFileType == EnumPresetMLFileList.Layout )
+            if( PresetMLFileType == EnumPresetMLFileList.LayoutFiles )
             {
                 Common.App.Data.HelpInfo.ShowHelp( "MLPresetMaintenance_List_LayoutFile" );
             }

@@ -563,11 +563,11 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             if (grdView.HasValidationError == true)
             {
                 // エディター反映と検証失敗
-                return EnumResult.Fail;
+                return EnumResult.Error;
             }
 
             // 新規追加列の状態を「新規追加レコード取り込み」に変更
-            ViewModel.FocusedRecord.Status = EnumPresetRecordStatus.ImportAddedRecords;
+            ViewModel.FocusedRecord.Status = EnumPresetRecordStatus.Entry;
 
             //プロパティの更新通知を投げる
             ViewModel.NotifyFocusedRecordStatusChanged();
@@ -578,7 +578,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             // コマンドの有効化状態を更新
             ViewModel.AllCommandCanExecute();
 
-            return EnumResult.Success;
+            return EnumResult.OK;
         }
 
 
@@ -1074,7 +1074,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             }
 
             // 編集途中の追加行
-            if (RowValue.Status == EnumPresetRecordStatus.NewRecord)
+            if (RowValue.Status == EnumPresetRecordStatus.New)
             {
                 // The trailing new-record row shows "*" instead of a number.
                 e.Value = @"*";
@@ -1574,23 +1574,23 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             {
                 switch (RowValue.Status)
                 {
-                    case EnumPresetRecordStatus.NewRecord:
+                    case EnumPresetRecordStatus.New:
                         // 編集された列の状態を変更
-                        RowValue.Status = EnumPresetRecordStatus.Editing;
+                        RowValue.Status = EnumPresetRecordStatus.NewEditing;
 
                         // 編集後の行を追加できる場合のみ追加
                         if (ViewModel.PresetRecords.Count < PresetRecordBase.MaxRecordCount)
                         {
                             // 新規追加列を追加
-                            ViewModel.PresetRecords.Add(PresetRecord.Create(ViewModel.FieldSettings, EnumPresetRecordStatus.NewRecord));
+                            ViewModel.PresetRecords.Add(PresetRecord.Create(ViewModel.FieldSettings, EnumPresetRecordStatus.New));
                         }
                         break;
-                    case EnumPresetRecordStatus.ImportAddedRecords:
+                    case EnumPresetRecordStatus.Entry:
                         // 編集された列の状態を変更
-                        RowValue.Status = EnumPresetRecordStatus.EditedImportRecords;
+                        RowValue.Status = EnumPresetRecordStatus.EntryEditing;
                         break;
-                    case EnumPresetRecordStatus.EditedImportRecords:
-                    case EnumPresetRecordStatus.Editing:
+                    case EnumPresetRecordStatus.EntryEditing:
+                    case EnumPresetRecordStatus.NewEditing:
                     default:
                         break;
                 }
@@ -1884,7 +1884,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                 }
 
                 // 編集された列の状態を変更
-                RowValue.Status = EnumPresetRecordStatus.ImportAddedRecords;
+                RowValue.Status = EnumPresetRecordStatus.Entry;
             }
             finally
             {

@@ -370,7 +370,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             if (!ViewModel.FocusedRecord.DoValidateCallKey(Manager.File.CodePageName, ViewModel.PresetRecords, out string sErrorMessage))
             {
                 MessageBoxBase.ShowWarnningLevelMessage(sErrorMessage);
-                return EnumResult.ERROR_VERIFICATION;
+                return EnumResult.Error;
             }
 
             EnumPresetRecordStatus eStatus = ViewModel.FocusedRecord.Status;
@@ -385,9 +385,9 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                 // 新規ページ移動
                 if (IsMoveNewPage)
                 {
-                    if (CanMovePage(EnumMovePageTarget.NewRecord))
+                    if (CanMovePage(EnumMovePageTarget.New))
                     {
-                        if (MovePage(EnumMovePageTarget.NewRecord) == EnumResult.OK)
+                        if (MovePage(EnumMovePageTarget.New) == EnumResult.OK)
                         {
                             // 追加入力情報
                             if (m_oItemsSource != null)
@@ -779,7 +779,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
             switch (TargetPage)
             {
-                case EnumMovePageTarget.First: // 先頭レコード
+                case EnumMovePageTarget.Top: // 先頭レコード
                     TagetPageNumber = 1;
                     break;
 
@@ -805,7 +805,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                     TagetPageNumber = ViewModel.RecordEntryCount;
                     break;
 
-                case EnumMovePageTarget.NewRecord: // 新規レコード
+                case EnumMovePageTarget.New: // 新規レコード
                     if (!ViewModel.HasNewRecord)
                     {
                         return false;
@@ -847,7 +847,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             // Otherwise it is RecordEntryCount - 1. Example: with 5 entries and a new record,
             // indexes 0..5 are reachable.
             int nMaxIndex = 0;
-            if (TargetPage != null && TargetPage == EnumMovePageTarget.NewRecord)
+            if (TargetPage != null && TargetPage == EnumMovePageTarget.New)
             {
                 nMaxIndex = ViewModel.PresetRecords.Count - 1;
             }
@@ -905,12 +905,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                 {
                     if (!CanMovePage(TargetPage.Value))
                     {
-                        return EnumResult.ERROR_VERIFICATION;
+                        return EnumResult.Error;
                     }
 
                     if (!ParseMovePageNumber(TargetPage.Value, out int nTagetPageNumber))
                     {
-                        return EnumResult.ERROR_VERIFICATION;
+                        return EnumResult.Error;
                     }
 
                     nTargetPageNumber = nTagetPageNumber;
@@ -919,13 +919,13 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                 {
                     if (!CanMovePage(TargetPageNumber.Value))
                     {
-                        return EnumResult.ERROR_VERIFICATION;
+                        return EnumResult.Error;
                     }
                     nTargetPageNumber = TargetPageNumber.Value;
                 }
                 else
                 {
-                    return EnumResult.ERROR_VERIFICATION;
+                    return EnumResult.Error;
                 }
 
                 ViewModel.FocusedRecordIndex = nTargetPageNumber.Value - 1;
@@ -966,13 +966,13 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             }
             else
             {
-                return EnumResult.ERROR_VERIFICATION;
+                return EnumResult.Error;
             }
 
             switch (MessageBoxBase.ShowQuestionLevelMessage(sText, MessageBoxButton.YesNoCancel, MessageBoxResult.Yes))
             {
                 case MessageBoxResult.Cancel:
-                    return EnumResult.CANCEL;
+                    return EnumResult.Cancel;
                 case MessageBoxResult.Yes:
                     // Yes commits without moving to a new page. A failed validation returns its
                     // error, which makes the caller abandon the move.

@@ -495,7 +495,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 		{
 			// This applies only in page view with a focused row. It mutates the existing list
 			// without raising a change notification.
-			if (this.DataViewType == EnumDataView.Page && this.m_nFocusedRecordIndex.HasValue)
+			if (this.DataViewType == EnumDataView.PageView && this.m_nFocusedRecordIndex.HasValue)
 			{
 				if (this.m_oSelectedRecordIndexes == null)
 				{
@@ -572,7 +572,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 		{
 			SetSearchKey oSetSearchKey = new SetSearchKey();
 			oSetSearchKey.FieldInformation = this.FieldSettings.FieldInformations;
-			if (oSetSearchKey.ShowDialog() != EnumResult.Success)
+			if (oSetSearchKey.ShowDialog() != EnumResult.OK)
 			{
 				return;
 			}
@@ -646,7 +646,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 		/// </summary>
 		private void ImportCommandExecute(object oParameter)
 		{
-			if (Manager.Preset.CommitEditingFocusedData() != EnumResult.Success)
+			if (Manager.Preset.CommitEditingFocusedData() != EnumResult.OK)
 			{
 				return;
 			}
@@ -660,7 +660,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 				oFileDialog.Filter = Input.StringResource.FileDialog.ExternalFileFilter;
 				SetCustomFileDialogSettings(oFileDialog);
 
-				if (oFileDialog.ShowDialog(Application.Current.MainWindow) != EnumResult.Success)
+				if (oFileDialog.ShowDialog(Application.Current.MainWindow) != EnumResult.OK)
 				{
 					return;
 				}
@@ -782,7 +782,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 		/// </summary>
 		private void ExportCommandExecute(object oParameter)
 		{
-			if (Manager.Preset.CommitEditingFocusedData() != EnumResult.Success)
+			if (Manager.Preset.CommitEditingFocusedData() != EnumResult.OK)
 			{
 				return;
 			}
@@ -794,7 +794,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 				oFileDialog.Title = Input.StringResource.FileDialog.SaveExternalFileTitle;
 				oFileDialog.Filter = Input.StringResource.FileDialog.ExternalFileFilter;
 				SetCustomFileDialogSettings(oFileDialog);
-				if (oFileDialog.ShowDialog(Application.Current.MainWindow) != EnumResult.Success)
+				if (oFileDialog.ShowDialog(Application.Current.MainWindow) != EnumResult.OK)
 				{
 					return;
 				}
@@ -864,10 +864,10 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
 			switch (this.DataViewType)
 			{
-				case EnumDataView.Page:
+				case EnumDataView.PageView:
 					Manager.Preset.DataPageView.SetFocus();
 					break;
-				case EnumDataView.List:
+				case EnumDataView.ListView:
 					Manager.Preset.DataListView.SetFocus();
 					break;
 			}
@@ -903,12 +903,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			}
 			switch (this.DataViewType)
 			{
-				case EnumDataView.Page:
-					this.DataViewType = EnumDataView.List;
+				case EnumDataView.PageView:
+					this.DataViewType = EnumDataView.ListView;
 					break;
 
-				case EnumDataView.List:
-					this.DataViewType = EnumDataView.Page;
+				case EnumDataView.ListView:
+					this.DataViewType = EnumDataView.PageView;
 					break;
 
 				default:
@@ -934,7 +934,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (this.DataViewType != EnumDataView.Page)
+			if (this.DataViewType != EnumDataView.PageView)
 			{
 				return false;
 			}
@@ -949,7 +949,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 				return;
 			}
 
-			if (this.DataViewType == EnumDataView.Page)
+			if (this.DataViewType == EnumDataView.PageView)
 			{
 				Manager.Preset.DataPageView.CallEditor();
 				return;
@@ -996,10 +996,10 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
 			switch (this.DataViewType)
 			{
-				case EnumDataView.Page:
+				case EnumDataView.PageView:
 					Manager.Preset.DataPageView.Commit(true);
 					break;
-				case EnumDataView.List:
+				case EnumDataView.ListView:
 					Manager.Preset.DataListView.Commit();
 					break;
 			}
@@ -1079,7 +1079,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (this.DataViewType != EnumDataView.List)
+			if (this.DataViewType != EnumDataView.ListView)
 			{
 				return false;
 			}
@@ -1115,7 +1115,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			}
 			CloseContextMenu();
 
-			if (Manager.Preset.CommitEditingFocusedData() != EnumResult.Success)
+			if (Manager.Preset.CommitEditingFocusedData() != EnumResult.OK)
 			{
 				return;
 			}
@@ -1155,7 +1155,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			// [DataView]チェック
 			switch (this.DataViewType)
 			{
-				case EnumDataView.Page:
+				case EnumDataView.PageView:
 					if (Manager.Preset.DataPageView == null)
 					{
 						return false;
@@ -1167,7 +1167,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 					}
 					return false;
 
-				case EnumDataView.List:
+				case EnumDataView.ListView:
 					if (Manager.Preset.DataListView == null)
 					{
 						return false;
@@ -1199,10 +1199,10 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			string sConfirmString = string.Empty;
 			switch (this.DataViewType)
 			{
-				case EnumDataView.Page:
+				case EnumDataView.PageView:
 					sConfirmString = Common.Preset.StringResource.MessageBoxText.DeletePresetDataPagePrompt;
 					break;
-				case EnumDataView.List:
+				case EnumDataView.ListView:
 					sConfirmString = Common.Preset.StringResource.MessageBoxText.DeletePresetDataRowPrompt;
 					break;
 				default:
@@ -1229,7 +1229,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (this.DataViewType != EnumDataView.List)
+			if (this.DataViewType != EnumDataView.ListView)
 			{
 				return false;
 			}
@@ -1263,7 +1263,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 		{
 			// CanExecute is delegated to PageCommand with the fixed target, so the enabled state
 			// of each navigation button follows CanMovePage.
-			return this.PageCommand.CanExecute(Common.Preset.EnumMovePageTarget.TopPage);
+			return this.PageCommand.CanExecute(Common.Preset.EnumMovePageTarget.Top);
 		}
 
 		protected override void TopPageCommandExecute(object oParameter)
@@ -1272,12 +1272,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return;
 			}
-			this.PageCommand.Execute(Common.Preset.EnumMovePageTarget.TopPage);
+			this.PageCommand.Execute(Common.Preset.EnumMovePageTarget.Top);
 		}
 
 		protected override bool PrevPageCommandCanExecute()
 		{
-			return this.PageCommand.CanExecute(Common.Preset.EnumMovePageTarget.PrevPage);
+			return this.PageCommand.CanExecute(Common.Preset.EnumMovePageTarget.Previous);
 		}
 
 		protected override void PrevPageCommandExecute(object oParameter)
@@ -1286,12 +1286,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return;
 			}
-			this.PageCommand.Execute(Common.Preset.EnumMovePageTarget.PrevPage);
+			this.PageCommand.Execute(Common.Preset.EnumMovePageTarget.Previous);
 		}
 
 		protected override bool NextPageCommandCanExecute()
 		{
-			return this.PageCommand.CanExecute(Common.Preset.EnumMovePageTarget.NextPage);
+			return this.PageCommand.CanExecute(Common.Preset.EnumMovePageTarget.Next);
 		}
 
 		protected override void NextPageCommandExecute(object oParameter)
@@ -1300,12 +1300,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return;
 			}
-			this.PageCommand.Execute(Common.Preset.EnumMovePageTarget.NextPage);
+			this.PageCommand.Execute(Common.Preset.EnumMovePageTarget.Next);
 		}
 
 		protected override bool LastPageCommandCanExecute()
 		{
-			return this.PageCommand.CanExecute(Common.Preset.EnumMovePageTarget.LastPage);
+			return this.PageCommand.CanExecute(Common.Preset.EnumMovePageTarget.Last);
 		}
 
 		protected override void LastPageCommandExecute(object oParameter)
@@ -1314,12 +1314,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return;
 			}
-			this.PageCommand.Execute(Common.Preset.EnumMovePageTarget.LastPage);
+			this.PageCommand.Execute(Common.Preset.EnumMovePageTarget.Last);
 		}
 
 		protected override bool NewPageCommandCanExecute()
 		{
-			return this.PageCommand.CanExecute(Common.Preset.EnumMovePageTarget.NewPage);
+			return this.PageCommand.CanExecute(Common.Preset.EnumMovePageTarget.New);
 		}
 
 		protected override void NewPageCommandExecute(object oParameter)
@@ -1328,7 +1328,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return;
 			}
-			this.PageCommand.Execute(Common.Preset.EnumMovePageTarget.NewPage);
+			this.PageCommand.Execute(Common.Preset.EnumMovePageTarget.New);
 		}
 
 		protected override bool PageCommandCanExecute(object Parameter)
@@ -1350,7 +1350,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (this.DataViewType != EnumDataView.Page)
+			if (this.DataViewType != EnumDataView.PageView)
 			{
 				return false;
 			}
@@ -1433,7 +1433,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			{
 				return false;
 			}
-			if (this.DataViewType != EnumDataView.List)
+			if (this.DataViewType != EnumDataView.ListView)
 			{
 				return false;
 			}
@@ -1628,7 +1628,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
 							PresetDataViewModel vm = Manager.Preset.PresetDataViewModel;
 
-							if(this.DataViewType == EnumDataView.Page)
+							if(this.DataViewType == EnumDataView.PageView)
 							{
 								if(Manager.Preset.DataPageView != null)
 								{
@@ -1657,7 +1657,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 							Dispatcher.BeginInvoke(new Action(() =>
 							{
 								Manager.Preset.IsInputCheck = false;
-								if (this.DataViewType == EnumDataView.Page)
+								if (this.DataViewType == EnumDataView.PageView)
 								{
 									if (Manager.Preset.DataPageView != null)
 									{
@@ -1734,7 +1734,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
 		private void BeginPresetRecordManipulation()
 		{
-			if (this.DataViewType == EnumDataView.List)
+			if (this.DataViewType == EnumDataView.ListView)
 			{
 				Manager.Preset.DataListView.grdCtrl.BeginDataUpdate();
 			}
@@ -1765,17 +1765,17 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			// raise RecordEntryCount changes. The changes made during the bulk update are reported
 			// once, just below.
 			this.m_oPresetRecords.CollectionChanged += this.PresetRecords_CollectionChanged;
-			if (this.DataViewType == EnumDataView.List)
+			if (this.DataViewType == EnumDataView.ListView)
 			{
 				Manager.Preset.DataListView.grdCtrl.EndDataUpdate();
 			}
 
-			if (this.DataViewType == EnumDataView.List)
+			if (this.DataViewType == EnumDataView.ListView)
 			{
 				Manager.Preset.DataListView.grdView.ClearSelection();
 				Manager.Preset.DataListView.grdView.SetGridFocus(oFocusedRecord);
 			}
-			else if (this.DataViewType == EnumDataView.Page)
+			else if (this.DataViewType == EnumDataView.PageView)
 			{
 				Manager.Preset.DataPageView.RefreshEditor();
 			}
@@ -1954,7 +1954,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
 						// Each clipboard line becomes a record in Editing status. Validation and
 						// the record-limit check happen later, in InsertPresetRecords.
-						var oPresetRecord = Common.Preset.Data.PresetRecord.Create(RowValues, this.m_oFieldSettings, oMLEncoding, EnumPresetRecordStatus.Editing);
+						var oPresetRecord = Common.Preset.Data.PresetRecord.Create(RowValues, this.m_oFieldSettings, oMLEncoding, EnumPresetRecordStatus.NewEditing);
 						oRowValues.Add(oPresetRecord);
 					}
 				}
