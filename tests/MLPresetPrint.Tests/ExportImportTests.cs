@@ -20,6 +20,7 @@ namespace MLPresetPrint.Tests
     /// The reader/writer reads those options through the program's aggregator, whose start needs WPF, so the
     /// aggregator is given an App manager holding only the options.
     /// </summary>
+    [Collection("MLPresetPrint.Manager")]
     public class ExportImportTests : IDisposable
     {
         private readonly string m_sFile = Path.Combine(Path.GetTempPath(), "MLPresetPrint.Tests." + Guid.NewGuid().ToString("N") + ".csv");
@@ -62,11 +63,11 @@ namespace MLPresetPrint.Tests
 
             var oWriter = new ExternalVariableFileReaderWriter(m_sFile, m_oExternalFileSettings);
             oWriter.Initialize();
-            Assert.Equal(EnumResult.Normal, oWriter.Write(oReservations, m_sFile, oSettings));
+            Assert.Equal(EnumResult.OK, oWriter.Write(oReservations, m_sFile, oSettings));
 
             var oReader = new ExternalVariableFileReaderWriter(m_sFile, m_oExternalFileSettings);
             oReader.Initialize();
-            Assert.Equal(EnumResult.Normal, oReader.Read(m_sFile, oSettings, out List<ReserveRecord> oImported));
+            Assert.Equal(EnumResult.OK, oReader.Read(m_sFile, oSettings, out List<ReserveRecord> oImported));
 
             Assert.Equal(oReservations.Select(r => r.CallKey + "|" + r.SearchKey), oImported.Select(r => r.CallKey + "|" + r.SearchKey));
             Assert.All(oImported, r => Assert.Equal(EnumReserveRecordStatus.Import, r.Status));

@@ -278,7 +278,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
             bool bAllowForwardCompatible;
             bool bAllowFollbackFont;
 
-            eResult = EnumResult.Failure;
+            eResult = EnumResult.Error;
             sError = string.Empty;
             bAllowForwardCompatible = false;
             bAllowFollbackFont = false;
@@ -295,7 +295,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                     try
                     {
                         eResult = OpenFile(eFileType, oPresetMLFile, ref bAllowForwardCompatible, ref bAllowFollbackFont);
-                        if (eResult != EnumResult.Success)
+                        if (eResult != EnumResult.OK)
                         {
                             return eResult;
                         }
@@ -322,7 +322,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                     try
                     {
                         eResult = OpenFile(eFileType, oPresetMLFile, ref bAllowForwardCompatible, ref bAllowFollbackFont);
-                        if (eResult != EnumResult.Success)
+                        if (eResult != EnumResult.OK)
                         {
                             return eResult;
                         }
@@ -349,7 +349,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                     return EnumResult.Cancel;
                 }
 
-                eResult = EnumResult.Success;
+                eResult = EnumResult.OK;
 
                 return eResult;
             }
@@ -357,14 +357,14 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
             {
                 this.HandleException(ex, false);
                 MessageBoxBase.ShowWarnningLevelMessage(ex.Message);
-                eResult = EnumResult.Failure;
+                eResult = EnumResult.Error;
                 return eResult;
             }
             finally
             {
                 // Any result other than Success, including Cancel, releases every resource opened
                 // so far. This leaves the manager in the Empty state.
-                if (eResult != EnumResult.Success)
+                if (eResult != EnumResult.OK)
                 {
                     DisposePresetFileResources();
                 }
@@ -385,7 +385,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                     if (oResource.IsEditingMLFile)
                     {
                         EnumResult eResult = this.SaveMLFile(oResource);
-                        if (eResult != EnumResult.Success)
+                        if (eResult != EnumResult.OK)
                         {
                             return eResult;
                         }
@@ -395,12 +395,12 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
 
                 this.SavingFilePath = string.Empty;
 
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 MessageBoxBase.ShowWarnningLevelMessage(ex.Message);
-                return EnumResult.Failure;
+                return EnumResult.Error;
             }
         }
         /// <summary>
@@ -636,7 +636,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
             EnumResult eResult;
             string sAttribute;
 
-            eResult = EnumResult.Failure;
+            eResult = EnumResult.Error;
             sLayoutFilePath = string.Empty;
             oLayoutFileStream = null;
             bAllowDisposeFileStream = true;
@@ -651,7 +651,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                 if (!this.OpenEditMode(sLayoutFilePath, out oLayoutFileStream, out bAllowDisposeFileStream, out oLayoutFile, out sError, out eError))
                 {
                     MessageBoxBase.ShowErrorLevelMessage(Common.Print.StringResource.MessageBoxText.GetOpenFileFailed(sLayoutFilePath, sError));
-                    eResult = EnumResult.Failure;
+                    eResult = EnumResult.Error;
                     return eResult;
                 }
                 // The focused record may name a file that opened correctly but is not a layout.
@@ -659,7 +659,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                 if (oLayoutFile.FileType != EnumFileType.Layout)
                 {
                     MessageBoxBase.ShowErrorLevelMessage(Common.Print.StringResource.MessageBoxText.GetLayoutMismatch(sLayoutFilePath));
-                    eResult = EnumResult.Failure;
+                    eResult = EnumResult.Error;
                     return eResult;
                 }
 
@@ -668,17 +668,17 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                 if (!oLayoutFile.DovalidateEditionFileType(TELRIVIA.MLV5.MLPresetPrint.Manager.App.OperateEdition, out sAttribute))
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(sAttribute);
-                    eResult = EnumResult.Failure;
+                    eResult = EnumResult.Error;
                     return eResult;
                 }
 
-                eResult = EnumResult.Success;
+                eResult = EnumResult.OK;
                 return eResult;
             }
             catch (Exception ex)
             {
                 this.HandleException(ex, true);
-                eResult = EnumResult.Failure;
+                eResult = EnumResult.Error;
                 return eResult;
             }
             finally
@@ -686,7 +686,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                 // On failure, a stream that was obtained is closed here so the caller never
                 // receives it. On success, the caller gets the stream and decides about disposing
                 // it according to bAllowDisposeFileStream.
-                if (eResult != EnumResult.Success && oLayoutFileStream != null)
+                if (eResult != EnumResult.OK && oLayoutFileStream != null)
                 {
                     FILELIB.Library.CloseMLFile(oLayoutFileStream);
                 }
@@ -713,23 +713,23 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                     oResource.MLFile = oMLFile;
                     oResource.SaveMLFile();
 
-                    return EnumResult.Success;
+                    return EnumResult.OK;
                 }
 
-                bSuccess = FILELIB.Library.SaveMLFilePartially(oFileStream, oMLFile, out sError) == FILELIB.EnumSaveResult.Success;
+                bSuccess = FILELIB.Library.SaveMLFilePartially(oFileStream, oMLFile, out sError) == FILELIB.EnumSaveResult.OK;
                 if (!bSuccess)
                 {
                     MessageBoxBase.ShowErrorLevelMessage(Common.Print.StringResource.MessageBoxText.GetSaveFailed(sError));
-                    return EnumResult.Failure;
+                    return EnumResult.Error;
                 }
 
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 HandleException(ex, false);
                 MessageBoxBase.ShowErrorLevelMessage(Common.Print.StringResource.MessageBoxText.GetSaveFailed(ex.Message));
-                return EnumResult.Failure;
+                return EnumResult.Error;
             }
         }
 
@@ -750,10 +750,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                 FILELIB.Data.MLFileSettings oTempPrintingInfo;
 
                 //印刷情報をファイルから分離する
-                if (TELRIVIA.MLV5.MLPresetPrint.Manager.File.DetachPrintingInfo(oMLFile, sFilePath, out oTempPrintingInfo) != EnumResult.Success)
+                if (TELRIVIA.MLV5.MLPresetPrint.Manager.File.DetachPrintingInfo(oMLFile, sFilePath, out oTempPrintingInfo) != EnumResult.OK)
                 {
                     MessageBoxBase.ShowErrorLevelMessage(Common.Print.StringResource.MessageBoxText.GetSaveFailed(""));
-                    return EnumResult.Failure;
+                    return EnumResult.Error;
                 }
 
                 //既定のプリンタ
@@ -775,18 +775,18 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                     oResource.MLFile = oMLFile;
                     oResource.SaveMLFile();
 
-                    return EnumResult.Success;
+                    return EnumResult.OK;
                 }
 
                 // Files outside the preset are not written by this method; the result is Success
                 // either way.
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 HandleException(ex, false);
                 MessageBoxBase.ShowErrorLevelMessage(Common.Print.StringResource.MessageBoxText.GetSaveFailed(ex.Message));
-                return EnumResult.Failure;
+                return EnumResult.Error;
             }
         }
 
@@ -971,13 +971,13 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
             // case-insensitively), counts as success without opening anything again.
             if (!PresetMLFile.IsEnabled)
             {
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
 
             sKey = ParseComparedFilePath(PresetMLFile.MLFilePath);
             if (m_oPresetFileResources.ContainsKey(sKey))
             {
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
 
             oResource = new PresetPrintFileResource(PresetMLFile.MLFilePath, FileType);
@@ -1088,7 +1088,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
             // Per-file settings come from GetFieldSettings or PresetDataFieldSettings.
             m_oFieldSettings = oResource.FieldSettings;
 
-            return EnumResult.Success;
+            return EnumResult.OK;
         }
         private EnumResult SaveMLFile(PresetPrintFileResource oResource)
         {
@@ -1103,7 +1103,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                         oResource.SaveMLFile();
                         // The editing flag is cleared only after a save that did not throw.
                         oResource.IsEditingMLFile = false;
-                        iReturn = EnumResult.Success;
+                        iReturn = EnumResult.OK;
                         break;
                     }
                     catch (Exception ex)
@@ -1125,7 +1125,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
                         }
                         else
                         {
-                            iReturn = EnumResult.Success;
+                            iReturn = EnumResult.OK;
                             break;
                         }
                     }
@@ -1135,7 +1135,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
             {
                 HandleException(ex, false);
                 MessageBoxBase.ShowWarnningLevelMessage(ex.Message);
-                iReturn = EnumResult.Failure;
+                iReturn = EnumResult.Error;
             }
 
             return iReturn;

@@ -83,7 +83,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Input
 
                 // 印刷操作設定
                 EnumResult eResult = this.SetPrintAction(Common.Input.EnumSetPrintActionType.MLPresetSort, sMLPath, oMLFile);
-                if (eResult != EnumResult.Success)
+                if (eResult != EnumResult.OK)
                 {
                     return eResult;
                 }
@@ -91,7 +91,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Input
                 // Runs only after the dialog returns Success, so a cancelled dialog leaves the
                 // editing state untouched.
                 MLPresetPrint.Manager.File.UpdateIsEditingMLFile();
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             catch (Exception oEx)
             {
@@ -115,13 +115,13 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Input
 
                 // 印刷操作設定
                 EnumResult eResult = this.SetPrintAction(Common.Input.EnumSetPrintActionType.MLPresetLayout, sMLPath, oMLFile);
-                if (eResult != EnumResult.Success)
+                if (eResult != EnumResult.OK)
                 {
                     return eResult;
                 }
 
                 MLPresetPrint.Manager.File.UpdateIsEditingMLFile();
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             catch (Exception oEx)
             {
@@ -146,21 +146,21 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Input
                 string sMLPath;
                 Common.File.Data.MLFile oMLFile;
                 EnumResult eResult = MLPresetPrint.Manager.File.OpenSortedLayout(out sMLPath, out oFileStream, out isChatch, out oMLFile);
-                if (eResult != EnumResult.Success)
+                if (eResult != EnumResult.OK)
                 {
                     return eResult;
                 }
 
                 // 印刷操作設定
                 eResult = this.SetPrintAction(Common.Input.EnumSetPrintActionType.MLPresetSortedLayout, sMLPath, oMLFile);
-                if (eResult != EnumResult.Success)
+                if (eResult != EnumResult.OK)
                 {
                     return eResult;
                 }
 
                 // ソート済みレイアウトを保存する。
                 eResult = MLPresetPrint.Manager.File.SaveSortedLayout(sMLPath, oFileStream, oMLFile);
-                if (eResult != EnumResult.Success)
+                if (eResult != EnumResult.OK)
                 {
                     return eResult;
                 }
@@ -218,7 +218,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Input
                 DataContext = clonedSettings
             };
             EnumResult eResult = dlgSetPrintAction.ShowDialog();
-            if (eResult != EnumResult.Success)
+            if (eResult != EnumResult.OK)
             {
                 return eResult;
             }

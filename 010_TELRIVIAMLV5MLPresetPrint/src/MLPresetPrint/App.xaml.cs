@@ -236,7 +236,7 @@ namespace MLPresetPrint
                 }
 
                 // ライセンス 認証
-                if (Manager.App.AuthorizeLicenseAndErrorCheck() != EnumResult.Success)
+                if (Manager.App.AuthorizeLicenseAndErrorCheck() != EnumResult.OK)
                 {
                     this.Shutdown();
                     return;
@@ -261,7 +261,7 @@ namespace MLPresetPrint
                 this.SetWindowSettingsParam();
 
                 // 起動時ファイル オープン
-                if (Manager.File.OpenOnStartup() != EnumResult.Success)
+                if (Manager.File.OpenOnStartup() != EnumResult.OK)
                 {
                     this.Shutdown();
                     return;

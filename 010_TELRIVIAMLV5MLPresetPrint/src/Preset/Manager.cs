@@ -64,9 +64,9 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                 // have a view; any other value throws.
                 switch (m_oPresetDataViewModel.DataViewType)
                 {
-                    case EnumDataView.Page:
+                    case EnumDataView.PageView:
                         return DataPageView;
-                    case EnumDataView.List:
+                    case EnumDataView.ListView:
                         return DataListView;
                     default:
                         throw new InvalidOperationException();
@@ -199,8 +199,8 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
         {
             // The view models are always created, even in runtime mode, so code that touches only
             // view models still works without UI.
-            LayoutListViewModel = new MLFileListViewModelBase(EnumPresetMLFileList.Layout, false);
-            SortListViewModel = new MLFileListViewModelBase(EnumPresetMLFileList.InputSort, false);
+            LayoutListViewModel = new MLFileListViewModelBase(EnumPresetMLFileList.LayoutFiles, false);
+            SortListViewModel = new MLFileListViewModelBase(EnumPresetMLFileList.SortFiles, false);
             m_oPresetDataViewModel = new PresetDataViewModel();
 
             // 起動パラメータ Runtime の場合 UI要素を作らない
@@ -298,7 +298,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             {
                 // Only the active style's editor is activated; the inactive one is set up later in
                 // OnDataViewTypePropertyChanged when the user switches.
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     // データ表示様式(ページ表示)更新処理
                     DataPageView.ActivateEditor(null);
                     // A null settings argument makes the editor start without carrying over state
@@ -306,7 +306,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                     DataPageView.RefreshEditor(false);
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     // データ表示様式(リスト表示)更新処理
                     DataListView.ActivateEditor(null);
                     DataListView.RefreshEditor();
@@ -342,22 +342,22 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             if (PresetDataViewModel.FocusedRecord == null ||
                 !PresetDataViewModel.FocusedRecord.IsStatusEditing)
             {
-                return EnumResult.Normal;
+                return EnumResult.OK;
             }
 
             // データ表示様式でコミット時の対処を変える
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     // The result of the active view's commit is returned as is, so a failed commit
                     // in either view reaches the caller.
                     return MLPresetPrint.Manager.Preset.DataPageView.Commit(false);
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     return MLPresetPrint.Manager.Preset.DataListView.Commit();
                 default:
                     // Any display style other than Page or List is treated as having nothing to
                     // commit.
-                    return EnumResult.Normal;
+                    return EnumResult.OK;
             }
         }
 
@@ -373,11 +373,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             // データ表示様式が「ページ表示」のとき、DataPageView.PostEditor()
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     MLPresetPrint.Manager.Preset.DataPageView.PostEditor();
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     MLPresetPrint.Manager.Preset.DataListView.PostEditor();
                     break;
             }
@@ -395,11 +395,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             // データ表示様式が「ページ表示」のとき、DataPageView.CloseEditor()
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     MLPresetPrint.Manager.Preset.DataPageView.CloseEditor();
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     MLPresetPrint.Manager.Preset.DataListView.CloseEditor();
                     break;
             }
@@ -509,7 +509,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
 
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     if (DataPageView == null)
                     {
                         return;
@@ -520,7 +520,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                     DataPageView.RefreshInputEditField(RecordIndex, Field, InputItem, true, true);
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     if (DataListView == null)
                     {
                         return;
@@ -585,7 +585,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
 
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     if (DataPageView == null)
                     {
                         return;
@@ -594,7 +594,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                     DataPageView.DoInputCheckError(oInput, oRecord, nReserveRecordIndex, bMovePage);
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     if (DataListView == null)
                     {
                         return;
@@ -619,7 +619,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
 
             switch (PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     if (DataPageView == null)
                     {
                         return;
@@ -628,7 +628,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                     DataPageView.ClearInputCheckError(oRecord);
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     if (DataListView == null)
                     {
                         return;
@@ -650,7 +650,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                 return true;
             }
 
-            if (PresetDataViewModel.DataViewType != EnumDataView.Page)
+            if (PresetDataViewModel.DataViewType != EnumDataView.PageView)
             {
                 return false;
             }
@@ -674,7 +674,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                 // データ表示様式(前回)毎の処理
                 switch (m_eOldViewType)
                 {
-                    case EnumDataView.Page:
+                    case EnumDataView.PageView:
                         // データ表示様式(ページ表示)を取り扱う
                         DataPageView.PostEditor();
                         // The settings returned by the deactivated editor are handed to the newly
@@ -682,7 +682,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                         oSettings = DataPageView.DeactivateEditor();
                         break;
 
-                    case EnumDataView.List:
+                    case EnumDataView.ListView:
                         // データ表示様式(リスト表示)を取り扱う
                         DataListView.PostEditor();
                         oSettings = DataListView.DeactivateEditor();
@@ -692,12 +692,12 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
                 // データ表示様式毎の処理
                 switch (m_oPresetDataViewModel.DataViewType)
                 {
-                    case EnumDataView.Page:
+                    case EnumDataView.PageView:
                         // データ表示様式(ページ表示)を取り扱う
                         DataPageView.ActivateEditor(oSettings);
                         DataPageView.RefreshEditor(false);
                         break;
-                    case EnumDataView.List:
+                    case EnumDataView.ListView:
                         // データ表示様式(リスト表示)を取り扱う
                         DataListView.ActivateEditor(oSettings);
                         DataListView.RefreshEditor();
@@ -733,7 +733,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset
             {
                 // POINT: 選択状態(ハイライト表示)は、プレビュー表示を正しくするために、ビューモデルに摘載する
                 // データ表示様式(ページ表示)を取り扱う場合
-                if (m_oPresetDataViewModel.DataViewType == EnumDataView.Page)
+                if (m_oPresetDataViewModel.DataViewType == EnumDataView.PageView)
                 {
                     // フォーカスレコードに連動して、以下の選択状態となるレコードを変化させる
                     m_oPresetDataViewModel.SetSelectedRecordIndexesForPageView();

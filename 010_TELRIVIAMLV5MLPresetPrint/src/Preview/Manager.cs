@@ -138,7 +138,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
 
             // The reserve list view always forces a list preview; the other views follow the
             // option setting and fall back to a page preview.
-            if (MLPresetPrint.Manager.Preset.PresetDataViewModel.DataViewType == EnumDataView.ReserveList)
+            if (MLPresetPrint.Manager.Preset.PresetDataViewModel.DataViewType == EnumDataView.ListView)
             {
                 oNewPreviewType = EnumPreviewType.Manual;
             }
@@ -193,10 +193,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
 
             switch (MLPresetPrint.Manager.Preset.PresetDataViewModel.DataViewType)
             {
-                case EnumDataView.ReservePage:
+                case EnumDataView.PageView:
                     ePrintType = EnumPrintType.PreviewPage;
                     break;
-                case EnumDataView.ReserveList:
+                case EnumDataView.ListView:
                     ePrintType = EnumPrintType.PreviewList;
                     break;
             }
@@ -673,14 +673,14 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
                         MLPresetPrint.Manager.Window.ActivePrevieWindow();
                         break;
                     case EnumResult.Cancel:
-                        // A cancelled run is reported as a failed preview, while NG shows nothing
+                        // A cancelled run is reported as a failed preview, while Error shows nothing
                         // here.
                         TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.CreatePreviewDataFailed,
                                                                                    MessageBoxButton.OK,
                                                                                    null,
                                                                                    "#AppName#");
                         break;
-                    case EnumResult.NG:
+                    case EnumResult.Error:
                         break;
                     default:
                         break;

@@ -139,7 +139,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.NumericKey.Input
             switch (MLPresetPrint.Manager.Preset.PresetDataViewModel.DataViewType)
             {
                 //リスト表示の場合
-                case Common.Preset.EnumDataView.List:
+                case Common.Preset.EnumDataView.ListView:
                     // 印刷データ一覧
                     if (target == MLPresetPrint.Manager.Preset.DataListView.grdCtrl)
                         return true;
@@ -147,7 +147,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.NumericKey.Input
                         return true;
                     break;
                 // ページ内容
-                case Common.Preset.EnumDataView.Page:
+                case Common.Preset.EnumDataView.PageView:
                     // 検索
                     if (target == MLPresetPrint.Manager.Preset.DataPageView.popCallKey)
                         return true;

@@ -1881,7 +1881,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI {
             }
 
             // The lower bound is fixed at page 1.
-            if ( EnumValidateResult.Success !=
+            if ( EnumValidateResult.OK !=
                 LibUI.ValidateNumber( e.Value, iSelectedPageNumber, null, iSelectedPageNumber, iMaxPageNumber, this.GetString( "DataValidation.ItemName.PageNumber" ), out sMessage ) ) {
 
                 e.IsValid = false;

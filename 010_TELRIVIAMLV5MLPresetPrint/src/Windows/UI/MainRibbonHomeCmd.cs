@@ -277,7 +277,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI
                 return false;
             if (!Manager.Preset.PresetDataViewModel.FocusedRecordStatus.HasValue)
                 return false;
-            if (Manager.Preset.PresetDataViewModel.FocusedRecordStatus.Value == EnumReserveRecordStatus.Blank)
+            if (Manager.Preset.PresetDataViewModel.FocusedRecordStatus.Value == EnumReserveRecordStatus.New)
                 return false;
             if (Manager.App == null)
                 return false;
@@ -310,7 +310,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI
             {
                 if (!Manager.Preset.PresetDataViewModel.FocusedRecordStatus.HasValue)
                     return false;
-                if (Manager.Preset.PresetDataViewModel.FocusedRecordStatus.Value == EnumReserveRecordStatus.Blank)
+                if (Manager.Preset.PresetDataViewModel.FocusedRecordStatus.Value == EnumReserveRecordStatus.New)
                     return false;
             }
             if (Manager.App == null)

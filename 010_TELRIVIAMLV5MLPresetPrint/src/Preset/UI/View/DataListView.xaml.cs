@@ -268,7 +268,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             // is not started and the user stays on the invalid row.
             if (this.ViewModel.FocusedRecord != null )
                 if ( this.ViewModel.FocusedRecord.IsStatusEditing )
-                    if (this.Commit() != EnumResult.Success)
+                    if (this.Commit() != EnumResult.OK)
                         return;
 
             this.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
@@ -305,7 +305,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             // Set by grdView_ValidateRow during CommitEditing above, so it reflects the row just
             // posted. PostEditor must run before CommitEditing so the editor text reaches the row
             // first.
-            if (this.m_bHadValidateError) return EnumResult.Fail;
+            if (this.m_bHadValidateError) return EnumResult.Error;
 
             this.ViewModel.FocusedRecord.CommitStatus();
 
@@ -313,7 +313,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             this.ViewModel.NotifyReserveCountChanged();
             this.ViewModel.AllCommandCanExecute();
 
-            return EnumResult.Success;
+            return EnumResult.OK;
         }
 
         /// <summary>
@@ -652,7 +652,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <param name="eKey">目前按下的按鍵。</param>
         /// <param name="bIsKey">是否是由按鍵觸發的。</param>
         /// <param name="sError">檢查過程中的錯誤訊息。</param>
-        /// <returns>輸入項目檢查的結果，true:EnumResult.Success；false:EnumResult.Fail。</returns>
+        /// <returns>輸入項目檢查的結果，true:EnumResult.OK；false:EnumResult.Error。</returns>
         private bool CheckingInputValue(Key eKey, bool bIsKey, out string sError)
         {
             sError = String.Empty;

@@ -1025,7 +1025,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             TargetPageNumber = -1;
             switch (TargetPage)
             {
-                case EnumMovePageTarget.First:
+                case EnumMovePageTarget.Top:
                     TargetPageNumber = 1;
                     return true;
                 case EnumMovePageTarget.Previous:

@@ -130,7 +130,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 					}
 				}
 			}
-			return EnumResult.Normal;
+			return EnumResult.OK;
 		}
 
 		/// <summary>
@@ -166,7 +166,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                     );
 				}
 			}
-			return EnumResult.Normal;
+			return EnumResult.OK;
 		}
 
 		/// <summary>

@@ -527,7 +527,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// </summary>
         public void SetSelectedRecordIndexesForPageView()
         {
-            if (base.DataViewType == EnumDataView.Page) {
+            if (base.DataViewType == EnumDataView.PageView) {
                 // The field is written directly, so this update sends no SelectedRecordIndexes
                 // change notification. With no focus, the selection is left as it was.
                 if (this.m_nFocusedRecordIndex.HasValue) {
@@ -575,10 +575,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             }
 
             switch (base.DataViewType) {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     Manager.Preset.DataPageView.SetFocus();
                     break;
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     Manager.Preset.DataListView.SetFocus();
                     break;
             }
@@ -612,13 +612,13 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 return;
             }
 
-            EnumDataView oNextViewType = EnumDataView.Page;
+            EnumDataView oNextViewType = EnumDataView.PageView;
             switch (base.DataViewType) {
-                case EnumDataView.Page:
-                    oNextViewType = EnumDataView.List;
+                case EnumDataView.PageView:
+                    oNextViewType = EnumDataView.ListView;
                     break;
-                case EnumDataView.List:
-                    oNextViewType = EnumDataView.Page;
+                case EnumDataView.ListView:
+                    oNextViewType = EnumDataView.PageView;
                     break;
                 default:
                     // Only Page and List are handled. Any other view type throws instead of
@@ -658,10 +658,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             }
 
             switch (base.DataViewType) {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     Manager.Preset.DataPageView.CallEditor();
                     break;
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     Manager.Preset.DataListView.CallEditor();
                     break;
                 default:
@@ -704,12 +704,12 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             }
 
             switch (base.DataViewType) {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     // The page view's Commit receives true, and the list view's Commit takes no
                     // argument.
                     Manager.Preset.DataPageView.Commit(true);
                     break;
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     Manager.Preset.DataListView.Commit();
                     break;
                 default:
@@ -807,7 +807,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 return false;
             }
 
-            if (base.DataViewType != EnumDataView.List) {
+            if (base.DataViewType != EnumDataView.ListView) {
                 return false;
             }
 
@@ -843,7 +843,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 
             // Pending edits are committed first. If the commit fails, the paste is aborted and
             // nothing is inserted.
-            if (Manager.Preset.CommitEditingFocusedData() != EnumResult.Success) {
+            if (Manager.Preset.CommitEditingFocusedData() != EnumResult.OK) {
                 return;
             }
 
@@ -887,7 +887,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             }
 
             switch (base.DataViewType) {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     if (Manager.Preset.DataPageView == null) {
                         return false;
                     }
@@ -903,7 +903,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                     }
                     break;
 
-                case EnumDataView.List:
+                case EnumDataView.ListView:
 
                     if (Manager.Preset.DataListView == null) {
                         return false;
@@ -940,10 +940,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             // 削除確認メッセージの表示
             string sMessage = string.Empty; 
             switch (base.DataViewType) {
-                case EnumDataView.Page:
+                case EnumDataView.PageView:
                     sMessage = MessageBoxText.DeletePresetDataPagePrompt;
                     break;
-                case EnumDataView.List:
+                case EnumDataView.ListView:
                     sMessage = MessageBoxText.DeletePresetDataRowPrompt;
                     break;
                 default:
@@ -971,7 +971,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.App.ApplicationStatus != EnumApplicationStatus.Default) {
                 return false;
             }
-            if (base.DataViewType != EnumDataView.List) {
+            if (base.DataViewType != EnumDataView.ListView) {
                 return false;
             }
             if (Manager.Preset.DataListView == null) {
@@ -1007,7 +1007,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <returns>ページコマンドの実行可否</returns>
         protected override bool TopPageCommandCanExecute()
         {
-            return this.PageCommand.CanExecute(EnumMovePageTarget.Page_Top);
+            return this.PageCommand.CanExecute(EnumMovePageTarget.Top);
         }
 
         /// <summary>
@@ -1023,7 +1023,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 return;
             }
 
-            this.PageCommand.Execute(EnumMovePageTarget.Page_Top);
+            this.PageCommand.Execute(EnumMovePageTarget.Top);
         }
 
         /// <summary>
@@ -1032,7 +1032,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <returns>ページコマンドの実行可否</returns>
         protected override bool PrevPageCommandCanExecute()
         {
-            return this.PageCommand.CanExecute(EnumMovePageTarget.Page_Prev);
+            return this.PageCommand.CanExecute(EnumMovePageTarget.Previous);
         }
 
         /// <summary>
@@ -1045,7 +1045,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 return;
             }
 
-            this.PageCommand.Execute(EnumMovePageTarget.Page_Prev);
+            this.PageCommand.Execute(EnumMovePageTarget.Previous);
         }
 
         /// <summary>
@@ -1054,7 +1054,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <returns>ページコマンドの実行可否</returns>
         protected override bool NextPageCommandCanExecute()
         {
-            return this.PageCommand.CanExecute(EnumMovePageTarget.Page_Next);
+            return this.PageCommand.CanExecute(EnumMovePageTarget.Next);
         }
 
         /// <summary>
@@ -1067,7 +1067,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 return;
             }
 
-            this.PageCommand.Execute(EnumMovePageTarget.Page_Next);
+            this.PageCommand.Execute(EnumMovePageTarget.Next);
         }
 
         /// <summary>
@@ -1076,7 +1076,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <returns>ページコマンドの実行可否</returns>
         protected override bool LastPageCommandCanExecute()
         {
-            return this.PageCommand.CanExecute(EnumMovePageTarget.Page_Last);
+            return this.PageCommand.CanExecute(EnumMovePageTarget.Last);
         }
 
         /// <summary>
@@ -1089,7 +1089,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 return;
             }
 
-            this.PageCommand.Execute(EnumMovePageTarget.Page_Last);
+            this.PageCommand.Execute(EnumMovePageTarget.Last);
         }
 
         /// <summary>
@@ -1098,7 +1098,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <returns>ページコマンドの実行可否</returns>
         protected override bool NewPageCommandCanExecute()
         {
-            return this.PageCommand.CanExecute(EnumMovePageTarget.Page_New);
+            return this.PageCommand.CanExecute(EnumMovePageTarget.New);
         }
 
         /// <summary>
@@ -1111,7 +1111,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 return;
             }
 
-            this.PageCommand.Execute(EnumMovePageTarget.Page_New);
+            this.PageCommand.Execute(EnumMovePageTarget.New);
         }
 
         /// <summary>
@@ -1130,7 +1130,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.Preset == null) {
                 return false;
             }
-            if (base.DataViewType != EnumDataView.Page) {
+            if (base.DataViewType != EnumDataView.PageView) {
                 return false;
             }
             if (Manager.Preset.DataPageView == null) {
@@ -1202,7 +1202,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <param name="oParameter">パラメータ</param>
         private void ImportCommandExecute(object oParameter)
         {
-            if (Manager.Preset.CommitEditingFocusedData() != EnumResult.Success) {
+            if (Manager.Preset.CommitEditingFocusedData() != EnumResult.OK) {
                 return;
             }
 
@@ -1214,7 +1214,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 oDialog.Filter = TELRIVIA.MLV5.MLPresetPrint.Input.StringResource.FileDialog.ExternalFileFilter;
                 this.SetCustomFileDialogSettings(oDialog);
 
-                if (oDialog.ShowDialog(System.Windows.Application.Current.MainWindow) != EnumResult.Success) {
+                if (oDialog.ShowDialog(System.Windows.Application.Current.MainWindow) != EnumResult.OK) {
                     return;
                 }
 
@@ -1336,7 +1336,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <param name="oParameter">パラメータ</param>
         private void ExportCommandExecute(object oParameter)
         {
-            if (Manager.Preset.CommitEditingFocusedData() != EnumResult.Success) {
+            if (Manager.Preset.CommitEditingFocusedData() != EnumResult.OK) {
                 return;
             }
 
@@ -1348,7 +1348,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 oDialog.Filter = TELRIVIA.MLV5.MLPresetPrint.Input.StringResource.FileDialog.ExternalFileFilter;
                 this.SetCustomFileDialogSettings(oDialog);
 
-                if (oDialog.ShowDialog(System.Windows.Application.Current.MainWindow) != EnumResult.Success) {
+                if (oDialog.ShowDialog(System.Windows.Application.Current.MainWindow) != EnumResult.OK) {
                     return;
                 }
 
@@ -1442,9 +1442,9 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// </summary>
         private void BeginReserveRecordManipulation()
         {
-            if (base.DataViewType == EnumDataView.Page) {
+            if (base.DataViewType == EnumDataView.PageView) {
                 Manager.Preset.DataPageView.BeginDataUpdate();
-            } else if (base.DataViewType == EnumDataView.List) {
+            } else if (base.DataViewType == EnumDataView.ListView) {
                 Manager.Preset.DataListView.grdCtrl.BeginDataUpdate();
             }
             // CollectionChanged is detached while a bulk change is running, so ReserveCount is not
@@ -1479,7 +1479,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             // views make from then on update ReserveCount again.
             this.m_oReserveRecords.CollectionChanged += ReserveRecords_CollectionChanged;
 
-            if (base.DataViewType == EnumDataView.Page) {
+            if (base.DataViewType == EnumDataView.PageView) {
                 Manager.Preset.DataPageView.SetDataSource();
                 Manager.Preset.DataPageView.RefreshEditor(false);
                 // While an import is running, the page view's EndDataUpdate is skipped here.
@@ -1487,7 +1487,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 {
                     Manager.Preset.DataPageView.EndDataUpdate();
                 }
-            } else if (base.DataViewType == EnumDataView.List) {
+            } else if (base.DataViewType == EnumDataView.ListView) {
                 Manager.Preset.DataListView.grdCtrl.EndDataUpdate();
                 Manager.Preset.DataListView.grdView.ClearSelection();
                 Manager.Preset.DataListView.grdView.SetGridFocus(oFocusedRecordAfter);
@@ -1558,7 +1558,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (Manager.File.IsOpened == false) {
                 return false;
             }
-            if (base.DataViewType != EnumDataView.List) {
+            if (base.DataViewType != EnumDataView.ListView) {
                 return false;
             }
 
