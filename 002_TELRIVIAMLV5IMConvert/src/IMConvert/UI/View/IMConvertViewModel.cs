@@ -709,9 +709,8 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                 // Stop, None and Skip mean nothing was written. Success, Warning, Error and
                 // Executing count as an attempted conversion, so an all-error run does not show
                 // the "no target" message.
-                if (_Item.ConvertStatus != EnumConvertStatus.Stop
-                    && _Item.ConvertStatus != EnumConvertStatus.NotCovered
-                    && _Item.ConvertStatus != EnumConvertStatus.Skip)
+                if (_Item.ConvertStatus != EnumConvertStatus.ConvertedInfo
+                    && _Item.ConvertStatus != EnumConvertStatus.NotCovered)
                 {
                     bExistTarget = true;
                 }
@@ -775,17 +774,17 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                     {
                         // スキップを選択
                         case EnumProgressErrorCause.I_Skip:
-                            oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.Stop;
+                            oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedInfo;
                             break;
 
                         // 出力先にファイルがあります。
                         case EnumProgressErrorCause.ExistOutPutFile:
-                            oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.Stop;
+                            oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedInfo;
                             break;
 
                         // (共通)変換処理を中止
                         case EnumProgressErrorCause.I_Cancel:
-                            oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.Stop;
+                            oProgression.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedInfo;
                             break;
 
                         // 変換対象ではないレイアウトファイル
@@ -819,7 +818,7 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
 
                         // 変換中にエラー
                         case EnumProgressErrorCause.ConvertMLToImage:
-                        case EnumProgressErrorCause.InvalidParameter:
+                        case EnumProgressErrorCause.W_Parameter:
                         case EnumProgressErrorCause.UnexpectedStatement:
 
                         // オープンに失敗
