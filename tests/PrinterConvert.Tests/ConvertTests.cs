@@ -148,13 +148,13 @@ namespace PrinterConvert.Tests
             File.WriteAllText(text, "not a layout");
 
             var arguments = new object[] { text, getString, new List<string>(), log, null };
-            Assert.Equal(EnumProgressErrorCause.DesignSettingFileRead, convertFile.Invoke(viewModel, arguments));
+            Assert.Equal(EnumProgressErrorCause.E_FileOpen, convertFile.Invoke(viewModel, arguments));
             Assert.NotEmpty((string)arguments[4]);
             Assert.Equal("not a layout", File.ReadAllText(text));
 
             // A listed file whose folder has gone is reported as a folder it cannot write to.
             arguments = new object[] { Path.Combine(folder, "gone", "label.mllayx"), getString, new List<string>(), log, null };
-            Assert.Equal(EnumProgressErrorCause.DesignSettingFileDirectoryWrite, convertFile.Invoke(viewModel, arguments));
+            Assert.Equal(EnumProgressErrorCause.E_OutPathError, convertFile.Invoke(viewModel, arguments));
         }
 
         [Fact]

@@ -89,18 +89,10 @@ namespace TELRIVIA.MLV5.Common.MLConvert
         Warn,
         /// <summary>MLファイルのイメージ変換に失敗</summary>
         ConvertMLToImage,
-        /// <summary>不正なパラメータ</summary>
-        InvalidParameter,
         /// <summary>予期しない命令</summary>
         UnexpectedStatement,
 
         // プリンター段取り（PrinterConvert）の要因
-        /// <summary>定義の書き込み先フォルダに書き込めない</summary>
-        DesignSettingFileDirectoryWrite,
-        /// <summary>定義を読み込めない</summary>
-        DesignSettingFileRead,
-        /// <summary>定義を書き込めない</summary>
-        DesignSettingFileWrite,
         /// <summary>カラープリンター用に変換した</summary>
         ColorDesignSettingConvert,
         /// <summary>カラープリンター用に変換した（入力インタフェース）</summary>

@@ -46,24 +46,6 @@ namespace TELRIVIA.MLV5.Common.MLConvert
         /// </summary>
         [DisplayString(ResourceKey = "EnumConvertStatus.NotCovered")]
         NotCovered = 6,
-
-        /// <summary>
-        /// Represents a conversion stopped by the user (IMConvert).
-        /// </summary>
-        [DisplayString(ResourceKey = "EnumConvertStatus.Stop")]
-        Stop = 7,
-
-        /// <summary>
-        /// Represents a file skipped by the conversion (IMConvert, PrinterConvert).
-        /// </summary>
-        [DisplayString(ResourceKey = "EnumConvertStatus.Skip")]
-        Skip = 8,
-
-        /// <summary>
-        /// Represents a file that no longer exists (PrinterConvert).
-        /// </summary>
-        [DisplayString(ResourceKey = "EnumConvertStatus.NotExist")]
-        NotExist = 9,
     }
 
     /// <summary>

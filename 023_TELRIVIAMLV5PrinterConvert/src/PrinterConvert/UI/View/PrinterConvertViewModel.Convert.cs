@@ -180,7 +180,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			// 書き込み先のフォルダ
 			if (!Directory.Exists(Path.GetDirectoryName(sFilePath)))
 			{
-				return EnumProgressErrorCause.DesignSettingFileDirectoryWrite;
+				return EnumProgressErrorCause.E_OutPathError;
 			}
 
 			FileStream oStream = null;
@@ -191,7 +191,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 				MLFile oMLFile = (oStream != null) ? FileLibrary.LoadMLFile(oStream, out sErrorMessage) : null;
 				if (oMLFile == null || oMLFile.DesignSettings == null)
 				{
-					return EnumProgressErrorCause.DesignSettingFileRead;
+					return EnumProgressErrorCause.E_FileOpen;
 				}
 
 				EnumProgressErrorCause? eCause = null;
@@ -218,7 +218,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 				// 上書き保存
 				if (FileLibrary.SaveMLFile(oStream, oMLFile, out sErrorMessage) != Common.File.EnumSaveResult.OK)
 				{
-					return EnumProgressErrorCause.DesignSettingFileWrite;
+					return EnumProgressErrorCause.E_FileSave;
 				}
 				return eCause;
 			}
@@ -226,7 +226,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			{
 				Manager.App.OutputExceptionLog(oException);
 				sErrorMessage = oException.Message;
-				return EnumProgressErrorCause.DesignSettingFileRead;
+				return EnumProgressErrorCause.E_FileOpen;
 			}
 			finally
 			{

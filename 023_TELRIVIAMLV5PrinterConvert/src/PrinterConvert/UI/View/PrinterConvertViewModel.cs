@@ -2630,8 +2630,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			{
 				// 変換を実施したファイルがある場合
 				if (oConvertFile.ConvertStatus != EnumConvertStatus.ConvertedError &&
-					oConvertFile.ConvertStatus != EnumConvertStatus.NotCovered &&
-					oConvertFile.ConvertStatus != EnumConvertStatus.NotExist)
+					oConvertFile.ConvertStatus != EnumConvertStatus.NotCovered)
 				{
 					bExistsConvert = true;
 				}
@@ -2686,9 +2685,9 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 					switch (oConvertProgress.ErrorCause)
 					{
 						// プリンター段取り関連の定義書きこみエラー
-						case EnumProgressErrorCause.DesignSettingFileDirectoryWrite:
-						case EnumProgressErrorCause.DesignSettingFileRead:
-						case EnumProgressErrorCause.DesignSettingFileWrite:
+						case EnumProgressErrorCause.E_OutPathError:
+						case EnumProgressErrorCause.E_FileOpen:
+						case EnumProgressErrorCause.E_FileSave:
 							oConvertProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedError;
 							break;
 						// プリンター段取り関連の変換
@@ -2715,7 +2714,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 						case EnumProgressErrorCause.VariableInputPromptFlagConvert:
 						case EnumProgressErrorCause.EventFilterConvert:
 						case EnumProgressErrorCause.EventCalledDataVariableConvert:
-							oConvertProgress.ConvertItem.ConvertStatus = EnumConvertStatus.Skip;
+							oConvertProgress.ConvertItem.ConvertStatus = EnumConvertStatus.ConvertedInfo;
 							break;
 						// Any other cause leaves the status unchanged, though the detail text is
 						// already set.
