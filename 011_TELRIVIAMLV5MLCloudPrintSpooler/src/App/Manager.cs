@@ -233,7 +233,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App
                 using (FileStream oStream = new FileStream(this.LastGroupFilterPath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
                 {
                     string sError = "";
-                    if (Common.File.Library.SaveFile(oStream, m_oLastGroupFilter, out sError) != EnumSaveResult.Success)
+                    if (Common.File.Library.SaveFile(oStream, m_oLastGroupFilter, out sError) != EnumSaveResult.OK)
                     {
                         return false;
                     }
@@ -593,7 +593,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App
                 Exception exError = null;
                 EnumResult nResult = new UI.Dialog.Version().ShowDialog(out exError);
 
-                if (nResult == EnumResult.FAIL)
+                if (nResult == EnumResult.Error)
                 {
                     this.HandleException(exError, false);
                     MessageBoxBase.ShowErrorLevelMessage(Common.App.StringResource.MessageBoxText.GetShowVersionFailed(exError),
@@ -608,7 +608,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App
                 MessageBoxBase.ShowErrorLevelMessage(Common.App.StringResource.MessageBoxText.GetShowVersionFailed(ex),
                     System.Windows.MessageBoxButton.OK, null, "#AppName#");
 
-                return EnumResult.FAIL;
+                return EnumResult.Error;
             }
         }
 
