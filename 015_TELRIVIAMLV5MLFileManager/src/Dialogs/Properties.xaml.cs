@@ -166,7 +166,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Dialogs
             EnumValidateResult result = LibUI.ValidateString(e.Value, false, 1, txtDisplayName.MaxLength, EnumValidateType.FileName, GetString("PropertyName.DisplayName"), out string message);
 
             // エラー以外の場合、検証は成功
-            if (result != EnumValidateResult.Success)
+            if (result != EnumValidateResult.OK)
             {
                 // 未入力
                 if (result == EnumValidateResult.Empty)
