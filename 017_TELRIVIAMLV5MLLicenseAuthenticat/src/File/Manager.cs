@@ -24,14 +24,14 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.File {
 		/// </summary>
 		public override bool IsOpened {
 			// OpenState is always UNOPEN, so this is always false.
-			get { return this.OpenState != EnumOpenState.NotOpen; }
+			get { return this.OpenState != EnumOpenState.Closed; }
 		}
 
 		/// <summary>
 		/// 開いている状態
 		/// </summary>
 		public override EnumOpenState OpenState {
-			get { return EnumOpenState.NotOpen; }
+			get { return EnumOpenState.Closed; }
 		}
 
 		/// <summary>
