@@ -398,7 +398,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.App
                 }
 
                 // 認証の実行
-                if (this.AuthorizeBoot(!bIsAuthenticate, bIsLaunchedFromInstaller) == EnumResult.Success)
+                if (this.AuthorizeBoot(!bIsAuthenticate, bIsLaunchedFromInstaller) == EnumResult.OK)
                 {
                     bReturn = true;
                 }

@@ -45,7 +45,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.File
 		public override bool IsOpened
 		{
 			// OpenState is always Unopened, so this is always false.
-			get { return OpenState != AM.EnumOpenState.NotOpen; }
+			get { return OpenState != AM.EnumOpenState.Closed; }
 		}
 		/// <summary>
 		/// 開かれているファイルの状態を取得します。
@@ -54,7 +54,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.File
 		{
 			// This manager never holds an open file. The members below report empty values to
 			// match.
-			get { return AM.EnumOpenState.NotOpen; }
+			get { return AM.EnumOpenState.Closed; }
 		}
 		/// <summary>
 		/// 開かれているファイルのフルパスを取得します。

@@ -1276,7 +1276,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 
             var oWindow = System.Windows.Window.GetWindow(this);
             //Show Dialog
-            if (oProxyDialog.ShowDialog(System.Windows.Window.GetWindow(oWindow)) == EnumResult.Success)
+            if (oProxyDialog.ShowDialog(System.Windows.Window.GetWindow(oWindow)) == EnumResult.OK)
             {
                 Manager.App.ServerConnectionSettings.Save();
 
@@ -1304,7 +1304,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
                 // The dialog may replace the settings object through ref. The object is saved
                 // before reloading because ReloadLicenseSettings reads the settings back from
                 // file.
-                if (Manager.Window.SerialNumberSettng(ref m_oLicenseAuthenticationSettings) == EnumResult.Success)
+                if (Manager.Window.SerialNumberSettng(ref m_oLicenseAuthenticationSettings) == EnumResult.OK)
                 {
                     m_oLicenseAuthenticationSettings.Save();
 

@@ -59,7 +59,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
             
             // The settings object is passed by ref, so the dialog may hand back a different
             // instance; it is applied only on Success.
-            if (Manager.Window.SetPublishPassword(ref oServerSettings) == EnumResult.Success)
+            if (Manager.Window.SetPublishPassword(ref oServerSettings) == EnumResult.OK)
             {
                 this.UpdateServerSettings(oServerSettings);
             }
@@ -70,7 +70,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
             ServerSettings oServerSettings = this.DataContext as ServerSettings;
             if (oServerSettings == null) return;
             
-            if (Manager.Window.SetAdminModePassword(ref oServerSettings) == EnumResult.Success)
+            if (Manager.Window.SetAdminModePassword(ref oServerSettings) == EnumResult.OK)
             {
                 this.UpdateServerSettings(oServerSettings);
             }
