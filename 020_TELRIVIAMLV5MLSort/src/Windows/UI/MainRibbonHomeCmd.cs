@@ -343,9 +343,9 @@ public bool ViewAssignCanExecute()
 }
 public void ViewAssignExecute(object oParameter)
 {
-	// Nothing happens when no assign layout exists, so SetAssign always runs with a layout
-	// present. The command itself stays enabled, because ViewAssignCanExecute always returns true.
-	if (Manager.File.CheckAssignLayoutExist()==EnumResult.NG) {
+	// Missing assign layouts are dropped first; Cancel at their prompt leaves the view unopened.
+	// The command itself stays enabled, because ViewAssignCanExecute always returns true.
+	if (Manager.File.CheckAssignLayoutExist()==EnumResult.Cancel) {
 		return;
 	}
 	Manager.Sort.SetAssign();
@@ -360,7 +360,7 @@ public bool ViewJudgeCanExecute()
 public void ViewJudgeExecute(object oParameter)
 {
 	// Judge uses the same assign-layout check as the assign view before it calls SetJudge.
-	if (Manager.File.CheckAssignLayoutExist() == EnumResult.NG) {
+	if (Manager.File.CheckAssignLayoutExist() == EnumResult.Cancel) {
 		return;
 	}
 	Manager.Sort.SetJudge();

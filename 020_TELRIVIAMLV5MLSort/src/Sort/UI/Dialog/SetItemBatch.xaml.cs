@@ -455,7 +455,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
             // FileDialogを表示
             oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
 
-            if (!oFileDialog.ShowDialog(this).Equals(EnumResult.Success))
+            if (!oFileDialog.ShowDialog(this).Equals(EnumResult.OK))
             {
                 return;
             }

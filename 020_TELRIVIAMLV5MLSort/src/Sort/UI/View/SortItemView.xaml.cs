@@ -238,7 +238,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.View
 					Input oSetInput;
 					// If the user cancels the dialog, the loop ends. Items added in earlier passes
 					// stay added and are committed in the finally block.
-					if (Manager.Sort.SetItem(EnumRegistSortMode.HeaderOrRow, Manager.Input.GetInputObjects(), out oSetInput) == EnumResult.OK_Cancel)
+					if (Manager.Sort.SetItem(EnumRegistSortMode.HeaderOrRow, Manager.Input.GetInputObjects(), out oSetInput) == EnumResult.Cancel)
 					{
 						break;
 					}
