@@ -208,7 +208,7 @@ namespace TELRIVIA.MLV5.PrinterConvert.App
 
 				string sError;
 				EnumSaveResult enmResult = Library.SaveFile(OptionFilePath, OptionSettings, out sError, FileShare.Read);
-				if (enmResult != EnumSaveResult.Success)
+				if (enmResult != EnumSaveResult.OK)
 				{
 					// Save failure is shown to the user here; the bool return is not checked by
 					// EditOption.
