@@ -266,7 +266,6 @@ namespace TELRIVIA.MLV5
 
         // Other names the callers use for the same results.
         Success = OK,
-        Succeed = OK,
         Ok = OK,
         SUCCESS = OK,
         RESULT_OK = OK,
@@ -281,7 +280,6 @@ namespace TELRIVIA.MLV5
         RESULT_CANCEL = Cancel,
         E_CANCEL = Cancel,
         Error_Cancel = Cancel,
-        OK_Cancel = Cancel,
         RequestCancel = Cancel,
         Disable = Cancel,
         Confirm = Cancel,
@@ -290,13 +288,10 @@ namespace TELRIVIA.MLV5
         NG_WarnngAbort = Cancel,
         Failed = Error,
         Fail = Error,
-        FAIL = Error,
         Failure = Error,
         Error_NG = Error,
-        RESULT_NG = Error,
         RESULT_ERROR = Error,
         Failed_Retry = Error,
-        ERROR_VERIFICATION = Error,
         ILLEGAL_PARAM = Error,
         B = Error,
     }

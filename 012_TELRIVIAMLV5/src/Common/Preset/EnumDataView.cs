@@ -9,13 +9,6 @@ namespace TELRIVIA.MLV5.Common.Preset
         /// PageView is the first member and so the default value 0.
         /// </summary>
         PageView,
-        ListView,
-
-        // Other names the preset programs use for the same views (preset print shows reserve
-        // records in them).
-        Page = PageView,
-        List = ListView,
-        ReservePage = PageView,
-        ReserveList = ListView,
+        ListView
     }
 }

@@ -12,20 +12,6 @@ namespace TELRIVIA.MLV5.Common.Preset
         Previous,
         Next,
         Last,
-        New,
-
-        // Other names the preset programs use for the same targets.
-        First = Top,
-        TopPage = Top,
-        Page_Top = Top,
-        PrevPage = Previous,
-        Page_Prev = Previous,
-        NextPage = Next,
-        Page_Next = Next,
-        LastPage = Last,
-        Page_Last = Last,
-        NewRecord = New,
-        NewPage = New,
-        Page_New = New,
+        New
     }
 }

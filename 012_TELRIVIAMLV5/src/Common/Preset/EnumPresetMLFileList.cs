@@ -11,12 +11,6 @@ namespace TELRIVIA.MLV5.Common.Preset
         LayoutFiles,
         /// <summary>ソートファイルリスト</summary>
         [DisplayStringAttribute(ResourceKey="EnumPresetMLFileList.SortFiles")]
-        SortFiles,
-        /// <summary>レイアウトファイルリスト（呼び出し元が使う別名）</summary>
-        PresetLayoutList = LayoutFiles,
-        Layout = LayoutFiles,
-        /// <summary>ソートファイルリスト（呼び出し元が使う別名）</summary>
-        Sort = SortFiles,
-        InputSort = SortFiles
+        SortFiles
     }
 }

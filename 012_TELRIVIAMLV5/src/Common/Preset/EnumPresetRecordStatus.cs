@@ -17,17 +17,6 @@ namespace TELRIVIA.MLV5.Common.Preset
         Delete,
 
         // Other names the callers use for the same states.
-        NewRecord = New,
-        Created = New,
-        Added = New,
-        CREATE = New,
-        Editing = NewEditing,
-        CREATE_EDITING = NewEditing,
-        ImportAddedRecords = Entry,
         Updated = Entry,
-        NORMAL = Entry,
-        EditedImportRecords = EntryEditing,
-        EDITING = EntryEditing,
-        Deleted = Delete
     }
 }
