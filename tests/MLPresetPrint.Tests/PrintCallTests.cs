@@ -19,9 +19,11 @@ namespace MLPresetPrint.Tests
         [Fact]
         public void PrintCallWaitsUntilTheDefaultRecordHasItsKey()
         {
-            var oViewModel = new PresetDataViewModel { DataViewType = EnumDataView.PageView };
-            oViewModel.ReserveRecords = new ArrayOfReserveRecord { new ReserveRecord { Status = EnumReserveRecordStatus.New } };
-            oViewModel.FocusedRecordIndex = 0;
+            // The view model's base constructor needs WPF: it holds only the records and the focus, on the page view.
+            var oViewModel = (PresetDataViewModel)FormatterServices.GetUninitializedObject(typeof(PresetDataViewModel));
+            typeof(PresetDataViewModel).GetField("m_oReserveRecords", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(oViewModel, new ArrayOfReserveRecord { new ReserveRecord { Status = EnumReserveRecordStatus.New } });
+            typeof(PresetDataViewModel).GetField("m_nFocusedRecordIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(oViewModel, (int?)0);
+            Assert.Equal(EnumDataView.PageView, oViewModel.DataViewType);
 
             FieldInfo oInstance = typeof(TELRIVIA.MLV5.MLPresetPrint.Manager).GetField("m_oInstance", BindingFlags.Static | BindingFlags.NonPublic);
             object oManager = oInstance.GetValue(null) ?? FormatterServices.GetUninitializedObject(typeof(TELRIVIA.MLV5.MLPresetPrint.Manager));
