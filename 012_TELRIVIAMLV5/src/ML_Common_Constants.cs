@@ -204,8 +204,6 @@ namespace TELRIVIA.MLV5
         OnlineAuthFailed = 12,
         OnlineLicenseExpired = 13,
         OnlineEditionFailed = 14,
-        /// <summary>ソフトウェアキーの認証で内部エラーが発生した（ライセンス確認画面が案内番号4で示す）</summary>
-        AUTH_INTERNAL_ERROR = 15,
     }
 
     /// <summary>
@@ -240,7 +238,6 @@ namespace TELRIVIA.MLV5
 
         // Other names the callers use for the same results.
         Success = OK,
-        Succeed = OK,
         Ok = OK,
         SUCCESS = OK,
         RESULT_OK = OK,
@@ -254,7 +251,6 @@ namespace TELRIVIA.MLV5
         RESULT_CANCEL = Cancel,
         E_CANCEL = Cancel,
         Error_Cancel = Cancel,
-        OK_Cancel = Cancel,
         RequestCancel = Cancel,
         Disable = Cancel,
         Confirm = Cancel,
@@ -263,13 +259,10 @@ namespace TELRIVIA.MLV5
         NG_WarnngAbort = Cancel,
         Failed = Error,
         Fail = Error,
-        FAIL = Error,
         Failure = Error,
         Error_NG = Error,
-        RESULT_NG = Error,
         RESULT_ERROR = Error,
         Failed_Retry = Error,
-        ERROR_VERIFICATION = Error,
         ILLEGAL_PARAM = Error,
         B = Error,
     }
