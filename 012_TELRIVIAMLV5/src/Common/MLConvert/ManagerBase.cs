@@ -94,11 +94,7 @@ namespace TELRIVIA.MLV5.Common.MLConvert
                 case EnumProgressErrorCause.UnSupportedCommand:
                 case EnumProgressErrorCause.Warn:
                 case EnumProgressErrorCause.ConvertMLToImage:
-                case EnumProgressErrorCause.InvalidParameter:
                 case EnumProgressErrorCause.UnexpectedStatement:
-                case EnumProgressErrorCause.DesignSettingFileDirectoryWrite:
-                case EnumProgressErrorCause.DesignSettingFileRead:
-                case EnumProgressErrorCause.DesignSettingFileWrite:
                 case EnumProgressErrorCause.ColorDesignSettingConvert:
                 case EnumProgressErrorCause.ColorDesignSettingConvert2:
                 case EnumProgressErrorCause.PrintAreaVariableVariableConvert:

@@ -156,9 +156,9 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 					string sDetail = Manager.Convert.GetStatusDetailString(eCause.Value, sErrorMessage);
 					// 読み書きのエラーとスキップ以外は、保存した上での警告
 					if (this.IsSkipCause(eCause.Value)
-						|| eCause.Value == EnumProgressErrorCause.DesignSettingFileDirectoryWrite
-						|| eCause.Value == EnumProgressErrorCause.DesignSettingFileRead
-						|| eCause.Value == EnumProgressErrorCause.DesignSettingFileWrite)
+						|| eCause.Value == EnumProgressErrorCause.E_OutPathError
+						|| eCause.Value == EnumProgressErrorCause.E_FileOpen
+						|| eCause.Value == EnumProgressErrorCause.E_FileSave)
 					{
 						this.OutPutLog(oItem.FileFullPath, Manager.Convert.GetString("StsError.log", sDetail));
 					}
