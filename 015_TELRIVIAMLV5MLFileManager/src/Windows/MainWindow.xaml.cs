@@ -345,13 +345,19 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
         {
             HwndSource source = PresentationSource.FromVisual(this) as HwndSource;
             source?.AddHook(WndProc);
+            // ほかのウィンドウ(プロセス)の切り取り/コピーも貼り付けのスタックへ入れる
+            NativeMethods.AddClipboardFormatListener(new WindowInteropHelper(this).Handle);
         }
 
         /// <summary>
-        /// ほかのウィンドウが貼り付けを終えたときの "action=ClearStack&amp;type=Cut|Copy" を受け、同じスタックを空にする
+        /// クリップボードの変更を Windows.Manager へ知らせ、ほかのウィンドウが貼り付けを終えたときの "action=ClearStack&amp;type=Cut|Copy" を受け、同じスタックを空にする
         /// </summary>
         private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
+            if (msg == NativeMethods.WM_CLIPBOARDUPDATE)
+            {
+                AppManager.Windows.NotifyClipboardChanged();
+            }
             if (msg == NativeMethods.WM_COPYDATA)
             {
                 NativeMethods.COPYDATASTRUCT data = (NativeMethods.COPYDATASTRUCT)Marshal.PtrToStructure(lParam, typeof(NativeMethods.COPYDATASTRUCT));
