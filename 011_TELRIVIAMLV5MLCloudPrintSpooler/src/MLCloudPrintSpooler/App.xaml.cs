@@ -37,12 +37,22 @@ namespace MLCloudPrintSpooler
                 return;
             }
 
-            // 二重起動時は起動中のインスタンスのウィンドウへ引数を渡して終了する（Main.WndProc が受け取る）
+            // 二重起動時は起動中のインスタンスのメインウィンドウ（非表示でもよい）へ引数を渡して終了する（Main.WndProc が受け取る）
             m_oAplMutexObject = new Mutex(false, "TELRIVIA.MLV6.MLCloudPrintSpooler");
             if (!m_oAplMutexObject.WaitOne(0, false))
             {
                 Process oCurrent = Process.GetCurrentProcess();
-                IntPtr handle = Process.GetProcessesByName(oCurrent.ProcessName).Where(oProcess => oProcess.Id != oCurrent.Id).Select(oProcess => oProcess.MainWindowHandle).FirstOrDefault(h => h != IntPtr.Zero);
+                int[] oRunningIds = Process.GetProcessesByName(oCurrent.ProcessName).Where(oProcess => oProcess.Id != oCurrent.Id).Select(oProcess => oProcess.Id).ToArray();
+                string sMainTitle = this.FindResource("Title.Main") as string;
+                IntPtr handle = IntPtr.Zero;
+                while ((handle = NativeMethods.FindWindowEx(IntPtr.Zero, handle, null, sMainTitle)) != IntPtr.Zero)
+                {
+                    NativeMethods.GetWindowThreadProcessId(handle, out int nProcessId);
+                    if (oRunningIds.Contains(nProcessId))
+                    {
+                        break;
+                    }
+                }
                 if (handle != IntPtr.Zero)
                 {
                     COPYDATASTRUCT cds = new COPYDATASTRUCT { dwData = IntPtr.Zero, lpData = sArgument, cbData = System.Text.Encoding.Default.GetByteCount(sArgument) + 1 };
@@ -68,6 +78,12 @@ namespace MLCloudPrintSpooler
 
             // メインウィンドウは常に作成する（ジョブウィンドウ・タスクトレイのみの起動では非表示）
             Manager.App.MainWindow = Manager.Window.InitializeMain();
+            if (!bMainWindowOpen)
+            {
+                // 次の起動の引数を受けられるよう、ハンドルを作って読み込ませてから隠す
+                Manager.Window.Main.Show();
+                Manager.Window.Main.Hide();
+            }
 
             if (bJobWindowOpen)
             {

@@ -88,15 +88,18 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Windows.UI
         #endregion
 
         #region Methods
-        private void ThemedWindow_Loaded(object sender, RoutedEventArgs e)
+        private void ThemedWindow_SourceInitialized(object sender, EventArgs e)
         {
-            //-- ウィンドウメッセージ.
+            //-- ウィンドウメッセージ（非表示のままでも受ける）.
             HwndSource hwndSource = PresentationSource.FromVisual(this) as HwndSource;
             if (hwndSource != null)
             {
                 hwndSource.AddHook(WndProc);
             }
+        }
 
+        private void ThemedWindow_Loaded(object sender, RoutedEventArgs e)
+        {
             //-- タイマー初期化.
             _timerGridRefresh = new DispatcherTimer();
             _timerGridRefresh.Interval = new TimeSpan(0, 0, 1); // 1sec.
