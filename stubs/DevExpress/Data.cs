@@ -10,8 +10,8 @@ namespace DevExpress.Data
     /// <summary>Type of the values of a column that is not bound to a field of the row.</summary>
     public enum UnboundColumnType { Bound, Integer, String, Boolean, Object }
 
-    /// <summary>Sort order of a column.</summary>
-    public enum ColumnSortOrder { None }
+    /// <summary>Sort order of a column (a table view sorts by a column whose header is clicked).</summary>
+    public enum ColumnSortOrder { None, Ascending, Descending }
 
     /// <summary>Runs an action later, after the events now being handled.</summary>
     public static class DelayedExecutionExtension
