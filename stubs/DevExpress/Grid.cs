@@ -388,9 +388,9 @@ namespace DevExpress.Xpf.Grid
     }
 
     /// <summary>
-    /// The element of a row (of a card in a card view); DataContext is its <see cref="RowData"/>. In a
-    /// table view it makes a cell for each visible column in its template's PART_Cells panel;
-    /// IsSelected and IsFocusedRow give its highlight.
+    /// The element of a row (of a card in a card view); DataContext is its <see cref="RowData"/>. It
+    /// makes a cell for each visible column in its template's PART_Cells panel (a card does so only
+    /// when its view has no CardTemplate); IsSelected and IsFocusedRow give its highlight.
     /// </summary>
     public class RowControl : Control
     {
@@ -430,6 +430,7 @@ namespace DevExpress.Xpf.Grid
             view = RowData?.View;
             view?.RealizedRows.Add(this);
             BuildCells();
+            view?.UpdateRowState(this);
         }
 
         /// <summary>Makes the cells of the visible columns.</summary>
@@ -442,7 +443,20 @@ namespace DevExpress.Xpf.Grid
             if (view == null || RowData == null) return;
             var table = view as TableView;
             if (table != null && !double.IsNaN(table.RowHeight)) Height = table.RowHeight;
-            foreach (GridColumn column in view.VisibleColumns) cells.Add(view.CreateCell(RowData, column, cellsPanel));
+            if ((view as CardView)?.CardTemplate != null) return;
+            foreach (GridColumn column in view.VisibleColumns)
+            {
+                Panel host = cellsPanel;
+                if (table == null)
+                {
+                    // A card without CardTemplate shows each column as "Header: value".
+                    var label = new TextBlock { Margin = new Thickness(0, 0, 4, 0), VerticalAlignment = VerticalAlignment.Center };
+                    label.SetBinding(TextBlock.TextProperty, new Binding("Header") { Source = column, StringFormat = "{0}:" });
+                    host = new DockPanel { Children = { label } };
+                    cellsPanel.Children.Add(host);
+                }
+                cells.Add(view.CreateCell(RowData, column, host));
+            }
             view.UpdateRowState(this);
             view.UpdateFocusedCell();
         }
@@ -1263,7 +1277,7 @@ namespace DevExpress.Xpf.Grid
             if (property == BaseColumn.WidthProperty || property == BaseColumn.MaxWidthProperty)
                 UpdateColumnWidths();
             else if (property == BaseColumn.VisibleProperty || property == BaseColumn.VisibleIndexProperty || property == ColumnBase.CellTemplateProperty
-                || property == ColumnBase.CellTemplateSelectorProperty || property == ColumnBase.EditSettingsProperty)
+                || property == ColumnBase.CellTemplateSelectorProperty || property == ColumnBase.EditSettingsProperty || property == ColumnBase.ReadOnlyProperty)
                 InvalidateColumns();
             else if (property == ColumnBase.CellStyleProperty)
                 foreach (EditGridCellData cell in RealizedRows.SelectMany(r => r.Cells).Where(c => c.Column == column)) ApplyCellStyle(cell);
@@ -1381,7 +1395,7 @@ namespace DevExpress.Xpf.Grid
             var cell = new CellContentPresenter { Content = presenter };
             var data = new EditGridCellData(column, rowData) { View = this, Cell = cell, Presenter = presenter };
             cell.DataContext = data;
-            cell.SetBinding(WidthProperty, new Binding("ActualWidth") { Source = column });
+            if (this is TableView) cell.SetBinding(WidthProperty, new Binding("ActualWidth") { Source = column });
             ApplyCellStyle(data);
             panel.Children.Add(cell);
             data.Load();
@@ -1828,7 +1842,7 @@ namespace DevExpress.Xpf.Grid
             }
             if (data == null || activeCell != data)
             {
-                Focus();
+                if (!IsKeyboardFocusWithin) Focus();
                 if (data?.Editor != null) e.Handled = true;
             }
         }

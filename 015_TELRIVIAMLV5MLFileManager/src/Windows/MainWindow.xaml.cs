@@ -204,7 +204,8 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
             }
             else
             {
-                grdFiles.View = new TableView();
+                // The list only shows the items (renaming goes through the Rename dialog), so its cells are not edited in place
+                grdFiles.View = new TableView { AllowEditing = false };
             }
         }
 
