@@ -1941,7 +1941,9 @@ namespace DevExpress.Xpf.Grid
                     HideEditor();
                     break;
                 case Key.F2:
+                    if (ActiveEditor != null) return;
                     ShowEditor();
+                    if (ActiveEditor == null) return;
                     break;
                 case Key.Tab:
                     if (NavigationStyle != GridViewNavigationStyle.Cell) return;
