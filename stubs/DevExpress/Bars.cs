@@ -1,7 +1,10 @@
 // Stand-in for the DevExpress WPF library v21.2 (not the real one): the menus and tool bars of
 // DevExpress.Xpf.Bars, as far as the suite uses them. Bar items and links are plain WPF content
-// elements in the logical tree of their manager (so bindings and names resolve); bars and menus
-// draw nothing of their own. A link finds its item by BarItemName.
+// elements in the logical tree of their manager (so bindings and names resolve). A link finds its
+// item by BarItemName and is drawn by a control made for that item (BarLinkControls.cs): bars as
+// tool bars, main menus or status bars in their containers, ToolBarControl, MainMenuControl and
+// StatusBarControl through their templates (Themes/Bars.xaml), a PopupMenu as a popup list of
+// menu items.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -165,15 +168,31 @@ namespace DevExpress.Xpf.Bars
     public class BarContentCollection : ObservableCollection<object>
     {
         private readonly BarItemLinkCollection links;
+        private readonly Action<object> addLogicalChild;
 
-        internal BarContentCollection(BarItemLinkCollection links) { this.links = links; }
+        internal BarContentCollection(BarItemLinkCollection links, Action<object> addLogicalChild)
+        {
+            this.links = links;
+            this.addLogicalChild = addLogicalChild;
+        }
 
         protected override void InsertItem(int index, object item)
         {
             base.InsertItem(index, item);
             var link = item as BarItemLinkBase;
             if (link != null) links.Add(link);
-            else if (item is BarItem) links.Add((BarItem)item);
+            else if (item is BarItem)
+            {
+                // An item given inline belongs to its owner, so that its bindings and resources resolve.
+                addLogicalChild(item);
+                links.Add((BarItem)item);
+            }
+        }
+
+        /// <summary>The owner's logical children: its links, the items given inline and <paramref name="others"/>.</summary>
+        internal IEnumerator LogicalChildren(params object[] others)
+        {
+            return links.Cast<object>().Concat(this.OfType<BarItem>()).Concat(others.Where(o => o != null)).GetEnumerator();
         }
     }
 
@@ -353,12 +372,19 @@ namespace DevExpress.Xpf.Bars
         internal override BarItemLink CreateLinkCore() { return new BarCheckItemLink(); }
     }
 
-    /// <summary>A button item with a drop-down (PopupControl).</summary>
+    /// <summary>A button item with a drop-down (PopupControl), which belongs to the item so that its links find their items.</summary>
     public class BarSplitButtonItem : BarButtonItem
     {
-        public static readonly DependencyProperty PopupControlProperty = Dp.Register<BarSplitButtonItem, object>("PopupControl");
+        public static readonly DependencyProperty PopupControlProperty = Dp.Register<BarSplitButtonItem, object>("PopupControl", null, (d, e) =>
+        {
+            var item = (BarSplitButtonItem)d;
+            item.RemoveLogicalChild(e.OldValue);
+            if (e.NewValue is DependencyObject) item.AddLogicalChild(e.NewValue);
+        });
 
         public object PopupControl { get { return GetValue(PopupControlProperty); } set { SetValue(PopupControlProperty, value); } }
+
+        protected override IEnumerator LogicalChildren { get { return (PopupControl is DependencyObject ? new[] { PopupControl } : new object[0]).GetEnumerator(); } }
 
         internal override BarItemLink CreateLinkCore() { return new BarSplitButtonItemLink(); }
     }
@@ -381,13 +407,13 @@ namespace DevExpress.Xpf.Bars
         public BarSubItem()
         {
             ItemLinks = new BarItemLinkCollection(AddLogicalChild, RemoveLogicalChild);
-            Items = new BarContentCollection(ItemLinks);
+            Items = new BarContentCollection(ItemLinks, AddLogicalChild);
         }
 
         public BarItemLinkCollection ItemLinks { get; }
         public BarContentCollection Items { get; }
 
-        protected override IEnumerator LogicalChildren { get { return ItemLinks.GetEnumerator(); } }
+        protected override IEnumerator LogicalChildren { get { return Items.LogicalChildren(); } }
 
         internal override BarItemLink CreateLinkCore() { return new BarSubItemLink(); }
     }
@@ -438,7 +464,7 @@ namespace DevExpress.Xpf.Bars
         public Bar()
         {
             ItemLinks = new BarItemLinkCollection(AddLogicalChild, RemoveLogicalChild);
-            Items = new BarContentCollection(ItemLinks);
+            Items = new BarContentCollection(ItemLinks, AddLogicalChild);
         }
 
         public string Caption { get { return (string)GetValue(CaptionProperty); } set { SetValue(CaptionProperty, value); } }
@@ -452,12 +478,18 @@ namespace DevExpress.Xpf.Bars
         public BarItemLinkCollection ItemLinks { get; }
         public BarContentCollection Items { get; }
 
-        protected override IEnumerator LogicalChildren { get { return ItemLinks.GetEnumerator(); } }
+        /// <summary>The tool bar, menu or status bar that shows this bar in its container.</summary>
+        internal ItemsControl Control { get; set; }
+
+        protected override IEnumerator LogicalChildren { get { return Items.LogicalChildren(); } }
     }
 
     /// <summary>
     /// Holds the bar items and bars of a window part around its content (Child). Items and bars
     /// are logical children, so their bindings and names resolve; context menus open on right click.
+    /// When loaded, each bar is shown in the BarContainerControl its DockInfo names; one that names
+    /// none goes, with CreateStandardLayout, into a container the manager puts above (or, for
+    /// ContainerType Bottom, below) its content.
     /// </summary>
     public class BarManager : Decorator
     {
@@ -468,7 +500,11 @@ namespace DevExpress.Xpf.Bars
         {
             Items = new BarItemCollection(AddLogicalChild, RemoveLogicalChild);
             Bars = new BarCollection(AddLogicalChild, RemoveLogicalChild);
+            Loaded += (s, e) => PlaceBars();
         }
+
+        private BarContainerControl top;
+        private BarContainerControl bottom;
 
         public bool CreateStandardLayout { get { return (bool)GetValue(CreateStandardLayoutProperty); } set { SetValue(CreateStandardLayoutProperty, value); } }
 
@@ -487,6 +523,61 @@ namespace DevExpress.Xpf.Bars
             }
         }
 
+        private void PlaceBars()
+        {
+            foreach (Bar bar in Bars)
+            {
+                string name = bar.DockInfo?.ContainerName;
+                var container = string.IsNullOrEmpty(name) ? null : FindName(name) as BarContainerControl;
+                if (container == null && CreateStandardLayout)
+                {
+                    bool atBottom = bar.DockInfo?.ContainerType == BarContainerType.Bottom;
+                    container = atBottom ? bottom : top;
+                    if (container == null)
+                    {
+                        container = new BarContainerControl { ContainerType = atBottom ? BarContainerType.Bottom : BarContainerType.Top };
+                        if (atBottom) bottom = container; else top = container;
+                        AddVisualChild(container);
+                        InvalidateMeasure();
+                    }
+                }
+                container?.Show(bar);
+            }
+        }
+
+        // The standard containers stand above and below the content.
+        private IList<BarContainerControl> StandardContainers { get { return new[] { top, bottom }.Where(c => c != null).ToList(); } }
+
+        protected override int VisualChildrenCount { get { return base.VisualChildrenCount + StandardContainers.Count; } }
+
+        protected override Visual GetVisualChild(int index)
+        {
+            int count = base.VisualChildrenCount;
+            return index < count ? base.GetVisualChild(index) : StandardContainers[index - count];
+        }
+
+        protected override Size MeasureOverride(Size constraint)
+        {
+            var size = new Size();
+            foreach (BarContainerControl container in StandardContainers)
+            {
+                container.Measure(new Size(constraint.Width, double.PositiveInfinity));
+                size = new Size(Math.Max(size.Width, container.DesiredSize.Width), size.Height + container.DesiredSize.Height);
+            }
+            if (Child == null) return size;
+            Child.Measure(new Size(constraint.Width, Math.Max(0, constraint.Height - size.Height)));
+            return new Size(Math.Max(size.Width, Child.DesiredSize.Width), size.Height + Child.DesiredSize.Height);
+        }
+
+        protected override Size ArrangeOverride(Size arrangeSize)
+        {
+            double topHeight = top?.DesiredSize.Height ?? 0, bottomHeight = bottom?.DesiredSize.Height ?? 0;
+            top?.Arrange(new Rect(0, 0, arrangeSize.Width, topHeight));
+            bottom?.Arrange(new Rect(0, Math.Max(topHeight, arrangeSize.Height - bottomHeight), arrangeSize.Width, bottomHeight));
+            Child?.Arrange(new Rect(0, topHeight, arrangeSize.Width, Math.Max(0, arrangeSize.Height - topHeight - bottomHeight)));
+            return arrangeSize;
+        }
+
         public static PopupMenu GetDXContextMenu(UIElement element) { return (PopupMenu)element.GetValue(DXContextMenuProperty); }
 
         public static void SetDXContextMenu(UIElement element, PopupMenu value) { element.SetValue(DXContextMenuProperty, value); }
@@ -500,6 +591,16 @@ namespace DevExpress.Xpf.Bars
             if (menu != null)
             {
                 menu.Owner = element;
+                // The menu takes the element's data context and, once the element stands in its
+                // window, its name scope, so that the bindings of items given inline resolve.
+                if (BindingOperations.GetBindingBase(menu, FrameworkElement.DataContextProperty) == null)
+                    menu.SetBinding(FrameworkElement.DataContextProperty, new Binding("DataContext") { Source = element });
+                element.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    for (DependencyObject scope = element; scope != null && NameScope.GetNameScope(menu) == null;
+                         scope = LogicalTreeHelper.GetParent(scope) ?? (scope is Visual ? VisualTreeHelper.GetParent(scope) : null))
+                        NameScope.SetNameScope(menu, NameScope.GetNameScope(scope));
+                }));
                 element.MouseRightButtonUp += OpenContextMenu;
             }
         }
@@ -521,20 +622,34 @@ namespace DevExpress.Xpf.Bars
         }
     }
 
-    /// <summary>A menu popup: its links (or inline items); Opening is raised before it opens and may cancel it.</summary>
+    /// <summary>
+    /// A menu popup: its links (or inline items) as a list of menu items, made when it first opens;
+    /// a click on one closes it, as does a click elsewhere. Opening is raised before it opens as a
+    /// context menu and may cancel it.
+    /// </summary>
     [ContentProperty("Items")]
     public class PopupMenu : Popup
     {
         internal static readonly List<PopupMenu> OpenMenus = new List<PopupMenu>();
         private DependencyObject owner;
+        private readonly MenuList list = new MenuList();
 
         public PopupMenu()
         {
             ItemLinks = new BarItemLinkCollection(AddLogicalChild, RemoveLogicalChild);
             ItemLinks.CollectionChanged += (s, e) => SetOwner(e.NewItems);
-            Items = new BarContentCollection(ItemLinks);
+            Items = new BarContentCollection(ItemLinks, AddLogicalChild);
             Opened += (s, e) => OpenMenus.Add(this);
             Closed += (s, e) => OpenMenus.Remove(this);
+            StaysOpen = false;
+            list.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler((s, e) =>
+            {
+                if ((e.OriginalSource as MenuItem)?.StaysOpenOnClick != true) ClosePopup();
+            }));
+            var frame = new Border { Child = list, BorderThickness = new Thickness(1), Padding = new Thickness(2) };
+            frame.SetResourceReference(Border.BackgroundProperty, SystemColors.MenuBrushKey);
+            frame.SetResourceReference(Border.BorderBrushProperty, SystemColors.ControlDarkBrushKey);
+            Child = frame;
         }
 
         public BarItemLinkCollection ItemLinks { get; }
@@ -542,7 +657,16 @@ namespace DevExpress.Xpf.Bars
 
         public event CancelEventHandler Opening;
 
-        protected override IEnumerator LogicalChildren { get { return ItemLinks.GetEnumerator(); } }
+        protected override IEnumerator LogicalChildren { get { return Items.LogicalChildren(Child); } }
+
+        protected override void OnOpened(EventArgs e)
+        {
+            if (list.ItemsSource == null) list.ItemsSource = new LinkControlCollection(ItemLinks, LinkPlace.Menu);
+            base.OnOpened(e);
+        }
+
+        /// <summary>The list of a popup menu: its menu items show as those of a context menu.</summary>
+        private sealed class MenuList : MenuBase { }
 
         /// <summary>The element this menu is the context menu of (for finding items by name).</summary>
         internal DependencyObject Owner
@@ -567,8 +691,14 @@ namespace DevExpress.Xpf.Bars
             var args = new CancelEventArgs();
             Opening?.Invoke(this, args);
             if (args.Cancel) return;
+            ShowPopup(target, PlacementMode.MousePoint);
+        }
+
+        /// <summary>Opens the menu placed at <paramref name="target"/> as <paramref name="placement"/> says.</summary>
+        internal void ShowPopup(UIElement target, PlacementMode placement)
+        {
             PlacementTarget = target;
-            Placement = PlacementMode.MousePoint;
+            Placement = placement;
             IsOpen = true;
         }
 
@@ -584,25 +714,50 @@ namespace DevExpress.Xpf.Bars
         public ToolBarControlBase()
         {
             ItemLinks = new BarItemLinkCollection(AddLogicalChild, RemoveLogicalChild);
-            Items = new BarContentCollection(ItemLinks);
+            Items = new BarContentCollection(ItemLinks, AddLogicalChild);
         }
 
         public bool AllowQuickCustomization { get { return (bool)GetValue(AllowQuickCustomizationProperty); } set { SetValue(AllowQuickCustomizationProperty, value); } }
         public BarItemLinkCollection ItemLinks { get; }
         public BarContentCollection Items { get; }
 
-        protected override IEnumerator LogicalChildren { get { return ItemLinks.GetEnumerator(); } }
+        protected override IEnumerator LogicalChildren { get { return Items.LogicalChildren(); } }
     }
 
-    public class ToolBarControl : ToolBarControlBase { }
-    public class MainMenuControl : ToolBarControlBase { }
-    public class StatusBarControl : ToolBarControlBase { }
+    /// <summary>A tool bar of links (drawn as a ToolBar).</summary>
+    public class ToolBarControl : ToolBarControlBase
+    {
+        static ToolBarControl() { DefaultStyleKeyProperty.OverrideMetadata(typeof(ToolBarControl), new FrameworkPropertyMetadata(typeof(ToolBarControl))); }
+    }
 
-    /// <summary>A place in a window where bars are docked (by its name or ContainerType).</summary>
+    /// <summary>A main menu of links (drawn as a Menu).</summary>
+    public class MainMenuControl : ToolBarControlBase
+    {
+        static MainMenuControl() { DefaultStyleKeyProperty.OverrideMetadata(typeof(MainMenuControl), new FrameworkPropertyMetadata(typeof(MainMenuControl))); }
+    }
+
+    /// <summary>A status bar of links (drawn as a StatusBar, far-aligned links on the right).</summary>
+    public class StatusBarControl : ToolBarControlBase
+    {
+        static StatusBarControl() { DefaultStyleKeyProperty.OverrideMetadata(typeof(StatusBarControl), new FrameworkPropertyMetadata(typeof(StatusBarControl))); }
+    }
+
+    /// <summary>A place in a window where bars are docked (by its name or ContainerType): shows its own content, or the bars docked in it one under another.</summary>
     public class BarContainerControl : ContentControl
     {
         public static readonly DependencyProperty ContainerTypeProperty = Dp.Register<BarContainerControl, BarContainerType>("ContainerType");
 
+        private StackPanel bars;
+
         public BarContainerType ContainerType { get { return (BarContainerType)GetValue(ContainerTypeProperty); } set { SetValue(ContainerTypeProperty, value); } }
+
+        internal void Show(Bar bar)
+        {
+            if (Content == null) Content = bars = new StackPanel();
+            if (bars == null || (bar.Control != null && bar.Control.Parent == bars)) return;
+            if (bar.Control == null) bar.Control = LinkControls.ForBar(bar);
+            (bar.Control.Parent as Panel)?.Children.Remove(bar.Control);
+            bars.Children.Add(bar.Control);
+        }
     }
 }

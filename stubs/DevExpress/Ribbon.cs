@@ -1,6 +1,9 @@
 // Stand-in for the DevExpress WPF library v21.2 (not the real one): the ribbon of
 // DevExpress.Xpf.Ribbon, as far as the suite uses them. The ribbon holds its pages, groups,
-// quick-access links and settings as plain WPF elements in its logical tree; nothing is drawn.
+// quick-access links and settings as plain WPF elements in its logical tree and draws them through
+// its template (Themes/Ribbon.xaml): the application menu and the quick-access links above, the
+// pages as tabs, each page's groups side by side with their captions, each group's links as
+// controls (BarLinkControls.cs). The status bar shows its left and right links.
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -78,14 +81,14 @@ namespace DevExpress.Xpf.Ribbon
         public RibbonPageGroup()
         {
             ItemLinks = new BarItemLinkCollection(AddLogicalChild, RemoveLogicalChild);
-            Items = new BarContentCollection(ItemLinks);
+            Items = new BarContentCollection(ItemLinks, AddLogicalChild);
         }
 
         public object Caption { get { return GetValue(CaptionProperty); } set { SetValue(CaptionProperty, value); } }
         public BarItemLinkCollection ItemLinks { get; }
         public BarContentCollection Items { get; }
 
-        protected override IEnumerator LogicalChildren { get { return ItemLinks.GetEnumerator(); } }
+        protected override IEnumerator LogicalChildren { get { return Items.LogicalChildren(); } }
     }
 
     /// <summary>A page (tab) of a ribbon.</summary>
@@ -113,14 +116,25 @@ namespace DevExpress.Xpf.Ribbon
         protected override IEnumerator LogicalChildren { get { return Pages.GetEnumerator(); } }
     }
 
-    /// <summary>A ribbon: page categories, the quick-access tool bar links and its settings.</summary>
+    /// <summary>
+    /// A ribbon: page categories, the quick-access tool bar links and its settings. The pages of
+    /// its (first) category show as tabs; while IsMinimized only the tabs show. The application
+    /// menu belongs to the ribbon, so that its links find their items.
+    /// </summary>
     [ContentProperty("Categories")]
     public class RibbonControl : Control
     {
         public static readonly DependencyProperty AllowKeyTipsProperty = Dp.Register<RibbonControl, bool>("AllowKeyTips", true);
         public static readonly DependencyProperty IsMinimizedProperty = Dp.Register<RibbonControl, bool>("IsMinimized", false, null, true);
         public static readonly DependencyProperty ToolbarShowModeProperty = Dp.Register<RibbonControl, RibbonQuickAccessToolbarShowMode>("ToolbarShowMode");
-        public static readonly DependencyProperty ApplicationMenuProperty = Dp.Register<RibbonControl, object>("ApplicationMenu");
+        public static readonly DependencyProperty ApplicationMenuProperty = Dp.Register<RibbonControl, object>("ApplicationMenu", null, (d, e) =>
+        {
+            var ribbon = (RibbonControl)d;
+            ribbon.RemoveLogicalChild(e.OldValue);
+            if (e.NewValue is DependencyObject) ribbon.AddLogicalChild(e.NewValue);
+        });
+
+        static RibbonControl() { DefaultStyleKeyProperty.OverrideMetadata(typeof(RibbonControl), new FrameworkPropertyMetadata(typeof(RibbonControl))); }
 
         public RibbonControl()
         {
@@ -142,7 +156,7 @@ namespace DevExpress.Xpf.Ribbon
         /// <summary>The quick-access tool bar.</summary>
         public ILinksHolder Toolbar { get; }
 
-        // Not raised: the ribbon draws no menus to open.
+        // Not raised: the ribbon opens no customization menu of its own.
 #pragma warning disable CS0067
         public event RibbonPopupMenuShowingEventHandler RibbonPopupMenuShowing;
         public event ToolbarCustomizationMenuShowingEventHandler ToolbarCustomizationMenuShowing;
@@ -154,6 +168,7 @@ namespace DevExpress.Xpf.Ribbon
             {
                 var children = new List<object>(Categories);
                 children.AddRange(ToolbarItemLinks);
+                if (ApplicationMenu is DependencyObject) children.Add(ApplicationMenu);
                 return children.GetEnumerator();
             }
         }
@@ -167,6 +182,8 @@ namespace DevExpress.Xpf.Ribbon
     /// <summary>A status bar with links on the left and the right.</summary>
     public class RibbonStatusBarControl : Control
     {
+        static RibbonStatusBarControl() { DefaultStyleKeyProperty.OverrideMetadata(typeof(RibbonStatusBarControl), new FrameworkPropertyMetadata(typeof(RibbonStatusBarControl))); }
+
         public RibbonStatusBarControl()
         {
             LeftItemLinks = new BarItemLinkCollection(AddLogicalChild, RemoveLogicalChild);
