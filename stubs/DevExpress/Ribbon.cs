@@ -118,7 +118,8 @@ namespace DevExpress.Xpf.Ribbon
 
     /// <summary>
     /// A ribbon: page categories, the quick-access tool bar links and its settings. The pages of
-    /// its (first) category show as tabs; while IsMinimized only the tabs show. The application
+    /// its (first) category show as tabs; while IsMinimized only the tabs show (a double click on a
+    /// tab switches it, as it does on the real ribbon). The application
     /// menu belongs to the ribbon, so that its links find their items.
     /// </summary>
     [ContentProperty("Categories")]
@@ -148,6 +149,17 @@ namespace DevExpress.Xpf.Ribbon
         public bool IsMinimized { get { return (bool)GetValue(IsMinimizedProperty); } set { SetValue(IsMinimizedProperty, value); } }
         public RibbonQuickAccessToolbarShowMode ToolbarShowMode { get { return (RibbonQuickAccessToolbarShowMode)GetValue(ToolbarShowModeProperty); } set { SetValue(ToolbarShowModeProperty, value); } }
         public object ApplicationMenu { get { return GetValue(ApplicationMenuProperty); } set { SetValue(ApplicationMenuProperty, value); } }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            var pages = GetTemplateChild("PART_Pages") as TabControl;
+            if (pages == null) return;
+            pages.MouseDoubleClick += (s, e) =>
+            {
+                if (ItemsControl.ContainerFromElement(pages, e.OriginalSource as DependencyObject) is TabItem) IsMinimized = !IsMinimized;
+            };
+        }
 
         public ObservableCollection<RibbonDefaultPageCategory> Categories { get; }
         public BarItemLinkCollection ToolbarItemLinks { get; }
