@@ -417,10 +417,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design
     {
       try
       {
-        // The path is kept only when the open state is Only or Model. In any other state both
+        // The path is kept only when a file is opened. In any other state both
         // views get an empty path.
         string sPath = string.Empty;
-        if (MLDesign.Manager.File.OpenState == EnumOpenState.Only || MLDesign.Manager.File.OpenState == EnumOpenState.Model)
+        if (MLDesign.Manager.File.OpenState == EnumOpenState.OpenedEditOK || MLDesign.Manager.File.OpenState == EnumOpenState.OpenedReferOnly)
         {
           sPath = sFilePath;
         }

@@ -62,8 +62,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                    	{
                         // The file name is used only when a file is open and that file is a
                         // layout; otherwise the localized default layout name is shown.
-                        if (TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.Opened
-                            || TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.ReOpen)
+                        if (TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.OpenedEditOK
+                            || TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.OpenedReferOnly)
                         {
                             if (TELRIVIA.MLV5.MLDesign.Manager.File.FileType == EnumFileType.Layout)
                             {
@@ -234,8 +234,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 case EnumVariableType.System:
 					if (oVariable.SystemSettings.SystemType == EnumSystemType.LayoutName)
 					{
-						if (TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.Opened
-							|| TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.ReOpen)
+						if (TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.OpenedEditOK
+							|| TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.OpenedReferOnly)
 						{
 							if (TELRIVIA.MLV5.MLDesign.Manager.File.FileType == EnumFileType.Layout)
 							{
@@ -556,8 +556,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				case EnumVariableType.System:
 					if (oVariable.SystemSettings.SystemType == EnumSystemType.LayoutName)
 					{
-						if (TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.Opened
-							|| TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.ReOpen)
+						if (TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.OpenedEditOK
+							|| TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.OpenedReferOnly)
 						{
 							if (TELRIVIA.MLV5.MLDesign.Manager.File.FileType == EnumFileType.Layout)
 							{

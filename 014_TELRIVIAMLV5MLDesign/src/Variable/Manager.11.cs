@@ -54,11 +54,11 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         // Invalid message rather than the NoExist one.
                         if (varItem.CopySettings.Timing == EnumCopyTiming.Before)
                         {
-                            copyCheck = GetCopyBeforeVariable(EnumSetVariableType.BackLabel, varItem.Number);
+                            copyCheck = GetCopyBeforeVariable(EnumSetVariableType.Edit, varItem.Number);
                         }
                         else
                         {
-                            copyCheck = GetCopyAfterVariable(EnumSetVariableType.BackLabel, varItem.Number);
+                            copyCheck = GetCopyAfterVariable(EnumSetVariableType.Edit, varItem.Number);
                         }
                         if (!copyCheck.Contains(copyVar))
                         {
@@ -82,7 +82,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     case EnumVariableType.Join:
                         int joinLength = 0;
                         // 結合対象の変数のチェック
-                        List<VariableItem> joinCheck = GetJoinChildVariable(EnumSetVariableType.BackLabel, varItem.Number);
+                        List<VariableItem> joinCheck = GetJoinChildVariable(EnumSetVariableType.Edit, varItem.Number);
                         foreach (VariableItem childJoinVar in m_oVariables.GetChildVariables(varItem.Number))
                         {
                             // A child without a valid OriginalVariableNumber has no source
@@ -119,7 +119,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 sError = string.Format(GetString("CanSaveMessage.W_CrossCheckVariableNoExist"), varItem.Name);
                                 return false;
                             }
-                            if (!GetCrossCheckCompareVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(crossCompareVar))
+                            if (!GetCrossCheckCompareVariable(EnumSetVariableType.Edit, varItem.Number).Contains(crossCompareVar))
                             {
                                 sError = string.Format(GetString("CanSaveMessage.W_CrossCheckVariableInvalid"), varItem.Name);
                                 return false;
@@ -142,7 +142,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                         sError = string.Format(GetString("CanSaveMessage.W_LinkVariableNoExist"), varItem.Name);
                                         return false;
                                     }
-                                    if (!GetSequenceLinkVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(linkVar))
+                                    if (!GetSequenceLinkVariable(EnumSetVariableType.Edit, varItem.Number).Contains(linkVar))
                                     {
                                         sError = string.Format(GetString("CanSaveMessage.W_LinkVariableInvalid"), varItem.Name);
                                         return false;
@@ -163,7 +163,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                                 sError = string.Format(GetString("CanSaveMessage.W_JudgeItemNoExist"), varItem.Name);
                                                 return false;
                                             }
-                                            if (!GetJudgeVariableItems(EnumSetVariableType.BackLabel, varItem.Number).Contains(judgeVar))
+                                            if (!GetJudgeVariableItems(EnumSetVariableType.Edit, varItem.Number).Contains(judgeVar))
                                             {
                                                 sError = string.Format(GetString("CanSaveMessage.W_JudgeItemInvalid"), varItem.Name);
                                                 return false;
@@ -185,7 +185,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                         sError = string.Format(GetString("CanSaveMessage.W_LinkVariableNoExist"), varItem.Name);
                                         return false;
                                     }
-                                    if (!GetSequenceLinkVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(linkVar))
+                                    if (!GetSequenceLinkVariable(EnumSetVariableType.Edit, varItem.Number).Contains(linkVar))
                                     {
                                         sError = string.Format(GetString("CanSaveMessage.W_LinkVariableInvalid"), varItem.Name);
                                         return false;
@@ -211,7 +211,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 }
                                 // The level passed in is MaxLevel + 1 of the date format, so for a
                                 // MaxLevel of 2 the candidates are fetched with 3.
-                                if (!GetIncreaseVariable(EnumSetVariableType.BackLabel, varItem.Number, varItem.DateTimeSettings.DateTimeFormatSettings.MaxLevel + 1).Contains(increaseVariable))
+                                if (!GetIncreaseVariable(EnumSetVariableType.Edit, varItem.Number, varItem.DateTimeSettings.DateTimeFormatSettings.MaxLevel + 1).Contains(increaseVariable))
                                 {
                                     sError = string.Format(GetString("CanSaveMessage.W_IncreaseVariableInvalid"), varItem.Name);
                                     return false;
@@ -276,7 +276,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                             sError = string.Format(GetString("CanSaveMessage.W_ExpressionVariableNoExist"), varItem.Name);
                                             return false;
                                         }
-                                        if (!GetExpressionVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(cVar))
+                                        if (!GetExpressionVariable(EnumSetVariableType.Edit, varItem.Number).Contains(cVar))
                                         {
                                             sError = string.Format(GetString("CanSaveMessage.W_ExpressionVariableInvalid"), varItem.Name);
                                             return false;
@@ -292,7 +292,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             case EnumCalculateType.CheckDigit:
                                 // The allowed list depends only on the parent's Number, so it is
                                 // built once before looping over the items.
-                                List<VariableItem> check = GetCheckDigitItemVariable(EnumSetVariableType.BackLabel, varItem.Number);
+                                List<VariableItem> check = GetCheckDigitItemVariable(EnumSetVariableType.Edit, varItem.Number);
                                 foreach (CheckDigitItemVariable cItem in varItem.CalculateSettings.CheckDigitSettings.Items)
                                 {
                                     if (cItem.ItemType == EnumCheckDigitItemType.Variable)
@@ -323,7 +323,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                     sError = string.Format(GetString("CanSaveMessage.W_PriceCheckVariableNoExist"), varItem.Name);
                                     return false;
                                 }
-                                if (!GetPriceCheckCodeVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(checkCodeVar))
+                                if (!GetPriceCheckCodeVariable(EnumSetVariableType.Edit, varItem.Number).Contains(checkCodeVar))
                                 {
                                     sError = string.Format(GetString("CanSaveMessage.W_PriceCheckVariableInvalid"), varItem.Name);
                                     return false;
@@ -344,7 +344,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                     sError = string.Format(GetString("CanSaveMessage.W_PriceRoundVariableNoExist"), varItem.Name);
                                     return false;
                                 }
-                                if (!GetPriceRoundVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(priceVar))
+                                if (!GetPriceRoundVariable(EnumSetVariableType.Edit, varItem.Number).Contains(priceVar))
                                 {
                                     sError = string.Format(GetString("CanSaveMessage.W_PriceRoundVariableInvalid"), varItem.Name);
                                     return false;
@@ -374,7 +374,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                     sError = string.Format(GetString("CanSaveMessage.W_ConditionVariableNoExist"), varItem.Name);
                                     return false;
                                 }
-                                if (!GetConditionVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(cVar))
+                                if (!GetConditionVariable(EnumSetVariableType.Edit, varItem.Number).Contains(cVar))
                                 {
                                     sError = string.Format(GetString("CanSaveMessage.W_ConditionVariableInvalid"), varItem.Name);
                                     return false;
@@ -398,7 +398,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                     sError = string.Format(GetString("CanSaveMessage.W_ConditionTrueVariableNoExist"), varItem.Name);
                                     return false;
                                 }
-                                if (!GetConditionValueVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(trueVar))
+                                if (!GetConditionValueVariable(EnumSetVariableType.Edit, varItem.Number).Contains(trueVar))
                                 {
                                     sError = string.Format(GetString("CanSaveMessage.W_ConditionTrueVariableInvalid"), varItem.Name);
                                     return false;
@@ -412,7 +412,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                     sError = string.Format(GetString("CanSaveMessage.W_ConditionFalseVariableNoExist"), varItem.Name);
                                     return false;
                                 }
-                                if (!GetConditionValueVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(falseVar))
+                                if (!GetConditionValueVariable(EnumSetVariableType.Edit, varItem.Number).Contains(falseVar))
                                 {
                                     sError = string.Format(GetString("CanSaveMessage.W_ConditionFalseVariableInvalid"), varItem.Name);
                                     return false;
@@ -425,7 +425,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     #region シンボル文字列
                     case EnumVariableType.Symbol:
                         List<VariableItem> symbolItems = m_oVariables.GetChildVariables(varItem.Number);
-                        List<VariableItem> symbolCheck = GetAIChildVariable(EnumSetVariableType.BackLabel, varItem.Number);
+                        List<VariableItem> symbolCheck = GetAIChildVariable(EnumSetVariableType.Edit, varItem.Number);
                         int symbolLength = 0;
                         foreach (VariableItem symbolItem in symbolItems)
                         {
@@ -481,7 +481,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                     sError = string.Format(GetString("CanSaveMessage.W_RFIDVariableGTINNoExist"), varItem.Name);
                                     return false;
                                 }
-                                if (!GetRfidVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(destVariable))
+                                if (!GetRfidVariable(EnumSetVariableType.Edit, varItem.Number).Contains(destVariable))
                                 {
                                     sError = string.Format(GetString("CanSaveMessage.W_RFIDVariableGTINInvalid"), varItem.Name);
                                     return false;
@@ -493,7 +493,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                     sError = string.Format(GetString("CanSaveMessage.W_RFIDVariableSerialNumberNoExist"), varItem.Name);
                                     return false;
                                 }
-                                if (!GetRfidVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(destVariable))
+                                if (!GetRfidVariable(EnumSetVariableType.Edit, varItem.Number).Contains(destVariable))
                                 {
                                     sError = string.Format(GetString("CanSaveMessage.W_RFIDVariableSerialNumberInvalid"), varItem.Name);
                                     return false;
@@ -506,7 +506,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                     sError = string.Format(GetString("CanSaveMessage.W_RFIDVariableSSCCNoExist"), varItem.Name);
                                     return false;
                                 }
-                                if (!GetRfidVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(destVariable))
+                                if (!GetRfidVariable(EnumSetVariableType.Edit, varItem.Number).Contains(destVariable))
                                 {
                                     sError = string.Format(GetString("CanSaveMessage.W_RFIDVariableSSCCInvalid"), varItem.Name);
                                     return false;
@@ -519,7 +519,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                     sError = string.Format(GetString("CanSaveMessage.W_RFIDVariableGRAINoExist"), varItem.Name);
                                     return false;
                                 }
-                                if (!GetRfidVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(destVariable))
+                                if (!GetRfidVariable(EnumSetVariableType.Edit, varItem.Number).Contains(destVariable))
                                 {
                                     sError = string.Format(GetString("CanSaveMessage.W_RFIDVariableGRAIInvalid"), varItem.Name);
                                     return false;
@@ -532,7 +532,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                     sError = string.Format(GetString("CanSaveMessage.W_RFIDVariableGIAINoExist"), varItem.Name);
                                     return false;
                                 }
-                                if (!GetRfidVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(destVariable))
+                                if (!GetRfidVariable(EnumSetVariableType.Edit, varItem.Number).Contains(destVariable))
                                 {
                                     sError = string.Format(GetString("CanSaveMessage.W_RFIDVariableGIAIInvalid"), varItem.Name);
                                     return false;
@@ -540,7 +540,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 break;
                         }
 
-                        // Filter handling. If the file is at least format 3 of the Semi kind and a
+                        // Filter handling. If the file is an MLV6 file of version 3 or later and a
                         // filter target variable is in use, the check depends on the filter value.
                         // With filter value Other, the target variable is checked. With any other
                         // value, isFilterSkip turns the check off, because no variable is
@@ -548,7 +548,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         // destVariable is reused from the switch above, so it must be reassigned
                         // on each path that sets isFilterSkip to false.
                         bool isFilterSkip = false;
-                        if (TELRIVIA.MLV5.MLDesign.Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.Semi) && varItem.RfidSettings.IsUseFilterTargetVariable)
+                        if (TELRIVIA.MLV5.MLDesign.Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6) && varItem.RfidSettings.IsUseFilterTargetVariable)
                         {
                             if (varItem.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.AllOthers)
                             {
@@ -570,7 +570,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             sError = string.Format(GetString("CanSaveMessage.W_RFIDVariableFilterValueNoExist"), varItem.Name);
                             return false;
                         }
-                        if (!GetRfidVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(destVariable))
+                        if (!GetRfidVariable(EnumSetVariableType.Edit, varItem.Number).Contains(destVariable))
                         {
                             sError = string.Format(GetString("CanSaveMessage.W_RFIDVariableFilterValueInvalid"), varItem.Name);
                             return false;
@@ -591,7 +591,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         sError = string.Format(GetString("CanSaveMessage.W_ConvertKeyNoExist"), varItem.Name);
                         return false;
                     }
-                    if (!GetConvetKeyVariable(EnumSetVariableType.BackLabel, varItem.Number).Contains(convertItemVar))
+                    if (!GetConvetKeyVariable(EnumSetVariableType.Edit, varItem.Number).Contains(convertItemVar))
                     {
                         sError = string.Format(GetString("CanSaveMessage.W_ConvertKeyInvalid"), varItem.Name);
                         return false;

@@ -781,7 +781,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
             // Every referenced variable must be among the variables allowed as a DateTime
             // reference for this variable; one missing or not allowed blocks saving.
-            List<VariableItem> oAddVariables = GetAddVariable(EnumSetVariableType.DateTime, oDateTimeVariable.Number);
+            List<VariableItem> oAddVariables = GetAddVariable(EnumSetVariableType.Edit, oDateTimeVariable.Number);
 
             List<VariableNumber> oNumbers = new List<VariableNumber>();
 

@@ -222,7 +222,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								((BaseRfidSettings)oExportVariableInfo.Global.RfidSettings.GIAISettings).VariableNumber = oVariableNumber5.Clone() as VariableNumber;
 								break;
 						}
-						if (MLDesign.Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MD3_0_EX13) && oExportVariableInfo.Global.RfidSettings.IsUseFilterTargetVariable) {
+						if (MLDesign.Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6) && oExportVariableInfo.Global.RfidSettings.IsUseFilterTargetVariable) {
 							if (oExportVariableInfo.Global.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Variable) {
 								var oVariableNumber = oExportInfo.ExportVariableInfos.GetGlobalNumber(oExportVariableInfo.Global.RfidSettings.VariableNumberFilterTargetVariable);
 								if (oVariableNumber != null) {

@@ -24,9 +24,6 @@ namespace TELRIVIA.MLV5.Common.Design
         Journal,
 
         // Named by MLDesign (014)
-        Variable,
         WEIGHING,
-        SpecialShapeLabel,
-        ThermalLabel,
     }
 }

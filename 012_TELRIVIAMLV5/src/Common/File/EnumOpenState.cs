@@ -27,19 +27,10 @@ namespace TELRIVIA.MLV5.Common.File
 
         // Named by MLDesign (014)
         ListPrint,
-        Opened,
         Exists,
-        OPEN,
-        UnData,
-        Standard,
-        EDIT,
-        Only,
-        Model,
         OpenedFile,
         OpenedPublishFile,
         OpenedBackupFile,
-        Empty,
-        ReOpen,
         /// <summary>開いていない（Closed の別名）</summary>
         NotOpen = Closed,
     }

@@ -63,15 +63,5 @@ namespace TELRIVIA.MLV5.Common.Printer
         NotchSensor,
         BlackBarSensor,
         ReflectiveSensor,
-        // Named by MLDesign (014)
-        LabelScan,
-        LabelLoad,
-        Cut,
-        RecyclingLoad,
-        TagLoad,
-        Free,
-        LINE_LAPEL,
-        LINE_LAPEL2,
-        LINE_MARK,
     }
 }

@@ -11,9 +11,5 @@ namespace TELRIVIA.MLV5.Common.Variable
         Add = 0,
         Edit = 1,
         Insert = 2,
-        // Named by MLDesign (014)
-        Copy,
-        BackLabel,
-        DateTime,
     }
 }

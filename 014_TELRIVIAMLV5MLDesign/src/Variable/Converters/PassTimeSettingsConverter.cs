@@ -104,7 +104,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
                         }
 
                         // Version-7形式以降ならば
-                        if (Manager.File.IsMLFileVersionAtLeast(7, Common.App.EnumMLFileFormat.Format))
+                        if (Manager.File.IsMLFileVersionAtLeast(7, Common.App.EnumMLFileFormat.MLV6))
                         {
                             sResult += GetAdditionalDayAsOrdinalText(oPassTimeSettings);
                             sResult += GetEndOfMonthText(oPassTimeSettings);

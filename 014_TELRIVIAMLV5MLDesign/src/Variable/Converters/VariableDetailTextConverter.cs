@@ -512,7 +512,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
                         bool bIsAddTargetVariableText = false;
 
                         // フィルタ値
-                        if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.Format) == true)
+                        if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6) == true)
                         {
                             if (oRfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Variable)
                             {

@@ -27,17 +27,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
             {
                 // Same grouping as SheetItem.SheetType; the two must be changed together or the
                 // lists will disagree.
-                if ((Type == EnumSensorTypes.LabelScan) ||
-                    (Type == EnumSensorTypes.LabelLoad) ||
-                    (Type == EnumSensorTypes.Cut) ||
-                    (Type == EnumSensorTypes.RecyclingLoad) ||
-                    (Type == EnumSensorTypes.TagLoad))
+                if ((Type == EnumSensorTypes.GapLabel) ||
+                    (Type == EnumSensorTypes.GapLabel2) ||
+                    (Type == EnumSensorTypes.GapLabel3) ||
+                    (Type == EnumSensorTypes.GapLabel4) ||
+                    (Type == EnumSensorTypes.IMarkLabel))
                 {
                     return EnumSheetType.Label;
                 }
-                else if (Type == EnumSensorTypes.Free)
+                else if (Type == EnumSensorTypes.JournalLabel)
                 {
-                    return EnumSheetType.Variable;
+                    return EnumSheetType.Journal;
                 }
                 return EnumSheetType.Tag;
             }

@@ -41,19 +41,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
             get
             {
-                // Five sensor types count as label paper, Free counts as variable, and every other
+                // The gap and i-Mark label sensors count as label paper, the journal sensor as journal, and every other
                 // type falls through to tag.
-                if ((Type == EnumSensorTypes.LabelScan) ||
-                    (Type == EnumSensorTypes.LabelLoad) ||
-                    (Type == EnumSensorTypes.Cut) ||
-                    (Type == EnumSensorTypes.RecyclingLoad) ||
-                    (Type == EnumSensorTypes.TagLoad))
+                if ((Type == EnumSensorTypes.GapLabel) ||
+                    (Type == EnumSensorTypes.GapLabel2) ||
+                    (Type == EnumSensorTypes.GapLabel3) ||
+                    (Type == EnumSensorTypes.GapLabel4) ||
+                    (Type == EnumSensorTypes.IMarkLabel))
                 {
                     return EnumSheetType.Label;
                 }
-                else if (Type == EnumSensorTypes.Free)
+                else if (Type == EnumSensorTypes.JournalLabel)
                 {
-                    return EnumSheetType.Variable;
+                    return EnumSheetType.Journal;
                 }
 
                 return EnumSheetType.Tag;
@@ -144,7 +144,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
                 {
                     return Manager.Design.GetBaseString(Const.ResourceKeys.PaperItem.FreeSizeLabel);
                 }
-                else if (SheetType == EnumSheetType.Variable)
+                else if (SheetType == EnumSheetType.Journal)
                 {
                     // Only Ids 60 and 61 have their own variable-size text; any other Id skips to
                     // the driver name, which is null for a printer item.

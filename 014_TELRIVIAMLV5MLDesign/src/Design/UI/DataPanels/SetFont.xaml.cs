@@ -2163,9 +2163,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 
                 // Files older than format V4_55 leave italic disabled through the version-aware
                 // helper. Newer files ask the printer model.
-                if (!Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.V4_55, false))
+                if (!Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6, false))
                 {
-                    Manager.App.SetUIComponentEnabled(tglPrtFontItalic, 1, EnumMLFileFormat.V4_55, false);
+                    Manager.App.SetUIComponentEnabled(tglPrtFontItalic, 1, EnumMLFileFormat.MLV6, false);
                 }
                 else
                 {
@@ -2271,7 +2271,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         {
             // Older files cannot hold PCF or multibyte printer fonts, so those are removed from
             // the list.
-            bool bObsoleteFlag = !Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.V4_55, false);
+            bool bObsoleteFlag = !Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6, false);
             PrinterInfo oPrtInfo = Manager.Design.PrinterInfo;
 
             Predicate<Font> oComboBoxFilter = null;
@@ -2290,7 +2290,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 
                     // Files from later format versions below version 5 exclude multibyte fonts
                     // only for the two named device models.
-                    if (!Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.V4_55))
+                    if (!Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.MLV6))
                     {
                         // ファイルバージョン：5未満
                         if (sDeviceName == "PW4NX-J" || sDeviceName == "PW4NX")

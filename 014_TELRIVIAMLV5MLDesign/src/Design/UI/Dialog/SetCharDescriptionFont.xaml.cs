@@ -101,7 +101,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             var eCoordinateUnit = Manager.Design.CoordinateUnit;
             var density = Manager.Design.DotDensity;
 
-            if (Manager.File.MLFile.IsFileVersionAtLeast(2, EnumMLFileFormat.Ver_6, false))
+            if (Manager.File.MLFile.IsFileVersionAtLeast(2, EnumMLFileFormat.MLV6, false))
             {
                 m_bIsMinFileVersionMLV6Ver2 = true;
             }

@@ -42,7 +42,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 {
                     // The change prompt is shown only for label devices with a file open or being
                     // edited.
-                    if (Manager.File.OpenState == EnumOpenState.OPEN || Manager.File.IsEditing)             // Only when the mlf file is opened, to check the printer model.
+                    if (Manager.File.OpenState == EnumOpenState.OpenedEditOK || Manager.File.IsEditing)             // Only when the mlf file is opened, to check the printer model.
                     {
                         String sPrinterModel = this.m_oSettings.PrinterModel;
 

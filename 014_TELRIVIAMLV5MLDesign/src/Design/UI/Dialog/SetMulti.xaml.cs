@@ -147,10 +147,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
             Title = string.Format(sWord, sSheetType);
 
-            // Label and ThermalLabel share the label texts; every other sheet type gets the tag
+            // Label and Journal share the label texts; every other sheet type gets the tag
             // texts. The non-short-circuit | is harmless here, because both operands are plain
             // comparisons.
-            if (m_eSheetType == EnumSheetType.Label | m_eSheetType == EnumSheetType.ThermalLabel)
+            if (m_eSheetType == EnumSheetType.Label | m_eSheetType == EnumSheetType.Journal)
             {
                 txtAComment.Text = GetString("LabelTextAComment.Text");
                 txtBComment.Text = GetString("LabelTextBComment.Text");
@@ -385,7 +385,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 oConvertParam, CultureInfo.CurrentCulture);
 
             string sMessage = string.Empty;
-            if (m_eSheetType == EnumSheetType.Label | m_eSheetType == EnumSheetType.ThermalLabel)
+            if (m_eSheetType == EnumSheetType.Label | m_eSheetType == EnumSheetType.Journal)
             {
                 sMessage = GetString("LabelSizeHeight.ValidationError");
             }
@@ -414,7 +414,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             oMaxValue = m_oConverter.Convert(spnSheetWidth.DotMaxValue, typeof(decimal),
                 oConvertParam, CultureInfo.CurrentCulture);
 
-            if (m_eSheetType == EnumSheetType.Label | m_eSheetType == EnumSheetType.ThermalLabel)
+            if (m_eSheetType == EnumSheetType.Label | m_eSheetType == EnumSheetType.Journal)
             {
                 sMessage = GetString("LabelSizeWidth.ValidationError");
             }
@@ -622,7 +622,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         {
             Uri oUri;
 
-            if (m_eSheetType == EnumSheetType.Label | m_eSheetType == EnumSheetType.ThermalLabel)
+            if (m_eSheetType == EnumSheetType.Label | m_eSheetType == EnumSheetType.Journal)
             {
                 if (MyData.Orientation == EnumOrientation.Vertical)
                 {

@@ -338,9 +338,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                     }
                     // On file formats older than V5R9 the italic toggle is left to
                     // SetUIComponentEnabled, not to printer support.
-                    if (!MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.V5R9, false))
+                    if (!MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6, false))
                     {
-                        Manager.App.SetUIComponentEnabled(tglFontItalic, 1, EnumMLFileFormat.V5R9, false);
+                        Manager.App.SetUIComponentEnabled(tglFontItalic, 1, EnumMLFileFormat.MLV6, false);
                     }
                     else if (Manager.Design.PrinterInfo.CanItalic(targetFont.FontBasic.Model))
                     {

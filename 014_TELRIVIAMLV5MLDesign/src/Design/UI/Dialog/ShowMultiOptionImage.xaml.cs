@@ -57,9 +57,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             // display name.
             Title = string.Format(strTitleSheetType, strSheetType);
             string strImageFilePath = string.Empty;
-            // Only Label and SpecialShapeLabel use the label pictures; every other sheet type
+            // Only Label and Journal use the label pictures; every other sheet type
             // falls through to the tag pictures.
-            if(eSheetType == Common.Design.EnumSheetType.Label || eSheetType == Common.Design.EnumSheetType.SpecialShapeLabel)
+            if(eSheetType == Common.Design.EnumSheetType.Label || eSheetType == Common.Design.EnumSheetType.Journal)
             {
                 // An nMode outside 1 to 4 matches no case, so the path stays empty and no picture
                 // is chosen.

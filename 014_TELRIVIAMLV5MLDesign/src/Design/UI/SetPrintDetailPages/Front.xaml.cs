@@ -388,10 +388,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
             var bCutPos = false;
             if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) {
                 switch (oDesignSettings.SheetSettings.SensorType) {
-                case EnumSensorTypes.LINE_LAPEL:
-                case EnumSensorTypes.LINE_LAPEL2:
-                case EnumSensorTypes.LINE_MARK:
-                case EnumSensorTypes.NonSensor:
+                case EnumSensorTypes.CenterHoleTag:
+                case EnumSensorTypes.SideHoleTag:
+                case EnumSensorTypes.RoundRectTag:
+                case EnumSensorTypes.IMarkTag:
                     bCutPos = true;
                     break;
                 }
@@ -518,21 +518,21 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
 
             }
             
-            // Format1 files, or files before format2 version 1 when there is no version data,
+            // MLV5 files, or files before MLV6 version 1 when there is no version data,
             // leave this checkbox shown but disabled through SetUIComponentEnabled.
             if (oPrinterInfo.Device.SensorTypeCommand) {
                 bool bTempInvalidMode = false;
                 if (oFormatFileVersionData != null) {
-                    bTempInvalidMode = (oFormatFileVersionData.FileFormat == EnumMLFileFormat.format1);
+                    bTempInvalidMode = (oFormatFileVersionData.FileFormat == EnumMLFileFormat.MLV5);
                 }else {
                     // Without version data or an open file, the invalid mode is false and the
                     // checkbox is shown.
-                    bTempInvalidMode =  (Manager.File != null && Manager.File.MLFile != null && !Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.format2));
+                    bTempInvalidMode =  (Manager.File != null && Manager.File.MLFile != null && !Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6));
                 }
 
                 if (bTempInvalidMode) {
                     // データのフォーマットが、旧バージョンの場合（エディタで開いている）は、コンポーネント自体を有効にしない
-                    Manager.App.SetUIComponentEnabled(chkSendSensorTypeCommand, 1, EnumMLFileFormat.format2, false);
+                    Manager.App.SetUIComponentEnabled(chkSendSensorTypeCommand, 1, EnumMLFileFormat.MLV6, false);
 
                 }else {
                     // センサータイプ命令あり
@@ -679,17 +679,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
                 return;
             }
 
-            // Index 1 of the sheet direction needs format2 version 8 or later. For older files a
+            // Index 1 of the sheet direction needs MLV6 version 8 or later. For older files a
             // warning button is shown instead of blocking the choice.
             if (drpSheetDirection.SelectedIndex == 1) {
                 bool bAvailable;
                 if (m_oFormatFileVersionData != null) {
-                    bAvailable = (m_oFormatFileVersionData.FileFormat == EnumMLFileFormat.format2
+                    bAvailable = (m_oFormatFileVersionData.FileFormat == EnumMLFileFormat.MLV6
                         && (int)m_oFormatFileVersionData.MLFileVersion >= 8);   
                 }else {
                     // With no version data this reads Manager.File.MLFile directly and expects a
                     // file to be open.
-                    bAvailable = Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.format2);
+                    bAvailable = Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.MLV6);
                 }
 
                 btnSheetDirectionWarn.Visibility = bAvailable ? Visibility.Collapsed : Visibility.Visible;
@@ -705,7 +705,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
         /// </summary>
         private void UpdateClearingHorizontalAlignment() {
             // Shown only for leftmost-base printers. It is enabled only with direction index 1 on
-            // a format2 version 8 or later file.
+            // a MLV6 version 8 or later file.
             if (!IsInitialized) {
                 return;
             }            
@@ -726,13 +726,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
 
             bool bAvailable;
             if (m_oFormatFileVersionData != null) {
-                bAvailable = (m_oFormatFileVersionData.FileFormat == EnumMLFileFormat.format2
+                bAvailable = (m_oFormatFileVersionData.FileFormat == EnumMLFileFormat.MLV6
                      && (int)m_oFormatFileVersionData.MLFileVersion >= 8);
             } else {
-                bAvailable = Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.format2);
+                bAvailable = Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.MLV6);
             }
 
-            Manager.App.SetUIComponentEnabled(chkClearingHorizontalAlignment, 8, EnumMLFileFormat.format2, bAvailable);
+            Manager.App.SetUIComponentEnabled(chkClearingHorizontalAlignment, 8, EnumMLFileFormat.MLV6, bAvailable);
 
             // This runs after SetUIComponentEnabled and overrides its IsEnabled.
             if (drpSheetDirection.SelectedIndex == 1 && bAvailable) {

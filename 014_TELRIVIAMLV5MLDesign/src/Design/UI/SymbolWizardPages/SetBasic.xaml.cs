@@ -116,7 +116,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
             }
             
             // RF-IDタグ書込み
-            if (Manager.File.MLFile.IsFileVersionAtLeast(5, Common.App.EnumMLFileFormat.Layout, false) && Manager.Design.PrinterInfo.RfidCommand.Exist && Manager.Design.PrinterInfo.RfidCommand.UHFSupport && !Manager.Design.Settings.SheetSettings.IsVariableLabel)
+            if (Manager.File.MLFile.IsFileVersionAtLeast(5, Common.App.EnumMLFileFormat.MLV6, false) && Manager.Design.PrinterInfo.RfidCommand.Exist && Manager.Design.PrinterInfo.RfidCommand.UHFSupport && !Manager.Design.Settings.SheetSettings.IsVariableLabel)
             {
                 // 未使用タグ
                 this.m_oSymbolSettings.Add(new SymbolSetting() { IsRFIDVariable = true, RFIDConfiguration = EnumRFIDConfiguration.UnusedTag });

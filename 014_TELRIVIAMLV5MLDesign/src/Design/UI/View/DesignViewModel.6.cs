@@ -148,9 +148,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					oCommand.Name = MLDesign.Manager.Design.GetPastedName(oNewCommand.Name);
 					oCommand.Location = oBaseShape.GetPointAfterMove(oVector);
 					return oCommand;
-				// Commands placed under the back sheet keep their cloned Location; only the name
+				// Commands placed outside the area keep their cloned Location; only the name
 				// changes, and oVector is ignored.
-				case TELRIVIA.MLV5.Common.Design.UI.View.Shapes.EnumShapeType.CommandUnderBack:
+				case TELRIVIA.MLV5.Common.Design.UI.View.Shapes.EnumShapeType.OutCommand:
 					TELRIVIA.MLV5.Common.Design.Data.Command oNewCommandUB = oBaseShape.ObjectData as TELRIVIA.MLV5.Common.Design.Data.Command;
 					if (oNewCommandUB == null) { return null; }
 					var oCommandUB = (TELRIVIA.MLV5.Common.Design.Data.Command)oNewCommandUB.Clone();

@@ -743,7 +743,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			{
 				MessageBoxBase.ShowWarnningLevelMessage(sMessage, MessageBoxButton.OK, null, "#AppName#");
 			}
-			else if ((this.m_oGlobalInformationFile.CreatorProductName == EnumMLFileFormat.MLDesign.ToString() && this.m_oGlobalInformationFile.FileVersion != MLFile.ApplicationFileVersion) || (this.m_oGlobalInformationFile.CreatorProductName == EnumMLFileFormat.MLStreamer.ToString() && this.m_oGlobalInformationFile.MLFileVersion != MLFile.ApplicationFileVersionMLV6))
+			else if ((this.m_oGlobalInformationFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && this.m_oGlobalInformationFile.FileVersion != MLFile.ApplicationFileVersion) || (this.m_oGlobalInformationFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && this.m_oGlobalInformationFile.MLFileVersion != MLFile.ApplicationFileVersionMLV6))
 			{
 				if (MessageBoxBase.ShowQuestionLevelMessage(base.GetString("MessageBoxText.Q_VersionNotEquel"), MessageBoxButton.OKCancel, null, "#AppName#") == MessageBoxResult.Cancel)
 				{
@@ -758,11 +758,11 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 		{
 			sMessage = string.Empty;
 			// The creator product and version are stamped from the current layout's output
-			// settings on every save. For a streamer-format file, FileVersion is pinned to the
+			// settings on every save. For an MLV6 file, FileVersion is pinned to the
 			// application version and the output version goes into MLFileVersion instead.
 			this.m_oGlobalInformationFile.CreatorProductName = Manager.File.MLFile.FileInfoSettings.FileFormat.ToString();
 			this.m_oGlobalInformationFile.FileVersion = (int)Manager.File.MLFile.FileInfoSettings.OutputFileVersion;
-			if (this.m_oGlobalInformationFile.CreatorProductName == EnumMLFileFormat.MLStreamer.ToString())
+			if (this.m_oGlobalInformationFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString())
 			{
 				this.m_oGlobalInformationFile.FileVersion = MLFile.ApplicationFileVersion;
 				this.m_oGlobalInformationFile.MLFileVersion = (int)Manager.File.MLFile.FileInfoSettings.OutputFileVersion;
@@ -777,7 +777,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			sMessage = string.Empty;
 			this.m_oGlobalInformationFile.CreatorProductName = Manager.File.MLFile.FileInfoSettings.FileFormat.ToString();
 			this.m_oGlobalInformationFile.FileVersion = (int)Manager.File.MLFile.FileInfoSettings.OutputFileVersion;
-			if (this.m_oGlobalInformationFile.CreatorProductName == EnumMLFileFormat.MLStreamer.ToString())
+			if (this.m_oGlobalInformationFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString())
 			{
 				this.m_oGlobalInformationFile.FileVersion = MLFile.ApplicationFileVersion;
 				this.m_oGlobalInformationFile.MLFileVersion = (int)Manager.File.MLFile.FileInfoSettings.OutputFileVersion;
@@ -826,7 +826,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 				stringBuilder.Append(sMessage);
 				MessageBoxBase.ShowWarnningLevelMessage(stringBuilder.ToString(), MessageBoxButton.OK, null, "#AppName#");
 			}
-			else if ((this.m_oGlobalTableFile.CreatorProductName == EnumMLFileFormat.MLDesign.ToString() && this.m_oGlobalTableFile.FileVersion != MLFile.ApplicationFileVersion) || (this.m_oGlobalTableFile.CreatorProductName == EnumMLFileFormat.MLStreamer.ToString() && this.m_oGlobalTableFile.MLFileVersion != MLFile.ApplicationFileVersionMLV6))
+			else if ((this.m_oGlobalTableFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && this.m_oGlobalTableFile.FileVersion != MLFile.ApplicationFileVersion) || (this.m_oGlobalTableFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && this.m_oGlobalTableFile.MLFileVersion != MLFile.ApplicationFileVersionMLV6))
 			{
 				if (MessageBoxBase.ShowQuestionLevelMessage(base.GetString("MessageBoxText.Q_VersionNotEquel"), MessageBoxButton.OKCancel, null, "#AppName#") == MessageBoxResult.Cancel)
 				{
@@ -842,7 +842,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			sMessage = string.Empty;
 			this.m_oGlobalTableFile.CreatorProductName = Manager.File.MLFile.FileInfoSettings.FileFormat.ToString();
 			this.m_oGlobalTableFile.FileVersion = (int)Manager.File.MLFile.FileInfoSettings.OutputFileVersion;
-			if (this.m_oGlobalTableFile.CreatorProductName == EnumMLFileFormat.MLStreamer.ToString())
+			if (this.m_oGlobalTableFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString())
 			{
 				this.m_oGlobalTableFile.FileVersion = MLFile.ApplicationFileVersion;
 				this.m_oGlobalTableFile.MLFileVersion = (int)Manager.File.MLFile.FileInfoSettings.OutputFileVersion;
@@ -886,7 +886,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 				stringBuilder.Append(sMessage);
 				MessageBoxBase.ShowWarnningLevelMessage(stringBuilder.ToString(), MessageBoxButton.OK, null, "#AppName#");
 			}
-			else if ((this.m_oGlobalCheckTableFile.CreatorProductName == EnumMLFileFormat.MLDesign.ToString() && this.m_oGlobalCheckTableFile.FileVersion != MLFile.ApplicationFileVersion) || (this.m_oGlobalCheckTableFile.CreatorProductName == EnumMLFileFormat.MLStreamer.ToString() && this.m_oGlobalCheckTableFile.MLFileVersion != MLFile.ApplicationFileVersionMLV6))
+			else if ((this.m_oGlobalCheckTableFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && this.m_oGlobalCheckTableFile.FileVersion != MLFile.ApplicationFileVersion) || (this.m_oGlobalCheckTableFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && this.m_oGlobalCheckTableFile.MLFileVersion != MLFile.ApplicationFileVersionMLV6))
 			{
 				if (MessageBoxBase.ShowQuestionLevelMessage(base.GetString("MessageBoxText.Q_VersionNotEquel"), MessageBoxButton.OKCancel, null, "#AppName#") == MessageBoxResult.Cancel)
 				{
@@ -902,7 +902,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			sMessage = string.Empty;
 			this.m_oGlobalCheckTableFile.CreatorProductName = Manager.File.MLFile.FileInfoSettings.FileFormat.ToString();
 			this.m_oGlobalCheckTableFile.FileVersion = (int)Manager.File.MLFile.FileInfoSettings.OutputFileVersion;
-			if (this.m_oGlobalCheckTableFile.CreatorProductName == EnumMLFileFormat.MLStreamer.ToString())
+			if (this.m_oGlobalCheckTableFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString())
 			{
 				this.m_oGlobalCheckTableFile.FileVersion = MLFile.ApplicationFileVersion;
 				this.m_oGlobalCheckTableFile.MLFileVersion = (int)Manager.File.MLFile.FileInfoSettings.OutputFileVersion;

@@ -663,8 +663,8 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                     // The version is checked only for the two listed creator products: V5 files
                     // compare FileVersion, V6 files compare MLFileVersion. Files from other
                     // creators pass without a prompt. Cancel aborts the open.
-                    if ((oMLFile.CreatorProductName == EnumMLFileFormat.MLAddInデザイナV5.ToString() && oMLFile.FileVersion != MLFile.ApplicationFileVersion)
-                        || (oMLFile.CreatorProductName == EnumMLFileFormat.MLAddInデザイナV6.ToString() && oMLFile.MLFileVersion != MLFile.ApplicationFileVersionMLV6))
+                    if ((oMLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && oMLFile.FileVersion != MLFile.ApplicationFileVersion)
+                        || (oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && oMLFile.MLFileVersion != MLFile.ApplicationFileVersionMLV6))
                     {
                         if (MessageBoxBase.ShowQuestionLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.Q_VersionNotEquel), MessageBoxButton.OKCancel, null, "#AppName#") == MessageBoxResult.Cancel)
                         {

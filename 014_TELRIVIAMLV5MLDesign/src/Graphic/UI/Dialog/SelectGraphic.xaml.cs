@@ -1140,7 +1140,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
                 // later. Older files keep the ViewModel defaults.
                 if (TELRIVIA.MLV5.MLDesign.Manager.File.IsMLFileVersionAtLeast(
                                         9,
-                                        EnumMLFileFormat.SettingFile)
+                                        EnumMLFileFormat.MLV6)
                 ) {
 
                     if (this.OldCallType == null) {
@@ -1259,7 +1259,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
             // for format 9 or later.
             if (MLDesign.Manager.File.IsMLFileVersionAtLeast(
                                     9,
-                                    EnumMLFileFormat.SettingFile) &&
+                                    EnumMLFileFormat.MLV6) &&
                 this.MyData != null &&
                 MLDesign.Manager.File.MLFile.LastCallGraphicSettings != null
             ) {

@@ -764,14 +764,14 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 // The Excel table type needs a file of format version 3 or later in xml. Both the
                 // combo item and the menu item are switched together so they always agree. Nothing
                 // changes if the type list has no Excel entry.
-                if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.xml))
+                if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.MLV6))
                 {
                     if (excelItem != null)
                     {
                         excelItem.IsEnabled = true;
                         MenuItemExcelTable.IsEnabled = true;
-                        TELRIVIA.MLV5.MLDesign.Manager.App.SetUIComponentEnabled(excelItem, 3, EnumMLFileFormat.xml);
-                        TELRIVIA.MLV5.MLDesign.Manager.App.SetUIComponentEnabled(MenuItemExcelTable, 3, EnumMLFileFormat.xml);
+                        TELRIVIA.MLV5.MLDesign.Manager.App.SetUIComponentEnabled(excelItem, 3, EnumMLFileFormat.MLV6);
+                        TELRIVIA.MLV5.MLDesign.Manager.App.SetUIComponentEnabled(MenuItemExcelTable, 3, EnumMLFileFormat.MLV6);
                     }
                 }
                 else
@@ -780,8 +780,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                     {
                         excelItem.IsEnabled = false;
                         MenuItemExcelTable.IsEnabled = false;
-                        TELRIVIA.MLV5.MLDesign.Manager.App.SetUIComponentDisabled(excelItem, 3, EnumMLFileFormat.xml);
-                        TELRIVIA.MLV5.MLDesign.Manager.App.SetUIComponentDisabled(MenuItemExcelTable, 3, EnumMLFileFormat.xml);
+                        TELRIVIA.MLV5.MLDesign.Manager.App.SetUIComponentDisabled(excelItem, 3, EnumMLFileFormat.MLV6);
+                        TELRIVIA.MLV5.MLDesign.Manager.App.SetUIComponentDisabled(MenuItemExcelTable, 3, EnumMLFileFormat.MLV6);
                     }
                 }
 

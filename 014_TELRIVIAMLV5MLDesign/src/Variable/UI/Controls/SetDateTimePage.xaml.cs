@@ -241,14 +241,14 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
                 // The variable date source is enabled only for files of format version 7 or later.
                 // Otherwise both the radio button and the variable combo are disabled.
-                if (Manager.File.IsMLFileVersionAtLeast(7, Common.App.EnumMLFileFormat.xml))
+                if (Manager.File.IsMLFileVersionAtLeast(7, Common.App.EnumMLFileFormat.MLV6))
                 {
-                    Manager.App.SetUIComponentEnabled(rdoVariable, 7, Common.App.EnumMLFileFormat.xml, true);
+                    Manager.App.SetUIComponentEnabled(rdoVariable, 7, Common.App.EnumMLFileFormat.MLV6, true);
                 }
                 else
                 {
-                    Manager.App.SetUIComponentEnabled(rdoVariable, 7, Common.App.EnumMLFileFormat.xml, false);
-                    Manager.App.SetUIComponentEnabled(cmbVariavle, 7, Common.App.EnumMLFileFormat.xml, false);
+                    Manager.App.SetUIComponentEnabled(rdoVariable, 7, Common.App.EnumMLFileFormat.MLV6, false);
+                    Manager.App.SetUIComponentEnabled(cmbVariavle, 7, Common.App.EnumMLFileFormat.MLV6, false);
                 }
             }
             catch (Exception ex)

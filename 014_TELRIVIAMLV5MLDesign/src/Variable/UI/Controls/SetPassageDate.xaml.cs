@@ -379,7 +379,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
         private bool IsSetEndOfMonth()
         {
             // 期間：Basic.05.00未満
-            if (!Manager.File.MLFile.IsFileVersionAtLeast(7, EnumMLFileFormat.Basic, false))
+            if (!Manager.File.MLFile.IsFileVersionAtLeast(7, EnumMLFileFormat.MLV6, false))
             {
                 return false;
             }
@@ -542,13 +542,13 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 this.UpdateCanPassDate();
 
                 // ファイル結合互換(#51368)
-                if (!Manager.File.IsMLFileVersionAtLeast(7, EnumMLFileFormat.Basic))
+                if (!Manager.File.IsMLFileVersionAtLeast(7, EnumMLFileFormat.MLV6))
                 {
                     // 日数を0に設定可能
-                    this.chkAdditionalDayAsOrdinal.SetUIComponentEnabled(7, EnumMLFileFormat.Basic, false);
+                    this.chkAdditionalDayAsOrdinal.SetUIComponentEnabled(7, EnumMLFileFormat.MLV6, false);
                     // 月末の設定 非活性
-                    this.chkEndOfMonth.SetUIComponentEnabled(7, EnumMLFileFormat.Basic, false);
-                    this.cmbEndOfMonth.SetUIComponentEnabled(7, EnumMLFileFormat.Basic, false);
+                    this.chkEndOfMonth.SetUIComponentEnabled(7, EnumMLFileFormat.MLV6, false);
+                    this.cmbEndOfMonth.SetUIComponentEnabled(7, EnumMLFileFormat.MLV6, false);
                 }
             }
             catch (Exception ex)

@@ -161,7 +161,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
             // Files at or above this format use the Expansion editors, so only those are checked;
             // otherwise only the older editors are checked. This must match the choice made in
             // SetRangeVisibility, or a hidden editor would block the dialog.
-            if (Manager.File.IsMLFileVersionAtLeast(7, Common.App.EnumMLFileFormat.wmlz)) // 6.2.6
+            if (Manager.File.IsMLFileVersionAtLeast(7, Common.App.EnumMLFileFormat.MLV6)) // 6.2.6
             {
                 // 開始範囲2
                 if (this.spnStartRangeExpansion.ShowMessageBox())
@@ -293,7 +293,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // The newer format works with long values and the Expansion properties, converted with
             // LongToN; the older format uses int values and IntToN.
-            if (Manager.File.IsMLFileVersionAtLeast(7, Common.App.EnumMLFileFormat.wmlz)) // 6.2.6
+            if (Manager.File.IsMLFileVersionAtLeast(7, Common.App.EnumMLFileFormat.MLV6)) // 6.2.6
             {
                 if (this.GetBase(out nBase))
                 {
@@ -371,7 +371,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
         {
             // Only one set of range editors is visible at a time: the Expansion set for files at
             // or above this format, the older set otherwise.
-            if (Manager.File.IsMLFileVersionAtLeast(7, Common.App.EnumMLFileFormat.wmlz)) // 6.2.6
+            if (Manager.File.IsMLFileVersionAtLeast(7, Common.App.EnumMLFileFormat.MLV6)) // 6.2.6
             {
                 // 旧プロパティを非表示
                 this.spnStartRange.Visibility = Visibility.Collapsed;
@@ -875,7 +875,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
             {
                 int nBase;
 
-                if (Manager.File.IsMLFileVersionAtLeast(7, Common.App.EnumMLFileFormat.wmlz)) // 6.2.6
+                if (Manager.File.IsMLFileVersionAtLeast(7, Common.App.EnumMLFileFormat.MLV6)) // 6.2.6
                 {
                     if (this.GetBase(out nBase))
                     {

@@ -81,7 +81,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls {
         {
             if (MLDesign.Manager.File.IsMLFileVersionAtLeast(
                 7,
-                Common.App.EnumMLFileFormat.SLFF
+                Common.App.EnumMLFileFormat.MLV6
                 ))
             {
                 if (this.txtStartValueExpansion.ShowMessageBox()) { return true; }
@@ -134,7 +134,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls {
         {
             if (MLDesign.Manager.File.IsMLFileVersionAtLeast(
                 7,
-                Common.App.EnumMLFileFormat.SLFF
+                Common.App.EnumMLFileFormat.MLV6
                 ))
             {
                 this.txtStartValue.Visibility = Visibility.Collapsed;
@@ -231,7 +231,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls {
 
             if (MLDesign.Manager.File.IsMLFileVersionAtLeast(
                 7,
-                Common.App.EnumMLFileFormat.SLFF
+                Common.App.EnumMLFileFormat.MLV6
                 ))
             {
                 if (Common.Variable.Data.SequencePrinterSettings.DoValidateStartValueExpansion(this.MyData.BaseType, e.Value as string, out _))
@@ -324,7 +324,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls {
 
             if (MLDesign.Manager.File.IsMLFileVersionAtLeast(
                 7,
-                Common.App.EnumMLFileFormat.SLFF
+                Common.App.EnumMLFileFormat.MLV6
                 ))
             {
                 if (sender != this.txtStartValueExpansion && sender != this.cmbBaseType)

@@ -171,14 +171,14 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                             {
                                 // Any error while checking the file version counts as too old, so
                                 // the item is disabled rather than the whole list failing.
-                                bEnabled = Manager.File.MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.LV3_2, false);
+                                bEnabled = Manager.File.MLFile.IsFileVersionAtLeast(3, EnumMLFileFormat.MLV6, false);
                             }
                             catch { }
 
                             if (!bEnabled)
                             {
                                 oItem.IsEnabled = false;
-                                Manager.App.SetUIComponentDisabled(oItem, 3, EnumMLFileFormat.LV3_2);
+                                Manager.App.SetUIComponentDisabled(oItem, 3, EnumMLFileFormat.MLV6);
                             }
                         }
                         oItems.Add(oItem);

@@ -291,7 +291,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                     }
 
                     //ファイル名
-                    if ((Manager.File.OpenState != EnumOpenState.CreateNew) && (Manager.File.OpenState != EnumOpenState.Empty))
+                    if ((Manager.File.OpenState != EnumOpenState.CreateNew) && (Manager.File.OpenState != EnumOpenState.Closed))
                     {
                         if (Manager.File.FileType == EnumFileType.Layout)
                         {
@@ -601,7 +601,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             // printer info has been applied yet.
             Visibility visibilityRfid = Visibility.Visible;
             //UHFが使用できないファイルバージョンではタブを非表示
-            if (Manager.File.MLFile.IsFileVersionAtLeast(1, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.B, false) == false)
+            if (Manager.File.MLFile.IsFileVersionAtLeast(1, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.MLV6, false) == false)
             {
                 visibilityRfid = Visibility.Collapsed;
             }
@@ -1405,7 +1405,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
                 //新規作成時は新規番号を取得する
                 if ((SetVariableType == EnumSetVariableType.Add && VariableAddType != EnumVariableAddType.SymbolChild)
-                    || (SetVariableType == EnumSetVariableType.Copy))
+                    || (SetVariableType == EnumSetVariableType.Insert))
                 {
                     VariableNumber variableNumber;
                     if (Manager.Variable.GetNewVariableNumber(out variableNumber) == false)

@@ -223,7 +223,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 
                             // From version 5 the GTIN is checked against the fixed 11..14 range.
                             // The AI setting's own length rule is not consulted in that branch.
-                            if (Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.ML))
+                            if (Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.MLV6))
                             {
                                 if (length < Const.AI.GTINMinLength || Const.AI.GTINMaxLength < length)
                                 {
@@ -247,7 +247,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                                 // report a format error naming the AI number.
                                 if (MyData.RfidSettings.SGTINSettings.AISettingInfoGTIN.DoVaridateLength(length) == false)
                                 {
-                                    if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML))
+                                    if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6))
                                     {
                                         info = lblSGTINAI01.Content.ToString();
                                         info = !string.IsNullOrEmpty(info) ? info.TrimEnd(':') : "GTIN(AI01)";
@@ -279,7 +279,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                             var length = item.Length;
                             // The fixed maximum of 12 applies only from version 3. The AI
                             // setting's length rule is checked afterwards for every version.
-                            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML) && length > Const.AI.SerialNumberMaxLength)
+                            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6) && length > Const.AI.SerialNumberMaxLength)
                             {
                                 info = lblSerialNumber.Content.ToString();
                                 info = !string.IsNullOrEmpty(info) ? info.TrimEnd(':') : "Serial number(AI21)";
@@ -319,7 +319,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                             // maximum of 18.
                             if (MyData.RfidSettings.SSCCSettings.AISettingInfo.DoVaridateLength(length) == false)
                             {
-                                if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML))
+                                if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6))
                                 {
                                     info = lblSSCCAI00.Content.ToString();
                                     info = !string.IsNullOrEmpty(info) ? info.TrimEnd(':') : "SSCC(AI00)";
@@ -354,7 +354,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                             var length = item.Length;
                             // For version 3 and later, a GRAI variable longer than 26 is rejected
                             // before the AI setting's rule runs.
-                            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML) && length > Const.AI.GRAIMaxLength)
+                            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6) && length > Const.AI.GRAIMaxLength)
                             {
                                 info = lblGRAIAI8003.Content.ToString();
                                 info = !string.IsNullOrEmpty(info) ? info.TrimEnd(':') : "GRAI(AI8003)";
@@ -391,7 +391,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                             var length = item.Length;
                             // For version 3 and later, a GIAI variable longer than 25 is rejected
                             // before the AI setting's rule runs.
-                            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML) && length > Const.AI.GIAIMaxLength)
+                            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6) && length > Const.AI.GIAIMaxLength)
                             {
                                 info = lblGIAIAI8004.Content.ToString();
                                 info = !string.IsNullOrEmpty(info) ? info.TrimEnd(':') : "GIAI(AI8004)";
@@ -416,7 +416,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 
             // From version 3 the filter target variable is required only when the filter value is
             // Number_From_Variable. Older files always require the filter value variable.
-            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML))
+            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6))
             {
                 if (MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Variable)
                 {
@@ -469,7 +469,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             // Does nothing when there is no data context or no RFID settings.
             if (MyData != null && MyData.RfidSettings != null)
             {
-                var isFilterTargetVariable = Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML);
+                var isFilterTargetVariable = Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6);
                 // Records whether the file version uses the filter target variable, which is
                 // version 3 or later.
                 MyData.RfidSettings.IsUseFilterTargetVariable = isFilterTargetVariable;
@@ -616,7 +616,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 
             // From version 3 the variable-based filter combo is replaced by the enum-based one.
             // Both occupy row 1, column 1, so exactly one of them is visible.
-            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML))
+            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6))
             {
                 this.cmbFilterValue.Visibility = Visibility.Collapsed;
                 this.cmbRFIDFilterValue.Visibility = Visibility.Visible;
@@ -631,7 +631,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 
             // From version 5 the GTIN help text changes to match the 11..14 length rule used in
             // ShowMessageBox.
-            if (Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.ML))
+            if (Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.MLV6))
             {
                 this.txtInfoAI01.Text = this.GetString("SGTINAI01Information2.Text");
             }
@@ -651,7 +651,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
         {
             // The condition short-circuits, so the filter value selection is only cast to the enum
             // for files of version 3 or later.
-            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML) == false ||
+            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6) == false ||
                 ((EnumRFIDFilterValue)this.cmbRFIDFilterValue.SelectedValue != EnumRFIDFilterValue.Variable))
             {
                 this.lblFilterTargetValiable.Visibility = Visibility.Collapsed;

@@ -591,9 +591,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
             }
 
             EnumOpenState eOpenState = Manager.File.OpenState;
-            // When no file is loaded, or the file is in standard format, the file name is not
+            // When no file is loaded, or the file is new, the file name is not
             // checked at all.
-            if ((eOpenState == EnumOpenState.UnData) || (eOpenState == EnumOpenState.Standard))
+            if ((eOpenState == EnumOpenState.Closed) || (eOpenState == EnumOpenState.CreateNew))
             {
                 // 未読み込みor標準形式の場合は、チェックしない
                 e.IsValid = true;

@@ -373,7 +373,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         // variable-area support, and when no multiple layout is set. Id 60 needs a
                         // positive non-separate minimum height and Id 61 a positive journal
                         // minimum height.
-                        if ((Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.ML, false))
+                        if ((Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.MLV6, false))
                              && (oPrinter.PrinterInfo.Sensor.JournalLabel)
                              && (oPrinter.PrinterInfo.Area.VariableLabel)
                              && !this.MyData.MultipleSettings.IsMultiple)
@@ -629,7 +629,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                         }
 
                         // ファイルバージョンが２以上であり
-                        if (Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.ML))
+                        if (Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.MLV6))
                         {
                             if (oPrinter.PrinterInfo.Sensor.GapLabel2)
                             {
@@ -970,7 +970,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
 
                 // With a file open or being edited, changing to a different model needs
                 // confirmation. Answering anything but Yes leaves the settings unchanged.
-                if (Manager.File.OpenState == EnumOpenState.OPEN || Manager.File.IsEditing)
+                if (Manager.File.OpenState == EnumOpenState.OpenedEditOK || Manager.File.IsEditing)
                 {
                     string sPrinterModel = oPrinterInfo.Device.Model;
                     if (this.MyData.PrinterModel != sPrinterModel)
@@ -1817,7 +1817,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                 return;
             }
             EnumOpenState enumCheck = Manager.File.OpenState;
-            if (!(enumCheck == EnumOpenState.EDIT || enumCheck == EnumOpenState.OPEN))
+            if (!(enumCheck == EnumOpenState.OpenedEditOK || enumCheck == EnumOpenState.OpenedReferOnly))
             {
                 e.IsValid = true;
                 return;

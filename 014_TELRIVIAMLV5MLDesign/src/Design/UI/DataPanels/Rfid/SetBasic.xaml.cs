@@ -509,14 +509,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             bool bIsEnabled = false;
 
             // ファイルバージョンが対応している場合は有効にする
-            if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false))
+            if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.MLV6, false))
             {
                 bIsEnabled = true;
             }
 
             // HF が利用できない場合は非表示にする
-            Manager.App.SetUIComponentEnabled(this.chkIsRemoveTrailingSpacesHF, 5, EnumMLFileFormat.RFID, bIsEnabled);
-            Manager.App.SetUIComponentEnabled(this.grdInputFormatHF, 5, EnumMLFileFormat.RFID, bIsEnabled);
+            Manager.App.SetUIComponentEnabled(this.chkIsRemoveTrailingSpacesHF, 5, EnumMLFileFormat.MLV6, bIsEnabled);
+            Manager.App.SetUIComponentEnabled(this.grdInputFormatHF, 5, EnumMLFileFormat.MLV6, bIsEnabled);
         }
 
         /// <summary>
@@ -565,7 +565,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
             // BIN input is offered only from RFID file version 6; older files get the list without
             // BIN.
-            if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false))
+            if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.MLV6, false))
             {
                 bIsBin = true;
             }
@@ -707,7 +707,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             bool bUHFSupport = Manager.Design.PrinterInfo.RfidCommand.UHFSupport;
             // bIsHF is true when the file version is below 1, meaning the file was made before UHF
             // existed in this format.
-            bool bIsHF = !MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.RFID, false);
+            bool bIsHF = !MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6, false);
 
             // 特別なフィルタ処理を行う場合のみ、描画する項目を非表示にしている。
             List<ComboBoxEditItem> oItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumCommunicationBand));
@@ -732,14 +732,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                 {
                     // The band row is disabled only for files below version 1; an unsupported
                     // printer leaves the row enabled with a single HF choice.
-                    Manager.App.SetUIComponentEnabled(this.grdCommunicationBand, 1, EnumMLFileFormat.RFID, false);
+                    Manager.App.SetUIComponentEnabled(this.grdCommunicationBand, 1, EnumMLFileFormat.MLV6, false);
                 }
             }
 
             // 通信方式が選択可能な場合は項目を表示する
             if (!bIsHF)
             {
-                Manager.App.SetUIComponentEnabled(this.grdCommunicationBand, 1, EnumMLFileFormat.RFID, true);
+                Manager.App.SetUIComponentEnabled(this.grdCommunicationBand, 1, EnumMLFileFormat.MLV6, true);
             }
 
             // 表示処理
@@ -1195,13 +1195,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     // The validation mode follows the HF input format, but HEX only from file
                     // version 5 and BIN only from version 6; anything else uses Single with a
                     // length of 0 to 9999.
-                    if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
+                    if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.MLV6, false) &&
                         this.MyData.InputFormat == EnumInputFormat.HEX)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.Hex, GetString(Const.ValidateToolTip.PasteData), out sDesignPasteData);
                     }
-                    else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
+                    else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.MLV6, false) &&
                         this.MyData.InputFormat == EnumInputFormat.BINARY)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
@@ -1266,7 +1266,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     string sDesignVariablePrefix;
                     EnumValidateResult enumValidateResult;
 
-                    if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
+                    if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.MLV6, false) &&
                         this.MyData.InputFormat == EnumInputFormat.HEX)
                     {
                         // The maximum length depends on the format: MaxDataBytesHEX for HEX,
@@ -1275,7 +1275,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariablePrefix.Length.Min, this.MyData.MaxDataBytesHEX,
                                                                                                                     EnumValidateType.Hex, GetString(Const.ValidateToolTip.VariablePrefix), out sDesignVariablePrefix);
                     }
-                    else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
+                    else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.MLV6, false) &&
                         this.MyData.InputFormat == EnumInputFormat.BINARY)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariablePrefix.Length.Min, this.MyData.MaxDataBytesBinary,
@@ -1340,7 +1340,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     string sDesignVariableSuffix;
                     EnumValidateResult enumValidateResult;
 
-                    if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.RFID, false) &&
+                    if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.MLV6, false) &&
                         this.MyData.InputFormat == EnumInputFormat.HEX)
                     {
                         // Same limits as the prefix: the suffix maximum comes from the data object
@@ -1348,7 +1348,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariableSuffix.Length.Min, this.MyData.MaxDataBytesHEX,
                                                                                                                     EnumValidateType.Hex, GetString(Const.ValidateToolTip.VariableSuffix), out sDesignVariableSuffix);
                     }
-                    else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false) &&
+                    else if (MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.MLV6, false) &&
                         this.MyData.InputFormat == EnumInputFormat.BINARY)
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.VariableSuffix.Length.Min, this.MyData.MaxDataBytesBinary,
@@ -1777,7 +1777,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.Half, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
                     }
-                    else if (oUHFSettings.InputFormat == EnumInputFormat.BINARY && MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
+                    else if (oUHFSettings.InputFormat == EnumInputFormat.BINARY && MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.MLV6, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.Hex, GetString(Const.ValidateToolTip.PasteDataEPC), out sDesignPasteData);
@@ -1866,7 +1866,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.Half, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);
                     }
-                    else if (oUHFSettings.InputFormat == EnumInputFormat.BINARY && MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.RFID, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
+                    else if (oUHFSettings.InputFormat == EnumInputFormat.BINARY && MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.MLV6, false)) // ※入力形式がBINかつファイルバージョンがBIN対応以上である
                     {
                         enumValidateResult = LibUI.ValidateString(e.Value, true, Const.PasteData.Length.Min, Const.PasteData.Length.Max,
                                                                                                             EnumValidateType.Hex, GetString(Const.ValidateToolTip.PasteDataUSER), out sDesignPasteData);

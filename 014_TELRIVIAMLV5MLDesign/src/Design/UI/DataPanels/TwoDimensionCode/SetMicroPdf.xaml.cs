@@ -188,7 +188,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             PrinterInfo oPrinterInfo = Manager.Design.PrinterInfo;
             if(   oPrinterInfo != null
                && Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter
-               && Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.ML3500))
+               && Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.MLV6))
             {
                 maxmw = oPrinterInfo.SymbolCommand.TwoDCodePDFModuleWidthMax;
                 maxmp = oPrinterInfo.SymbolCommand.TwoDCodePDFModulePitchMax;
@@ -317,7 +317,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     Int32 maxval = 9;
                     if(   oPrinterInfo != null
                        && Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter
-                       && Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.ML3500))
+                       && Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.MLV6))
                     {
                         maxval = oPrinterInfo.SymbolCommand.TwoDCodePDFModuleWidthMax;
                     }
@@ -378,7 +378,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     Int32 maxval = 24;
                     if(   oPrinterInfo != null
                        && Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter
-                       && Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.ML3500))
+                       && Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.MLV6))
                     {
                         maxval = oPrinterInfo.SymbolCommand.TwoDCodePDFModulePitchMax;
                     }

@@ -299,7 +299,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             // and the validation ranges will disagree.
             if (pInfo != null &&
                     Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter &&
-                     Manager.File.IsMLFileVersionAtLeast(2, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.ML50) == true)
+                     Manager.File.IsMLFileVersionAtLeast(2, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.MLV6) == true)
             {
                 moduleWidthDefMax = pInfo.SymbolCommand.TwoDCodePDFModuleWidthMax;
                 modulePitchDefMax = pInfo.SymbolCommand.TwoDCodePDFModulePitchMax;
@@ -465,7 +465,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     PrinterInfo pInfo = Manager.Design.PrinterInfo;
                     bool isValidMLVersion = (pInfo != null &&
                         Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter &&
-                        Manager.File.IsMLFileVersionAtLeast(2, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.ML50) == true);
+                        Manager.File.IsMLFileVersionAtLeast(2, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.MLV6) == true);
 
                     decimal minValue = 1;
                     // Same condition as in UpdateModuleMaxValue; pInfo is read only when
@@ -511,7 +511,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     PrinterInfo pInfo = Manager.Design.PrinterInfo;
                     bool isValidMLVersion = (pInfo != null &&
                         Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter &&
-                        Manager.File.IsMLFileVersionAtLeast(2, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.ML50) == true);
+                        Manager.File.IsMLFileVersionAtLeast(2, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.MLV6) == true);
 
                     decimal minValue = 1;
                     // Falls back to 24 under the same condition used for the module width limit.

@@ -776,7 +776,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
             var oPrinterInfo = Manager.Design.PrinterInfo;
             if (oPrinterInfo != null &&
                 Manager.Design.Settings.DeviceType == EnumDeviceType.Standard &&
-                Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.MLV))
+                Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.MLV6))
             {
                 // RMQR is not in this switch, so its limit stays at 99 here.
                 switch (this.MyData.TwoDimensionCodeType)
@@ -847,7 +847,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
                 // The RMQR clamp also requires an MLV file of at least version 4. The type check
                 // and the settings check must both hold.
-                if (Manager.File.IsMLFileVersionAtLeast(4, EnumMLFileFormat.MLV) && this.MyData.TwoDimensionCodeType == EnumSymbolTypes.RmQr &&
+                if (Manager.File.IsMLFileVersionAtLeast(4, EnumMLFileFormat.MLV6) && this.MyData.TwoDimensionCodeType == EnumSymbolTypes.RmQr &&
                     (this.MyData.TwoDimensionCodeSettings is RMQRSettings))
                 {
                     RMQRSettings settings = this.MyData.TwoDimensionCodeSettings as RMQRSettings;
@@ -1047,7 +1047,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // validation bound will disagree.
                     bool canUseFWFunction = oPrinterInfo != null &&
                                 Manager.Design.Settings.DeviceType == EnumDeviceType.Standard &&
-                                Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.MLV);
+                                Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.MLV6);
 
                     switch (m_oParentPanel.Data.TwoDimensionCodeType)
                     {

@@ -1535,7 +1535,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 foreach (var oOutAreaShape in ViewModel.OutSelectedShapes)
                 {
                     //描画対象が段組コマンドのみで実行
-                    if (oOutAreaShape.ShapeType == EnumShapeType.ShapeSplitCell)
+                    if (oOutAreaShape.ShapeType == EnumShapeType.OutCommand)
                     {
                         var oAdornerLayer = AdornerLayer.GetAdornerLayer(cnvArea);
                         if (oAdornerLayer == null)

@@ -101,11 +101,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                 true : false;
 
             // ファイルバージョン判定
-            bool bVersion5 = TELRIVIA.MLV5.MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.Serial, false);
+            bool bVersion5 = TELRIVIA.MLV5.MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(5, EnumMLFileFormat.MLV6, false);
             // The format gates below rest on these flags: the HEX limit applies only from file
             // version 5, the Binary limit only from version 6, and earlier files fall back to
             // MaxDataBytes.
-            bool bVersion6 = TELRIVIA.MLV5.MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.Serial, false);
+            bool bVersion6 = TELRIVIA.MLV5.MLDesign.Manager.File.MLFile.IsFileVersionAtLeast(6, EnumMLFileFormat.MLV6, false);
 
             // Only ISO15693 uses the single data field and MaxDataBytes limits; every other band
             // is checked through UHFSettings, with separate EPC and USER areas.

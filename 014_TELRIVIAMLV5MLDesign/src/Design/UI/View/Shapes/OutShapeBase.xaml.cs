@@ -46,7 +46,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
             // オブジェクトタイプ表示設定
             switch (eShapeType)
             {
-                case EnumShapeType.Esc:
+                case EnumShapeType.OutCommand:
                     this.lblObjectType.Text = "ESC";
                     break;
                 case EnumShapeType.OutRfid:

@@ -42,9 +42,6 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 
         OutRfid,
         // Named by MLDesign (014)
-        Esc,
-        CommandUnderBack,
-        ShapeSplitCell,
         GroupRectangle,
     }
 }
