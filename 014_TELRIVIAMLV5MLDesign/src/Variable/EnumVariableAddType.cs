@@ -24,7 +24,6 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
         Graphic_Input,
         Color,
         /// <summary>固定文字</summary>
-        Fix,
     }
     #endregion
 }

@@ -41,10 +41,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 case EnumVariableType.Fix:
                     sValue = oVariable.FixSettings.FixedData;
                     break;
-                case EnumVariableType.User:
+                case EnumVariableType.Input:
                 case EnumVariableType.Sequence:
                 case EnumVariableType.PrinterInformation:
-                    // User, serial and printer information values are unknown while designing, so
+                    // Input, serial and printer information values are unknown while designing, so
                     // the preview shows one '?' per character of the variable's length.
                     sValue = new string('?', oVariable.Length);
                     // On a Disp device the placeholder is still returned, but false reports that

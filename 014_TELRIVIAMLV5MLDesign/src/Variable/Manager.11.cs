@@ -266,7 +266,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             case EnumCalculateType.Expression:
                                 foreach (MLCalculateOperator c in varItem.CalculateSettings.ExpressionSettings.Operators)
                                 {
-                                    if (c.TokenClass == EnumTokenClass.InputVariable)
+                                    if (c.TokenClass == EnumTokenClass.VARIABLE)
                                     {
                                         // The key is cast with as, so a key that is not a
                                         // VariableNumber reaches GetVariable as null.
@@ -366,7 +366,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     case EnumVariableType.Condition:
                         foreach (MLCalculateOperator c in varItem.ConditionSettings.Condition.Operators)
                         {
-                            if (c.TokenClass == EnumTokenClass.InputVariable)
+                            if (c.TokenClass == EnumTokenClass.VARIABLE)
                             {
                                 VariableItem cVar = m_oVariables.GetVariable(c.Key as VariableNumber);
                                 if (cVar == null)
@@ -764,15 +764,14 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 // A head/tail label file accepts only fixed-text variables.
                 case EnumFileType.HeadTail:
                     // ヘッド・テールラベル用ファイル
-                    if (eVariableAddType != EnumVariableAddType.Fix)
+                    if (eVariableAddType != EnumVariableAddType.All)
                     {
                         // 固定文字以外の場合はエラーとします。
                         sError = GetString("MessageBoxText.W_AddVariableHeadTail");
                         return false;
                     }
                     break;
-                case EnumFileType.SemiHtLabel:
-                case EnumFileType.Semi:
+                case EnumFileType.Layout:
                     // コンパクト版のチェック
                     if (TELRIVIA.MLV5.MLDesign.Manager.App.IsCompactEdition)
                     {

@@ -156,7 +156,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     var aUpdatedVariables = new List<VariableNumber>();
 
                     // 入力禁止変数を取得する
-                    foreach (VariableItem oVariable in m_oVariables.Where(oVariable => oVariable.Type == EnumVariableType.NoPrint && oVariable.SystemSettings.SystemType == EnumSystemType.OriginalFile))
+                    foreach (VariableItem oVariable in m_oVariables.Where(oVariable => oVariable.Type == EnumVariableType.System && oVariable.SystemSettings.SystemType == EnumSystemType.LayoutName))
                     {
                         // 更新した変数として覚える
                         aUpdatedVariables.Add(oVariable.Number.Clone() as VariableNumber);

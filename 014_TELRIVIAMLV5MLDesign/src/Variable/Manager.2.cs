@@ -439,7 +439,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					manager.File.MLFile.LastVariableNumber = iLastNumber;
 
 					// ファイル管理情報を更新(フォームまたはサブラベル時)
-					if (manager.File.FileType == EnumFileType.Form || manager.File.FileType == EnumFileType.SubLabel)
+					if (manager.File.FileType == EnumFileType.Layout || manager.File.FileType == EnumFileType.HeadTail)
 					{
 						// Design views are notified only when some variable number was touched.
 						if (oChangedVariables.Count > 0)
@@ -447,7 +447,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					}
 
 					// ファイル管理情報を更新(フォーム時)
-					if (manager.File.FileType == EnumFileType.Form)
+					if (manager.File.FileType == EnumFileType.Layout)
 					{
 						if (oChangedVariables.Count > 0)
 							manager.Input.VariableChanged(oChangedVariables, oBufferItem);
@@ -596,14 +596,14 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					manager.File.MLFile.LastVariableNumber = iLastNumber;
 
 					// ファイル管理情報を更新(フォームまたはサブラベル時)
-					if (manager.File.FileType == EnumFileType.Form || manager.File.FileType == EnumFileType.SubLabel)
+					if (manager.File.FileType == EnumFileType.Layout || manager.File.FileType == EnumFileType.HeadTail)
 					{
 						if (oChangedVariables.Count > 0)
 							manager.Design.VariableChanged(oChangedVariables, oBufferItem);
 					}
 
 					// ファイル管理情報を更新(フォーム時)
-					if (manager.File.FileType == EnumFileType.Form)
+					if (manager.File.FileType == EnumFileType.Layout)
 					{
 						if (oChangedVariables.Count > 0)
 							manager.Input.VariableChanged(oChangedVariables, oBufferItem);

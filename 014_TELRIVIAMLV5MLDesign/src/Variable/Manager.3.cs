@@ -60,7 +60,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 ArrayOfUndoObjectInfo oUndoItems = new ArrayOfUndoObjectInfo();
 
                 //削除項目のグループの長さを削除グループ以外にサイズを分けて削除する
-                foreach (var oItem in m_oVariables.Where(oItem => oItem.Type == EnumVariableType.行 || oItem.Type == EnumVariableType.列))
+                foreach (var oItem in m_oVariables.Where(oItem => oItem.Type == EnumVariableType.Join || oItem.Type == EnumVariableType.Symbol))
                 {
                     int nChildLength = 0;
                     foreach (var oChild in m_oVariables.Where(oChild => oChild.Number.Number == oItem.Number.Number && oChild.IsChild))
@@ -146,16 +146,16 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 BufferItem oBufferItem = MLDesign.Manager.Edit.CreateBufferItem(TypeName, GetString("UndoOperation.CutVariable"));
                 oBufferItem.SetBufferItems(TypeName, MyUndoRedoItem.CreateBufferItem(oUndoItems));
 
-                // The design view is told about the change for both 基準 and 汎用基準 files; the input
-                // view only for 基準.
-                if (MLDesign.Manager.File.FileType == EnumFileType.基準 || MLDesign.Manager.File.FileType == EnumFileType.汎用基準)
+                // The design view is told about the change for both layout and head/tail files; the input
+                // view only for layouts.
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout || MLDesign.Manager.File.FileType == EnumFileType.HeadTail)
                 {
                     if (oUndoVariableNumberList.Count > 0)
                     {
                         MLDesign.Manager.Design.VariableChanged(oUndoVariableNumberList, oBufferItem);
                     }
                 }
-                if (MLDesign.Manager.File.FileType == EnumFileType.基準)
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout)
                 {
                     if (oUndoVariableNumberList.Count > 0)
                     {
@@ -350,9 +350,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
                         oPasteItem.Number = oGroupedVariableNumber;
 
-                        if (oPasteItem.Type != EnumVariableType.行 && oPasteItem.Type != EnumVariableType.列)
+                        if (oPasteItem.Type != EnumVariableType.Join && oPasteItem.Type != EnumVariableType.Symbol)
                         {
-                            // Only 行 and 列 parents may have children, so a later child finds this
+                            // Only Join and Symbol parents may have children, so a later child finds this
                             // null and the paste is rejected.
                             oGroupedVariableNumber = null;
                         }
@@ -473,14 +473,14 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
                 MLDesign.Manager.File.MLFile.LastVariableNumber = nVariableNumber;
 
-                if (MLDesign.Manager.File.FileType == EnumFileType.基準 || MLDesign.Manager.File.FileType == EnumFileType.汎用基準)
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout || MLDesign.Manager.File.FileType == EnumFileType.HeadTail)
                 {
                     if (oUndoVariableNumberList.Count > 0)
                     {
                         MLDesign.Manager.Design.VariableChanged(oUndoVariableNumberList, oBufferItem);
                     }
                 }
-                if (MLDesign.Manager.File.FileType == EnumFileType.基準)
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout)
                 {
                     if (oUndoVariableNumberList.Count > 0)
                     {

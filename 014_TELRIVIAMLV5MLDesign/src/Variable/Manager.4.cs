@@ -86,7 +86,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
 
                 // 子供を持つ変数 ReadRange, Calendarの対応
                 foreach (VariableItem oVariableItem in from oItem in m_oVariables
-                                                       where (oItem.Type == EnumVariableType.ReadRange || oItem.Type == EnumVariableType.Calendar)
+                                                       where (oItem.Type == EnumVariableType.Join || oItem.Type == EnumVariableType.Symbol)
                                                        select oItem)
                 {
                     int nReadRangeCalendarAddLength = 0;
@@ -172,7 +172,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                             oVariableItem.EditParameter.TaxEditSettings.TaxVariableSelectionNumber != null &&
                             oVariableItem.EditParameter.TaxEditSettings.TaxVariableSelectionNumber.Number == oRemoveVariable.Number.Number)
                         {
-                            oVariableItem.EditParameter.TaxEditSettings.TaxSelectionType = EnumTaxSelectionType.NoTax;
+                            oVariableItem.EditParameter.TaxEditSettings.TaxSelectionType = EnumTaxSelectionType.User;
                             oVariableItem.EditParameter.TaxEditSettings.IsEnabled = false;
                             oVariableItem.EditParameter.TaxEditSettings.TaxRate = 0;
                             oVariableItem.EditParameter.TaxEditSettings.TaxSelectionNumber = 0;
@@ -209,9 +209,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                 oUndoBufferItem.SetBufferItems(TypeName, MyUndoRedoItem.CreateBufferItem(oUndoInfos));
 
                 // ファイル種別によって呼ぶメソッドが異なる（かも知れない区間）
-                if (MLDesign.Manager.File.FileType == EnumFileType.Layout || MLDesign.Manager.File.FileType == EnumFileType.Form)
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout || MLDesign.Manager.File.FileType == EnumFileType.HeadTail)
                 {
-                    // Design is notified only for Label and Form files, and Input only for Label
+                    // Design is notified only for layout and head/tail files, and Input only for Label
                     // files.
                     if (oVariableNumbers.Count > 0)
                     {
@@ -292,8 +292,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                 List<VariableNumber> oVariableNumbers = new List<VariableNumber>();
 
                 IEnumerable<VariableItem> oGroupVariables = from oItem in m_oVariables
-                                                            where (oItem.Type == EnumVariableType.ReadRange
-                                                            || oItem.Type == EnumVariableType.Calendar)
+                                                            where (oItem.Type == EnumVariableType.Join
+                                                            || oItem.Type == EnumVariableType.Symbol)
                                                             select oItem;
 
                 ArrayOfUndoObjectInfo oUndoInfos = new ArrayOfUndoObjectInfo();
@@ -348,7 +348,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                             && oVariableItem.EditParameter.TaxEditSettings.TaxSelectionType == EnumTaxSelectionType.Variable
                             && oVariableItem.EditParameter.TaxEditSettings.TaxVariableSelectionNumber != null
                             && oVariableItem.EditParameter.TaxEditSettings.TaxVariableSelectionNumber.Number == oRemoveVariable.Number.Number) {
-                            oVariableItem.EditParameter.TaxEditSettings.TaxSelectionType = EnumTaxSelectionType.NoTax;
+                            oVariableItem.EditParameter.TaxEditSettings.TaxSelectionType = EnumTaxSelectionType.User;
                             oVariableItem.EditParameter.TaxEditSettings.IsEnabled = false;
                             oVariableItem.EditParameter.TaxEditSettings.TaxRate = 0;
                             oVariableItem.EditParameter.TaxEditSettings.TaxSelectionNumber = 0;
@@ -365,7 +365,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                 oUndoBufferItem.SetBufferItems(TypeName, MyUndoRedoItem.CreateBufferItem(oUndoInfos));
 
                 // ファイル種別によって呼ぶメソッドが異なる（かも知れない区間）
-                if (MLDesign.Manager.File.FileType == EnumFileType.Layout || MLDesign.Manager.File.FileType == EnumFileType.Form) {
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout || MLDesign.Manager.File.FileType == EnumFileType.HeadTail) {
                     if (oVariableNumbers.Count > 0) {
                         MLDesign.Manager.Design.VariableChanged(oVariableNumbers, oUndoBufferItem);
                     }
@@ -428,8 +428,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                 List<VariableNumber> oVariableNumbers = new List<VariableNumber>();
 
                 IEnumerable<VariableItem> oGroupVariables = from oItem in oMLFile.Variables
-                                                            where (oItem.Type == EnumVariableType.ReadRange
-                                                            || oItem.Type == EnumVariableType.Calendar)
+                                                            where (oItem.Type == EnumVariableType.Join
+                                                            || oItem.Type == EnumVariableType.Symbol)
                                                             select oItem;
 
                 // ReadRange,Calendarの対応
@@ -471,7 +471,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                             && oVariableItem.EditParameter.TaxEditSettings.TaxSelectionType == EnumTaxSelectionType.Variable
                             && oVariableItem.EditParameter.TaxEditSettings.TaxVariableSelectionNumber != null
                             && oVariableItem.EditParameter.TaxEditSettings.TaxVariableSelectionNumber.Number == oRemoveVariable.Number.Number) {
-                            oVariableItem.EditParameter.TaxEditSettings.TaxSelectionType = EnumTaxSelectionType.NoTax;
+                            oVariableItem.EditParameter.TaxEditSettings.TaxSelectionType = EnumTaxSelectionType.User;
                             oVariableItem.EditParameter.TaxEditSettings.IsEnabled = false;
                             oVariableItem.EditParameter.TaxEditSettings.TaxRate = 0;
                             oVariableItem.EditParameter.TaxEditSettings.TaxSelectionNumber = 0;
@@ -504,7 +504,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
             List<VariableItem> oRemoveVariables = new List<VariableItem>();
             foreach (VariableItem oVariableItem in oVariables) {
                 //子供を持つ変数(その変数自体をリストに追加せずに、その子アイテムを対象にする)
-                if ((oVariableItem.Type == EnumVariableType.ReadRange || oVariableItem.Type == EnumVariableType.Calendar) || oVariableItem.IsChild==true) {
+                if ((oVariableItem.Type == EnumVariableType.Join || oVariableItem.Type == EnumVariableType.Symbol) || oVariableItem.IsChild==true) {
                     bChild = true;
 
                     //連結変数追加
@@ -553,7 +553,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                     List<VariableItem> oChildVariables;
                     eResult = MLDesign.Manager.Variable.AddVariable(oVariableAddType, out oVariableItem, out oChildVariables, null, null);
                     if (eResult == EnumResult.OK) {
-                        oItem = new SelectVariableItem(EnumVariableReference.Text, oVariableItem);
+                        oItem = new SelectVariableItem(EnumVariableReference.Local, oVariableItem);
                     }
                 }
                 

@@ -126,8 +126,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				foreach (VariableItem oVariableItem in m_oVariables)
 				{
 					// In Edit the item itself is skipped. In New or Insert an item with the
-					// same number is still tested, with bPrevious already true, so only Function,
-					// Counter, input Sequence/DateTime and similar always-eligible types pass for
+					// same number is still tested, with bPrevious already true, so only Fix,
+					// Join, input Sequence/DateTime and similar always-eligible types pass for
 					// it.
 					if (oVariableItem.Number.Equals(bSelfNumber))
 					{
@@ -143,12 +143,12 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					{
 						bool bOk = false;
 
-						// Function, Counter and input-mode Sequence/DateTime are allowed from any
+						// Fix, Join and input-mode Sequence/DateTime are allowed from any
 						// position. Plain Input, before-timing Copy, non-input Sequence/DateTime
-						// and Lap System items are allowed only before the self position.
+						// and print-number System items are allowed only before the self position.
 						switch (oVariableItem.Type)
 						{
-							case EnumVariableType.Function:
+							case EnumVariableType.Fix:
 								bOk = true;
 								break;
 
@@ -169,7 +169,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								}
 								break;
 
-							case EnumVariableType.Counter:
+							case EnumVariableType.Join:
 								bOk = true;
 								break;
 
@@ -196,7 +196,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								break;
 
 							case EnumVariableType.System:
-								if (oVariableItem.SystemSettings.SystemType == EnumSystemType.Lap && !bPrevious)
+								if (oVariableItem.SystemSettings.SystemType == EnumSystemType.PrintNumber && !bPrevious)
 								{
 									bOk = true;
 								}
@@ -239,7 +239,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 						switch (oVariableItem.Type)
 						{
-							case EnumVariableType.Function:
+							case EnumVariableType.Fix:
 								bOk = true;
 								break;
 
@@ -254,7 +254,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								}
 								break;
 
-							case EnumVariableType.Counter:
+							case EnumVariableType.Join:
 								bOk = true;
 								break;
 
@@ -281,7 +281,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								break;
 
 							case EnumVariableType.System:
-								if (oVariableItem.SystemSettings.SystemType == EnumSystemType.Lap && !bPrevious)
+								if (oVariableItem.SystemSettings.SystemType == EnumSystemType.PrintNumber && !bPrevious)
 								{
 									bOk = true;
 								}
@@ -308,7 +308,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				foreach (VariableItem oVariableItem in m_oVariables)
 				{
 					// Sources here have no position rule; any non-child item of these types, or a
-					// Lap System item, may be joined.
+					// print-number System item, may be joined.
 					if (!oVariableItem.Number.Equals(bSelfNumber) || eSetVariableType != EnumSetVariableType.Edit)
 					{
 						if (!oVariableItem.IsChild)
@@ -317,7 +317,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 							switch (oVariableItem.Type)
 							{
-								case EnumVariableType.Function:
+								case EnumVariableType.Fix:
 								case EnumVariableType.Input:
 								case EnumVariableType.Copy:
 								case EnumVariableType.Sequence:
@@ -327,7 +327,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									break;
 
 								case EnumVariableType.System:
-									if (oVariableItem.SystemSettings.SystemType == EnumSystemType.Lap)
+									if (oVariableItem.SystemSettings.SystemType == EnumSystemType.PrintNumber)
 									{
 										bOk = true;
 									}
@@ -364,7 +364,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 							switch (oVariableItem.Type)
 							{
-								case EnumVariableType.Function:
+								case EnumVariableType.Fix:
 								case EnumVariableType.Input:
 								case EnumVariableType.Copy:
 								case EnumVariableType.Sequence:
@@ -373,12 +373,12 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									bOk = true;
 									break;
 
-								case EnumVariableType.Counter:
+								case EnumVariableType.Join:
 									bOk = true;
 									break;
 
 								case EnumVariableType.System:
-									if (oVariableItem.SystemSettings.SystemType == EnumSystemType.Lap)
+									if (oVariableItem.SystemSettings.SystemType == EnumSystemType.PrintNumber)
 									{
 										bOk = true;
 									}
@@ -403,12 +403,12 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 			if (this.HasVariables)
 			{
-				// Only non-constant, non-child sequences that are not themselves Link
+				// Only non-printer, non-child sequences that are not themselves Link
 				// followers qualify. This keeps a link from pointing at another linking sequence.
 				foreach (VariableItem oItem in this.m_oVariables.Where(oItem =>
 					!oItem.IsChild &&
 					oItem.Type == EnumVariableType.Sequence &&
-					oItem.SequenceSettings.SequenceType != EnumSequenceType.Constant &&
+					oItem.SequenceSettings.SequenceType != EnumSequenceType.Printer &&
 					oItem.SequenceSettings.SequenceDetailSettings.IncrementsCondition != EnumIncrementsCondition.Link &&
 					!(eSetVariableType == EnumSetVariableType.Edit && oItem.Number.Equals(bSelfNumber))))
 				{
@@ -420,7 +420,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						oLink.Type == EnumVariableType.Sequence &&
 						!oLink.IsChild &&
 						!oLink.Number.Equals(bSelfNumber) &&
-						oLink.SequenceSettings.SequenceType != EnumSequenceType.Constant &&
+						oLink.SequenceSettings.SequenceType != EnumSequenceType.Printer &&
 						oLink.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.Link &&
 						oItem.Number.Equals(oLink.SequenceSettings.SequenceDetailSettings.LinkVariable)).Count() == 0)
 					{
@@ -446,9 +446,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						{
 							bool bOk = false;
 
-							// Only Function items with Register input are offered; every other
+							// Only Fix items with Register input are offered; every other
 							// type is rejected.
-							if (oVariableItem.Type == EnumVariableType.Function)
+							if (oVariableItem.Type == EnumVariableType.Fix)
 							{
 								if (oVariableItem.InputSettings != null && oVariableItem.InputSettings.InputType == EnumVariableInputType.Register)
 								{
@@ -542,7 +542,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 						switch (oVariableItem.Type)
 						{
-							case EnumVariableType.Function:
+							case EnumVariableType.Fix:
 							case EnumVariableType.Input:
 							case EnumVariableType.Sequence:
 							case EnumVariableType.DateTime:
@@ -556,21 +556,21 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								}
 								break;
 
-							case EnumVariableType.Counter:
+							case EnumVariableType.Join:
 								bOk = true;
 								break;
 
 							case EnumVariableType.Calculate:
-								// A Calculate source must be a Count calculation placed before the
+								// A Calculate source must be an Expression calculation placed before the
 								// self position; other calculate types are never offered.
-								if (oVariableItem.CalculateSettings.CalculateType == EnumCalculateType.Count && !bPrevious)
+								if (oVariableItem.CalculateSettings.CalculateType == EnumCalculateType.Expression && !bPrevious)
 								{
 									bOk = true;
 								}
 								break;
 
 							case EnumVariableType.System:
-								if (oVariableItem.SystemSettings.SystemType == EnumSystemType.Lap)
+								if (oVariableItem.SystemSettings.SystemType == EnumSystemType.PrintNumber)
 								{
 									bOk = true;
 								}
@@ -604,7 +604,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 							switch (oVariableItem.Type)
 							{
-								case EnumVariableType.Function:
+								case EnumVariableType.Fix:
 								case EnumVariableType.Input:
 								case EnumVariableType.Sequence:
 								case EnumVariableType.DateTime:
@@ -618,7 +618,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									}
 									break;
 
-								case EnumVariableType.Counter:
+								case EnumVariableType.Join:
 									bOk = true;
 									break;
 
@@ -632,7 +632,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									break;
 
 								case EnumVariableType.System:
-									if (oVariableItem.SystemSettings.SystemType == EnumSystemType.Lap)
+									if (oVariableItem.SystemSettings.SystemType == EnumSystemType.PrintNumber)
 									{
 										bOk = true;
 									}
@@ -657,7 +657,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 			// The "no addition" entry is always first and has a freshly created VariableNumber, so
 			// callers can tell it apart from real variables. The returned list is never empty.
-			VariableItem oNoAddItem = new VariableItem(EnumVariableType.Function);
+			VariableItem oNoAddItem = new VariableItem(EnumVariableType.Fix);
 			oNoAddItem.Number = new VariableNumber();
 			oNoAddItem.Name = this.GetString("PassTimeSettings.NoAddition");
 
@@ -676,16 +676,16 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 					if (oVariableItem.Type == EnumVariableType.Input ||
 						oVariableItem.Type == EnumVariableType.Copy ||
-						oVariableItem.Type == EnumVariableType.Counter ||
+						oVariableItem.Type == EnumVariableType.Join ||
 						oVariableItem.Type == EnumVariableType.Sequence ||
 						oVariableItem.Type == EnumVariableType.Calculate)
 					{
 						return true;
 					}
 
-					// A Function qualifies only when its InputSettings exist and use Register
-					// input; the null test guards Function items without input settings.
-					if (oVariableItem.Type == EnumVariableType.Function &&
+					// A Fix qualifies only when its InputSettings exist and use Register
+					// input; the null test guards Fix items without input settings.
+					if (oVariableItem.Type == EnumVariableType.Fix &&
 						oVariableItem.InputSettings != null &&
 						oVariableItem.InputSettings.InputType == EnumVariableInputType.Register)
 					{
@@ -718,7 +718,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 							switch (oVariableItem.Type)
 							{
-								case EnumVariableType.Function:
+								case EnumVariableType.Fix:
 								case EnumVariableType.Input:
 								case EnumVariableType.Sequence:
 								case EnumVariableType.DateTime:
@@ -732,12 +732,12 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									}
 									break;
 
-								case EnumVariableType.Counter:
+								case EnumVariableType.Join:
 									bOk = true;
 									break;
 
 								case EnumVariableType.System:
-									if (oVariableItem.SystemSettings.SystemType == EnumSystemType.Lap)
+									if (oVariableItem.SystemSettings.SystemType == EnumSystemType.PrintNumber)
 									{
 										bOk = true;
 									}
@@ -772,7 +772,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 							switch (oVariableItem.Type)
 							{
-								case EnumVariableType.Function:
+								case EnumVariableType.Fix:
 								case EnumVariableType.Input:
 								case EnumVariableType.Sequence:
 								case EnumVariableType.DateTime:
@@ -786,12 +786,12 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									}
 									break;
 
-								case EnumVariableType.Counter:
+								case EnumVariableType.Join:
 									bOk = true;
 									break;
 
 								case EnumVariableType.System:
-									if (oVariableItem.SystemSettings.SystemType == EnumSystemType.Lap)
+									if (oVariableItem.SystemSettings.SystemType == EnumSystemType.PrintNumber)
 									{
 										bOk = true;
 									}

@@ -49,21 +49,21 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					switch (oVariable.Type)
 					{
 						case EnumVariableType.Input:
-							if (oVariable.InputSettings.InputType == EnumVariableInputType.SingleLiteral)
+							if (oVariable.InputSettings.InputType == EnumVariableInputType.Char)
 							{
 								bValid = true;
 							}
 
 							break;
-						case EnumVariableType.SetData:
-							if (oVariable.FixSettings.DataType == EnumFixedDataType.SetData)
+						case EnumVariableType.Fix:
+							if (oVariable.FixSettings.DataType == EnumFixedDataType.Char)
 							{
 								bValid = true;
 							}
 
 							break;
 						case EnumVariableType.Copy:
-							if(oVariable.CopySettings.Timing == EnumCopyTiming.ByTime)
+							if(oVariable.CopySettings.Timing == EnumCopyTiming.Before)
 							{
 								bValid = true;
 							}
@@ -74,7 +74,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 							break;
 						case EnumVariableType.Sequence:
 							if(oVariable.SequenceSettings.SequenceType == EnumSequenceType.Char 
-								|| oVariable.SequenceSettings.SequenceType == EnumSequenceType.Item)
+								|| oVariable.SequenceSettings.SequenceType == EnumSequenceType.Layout)
 							{
 								bValid = true;
 							}
@@ -89,7 +89,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 							break;
 						case EnumVariableType.System:
-							if(oVariable.SystemSettings.SystemType == EnumSystemType.Internal)
+							if(oVariable.SystemSettings.SystemType == EnumSystemType.PrintNumber)
 							{
 								bValid = true;
 							}
@@ -134,20 +134,20 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						switch (oVariable.Type)
 						{
 							case EnumVariableType.Input:
-							case EnumVariableType.SetData:
+							case EnumVariableType.Fix:
 							case EnumVariableType.Sequence:
 							case EnumVariableType.DateTime:
 							case EnumVariableType.Join:
 								bValid = true;
 								break;
 							case EnumVariableType.Copy:
-								if(oVariable.CopySettings.Timing == EnumCopyTiming.ByTime)
+								if(oVariable.CopySettings.Timing == EnumCopyTiming.Before)
 								{
 									bValid = true;
 								}
 								break;
 							case EnumVariableType.System:
-								if(oVariable.SystemSettings.SystemType == EnumSystemType.Internal)
+								if(oVariable.SystemSettings.SystemType == EnumSystemType.PrintNumber)
 								{
 									bValid = true;
 								}
@@ -190,7 +190,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						switch (oVariable.Type)
 						{
 							case EnumVariableType.Input:
-							case EnumVariableType.SetData:
+							case EnumVariableType.Fix:
 							case EnumVariableType.Copy:
 							case EnumVariableType.Sequence:
 							case EnumVariableType.DateTime:
@@ -198,7 +198,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								bValid = true;
 								break;
 							case EnumVariableType.System:
-								if(oVariable.SystemSettings.SystemType == EnumSystemType.Internal)
+								if(oVariable.SystemSettings.SystemType == EnumSystemType.PrintNumber)
 								{
 									bValid = true;
 								}
@@ -241,7 +241,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						switch (oVariable.Type)
 						{
 							case EnumVariableType.Input:
-							case EnumVariableType.SetData:
+							case EnumVariableType.Fix:
 							case EnumVariableType.Copy:
 							case EnumVariableType.Join:
 							case EnumVariableType.Sequence:
@@ -250,7 +250,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								bValid = true;
 								break;
 							case EnumVariableType.System:
-								if(oVariable.SystemSettings.SystemType == EnumSystemType.Internal)
+								if(oVariable.SystemSettings.SystemType == EnumSystemType.PrintNumber)
 								{
 									bValid = true;
 								}
@@ -451,7 +451,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 									}
 								}
 								break;
-							case EnumSequenceType.Item:
+							case EnumSequenceType.Layout:
 								if (oItem.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.Link)
 								{
 									VariableItem oTargetVariable =
@@ -549,7 +549,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								//演算式で使用する変数の取得
 								foreach (MLCalculateOperator item in oItem.CalculateSettings.ExpressionSettings.Operators)
 								{
-									if (item.TokenClass == EnumTokenClass.Value)
+									if (item.TokenClass == EnumTokenClass.VARIABLE)
 									{
 										VariableItem oTargetVariable =
 											oVariables.GetVariable((VariableNumber)item.Key);
@@ -574,9 +574,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 							case EnumCalculateType.CheckDigit:
 								foreach (CheckDigitItemVariable item in oItem.CalculateSettings.CheckDigitSettings.Items)
 								{
-									// Only ExFormat2 check-digit items name a variable. Other item
+									// Only Variable check-digit items name a variable. Other item
 									// types are skipped.
-									if (item.ItemType == EnumCheckDigitItemType.ExFormat2)
+									if (item.ItemType == EnumCheckDigitItemType.Variable)
 									{
 										VariableItem oTargetVariable =
 											oVariables.GetVariable(item.Number);
@@ -642,7 +642,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						//条件式で使用する変数の取得
 						foreach (MLCalculateOperator item in oItem.ConditionSettings.Condition.Operators)
 						{
-							if (item.TokenClass == EnumTokenClass.Value)
+							if (item.TokenClass == EnumTokenClass.VARIABLE)
 							{
 								VariableItem oTargetVariable =
 									oVariables.GetVariable((VariableNumber)item.Key);
@@ -708,7 +708,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						}
 
 						break;
-					case EnumVariableType.SkewData:
+					case EnumVariableType.Symbol:
 						//参照変数の取得
 						foreach(VariableItem oChild in oVariables.GetChildVariables(oItem.Number))
 						{

@@ -190,8 +190,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     case EnumVariableType.Input:
                         switch (oImportVariable.Local.InputSettings.InputType)
                         {
-                            case EnumVariableInputType.FormattedKeyboard:
-                            case EnumVariableInputType.BarcodeScanner:
+                            case EnumVariableInputType.Char:
+                            case EnumVariableInputType.Hex:
                                 break;
                             case EnumVariableInputType.Graphic:
 
@@ -236,7 +236,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     case EnumVariableType.Sequence:
                         switch (oImportVariable.Local.SequenceSettings.SequenceType)
                         {
-                            case EnumSequenceType.Code:
+                            case EnumSequenceType.Layout:
                                 // The link variable matters only when the increments condition is
                                 // Link.
                                 if (oImportVariable.Local.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.Link)
@@ -261,7 +261,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                     }
                                 }
                                 break;
-                            case EnumSequenceType.Number:
+                            case EnumSequenceType.Char:
                                 if (oImportVariable.Local.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.Link)
                                 {
                                     VariableNumber oCorspondingNumber = oImportInfo.ImportVariableInfos.GetLocalNumber(oImportVariable.Global.SequenceSettings.SequenceDetailSettings.LinkVariable);
@@ -423,10 +423,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 break;
                         }
                         // Version 3.01 以降フィルタの方法が変わった
-                        if (TELRIVIA.MLV5.MLDesign.Manager.File.IsMLFileVersionAtLeast(3, Common.App.EnumMLFileFormat.MLV5) && oImportVariable.Global.RfidSettings.IsUseFilterTargetVariable)
+                        if (TELRIVIA.MLV5.MLDesign.Manager.File.IsMLFileVersionAtLeast(3, Common.App.EnumMLFileFormat.MLV6) && oImportVariable.Global.RfidSettings.IsUseFilterTargetVariable)
                         {
                             // IDの指定の場合
-                            if (oImportVariable.Global.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.None)
+                            if (oImportVariable.Global.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Variable)
                             {
                                 // Here a missing mapping is allowed. When the referenced variable
                                 // was not imported, both filter fields are cleared to null instead
@@ -448,9 +448,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         }
                         else
                         {
-                            // The filter value is forced to None before the mapping, whether or
+                            // The filter value is forced to Variable before the mapping, whether or
                             // not a local counterpart exists.
-                            oImportVariable.Local.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.None;
+                            oImportVariable.Local.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.Variable;
                             VariableNumber oCorspondingNumber = oImportInfo.ImportVariableInfos.GetLocalNumber(oImportVariable.Global.RfidSettings.VariableNumberFilterValue);
                             if (oCorspondingNumber != null)
                             {

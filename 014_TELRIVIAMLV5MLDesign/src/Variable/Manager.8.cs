@@ -29,10 +29,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					case EnumVariableType.Input: // 入力
 					{
 						switch (oExportVariableInfo.Global.InputSettings.InputType) {
-							case EnumVariableInputType.FormattedKeyboard: // キーボード
+							case EnumVariableInputType.Char: // キーボード
 								break;
 
-							case EnumVariableInputType.Barcode: // バーコード
+							case EnumVariableInputType.Hex: // バーコード
 								break;
 
 							case EnumVariableInputType.Graphic: // グラフィック
@@ -65,7 +65,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					case EnumVariableType.Sequence: // シーケンス
 					{
 						switch (oExportVariableInfo.Global.SequenceSettings.SequenceType) {
-							case EnumSequenceType.Increments: // インクリメント
+							case EnumSequenceType.Layout: // インクリメント
 							{
 								// 連動変数
 								if (oExportVariableInfo.Global.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.Link) {
@@ -85,7 +85,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								break;
 							}
 
-							case EnumSequenceType.CarryOver: // キャリーオーバー
+							case EnumSequenceType.Char: // キャリーオーバー
 							{
 								// 連動変数
 								if (oExportVariableInfo.Global.SequenceSettings.SequenceDetailSettings.IncrementsCondition == EnumIncrementsCondition.Link) {
@@ -130,7 +130,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 							{
 								foreach (var oOperator in oExportVariableInfo.Global.CalculateSettings.ExpressionSettings.Operators) {
 									// 入力オブジェクト
-									if (oOperator.TokenClass == EnumTokenClass.InputObject) {
+									if (oOperator.TokenClass == EnumTokenClass.VARIABLE) {
 										var oVariableNumber = oExportInfo.ExportVariableInfos.GetGlobalNumber(oOperator.Key as VariableNumber);
 										oOperator.Key = oVariableNumber.Clone() as VariableNumber;
 									}
@@ -173,7 +173,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					{
 						foreach (var oOperator in oExportVariableInfo.Global.ConditionSettings.Condition.Operators) {
 							// 入力オブジェクト
-							if (oOperator.TokenClass == EnumTokenClass.InputObject) {
+							if (oOperator.TokenClass == EnumTokenClass.VARIABLE) {
 								var oVariableNumber = oExportInfo.ExportVariableInfos.GetGlobalNumber(oOperator.Key as VariableNumber);
 								oOperator.Key = oVariableNumber.Clone() as VariableNumber;
 							}

@@ -69,10 +69,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 VariableItem oConstantItem = null;
 
                 // バーコードセットベースなら
-                if (oJanEanItemInfo.ItemType == EnumJanEanItemType.FixString)
+                if (oJanEanItemInfo.ItemType == EnumJanEanItemType.PriceCd)
                 {
                     // CD
-                    oCdvariableItem = new VariableItem(EnumVariableType.CalculateCode)
+                    oCdvariableItem = new VariableItem(EnumVariableType.Calculate)
                     {
                         Number = new VariableNumber() { Number = nNumber, Child = 0 },
                         Name = oJanEanItemInfo.VariableName,
@@ -262,7 +262,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 VariableItem oNewItem = null;
 
                 // 定数
-                if (oRFIDVariableItemInfo.RFIDVariableItemType == EnumRFIDVariableItemType.Constant)
+                if (oRFIDVariableItemInfo.RFIDVariableItemType == EnumRFIDVariableItemType.JoinFixed)
                 {
                     oNewItem = new VariableItem(EnumVariableType.Fix)
                     {
@@ -303,7 +303,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 // 計算項目
                 else if (oRFIDVariableItemInfo.RFIDVariableItemType == EnumRFIDVariableItemType.JoinCalculate)
                 {
-                    oNewItem = new VariableItem(EnumVariableType.CalculateCode)
+                    oNewItem = new VariableItem(EnumVariableType.Calculate)
                     {
                         Number = new VariableNumber() { Number = nNumber, Child = 0 },
                         Name = oRFIDVariableItemInfo.VariableName,
@@ -375,7 +375,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
             // left with empty settings.
             foreach (VariableItem oItem in oVariableItems)
             {
-                if (oItem.Type != EnumVariableType.CalculateCode)
+                if (oItem.Type != EnumVariableType.Calculate)
                     continue;
 
                 oCDBase = oItem;
@@ -410,7 +410,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
             // replaced with a copy of the updated base to match.
             foreach (VariableItem oItem in oTargetVariableItems)
             {
-                if (oItem.Type != EnumVariableType.CalculateCode)
+                if (oItem.Type != EnumVariableType.Calculate)
                     continue;
 
                 // This match compares numbers taken before the children are renumbered below;
@@ -501,7 +501,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
             // RFID設定
             oRFIDVariableItem.RfidSettings.RFIDConfiguration = eRFIDConfiguration;
             oRFIDVariableItem.RfidSettings.GS1CompanyPrefixDigit = nGS1;
-            oRFIDVariableItem.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.ALL_BLANK;
+            oRFIDVariableItem.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.AllOthers;
             oRFIDVariableItem.RfidSettings.VariableNumberFilterValue = new VariableNumber();
             oRFIDVariableItem.RfidSettings.IsUseFilterTargetVariable = true;
             oRFIDVariableItem.RfidSettings.SGTINSettings = new SGTINSettings();

@@ -202,7 +202,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         // types start with a keyboard input item.
                         if (MLDesign.Manager.File.FileType == EnumFileType.Layout)
                         {
-                            vi = new VariableItem(EnumVariableType.TableInput);
+                            vi = new VariableItem(EnumVariableType.Input);
                         }
                         else
                         {
@@ -221,7 +221,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             vi.Name = sName;
                         }
                         vi.Length = 1;
-                        vi.InputSettings.InputType = EnumVariableInputType.FormattedKeyboard;
+                        vi.InputSettings.InputType = EnumVariableInputType.Char;
                         break;
                     case EnumVariableAddType.Text_Sequence:
                         vi = new VariableItem(EnumVariableType.Sequence);
@@ -250,7 +250,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             vi.Name = sName;
                         }
                         vi.Length = 13;
-                        vi.InputSettings.InputType = EnumVariableInputType.FormattedKeyboard;
+                        vi.InputSettings.InputType = EnumVariableInputType.Char;
                         break;
                     case EnumVariableAddType.Barcode_Gs1Databar:
                         vi = new VariableItem(EnumVariableType.Symbol);
@@ -277,7 +277,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             vi.Name = sName;
                         }
                         vi.Length = 10;
-                        vi.InputSettings.InputType = EnumVariableInputType.FormattedKeyboard;
+                        vi.InputSettings.InputType = EnumVariableInputType.Char;
                         break;
                     case EnumVariableAddType.TwoDimensionCode_Input:
                         vi = new VariableItem(EnumVariableType.Input);
@@ -286,7 +286,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             vi.Name = sName;
                         }
                         vi.Length = 10;
-                        vi.InputSettings.InputType = EnumVariableInputType.FormattedKeyboard;
+                        vi.InputSettings.InputType = EnumVariableInputType.Char;
                         break;
                     case EnumVariableAddType.CompositeSymbol_Input:
                         vi = new VariableItem(EnumVariableType.Input);
@@ -295,7 +295,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             vi.Name = sName;
                         }
                         vi.Length = 10;
-                        vi.InputSettings.InputType = EnumVariableInputType.FormattedKeyboard;
+                        vi.InputSettings.InputType = EnumVariableInputType.Char;
                         break;
                     case EnumVariableAddType.Graphic_Input:
                         vi = new VariableItem(EnumVariableType.Input);
@@ -305,7 +305,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         }
                         vi.Length = 255;
                         vi.InputSettings.InputType = EnumVariableInputType.Graphic;
-                        vi.InputSettings.GraphicType = EnumGraphicType.Upper;
+                        vi.InputSettings.GraphicType = EnumGraphicType.Graphic;
                         break;
                     default:
                         vi = new VariableItem(EnumVariableType.Input);
@@ -466,10 +466,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         //最後の変数番号を更新する
                         MLDesign.Manager.File.MLFile.LastVariableNumber = nLastVariableNumber;
 
-                        // Design objects exist for Mark and Label files and the input screen only
-                        // for Mark files; nothing is sent when no numbers changed.
-                        if (MLDesign.Manager.File.FileType == EnumFileType.Mark ||
-                            MLDesign.Manager.File.FileType == EnumFileType.Layout)
+                        // Design objects exist for layout and head/tail files and the input screen only
+                        // for layout files; nothing is sent when no numbers changed.
+                        if (MLDesign.Manager.File.FileType == EnumFileType.Layout ||
+                            MLDesign.Manager.File.FileType == EnumFileType.HeadTail)
                         {
                             if (oChangeVariableNumbers.Count > 0)
                             {
@@ -477,7 +477,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                             }
                         }
                         //入力画面を更新します。
-                        if (MLDesign.Manager.File.FileType == EnumFileType.Mark &&
+                        if (MLDesign.Manager.File.FileType == EnumFileType.Layout &&
                             oChangeVariableNumbers.Count > 0)
                         {
                             MLDesign.Manager.Input.VariableChanged(oChangeVariableNumbers, undoBuffer);
@@ -555,7 +555,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         VariableItem item = new VariableItem(EnumVariableType.Input);
                         item.Name = bc.Name;
                         item.Length = bc.Length;
-                        item.InputSettings.InputType = EnumVariableInputType.FormattedKeyboard;
+                        item.InputSettings.InputType = EnumVariableInputType.Char;
 
                         VariableNumber vn;
                         // An item is created only when a new number can be got; if none is
@@ -580,8 +580,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         this.InfoView.Refresh();
                     }
 
-                    if (MLDesign.Manager.File.FileType == EnumFileType.Mark ||
-                        MLDesign.Manager.File.FileType == EnumFileType.Layout)
+                    if (MLDesign.Manager.File.FileType == EnumFileType.Layout ||
+                        MLDesign.Manager.File.FileType == EnumFileType.HeadTail)
                     {
                         //変更箇所がある時だけ
                         if (oChangeVariableNumbers.Count > 0)
@@ -590,7 +590,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         }
                     }
                     //入力画面を更新します。
-                    if (MLDesign.Manager.File.FileType == EnumFileType.Mark &&
+                    if (MLDesign.Manager.File.FileType == EnumFileType.Layout &&
                         oChangeVariableNumbers.Count > 0)
                     {
                         MLDesign.Manager.Input.VariableChanged(oChangeVariableNumbers, undoBuffer);
@@ -669,8 +669,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         MyUndoRedoItem.CreateBufferItem(oUndoObject));
                 }
 
-                if (MLDesign.Manager.File.FileType == EnumFileType.Mark ||
-                    MLDesign.Manager.File.FileType == EnumFileType.Layout)
+                if (MLDesign.Manager.File.FileType == EnumFileType.Layout ||
+                    MLDesign.Manager.File.FileType == EnumFileType.HeadTail)
                 {
                     //変更箇所がある時だけ
                     if (oChangeVariableNumbers.Count > 0)

@@ -59,7 +59,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 				// Numeric items qualify only with keyboard input, date-time items only when set as
 				// input; other types are never returned even if they are input items.
-				if ((oItem.Type == EnumVariableType.Numeric   && oItem.InputSettings.InputType == EnumVariableInputType.FormattedKeyboard) ||
+				if ((oItem.Type == EnumVariableType.Input   && oItem.InputSettings.InputType == EnumVariableInputType.Char) ||
 					(oItem.Type == EnumVariableType.DateTime && oItem.DateTimeSettings.IsInput))
 				{
 					arrList.Add(oItem);

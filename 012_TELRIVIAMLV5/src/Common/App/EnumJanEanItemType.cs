@@ -14,7 +14,5 @@ namespace TELRIVIA.MLV5.Common.App
         /// 価格CD
         /// </summary>
         PriceCd,
-        // Named by MLDesign (014)
-        FixString,
     }
 }

@@ -16,7 +16,5 @@ namespace TELRIVIA.MLV5.Common.App
 
         /// <summary>入力</summary>
         Input,
-        // Named by MLDesign (014)
-        Constant,
     }
 }

@@ -365,10 +365,6 @@ namespace TELRIVIA.MLV5.Common.Input
         OPERATOR = 3,
         STRING = 4,
         VARIABLE = 5,
-        // Named by MLDesign (014)
-        InputVariable,
-        Value,
-        InputObject,
     }
 
     /// <summary>
@@ -705,8 +701,6 @@ namespace TELRIVIA.MLV5.Common.Input
         Application = 1,
         [DisplayString(ResourceKey = "EnumTaxSelectionType.Variable")]
         Variable = 2,
-        // Named by MLDesign (014)
-        NoTax,
     }
 
     /// <summary>

@@ -17,7 +17,5 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumCheckDigitItemType.Variable")]
         Variable,
-        // Named by MLDesign (014)
-        ExFormat2,
     }
 }

@@ -21,5 +21,4 @@ public enum EnumSearchResult
     // Other names the callers use for a match.
     OK = Match,
     ExactMatch = Match,
-    Found = Match,
 }

@@ -15,8 +15,5 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayStringAttribute(ResourceKey="EnumAIValueType.Variable")]
         Variable,
-        // Named by MLDesign (014)
-        Text,
-        List,
     }
 }

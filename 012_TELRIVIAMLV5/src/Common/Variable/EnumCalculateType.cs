@@ -18,8 +18,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         [DisplayStringAttribute(ResourceKey="EnumCalculateType.PriceRound")]
         PriceRound = 3,
         // Named by MLDesign (014)
-        Form,
-        Count,
         Pass,
     }
 }

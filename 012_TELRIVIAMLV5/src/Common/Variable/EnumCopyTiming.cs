@@ -19,8 +19,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         // 旧形式ファイル変換（MLConvert）が使う名前
         Record,
         Once,
-        // Named by MLDesign (014)
-        ByTime,
     }
     #endregion
 }

@@ -18,8 +18,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumFixedDataType.Hex")]
         Hex,
-        // Named by MLDesign (014)
-        SetData,
     };
     #endregion
     #endregion

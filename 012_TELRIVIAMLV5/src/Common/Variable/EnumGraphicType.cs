@@ -38,7 +38,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         ShiftJIS1Byte,
         UnconvertToKanjiSerial,
         UnconvertToKanji,
-        Upper,
     };
     #endregion
 }

@@ -30,13 +30,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         Component = 6,
         [DisplayString(ResourceKey = "EnumRFIDFilterValue.Variable")]
         Variable = 7,
-        // Named by MLDesign (014)
-        All,
-        None,
-        SGTIN,
-        UPC,
-        Zero,
-        ALL_BLANK,
     }
     #endregion
 

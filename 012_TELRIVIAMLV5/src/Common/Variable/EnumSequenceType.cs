@@ -27,13 +27,7 @@ namespace TELRIVIA.MLV5.Common.Variable
         None,
         // Named by MLDesign (014)
         Suffix,
-        Numeric,
         Row_Colum,
-        Constant,
-        Item,
-        Code,
         Number,
-        Increments,
-        CarryOver,
     }
 }

@@ -25,12 +25,8 @@ namespace TELRIVIA.MLV5.Common.Variable
         LayoutName = 2,                           // レイアウト名
         // Named by MLDesign (014)
         PrintCntDiv,
-        Filename,
         AutoLabel,
         Gs1DataBarApplicationIdentifier,
-        OriginalFile,
-        Lap,
-        Internal,
     };
     #endregion
 }

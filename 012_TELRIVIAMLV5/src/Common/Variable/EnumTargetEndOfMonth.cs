@@ -18,9 +18,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumEndOfMonth.CurrentMonth")]
         CurrentMonth = 1,
-        // Named by MLDesign (014)
-        Max,
-        Min,
     };
     #endregion
     #endregion

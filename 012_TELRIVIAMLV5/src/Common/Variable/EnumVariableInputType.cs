@@ -31,9 +31,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         UserGraphicSelection,
         Random,
         Register,
-        SingleLiteral,
-        BarcodeScanner,
-        Barcode,
     };
     #endregion
     #endregion

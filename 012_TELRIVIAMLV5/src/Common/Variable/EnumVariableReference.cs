@@ -28,7 +28,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         Input,
         TriggerSignal,
         GlobalSystem,
-        Text,
         ParentVariable,
     };
     #endregion

@@ -223,18 +223,18 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.Converters
             string sEndOfMonth = Manager.Variable.GetString(Const.ResourceKeys.PassTimeSettings.EndOfMonth);
             if (oPassTimeSettings.IsEndOfMonth)
             {
-                // Only Max and Min append a display name. Any other value leaves just the
+                // Only PreviousMonth and CurrentMonth append a display name. Any other value leaves just the
                 // EndOfMonth label.
                 switch (oPassTimeSettings.TargetEndOfMonth)
                 {
-                    case EnumTargetEndOfMonth.Max:
+                    case EnumTargetEndOfMonth.CurrentMonth:
                         {
-                            sEndOfMonth += EnumTargetEndOfMonth.Max.GetEnumDisplayString();
+                            sEndOfMonth += EnumTargetEndOfMonth.CurrentMonth.GetEnumDisplayString();
                         }
                         break;
-                    case EnumTargetEndOfMonth.Min:
+                    case EnumTargetEndOfMonth.PreviousMonth:
                         {
-                            sEndOfMonth += EnumTargetEndOfMonth.Min.GetEnumDisplayString();
+                            sEndOfMonth += EnumTargetEndOfMonth.PreviousMonth.GetEnumDisplayString();
                         }
                         break;
                     default:

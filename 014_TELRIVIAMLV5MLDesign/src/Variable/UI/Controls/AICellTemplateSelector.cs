@@ -49,11 +49,11 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                     EditAIItem row = (EditAIItem)data.RowData.Row;
                     // A data cell's editor follows the row's own value type, so changing the type
                     // in the same row switches its editor between free text and a list.
-                    if (row.ValueType == EnumAIValueType.Text)
+                    if (row.ValueType == EnumAIValueType.Fixed)
                     {
                         return element.TryFindResource("TextEditData") as DataTemplate;
                     }
-                    else if (row.ValueType == EnumAIValueType.List)
+                    else if (row.ValueType == EnumAIValueType.Variable)
                     {
                         return element.TryFindResource("ComboBoxEditData") as DataTemplate;
 

@@ -1219,12 +1219,12 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 						}
 						tables = oMLFile.Tables;
 					}
-					// Only EnumSearchResult.Found continues the pipeline. Every other search
+					// Only EnumSearchResult.Match continues the pipeline. Every other search
 					// result ends the preview with the error marker.
 					if (m_oMLEdit.GetTableValue(buffer,
 						sFilePath, MyData.TableConvertSettings.TableName,
 						tables,
-						MyData.TableConvertSettings.TableCell, out tableContent) == EnumSearchResult.Found)
+						MyData.TableConvertSettings.TableCell, out tableContent) == EnumSearchResult.Match)
 					{
 						buffer = tableContent;
 					}

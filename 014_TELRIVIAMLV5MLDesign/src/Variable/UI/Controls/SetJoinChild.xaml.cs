@@ -467,7 +467,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                             case EnumVariableType.Calculate:
                                 e.Value = string.Format(this.GetString(Const.ResourceKeys.Attribute.CalculateFormat),  DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumVariableType), oData.Variable.Type), DisplayStringAttributeVariable.GetEnumDisplayString(typeof(EnumCalculateType), oData.Variable.CalculateSettings.CalculateType));
                                 break;
-                            case EnumVariableType.USER_INPUT:
+                            case EnumVariableType.Join:
                                 e.Value = string.Empty;
                                 break;
                             case EnumVariableType.System:

@@ -405,7 +405,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 							if ( oVariable.SequenceSettings.SequenceType == EnumSequenceType.Row_Colum ) continue;//行、列は除く
 							break;
 						case EnumVariableType.Calculate://計算
-							if ( oVariable.CalculateSettings.CalculateType != EnumCalculateType.Form ) continue;//フォームは変数にできない
+							if ( oVariable.CalculateSettings.CalculateType != EnumCalculateType.Expression ) continue;//フォームは変数にできない
 							break;
 						case EnumVariableType.Fix://固定
 						case EnumVariableType.Copy://複写

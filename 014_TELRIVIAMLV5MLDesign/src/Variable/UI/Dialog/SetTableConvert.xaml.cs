@@ -299,7 +299,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                         {
                             CustomOpenFileDialog oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.OpenGlobalTable);
                             oDialog.Title = GetString("GlobalDialog.Title");
-                            oDialog.Filter = Library.GetFilter(EnumFileType.MobileLabelGlobal);
+                            oDialog.Filter = Library.GetFilter(EnumFileType.GlobalTable);
                             if (bteFile.EditValue != null)
                             {
                                 oDialog.FileName = Manager.File.GetLoadSaveFilePath(bteFile.EditValue.ToString());
@@ -317,7 +317,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                         }
                     case EnumFileReferenceLocation.Server:
                         {
-                            (EnumResult eResult, string sFileName, string version, EnumImageCompensation? eImageCompensationValue) = Manager.File.OpenFromServer(EnumFileType.MobileLabelGlobal);
+                            (EnumResult eResult, string sFileName, string version, EnumImageCompensation? eImageCompensationValue) = Manager.File.OpenFromServer(EnumFileType.GlobalTable);
                             if (eResult == EnumResult.OK)
                             {
                                 bteFile.EditValue = sFileName;
@@ -403,7 +403,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
                     string sErrorMessage = null;
                     MLFile oFile = Library.LoadMLFile(sFullFilePath, out sErrorMessage);
-                    if (oFile == null || oFile.FileType != EnumFileType.MobileLabelGlobal)
+                    if (oFile == null || oFile.FileType != EnumFileType.GlobalTable)
                     {
                         e.IsValid = false;
                         // The error text is kept so repeat validations of the same path show it

@@ -283,9 +283,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
                     break;
                 case EnumVariableType.System:
-                    // Only the Filename system type is computed. Any other system type returns
+                    // Only the layout-name system type is computed. Any other system type returns
                     // with its length untouched.
-                    if (MyData.SystemSettings.SystemType != EnumSystemType.Filename)
+                    if (MyData.SystemSettings.SystemType != EnumSystemType.LayoutName)
                     {
                         return;
                     }
@@ -810,7 +810,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                     {
                         switch (MyData.SystemSettings.SystemType)
                         {
-                            case EnumSystemType.Filename:
+                            case EnumSystemType.LayoutName:
                                 //自動設定のみ
                                 spnLength.IsEnabled = false;
                                 SetAutoLength();
@@ -1083,7 +1083,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                         //シーケンスの場合は複数桁変化が可であるため、10以上の可変長値にする
                         if (GetVariableType() == EnumVariableType.Sequence 
                             && SetSequence != null
-                            && SetSequence.SequenceType == EnumSequenceType.Numeric)
+                            && SetSequence.SequenceType == EnumSequenceType.Layout)
                         {
                             is10Over = true;
                         }

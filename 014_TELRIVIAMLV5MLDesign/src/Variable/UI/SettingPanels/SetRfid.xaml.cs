@@ -675,7 +675,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             }
 
             // Limits the RFID filter choices to those allowed for the selected scheme. If the
-            // stored filter value is not allowed, it is reset to None before the list is replaced,
+            // stored filter value is not allowed, it is reset to AllOthers before the list is replaced,
             // so the bound value always has a matching item.
             Predicate<ComboBoxEditItem> oComboBoxFilter = null;
             List<ComboBoxEditItem> items = DisplayStringAttributeVariable.CreateComboBoxEditItemsForEnum(typeof(EnumRFIDFilterValue));
@@ -687,77 +687,77 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                 case EnumRFIDConfiguration.SGTIN:
                     oComboBoxFilter = delegate (ComboBoxEditItem o)
                     {
-                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.All)
+                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.RailVehicle)
                         {
                             return false;
                         }
                         return true;
                     };
-                    // SGTIN allows every filter value except All.
-                    if (MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.All)
+                    // SGTIN allows every filter value except RailVehicle.
+                    if (MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.RailVehicle)
                     {
-                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.None;
+                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.AllOthers;
                     }
                     break;
 
                 case EnumRFIDConfiguration.SSCC:
                     oComboBoxFilter = delegate (ComboBoxEditItem o)
                     {
-                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.All ||
-                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.SGTIN ||
-                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.UPC ||
-                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.Zero)
+                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.RailVehicle ||
+                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.POSItem ||
+                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.InnerPack ||
+                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.Component)
                         {
                             return false;
                         }
                         return true;
                     };
-                    // SSCC excludes All, SGTIN, UPC and Zero. A stored value of any of these
-                    // becomes None.
-                    if (MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.All ||
-                        MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.SGTIN ||
-                        MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.UPC ||
-                        MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Zero)
+                    // SSCC excludes RailVehicle, POSItem, InnerPack and Component. A stored value of any of these
+                    // becomes AllOthers.
+                    if (MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.RailVehicle ||
+                        MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.POSItem ||
+                        MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.InnerPack ||
+                        MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Component)
                     {
-                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.None;
+                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.AllOthers;
                     }
                     break;
 
                 case EnumRFIDConfiguration.GRAI:
                     oComboBoxFilter = delegate (ComboBoxEditItem o)
                     {
-                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.None ||
+                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.AllOthers ||
                             (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.Variable)
                         {
                             return true;
                         }
                         return false;
                     };
-                    // GRAI allows only None and Number_From_Variable.
-                    if (MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.None &&
+                    // GRAI allows only AllOthers and Variable.
+                    if (MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.AllOthers &&
                         MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.Variable)
                     {
-                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.None;
+                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.AllOthers;
                     }
                     break;
 
                 case EnumRFIDConfiguration.GIAI:
                     oComboBoxFilter = delegate (ComboBoxEditItem o)
                     {
-                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.None ||
-                          (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.All ||
+                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.AllOthers ||
+                          (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.RailVehicle ||
                           (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.Variable)
                         {
                             return true;
                         }
                         return false;
                     };
-                    // GIAI allows only None, All and Number_From_Variable.
-                    if (MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.None &&
-                        MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.All &&
+                    // GIAI allows only AllOthers, RailVehicle and Variable.
+                    if (MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.AllOthers &&
+                        MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.RailVehicle &&
                         MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.Variable)
                     {
-                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.None;
+                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.AllOthers;
                     }
                     break;
             }

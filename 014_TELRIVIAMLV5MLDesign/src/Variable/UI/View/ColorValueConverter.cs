@@ -30,7 +30,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.View
                 {
                     if (parent.Type == EnumVariableType.DateTime)
                         return new SolidColorBrush(Color.FromArgb(255, 255, 255, 208));
-                    else if (parent.Type == EnumVariableType.Price)
+                    else if (parent.Type == EnumVariableType.Calculate)
                         return new SolidColorBrush(Color.FromArgb(255, 255, 208, 255));
                 }
             }
