@@ -307,7 +307,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// 用紙サイズグループの行番号用Dependencyプロパティ
         /// </summary>
         public static readonly DependencyProperty SizeGrpRowProperty = DependencyProperty.Register(
-           "SizeGrpRow", typeof(int), typeof(SetMulti), new PropertyMetadata(null));
+           "SizeGrpRow", typeof(int), typeof(SetMulti), new PropertyMetadata(0));
 
         #endregion SizeGrpRow
 
@@ -332,7 +332,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// 面付数指定グループの行番号用Dependencyプロパティ
         /// </summary>
         public static readonly DependencyProperty NumberGrpRowProperty = DependencyProperty.Register(
-           "NumberGrpRow", typeof(int), typeof(SetMulti), new PropertyMetadata(null));
+           "NumberGrpRow", typeof(int), typeof(SetMulti), new PropertyMetadata(0));
 
         #endregion NumberGrpRow
 

@@ -197,7 +197,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
 
         #region Private Method
         public static readonly DependencyProperty IsRowProperty =
-            DependencyProperty.Register("IsRow", typeof(bool), typeof(SetEditDisplayLayout), new PropertyMetadata(null));
+            DependencyProperty.Register("IsRow", typeof(bool), typeof(SetEditDisplayLayout), new PropertyMetadata(false));
 
         /// <summary>
         /// The group title depends on IsTableDisplay, so that flag must be set before the panel
