@@ -181,7 +181,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
                             // Devices other than GP get the dialog with image compensation turned
                             // off. The requested method is still copied into the dialog below.
-                            if (TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType != EnumDeviceType.GP)
+                            if (TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType != EnumDeviceType.TelriviaPrinter)
                             {
                                 oCustomOpenFileDialog.IsNoImageCompensation = true;
                             }
@@ -231,7 +231,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                                             // opened, using a temporary Graphic that points at the
                                             // chosen file. The graphic's adjust value is kept only
                                             // if that dialog returns OK.
-                                            if (Settings.DeviceType == EnumDeviceType.GP)
+                                            if (Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                                             {
                                                 Common.Design.Data.Graphic oTemp = new Common.Design.Data.Graphic();
                                                 oTemp.FileName = sFilePath;
@@ -286,7 +286,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                                         {
                                             eConvertMethod = EnumConvertMethod.Simple;
 
-                                            if (Settings.DeviceType == EnumDeviceType.GP)
+                                            if (Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                                             {
                                                 Common.Design.Data.Graphic oTempGraphic = new Common.Design.Data.Graphic();
                                                 oTempGraphic.FileName = sFilePath;

@@ -47,9 +47,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     // Input, serial and printer information values are unknown while designing, so
                     // the preview shows one '?' per character of the variable's length.
                     sValue = new string('?', oVariable.Length);
-                    // On a Disp device the placeholder is still returned, but false reports that
+                    // On a colour-printer layout the placeholder is still returned, but false reports that
                     // the variable is not valid for the color layout.
-                    if (TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.Disp &&
+                    if (TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.ColorPrinter &&
                         !TELRIVIA.MLV5.MLDesign.Manager.Design.CheckColorLayoutValidVariable(oVariable, eVariableReference))
                     {
                         result = false;

@@ -126,7 +126,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
             WidthForDriver = nWidth;
             HeightForDriver = nHeight;
             m_bIsEditOptionMode = bOptionMode;
-            m_eDeviceType = EnumDeviceType.Control;
+            m_eDeviceType = EnumDeviceType.ColorPrinter;
         }
 
         public override string ToString()

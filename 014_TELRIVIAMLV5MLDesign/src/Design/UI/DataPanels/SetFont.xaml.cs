@@ -1652,7 +1652,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 //表示中の単位の更新
                 UpdateDisplayCoordinateUnit();
                 //プルダウン表示更新
-                if (Manager.Design.Settings.DeviceType == EnumDeviceType.PrintControl)
+                if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     grdFontType.Visibility = Visibility.Visible;
                 }

@@ -337,7 +337,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             if (!IsInitialized) { return; }
             if (!(DataContext is CharDescriptionFontSettings)) { return; }
 
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.RP)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.lblFontType.Visibility = Visibility.Visible;
                 this.drpFontType.Visibility = Visibility.Visible;

@@ -106,7 +106,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             UpdateEnable();
 
             EnumDeviceType stDevieType = Manager.Design.Settings.DeviceType;
-            bool bIsFontBitMap = (stDevieType == EnumDeviceType.BitMap);
+            bool bIsFontBitMap = (stDevieType == EnumDeviceType.TelriviaPrinter);
             // Smoothing, ligature and flow-direction toggles are shown only for bitmap devices.
             // When hidden, OK does not write them back, because of the IsVisible checks there.
             var stVisibility = bIsFontBitMap ? Visibility.Visible : Visibility.Collapsed;

@@ -46,7 +46,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.ObjectBars
                 // GS1 Databar stays visible only for the CLP device type. The check runs after the
                 // edition checks, so it can hide an entry those checks left visible, but it never
                 // shows one they hid.
-                if (Manager.Design.Settings.DeviceType != Common.Design.EnumDeviceType.CLP)
+                if (Manager.Design.Settings.DeviceType != Common.Design.EnumDeviceType.TelriviaPrinter)
                 {
                     this.lstGS1Databar.Visibility = Visibility.Collapsed;
                 }

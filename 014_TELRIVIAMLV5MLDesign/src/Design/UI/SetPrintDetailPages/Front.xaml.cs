@@ -326,7 +326,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
             }
 
             // プリンタードライバー
-            if (m_oDesignSettings.DeviceType == EnumDeviceType.DrawRecorder) {
+            if (m_oDesignSettings.DeviceType == EnumDeviceType.ColorPrinter) {
                 grpMargin.Visibility = Visibility.Visible;
 
                 spnMarginTop.MinValue   = 0;

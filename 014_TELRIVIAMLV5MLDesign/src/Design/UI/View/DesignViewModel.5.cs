@@ -232,7 +232,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         // On SBPL devices the adjust dialog runs on a temporary graphic to get the simple adjust
         // value, and DITHER conversion is used; other devices use Simple with a fixed value of
         // 128.
-        if (Settings.DeviceType == EnumDeviceType.SBPL)
+        if (Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
         {
           //// SBPL系の場合はデフォルトを表示ために取得
           var oGraphic = new Common.Design.Data.Graphic();
@@ -300,7 +300,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       // The temporary graphic is created on every device, but only SBPL fills its adjust value
       // through the dialog. On other devices it gives a default-constructed value.
       Common.Design.Data.Graphic oTempGraphic = new TELRIVIA.MLV5.Common.Design.Data.Graphic();
-      if (Settings.DeviceType == EnumDeviceType.SBPL)
+      if (Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
       {
         //// SBPL系の場合はデフォルトを表示ために取得
         oTempGraphic.FileName = sFileName;

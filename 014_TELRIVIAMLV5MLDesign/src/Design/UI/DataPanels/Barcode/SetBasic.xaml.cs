@@ -589,7 +589,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 
             //バーコード高さのスピンエディットの範囲を設定
             int iMaxValue;
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.DPM)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 iMaxValue = poPrinterInfo.SymbolCommand.BarcodeHeightMax;
             }
@@ -649,7 +649,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
             //対象のプリンタでサポートしているバーコードデータデバイスを取得
             int iMaxValue = 36;
 
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.DPM)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 PrinterInfo poPrinterInfo = Manager.Design.PrinterInfo;
                 if (poPrinterInfo != null)
@@ -773,7 +773,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                 poComboBoxAdd.Visibility = Visibility.Collapsed;
                 poComboBoxAdd.IsEnabled = false;
 
-                if (Manager.Design.Settings.DeviceType == EnumDeviceType.DPM)
+                if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     //追加文字判定に説明文を追加する選択肢[Unpacking Default]
                     DevExpress.Xpf.Editors.ComboBoxEditItem poComboBoxUnpackingDefault = this.AddCharDescriptionItems[1];

@@ -242,7 +242,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
 
             // Only grayscale devices forward data changes to color content, which re-resolves
             // color variables when the linked variable changes.
-            if (this.Color != null && TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.Grayscale)
+            if (this.Color != null && TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.ColorPrinter)
             {
                 this.Color.OnDataPropertyChanged(e.PropertyName);
             }

@@ -229,7 +229,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
             int nMaxDot;
             // A virtual device uses the printer area in dots as the upper limit; a real device
             // uses a fixed length of 1456 mm turned into dots at the printer's density.
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Virtual)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 nMaxDot = poPrinterInfo.Area.Height;
             }
@@ -244,7 +244,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
             if (this.MyData.Height > nMaxDot) this.MyData.Height = nMaxDot;
             #endregion
             #region (Width)
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Virtual)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 nMaxDot = poPrinterInfo.Area.Width;
             }
@@ -258,7 +258,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
             #region (BorderThickness)
             // For the virtual device the line thickness maximum is a fixed 99 dots; otherwise it
             // is 100 mm turned into dots at the printer's density. The minimum is 1 dot.
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Virtual)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 nMaxDot = 99;
             }
@@ -320,7 +320,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
             }
             // The fill option is shown only for the virtual device type; for any other device it
             // is collapsed but its value stays on the data.
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Virtual)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 chkIsBackground.Visibility = Visibility.Visible;
             }
@@ -352,7 +352,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
                 return;
             }
             int nMaxDot = 99;
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Virtual)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 nMaxDot = 99;
             }

@@ -390,7 +390,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
                 int iCompositeHeightMax;
 
                 // デバイスの場合
-                if (Manager.Design.Settings.DeviceType == EnumDeviceType.MicroSPD)
+                if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     // Only MicroSPD devices take the height limit from the printer's symbol
                     // command. Every other device type uses the fixed preview limit of 500.
@@ -435,7 +435,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
 			// information is available.
 			int iMagnificationMax = 36;
 
-			if (Manager.Design.Settings.DeviceType == EnumDeviceType.MicroSPD)
+			if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 			{
 				// プリンタ情報を取得する
 				PrinterInfo oPrinter = Manager.Design.PrinterInfo;

@@ -80,7 +80,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
         protected override void UpdatePrintColor()
         {
             // The colour selector applies only to device type M; on other devices it is hidden.
-            if(Manager.Design.Settings.DeviceType == EnumDeviceType.M)
+            if(Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 lblPrintColor.Visibility = Visibility.Visible;
                 grdColor.Visibility = Visibility.Visible;

@@ -547,7 +547,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
             EnumConvertMethod eCnvMethod;
             // Only the 4-inch printer defaults to 1bpp dithering; every other device defaults to
             // 8bpp data (None). The dialog can change either value.
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Printer_4inch)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 eCnvMethod = EnumConvertMethod.Ditherization1Bpp;
             }

@@ -230,7 +230,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 
                 //---------------------------------------------------------------------
                 // Show registered data.
-                if (Manager.Design.Settings.DeviceType == EnumDeviceType.SBPL)
+                if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     LibUI.SetVisibilityItemSource(this.ConvertMethodItems, EnumConvertMethod.PlaneMatrix, Visibility.Collapsed);
                 }
@@ -239,7 +239,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                     LibUI.SetVisibilityItemSource(this.ConvertMethodItems, EnumConvertMethod.PlaneMatrix, Visibility.Visible);
                 }
 
-                this.drpStretchMode.Visibility = (Manager.Design.Settings.DeviceType == EnumDeviceType.SBPL) ? Visibility.Visible : Visibility.Collapsed;
+                this.drpStretchMode.Visibility = (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter) ? Visibility.Visible : Visibility.Collapsed;
 
                 // The printer range and unit are applied before the print method layout, and the
                 // ratio limits are computed last from the printer's area.

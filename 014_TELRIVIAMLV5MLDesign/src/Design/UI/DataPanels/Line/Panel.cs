@@ -249,7 +249,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 
             // Color content is forwarded data changes only for grayscale devices, and the null
             // check covers panels where no color content was built.
-            if (this.Color != null && TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.Grayscale)
+            if (this.Color != null && TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.ColorPrinter)
             {
                 this.Color.OnDataPropertyChanged(e.PropertyName);
             }

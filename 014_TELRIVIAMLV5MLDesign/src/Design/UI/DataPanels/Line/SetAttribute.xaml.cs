@@ -64,7 +64,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
         {
             // The print-colour row is shown only for the MonochromeSmimg device type, and it is
             // collapsed for every other device.
-            if (EnumDeviceType.MonochromeSmimg == Manager.Design.Settings.DeviceType)
+            if (EnumDeviceType.TelriviaPrinter == Manager.Design.Settings.DeviceType)
             {
                 lblPrintColor.Visibility = Visibility.Visible;
                 grdColor.Visibility = Visibility.Visible;

@@ -337,7 +337,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
 			int iLineLengthMin;
 			// Mobile devices always allow lines of 2 dots; other devices need 4 dots when
 			// DotDensity is 24, and 2 dots otherwise.
-			if (Manager.Design.Settings.DeviceType == EnumDeviceType.MOBILE)
+			if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 				iLineLengthMin = 2;
 			else
 				iLineLengthMin = (Manager.Design.DotDensity == 24) ? 4 : 2;

@@ -45,7 +45,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi
             BasicExpanded = false;
 
             //線
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Text)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 ColorContent = null;
                 ColorVisibility = Visibility.Collapsed;
@@ -105,7 +105,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi
                 m_oMultiDatas.PropertyChanged += new PropertyChangedEventHandler(MyData_PropertyChanged);
             }
 
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Text)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 ColorVisibility = Visibility.Collapsed;
             }

@@ -50,7 +50,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi
             BasicExpanded = true;
 
             //線
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Text)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 ColorContent = null;
                 ColorVisibility = Visibility.Collapsed;
@@ -111,7 +111,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi
             // MultiObject.
             Basic.MyData = Datas;
 
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Text)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 ColorVisibility = Visibility.Collapsed;
             }

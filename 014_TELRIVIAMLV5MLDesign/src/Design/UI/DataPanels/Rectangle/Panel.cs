@@ -49,7 +49,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
             BasicExpanded = true;
 
             // 線
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Text)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 // On text devices the line colour section is not built at all, so Color returns
                 // null and every use of it must allow for that.
@@ -140,7 +140,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
             Basic.MyData = m_oData;
             // The device type is checked again on every Show because the colour section may be
             // missing if the panel was built under the text device type.
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Text)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 ColorVisibility = Visibility.Collapsed;
             }

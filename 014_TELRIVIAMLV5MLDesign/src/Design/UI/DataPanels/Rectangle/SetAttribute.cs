@@ -93,7 +93,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
         protected override void UpdatePrintColor()
         {
             // 本機器の場合
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.LabelMax)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 // [印字色] ラベルを 表示します
                 this.lblPrintColor.Visibility = System.Windows.Visibility.Visible;

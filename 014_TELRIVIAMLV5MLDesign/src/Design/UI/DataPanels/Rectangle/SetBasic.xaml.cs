@@ -324,7 +324,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
 
                 // 高さ（１～印刷エリアの高さ）【ドット】
                 int nMinValue;
-                if (Manager.Design.Settings.DeviceType == EnumDeviceType.MLPrinter)
+                if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     nMinValue = 2;
                 }
@@ -342,7 +342,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
                     }
                 }
                 int nMaxValue;
-                if (Manager.Design.Settings.DeviceType == EnumDeviceType.Interpreter)
+                if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     // An Interpreter device is limited to the print area height in dots; other
                     // devices take the dots that make up 1456 mm at the current density.
@@ -362,7 +362,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
                 }
 
                 // 幅（１～印刷エリアの幅）【ドット】
-                if (Manager.Design.Settings.DeviceType == EnumDeviceType.MLPrinter)
+                if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     nMinValue = 2;
                 }
@@ -379,7 +379,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
                 }
                 // Width follows the same rule as height, but an Interpreter device takes the print
                 // area width.
-                if (Manager.Design.Settings.DeviceType == EnumDeviceType.Interpreter)
+                if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     nMaxValue = oPrinterInfo.Area.Width;
                 }
@@ -511,7 +511,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
             }
             // The background check box is shown only for an Interpreter device. Its data value is
             // still applied below even when the box is hidden.
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Interpreter)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.chkIsBackground.Visibility = Visibility.Visible;
             }
@@ -556,7 +556,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
             double dPrinterDpm = Manager.Design.DotDensity;
 
             int nMaxValueByBorderThicknessV;
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Interpreter)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 // With an Interpreter device the thickness limit is a fixed 99 dots and does not
                 // depend on the dot density; other devices allow the dots that make up 100 mm.
@@ -574,7 +574,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
             spnBorderThicknessV.UpdateLayout();
 
             int nMaxValueByBorderThicknessH;
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Interpreter)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 nMaxValueByBorderThicknessH = 99;
             }

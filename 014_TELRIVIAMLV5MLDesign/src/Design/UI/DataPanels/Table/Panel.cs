@@ -30,7 +30,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			this.BasicVisibility = Visibility.Visible;
 			this.BasicExpanded = true;
 
-			if (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.eLP)
+			if (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 			{
 				this.ColorContent = null;
 				this.ColorVisibility = Visibility.Collapsed;
@@ -128,7 +128,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			this.Basic.MyData = m_oTableData;
 
 			// 색상
-			if (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.eLP)
+			if (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 			{
 				this.ColorVisibility = Visibility.Collapsed;
 			}
@@ -197,7 +197,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			// Colour updates are relayed only for eSP devices, although the colour section is
 			// built for every type except eLP, so other non-eLP types show it without receiving
 			// data changes here.
-			if ((this.Color != null) && (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.eSP))
+			if ((this.Color != null) && (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.ColorPrinter))
                 this.Color.OnDataPropertyChanged(e.PropertyName);
 
 			this.Attribute.OnDataPropertyChanged(e.PropertyName);

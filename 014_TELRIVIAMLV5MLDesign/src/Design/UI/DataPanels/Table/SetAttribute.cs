@@ -66,7 +66,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 		{
 			// Print colour rows are shown only for PM devices; Hidden keeps their space in the
 			// layout.
-			if (Manager.Design.Settings.DeviceType == EnumDeviceType.PM)
+			if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 			{
 				lblPrintColor.Visibility = Visibility.Visible;
 				grdColor.Visibility = Visibility.Visible;

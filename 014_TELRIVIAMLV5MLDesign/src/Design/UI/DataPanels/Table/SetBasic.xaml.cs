@@ -908,7 +908,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 					nMaxHorizontalLineThickness = nMinHorizontalLineThickness;
 				}
 
-				if (Manager.Design.Settings.DeviceType == EnumDeviceType.Generic)
+				if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 				{
 					spnHorizontalLineThickness.SetDotRange(Manager.Design.CoordinateUnit, Manager.Design.DotDensity, nMinHorizontalLineThickness, nMaxHorizontalLineThickness);
 				}
@@ -949,7 +949,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 				PrinterInfo oPrinterInfo = Manager.Design.PrinterInfo;
 				if (oPrinterInfo == null) return;
 
-				if (Manager.Design.Settings.DeviceType == EnumDeviceType.Generic)
+				if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 				{
 					// On generic devices the height is limited by the printer's printable area.
 					spnHeight.SetDotRange(Manager.Design.CoordinateUnit, oPrinterInfo.Device.Dpm, MyData.SourceData.HeightMinValue, oPrinterInfo.Area.Height);
@@ -977,7 +977,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 				PrinterInfo oPrinterInfo = Manager.Design.PrinterInfo;
 				if (oPrinterInfo == null) return;
 
-				if (Manager.Design.Settings.DeviceType == EnumDeviceType.Generic)
+				if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 				{
 					spnWidth.SetDotRange(Manager.Design.CoordinateUnit, oPrinterInfo.Device.Dpm, MyData.SourceData.WidthMinValue, oPrinterInfo.Area.Height);
 				}
@@ -1091,7 +1091,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 					nMaxVerticalLineThickness = nMinVerticalLineThickness;
 				}
 
-				if (Manager.Design.Settings.DeviceType == EnumDeviceType.Generic)
+				if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 				{
 					spnVerticalLineThickness.SetDotRange(Manager.Design.CoordinateUnit, Manager.Design.DotDensity, nMinVerticalLineThickness, nMaxVerticalLineThickness);
 				}
@@ -1145,7 +1145,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 					nMaxBorderThickness = nMinBorderThickness;
 				}
 
-				if (Manager.Design.Settings.DeviceType == EnumDeviceType.Generic)
+				if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 				{
 					spnBorderThickness.SetDotRange(Manager.Design.CoordinateUnit, Manager.Design.DotDensity, nMinBorderThickness, nMaxBorderThickness);
 				}

@@ -115,7 +115,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
             // later if it is null, so the tab can appear after a device change.
             switch (Manager.Design.Settings.DeviceType)
             {
-                case Common.Design.EnumDeviceType.PCプリンタ:
+                case Common.Design.EnumDeviceType.TelriviaPrinter:
                     this.ColorContent = null;
                     this.ColorVisibility = System.Windows.Visibility.Collapsed;
                     break;
@@ -170,7 +170,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
             // 色設定タブ
             switch (Manager.Design.Settings.DeviceType)
             {
-                case Common.Design.EnumDeviceType.PCプリンタ:
+                case Common.Design.EnumDeviceType.TelriviaPrinter:
                     this.ColorVisibility = System.Windows.Visibility.Collapsed;
                     break;
                 default:

@@ -63,7 +63,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
         {
             switch (Manager.Design.Settings.DeviceType)
             {
-                case EnumDeviceType.PCプリンタ:
+                case EnumDeviceType.TelriviaPrinter:
                     // The print-colour choice is shown only for PC printers; every other device
                     // type hides the label and grid.
                     lblPrintColor.Visibility = System.Windows.Visibility.Visible;

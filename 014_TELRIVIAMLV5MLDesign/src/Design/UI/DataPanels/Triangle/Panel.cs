@@ -39,7 +39,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
             this.BasicVisibility = Visibility.Visible;
             this.BasicExpanded = true;
 
-            if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.DirectThermal)
+            if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.ColorContent = null;
                 this.ColorVisibility = Visibility.Collapsed;
@@ -148,7 +148,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
             // Setting MyData triggers SetBasic.ShowInitial, which may clamp the size or force the
             // line type of this object.
             this.Basic.MyData = this.m_oData;
-            if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.DirectThermal)
+            if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.ColorVisibility = Visibility.Collapsed;
             }
@@ -222,7 +222,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
             
             // Color is forwarded only for Electrostatic devices, not for every device type other
             // than DirectThermal.
-            if (this.Color != null && MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.Electrostatic)
+            if (this.Color != null && MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.ColorPrinter)
             {
                 this.Color.OnDataPropertyChanged(e.PropertyName);
             }

@@ -235,7 +235,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
                 EnumCoordinateUnit eCoordinateUnit = MLV5.MLDesign.Manager.Design.CoordinateUnit;
 
                 int iBorderMax = 99;
-                if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.DirectThermal)
+                if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     iBorderMax = 99;
                 } else
@@ -249,7 +249,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
 
                 // 높이 조정
                 int i2Max = 0;
-                if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.DirectThermal)
+                if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     // For DirectThermal the height limit is the printable area height. Width below
                     // uses the same area height, not the area width.
@@ -274,7 +274,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
 
                 // 넓이 조정
                 int i3Max = 0;
-                if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.DirectThermal)
+                if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
                     i3Max = oPrinterInfo.Area.Height;
                 }
@@ -362,7 +362,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
 
             // The background option is shown only for DirectThermal devices. Hiding it does not
             // clear an IsBackground value that was already stored.
-            if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.DirectThermal)
+            if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.chkIsBackground.Visibility = Visibility.Visible;
             }
@@ -413,7 +413,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
             EnumCoordinateUnit eCoordinateUnit = MLV5.MLDesign.Manager.Design.CoordinateUnit;
 
             int iHeightMax = 0;
-            if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.DirectThermal)
+            if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 iHeightMax = oPrinterInfo.Area.Height;
             }
@@ -433,7 +433,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
             }
 
             int iWidthMax = 0;
-            if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.DirectThermal)
+            if (MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 iWidthMax = oPrinterInfo.Area.Height;
             }

@@ -775,7 +775,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
             var oPrinterInfo = Manager.Design.PrinterInfo;
             if (oPrinterInfo != null &&
-                Manager.Design.Settings.DeviceType == EnumDeviceType.Standard &&
+                Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter &&
                 Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.MLV6))
             {
                 // RMQR is not in this switch, so its limit stays at 99 here.
@@ -1046,7 +1046,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // printer limit. Keep the two in step, or the spin editor's MaxValue and the
                     // validation bound will disagree.
                     bool canUseFWFunction = oPrinterInfo != null &&
-                                Manager.Design.Settings.DeviceType == EnumDeviceType.Standard &&
+                                Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter &&
                                 Manager.File.IsMLFileVersionAtLeast(2, EnumMLFileFormat.MLV6);
 
                     switch (m_oParentPanel.Data.TwoDimensionCodeType)

@@ -3249,7 +3249,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                                 var b2DAll = false;
                                 var bGrphicalSymbolAll = false;
 
-                                bool bShowCommandItem = ViewModel.Settings.DeviceType == EnumDeviceType.ZM400;    //ZM400系では、メニューにコマンドを含める
+                                bool bShowCommandItem = ViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter;    //ZM400系では、メニューにコマンドを含める
 
                                 if (TELRIVIA.MLV5.MLDesign.Manager.Design.PrinterInfo != null)
                                 {
