@@ -20,6 +20,7 @@ namespace MLDesign.Tests
     /// file is made as CreateGlobal makes it. The managers derive from WPF elements and their singletons build WPF
     /// resources, so the two singletons are set up uninitialised here with only the option data that run reads.
     /// </summary>
+    [Collection("Managers")]
     public class NewFileFormatTests : IDisposable
     {
         private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
