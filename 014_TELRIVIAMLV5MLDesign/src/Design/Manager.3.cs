@@ -297,10 +297,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 					            }
 					        }
 
-					        // Variable-change propagation applies only to MLAP and MLAPZ files.
+					        // Variable-change propagation applies only to layout and head/tail files.
 					        // Other file types keep the reduced list without notifying.
-					        if (MLV5.MLDesign.Manager.File.FileType == EnumFileType.MLAP ||
-					            MLV5.MLDesign.Manager.File.FileType == EnumFileType.MLAPZ)
+					        if (MLV5.MLDesign.Manager.File.FileType == EnumFileType.Layout ||
+					            MLV5.MLDesign.Manager.File.FileType == EnumFileType.HeadTail)
 					        {
 					            if (oArrayOfTargetWork.Count > 0)
 					            {

@@ -463,18 +463,18 @@ namespace TELRIVIA.MLV5.MLDesign.Design
       try
       {
         #region ファイルデータをデザインに登録
-        // Only Default and Mark files carry a code page for the design views.
-        if (eFileType == EnumFileType.Default || eFileType == EnumFileType.Mark)
+        // Only layout and head/tail files carry a code page for the design views.
+        if (eFileType == EnumFileType.Layout || eFileType == EnumFileType.HeadTail)
         {
           SetFileCodePageToDesignViewModel(oMLFile.CodePageName);
         }
         #endregion
 
         #region ファイル設定を保持
-        // Default, Mark and Model files hold design settings. Any other type clears Settings so
+        // Layout and head/tail files hold design settings. Any other type clears Settings so
         // that stale settings from a previous file are not used.
-        if (eFileType == EnumFileType.Default ||
-            eFileType == EnumFileType.Mark ||
+        if (eFileType == EnumFileType.Layout ||
+            eFileType == EnumFileType.HeadTail ||
             eFileType == EnumFileType.Model)
         {
           base.Settings = oMLFile.DesignSettings;
@@ -513,20 +513,20 @@ namespace TELRIVIA.MLV5.MLDesign.Design
       try
       {
         #region ファイルデータをデザインに登録
-        // The code page is set before the path, and both are limited to Default and Mark files.
-        if (eFileType == EnumFileType.Default || eFileType == EnumFileType.Mark)
+        // The code page is set before the path, and both are limited to layout and head/tail files.
+        if (eFileType == EnumFileType.Layout || eFileType == EnumFileType.HeadTail)
         {
           SetFileCodePageToDesignViewModel(oMLFile.CodePageName);
         }
-        if (eFileType == EnumFileType.Default || eFileType == EnumFileType.Mark)
+        if (eFileType == EnumFileType.Layout || eFileType == EnumFileType.HeadTail)
         {
           SetFilePathToDesignViewModel(sFilePath);
         }
         #endregion
 
         #region ファイル設定を保持
-        if (eFileType == EnumFileType.Default ||
-            eFileType == EnumFileType.Mark ||
+        if (eFileType == EnumFileType.Layout ||
+            eFileType == EnumFileType.HeadTail ||
             eFileType == EnumFileType.Model)
         {
           // The subscription rules are the same as on create. Removing first keeps reopening from
@@ -564,7 +564,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
       // A plain save changes only the stored body path. Settings and handlers stay as they are.
       if (oMLFile == null)
         return;
-      if (oMLFile.FileType == EnumFileType.Default || oMLFile.FileType == EnumFileType.Mark)
+      if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.HeadTail)
         SetFilePathToDesignViewModel(sFilePath);
     }
 
@@ -580,7 +580,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
       if (oMLFile == null)
         return;
       // Save As moves the views to the new path. The old path is not used here.
-      if (oMLFile.FileType == EnumFileType.Default || oMLFile.FileType == EnumFileType.Mark)
+      if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.HeadTail)
         SetFilePathToDesignViewModel(sNewFilePath);
     }
 
@@ -596,7 +596,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
         if (oMLFile == null)
           return;
         // Clearing to an empty path stops the views from pointing at the closed file.
-        if (oMLFile.FileType == EnumFileType.Default || oMLFile.FileType == EnumFileType.Mark)
+        if (oMLFile.FileType == EnumFileType.Layout || oMLFile.FileType == EnumFileType.HeadTail)
           this.SetFilePathToDesignViewModel(String.Empty);
         #endregion
 

@@ -116,9 +116,9 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
         {
           return false;
         }
-        // Only label, format, print and slip files qualify. A Design file gets a graphics list in
+        // Only layout, global, print and slip files qualify. A Design file gets a graphics list in
         // File_Created but is still excluded here.
-        if (FileType != EnumFileType.Layout && FileType != EnumFileType.Format && FileType != EnumFileType.Print && FileType != EnumFileType.Slip)
+        if (FileType != EnumFileType.Layout && FileType != EnumFileType.Global && FileType != EnumFileType.Print && FileType != EnumFileType.Slip)
         {
           return false;
         }

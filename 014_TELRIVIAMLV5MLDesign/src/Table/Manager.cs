@@ -699,7 +699,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table
                 foreach (MLTable.Data.Table oCopyTable in oCopyTables)
                 {
                     // ファイルコピーの場合、リソースパスに変換
-                    if (oCopyTable.Type == MLTable.EnumTableType.Image || oCopyTable.Type == MLTable.EnumTableType.Data)
+                    if (oCopyTable.Type == MLTable.EnumTableType.Comma || oCopyTable.Type == MLTable.EnumTableType.Tab)
                     {
                         oCopyTable.FieldSettings.FileName = MLDesign.Manager.File.GetLoadSaveFilePath(oCopyTable.FieldSettings.FileName);
                     }

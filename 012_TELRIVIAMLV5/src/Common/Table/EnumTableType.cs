@@ -43,12 +43,6 @@ namespace TELRIVIA.MLV5.Common.Table
         CheckDigit128C = 8,
         CheckDigit128D = 9,
         // Named by MLDesign (014)
-        FIELD,
-        DATABASE,
-        FileRef,
-        FileVariable,
-        Image,
-        Data,
         DB,
         Fixed,
     }

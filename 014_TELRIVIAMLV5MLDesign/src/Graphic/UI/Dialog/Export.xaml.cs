@@ -1100,9 +1100,9 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 					// table after ExportName is edited.
 					Common.Table.Data.Table table = tables.GetTable(exportItem2.OriginalName).Clone() as Common.Table.Data.Table;
 					table.Name = exportItem2.ExportName;
-					if (table.Type == EnumTableType.FIELD || table.Type == EnumTableType.DATABASE)
+					if (table.Type == EnumTableType.Comma || table.Type == EnumTableType.Tab)
 					{
-						// Field and database tables point at an external file. Their path is
+						// Comma and tab tables point at an external file. Their path is
 						// rewritten through GetLoadSaveFilePath before it is stored in the shared
 						// file.
 						table.FieldSettings.FileName = Manager.File.GetLoadSaveFilePath(table.FieldSettings.FileName);

@@ -1259,10 +1259,10 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                             // renumbering never change the loaded source file.
                             Table oImportTable = this.ImportSourceFile.Tables.GetTable(oImportItem.SourceName).Clone() as Table;
                             oImportTable.Name = oImportItem.TargetName;
-                            // For FileRef and FileVariable tables, the referenced file name is
+                            // For comma and tab tables, the referenced file name is
                             // passed through GetLoadSaveFilePath. Other table types keep their
                             // settings as they are.
-                            if (oImportTable.Type == EnumTableType.FileRef || oImportTable.Type == EnumTableType.FileVariable)
+                            if (oImportTable.Type == EnumTableType.Comma || oImportTable.Type == EnumTableType.Tab)
                             {
                                 oImportTable.FieldSettings.FileName = MLDesign.Manager.File.GetLoadSaveFilePath(oImportTable.FieldSettings.FileName);
                             }
