@@ -41,15 +41,15 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 case EnumVariableType.Fix:
                     sValue = oVariable.FixSettings.FixedData;
                     break;
-                case EnumVariableType.User:
+                case EnumVariableType.Input:
                 case EnumVariableType.Sequence:
                 case EnumVariableType.PrinterInformation:
-                    // User, serial and printer information values are unknown while designing, so
+                    // Input, serial and printer information values are unknown while designing, so
                     // the preview shows one '?' per character of the variable's length.
                     sValue = new string('?', oVariable.Length);
-                    // On a Disp device the placeholder is still returned, but false reports that
+                    // On a colour-printer layout the placeholder is still returned, but false reports that
                     // the variable is not valid for the color layout.
-                    if (TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.Disp &&
+                    if (TELRIVIA.MLV5.MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.ColorPrinter &&
                         !TELRIVIA.MLV5.MLDesign.Manager.Design.CheckColorLayoutValidVariable(oVariable, eVariableReference))
                     {
                         result = false;
@@ -62,8 +62,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                    	{
                         // The file name is used only when a file is open and that file is a
                         // layout; otherwise the localized default layout name is shown.
-                        if (TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.Opened
-                            || TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.ReOpen)
+                        if (TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.OpenedEditOK
+                            || TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.OpenedReferOnly)
                         {
                             if (TELRIVIA.MLV5.MLDesign.Manager.File.FileType == EnumFileType.Layout)
                             {
@@ -234,8 +234,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 case EnumVariableType.System:
 					if (oVariable.SystemSettings.SystemType == EnumSystemType.LayoutName)
 					{
-						if (TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.Opened
-							|| TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.ReOpen)
+						if (TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.OpenedEditOK
+							|| TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.OpenedReferOnly)
 						{
 							if (TELRIVIA.MLV5.MLDesign.Manager.File.FileType == EnumFileType.Layout)
 							{
@@ -556,8 +556,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				case EnumVariableType.System:
 					if (oVariable.SystemSettings.SystemType == EnumSystemType.LayoutName)
 					{
-						if (TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.Opened
-							|| TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.ReOpen)
+						if (TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.OpenedEditOK
+							|| TELRIVIA.MLV5.MLDesign.Manager.File.OpenState == EnumOpenState.OpenedReferOnly)
 						{
 							if (TELRIVIA.MLV5.MLDesign.Manager.File.FileType == EnumFileType.Layout)
 							{

@@ -60,15 +60,5 @@ namespace TELRIVIA.MLV5.Common.Printer
         JournalLabel,
         // 旧形式ファイル変換（MLConvert）が使う名前
         NonSensor,
-        // Named by MLDesign (014)
-        LabelScan,
-        LabelLoad,
-        Cut,
-        RecyclingLoad,
-        TagLoad,
-        Free,
-        LINE_LAPEL,
-        LINE_LAPEL2,
-        LINE_MARK,
     }
 }

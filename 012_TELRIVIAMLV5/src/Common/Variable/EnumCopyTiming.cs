@@ -16,8 +16,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumCopyTiming.After")]
         After = 1,
-        // Named by MLDesign (014)
-        ByTime,
     }
     #endregion
 }

@@ -35,7 +35,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         ShiftJIS1Byte,
         UnconvertToKanjiSerial,
         UnconvertToKanji,
-        Upper,
     };
     #endregion
 }

@@ -25,13 +25,7 @@ namespace TELRIVIA.MLV5.Common.Variable
         Char,
         // Named by MLDesign (014)
         Suffix,
-        Numeric,
         Row_Colum,
-        Constant,
-        Item,
-        Code,
         Number,
-        Increments,
-        CarryOver,
     }
 }

@@ -22,7 +22,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         Input,
         TriggerSignal,
         GlobalSystem,
-        Text,
         ParentVariable,
     };
     #endregion

@@ -75,14 +75,11 @@ namespace TELRIVIA.MLV5.Common.Variable
         RFID = 12,                              // RFID
         // Named by MLDesign (014)
         Counter,
-        USER_INPUT,
         File,
         PrinterLink,
         GraphicsID,
         Graphic,
         SymbolInfo,
-        Price,
-        User,
         PrinterInformation,
         SolidString,
         Time,
@@ -90,17 +87,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         Copies,
         Year,
         Barcode,
-        NoPrint,
-        行,
-        列,
         参照_汎用,
-        ReadRange,
-        Calendar,
-        Function,
-        SetData,
-        SkewData,
-        CalculateCode,
-        TableInput,
-        Numeric,
     }
 }

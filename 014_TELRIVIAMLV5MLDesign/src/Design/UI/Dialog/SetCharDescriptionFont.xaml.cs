@@ -101,7 +101,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             var eCoordinateUnit = Manager.Design.CoordinateUnit;
             var density = Manager.Design.DotDensity;
 
-            if (Manager.File.MLFile.IsFileVersionAtLeast(2, EnumMLFileFormat.Ver_6, false))
+            if (Manager.File.MLFile.IsFileVersionAtLeast(2, EnumMLFileFormat.MLV6, false))
             {
                 m_bIsMinFileVersionMLV6Ver2 = true;
             }
@@ -337,7 +337,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             if (!IsInitialized) { return; }
             if (!(DataContext is CharDescriptionFontSettings)) { return; }
 
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.RP)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 this.lblFontType.Visibility = Visibility.Visible;
                 this.drpFontType.Visibility = Visibility.Visible;

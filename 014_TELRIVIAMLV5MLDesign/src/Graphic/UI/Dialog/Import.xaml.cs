@@ -663,8 +663,8 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                     // The version is checked only for the two listed creator products: V5 files
                     // compare FileVersion, V6 files compare MLFileVersion. Files from other
                     // creators pass without a prompt. Cancel aborts the open.
-                    if ((oMLFile.CreatorProductName == EnumMLFileFormat.MLAddInデザイナV5.ToString() && oMLFile.FileVersion != MLFile.ApplicationFileVersion)
-                        || (oMLFile.CreatorProductName == EnumMLFileFormat.MLAddInデザイナV6.ToString() && oMLFile.MLFileVersion != MLFile.ApplicationFileVersionMLV6))
+                    if ((oMLFile.CreatorProductName == EnumMLFileFormat.MLV5.ToString() && oMLFile.FileVersion != MLFile.ApplicationFileVersion)
+                        || (oMLFile.CreatorProductName == EnumMLFileFormat.MLV6.ToString() && oMLFile.MLFileVersion != MLFile.ApplicationFileVersionMLV6))
                     {
                         if (MessageBoxBase.ShowQuestionLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.Q_VersionNotEquel), MessageBoxButton.OKCancel, null, "#AppName#") == MessageBoxResult.Cancel)
                         {
@@ -1259,10 +1259,10 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                             // renumbering never change the loaded source file.
                             Table oImportTable = this.ImportSourceFile.Tables.GetTable(oImportItem.SourceName).Clone() as Table;
                             oImportTable.Name = oImportItem.TargetName;
-                            // For FileRef and FileVariable tables, the referenced file name is
+                            // For comma and tab tables, the referenced file name is
                             // passed through GetLoadSaveFilePath. Other table types keep their
                             // settings as they are.
-                            if (oImportTable.Type == EnumTableType.FileRef || oImportTable.Type == EnumTableType.FileVariable)
+                            if (oImportTable.Type == EnumTableType.Comma || oImportTable.Type == EnumTableType.Tab)
                             {
                                 oImportTable.FieldSettings.FileName = MLDesign.Manager.File.GetLoadSaveFilePath(oImportTable.FieldSettings.FileName);
                             }

@@ -283,15 +283,15 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
                     break;
                 case EnumVariableType.System:
-                    // Only the Filename system type is computed. Any other system type returns
+                    // Only the layout-name system type is computed. Any other system type returns
                     // with its length untouched.
-                    if (MyData.SystemSettings.SystemType != EnumSystemType.Filename)
+                    if (MyData.SystemSettings.SystemType != EnumSystemType.LayoutName)
                     {
                         return;
                     }
 
                     //ファイル名
-                    if ((Manager.File.OpenState != EnumOpenState.CreateNew) && (Manager.File.OpenState != EnumOpenState.Empty))
+                    if ((Manager.File.OpenState != EnumOpenState.CreateNew) && (Manager.File.OpenState != EnumOpenState.Closed))
                     {
                         if (Manager.File.FileType == EnumFileType.Layout)
                         {
@@ -601,7 +601,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             // printer info has been applied yet.
             Visibility visibilityRfid = Visibility.Visible;
             //UHFが使用できないファイルバージョンではタブを非表示
-            if (Manager.File.MLFile.IsFileVersionAtLeast(1, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.B, false) == false)
+            if (Manager.File.MLFile.IsFileVersionAtLeast(1, TELRIVIA.MLV5.Common.App.EnumMLFileFormat.MLV6, false) == false)
             {
                 visibilityRfid = Visibility.Collapsed;
             }
@@ -810,7 +810,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                     {
                         switch (MyData.SystemSettings.SystemType)
                         {
-                            case EnumSystemType.Filename:
+                            case EnumSystemType.LayoutName:
                                 //自動設定のみ
                                 spnLength.IsEnabled = false;
                                 SetAutoLength();
@@ -1083,7 +1083,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                         //シーケンスの場合は複数桁変化が可であるため、10以上の可変長値にする
                         if (GetVariableType() == EnumVariableType.Sequence 
                             && SetSequence != null
-                            && SetSequence.SequenceType == EnumSequenceType.Numeric)
+                            && SetSequence.SequenceType == EnumSequenceType.Layout)
                         {
                             is10Over = true;
                         }
@@ -1405,7 +1405,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
                 //新規作成時は新規番号を取得する
                 if ((SetVariableType == EnumSetVariableType.Add && VariableAddType != EnumVariableAddType.SymbolChild)
-                    || (SetVariableType == EnumSetVariableType.Copy))
+                    || (SetVariableType == EnumSetVariableType.Insert))
                 {
                     VariableNumber variableNumber;
                     if (Manager.Variable.GetNewVariableNumber(out variableNumber) == false)

@@ -223,7 +223,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 
                             // From version 5 the GTIN is checked against the fixed 11..14 range.
                             // The AI setting's own length rule is not consulted in that branch.
-                            if (Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.ML))
+                            if (Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.MLV6))
                             {
                                 if (length < Const.AI.GTINMinLength || Const.AI.GTINMaxLength < length)
                                 {
@@ -247,7 +247,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                                 // report a format error naming the AI number.
                                 if (MyData.RfidSettings.SGTINSettings.AISettingInfoGTIN.DoVaridateLength(length) == false)
                                 {
-                                    if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML))
+                                    if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6))
                                     {
                                         info = lblSGTINAI01.Content.ToString();
                                         info = !string.IsNullOrEmpty(info) ? info.TrimEnd(':') : "GTIN(AI01)";
@@ -279,7 +279,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                             var length = item.Length;
                             // The fixed maximum of 12 applies only from version 3. The AI
                             // setting's length rule is checked afterwards for every version.
-                            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML) && length > Const.AI.SerialNumberMaxLength)
+                            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6) && length > Const.AI.SerialNumberMaxLength)
                             {
                                 info = lblSerialNumber.Content.ToString();
                                 info = !string.IsNullOrEmpty(info) ? info.TrimEnd(':') : "Serial number(AI21)";
@@ -319,7 +319,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                             // maximum of 18.
                             if (MyData.RfidSettings.SSCCSettings.AISettingInfo.DoVaridateLength(length) == false)
                             {
-                                if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML))
+                                if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6))
                                 {
                                     info = lblSSCCAI00.Content.ToString();
                                     info = !string.IsNullOrEmpty(info) ? info.TrimEnd(':') : "SSCC(AI00)";
@@ -354,7 +354,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                             var length = item.Length;
                             // For version 3 and later, a GRAI variable longer than 26 is rejected
                             // before the AI setting's rule runs.
-                            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML) && length > Const.AI.GRAIMaxLength)
+                            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6) && length > Const.AI.GRAIMaxLength)
                             {
                                 info = lblGRAIAI8003.Content.ToString();
                                 info = !string.IsNullOrEmpty(info) ? info.TrimEnd(':') : "GRAI(AI8003)";
@@ -391,7 +391,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                             var length = item.Length;
                             // For version 3 and later, a GIAI variable longer than 25 is rejected
                             // before the AI setting's rule runs.
-                            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML) && length > Const.AI.GIAIMaxLength)
+                            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6) && length > Const.AI.GIAIMaxLength)
                             {
                                 info = lblGIAIAI8004.Content.ToString();
                                 info = !string.IsNullOrEmpty(info) ? info.TrimEnd(':') : "GIAI(AI8004)";
@@ -416,7 +416,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 
             // From version 3 the filter target variable is required only when the filter value is
             // Number_From_Variable. Older files always require the filter value variable.
-            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML))
+            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6))
             {
                 if (MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Variable)
                 {
@@ -469,7 +469,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             // Does nothing when there is no data context or no RFID settings.
             if (MyData != null && MyData.RfidSettings != null)
             {
-                var isFilterTargetVariable = Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML);
+                var isFilterTargetVariable = Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6);
                 // Records whether the file version uses the filter target variable, which is
                 // version 3 or later.
                 MyData.RfidSettings.IsUseFilterTargetVariable = isFilterTargetVariable;
@@ -616,7 +616,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 
             // From version 3 the variable-based filter combo is replaced by the enum-based one.
             // Both occupy row 1, column 1, so exactly one of them is visible.
-            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML))
+            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6))
             {
                 this.cmbFilterValue.Visibility = Visibility.Collapsed;
                 this.cmbRFIDFilterValue.Visibility = Visibility.Visible;
@@ -631,7 +631,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 
             // From version 5 the GTIN help text changes to match the 11..14 length rule used in
             // ShowMessageBox.
-            if (Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.ML))
+            if (Manager.File.IsMLFileVersionAtLeast(5, EnumMLFileFormat.MLV6))
             {
                 this.txtInfoAI01.Text = this.GetString("SGTINAI01Information2.Text");
             }
@@ -651,7 +651,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
         {
             // The condition short-circuits, so the filter value selection is only cast to the enum
             // for files of version 3 or later.
-            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.ML) == false ||
+            if (Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6) == false ||
                 ((EnumRFIDFilterValue)this.cmbRFIDFilterValue.SelectedValue != EnumRFIDFilterValue.Variable))
             {
                 this.lblFilterTargetValiable.Visibility = Visibility.Collapsed;
@@ -675,7 +675,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             }
 
             // Limits the RFID filter choices to those allowed for the selected scheme. If the
-            // stored filter value is not allowed, it is reset to None before the list is replaced,
+            // stored filter value is not allowed, it is reset to AllOthers before the list is replaced,
             // so the bound value always has a matching item.
             Predicate<ComboBoxEditItem> oComboBoxFilter = null;
             List<ComboBoxEditItem> items = DisplayStringAttributeVariable.CreateComboBoxEditItemsForEnum(typeof(EnumRFIDFilterValue));
@@ -687,77 +687,77 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                 case EnumRFIDConfiguration.SGTIN:
                     oComboBoxFilter = delegate (ComboBoxEditItem o)
                     {
-                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.All)
+                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.RailVehicle)
                         {
                             return false;
                         }
                         return true;
                     };
-                    // SGTIN allows every filter value except All.
-                    if (MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.All)
+                    // SGTIN allows every filter value except RailVehicle.
+                    if (MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.RailVehicle)
                     {
-                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.None;
+                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.AllOthers;
                     }
                     break;
 
                 case EnumRFIDConfiguration.SSCC:
                     oComboBoxFilter = delegate (ComboBoxEditItem o)
                     {
-                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.All ||
-                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.SGTIN ||
-                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.UPC ||
-                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.Zero)
+                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.RailVehicle ||
+                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.POSItem ||
+                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.InnerPack ||
+                            (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.Component)
                         {
                             return false;
                         }
                         return true;
                     };
-                    // SSCC excludes All, SGTIN, UPC and Zero. A stored value of any of these
-                    // becomes None.
-                    if (MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.All ||
-                        MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.SGTIN ||
-                        MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.UPC ||
-                        MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Zero)
+                    // SSCC excludes RailVehicle, POSItem, InnerPack and Component. A stored value of any of these
+                    // becomes AllOthers.
+                    if (MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.RailVehicle ||
+                        MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.POSItem ||
+                        MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.InnerPack ||
+                        MyData.RfidSettings.RFIDFilterValue == EnumRFIDFilterValue.Component)
                     {
-                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.None;
+                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.AllOthers;
                     }
                     break;
 
                 case EnumRFIDConfiguration.GRAI:
                     oComboBoxFilter = delegate (ComboBoxEditItem o)
                     {
-                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.None ||
+                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.AllOthers ||
                             (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.Variable)
                         {
                             return true;
                         }
                         return false;
                     };
-                    // GRAI allows only None and Number_From_Variable.
-                    if (MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.None &&
+                    // GRAI allows only AllOthers and Variable.
+                    if (MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.AllOthers &&
                         MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.Variable)
                     {
-                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.None;
+                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.AllOthers;
                     }
                     break;
 
                 case EnumRFIDConfiguration.GIAI:
                     oComboBoxFilter = delegate (ComboBoxEditItem o)
                     {
-                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.None ||
-                          (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.All ||
+                        if ((EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.AllOthers ||
+                          (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.RailVehicle ||
                           (EnumRFIDFilterValue)o.Tag == EnumRFIDFilterValue.Variable)
                         {
                             return true;
                         }
                         return false;
                     };
-                    // GIAI allows only None, All and Number_From_Variable.
-                    if (MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.None &&
-                        MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.All &&
+                    // GIAI allows only AllOthers, RailVehicle and Variable.
+                    if (MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.AllOthers &&
+                        MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.RailVehicle &&
                         MyData.RfidSettings.RFIDFilterValue != EnumRFIDFilterValue.Variable)
                     {
-                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.None;
+                        MyData.RfidSettings.RFIDFilterValue = EnumRFIDFilterValue.AllOthers;
                     }
                     break;
             }

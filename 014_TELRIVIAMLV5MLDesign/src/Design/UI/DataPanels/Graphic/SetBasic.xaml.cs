@@ -547,7 +547,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
             EnumConvertMethod eCnvMethod;
             // Only the 4-inch printer defaults to 1bpp dithering; every other device defaults to
             // 8bpp data (None). The dialog can change either value.
-            if (Manager.Design.Settings.DeviceType == EnumDeviceType.Printer_4inch)
+            if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
                 eCnvMethod = EnumConvertMethod.Ditherization1Bpp;
             }
@@ -591,9 +591,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
             }
 
             EnumOpenState eOpenState = Manager.File.OpenState;
-            // When no file is loaded, or the file is in standard format, the file name is not
+            // When no file is loaded, or the file is new, the file name is not
             // checked at all.
-            if ((eOpenState == EnumOpenState.UnData) || (eOpenState == EnumOpenState.Standard))
+            if ((eOpenState == EnumOpenState.Closed) || (eOpenState == EnumOpenState.CreateNew))
             {
                 // 未読み込みor標準形式の場合は、チェックしない
                 e.IsValid = true;

@@ -1535,7 +1535,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 foreach (var oOutAreaShape in ViewModel.OutSelectedShapes)
                 {
                     //描画対象が段組コマンドのみで実行
-                    if (oOutAreaShape.ShapeType == EnumShapeType.ShapeSplitCell)
+                    if (oOutAreaShape.ShapeType == EnumShapeType.OutCommand)
                     {
                         var oAdornerLayer = AdornerLayer.GetAdornerLayer(cnvArea);
                         if (oAdornerLayer == null)
@@ -3249,7 +3249,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                                 var b2DAll = false;
                                 var bGrphicalSymbolAll = false;
 
-                                bool bShowCommandItem = ViewModel.Settings.DeviceType == EnumDeviceType.ZM400;    //ZM400系では、メニューにコマンドを含める
+                                bool bShowCommandItem = ViewModel.Settings.DeviceType == EnumDeviceType.TelriviaPrinter;    //ZM400系では、メニューにコマンドを含める
 
                                 if (TELRIVIA.MLV5.MLDesign.Manager.Design.PrinterInfo != null)
                                 {
