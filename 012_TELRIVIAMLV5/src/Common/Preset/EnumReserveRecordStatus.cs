@@ -30,10 +30,6 @@ namespace TELRIVIA.MLV5.Common.Preset
         /// </summary>
         ReservedEditingModified = 5,
         /// <summary>
-        /// 空行（一覧の末尾の入力待ちの行。入力されると New になる）
-        /// </summary>
-        Blank = 6,
-        /// <summary>
         /// 取込（ファイルから読み込まれ、まだ編集されていない）
         /// </summary>
         Import = 7,

@@ -276,7 +276,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 Keyboard.Focus(this.grdView);
 
                 // ReserveCount is used as a list index, so this targets the row just past the
-                // reserved records, the trailing blank row added when a record leaves Blank
+                // reserved records, the trailing New row added when a record leaves New
                 // status.
                 this.grdView.FocusedRowHandle = this.grdCtrl.GetRowHandleByListIndex(this.ViewModel.ReserveCount);
                 this.grdView.ClearSelection();
@@ -456,22 +456,21 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 //Post 結束編輯狀態後將狀態從 Editing 轉回正確的狀態在繼續做後面的設定。
                 this.PostEditor();
 
-                // Status is carried over onto the clone. Blank becomes New and appends a fresh
-                // blank row while under MaxRecordCount. New and Editing keep their status. Import,
-                // Modified and Unchanged become Modified.
+                // Status is carried over onto the clone. The trailing New row becomes NewEditing
+                // and appends a fresh New row while under MaxRecordCount. NewEditing keeps its
+                // status. Import, ReservedModified and Reserved become ReservedModified.
                 switch (oRecord.Status)
                 {
-                    case EnumReserveRecordStatus.Blank:
-                        oNewRecord.Status = EnumReserveRecordStatus.New;
+                    case EnumReserveRecordStatus.New:
+                        oNewRecord.Status = EnumReserveRecordStatus.NewEditing;
                         this.ViewModel.ReserveRecords[this.ViewModel.FocusedRecordIndex.Value] = oNewRecord;
 
                         if (this.ViewModel.ReserveRecords.Count < PresetRecordBase.MaxRecordCount)
                         {
-                            this.ViewModel.ReserveRecords.Add(new ReserveRecord { Status = EnumReserveRecordStatus.Blank });
+                            this.ViewModel.ReserveRecords.Add(new ReserveRecord { Status = EnumReserveRecordStatus.New });
                         }
                         break;
 
-                    case EnumReserveRecordStatus.New:
                     case EnumReserveRecordStatus.NewEditing:
                         oNewRecord.Status = oRecord.Status;
                         this.ViewModel.ReserveRecords[this.ViewModel.FocusedRecordIndex.Value] = oNewRecord;
@@ -763,9 +762,9 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 throw new InvalidOperationException();
             }
 
-            // Blank trailing rows show "*" instead of a number. Other rows show their 1-based
+            // The trailing New row shows "*" instead of a number. Other rows show their 1-based
             // visible position, so the numbers follow sorting and filtering.
-            if (RowValue.Status == EnumReserveRecordStatus.Blank)
+            if (RowValue.Status == EnumReserveRecordStatus.New)
             {
                 e.Value = "*";
                 return;
@@ -862,8 +861,8 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             }
 
             ReserveRecord oRecord = e.Row as ReserveRecord;
-            // Quantity cells cannot be edited on a New record, meaning one whose call key has not
-            // yet been committed. Such a record has no defined inputs yet.
+            // Quantity cells cannot be edited on the trailing New row, which has no call key and no
+            // defined inputs yet.
             if (oRecord == null || oRecord.IsStatusNew)
             {
                 if ((object)e.Column == (object)this.colPrintQuantity
@@ -1311,20 +1310,20 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 {
                     switch (oRecord.Status)
                     {
-                        // A barcode scan can write into the blank row directly. That row becomes
-                        // New, and a new blank row is appended while under MaxRecordCount.
-                        case EnumReserveRecordStatus.Blank:
+                        // A barcode scan can write into the trailing New row directly. That row
+                        // becomes NewEditing, and a new New row is appended while under MaxRecordCount.
+                        case EnumReserveRecordStatus.New:
                             {
                                 //依據條碼掃描器的狀態，會直接編輯這格，而非一定是按下有判斷的按鍵才會編輯。
-                                oRecord.Status = EnumReserveRecordStatus.New;
+                                oRecord.Status = EnumReserveRecordStatus.NewEditing;
                                 if (this.ViewModel.ReserveRecords.Count < PresetRecordBase.MaxRecordCount)
                                 {
-                                    this.ViewModel.ReserveRecords.Add(new ReserveRecord { Status = EnumReserveRecordStatus.Blank });
+                                    this.ViewModel.ReserveRecords.Add(new ReserveRecord { Status = EnumReserveRecordStatus.New });
                                 }
                                 break;
                             }
 
-                        case EnumReserveRecordStatus.New:
+                        case EnumReserveRecordStatus.NewEditing:
                             {
                                 break;
                             }
@@ -1366,13 +1365,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 {
                     switch (oRecord.Status)
                     {
-                        case EnumReserveRecordStatus.Blank:
-                            break;
-
-                        // For non-key columns a New record becomes Editing, which marks a record
-                        // whose key is already called but not yet committed.
+                        // For non-key columns the trailing New row keeps its status, and a row
+                        // whose key is already called but not yet committed stays NewEditing.
                         case EnumReserveRecordStatus.New:
-                            oRecord.Status = EnumReserveRecordStatus.NewEditing;
+                        case EnumReserveRecordStatus.NewEditing:
                             break;
 
                         case EnumReserveRecordStatus.Import:
