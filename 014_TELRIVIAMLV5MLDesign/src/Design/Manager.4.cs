@@ -588,8 +588,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design
             {
                 // One undo record is built for each sheet. Objects are added to them only when
                 // oBufferItem is supplied.
-                DesignUndoBufferInfo oDesignUndoBufferInfoFront = UndoBufferInfo(true, EnumOperationMode.RelationVariableChanged);
-                DesignUndoBufferInfo oDesignUndoBufferInfoBack = UndoBufferInfo(false, EnumOperationMode.RelationVariableChanged);
+                DesignUndoBufferInfo oDesignUndoBufferInfoFront = UndoBufferInfo(true, EnumOperationMode.EditProperty);
+                DesignUndoBufferInfo oDesignUndoBufferInfoBack = UndoBufferInfo(false, EnumOperationMode.EditProperty);
 
                 //表面
                 if (DesignFrontView.ViewModel.DesignObjects != null)
@@ -816,7 +816,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
         /// <returns>データ情報</returns>
         public DesignUndoBufferInfo UndoBufferLayoutSettings(object oUndoRedoObject)
         {
-            return new DesignUndoBufferInfo(EnumOperationMode.ChangeLayoutSettingValue, oUndoRedoObject);
+            return new DesignUndoBufferInfo(EnumOperationMode.LayoutSettings, oUndoRedoObject);
         }
 
         /// <summary>
@@ -874,7 +874,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                 oDesignGroup = m_oDesignBackView.ViewModel.DesignGroup;
             }
 
-            oDesignUndoBufferInfo = UndoBufferInfo(bIsFrontSheet, EnumOperationMode.ChangedSelectedObject);
+            oDesignUndoBufferInfo = UndoBufferInfo(bIsFrontSheet, EnumOperationMode.EditProperty);
 
             int iObjectIndex = -1;
 

@@ -113,10 +113,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                     // 編集の種類で処理をわける
                     // ---------------------------------------------------------
                     #region 登録系Undoの場合
-                    if (oItem.Type == EnumOperationMode.ItemAdd ||
-                        oItem.Type == EnumOperationMode.TableAdd)
+                    if (oItem.Type == EnumOperationMode.Delete ||
+                        oItem.Type == EnumOperationMode.Cut)
                     {
-                        // For add-type undo, the same items are handed to redo unchanged.
+                        // Undoing a removal puts the objects back; the same items are handed to
+                        // redo unchanged.
                         oRedoItem.SetBufferItems(this.TypeName, aoObjectItems);
 
                         // 要求値のグループを取得
@@ -165,15 +166,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                     // ---------------------------------------------------------
                     // 更新系データUndoの場合
                     // ---------------------------------------------------------
-                    else if (oItem.Type == EnumOperationMode.ItemDelete ||
-                        oItem.Type == EnumOperationMode.GroupObject ||
-                        oItem.Type == EnumOperationMode.GroupClear ||
-                        oItem.Type == EnumOperationMode.KeyChange ||
-                        oItem.Type == EnumOperationMode.ChangeImage ||
-                        oItem.Type == EnumOperationMode.ChangeData ||
-                        oItem.Type == EnumOperationMode.ObjectRemoveAll ||
-                        oItem.Type == EnumOperationMode.ChangeDataLabel ||
-                        oItem.Type == EnumOperationMode.TableDelete
+                    else if (oItem.Type == EnumOperationMode.ObjectInsert ||
+                        oItem.Type == EnumOperationMode.Paste ||
+                        oItem.Type == EnumOperationMode.PastePlace ||
+                        oItem.Type == EnumOperationMode.DragAndDropNewObject ||
+                        oItem.Type == EnumOperationMode.GraphicDragAndDropNewObject ||
+                        oItem.Type == EnumOperationMode.ImageDragAndDropNewObject ||
+                        oItem.Type == EnumOperationMode.EditMoveAndCopyToDesignArea ||
+                        oItem.Type == EnumOperationMode.EditMoveAndCopyToOutArea ||
+                        oItem.Type == EnumOperationMode.EditMoveAndCopy
                         )
                     {
                         oRedoItem.SetBufferItems(this.TypeName, aoObjectItems);
@@ -209,7 +210,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                             }
                         }
                     }
-                    else if (oItem.Type == EnumOperationMode.InsertGroup)
+                    else if (oItem.Type == EnumOperationMode.Group)
                     {
                         // Without a recorded group there is no target to remove, so the item is
                         // skipped.
@@ -250,7 +251,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                             }
                         }
                     }
-                    else if (oItem.Type == EnumOperationMode.DeleteGroup)
+                    else if (oItem.Type == EnumOperationMode.UnGroup)
                     {
                         oRedoItem.SetBufferItems(this.TypeName, aoObjectItems);
 
@@ -270,7 +271,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                     // ---------------------------------------------------------
                     // 印刷レイアウト設定Undoの場合
                     // ---------------------------------------------------------
-                    else if (oItem.Type == EnumOperationMode.LayoutSetting)
+                    else if (oItem.Type == EnumOperationMode.LayoutSettings)
                     {
                         // Undoバッファの関連設定有無を取得
                         bool blUndoBufferRelativeSettings = this.HasUndoBufferRelativeSettings(oItem);

@@ -100,7 +100,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                         oTargetDesignGroups = DesignBackView.ViewModel.DesignGroup;
                     }
 
-                    if (oItem.Type == EnumOperationMode.InsertObject || oItem.Type == EnumOperationMode.Paste)
+                    if (oItem.Type == EnumOperationMode.Delete || oItem.Type == EnumOperationMode.Cut)
                     {
                         #region 戻す
 
@@ -159,11 +159,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
                         #endregion
                     }
-                    else if (oItem.Type == EnumOperationMode.Delete || oItem.Type == EnumOperationMode.Cut
-                          || oItem.Type == EnumOperationMode.Move || oItem.Type == EnumOperationMode.MoveRelativeCoordinate
-                          || oItem.Type == EnumOperationMode.OriginalAttribute || oItem.Type == EnumOperationMode.Matrix
-                          || oItem.Type == EnumOperationMode.Rotation || oItem.Type == EnumOperationMode.Alignment
-                          || oItem.Type == EnumOperationMode.MoveToGroup)
+                    else if (oItem.Type == EnumOperationMode.ObjectInsert || oItem.Type == EnumOperationMode.Paste
+                          || oItem.Type == EnumOperationMode.PastePlace || oItem.Type == EnumOperationMode.DragAndDropNewObject
+                          || oItem.Type == EnumOperationMode.GraphicDragAndDropNewObject || oItem.Type == EnumOperationMode.ImageDragAndDropNewObject
+                          || oItem.Type == EnumOperationMode.EditMoveAndCopyToDesignArea || oItem.Type == EnumOperationMode.EditMoveAndCopyToOutArea
+                          || oItem.Type == EnumOperationMode.EditMoveAndCopy)
                     {
                         foreach (DesignGroupItem oGroupItem in oItem.GroupList)
                         {
@@ -200,7 +200,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                             }
                         }
                     }
-                    else if (oItem.Type == EnumOperationMode.GroupSetting)
+                    else if (oItem.Type == EnumOperationMode.Group)
                     {
                         foreach (DesignGroupItem oGroupItem in oItem.GroupList)
                         {
@@ -217,7 +217,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                             }
                         }
                     }
-                    else if (oItem.Type == EnumOperationMode.GroupRelease)
+                    else if (oItem.Type == EnumOperationMode.UnGroup)
                     {
                         // Groups are removed from the last recorded one back to the first.
                         for (int nGIdx = oItem.GroupList.Count - 1; 0 <= nGIdx; nGIdx--)
@@ -229,7 +229,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                             }
                         }
                     }
-                    else if (oItem.Type == EnumOperationMode.ChangeSetting)
+                    else if (oItem.Type == EnumOperationMode.LayoutSettings)
                     {
                         if (Settings != null)
                         {
@@ -549,13 +549,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
         /// <summary>
         /// Switches to the view the last redo item targeted and applies the collected selection
-        /// there. A last operation of PlacingEnd is passed to the layout panel update.
+        /// there. A last operation that inserted an object (ObjectInsert) is passed to the layout
+        /// panel update.
         /// </summary>
         private void UndoRedoActiveChange(bool bIsLastFrontSheet, bool bIsLastDesignActive, EnumOperationMode oIsLastOperation, ArrayOfDesignObject oSelectObjects, ArrayOfSelectGroup oSelectGroups)
         {
             bool isPlacingEnd = false;
 
-            if (oIsLastOperation == EnumOperationMode.PlacingEnd)
+            if (oIsLastOperation == EnumOperationMode.ObjectInsert)
             {
                 isPlacingEnd = true;
             }

@@ -83,8 +83,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                 // One undo collector per sheet; both are filled in the loops below and only merged
                 // into oBufferItem at the end, so a rename touching both sheets becomes a single
                 // undo step.
-                DesignUndoBufferInfo oUndoFront = UndoBufferInfo(true, EnumOperationMode.ObjectPropertyByUndoRedo);
-                DesignUndoBufferInfo oUndoBack = UndoBufferInfo(false, EnumOperationMode.ObjectPropertyByUndoRedo);
+                DesignUndoBufferInfo oUndoFront = UndoBufferInfo(true, EnumOperationMode.EditProperty);
+                DesignUndoBufferInfo oUndoBack = UndoBufferInfo(false, EnumOperationMode.EditProperty);
                 // Only objects printed conditionally through a check table whose name matches
                 // sOldName exactly are touched; the match is case-sensitive.
                 foreach (DesignObject oItem in DesignFrontView.ViewModel.DesignObjects.Where(p => (p.PrintMode.Equals(EnumPrintMode.Condition) && (p.PrintConditionSettings.ConditionType.Equals(EnumConditionType.LocalCheckTable)) && p.PrintConditionSettings.CheckTableName.Equals(sOldName))))
@@ -138,8 +138,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design
         {
             try
             {
-                DesignUndoBufferInfo oUndoFront = UndoBufferInfo(true, EnumOperationMode.ObjectPropertyByUndoRedo);
-                DesignUndoBufferInfo oUndoBack = UndoBufferInfo(false, EnumOperationMode.ObjectPropertyByUndoRedo);
+                DesignUndoBufferInfo oUndoFront = UndoBufferInfo(true, EnumOperationMode.EditProperty);
+                DesignUndoBufferInfo oUndoBack = UndoBufferInfo(false, EnumOperationMode.EditProperty);
                 // The "as Graphic" casts run only after the ObjectType check passes, so they are
                 // applied only to graphic objects. Matching is by exact, case-sensitive CallName
                 // and only for graphics called from the local list.
@@ -515,7 +515,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                         }
                         else
                         {
-                            strOperation = string.Format(DisplayStringAttributeDesign.GetEnumDisplayString(m_eOperationMode.GetType(), m_eOperationMode), DisplayStringAttributeDesign.GetEnumDisplayString(m_eOperationMode.GetType(), EnumOperationMode.Multiple));
+                            strOperation = string.Format(DisplayStringAttributeDesign.GetEnumDisplayString(m_eOperationMode.GetType(), m_eOperationMode), DisplayStringAttributeDesign.GetEnumDisplayString(m_eOperationMode.GetType(), EnumOperationMode.ManyObject));
                         }
                     }
 
@@ -629,7 +629,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                     if (oPropSettings != null)
                     {
                         uitem = new DesignUndoRedoItem();
-                        uitem.Type = EnumOperationMode.Null;
+                        uitem.Type = EnumOperationMode.LayoutSettings;
                         uitem.IsDesignActive = IsDesignActive;
                         uitem.PrinterChanged = bPrinterChanged;
 
@@ -666,7 +666,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
                 #region '// Add UndoRedoObject Buffer. //'
                 DesignUndoRedoItem uitem = new DesignUndoRedoItem();
-                uitem.Type = EnumOperationMode.Null;
+                uitem.Type = EnumOperationMode.LayoutSettings;
                 uitem.IsDesignActive = IsDesignActive;
                 uitem.PrinterChanged = bPrinterChanged;
 

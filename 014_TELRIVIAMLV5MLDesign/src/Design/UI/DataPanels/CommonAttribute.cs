@@ -1255,7 +1255,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         {
             // The default buffer is created but not registered. Callers that get an OK result call
             // Regist to commit it.
-            return new DesignUndoBufferInfo(false, EnumOperationMode.DesignWindow);
+            return new DesignUndoBufferInfo(false, EnumOperationMode.EditProperty);
         }
 
         /// <summary>

@@ -233,15 +233,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         private Design.Manager.DesignUndoBufferInfo OnUpdatingData()
 
         {
-            // These are the flags this dialog's edits are recorded under: underlying object,
-            // distance, correction position and object update. The first argument is passed as
-            // false.
+            // This dialog's edits (underlying object, distance, correction position) are
+            // recorded as a property edit. The first argument is passed as false.
             return new Design.Manager.DesignUndoBufferInfo(
                 false,
-                EnumOperationMode.SetUnderlyingObject
-                | EnumOperationMode.SetDistanceFromObject
-                | EnumOperationMode.SetCorrectionPosition
-                | EnumOperationMode.UpdateObject);
+                EnumOperationMode.EditProperty);
         }
 
         private void OnUpdatedData()

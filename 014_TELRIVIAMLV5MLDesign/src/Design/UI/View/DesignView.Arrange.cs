@@ -31,7 +31,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // Regist stores the positions from before the change.
                 this.CommandExecuteStart(true);
 
-                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.EditAlignments);
                 int iIndex = -1;
 
                 // Every selected shape, group members included, is stored together with its index
@@ -144,7 +144,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.EditAlignments);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -226,9 +226,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                // This command records its undo step under Resize mode, while the other arrange
-                // commands here record under Arrange.
-                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Resize);
+                // This command records its undo step as equal spacing (EditEquivalent), while the
+                // other arrange commands here record alignments.
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.EditEquivalent);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -337,7 +337,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.EditAlignments);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -459,7 +459,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.EditAlignments);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -579,7 +579,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             {
                 this.CommandExecuteStart(true);
 
-                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Arrange);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBufferInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.EditAlignments);
                 int iIndex = -1;
 
                 foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)

@@ -715,7 +715,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         CommandExecuteStart(bCloseContextMenu: true);
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
+        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.EditRotate);
         int n = -1;
 
         // シェイプ配列のすべてのオブジェクトを検査
@@ -810,7 +810,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         CommandExecuteStart(bCloseContextMenu: true);
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
+        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.EditRotate);
         // The loop below matches the right-rotation handler; see the notes there about the undo
         // flag, related objects and the -1 index.
         int n = -1;
@@ -895,7 +895,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         CommandExecuteStart(bCloseContextMenu: true);
 
         // ドキュメントをリドゥ・アンドゥ用に一時保存する情報を生成する
-        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.Rotate);
+        MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.EditRotate);
         // Same capture sequence as the 90-degree handlers; only the rotation call below differs.
         int n = -1;
 

@@ -34,7 +34,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			DesignObject oDataRef = null;
 			// One undo entry is reserved up front for the insert. Some cases below replace it with
 			// a fresh one before they fill it.
-			MLDesign.Design.Manager.DesignUndoBufferInfo oRefUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Insert);
+			MLDesign.Design.Manager.DesignUndoBufferInfo oRefUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ObjectInsert);
 
 			IntRect oDrawArea = new IntRect(oStartPos, oEndPos);
 
@@ -260,7 +260,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					// A copy of the settings is taken before the dialog, so the layout setting can
 					// be restored on undo if the dialog changed the global information file.
 					DesignSettings tmpDesignSettings = Manager.Design.Settings.Clone() as DesignSettings;    // ShowDialog前のSettings
-					oRefUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Insert);
+					oRefUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ObjectInsert);
 					SelectGraphicItem oGraphicItem;
 					if (Manager.Graphic.SelectGraphic(null, null, out oGraphicItem) == EnumResult.OK)
 					{
@@ -354,11 +354,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 				// シンボルウィザード
 				//--------------
 				case EnumMouseClickMode.InsertSymbolWizard:
-					oRefUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Insert);
+					oRefUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ObjectInsert);
 					DesignObject oNewObject;
 					// A second undo entry is used when the wizard edits an existing item, as
 					// opposed to inserting a new one.
-					MLDesign.Design.Manager.DesignUndoBufferInfo oRefUser = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.GraphicWizardAlert);
+					MLDesign.Design.Manager.DesignUndoBufferInfo oRefUser = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.EditProperty);
 					if (Manager.Design.SetSymbolWizard(out oNewObject, oRefUndoInfo, oRefUser) == EnumResult.OK)
 					{
 						if (oNewObject is Barcode)
@@ -507,12 +507,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = null;
 			if (AreaChangeMode == EnumAreaChangeMode.MoveToOutArea)
 			{
-				oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.RemoveToAreaOutside);
+				oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.EditMoveToOutArea);
 			}
 			else if (AreaChangeMode == EnumAreaChangeMode.MoveWithinArea)
 			{
 				// アンドゥバッファ予約
-				oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.IntraAreaMoving);
+				oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.EditMoveMouse);
 			}
 			else
 			{

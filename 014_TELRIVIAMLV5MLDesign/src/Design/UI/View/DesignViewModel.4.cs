@@ -37,7 +37,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // The undo buffer is opened before any coordinates change, and each entry is added
             // before its X and Y are overwritten.
-            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Move);
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.EditMoveToDesignArea);
 
             IntRect oNewMoveRect = oMoveRect;
             ArrayOfDesignObject oMoveObjects = new ArrayOfDesignObject();
@@ -180,7 +180,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             if (AreaChangeMode == EnumAreaChangeMode.MoveToOutArea)
             {
-                oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CopyMove);
+                oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.EditMoveAndCopyToOutArea);
 
                 int nIndex = -1;
                 foreach (DesignObject oObject in oNewDesignObjects)
@@ -229,7 +229,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 }
 
                 // UndoBufferInfoに変更を格納する。
-                oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CopyPaste);
+                oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.EditMoveAndCopy);
                 {
                     int nIndex = -1;
                     foreach (DesignObject oObject in oNewDesignObjects)
@@ -304,7 +304,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             Manager.Design.CompleteObjectsEditing(IsFrontSheet, true);
 
-            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMove);
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.EditMoveAndCopyToDesignArea);
 
             int nCreateIndex = -1;
             foreach (DesignObject oObject in oCopyObjects)
@@ -364,7 +364,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     return;
             }
 
-            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.AssignVariable);
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.DragAndDropEditObject);
 
             oAssginObject.UndoRedoRelativeRelationObject = false;
             // The target and its related objects are recorded before any assignment alters them.
@@ -470,7 +470,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
             // A single buffer is shared by every dropped variable, and Regist is called once per
             // object created or changed.
-            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.CreateMoveSize);
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoBuffer = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.DragAndDropNewObject);
 
             foreach (VariableItem oVariable in oVariableDrop.VariableItemList)
             {

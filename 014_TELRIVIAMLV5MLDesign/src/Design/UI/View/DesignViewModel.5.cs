@@ -34,7 +34,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       SelectedObjects.Clear();
 
       // Undo/Redo
-      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDVARIABLE);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.DragAndDropNewObject);
 
       // オブジェクト登録
       DesignObject oInsertObject = null;
@@ -121,7 +121,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       SelectedObjects.Clear();
 
       // Undo/Redo
-      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDGRAPHIC);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.GraphicDragAndDropNewObject);
 
       // オブジェクト登録
       DesignObject oInsertObject = null;
@@ -171,7 +171,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
 
       // Undo/Redo
-      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNGRAPHIC);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.GraphicDragAndDropEditObject);
       // The target is stored in the undo entry as the primary object, and related objects are
       // flagged so undo and redo can tell them apart from it.
       oAssginObject.UndoRedoRelativeRelationObject = false;
@@ -223,7 +223,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       SelectedObjects.Clear();
 
       // Undo/Redo
-      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ADDIMAGE);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ImageDragAndDropNewObject);
 
       // オブジェクト登録
       foreach (string file in sFileList)
@@ -315,7 +315,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
 
       // Undo/Redo
-      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ASSIGNIMAGE);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ImageDragAndDropEditObject);
       oAssginObject.UndoRedoRelativeRelationObject = false;
       oUndoInfo.Add(DesignObjects.IndexOf(oAssginObject), oAssginObject);
 
@@ -627,7 +627,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         return;
       }
 
-      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.Insert);
+      MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ObjectInsert);
       DesignObjects.Add(oNewRfid);
       oUndoInfo.Add(DesignObjects.IndexOf(oNewRfid), oNewRfid);
       oUndoInfo.Regist();

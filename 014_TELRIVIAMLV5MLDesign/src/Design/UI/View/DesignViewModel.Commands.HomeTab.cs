@@ -24,7 +24,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.ArrangeAlignVertical);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.EditEquivalent);
 
 				int nPos = -1;
 				// Every selected shape and its related objects are buffered and registered before
@@ -171,7 +171,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.EditMoveCenter);
 
 				int nPos = -1;
 				foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -247,7 +247,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.EditMoveCenter);
 
 				int nPos = -1;
 				foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)
@@ -333,7 +333,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 			{
 				CommandExecuteStart(true);
 
-				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.CenterOfHorizontal);
+				MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, Common.Design.EnumOperationMode.EditMoveCenter);
 
 				int nPos = -1;
 				foreach (AreaShapeBase oShape in AreaSelectedShapesWithGroup)

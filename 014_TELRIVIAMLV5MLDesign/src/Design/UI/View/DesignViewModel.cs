@@ -670,7 +670,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 CommandExecuteStart();
 
                 // 変更前のデータを退避
-                MLDesign.Design.Manager.DesignUndoBufferInfo oDesignUndoInfo = Manager.Design.UndoBufferInfo(base.IsFrontSheet, EnumOperationMode.ArrangeLocationAlignLeft);
+                MLDesign.Design.Manager.DesignUndoBufferInfo oDesignUndoInfo = Manager.Design.UndoBufferInfo(base.IsFrontSheet, EnumOperationMode.EditAlignments);
                 int nIndex = -1;
                 // Each shape's index in DesignObjects is recorded with its data, so undo can put
                 // the object back at the same position in the list. IndexOf gives -1 if the data

@@ -198,7 +198,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
 				int nIndex = -1;
 				DesignUndoBufferInfo oUndo = Manager.Design.UndoBufferInfo(
-					bIsFront, EnumOperationMode.ParamsChanged);
+					bIsFront, EnumOperationMode.EditProperty);
 				foreach (TableViewModel.TableItem oItem in this.ViewModel.TableViewSelectItems)
 				{
 					nIndex = this.ViewModel.TableViewItems.IndexOf(oItem);
@@ -568,7 +568,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
 			//アンドゥ/リドゥ用の情報を登録
 			Manager.Design.RegistUndoBuffer(
-				this.ViewModel.IsFrontSheet, EnumOperationMode.ParamsChanged, e.RowHandle, oItem.SourceDesignObject, dicRelativeObj);
+				this.ViewModel.IsFrontSheet, EnumOperationMode.EditProperty, e.RowHandle, oItem.SourceDesignObject, dicRelativeObj);
 		}
 
 		/// <summary>

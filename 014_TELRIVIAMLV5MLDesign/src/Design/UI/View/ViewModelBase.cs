@@ -955,7 +955,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         /// </summary>
         private void RegistArrangeUndoBuffer()
         {
-            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.Arrange );
+            MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo( IsFrontSheet, EnumOperationMode.EditZOrder );
             // Every object on the sheet is recorded, because a reorder can shift the index of any
             // of them.
             foreach( DesignObject oObj in DesignObjects )

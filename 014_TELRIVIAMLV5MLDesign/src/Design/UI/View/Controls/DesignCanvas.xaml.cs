@@ -534,7 +534,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             }
 
             var oUndoBufferInfo = TELRIVIA.MLV5.MLDesign.Manager.Design.UndoBufferInfo(ViewModel.IsFrontSheet,
-                EnumOperationMode.Add);
+                EnumOperationMode.PastePlace);
             foreach (var oItem in oItems)
             {
                 // Indices are read after all items have been added, so they match their final
@@ -1313,7 +1313,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 if (!string.IsNullOrEmpty(e.Text))
                 {
                     // アンドゥ情報を保存
-                    var oUndoBufferInfo = TELRIVIA.MLV5.MLDesign.Manager.Design.UndoBufferInfo(this.ViewModel.IsFrontSheet, EnumOperationMode.Modify);
+                    var oUndoBufferInfo = TELRIVIA.MLV5.MLDesign.Manager.Design.UndoBufferInfo(this.ViewModel.IsFrontSheet, EnumOperationMode.EditProperty);
                     foreach  (var oDesignObject in this.ViewModel.SelectedObjects)
                     {
                         oUndoBufferInfo.Add(this.ViewModel.DesignObjects.IndexOf(oDesignObject), oDesignObject);
@@ -1822,7 +1822,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             var oFollowRelationsShape = new List<AreaShapeBase>();
             // アンドゥバッファ情報を設定
             var oUndoBufferInfo = TELRIVIA.MLV5.MLDesign.Manager.Design.UndoBufferInfo(ViewModel.IsFrontSheet,
-                EnumOperationMode.Move);
+                EnumOperationMode.EditMoveKey);
             int nIndex = -1;
             // The undo record is captured before the move, so it holds the positions before the
             // change. It is registered only if something actually moved.
@@ -1979,7 +1979,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             var oFollowRelationsShape = new List<AreaShapeBase>();
             // アンドゥバッファ情報を設定
             var oUndoBufferInfo = TELRIVIA.MLV5.MLDesign.Manager.Design.UndoBufferInfo(ViewModel.IsFrontSheet,
-                EnumOperationMode.Move);
+                EnumOperationMode.EditMoveKey);
             int nIndex = -1;
             foreach (var refObject in ViewModel.SelectedObjectsWithGroup)
             {
@@ -2120,7 +2120,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             var oFollowRelationsShape = new List<AreaShapeBase>();
             // アンドゥバッファ情報を設定
             var oUndoBufferInfo = TELRIVIA.MLV5.MLDesign.Manager.Design.UndoBufferInfo(ViewModel.IsFrontSheet,
-                EnumOperationMode.Move);
+                EnumOperationMode.EditMoveKey);
             int nIndex = -1;
             foreach (var refObject in ViewModel.SelectedObjectsWithGroup)
             {
@@ -2312,7 +2312,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             var oFollowRelationsShape = new List<AreaShapeBase>();
             // アンドゥバッファ情報を設定
             var oUndoBufferInfo = TELRIVIA.MLV5.MLDesign.Manager.Design.UndoBufferInfo(ViewModel.IsFrontSheet,
-                EnumOperationMode.Move);
+                EnumOperationMode.EditMoveKey);
             int nIndex = -1;
             foreach (var refObject in ViewModel.SelectedObjectsWithGroup)
             {

@@ -242,7 +242,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 if (oUndoBuffer == null)
                 {
                     oUndoBuffer =
-                        Manager.Design.UndoBufferInfo(this.ViewModel.IsFrontSheet, EnumOperationMode.add);
+                        Manager.Design.UndoBufferInfo(this.ViewModel.IsFrontSheet, EnumOperationMode.ObjectInsert);
                 }
                 // The undo entry records the index the object actually took in DesignObjects, so
                 // that undo can remove it from that position.
