@@ -916,17 +916,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey="EnumPrintMode.NotPrint")]
         NotPrint = 2,
-        // Named by MLDesign (014)
-        CUT,
-        PEEL,
-        Edit,
-        Variable,
-        Text,
-        GIF,
-        BITMAP,
-        Rfid,
-        Write,
-        WriteIfNotAlreadyWritten,
     }
     #endregion
 

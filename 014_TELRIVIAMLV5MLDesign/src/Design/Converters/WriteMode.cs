@@ -16,7 +16,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
     public class WriteMode : IValueConverter
     {
         /// <summary>
-        /// Print mode to write mode: CUT and PEEL map across, and every other mode becomes INIT.
+        /// Print mode to write mode: Condition and NotPrint map across, and every other mode becomes INIT.
         /// </summary>
         public object Convert(object oValue, Type oTargetType, object oParameter, CultureInfo oCulture)
         {
@@ -26,11 +26,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
             {
                 switch ((EnumPrintMode)oValue)
                 {
-                    case EnumPrintMode.CUT:
+                    case EnumPrintMode.Condition:
                         Result = EnumWriteMode.CUT;
                         break;
 
-                    case EnumPrintMode.PEEL:
+                    case EnumPrintMode.NotPrint:
                         Result = EnumWriteMode.PEEL;
                         break;
 
@@ -44,8 +44,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
 
         public object ConvertBack(object oValue, Type oTargetType, object oParameter, CultureInfo oCulture)
         {
-            // Write mode back to print mode: INIT and any unmapped mode become NORMAL, so a round
-            // trip of a mode other than CUT or PEEL does not keep its value.
+            // Write mode back to print mode: INIT and any unmapped mode become Print, so a round
+            // trip of a mode other than Condition or NotPrint does not keep its value.
             EnumPrintMode Result = EnumPrintMode.Print;
 
             if (oValue is EnumWriteMode)
@@ -53,11 +53,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
                 switch ((EnumWriteMode)oValue)
                 {
                     case EnumWriteMode.CUT:
-                        Result = EnumPrintMode.CUT;
+                        Result = EnumPrintMode.Condition;
                         break;
 
                     case EnumWriteMode.PEEL:
-                        Result = EnumPrintMode.PEEL;
+                        Result = EnumPrintMode.NotPrint;
                         break;
 
                     default:

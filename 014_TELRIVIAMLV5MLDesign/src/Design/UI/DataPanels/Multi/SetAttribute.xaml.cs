@@ -85,7 +85,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi
             //データ設定
             base.OnDataPropertyChanged(sPropertyName);
 
-            // Print detail can only be edited when the combined print mode is Edit.
+            // Print detail can only be edited when the combined print mode is Condition.
             if (sPropertyName == "MultiCondition")
             {
                 //取消線等の印字詳細が可能か切り替え
@@ -93,7 +93,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi
                 if (oData != null)
                 {
                     //入力項目
-                    btnPrintDetail.IsEnabled = (oData.MultiCondition == EnumPrintMode.Edit);
+                    btnPrintDetail.IsEnabled = (oData.MultiCondition == EnumPrintMode.Condition);
                     //ポップアップダイアログを閉じる
                     if (btnPrintDetail.IsEnabled)
                     {

@@ -100,19 +100,18 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 EnumWriteMode oEnumWriteMode = EnumWriteMode.NotWrite;
 
-                // Only Write and WriteIfNotAlreadyWritten map to a writing mode; Rfid and every
-                // other print mode fall through to NoneWrite, so an unlisted mode reads as "never
-                // written".
+                // The print mode stored on the RFID object stands for the write mode in the same
+                // order: Print is a write, Condition a conditional write, NotPrint no write.
                 switch (m_oParentPanel.Data.PrintMode)
                 {
-                    case MLV5.Common.Design.EnumPrintMode.Rfid:
+                    case MLV5.Common.Design.EnumPrintMode.NotPrint:
                         oEnumWriteMode = EnumWriteMode.NotWrite;
                         break;
 
-                    case MLV5.Common.Design.EnumPrintMode.Write:
+                    case MLV5.Common.Design.EnumPrintMode.Print:
                         oEnumWriteMode = EnumWriteMode.Write;
                         break;
-                    case MLV5.Common.Design.EnumPrintMode.WriteIfNotAlreadyWritten:
+                    case MLV5.Common.Design.EnumPrintMode.Condition:
                         oEnumWriteMode = EnumWriteMode.WriteIfNotAlreadyWritten;
                         break;
                 }

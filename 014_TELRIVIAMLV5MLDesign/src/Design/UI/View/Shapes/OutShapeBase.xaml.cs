@@ -143,24 +143,24 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                 // 印刷モードに応じて枠表示
                 switch (this.ObjectData.PrintMode)
                 {
-                    case EnumPrintMode.Text:
+                    case EnumPrintMode.Print:
                         {
                             // A global data reference changes only the green channel to 0x80, so
-                            // the print mode still shows in the other channels. For Text, this
+                            // the print mode still shows in the other channels. For Print, this
                             // gives black without a reference and dark green with one.
                             var oColorBrush = new SolidColorBrush(Color.FromRgb(0x00, (byte)(bGlobalRefered ? 0x80 : 0x00), 0x00));
                             this.rctObjectType.Stroke = oColorBrush;
                             this.lblObjectType.Foreground = oColorBrush;
                         }
                         break;
-                    case EnumPrintMode.GIF:
+                    case EnumPrintMode.Condition:
                         {
                             var oColorBrush = new SolidColorBrush(Color.FromRgb(0x00, (byte)(bGlobalRefered ? 0x80 : 0x00), 0x80));
                             this.rctObjectType.Stroke = oColorBrush;
                             this.lblObjectType.Foreground = oColorBrush;
                         }
                         break;
-                    case EnumPrintMode.BITMAP:
+                    case EnumPrintMode.NotPrint:
                         {
                             var oColorBrush = new SolidColorBrush(Color.FromRgb(0x60, (byte)(bGlobalRefered ? 0x80 : 0x60), 0x60));
                             this.rctObjectType.Stroke = oColorBrush;

@@ -318,8 +318,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                     {
                         this.drpPrintCondition.SelectedIndex = (int)lobjList[0].PrintMode;
                         // Detailed print conditions can only be edited when the shared mode is
-                        // Variable.
-                        this.btnPrintDetail.IsEnabled = (lobjList[0].PrintMode == EnumPrintMode.Variable);
+                        // Condition.
+                        this.btnPrintDetail.IsEnabled = (lobjList[0].PrintMode == EnumPrintMode.Condition);
                     }
 
                     // Reset so that the history-save comparison picks its own reference object.
