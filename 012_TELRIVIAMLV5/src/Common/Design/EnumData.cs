@@ -551,17 +551,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumPrintColor.Red")]
         Red,
-        // Named by MLDesign (014)
-        Position,
-        Monochrome,
-        Under,
-        Two,
-        TriangleColor,
-        WHITE,
-        NONE,
-        P3,
-        P2,
-        P1,
     }
     /// @~VarEnd@
     #endregion

@@ -22,7 +22,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Circle
         public SetAttribute(Panel oParentPanel)
             : base(oParentPanel.Data,
                    new List<EnumPrintColor>{ 
-                       EnumPrintColor.Position})
+                       EnumPrintColor.Reverse})
         {
             // The parent panel is stored after the base call, which reads oParentPanel.Data at
             // construction time, possibly before any shape is shown.

@@ -14,9 +14,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Line
         private Panel m_oParentPanel;
 
         /// <summary>
-        /// Monochrome is the only print colour offered for a line.
+        /// Reverse is the one print colour a line cannot take (no reverse command for lines).
         /// </summary>
-        public SetAttribute(Panel oParentPanel) : base(oParentPanel.Data, new List<EnumPrintColor> { EnumPrintColor.Monochrome })
+        public SetAttribute(Panel oParentPanel) : base(oParentPanel.Data, new List<EnumPrintColor> { EnumPrintColor.Reverse })
         {
             m_oParentPanel = oParentPanel;
         }

@@ -611,8 +611,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
             {
                 return;
             }
-            // Under the Under print color the corner radius editor is disabled.
-            if (this.MyData.PrintColor == EnumPrintColor.Under)
+            // Reverse printing needs square corners, so the corner radius editor is disabled.
+            if (this.MyData.PrintColor == EnumPrintColor.Reverse)
             {
                 this.spnCornerRadius.IsEnabled = false;
             }

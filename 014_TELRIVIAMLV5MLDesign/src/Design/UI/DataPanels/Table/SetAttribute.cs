@@ -13,14 +13,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 		private Panel m_oParentPanel;
 
 		/// <summary>
-		/// A table may only use white, black or none; reverse is added in SetReversePrintColor,
+		/// Colours a table cannot take; reverse is enabled or disabled in SetReversePrintColor,
 		/// depending on the corner radius.
 		/// </summary>
 		public SetAttribute(Panel oParentPanel) : base((DesignObject)oParentPanel.Data, new List<EnumPrintColor>
 		{
-			EnumPrintColor.WHITE,
-			EnumPrintColor.Black,
-			EnumPrintColor.NONE
+			EnumPrintColor.Black
 		})
 		{
 			m_oParentPanel = oParentPanel;

@@ -736,9 +736,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 		/// </summary>
 		private void SetCornerRadiusEnable()
 		{
-			// Corner radius is disabled in two-colour printing; in any other colour mode the
-			// editor is enabled.
-			if (MyData.SourceData.PrintColor == EnumPrintColor.Two)
+			// Corner radius is disabled in reverse printing, which needs square corners; in any
+			// other colour mode the editor is enabled.
+			if (MyData.SourceData.PrintColor == EnumPrintColor.Reverse)
 			{
 				this.spnCornerRadius.IsEnabled = false;
 			}

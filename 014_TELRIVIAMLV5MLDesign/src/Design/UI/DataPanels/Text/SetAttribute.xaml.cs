@@ -14,10 +14,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
         private Panel m_oParentPanel;
 
         /// <summary>
-        /// Print colours are offered in the order P3, P2, P1.
+        /// The three grays (patterns 3, 2, 1) are the colours text cannot take.
         /// </summary>
         public SetAttribute(Panel oParentPanel)
-            : base(oParentPanel.Data, new List<EnumPrintColor> { EnumPrintColor.P3, EnumPrintColor.P2, EnumPrintColor.P1 })
+            : base(oParentPanel.Data, new List<EnumPrintColor> { EnumPrintColor.DarkGray, EnumPrintColor.Gray, EnumPrintColor.LightGray })
         {
             m_oParentPanel = oParentPanel;
         }

@@ -20,7 +20,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
         /// </summary>
         /// <param name="oParentPanel">親パネル</param>
         public SetAttribute(Panel oParentPanel)
-            : base(oParentPanel.Data, new List<Common.Design.EnumPrintColor> { Common.Design.EnumPrintColor.TriangleColor })
+            : base(oParentPanel.Data, new List<Common.Design.EnumPrintColor> { Common.Design.EnumPrintColor.Reverse })
         {
             m_oParentPanel = oParentPanel;
         } 
