@@ -1269,20 +1269,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumICChip.M750")]
         M750 = 3,
-        // Named by MLDesign (014)
-        AUTO,
-        ALIEN_Higgs3,
-        NXP_G2XM_XL_IL,
-        ALIEN_G9611,
-        NXP_G2XL,
-        Alien_Higgs,
-        Impinj_Monza,
-        SUMITOMO_S167,
-        Monza_X_2K,
-        UCODE_EPCGEN2,
-        ALIEN_HIGGS_3,
-        ALIEN_OTHERS,
-        TI,
     }
     /// @~VarEnd@
     #endregion

@@ -1570,7 +1570,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                 // テンプレートがRFID付加の場合はRFIDオブジェクトを付加
                 else if (oItem.Template != null && oItem.Template.AddRFIDObj == true)
                 {
-                    Manager.Design.InsertRFIDObject(Manager.Design.Settings.SheetSettings, false, EnumICChip.AUTO);
+                    Manager.Design.InsertRFIDObject(Manager.Design.Settings.SheetSettings, false, EnumICChip.None);
                 }
             }
         }

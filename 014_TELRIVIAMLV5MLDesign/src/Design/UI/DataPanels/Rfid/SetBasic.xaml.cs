@@ -769,9 +769,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
             switch (oUHFSettings.ICChip)
             {
-                // UCODE EPC Gen2 and TI enable both the EPC and USER fields; Higgs 3 and Alien
-                // Others enable EPC only; any other chip leaves the enabled state unchanged.
-                case EnumICChip.UCODE_EPCGEN2:  // UCODE EPC Gen2
+                // None and M750 have a USER area and enable both the EPC and USER fields;
+                // MonzaR6 and M730 enable EPC only (as Rfid.DataString reads them).
+                case EnumICChip.None:
                     this.lblPasteDataEPC.IsEnabled = true;
                     this.txtPasteDataEPC.IsEnabled = true;
                     this.lblPasteDataUSER.IsEnabled = true;
@@ -782,7 +782,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     this.bteVariableNameUSER.IsEnabled = true;
                     break;
 
-                case EnumICChip.ALIEN_HIGGS_3:  // Higgs 3
+                case EnumICChip.MonzaR6:
                     this.lblPasteDataEPC.IsEnabled = true;
                     this.txtPasteDataEPC.IsEnabled = true;
                     this.lblPasteDataUSER.IsEnabled = false;
@@ -793,7 +793,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     this.bteVariableNameUSER.IsEnabled = false;
                     break;
 
-                case EnumICChip.ALIEN_OTHERS:   // Alien Others
+                case EnumICChip.M730:
                     this.lblPasteDataEPC.IsEnabled = true;
                     this.txtPasteDataEPC.IsEnabled = true;
                     this.lblPasteDataUSER.IsEnabled = false;
@@ -804,7 +804,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     this.bteVariableNameUSER.IsEnabled = false;
                     break;
 
-                case EnumICChip.TI:             // TI
+                case EnumICChip.M750:
                     this.lblPasteDataEPC.IsEnabled = true;
                     this.txtPasteDataEPC.IsEnabled = true;
                     this.lblPasteDataUSER.IsEnabled = true;

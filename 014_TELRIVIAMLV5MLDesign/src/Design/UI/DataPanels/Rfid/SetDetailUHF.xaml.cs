@@ -178,12 +178,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 switch ((this.MyData.CommunicationBandSettings as UHFSettings).ICChip)
                 {
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.ALIEN_Higgs3:
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.NXP_G2XM_XL_IL:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.None:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.M750:
                         this.grdStartBlock.IsEnabled = true;
                         break;
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.ALIEN_G9611:
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.NXP_G2XL:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.MonzaR6:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.M730:
                         this.grdStartBlock.IsEnabled = false;
                         break;
                     // Chips not listed here leave grdStartBlock as it was. The same rule applies
@@ -207,25 +207,26 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             {
                 switch ((this.MyData.CommunicationBandSettings as UHFSettings).ICChip)
                 {
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.ALIEN_Higgs3:
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.NXP_G2XM_XL_IL:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.None:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.M750:
                         this.grpLockSpecification.IsEnabled = true;
                         this.drpLockSpecificationEPC.IsEnabled = true;
                         this.lblLockSpecificationEPC.IsEnabled = true;
                         this.drpLockSpecificationUSER.IsEnabled = true;
                         this.lblLockSpecificationUSER.IsEnabled = true;
                         break;
-                    // NXP_G2XL allows the EPC lock only; the USER lock controls are disabled.
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.NXP_G2XL:
+                    // M730 has no USER area, so it allows the EPC lock only; the USER lock
+                    // controls are disabled.
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.M730:
                         this.grpLockSpecification.IsEnabled = true;
                         this.drpLockSpecificationEPC.IsEnabled = true;
                         this.lblLockSpecificationEPC.IsEnabled = true;
                         this.drpLockSpecificationUSER.IsEnabled = false;
                         this.lblLockSpecificationUSER.IsEnabled = false;
                         break;
-                    // ALIEN_G9611 offers no lock options, so the whole group and its controls are
+                    // MonzaR6 offers no lock options, so the whole group and its controls are
                     // disabled.
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.ALIEN_G9611:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.MonzaR6:
                         this.grpLockSpecification.IsEnabled = false;
                         this.drpLockSpecificationEPC.IsEnabled = false;
                         this.lblLockSpecificationEPC.IsEnabled = false;
@@ -268,9 +269,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
                 switch (uhfSettings.ICChip)
                 {
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.ALIEN_Higgs3:
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.NXP_G2XL:
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.NXP_G2XM_XL_IL:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.None:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.M730:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.M750:
                         this.grpLockSpecification.IsEnabled = bIsICTagProtect;
 
                         // The access password and password lock rows need both the protect
@@ -289,7 +290,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         break;
                     // The lock group itself is not touched here. ShowUpdateLockSpecificationGrp
                     // has already disabled it for this chip.
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.ALIEN_G9611:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.MonzaR6:
                         this.grdAccessPassword.IsEnabled = false;
                         this.grdLockSpecificationProtect.IsEnabled = false;
                         break;
@@ -313,13 +314,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
                 switch (enumICChip)
                 {
-                    // Only ALIEN_Higgs3 can use the disable-with-password option.
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.ALIEN_Higgs3:
+                    // Only None can use the disable-with-password option; it is the only chip
+                    // the print command adds a kill password for.
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.None:
                         this.chkICTagDisablePassword.IsEnabled = true;
                         break;
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.ALIEN_G9611:
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.NXP_G2XM_XL_IL:
-                    case TELRIVIA.MLV5.Common.Design.EnumICChip.NXP_G2XL:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.MonzaR6:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.M750:
+                    case TELRIVIA.MLV5.Common.Design.EnumICChip.M730:
                         this.chkICTagDisablePassword.IsEnabled = false;
                         break;
                     default:
@@ -330,7 +332,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
             bool bIsCheck = false;
 
-            // A checked box counts only while it is enabled. For every chip except ALIEN_Higgs3,
+            // A checked box counts only while it is enabled. For every chip except None,
             // the kill password rows stay disabled even if the box is checked.
             if (this.chkICTagDisablePassword.IsEnabled == true)
             {
@@ -432,7 +434,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
         private void chkICTagProtect_Checked(object sender, RoutedEventArgs e)
         {
             // The rows are recomputed per chip instead of all being enabled. This keeps chip
-            // limits, such as no USER lock on NXP_G2XL.
+            // limits, such as no USER lock on M730.
             ShowUpdateLockSpecificationGrp();
             ShowUpdateUseICTagProtect();
         }

@@ -315,14 +315,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 
                                 // The data length must be a multiple of the unit the MLUHF command
                                 // writes in, and that unit depends on the chip and input format.
-                                // For Higgs, Monza and S167 it is 4 for Hex, 16 for Binary and 2
-                                // otherwise. Other chips, apart from Monza_X_2K, get no multiple
-                                // check.
+                                // For None, M730 and M750 it is 4 for Hex, 16 for Binary and 2
+                                // otherwise; MonzaR6 takes double the units.
                                 switch (uhf.ICChip)
                                 {
-                                    case EnumICChip.Alien_Higgs:
-                                    case EnumICChip.Impinj_Monza:
-                                    case EnumICChip.SUMITOMO_S167:
+                                    case EnumICChip.None:
+                                    case EnumICChip.M730:
+                                    case EnumICChip.M750:
                                         int MLUHFdata;
                                         switch (uhf.InputFormat)
                                         {
@@ -343,10 +342,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                                             oErrorList.AddItem(string.Format(TELRIVIA.MLV5.MLDesign.Manager.Design.GetString("ErrorTip.ValidateEPCMultipleLengthError"), MLUHFdata));
                                         }
                                         break;
-                                    // Monza_X_2K uses double the units: 8 for Hex, 32 for Binary
+                                    // MonzaR6 uses double the units: 8 for Hex, 32 for Binary
                                     // and 4 otherwise. A 12-character Hex EPC therefore passes on
-                                    // Higgs but fails here.
-                                    case EnumICChip.Monza_X_2K:
+                                    // the other chips but fails here.
+                                    case EnumICChip.MonzaR6:
                                         int rfidData;
                                         switch (uhf.InputFormat)
                                         {
@@ -402,12 +401,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                                         oErrorList.AddItem(string.Format(TELRIVIA.MLV5.MLDesign.Manager.Design.GetString("ErrorTip.ValidateUSERMaxLengthError"), this.ViewModel.MyData.MaxDataBytesUSER));
                                     }
 
-                                    // Impinj_Monza and Monza_X_2K have no USER multiple check;
-                                    // only Higgs and S167 enforce one.
+                                    // Only the chips with a USER area, None and M750, enforce a
+                                    // USER multiple check.
                                     switch (uhf.ICChip)
                                     {
-                                        case EnumICChip.Alien_Higgs:
-                                        case EnumICChip.SUMITOMO_S167:
+                                        case EnumICChip.None:
+                                        case EnumICChip.M750:
                                             int MLUHFdata;
                                             switch (uhf.InputFormat)
                                             {
