@@ -1009,7 +1009,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 				// no dialog opens and OK is returned.
 				switch (oData.AddCharDescription)
 				{
-					case EnumAddCharDescription.ChangeMode:
+					case EnumAddCharDescription.GuardbarEnabled:
 						CharDescriptionTypeSettings oCharDescriptionTypeSettings
 							= (oData.CharDescriptionTypeSettings.Clone() as CharDescriptionTypeSettings);
 
@@ -1037,8 +1037,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 						}
 						return emResultChangeMode;
 
-					case EnumAddCharDescription.ActivationBetween:
-					case EnumAddCharDescription.ActivationSeparateFont:
+					case EnumAddCharDescription.Exist:
+					case EnumAddCharDescription.GuardbarDisabled:
 						CharDescriptionFontSettings oCharDescriptionFontSettings
 							= (oData.CharDescriptionFontSettings.Clone() as CharDescriptionFontSettings);
 

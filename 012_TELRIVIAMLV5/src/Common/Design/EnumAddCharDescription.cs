@@ -46,16 +46,5 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumAddCharDescription.Bottom")]
         Bottom,
-        // Named by MLDesign (014)
-        ExpireDateDefault,
-        AddFromAttachedString,
-        AddCharDescription,
-        HRI,
-        PurchaseOrderNumber,
-        SupplierCode,
-        UnpackingTitleDefault,
-        ChangeMode,
-        ActivationBetween,
-        ActivationSeparateFont,
     }
 }

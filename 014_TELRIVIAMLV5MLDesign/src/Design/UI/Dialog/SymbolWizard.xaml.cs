@@ -570,12 +570,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                                     if (this.m_oSetBasic.chkAddCharDescription.IsChecked.Equals(true))
                                     {
                                         oObjectBarcode.AddCharDescription = this.m_oSetBasic.AddCharDescriptionType;
-                                        if (oObjectBarcode.AddCharDescription == EnumAddCharDescription.HRI)
+                                        if (oObjectBarcode.AddCharDescription == EnumAddCharDescription.GuardbarEnabled)
                                         {
-                                            // For HRI, the character type comes from the printer's
-                                            // first description font. When there is no printer
-                                            // information or no font, the barcode's default type
-                                            // is kept.
+                                            // For the guard-bar description, the character
+                                            // type comes from the printer's first description
+                                            // font. When there is no printer information or no
+                                            // font, the barcode's default type is kept.
                                             List<Font> lstFont = null;
                                             if (MLV5.MLDesign.Manager.Design.PrinterInfo != null)
                                             {

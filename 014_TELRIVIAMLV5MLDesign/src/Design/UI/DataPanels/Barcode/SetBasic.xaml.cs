@@ -463,10 +463,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                     break;
                 case "AddCharDescription":
 
-                    // Choosing the expiry date default replaces the description type settings,
-                    // using the first description font of the printer. This assumes the font list
+                    // Choosing the guard-bar description (the printer's own description font)
+                    // replaces the description type settings, using the printer's first one. This assumes the font list
                     // is not empty. With no printer info, the settings stay unchanged.
-                    if (this.MyData.AddCharDescription == EnumAddCharDescription.ExpireDateDefault)
+                    if (this.MyData.AddCharDescription == EnumAddCharDescription.GuardbarEnabled)
                     {
                         //初期値を設定する
                         if (Manager.Design.PrinterInfo != null)
@@ -478,8 +478,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                             };
                         }
                     }
-                    else if (this.MyData.AddCharDescription == EnumAddCharDescription.AddFromAttachedString ||
-                       this.MyData.AddCharDescription == EnumAddCharDescription.AddCharDescription)
+                    else if (this.MyData.AddCharDescription == EnumAddCharDescription.GuardbarDisabled ||
+                       this.MyData.AddCharDescription == EnumAddCharDescription.Exist)
                     {
                         //追加説明文フォント情報の設定を行う
                         this.MyData.CharDescriptionFontSettings = CharDescriptionFontSettings.CreateDefaultDataInstance();
@@ -817,9 +817,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                 // is reset to None. Otherwise the combo box would hold a selection that cannot be
                 // shown.
                 EnumAddCharDescription eType = this.MyData.AddCharDescription;
-                if (eType == EnumAddCharDescription.AddCharDescription ||
-                    eType == EnumAddCharDescription.PurchaseOrderNumber ||
-                    eType == EnumAddCharDescription.SupplierCode)
+                if (eType == EnumAddCharDescription.Exist ||
+                    eType == EnumAddCharDescription.Top ||
+                    eType == EnumAddCharDescription.Bottom)
                 {
                     //文字列追加の場合
                     //サポートしていない場合
@@ -867,10 +867,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                 // For CdbUser, the only choices kept are None, the first-character format and the
                 // shot number. Any other stored choice in the listed set falls back to None.
                 EnumAddCharDescription eType = this.MyData.AddCharDescription;
-                if (eType == EnumAddCharDescription.UnpackingTitleDefault ||
-                    eType == EnumAddCharDescription.AddCharDescription ||
-                    eType == EnumAddCharDescription.ExpireDateDefault ||
-                    eType == EnumAddCharDescription.AddFromAttachedString)
+                if (eType == EnumAddCharDescription.NoneGuardbarEnabled ||
+                    eType == EnumAddCharDescription.Exist ||
+                    eType == EnumAddCharDescription.GuardbarEnabled ||
+                    eType == EnumAddCharDescription.GuardbarDisabled)
                 {
                     //サポートしていない場合
                     this.MyData.AddCharDescription = EnumAddCharDescription.None;
@@ -917,11 +917,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                 // For all other symbols, only None and the added string stay available. Values
                 // that are tied to guard bar support, DPM or CdbUser are reset to None.
                 EnumAddCharDescription eType = this.MyData.AddCharDescription;
-                if (eType == EnumAddCharDescription.UnpackingTitleDefault ||
-                    eType == EnumAddCharDescription.ExpireDateDefault ||
-                    eType == EnumAddCharDescription.AddFromAttachedString ||
-                    eType == EnumAddCharDescription.PurchaseOrderNumber ||
-                    eType == EnumAddCharDescription.SupplierCode)
+                if (eType == EnumAddCharDescription.NoneGuardbarEnabled ||
+                    eType == EnumAddCharDescription.GuardbarEnabled ||
+                    eType == EnumAddCharDescription.GuardbarDisabled ||
+                    eType == EnumAddCharDescription.Top ||
+                    eType == EnumAddCharDescription.Bottom)
                 {
                     //サポートしていない場合
                     this.MyData.AddCharDescription = EnumAddCharDescription.None;
