@@ -234,31 +234,13 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// rMQRコード      [2二次元]
         /// </summary>
         RmQr = 49,
-        // Named by MLDesign (014)
-        NW7_WITH_NO_CHECK_FULL_ASCII,
-        NW7_WITH_CHECK_FULL_ASCII,
-        UPDF417NormalA,
-        UPDF417TruncatedA,
-        UPDF417MacroA,
-        UPDF417NormalC,
-        UPDF417TruncatedC,
-        UPDF417MacroC,
-        UPDF417Enhancement,
-        EAN,
-        JAN,
+        // Named by MLDesign (014); no symbol type here has their meaning (two 2D-capped
+        // "composite" names and DotStatement in the barcode panel, the printer-query
+        // barcode, HinsiNo), so the branches that name them stay unreachable.
         Gs1CompDecBox,
         GsaiCompDecBox,
         DotStatement,
-        ITF_14,
-        CdbUser,
         Printer_Query_Barcode,
-        GS1DATABAR,
-        RSSBarCode,
-        RSSBarCodeLinear,
-        CompositeSymbologyCodabar,
-        CompositeSymbologyEANUPC,
-        QRcode,
         HinsiNo,
-        EncodePDF417Variable,
     }
 }

@@ -318,7 +318,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
                     // JAN and EAN take the JAN/EAN template branch. RFID takes the next branch.
                     // Every other symbol falls through to the EAN/UCC template page.
-                    if (this.m_oSetBasic.SymbolType == EnumSymbolTypes.EAN || this.m_oSetBasic.SymbolType == EnumSymbolTypes.JAN)
+                    if (this.m_oSetBasic.SymbolType == EnumSymbolTypes.JanEan13 || this.m_oSetBasic.SymbolType == EnumSymbolTypes.JanEan8)
                     {
                         // The page is created once and the double-click handler is attached once.
                         // When the user comes back to this step, only the symbol type is updated,
@@ -592,7 +592,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                                         oObjectBarcode.AddCharDescription = EnumAddCharDescription.None;
                                     }
                                     // JAN and EAN barcodes always get a check digit.
-                                    if (eSymbolType == EnumSymbolTypes.EAN || eSymbolType == EnumSymbolTypes.JAN)
+                                    if (eSymbolType == EnumSymbolTypes.JanEan13 || eSymbolType == EnumSymbolTypes.JanEan8)
                                     {
                                         oObjectBarcode.CheckDigitType = EnumCheckDigitType.Yes;
                                     }

@@ -72,17 +72,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
             InitializeComponent();
 
             // RSSバーコード
-            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.RSSBarCode)))
+            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.Gs1DataBar_Omnidirectional)))
             {
                 // RSS types start with no character description. PDF417 and the GS1 2D codes
-                // default to Under, and the composite symbologies leave it at the enum default.
-                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.RSSBarCode, AddCharDescriptionType = EnumAddCharDescription.None });
+                // default to Bottom, and the composite symbologies leave it at the enum default.
+                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.Gs1DataBar_Omnidirectional, AddCharDescriptionType = EnumAddCharDescription.None });
             }
 
             // RSSバーコード 複合コード
-            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.RSSBarCodeLinear)))
+            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.Gs1DataBar_OmnidirectionalComposite)))
             {
-                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.RSSBarCodeLinear, AddCharDescriptionType = EnumAddCharDescription.None });
+                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.Gs1DataBar_OmnidirectionalComposite, AddCharDescriptionType = EnumAddCharDescription.None });
             }
 
             // PDF417二次元コード
@@ -104,15 +104,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
             }
 
             // Composite Symbology/Codabar
-            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.CompositeSymbologyCodabar)))
+            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.Gs1_128_CompositeCCAB)))
             {
-                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.CompositeSymbologyCodabar });
+                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.Gs1_128_CompositeCCAB });
             }
 
             // Composite Symbology/EAN - UPC
-            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.CompositeSymbologyEANUPC)))
+            if (Manager.Design.PrinterInfo.SupportSymbols.Any(oElement => (oElement.Type == EnumSymbolTypes.Ean13_Composite)))
             {
-                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.CompositeSymbologyEANUPC });
+                this.m_oSymbolSettings.Add(new SymbolSetting() { SymbolType = EnumSymbolTypes.Ean13_Composite });
             }
             
             // RF-IDタグ書込み

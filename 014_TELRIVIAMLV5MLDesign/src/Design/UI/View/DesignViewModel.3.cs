@@ -113,7 +113,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					if (Manager.Variable.AddVariable(EnumVariableAddType.Barcode_Gs1Databar, out oVarRef5, out oDelVariableList5,
 						oRefUndoInfo.BufferItem) == EnumResult.OK)
 					{
-						Barcode oBarcode = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.GS1DATABAR);
+						Barcode oBarcode = CreateNewBarcode(oDrawArea, eRotation, EnumSymbolTypes.Gs1DataBar_Omnidirectional);
 						oDataRef = AssignVariableToBarcode(oBarcode, EnumVariableReference.Local, oVarRef5);
 					}
 					break;

@@ -512,7 +512,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             if (oTempBarcode != null)
                             {
                                 // QR code and HinsiNo barcodes are created with no check digit.
-                                if (oVariable.JoinSettings.BarcodeType == EnumSymbolTypes.QRcode || oVariable.JoinSettings.BarcodeType == EnumSymbolTypes.HinsiNo)
+                                if (oVariable.JoinSettings.BarcodeType == EnumSymbolTypes.QrCode_Model2 || oVariable.JoinSettings.BarcodeType == EnumSymbolTypes.HinsiNo)
                                 {
                                     oTempBarcode.CheckDigitType = EnumCheckDigitType.None;
                                 }

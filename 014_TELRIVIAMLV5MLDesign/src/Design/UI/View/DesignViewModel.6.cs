@@ -232,7 +232,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 		private DesignObject AssignVariableToCompositeSymbol(TELRIVIA.MLV5.Common.Design.Data.CompositeSymbol oObject, TELRIVIA.MLV5.Common.Variable.EnumVariableReference oVariableReference, VariableItem oVariable1, VariableItem oVariable2)
 		{
 			oObject.DataType = TELRIVIA.MLV5.Common.Design.EnumDataType.Variable;
-			oObject.CompositeType = TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.EncodePDF417Variable;
+			oObject.CompositeType = TELRIVIA.MLV5.Common.Printer.EnumSymbolTypes.Gs1DataBar_OmnidirectionalComposite;
 			if (oVariable1 != null)
 			{
 				oObject.VariableReference1 = oVariableReference;

@@ -753,7 +753,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
             //詳細は#2562を参照すること
             this.chkIsRemoveTrailingSpaces.Visibility = poSymbol.VariableLength ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             //文字セット情報を「設定する」にする / しない
-            this.grdCharSet.Visibility = enmCurrentSymbol == EnumSymbolTypes.ITF_14 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            this.grdCharSet.Visibility = enmCurrentSymbol == EnumSymbolTypes.Code128 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
 
             //文字説明を追加する機能がサポートされている場合
             if (enmCurrentSymbol == EnumSymbolTypes.MaxiCode)
@@ -826,7 +826,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                     this.MyData.AddCharDescription = EnumAddCharDescription.None;
                 }
             }
-            else if (enmCurrentSymbol == EnumSymbolTypes.CdbUser)
+            else if (enmCurrentSymbol == EnumSymbolTypes.StdCartonId_Gs1_128)
             {
                 //CDBユーザコード
                 //追加文字判定に説明文の表示する選択肢[無し]
@@ -864,8 +864,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                 poComboBoxCount.Visibility = Visibility.Visible;
                 poComboBoxCount.IsEnabled = true;
 
-                // For CdbUser, the only choices kept are None, the first-character format and the
-                // shot number. Any other stored choice in the listed set falls back to None.
+                // For GS1-128 (standard carton ID), the only choices kept are None, Top and
+                // Bottom. Any other stored choice in the listed set falls back to None.
                 EnumAddCharDescription eType = this.MyData.AddCharDescription;
                 if (eType == EnumAddCharDescription.NoneGuardbarEnabled ||
                     eType == EnumAddCharDescription.Exist ||

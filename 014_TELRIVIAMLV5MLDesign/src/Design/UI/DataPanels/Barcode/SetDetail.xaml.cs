@@ -333,8 +333,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 				#region NW7
 
 				case EnumSymbolTypes.Codabar:
-				case EnumSymbolTypes.NW7_WITH_NO_CHECK_FULL_ASCII:
-				case EnumSymbolTypes.NW7_WITH_CHECK_FULL_ASCII:
+				case EnumSymbolTypes.ShortCodabar:
+				case EnumSymbolTypes.SatocCodabar:
 				{
 					grdStartChar.Visibility = Visibility.Visible;
 					grdStopChar.Visibility = Visibility.Visible;

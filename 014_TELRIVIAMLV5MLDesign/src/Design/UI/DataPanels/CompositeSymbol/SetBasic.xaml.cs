@@ -447,14 +447,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
 					// Unified PDF417 の場合
 					switch (MyData.CompositeType)
 					{
-						case EnumSymbolTypes.UPDF417NormalA:
-						case EnumSymbolTypes.UPDF417TruncatedA:
-						case EnumSymbolTypes.UPDF417MacroA:
-						case EnumSymbolTypes.UPDF417NormalC:
-						case EnumSymbolTypes.UPDF417TruncatedC:
-						case EnumSymbolTypes.UPDF417MacroC:
-						case EnumSymbolTypes.UPDF417Enhancement:
-							// For all Unified PDF417 variants the printer's zoom limit is replaced
+						case EnumSymbolTypes.Gs1DataBar_OmnidirectionalComposite:
+						case EnumSymbolTypes.Gs1DataBar_TruncatedComposite:
+						case EnumSymbolTypes.Gs1DataBar_StackedComposite:
+						case EnumSymbolTypes.Gs1DataBar_StackedOmnidirectionalComposite:
+						case EnumSymbolTypes.Gs1DataBar_LimitedComposite:
+						case EnumSymbolTypes.Gs1DataBar_ExpandedComposite:
+						case EnumSymbolTypes.Gs1DataBar_ExpandedStackedComposite:
+							// For all GS1 DataBar composites the printer's zoom limit is replaced
 							// by a fixed 12, whether that limit is larger or smaller than 12.
 							iMagnificationMaxTemp = 12;
 							break;
@@ -542,9 +542,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
                     stkCompositeHeight.Visibility = Visibility.Collapsed;
                 }
 
-                // Segment count applies only to the Enhancement type, so the row is hidden for
-                // every other type.
-                if (eType == EnumSymbolTypes.UPDF417Enhancement)
+                // Segment count applies only to the expanded stacked type (the only composite
+                // command with a segment), so the row is hidden for every other type.
+                if (eType == EnumSymbolTypes.Gs1DataBar_ExpandedStackedComposite)
                 {
                     stkSegment.Visibility = Visibility.Visible;
                 }
