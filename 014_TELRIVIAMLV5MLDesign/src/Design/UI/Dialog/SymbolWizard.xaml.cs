@@ -318,7 +318,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
                     // JAN and EAN take the JAN/EAN template branch. RFID takes the next branch.
                     // Every other symbol falls through to the EAN/UCC template page.
-                    if (this.m_oSetBasic.SymbolType == EnumSymbolTypes.EAN || this.m_oSetBasic.SymbolType == EnumSymbolTypes.JAN)
+                    if (this.m_oSetBasic.SymbolType == EnumSymbolTypes.JanEan13 || this.m_oSetBasic.SymbolType == EnumSymbolTypes.JanEan8)
                     {
                         // The page is created once and the double-click handler is attached once.
                         // When the user comes back to this step, only the symbol type is updated,
@@ -570,12 +570,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                                     if (this.m_oSetBasic.chkAddCharDescription.IsChecked.Equals(true))
                                     {
                                         oObjectBarcode.AddCharDescription = this.m_oSetBasic.AddCharDescriptionType;
-                                        if (oObjectBarcode.AddCharDescription == EnumAddCharDescription.HRI)
+                                        if (oObjectBarcode.AddCharDescription == EnumAddCharDescription.GuardbarEnabled)
                                         {
-                                            // For HRI, the character type comes from the printer's
-                                            // first description font. When there is no printer
-                                            // information or no font, the barcode's default type
-                                            // is kept.
+                                            // For the guard-bar description, the character
+                                            // type comes from the printer's first description
+                                            // font. When there is no printer information or no
+                                            // font, the barcode's default type is kept.
                                             List<Font> lstFont = null;
                                             if (MLV5.MLDesign.Manager.Design.PrinterInfo != null)
                                             {
@@ -592,7 +592,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                                         oObjectBarcode.AddCharDescription = EnumAddCharDescription.None;
                                     }
                                     // JAN and EAN barcodes always get a check digit.
-                                    if (eSymbolType == EnumSymbolTypes.EAN || eSymbolType == EnumSymbolTypes.JAN)
+                                    if (eSymbolType == EnumSymbolTypes.JanEan13 || eSymbolType == EnumSymbolTypes.JanEan8)
                                     {
                                         oObjectBarcode.CheckDigitType = EnumCheckDigitType.Yes;
                                     }
