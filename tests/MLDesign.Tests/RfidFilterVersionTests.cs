@@ -1,16 +1,9 @@
-using System;
-using System.Reflection;
 using System.Runtime.Serialization;
 using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.MLDesign.App.Data;
 using Xunit;
-using AppManager = TELRIVIA.MLV5.MLDesign.App.Manager;
-using CommonManager = TELRIVIA.MLV5.Manager;
-using DesignManager = TELRIVIA.MLV5.MLDesign.Manager;
-using FileManager = TELRIVIA.MLV5.MLDesign.File.Manager;
 using VariableManager = TELRIVIA.MLV5.MLDesign.Variable.Manager;
 using VariableManagerBase = TELRIVIA.MLV5.Common.Variable.ManagerBase;
 
@@ -20,37 +13,15 @@ namespace MLDesign.Tests
     /// Saving checks every variable (Variable.Manager.CanSave). From MLV6 file version 3 an RFID variable may take its
     /// filter from a target variable (IsUseFilterTargetVariable): the check then looks at that variable when the filter
     /// value is AllOthers and at none otherwise, instead of the older filter-value variable. The managers are set up
-    /// uninitialised as in NewFileFormatTests, with a new file given the default (MLV6) format.
+    /// uninitialised, with a new file given the default (MLV6) format (NewFileManagers).
     /// </summary>
     [Collection("Managers")]
-    public class RfidFilterVersionTests : IDisposable
+    public class RfidFilterVersionTests : NewFileManagers
     {
-        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-        private const BindingFlags PrivateStatic = BindingFlags.NonPublic | BindingFlags.Static;
-
-        public void Dispose()
-        {
-            typeof(DesignManager).GetField("m_oInstance", PrivateStatic).SetValue(null, null);
-            typeof(CommonManager).GetField("m_oInstance", PrivateStatic).SetValue(null, null);
-        }
-
         [Fact]
         public void MLV6FileChecksTheFilterTargetVariable()
         {
-            var app = (AppManager)FormatterServices.GetUninitializedObject(typeof(AppManager));
-            typeof(AppManager).GetField("m_oOption", Private).SetValue(app, new Option());
-            var design = FormatterServices.GetUninitializedObject(typeof(DesignManager));
-            typeof(DesignManager).GetField("m_oApp", Private).SetValue(design, app);
-            typeof(DesignManager).GetField("m_oInstance", PrivateStatic).SetValue(null, design);
-            var common = FormatterServices.GetUninitializedObject(typeof(CommonManager));
-            typeof(CommonManager).GetProperty("PrivateApp", Private).SetValue(common, app);
-            typeof(CommonManager).GetField("m_oInstance", PrivateStatic).SetValue(null, common);
-
-            var file = FormatterServices.GetUninitializedObject(typeof(FileManager));
-            var mlFile = new MLFile(EnumFileType.Global);
-            typeof(FileManager).GetMethod("ApplyDefaultFileVersion", Private).Invoke(file, new object[] { mlFile });
-            typeof(FileManager).GetField("m_oMLFile", Private).SetValue(file, mlFile);
-            typeof(DesignManager).GetField("m_oFile", Private).SetValue(design, file);
+            OpenNewFile(EnumFileType.Global);
 
             var code = new VariableItem(EnumVariableType.Input) { Number = new VariableNumber { Number = 1 }, Name = "Code", Length = 17 };
             var filter = new VariableItem(EnumVariableType.Input) { Number = new VariableNumber { Number = 2 }, Name = "Filter", Length = 1 };
