@@ -514,7 +514,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 				string sErr;
 				Common.File.EnumSaveResult eResult;
 				eResult = Common.File.Library.SaveFile(this.EanUccSettingFilePath, m_oEanUccSetting, out sErr, System.IO.FileShare.ReadWrite);
-				if (eResult != Common.File.EnumSaveResult.Success)
+				if (eResult != Common.File.EnumSaveResult.OK)
 				{
 					Controls.MessageBoxBase.ShowErrorLevelMessage(GetString("Message.E_SaveEanUccSetting", sErr), System.Windows.MessageBoxButton.OK, null, "#AppName#");
 					return false;
@@ -1304,7 +1304,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 				string sErr;
 				Common.File.EnumSaveResult eResult;
 				eResult = Common.File.Library.SaveFile(this.OptionFilePath, mOption, out sErr, System.IO.FileShare.ReadWrite);
-				if (eResult != Common.File.EnumSaveResult.Success)
+				if (eResult != Common.File.EnumSaveResult.OK)
 				{
 					Controls.MessageBoxBase.ShowErrorLevelMessage(Common.App.StringResource.MessageBoxText.GetSaveOptionFile(sErr), System.Windows.MessageBoxButton.OK, null, "#AppName#");
 					return false;
@@ -1344,7 +1344,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 				string sErr;
 				Common.File.EnumSaveResult eResult;
 				eResult = Common.File.Library.SaveFile(this.OptionInitialCheckFilePath, mOptionInitialCheck, out sErr, System.IO.FileShare.ReadWrite);
-				if (eResult != Common.File.EnumSaveResult.Success)
+				if (eResult != Common.File.EnumSaveResult.OK)
 				{
 					Controls.MessageBoxBase.ShowErrorLevelMessage(sErr, System.Windows.MessageBoxButton.OK, null, "#AppName#");
 					return false;

@@ -93,7 +93,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			m_oExportCheckTableInfos.Clear();
 
 			// ローカルの場合のみ
-			if (MLDesign.Manager.File.FileType != EnumFileType.データ作成外部)
+			if (MLDesign.Manager.File.FileType != EnumFileType.HeadTail)
 			{
 				#region グラフィック
 
@@ -129,7 +129,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			}
 
 			// ローカルの場合のみ
-			if (MLDesign.Manager.File.FileType != EnumFileType.データ作成外部)
+			if (MLDesign.Manager.File.FileType != EnumFileType.HeadTail)
 			{
 				#region チェックテーブル
 
@@ -171,7 +171,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			}
 
 			// ローカル
-			if (MLDesign.Manager.File.FileType != EnumFileType.データ作成外部)
+			if (MLDesign.Manager.File.FileType != EnumFileType.HeadTail)
 			{
 				// 入力
 				if (!MLDesign.Manager.Input.ExportChangeTarget(this, EnumVariableReference.Input, out sError))
@@ -524,7 +524,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			}
 
 			// ローカル
-			if (MLDesign.Manager.File.FileType != EnumFileType.データ作成外部)
+			if (MLDesign.Manager.File.FileType != EnumFileType.HeadTail)
 			{
 				// 入力
 				MLDesign.Manager.Input.SetExportResult(this, EnumVariableReference.Input);

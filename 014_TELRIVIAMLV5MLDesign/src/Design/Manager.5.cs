@@ -474,8 +474,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
         // Layout and head/tail files hold design settings. Any other type clears Settings so
         // that stale settings from a previous file are not used.
         if (eFileType == EnumFileType.Layout ||
-            eFileType == EnumFileType.HeadTail ||
-            eFileType == EnumFileType.Model)
+            eFileType == EnumFileType.HeadTail)
         {
           base.Settings = oMLFile.DesignSettings;
 
@@ -526,8 +525,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
         #region ファイル設定を保持
         if (eFileType == EnumFileType.Layout ||
-            eFileType == EnumFileType.HeadTail ||
-            eFileType == EnumFileType.Model)
+            eFileType == EnumFileType.HeadTail)
         {
           // The subscription rules are the same as on create. Removing first keeps reopening from
           // stacking handlers.

@@ -213,7 +213,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 		/// </summary>
 		public EnumResult SelectGlobalInformationFile()
 		{
-			EnumResult eResult = EnumResult.RESULT_ERROR;
+			EnumResult eResult = EnumResult.Error;
 			// The undo entry holds a clone of the settings taken before the dialog opens. It is
 			// registered only after the new file loads, so a cancel or failure leaves no undo
 			// step.
@@ -224,22 +224,22 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			eResult = AppManager.File.SelectGlobalInfoFileName(AppManager.Window.Main, ref sGlobalInformationFile, out sMessage);
 			switch (eResult)
 			{
-				case EnumResult.RESULT_CANCEL:
+				case EnumResult.Cancel:
 					break;
-				case EnumResult.RESULT_OK:
+				case EnumResult.OK:
 					// A file that does not load as a global file turns an OK from the dialog into
 					// RESULT_ERROR, and the previous setting is kept.
 					if (!SetGlobalInformationFile(sGlobalInformationFile, out sMessage))
 					{
 						TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(sMessage);
-						eResult = EnumResult.RESULT_ERROR;
+						eResult = EnumResult.Error;
 					}
 					else
 					{
 						oBufferInfo.Regist();
 					}
 					break;
-				case EnumResult.RESULT_ERROR:
+				case EnumResult.Error:
 					TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(sMessage);
 					break;
 			}

@@ -54,7 +54,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             {
                 // Starts as Success each call, so a result from an earlier save never carries
                 // over; it changes only when the related-file upload fails.
-                this.eUploadResult = EnumResult.Success;
+                this.eUploadResult = EnumResult.OK;
 
                 // 確認UIの表示
                 ProgressMessage oProgressMessage = null;
@@ -77,7 +77,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         // so the design file is never saved or registered when its images did not
                         // upload.
                         await this.manager.UploadRelatedFiles(this.mlFile, this.saveTargetDirectory, isSaveLocalFileToServer);
-                        if (this.manager.m_eResult_UploadRelatedFiles != EnumResult.Success)
+                        if (this.manager.m_eResult_UploadRelatedFiles != EnumResult.OK)
                         {
                             this.eUploadResult = this.manager.m_eResult_UploadRelatedFiles;
                             return;
@@ -96,7 +96,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // eUploadResult is already Success at this point, so this assignment does not
                     // change the outcome.
                     if (this.bUploadedMLFile)
-                        this.eUploadResult = EnumResult.Success;
+                        this.eUploadResult = EnumResult.OK;
                 }
                 finally
                 {
@@ -154,7 +154,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // not uploaded.
                     this.bUploadedMLFile = false;
                     Exception exception = null;
-                    EnumResult eResult = EnumResult.Confirm;
+                    EnumResult eResult = EnumResult.Error;
 
                     // A published file that is not an already-open existing file is a plain copy;
                     // every other case goes through the manager's full SaveAs.
@@ -163,19 +163,19 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         // Copying a file onto itself would fail, so an identical path is treated
                         // as already saved.
                         if (string.Equals(sourcePathFull, destPathFull))
-                            eResult = EnumResult.Success;
+                            eResult = EnumResult.OK;
                         else
                         {
                             try
                             {
                                 System.IO.File.Copy(sourcePathFull, destPathFull, true);
-                                eResult = EnumResult.Success;
+                                eResult = EnumResult.OK;
                             }
                             catch (Exception ex)
                             {
                                 // A copy failure is remembered and reported only after the upload
                                 // steps, which are skipped because the result is not Success.
-                                eResult = EnumResult.Confirm;
+                                eResult = EnumResult.Error;
                                 exception = ex;
                             }
                         }
@@ -183,7 +183,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     else eResult = this.manager.SaveAs(null, null, destPathFull, this.saveTargetDirectory, isBackupExecuted, isSaveLocalFileToServer, this.bCompleteUploadRelatedFile, false);
 
 
-                    if (eResult == EnumResult.Success)
+                    if (eResult == EnumResult.OK)
                     {
                         // Marking happens before the metadata is written, so the file is flagged
                         // even if a later step throws.

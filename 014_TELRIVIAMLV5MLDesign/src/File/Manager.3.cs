@@ -41,7 +41,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         MessageBoxButton.OK,
                         null,
                         "#AppName#");
-                    return EnumResult.NG_Warning;
+                    return EnumResult.Cancel;
                 }
 
                 PublishPassword oPasswordDialog = new PublishPassword();
@@ -70,7 +70,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             catch (Exception ex)
             {
                 this.HandleException(ex);
-                return EnumResult.NG_Warning;
+                return EnumResult.Cancel;
             }
         }
 
@@ -437,12 +437,12 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                 null,
                                 "#AppName#");
                         }
-                        return EnumResult.NG_Warning;
+                        return EnumResult.Cancel;
                     }
 
                     // Only NG_Warning blocks the save here. NG, which is returned when the service
                     // is not running, lets the save continue.
-                    if (bSaveSettingInfoExist && this.CanUploadRelatedFiles(this.MLFile, sSaveTargetDirectory) == EnumResult.NG_Warning)
+                    if (bSaveSettingInfoExist && this.CanUploadRelatedFiles(this.MLFile, sSaveTargetDirectory) == EnumResult.Cancel)
                     {
                         if (!isSaveForRestore)
                         {
@@ -452,7 +452,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                 null,
                                 "#AppName#");
                         }
-                        return EnumResult.NG_Warning;
+                        return EnumResult.Cancel;
                     }
 
                     //上書き保存かどうかのフラグ
@@ -492,7 +492,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     null,
                                     "#AppName#");
                             }
-                            return EnumResult.NG_Warning;
+                            return EnumResult.Cancel;
                         }
                     }
 
@@ -587,7 +587,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                 null,
                                 "#AppName#");
                         }
-                        return EnumResult.NG_Warning;
+                        return EnumResult.Cancel;
                     }
 
                     // This mirrors the changes made to the clone above, so the open document
@@ -640,7 +640,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     HandleException(ex);
                 }));
                 
-                return EnumResult.NG_Warning;
+                return EnumResult.Cancel;
             }
             finally
             {
@@ -835,7 +835,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 {
                     // Any target outside both the design folder and the public folder blocks the
                     // upload.
-                    return EnumResult.NG_Warning;
+                    return EnumResult.Cancel;
                 }
             }
             return EnumResult.OK;

@@ -27,11 +27,11 @@ namespace TELRIVIA.MLV5.MLDesign.File
 		{
 			// The result is reported through this field, not a return value, so every exit path
 			// sets it.
-			m_eResult_UploadRelatedFiles = EnumResult.Success;
+			m_eResult_UploadRelatedFiles = EnumResult.OK;
 
 			#region 判断各种条件
 			EnumResult eResult = this.CanUploadRelatedFiles(oSaveFile, sSaveTargetDirectory);
-			if(eResult != EnumResult.Success)
+			if(eResult != EnumResult.OK)
 			{
 				m_eResult_UploadRelatedFiles = eResult;
 				return;
@@ -42,7 +42,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			Dictionary<string, string> oUploadReferFileNames = this.GetUploadRelatedFiles(oSaveFile, sSaveTargetDirectory, true);
 			if(oUploadReferFileNames == null || !oUploadReferFileNames.Any())
 			{
-				m_eResult_UploadRelatedFiles = EnumResult.Success;
+				m_eResult_UploadRelatedFiles = EnumResult.OK;
 				return;
 			}
 
@@ -147,7 +147,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				else
 					HandleException(ex, true);
 
-				m_eResult_UploadRelatedFiles = EnumResult.Fail;
+				m_eResult_UploadRelatedFiles = EnumResult.Error;
 				return;
 			}
 			finally
@@ -158,7 +158,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 					service.Close();
 			}
 
-			m_eResult_UploadRelatedFiles = EnumResult.Success;
+			m_eResult_UploadRelatedFiles = EnumResult.OK;
 		}
 
 		#region Sas
@@ -175,7 +175,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			catch(Exception ex)
 			{
 				HandleException(ex, true);
-				return EnumResult.Fail;
+				return EnumResult.Error;
 			}
 		}
 		/// <summary>
@@ -195,12 +195,12 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				// its changes.
 				p.WaitForExit( );
 
-				return EnumResult.Success;
+				return EnumResult.OK;
 			}
 			catch(Exception ex)
 			{
 				HandleException(ex, false);
-				return EnumResult.Fail;
+				return EnumResult.Error;
 			}
 			finally
 			{
@@ -232,7 +232,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				FileInfoDisplayItem oFileInfoDisplayItem = GetFileInfoDisplayItem(OpenState, FilePath, oMLFile);
 				bool bModelConfirmFile = false;
 				if((FileType == EnumFileType.Layout) || (FileType == EnumFileType.Layout) || (FileType == EnumFileType.Global)
-					|| (FileType == EnumFileType.SignedLayout) || (FileType == EnumFileType.SignedLabel))
+					|| (FileType == EnumFileType.Layout) || (FileType == EnumFileType.Layout))
 				{
 					// The path setting is offered only for layout, label, global and signed files,
 					// and never in the compact edition.
@@ -247,7 +247,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
 				EnumResult eResult = oInfo.ShowDialog(out sError);
 
-				if(eResult == EnumResult.Success)
+				if(eResult == EnumResult.OK)
 				{
 					// The layout settings are cloned before any change so the undo entry keeps the
 					// pre-conversion state.
@@ -418,7 +418,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			catch(Exception ex)
 			{
 				HandleException(ex, true);
-				return EnumResult.Fail;
+				return EnumResult.Error;
 			}
 		}
 
@@ -463,7 +463,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 							//保存済みのファイルは上書き保存する。
 							if((m_eOpenState == EnumOpenState.OpenedEditOK) || MLDesign.Manager.App.IsTrialEdition)
 							{
-								EnumResult eSaveResult = EnumResult.Fail;
+								EnumResult eSaveResult = EnumResult.Error;
 								if(IsSavedOnServer && !MLDesign.Manager.App.IsTrialEdition)
 								{
 									//サーバー使用時はファイルを上書き保存
@@ -476,13 +476,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
 								}
 								// A failed or cancelled save aborts the close so unsaved edits are
 								// not lost.
-								if(eSaveResult != EnumResult.Success) { return eSaveResult;}
+								if(eSaveResult != EnumResult.OK) { return eSaveResult;}
 							}
 							//名前を付けて保存画面表示
 							else if(m_eOpenState == EnumOpenState.CreateNew)
 							{
 								EnumResult eSaveAsNewResult = SaveAsNew( );
-								if(eSaveAsNewResult != EnumResult.Success) { return eSaveAsNewResult;}
+								if(eSaveAsNewResult != EnumResult.OK) { return eSaveAsNewResult;}
 							}
 						}
 						else if(eResult == System.Windows.MessageBoxResult.Cancel)
@@ -538,13 +538,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
 					//閉じるイベントを起こす
 					NotifyClosed(oClosedMLFile);
 
-					return EnumResult.Success;
+					return EnumResult.OK;
 				}
 			}
 			catch(Exception ex)
 			{
 				HandleException(ex, true);
-				return EnumResult.Fail;
+				return EnumResult.Error;
 			}
 		}
 
@@ -635,7 +635,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 						oDialog.IsMultiSelect = false;
 
 						EnumResult eResult = oDialog.ShowDialog(System.Windows.Window.GetWindow(oOwner));
-						if(eResult == EnumResult.Success)
+						if(eResult == EnumResult.OK)
 						{
 							sFileName = oDialog.FileName;
 						}
@@ -647,19 +647,19 @@ namespace TELRIVIA.MLV5.MLDesign.File
 						var oReturnValue = OpenFromServer(EnumFileType.Global, false, false);
 						sFileName = oReturnValue.Item2;
 						// An empty or whitespace name from the server picker counts as a cancel.
-						return string.IsNullOrWhiteSpace(oReturnValue.Item2) ? EnumResult.Cancel : EnumResult.Success;
+						return string.IsNullOrWhiteSpace(oReturnValue.Item2) ? EnumResult.Cancel : EnumResult.OK;
 
 					default:
 						// Any other reference location leaves the file name unchanged and reports
 						// success.
-						return EnumResult.Success;
+						return EnumResult.OK;
 				}
 			}
 			catch(Exception ex)
 			{
 				HandleException(ex, false);
 				sError = ex.Message;
-				return EnumResult.Fail;
+				return EnumResult.Error;
 			}
 		}
 
@@ -676,13 +676,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			try
 			{
 				oGlobalInformationFile = new MLFile(EnumFileType.Global);
-				return EnumResult.Success;
+				return EnumResult.OK;
 			}
 			catch(Exception ex)
 			{
 				sError = ex.Message;
 				HandleException(ex, false);
-				return EnumResult.Fail;
+				return EnumResult.Error;
 			}
 		}
 
@@ -705,14 +705,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				if(!IsOpened)
 				{
 					sError = GetString("MessageBoxText.W_LoadGlobalNotOpend");
-					return EnumResult.Fail;
+					return EnumResult.Error;
 				}
 
 				//レイアウト・ラベルファイルのみ
 				if(FileType != EnumFileType.Layout && FileType != EnumFileType.Layout)
 				{
 					sError = GetString("MessageBoxText.W_LoadGlobalFileType");
-					return EnumResult.Fail;
+					return EnumResult.Error;
 				}
 
 				string sTargetPath = GetLoadSaveFilePath(MLFile.DesignSettings.GlobalInformationFile);
@@ -720,10 +720,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				// Opened read-write, unlike the other overloads, because this stream is kept as
 				// the document's held global file.
 				EnumResult eResult = LoadGlobalInformationFile(sTargetPath, EnumOpenMode.Edit, out oFileStream, out oGlobalFile, out sTypeGetFileError);
-				if(eResult != EnumResult.Success)
+				if(eResult != EnumResult.OK)
 				{
 					sError = sTypeGetFileError;
-					return EnumResult.Fail;
+					return EnumResult.Error;
 				}
 
 				if(m_oGlobalFile == null)
@@ -759,7 +759,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			{
 				HandleException(ex, false);
 				sError = ex.Message;
-				return EnumResult.Fail;
+				return EnumResult.Error;
 			}
 		}
 
@@ -783,22 +783,22 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				if(!IsOpened)
 				{
 					sError = GetString("MessageBoxText.W_LoadGlobalNotOpend");
-					return EnumResult.Fail;
+					return EnumResult.Error;
 				}
 
 				//レイアウト・ラベルファイルのみ
 				if(FileType != EnumFileType.Layout && FileType != EnumFileType.Layout)
 				{
 					sError = GetString("MessageBoxText.W_LoadGlobalFileType");
-					return EnumResult.Fail;
+					return EnumResult.Error;
 				}
 
 				string sTargetPath = GetLoadSaveFilePath(MLFile.DesignSettings.GlobalInformationFile);
 				EnumResult eResult = LoadGlobalInformationFile(sTargetPath, EnumOpenMode.Refer, out oFileStream, out oGlobalFile, out sError);
-				if(eResult != EnumResult.Success)
+				if(eResult != EnumResult.OK)
 				{
 					sError = string.Format(GetString("MessageBoxText.W_SaveGlobalFile"), sError);
-					return EnumResult.Fail;
+					return EnumResult.Error;
 				}
 
 				// The cached copy is refreshed only when the stream points at the file this
@@ -815,7 +815,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			{
 				sError = ex.Message;
 				HandleException(ex, false);
-				return EnumResult.Fail;
+				return EnumResult.Error;
 			}
 		}
 
@@ -837,10 +837,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			{
 				string sLoadSaveFilePath = GetLoadSaveFilePath(sFilePath);
 				EnumResult eResult = LoadGlobalInformationFile(sLoadSaveFilePath, EnumOpenMode.Refer, out oFileStream, out oGlobalFile, out sError);
-				if(eResult != EnumResult.Success)
+				if(eResult != EnumResult.OK)
 				{
 					sError = string.Format(GetString("MessageBoxText.W_LoadGlobalFile"), sError);
-					return EnumResult.Fail;
+					return EnumResult.Error;
 				}
 
 				// A file that loads but is not a global file is rejected, so a layout cannot be
@@ -848,7 +848,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				if(oGlobalFile.FileType != EnumFileType.Global)
 				{
 					sError = GetString("MessageBoxText.W_GlobalMismatch");
-					return EnumResult.Fail;
+					return EnumResult.Error;
 				}
 
 				if((m_oGlobalFileStream != null) && (oFileStream.Name == m_oGlobalFileStream.Name))
@@ -863,7 +863,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			{
 				sError = ex.Message;
 				HandleException(ex, false);
-				return EnumResult.Fail;
+				return EnumResult.Error;
 			}
 		}
 
@@ -883,14 +883,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				if(!IsOpened)
 				{
 					sError = GetString("MessageBoxText.W_SaveGlobalNotOpend");
-					return EnumResult.Fail;
+					return EnumResult.Error;
 				}
 
 				//グローバルファイルのみ
 				if(oGlobalFile.FileType != EnumFileType.Global)
 				{
 					sError = GetString("MessageBoxText.W_GlobalMismatch");
-					return EnumResult.Fail;
+					return EnumResult.Error;
 				}
 
 				// Path settings are rebased on the target folder before saving so relative
@@ -898,10 +898,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
 				oGlobalFile.UpdatePathSetting(Folder, Path.GetDirectoryName(oFileStream.Name));
 
 				var eSaveResult = MLCommon.File.Library.SaveMLFile(oFileStream, oGlobalFile, out sError);
-				if(eSaveResult != EnumSaveResult.Success)
+				if(eSaveResult != EnumSaveResult.OK)
 				{
 					sError = string.Format(GetString("MessageBoxText.W_SaveGlobalFile"), sError);
-					return EnumResult.Fail;
+					return EnumResult.Error;
 				}
 
 				if((m_oGlobalFileStream != null) && (oFileStream.Name == m_oGlobalFileStream.Name))
@@ -920,12 +920,12 @@ namespace TELRIVIA.MLV5.MLDesign.File
 					Task.Run(() => { SasIO.SyncItem(sFileName, EnumSyncType.Upload); });
 				}
 
-				return EnumResult.Success;
+				return EnumResult.OK;
 			}
 			catch (Exception ex)
 			{
 				HandleException(ex, true);
-				return EnumResult.Fail;
+				return EnumResult.Error;
 			}
 		}
 		#endregion

@@ -33,7 +33,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             try
             {
                 oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Edit, out sError);
-                if (oFileStream == null) return EnumResult.Failed;
+                if (oFileStream == null) return EnumResult.Error;
 
                 // Path settings are updated against the folder the file is really being written
                 // to, taken from the opened stream, before serialising. Moving this after the save
@@ -44,7 +44,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 if (res != EnumSaveResult.OK)
                 {
                     sError = string.Format(GetString("MessageBoxText.W_SaveGlobalTableFile"), sError);
-                    return EnumResult.Failed;
+                    return EnumResult.Error;
                 }
 
                 if (m_oGlobalFileStream != null)
@@ -61,13 +61,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     }
                 }
 
-                return EnumResult.Ok;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 sError = ex.Message;
                 HandleException(ex, false);
-                return EnumResult.Failed;
+                return EnumResult.Error;
             }
         }
 
@@ -84,25 +84,25 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 if (!File.Exists(sGlobalFilePath))
                 {
                     sError = GetString("MessageBoxText.W_GlobalTableFileNotFound");
-                    return EnumResult.Failed;
+                    return EnumResult.Error;
                 }
 
                 EnumResult result = LoadMLFile(sGlobalFilePath, EnumOpenMode.Refer, out oFileStream, out oGlobalTableFile, out sError);
-                if (result != EnumResult.Ok) return result;
+                if (result != EnumResult.OK) return result;
 
                 if (oGlobalTableFile.FileType != EnumFileType.GlobalTable)
                 {
                     sError = GetString("MessageBoxText.W_GlobalTableMismatch");
-                    return EnumResult.Failed;
+                    return EnumResult.Error;
                 }
 
-                return EnumResult.Ok;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 sError = ex.Message;
                 HandleException(ex, false);
-                return EnumResult.Failed;
+                return EnumResult.Error;
             }
             finally
             {
@@ -125,15 +125,15 @@ namespace TELRIVIA.MLV5.MLDesign.File
             try
             {
                 oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Edit, out sError);
-                if (oFileStream == null) return EnumResult.Failed;
+                if (oFileStream == null) return EnumResult.Error;
                 oGlobalTableFile = new TELRIVIA.MLV5.Common.File.Data.MLFile(EnumFileType.GlobalTable);
-                return EnumResult.Ok;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 sError = ex.Message;
                 HandleException(ex, false);
-                return EnumResult.Failed;
+                return EnumResult.Error;
             }
         }
 
@@ -149,12 +149,12 @@ namespace TELRIVIA.MLV5.MLDesign.File
             try
             {
                 EnumResult result = LoadMLFile(sFilePath, EnumOpenMode.Edit, out oFileStream, out oGlobalTableFile, out sError);
-                if (result != EnumResult.Ok) return result;
+                if (result != EnumResult.OK) return result;
 
                 if (oGlobalTableFile.FileType != EnumFileType.GlobalTable)
                 {
                     sError = GetString("MessageBoxText.W_GlobalTableMismatch");
-                    return EnumResult.Failed;
+                    return EnumResult.Error;
                 }
 
                 // The refer-file entry is only refreshed when one is already registered for this
@@ -164,13 +164,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     SetReferFile(sFilePath, oGlobalTableFile);
                 }
 
-                return EnumResult.Ok;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 sError = ex.Message;
                 HandleException(ex, false);
-                return EnumResult.Failed;
+                return EnumResult.Error;
             }
         }
 
@@ -187,7 +187,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 if (res != EnumSaveResult.OK)
                 {
                     sError = string.Format(GetString("MessageBoxText.W_SaveGlobalTableFile"), sError);
-                    return EnumResult.Failed;
+                    return EnumResult.Error;
                 }
 
                 // Only an existing refer-file entry is refreshed, so other open documents see the
@@ -208,13 +208,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     Task.Run(() => SasIO.SyncItem(sFileName, EnumSyncType.Upload));
                 }
 
-                return EnumResult.Ok;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 sError = ex.Message;
                 HandleException(ex, false);
-                return EnumResult.Failed;
+                return EnumResult.Error;
             }
         }
 
@@ -226,21 +226,21 @@ namespace TELRIVIA.MLV5.MLDesign.File
             try
             {
                 EnumResult result = LoadMLFile(GetLoadSaveFilePath(sFilePath), EnumOpenMode.Refer, out oFileStream, out oGlobalCheckTableFile, out sError);
-                if (result != EnumResult.Ok) return result;
+                if (result != EnumResult.OK) return result;
 
                 if (oGlobalCheckTableFile.FileType != EnumFileType.GlobalCheckTable)
                 {
                     sError = GetString("MessageBoxText.W_GlobalCheckTableMismatch");
-                    return EnumResult.Failed;
+                    return EnumResult.Error;
                 }
 
-                return EnumResult.Ok;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 sError = ex.Message;
                 HandleException(ex, false);
-                return EnumResult.Failed;
+                return EnumResult.Error;
             }
             finally
             {
@@ -261,15 +261,15 @@ namespace TELRIVIA.MLV5.MLDesign.File
             try
             {
                 oFileStream = Library.OpenMLFile(sFilePath, EnumOpenMode.Edit, out sError);
-                if (oFileStream == null) return EnumResult.Failed;
+                if (oFileStream == null) return EnumResult.Error;
                 oGlobalCheckTableFile = new TELRIVIA.MLV5.Common.File.Data.MLFile(EnumFileType.GlobalCheckTable);
-                return EnumResult.Ok;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 sError = ex.Message;
                 HandleException(ex, false);
-                return EnumResult.Failed;
+                return EnumResult.Error;
             }
         }
 
@@ -281,12 +281,12 @@ namespace TELRIVIA.MLV5.MLDesign.File
             try
             {
                 EnumResult result = LoadMLFile(sFilePath, EnumOpenMode.Edit, out oFileStream, out oGlobalCheckTableFile, out sError);
-                if (result != EnumResult.Ok) return result;
+                if (result != EnumResult.OK) return result;
 
                 if (oGlobalCheckTableFile.FileType != EnumFileType.GlobalCheckTable)
                 {
                     sError = GetString("MessageBoxText.W_GlobalCheckTableMismatch");
-                    return EnumResult.Failed;
+                    return EnumResult.Error;
                 }
 
                 if (GetReferFile(sFilePath) != null)
@@ -294,13 +294,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     SetReferFile(sFilePath, oGlobalCheckTableFile);
                 }
 
-                return EnumResult.Ok;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 sError = ex.Message;
                 HandleException(ex, false);
-                return EnumResult.Failed;
+                return EnumResult.Error;
             }
         }
 
@@ -317,7 +317,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 if (res != EnumSaveResult.OK)
                 {
                     sError = string.Format(GetString("MessageBoxText.W_SaveGlobalCheckTableFile"), sError);
-                    return EnumResult.Failed;
+                    return EnumResult.Error;
                 }
 
                 if (GetReferFile(oFileStream.Name) != null)
@@ -335,13 +335,13 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     Task.Run(() => SasIO.SyncItem(sFileName, EnumSyncType.Upload));
                 }
 
-                return EnumResult.Ok;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 sError = ex.Message;
                 HandleException(ex, false);
-                return EnumResult.Failed;
+                return EnumResult.Error;
             }
         }
 
@@ -444,14 +444,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                 oProcess.Start();
 
-                return EnumResult.Ok;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 sError = ex.Message;
                 HandleException(ex, false);
             }
-            return EnumResult.Failed;
+            return EnumResult.Error;
         }
 
         /// <summary>
@@ -525,10 +525,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                 switch (eRes)
                 {
-                    case EnumResult.Ok:
+                    case EnumResult.OK:
                         oOutputFile = oTempOutputFile;
                         break;
-                    case EnumResult.Failed:
+                    case EnumResult.Error:
                         // Failure from the dialog is reported here with the exception it returned.
                         // Any other result, such as a cancel, is passed back silently.
                         HandleException("MessageBoxText.E_SetOutPutFile", oException, true);
@@ -542,7 +542,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             catch (Exception ex)
             {
                 HandleException("MessageBoxText.E_SetOutPutFile", ex, true);
-                return EnumResult.Failed;
+                return EnumResult.Error;
             }
         }
 

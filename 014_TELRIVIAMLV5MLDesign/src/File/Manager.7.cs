@@ -342,7 +342,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 					return EnumResult.Error;
 				}
 
-				return EnumResult.Normal;
+				return EnumResult.OK;
 			}
 			catch (Exception ex)
 			{
@@ -365,7 +365,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			{
 				// ファイルをロードする
 				EnumResult eResult = LoadMLFile(sFilePath, eOpenMode, out oFileStream, out oGlobalFile, out sError);
-				if (eResult != EnumResult.Normal)
+				if (eResult != EnumResult.OK)
 				{
 					return eResult;
 				}
@@ -377,7 +377,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 					return EnumResult.Error;
 				}
 
-				return EnumResult.Normal;
+				return EnumResult.OK;
 			}
 			catch (Exception ex)
 			{
@@ -530,7 +530,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             }
             if (MLDesign.Manager.Printer.Printers.PrinterInfo(oDesignSettings.PrinterModel) != null)
 			{
-				return EnumResult.Normal;
+				return EnumResult.OK;
 			}
 
 			PrinterInfo oPrinter;
@@ -545,7 +545,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 					oDesignSettings.SheetSettings.SheetHeight);
                 MLDesign.Manager.Printer.SetNotFoundPrinterDriver(
                     oDesignSettings.PrinterModel, oDesignSettings.PrinterDpm, oIntSize);
-				return EnumResult.Normal;
+				return EnumResult.OK;
 			}
 
 
@@ -565,7 +565,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 			var oFileFormatVersion = oMLFile.GetFileFormatFileVersion();
 			var ePrinterResult = MLDesign.Manager.Design.SelectPrinter(oDesignSettings, out oPrinter, false,
 				oFileFormatVersion.Item1, (EnumMLFileVersion)oFileFormatVersion.Item3);
-			if (ePrinterResult != EnumResult.Normal)
+			if (ePrinterResult != EnumResult.OK)
 			{
 				return ePrinterResult;
 			}
@@ -612,7 +612,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
 			// A printer swap changed the layout, so it is marked as edited and will need saving.
 			IsEditing = true;
-			return EnumResult.Normal;
+			return EnumResult.OK;
 		}
 
 		/// <summary>

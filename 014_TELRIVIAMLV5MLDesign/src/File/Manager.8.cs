@@ -37,7 +37,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             ServerConnectionSettings settings = MLDesign.Manager.App.ServerConnectionSettings;
             EnumServerType serverType = settings.ServerType;
             bool uploadedMLFile = false;
-            EnumResult eUploadResult = EnumResult.Warning;
+            EnumResult eUploadResult = EnumResult.Cancel;
             bool completeUploadRelatedFile = false;
 
             // サーバへのアップロード（MLFileManager サービスが元のファイルを保存先へ送る）。結果は eUploadResult と uploadedMLFile に残す
@@ -48,7 +48,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 {
                     oService.Open();
                     uploadedMLFile = oService.UploadFile(sSourceFilePath, sTargetFilePath);
-                    eUploadResult = uploadedMLFile ? EnumResult.Success : EnumResult.Error;
+                    eUploadResult = uploadedMLFile ? EnumResult.OK : EnumResult.Error;
                 }
                 finally
                 {
@@ -198,9 +198,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     if (localFilePath.StartsWith(targetFolderPath, StringComparison.InvariantCultureIgnoreCase))
                                     {
                                         PublishPassword iPublishPassword = new PublishPassword();
-                                        if (iPublishPassword.ShowDialog() != EnumResult.Success)
+                                        if (iPublishPassword.ShowDialog() != EnumResult.OK)
                                         {
-                                            return EnumResult.Warning;
+                                            return EnumResult.Cancel;
                                         }
                                     }
                                 }
@@ -225,7 +225,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     }
                                     else
                                     {
-                                        return EnumResult.Warning;
+                                        return EnumResult.Cancel;
                                     }
                                 }
                                
@@ -251,7 +251,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                         // from missing metadata cancels with a Warning.
                                         if (ConfirmOverwriteSasFile(serverMLFileMetadata, sasFile, out newFileName, localFilePath) != true)
                                         {
-                                            return EnumResult.Warning;
+                                            return EnumResult.Cancel;
                                         }
                                     }
                                 }
@@ -334,9 +334,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             if (localFilePath.StartsWith(targetFolderPath, StringComparison.InvariantCultureIgnoreCase))
                             {
                                 PublishPassword iPublishPassword = new PublishPassword();
-                                if (iPublishPassword.ShowDialog() != EnumResult.Success)
+                                if (iPublishPassword.ShowDialog() != EnumResult.OK)
                                 {
-                                    return EnumResult.Warning;
+                                    return EnumResult.Cancel;
                                 }
                             }
                         }
@@ -350,7 +350,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             bOverwrite = ConfirmOverwriteSasFile(newMLMetaData, newSasFile, out newFileName);
                             if (bOverwrite != true)
                             {
-                                return EnumResult.Warning; // cancel save
+                                return EnumResult.Cancel; // cancel save
                             }
                         }
 
@@ -447,7 +447,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // we need to save the original file, then publish
                     // if it's already public file, republish
                     EnumResult eSaveResult = Save(true, false);
-                    if (eSaveResult != EnumResult.Success)
+                    if (eSaveResult != EnumResult.OK)
                     {
                         return eSaveResult;
                     }
@@ -497,7 +497,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                 FMLibrary.CloseMLFile(tempFileStream);
 
                                 // The result is set to Success whatever SaveFile returned.
-                                saveResult = EnumSaveResult.Success;
+                                saveResult = EnumSaveResult.OK;
                                 savedLocalFilePath = tempFilePath;
                             }
                         }
@@ -516,7 +516,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         return EnumResult.Error;
                     }
 
-                    saveResult = EnumSaveResult.Success;
+                    saveResult = EnumSaveResult.OK;
                 }
                 else
                 {
@@ -537,7 +537,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                 // A failed save returns Error before backups are reconciled or anything is
                 // uploaded.
-                if (saveResult != EnumSaveResult.Success)
+                if (saveResult != EnumSaveResult.OK)
                 {
                     if (isSaveForRestore == false)
                     {
@@ -558,14 +558,14 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     if (CommonIO.IsFileBackupFile(localFilePath) == false)
                     {
                         UploadFile(savedLocalFilePath, localFilePath, needsBackup, !isSaveForRestore, saveLocalFileToServer, true);
-                        if (eUploadResult != EnumResult.Success)
+                        if (eUploadResult != EnumResult.OK)
                         {
                             return eUploadResult;
                         }
                     }
                 }
 
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
@@ -660,7 +660,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                                         out sBackupFilePath, out sBackupErrorMessage);
 
 
-            if (enumResult != EnumResult.Success)
+            if (enumResult != EnumResult.OK)
             {
                 MessageBoxBase.ShowErrorLevelMessage(GetString("MessageBoxText.W_BackupFailedWithDetailedMessage", sBackupErrorMessage), MessageBoxButton.OK);
 
@@ -723,7 +723,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
             if (!BackupFileStateManager.IsOpened)
             {
-                return EnumResult.Warning;
+                return EnumResult.Cancel;
             }
 
             string sRetrieveFilePath = sFilePath;
@@ -790,7 +790,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                 sNewFileStream.Dispose();
 
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             else
             {

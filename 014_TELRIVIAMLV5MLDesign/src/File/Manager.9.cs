@@ -450,7 +450,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
             // Always SUCCESS; failures in the swallowed catch blocks are not reported to the
             // caller.
-            return EnumResult.SUCCESS;
+            return EnumResult.OK;
         }
 
         private void InsertRFIDObject(MLFile oMLFile)

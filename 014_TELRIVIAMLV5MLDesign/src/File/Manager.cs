@@ -75,7 +75,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
         /// UploadRelatedFilesにて、返却値がEnumResult.Yes としていて、Noの処理がなかったが、無条件で
         /// FileUploadForMyboxまで到達していたが、FileUploadをさせないよう、フラグの追加
         /// </summary>
-        private EnumResult m_eResult_UploadRelatedFiles = EnumResult.Yes;
+        private EnumResult m_eResult_UploadRelatedFiles = EnumResult.OK;
 
         private ProgressMessage m_oRestoreProgressMessage = null;
 

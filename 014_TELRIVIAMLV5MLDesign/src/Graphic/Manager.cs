@@ -116,9 +116,8 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
         {
           return false;
         }
-        // Only layout, global, print and slip files qualify. A Design file gets a graphics list in
-        // File_Created but is still excluded here.
-        if (FileType != EnumFileType.Layout && FileType != EnumFileType.Global && FileType != EnumFileType.Print && FileType != EnumFileType.Slip)
+        // Only layout and global files qualify, the files File_Created gives a graphics list.
+        if (FileType != EnumFileType.Layout && FileType != EnumFileType.Global)
         {
           return false;
         }
@@ -329,14 +328,14 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic
       {
         if (MessageBoxBase.ShowQuestionLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.Q_RemoveSingleOKCancel, oRemoveGraphics[0].Name)) == MessageBoxResult.Cancel)
         {
-          return EnumResult.RequestCancel;
+          return EnumResult.Cancel;
         }
       }
       else
       {
         if (MessageBoxBase.ShowQuestionLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.Q_RemoveMultipleOKCancel, oRemoveGraphics.Count.ToString())) == MessageBoxResult.Cancel)
         {
-          return EnumResult.RequestCancel;
+          return EnumResult.Cancel;
         }
       }
 

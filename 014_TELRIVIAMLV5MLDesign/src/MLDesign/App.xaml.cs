@@ -208,7 +208,7 @@ namespace MLDesign
 
                 // License authorisation is skipped when authentication has already run, for
                 // example during the password check.
-                if (!Manager.App.IsExecutedAuthenticate && Manager.App.AuthorizeLicenseAndErrorCheck() != EnumResult.Success)
+                if (!Manager.App.IsExecutedAuthenticate && Manager.App.AuthorizeLicenseAndErrorCheck() != EnumResult.OK)
                 {
                     Shutdown();
                     return;

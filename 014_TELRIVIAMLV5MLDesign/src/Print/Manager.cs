@@ -148,7 +148,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print
             {
                 // Only label files can be test printed; any other file type returns B without
                 // opening the dialog.
-                if (MLV5.MLDesign.Manager.File.FileType != EnumFileType.Layout) return EnumResult.B;
+                if (MLV5.MLDesign.Manager.File.FileType != EnumFileType.Layout) return EnumResult.Error;
 
                 bool bChange;
                 var oGlFileObject = MLV5.MLDesign.Manager.File.GetMLFileSettings(MLV5.MLDesign.Manager.File.MLFile, MLV5.MLDesign.Manager.File.FilePath, out bChange);
@@ -184,7 +184,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print
                 // the caller.
                 HandleException(oException, false);
             }
-            return EnumResult.B;
+            return EnumResult.Error;
         }
         #endregion
 
@@ -225,7 +225,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print
             if (oPrintAdjustParam == null)
             {
                 TELRIVIA.MLV5.Controls.MessageBoxBase.ShowWarnningLevelMessage(sError, MessageBoxButton.OK, null, "#AppName#");
-                return EnumResult.B;
+                return EnumResult.Error;
             }
 
             // 印字調整処理を呼出し

@@ -169,7 +169,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 MLDesign.Manager.File.UpdateEdit();
                 MLDesign.Manager.Edit.RegisterUndoBufferItem(oBufferItem);
 
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
@@ -192,7 +192,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
                 Clipboard.SetDataObject(oCopyItems, true);
 
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
@@ -492,7 +492,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 MLDesign.Manager.File.UpdateEdit();
                 MLDesign.Manager.Edit.RegisterUndoBufferItem(oBufferItem);
 
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {

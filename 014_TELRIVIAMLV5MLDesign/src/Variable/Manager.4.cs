@@ -32,7 +32,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                 if (HasVariables == false)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_VariableListOperation"), MessageBoxButton.OK, Caption: "#AppName#");
-                    return EnumResult.Failure;
+                    return EnumResult.Error;
                 }
 
                 // Every requested item must already be in the list. One stranger aborts the whole
@@ -42,7 +42,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                     if (m_oVariables.Contains(oVariable) == false)
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_RemoveNotFound"), MessageBoxButton.OK, Caption: "#AppName#");
-                        return EnumResult.Failure;
+                        return EnumResult.Error;
                     }
                 }
 
@@ -53,7 +53,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                 if (oRemoveVariables.Count == 0)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(GetString("MessageBoxText.W_RemoveNotFound"), MessageBoxButton.OK, Caption: "#AppName#");
-                    return EnumResult.Failure;
+                    return EnumResult.Error;
                 }
                 // The info message only tells the user that linked sub-fields are included. The
                 // removal continues either way.
@@ -257,7 +257,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                 // Any exception is reported and reported as Failure. Changes made before the throw
                 // are not rolled back and no undo entry is registered.
                 HandleException(e, true);
-                return EnumResult.Failure;
+                return EnumResult.Error;
             }
         }
 
@@ -272,20 +272,20 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
             // updates still happen.
             try {
                 if (HasVariables == false) {
-                    return EnumResult.Failure;
+                    return EnumResult.Error;
                 }
 
                 // 指定されたコントロールを削除出来るか？
                 foreach (VariableItem oVariable in oVariables) {
                     if (m_oVariables.Contains(oVariable) == false) {
-                        return EnumResult.Failure;
+                        return EnumResult.Error;
                     }
                 }
 
                 bool bChild;
                 List<VariableItem> oRemoveVariables = GetChildItems(oVariables, out bChild);
                 if (oRemoveVariables.Count == 0) {
-                    return EnumResult.Failure;
+                    return EnumResult.Error;
                 }
 
                 // 関連する変数番号情報クラスを入れるリスト
@@ -388,7 +388,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
             }
             catch (Exception e) {
                 HandleException(e, true);
-                return EnumResult.Failure;
+                return EnumResult.Error;
             }
         }
 
@@ -402,11 +402,11 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
             // no undo. It notifies no other manager; only the file's data is changed.
             try {
                 if (oMLFile == null) {
-                    return EnumResult.Failure;
+                    return EnumResult.Error;
                 }
 
                 if(oMLFile.Variables == null || oMLFile.Variables.Count <= 0) {
-                    return EnumResult.Failure;
+                    return EnumResult.Error;
                 }
 
                 // 指定されたコントロールを削除出来るか？
@@ -414,14 +414,14 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                     // Membership is checked against oMLFile.Variables, so items must come from
                     // that same file.
                     if (oMLFile.Variables.Contains(oVariable) == false) {
-                        return EnumResult.Failure;
+                        return EnumResult.Error;
                     }
                 }
 
                 bool bChild;
                 List<VariableItem> oRemoveVariables = GetChildItemsPrinterConvert(oVariables, oMLFile, out bChild);
                 if (oRemoveVariables.Count == 0) {
-                    return EnumResult.Failure;
+                    return EnumResult.Error;
                 }
 
                 // 関連する変数番号情報クラスを入れるリスト
@@ -487,7 +487,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
             }
             catch (Exception e) {
                 HandleException(e, true);
-                return EnumResult.Failure;
+                return EnumResult.Error;
             }
         }
         #endregion
@@ -588,7 +588,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
         /// <param name="oBatchCreateItems">生成項目リスト</param>
         /// <returns>EnumResult</returns>
         public EnumResult SetInputBatch(int nMaxItemCount, out List<BatchCreateItem> oBatchCreateItems) {
-            EnumResult eResult = EnumResult.Failure;
+            EnumResult eResult = EnumResult.Error;
             oBatchCreateItems = null;
             try {
                 // Existing names are passed in so the dialog can avoid creating a duplicate name.
@@ -604,7 +604,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
                         oBatchCreateItems = oSetInputBatchDialog.DataContext as List<BatchCreateItem>;
                     }
                     break;
-                case EnumResult.Failure:
+                case EnumResult.Error:
                     HandleException("Message.E_SetInputBatch", oException, true);
                     break;
                 // Cancel and any other result fall through silently and return that result as is.

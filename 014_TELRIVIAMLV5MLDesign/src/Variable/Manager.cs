@@ -156,7 +156,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 vi = null;
                 oChildrenItems = null;
             } while (MLDesign.Manager.Variable.AddVariable(
-                EnumVariableAddType.All, out vi, out oChildrenItems, null, null) == EnumResult.Success
+                EnumVariableAddType.All, out vi, out oChildrenItems, null, null) == EnumResult.OK
                 && this.CanAdd()
                 && MessageBoxBase.ShowQuestionLevelMessage(this.GetString("MessageBoxText.Q_RegistVariableContinue"), MessageBoxButton.YesNo, MessageBoxResult.Yes, "#AppName#") == MessageBoxResult.Yes);
         }
@@ -181,7 +181,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 if (!this.HasVariables)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_VariableListOperation"), MessageBoxButton.OK, null, "#AppName#");
-                    return EnumResult.Failed_Retry;
+                    return EnumResult.Error;
                 }
 
                 //新規作成が出来ない状態
@@ -189,7 +189,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 if (!this.CanAddVariable(eVariableAddType, out sMessage))
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(sMessage, MessageBoxButton.OK, null, "#AppName#");
-                    return EnumResult.Failed_Retry;
+                    return EnumResult.Error;
                 }
 
                 //新項目の作成
@@ -320,7 +320,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     nCreateLimit < 0)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_VariableOver"), MessageBoxButton.OK, null, "#AppName#");
-                    return EnumResult.Failed_Retry;
+                    return EnumResult.Error;
                 }
 
                 //編集を開始する
@@ -367,7 +367,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 //ダイアログの参照を解放します。
                 oDialogUndoRedoManager.Dialog = null;
 
-                if (eResult == EnumResult.Success)
+                if (eResult == EnumResult.OK)
                 {
                     //変数を確定する
                     oVariable = window.DataContext as VariableItem;
@@ -503,7 +503,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
             {
                 //例外処理を呼び出します。
                 this.HandleException(err, true);
-                return EnumResult.Failed_Retry;
+                return EnumResult.Error;
             }
         }
 
@@ -519,7 +519,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 if (!this.HasVariables)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_VariableListOperation"), MessageBoxButton.OK, null, "#AppName#");
-                    return EnumResult.Failed_Retry;
+                    return EnumResult.Error;
                 }
 
                 //新規作成が出来ない状態
@@ -527,7 +527,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 if (!this.CanAddVariable(eVariableAddType, out sMessage))
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(sMessage, MessageBoxButton.OK, null, "#AppName#");
-                    return EnumResult.Failed_Retry;
+                    return EnumResult.Error;
                 }
 
                 //作成可能な残り数を、最大印字項目数の上限から求めておきます。
@@ -535,7 +535,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
                 List<UI.Dialog.SetInputBatch.BatchCreateItem> oBatchCreateItems;
                 EnumResult eResult = MLDesign.Manager.Variable.SetInputBatch(nCreateLimit, out oBatchCreateItems);
-                if (eResult == EnumResult.Success)
+                if (eResult == EnumResult.OK)
                 {
                     //待機カーソル 開始
                     Mouse.OverrideCursor = Cursors.Wait;
@@ -612,7 +612,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
             {
                 //例外処理を呼び出します。
                 this.HandleException(err, true);
-                return EnumResult.Failed_Retry;
+                return EnumResult.Error;
             }
             finally
             {
@@ -680,13 +680,13 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                     }
                 }
 
-                return EnumResult.Success;
+                return EnumResult.OK;
             }
             catch (Exception ex)
             {
                 //例外処理を呼び出します。
                 this.HandleException(ex, true);
-                return EnumResult.Failed_Retry;
+                return EnumResult.Error;
             }
         }    
     }

@@ -17,7 +17,5 @@ namespace TELRIVIA.MLV5.Common.Design
         [DisplayString(ResourceKey = "EnumArrangement.Number")]
         Number,
         // Named by MLDesign (014)
-        Horizontal,
-        Vertical,
     }
 }

@@ -218,7 +218,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                                     EnumCheckTableDataColumnType.Value))
                                 {
                                     enumValidateResult = LibUI.ValidateString(oCheckTableData[j].Value,
-                                        true, 0, CheckTableDataItem.GetMaxByteLength(), EnumValidateType.Default,
+                                        true, 0, CheckTableDataItem.GetMaxByteLength(), EnumValidateType.None,
                                         GetString("ItemName.Value", j + 1), out sMessage);
                                     if (enumValidateResult != EnumValidateResult.OK &&
                                         enumValidateResult != EnumValidateResult.EmptyOK)
@@ -234,7 +234,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                                     EnumCheckTableDataColumnType.Range))
                                 {
                                     enumValidateResult = LibUI.ValidateString(oCheckTableData[j].Range,
-                                        true, 0, CheckTableDataItem.GetMaxByteLength(), EnumValidateType.Default,
+                                        true, 0, CheckTableDataItem.GetMaxByteLength(), EnumValidateType.None,
                                         GetString("ItemName.Range", j + 1), out sMessage);
                                     if (enumValidateResult != EnumValidateResult.OK &&
                                         enumValidateResult != EnumValidateResult.EmptyOK)

@@ -377,9 +377,9 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.View
 				checkTableList.Add (checkTable);
 			}
 
-			// For a package file, the file path goes with the dragged tables; otherwise only the
+			// For a global check-table file, the file path goes with the dragged tables; otherwise only the
 			// tables are carried.
-			if( MLDesign.Manager.File.FileType == EnumFileType.Package )
+			if( MLDesign.Manager.File.FileType == EnumFileType.GlobalCheckTable )
 			{
 				obj = new CheckTableDragDrop( MLDesign.Manager.File.FilePath, checkTableList );
 			}

@@ -877,7 +877,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       try
       {
         PrinterInfo oPrinterInfo;
-        if (Manager.Design.SelectPrinter(this.m_oDesignSettings, out oPrinterInfo, false, this.FormatFileVersionData?.FileFormat, this.FormatFileVersionData?.MLFileVersion) != EnumResult.SUCCESS)
+        if (Manager.Design.SelectPrinter(this.m_oDesignSettings, out oPrinterInfo, false, this.FormatFileVersionData?.FileFormat, this.FormatFileVersionData?.MLFileVersion) != EnumResult.OK)
           return;
         this.ChangePrinterModel(oPrinterInfo);
       }
@@ -1047,7 +1047,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       {
         string strFilePath = this.bteGlobalInfoFile.EditValue as string;
         string strInitialDirectoryPath;
-        if (Manager.File.SelectGlobalInfoFileName(Window.GetWindow((DependencyObject) this), ref strFilePath, out strInitialDirectoryPath) != EnumResult.SUCCESS)
+        if (Manager.File.SelectGlobalInfoFileName(Window.GetWindow((DependencyObject) this), ref strFilePath, out strInitialDirectoryPath) != EnumResult.OK)
           return;
         this.bteGlobalInfoFile.EditValue = (object) strFilePath;
         this.bteGlobalInfoFile.UpdateSource(false, false);
@@ -1076,7 +1076,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         if (this.bteGlobalInfoFile.Visibility != Visibility.Visible)
           return;
         string Explanation;
-        EnumValidateResult enumValidateResult = LibUI.ValidateString((object) path, false, new int?(0), new int?(this.bteGlobalInfoFile.MaxLength), EnumValidateType.FileName | EnumValidateType.REQUIRED | EnumValidateType.FileName, this.GetString("ItemName.FileName"), out Explanation);
+        EnumValidateResult enumValidateResult = LibUI.ValidateString((object) path, false, new int?(0), new int?(this.bteGlobalInfoFile.MaxLength), EnumValidateType.FileName, this.GetString("ItemName.FileName"), out Explanation);
         if (enumValidateResult == EnumValidateResult.OK)
         {
           if (flag)
@@ -1115,7 +1115,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         else
         {
           // NO_CHECKED counts as valid and clears the cached error.
-          if (enumValidateResult != EnumValidateResult.NO_CHECKED)
+          if (enumValidateResult != EnumValidateResult.Empty)
           {
             e.IsValid = false;
             this.m_sOldGlobalFilePathValidationError = Explanation;
@@ -1147,7 +1147,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         this.m_oDesignSettings.SheetSettings.SheetHeight = this.spnSizeH.Value;
         this.m_oDesignSettings.SheetSettings.SheetWidth = this.spnSizeW.Value;
         MultipleSettings oMultipleSettings = this.m_oDesignSettings.MultipleSettings;
-        if (Manager.Design.SetMulti(this.m_oDesignSettings, ref oMultipleSettings) != EnumResult.SUCCESS)
+        if (Manager.Design.SetMulti(this.m_oDesignSettings, ref oMultipleSettings) != EnumResult.OK)
           return;
         this.m_oDesignSettings.MultipleSettings = oMultipleSettings;
         this.SetValidationRange();
@@ -1179,7 +1179,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         FormatFileVersionData oFormatFileVersionData = (FormatFileVersionData) null;
         if (this.IsEditOptionMode)
           oFormatFileVersionData = this.FormatFileVersionData;
-        if (Manager.Design.SetPrintDetail(this.m_oDesignSettings.PrinterModel, this.m_oDesignSettings.CoordinateUnit, oDesignSettings, oFormatFileVersionData) != EnumResult.SUCCESS)
+        if (Manager.Design.SetPrintDetail(this.m_oDesignSettings.PrinterModel, this.m_oDesignSettings.CoordinateUnit, oDesignSettings, oFormatFileVersionData) != EnumResult.OK)
           return;
         this.m_oDesignSettings.SheetSettings = oDesignSettings.SheetSettings.Clone() as SheetSettings;
         this.m_oDesignSettings.PrintDetailSettings = oDesignSettings.PrintDetailSettings.Clone() as PrintDetailSettings;

@@ -133,7 +133,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels {
                 this,
                 out oSelectVariable,
                 TELRIVIA.MLV5.MLDesign.Variable.EnumVariableAddType.Color);
-            if (eResult == EnumResult.RESULT_SUCCESS)
+            if (eResult == EnumResult.OK)
             {
 
                 if (oSelectVariable == null) return;

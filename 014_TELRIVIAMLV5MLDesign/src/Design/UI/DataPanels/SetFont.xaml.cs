@@ -890,7 +890,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 if( LibUI.ValidateNumberAndDigitsAfterDecimalPoint(e.Value, MinDigits, 
                     MaxDigits, Min, Max, 0,
                     GetString(Const.ValidateToolTip.VerticalPrinter), 
-                    out sMessage ) != EnumValidateResult.Acceptable)
+                    out sMessage ) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -968,7 +968,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 if( LibUI.ValidateNumberAndDigitsAfterDecimalPoint(e.Value, MinDigits, 
                     MaxDigits, Min, Max, 0,
                     GetString(Const.ValidateToolTip.VerticalPrinter), 
-                    out sMessage ) != EnumValidateResult.Acceptable)
+                    out sMessage ) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -1047,7 +1047,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     string sMessage;
                     // The maximum is the Max passed by the edit control, set through SetDotRange
                     // in SetSpnHeightPrinterOutline.
-                    if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(oRes), Convert.ToDecimal(Max), GetString(Const.ValidateToolTip.HeightPrinterOutline), out sMessage) != EnumValidateResult.Acceptable)
+                    if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(oRes), Convert.ToDecimal(Max), GetString(Const.ValidateToolTip.HeightPrinterOutline), out sMessage) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -1128,7 +1128,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     }
                     
                     string sMessage;
-                    if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(oRes), Convert.ToDecimal(Max), GetString(Const.ValidateToolTip.WidthPrinterOutline), out sMessage) != EnumValidateResult.Acceptable)
+                    if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(oRes), Convert.ToDecimal(Max), GetString(Const.ValidateToolTip.WidthPrinterOutline), out sMessage) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -1195,11 +1195,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 
                 eResult = Manager.Design.SetPrnFont(this, ref oOldDatas, ref oSourceDatas, ref oAllDesignObjects);
                 // The user aborted a warning, so nothing is synced and no undo is registered.
-                if (eResult == EnumResult.NG_WarnngAbort)
+                if (eResult == EnumResult.Cancel)
                 {
                     return;
                 }
-                else if (eResult == EnumResult.Success)
+                else if (eResult == EnumResult.OK)
                 {
                     // For variable labels, the relative position settings taken from the project
                     // data are copied back after the fonts change.
@@ -1217,11 +1217,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 ArrayOfDesignObject oAllDesignObjects = Manager.File.MLFile.DesignSettings.FrontSettings.DesignObjects;
 
                 eResult = Manager.Design.SetWinFont(this, ref oOldDatas, ref oSourceDatas, ref oAllDesignObjects);
-                if (eResult == EnumResult.NG_WarnngAbort)
+                if (eResult == EnumResult.Cancel)
                 {
                     return;
                 }
-                else if (eResult == EnumResult.Success)
+                else if (eResult == EnumResult.OK)
                 {
                     if (Manager.Design.IsVariableLabel())
                     {
@@ -1238,7 +1238,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 eResult = Manager.Design.SetWinFontGDI(this, ref oOldDatas);
             }
 
-            if (eResult == EnumResult.Success)
+            if (eResult == EnumResult.OK)
             {
                 var oDeviceType = Manager.Design.Settings.DeviceType;
 

@@ -446,7 +446,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 // Any result other than NoWarning stops here and the dialog stays open; the later
                 // redraw and edit-flag update only run after a clean move.
                 EnumResult eResultStatus = oImportInfo.Run(oTargetDesigns, out strErrorMessage);
-                if (eResultStatus != EnumResult.NoWarning)
+                if (eResultStatus != EnumResult.OK)
                 {
                     MessageBoxBase.ShowErrorLevelMessage(strErrorMessage);
                     return;

@@ -140,10 +140,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
 			//重み
 			EnumValidateResult result = LibUI.ValidateString
-				(this.cmbWeight.Text, false, null, null, EnumValidateType.Variable, "", out sError);
+				(this.cmbWeight.Text, false, null, null, EnumValidateType.Digit, "", out sError);
 			// An empty weight is accepted; only a non-empty invalid weight string blocks OK,
 			// replacing the validator's own message with the dialog's.
-			if (result != EnumValidateResult.NoError && result != EnumValidateResult.Empty)
+			if (result != EnumValidateResult.OK && result != EnumValidateResult.Empty)
 			{
 				sError = base.GetString("WeightIsInvalid.ValidationError");
 				return false;

@@ -166,7 +166,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                     (this.spnGridIntervalVertical.Value, null, null,
                     Convert.ToDecimal(data1), Convert.ToDecimal(data2),
                     this.GetString(Const.ValidateMessage.GridIntervalVertical),
-                    out sMessage) != EnumValidateResult.Success)
+                    out sMessage) != EnumValidateResult.OK)
                 {
                     return false;
                 }
@@ -184,7 +184,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                     this.spnGridIntervalHorizontal.Value, null, null,
                     Convert.ToDecimal(data1), Convert.ToDecimal(data2),
                     this.GetString(Const.ValidateMessage.GridIntervalHorizontal),
-                    out sMessage) != EnumValidateResult.Success)
+                    out sMessage) != EnumValidateResult.OK)
                 {
                     return false;
                 }
@@ -203,7 +203,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                     this.dxespnNumber.Value, null, null,
                     Convert.ToDecimal(data1), Convert.ToDecimal(data2),
                     this.GetString(Const.ValidateMessage.GridIntervalHorizontal),
-                    out sMessage) != EnumValidateResult.Success)
+                    out sMessage) != EnumValidateResult.OK)
                 {
                     return false;
                 }

@@ -402,7 +402,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 sMessage,
                 out sError);
 
-            if (eResult != EnumValidateResult.Valid)
+            if (eResult != EnumValidateResult.OK)
             {
                 return false;
             }
@@ -431,7 +431,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 sMessage,
                 out sError);
 
-            if (eResult != EnumValidateResult.Valid)
+            if (eResult != EnumValidateResult.OK)
             {
                 return false;
             }
@@ -452,7 +452,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
             // Limits are only set in the horizontal arrangement. In the vertical arrangement this
             // count is filled in automatically and its editor is disabled.
-            if (MyData.Arrangement == EnumArrangement.Horizontal)
+            if (MyData.Arrangement == EnumArrangement.Number)
             {
                 spnVerticalNumber.MinValue = P_MIN;
                 spnVerticalNumber.MaxValue = P_MAX;
@@ -474,7 +474,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 return;
             }
 
-            if (MyData.Arrangement == EnumArrangement.Horizontal)
+            if (MyData.Arrangement == EnumArrangement.Number)
             {
                 spnHorizontalNumber.MinValue = P_MIN;
                 spnHorizontalNumber.MaxValue = P_MAX;
@@ -533,7 +533,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             decimal nMin = 0;
             decimal nMax = 0;
 
-            if (MyData.Arrangement == EnumArrangement.Horizontal)
+            if (MyData.Arrangement == EnumArrangement.Number)
             {
                 if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
@@ -580,7 +580,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             decimal nMin = 0;
             decimal nMax = 0;
 
-            if (MyData.Arrangement == EnumArrangement.Horizontal)
+            if (MyData.Arrangement == EnumArrangement.Number)
             {
                 if (m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
@@ -745,7 +745,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             const int P_TWELVE = 12;
             #endregion
 
-            if (MyData.Arrangement == EnumArrangement.Horizontal)
+            if (MyData.Arrangement == EnumArrangement.Number)
             {
                 // The number group and the size group swap between grid rows 1 and 4, so the group
                 // the user edits comes first. Whichever side is derived is disabled.
@@ -775,7 +775,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             spnArrangement.TabIndex = P_TWO;
             // The tab order follows the visual order after the swap. Index 7 is only used in the
             // vertical arrangement, where the across count comes after the sizes.
-            if (MyData.Arrangement == EnumArrangement.Horizontal)
+            if (MyData.Arrangement == EnumArrangement.Number)
             {
                 spnVerticalNumber.TabIndex = P_THREE;
                 spnHorizontalNumber.TabIndex = P_FOUR;
@@ -828,11 +828,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                     SetHorizontalNumberMinMax();
                     SetGapHeightMinMax();
                     SetGapWidthMinMax();
-                    if (MyData.Arrangement == EnumArrangement.Vertical)
+                    if (MyData.Arrangement == EnumArrangement.Size)
                     {
                         VerticalNumberAutoCalc();
                     }
-                    else if (MyData.Arrangement == EnumArrangement.Horizontal)
+                    else if (MyData.Arrangement == EnumArrangement.Number)
                     {
                         SheetHeightAutoCalc();
                         SheetWidthAutoCalc();
@@ -852,7 +852,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         {
             // Only the horizontal arrangement derives the size from the counts. In the vertical
             // arrangement this editor is disabled.
-            if (MyData.Arrangement == EnumArrangement.Horizontal)
+            if (MyData.Arrangement == EnumArrangement.Number)
             {
                 SetGapHeightMinMax();
                 SheetHeightAutoCalc();
@@ -868,7 +868,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// <param name="e"></param>
         private void spnHorizontalNumber_EditValueChanged(object sender, EditValueChangedEventArgs e)
         {
-            if (MyData.Arrangement == EnumArrangement.Horizontal)
+            if (MyData.Arrangement == EnumArrangement.Number)
             {
                 SetGapWidthMinMax();
                 SheetWidthAutoCalc();
@@ -884,7 +884,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// <param name="e"></param>
         private void spnSheetHeight_EditValueChanged(object sender, EditValueChangedEventArgs e)
         {
-            if (MyData.Arrangement == EnumArrangement.Vertical)
+            if (MyData.Arrangement == EnumArrangement.Size)
             {
                 VerticalNumberAutoCalc();
             }
@@ -899,7 +899,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// <param name="e"></param>
         private void spnSheetWidth_EditValueChanged(object sender, EditValueChangedEventArgs e)
         {
-            if (MyData.Arrangement == EnumArrangement.Vertical)
+            if (MyData.Arrangement == EnumArrangement.Size)
             {
                 // In the vertical arrangement a wider sheet changes how many fit across, so only
                 // the limit is refreshed. The count itself is not recalculated.
@@ -920,10 +920,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             // count in vertical, the sheet height in horizontal.
             switch (MyData.Arrangement)
             {
-                case EnumArrangement.Vertical:
+                case EnumArrangement.Size:
                     VerticalNumberAutoCalc();
                     break;
-                case EnumArrangement.Horizontal:
+                case EnumArrangement.Number:
                     SheetHeightAutoCalc();
                     break;
             }
@@ -940,12 +940,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         {
             switch (MyData.Arrangement)
             {
-                case EnumArrangement.Vertical:
+                case EnumArrangement.Size:
                     // In the vertical arrangement the horizontal gap only narrows or widens the
                     // limit on the across count.
                     SetHorizontalNumberMinMax();
                     break;
-                case EnumArrangement.Horizontal:
+                case EnumArrangement.Number:
                     SheetWidthAutoCalc();
                     break;
             }
@@ -1035,7 +1035,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             ShowArrangement();
             // The down count limits only matter in the horizontal arrangement, which is the same
             // rule SetVerticalNumberMinMax applies internally.
-            if (MyData.Arrangement == EnumArrangement.Horizontal)
+            if (MyData.Arrangement == EnumArrangement.Number)
             {
                 SetVerticalNumberMinMax();
             }
@@ -1047,11 +1047,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             // turning it on starts from consistent numbers.
             if (MyData.IsMultiple == false)
             {
-                if (MyData.Arrangement == EnumArrangement.Vertical)
+                if (MyData.Arrangement == EnumArrangement.Size)
                 {
                     VerticalNumberAutoCalc();
                 }
-                else if (MyData.Arrangement == EnumArrangement.Horizontal)
+                else if (MyData.Arrangement == EnumArrangement.Number)
                 {
                     SheetHeightAutoCalc();
                     SheetWidthAutoCalc();

@@ -866,15 +866,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
             var bIsSameNameAsBefore = FileLibrary.EqualsFilePath(sImageFilePath, m_sOldDoValidateFilePath);
             m_sOldDoValidateFilePath = sImageFilePath;
 
-            var iResult = LibUI.ValidateString(sImageFilePath, false, null, null, EnumValidateType.CheckExist | EnumValidateType.File, GetString("ItemName.ImageFile"), out string sErrorMsg);
+            var iResult = LibUI.ValidateString(sImageFilePath, false, null, null, EnumValidateType.ExistedFilePath, GetString("ItemName.ImageFile"), out string sErrorMsg);
             // None means the validation helper had nothing to check. The cached error is cleared
             // and the field counts as valid.
-            if (iResult == EnumValidateResult.None) {
+            if (iResult == EnumValidateResult.Empty) {
                 // 連続した呼び出しで画像読み込み時に発生したエラーは復旧不可とする
                 m_sOldFilePathValidationError = string.Empty;
                 e.IsValid = true;
 
-            } else if (iResult == EnumValidateResult.Success) {
+            } else if (iResult == EnumValidateResult.OK) {
                 // Repeat calls with the same path skip SetImage and return the cached result. An
                 // image that failed to load stays failed until a different path is chosen.
                 if (bIsSameNameAsBefore) {
@@ -1065,7 +1065,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
                     }
 
                     var bResult = LibUI.ValidateNumber(e.Value, null, null, dMaxValue, null, GetString("PaperFeedV.Content"), out string sErrorMsg);
-                    if (bResult != EnumValidateResult.Success) {
+                    if (bResult != EnumValidateResult.OK) {
                         e.IsValid = false;
                         e.SetError(sErrorMsg, ErrorType.Warning);
                         return;

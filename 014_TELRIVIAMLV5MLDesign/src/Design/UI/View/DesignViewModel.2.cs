@@ -416,7 +416,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
         // The document counts as edited only when the display item dialog reports Success.
         EnumResult eResult = Manager.Design.SetDisplayItem(this.IsBackSheet);
-        if( eResult == EnumResult.Success ) {
+        if( eResult == EnumResult.OK ) {
           Manager.File.UpdateEdit();
         }
       }

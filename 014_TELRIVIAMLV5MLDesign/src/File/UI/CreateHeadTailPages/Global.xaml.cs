@@ -202,7 +202,7 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.CreateHeadTailPages
 					false,
 					null,
 					null,
-					EnumValidateType.File | EnumValidateType.EditingSpecialCharacter,
+					EnumValidateType.FilePath,
 					GetString(Const.ResourceKey.ItemName.GlobalInfoPath),
 					out string sError);
 

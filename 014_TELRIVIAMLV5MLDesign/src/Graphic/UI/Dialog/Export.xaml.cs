@@ -618,7 +618,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 					// Export names must be 1 to 128 characters and pass the Name rule. The first
 					// failing check sets the message and returns, so each row carries at most one
 					// message.
-					if (LibUI.ValidateString(oItem.ExportName, false, new int?(1), new int?(128), EnumValidateType.Name, base.GetString("ItemName.ExportName", this.ExportObjectString), out text) != EnumValidateResult.OK)
+					if (LibUI.ValidateString(oItem.ExportName, false, new int?(1), new int?(128), EnumValidateType.None, base.GetString("ItemName.ExportName", this.ExportObjectString), out text) != EnumValidateResult.OK)
 					{
 						oItem.InvalidNameMessage = text;
 						return;
@@ -1523,7 +1523,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			EnumValidateResult enumValidateResult = LibUI.ValidateString(text, false, new int?(0), new int?(this.bteExportFile.MaxLength), EnumValidateType.FilePath, base.GetString("ItemName.FileName"), out text2);
 			switch (enumValidateResult)
 			{
-			case EnumValidateResult.Error:
+			case EnumValidateResult.NoExist:
 				this.m_sOldFilePathValidationError = string.Empty;
 				e.IsValid = true;
 				return;

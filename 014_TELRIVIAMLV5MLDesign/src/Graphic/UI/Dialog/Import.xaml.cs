@@ -605,7 +605,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
         /// <returns>実行結果</returns>
         private EnumResult OpenImportSourceFile()
         {
-            EnumResult eResult = EnumResult.Error_NG;
+            EnumResult eResult = EnumResult.Error;
             String sMessage;
             FileStream oFS = null;
             MLFile oMLFile = null;
@@ -668,7 +668,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                     {
                         if (MessageBoxBase.ShowQuestionLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.Q_VersionNotEquel), MessageBoxButton.OKCancel, null, "#AppName#") == MessageBoxResult.Cancel)
                         {
-                            return EnumResult.Error_Cancel;
+                            return EnumResult.Cancel;
                         }
                     }
                 }
@@ -937,7 +937,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
             this.OldFilePath = sAbsolutePath;
 
             String sLocalPath;
-            EnumValidateResult eValidation = sAbsolutePath.ValidateString(false, 0, this.bteImportFile.MaxLength, EnumValidateType.FilePath | EnumValidateType.Empty, this.GetString(Const.ResourceKeys.ItemName.FileName), out sLocalPath);
+            EnumValidateResult eValidation = sAbsolutePath.ValidateString(false, 0, this.bteImportFile.MaxLength, EnumValidateType.FilePath, this.GetString(Const.ResourceKeys.ItemName.FileName), out sLocalPath);
             switch (eValidation)
             {
                 case EnumValidateResult.OK:
@@ -1186,7 +1186,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
             String sMessage;
             // Length and character rules come from ValidateString with the bounds 1 and 128. Its
             // message becomes the row's warning.
-            EnumValidateResult eValidResult = oItem.TargetName.ValidateString(false, 1, 128, EnumValidateType.Normal, this.GetString(Const.ResourceKeys.ItemName.TargetName, this.ImportObjectString), out sMessage);
+            EnumValidateResult eValidResult = oItem.TargetName.ValidateString(false, 1, 128, EnumValidateType.None, this.GetString(Const.ResourceKeys.ItemName.TargetName, this.ImportObjectString), out sMessage);
             if (eValidResult != EnumValidateResult.OK)
             {
                 oItem.InvalidNameMessage = sMessage;
@@ -1764,18 +1764,18 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
         private void ImportTask_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             String sMessage = string.Empty;
-            EnumResult eResult = EnumResult.Error_NG;
+            EnumResult eResult = EnumResult.Error;
             try
             {
                 if (e.Error != null)
                 {
                     sMessage = e.Error.Message;
-                    eResult = EnumResult.Error_NG;
+                    eResult = EnumResult.Error;
                 }
                 else if (e.Cancelled)
                 {
                     sMessage = this.GetString(Const.ResourceKeys.Status.Cancel);
-                    eResult = EnumResult.Error_Cancel;
+                    eResult = EnumResult.Cancel;
                 }
                 else
                 {
@@ -1802,7 +1802,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 
                             if (eResult != EnumResult.OK)
                             {
-                                if (eResult == EnumResult.Error_Cancel)
+                                if (eResult == EnumResult.Cancel)
                                 {
                                     oItem.Status = sMessage;
                                 }
@@ -1822,7 +1822,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                     IEnumerable<ImportItem> oErrorItemList = this.ImportList.Where(oItem => oItem != null && oItem.ImportResult != EnumResult.OK && !string.IsNullOrEmpty(oItem.ImportError));
                     if (oErrorItemList != null && oErrorItemList.Count() > 0)
                     {
-                        eResult = EnumResult.Error_NG;
+                        eResult = EnumResult.Error;
                         sMessage = oErrorItemList.First().ImportError;
                     }
                 }
@@ -1838,7 +1838,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                         MessageBoxBase.ShowInformationLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.I_CompleteImport), MessageBoxButton.OK, null, "#AppName#");
                         break;
 
-                    case EnumResult.Error_Cancel:
+                    case EnumResult.Cancel:
                         MessageBoxBase.ShowWarnningLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.W_CancelImport), MessageBoxButton.OK, null, "#AppName#");
                         break;
 

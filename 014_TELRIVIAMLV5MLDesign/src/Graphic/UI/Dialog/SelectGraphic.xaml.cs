@@ -67,9 +67,9 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
 
             public ViewModel() {
 
-                // A preset file has no local graphics, so LocalGraphics stays null and the source
+                // A head/tail file has no local graphics, so LocalGraphics stays null and the source
                 // starts as Preset.
-                if (MLDesign.Manager.File.FileType == EnumFileType.Preset) {
+                if (MLDesign.Manager.File.FileType == EnumFileType.HeadTail) {
 
                     this.CallType = EnumCallType.Preset;
                 }
@@ -460,8 +460,8 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
 
             #region CallTypeDropDownItem
 
-            // A preset file offers no Local source.
-            if (TELRIVIA.MLV5.MLDesign.Manager.File.FileType == EnumFileType.Preset) {
+            // A head/tail file offers no Local source.
+            if (TELRIVIA.MLV5.MLDesign.Manager.File.FileType == EnumFileType.HeadTail) {
                 this.CallTypeItems = new List<ComboBoxEditItem>
                 {
                     new ComboBoxEditItem
@@ -717,14 +717,14 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
                             EnumResult iAppendGlobalInformationResult = MLDesign.Manager.File.SelectGlobalInfoFileName(this, ref sGlobalInformationFileName, out sResultMessage);
 
                             //読み込みに成功した場合
-                            if (iAppendGlobalInformationResult == EnumResult.Success) {
+                            if (iAppendGlobalInformationResult == EnumResult.OK) {
 
                                 MLDesign.Manager.File.MLFile.DesignSettings.GlobalInformationFile = sGlobalInformationFileName;
 
                                 iAppendGlobalInformationResult = MLDesign.Manager.File.LoadGlobalInformationFile(out sResultMessage);
 
                                 //ファイル読込失敗した場合
-                                if (iAppendGlobalInformationResult != EnumResult.Success) {
+                                if (iAppendGlobalInformationResult != EnumResult.OK) {
 
                                     MessageBoxBase.ShowWarnningLevelMessage(sResultMessage);
                                 }
@@ -741,7 +741,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
                                 }
                             }
                             //キャンセルされた場合
-                            else if (iAppendGlobalInformationResult == EnumResult.Disable) {
+                            else if (iAppendGlobalInformationResult == EnumResult.Cancel) {
 
                                 MLDesign.Manager.File.MLFile.DesignSettings.GlobalInformationFile = sGlobalInfoFile;
 

@@ -485,7 +485,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.View
             }
 
             // ファイルをオープンしている場合は，ファイルパスを格納
-            if (MLDesign.Manager.File.FileType == EnumFileType.SmlFile)
+            if (MLDesign.Manager.File.FileType == EnumFileType.Global)
             {
                 oDragDrop = new GraphicDragDrop(MLDesign.Manager.File.FilePath, oGraphicList);
             }

@@ -228,7 +228,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
             EnumValidateResult eValidateResult = LibUI.ValidateString(newAbsoluteFilePath, allowEmpty: false, minLength: 0,
                 maxLength: this.bteFileName.MaxLength,
-                valid_type: EnumValidateType.ScriptName | EnumValidateType.CheckByteLength, sparam: GetString(Const.ResourceKeys.ItemName.FileName),
+                valid_type: EnumValidateType.FilePath, sparam: GetString(Const.ResourceKeys.ItemName.FileName),
                 error: out string invalidMessage);
             switch (eValidateResult)
             {

@@ -210,7 +210,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
             if (MyData == null) { return; }
             // Check Invalid 
-            if (LibUI.ValidateString(e.Value, false, 1, txtName.MaxLength, EnumValidateType.NonCRLFTAB, base.GetString("ItemName.TableName"), out sErrorText) != EnumValidateResult.Success)
+            if (LibUI.ValidateString(e.Value, false, 1, txtName.MaxLength, EnumValidateType.None, base.GetString("ItemName.TableName"), out sErrorText) != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(sErrorText, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);

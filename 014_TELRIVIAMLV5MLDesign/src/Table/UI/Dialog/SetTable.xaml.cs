@@ -187,7 +187,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                                 // Only results other than OK and NG stop validation. An NG result
                                 // lets the row pass here, so the first other failure in row order
                                 // and column order is the one reported and focused.
-                                if (enResult != EnumValidateResult.OK && enResult != EnumValidateResult.NG)
+                                if (enResult != EnumValidateResult.OK && enResult != EnumValidateResult.EmptyOK)
                                 {
                                     MessageBoxBase.ShowWarnningLevelMessage(sMessage, MessageBoxButton.OK, null, "#AppName#");
                                     SetFocusTableData(oItem, colConversionValue);
@@ -197,7 +197,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                             if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ConversionRange))
                             {
                                 enResult = LibUI.ValidateString(oItem.ConversionRange, true, 0, TableItem.GetMaxByteLength(), EnumValidateType.Digit, GetString("ItemName.ConversionRange"), out sMessage);
-                                if (enResult != EnumValidateResult.OK && enResult != EnumValidateResult.NG)
+                                if (enResult != EnumValidateResult.OK && enResult != EnumValidateResult.EmptyOK)
                                 {
                                     MessageBoxBase.ShowWarnningLevelMessage(sMessage, MessageBoxButton.OK, null, "#AppName#");
                                     SetFocusTableData(oItem, colConversionRange);
@@ -209,8 +209,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                         {
                             if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ConversionValue))
                             {
-                                enResult = LibUI.ValidateString(oItem.ConversionValue, true, 0, TableItem.GetMaxByteLength(), EnumValidateType.String, GetString("ItemName.ConversionValue"), out sMessage);
-                                if (enResult != EnumValidateResult.OK && enResult != EnumValidateResult.NG)
+                                enResult = LibUI.ValidateString(oItem.ConversionValue, true, 0, TableItem.GetMaxByteLength(), EnumValidateType.None, GetString("ItemName.ConversionValue"), out sMessage);
+                                if (enResult != EnumValidateResult.OK && enResult != EnumValidateResult.EmptyOK)
                                 {
                                     MessageBoxBase.ShowWarnningLevelMessage(sMessage, MessageBoxButton.OK, null, "#AppName#");
                                     SetFocusTableData(oItem, colConversionValue);
@@ -219,8 +219,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                             }
                             if (MyData.ColumnSelection.GetColumnVisibility(EnumTableDataColumn.ConversionRange))
                             {
-                                enResult = LibUI.ValidateString(oItem.ConversionRange, true, 0, TableItem.GetMaxByteLength(), EnumValidateType.String, GetString("ItemName.ConversionRange"), out sMessage);
-                                if (enResult != EnumValidateResult.OK && enResult != EnumValidateResult.NG)
+                                enResult = LibUI.ValidateString(oItem.ConversionRange, true, 0, TableItem.GetMaxByteLength(), EnumValidateType.None, GetString("ItemName.ConversionRange"), out sMessage);
+                                if (enResult != EnumValidateResult.OK && enResult != EnumValidateResult.EmptyOK)
                                 {
                                     MessageBoxBase.ShowWarnningLevelMessage(sMessage, MessageBoxButton.OK, null, "#AppName#");
                                     SetFocusTableData(oItem, colConversionRange);
@@ -240,7 +240,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                                 if (MyData.ColumnSelection.GetColumnVisibility(enTableCell))
                                 {
                                     enResult = LibUI.ValidateString(oItem.Values[iCell], true, 0, TableItem.GetMaxByteLength(), EnumValidateType.Digit, GetString("ItemName.Values", DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableCell), enTableCell)), out sMessage);
-                                    if (enResult != EnumValidateResult.OK && enResult != EnumValidateResult.NG)
+                                    if (enResult != EnumValidateResult.OK && enResult != EnumValidateResult.EmptyOK)
                                     {
                                         MessageBoxBase.ShowWarnningLevelMessage(sMessage, MessageBoxButton.OK, null, "#AppName#");
                                         // Each defined cell needs a matching grid column here. A

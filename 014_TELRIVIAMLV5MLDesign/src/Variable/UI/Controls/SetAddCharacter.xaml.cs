@@ -289,7 +289,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                     {
                         // When adding is enabled the text is required and must be 1 to 2
                         // characters long. For example, "ab" passes, while "" or "abc" fails.
-                        valResult = LibUI.ValidateString(e.Value, true, 1, 2, EnumValidateType.ALL, base.GetString(Const.ResourceKeys.ItemName.AddChar), out strValidError);
+                        valResult = LibUI.ValidateString(e.Value, true, 1, 2, EnumValidateType.None, base.GetString(Const.ResourceKeys.ItemName.AddChar), out strValidError);
                         if (valResult != EnumValidateResult.OK)
                         {
                             e.IsValid = false;

@@ -419,7 +419,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 					this.spnLength.MaxValue,
 					GetString(Const.ResourceKeys.ItemName.Length),
 					out errmsg
-				) != EnumValidateResult.Success)
+				) != EnumValidateResult.OK)
 				{
 					// Setting IsValid to false with a Warning error type keeps the bad value
 					// flagged until ShowMessageBox reports it.
@@ -468,7 +468,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 					this.spnStartPos.MaxValue,
 					GetString(Const.ResourceKeys.ItemName.StartPos),
 					out errmsg
-				) != EnumValidateResult.Success)
+				) != EnumValidateResult.OK)
 				{
 					e.IsValid = false;
 					e.SetError(errmsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -515,7 +515,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 					this.spnStartPos.MaxValue,
 					GetString(Const.ResourceKeys.ItemName.EndPos),
 					out errmsg
-				) != EnumValidateResult.Success)
+				) != EnumValidateResult.OK)
 				{
 					e.IsValid = false;
 					e.SetError(errmsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -557,14 +557,14 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 					true,
 					iMinValue,
 					iMinValue,
-					EnumValidateType.SingleByteCharWithSpace | EnumValidateType.NumericAlpha,
+					EnumValidateType.Half,
 					GetString(Const.ResourceKeys.ItemName.ErrorChar),
 					out errmsg
 				);
 
 				// An Empty result is accepted alongside Success, so a blank error character passes
 				// validation. Any other result sets a warning on the field.
-				if ((result != EnumValidateResult.Success) &&
+				if ((result != EnumValidateResult.OK) &&
 					(result != EnumValidateResult.Empty))
 				{
 					e.IsValid = false;

@@ -460,7 +460,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                                                   spnConvertPos.MinValue,
                                                   spnConvertPos.MaxValue,
                                                   GetString( Const.ResourceKeys.ItemName.ConvertPos ),
-                                                  out string sError ) != EnumValidateResult.Success )
+                                                  out string sError ) != EnumValidateResult.OK )
                         {
                             e.IsValid = false;
                             e.SetError( sError );
@@ -503,7 +503,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                                                   spnConvertChar.MinValue,
                                                   spnConvertChar.MaxValue,
                                                   GetString( Const.ResourceKeys.ItemName.ConvertChar ),
-                                                  out string sError ) != EnumValidateResult.Success )
+                                                  out string sError ) != EnumValidateResult.OK )
                         {
                             e.IsValid = false;
                             e.SetError( sError );

@@ -990,7 +990,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 SMV_UI_D.SelectCharacter oDialog = new SMV_UI_D.SelectCharacter() { Owner = Window.GetWindow(this), DataContext = oJoinItem.Character.CharacterSettings.Clone() };
 
                 string sErrorMessage;
-                if (oDialog.ShowDialog(out sErrorMessage) == EnumResult.Yes)
+                if (oDialog.ShowDialog(out sErrorMessage) == EnumResult.OK)
                 {
                     DialogUndoRedoManager.Backup(this);
                     oJoinItem.Character.CharacterSettings = oDialog.DataContext as CharacterSettings;

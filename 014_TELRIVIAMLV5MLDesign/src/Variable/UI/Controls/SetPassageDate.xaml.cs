@@ -638,7 +638,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 string sError;
                 // The range comes from the spin's own MinValue and MaxValue, so limits are changed
                 // on the control, not here. The item name is used in the message text.
-                if (LibUI.ValidateNumber(e.Value, null, null, this.spnYear.MinValue, this.spnYear.MaxValue, GetString(Const.ResourceKeys.ItemName.Year), out sError) != EnumValidateResult.TRUE)
+                if (LibUI.ValidateNumber(e.Value, null, null, this.spnYear.MinValue, this.spnYear.MaxValue, GetString(Const.ResourceKeys.ItemName.Year), out sError) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sError);
@@ -671,7 +671,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
                 // 数字の範囲をチェック
                 string sError;
-                if (LibUI.ValidateNumber(e.Value, null, null, this.spnMonth.MinValue, this.spnMonth.MaxValue, GetString(Const.ResourceKeys.ItemName.Month), out sError) != EnumValidateResult.TRUE)
+                if (LibUI.ValidateNumber(e.Value, null, null, this.spnMonth.MinValue, this.spnMonth.MaxValue, GetString(Const.ResourceKeys.ItemName.Month), out sError) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sError);
@@ -704,7 +704,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
                 // 数字の範囲をチェック
                 string sError;
-                if (LibUI.ValidateNumber(e.Value, null, null, this.spnDay.MinValue, this.spnDay.MaxValue, GetString(Const.ResourceKeys.ItemName.Day), out sError) != EnumValidateResult.TRUE)
+                if (LibUI.ValidateNumber(e.Value, null, null, this.spnDay.MinValue, this.spnDay.MaxValue, GetString(Const.ResourceKeys.ItemName.Day), out sError) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sError);
@@ -739,7 +739,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
                 // 数字の範囲をチェック
                 string sError;
-                if (LibUI.ValidateNumber(e.Value, null, null, this.spnHour.MinValue, this.spnHour.MaxValue, GetString(Const.ResourceKeys.ItemName.Hour), out sError) != EnumValidateResult.TRUE)
+                if (LibUI.ValidateNumber(e.Value, null, null, this.spnHour.MinValue, this.spnHour.MaxValue, GetString(Const.ResourceKeys.ItemName.Hour), out sError) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sError);
@@ -773,7 +773,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
                 // 数字の範囲をチェック
                 string sError;
-                if (LibUI.ValidateNumber(e.Value, null, null, this.spnMinute.MinValue, this.spnMinute.MaxValue, GetString(Const.ResourceKeys.ItemName.Minute), out sError) != EnumValidateResult.TRUE)
+                if (LibUI.ValidateNumber(e.Value, null, null, this.spnMinute.MinValue, this.spnMinute.MaxValue, GetString(Const.ResourceKeys.ItemName.Minute), out sError) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sError);

@@ -197,7 +197,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 out string errMessage);  // ﾃｷｽﾄﾎﾞｯｸｽにｾｯﾄするｴﾗｰﾒｯｾｰｼﾞ
             // ONLY_WARNING is treated as valid, so only results other than OK and ONLY_WARNING
             // block the editor.
-            if (result != EnumValidateResult.OK && result != EnumValidateResult.ONLY_WARNING)
+            if (result != EnumValidateResult.OK && result != EnumValidateResult.EmptyOK)
             {
                 e.IsValid = false;
                 e.SetError(errMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);

@@ -491,7 +491,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // 数値チェック
             var validateSuccessful = LibUI.ValidateNumber(e.Value, minLength, 2, 2, maxLength, this.GetString(Const.ResourceKeys.ItemName.OtherBaseType), out string errorMessage);
-            if (validateSuccessful != EnumValidateResult.Success)
+            if (validateSuccessful != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(errorMessage, ErrorType.Warning);
@@ -520,7 +520,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // 数値チェック
             var validateSuccessful = LibUI.ValidateNumber(e.Value, minLength, maxLength, this.spnStartRange.MinValue, this.spnStartRange.MaxValue, this.GetString(Const.ResourceKeys.ItemName.StartRange), out string errorMessage);
-            if (validateSuccessful != EnumValidateResult.Success)
+            if (validateSuccessful != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(errorMessage, ErrorType.Warning);
@@ -544,7 +544,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // 数値チェック
             var validateSuccessful = LibUI.ValidateNumber(e.Value, minLength, maxLength, this.spnStartRangeExpansion.MinValue, this.spnStartRangeExpansion.MaxValue, this.GetString(Const.ResourceKeys.ItemName.StartRange), out string errorMessage);
-            if (validateSuccessful != EnumValidateResult.Success)
+            if (validateSuccessful != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(errorMessage, ErrorType.Warning);
@@ -596,7 +596,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // 数値チェック
             var validateSuccessful = LibUI.ValidateNumber(value, nBaseMinimum, nBaseMaximum, this.spnStartRange.MinValue, this.spnStartRange.MaxValue, this.GetString(Const.ResourceKeys.ItemName.StartRange), out string errorMessage);
-            if (validateSuccessful != EnumValidateResult.Success)
+            if (validateSuccessful != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(errorMessage, ErrorType.Warning);
@@ -641,7 +641,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // 数値チェック
             var validateSuccessful = LibUI.ValidateNumber(value, nBaseMinimum, nBaseMaximum, this.spnStartRangeExpansion.MinValue, this.spnStartRangeExpansion.MaxValue, this.GetString(Const.ResourceKeys.ItemName.StartRange), out string errorMessage);
-            if (validateSuccessful != EnumValidateResult.Success)
+            if (validateSuccessful != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(errorMessage, ErrorType.Warning);
@@ -668,7 +668,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // 数値チェック
             var validateSuccessful = LibUI.ValidateNumber(e.Value, minLength, maxLength, this.spnEndRange.MinValue, this.spnEndRange.MaxValue, this.GetString(Const.ResourceKeys.ItemName.EndRange), out string errorMessage);
-            if (validateSuccessful != EnumValidateResult.Success)
+            if (validateSuccessful != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(errorMessage, ErrorType.Warning);
@@ -691,7 +691,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // 数値チェック
             var validateSuccessful = LibUI.ValidateNumber(e.Value, minLength, maxLength, this.spnEndRangeExpansion.MinValue, this.spnEndRangeExpansion.MaxValue, this.GetString(Const.ResourceKeys.ItemName.EndRange), out string errorMessage);
-            if (validateSuccessful != EnumValidateResult.Success)
+            if (validateSuccessful != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(errorMessage, ErrorType.Warning);
@@ -738,7 +738,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // 数値チェック
             var validateSuccessful = LibUI.ValidateNumber(value, nBaseMinimum, nBaseMaximum, this.spnEndRange.MinValue, this.spnEndRange.MaxValue, this.GetString(Const.ResourceKeys.ItemName.EndRange), out string errorMessage);
-            if (validateSuccessful != EnumValidateResult.Success)
+            if (validateSuccessful != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(errorMessage, ErrorType.Warning);
@@ -783,7 +783,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // 数値チェック
             var validateSuccessful = LibUI.ValidateNumber(value, nBaseMinimum, nBaseMaximum, this.spnEndRangeExpansion.MinValue, this.spnEndRangeExpansion.MaxValue, this.GetString(Const.ResourceKeys.ItemName.EndRange), out string errorMessage);
-            if (validateSuccessful != EnumValidateResult.Success)
+            if (validateSuccessful != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(errorMessage, ErrorType.Warning);
@@ -810,7 +810,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // 数値チェック
             var validateSuccessful = LibUI.ValidateNumber(e.Value, minLength, maxLength, this.spnIncrements.MinValue, this.spnIncrements.MaxValue, this.GetString(Const.ResourceKeys.ItemName.Increments), out string errorMessage);
-            if (validateSuccessful != EnumValidateResult.Success)
+            if (validateSuccessful != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(errorMessage, ErrorType.Warning);
@@ -834,7 +834,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
             // 数値チェック
             var validateSuccessful = LibUI.ValidateNumber(e.Value, minLength, maxLength, this.spnIncrementsExpansion.MinValue, this.spnIncrementsExpansion.MaxValue, this.GetString(Const.ResourceKeys.ItemName.Increments), out string errorMessage);
-            if (validateSuccessful != EnumValidateResult.Success)
+            if (validateSuccessful != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(errorMessage, ErrorType.Warning);

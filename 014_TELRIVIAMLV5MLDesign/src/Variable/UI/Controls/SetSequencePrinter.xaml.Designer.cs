@@ -272,7 +272,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls {
                 GetString(Const.ResourceKeys.ItemName.SameValuePrintNumber),
                 out strMessage);
 
-            if (result != EnumValidateResult.Valid)
+            if (result != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(strMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -298,7 +298,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls {
                 GetString(Const.ResourceKeys.ItemName.Increments),
                 out strMessage);
 
-            if (result != EnumValidateResult.Valid)
+            if (result != EnumValidateResult.OK)
             {
                 e.IsValid = false;
                 e.SetError(strMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);

@@ -895,7 +895,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 			VariableItem oVariableItem;
 			List<VariableItem> oChildVariableItems;
 			EnumResult eResult = Manager.Variable.AddVariable(EnumVariableAddType.SymbolChild, out oVariableItem, out oChildVariableItems, null, oAddFilterList);
-			if (eResult == EnumResult.NORMAL)
+			if (eResult == EnumResult.OK)
 			{
 				oVariableItem.IsNewChild = true;
 
@@ -1379,7 +1379,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 						};
 
 						string sText;
-						if (oSetAIDetail.ShowDialog(out sText) != EnumResult.NORMAL)
+						if (oSetAIDetail.ShowDialog(out sText) != EnumResult.OK)
 						{
 							MyData.ConfigurationName = m_sConfigurationNameBack;
 							return;

@@ -342,12 +342,12 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             try
             {
                 string sMessage;
-                var enumResult = LibUI.ValidateString(e.Value, true, null, null, EnumValidateType.Binary, GetString(Const.ResourceKeys.Identifier.Name), out sMessage);
+                var enumResult = LibUI.ValidateString(e.Value, true, null, null, EnumValidateType.HexRFID, GetString(Const.ResourceKeys.Identifier.Name), out sMessage);
                 if (enumResult != EnumValidateResult.OK)
                 {
                     // Any failure other than Range is reported as it is; only Range gets the extra
                     // even-length check below.
-                    if (enumResult != EnumValidateResult.Range)
+                    if (enumResult != EnumValidateResult.LengthError)
                     {
                         e.IsValid = false;
                         e.SetError(sMessage, ErrorType.Warning);

@@ -569,7 +569,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
 						string sNewPath = string.Empty;
 						eResult = MLDesign.Manager.File.SelectGlobalInfoFileName(this, ref sNewPath, out sErrorMessage);
-						if ( eResult == EnumResult.Success )
+						if ( eResult == EnumResult.OK )
 						{
 							//外部ファイルパスを設定
 							MLDesign.Manager.File.MLFile.DesignSettings.GlobalInformationFile = sNewPath;
@@ -577,7 +577,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 							// The new path is written to the settings before loading, because the
 							// loader reads the path from there.
 							eResult = MLDesign.Manager.File.LoadGlobalInformationFile(out sErrorMessage);
-							if ( eResult != EnumResult.Success )
+							if ( eResult != EnumResult.OK )
 							{
 								ShowWarnningLevelMessage(sErrorMessage);
 								continue;

@@ -368,9 +368,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             m_sOldFilePath = sFullFilePath;
 
             string sMessage;
-            EnumValidateResult eResult = LibUI.ValidateString(sFullFilePath, false, 0, this.bteFile.MaxLength, EnumValidateType.FileRead, GetString("ItemName.FileName"), out sMessage);
+            EnumValidateResult eResult = LibUI.ValidateString(sFullFilePath, false, 0, this.bteFile.MaxLength, EnumValidateType.ExistedFilePath, GetString("ItemName.FileName"), out sMessage);
 
-            if (eResult == EnumValidateResult.Valid)
+            if (eResult == EnumValidateResult.OK)
             {
                 m_sOldFilePathValidationError = string.Empty;
                 e.IsValid = true;

@@ -1004,10 +1004,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                             false,
                             1
                             ,Const.VariableName.MaxLength,
-                            EnumValidateType.NotWhiteSpace,
+                            EnumValidateType.None,
                             GetString(Const.ResourceKeys.ItemName.Name), out strErrorContent))
                 {
-                    case EnumValidateResult.Success:
+                    case EnumValidateResult.OK:
                         //すでに別の変数名が存在チェック
                         if (!string.IsNullOrEmpty(e.Value.ToString()) && string.IsNullOrEmpty(e.Value.ToString().Trim(' ').Trim('　')))
                         {
@@ -1091,7 +1091,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                         if (is10Over)
                         {
                             //10以上の場合
-                            if (LibUI.ValidateNumber(e.Value, MIN, TEN_OVER_MIN, MIN, TEN_OVER_MAX, GetString(Const.ResourceKeys.ItemName.Length), out strErrorContent) != EnumValidateResult.Success)
+                            if (LibUI.ValidateNumber(e.Value, MIN, TEN_OVER_MIN, MIN, TEN_OVER_MAX, GetString(Const.ResourceKeys.ItemName.Length), out strErrorContent) != EnumValidateResult.OK)
                             {
                                 e.IsValid = false;
                                 e.SetError(strErrorContent, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -1100,7 +1100,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                         }
                         else
                         {
-                            if (LibUI.ValidateNumber(e.Value, MIN, MIN_MARK, MIN, Const.MaxVariableLength, GetString(Const.ResourceKeys.ItemName.Length), out strErrorContent) != EnumValidateResult.Success)
+                            if (LibUI.ValidateNumber(e.Value, MIN, MIN_MARK, MIN, Const.MaxVariableLength, GetString(Const.ResourceKeys.ItemName.Length), out strErrorContent) != EnumValidateResult.OK)
                             {
                                 e.IsValid = false;
                                 e.SetError(strErrorContent, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);

@@ -103,7 +103,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels {
                 if (MyData.FixSettings.DataType == EnumFixedDataType.Char) {
                     // Required, with at least 1 character and at most the current MaxLength.
                     if (LibUI.ValidateString(e.Value, true, 1,
-                        this.txtData.MaxLength, EnumValidateType.Normal, GetString(Const.ResourceKeys.ItemName.FixData), out string errorContent) != EnumValidateResult.Pass) {
+                        this.txtData.MaxLength, EnumValidateType.None, GetString(Const.ResourceKeys.ItemName.FixData), out string errorContent) != EnumValidateResult.OK) {
                         e.IsValid = false;
                         e.SetError(errorContent, ErrorType.Warning);
                         return;
@@ -111,7 +111,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels {
                 }
                 else {
                     if (LibUI.ValidateString(e.Value, true, 1,
-                        this.txtData.MaxLength, EnumValidateType.Hex, GetString(Const.ResourceKeys.ItemName.FixData), out string errorContent) != EnumValidateResult.Pass) {
+                        this.txtData.MaxLength, EnumValidateType.Hex, GetString(Const.ResourceKeys.ItemName.FixData), out string errorContent) != EnumValidateResult.OK) {
                         e.IsValid = false;
                         e.SetError(errorContent, ErrorType.Warning);
                         return;

@@ -218,9 +218,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.View
                 vecVariableItemList.Add(item);
             }
 
-            // Only when the open file is of type FMT does the drag data carry the file path as
+            // Only when the open file is a global file does the drag data carry the file path as
             // well as the selected items; every other file type passes the items alone.
-            if (Manager.File.FileType == EnumFileType.FMT)
+            if (Manager.File.FileType == EnumFileType.Global)
             {
                 oVariableDragDrop = new VariableDragDrop(Manager.File.FilePath, vecVariableItemList);
             }

@@ -1232,7 +1232,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                     false,
                     Const.ObjectName.Length.Min,
                     Const.ObjectName.Length.Max,
-                    EnumValidateType.Normal,
+                    EnumValidateType.None,
                     GetString(Const.ValidateToolTip.ObjectName), //オブジェクト名称ひらがな、漢字など無効文字
                     out message);
                 if (enmRet != EnumValidateResult.OK)
@@ -1427,10 +1427,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                     true,
                     Const.InputData.Length.Min,
                     Const.InputData.Length.Max,
-                    EnumValidateType.Normal,
+                    EnumValidateType.None,
                     GetString(Const.ValidateToolTip.PasteData), //データ文字列に使えない文字あり
                     out message);
-                if (enmRet != EnumValidateResult.OK && enmRet != EnumValidateResult.InfoInvalidCharacter)
+                if (enmRet != EnumValidateResult.OK && enmRet != EnumValidateResult.EmptyOK)
                 {
                     e.IsValid = false;
                     e.SetError(message, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -1486,10 +1486,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                     true,
                     Const.InputData.Length.Min,
                     Const.InputData.Length.Max,
-                    EnumValidateType.Normal,
+                    EnumValidateType.None,
                     GetString(Const.ValidateToolTip.VariablePrefix), //データ文字列に使えない文字あり
                     out message);
-                if (enmRet != EnumValidateResult.OK && enmRet != EnumValidateResult.InfoInvalidCharacter)
+                if (enmRet != EnumValidateResult.OK && enmRet != EnumValidateResult.EmptyOK)
                 {
                     e.IsValid = false;
                     e.SetError(message, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -1545,10 +1545,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                     true,
                     Const.InputData.Length.Min,
                     Const.InputData.Length.Max,
-                    EnumValidateType.Normal,
+                    EnumValidateType.None,
                     GetString(Const.ValidateToolTip.VariableSuffix), //データ文字列に使えない文字あり
                     out message);
-                if (enmRet != EnumValidateResult.OK && enmRet != EnumValidateResult.InfoInvalidCharacter)
+                if (enmRet != EnumValidateResult.OK && enmRet != EnumValidateResult.EmptyOK)
                 {
                     e.IsValid = false;
                     e.SetError(message, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -1790,7 +1790,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
                     maxValue,
                     GetString(Const.ValidateToolTip.Magnification), //バー幅の倍率の値が不正です
                     out message);
-                if (enmRet != EnumValidateResult.OK && enmRet != EnumValidateResult.InfoInvalidCharacter)
+                if (enmRet != EnumValidateResult.OK && enmRet != EnumValidateResult.EmptyOK)
                 {
                     e.IsValid = false;
                     e.SetError(message, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);

@@ -516,7 +516,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
             string sValidateMessage;
             // 入力
             if (LibUI.ValidateString(e.Value, false, Const.ObjectName.Length.Min, Const.ObjectName.Length.Max, EnumValidateType.None
-                , this.GetString(Const.ValidateToolTip.ObjectName), out sValidateMessage) != EnumValidateResult.Success)
+                , this.GetString(Const.ValidateToolTip.ObjectName), out sValidateMessage) != EnumValidateResult.OK)
             {
                 // 入力エラー時はエラーを追加
                 e.IsValid = false;
@@ -638,7 +638,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
 
             SelectVariableItem oSelectVariable = null;
             EnumVariableReference? iReferrence = Manager.Variable.GetSelectVariableReferrence(this.MyData.VariableReference, this.MyData.VariableNumber);
-            if (Manager.Variable.SelectVariable(iReferrence, this.MyData.VariableNumber, this, out oSelectVariable, EnumVariableAddType.All) == EnumResult.Success)
+            if (Manager.Variable.SelectVariable(iReferrence, this.MyData.VariableNumber, this, out oSelectVariable, EnumVariableAddType.All) == EnumResult.OK)
             {
                 if (oSelectVariable != null)
                 {
@@ -678,7 +678,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
                 , this.GetString(Const.ValidateToolTip.PasteCommand), out sValidateMessage);
             // An Empty result counts as valid, so the pasted command may be blank. It may be up to
             // 8192 characters.
-            if (iResult != EnumValidateResult.Success && iResult != EnumValidateResult.Empty)
+            if (iResult != EnumValidateResult.OK && iResult != EnumValidateResult.Empty)
             {
                 // 入力エラー時はエラーを追加
                 e.IsValid = false;
@@ -732,7 +732,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
                 , this.GetString(Const.ValidateToolTip.VariablePrefix), out sValidateMessage);
             // Blank prefix is allowed, as for the suffix and pasted command. It may be up to 8192
             // characters.
-            if (iResult != EnumValidateResult.Success && iResult != EnumValidateResult.Empty)
+            if (iResult != EnumValidateResult.OK && iResult != EnumValidateResult.Empty)
             {
                 // 入力エラー時はエラーを追加
                 e.IsValid = false;
@@ -784,7 +784,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
             // 入力
             EnumValidateResult iResult = LibUI.ValidateString(e.Value, true, Const.VariableSuffix.Length.Min, Const.VariableSuffix.Length.Max, EnumValidateType.None
                 , this.GetString(Const.ValidateToolTip.VariableSuffix), out sValidateMessage);
-            if (iResult != EnumValidateResult.Success && iResult != EnumValidateResult.Empty)
+            if (iResult != EnumValidateResult.OK && iResult != EnumValidateResult.Empty)
             {
                 // 入力エラー時はエラーを追加
                 e.IsValid = false;
@@ -843,7 +843,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
                         TELRIVIA.MLV5.Controls.CustomOpenFileDialog oDialog = MLV5.Controls.CustomOpenFileDialog.Create(SCommon.File.EnumFileDialogType.PipeDocument);
                         oDialog.Title = this.GetString("FileName.ImportDialogTitle");
                         oDialog.FileName = Manager.File.GetAbsoluteFilePath(this.txtCommandFileName.Text);
-                        if (oDialog.ShowDialog(System.Windows.Window.GetWindow(this)) != EnumResult.Success)
+                        if (oDialog.ShowDialog(System.Windows.Window.GetWindow(this)) != EnumResult.OK)
                         {
                             return;
                         }
@@ -857,7 +857,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
                             EnumFileType.Unknown ,
                             showImageFiles: false ,
                             showAllFiles: true);
-                        if (oOpenResult.Item1 != EnumResult.Success)
+                        if (oOpenResult.Item1 != EnumResult.OK)
                         {
                             return;
                         }
@@ -947,7 +947,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
 
                         oDialog.Title = this.GetString("FileName.ExportDialogTitle");
                         oDialog.FileName = Manager.File.GetAbsoluteFilePath(this.txtCommandFileName.Text);
-                        if (oDialog.ShowDialog(System.Windows.Window.GetWindow(this)) != EnumResult.Success)
+                        if (oDialog.ShowDialog(System.Windows.Window.GetWindow(this)) != EnumResult.OK)
                         {
                             return;
                         }
@@ -962,7 +962,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
                             EnumFileType.Unknown ,
                             showImageFiles: false ,
                             showAllFiles: true);
-                        if (oOpenResult.Item1 != EnumResult.Success)
+                        if (oOpenResult.Item1 != EnumResult.OK)
                         {
                             return;
                         }

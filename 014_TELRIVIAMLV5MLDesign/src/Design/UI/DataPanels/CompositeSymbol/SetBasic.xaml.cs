@@ -640,7 +640,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
 
                     // 入力形式の検査
                     if (LibUI.ValidateString(e.Value, false, Const.ObjectName.Length.Min, Const.ObjectName.Length.Max,
-                                    EnumValidateType.Default, GetString(Const.ValidateToolTip.ObjectName), out sValidateMsg) != EnumValidateResult.OK)
+                                    EnumValidateType.None, GetString(Const.ValidateToolTip.ObjectName), out sValidateMsg) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sValidateMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
@@ -890,12 +890,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
 
                     // 入力形式の検査
                     EnumValidateResult eResult = LibUI.ValidateString(e.Value, true, Const.InputData.Length.Min, Const.InputData.Length.Max,
-                                    EnumValidateType.Default, GetString(Const.ValidateToolTip.PasteData1), out sValidateMsg);
+                                    EnumValidateType.None, GetString(Const.ValidateToolTip.PasteData1), out sValidateMsg);
                     switch (eResult)
                     {
                         // 変数名称/入力可能文字範囲/長さ検査
-                        case EnumValidateResult.NG:
-                        case EnumValidateResult.ErrorString:
+                        case EnumValidateResult.MaxLengthError:
+                        case EnumValidateResult.TypeError:
                             e.IsValid = false;
                             e.SetError(sValidateMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
                             return;
@@ -960,12 +960,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
 
                     // 入力形式の検査
                     EnumValidateResult eResult = LibUI.ValidateString(e.Value, true, Const.InputData.Length.Min, Const.InputData.Length.Max,
-                                    EnumValidateType.Default, GetString(Const.ValidateToolTip.PasteData2), out sValidateMsg);
+                                    EnumValidateType.None, GetString(Const.ValidateToolTip.PasteData2), out sValidateMsg);
                     switch (eResult)
                     {
                         // 変数名称/入力可能文字範囲/長さ検査
-                        case EnumValidateResult.NG:
-                        case EnumValidateResult.ErrorString:
+                        case EnumValidateResult.MaxLengthError:
+                        case EnumValidateResult.TypeError:
                             e.IsValid = false;
                             e.SetError(sValidateMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
                             return;
@@ -1072,8 +1072,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
                     switch (eResult)
                     {
                         // 変数名称/入力可能文字範囲/長さ検査
-                        case EnumValidateResult.NG:
-                        case EnumValidateResult.ErrorString:
+                        case EnumValidateResult.MinValueError:
+                        case EnumValidateResult.MaxValueError:
                             e.IsValid = false;
                             e.SetError(sValidateMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
                             return;
@@ -1194,8 +1194,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.CompositeSymbol
                 switch (eResult)
                 {
                     // 変数名称/入力可能文字範囲/長さ検査
-                    case EnumValidateResult.NG:
-                    case EnumValidateResult.ErrorString:
+                    case EnumValidateResult.MinValueError:
+                    case EnumValidateResult.MaxValueError:
                         e.IsValid = false;
                         e.SetError(sValidateMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
                         break;

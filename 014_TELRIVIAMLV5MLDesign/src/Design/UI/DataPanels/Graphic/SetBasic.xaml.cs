@@ -436,8 +436,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                 // 非空白
                 eResult = LibUI.ValidateString(e.Value, false,
                                                Const.ObjectName.Length.Min, Const.ObjectName.Length.Max,
-                                               EnumValidateType.StandardObjectName, this.GetString(Const.ValidateToolTip.ObjectName), out sMessage);
-                if (eResult != EnumValidateResult.Valid)
+                                               EnumValidateType.None, this.GetString(Const.ValidateToolTip.ObjectName), out sMessage);
+                if (eResult != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -607,7 +607,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
             
             // An empty path passes. An invalid path is still accepted in Compile mode, because
             // that mode does not need the file.
-            if ((eResult == EnumValidateResult.Valid) || (eResult == EnumValidateResult.Empty))
+            if ((eResult == EnumValidateResult.OK) || (eResult == EnumValidateResult.Empty))
             {
                 e.IsValid = true;
                 return;

@@ -541,7 +541,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 
                 // Min and Max come from the spin edit's own range set by SetDotRange. They are
                 // converted to decimal so the shared numeric validator can compare them.
-                if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), sToolTip, out sErrorMessage) != EnumValidateResult.Norm)
+                if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), sToolTip, out sErrorMessage) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sErrorMessage);
@@ -575,7 +575,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                 string sErrorMessage;
                 string sToolTip = GetString("SizeWidth.ValidateToolTip");
 
-                if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), sToolTip, out sErrorMessage) != EnumValidateResult.Norm)
+                if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), sToolTip, out sErrorMessage) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sErrorMessage);
@@ -635,7 +635,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                 decimal nMin = (decimal)m_nHeightRatioMin;
                 decimal nMax = (decimal)m_nHeightRatioMax;
 
-                if (LibUI.ValidateNumber(e.Value, null, null, nMin, nMax, sToolTip, out sErrorMessage) != EnumValidateResult.Norm)
+                if (LibUI.ValidateNumber(e.Value, null, null, nMin, nMax, sToolTip, out sErrorMessage) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sErrorMessage);
@@ -672,7 +672,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                 decimal nMin = (decimal)m_nWidthRatioMin;
                 decimal nMax = (decimal)m_nWidthRatioMax;
 
-                if (LibUI.ValidateNumber(e.Value, null, null, nMin, nMax, sToolTip, out sErrorMessage) != EnumValidateResult.Norm)
+                if (LibUI.ValidateNumber(e.Value, null, null, nMin, nMax, sToolTip, out sErrorMessage) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sErrorMessage);

@@ -1835,11 +1835,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                 switch (LibUI.ValidateString(sAbsoluteName, false, null, null,
                     EnumValidateType.FileName, GetString("GlobalInfoFile.ValidateToolTip"), out sMessage))
                 {
-                    case EnumValidateResult.NG:
+                    case EnumValidateResult.TypeError:
                         e.IsValid = false;
                         e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
                         break;
-                    case EnumValidateResult.NeedChangeState:
+                    case EnumValidateResult.Empty:
                         // An empty path is accepted and clears the remembered error.
                         e.IsValid = true;   // 空のファイルが入ってきた場合は問題ない
                         m_sOldGlobalFilePathValidationError = string.Empty;

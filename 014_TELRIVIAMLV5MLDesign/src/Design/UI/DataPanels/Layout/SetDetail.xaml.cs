@@ -227,7 +227,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             // returns Success.
             MultipleSettings oData = Manager.Design.Settings.MultipleSettings;
 
-            if(Manager.Design.SetMulti(MyData, ref oData) == EnumResult.Success)
+            if(Manager.Design.SetMulti(MyData, ref oData) == EnumResult.OK)
             {
                 // The undo snapshot is taken before MyData changes and registered after, so undo
                 // restores the earlier multi-up settings.
@@ -250,7 +250,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             DesignUndoBufferInfo oBufferInfo = Manager.Design.UndoBufferLayoutSettings(MyData.Clone());
             EnumResult eRet = Manager.Design.SetPrintDetail(MyData.PrinterModel, MyData.CoordinateUnit, Manager.Design.Settings, null);
 
-            if(eRet == EnumResult.Success)
+            if(eRet == EnumResult.OK)
             {
                 oBufferInfo.Regist();
             }

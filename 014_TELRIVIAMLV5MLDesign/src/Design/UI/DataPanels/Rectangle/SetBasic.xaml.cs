@@ -697,7 +697,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
                     EnumValidateResult eValidateResult = LibUI.ValidateString(e.Value, false, Const.ObjectName.Length.Min, Const.ObjectName.Length.Max, EnumValidateType.None, base.GetString(Const.ValidateToolTip.ObjectName), out sMessage);
 
                     //基本検証中にエラーが発生した場合
-                    if (eValidateResult != EnumValidateResult.Success)
+                    if (eValidateResult != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sMessage, ErrorType.Warning);
@@ -799,7 +799,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
                     // decimal for the check. The same pattern repeats in the other numeric
                     // validators.
                     EnumValidateResult eValidateResult = LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), base.GetString(Const.ValidateToolTip.BorderThicknessV), out sMessage);
-                    if (eValidateResult != EnumValidateResult.Success)
+                    if (eValidateResult != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sMessage, ErrorType.Warning);
@@ -852,7 +852,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
                     //検証
                     string sMessage;
                     EnumValidateResult eValidateResult = LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), base.GetString(Const.ValidateToolTip.BorderThicknessH), out sMessage);
-                    if (eValidateResult != EnumValidateResult.Success)
+                    if (eValidateResult != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sMessage, ErrorType.Warning);
@@ -905,7 +905,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
                     //検証
                     string sMessage;
                     EnumValidateResult eValidateResult = LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), base.GetString(Const.ValidateToolTip.CornerRadius), out sMessage);
-                    if (eValidateResult != EnumValidateResult.Success)
+                    if (eValidateResult != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sMessage, ErrorType.Warning);
@@ -978,7 +978,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
                     //検証
                     string sMessage;
                     EnumValidateResult eValidateResult = LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), base.GetString(Const.ValidateToolTip.Height), out sMessage);
-                    if (eValidateResult != EnumValidateResult.Success)
+                    if (eValidateResult != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sMessage, ErrorType.Warning);
@@ -1031,7 +1031,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
                     //検証
                     string sMessage;
                     EnumValidateResult eValidateResult = LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), base.GetString(Const.ValidateToolTip.Width), out sMessage);
-                    if (eValidateResult != EnumValidateResult.Success)
+                    if (eValidateResult != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sMessage, ErrorType.Warning);

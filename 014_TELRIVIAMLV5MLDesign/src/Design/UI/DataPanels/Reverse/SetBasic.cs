@@ -293,7 +293,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Reverse
 					string sMessage;
 
 					// 입력 타당성 검사
-					if( LibUI.ValidateString( e.Value, false, Const.ObjectName.Length.Min, Const.ObjectName.Length.Max, EnumValidateType.ASCII, GetString( Const.ValidateToolTip.ObjectName ), out sMessage ) != EnumValidateResult.Success )
+					if( LibUI.ValidateString( e.Value, false, Const.ObjectName.Length.Min, Const.ObjectName.Length.Max, EnumValidateType.Half, GetString( Const.ValidateToolTip.ObjectName ), out sMessage ) != EnumValidateResult.OK )
 					{
 						e.IsValid = false;
 						e.SetError( sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning );
@@ -365,7 +365,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Reverse
 
 					// Min and Max come from the control, meaning the printer's range in the
 					// current unit, and are converted to decimal for the comparison.
-					if( LibUI.ValidateNumber( e.Value, null, null, Convert.ToDecimal( Min ), Convert.ToDecimal( Max ), GetString( Const.ValidateToolTip.Height ), out sMessage ) != EnumValidateResult.Success )
+					if( LibUI.ValidateNumber( e.Value, null, null, Convert.ToDecimal( Min ), Convert.ToDecimal( Max ), GetString( Const.ValidateToolTip.Height ), out sMessage ) != EnumValidateResult.OK )
 					{
 						e.IsValid = false;
 						e.SetError( sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning );
@@ -407,7 +407,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Reverse
 					string sMessage;
 
 					// 입력 타당성 검사
-					if( LibUI.ValidateNumber( e.Value, null, null, Convert.ToDecimal( Min ), Convert.ToDecimal( Max ), GetString( Const.ValidateToolTip.Width ), out sMessage ) != EnumValidateResult.Success )
+					if( LibUI.ValidateNumber( e.Value, null, null, Convert.ToDecimal( Min ), Convert.ToDecimal( Max ), GetString( Const.ValidateToolTip.Width ), out sMessage ) != EnumValidateResult.OK )
 					{
 						e.IsValid = false;
 						e.SetError( sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning );

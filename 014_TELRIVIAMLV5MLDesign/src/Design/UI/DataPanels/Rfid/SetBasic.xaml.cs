@@ -1214,7 +1214,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     }
                     
                     // 入力エラーの場合
-                    if (enumValidateResult != EnumValidateResult.OK && enumValidateResult != EnumValidateResult.Skip)
+                    if (enumValidateResult != EnumValidateResult.OK && enumValidateResult != EnumValidateResult.EmptyOK)
                     {
                         e.IsValid = false;
                         e.SetError(sDesignPasteData, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -1288,7 +1288,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     }
                     
                     // 入力エラーの場合
-                    if (enumValidateResult != EnumValidateResult.OK && enumValidateResult != EnumValidateResult.Skip)
+                    if (enumValidateResult != EnumValidateResult.OK && enumValidateResult != EnumValidateResult.EmptyOK)
                     {
                         e.IsValid = false;
                         e.SetError(sDesignVariablePrefix, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -1361,7 +1361,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     }
 
                     // 入力エラーの場合
-                    if (enumValidateResult != EnumValidateResult.OK && enumValidateResult != EnumValidateResult.Skip)
+                    if (enumValidateResult != EnumValidateResult.OK && enumValidateResult != EnumValidateResult.EmptyOK)
                     {
                         e.IsValid = false;
                         e.SetError(sDesignVariableSuffix, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -1488,7 +1488,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     EnumValidateResult enumValidateResult = LibUI.ValidateNumber(e.Value, null, null, MIN, MAX, GetString(Const.ValidateToolTip.TagErrorIgnoreNumber), out sErrorMessage);
 
                     // 入力エラーの場合
-                    if (enumValidateResult != EnumValidateResult.OK && enumValidateResult != EnumValidateResult.Skip)
+                    if (enumValidateResult != EnumValidateResult.OK && enumValidateResult != EnumValidateResult.EmptyOK)
                     {
                         e.IsValid = false;
                         e.SetError(sErrorMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -1792,7 +1792,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     this.UpdateEPCLength(false);
 
                     // 入力エラーの場合
-                    if (enumValidateResult != EnumValidateResult.OK && enumValidateResult != EnumValidateResult.Skip)
+                    if (enumValidateResult != EnumValidateResult.OK && enumValidateResult != EnumValidateResult.EmptyOK)
                     {
                         e.IsValid = false;
                         e.SetError(sDesignPasteData, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -1881,7 +1881,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                     this.UpdateUSERLength(false);
 
                     // 入力エラーの場合
-                    if (enumValidateResult != EnumValidateResult.OK && enumValidateResult != EnumValidateResult.Skip)
+                    if (enumValidateResult != EnumValidateResult.OK && enumValidateResult != EnumValidateResult.EmptyOK)
                     {
                         e.IsValid = false;
                         e.SetError(sDesignPasteData, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);

@@ -1300,8 +1300,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			string sTemp = GetString(Const.Description.ObjectName.Title);
 
 			// The name must be 1 to 128 characters.
-			EnumValidateResult nResult = LibUI.ValidateString(e.Value, false, Const.ObjectName.Length.Min, Const.ObjectName.Length.Max, EnumValidateType.RangeForLength, sTemp, out sTooltip);
-			if (nResult != EnumValidateResult.Valid)
+			EnumValidateResult nResult = LibUI.ValidateString(e.Value, false, Const.ObjectName.Length.Min, Const.ObjectName.Length.Max, EnumValidateType.None, sTemp, out sTooltip);
+			if (nResult != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);
@@ -1375,7 +1375,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			// The upper bound is the m_nRowCountMax from the last SetRowCount run. The key and
 			// mouse handlers refresh it before the user edits.
 			EnumValidateResult nResult = LibUI.ValidateNumber(e.Value, null, null, 1, m_nRowCountMax, sTemp, out sTooltip);
-			if (nResult != EnumValidateResult.Valid)
+			if (nResult != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);
@@ -1401,7 +1401,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			// The row line index must lie between 1 and RowCount - 1, one for each line between
 			// rows.
 			EnumValidateResult nResult = LibUI.ValidateNumber(e.Value, null, null, 1, MyData.SourceData.RowCount - 1, sTemp, out sTooltip);
-			if (nResult != EnumValidateResult.Valid)
+			if (nResult != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);
@@ -1445,7 +1445,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			string sTemp = GetString(Const.Description.Row.VerticalLocation.Title);
 
 			EnumValidateResult nResult = LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), sTemp, out sTooltip);
-			if (nResult != EnumValidateResult.Valid)
+			if (nResult != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);
@@ -1497,7 +1497,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			string sTemp = GetString(Const.Description.Row.HorizontalLineThickness.Title);
 
 			EnumValidateResult nResult = LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), sTemp, out sTooltip);
-			if (nResult != EnumValidateResult.Valid)
+			if (nResult != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);
@@ -1541,7 +1541,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 
 			// The upper bound is the m_nColumnCountMax from the last SetColumnCount run.
 			EnumValidateResult nResult = LibUI.ValidateNumber(e.Value, null, null, 1, m_nColumnCountMax, sTemp, out sTooltip);
-			if (nResult != EnumValidateResult.Valid)
+			if (nResult != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);
@@ -1567,7 +1567,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 
 			// The column line index must lie between 1 and ColumnCount - 1.
 			EnumValidateResult nResult = LibUI.ValidateNumber(e.Value, null, null, 1, MyData.SourceData.ColumnCount - 1, sTemp, out sTooltip);
-			if (nResult != EnumValidateResult.Valid)
+			if (nResult != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);
@@ -1613,7 +1613,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			string sTemp = GetString(Const.Description.Column.HorizontalLocation.Title);
 
 			EnumValidateResult nResult = LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), sTemp, out sTooltip);
-			if (nResult != EnumValidateResult.Valid)
+			if (nResult != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);
@@ -1652,7 +1652,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			string sTemp = GetString(Const.Description.Column.VerticalLineThickness.Title);
 
 			EnumValidateResult nResult = LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), sTemp, out sTooltip);
-			if (nResult != EnumValidateResult.Valid)
+			if (nResult != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);
@@ -1694,7 +1694,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			string sTemp = GetString(Const.Description.Border.BorderThickness.Title);
 
 			EnumValidateResult nResult = LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), sTemp, out sTooltip);
-			if (nResult != EnumValidateResult.Valid)
+			if (nResult != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);
@@ -1733,7 +1733,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			string sTemp = GetString(Const.Description.Border.CornerRadius.Title);
 
 			EnumValidateResult nResult = LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), sTemp, out sTooltip);
-			if (nResult != EnumValidateResult.Valid)
+			if (nResult != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);
@@ -1775,7 +1775,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			string sTemp = GetString(Const.Description.Height.Title);
 
 			EnumValidateResult nResult = LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), sTemp, out sTooltip);
-			if (nResult != EnumValidateResult.Valid)
+			if (nResult != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);
@@ -1814,7 +1814,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 			string sTemp = GetString(Const.Description.Width.Title);
 
 			EnumValidateResult nResult = LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), sTemp, out sTooltip);
-			if (nResult != EnumValidateResult.Valid)
+			if (nResult != EnumValidateResult.OK)
 			{
 				e.IsValid = false;
 				e.SetError(sTooltip, ErrorType.Warning);

@@ -1055,7 +1055,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 
 					// 入力不可の場合
 					if (eValidateResult != EnumValidateResult.OK
-						&& eValidateResult != EnumValidateResult.VariableEmbeded)
+						&& eValidateResult != EnumValidateResult.EmptyOK)
 					{
 						e.IsValid = false;
 						e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
@@ -1099,7 +1099,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 
 					// 入力不可の場合
 					if (eValidateResult != EnumValidateResult.OK
-						&& eValidateResult != EnumValidateResult.VariableEmbeded)
+						&& eValidateResult != EnumValidateResult.EmptyOK)
 					{
 						e.IsValid = false;
 						e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
@@ -1144,7 +1144,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 
 					// 入力不可の場合
 					if (eValidateResult != EnumValidateResult.OK
-						&& eValidateResult != EnumValidateResult.VariableEmbeded)
+						&& eValidateResult != EnumValidateResult.EmptyOK)
 					{
 						e.IsValid = false;
 						e.SetError(sMessage, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);

@@ -274,7 +274,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
             // The dialog is given the type chosen in the combo; it may change it, so both values
             // are written back.
             cdAutomaticSettings.CheckDigitType = MyData.CheckDigitType;
-            if (Manager.Design.SetCdParam(this, ref cdAutomaticSettings) == EnumResult.Regist)
+            if (Manager.Design.SetCdParam(this, ref cdAutomaticSettings) == EnumResult.OK)
             {
                 MyData.CheckDigitType = cdAutomaticSettings.CheckDigitType;
                 MyData.CdAutomaticSettings = cdAutomaticSettings;

@@ -543,8 +543,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
                 string sMessage;
 
                 if (LibUI.ValidateString
-                    (e.Value, false, SetBasic.Const.ObjectName.Length.Min, SetBasic.Const.ObjectName.Length.Max, EnumValidateType.AlphaNumericSpaceToUpper, this.GetString(Const.ValidateToolTip.ObjectName), out sMessage
-                    ) != EnumValidateResult.Success)
+                    (e.Value, false, SetBasic.Const.ObjectName.Length.Min, SetBasic.Const.ObjectName.Length.Max, EnumValidateType.None, this.GetString(Const.ValidateToolTip.ObjectName), out sMessage
+                    ) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sMessage, ErrorType.Warning);
@@ -631,7 +631,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
                 string sMessage;
                 // Min and Max come from the control's current dot range, converted into the unit
                 // the user sees.
-                if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), this.GetString(Const.ValidateToolTip.BorderThickness), out sMessage) != EnumValidateResult.Success)
+                if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), this.GetString(Const.ValidateToolTip.BorderThickness), out sMessage) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sMessage, ErrorType.Warning);
@@ -684,7 +684,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
                 }
 
                 string sMessage;
-                if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), this.GetString(Const.ValidateToolTip.Height), out sMessage) != EnumValidateResult.Success)
+                if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), this.GetString(Const.ValidateToolTip.Height), out sMessage) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sMessage, ErrorType.Warning);
@@ -724,7 +724,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Triangle
                 }
 
                 string sMessage;
-                if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), this.GetString(Const.ValidateToolTip.Width), out sMessage) != EnumValidateResult.Success)
+                if (LibUI.ValidateNumber(e.Value, null, null, Convert.ToDecimal(Min), Convert.ToDecimal(Max), this.GetString(Const.ValidateToolTip.Width), out sMessage) != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sMessage, ErrorType.Warning);

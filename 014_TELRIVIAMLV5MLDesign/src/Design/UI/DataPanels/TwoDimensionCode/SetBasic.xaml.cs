@@ -602,7 +602,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // pass true, so the object name follows a different rule. Its length must be
                     // from 1 to 128.
                     if (LibUI.ValidateString(
-                        e.Value, false, Const.ObjectName.Length.Min, Const.ObjectName.Length.Max, EnumValidateType.Regular,
+                        e.Value, false, Const.ObjectName.Length.Min, Const.ObjectName.Length.Max, EnumValidateType.None,
                         this.GetString(Const.ValidateToolTip.ObjectName), out sMessage) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
@@ -769,12 +769,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // Empty input is allowed here because the minimum length is 0, and the maximum
                     // is 9999.
                     EnumValidateResult eResult = LibUI.ValidateString(
-                        e.Value, true, Const.InputData.Length.Min, Const.InputData.Length.Max, EnumValidateType.Regular,
+                        e.Value, true, Const.InputData.Length.Min, Const.InputData.Length.Max, EnumValidateType.None,
                         this.GetString(Const.ValidateToolTip.PasteData), out sMessage);
 
                     // A Warning result is accepted, so the user sees no error and the value is
                     // still committed.
-                    if (eResult != EnumValidateResult.OK && eResult != EnumValidateResult.Warning)
+                    if (eResult != EnumValidateResult.OK && eResult != EnumValidateResult.EmptyOK)
                     {
                         e.IsValid = false;
                         e.SetError(sMessage, ErrorType.Warning);
@@ -830,10 +830,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     string sMessage;
                     // The prefix uses the same length rule and Warning handling as the paste data.
                     EnumValidateResult eResult = LibUI.ValidateString(
-                        e.Value, true, Const.InputData.Length.Min, Const.InputData.Length.Max, EnumValidateType.Regular,
+                        e.Value, true, Const.InputData.Length.Min, Const.InputData.Length.Max, EnumValidateType.None,
                         this.GetString(Const.ValidateToolTip.VariablePrefix), out sMessage);
 
-                    if (eResult != EnumValidateResult.OK && eResult != EnumValidateResult.Warning)
+                    if (eResult != EnumValidateResult.OK && eResult != EnumValidateResult.EmptyOK)
                     {
                         e.IsValid = false;
                         e.SetError(sMessage, ErrorType.Warning);
@@ -895,10 +895,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     string sMessage;
                     // The suffix uses the same length rule and Warning handling as the paste data.
                     EnumValidateResult eResult = LibUI.ValidateString(
-                        e.Value, true, Const.InputData.Length.Min, Const.InputData.Length.Max, EnumValidateType.Regular,
+                        e.Value, true, Const.InputData.Length.Min, Const.InputData.Length.Max, EnumValidateType.None,
                         this.GetString(Const.ValidateToolTip.VariableSuffix), out sMessage);
 
-                    if (eResult != EnumValidateResult.OK && eResult != EnumValidateResult.Warning)
+                    if (eResult != EnumValidateResult.OK && eResult != EnumValidateResult.EmptyOK)
                     {
                         e.IsValid = false;
                         e.SetError(sMessage, ErrorType.Warning);

@@ -323,7 +323,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // The range is 1 to 999 inclusive. A value of 0 or 1000 shows a warning, not a
                     // hard error.
                     Decimal dMinValue = 1, dMaxValue = 999;
-                    if (LibUI.ValidateNumber(e.Value, null, null, dMinValue, dMaxValue, base.GetString(Const.ValidateToolTip.ServiceClass), out sError) != EnumValidateResult.Success)
+                    if (LibUI.ValidateNumber(e.Value, null, null, dMinValue, dMaxValue, base.GetString(Const.ValidateToolTip.ServiceClass), out sError) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sError, ErrorType.Warning);
@@ -367,7 +367,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // This uses the same 1 to 999 range as service class. For example, 840 passes
                     // and 1000 fails.
                     Decimal dMinValue = 1, dMaxValue = 999;
-                    if (LibUI.ValidateNumber(e.Value, null, null, dMinValue, dMaxValue, base.GetString(Const.ValidateToolTip.CountryCode), out sError) != EnumValidateResult.Success)
+                    if (LibUI.ValidateNumber(e.Value, null, null, dMinValue, dMaxValue, base.GetString(Const.ValidateToolTip.CountryCode), out sError) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sError, ErrorType.Warning);
@@ -410,7 +410,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
 
                     // The range is 0 to 999999999, so at most nine digits. Zero is allowed.
                     Decimal dMinValue = default(Decimal), dMaxValue = 999999999;
-                    if (LibUI.ValidateNumber(e.Value, null, null, dMinValue, dMaxValue, base.GetString(Const.ValidateToolTip.PostCode), out sError) != EnumValidateResult.Success)
+                    if (LibUI.ValidateNumber(e.Value, null, null, dMinValue, dMaxValue, base.GetString(Const.ValidateToolTip.PostCode), out sError) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sError, ErrorType.Warning);
@@ -453,7 +453,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // The minimum and maximum length are equal, so exactly six characters are
                     // accepted. For example, "12345" and "1234567" both fail.
                     Int32 iMinLength = 6, iMaxLength = 6;
-                    if (LibUI.ValidateString(e.Value, true, iMinLength, iMaxLength, EnumValidateType.Data, base.GetString(Const.ValidateToolTip.PostCode), out sError) != EnumValidateResult.Success)
+                    if (LibUI.ValidateString(e.Value, true, iMinLength, iMaxLength, EnumValidateType.None, base.GetString(Const.ValidateToolTip.PostCode), out sError) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sError, ErrorType.Warning);

@@ -472,7 +472,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // isValidMLVersion is true, so a missing printer info falls back to 9.
                     decimal maxValue = isValidMLVersion ? pInfo.SymbolCommand.TwoDCodePDFModuleWidthMax : 9;
 
-                    if (LibUI.ValidateNumber(e.Value, null, null, minValue, maxValue, GetString(Const.ValidateToolTip.MinModuleWidth), out sErrMsg) != EnumValidateResult.Pass)
+                    if (LibUI.ValidateNumber(e.Value, null, null, minValue, maxValue, GetString(Const.ValidateToolTip.MinModuleWidth), out sErrMsg) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sErrMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -517,7 +517,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // Falls back to 24 under the same condition used for the module width limit.
                     decimal maxValue = isValidMLVersion ? pInfo.SymbolCommand.TwoDCodePDFModulePitchMax : 24;
 
-                    if (LibUI.ValidateNumber(e.Value, null, null, minValue, maxValue, GetString(Const.ValidateToolTip.MinModulePitch), out sErrMsg) != EnumValidateResult.Pass)
+                    if (LibUI.ValidateNumber(e.Value, null, null, minValue, maxValue, GetString(Const.ValidateToolTip.MinModulePitch), out sErrMsg) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sErrMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -559,7 +559,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // Accepted security levels are 0 to 8 inclusive.
                     decimal minValue = 0;
                     decimal maxValue = 8;
-                    if (LibUI.ValidateNumber(e.Value, null, null, minValue, maxValue, GetString(Const.ValidateToolTip.SecurityLevel), out sErrMsg) != EnumValidateResult.Pass)
+                    if (LibUI.ValidateNumber(e.Value, null, null, minValue, maxValue, GetString(Const.ValidateToolTip.SecurityLevel), out sErrMsg) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sErrMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -619,7 +619,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     decimal minValue = 1;
                     decimal maxValue = 30;
 
-                    if (LibUI.ValidateNumber(e.Value, null, null, minValue, maxValue, GetString(Const.ValidateToolTip.DataCodeWord), out sErrMsg) != EnumValidateResult.Pass)
+                    if (LibUI.ValidateNumber(e.Value, null, null, minValue, maxValue, GetString(Const.ValidateToolTip.DataCodeWord), out sErrMsg) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sErrMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);
@@ -679,7 +679,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                     // Accepted row counts are 3 to 90 inclusive.
                     decimal minValue = 3;
                     decimal maxValue = 90;
-                    if (LibUI.ValidateNumber(e.Value, null, null, minValue, maxValue, GetString(Const.ValidateToolTip.SymbolLineCount), out sErrMsg) != EnumValidateResult.Pass)
+                    if (LibUI.ValidateNumber(e.Value, null, null, minValue, maxValue, GetString(Const.ValidateToolTip.SymbolLineCount), out sErrMsg) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(sErrMsg, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning);

@@ -1184,7 +1184,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                             break;
                     }
                     #endregion
-                    if (LibUI.ValidateString(e.Value, true, iMinLength, iMaxLength, EnumValidateType.Custom, this.GetString(Const.ValidateToolTip.EncryptionKey), out strMessage) != EnumValidateResult.OK)
+                    if (LibUI.ValidateString(e.Value, true, iMinLength, iMaxLength, EnumValidateType.None, this.GetString(Const.ValidateToolTip.EncryptionKey), out strMessage) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(strMessage);
@@ -1244,7 +1244,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                             break;
                     }
                     #endregion
-                    if (LibUI.ValidateString(e.Value, true, iMinLength, iMaxLength, EnumValidateType.AnyChar, this.GetString(Const.ValidateToolTip.SeparatorSymbol), out strMessage) != EnumValidateResult.OK)
+                    if (LibUI.ValidateString(e.Value, true, iMinLength, iMaxLength, EnumValidateType.None, this.GetString(Const.ValidateToolTip.SeparatorSymbol), out strMessage) != EnumValidateResult.OK)
                     {
                         e.IsValid = false;
                         e.SetError(strMessage);

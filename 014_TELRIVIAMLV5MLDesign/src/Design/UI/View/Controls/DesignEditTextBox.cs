@@ -96,7 +96,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
 				// Trims one character at a time from the end until the text fits the length limit
 				// of 9999; text within the limit is left untouched.
 				while (LibUI.ValidateString(this.Text, true, null, 9999, EnumValidateType.None, string.Empty, out massage)
-					== EnumValidateResult.ErrorOver)
+					== EnumValidateResult.MaxLengthError)
 				{
 					this.Text = this.Text.Remove(this.Text.Length - 1);
 				}

@@ -884,7 +884,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                 //バリデーションを行わない条件を追加
                 if (e.Value == null || (e.Value != null && String.IsNullOrEmpty(e.Value.ToString())))
                 {
-                    iRet = EnumValidateResult.NoError;
+                    iRet = EnumValidateResult.OK;
                 }
                 else
                 {
@@ -892,7 +892,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                                                 this.GetString(Const.LblPosY.ValidateToolTip),
                                                 out sError);
                 }
-                if (iRet != EnumValidateResult.NoError)
+                if (iRet != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sError);
@@ -936,7 +936,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                 //バリデーションを行わない条件を追加
                 if (e.Value == null || (e.Value != null && String.IsNullOrEmpty(e.Value.ToString())))
                 {
-                    iRet = EnumValidateResult.NoError;
+                    iRet = EnumValidateResult.OK;
                 }
                 else
                 {
@@ -944,7 +944,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                                                 this.GetString(Const.LblPosX.ValidateToolTip),
                                                 out sError);
                 }
-                if (iRet != EnumValidateResult.NoError)
+                if (iRet != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sError);
