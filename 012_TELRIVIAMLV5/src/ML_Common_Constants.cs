@@ -89,9 +89,6 @@ namespace TELRIVIA.MLV5
         None = 0,
         Encoding = 1,
         ImageCompensation = 2,
-        // Named by MLDesign (014)
-        CSV,
-        Default,
     }
 
     /// <summary>

@@ -173,7 +173,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                 {
                     case EnumFileReferenceLocation.Local:   // ファイル参照
                         {
-                            CustomOpenFileDialog oCustomOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.GraphicTemplate);
+                            CustomOpenFileDialog oCustomOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectPasteGraphic);
                             oCustomOpenFileDialog.Title = GetString("DialogMessage.InsertGraphicPasteTitle");
                             oCustomOpenFileDialog.FileName = sFilePath;
                             oCustomOpenFileDialog.Filter = LibUI.GetLoadImageFileFilterString();

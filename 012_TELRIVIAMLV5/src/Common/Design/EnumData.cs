@@ -484,10 +484,8 @@ namespace TELRIVIA.MLV5.Common.Design
         Paragraph,
         CharacterLayout,
         CONSTANT,
-        GVL,
         ShapeObject,
         Svg,
-        GraphicalSymbol,
     }
     /// @~VarEnd@
     #endregion
@@ -1548,17 +1546,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// その他のメソッド
         /// </summary>
         Other = 4,
-        // Named by MLDesign (014)
-        Undefined,
-        Normal,
-        Invalid,
-        NotFound,
-        ByVariable,
-        Combine,
-        CurrentDataReference,
-        FixedDataReference,
-        FIX,
-        INPUT,
     }
     #endregion
 

@@ -276,23 +276,5 @@ namespace TELRIVIA.MLV5.Common.File
         /// Select Excel
         /// </summary>
         SelectExcel,
-        // Named by MLDesign (014)
-        PipeDocument,
-        PopupGlobalTable,
-        PopupGlobalCheckTable,
-        PopupGlobalInformation,
-        ML,
-        SetCheckTableInport,
-        TABLE,
-        CHECKTABLE,
-        GRAPHIC,
-        GraphicTemplate,
-        DATATABLEFILEIMPORT,
-        MLDesignOpenOtherFileThanUsbHost,
-        File_WithEncode_User,
-        CanSelectNumberKind,
-        VariableBatch,
-        NoAddQuate,
-        IsDelimiteredFileMode,
     }
 }

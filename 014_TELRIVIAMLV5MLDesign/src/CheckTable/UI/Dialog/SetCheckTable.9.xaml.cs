@@ -335,7 +335,7 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 		Focus();
 
 		// [開く]ダイアログボックスの作成
-		var oFileDialog = CustomOpenFileDialog.Create(Common.File.EnumFileDialogType.SetCheckTableInport);
+		var oFileDialog = CustomOpenFileDialog.Create(Common.File.EnumFileDialogType.SelectCsvOrTxt);
 		oFileDialog.Title = GetString("FileDialog.OpenFile.Title");
 		oFileDialog.Filter = GetString("FileDialog.OpenFile.Filter");
 		oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;

@@ -739,7 +739,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 {
                     case EnumFileReferenceLocation.Local:
                         {
-                            var oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.MLDesignOpenOtherFileThanUsbHost);
+                            var oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectGlobalCheckTable);
                             oDialog.Title = this.GetString("OpenFileDialog.Title");
                             oDialog.Filter = Library.GetFilter(EnumFileType.GlobalCheckTable);   // 印字条件(グローバル)ファイル
                             oDialog.FileName = this.bteGlobalCheckFileName.Text;

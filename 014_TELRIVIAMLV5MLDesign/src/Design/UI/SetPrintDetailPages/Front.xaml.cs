@@ -800,7 +800,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
         /// 背景用画像ファイルのダイアログを表示する処理
         /// </summary>
         private void bteImageFileName_DefaultButtonClick(object sender, RoutedEventArgs e) {
-            var oCustomOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.ML);
+            var oCustomOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectImage);
             oCustomOpenFileDialog.Title = GetString("ImageFileOpenDialog.Title");
             oCustomOpenFileDialog.Filter = LibUI.GetLoadImageFileFilterString();
             oCustomOpenFileDialog.FileName = bteImageFileName.Text;

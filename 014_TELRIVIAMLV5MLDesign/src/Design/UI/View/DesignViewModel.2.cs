@@ -1098,7 +1098,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
 
       //配置済み、またはGVL以外のオブジェクトを含む場合は無効
-      if( oObjectsDragDrop.Count( obj => ( obj.PlaceOnSheet || obj.ObjectType != EnumObjectType.GVL ) ) > 0 ) {
+      if( oObjectsDragDrop.Count( obj => ( obj.PlaceOnSheet || obj.ObjectType != EnumObjectType.Command ) ) > 0 ) {
         return false;
       }
 

@@ -428,8 +428,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 								oRefUser.Add(this.DesignObjects.IndexOf(oTmpRfId), oTmpRfId);
 								oTmpRfId.CommunicationBand = newRfId.CommunicationBand;
 								oTmpRfId.CommunicationBandSettings = newRfId.CommunicationBandSettings;
-								if (oTmpRfId.DataReferenceType == EnumDataReferenceType.ByVariable ||
-									oTmpRfId.DataReferenceType == EnumDataReferenceType.Combine)
+								if (oTmpRfId.DataReferenceType == EnumDataReferenceType.Local ||
+									oTmpRfId.DataReferenceType == EnumDataReferenceType.Global)
 								{
 									//---------------------------------
 									// 変数と結合している時のみ更新
@@ -473,8 +473,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
 				// The input side is refreshed only for items bound to variables, and it writes
 				// into the same undo buffer item.
-				if (oDataRef.DataReferenceType == EnumDataReferenceType.ByVariable ||
-					oDataRef.DataReferenceType == EnumDataReferenceType.Combine)
+				if (oDataRef.DataReferenceType == EnumDataReferenceType.Local ||
+					oDataRef.DataReferenceType == EnumDataReferenceType.Global)
 				{
 					//------------------------------------
 					// 変数と結合している時のみ更新

@@ -430,9 +430,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     break;
             }
 
-            // Input is notified only for current or fixed data references, and it receives the
+            // Input is notified only for local or global variable references, and it receives the
             // undo item before Regist.
-            if (oAssginObject.DataReferenceType == EnumDataReferenceType.CurrentDataReference || oAssginObject.DataReferenceType == EnumDataReferenceType.FixedDataReference)
+            if (oAssginObject.DataReferenceType == EnumDataReferenceType.Local || oAssginObject.DataReferenceType == EnumDataReferenceType.Global)
             {
                 Manager.Input.DesignChanged(oUndoBuffer.BufferItem);
             }
@@ -606,8 +606,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                                 if (bChanged)
                                 {
-                                    if (rfid.DataReferenceType == EnumDataReferenceType.CurrentDataReference
-                                        || rfid.DataReferenceType == EnumDataReferenceType.FixedDataReference)
+                                    if (rfid.DataReferenceType == EnumDataReferenceType.Local
+                                        || rfid.DataReferenceType == EnumDataReferenceType.Global)
                                     {
                                         Manager.Input.DesignChanged(oUndoBuffer.BufferItem);
                                     }
@@ -633,8 +633,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     // leave it true.
                     oCreateObject.IsCreating = false;
 
-                    if (oCreateObject.DataReferenceType == EnumDataReferenceType.CurrentDataReference
-                        || oCreateObject.DataReferenceType == EnumDataReferenceType.FixedDataReference)
+                    if (oCreateObject.DataReferenceType == EnumDataReferenceType.Local
+                        || oCreateObject.DataReferenceType == EnumDataReferenceType.Global)
                     {
                         Manager.Input.DesignChanged(oUndoBuffer.BufferItem);
                     }

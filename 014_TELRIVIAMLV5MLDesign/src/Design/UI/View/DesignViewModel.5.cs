@@ -93,10 +93,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         {
           DesignObjects.Add(oInsertObject);
           oInsertObject.IsCreating = false;
-          // Only objects whose data reference is FIX or INPUT affect the input definitions, so
+          // Only objects that refer to a global or local variable affect the input definitions, so
           // only those tell the input manager that the design changed, using the same undo buffer
           // item.
-          if (oInsertObject.DataReferenceType == EnumDataReferenceType.FIX || oInsertObject.DataReferenceType == EnumDataReferenceType.INPUT)
+          if (oInsertObject.DataReferenceType == EnumDataReferenceType.Global || oInsertObject.DataReferenceType == EnumDataReferenceType.Local)
           {
             Manager.Input.DesignChanged(oUndoInfo.BufferItem);
           }

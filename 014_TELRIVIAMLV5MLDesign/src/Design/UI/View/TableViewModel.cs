@@ -1660,7 +1660,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     }
 
                     // 複合シンボル取得
-                    if (SourceDesignObject.ObjectType == EnumObjectType.CompositeSymbol && SourceDesignObject.DataReferenceType != EnumDataReferenceType.Undefined)
+                    if (SourceDesignObject.ObjectType == EnumObjectType.CompositeSymbol && SourceDesignObject.DataReferenceType != EnumDataReferenceType.Other)
                     {
                         var oSymbol = SourceDesignObject as CompositeSymbol;
                         if (oSymbol != null)
@@ -1671,7 +1671,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     }
 
                     // RFIDの取得
-                    if (SourceDesignObject.ObjectType == EnumObjectType.Rfid && SourceDesignObject.DataReferenceType != EnumDataReferenceType.Undefined)
+                    if (SourceDesignObject.ObjectType == EnumObjectType.Rfid && SourceDesignObject.DataReferenceType != EnumDataReferenceType.Other)
                     {
                         var oRfid = SourceDesignObject as Rfid;
                         if (oRfid != null && oRfid.CommunicationBand == EnumCommunicationBand.UHF)
@@ -1685,7 +1685,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     string sSuffix;
                     switch (SourceDesignObject.DataReferenceType)
                     {
-                        case EnumDataReferenceType.Normal:
+                        case EnumDataReferenceType.Global:
 
                             if (bCallGraphic)
                             {
@@ -1717,8 +1717,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             }
 
                             break;
-                        case EnumDataReferenceType.Invalid:
-                        case EnumDataReferenceType.NotFound:
+                        case EnumDataReferenceType.LocalInValid:
+                        case EnumDataReferenceType.GlobalInValid:
 
                             // Call graphics show their own invalid-call text. Other objects fall
                             // through to the invalid reference text.

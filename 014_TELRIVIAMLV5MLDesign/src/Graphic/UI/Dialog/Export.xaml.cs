@@ -1613,7 +1613,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			{
 				if (location == EnumFileReferenceLocation.Local)
 				{
-					CustomOpenFileDialog customOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.TABLE);
+					CustomOpenFileDialog customOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectGlobalTable);
 					customOpenFileDialog.Title = base.GetString("FileDialog.Table.Title");
 					customOpenFileDialog.Filter = Library.GetFilter(EnumFileType.GlobalTable);
 					// Existence checks are off so that a new file name can be chosen.
@@ -1644,7 +1644,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			{
 				if (location == EnumFileReferenceLocation.Local)
 				{
-					CustomOpenFileDialog customOpenFileDialog2 = CustomOpenFileDialog.Create(EnumFileDialogType.CHECKTABLE);
+					CustomOpenFileDialog customOpenFileDialog2 = CustomOpenFileDialog.Create(EnumFileDialogType.SelectGlobalCheckTable);
 					customOpenFileDialog2.Title = base.GetString("FileDialog.CheckTable.Title");
 					customOpenFileDialog2.Filter = Library.GetFilter(EnumFileType.GlobalCheckTable);
 					customOpenFileDialog2.IsCheckFileExists = false;
@@ -1670,7 +1670,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			case Export.EnumExportObject.Graphic:
 				if (location == EnumFileReferenceLocation.Local)
 				{
-					CustomOpenFileDialog customOpenFileDialog3 = CustomOpenFileDialog.Create(EnumFileDialogType.GRAPHIC);
+					CustomOpenFileDialog customOpenFileDialog3 = CustomOpenFileDialog.Create(EnumFileDialogType.SelectGlobal);
 					customOpenFileDialog3.Title = base.GetString("FileDialog.Graphic.Title");
 					customOpenFileDialog3.Filter = Library.GetFilter(EnumFileType.Global);
 					customOpenFileDialog3.IsCheckFileExists = false;

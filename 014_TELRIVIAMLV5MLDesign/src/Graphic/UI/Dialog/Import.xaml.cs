@@ -1488,19 +1488,19 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                     switch (this.ImportObject)
                     {
                         case EnumImportObject.Table:
-                            oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.PopupGlobalTable);
+                            oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectGlobalTable);
                             oDialog.Title = this.GetString(Const.ResourceKeys.FileDialog.Table.Title);
                             oDialog.Filter = Library.GetFilter(EnumFileType.GlobalTable);
                             break;
 
                         case EnumImportObject.CheckTable:
-                            oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.PopupGlobalCheckTable);
+                            oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectGlobalCheckTable);
                             oDialog.Title = this.GetString(Const.ResourceKeys.FileDialog.CheckTable.Title);
                             oDialog.Filter = Library.GetFilter(EnumFileType.GlobalCheckTable);
                             break;
 
                         case EnumImportObject.Graphic:
-                            oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.PopupGlobalInformation);
+                            oDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectGlobal);
                             oDialog.Title = this.GetString(Const.ResourceKeys.FileDialog.Graphic.Title);
                             oDialog.Filter = Library.GetFilter(EnumFileType.Global);
                             break;

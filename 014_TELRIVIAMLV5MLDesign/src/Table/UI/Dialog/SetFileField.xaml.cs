@@ -614,7 +614,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             string newRelativeFilePath = MLDesign.Manager.File.GetRelativeFilePath(MyData.FileName);
             string newAbsoluteFilePath = MLDesign.Manager.File.GetAbsoluteFilePath(newRelativeFilePath);
 
-            var dialog = CustomOpenFileDialog.Create(EnumFileDialogType.File_WithEncode_User);
+            var dialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectCsvOrTxt);
 
             // Only Csv and Tsv have file dialog texts. Any other table type throws.
             switch (MyData.TableType)
@@ -633,7 +633,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                     throw new InvalidOperationException();
             }
             dialog.FileName = newAbsoluteFilePath;
-            dialog.CustomFuncion = EnumFileDialogCustomFuncion.Default;
+            dialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
             dialog.EncodeType = MyData.EncodingType;
             if (dialog.ShowDialog(this) != EnumResult.OK)
             {

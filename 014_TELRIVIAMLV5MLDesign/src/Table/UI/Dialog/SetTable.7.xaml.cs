@@ -58,10 +58,10 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			// commit before the file dialog opens, so the import replaces rows that already hold
 			// the last edit.
 			this.Focus();
-			var dialog = CustomOpenFileDialog.Create(EnumFileDialogType.DATATABLEFILEIMPORT);
+			var dialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectCsvOrTxt);
 			dialog.Title = GetString("FileDialog.OpenFile.Title");
 			dialog.Filter = GetString("FileDialog.OpenFile.Filter");
-			dialog.CustomFuncion = EnumFileDialogCustomFuncion.CSV;
+			dialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
 
 			var result = dialog.ShowDialog(Window.GetWindow(this));
 			if (result == EnumResult.OK)
@@ -157,7 +157,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 			var dialog = CustomSaveFileDialog.Create(EnumFileDialogType.SaveTableData);
 			dialog.Title = GetString("FileDialog.SaveFile.Title");
 			dialog.Filter = GetString("FileDialog.SaveFile.Filter");
-			dialog.CustomFuncion = EnumFileDialogCustomFuncion.CSV;
+			dialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
 
 			var result = dialog.ShowDialog(Window.GetWindow(this));
 			if (result == EnumResult.OK)

@@ -370,7 +370,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
         private void btnImport_Click(object sender, RoutedEventArgs e)
         {
-            var loDialog = CustomOpenFileDialog.Create(EnumFileDialogType.VariableBatch);
+            var loDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectCsvOrTxt);
             loDialog.Title = GetString(Const.ResourceKey.Dialog.Title);
             loDialog.Filter = GetString(Const.ResourceKey.Dialog.Filter);
             loDialog.IsMultiSelect = false;

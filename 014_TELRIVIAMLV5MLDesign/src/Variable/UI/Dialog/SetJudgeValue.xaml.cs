@@ -831,7 +831,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
         private void ImportCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            var ofd = CustomOpenFileDialog.Create(EnumFileDialogType.CanSelectNumberKind);
+            var ofd = CustomOpenFileDialog.Create(EnumFileDialogType.SelectCsvOrTxt);
             ofd.Title = this.GetString(Const_ResourceKey_Import.Title);
             ofd.Filter = this.GetString(Const_ResourceKey_Import.Filter);
             ofd.IsMultiSelect = false;
@@ -926,7 +926,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
         private void ExportCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            var sfd = CustomSaveFileDialog.Create(EnumFileDialogType.NoAddQuate | EnumFileDialogType.IsDelimiteredFileMode);
+            var sfd = CustomSaveFileDialog.Create(EnumFileDialogType.SaveJudgeValue);
             sfd.Title = this.GetString(Const_ResourceKey_Export.Title);
             sfd.Filter = this.GetString(Const_ResourceKey_Export.Filter);
             sfd.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;

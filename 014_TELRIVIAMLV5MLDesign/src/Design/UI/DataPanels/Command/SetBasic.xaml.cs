@@ -840,7 +840,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
                     case SCommon.App.EnumFileReferenceLocation.Local:
                     {
                         // ファイル指定
-                        TELRIVIA.MLV5.Controls.CustomOpenFileDialog oDialog = MLV5.Controls.CustomOpenFileDialog.Create(SCommon.File.EnumFileDialogType.PipeDocument);
+                        TELRIVIA.MLV5.Controls.CustomOpenFileDialog oDialog = MLV5.Controls.CustomOpenFileDialog.Create(SCommon.File.EnumFileDialogType.SelectSBPLFile);
                         oDialog.Title = this.GetString("FileName.ImportDialogTitle");
                         oDialog.FileName = Manager.File.GetAbsoluteFilePath(this.txtCommandFileName.Text);
                         if (oDialog.ShowDialog(System.Windows.Window.GetWindow(this)) != EnumResult.OK)
@@ -943,7 +943,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
                     case SCommon.App.EnumFileReferenceLocation.Local:
                     {
                         // ファイル指定
-                        MLV5.Controls.CustomSaveFileDialog oDialog = MLV5.Controls.CustomSaveFileDialog.Create(SCommon.File.EnumFileDialogType.PipeDocument);
+                        MLV5.Controls.CustomSaveFileDialog oDialog = MLV5.Controls.CustomSaveFileDialog.Create(SCommon.File.EnumFileDialogType.SelectSBPLFile);
 
                         oDialog.Title = this.GetString("FileName.ExportDialogTitle");
                         oDialog.FileName = Manager.File.GetAbsoluteFilePath(this.txtCommandFileName.Text);

@@ -4614,7 +4614,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
         private void BarItemGrpSymbol_ItemClick(object sender, ItemClickEventArgs e)
         {
             this.CloseContextMenu();
-            CreateObjectCommand.Execute(EnumObjectType.GraphicalSymbol, this);
+            CreateObjectCommand.Execute(EnumObjectType.CompositeSymbol, this);
         }
 
         /// <summary>
