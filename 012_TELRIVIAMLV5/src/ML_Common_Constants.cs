@@ -223,8 +223,6 @@ namespace TELRIVIA.MLV5
         Ascending = 0,
         Descending = 1,
         None = 2,
-        // Named by MLDesign (014)
-        TelriviaData,
     }
 
     public enum EnumSortType

@@ -14,7 +14,5 @@ namespace TELRIVIA.MLV5.Controls
         LineSelected,
         LineMoving,
         GroupSelected,
-        // Named by MLDesign (014)
-        LineDash1px,
     }
 }

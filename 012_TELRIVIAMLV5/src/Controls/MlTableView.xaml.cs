@@ -1050,8 +1050,6 @@ namespace TELRIVIA.MLV5.Controls
             Add,
             Insert,
             TextInput,
-            // Named by MLDesign (014)
-            DataView,
         }
         public enum EnumDeleteRowType
         {

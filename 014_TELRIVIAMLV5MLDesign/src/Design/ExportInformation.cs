@@ -173,14 +173,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			// ローカル
 			if (MLDesign.Manager.File.FileType != EnumFileType.HeadTail)
 			{
-				// 入力
-				if (!MLDesign.Manager.Input.ExportChangeTarget(this, EnumVariableReference.Input, out sError))
+				// ローカル変数の入力
+				if (!MLDesign.Manager.Input.ExportChangeTarget(this, EnumVariableReference.Local, out sError))
 				{
 					return false;
 				}
 
-				// トリガ信号
-				if (!MLDesign.Manager.Input.ExportChangeTarget(this, EnumVariableReference.TriggerSignal, out sError))
+				// グローバル変数の入力
+				if (!MLDesign.Manager.Input.ExportChangeTarget(this, EnumVariableReference.Global, out sError))
 				{
 					return false;
 				}
@@ -526,11 +526,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			// ローカル
 			if (MLDesign.Manager.File.FileType != EnumFileType.HeadTail)
 			{
-				// 入力
-				MLDesign.Manager.Input.SetExportResult(this, EnumVariableReference.Input);
+				// ローカル変数の入力
+				MLDesign.Manager.Input.SetExportResult(this, EnumVariableReference.Local);
 
-				// トリガ信号
-				MLDesign.Manager.Input.SetExportResult(this, EnumVariableReference.TriggerSignal);
+				// グローバル変数の入力
+				MLDesign.Manager.Input.SetExportResult(this, EnumVariableReference.Global);
 			}
 
 			// Written last so the file only advances its last number once every step before has

@@ -452,7 +452,7 @@ public partial class Manager : ManagerBase
       if (oVariableItem.Type == EnumVariableType.Sequence)
       {
         SequenceSettings sequenceSettings = oVariableItem.SequenceSettings;
-        if (sequenceSettings.SequenceType == EnumSequenceType.Suffix)
+        if (sequenceSettings.SequenceType == EnumSequenceType.Printer)
           return false;
       }
       if (oVariableItem.Type == EnumVariableType.Copy)

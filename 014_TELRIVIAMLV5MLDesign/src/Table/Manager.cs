@@ -1155,17 +1155,17 @@ namespace TELRIVIA.MLV5.MLDesign.Table
 
                 for (int nIndex = 0; nIndex < MLDesign.Manager.File.MLFile.Tables.Count; nIndex++)
                 {
-                    // DB tables are turned into Fixed tables. Each one is recorded as an edit
-                    // under its unchanged name, so undo can restore the saved copy with its DB
+                    // ODBC tables are turned into Compatible tables. Each one is recorded as an edit
+                    // under its unchanged name, so undo can restore the saved copy with its Odbc
                     // type.
                     MLTable.Data.Table oTable = MLDesign.Manager.File.MLFile.Tables[nIndex];
 
-                    if (oTable.Type == MLTable.EnumTableType.DB)
+                    if (oTable.Type == MLTable.EnumTableType.Odbc)
                     {
-                        // The copy is taken before Type changes, so it holds the DB type.
+                        // The copy is taken before Type changes, so it holds the Odbc type.
                         oUndoObjectInfos.Add(UndoObjectInfo.Create(EnumObjectEditType.Edit, nIndex, oTable.Name, oTable.Name, oTable));
 
-                        oTable.Type = MLTable.EnumTableType.Fixed;
+                        oTable.Type = MLTable.EnumTableType.Compatible;
                     }
                 }
 

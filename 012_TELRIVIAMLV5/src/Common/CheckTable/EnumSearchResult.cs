@@ -20,9 +20,5 @@ namespace TELRIVIA.MLV5.Common.CheckTable
         /// </summary>
         Error,
 
-        // Other names the callers use (the layout designer's check-table test).
-        SuccessfulMatch = Match,
-        NoMatchFound = Unmatch,
-        MatchFailure = Error,
     }
 }

@@ -23,9 +23,6 @@ namespace TELRIVIA.MLV5.Common.Design
         [DisplayString(ResourceKey = "EnumCallType.Global")]
         Global,
         // Named by MLDesign (014)
-        UseCall,
-        Reference,
         Register,
-        Library_Size,
     }
 }

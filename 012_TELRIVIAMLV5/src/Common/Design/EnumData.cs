@@ -174,12 +174,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumCheckDigitType.CUSTOM")]
         CUSTOM,
-        // Named by MLDesign (014)
-        Yes,
-        NW_7_20,
-        NW_7_24,
-        NW_7_32,
-        BarId915,
     }
     #endregion
 
@@ -861,11 +855,7 @@ namespace TELRIVIA.MLV5.Common.Design
         HalfTone = 2,
         // Named by MLDesign (014)
         M,
-        PlaneMatrix,
-        Ditherization1Bpp,
         Interpolation,
-        Dithering,
-        DITHER,
     }
     #endregion
 
@@ -1094,8 +1084,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumInputMode.Binary")]
         Binary = 4,
-        // Named by MLDesign (014)
-        MixedMode,
     }
     /// @~VarEnd@
     #endregion
@@ -1123,10 +1111,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumOutsidePaletteVisibility.VisibleAtBottomSide")]
         VisibleAtBottomSide = 2,       
-        // Named by MLDesign (014)
-        LeftDock,
-        TopDock,
-        Always,
     }
     #endregion
 
@@ -1389,8 +1373,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumCoditionDataType.Tax")]
         Tax = 1,
-        // Named by MLDesign (014)
-        BleDeviceAddress,
     }
     #endregion 条件印刷設計 EnumCoditionDataType
 
@@ -1415,9 +1397,6 @@ namespace TELRIVIA.MLV5.Common.Design
         [DisplayString(ResourceKey = "EnumGraphicType.Input")]
         Input = 2,
         // Named by MLDesign (014)
-        ProcessLink,
-        Symbol,
-        Bitmap,
         Graphic,
     }
     #endregion
@@ -1463,8 +1442,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// グラフィック印刷
         /// </summary>
         Graphic = 1,
-        // Named by MLDesign (014)
-        PrintingOK,
     }
     #endregion
 
@@ -1509,11 +1486,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey ="EnumConditionType.GlobalCheckTable")]
         GlobalCheckTable = 5,
-        // Named by MLDesign (014)
-        Print,
-        NoPrint,
-        PercentPrint,
-        Check,
     }
     #endregion
 

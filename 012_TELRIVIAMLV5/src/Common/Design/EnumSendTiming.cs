@@ -22,8 +22,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumSendTiming.After")]
         After,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        Nothing,
         // Named by MLDesign (014)
         AssemblyCommand,
         Timing,

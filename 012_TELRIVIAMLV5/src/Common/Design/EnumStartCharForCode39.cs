@@ -10,7 +10,5 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumStartCharForCode39.Aster")]
         Aster,
-        // Named by MLDesign (014)
-        AT_TECHNO_FLAG,
     }
 }

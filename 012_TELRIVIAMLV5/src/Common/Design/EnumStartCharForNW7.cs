@@ -28,8 +28,5 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumStartCharForNW7.D")]
         D,
-        // Named by MLDesign (014)
-        N_D_T_PLUS,
-        AT_TECHNO_FLAG,
     }
 }

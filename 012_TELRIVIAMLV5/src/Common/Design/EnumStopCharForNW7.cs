@@ -28,8 +28,5 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumStopCharForNW7.D")]
         D,
-        // Named by MLDesign (014)
-        N_T_STAR,
-        AT_TECHNO_FLAG,
     }
 }

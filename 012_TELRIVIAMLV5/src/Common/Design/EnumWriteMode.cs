@@ -26,6 +26,5 @@ namespace TELRIVIA.MLV5.Common.Design
         INIT,
         CUT,
         PEEL,
-        WriteIfNotAlreadyWritten,
     }
 }

@@ -12,7 +12,6 @@ namespace TELRIVIA.MLV5.Common.Graphic
         [DisplayString(ResourceKey = "EnumGroup.Group2")]
         Group2,
         // Named by MLDesign (014)
-        Graphic1,
         Unknown,
     }
 }

@@ -832,8 +832,6 @@ namespace TELRIVIA.MLV5.Common.Input
         /// </summary>
         [DisplayString(ResourceKey = "EnumGetInputItemsMask.All")]
         All = 2,
-        // Named by MLDesign (014)
-        SetVariableNumber,
     }
 
     /// <summary>

@@ -40,8 +40,5 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// 拡大縮小文字
         /// </summary>
         Scalable,
-        // Named by MLDesign (014)
-        PCF,
-        MultiByte,
     }
 }

@@ -58,7 +58,5 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// </summary>
         [DisplayString(ResourceKey = "EnumSensorTypes.JournalLabel")]
         JournalLabel,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        NonSensor,
     }
 }

@@ -24,8 +24,6 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// 複合
         /// </summary>
         Composition = 2, 
-        // Named by MLDesign (014)
-        GrpSymbol,
     }
 
     /// <summary>

@@ -18,7 +18,4 @@ public enum EnumSearchResult
     /// <summary>エラー</summary>
     Error = 5,
 
-    // Other names the callers use for a match.
-    OK = Match,
-    ExactMatch = Match,
 }

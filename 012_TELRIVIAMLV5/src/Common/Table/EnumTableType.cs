@@ -42,8 +42,5 @@ namespace TELRIVIA.MLV5.Common.Table
         CheckDigit128B = 7,
         CheckDigit128C = 8,
         CheckDigit128D = 9,
-        // Named by MLDesign (014)
-        DB,
-        Fixed,
     }
 }

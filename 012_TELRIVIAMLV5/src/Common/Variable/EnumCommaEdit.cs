@@ -21,9 +21,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumCommaEdit.Full")]
         Full = 2,
-        // Named by MLDesign (014)
-        AddAndLeft,
-        AddAndRight,
     };
     #endregion
 }

@@ -29,7 +29,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         [DisplayString(ResourceKey = "EnumGraphicType.Graphic")]
         Graphic = 3,
         // Named by MLDesign (014)
-        Reference,
         Katakana,
         Alphabet,
         ShiftJIS1Byte,

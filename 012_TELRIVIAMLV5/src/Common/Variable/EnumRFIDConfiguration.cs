@@ -51,13 +51,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         GRAI = 2,
         [DisplayString(ResourceKey = "EnumRFIDConfiguration.GIAI")]
         GIAI = 3,
-        // Named by MLDesign (014)
-        HEX,
-        RepeateCode128LowDensityDigit,
-        UnusedTag,
-        WrittenTag,
-        DefectiveTag,
-        AdjacentTag,
     }
 
     #endregion

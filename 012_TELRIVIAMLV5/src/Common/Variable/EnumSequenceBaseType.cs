@@ -28,9 +28,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumSequenceBaseType.Other")]
         Other = 3,
-        // Named by MLDesign (014)
-        Static,
-        Envirionment,
     };
     #endregion
     #endregion

@@ -24,8 +24,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         [DisplayString(ResourceKey = "EnumSequenceType.Char")]
         Char,
         // Named by MLDesign (014)
-        Suffix,
         Row_Colum,
-        Number,
     }
 }

@@ -24,7 +24,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         [DisplayString(ResourceKey = "EnumSystemType.LayoutName")]
         LayoutName = 2,                           // レイアウト名
         // Named by MLDesign (014)
-        PrintCntDiv,
         AutoLabel,
         Gs1DataBarApplicationIdentifier,
     };

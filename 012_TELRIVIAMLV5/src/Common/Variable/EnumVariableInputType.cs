@@ -23,11 +23,7 @@ namespace TELRIVIA.MLV5.Common.Variable
         /// </summary>
         [DisplayString(ResourceKey = "EnumVariableInputType.Graphic")]
         Graphic,
-        // 旧形式ファイル変換（MLConvert）が使う名前
-        FormattedKeyboard,
         // Named by MLDesign (014)
-        GraphicPositioning,
-        UserGraphicSelection,
         Random,
         Register,
     };

@@ -19,8 +19,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         [DisplayString(ResourceKey = "EnumVariableReference.Global")]
         Global,
         // Named by MLDesign (014)
-        Input,
-        TriggerSignal,
         GlobalSystem,
         ParentVariable,
     };

@@ -74,19 +74,9 @@ namespace TELRIVIA.MLV5.Common.Variable
         [DisplayString(ResourceKey = "EnumVariableType.RFID")]
         RFID = 12,                              // RFID
         // Named by MLDesign (014)
-        Counter,
-        File,
         PrinterLink,
         GraphicsID,
-        Graphic,
-        SymbolInfo,
         PrinterInformation,
-        SolidString,
-        Time,
-        FixedLang,
-        Copies,
-        Year,
-        Barcode,
         参照_汎用,
     }
 }

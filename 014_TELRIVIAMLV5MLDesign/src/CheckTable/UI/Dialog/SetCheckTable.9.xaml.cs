@@ -787,13 +787,13 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 		var eResult = MyData.SearchCheckTable(TestCheckCondition, TestData, new MLEncoding(Manager.File.CodePageName));
 		switch (eResult)
 		{
-			case Common.CheckTable.EnumSearchResult.NoMatchFound:
+			case Common.CheckTable.EnumSearchResult.Unmatch:
 				TestResult = GetString("TestResult.OK");
 				break;
-			case Common.CheckTable.EnumSearchResult.SuccessfulMatch:
+			case Common.CheckTable.EnumSearchResult.Match:
 				TestResult = GetString("TestResult.NG");
 				break;
-			case Common.CheckTable.EnumSearchResult.MatchFailure:
+			case Common.CheckTable.EnumSearchResult.Error:
 				TestResult = GetString("TestResult.Error");
 				break;
 		}

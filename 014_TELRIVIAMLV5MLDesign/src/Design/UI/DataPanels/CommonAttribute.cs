@@ -324,7 +324,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             {
                 // A fully printable object gets the OK icon. Every other printing mode gets the
                 // GOK icon.
-                if (MyData.GetPrintingMode(Manager.Design.PrinterInfo) == EnumPrintingMode.PrintingOK)
+                if (MyData.GetPrintingMode(Manager.Design.PrinterInfo) == EnumPrintingMode.Command)
                 {
                     return Const.Icon.Print.OK;
                 }
@@ -744,7 +744,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                     // image are hidden.
                     if (
                            // 全通過の時は簡易拡大縮小非表示、拡大縮小表示
-                           (MyData.GetPrintingMode(Manager.Design.PrinterInfo) == EnumPrintingMode.PrintingOK)
+                           (MyData.GetPrintingMode(Manager.Design.PrinterInfo) == EnumPrintingMode.Command)
                            ||
                            // デバイスタイプがシールの時は簡易拡大縮小非表示、拡大縮小表示
                            (MLDesign.Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
@@ -768,7 +768,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                             if (data != null && data.ActualConvertMethod == EnumConvertMethod.M)
                             {
                                 // 「ビットマップ」かつ「コマンド埋め込みなし」
-                                if (data.GraphicType == EnumGraphicType.Bitmap && data.EntryMethod == EnumEntryMethod.Path)
+                                if (data.GraphicType == EnumGraphicType.Paste && data.EntryMethod == EnumEntryMethod.Path)
                                 {
                                     bEmbedSettable = true;
                                 }

@@ -2269,7 +2269,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
         /// </summary>
         private void SetPrinterFontItemsFilter()
         {
-            // Older files cannot hold PCF or multibyte printer fonts, so those are removed from
+            // Older files cannot hold scalable or multilingual printer fonts, so those are removed from
             // the list.
             bool bObsoleteFlag = !Manager.File.MLFile.IsFileVersionAtLeast(1, EnumMLFileFormat.MLV6, false);
             PrinterInfo oPrtInfo = Manager.Design.PrinterInfo;
@@ -2279,8 +2279,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             List<Font> oNewFonts = Manager.Design.PrinterInfo.Fonts.ToList();
             if (bObsoleteFlag)
             {
-                oComboBoxFilter = o => !(o.FontBasic.Type == EnumFontTypes.PCF) &&
-                                       !(o.FontBasic.Type == EnumFontTypes.MultiByte);
+                oComboBoxFilter = o => !(o.FontBasic.Type == EnumFontTypes.Scalable) &&
+                                       !(o.FontBasic.Type == EnumFontTypes.Multilingual);
             }
             else
             {
@@ -2295,7 +2295,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                         // ファイルバージョン：5未満
                         if (sDeviceName == "PW4NX-J" || sDeviceName == "PW4NX")
                         {
-                            oComboBoxFilter = o => !(o.FontBasic.Type == EnumFontTypes.MultiByte);
+                            oComboBoxFilter = o => !(o.FontBasic.Type == EnumFontTypes.Multilingual);
 
                         }
                     }

@@ -232,8 +232,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 if (oGraphic != null)
                 {
                     // 処理連携図形の同梱先情報を作成する
-                    if (oGraphic.GraphicType == TELRIVIA.MLV5.Common.Design.EnumGraphicType.ProcessLink &&
-                        oGraphic.CallType == EnumCallType.Reference)
+                    if (oGraphic.GraphicType == TELRIVIA.MLV5.Common.Design.EnumGraphicType.Call &&
+                        oGraphic.CallType == EnumCallType.Global)
                     {
                         this.FormatCallNameString(oGraphic, ref oStrs);
                     }
@@ -247,9 +247,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                             && Manager.Variable.GetVariable(oGraphic.VariableNumber, out oItem))
                         {
                             // 入力で配置設定
-                            if (oItem.Type == EnumVariableType.File
-                                && oItem.InputSettings.InputType == EnumVariableInputType.GraphicPositioning
-                                && oItem.InputSettings.GraphicType == TELRIVIA.MLV5.Common.Variable.EnumGraphicType.Reference)
+                            if (oItem.Type == EnumVariableType.Input
+                                && oItem.InputSettings.InputType == EnumVariableInputType.Graphic
+                                && oItem.InputSettings.GraphicType == TELRIVIA.MLV5.Common.Variable.EnumGraphicType.Global)
                             {
                                 string strFmt = this.GetString(Const.ResourceKeys.DisplayItem.InputGraphicVariable);
                                 oStrs.Add(string.Format(strFmt, oItem.Name));

@@ -95,9 +95,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             this.OutsidePalleteVisibilityItems = TELRIVIA.MLV5.Common.Design.DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(
                 typeof(EnumOutsidePaletteVisibility));
 
-            // The Always choice is enabled only when HasOutDesignObjects is false. When images
+            // The Collapsed choice is enabled only when HasOutDesignObjects is false. When images
             // outside the printable area exist, that item cannot be picked.
-            LibUI.SetIsEnabledItemSource(this.OutsidePalleteVisibilityItems, EnumOutsidePaletteVisibility.Always, !HasOutDesignObjects);
+            LibUI.SetIsEnabledItemSource(this.OutsidePalleteVisibilityItems, EnumOutsidePaletteVisibility.Collapsed, !HasOutDesignObjects);
         }
         #endregion
 

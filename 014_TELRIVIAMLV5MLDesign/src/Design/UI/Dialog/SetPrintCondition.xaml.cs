@@ -401,7 +401,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         private void UpdateVariable()
         {
             if (this.MyData == null) return;
-            // For BleDeviceAddress the variable row is hidden, and Exist, NotExist and both
+            // For Tax the variable row is hidden, and Exist, NotExist and both
             // expression types are hidden too. Only the check table types remain visible, which
             // MyData_PropertyChanged relies on.
             if (this.MyData.ConditionDataType == EnumCoditionDataType.Variable)
@@ -413,7 +413,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                 LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionTrue, Visibility.Visible);
                 LibUI.SetVisibilityItemSource(this.ConditionTypeItems, EnumConditionType.ExpressionFalse, Visibility.Visible);
             }
-            else if (this.MyData.ConditionDataType == EnumCoditionDataType.BleDeviceAddress)
+            else if (this.MyData.ConditionDataType == EnumCoditionDataType.Tax)
             {
                 this.lblVariable.Visibility = Visibility.Collapsed;
                 this.bteVariable.Visibility = Visibility.Collapsed;
@@ -644,10 +644,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             switch (e.PropertyName)
             {
                 case "ConditionDataType":                   // 印字条件に基づくデータ
-                    // Choosing BleDeviceAddress hides every non-table condition type. A condition
+                    // Choosing Tax hides every non-table condition type. A condition
                     // type that is not a table type is therefore switched to LocalCheckTable so
                     // the selection stays visible.
-                    if (this.MyData.ConditionDataType == EnumCoditionDataType.BleDeviceAddress)
+                    if (this.MyData.ConditionDataType == EnumCoditionDataType.Tax)
                     {
                         if ((this.MyData.ConditionType != EnumConditionType.LocalCheckTable)
                                 && (this.MyData.ConditionType != EnumConditionType.GlobalCheckTable))
@@ -780,9 +780,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         /// </summary>
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            // For BleDeviceAddress no variable is used, so the variable number is reset to 0
+            // For Tax no variable is used, so the variable number is reset to 0
             // before the checks run.
-            if (this.MyData.ConditionDataType == EnumCoditionDataType.BleDeviceAddress && this.MyData.VariableNumber != null)
+            if (this.MyData.ConditionDataType == EnumCoditionDataType.Tax && this.MyData.VariableNumber != null)
             {
                 this.MyData.VariableNumber.Number = 0;
             }

@@ -520,9 +520,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                     else if (m_eCurrentPage == EnumPage.SetRFIDJoinVariable)
                     {
                         // The template is read again from the selection page. If it returns null,
-                        // the HEX configuration and a company-prefix length of 9 are used instead.
+                        // the SGTIN configuration and a company-prefix length of 9 are used instead.
                         RFIDVariableTemplateInfo oRFIDTemplate = m_oSelectRFIDVariable.GetConfiguration();
-                        EnumRFIDConfiguration eRFIDConfiguration = EnumRFIDConfiguration.HEX;
+                        EnumRFIDConfiguration eRFIDConfiguration = EnumRFIDConfiguration.SGTIN;
                         int iGS1CompanyPrefixDigit = 9;
                         if (oRFIDTemplate != null)
                         {
@@ -594,7 +594,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                                     // JAN and EAN barcodes always get a check digit.
                                     if (eSymbolType == EnumSymbolTypes.EAN || eSymbolType == EnumSymbolTypes.JAN)
                                     {
-                                        oObjectBarcode.CheckDigitType = EnumCheckDigitType.Yes;
+                                        oObjectBarcode.CheckDigitType = EnumCheckDigitType.JAN_EAN_MOD10;
                                     }
 
                                     // The caller reads the finished design object from DataContext

@@ -118,17 +118,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
             // RF-IDタグ書込み
             if (Manager.File.MLFile.IsFileVersionAtLeast(5, Common.App.EnumMLFileFormat.MLV6, false) && Manager.Design.PrinterInfo.RfidCommand.Exist && Manager.Design.PrinterInfo.RfidCommand.UHFSupport && !Manager.Design.Settings.SheetSettings.IsVariableLabel)
             {
-                // 未使用タグ
-                this.m_oSymbolSettings.Add(new SymbolSetting() { IsRFIDVariable = true, RFIDConfiguration = EnumRFIDConfiguration.UnusedTag });
+                // SGTIN
+                this.m_oSymbolSettings.Add(new SymbolSetting() { IsRFIDVariable = true, RFIDConfiguration = EnumRFIDConfiguration.SGTIN });
 
-                // 発行済タグ
-                this.m_oSymbolSettings.Add(new SymbolSetting() { IsRFIDVariable = true, RFIDConfiguration = EnumRFIDConfiguration.WrittenTag });
+                // SSCC
+                this.m_oSymbolSettings.Add(new SymbolSetting() { IsRFIDVariable = true, RFIDConfiguration = EnumRFIDConfiguration.SSCC });
 
-                // 不良タグ
-                this.m_oSymbolSettings.Add(new SymbolSetting() { IsRFIDVariable = true, RFIDConfiguration = EnumRFIDConfiguration.DefectiveTag });
+                // GRAI
+                this.m_oSymbolSettings.Add(new SymbolSetting() { IsRFIDVariable = true, RFIDConfiguration = EnumRFIDConfiguration.GRAI });
                 
-                // 隣接タグ
-                this.m_oSymbolSettings.Add(new SymbolSetting() { IsRFIDVariable = true, RFIDConfiguration = EnumRFIDConfiguration.AdjacentTag });
+                // GIAI
+                this.m_oSymbolSettings.Add(new SymbolSetting() { IsRFIDVariable = true, RFIDConfiguration = EnumRFIDConfiguration.GIAI });
             }
 
             // ItemsSource is this same list instance, so any later change to m_oSymbolSettings

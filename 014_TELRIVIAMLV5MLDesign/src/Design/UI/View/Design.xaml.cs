@@ -481,7 +481,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     this.dxdOutsidePanel.Visibility = Visibility.Collapsed;
                     break;
 
-                case EnumOutsidePaletteVisibility.LeftDock:
+                case EnumOutsidePaletteVisibility.VisibleAtRightSide:
                     // コントロールをベースのコントロールに合わせて伸ばしたいので、左パレットは横並び
                     this.ctlOutPalette.Orientation = Orientation.Vertical;
 
@@ -498,7 +498,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     }
                     break;
 
-                case EnumOutsidePaletteVisibility.TopDock:
+                case EnumOutsidePaletteVisibility.VisibleAtBottomSide:
                     // デザインキャンバスの位置とオブジェクトの高さの影響もあるので、横並びでは振分けれない
                     this.ctlOutPalette.Orientation = Orientation.Horizontal;
 

@@ -229,7 +229,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					}
 					else
 					{
-						eCM = EnumConvertMethod.Dithering;
+						eCM = EnumConvertMethod.HalfTone;
 					}
 					int bitsPerPixel;
 					if (Manager.Design.SelectPasteGraphicFile(Application.Current.MainWindow,

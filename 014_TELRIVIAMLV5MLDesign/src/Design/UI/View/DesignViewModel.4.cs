@@ -477,10 +477,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 DesignObject oCreateObject = null;
                 switch (oVariable.Type)
                 {
-                    case EnumVariableType.SolidString:
+                    case EnumVariableType.Input:
                         // A solid string whose input type is a user graphic selection becomes a
                         // graphic. Any other solid string becomes text.
-                        if (oVariable.InputSettings.InputType == EnumVariableInputType.UserGraphicSelection)
+                        if (oVariable.InputSettings.InputType == EnumVariableInputType.Graphic)
                         {
                             Common.Design.Data.Graphic oGraphic = CreateNewGraphicInput(oDotRect, eRotation, oVariableDrop.VariableReference, oVariable.Number);
 
@@ -495,16 +495,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                         break;
                     case EnumVariableType.Sequence:
                     case EnumVariableType.DateTime:
-                    case EnumVariableType.Time:
-                    case EnumVariableType.Counter:
-                    case EnumVariableType.FixedLang:
-                    case EnumVariableType.Copies:
-                    case EnumVariableType.Year:
+                    case EnumVariableType.System:
+                    case EnumVariableType.Calculate:
+                    case EnumVariableType.Fix:
+                    case EnumVariableType.Copy:
+                    case EnumVariableType.Condition:
                         Text oTempText = CreateNewText(oDotRect, eRotation);
 
                         oCreateObject = AssignVariableToText(oTempText, oVariableDrop.VariableReference, oVariable);
                         break;
-                    case EnumVariableType.Barcode:
+                    case EnumVariableType.Join:
                         if (oVariable.JoinSettings.IsSymbolWizard)
                         {
                             Barcode oTempBarcode = CreateNewBarcode(oDotRect, eRotation, oVariable.JoinSettings.BarcodeType);

@@ -246,7 +246,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             return;
           }
 
-          oInsertObject = CreateNewGraphicPaste(oDotRect, eRotation, file, EnumConvertMethod.DITHER, System.IO.Path.GetFileNameWithoutExtension(file), null, null, oGraphic.SimpleGraphicAdjust);
+          oInsertObject = CreateNewGraphicPaste(oDotRect, eRotation, file, EnumConvertMethod.HalfTone, System.IO.Path.GetFileNameWithoutExtension(file), null, null, oGraphic.SimpleGraphicAdjust);
         }
         else
         {

@@ -250,7 +250,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 		{
 			if (oVariable != null)
 			{
-				oObject.GraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType.Graphic;
+				oObject.GraphicType = TELRIVIA.MLV5.Common.Design.EnumGraphicType.Input;
 				oObject.VariableReference = oVariableReference;
 				oObject.VariableNumber = oVariable.Number.Clone() as TELRIVIA.MLV5.Common.Variable.Data.VariableNumber;
 				// Refreshing the graphic from the front and back variable lists is best effort;

@@ -1652,7 +1652,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     if (SourceDesignObject.ObjectType == EnumObjectType.Graphic)
                     {
                         var oGraphic = SourceDesignObject as Common.Design.Data.Graphic;
-                        if (oGraphic.GraphicType == EnumGraphicType.Call && oGraphic.CallType == EnumCallType.UseCall)
+                        if (oGraphic.GraphicType == EnumGraphicType.Call && oGraphic.CallType == EnumCallType.Global)
                         {
                             bCallGraphic = true;
                             sCallName = oGraphic.CallName;

@@ -122,7 +122,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.View
                 "GraphicGroup",
                 typeof(EnumGroup),
                 typeof(GraphicInfoView),
-                new PropertyMetadata(EnumGroup.Graphic1)
+                new PropertyMetadata(EnumGroup.Group0)
                 );
 
         /// <summary>

@@ -442,10 +442,10 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
                 string sUncheckKey;
 
-                // The TelriviaData order is the unsorted data order, so it cannot be rebuilt by
+                // The None order is the unsorted data order, so it cannot be rebuilt by
                 // sorting. It is restored from the snapshot taken before the sort. With no
                 // snapshot, the rows stay as they are.
-                if (oUndoInfo.OldSortOrder != EnumSortOrder.TelriviaData)
+                if (oUndoInfo.OldSortOrder != EnumSortOrder.None)
                 {
                     // 昇順かどうか
                     bool bIsAsc = (oUndoInfo.OldSortOrder == EnumSortOrder.Ascending) ? true : false;
@@ -678,7 +678,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 Common.Table.Data.Table oNonSortedTable;
                 // Before leaving the unsorted order, a copy of the table is kept so a later undo
                 // can return to the original row order.
-                if (oUndoInfo.NewSortOrder == EnumSortOrder.TelriviaData)
+                if (oUndoInfo.NewSortOrder == EnumSortOrder.None)
                     oNonSortedTable = MyData.Clone() as Common.Table.Data.Table;
                 else
                     oNonSortedTable = null;
@@ -690,7 +690,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                 string sUncheckKey;
                 // 昇順かどうか
                 bool bIsAsc = (oUndoInfo.OldSortOrder == EnumSortOrder.Ascending) ? true : false;
-                // Every path here sorts, including TelriviaData, using the stored ascending flag
+                // Every path here sorts, including None, using the stored ascending flag
                 // and key.
                 SortExecute(bIsAsc, oUndoInfo.OldSortKey, out sUncheckKey);
                 if (grdView.IsLoaded)

@@ -321,7 +321,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             if ( this.grdCtrl.VisibleRowCount < MLDesign.Manager.Table.MaxRecordCount )
             {
                 TableItem oAdd = new TableItem();
-                this.grdView.InsertRow(Controls.MlTableView.EnumNewRowType.None, MlTableView.EnumInsertRowTrigger.DataView, oAdd);
+                this.grdView.InsertRow(Controls.MlTableView.EnumNewRowType.None, MlTableView.EnumInsertRowTrigger.Add, oAdd);
             }
             else if ( this.MyData.DataRows.Contains<TableItem>(null) )
             {

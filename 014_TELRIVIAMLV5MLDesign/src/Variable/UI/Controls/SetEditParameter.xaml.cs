@@ -498,7 +498,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 												{
 													try
 													{
-														List<TELRIVIA.MLV5.Common.Input.Data.Input> add = ((TELRIVIA.MLV5.Common.Input.ManagerBase)Manager.Input).GetInputItems(EnumGetInputItemsMask.SetVariableNumber);
+														List<TELRIVIA.MLV5.Common.Input.Data.Input> add = ((TELRIVIA.MLV5.Common.Input.ManagerBase)Manager.Input).GetInputItems(EnumGetInputItemsMask.All);
 														TELRIVIA.MLV5.Common.Input.Data.Input oInput = ThisItem[1] as TELRIVIA.MLV5.Common.Input.Data.Input;
 														selectionTaxName = add.First(o => o.VariableNumber.Number == oInput.VariableNumber.Number).Name;
 													}
@@ -1312,7 +1312,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 					{
 						// outChar is declared in this case and reused by AddAndRight. All switch
 						// sections share one scope, so it cannot be declared again there.
-						case EnumCommaEdit.AddAndLeft:
+						case EnumCommaEdit.Half:
 							string outChar;
 							if (m_oMLEdit.SupplyStringComma(buffer, true, out outChar, out isNagativeMark))
 							{
@@ -1325,7 +1325,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 							}
 							break;
 
-						case EnumCommaEdit.AddAndRight:
+						case EnumCommaEdit.Full:
 							if (m_oMLEdit.SupplyStringComma(buffer, false, out outChar, out isNagativeMark))
 							{
 								buffer = outChar;

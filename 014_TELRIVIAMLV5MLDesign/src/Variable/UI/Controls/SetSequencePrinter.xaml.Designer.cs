@@ -59,12 +59,12 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls {
 
                 LibUI.SetVisibilityItemSource(
                     BaseTypeItems,
-                    TELRIVIA.MLV5.Common.Variable.EnumSequenceBaseType.Static,
+                    TELRIVIA.MLV5.Common.Variable.EnumSequenceBaseType.Base36,
                     Visibility.Collapsed
                     );
                 LibUI.SetVisibilityItemSource(
                     BaseTypeItems,
-                    TELRIVIA.MLV5.Common.Variable.EnumSequenceBaseType.Envirionment,
+                    TELRIVIA.MLV5.Common.Variable.EnumSequenceBaseType.Other,
                     Visibility.Collapsed
                     );
             }
@@ -118,9 +118,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls {
                 case Common.Variable.EnumSequenceBaseType.Base16:
                     nBase = 16;
                     break;
-                case Common.Variable.EnumSequenceBaseType.Static:
+                case Common.Variable.EnumSequenceBaseType.Base36:
                     return false;
-                case Common.Variable.EnumSequenceBaseType.Envirionment:
+                case Common.Variable.EnumSequenceBaseType.Other:
                     return false;
             }
 

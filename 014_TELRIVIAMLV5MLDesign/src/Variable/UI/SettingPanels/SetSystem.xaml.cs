@@ -93,7 +93,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                 // プリント枚数カウント値
                 case EnumSystemType.PrintNumber:
                 // プリント刻み枚数カウント値
-                case EnumSystemType.PrintCntDiv:
+                case EnumSystemType.TotalPrintNumber:
                     if (SetEditParameterPrintCnt.ShowMessageBox() == true)
                     {
                         return true;
@@ -133,7 +133,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     break;
 
                 // プリント刻み枚数カウント値
-                case EnumSystemType.PrintCntDiv:
+                case EnumSystemType.TotalPrintNumber:
                     tabItemPrintCnt.Visibility = Visibility.Hidden;
                     tabItemPrintNum.Visibility = Visibility.Visible;
                     tabItemLayoutName.Visibility = Visibility.Hidden;
@@ -183,7 +183,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     // フォームファイル
                     if (Manager.File.FileType == EnumFileType.FormFile)
                     {
-                        LibUI.SetIsEnabledItemSource(this.SystemTypeItems, EnumSystemType.PrintCntDiv, false);
+                        LibUI.SetIsEnabledItemSource(this.SystemTypeItems, EnumSystemType.TotalPrintNumber, false);
                         LibUI.SetIsEnabledItemSource(this.SystemTypeItems, EnumSystemType.LayoutName, false);
                     }
 

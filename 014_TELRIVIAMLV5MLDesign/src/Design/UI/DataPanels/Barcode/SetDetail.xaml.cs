@@ -349,7 +349,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 					if( bUpdatedByUserAction == true )
 					{
 						this.MyData.DisplayStartChar
-							= EnumStartCharForNW7.N_D_T_PLUS;
+							= EnumStartCharForNW7.A;
 					}
 
 					#endregion START
@@ -362,7 +362,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 					if( bUpdatedByUserAction == true )
 					{
 						this.MyData.DisplayStopChar
-							= EnumStopCharForNW7.N_T_STAR;
+							= EnumStopCharForNW7.A;
 					}
 
 					#endregion STOP

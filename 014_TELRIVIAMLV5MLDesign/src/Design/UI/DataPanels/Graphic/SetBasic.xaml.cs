@@ -549,7 +549,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
             // 8bpp data (None). The dialog can change either value.
             if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
             {
-                eCnvMethod = EnumConvertMethod.Ditherization1Bpp;
+                eCnvMethod = EnumConvertMethod.HalfTone;
             }
             else
             {

@@ -198,7 +198,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                 case GraphicPropertyName.ConvertMethod:
                     // Changing the conversion method rebuilds the graphic data from its file only
                     // for symbols loaded from a file. Other graphics are left as they are.
-                    if ((MyData.GraphicType == EnumGraphicType.Symbol) && (MyData.EntryMethod == EnumEntryMethod.Path))
+                    if ((MyData.GraphicType == EnumGraphicType.Paste) && (MyData.EntryMethod == EnumEntryMethod.Path))
                     {
                         MyData.UpdateGraphicData(Manager.File.GetAbsoluteFilePath(MyData.FileName), false);
                     }
@@ -232,11 +232,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                 // Show registered data.
                 if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
                 {
-                    LibUI.SetVisibilityItemSource(this.ConvertMethodItems, EnumConvertMethod.PlaneMatrix, Visibility.Collapsed);
+                    LibUI.SetVisibilityItemSource(this.ConvertMethodItems, EnumConvertMethod.None, Visibility.Collapsed);
                 }
                 else
                 {
-                    LibUI.SetVisibilityItemSource(this.ConvertMethodItems, EnumConvertMethod.PlaneMatrix, Visibility.Visible);
+                    LibUI.SetVisibilityItemSource(this.ConvertMethodItems, EnumConvertMethod.None, Visibility.Visible);
                 }
 
                 this.drpStretchMode.Visibility = (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter) ? Visibility.Visible : Visibility.Collapsed;

@@ -113,7 +113,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         oEnumWriteMode = EnumWriteMode.Write;
                         break;
                     case MLV5.Common.Design.EnumPrintMode.WriteIfNotAlreadyWritten:
-                        oEnumWriteMode = EnumWriteMode.WriteIfNotAlreadyWritten;
+                        oEnumWriteMode = EnumWriteMode.Condition;
                         break;
                 }
                 return oEnumWriteMode;

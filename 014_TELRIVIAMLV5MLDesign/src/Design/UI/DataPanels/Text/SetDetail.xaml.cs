@@ -167,10 +167,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
             switch (checkDigitType)
             {
                 case EnumCheckDigitType.CODABAR_NW7_MOD16:
-                case EnumCheckDigitType.NW_7_20:
-                case EnumCheckDigitType.NW_7_24:
-                case EnumCheckDigitType.NW_7_32:
-                case EnumCheckDigitType.BarId915:
+                case EnumCheckDigitType.CODABAR_NW7_7DR:
+                case EnumCheckDigitType.CODABAR_NW7_7DSR:
+                case EnumCheckDigitType.CODABAR_NW7_9DR:
+                case EnumCheckDigitType.CODABAR_NW7_9DSR:
                     lblStartChar.Visibility = Visibility.Visible;
                     cmbStartChar.Visibility = Visibility.Visible;
                     lblStopChar.Visibility = Visibility.Visible;
@@ -183,12 +183,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
                     // stop characters.
                     if (base.IsKeyboardFocusWithin)
                     {
-                        MyData.DisplayStartChar = EnumStartCharForNW7.AT_TECHNO_FLAG;
+                        MyData.DisplayStartChar = EnumStartCharForNW7.A;
                     }
                     StopCharItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumStopCharForNW7));
                     if (base.IsKeyboardFocusWithin)
                     {
-                        MyData.DisplayStopChar = EnumStopCharForNW7.AT_TECHNO_FLAG;
+                        MyData.DisplayStopChar = EnumStopCharForNW7.A;
                     }
                     break;
                 case EnumCheckDigitType.CODE39_MOD43:
@@ -199,12 +199,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
                     StartCharItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumStartCharForCode39));
                     if (base.IsKeyboardFocusWithin)
                     {
-                        MyData.DisplayStartChar = EnumStartCharForCode39.AT_TECHNO_FLAG;
+                        MyData.DisplayStartChar = EnumStartCharForCode39.Aster;
                     }
                     StopCharItems = DisplayStringAttributeDesign.CreateComboBoxEditItemsForEnum(typeof(EnumStopCharForCode39));
                     if (base.IsKeyboardFocusWithin)
                     {
-                        MyData.DisplayStopChar = EnumStopCharForCode39.AT_TECHNO_FLAG;
+                        MyData.DisplayStopChar = EnumStopCharForCode39.Aster;
                     }
                     break;
                 // All other types hide both rows; the stored characters are cleared only when the

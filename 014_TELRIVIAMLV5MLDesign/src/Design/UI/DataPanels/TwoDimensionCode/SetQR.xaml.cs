@@ -577,7 +577,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 // Encoding can be chosen for Mixed input mode, and always for GS1 and RMQR, whose
                 // input mode drop-down is disabled. Settings that are not BaseQRSettings leave the
                 // controls as they were.
-                if (settings.InputMode == EnumInputMode.MixedMode || settings is GS1QRSettings || settings is RMQRSettings)
+                if (settings.InputMode == EnumInputMode.Auto || settings is GS1QRSettings || settings is RMQRSettings)
                 {
                     this.lblDataEncoding.IsEnabled = true;
                     this.drpDataEncoding.IsEnabled = true;

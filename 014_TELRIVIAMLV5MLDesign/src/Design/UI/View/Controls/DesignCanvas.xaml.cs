@@ -1542,7 +1542,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                         {
                             return;
                         }
-                        var oAreaAdorner = new FrameAdorner(this.cnvArea, EnumFrameAdorner.LineDash1px);
+                        var oAreaAdorner = new FrameAdorner(this.cnvArea, EnumFrameAdorner.SelectingArea);
                         oAdornerLayer.Add(oAreaAdorner);
                         m_oAreaDraggingList.Add(oAreaAdorner);                       
                     }
@@ -3261,7 +3261,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                                     oSymbol = TELRIVIA.MLV5.MLDesign.Manager.Design.PrinterInfo.GetSymbols(EnumSymbolGroup.Dimension);
                                     b2DAll = (oSymbol != null && oSymbol.Length > 0);
 
-                                    oSymbol = TELRIVIA.MLV5.MLDesign.Manager.Design.PrinterInfo.GetSymbols(EnumSymbolGroup.GrpSymbol);
+                                    oSymbol = TELRIVIA.MLV5.MLDesign.Manager.Design.PrinterInfo.GetSymbols(EnumSymbolGroup.Composition);
                                     bGrphicalSymbolAll = (oSymbol != null && oSymbol.Length > 0);
                                 }
 

@@ -154,7 +154,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                             return false;
                         }
 
-                        if (varItem.Type != Common.Variable.EnumVariableType.SymbolInfo)
+                        if (varItem.Type != Common.Variable.EnumVariableType.Symbol)
                         {
                             sError = Manager.Design.GetString("ErrorTip.LocalVariableNotSymbol");
 
@@ -177,7 +177,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                             return false;
                         }
 
-                        if (globalVarItem.Type != Common.Variable.EnumVariableType.SymbolInfo)
+                        if (globalVarItem.Type != Common.Variable.EnumVariableType.Symbol)
                         {
                             sError = Manager.Design.GetString("ErrorTip.GlobalVariableNotSymbol");
 

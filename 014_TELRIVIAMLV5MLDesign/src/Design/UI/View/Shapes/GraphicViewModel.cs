@@ -117,7 +117,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                         return true;
                 }
             }
-            if (this.MyData.GraphicType == Common.Design.EnumGraphicType.Graphic)
+            if (this.MyData.GraphicType == Common.Design.EnumGraphicType.Call)
             {
                 if (string.IsNullOrEmpty(this.MyData.CallName))
                 {
@@ -227,7 +227,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                                 return false;
                             }
                             // Both the variable type and its input type must be Graphic.
-                            if (varItem.Type != Common.Variable.EnumVariableType.Graphic ||
+                            if (varItem.Type != Common.Variable.EnumVariableType.Input ||
                                 varItem.InputSettings.InputType != Common.Variable.EnumVariableInputType.Graphic)
                             {
                                 sBitmapError = Manager.Design.GetString("ErrorTip.LocalVariableNotInputGraphic");
@@ -251,7 +251,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
 
                                 return false;
                             }
-                            if (globalVarItem.Type != Common.Variable.EnumVariableType.Graphic ||
+                            if (globalVarItem.Type != Common.Variable.EnumVariableType.Input ||
                                 globalVarItem.InputSettings.InputType != Common.Variable.EnumVariableInputType.Graphic)
                             {
                                 sBitmapError = Manager.Design.GetString("ErrorTip.GlobalVariableNotInputGraphic");

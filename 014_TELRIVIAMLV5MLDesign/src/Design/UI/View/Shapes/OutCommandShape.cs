@@ -67,7 +67,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
             UniqueList<string> oErrors = new UniqueList<string>();
 
             // A send timing of None counts as an error only in multiple-label mode.
-            if (m_oViewModel.Settings.MultipleSettings.IsMultiple && ViewModel.MyData.SendTiming == EnumSendTiming.Nothing)
+            if (m_oViewModel.Settings.MultipleSettings.IsMultiple && ViewModel.MyData.SendTiming == EnumSendTiming.Data)
             {
                 oErrors.AddItem(Manager.Design.GetString("ErrorTip.SendTimingInvalidData"));
             }

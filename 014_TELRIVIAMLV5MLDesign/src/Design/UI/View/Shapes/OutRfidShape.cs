@@ -464,10 +464,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                                             var rfidSitei = oVariableItemLocal.RfidSettings.RFIDConfiguration;
                                             // RFID settings variables use a fixed EPC size.
                                             // Configurations ordered at or below
-                                            // RepeateCode128LowDensityDigit need at least 96 EPC
+                                            // GIAI (every 96-bit scheme) need at least 96 EPC
                                             // bits, so the byte-length checks are skipped for
                                             // them.
-                                            if ((rfidSitei <= EnumRFIDConfiguration.RepeateCode128LowDensityDigit) && this.ViewModel.MyData.MaxDataBitEPC < 96)
+                                            if ((rfidSitei <= EnumRFIDConfiguration.GIAI) && this.ViewModel.MyData.MaxDataBitEPC < 96)
                                             {
                                                 //バイト数が固定値と違う
                                                 oErrorList.AddItem(TELRIVIA.MLV5.MLDesign.Manager.Design.GetString("ErrorTip.ValidateEPCVariableBitLengthError"));
@@ -513,7 +513,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                                             {
                                                 // RFID設定変数の場合、変数のEPCバイト数固定値を確認。
                                                 var rfidSitei = oGlobalVariable.RfidSettings.RFIDConfiguration;
-                                                if ((rfidSitei <= EnumRFIDConfiguration.RepeateCode128LowDensityDigit) && this.ViewModel.MyData.MaxDataBitEPC < 96)
+                                                if ((rfidSitei <= EnumRFIDConfiguration.GIAI) && this.ViewModel.MyData.MaxDataBitEPC < 96)
                                                 {
                                                     //バイト数が固定値と違う
                                                     oErrorList.AddItem(TELRIVIA.MLV5.MLDesign.Manager.Design.GetString("ErrorTip.ValidateEPCVariableBitLengthError"));

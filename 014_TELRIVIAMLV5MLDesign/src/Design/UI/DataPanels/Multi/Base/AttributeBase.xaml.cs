@@ -649,16 +649,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                         switch (oPrintConditionSettings.ConditionType)
                         {
                             //印字
-                            case EnumConditionType.Print:
+                            case EnumConditionType.Exist:
                                 break;
                             //非印字
-                            case EnumConditionType.NoPrint:
+                            case EnumConditionType.NotExist:
                                 break;
                             //パーセント印字
-                            case EnumConditionType.PercentPrint:
+                            case EnumConditionType.ExpressionTrue:
                                 break;
                             //チェック印字
-                            case EnumConditionType.Check:
+                            case EnumConditionType.LocalCheckTable:
                                 if (string.IsNullOrEmpty(oPrintConditionSettings.CheckTableName) == false)
                                 {
                                     oDesignObj.PrintConditionSettings.CheckTableName = oPrintConditionSettings.CheckTableName;
@@ -747,16 +747,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
             switch (oPrintConditionSettings.ConditionType)
             {
                 //印字
-                case EnumConditionType.Print:
+                case EnumConditionType.Exist:
                     break;
                 //非印字
-                case EnumConditionType.NoPrint:
+                case EnumConditionType.NotExist:
                     break;
                 //パーセント印字
-                case EnumConditionType.PercentPrint:
+                case EnumConditionType.ExpressionTrue:
                     break;
                 //チェック印字
-                case EnumConditionType.Check:
+                case EnumConditionType.LocalCheckTable:
                     if (MLDesign.Manager.CheckTable.HasCheckTable(oPrintConditionSettings.CheckTableName) == false)
                     {
                         return true;
