@@ -440,8 +440,8 @@ public partial class Manager : ManagerBase
   }
 
   /// <summary>
-  /// Returns false for a suffix sequence, or when any variable reached through copy or condition
-  /// links is a suffix sequence. A null item or an unresolved link counts as valid. The recursion
+  /// Returns false for a printer sequence, or when any variable reached through copy or condition
+  /// links is a printer sequence. A null item or an unresolved link counts as valid. The recursion
   /// has no cycle guard, so variables that refer back to each other would recurse until the stack
   /// runs out.
   /// </summary>
