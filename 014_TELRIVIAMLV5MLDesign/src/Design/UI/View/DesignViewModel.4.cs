@@ -478,8 +478,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 switch (oVariable.Type)
                 {
                     case EnumVariableType.Input:
-                        // A solid string whose input type is a user graphic selection becomes a
-                        // graphic. Any other solid string becomes text.
+                        // An input variable whose input type is Graphic becomes a
+                        // graphic. Any other input variable becomes text.
                         if (oVariable.InputSettings.InputType == EnumVariableInputType.Graphic)
                         {
                             Common.Design.Data.Graphic oGraphic = CreateNewGraphicInput(oDotRect, eRotation, oVariableDrop.VariableReference, oVariable.Number);

@@ -644,7 +644,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                     {
                         oDesignObj.PrintConditionSettings.ConditionType = oPrintConditionSettings.ConditionType;
 
-                        // Print, NoPrint and PercentPrint carry no extra data beyond the condition
+                        // Exist, NotExist and ExpressionTrue carry no extra data beyond the condition
                         // type.
                         switch (oPrintConditionSettings.ConditionType)
                         {
