@@ -1396,8 +1396,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumGraphicType.Input")]
         Input = 2,
-        // Named by MLDesign (014)
-        Graphic,
     }
     #endregion
 
