@@ -89,9 +89,6 @@ namespace TELRIVIA.MLV5
         None = 0,
         Encoding = 1,
         ImageCompensation = 2,
-        // Named by MLDesign (014)
-        CSV,
-        Default,
     }
 
     /// <summary>
@@ -114,18 +111,9 @@ namespace TELRIVIA.MLV5
         V4Sort = 104,
         // Named by MLDesign (014)
         Graphic,
-        Package,
-        SmlFile,
-        Print,
-        Slip,
-        Preset,
-        データ作成外部,
         MCD,
         FormE,
-        SignedLayout,
-        SignedLabel,
         Overwrite,
-        FMT,
         FMTset,
         Dat,
         ReferenceData,
@@ -133,7 +121,6 @@ namespace TELRIVIA.MLV5
         ReferenceDataSystemInfo,
         UniqueIdManage,
         KnockOutPatternCheck,
-        Model,
         FormFile,
         GraphicFile,
         MarkupLanguage,
@@ -225,33 +212,7 @@ namespace TELRIVIA.MLV5
 
         // Other names the callers use for the same results.
         Success = OK,
-        Ok = OK,
-        SUCCESS = OK,
-        RESULT_OK = OK,
-        RESULT_SUCCESS = OK,
-        Normal = OK,
-        NORMAL = OK,
-        Yes = OK,
-        Regist = OK,
-        NoWarning = OK,
-        CANCEL = Cancel,
-        RESULT_CANCEL = Cancel,
         E_CANCEL = Cancel,
-        Error_Cancel = Cancel,
-        RequestCancel = Cancel,
-        Disable = Cancel,
-        Confirm = Cancel,
-        Warning = Cancel,
-        NG_Warning = Cancel,
-        NG_WarnngAbort = Cancel,
-        Failed = Error,
-        Fail = Error,
-        Failure = Error,
-        Error_NG = Error,
-        RESULT_ERROR = Error,
-        Failed_Retry = Error,
-        ILLEGAL_PARAM = Error,
-        B = Error,
     }
 
     /// <summary>
@@ -262,8 +223,6 @@ namespace TELRIVIA.MLV5
         Ascending = 0,
         Descending = 1,
         None = 2,
-        // Named by MLDesign (014)
-        TelriviaData,
     }
 
     public enum EnumSortType
@@ -320,34 +279,13 @@ namespace TELRIVIA.MLV5
         OutOfDigitsAfterDecimalPoint = 9,
         /// <summary>空で、空を許す検証だった</summary>
         EmptyOK = 10,
-        /// <summary>検証しなかった</summary>
-        Skip = 11,
         // Named by MLDesign (014)
         OK_NotExistFile,
         OK_EmptyText,
         NG,
-        ErrorString,
-        InfoInvalidCharacter,
-        NO_CHECKED,
-        NeedChangeState,
-        None,
         Error,
-        Warning,
-        VariableEmbeded,
         ForceDecision,
-        ErrorOver,
         Required,
-        ONLY_WARNING,
-        Range,
-
-        // Other names the callers use for OK.
-        Success = OK,
-        Valid = OK,
-        Pass = OK,
-        NoError = OK,
-        TRUE = OK,
-        Norm = OK,
-        Acceptable = OK,
     }
 
     public enum EnumValidateType
@@ -373,33 +311,6 @@ namespace TELRIVIA.MLV5
         HexRFID = 18,
         BinaryRFID = 19,
         FileName = 20,
-        // Named by MLDesign (014)
-        File,
-        EditingSpecialCharacter,
-        Name,
-        Empty,
-        Default,
-        Normal,
-        Custom,
-        AnyChar,
-        StandardObjectName,
-        ASCII,
-        REQUIRED,
-        CheckExist,
-        Data,
-        Regular,
-        AlphaNumericSpaceToUpper,
-        RangeForLength,
-        NonCRLFTAB,
-        String,
-        NotWhiteSpace,
-        FileRead,
-        ScriptName,
-        CheckByteLength,
-        Binary,
-        Variable,
-        ALL,
-        SingleByteCharWithSpace,
     }
 
     /// <summary>

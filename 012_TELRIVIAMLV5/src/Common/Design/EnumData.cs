@@ -174,12 +174,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumCheckDigitType.CUSTOM")]
         CUSTOM,
-        // Named by MLDesign (014)
-        Yes,
-        NW_7_20,
-        NW_7_24,
-        NW_7_32,
-        BarId915,
     }
     #endregion
 
@@ -484,10 +478,8 @@ namespace TELRIVIA.MLV5.Common.Design
         Paragraph,
         CharacterLayout,
         CONSTANT,
-        GVL,
         ShapeObject,
         Svg,
-        GraphicalSymbol,
     }
     /// @~VarEnd@
     #endregion
@@ -852,11 +844,7 @@ namespace TELRIVIA.MLV5.Common.Design
         HalfTone = 2,
         // Named by MLDesign (014)
         M,
-        PlaneMatrix,
-        Ditherization1Bpp,
         Interpolation,
-        Dithering,
-        DITHER,
     }
     #endregion
 
@@ -1074,8 +1062,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumInputMode.Binary")]
         Binary = 4,
-        // Named by MLDesign (014)
-        MixedMode,
     }
     /// @~VarEnd@
     #endregion
@@ -1103,10 +1089,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumOutsidePaletteVisibility.VisibleAtBottomSide")]
         VisibleAtBottomSide = 2,       
-        // Named by MLDesign (014)
-        LeftDock,
-        TopDock,
-        Always,
     }
     #endregion
 
@@ -1355,8 +1337,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumCoditionDataType.Tax")]
         Tax = 1,
-        // Named by MLDesign (014)
-        BleDeviceAddress,
     }
     #endregion 条件印刷設計 EnumCoditionDataType
 
@@ -1380,11 +1360,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumGraphicType.Input")]
         Input = 2,
-        // Named by MLDesign (014)
-        ProcessLink,
-        Symbol,
-        Bitmap,
-        Graphic,
     }
     #endregion
 
@@ -1429,8 +1404,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// グラフィック印刷
         /// </summary>
         Graphic = 1,
-        // Named by MLDesign (014)
-        PrintingOK,
     }
     #endregion
 
@@ -1475,11 +1448,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey ="EnumConditionType.GlobalCheckTable")]
         GlobalCheckTable = 5,
-        // Named by MLDesign (014)
-        Print,
-        NoPrint,
-        PercentPrint,
-        Check,
     }
     #endregion
 
@@ -1512,17 +1480,6 @@ namespace TELRIVIA.MLV5.Common.Design
         /// その他のメソッド
         /// </summary>
         Other = 4,
-        // Named by MLDesign (014)
-        Undefined,
-        Normal,
-        Invalid,
-        NotFound,
-        ByVariable,
-        Combine,
-        CurrentDataReference,
-        FixedDataReference,
-        FIX,
-        INPUT,
     }
     #endregion
 

@@ -335,7 +335,7 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 		Focus();
 
 		// [開く]ダイアログボックスの作成
-		var oFileDialog = CustomOpenFileDialog.Create(Common.File.EnumFileDialogType.SetCheckTableInport);
+		var oFileDialog = CustomOpenFileDialog.Create(Common.File.EnumFileDialogType.SelectCsvOrTxt);
 		oFileDialog.Title = GetString("FileDialog.OpenFile.Title");
 		oFileDialog.Filter = GetString("FileDialog.OpenFile.Filter");
 		oFileDialog.CustomFuncion = EnumFileDialogCustomFuncion.Encoding;
@@ -787,13 +787,13 @@ public partial class SetCheckTable : ThemedWindowBase, IDialogUndoRedo
 		var eResult = MyData.SearchCheckTable(TestCheckCondition, TestData, new MLEncoding(Manager.File.CodePageName));
 		switch (eResult)
 		{
-			case Common.CheckTable.EnumSearchResult.NoMatchFound:
+			case Common.CheckTable.EnumSearchResult.Unmatch:
 				TestResult = GetString("TestResult.OK");
 				break;
-			case Common.CheckTable.EnumSearchResult.SuccessfulMatch:
+			case Common.CheckTable.EnumSearchResult.Match:
 				TestResult = GetString("TestResult.NG");
 				break;
-			case Common.CheckTable.EnumSearchResult.MatchFailure:
+			case Common.CheckTable.EnumSearchResult.Error:
 				TestResult = GetString("TestResult.Error");
 				break;
 		}

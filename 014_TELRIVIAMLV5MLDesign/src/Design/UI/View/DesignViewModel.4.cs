@@ -430,9 +430,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     break;
             }
 
-            // Input is notified only for current or fixed data references, and it receives the
+            // Input is notified only for local or global variable references, and it receives the
             // undo item before Regist.
-            if (oAssginObject.DataReferenceType == EnumDataReferenceType.CurrentDataReference || oAssginObject.DataReferenceType == EnumDataReferenceType.FixedDataReference)
+            if (oAssginObject.DataReferenceType == EnumDataReferenceType.Local || oAssginObject.DataReferenceType == EnumDataReferenceType.Global)
             {
                 Manager.Input.DesignChanged(oUndoBuffer.BufferItem);
             }
@@ -477,10 +477,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 DesignObject oCreateObject = null;
                 switch (oVariable.Type)
                 {
-                    case EnumVariableType.SolidString:
-                        // A solid string whose input type is a user graphic selection becomes a
-                        // graphic. Any other solid string becomes text.
-                        if (oVariable.InputSettings.InputType == EnumVariableInputType.UserGraphicSelection)
+                    case EnumVariableType.Input:
+                        // An input variable whose input type is Graphic becomes a
+                        // graphic. Any other input variable becomes text.
+                        if (oVariable.InputSettings.InputType == EnumVariableInputType.Graphic)
                         {
                             Common.Design.Data.Graphic oGraphic = CreateNewGraphicInput(oDotRect, eRotation, oVariableDrop.VariableReference, oVariable.Number);
 
@@ -495,16 +495,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                         break;
                     case EnumVariableType.Sequence:
                     case EnumVariableType.DateTime:
-                    case EnumVariableType.Time:
-                    case EnumVariableType.Counter:
-                    case EnumVariableType.FixedLang:
-                    case EnumVariableType.Copies:
-                    case EnumVariableType.Year:
+                    case EnumVariableType.System:
+                    case EnumVariableType.Calculate:
+                    case EnumVariableType.Fix:
+                    case EnumVariableType.Copy:
+                    case EnumVariableType.Condition:
                         Text oTempText = CreateNewText(oDotRect, eRotation);
 
                         oCreateObject = AssignVariableToText(oTempText, oVariableDrop.VariableReference, oVariable);
                         break;
-                    case EnumVariableType.Barcode:
+                    case EnumVariableType.Join:
                         if (oVariable.JoinSettings.IsSymbolWizard)
                         {
                             Barcode oTempBarcode = CreateNewBarcode(oDotRect, eRotation, oVariable.JoinSettings.BarcodeType);
@@ -606,8 +606,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                                 if (bChanged)
                                 {
-                                    if (rfid.DataReferenceType == EnumDataReferenceType.CurrentDataReference
-                                        || rfid.DataReferenceType == EnumDataReferenceType.FixedDataReference)
+                                    if (rfid.DataReferenceType == EnumDataReferenceType.Local
+                                        || rfid.DataReferenceType == EnumDataReferenceType.Global)
                                     {
                                         Manager.Input.DesignChanged(oUndoBuffer.BufferItem);
                                     }
@@ -633,8 +633,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     // leave it true.
                     oCreateObject.IsCreating = false;
 
-                    if (oCreateObject.DataReferenceType == EnumDataReferenceType.CurrentDataReference
-                        || oCreateObject.DataReferenceType == EnumDataReferenceType.FixedDataReference)
+                    if (oCreateObject.DataReferenceType == EnumDataReferenceType.Local
+                        || oCreateObject.DataReferenceType == EnumDataReferenceType.Global)
                     {
                         Manager.Input.DesignChanged(oUndoBuffer.BufferItem);
                     }

@@ -618,7 +618,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 					// Export names must be 1 to 128 characters and pass the Name rule. The first
 					// failing check sets the message and returns, so each row carries at most one
 					// message.
-					if (LibUI.ValidateString(oItem.ExportName, false, new int?(1), new int?(128), EnumValidateType.Name, base.GetString("ItemName.ExportName", this.ExportObjectString), out text) != EnumValidateResult.OK)
+					if (LibUI.ValidateString(oItem.ExportName, false, new int?(1), new int?(128), EnumValidateType.None, base.GetString("ItemName.ExportName", this.ExportObjectString), out text) != EnumValidateResult.OK)
 					{
 						oItem.InvalidNameMessage = text;
 						return;
@@ -1523,7 +1523,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			EnumValidateResult enumValidateResult = LibUI.ValidateString(text, false, new int?(0), new int?(this.bteExportFile.MaxLength), EnumValidateType.FilePath, base.GetString("ItemName.FileName"), out text2);
 			switch (enumValidateResult)
 			{
-			case EnumValidateResult.Error:
+			case EnumValidateResult.NoExist:
 				this.m_sOldFilePathValidationError = string.Empty;
 				e.IsValid = true;
 				return;
@@ -1613,7 +1613,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			{
 				if (location == EnumFileReferenceLocation.Local)
 				{
-					CustomOpenFileDialog customOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.TABLE);
+					CustomOpenFileDialog customOpenFileDialog = CustomOpenFileDialog.Create(EnumFileDialogType.SelectGlobalTable);
 					customOpenFileDialog.Title = base.GetString("FileDialog.Table.Title");
 					customOpenFileDialog.Filter = Library.GetFilter(EnumFileType.GlobalTable);
 					// Existence checks are off so that a new file name can be chosen.
@@ -1644,7 +1644,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			{
 				if (location == EnumFileReferenceLocation.Local)
 				{
-					CustomOpenFileDialog customOpenFileDialog2 = CustomOpenFileDialog.Create(EnumFileDialogType.CHECKTABLE);
+					CustomOpenFileDialog customOpenFileDialog2 = CustomOpenFileDialog.Create(EnumFileDialogType.SelectGlobalCheckTable);
 					customOpenFileDialog2.Title = base.GetString("FileDialog.CheckTable.Title");
 					customOpenFileDialog2.Filter = Library.GetFilter(EnumFileType.GlobalCheckTable);
 					customOpenFileDialog2.IsCheckFileExists = false;
@@ -1670,7 +1670,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			case Export.EnumExportObject.Graphic:
 				if (location == EnumFileReferenceLocation.Local)
 				{
-					CustomOpenFileDialog customOpenFileDialog3 = CustomOpenFileDialog.Create(EnumFileDialogType.GRAPHIC);
+					CustomOpenFileDialog customOpenFileDialog3 = CustomOpenFileDialog.Create(EnumFileDialogType.SelectGlobal);
 					customOpenFileDialog3.Title = base.GetString("FileDialog.Graphic.Title");
 					customOpenFileDialog3.Filter = Library.GetFilter(EnumFileType.Global);
 					customOpenFileDialog3.IsCheckFileExists = false;

@@ -112,7 +112,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
                         oEnumWriteMode = EnumWriteMode.Write;
                         break;
                     case MLV5.Common.Design.EnumPrintMode.Condition:
-                        oEnumWriteMode = EnumWriteMode.WriteIfNotAlreadyWritten;
+                        oEnumWriteMode = EnumWriteMode.Condition;
                         break;
                 }
                 return oEnumWriteMode;
@@ -183,8 +183,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
         {
             try
             {
-                // Only plain Write enables the detail button; WriteIfNotAlreadyWritten and
-                // NoneWrite both disable it.
+                // Only plain Write enables the detail button; Condition and
+                // NotWrite both disable it.
                 if (this.WriteMode == EnumWriteMode.Write)
                 {
                     btnWriteDetail.IsEnabled = true;

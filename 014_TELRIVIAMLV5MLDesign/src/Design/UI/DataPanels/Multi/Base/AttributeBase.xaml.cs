@@ -644,21 +644,21 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                     {
                         oDesignObj.PrintConditionSettings.ConditionType = oPrintConditionSettings.ConditionType;
 
-                        // Print, NoPrint and PercentPrint carry no extra data beyond the condition
+                        // Exist, NotExist and ExpressionTrue carry no extra data beyond the condition
                         // type.
                         switch (oPrintConditionSettings.ConditionType)
                         {
                             //印字
-                            case EnumConditionType.Print:
+                            case EnumConditionType.Exist:
                                 break;
                             //非印字
-                            case EnumConditionType.NoPrint:
+                            case EnumConditionType.NotExist:
                                 break;
                             //パーセント印字
-                            case EnumConditionType.PercentPrint:
+                            case EnumConditionType.ExpressionTrue:
                                 break;
                             //チェック印字
-                            case EnumConditionType.Check:
+                            case EnumConditionType.LocalCheckTable:
                                 if (string.IsNullOrEmpty(oPrintConditionSettings.CheckTableName) == false)
                                 {
                                     oDesignObj.PrintConditionSettings.CheckTableName = oPrintConditionSettings.CheckTableName;
@@ -747,16 +747,16 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
             switch (oPrintConditionSettings.ConditionType)
             {
                 //印字
-                case EnumConditionType.Print:
+                case EnumConditionType.Exist:
                     break;
                 //非印字
-                case EnumConditionType.NoPrint:
+                case EnumConditionType.NotExist:
                     break;
                 //パーセント印字
-                case EnumConditionType.PercentPrint:
+                case EnumConditionType.ExpressionTrue:
                     break;
                 //チェック印字
-                case EnumConditionType.Check:
+                case EnumConditionType.LocalCheckTable:
                     if (MLDesign.Manager.CheckTable.HasCheckTable(oPrintConditionSettings.CheckTableName) == false)
                     {
                         return true;
@@ -884,7 +884,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                 //バリデーションを行わない条件を追加
                 if (e.Value == null || (e.Value != null && String.IsNullOrEmpty(e.Value.ToString())))
                 {
-                    iRet = EnumValidateResult.NoError;
+                    iRet = EnumValidateResult.OK;
                 }
                 else
                 {
@@ -892,7 +892,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                                                 this.GetString(Const.LblPosY.ValidateToolTip),
                                                 out sError);
                 }
-                if (iRet != EnumValidateResult.NoError)
+                if (iRet != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sError);
@@ -936,7 +936,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                 //バリデーションを行わない条件を追加
                 if (e.Value == null || (e.Value != null && String.IsNullOrEmpty(e.Value.ToString())))
                 {
-                    iRet = EnumValidateResult.NoError;
+                    iRet = EnumValidateResult.OK;
                 }
                 else
                 {
@@ -944,7 +944,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                                                 this.GetString(Const.LblPosX.ValidateToolTip),
                                                 out sError);
                 }
-                if (iRet != EnumValidateResult.NoError)
+                if (iRet != EnumValidateResult.OK)
                 {
                     e.IsValid = false;
                     e.SetError(sError);
