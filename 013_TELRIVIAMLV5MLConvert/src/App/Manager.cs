@@ -312,7 +312,7 @@ namespace TELRIVIA.MLV5.MLConvert.App
                 m_oOption.FileVersion = MLV5.MLConvert.App.Data.Option.ApplicationFileVersion;
                 string sError;
                 MLV5.Common.File.EnumSaveResult eSaveResult = MLV5.Common.File.Library.SaveFile(OptionFilePath, m_oOption, out sError, FileShare.Read);
-                if (eSaveResult != MLV5.Common.File.EnumSaveResult.Success)
+                if (eSaveResult != MLV5.Common.File.EnumSaveResult.OK)
                 {
                     MessageBoxBase.ShowErrorLevelMessage(
                         MLV5.Common.App.StringResource.MessageBoxText.GetSaveOptionFile(sError),

@@ -24,12 +24,5 @@ namespace TELRIVIA.MLV5.Common.File
         /// File copy error
         /// </summary>
         CopyError,
-
-        // Named by MLDesign (014)
-
-        /// <summary>
-        /// 保存成功（OK と同じ値）
-        /// </summary>
-        Success = OK,
     }
 }

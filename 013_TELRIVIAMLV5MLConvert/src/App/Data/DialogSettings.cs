@@ -179,7 +179,7 @@ namespace TELRIVIA.MLV5.MLConvert.App.Data
                 // they get wrapped here on their own path.
                 EnumSaveResult eResult = Library.SaveFile(FilePath, this, out sError, FileShare.Read);
 
-                if (eResult != EnumSaveResult.Success)
+                if (eResult != EnumSaveResult.OK)
                 {
                     sError = TELRIVIA.MLV5.Common.App.StringResource.MessageBoxText.GetSaveDialogSettingsFile(sError);
                     return false;
