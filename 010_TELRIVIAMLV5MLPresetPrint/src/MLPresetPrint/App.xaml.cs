@@ -226,14 +226,8 @@ namespace MLPresetPrint
 
                 Manager.App.LicenseAuthenticationSettings = oLicenseSettings;
 
-                // クラウドライセンスの場合
-                if (oLicenseSettings.License == LicenseAuthenticationType.Online && oServerConnectionSettings.ServerType == EnumServerType.SAS)
-                {
-                    // The cloud license client is set up only for a subscription license on a
-                    // cloud server; the license check below may rely on it.
-                    Manager.App.SasClpManager = SasClpManager.GetInstance;
-                    Manager.App.SasClpManager.SoftwareName = TELRIVIA.MLV5.Common.Transfer.StaticConst.SOFTWARENAME;
-                }
+                // クラウドライセンスの場合 (the license check below relies on the cloud client)
+                Manager.App.SetSasClpManager();
 
                 // ライセンス 認証
                 if (Manager.App.AuthorizeLicenseAndErrorCheck() != EnumResult.OK)
