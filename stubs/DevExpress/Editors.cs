@@ -761,18 +761,29 @@ namespace DevExpress.Xpf.Editors
             if (list != null) list.SelectionChanged += (s, e) => { if (!fillingPopupList && IsPopupOpen && e.OriginalSource == s) ClosePopup(); };
         }
 
-        /// <summary>Moves the selection of the popup list by <paramref name="step"/> items, without closing the popup.</summary>
+        /// <summary>Moves the selection of the popup list by <paramref name="step"/> items, past disabled and hidden ones, without closing the popup.</summary>
         internal void MovePopupListSelection(int step)
         {
             ListBox list = PopupList;
             if (list == null || list.Items.Count == 0) return;
+            int index = list.SelectedIndex;
+            do index += step;
+            while (index >= 0 && index < list.Items.Count && !IsSelectable(list.Items[index]));
+            if (index < 0 || index >= list.Items.Count) return;
             fillingPopupList = true;
             try
             {
-                list.SelectedIndex = Math.Max(0, Math.Min(list.Items.Count - 1, list.SelectedIndex + step));
+                list.SelectedIndex = index;
                 list.ScrollIntoView(list.SelectedItem);
             }
             finally { fillingPopupList = false; }
+        }
+
+        /// <summary>Whether <paramref name="item"/> can be picked: not a disabled or hidden element.</summary>
+        internal static bool IsSelectable(object item)
+        {
+            var element = item as UIElement;
+            return element == null || (element.IsEnabled && element.Visibility == Visibility.Visible);
         }
 
         private void FillPopupList()
@@ -1050,7 +1061,7 @@ namespace DevExpress.Xpf.Editors
             return text;
         }
 
-        /// <summary>The popup lists the items by their display text (DisplayMember), the selected one selected.</summary>
+        /// <summary>The popup lists the items by their display text (DisplayMember), the selected one selected; an item element's IsEnabled and Visibility carry over.</summary>
         internal override IList<ListBoxItem> CreatePopupListItems(out int selectedIndex)
         {
             selectedIndex = SelectedIndex;
@@ -1058,6 +1069,8 @@ namespace DevExpress.Xpf.Editors
             {
                 Content = Convert.ToString(MemberValue(item, DisplayMember), CultureInfo.CurrentCulture),
                 Focusable = false,
+                IsEnabled = (item as UIElement)?.IsEnabled ?? true,
+                Visibility = (item as UIElement)?.Visibility ?? Visibility.Visible,
             }).ToList();
         }
 
@@ -1066,7 +1079,7 @@ namespace DevExpress.Xpf.Editors
             if (list.SelectedIndex >= 0) SelectedIndex = list.SelectedIndex;
         }
 
-        /// <summary>F4 or Alt+Down opens and closes the popup; Up and Down pick the item before or after (raising Spin while the popup is closed); Enter and Escape close the popup.</summary>
+        /// <summary>F4 or Alt+Down opens and closes the popup; Up and Down pick the item before or after, past disabled and hidden ones (raising Spin while the popup is closed); Enter and Escape close the popup.</summary>
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
             base.OnPreviewKeyDown(e);
@@ -1083,8 +1096,11 @@ namespace DevExpress.Xpf.Editors
 
         private void Step(bool up)
         {
-            int index = SelectedIndex + (up ? -1 : 1);
-            if (index < 0 || index >= ActualItems.Count) return;
+            IList<object> items = ActualItems;
+            int index = SelectedIndex;
+            do index += up ? -1 : 1;
+            while (index >= 0 && index < items.Count && !IsSelectable(items[index]));
+            if (index < 0 || index >= items.Count) return;
             RaiseEvent(new SpinEventArgs(SpinEvent, up));
             SelectedIndex = index;
         }
@@ -1232,7 +1248,7 @@ namespace DevExpress.Xpf.Editors
     {
     }
 
-    /// <summary>A list of items, of which one (or, with SelectionMode, several) are selected; its template's ListBox shows them.</summary>
+    /// <summary>A list of items, of which one (or, with SelectionMode, several) are selected; its template's ListBox shows them. The edit value is the selected item (an item element's Content).</summary>
     [ContentProperty("Items")]
     public class ListBoxEdit : BaseEdit
     {
@@ -1358,7 +1374,7 @@ namespace DevExpress.Xpf.Editors
                     SelectedIndex = ActualItems.IndexOf(newValue);
                     if (SelectionMode == SelectionMode.Single || newValue == null) selectedItems.Clear();
                     if (newValue != null && !selectedItems.Contains(newValue)) selectedItems.Insert(0, newValue);
-                    EditValue = newValue;
+                    EditValue = ComboBoxEdit.MemberValue(newValue, null);
                 }
                 finally { syncing = false; }
             }
@@ -1374,7 +1390,7 @@ namespace DevExpress.Xpf.Editors
 
         protected override void OnEditValueChanged(object oldValue, object newValue)
         {
-            if (!syncing && !(newValue is IList)) SelectedItem = newValue;
+            if (!syncing && !(newValue is IList)) SelectedItem = ActualItems.FirstOrDefault(item => Equals(ComboBoxEdit.MemberValue(item, null), newValue));
             base.OnEditValueChanged(oldValue, newValue);
         }
     }

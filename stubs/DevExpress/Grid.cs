@@ -178,7 +178,7 @@ namespace DevExpress.Xpf.Grid
         }
     }
 
-    /// <summary>Reads "120", "*" or "2*" as a <see cref="GridColumnWidth"/>.</summary>
+    /// <summary>Reads "120", "*", "2*" or "Auto" (the default width) as a <see cref="GridColumnWidth"/>.</summary>
     public class GridColumnWidthConverter : TypeConverter
     {
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
@@ -191,6 +191,7 @@ namespace DevExpress.Xpf.Grid
             if (value is double) return new GridColumnWidth((double)value);
             var text = (value as string)?.Trim();
             if (text == null) return base.ConvertFrom(context, culture, value);
+            if (string.Equals(text, "Auto", StringComparison.OrdinalIgnoreCase)) return new GridColumnWidth(double.NaN);
             if (text.EndsWith("*", StringComparison.Ordinal))
             {
                 string number = text.Substring(0, text.Length - 1);
