@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.CloudPrinter;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLV5.Common.Transfer.SasClp;
@@ -56,14 +57,27 @@ namespace MLCommon.Tests
 
         private static byte[] Ascii(string s) => Encoding.ASCII.GetBytes(s);
 
-        [Fact]
-        public void CloudPrintUploadsTheJobsCommandFileAndRemovesItAtTheEnd()
+        // Runs the job with the recording server as SasClpManager's shared instance.
+        private static void WithServer(RecordingClpManager server, Action job)
         {
-            var server = new RecordingClpManager();
             FieldInfo instance = typeof(SasClpManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
             object previous = instance.GetValue(null);
             instance.SetValue(null, server);
             try
+            {
+                job();
+            }
+            finally
+            {
+                instance.SetValue(null, previous);
+            }
+        }
+
+        [Fact]
+        public void CloudPrintUploadsTheJobsCommandFileAndRemovesItAtTheEnd()
+        {
+            var server = new RecordingClpManager();
+            WithServer(server, () =>
             {
                 var output = new OutputCommand("Label", "/layouts/Label.mllay", "Printer1", "Group", "3", 42, "thread1", false, false);
                 output.Start();
@@ -92,11 +106,26 @@ namespace MLCommon.Tests
                 }, server.Requests);
                 Assert.Equal(new[] { 7 }, output.CloudPrintReqID);
                 Assert.False(Directory.Exists(folder));
-            }
-            finally
+            });
+        }
+
+        // MLPrint /o /clp name=P (and a sort line name=P) passes the printer by name with device id -1.
+        [Fact]
+        public void CloudPrintToAPrinterGivenByNameRequestsItsDeviceId()
+        {
+            var server = new RecordingClpManager();
+            var printers = new ArrayOfPrinterListItem();
+            printers.Add(new PrinterListItem { DeviceId = 41, PrinterName = "Printer1", GroupName = "Other" });
+            printers.Add(new PrinterListItem { DeviceId = 42, PrinterName = "Printer2", GroupName = "Group" });
+            printers.Add(new PrinterListItem { DeviceId = 43, PrinterName = "Printer1", GroupName = "Group" });
+            server.Data.SetPrintersResponse(printers);
+            WithServer(server, () =>
             {
-                instance.SetValue(null, previous);
-            }
+                var output = new OutputCommand("Label", "/layouts/Label.mllay", "Printer1", "Group", string.Empty, -1, "thread1", true, false);
+                output.Start();
+                output.End();
+                Assert.Equal("PrintRequest thread1 43 Label", server.Requests[0]);
+            });
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using TELRIVIA.MLV5.Common.CloudPrinter;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Transfer.SasClp;
@@ -44,6 +45,12 @@ namespace TELRIVIA.MLV5.Common.Print
             m_oCloudPrintFileStream = new FileStream(Path.Combine(sTempFolder, m_sLayoutFileName), FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
 
             SasClpManager oManager = SasClpManager.GetInstance;
+            // A printer given by name comes with device id -1; its id is taken from the printer list
+            // by name and group, where the auto-print check found it.
+            if (m_nCloudPrintDeviceID == -1)
+            {
+                m_nCloudPrintDeviceID = oManager.Data.Printers.Where(o => o.PrinterName == m_sCloudPrintAccountName && (string.IsNullOrEmpty(m_sCloudPrintGroupName) || o.GroupName == m_sCloudPrintGroupName)).Select(o => o.DeviceId).DefaultIfEmpty(-1).First();
+            }
             oManager.PrintRequest(m_sThreadId, 1, m_nCloudPrintDeviceID, m_sLayoutFileName);
             ThrowCloudPrintError(oManager);
 
