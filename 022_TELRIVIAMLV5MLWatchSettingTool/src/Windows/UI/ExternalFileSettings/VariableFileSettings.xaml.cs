@@ -191,8 +191,8 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
         /// </summary>
         private void CreateFileFormatItems()
         {
-            // Each Tag holds the enum value the validator receives, and Content is the localized
-            // text the user sees. Lookups go from Content to Tag.
+            // Each Tag holds the enum value the combo box gives (ValueMember) and the validator
+            // receives, and Content is the localized text the user sees.
             this.FileFormatItems = new List<ComboBoxEditItem>();
             this.FileFormatItems.Add(new ComboBoxEditItem()
             {
@@ -236,8 +236,8 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
         /// </summary>
         private void CreateEncodingTypeItems()
         {
-            // Tags hold the EnumEncodingType values passed to the encoding validator, looked up by
-            // Content in the same way as the file formats.
+            // Tags hold the EnumEncodingType values passed to the encoding validator, in the same
+            // way as the file formats.
             this.EncodingTypeItems = new List<ComboBoxEditItem>();
             this.EncodingTypeItems.Add(new ComboBoxEditItem()
             {
@@ -293,11 +293,8 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
 
                 // 検索対象ファイル指定形式を取得
                 EnumVariableFileFormat TargetFileFormat = (EnumVariableFileFormat)999;
-                // Content and e.Value are both typed as object, so == compares references. A match
-                // therefore needs e.Value to be the same string instance held in an item's
-                // Content.
                 IEnumerable<EnumVariableFileFormat> Items
-                    = this.FileFormatItems.Where(oItem => oItem.Content == e.Value)
+                    = this.FileFormatItems.Where(oItem => Equals(oItem.Tag, e.Value))
                                           .Select(oItem => (EnumVariableFileFormat)oItem.Tag);
                 if (Items != null)
                 {
@@ -560,7 +557,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
                 // エンコードタイプを取得
                 EnumEncodingType TargetEncodingType = (EnumEncodingType)999;
                 IEnumerable<EnumEncodingType> Items
-                    = this.EncodingTypeItems.Where(oItem => oItem.Content == e.Value)
+                    = this.EncodingTypeItems.Where(oItem => Equals(oItem.Tag, e.Value))
                                           .Select(oItem => (EnumEncodingType)oItem.Tag);
                 if (Items != null)
                 {
