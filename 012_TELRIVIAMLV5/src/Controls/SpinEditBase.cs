@@ -24,7 +24,7 @@ namespace TELRIVIA.MLV5.Controls
         /// </summary>
         public static readonly DependencyProperty SourceValueProperty =
             DependencyProperty.Register("SourceValue", typeof(decimal), typeof(SpinEditBase),
-                                        new PropertyMetadata(null));
+                                        new PropertyMetadata(0m));
 
         private int m_nDecimalPlaces;               // 小数部桁数
         private bool m_bIsAutoMask = true;          // 自動書式設定モード
@@ -141,8 +141,8 @@ namespace TELRIVIA.MLV5.Controls
         {
             // Valueプロパティのバインディング内容を取得(実質設定済出会っても取得可能)
             BindingExpression oTargetValueBinding = GetTargetValueBinding();
-            // With no binding on Value there is nothing to push, so the call does nothing and
-            // raises neither event.
+            // With no binding on Value or EditValue there is nothing to push, so the call does
+            // nothing and raises neither event.
             if (oTargetValueBinding == null) { return; }
 
             // Valueプロパティのソースなるバインド内容を取得
@@ -301,11 +301,12 @@ namespace TELRIVIA.MLV5.Controls
         #region プライベートメンバ関数
         /// <summary>
         /// Value依存関係プロパティのバインディングを取得します。
+        /// Valueがバインドされていない場合はEditValueのバインディングを取得します。
         /// </summary>
         /// <returns></returns>
         private BindingExpression GetTargetValueBinding()
         {
-            return GetBindingExpression(ValueProperty);
+            return GetBindingExpression(ValueProperty) ?? GetBindingExpression(EditValueProperty);
         }
 
         /// <summary>
