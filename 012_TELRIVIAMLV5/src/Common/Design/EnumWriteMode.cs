@@ -22,9 +22,5 @@ namespace TELRIVIA.MLV5.Common.Design
         /// </summary>
         [DisplayString(ResourceKey = "EnumWriteMode.NotWrite")]
         NotWrite,
-        // Named by MLDesign (014)
-        INIT,
-        CUT,
-        PEEL,
     }
 }

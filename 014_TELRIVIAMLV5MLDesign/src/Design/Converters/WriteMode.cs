@@ -16,22 +16,22 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
     public class WriteMode : IValueConverter
     {
         /// <summary>
-        /// Print mode to write mode: Condition and NotPrint map across, and every other mode becomes INIT.
+        /// Print mode to write mode: Condition and NotPrint map across, and every other mode becomes Write.
         /// </summary>
         public object Convert(object oValue, Type oTargetType, object oParameter, CultureInfo oCulture)
         {
-            EnumWriteMode Result = EnumWriteMode.INIT;
+            EnumWriteMode Result = EnumWriteMode.Write;
 
             if (oValue is EnumPrintMode)
             {
                 switch ((EnumPrintMode)oValue)
                 {
                     case EnumPrintMode.Condition:
-                        Result = EnumWriteMode.CUT;
+                        Result = EnumWriteMode.Condition;
                         break;
 
                     case EnumPrintMode.NotPrint:
-                        Result = EnumWriteMode.PEEL;
+                        Result = EnumWriteMode.NotWrite;
                         break;
 
                     default:
@@ -44,19 +44,18 @@ namespace TELRIVIA.MLV5.MLDesign.Design.Converters
 
         public object ConvertBack(object oValue, Type oTargetType, object oParameter, CultureInfo oCulture)
         {
-            // Write mode back to print mode: INIT and any unmapped mode become Print, so a round
-            // trip of a mode other than Condition or NotPrint does not keep its value.
+            // Write mode back to print mode: Write and any unmapped mode become Print.
             EnumPrintMode Result = EnumPrintMode.Print;
 
             if (oValue is EnumWriteMode)
             {
                 switch ((EnumWriteMode)oValue)
                 {
-                    case EnumWriteMode.CUT:
+                    case EnumWriteMode.Condition:
                         Result = EnumPrintMode.Condition;
                         break;
 
-                    case EnumWriteMode.PEEL:
+                    case EnumWriteMode.NotWrite:
                         Result = EnumPrintMode.NotPrint;
                         break;
 
