@@ -207,8 +207,6 @@ namespace TELRIVIA.MLV5
         OK = 0,
         Cancel = 1,
         Error = 2,
-        /// <summary>否定の結果（処理は行われたが条件を満たさない）。Error と分けて扱う呼び出し元がある</summary>
-        NG = 3,
 
         // Other names the callers use for the same results.
         Success = OK,

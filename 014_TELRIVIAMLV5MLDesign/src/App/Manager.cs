@@ -416,7 +416,7 @@ namespace TELRIVIA.MLV5.MLDesign.App
 							}
 						}
 						break;
-					case EnumResult.NG:
+					case EnumResult.Cancel:
 						break;
 					case EnumResult.Error:
 						{

@@ -45,10 +45,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 }
 
                 PublishPassword oPasswordDialog = new PublishPassword();
-                // A cancelled or failed password check returns NG and saves nothing.
+                // A cancelled or failed password check returns Cancel and saves nothing.
                 if (oPasswordDialog.ShowDialog() != EnumResult.OK)
                 {
-                    return EnumResult.NG;
+                    return EnumResult.Cancel;
                 }
                 
                 bool isOpendRecentFileMode = false;
@@ -318,7 +318,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             null,
                             "#AppName#");
 
-                        return EnumResult.NG;
+                        return EnumResult.Cancel;
                     }
 
                     if (!this.CanSave(out sMessage))
@@ -331,7 +331,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                            null,
                            "#AppName#");
                         }
-                        return EnumResult.NG;
+                        return EnumResult.Cancel;
                     }
 
                     //互換ファイルとして保存したかどうかのフラグ
@@ -368,7 +368,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         }
 
                         // The loop repeats the dialog until it returns a non-empty name. A dialog
-                        // result of NG ends the save.
+                        // result of Cancel ends the save.
                         while (true)
                         {
                             if (!string.IsNullOrWhiteSpace(sSpecifiedFileNameForSas) && this.OpenState == EnumOpenState.CreateNew)
@@ -415,9 +415,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             {
                                 eEnumResult = oDialog.ShowDialog(Application.Current.MainWindow);
                             }));
-                            if (eEnumResult == EnumResult.NG)
+                            if (eEnumResult == EnumResult.Cancel)
                             {
-                                return EnumResult.NG;
+                                return EnumResult.Cancel;
                             }
                             sFilePath = oDialog.FileName;
                             if (!string.IsNullOrWhiteSpace(sFilePath)) break;
@@ -440,7 +440,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         return EnumResult.Cancel;
                     }
 
-                    // Only NG_Warning blocks the save here. NG, which is returned when the service
+                    // Only Cancel blocks the save here. Error, which is returned when the service
                     // is not running, lets the save continue.
                     if (bSaveSettingInfoExist && this.CanUploadRelatedFiles(this.MLFile, sSaveTargetDirectory) == EnumResult.Cancel)
                     {
@@ -811,7 +811,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
         /// <returns>処理結果</returns>
         private EnumResult CanUploadRelatedFiles(MLFile oSaveFile, string sSaveTargetDirectory)
         {
-            if (!MLFileManager.ServiceManager.IsRunning()) return EnumResult.NG;
+            if (!MLFileManager.ServiceManager.IsRunning()) return EnumResult.Error;
 
             Dictionary<string, string> dicRelatedFilePaths = GetUploadRelatedFiles(oSaveFile, sSaveTargetDirectory,false);
             // With nothing to upload, the check passes.

@@ -854,7 +854,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                     // Opens the global check table file in the designer so its tables can be
                     // edited. This call does not reload the table list in this dialog.
                     if (Manager.File.StartMLDesign(MLDesign.File.EnumStartMLDesignType.Open,
-                            Manager.File.GetLoadSaveFilePath(this.MyData.GlobalCheckFileName), null, null, out sErrorMessage) == EnumResult.NG)
+                            Manager.File.GetLoadSaveFilePath(this.MyData.GlobalCheckFileName), null, null, out sErrorMessage) == EnumResult.Error)
                     {
                         MessageBoxBase.ShowErrorLevelMessage(sErrorMessage);
                     }

@@ -450,7 +450,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 		private EnumResult ShowOdbcSettingDialog()
 		{
 			string cErrorMessage = string.Empty;
-			EnumResult enumResult = EnumResult.NG;
+			EnumResult enumResult = EnumResult.Cancel;
 
 			if (MyData.OdbcSettings == null)
 			{
