@@ -155,10 +155,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
             // built only afterwards, so the recorded indices are positions after insertion.
             Manager.Design.StartObjectsEditing(IsFrontSheet);
 
-            ArrayOfDesignObject oCloneDesignObjects = oNewDesignObjects.Clone() as ArrayOfDesignObject;
-            // The clones are what get inserted. The second argument is false, the same form the
-            // other bulk adds here use.
-            DesignObjects.Add(oCloneDesignObjects, false);
+            // The copies themselves are inserted, so the undo entries and the selection below find
+            // them on the sheet. The second argument is false, the same form the other bulk adds
+            // here use.
+            DesignObjects.Add(oNewDesignObjects, false);
 
             // The groups returned by DesignGroup.Copy are the ones added to the sheet. Root
             // selection is computed from them later.
