@@ -20,7 +20,7 @@ namespace MLDesign.Tests
     public abstract class NewFileManagers : IDisposable
     {
         protected const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-        private const BindingFlags PrivateStatic = BindingFlags.NonPublic | BindingFlags.Static;
+        protected const BindingFlags PrivateStatic = BindingFlags.NonPublic | BindingFlags.Static;
 
         protected static MLFile OpenNewFile(EnumFileType eFileType)
         {

@@ -446,14 +446,11 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						{
 							bool bOk = false;
 
-							// Only Fix items with Register input are offered; every other
-							// type is rejected.
-							if (oVariableItem.Type == EnumVariableType.Fix)
+							// Only Input items are offered: printing reads a judge value from the
+							// input record. Every other type is rejected.
+							if (oVariableItem.Type == EnumVariableType.Input)
 							{
-								if (oVariableItem.InputSettings != null && oVariableItem.InputSettings.InputType == EnumVariableInputType.Register)
-								{
-									bOk = true;
-								}
+								bOk = true;
 							}
 							else
 							{
@@ -679,15 +676,6 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 						oVariableItem.Type == EnumVariableType.Join ||
 						oVariableItem.Type == EnumVariableType.Sequence ||
 						oVariableItem.Type == EnumVariableType.Calculate)
-					{
-						return true;
-					}
-
-					// A Fix qualifies only when its InputSettings exist and use Register
-					// input; the null test guards Fix items without input settings.
-					if (oVariableItem.Type == EnumVariableType.Fix &&
-						oVariableItem.InputSettings != null &&
-						oVariableItem.InputSettings.InputType == EnumVariableInputType.Register)
 					{
 						return true;
 					}

@@ -25,7 +25,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         Graphic,
         // Named by MLDesign (014)
         Random,
-        Register,
     };
     #endregion
     #endregion
