@@ -1155,21 +1155,21 @@ namespace TELRIVIA.MLV5.MLDesign.Table
 
                 for (int nIndex = 0; nIndex < MLDesign.Manager.File.MLFile.Tables.Count; nIndex++)
                 {
-                    // ODBC tables are turned into Compatible tables. Each one is recorded as an edit
-                    // under its unchanged name, so undo can restore the saved copy with its Odbc
+                    // Excel tables are turned into ML tables. Each one is recorded as an edit
+                    // under its unchanged name, so undo can restore the saved copy with its Excel
                     // type.
                     MLTable.Data.Table oTable = MLDesign.Manager.File.MLFile.Tables[nIndex];
 
-                    if (oTable.Type == MLTable.EnumTableType.Odbc)
+                    if (oTable.Type == MLTable.EnumTableType.Excel)
                     {
-                        // The copy is taken before Type changes, so it holds the Odbc type.
+                        // The copy is taken before Type changes, so it holds the Excel type.
                         oUndoObjectInfos.Add(UndoObjectInfo.Create(EnumObjectEditType.Edit, nIndex, oTable.Name, oTable.Name, oTable));
 
-                        oTable.Type = MLTable.EnumTableType.Compatible;
+                        oTable.Type = MLTable.EnumTableType.ML;
                     }
                 }
 
-                // Nothing is registered when no DB table was found, which avoids an empty undo
+                // Nothing is registered when no Excel table was found, which avoids an empty undo
                 // step.
                 if (oUndoObjectInfos != null && oUndoObjectInfos.Count > 0)
                 {
