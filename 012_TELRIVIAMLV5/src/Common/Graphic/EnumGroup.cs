@@ -10,8 +10,6 @@ namespace TELRIVIA.MLV5.Common.Graphic
         [DisplayString(ResourceKey = "EnumGroup.Group1")]
         Group1,
         [DisplayString(ResourceKey = "EnumGroup.Group2")]
-        Group2,
-        // Named by MLDesign (014)
-        Unknown,
+        Group2
     }
 }

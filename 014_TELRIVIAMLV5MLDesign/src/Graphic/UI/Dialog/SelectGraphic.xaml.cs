@@ -92,7 +92,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
             private bool m_bIsExpancedSearch;
 
             private string m_sSearchName = string.Empty;
-            private EnumGroup m_eSearchGroup = EnumGroup.Unknown;
+            private EnumGroup m_eSearchGroup = (EnumGroup)(-1);
             private string m_sSearchComment = string.Empty;
             private string m_sSearchUse = string.Empty;
             private string m_sSearchResolution = string.Empty;
@@ -519,7 +519,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
             {
                 new ComboBoxEditItem
                 {
-                    Tag = EnumGroup.Unknown,
+                    Tag = (EnumGroup)(-1),
                     Content = GetString(Const.ResourceKeys.SearchDropDownItem.None)
                 },
                 new ComboBoxEditItem
