@@ -678,15 +678,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design
         /// </summary>
         public void GlobalChanged()
         {
+            ArrayOfVariable oLocalVariables = null;
             ArrayOfVariable oGlobalVariables = null;
-            ArrayOfVariable oGlobalSystemVariables = null;
 
             try
             {
-                // If fetching the global variables fails, the objects below are still refreshed,
+                // If fetching the variables fails, the objects below are still refreshed,
                 // and null collections are passed to UpdateVariableSetting.
+                oLocalVariables = TELRIVIA.MLV5.MLDesign.Manager.Variable.GetVariables(EnumVariableReference.Local);
                 oGlobalVariables = TELRIVIA.MLV5.MLDesign.Manager.Variable.GetVariables(EnumVariableReference.Global);
-                oGlobalSystemVariables = TELRIVIA.MLV5.MLDesign.Manager.Variable.GetVariables(EnumVariableReference.GlobalSystem);
             }
             catch
             {
@@ -701,7 +701,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                     if (oObject.HasGlobalInfoReference)
                     {
                         oObject.UpdateShape();
-                        oObject.UpdateVariableSetting(oGlobalVariables, oGlobalSystemVariables);
+                        oObject.UpdateVariableSetting(oLocalVariables, oGlobalVariables);
                     }
                 }
             }
@@ -714,7 +714,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                     if (oObject.HasGlobalInfoReference)
                     {
                         oObject.UpdateShape();
-                        oObject.UpdateVariableSetting(oGlobalVariables, oGlobalSystemVariables);
+                        oObject.UpdateVariableSetting(oLocalVariables, oGlobalVariables);
                     }
                 }
             }

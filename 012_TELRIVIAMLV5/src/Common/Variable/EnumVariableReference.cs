@@ -19,7 +19,6 @@ namespace TELRIVIA.MLV5.Common.Variable
         [DisplayString(ResourceKey = "EnumVariableReference.Global")]
         Global,
         // Named by MLDesign (014)
-        GlobalSystem,
         ParentVariable,
     };
     #endregion
