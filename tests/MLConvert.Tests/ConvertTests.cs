@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -7,11 +8,17 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Xml.Linq;
 using Telrivia.MultiLabelist.LayoutFile;
+using Telrivia.MultiLabelist.PrinterFile;
 using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design;
+using TELRIVIA.MLV5.Common.Input;
+using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.MLConvert;
 using TELRIVIA.MLV5.Common.MLConvert.Data;
+using TELRIVIA.MLV5.Common.Printer;
+using TELRIVIA.MLV5.Common.Table;
+using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.MLConvert.App.Data;
 using TELRIVIA.MLV5.MLConvert.MLConvert;
 using Xunit;
@@ -27,6 +34,7 @@ namespace MLConvert.Tests
 
         private readonly string folder = Path.Combine(Path.GetTempPath(), "MLConvert.Tests." + Guid.NewGuid().ToString("N"));
         private readonly string configHome;
+        private readonly List<IntPtr> natives = new List<IntPtr>();
 
         public ConvertTests()
         {
@@ -41,10 +49,27 @@ namespace MLConvert.Tests
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
             Directory.Delete(folder, true);
+            natives.ForEach(Marshal.FreeHGlobal);
         }
 
         // The managers build their string dictionaries (WPF) in their constructors; the jobs under test don't read them.
         private static T Uninitialized<T>() => (T)FormatterServices.GetUninitializedObject(typeof(T));
+
+        // A zeroed native object of the MLV4 reader (freed with the test), and the reader's wrapper over it.
+        private unsafe T* Native<T>(int size = 0) where T : unmanaged
+        {
+            size = Math.Max(size, sizeof(T));
+            IntPtr native = Marshal.AllocHGlobal(size);
+            natives.Add(native);
+            Marshal.Copy(new byte[size], 0, native, size);
+            return (T*)native;
+        }
+
+        private static T Wrap<T>(params object[] args) =>
+            (T)typeof(T).GetConstructors(BindingFlags.NonPublic | BindingFlags.Instance)[0].Invoke(args);
+
+        private static MLFileConverter NewConverter() =>
+            new MLFileConverter(null, new Option(), (b, p, t) => p + "x", p => EnumOutputAction.OverWrite, false, new ConvertedFiles(), false);
 
         [Fact]
         public void SavedOptionsKeepThePrinterMapping()
@@ -229,6 +254,89 @@ namespace MLConvert.Tests
                 Assert.True(texts.TryGetValue("Sts." + cause, out string text), cause.ToString());
                 Assert.NotEqual(texts["Sts.E_Exception"], text);
             }
+        }
+
+        [Fact]
+        public unsafe void HeaderAndTailAtEachSortCutStayAtEachSortCut()
+        {
+            // Printing puts a SortingCut header and tail around each sorting cut (Row would be around every record).
+            var main = Native<CLayoutMainData>();
+            main->LayoutMain = Native<CLayoutData>();
+            main->LayoutPrintMain = Native<CLayoutPrnProp>();
+            main->LayoutPrintMain->m_iHeadTailPrintMode = (int)HeadTailPrintModes.EverySortCut;
+            var settings = new HeaderTailSettings();
+            var args = new object[] { Wrap<LayoutMainData>((IntPtr)main), settings };
+            typeof(MLFileConverter).GetMethod("ConvertHeaderTailSettings", Private).Invoke(NewConverter(), args);
+            settings = (HeaderTailSettings)args[1];
+            Assert.Equal(EnumHeaderOutputTiming.SortingCut, settings.HeaderOutputTiming);
+            Assert.Equal(EnumTailOutputTiming.SortingCut, settings.TailOutputTiming);
+        }
+
+        [Fact]
+        public unsafe void InputFieldTablesKeepTheirReference()
+        {
+            // As the variable converter: a layout's local table stays Local (MLEdit reads the layout's own tables);
+            // a global table, and any table of a sort file, is Global (MLEdit loads its table file). The table here
+            // has no name, so a warning is logged: its text is looked up through the application's Manager.
+            var instance = typeof(TELRIVIA.MLV5.MLConvert.Manager).GetField("m_oInstance", BindingFlags.NonPublic | BindingFlags.Static);
+            instance.SetValue(null, Uninitialized<TELRIVIA.MLV5.MLConvert.Manager>());
+            Func<MLFileConverter.EnumConvertFileType, ReferenceLocationTypes, EnumTableReference> convert = (fileType, tableType) =>
+            {
+                var edit = Native<CInputEdit>(1024);
+                *(int*)((byte*)edit + 204) = (int)TableViewTypes.EditConversion;
+                *(int*)((byte*)edit + 208) = (int)tableType;
+                var converter = NewConverter();
+                typeof(MLFileConverter).GetField("m_eConvertFileType", Private).SetValue(converter, fileType);
+                var settings = new TableDisplaySettings();
+                var args = new object[] { Wrap<InputEdit>((IntPtr)edit), false, EnumVariableReference.Local, "", settings };
+                typeof(MLFileConverter).GetMethod("ConvertTableDisplaySettings", Private).Invoke(converter, args);
+                return ((TableDisplaySettings)args[4]).TableReference;
+            };
+            try
+            {
+                Assert.Equal(EnumTableReference.Local, convert(MLFileConverter.EnumConvertFileType.Layout, ReferenceLocationTypes.Local));
+                Assert.Equal(EnumTableReference.Global, convert(MLFileConverter.EnumConvertFileType.Layout, ReferenceLocationTypes.Global));
+                Assert.Equal(EnumTableReference.Global, convert(MLFileConverter.EnumConvertFileType.Sort, ReferenceLocationTypes.Local));
+            }
+            finally
+            {
+                instance.SetValue(null, null);
+            }
+        }
+
+        [Fact]
+        public void TaxRoundingKeepsTheReadersMeaning()
+        {
+            // The reader's tax rounding names mean what its arithmetic rounding names mean (RoundUp: ROUNDUP,
+            // RoundUpNearest: ROUND); its first decimal place rounds to units of 1, as V5's OnePlaceOfDecimals.
+            Func<string, object, object> convert = (name, value) =>
+                typeof(MLFileConverter).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new[] { value });
+            Assert.Equal(EnumTaxRoundType.RoundUp, convert("ConvertTaxRoundType", TaxRoundingTypes.RoundUp));
+            Assert.Equal(EnumTaxRoundType.RoundedNearest, convert("ConvertTaxRoundType", TaxRoundingTypes.RoundUpNearest));
+            Assert.Equal(EnumTaxRoundPoint.OnePlaceOfDecimals, convert("ConvertTaxRoundPoint", TaxRoundingPointTypes.OneDecimalPlace));
+        }
+
+        [Fact]
+        public unsafe void QrModel1SecurityQrAndGs1DataMatrixConvert()
+        {
+            // The layout's barcode kind is a number of the printer's barcode list, which names the reader's type.
+            var types = new[] { BarcodeTypes.QR1, BarcodeTypes.SecurityQR, BarcodeTypes.GS1DataMatrix };
+            var printer = Native<CPrinterObject>(740);
+            var list = (CObArray*)((byte*)printer + 708);
+            list->m_pData = (UnsafeNative.CObject**)Native<IntPtr>(IntPtr.Size * types.Length);
+            list->m_nSize = types.Length;
+            for (int i = 0; i < types.Length; i++)
+            {
+                var barcode = Native<CPrinterBarcode>();
+                barcode->No = i + 1;
+                barcode->BarcodeType = (int)types[i];
+                list->m_pData[i] = &barcode->Base;
+            }
+            var converter = NewConverter();
+            typeof(MLFileConverter).GetField("m_oPrinterObject", Private).SetValue(converter, Wrap<PrinterObject>((IntPtr)printer, folder));
+            var convert = typeof(MLFileConverter).GetMethod("ConvertSymbolTypes", Private);
+            Assert.Equal(new[] { EnumSymbolTypes.QrCode_Model1, EnumSymbolTypes.SecurityQr, EnumSymbolTypes.Gs1_DataMatrix },
+                new[] { 1, 2, 3 }.Select(kind => (EnumSymbolTypes)convert.Invoke(converter, new object[] { kind })).ToArray());
         }
     }
 }

@@ -18,6 +18,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 		/// <returns></returns>
 		private static Common.Input.EnumTaxRoundPoint ConvertTaxRoundPoint(Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes eTaxRoundingPointTypes) {
 			switch (eTaxRoundingPointTypes) {
+				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.OneDecimalPlace:
+					return Common.Input.EnumTaxRoundPoint.OnePlaceOfDecimals;
 				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.OnesPlace:
 					return Common.Input.EnumTaxRoundPoint.OnesPlace;
 				case Telrivia.MultiLabelist.LayoutFile.TaxRoundingPointTypes.TensPlace:

@@ -95,14 +95,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			LayoutPrintSettings layoutPrintMain = oFileData.LayoutPrintMain;
 			oSettings.HasHeaderOutput = oFileData.LayoutMain.HeadSheetPrint;
 			// EveryPrintOperation means the header and the tail are printed once per print
-			// operation. Every other mode prints them around each input record.
+			// operation. EverySortCut prints them at each sorting cut.
 			if (layoutPrintMain.HeadTailPrintMode == HeadTailPrintModes.EveryPrintOperation)
 			{
 				oSettings.HeaderOutputTiming = EnumHeaderOutputTiming.Operation;
 			}
 			else
 			{
-				oSettings.HeaderOutputTiming = EnumHeaderOutputTiming.Row;
+				oSettings.HeaderOutputTiming = EnumHeaderOutputTiming.SortingCut;
 			}
 			oSettings.HasTailOutput = oFileData.LayoutMain.TailSheetPrint;
 			if (layoutPrintMain.HeadTailPrintMode == HeadTailPrintModes.EveryPrintOperation)
@@ -110,7 +110,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				oSettings.TailOutputTiming = EnumTailOutputTiming.Operation;
 				return;
 			}
-			oSettings.TailOutputTiming = EnumTailOutputTiming.Row;
+			oSettings.TailOutputTiming = EnumTailOutputTiming.SortingCut;
 		}
 
 		private static void ConvertErrorSettings(LayoutPrintSettings oLayoutPrintMain, ref ErrorSettings oSettings)
@@ -483,15 +483,15 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 			{
 				if (this.m_eConvertFileType == MLFileConverter.EnumConvertFileType.Sort)
 				{
-					oSettings.TableReference = EnumTableReference.Local;
+					oSettings.TableReference = EnumTableReference.Global;
 				}
 				else if (oInputEdit.TableType == ReferenceLocationTypes.Local)
 				{
-					oSettings.TableReference = EnumTableReference.Global;
+					oSettings.TableReference = EnumTableReference.Local;
 				}
 				else
 				{
-					oSettings.TableReference = EnumTableReference.Local;
+					oSettings.TableReference = EnumTableReference.Global;
 				}
 				string sFilePath = this.m_sConvertOldPath;
 				// A global variable that has a table resolves relative table file names against
@@ -514,9 +514,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				}
 				oSettings.IsAutoPopup = false;
 				// A warning is logged only for a displayed table whose table name is missing, or
-				// whose file is missing while the table is a Sub reference. The conversion still
+				// whose file is missing while the table is a Global reference. The conversion still
 				// goes on.
-				if (oSettings.IsTableDisplay && ((oSettings.TableReference == EnumTableReference.Local && string.IsNullOrEmpty(oSettings.GlobalTableFile)) || string.IsNullOrEmpty(oSettings.TableName)))
+				if (oSettings.IsTableDisplay && ((oSettings.TableReference == EnumTableReference.Global && string.IsNullOrEmpty(oSettings.GlobalTableFile)) || string.IsNullOrEmpty(oSettings.TableName)))
 				{
 					OutputWarningLog(string.Format(GetString("W_TableDisplaySettings.log"), this.m_oLogoutItemInfo.InputVariableName));
 				}

@@ -779,16 +779,16 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
         /// <param name="eTaxRoundingTypes">端数処理方式情報</param>
         /// <returns>変換後の端数処理方式情報</returns>
         private static Common.Input.EnumTaxRoundType ConvertTaxRoundType(TaxRoundingTypes eTaxRoundingTypes) {
-            // The source names do not match the target meaning: RoundUp means round half up, and
-            // RoundUpNearest means round up. For example, 12.5 gives 12, 13 and 13, and
+            // The names mean what RoundingTypes' same names mean: RoundUp rounds up, and
+            // RoundUpNearest rounds half up. For example, 12.5 gives 12, 13 and 13, and
             // RoundDownNearest (banker's rounding) gives 12.
             switch (eTaxRoundingTypes) {
                 case TaxRoundingTypes.RoundDown:
                     return Common.Input.EnumTaxRoundType.RoundDown;          // 切り捨て
                 case TaxRoundingTypes.RoundUp:
-                    return Common.Input.EnumTaxRoundType.RoundedNearest;         // 四捨五入
-                case TaxRoundingTypes.RoundUpNearest:
                     return Common.Input.EnumTaxRoundType.RoundUp;            // 切り上げ
+                case TaxRoundingTypes.RoundUpNearest:
+                    return Common.Input.EnumTaxRoundType.RoundedNearest;         // 四捨五入
                 case TaxRoundingTypes.RoundDownNearest:
                     return Common.Input.EnumTaxRoundType.RoundedEnhance;  // 偶数取り
                 default:

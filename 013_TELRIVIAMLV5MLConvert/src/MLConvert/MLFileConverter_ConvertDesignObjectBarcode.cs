@@ -466,8 +466,14 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				case BarcodeTypes.MicroPDF:
 					return EnumSymbolTypes.MicroPdf;
 
+				case BarcodeTypes.QR1:
+					return EnumSymbolTypes.QrCode_Model1;
+
 				case BarcodeTypes.QR2:
 					return EnumSymbolTypes.QrCode_Model2;
+
+				case BarcodeTypes.SecurityQR:
+					return EnumSymbolTypes.SecurityQr;
 
 				case BarcodeTypes.MicroQR:
 					return EnumSymbolTypes.MicroQr;
@@ -477,6 +483,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 				case BarcodeTypes.DataMatrix:
 					return EnumSymbolTypes.DataMatrix;
+
+				case BarcodeTypes.GS1DataMatrix:
+					return EnumSymbolTypes.Gs1_DataMatrix;
 
 				case BarcodeTypes.MaxiCode:
 					return EnumSymbolTypes.MaxiCode;
