@@ -178,7 +178,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset
                     string[] sColumns = oReader.ReadFields();
 
                     // レコード追加
-                    LstPresetRecord.Add(Common.Preset.Data.PresetRecord.Create(sColumns, Settings, ByteLengthEncoding, TELRIVIA.MLV5.Common.Preset.EnumPresetRecordStatus.New));
+                    LstPresetRecord.Add(Common.Preset.Data.PresetRecord.Create(sColumns, Settings, ByteLengthEncoding, TELRIVIA.MLV5.Common.Preset.EnumPresetRecordStatus.Entry));
                 }
             }
 

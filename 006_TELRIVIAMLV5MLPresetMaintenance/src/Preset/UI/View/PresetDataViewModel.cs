@@ -1952,9 +1952,9 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 					{
 						string[] RowValues = oCustomStreamReader.ReadFields();
 
-						// Each clipboard line becomes a record in Editing status. Validation and
+						// Each clipboard line becomes a record in Entry status. Validation and
 						// the record-limit check happen later, in InsertPresetRecords.
-						var oPresetRecord = Common.Preset.Data.PresetRecord.Create(RowValues, this.m_oFieldSettings, oMLEncoding, EnumPresetRecordStatus.NewEditing);
+						var oPresetRecord = Common.Preset.Data.PresetRecord.Create(RowValues, this.m_oFieldSettings, oMLEncoding, EnumPresetRecordStatus.Entry);
 						oRowValues.Add(oPresetRecord);
 					}
 				}
