@@ -1,11 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using TELRIVIA.MLV5;
 using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
+using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Preset;
 using TELRIVIA.MLV5.Common.Preset.Data;
+using TELRIVIA.MLV5.MLPresetMaintenance.Preset;
+using TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View;
 using Xunit;
 
 namespace MLPresetMaintenance.Tests
@@ -80,6 +86,39 @@ namespace MLPresetMaintenance.Tests
                 Assert.Equal(new[] { "apple", "banana" }, oOpen.PresetRecords.Select(r => r.InputValues[0]));
                 Assert.All(oOpen.PresetRecords, r => Assert.Equal(EnumPresetRecordStatus.Entry, r.Status));
             }
+        }
+
+        /// <summary>
+        /// Import reads the external data file with the ExternalVariableFileReaderWriter set up from the options'
+        /// external file settings and puts the records before the blank row. Save keeps, and RecordEntryCount
+        /// counts, only entered records. The aggregator and the view model need WPF to start, so the aggregator
+        /// holds an App manager with only the options, and the view model only its records.
+        /// </summary>
+        [Fact]
+        public void ImportedRecordsCountAsEntries()
+        {
+            var oFileSettings = new VariableFileSettings { FileFormat = TELRIVIA.MLV5.Common.Input.EnumVariableFileFormat.Csv, EncodingType = EnumEncodingType.UTF_8 };
+            object oOption = FormatterServices.GetUninitializedObject(typeof(TELRIVIA.MLV5.MLPresetMaintenance.App.Data.Option));
+            typeof(TELRIVIA.MLV5.MLPresetMaintenance.App.Data.Option).GetField("m_oExternalFileSettings", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(oOption, oFileSettings);
+            object oApp = FormatterServices.GetUninitializedObject(typeof(TELRIVIA.MLV5.MLPresetMaintenance.App.Manager));
+            typeof(TELRIVIA.MLV5.MLPresetMaintenance.App.Manager).GetField("m_oOption", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(oApp, oOption);
+            object oManager = FormatterServices.GetUninitializedObject(typeof(TELRIVIA.MLV5.MLPresetMaintenance.Manager));
+            typeof(TELRIVIA.MLV5.MLPresetMaintenance.Manager).GetField("m_oApp", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(oManager, oApp);
+            typeof(TELRIVIA.MLV5.MLPresetMaintenance.Manager).GetField("m_oInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, oManager);
+
+            string sFile = Path.Combine(m_sFolder, "import.csv");
+            System.IO.File.WriteAllText(sFile, "A1,apple,1\r\nB2,banana,2\r\n");
+            FieldSettings oSettings = LayoutFieldSettings();
+            var oReader = new ExternalVariableFileReaderWriter(sFile, oFileSettings);
+            oReader.Initialize();
+            Assert.Equal(EnumResult.OK, oReader.Read(sFile, oSettings, new MLEncoding("utf-8"), out List<PresetRecord> oImported));
+
+            var oViewModel = (PresetDataViewModel)FormatterServices.GetUninitializedObject(typeof(PresetDataViewModel));
+            oViewModel.PresetRecords = new ArrayOfPresetRecord();
+            oImported.ForEach(oViewModel.PresetRecords.Add);
+            oViewModel.PresetRecords.Add(PresetRecord.Create(oSettings, EnumPresetRecordStatus.New));
+            Assert.Equal(new[] { "A1", "B2" }, oImported.Select(r => r.CallKey));
+            Assert.Equal(2, oViewModel.RecordEntryCount);
         }
 
         /// <summary>
