@@ -284,7 +284,7 @@ namespace DevExpress.Xpf.Bars
                     editor = (editItem.EditSettings ?? new TextEditSettings()).CreateEditor();
                     if (editItem.EditStyle != null) editor.Style = editItem.EditStyle;
                     if (!double.IsNaN(editItem.EditWidth)) editor.Width = editItem.EditWidth;
-                    editor.SetBinding(BaseEdit.EditValueProperty, new Binding("EditValue") { Source = editItem, Mode = BindingMode.TwoWay });
+                    editor.SetBinding(BaseEdit.EditValueProperty, new Binding("EditValue") { Source = editItem, Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
                 }
                 return editor;
             }

@@ -204,8 +204,12 @@ namespace DevExpress.Xpf.Editors
     /// <summary>The base of all editors: the edit value, its validation and the events about it.</summary>
     public class BaseEdit : Control
     {
+        // As in the library, a binding of EditValue writes its source when the editor loses focus
+        // (unless it says UpdateSourceTrigger=PropertyChanged): typed text and a picked item wait
+        // for that, or for the editor's own explicit update.
         public static readonly DependencyProperty EditValueProperty = Dp.Register<BaseEdit, object>("EditValue", null,
-            (d, e) => ((BaseEdit)d).OnEditValueChanged(e.OldValue, e.NewValue), true, (d, v) => ((BaseEdit)d).CoerceEditValue(v));
+            (d, e) => ((BaseEdit)d).OnEditValueChanged(e.OldValue, e.NewValue), true, (d, v) => ((BaseEdit)d).CoerceEditValue(v),
+            UpdateSourceTrigger.LostFocus);
         public static readonly DependencyProperty IsReadOnlyProperty = Dp.Register<BaseEdit, bool>("IsReadOnly");
         public static readonly DependencyProperty ShowBorderProperty = Dp.Register<BaseEdit, bool>("ShowBorder", true);
         public static readonly DependencyProperty EditModeProperty = Dp.Register<BaseEdit, EditMode>("EditMode");

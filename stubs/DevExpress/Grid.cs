@@ -1431,7 +1431,7 @@ namespace DevExpress.Xpf.Grid
         private static void BindEditor(BaseEdit editor, EditGridCellData data)
         {
             if (!BindingOperations.IsDataBound(editor, BaseEdit.EditValueProperty))
-                editor.SetBinding(BaseEdit.EditValueProperty, new Binding("Value") { Source = data, Mode = BindingMode.TwoWay });
+                editor.SetBinding(BaseEdit.EditValueProperty, new Binding("Value") { Source = data, Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
             if (editor.ReadLocalValue(BaseEdit.ShowBorderProperty) == DependencyProperty.UnsetValue) editor.ShowBorder = false;
             if (data.Column.ReadOnly) editor.IsReadOnly = true;
         }
