@@ -31,9 +31,10 @@ namespace TELRIVIA.MLV5.Controls
         public override void UpdateSource( bool IsShownValidationError = false,bool IsRestoreOnValidationError = false)
         {
             // When text is editable the bound value is EditValue; otherwise it is SelectedValue,
-            // so the binding looked up here depends on IsTextEditable.
+            // so the binding looked up here depends on IsTextEditable. A list bound by EditValue
+            // alone updates as CustomComboBox does.
             BindingExpression oTargetValueBinding = GetTargetValueBinding();
-            if ( oTargetValueBinding == null ) { return; }
+            if ( oTargetValueBinding == null ) { base.UpdateSource( IsShownValidationError, IsRestoreOnValidationError ); return; }
 
             BindingExpression oSourceValueBinding = GetSourceValueBinding( oTargetValueBinding );
             if ( oSourceValueBinding == null ) { return; }
@@ -76,7 +77,7 @@ namespace TELRIVIA.MLV5.Controls
         public override void UpdateTarget()
         {
             BindingExpression oTargetValueBinding = GetTargetValueBinding();
-            if ( oTargetValueBinding == null ) { return; }
+            if ( oTargetValueBinding == null ) { base.UpdateTarget(); return; }
             BindingExpression oSourceValueBinding = GetSourceValueBinding( oTargetValueBinding );
             if ( oSourceValueBinding == null ) { return; }
 
