@@ -16,7 +16,8 @@ namespace MLCommon.Tests
     /// program. The body of a text or barcode (BodyCommandBuilder.BuildCommad) cannot be built under Mono: the
     /// Text constructor reads System.Windows.Media.Colors, and DesignObject's X/Y setters and the default
     /// barcode read Manager.App/Manager.Design, whose first use creates a WPF FrameworkElement. These tests take
-    /// the job command around the body and the rules the body is made of: an object's position and its data bytes.
+    /// the job command around the body and the rules the body is made of: an object's position and its data bytes;
+    /// a graphic's body is built with its print bitmap (WPF) replaced by a blank one.
     /// </summary>
     public class PrintCommandTests
     {
@@ -53,6 +54,33 @@ namespace MLCommon.Tests
         public void ObjectPositionTurnsAboutItsBasePoint(EnumRotation rotation, int x, int y)
         {
             Assert.Equal(new IntPoint(x, y), BodyCommandBuilder.TransformPoint(rotation, new IntPoint(100, 100), new IntPoint(150, 100)));
+        }
+
+        // The image's print bitmap (WPF) is replaced by a blank 8 x 8 dots.
+        private sealed class BlankGraphic : TELRIVIA.MLV5.Common.Design.Data.Graphic
+        {
+            public override byte[] GetGraphicData(bool bDebugSaveFile, out int nPixelWidth, out int nPixelHeight)
+            {
+                nPixelWidth = nPixelHeight = 8;
+                return new byte[8];
+            }
+        }
+
+        // Print method Area with the aspect lock: a 100 x 100 image fits 100 x 100 into a 200 x 100 area and is centred.
+        [Fact]
+        public void AnAreaImageKeepingItsAspectRatioPrintsWhereItIsAligned()
+        {
+            Assert.True(new PrinterManager().Initialize(out string error), error);
+            var graphic = new BlankGraphic { SizeWidth = 200, SizeHeight = 100, AreaHorizontalAlignment = EnumAreaHorizontalAlignment.Center };
+            graphic.SetPrintGraphicData(100, 100, new byte[1250]);
+            var layout = new TELRIVIA.MLV5.Common.File.Data.MLFile { DesignSettings = new DesignSettings() };
+            layout.DesignSettings.SheetSettings.SheetHeight = 30;
+            layout.DesignSettings.SheetSettings.SheetWidth = 50;
+            var builder = new BodyCommandBuilder("Layout", layout, ManagerBase.GetPrinter("SR408"), new PrintOperationSettings(), new System.Collections.Generic.List<SequencePrinterInfo>());
+
+            Assert.True(builder.BuildCommad(graphic, null, layout.DesignSettings));
+            // Locate (rotation, vertical, horizontal) then the graphic: (200 - 100) / 2 = 50 dots from the area's left.
+            Assert.StartsWith("\u001b%0\u001bV0\u001bH50\u001bGB", Encoding.ASCII.GetString(builder.BodyCommand.Single()));
         }
 
         [Fact]

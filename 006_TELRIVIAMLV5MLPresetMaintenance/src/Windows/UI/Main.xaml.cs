@@ -930,12 +930,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
             // keep their current visibility.
             switch (Manager.Preview.ViewModel.PreviewType)
             {
-                case EnumPreviewType.RealTime:
+                case EnumPreviewType.Manual:
                     this.dxbbtnPreviewManualStart.IsVisible = true;
                     this.dxbbtnPreviewRealtimeOpenPage.IsVisible = false;
                     break;
 
-                case EnumPreviewType.Manual:
+                case EnumPreviewType.RealTime:
                     this.dxbbtnPreviewManualStart.IsVisible = false;
                     this.dxbbtnPreviewRealtimeOpenPage.IsVisible = true;
                     break;

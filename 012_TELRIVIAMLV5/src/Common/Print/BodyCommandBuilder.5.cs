@@ -97,7 +97,7 @@ namespace TELRIVIA.MLV5.Common.Print
 				sCommand = this.GetCommand("Graphic", null, new ReplaceAnyCommandParam() { TwoColor = (oGraphic.PrintColor == EnumPrintColor.Red) }, ref referenceData);
 
 				// 位置指定コマンドを書き換えます
-				if (oGraphic.PrintMethod == EnumPrintMethod.Printer && oGraphic.IsFinenessRatio)
+				if (oGraphic.PrintMethod == EnumPrintMethod.Area && oGraphic.IsFinenessRatio)
 				{
 					// アドオンの細線対応
 

@@ -811,7 +811,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                 if (oColumnObject.Name == this.colRowNumber.Name)
                     continue;
 
-                // Only text box input columns and combo box or list box edit columns join the row
+                // Only text box input columns and edit display or print number edit columns join the row
                 // input list; other field types get no template.
                 if (oColumnObject is ColumnInputControl && (oColumnObject as ColumnInputControl).InputFieldType == EnumInputFieldType.Input)
                 {
@@ -823,7 +823,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                     }
                 }
                 else if (oColumnObject is ColumnInputEditControl && ((oColumnObject as ColumnInputEditControl).InputFieldType == EnumInputFieldType.EditDisplay
-                    || (oColumnObject as ColumnInputEditControl).InputFieldType == EnumInputFieldType.EditDisplay))
+                    || (oColumnObject as ColumnInputEditControl).InputFieldType == EnumInputFieldType.ActualPrintNumber))
                 {
                     ColumnInputEditControl oInputControl = oColumnObject as ColumnInputEditControl;
                     if (oInputControl != null)
