@@ -262,7 +262,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 VariableItem oNewItem = null;
 
                 // 定数
-                if (oRFIDVariableItemInfo.RFIDVariableItemType == EnumRFIDVariableItemType.JoinFixed)
+                if (oRFIDVariableItemInfo.RFIDVariableItemType == EnumRFIDVariableItemType.JoinInput)
                 {
                     oNewItem = new VariableItem(EnumVariableType.Fix)
                     {
@@ -352,9 +352,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 if (bCreateFlag == true)
                 {
                     VariableItem oItemCopy = oNewItem.Clone() as VariableItem; // ここの順番が必要
-                    // FixedData copies get no OriginalVariableNumber, as their number is not
+                    // Fixed-string copies get no OriginalVariableNumber, as their number is not
                     // reserved and does not identify a standalone item.
-                    if (oNewItem.Type != EnumVariableType.Fix) // バリアブル固定データは...
+                    if (oNewItem.Type != EnumVariableType.Fix || oNewItem.FixSettings.IsFixString == false) // バリアブル固定データは...
                         oItemCopy.OriginalVariableNumber = (oNewItem.Number.Clone() as VariableNumber);
                     nLength += oItemCopy.Length;
                     oTargetVariableItems.Add(oItemCopy);
@@ -386,7 +386,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                 {
                     CheckDigitItemVariable oCheckItem = new CheckDigitItemVariable();
 
-                    if (target.Type == EnumVariableType.Fix)
+                    if (target.Type == EnumVariableType.Fix && target.FixSettings.IsFixString)
                     {
                         oCheckItem.ItemType = EnumCheckDigitItemType.Fixed;
                         oCheckItem.FixedData = target.FixSettings.FixedData;

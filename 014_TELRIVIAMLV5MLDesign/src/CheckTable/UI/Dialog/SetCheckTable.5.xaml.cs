@@ -905,7 +905,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
             if (this.MyData == null) return;
 
             // 文字数のチェック
-            if (LibUI.ValidateString(e.Value, false, 1, txtName.MaxLength, EnumValidateType.Wide,
+            if (LibUI.ValidateString(e.Value, false, 1, txtName.MaxLength, EnumValidateType.None,
                 GetString("ItemName.CheckTableName"), out sMessage) != EnumValidateResult.OK)
             {
                 e.IsValid = false;

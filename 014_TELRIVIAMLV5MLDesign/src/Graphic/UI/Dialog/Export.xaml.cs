@@ -1520,7 +1520,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
 			bool flag = Library.EqualsFilePath(text, this.m_sOldFilePath);
 			this.m_sOldFilePath = text;
 			string text2;
-			EnumValidateResult enumValidateResult = LibUI.ValidateString(text, false, new int?(0), new int?(this.bteExportFile.MaxLength), EnumValidateType.FilePath, base.GetString("ItemName.FileName"), out text2);
+			EnumValidateResult enumValidateResult = LibUI.ValidateString(text, false, new int?(0), new int?(this.bteExportFile.MaxLength), EnumValidateType.ExistedFilePath, base.GetString("ItemName.FileName"), out text2);
 			switch (enumValidateResult)
 			{
 			case EnumValidateResult.NoExist:
