@@ -223,6 +223,27 @@ namespace MLConvert.Tests
                 Assert.Equal(EnumPrintMode.NotPrint, convert(0));
                 Assert.Equal(EnumPrintMode.Condition, convert(-1));
                 Assert.Equal(EnumPrintMode.Condition, convert(-2));
+
+                // So only Tax and Condition objects read a check table, and only theirs are collected as global tables.
+                var main = Native<CLayoutMainData>();
+                main->LayoutMain = Native<CLayoutData>();
+                var node = &main->LayoutMain->m_pLayoutObjects.m_pNodeHead;
+                foreach (int value in new[] { -2, -1, 0, 1 })
+                {
+                    var obj = Native<CLayoutRed>();
+                    obj->Base.Base.m_pClass = CLayoutRed.GetThisClass();
+                    obj->Base.m_iPrintable = value;
+                    obj->Base.m_iCheckTableType = (int)ReferenceLocationTypes.Global;
+                    IntPtr name = Marshal.StringToHGlobalAnsi(Path.Combine(folder, value + ".mlchk"));
+                    natives.Add(name);
+                    obj->Base.Fields.m_strCheckTableFileName.m_pszData = (sbyte*)name;
+                    *node = Native<UnsafeNative.CObList.CNode>();
+                    (*node)->data = &obj->Base.Base;
+                    node = &(*node)->pNext;
+                }
+                var files = (string[])typeof(MLFileConverter).GetMethod("GetGlobalCheckTableFiles", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(string), typeof(LayoutMainData) }, null)
+                    .Invoke(null, new object[] { Path.Combine(folder, "label.mllay"), Wrap<LayoutMainData>((IntPtr)main) });
+                Assert.Equal(new[] { "-2", "-1" }, files.Select(Path.GetFileNameWithoutExtension));
             }
             finally
             {
@@ -297,6 +318,17 @@ namespace MLConvert.Tests
                 Assert.Equal(EnumTableReference.Local, convert(MLFileConverter.EnumConvertFileType.Layout, ReferenceLocationTypes.Local));
                 Assert.Equal(EnumTableReference.Global, convert(MLFileConverter.EnumConvertFileType.Layout, ReferenceLocationTypes.Global));
                 Assert.Equal(EnumTableReference.Global, convert(MLFileConverter.EnumConvertFileType.Sort, ReferenceLocationTypes.Local));
+
+                // A sheet-count field shows its count as the print number, not as an edit view: its edit display is off.
+                var sheetCount = Native<CInputEdit>(1024);
+                *(int*)((byte*)sheetCount + 240) = (int)EditViewTypes.SheetCount;
+                // (The display font, converted after it, needs WPF's fonts, which Mono lacks.)
+                var display = Uninitialized<EditDisplaySettings>();
+                display.IsEditDisplay = true;
+                var error = Record.Exception(() => typeof(MLFileConverter).GetMethod("ConvertEditDisplaySettings", Private)
+                    .Invoke(NewConverter(), new object[] { Wrap<InputEdit>((IntPtr)sheetCount), display }));
+                Assert.False(display.IsEditDisplay);
+                Assert.NotEqual("MLConverterErrorException", error?.InnerException?.GetType().Name);
             }
             finally
             {

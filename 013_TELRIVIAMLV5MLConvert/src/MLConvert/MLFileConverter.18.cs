@@ -525,7 +525,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
 		private void ConvertEditDisplaySettings(InputEdit oInputEdit, ref EditDisplaySettings oSettings)
 		{
-			if (oInputEdit.EditviewType == EditViewTypes.None)
+			if (oInputEdit.EditviewType == EditViewTypes.None || oInputEdit.EditviewType == EditViewTypes.SheetCount)
 			{
 				oSettings.IsEditDisplay = false;
 			}

@@ -160,9 +160,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 				{
 					foreach (LayoutObject current2 in current)
 					{
-						// Check tables are collected only from objects that are printed, always or
-						// on a condition, across every sheet in LayoutObjects.
-						if (current2.Printable == PrintableTypes.Printing || current2.Printable == PrintableTypes.Condition)
+						// Check tables are collected only from objects printed on a condition or a tax
+						// condition (the two that read one), across every sheet in LayoutObjects.
+						if (current2.Printable == PrintableTypes.Condition || current2.Printable == PrintableTypes.Tax)
 						{
 							//A3_3_1 amend start
 							string sCheckTableFileName;
