@@ -326,8 +326,8 @@ namespace TELRIVIA.MLV5.IMConvert.File.Data.DesignObjects
             toReturn.Win32FamilyName = this.Win32FamilyName;
             toReturn.FontHeight = this.FontHeight;
             toReturn.FontWidth = this.FontWidth;
-            // IsAutoFontWidth is always true on a copy, whatever the source's value is.
-            toReturn.IsAutoFontWidth = true;
+            // IsAutoFontWidth is copied from the source.
+            toReturn.IsAutoFontWidth = this.IsAutoFontWidth;
 
             toReturn.IsBold = this.IsBold;
             toReturn.IsItalic = this.IsItalic;
