@@ -278,7 +278,12 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.App.UI.Dialog
             }
 
             // 取得まで値が変更されないようにクローン
-            var oOption = m_Option.Clone();
+            var oOption = GetOptionData().Clone();
+
+            // 保存中は再操作・クローズできないようにする
+            this.btnOK.IsEnabled = false;
+            this.btnCancel.IsEnabled = false;
+            m_bIsOptionUpdating = true;
 
             Task.Run(() =>
             {
@@ -301,7 +306,29 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.App.UI.Dialog
                 }
 
                 // オプションファイル保存
-                SaveOptionDataAction(oOption);
+                bool bSaved = false;
+                try
+                {
+                    bSaved = SaveOptionDataAction(oOption);
+                }
+                catch (Exception ex)
+                {
+                    this.Dispatcher.Invoke(new Action(() => HandleException(ex, true)));
+                }
+
+                if (!bSaved)
+                {
+                    this.Dispatcher.Invoke(new Action(() =>
+                    {
+                        this.pbeSaveOption.Visibility = Visibility.Collapsed;
+                        this.lblSaveOption.Visibility = Visibility.Collapsed;
+                        this.grdContent.IsEnabled = true;
+                        this.btnOK.IsEnabled = true;
+                        this.btnCancel.IsEnabled = true;
+                        m_bIsOptionUpdating = false;
+                    }));
+                    return;
+                }
 
                 // 非同期処理後に、UI部品へアクセスするときは "Dispatcher.Invoke" を使用する
                 this.Dispatcher.Invoke(new Action(() =>
