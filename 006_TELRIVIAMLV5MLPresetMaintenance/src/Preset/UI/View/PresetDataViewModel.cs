@@ -1031,7 +1031,10 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 				Manager.Preset.CloseEditor();
 				// The rows are copied before they are deleted, because both steps read the current
 				// selection.
-				CopyPresetRecord();
+				if (TryCopyPresetRecord() == false)
+				{
+					return;
+				}
 				DeletePresetRecord();
 			}
 			catch (Exception ex)
@@ -1451,15 +1454,22 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
 		private void CopyPresetRecord()
 		{
+			TryCopyPresetRecord();
+		}
+
+		private bool TryCopyPresetRecord()
+		{
 			try
 			{
 				Clipboard.SetDataObject(this.GetRowDataObject(), true);
+				return true;
 			}
 			catch (Exception ex)
 			{
 				Manager.App.OutputExceptionLog(ex);
 				MessageBoxBase.ShowWarnningLevelMessage(
 					Common.Preset.StringResource.MessageBoxText.GetSetPresetDataToClipboardError(ex.Message), MessageBoxButton.OK, null, "#AppName#");
+				return false;
 			}
 		}
 
