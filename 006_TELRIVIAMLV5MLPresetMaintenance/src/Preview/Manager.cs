@@ -262,8 +262,8 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
             };
 
             // Publishing the args and pulsing under the same lock wakes a worker blocked in
-            // Monitor.Wait. If the worker is busy, the pulse is lost, and this request runs only
-            // when a later pulse arrives.
+            // Monitor.Wait. If the worker is busy, it picks up this request when the current run
+            // ends.
             lock (this.m_oLockObject)
             {
                 this.m_oPreviewArgs = oPreviewArgs;
@@ -638,16 +638,21 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
 
             while (true)
             {
-                // Enter is never paired with Exit, so the worker holds the lock recursively when
-                // it leaves Wait. The lock statement below re-enters that lock. Requests are
-                // handed over only through pulses received while waiting.
-                Monitor.Enter(this.m_oLockObject);
-                Monitor.Wait(this.m_oLockObject);
-
+                // The lock is held only while waiting for and taking a request; the preview runs
+                // outside it, so a new start never blocks on a running preview.
+                PreviewArgs oPreviewArgs;
                 lock (this.m_oLockObject)
                 {
+                    while (this.m_oPreviewArgs == null)
+                    {
+                        Monitor.Wait(this.m_oLockObject);
+                    }
+
                     // Argパラメータコピー
-                    var oPreviewArgs = m_oPreviewArgs;
+                    oPreviewArgs = m_oPreviewArgs;
+                }
+
+                {
 
                     // 結果格納変数
                     PreviewResult oResult = new PreviewResult();
@@ -694,7 +699,13 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preview
                         }
 
                         // 処理終了したのでクリア
-                        this.m_oPreviewArgs = null;
+                        lock (this.m_oLockObject)
+                        {
+                            if (this.m_oPreviewArgs == oPreviewArgs)
+                            {
+                                this.m_oPreviewArgs = null;
+                            }
+                        }
 
                         // バックグラウンドスレッドのUIエレメント解放
                         LibSystemResource.ReleaseUIElementOnBackgroundSTA();
