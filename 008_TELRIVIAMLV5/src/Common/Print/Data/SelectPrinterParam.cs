@@ -284,6 +284,7 @@ namespace TELRIVIA.MLV5.Common.Print.Data
             oClone.m_sCloudPrinterGroupName = m_sCloudPrinterGroupName;
             oClone.m_bIsDisableCloudPrint = m_bIsDisableCloudPrint;
             oClone.m_bIsEnableGroupFilter = m_bIsEnableGroupFilter;
+            oClone.m_oDesignSettings = m_oDesignSettings;
 
             // Both printer lists are deep-copied through their own Clone, so editing the clone's
             // lists leaves this instance's lists unchanged. A null list stays null in the clone.
@@ -301,7 +302,7 @@ namespace TELRIVIA.MLV5.Common.Print.Data
         }
 
         /// <summary>
-        /// Unlike Clone, DesignSettings is passed through as the same reference, and
+        /// As in Clone, DesignSettings is passed through as the same reference; unlike Clone,
         /// IsEnableGroupFilter is left at false.
         /// </summary>
         public static SelectPrinterParam Create(string sDefaultPrinter, DesignSettings oDesignSettings, string sCloudPrinterName, string sCloudPrinterDeviceName, int nCloudPrinterDeviceID, EnumPrintDestination ePrintDestination, string sCloudPrinterGroupFilter, string sCloudPrinterGroupName, string sCloudPrinterGroupId, bool bIsDisableCloudPrint)
