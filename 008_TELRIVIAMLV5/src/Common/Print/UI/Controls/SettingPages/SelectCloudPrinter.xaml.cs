@@ -1118,12 +1118,12 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
         {
             // Clicks outside a data row return int.MinValue and leave the stored printer
             // unchanged.
-            if (this.gridView.GetRowHandleByMouseEventArgs(e) != int.MinValue)
+            int nRowHandle = this.gridView.GetRowHandleByMouseEventArgs(e);
+            if (nRowHandle != int.MinValue)
             {
-                object oitem;
                 // This runs in the Preview phase, so the selected item may still be the row
-                // selected before this click.
-                this.gridView.GetSelectedItem(out oitem);
+                // selected before this click. The item is read from the clicked row instead.
+                object oitem = this.gridCtrl.GetRow(nRowHandle);
                 if (oitem is SasClpDataPrinter)
                 {
                     var printer = oitem as SasClpDataPrinter;
