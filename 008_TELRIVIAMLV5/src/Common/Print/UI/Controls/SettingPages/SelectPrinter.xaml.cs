@@ -42,6 +42,8 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
             get { return DataContext as SelectPrinterParam; }
         }
 
+        private bool m_bFillingList;
+
         #endregion
 
         #region External Events
@@ -77,6 +79,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
         /// </summary>
         private void LingualUserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            m_bFillingList = true;
             lstPrinter.Items.Clear();
             if (null != MyData)
             {
@@ -96,6 +99,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
                 // containers for the new items before ScrollIntoView runs.
                 Dispatcher.BeginInvoke((Action)(() => { lstPrinter.ScrollIntoView(lstPrinter.SelectedItem); }), DispatcherPriority.DataBind);
             }
+            m_bFillingList = false;
         }
 
         /// <summary>
@@ -104,7 +108,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
         /// </summary>
         private void lstPrinter_SelectedIndexChanged(object sender, RoutedEventArgs e)
         {
-            if (IsLoaded)
+            if (IsLoaded && !m_bFillingList)
             {
                 var oSelectPrinterItem = lstPrinter.SelectedItem as SelectPrinterItem;
                 if (null == oSelectPrinterItem)
