@@ -84,7 +84,7 @@ namespace TELRIVIA.MLV5.Common.Printer.Data
                 PrinterItems = null;
             }
 
-            return PrinterItems;
+            return null != PrinterItems ? PrinterItems.Clone() as ArrayOfPrinterItem : null;
         }
 
         /// <summary>
