@@ -62,7 +62,7 @@ namespace TELRIVIA.MLV5.Controls
             }
 
             // ソースの値を更新
-            if ( ! ExplicitBindingUpdate.CanUpdate( SelectedValue, SourceValue ) ) { return; }
+            if ( ! ExplicitBindingUpdate.CanUpdate( IsTextEditable == true ? EditValue : SelectedValue, SourceValue ) ) { return; }
             NotifyUpdating();
             oTargetValueBinding.UpdateSource();
             NotifyUpdated();
