@@ -234,6 +234,8 @@ namespace TELRIVIA.MLV5.Controls
         {
             // The properties are applied to the dialog once, before the loop. Each retry after a
             // failed validation reopens the same instance with the controls already added.
+            this.m_FileDialog.Dispose();
+            this.m_FileDialog = new CommonOpenFileDialog();
             this.SetPropertyToFileDialog(this.m_FileDialog);
 
             // The dialog reopens until the names pass validation or the user cancels. Any result
@@ -578,8 +580,8 @@ namespace TELRIVIA.MLV5.Controls
         private EnumFileDialogType m_eFileDialogType;
 
         /// <summary>
-        /// A single dialog instance lives for the object's lifetime, and ShowDialog adds filters
-        /// and controls to it on each call.
+        /// ShowDialog replaces this dialog instance on each call and adds filters and controls to
+        /// the new one.
         /// </summary>
         private CommonOpenFileDialog m_FileDialog = new CommonOpenFileDialog();
 
