@@ -984,8 +984,8 @@ namespace TELRIVIA.MLV5.Controls
             {
                 Marshal.WriteByte(new IntPtr(iptrFile + index), data[index]);
             }
-            // nMaxFile is given here as the byte size of the buffer.
-            Ofn.nMaxFile = m_MaxLen;
+            // nMaxFile is given here as the size of the buffer in wide characters.
+            Ofn.nMaxFile = m_MaxLen / 2;
 
             // Set title.
             Ofn.lpstrFileTitle = Path.GetFileName(this.FileName) + new string(' ', m_MaxLen);
@@ -1205,7 +1205,7 @@ namespace TELRIVIA.MLV5.Controls
             {
                 sDefautExtension = "";
             }
-            return sDefautExtension;
+            return sDefautExtension.Substring(sDefautExtension.LastIndexOf('.') + 1);
         }
     }
 }
