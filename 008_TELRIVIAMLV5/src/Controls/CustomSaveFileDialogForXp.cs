@@ -871,7 +871,11 @@ namespace TELRIVIA.MLV5.Controls
                 {
                     // The directory is taken from FileName when one is given, so a full path
                     // overrides InitialDirectory.
-                    InitialDirectory = Path.GetDirectoryName(FileName);
+                    string sDirectory = Path.GetDirectoryName(FileName);
+                    if (!string.IsNullOrEmpty(sDirectory))
+                    {
+                        InitialDirectory = sDirectory;
+                    }
                 }
                 catch (Exception)
                 {
