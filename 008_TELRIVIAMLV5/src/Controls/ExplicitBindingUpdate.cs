@@ -29,6 +29,13 @@ namespace TELRIVIA.MLV5.Controls
             }
 
             /* -------------------------------------------------- */
+            // ElementName
+            if (!string.IsNullOrEmpty(oTargetBindingExpression.ParentBinding.ElementName))
+            {
+                b.ElementName = oTargetBindingExpression.ParentBinding.ElementName;
+            }
+
+            /* -------------------------------------------------- */
             // Path
             b.Path = oTargetBindingExpression.ParentBinding.Path;
 
