@@ -211,7 +211,7 @@ namespace TELRIVIA.MLV5.Controls
             }
 
             // 挿入する行を指定
-            if (null == oInsertItems) { return false; }
+            if (null == oInsertItems || 0 == oInsertItems.Count) { return false; }
 
             // Begin/EndDataUpdate wrap the list mutation so the grid refreshes once. Focus is set
             // only after EndDataUpdate, when the grid holds the new rows.
@@ -845,7 +845,7 @@ namespace TELRIVIA.MLV5.Controls
                 object oCurrentRow = Grid.GetRow(nRowHandle);
 
                 // 指定した行を回避
-                if (false == oCurrentRow.Equals(oDeleteItem))
+                if (false == object.Equals(oCurrentRow, oDeleteItem))
                 {
                     oFocusedRowAfterDelete = oCurrentRow;
                     break;
@@ -1276,12 +1276,12 @@ namespace TELRIVIA.MLV5.Controls
         /// </summary>
         private void Grid_Unloaded(object sender, RoutedEventArgs e)
         {
-            // The flag is never reset after unhooking. A later Loaded therefore does not hook the
-            // events again.
+            // The flag is reset after unhooking. A later Loaded therefore hooks the events again.
             if (m_bIsRegisterdItemsSourceChangedEvent && null != Grid)
             {
                 Grid.Unloaded -= Grid_Unloaded;
                 Grid.ItemsSourceChanged -= Grid_ItemsSourceChanged;
+                m_bIsRegisterdItemsSourceChangedEvent = false;
             }
         }
 
