@@ -11,7 +11,7 @@ namespace TELRIVIA.MLV5.Controls
         {
             // Treats the three lowest int values as non-data row handles and every other value as
             // a data row.
-            if (RowHandle == int.MinValue || RowHandle == int.MinValue + 1 || RowHandle == -2147483645)
+            if (RowHandle == int.MinValue || RowHandle == int.MinValue + 1 || RowHandle == int.MinValue + 2)
             {
                 return false;
             }
