@@ -77,7 +77,7 @@ namespace TELRIVIA.MLV5.Controls
         /// </summary>
         public static readonly DependencyProperty SourceValueProperty =
             DependencyProperty.Register("SourceValue", typeof(Decimal), typeof(SpinEditBase),
-            new PropertyMetadata(null));
+            new PropertyMetadata(default(Decimal)));
         #endregion
 
         #region Public Event Define
