@@ -187,9 +187,10 @@ namespace TELRIVIA.MLV5.Controls
             // Passing handledEventsToo as true means the handler still runs when the inner editor
             // has already handled the drop.
             this.AddHandler(TextEditBase.DropEvent, new DragEventHandler(TextEditBase_Drop), true);
-            // This subscribes to the application-wide event, so the application holds a reference
-            // to this control until the finalizer unsubscribes it.
-            Application.Current.Deactivated += Current_Deactivated;
+            // The application-wide event is subscribed only while the control is loaded, so the
+            // application holds a reference to this control only while it is in the visual tree.
+            Loaded += TextEditBase_Loaded;
+            Unloaded += TextEditBase_Unloaded;
         }
 
         ~TextEditBase()
@@ -563,6 +564,23 @@ namespace TELRIVIA.MLV5.Controls
         private void TextEditBase_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             m_oRedoStack.Clear();
+        }
+
+        private void TextEditBase_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (Application.Current != null)
+            {
+                Application.Current.Deactivated -= Current_Deactivated;
+                Application.Current.Deactivated += Current_Deactivated;
+            }
+        }
+
+        private void TextEditBase_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (Application.Current != null)
+            {
+                Application.Current.Deactivated -= Current_Deactivated;
+            }
         }
 
         private void Current_Deactivated(object sender, EventArgs e)
