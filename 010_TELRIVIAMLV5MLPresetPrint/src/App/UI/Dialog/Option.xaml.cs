@@ -39,8 +39,8 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.Dialog
         private SetDateConvert m_oSetDateConvert;
         private OptionPages.SetOther m_oSetOther;
         /// <summary>
-        /// Set on the UI thread once the online-licence save starts, and cleared on a worker thread
-        /// just before the dialog closes. While it is true, Option_Closing cancels every close
+        /// Set on the UI thread once the save starts, and cleared on a worker thread just before
+        /// the dialog closes. While it is true, Option_Closing cancels every close
         /// request.
         /// </summary>
         private bool m_bIsOptionUpdating = false;
@@ -243,7 +243,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.Dialog
 
         private void Option_Closing(object sender, CancelEventArgs e)
         {
-            // Closing is allowed unless an online-licence save is in progress.
+            // Closing is allowed unless a save is in progress.
             if (m_bIsOptionUpdating == false)
             {
                 return;
@@ -288,12 +288,17 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.Dialog
             Data.Option option = m_Option.Clone() as Data.Option;
             option = GetOptionData();
 
+            // 保存中は再操作・クローズできないようにする
+            this.btnOK.IsEnabled = false;
+            this.btnCancel.IsEnabled = false;
+            m_bIsOptionUpdating = true;
+
             // Saving runs on a worker thread so the UI can show the busy indicator. The controls
             // are changed only through Dispatcher.Invoke.
             Task.Run((Action)(() =>
             {
-                // The busy indicator appears and input is disabled only for an online licence.
-                // Otherwise the save runs with the dialog still usable.
+                // The busy indicator appears and the pages are disabled only for an online licence.
+                // Otherwise the save runs with only OK and Cancel disabled.
                 if (Manager.App.IsOnlineLicense)
                 {
                     Dispatcher.Invoke((Action)(() =>
@@ -310,7 +315,15 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.Dialog
                 }
 
                 //入力した値で印刷アプリケーション動作オプションを更新
-                SaveOptionDataAction.Invoke(option);
+                bool isSaved = false;
+                try
+                {
+                    isSaved = SaveOptionDataAction.Invoke(option);
+                }
+                catch (Exception ex)
+                {
+                    Dispatcher.Invoke((Action)(() => this.HandleException(ex, true)));
+                }
                 Dispatcher.Invoke(
                     (Action)(() =>
                     {
@@ -325,11 +338,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.Dialog
                                 Task.Delay(100).Wait();
                             }
 
-                            //ダイアログのダイアログ結果に true をセットし、ダイアログを閉じる
+                            //ダイアログのダイアログ結果に保存結果をセットし、ダイアログを閉じる
                             m_bIsOptionUpdating = false;
                             Dispatcher.Invoke((Action)(() =>
                             {
-                                this.DialogResult = true;
+                                this.DialogResult = isSaved;
                                 this.Close();
                             }));
                         }));
