@@ -1438,6 +1438,10 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
                 {
                     TELRIVIA.MLV5.Common.Input.Data.Input oInput;
                     Manager.Input.GetPrintNumberItem(out oInput);
+                    if (oInput == null)
+                    {
+                        return;
+                    }
                     // The direct-table value is converted again even when the value is unchanged,
                     // because the list index it maps to can shift.
                     if (oInput.IsDirectTable && !oInput.TableDisplaySettings.IsConverKey)
