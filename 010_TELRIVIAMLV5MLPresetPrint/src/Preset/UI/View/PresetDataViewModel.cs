@@ -747,7 +747,13 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 
                 // The copy runs before the delete, because the delete changes the focus and the
                 // selection that SelectedRecords reads.
-                this.CopyReserveRecord();
+                try {
+                    Clipboard.SetDataObject(this.GetRowDataObject(), false);
+                } catch (Exception exCopy) {
+                    Manager.App.OutputExceptionLog(exCopy);
+                    MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetSetPresetDataToClipboardError(exCopy.Message));
+                    return;
+                }
                 this.DeleteReserveRecord(this.SelectedRecords);
 
             } catch (Exception ex) {
