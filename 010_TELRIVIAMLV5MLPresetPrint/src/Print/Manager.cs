@@ -48,6 +48,8 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
         {
             public Exception Exception { get; set; }
             public EnumResult Result { get; set; }
+            public EnumPrintType PrintType { get; set; }                    //印刷請求か印刷プレビューか
+            public List<object> PrintTargetRecords { get; set; }            //印刷対象のプリセットレコード
         }
 
         private class PrintGroupByLayout                                   //印刷ボタン押下時点の印刷対象レコードに含まれる印刷画面設計でグループ化するときのデータ構造
@@ -928,12 +930,8 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
                 return eGetPrintTargetResult;
             }
 
-            // For a reservation print, the reserved rows may be removed from the list here, before
-            // printing. The records stay in oPrintRecords and are still printed.
-            if (PrintType == EnumPrintType.PrintReservation)
-            {
-                DeleteReservations(oPrintRecords);
-            }
+            // For a reservation print, the reserved rows may be removed from the list in
+            // PrintThreadCompleted, once the print has finished successfully.
 
             MLPresetPrint.Manager.Log.Clear();
             MLPresetPrint.Manager.Error.Clear();
@@ -1018,21 +1016,24 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
             Thread.CurrentThread.CurrentCulture = Application.Current.Dispatcher.Thread.CurrentCulture;
             Thread.CurrentThread.CurrentUICulture = Application.Current.Dispatcher.Thread.CurrentUICulture;
             // The worker waits for a pulse from PrintPresetStart and then prints with the
-            // arguments stored in m_oPrintArgs. A pulse sent while a job is still printing is
-            // lost, because the worker is not waiting at that point. Monitor.Enter is taken again
-            // on every loop and never exited, so the lock count on this thread keeps growing. The
-            // lock stays held while the worker waits again.
+            // arguments stored in m_oPrintArgs. A job started while another is still printing
+            // waits in m_oPrintArgs until that one ends. The lock is held only while waiting and
+            // taking the arguments, and is released before printing.
             while (true)
             {
-                Monitor.Enter(m_oLockObject);
-                Monitor.Wait(m_oLockObject);
-                // Re-entering the lock this thread already owns. Its exit only undoes this nested
-                // entry and leaves the earlier Enter in force.
+                PrintArgs oArgs;
                 lock (m_oLockObject)
                 {
-                    // This is a local copy taken under the lock. m_oPrintArgs is cleared in the
-                    // finally block, and PrintPresetStart may replace it with the next job.
-                    PrintArgs oArgs = m_oPrintArgs;
+                    while (m_oPrintArgs == null)
+                    {
+                        Monitor.Wait(m_oLockObject);
+                    }
+                    // This is a local copy taken under the lock. m_oPrintArgs is cleared here, so
+                    // PrintPresetStart may set the next job while this one prints.
+                    oArgs = m_oPrintArgs;
+                    m_oPrintArgs = null;
+                }
+                {
                     PrintResult oResult = new PrintResult();
                     try
                     {
@@ -1057,6 +1058,8 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
                     }
                     finally
                     {
+                        oResult.PrintType = oArgs.PrintType;
+                        oResult.PrintTargetRecords = oArgs.PrintTargetRecords;
                         if (oArgs.PrintThreadCompletedEvent != null)
                         {
                             // The result goes to the UI thread through the dispatcher, because the
@@ -1065,8 +1068,6 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
                             // waiting straight away.
                             Application.Current.Dispatcher.BeginInvoke(oArgs.PrintThreadCompletedEvent, oResult);
                         }
-
-                        m_oPrintArgs = null;
 
                         // UI elements created on this STA worker during printing are released
                         // here, on the same thread.
@@ -1107,7 +1108,11 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Print
                     switch (e.Result)
                     {
                         case EnumResult.OK:
-                            //とくに処理は行わない
+                            // A finished reservation print may remove the printed rows.
+                            if (e.PrintType == EnumPrintType.PrintReservation)
+                            {
+                                DeleteReservations(e.PrintTargetRecords);
+                            }
                             break;
                         // After a cancel, data already sent to a valid printer is cleared. Local
                         // devices clear spool data, network devices cancel the job.
