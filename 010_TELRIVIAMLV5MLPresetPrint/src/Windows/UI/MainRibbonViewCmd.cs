@@ -937,7 +937,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI
             {
                 return false;
             }
-            if (Manager.Log is null)
+            if (Manager.Error is null)
             {
                 return false;
             }
@@ -979,7 +979,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI
             {
                 return false;
             }
-            if (Manager.Log is null)
+            if (Manager.Error is null)
             {
                 return false;
             }
