@@ -206,9 +206,8 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI.View
 				return null;
 			}
 
-			// Checks EditCommand but then reads HomeCommand, so a null HomeCommand here throws
-			// instead of returning null.
-			if (Manager.Window.MainViewModel.EditCommand == null)
+			// Checks HomeCommand before reading it, so a null HomeCommand here returns null.
+			if (Manager.Window.MainViewModel.HomeCommand == null)
 			{
 				return null;
 			}
