@@ -557,7 +557,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App
                 var shortcut = shell.CreateShortcut(filename);
                 shortcut.TargetPath = MLPath;
                 //2CLQフェーズ1(ポーラー通知実装版)
-                shortcut.Arguments = string.Format("/jw {0} {1}", deviceId, printerName);
+                shortcut.Arguments = string.Format("/jw {0} \"{1}\"", deviceId, printerName);
                 shortcut.Save();
                 // Both COM objects are released here so the shell object is not held until
                 // finalization. An exception before this point skips the release.
@@ -842,16 +842,16 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App
         /// </summary>
         private string GetPrinterParm(string sArgments, int nIndex)
         {
-            // Values are split on single spaces, so a printer name containing spaces comes back as
-            // its first word only. An index past the end returns an empty string instead of
-            // throwing.
+            // Values are split on single spaces into at most three parts, so a printer name
+            // containing spaces comes back whole. An index past the end returns an empty string
+            // instead of throwing.
             if (string.IsNullOrEmpty(sArgments))
             {
                 return string.Empty;
             }
             try
             {
-                string[] sDefArg = sArgments.Split(' ');
+                string[] sDefArg = sArgments.Split(new char[] { ' ' }, 3);
                 return sDefArg[nIndex];
             }
             catch
