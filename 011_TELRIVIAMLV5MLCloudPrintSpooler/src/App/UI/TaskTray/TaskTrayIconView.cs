@@ -120,12 +120,15 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App.UI.TaskTray
                     m_dicMenuItems = new Dictionary<int, (ToolStripItem, EventHandler)>();
                 }
 
-                // This blocks the calling thread in one-second steps until the refresh finishes.
-                // RefreshTaskTray waits with Task.Delay, so it only finishes if it runs on a
-                // different thread from this loop.
+                // This waits in one-second steps until the refresh finishes. Each step keeps
+                // processing dispatcher work, so the RefreshTaskTray continuations can still run
+                // when this loop is on the same thread.
                 while (m_bTaskRunning == true)
                 {
-                    Thread.Sleep(1000);
+                    DispatcherFrame oWaitFrame = new DispatcherFrame();
+                    DispatcherTimer oWaitTimer = new DispatcherTimer(new TimeSpan(0, 0, 1), DispatcherPriority.Background, (oS, oE) => { oWaitFrame.Continue = false; }, Dispatcher.CurrentDispatcher);
+                    Dispatcher.PushFrame(oWaitFrame);
+                    oWaitTimer.Stop();
                 }
 
                 if (m_dicMenuItems.ContainsKey(tasktrayPrintData.DeviceId))
