@@ -641,9 +641,9 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Jobs.UI
 				}
 				else
 				{
-					// This reads printer.Jobs, so it expects the fetched data to contain this
-					// window's DeviceId whenever the fetch finished without an exception.
-					string jobNum = string.Format(this.GetResourceString(Const.ResourceKeys.StatusText.JobNum), printer.Jobs.Count.ToString());
+					// When the fetched data no longer contains this window's DeviceId, the count of
+					// the displayed printer is used instead.
+					string jobNum = string.Format(this.GetResourceString(Const.ResourceKeys.StatusText.JobNum), (printer ?? this._printer).Jobs.Count.ToString());
 					status = string.Format("{0}{1}", jobNum, this.GetResourceString(Const.ResourceKeys.StatusText.Completed));
 				}
 
