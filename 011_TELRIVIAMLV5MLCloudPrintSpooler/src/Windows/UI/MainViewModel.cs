@@ -134,7 +134,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.Windows.UI
                     // literal in the filter text. For example, O'Neil becomes 'O''Neil' and the
                     // filter is [GroupName] = 'O''Neil'.
                     val = string.IsNullOrEmpty(val) ? val : string.Format("'{0}'", val.Replace("'", "''"));
-                    this.View.gridCtrl.FilterString = string.Format("[GroupName] = {0}", val);
+                    this.View.gridCtrl.FilterString = string.IsNullOrEmpty(val) ? string.Empty : string.Format("[GroupName] = {0}", val);
                 }
                 this.NotifyPropertyChanged("GroupFilterValue");
             }
