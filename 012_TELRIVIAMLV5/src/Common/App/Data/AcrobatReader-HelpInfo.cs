@@ -32,7 +32,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
         private const string Service = "Acroview";
         private const string Topic = "Control";
         /// <summary>
-        /// {0} is the PDF path and {1} is the page number after Run subtracts one.
+        /// {0} is the PDF path and {1} is the zero-based page number passed to Run.
         /// </summary>
         private const string CommandFormat = "[DocOpen(\"{0}\")][DocGoTo(NULL,{1})]";
         #endregion
@@ -190,9 +190,9 @@ namespace TELRIVIA.MLV5.Common.App.Data
 
                 try
                 {
-                    // The page is decremented before sending. Run(path, 5) sends
-                    // [DocOpen("path")][DocGoTo(NULL,4)].
-                    string command = string.Format(CultureInfo.InvariantCulture, CommandFormat, pdfFilePath, (page - 1));
+                    // The page is sent as given. Run(path, 5) sends
+                    // [DocOpen("path")][DocGoTo(NULL,5)].
+                    string command = string.Format(CultureInfo.InvariantCulture, CommandFormat, pdfFilePath, page);
                     client.Execute(command);
                 }
                 catch (Exception e)
