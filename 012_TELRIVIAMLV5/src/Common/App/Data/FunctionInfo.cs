@@ -417,7 +417,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
         /// <returns>オプション値の数</returns>
         public int GetOptionalCount()
         {
-            return ArgumentInfos.Where(oItem => !(oItem.Optional)).Count();
+            return ArgumentInfos.Where(oItem => oItem.Optional).Count();
         }
 
         /// <summary>
