@@ -168,11 +168,11 @@ namespace TELRIVIA.MLV5.Common.App.Data {
 		/// </summary>
 		/// <returns>通常のオブジェクト型にキャストしたデータクラスのクローン</returns>
 		public override Object Clone() {
-			// LocalizeItemName is not copied, so the clone's localized name is left at its
-			// default.
+			// LocalizeItemName is copied by reference.
 			JanEanItemInfo clone = new JanEanItemInfo();
 
 			clone.ItemName = this.ItemName;
+			clone.LocalizeItemName = this.LocalizeItemName;
 			clone.ItemType = this.ItemType;
 			clone.Length = this.Length;
 			// The non-serialized VariableName is still copied, so a clone keeps it where a
