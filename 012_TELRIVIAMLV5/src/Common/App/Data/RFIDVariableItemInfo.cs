@@ -240,12 +240,13 @@ namespace TELRIVIA.MLV5.Common.App.Data {
 		/// </summary>
 		/// <returns>通常のオブジェクト型にキャストしたデータクラスのクローン</returns>
 		public override Object Clone() {
-			// Neither LocalizeDataType nor LocalizeItemName is copied, so both stay at their
-			// defaults in the clone.
+			// LocalizeDataType and LocalizeItemName are copied by reference into the clone.
 			RFIDVariableItemInfo clone = new RFIDVariableItemInfo();
 
 			clone.DataType = this.DataType;
+			clone.LocalizeDataType = this.LocalizeDataType;
 			clone.ItemName = this.ItemName;
+			clone.LocalizeItemName = this.LocalizeItemName;
 			clone.RFIDVariableItemType = this.RFIDVariableItemType;
 			clone.FixedData = this.FixedData;
 			clone.CDTarget = this.CDTarget;
