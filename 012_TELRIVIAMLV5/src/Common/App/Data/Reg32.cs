@@ -29,7 +29,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
         [DllImport("advapi32.dll", CharSet = CharSet.Ansi, EntryPoint = "RegOpenKeyEx")]
         public static extern int RegOpenKeyEx(uint hKey, string subKey, uint options, int sam, out UIntPtr phkResult);
 
-        [DllImport("advapi32.dll", CharSet = CharSet.Ansi, SetLastError = true, EntryPoint = "RegQueryValueExW")]
+        [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true, EntryPoint = "RegQueryValueExW")]
         public static extern int RegQueryValueEx(UIntPtr hKey, string lpValueName, uint lpReserved, uint lpType, byte[] lpData, ref int lpcbData);
 
         [DllImport("advapi32.dll", SetLastError = true, EntryPoint = "RegCloseKey")]
