@@ -75,6 +75,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             DateDesignationItems = DisplayStringAttributeApp.CreateComboBoxEditItemsForEnum(typeof(EnumDateDesignation));
 
             ((DevExpress.Xpf.Bars.BarItem)this.beditNum).Content = GetString("beditFileCount.Content", SearchModel.SearchList.Count);
+            ((INotifyCollectionChanged)SearchModel.SearchList).CollectionChanged += SearchList_CollectionChanged;
 
             // These hooks let the model ask the dialog to validate input and lock the UI before a
             // search, then unlock it afterwards.
