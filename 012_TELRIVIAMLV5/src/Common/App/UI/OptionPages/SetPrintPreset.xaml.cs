@@ -25,7 +25,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.OptionPages
         #region PagePreview
 
         public static readonly DependencyProperty PagePreviewProperty = DependencyProperty.Register("PagePreview",
-                typeof(EnumPreviewType), typeof(SetPrintPreset), new PropertyMetadata(null));
+                typeof(EnumPreviewType), typeof(SetPrintPreset), new PropertyMetadata(default(EnumPreviewType)));
 
         public EnumPreviewType PagePreview
         {
@@ -56,7 +56,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.OptionPages
         #region DeleteReservations
 
         public static readonly DependencyProperty DeleteReservationsProperty = DependencyProperty.Register("DeleteReservations",
-                typeof(EnumDeleteReservations), typeof(SetPrintPreset), new PropertyMetadata(null));
+                typeof(EnumDeleteReservations), typeof(SetPrintPreset), new PropertyMetadata(default(EnumDeleteReservations)));
 
         public EnumDeleteReservations DeleteReservations
         {
