@@ -31,8 +31,8 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
         private static string _sasNextSessionId;
         /// <summary>
         /// Maps a caller's thread id to the next session id the service expects for that caller.
-        /// This is a plain Dictionary, so callers on different threads reach it without any
-        /// locking.
+        /// Every access locks on the dictionary itself, so callers on different threads can
+        /// share it.
         /// </summary>
         private static Dictionary<string, string> _sasDictNextSessionId = new Dictionary<string, string>();
 
@@ -652,10 +652,11 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
         public bool IsAuthenticated(string threadId)
         {
 			SetTransferSettings();
+			SetDeviceInfo();
 
 			// The transfer object is created lazily from whatever settings are loaded at that
-			// point. It is built with the cached _deviceInfo, which is still null here if no call
-			// has loaded it before.
+			// point. It is built with the cached _deviceInfo, which is loaded just above if no
+			// call has loaded it before.
 			if (_sasCplTransfer == null)
             {
                 _sasCplTransfer = new SasClpTransfer(_transferSettings, _transferSettings.ProxyInfoSettings, _deviceInfo);
@@ -667,6 +668,7 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
         public AuthenticateResponse GetAuthenticateResponce(string threadId)
         {
 			SetTransferSettings();
+			SetDeviceInfo();
 
 			if (_sasCplTransfer == null)
             {
@@ -748,7 +750,7 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
         {
             _transferSettings = null;
             _sasCplTransfer = null;
-            _sasDictNextSessionId.Clear();
+            lock (_sasDictNextSessionId) _sasDictNextSessionId.Clear();
         }
 
         /// <summary>
@@ -846,6 +848,7 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
         {
             string strNextSessionId = string.Empty;
 
+            lock (_sasDictNextSessionId)
             foreach (KeyValuePair<string, string> kvp in _sasDictNextSessionId)
             {
                 if (threadId.Equals(kvp.Key))
@@ -864,6 +867,8 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
         /// </summary>
         private void SetNextSessionIdToDictionary(string threadId, string nextSessionId)
         {
+            lock (_sasDictNextSessionId)
+            {
             if (_sasDictNextSessionId.ContainsKey(threadId) == false)
             {
                 _sasDictNextSessionId.Add(threadId, nextSessionId);
@@ -886,12 +891,14 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
             }
 
             return;
+            }
         }
 
         private void RemoveThredIdFromDictionary(string threadId)
         {
             // A missing key is a no-op, so this can be called after a sign-in failure that stored
             // nothing.
+            lock (_sasDictNextSessionId)
             if (_sasDictNextSessionId.ContainsKey(threadId) == true)
             {
                 _sasDictNextSessionId.Remove(threadId);
