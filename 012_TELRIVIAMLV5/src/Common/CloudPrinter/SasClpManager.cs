@@ -366,10 +366,10 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
 
                 foreach (SasClpDataDeviceIdAndAccount oColIdList in oList)
                 {
-                    // Compares each entry only with the entries after it, yet both directions are
-                    // covered: when the later entry is older, the later entry gets flagged on its
-                    // own turn.
-                    for (int i = nCnt + 1; i < oList.Count; i++)
+                    // Compares each entry with every entry in the list, so an older entry is
+                    // flagged whether it appears before or after the newer one. Comparing an entry
+                    // with itself never flags it, because the times are equal.
+                    for (int i = 0; i < oList.Count; i++)
                     {
                         if (oColIdList.LoginId.Equals(oList[i].LoginId))
                         {
