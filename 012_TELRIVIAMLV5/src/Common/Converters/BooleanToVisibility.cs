@@ -16,8 +16,8 @@ namespace TELRIVIA.MLV5.Common.Converters
             // The parameter "Hidden", in any case, picks Hidden over Collapsed so the element
             // keeps its layout space when false.
             if (!string.IsNullOrEmpty((string)parameter) && string.Compare((string)parameter, "Hidden", true) == 0) oVisibility = Visibility.Hidden;
-            // A null value throws here, because GetType is called on it before any type check.
-            if (typeof(bool) == value.GetType() && ((bool)value) == true) oVisibility = Visibility.Visible;
+            // A null value is checked for before GetType is called on it.
+            if (value != null && typeof(bool) == value.GetType() && ((bool)value) == true) oVisibility = Visibility.Visible;
             return oVisibility;
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
