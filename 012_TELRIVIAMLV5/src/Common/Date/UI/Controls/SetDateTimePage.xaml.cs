@@ -14,7 +14,7 @@ namespace TELRIVIA.MLV5.Common.Date.UI.Controls
     {
         /// <summary>
         /// Stays null when the application's maintenance settings cannot be read; ValidateBaseDate
-        /// reads it without a null check.
+        /// then compares only the calendar day.
         /// </summary>
         private MaintenanceSettings m_oSettings = null;
 
@@ -37,7 +37,7 @@ namespace TELRIVIA.MLV5.Common.Date.UI.Controls
             get
             {
                 DateTime result;
-                DateTime.TryParse(popStandardDate.EditValue.ToString(), out result);
+                DateTime.TryParse(Convert.ToString(popStandardDate.EditValue), out result);
 
                 return result;
             }
@@ -61,7 +61,7 @@ namespace TELRIVIA.MLV5.Common.Date.UI.Controls
             // user entry.
             if(dateTime.IsKeyboardFocusWithin)
             {
-                ValidateBaseDate(dateTime.EditValue.ToString());
+                ValidateBaseDate(Convert.ToString(dateTime.EditValue));
             }   
         }
 
@@ -77,7 +77,7 @@ namespace TELRIVIA.MLV5.Common.Date.UI.Controls
             // unparsable text is treated as a user-entered date.
             DateTime.TryParse(dateTime, out userDateTime);
 
-            if (m_oSettings.BaseDateSetting.AllowSpecifyTime)
+            if (m_oSettings != null && m_oSettings.BaseDateSetting.AllowSpecifyTime)
             {
                 
                 // Seconds are ignored, so a time entered within the current minute still counts as
@@ -129,8 +129,8 @@ namespace TELRIVIA.MLV5.Common.Date.UI.Controls
         {
             var cldDate = sender as DateNavigatorBase;
             // Checking IsLoaded skips selection changes raised while the page is being built.
-            if (this.IsLoaded && cldDate != null && cldDate != null && 
-                cldDate.SelectedDates != null)
+            if (this.IsLoaded && cldDate != null && 
+                cldDate.SelectedDates != null && cldDate.SelectedDates.Count > 0)
             {
                 // Only the first selected date is used when several are selected.
                 var userDateTime = cldDate.SelectedDates[0];
