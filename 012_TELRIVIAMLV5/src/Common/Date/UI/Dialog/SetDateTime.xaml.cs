@@ -104,9 +104,10 @@ namespace TELRIVIA.MLV5.Common.Date.UI.Dialog
 
         private void ValidateBaseDateInput()
         {
-            // The cast throws if the editor is empty or holds something other than a DateTime.
-            var dt = (DateTime)m_oSetDateTimePage.popStandardDate.EditValue;
-            m_oSetDateTimePage.ValidateBaseDate(dt.ToString());
+            // An empty editor or a value other than a DateTime is not validated.
+            var dt = m_oSetDateTimePage.popStandardDate.EditValue as DateTime?;
+            if (dt.HasValue)
+                m_oSetDateTimePage.ValidateBaseDate(dt.Value.ToString());
 
             var data = m_oSetDateTimePage.DataContext as Default;
             if(data != null)
