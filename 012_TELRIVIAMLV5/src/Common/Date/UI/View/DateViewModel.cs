@@ -346,10 +346,11 @@ namespace TELRIVIA.MLV5.Common.Date.UI.View
         /// </summary>
         public void StartTimer()
         {
-            // Nothing happens when time input is not allowed. Each call creates a new timer
-            // without stopping the old one, and the old timer's reference is lost.
+            // Nothing happens when time input is not allowed. Each call stops the previous timer
+            // before creating a new one.
             if (this.IsTimeInputSet)
             {
+                this.StopTimer();
                 // The timer ticks every second at Send priority, but BaseDate is updated only on
                 // the tick where the seconds read 0, so the value moves forward once a minute.
                 this.m_oTimer = new DispatcherTimer(DispatcherPriority.Send)
