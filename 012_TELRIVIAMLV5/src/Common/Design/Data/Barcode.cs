@@ -1056,9 +1056,9 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
                                                oTypeFaceItem.Win32FamilyNameCulture,
                                                true);
         } else {
-          // This reads WindowsGDILogFont before the null check further down.
-          bool bBold = ((int)CharDescriptionFontSettings.WindowsGDILogFont.lfWeight > FontWeights.Normal.ToOpenTypeWeight()) ? true : false;
-          bool bItalic = CharDescriptionFontSettings.WindowsGDILogFont.lfItalic;
+          // Without a GDI log font, bold and italic are taken from the font settings instead.
+          bool bBold = (CharDescriptionFontSettings.WindowsGDILogFont != null) ? ((int)CharDescriptionFontSettings.WindowsGDILogFont.lfWeight > FontWeights.Normal.ToOpenTypeWeight()) : oCharDescriptionFontSettings.IsWindowsFontBold;
+          bool bItalic = (CharDescriptionFontSettings.WindowsGDILogFont != null) ? CharDescriptionFontSettings.WindowsGDILogFont.lfItalic : oCharDescriptionFontSettings.IsWindowsFontItalic;
           TypeFaceItem oTypeFaceItem = oWindowsFontTypeFaces.GetTypeFaceFromWin32Family(oDesignTypeface.Win32FamilyName,
                                                                                         bBold,
                                                                                         bItalic,
