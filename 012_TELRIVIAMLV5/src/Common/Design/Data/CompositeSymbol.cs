@@ -1209,10 +1209,9 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                     // This means their length is not fixed at one, so the offsets below add
                     // sep.Length and do not assume a single byte.
                     byte[] sep = encoding.GetBytes("|");
-                    // The buffer always has room for the separator. If data2 is empty, the
-                    // separator is not copied, and its slot is left as zero bytes at the end of
-                    // the buffer.
-                    byte[] newData = new byte[data1.Length + sep.Length + data2.Length];
+                    // The buffer has room for the separator only when data2 has data, since the
+                    // separator is not copied otherwise.
+                    byte[] newData = new byte[data1.Length + (data2.Length > 0 ? sep.Length : 0) + data2.Length];
                     if (data1.Length > 0)
                     {
                         Array.Copy(data1, 0, newData, 0, data1.Length);
