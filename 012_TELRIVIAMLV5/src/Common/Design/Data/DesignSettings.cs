@@ -889,9 +889,9 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                 this.PrintDetailSettings.MarginRight = Math.Round(marginRight, 1);
 			}
 
-			// This runs after any margin reload, so freshly read margins are also turned to the
-			// new orientation.
-			if (isChangeLandScape)
+			// Freshly read margins are portrait, so they are turned when the layout is landscape.
+			// Otherwise the existing margins are turned on an orientation change.
+			if (resetMargin ? this.ColorPrinterSettings.LandScape : isChangeLandScape)
 			{
 				ChangedLandScape();
 			}
