@@ -1049,7 +1049,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         {
             base.ExchangeDpm(nOldDpm, nNewDpm, oNewPrinterInfo, oDeviceType);
             // 高さ・幅
-            if (IsFinenessRatio)
+            if (IsFinenessRatio && PrintMethod != EnumPrintMethod.Area)
             {
                 SizeHeight = Library.ExchangeDpm(SizeHeight, nOldDpm, nNewDpm);
             }
@@ -1803,7 +1803,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             if (IsFinenessRatio && nSizeValueWidth > 0)
             {
                 oHoseiSize.Width = nSizeValueWidth;
-                oHoseiSize.Height = oResult.Height * nSizeValueWidth / oResult.Width;
+                oHoseiSize.Height = (oResult.Width > 0) ? oResult.Height * nSizeValueWidth / oResult.Width : oResult.Height;
             }
 
             if (oHoseiSize.Height > oPrinterInfo.Area.Height)
