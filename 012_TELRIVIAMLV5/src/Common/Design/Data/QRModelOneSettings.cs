@@ -32,7 +32,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 		/// 생성자
 		/// </summary>
 		public QRModelOneSettings(int nDensity) :
-            base()
+            base(nDensity)
 		{
             m_eVersion = ConstQRModelOne.Version.Default;
 		}
