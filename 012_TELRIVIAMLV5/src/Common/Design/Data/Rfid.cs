@@ -989,6 +989,10 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                     enumVariableReferenceUserTemp = EnumVariableReference.Local;
                     oVariableNumberUserTemp = oLocalVariableNumber.Clone() as VariableNumber;
                 }
+                oUHFSetting.VariableReferenceEPC = enumVariableReferenceEpcTemp;
+                oUHFSetting.VariableReferenceUSER = enumVariableReferenceUserTemp;
+                oUHFSetting.VariableNumberEPC = oVariableNumberEpcTemp;
+                oUHFSetting.VariableNumberUSER = oVariableNumberUserTemp;
             }
 		}
 
@@ -1029,6 +1033,10 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                     enumVariableReferenceUser = EnumVariableReference.Global;
                     oVariableNumberUser = oGlobalVariableNumber;
                 }
+                oUHFSetting.VariableReferenceEPC = enumVariableReferenceEpc;
+                oUHFSetting.VariableReferenceUSER = enumVariableReferenceUser;
+                oUHFSetting.VariableNumberEPC = oVariableNumberEpc;
+                oUHFSetting.VariableNumberUSER = oVariableNumberUser;
             }
 		}
 
