@@ -1442,7 +1442,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         public void LowerCombineUpdateEnd()
         {
             m_bIsUpdatingLowerCombine = false;
-            NotifyPropertyChanged("LowerCombine");
+            NotifyPropertyChanged("LowerCombin");
         }
 
         public int GetCornerRadiusMaxDot()
