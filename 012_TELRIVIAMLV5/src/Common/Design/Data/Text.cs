@@ -1628,11 +1628,9 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             byte[] nNewArr = new byte[nStride * nTempPixelHeight * 8];
             int nNewStride = nStride;
             oTextBitmapSource.CopyPixels(nNewArr, nNewStride, 0);
-            // The inversion count is width*height/8 using integer division, not stride*height.
-            // Example: 37x21 gives 777/8 = 97 bytes, while the copied data spans 5*21 = 105 bytes.
-            // When the width is not a multiple of 8, some trailing bytes are therefore left
-            // uninverted.
-            int nLength = (oTextBitmapSource.PixelWidth * oTextBitmapSource.PixelHeight) / 8;
+            // The inversion count is stride*height, which covers all copied data.
+            // Example: 37x21 gives 5*21 = 105 bytes.
+            int nLength = nStride * oTextBitmapSource.PixelHeight;
             for (int i = 0; i < nLength; i++)
             {
                 // ビットを反転
