@@ -153,13 +153,13 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                 /// <summary>Class of logfont.lfQuality:Proof</summary>
                 public const Byte PROOF_QUALITY = 2;
                 /// <summary>Class of logfont.lfQuality:NONANTIALIASED</summary>
-                public const Byte NONANTIALIASED_QUALITY = 0xf;
+                public const Byte NONANTIALIASED_QUALITY = 3;
                 /// <summary>Class of logfont.lfQuality:ANTIALIASED</summary>
-                public const Byte ANTIALIASED_QUALITY = 1 << 4;
+                public const Byte ANTIALIASED_QUALITY = 4;
                 /// <summary>Class of logfont.lfQuality:TrueType always</summary>
                 public const Byte CLIP_TT_ALWAYS = 2 << 4;
                 /// <summary>Class of logfont.lfQuality:ClearType</summary>
-                public const Byte CLEARTYPE_QUALITY = 1 << 7;
+                public const Byte CLEARTYPE_QUALITY = 5;
             }
 
             /// <summary>Class of logfont.lfWeight</summary>
