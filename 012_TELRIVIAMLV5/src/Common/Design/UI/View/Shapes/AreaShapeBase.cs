@@ -308,7 +308,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                         DotSize = value.Size;
                         break;
                     case EnumRotation.Rotation90:
-                        DotLocation = new IntPoint(value.X, value.Y + value.Width);
+                        DotLocation = new IntPoint(value.X, value.Y + value.Height);
                         DotSize = new IntSize(value.Height, value.Width);
                         break;
                     case EnumRotation.Rotation180:
@@ -316,7 +316,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                         DotSize = value.Size;
                         break;
                     case EnumRotation.Rotation270:
-                        DotLocation = new IntPoint(value.X + value.Height, value.Y);
+                        DotLocation = new IntPoint(value.X + value.Width, value.Y);
                         DotSize = new IntSize(value.Height, value.Width);
                         break;
                     // An unknown rotation leaves the data unchanged here, while the getter returns
@@ -794,8 +794,8 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 {
                     case EnumRotation.Rotation90:
                         // For example, with width 50 and height 20 at Rotation90, this gives
-                        // (X-15, Y-70).
-                        return new IntPoint(DotX - (DotWidth - DotHeight) / 2, DotY - (DotWidth + DotHeight));
+                        // (X-15, Y-35).
+                        return new IntPoint(DotX - (DotWidth - DotHeight) / 2, DotY - (DotWidth + DotHeight) / 2);
                     case EnumRotation.Rotation180:
                         return new IntPoint(DotX - DotWidth, DotY - DotHeight);
                     case EnumRotation.Rotation270:
