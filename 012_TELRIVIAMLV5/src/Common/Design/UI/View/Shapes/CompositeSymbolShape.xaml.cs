@@ -402,9 +402,8 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 this.Visibility = Visibility.Visible;
                 if (this.IsEnableObject == false)
                 {
-                    // A disabled object with no image yet still falls through and builds one, so a
-                    // brush or print image exists; with an image already present it is only
-                    // collapsed.
+                    // A disabled object with no image yet stops here and stays visible; one with an
+                    // image is collapsed and still redrawn, as the other symbol shapes do.
                     if (this.baseSymbolImage.Source == null) return;
                     this.Visibility = Visibility.Collapsed;
                 }
@@ -585,6 +584,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                                         , oGdiBitmap.Height
                                         , GraphicsUnit.Pixel
                                         , oImageAttribute);
+                    oImageAttribute.Dispose();
                 }
 
                 var hBitmap = IntPtr.Zero;
@@ -604,6 +604,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                     DeleteObject(hBitmap);
                 }
             }
+            if (oGdiBitmap != null) oGdiBitmap.Dispose();
             this.baseSymbolImage.Source = oBitmapSource;
             // The previous reverse state is ORed in so objects behind are redrawn once more when
             // the reverse overlay is switched off, then the current state is remembered.
