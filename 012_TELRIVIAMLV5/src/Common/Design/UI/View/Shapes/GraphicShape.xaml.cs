@@ -104,9 +104,10 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes {
                 oGrid.BeginInit();
 
                 #region Bitmap
-                BitmapSource oBitmap;
+                BitmapSource oBitmap = null;
 
                 #region Get Bitmap
+                if (oGraphicShape.Bitmap != null)
                 using (MemoryStream stream = new MemoryStream()) {
                     // A BlackWhite source maps to 1 bpp indexed; every other format is copied as
                     // 32 bpp ARGB, so a source in any other bit depth gives a stride that does not
