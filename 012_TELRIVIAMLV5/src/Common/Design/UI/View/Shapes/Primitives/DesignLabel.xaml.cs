@@ -450,14 +450,18 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes.Primitives
         {
             try
             {
-                // BeginInit and EndInit wrap the refresh so the changes apply as one batch. An
-                // exception skips EndInit and is only logged, so a failed refresh never reaches
-                // the layout pass.
+                // BeginInit and EndInit wrap the refresh so the changes apply as one batch. EndInit
+                // always runs, and an exception from the refresh is only logged.
                 this.BeginInit();
 
-                this.RefreshDisplay();
-
-                this.EndInit();
+                try
+                {
+                    this.RefreshDisplay();
+                }
+                finally
+                {
+                    this.EndInit();
+                }
             }
             catch (Exception ex)
             {
