@@ -197,10 +197,10 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 // 가로, 세로 크기가 다르다면 각각 4변에 그려준다.
                 else
                 {
-                    // Horizontal thickness is measured along Y through fGetPixelX for the top and
+                    // Horizontal thickness is measured along Y through fGetPixelY for the top and
                     // bottom edges. Vertical thickness covers the left and right edges.
-                    double nWidthH = fGetPixelX.Invoke(oRectangle.BorderThicknessH);
-                    double nWidthV = fGetPixelY.Invoke(oRectangle.BorderThicknessV);
+                    double nWidthH = fGetPixelY.Invoke(oRectangle.BorderThicknessH);
+                    double nWidthV = fGetPixelX.Invoke(oRectangle.BorderThicknessV);
                     bool bIsBackground = oRectangle.IsBackground;
 
                     // 너무 커서 꽉채워야 할 경우.
