@@ -670,7 +670,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 				case "MarginLeft":
 				case "MarginRight":     // 余白
 
-					this.ShowSheetType();
+					this.ShowAll();
 					break;
 			}
 		}
