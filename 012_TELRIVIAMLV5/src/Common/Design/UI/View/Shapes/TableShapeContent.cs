@@ -36,9 +36,14 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 
         /// <summary>
         /// Static, so every instance shares it, and the last GetBrush call sets it from the
-        /// on-color alpha. OnRender applies it to every child that has a pen.
+        /// on-color alpha.
         /// </summary>
         private static double m_nOpacity = 0;
+
+        /// <summary>
+        /// This instance's on-color opacity, set by Show. OnRender applies it to every child that has a pen.
+        /// </summary>
+        private double m_nRenderOpacity = 0;
         #endregion
 
         #region Methods
@@ -162,6 +167,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
             Action<Data.Table, DrawingGroup> aShowSelectedCell = this.ShowSelectedCell;
 
             GetBrush(oTable, oPixelSize, oOnColor, oOffColor, fGetPixel, fGetPixelX, fGetPixelY, aShowMovingLine, aShowSelectedCell, false, out oClipGeometry, oDeviceType, oGroup);
+            this.m_nRenderOpacity = oOnColor.A / 255.0;
         }
 
         /// <summary>
@@ -1260,7 +1266,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
         #region Overriden Methods
         /// <summary>
         /// Draws children with no pen first at full opacity, then every child with a pen under
-        /// m_nOpacity. The body fill, the selection box and the moving guide are all built with a
+        /// m_nRenderOpacity. The body fill, the selection box and the moving guide are all built with a
         /// pen, so they fade with the on-color alpha. Lines drawn through DrawLine are not
         /// GeometryDrawing children, so neither pass picks them up.
         /// </summary>
@@ -1278,7 +1284,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 }
 
                 // 투명한 객체를 그립니다.
-                drawingContext.PushOpacity(m_nOpacity);
+                drawingContext.PushOpacity(this.m_nRenderOpacity);
                 foreach (var oChild in this.DrawGroup.Children)
                 {
                     var oDrawing = oChild as GeometryDrawing;
