@@ -953,6 +953,11 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 					{
 						nPitchTemp = 0;	// return
 					}
+					// フォントがカタログに無い場合
+					else if ( oPrinterFont == null )
+					{
+						nPitchTemp = 0;	// return
+					}
 					else
 					{
 						// MLV5では実際に入っているデータの判定をしていた、UnicodeのESCで特別対応必要
