@@ -429,6 +429,14 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 
         public override void Dispose()
         {
+            INotifyPropertyChanged oSettings = this.ViewModel.MyData.TwoDimensionCodeSettings as INotifyPropertyChanged;
+            if (oSettings != null)
+                oSettings.PropertyChanged -= new PropertyChangedEventHandler(TwoDimensionCodeSettings_PropertyChanged);
+            if (SymbolBitmap != null)
+            {
+                SymbolBitmap.Dispose();
+                SymbolBitmap = null;
+            }
             base.Dispose();
         }
 
@@ -1147,8 +1155,8 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 this.Visibility = Visibility.Visible;
                 if (!IsEnableObject)
                 {
-                    // When preview is not allowed, the shape is still drawn once if it has no
-                    // image yet, so a source exists. After that it is kept collapsed.
+                    // When preview is not allowed, a shape with no image yet stops here and stays
+                    // visible; one with an image is collapsed and still redrawn.
                     if (this.baseSymbolImage.Source == null) return;
                     this.Visibility = Visibility.Collapsed;
                 }
