@@ -703,7 +703,7 @@ namespace TELRIVIA.MLV5.Common.File
 					LoadInitialFolder(out sError);
 				}
 				// The first entry in list order for this dialog type wins. UpdateInitialFolder
-				// appends rather than replaces, so several entries for one type can exist.
+				// replaces any earlier entry, so each type has at most one entry.
 				foreach (InitialFolder oInfo in m_oInitialFolders.Where(oInfo => oInfo.FileDialogType == eFileDialogType)) {
 					return oInfo.LastFolder;
 				}
@@ -745,7 +745,10 @@ namespace TELRIVIA.MLV5.Common.File
 				if (m_oInitialFolders == null) {
 					return true;
 				}
-				// This appends without removing earlier entries for the same dialog type.
+				// Earlier entries for the same dialog type are removed before the new one is added.
+				foreach (InitialFolder oOld in m_oInitialFolders.Where(oInfo => oInfo != null && oInfo.FileDialogType == eFileDialogType).ToList()) {
+					m_oInitialFolders.Remove(oOld);
+				}
 				m_oInitialFolders.Add(new InitialFolder(eFileDialogType, sLastFolder));
 
 				string sError;
@@ -1506,10 +1509,10 @@ namespace TELRIVIA.MLV5.Common.File
 				var publicContr = Manager.App.MaintenanceSettings.ServerSettings.SyncSettings.GetFolderSyncItemSettings(Common.App.Data.FolderSyncItem.Public);
 				var designContr = Manager.App.MaintenanceSettings.ServerSettings.SyncSettings.GetFolderSyncItemSettings(Common.App.Data.FolderSyncItem.Design);
 				if (!publicContr.CanBrowse) {
-					serverSasFiles = serverSasFiles.Where(s => !s.Directory.StartsWith("/Public", StringComparison.InvariantCultureIgnoreCase)).ToArray();
+					serverSasFiles = serverSasFiles.Where(s => !s.Directory.TrimStart('/').StartsWith("Public", StringComparison.InvariantCultureIgnoreCase)).ToArray();
 				}
 				if (!designContr.CanBrowse) {
-					serverSasFiles = serverSasFiles.Where(s => !s.Directory.StartsWith("/Design", StringComparison.InvariantCultureIgnoreCase)).ToArray();
+					serverSasFiles = serverSasFiles.Where(s => !s.Directory.TrimStart('/').StartsWith("Design", StringComparison.InvariantCultureIgnoreCase)).ToArray();
 				}
 			}
 			return serverSasFiles;
