@@ -135,6 +135,10 @@ namespace TELRIVIA.MLV5.Common.File
                         // The reader's element path and value at the failure point locate every
                         // node with the same bad value, so all of them are replaced in one pass.
                         newStreamBuffer = this.ReplaceValue(currentStreamBuffer, xmlTextReader.LastParentElementNames, xmlTextReader.LastElementName, currentAttributeValue, enumDefaultValue.ToString());
+                        if (newStreamBuffer == null)
+                        {
+                            throw;
+                        }
                         mErrorCorrected = true;
 
                         continue;
@@ -199,7 +203,7 @@ namespace TELRIVIA.MLV5.Common.File
         /// <summary>
         /// Builds an XPath from the element path, sets every matching child element to
         /// replaceValue, and returns the document re-serialized into a new stream positioned at its
-        /// end.
+        /// end, or null when no element matches.
         /// </summary>
         Stream ReplaceValue(Stream inputStream, IList<string> parentElementNames, string elementName, string currentValue, string replaceValue)
         {
@@ -305,6 +309,10 @@ namespace TELRIVIA.MLV5.Common.File
             searchString += string.Format("{0}='{1}']", elementName, currentValue);
 
             XmlNodeList errorValueNodeList = xmlDocument.SelectNodes(searchString, namespaceManager);
+            if (errorValueNodeList.Count == 0)
+            {
+                return null;
+            }
 
             foreach (XmlNode node in errorValueNodeList)
             {
