@@ -233,6 +233,7 @@ namespace TELRIVIA.MLV5.Common.Graphic.Data
             oClone.Name = this.Name;
             oClone.PixelWidth = this.PixelWidth;
             oClone.PixelHeight = this.PixelHeight;
+            oClone.GraphicDisplayForm = this.GraphicDisplayForm;
             if (this.GraphicData != null)
             {
                 // The array is copied, so editing the clone's pixels leaves this instance's data
