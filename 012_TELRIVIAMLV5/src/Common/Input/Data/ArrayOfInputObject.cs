@@ -176,9 +176,9 @@ namespace TELRIVIA.MLV5.Common.Input.Data {
                     // that tie by placing the new item after the old one, then shifts the rows up
                     // by one.
                     oInput.InputOrder = this.GetInputOrderHeaderMaximun() + 1;
-                    // Zero puts a new header input below every existing layer. RenumberZOrder then
-                    // gives it the number 1.
-                    oInputObject.ZOrder = 0;
+                    // Int32.MaxValue puts a new header input above every existing layer.
+                    // RenumberZOrder then gives it the highest number.
+                    oInputObject.ZOrder = Int32.MaxValue;
                 } else {
                     oInput.InputOrder = this.GetInputOrderMaximun() + 1;
                     // Int32.MaxValue puts the object on top of the layering until RenumberZOrder
