@@ -139,18 +139,24 @@ namespace TELRIVIA.MLV5.Common.Input.Data.InputData
                     {
                         this.RowValues = new ObservableCollection<RowValueItem>();
                     }
-                    // The row node is created only when the list is empty. A null placeholder row
-                    // from CreateNewPageInfo counts as present, so it is not replaced.
+                    // The row node is created when the list is empty. A null placeholder row
+                    // from CreateNewPageInfo is replaced by a new row node.
                     if (this.RowValues.Count < 1)
                     {
                         RowValueItem oRowItems = RowValueItem.CreateRowValueItem(nPageRowItemsCount);
                         this.RowValues.Add(oRowItems);
                     }
+                    for (int i = 0; i < this.RowValues.Count; i++)
+                    {
+                        if (this.RowValues[i] == null)
+                        {
+                            this.RowValues[i] = RowValueItem.CreateRowValueItem(nPageRowItemsCount);
+                        }
+                    }
                     //この時点で必ず1以上の項目が存在するはず
                     foreach (RowValueItem item in this.RowValues)
                     {
-                        // Every existing row gets the same value. A null row here throws a
-                        // NullReferenceException.
+                        // Every existing row gets the same value.
                         item.Values[nFieldIndex] = sValue;
                     }
                 }
