@@ -285,6 +285,10 @@ namespace TELRIVIA.MLV5.Common.Input.Data
             else
             {
                 //日付が意図していない値になる場合
+                if ((nMonth < 1) || (nMonth > 12))
+                {
+                    throw new DateTimeEditException();
+                }
 
                 //月の最終日の取得
                 int nLastDay = DateTime.DaysInMonth(nYear, nMonth);
@@ -314,6 +318,10 @@ namespace TELRIVIA.MLV5.Common.Input.Data
         public bool IsDate(int nYear, int nMonth, int nDay)
         {
             //月の最終日の取得
+            if ((nMonth < 1) || (nMonth > 12))
+            {
+                return false;
+            }
             int nLastDay = DateTime.DaysInMonth(nYear, nMonth);
             // DateTime.MinValue.Day is 1, so this is the lower bound, and the valid range is 1 to
             // the last day of the month. Day 0 and negative days fail here and are handled by the
