@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -520,7 +521,12 @@ namespace TELRIVIA.MLV5.Common.Input {
                         sValue = string.Format("'{0}'", oValues[oExtractionItem.ObjectID].Replace("'", "''"));
                     }
                 } else if (oValues.ContainsKey(oExtractionItem.ObjectID) && !string.IsNullOrEmpty(oValues[oExtractionItem.ObjectID])) {
-                    sValue = string.Format("{0}", oValues[oExtractionItem.ObjectID]);
+                    decimal dNumber;
+                    if (decimal.TryParse(oValues[oExtractionItem.ObjectID], NumberStyles.Float, CultureInfo.InvariantCulture, out dNumber)) {
+                        sValue = string.Format("{0}", oValues[oExtractionItem.ObjectID]);
+                    } else {
+                        sValue = string.Format("'{0}'", oValues[oExtractionItem.ObjectID].Replace("'", "''"));
+                    }
                 }
                 sSQL = sSQL.Remove(oExtractionItem.StartPos, oExtractionItem.EndPos - oExtractionItem.StartPos);
                 sSQL = sSQL.Insert(oExtractionItem.StartPos, sValue);
