@@ -778,7 +778,7 @@ namespace TELRIVIA.MLV5.Common.Input
 							}
 						}
 
-						if (bValueExist)
+						if (bValueExist || (oItems.Count > 0 && oItems.Last().TokenClass == EnumTokenClass.OPERATOR && oItems.Last().Token == ")"))
 						{
 							sError = string.Format(Manager.Input.GetString(Const.ResourceKey.CalculateError.NonOperatorString), sb.ToString());
 							result = false;
@@ -862,7 +862,7 @@ namespace TELRIVIA.MLV5.Common.Input
 							}
 						}
 
-						if (bValueExist)
+						if (bValueExist || (oItems.Count > 0 && oItems.Last().TokenClass == EnumTokenClass.OPERATOR && oItems.Last().Token == ")"))
 						{
 							sError = string.Format(Manager.GetString(Const.ResourceKey.CalculateError.NonOperatorNumeric), sb.ToString());
 							result = false;
