@@ -210,7 +210,11 @@ namespace TELRIVIA.MLV5.Common.Input
 
 		public void SaveExternalVariableLengthFile(string sFullPath, string sPageInfoFolder, int nTotalPageNumber, SortedList<string, InputData.FieldInfo> oFieldInfos)
 		{
-			SaveExternalVariableLengthFile(null, sFullPath, sPageInfoFolder, nTotalPageNumber, oFieldInfos);
+			var eResult = SaveExternalVariableLengthFile(null, sFullPath, sPageInfoFolder, nTotalPageNumber, oFieldInfos);
+			if (eResult != EnumResult.OK)
+			{
+				throw new IOException(eResult.ToString());
+			}
 		}
 
 		public EnumResult SaveExternalVariableLengthFile(BackgroundWorker oWorker, string sFullPath, string sPageInfoFolder, int nTotalPageNumber, SortedList<string, InputData.FieldInfo> oFieldInfos)
@@ -412,7 +416,11 @@ namespace TELRIVIA.MLV5.Common.Input
 
 		public void SaveExternalFixedLengthFile(string sFullPath, string sPageInfoFolder, int nTotalPageNumber, SortedList<string, InputData.FieldInfo> oFieldInfos)
 		{
-			SaveExternalFixedLengthFile(null, sFullPath, sPageInfoFolder, nTotalPageNumber, oFieldInfos);
+			var eResult = SaveExternalFixedLengthFile(null, sFullPath, sPageInfoFolder, nTotalPageNumber, oFieldInfos);
+			if (eResult != EnumResult.OK)
+			{
+				throw new IOException(eResult.ToString());
+			}
 		}
 
 		public EnumResult SaveExternalFixedLengthFile(BackgroundWorker oWorker, string sFullPath, string sPageInfoFolder, int nTotalPageNumber, SortedList<string, InputData.FieldInfo> oFieldInfos)
@@ -626,6 +634,7 @@ namespace TELRIVIA.MLV5.Common.Input
 						{
 							try
 							{
+								SortExecuteLoadData(oOdbcSortItems, oFieldInfos, ref oInputData);
 								SavePageInfoFile(sNewDataFolder, nPageCount, oFieldInfos, oInputData, true);
 							}
 							catch (Exception exception)
