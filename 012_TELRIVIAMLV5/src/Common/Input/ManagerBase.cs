@@ -608,7 +608,7 @@
                 this.InputSettings.ExcelSettings = oSetExcel.DataContext as ExcelSettings;
             }
 
-            return EnumResult.OK;
+            return eRet;
         }
         #endregion
 
@@ -676,9 +676,8 @@
                                 if (this.GetInputItem(item.Key as string, out oKeyInput)) {
                                     eType = EnumNotifyingTargetType.EditDisplay;
 
-                                    var oTmpItems = oInput.InputValueNotifiedItems
-                                            .Where(oItem => (oItem.Value.TargetObjectID == oInput.TableDisplaySettings.ConvertObjectID)
-                                            && (oItem.Value.TargetType == eType));
+                                    var oTmpItems = oKeyInput.InputValueNotifiedItems
+                                            .Where(oItem => (oItem.Value.TargetObjectID == oInput.ObjectID));
                                     if ((null == oTmpItems) || (oTmpItems.Count() <= 0)) {
                                         oKeyInput.InputValueNotifiedItems.Add(oInput.InputOrder, new InputData.NotifyingInfo(oInput.ObjectID, eType));
                                     }
