@@ -290,7 +290,8 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
                 // TableCell. Otherwise it is the row's ConversionValue.
                 if (this.MyData.IsDirectTable)
                 {
-                    this.InputValue = oSelectedItem.Values[((int)this.MyData.TableDisplaySettings.TableCell)];
+                    int nCell = (int)this.MyData.TableDisplaySettings.TableCell;
+                    this.InputValue = (oSelectedItem.Values != null && oSelectedItem.Values.Length > nCell) ? oSelectedItem.Values[nCell] : null;
                 }
                 else
                 {
@@ -353,6 +354,9 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
             sMessage = string.Empty;
             bool bResult = true;
 
+            if (m_oDataRows == null)
+            { return false; }
+
             // The finally block makes sure EndDataUpdate runs even if a sort throws, so the grid
             // never stays suspended.
             this.grdCtrl.BeginDataUpdate();
@@ -394,12 +398,12 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
 
                     if (bAscending)
                     {
-                        var oTableSortItem = m_oDataRows.OrderBy(oSortItem => oSortItem.Values[nIndex]);
+                        var oTableSortItem = m_oDataRows.OrderBy(oSortItem => (oSortItem.Values != null && oSortItem.Values.Length > nIndex) ? oSortItem.Values[nIndex] : null);
                         bResult = m_oDataRows.Sort(oTableSortItem.ToList(), out sMessage);
                     }
                     else
                     {
-                        var oTableSortItem = m_oDataRows.OrderByDescending(oSortItem => oSortItem.Values[nIndex]);
+                        var oTableSortItem = m_oDataRows.OrderByDescending(oSortItem => (oSortItem.Values != null && oSortItem.Values.Length > nIndex) ? oSortItem.Values[nIndex] : null);
                         bResult = m_oDataRows.Sort(oTableSortItem.ToList(), out sMessage);
                     }
                 }
