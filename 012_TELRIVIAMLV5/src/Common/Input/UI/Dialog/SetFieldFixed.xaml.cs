@@ -357,8 +357,8 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 
         /// <summary>
         /// Fills the same InputNameStringItems property as ChangeInputItemNameItemsOfExtract, but
-        /// from fields with CanSortSetting set. Whichever of the two ran last decides what both
-        /// combo boxes offer.
+        /// from fields with CanSortSetting set. Each grid rebuilds the list for itself when its
+        /// input item editor opens.
         /// </summary>
         private void ChangeInputItemNameItemsOfSort()
         {
@@ -629,6 +629,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                 if (oFixedFieldItem == null)
                 {
                     e.Value = null;
+                    return;
                 }
 
                 // Displays the range allowed for the position, from 0 up to the header size or the
@@ -785,6 +786,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
             // the current InputNameStringItems and the other lists as they are at that moment.
             if (e.Column.FieldName == "CustomInputItemName" && e.Editor is DevExpress.Xpf.Editors.ComboBoxEdit)
             {
+                this.ChangeInputItemNameItemsOfExtract();
                 (e.Editor as DevExpress.Xpf.Editors.ComboBoxEdit).ItemsSource = this.InputNameStringItems;
             }
             else if (e.Column.FieldName == "CustomCompareType" && e.Editor is DevExpress.Xpf.Editors.ComboBoxEdit)
@@ -1141,6 +1143,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                 var oComboBoxEditBase = e.Editor as DevExpress.Xpf.Editors.ComboBoxEdit;
                 if (oComboBoxEditBase != null)
                 {
+                    this.ChangeInputItemNameItemsOfSort();
                     oComboBoxEditBase.ItemsSource = this.InputNameStringItems;
                 }
             }
