@@ -2616,7 +2616,10 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
 
             foreach (EditFieldItem oItem in m_oFieldItems)
             {
-                bFieldHasObjectID = true;
+                if (!string.IsNullOrEmpty(oItem.FieldName))
+                {
+                    bFieldHasObjectID = true;
+                }
 
                 MyData.OdbcFields.Add(OdbcField.Create(oItem.ObjectID, oItem.FieldName));
             }
