@@ -538,6 +538,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                     catch
                     {
                         IsRollback = true;
+                        throw;
                     }
                     finally
                     {
