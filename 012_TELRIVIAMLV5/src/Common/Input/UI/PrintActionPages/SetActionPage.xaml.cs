@@ -293,7 +293,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.PrintActionPages
             bool isDataTargetShow = false;
             bool isDivideShow = false;
             bool isLastSortShow = false;
-            bool isWindowsFontPrintTypeShow = false;
+            bool isWindowsFontPrintTypeShow = true;
 
             switch (this.ActionSettingType)
             {
