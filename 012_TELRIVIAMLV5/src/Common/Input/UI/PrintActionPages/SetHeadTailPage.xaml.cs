@@ -231,8 +231,8 @@ namespace TELRIVIA.MLV5.Common.Input.UI.PrintActionPages
             // the cache check further down knows whether this run repeats the last one.
             bool isEqual = MLV5.Common.File.Library.EqualsFilePath(sFilePath, this.m_sOldDoValidateHeaderFilePath);
 
-            // The remembered path is updated even when the method returns early below, so a later
-            // run with the same path and output enabled takes the cached branch.
+            // The remembered path is updated here and cleared again below when output is off, so
+            // a path first seen with output off gets the full check once output is enabled.
             this.m_sOldDoValidateHeaderFilePath = sFilePath;
 
             if (this.MyData == null || this.MyData.HeaderTailSettings == null)
@@ -240,6 +240,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.PrintActionPages
 
             if (!this.MyData.HeaderTailSettings.HasHeaderOutput) // 出力しない
             {
+                this.m_sOldDoValidateHeaderFilePath = string.Empty;
                 e.IsValid = true;
                 return;
             }
@@ -490,6 +491,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.PrintActionPages
 
             if (!this.MyData.HeaderTailSettings.HasTailOutput) // 出力しない
             {
+                this.m_sOldDoValidateTailFilePath = string.Empty;
                 e.IsValid = true;
                 return;
             }
