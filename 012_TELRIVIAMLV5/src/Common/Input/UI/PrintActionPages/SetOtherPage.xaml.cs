@@ -224,7 +224,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.PrintActionPages
             {
                 // The value is read before the error test but used only when there is no
                 // validation error.
-                var data = cbInputDefinitionObject.SelectedItem as InputDefinitionObject;
+                var data = cbInputDefinitionObject.SelectedItem as ComboBoxEditItem;
                 if (cbInputDefinitionObject.HasValidationError)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(GetString("InputDefinitionObject.Error.Content"));
@@ -240,7 +240,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.PrintActionPages
                 {
                     // When nothing is selected and there is no error, the previously stored ID is
                     // left as it is.
-                    MyData.OtherSettings.FocusBehaviorAfterPrint.TargetInputObjectID = data.ObjectID;
+                    MyData.OtherSettings.FocusBehaviorAfterPrint.TargetInputObjectID = data.Tag as string;
                 }
             }
 
