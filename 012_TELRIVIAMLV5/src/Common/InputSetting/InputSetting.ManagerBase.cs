@@ -61,10 +61,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                 }
             }
             // データ上の桁数の変更
-            if (oInput.VariableLength != oVariableItem.InputLength)
+            if (oInput.VariableLength != oVariableItem.Length)
             {
-                // VariableLength is compared with InputLength here but is later set from Length,
-                // so a variable whose two lengths differ will mark the field changed every time.
+                // VariableLength is compared with Length, the same value it is later set from.
                 bInputChange = true;
                 bEditChange = true;
             }
