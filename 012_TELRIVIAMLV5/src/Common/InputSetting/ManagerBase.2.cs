@@ -866,6 +866,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
 
                 int iBaseLine_Left = oLefts.Min();
 
+                bool bIrregularFlag = false;
                 //名称の設定
                 List<string> oCurrentNames;
                 oCurrentNames = InputSettings.InputObjects.GetNames();
@@ -873,6 +874,17 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                 //貼り付けを行う
                 foreach (var oNewObjectItem in oNewObjectItems)
                 {
+                    //Buttonの場合は、開くボタンはそのまま、編集中定義体を対象とする機能のボタンは印刷に変更
+                    if (oNewObjectItem.InputObjectType == EnumInputObjectType.Button)
+                    {
+                        Button oButton = (Button)oNewObjectItem;
+                        if (!IsValidButtonOperation(Manager.File.FileType, oButton.Operation))
+                        {
+                            bIrregularFlag = true;
+                            oButton.Operation = EnumOperation.Print;
+                        }
+                    }
+
                     //仕分け項目はない
                     if (oNewObjectItem.InputObjectType == EnumInputObjectType.Input)
                     {
@@ -903,6 +915,11 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     }
                 }
 
+                //ボタンの制御を行う
+                if (bIrregularFlag)
+                {
+                    MessageBoxBase.ShowWarnningLevelMessage(GetBaseString("MessageBoxText.W_PasteButtonOperationError"), MessageBoxButton.OK, null, "#AppName#");
+                }
                 foreach (var oNewObjectItem in oNewObjectItems)
                 {
                     InputSettings.InputObjects.AddNewObject(oNewObjectItem);
