@@ -333,7 +333,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                 }
             }
             //【変数の桁数】
-            if (oInput.VariableLength != oVariableItem.InputLength)
+            if (oInput.VariableLength != oVariableItem.Length)
             {
                 bRet = true;
                 bChanged = true;
