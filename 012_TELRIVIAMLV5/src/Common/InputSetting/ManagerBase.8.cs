@@ -157,9 +157,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting
             // The column values are loaded again only when the data source or the query differs
             // between the old and new table. A change of name alone leaves the loaded values as
             // they are.
-            if (!oOldTable.SqliteDataSource.Equals(oNewTable.SqliteDataSource) || oOldTable.Query != oNewTable.Query)
+            if (oNewTable != null && (!oOldTable.SqliteDataSource.Equals(oNewTable.SqliteDataSource) || oOldTable.Query != oNewTable.Query))
             {
-                SetTableReferance(oOldTable.Name);
+                SetTableReferance(oNewTable.Name);
             }
 
             return true;
@@ -315,9 +315,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting
 
             // The check-table values are loaded again only when the data source or the query
             // differs. A change of name alone leaves the loaded values as they are.
-            if (!oOldTable.SqliteDataSource.Equals(oNewTable.SqliteDataSource) || oOldTable.Query != oNewTable.Query)
+            if (oNewTable != null && (!oOldTable.SqliteDataSource.Equals(oNewTable.SqliteDataSource) || oOldTable.Query != oNewTable.Query))
             {
-                SetCheckTableReferance(oOldTable.Name);
+                SetCheckTableReferance(oNewTable.Name);
             }
 
             return true;
@@ -338,7 +338,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
             {
                 // Inputs with no check, no other-check type, no reference, an empty name, or a
                 // name already collected are skipped, so each name is listed once.
-                if (oInput.InputCheckSettings.IsInputCheck == false || oInput.InputCheckSettings.OtherCheckType == EnumOtherCheckType.None || ((oInput.InputCheckSettings.OtherCheckTypeSettings as CheckTableSettings)).CheckTableReference == EnumReferenceType.None
+                if (oInput.InputCheckSettings.IsInputCheck == false || oInput.InputCheckSettings.OtherCheckType == EnumOtherCheckType.None || !(oInput.InputCheckSettings.OtherCheckTypeSettings is CheckTableSettings) || ((oInput.InputCheckSettings.OtherCheckTypeSettings as CheckTableSettings)).CheckTableReference == EnumReferenceType.None
                     || string.IsNullOrEmpty(((oInput.InputCheckSettings.OtherCheckTypeSettings as CheckTableSettings)).CheckTableName) || oTableNameList.Contains(((oInput.InputCheckSettings.OtherCheckTypeSettings as CheckTableSettings)).CheckTableName))
                 {
                     continue;
