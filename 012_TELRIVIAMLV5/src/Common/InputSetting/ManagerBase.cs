@@ -211,9 +211,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting
          {
             if (HasInputSettings == false) return false;
             if (InputViewBase == null) return false;
-            // A size update is blocked when exactly one header object is selected. When none are
-            // selected, the mouse operation check below decides.
-            if (SelectedObjectCounter.SelectedHeaderObject == 1) return false;
+            // A size update needs exactly one selected header object. The mouse operation check
+            // below then decides.
+            if (SelectedObjectCounter.SelectedHeaderObject != 1) return false;
             if (SelectedObjectCounter.CanMouseOperationHeader == false) return false;
 
             return true;
