@@ -219,15 +219,14 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
 					Keyboard.Focus(grdView);
 					return true;
 				}
-				// The counter lets the loop stop before the final entry, which is treated as the
-				// placeholder row and never checked.
+				// The placeholder row is a null entry, so it is skipped and never checked.
 				int i = 0;
 				int nVariableCount = 0;
                 foreach (CheckDigitItemVariable oItem in MyDataVariable.Items)
 				{
 					i++;
-					if (i >= MyDataVariable.Items.Count)
-						break;
+					if (oItem == null)
+						continue;
 
 					int length = 0;
 					switch (oItem.ItemType)
@@ -372,8 +371,8 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
 				foreach (CheckDigitItemInput oItem in MyDataInput.Items)
 				{
 					i++;
-					if (i >= MyDataInput.Items.Count)
-						break;
+					if (oItem == null)
+						continue;
 
 					int nMaxCount;
 					int length = 0;
