@@ -644,7 +644,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
                     return true;
                 }
             }
-            else if (EditObjectType == EnumEditObjectType.Input)
+            else if (EditObjectType == EnumEditObjectType.Input || EditObjectType == EnumEditObjectType.PrintNumber)
             {
                 string sErrorMessage;
                 if (!MyData.CreateOperators(
@@ -656,12 +656,6 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
                     txtExpression.Focus();
                     return true;
                 }
-            }
-            else if (EditObjectType == EnumEditObjectType.PrintNumber)
-            {
-                // For PrintNumber this always returns true, so the test dialog never opens for
-                // that type even though TestCommandExecuted has a branch for it.
-                return true;
             }
 
             // コンペアタイプの種類チェック
