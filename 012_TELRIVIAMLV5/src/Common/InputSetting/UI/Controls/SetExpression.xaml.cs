@@ -184,6 +184,11 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
 
             // m_oFunctions stays null when the common settings or their function list were absent
             // at construction.
+            if (m_oFunctions == null)
+            {
+                return oItems;
+            }
+
             foreach (FunctionInfo oFunction in m_oFunctions)
             {
                 isMatchFunction = false;
