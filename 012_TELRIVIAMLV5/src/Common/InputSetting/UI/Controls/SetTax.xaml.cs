@@ -809,7 +809,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
                             try
                             {
                                 // 編集中のものは追加しない
-                                if (thisInput != null && thisInput.Name != item.Name)
+                                if (thisInput == null || thisInput.Name != item.Name)
                                 {
                                     if (!HasInputItemInComboBox(thisInput, cmbTaxRate))
                                     { cmbTaxRate.Items.Add(oInput); }
