@@ -70,6 +70,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
             // Raised while the sections are re-pointed at the new data, so code reading
             // UpdatingDataContext can tell a data swap from a user edit.
             m_bUpdatingDataContext = true;
+            m_oData = this.DataContext as TELRIVIA.MLV5.Common.Input.Data.Image;
 
             // Update Data Context
             if( Basic != null ){
