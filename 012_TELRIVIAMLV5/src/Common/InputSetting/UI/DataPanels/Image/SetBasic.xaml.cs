@@ -884,8 +884,8 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Image
             // holds the old image.
             CloneToBuffer();
 
-            // With no stored file name, switching method clears the image.
-            if (string.IsNullOrEmpty(MyData.FileName))
+            // With no stored file name, or an empty name in the editor, switching method clears the image.
+            if (string.IsNullOrEmpty(MyData.FileName) || bteFileName.EditValue == null || string.IsNullOrEmpty(bteFileName.EditValue.ToString()))
             {
                 MyData.ClearImage();
                 return;
