@@ -665,6 +665,10 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Input
       {
         MyData.TableDisplaySettings = new TableDisplaySettings();
       }
+      if (MyData.EditDisplaySettings == null)
+      {
+        MyData.EditDisplaySettings = new TELRIVIA.MLV5.Common.Input.Data.EditDisplaySettings();
+      }
       CloneToBuffer();
       string sErrorMessage;
       SetDirectTable dialog =
