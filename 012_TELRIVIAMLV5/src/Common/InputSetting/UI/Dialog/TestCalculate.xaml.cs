@@ -520,7 +520,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Dialog
 					string strResult = string.Empty;
 					string strError = string.Empty;
 
-					if (this.m_EditObjectType == EnumEditObjectType.PrintNumber)
+					if (this.m_EditObjectType == EnumEditObjectType.PrintNumber && this.m_oExpressionSettings != null)
 					{
 						// Same rule as the print-count test above: a count from 1 to 999999 is
 						// shown, and anything else shows "0".
