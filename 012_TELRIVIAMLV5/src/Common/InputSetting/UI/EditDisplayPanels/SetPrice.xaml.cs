@@ -623,9 +623,10 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 			}
 			finally
 			{
-				// The flag is set in finally, so later Loaded events skip setup even when the
-				// first one returned early because DataContext was not a PriceSettings.
-				this.m_bInitialLoad = true;
+				// The flag is set in finally only when DataContext is a PriceSettings, so a later
+				// Loaded event runs setup when the first one returned early.
+				if (this.MyData != null)
+					this.m_bInitialLoad = true;
 			}
 		}
 
