@@ -313,8 +313,8 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
                         }
                         break;
 
-                    // Center mode keeps the natural size (Stretch.None). Width and Height left
-                    // over from Custom mode are not reset here and still apply.
+                    // Center mode keeps the natural size (Stretch.None). NaN clears any fixed
+                    // size left by Custom mode.
                     case EnumPosAndSizeType.Center:
                         // ボタン中央表示
                         {
@@ -326,6 +326,8 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
 
                             Grid.SetRow(imgBackground, 1);
                             Grid.SetColumn(imgBackground, 1);
+                            this.imgBackground.Width = double.NaN;
+                            this.imgBackground.Height = double.NaN;
                             this.imgBackground.Source = this.m_oImageSource;
                             this.imgBackground.Stretch = Stretch.None;
                             this.imgBackground.Margin = new Thickness(0, 0, 0, 0);
@@ -371,7 +373,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
 
                             this.imgBackground.Source = this.m_oImageSource;
                             // 歪み防止
-                            if (this.m_oButtonImageSettings.ImageCustomSettings.IsFinenessRatio)
+                            if (this.m_oInputObject.ButtonImageSettings.ImageCustomSettings.IsFinenessRatio)
                             {
                                 this.imgBackground.Stretch = Stretch.UniformToFill;
                             }
