@@ -99,6 +99,12 @@ namespace TELRIVIA.MLV5.Common.InternalData
 				//フルパス
 				string sFullPath = Path.Combine(sDataFolder, aFiles[j]);
 
+				//削除対象ファイルの場合はスキップ
+				if (MLFileManager.CommonIO.IsFileMarkedForDeletion(sFullPath) == true)
+				{
+					continue;
+				}
+
 				//作成日時
 				DateTime dtCreate = System.IO.File.GetCreationTime(sFullPath);
 
