@@ -226,7 +226,8 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
             // the other checks are reached.
             return IsFileMarkedForUpload(targetFileFullPathWithExtension) ||
                    IsFileMarkedForDeletion(targetFileFullPathWithExtension) ||
-                   IsFileMarkedForDownload(targetFileFullPathWithExtension);
+                   IsFileMarkedForDownload(targetFileFullPathWithExtension) ||
+                   File.Exists(GetPathWithLongPathPrefix(targetFileFullPathWithExtension) + DOWNLOAD_FILE_EXTENSION);
         }
 
         public static bool IsFileRelatedFilesFile(this string targetFileFullPathWithExtension)
@@ -315,7 +316,7 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
             sourceFileName = GetPathWithLongPathPrefix(sourceFileName);
             destFileName = GetPathWithLongPathPrefix(destFileName);
             // The result pair reports success and any exception instead of throwing; CopyFile
-            // discards it.
+            // throws when it reports failure.
             return ServerFilesIO.TransferFileToDestination(sourceFileName, destFileName);
 		}
 
@@ -348,10 +349,14 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
         {
 	        sourceFileName = GetPathWithLongPathPrefix(sourceFileName);
 			destFileName = GetPathWithLongPathPrefix(destFileName);
-	        TransferFileToDestination(sourceFileName, destFileName); 
+	        var transferResult = TransferFileToDestination(sourceFileName, destFileName);
+	        if (!transferResult.Item1)
+	        {
+	            throw new IOException("Transfer failed.", transferResult.Item2);
+	        }
 			if (markFileForUpload)
             {
-                // Runs even when the transfer failed, because the transfer result is not checked.
+                // Runs only after a successful transfer.
                 MarkFileForUpload(destFileName);
 			}
 		}
@@ -366,13 +371,13 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
         {
 	        sourceFileName = GetPathWithLongPathPrefix(sourceFileName);
 	        destFileName = GetPathWithLongPathPrefix(destFileName);
-	        // Backup name is the source path plus ".bac".
-	        string backupFile = sourceFileName + ".bac";
-            if (createBackup)
+	        // Backup name is the destination path plus ".bak".
+	        string backupFile = destFileName + BACKUP_FILE_EXTENSION;
+            if (createBackup && File.Exists(destFileName))
             {
-                // Copies the source to the backup without flagging the source for deletion, then
-                // the next call moves and flags it.
-                MoveFile(sourceFileName, backupFile, false);
+                // Copies the destination to the backup without flagging it for deletion, then
+                // the next call replaces it.
+                MoveFile(destFileName, backupFile, false);
             }
 			MoveFile(sourceFileName, destFileName);
 		}
