@@ -1001,7 +1001,7 @@ namespace TELRIVIA.MLV5.Common.Print
         {
             if (PrintOperationSettings.PrintSettings.SortingMarkCutType == default(EnumSortingMarkCutType))
                 return false;
-            if ((DesignSettings.SheetSettings.SheetType != EnumSheetType.Label) || (DesignSettings.SheetSettings.SheetType == EnumSheetType.Journal))
+            if ((DesignSettings.SheetSettings.SheetType != EnumSheetType.Label) && (DesignSettings.SheetSettings.SheetType != EnumSheetType.Journal))
                 return false;
             if (CutType == (byte)EnumCutType.Pause)
                 return false;
