@@ -83,7 +83,6 @@ namespace TELRIVIA.MLV5.Common.Print
             // program-drawn annotation further down uses it.
             sReplaceSBPLData = AIEdit.RemoveFuctionCode(CommandBuilder.ReplaceAiIndicator(sDesignObjectData, true));
 
-            if (!bIsOutputPreviousCommand)
             {
                 // For non-expanded GS1 DataBar text beginning with "(01)", the last character is
                 // taken to be the check digit and is cut, so that adding the check digit does not
@@ -105,7 +104,10 @@ namespace TELRIVIA.MLV5.Common.Print
                 }
 
                 sReplaceSBPLData = AddCheckDigitAnnotation(oBarcode.BarcodeType, sReplaceSBPLData);
+            }
 
+            if (!bIsOutputPreviousCommand)
+            {
                 IntPoint oReplacedPoint = TransformPoint(oBarcode.Rotation, oPrimaryPoint, oSecondaryPoint);
 
                 string sSubKey = GetSumbolSubKey(oBarcode.BarcodeType.ToString(),
@@ -230,7 +232,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 // RegistCommand above or earlier. Dictionary.Add throws if the same barcode object
                 // is registered twice; the null-conditional skips storing when no previous
                 // dictionary exists.
-                oDictionary.Add(sDesignObjectData, SBPLCacheDataList.Last());
+                oDictionary.Add(string.IsNullOrEmpty(sDesignObjectData) ? oBarcode.ObjectType.ToString() : sDesignObjectData, SBPLCacheDataList.Last());
                 PreviousSBPLDictionary_object?.Add(oBarcode, oDictionary);
             }
 
