@@ -355,9 +355,9 @@ namespace TELRIVIA.MLV5.Common.Print
 
 
                     // When the 1D data had to be emptied, because it holds an AI other than 01,
-                    // the symbol is reported as an unresolved variable and the 2D part is never
+                    // processing goes on with the empty 1D data and the 2D part is still
                     // built.
-                    if (bIsAIConvertBack || !GetVariableItem(
+                    if (!GetVariableItem(
                         nLayoutType,
                         oCompositeSymbol.VariableReference2,
                         oCompositeSymbol.VariableNumber2,
