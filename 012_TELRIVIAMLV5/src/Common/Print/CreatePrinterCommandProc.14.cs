@@ -226,7 +226,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     SetDataToVariableRecord(sSourceValue, EnumVariableEditDataModify.Padding, false, eReference, oVariable, oVariableList, ref oVariableData);
 
                     // 変数データを取得する
-                    sStr = GetDataFromVariableRecord(eReference, oVariableItem, oVariableList, oVariableData);
+                    sStr = GetDataFromVariableRecord(eReference, oVariable, oVariableList, oVariableData);
                 }
                 else
                 {
