@@ -328,9 +328,9 @@ namespace TELRIVIA.MLV5.Common.Print
                     }
                 }
             }
-            // An index from GetIndex that is past the count is still returned with a null item,
-            // and the result is true. Callers must therefore check both the range and the item.
-            if (nIndex < 0)
+            // An index from GetIndex that is past the count leaves a null item, and the result is
+            // false.
+            if (nIndex < 0 || oVariableItem == null)
             {
                 return false;
             }
