@@ -875,8 +875,8 @@ namespace TELRIVIA.MLV5.Common.Print
                     }
                     // Labels after the last footer, or all of them when no footer was ever set,
                     // form a final section that ends at the last line. A trailing section with a
-                    // count of zero is not added.
-                    if (nTotalPrintQty > 0)
+                    // count of zero is added only when earlier sections exist.
+                    if (nTotalPrintQty > 0 || (lstQtyPerPageCata.Count > 0 && lstQtyPerPageCata[lstQtyPerPageCata.Count - 1].Rec < nRecordNum))
                     {
                         lstQtyPerPageCata.Add(new TotalQtyInfo(nRecordNum, nTotalPrintQty));
                         nTotalPrintQty = 0;
