@@ -474,9 +474,8 @@ namespace TELRIVIA.MLV5.Common.Print.Data
         /// <returns></returns>
         public override object Clone()
         {
-            // The clone copies fields directly, so it raises no PropertyChanged. The cloud device
-            // ID, the group-filter flag and DesignSettings are not copied, so the clone has device
-            // ID -1, the flag false and DesignSettings null.
+            // The clone copies fields directly, so it raises no PropertyChanged. DesignSettings is
+            // shared with the original and not deep-copied.
             return new PrintSortParam()
             {
                 m_sPrinterName = m_sPrinterName,
@@ -496,7 +495,10 @@ namespace TELRIVIA.MLV5.Common.Print.Data
                 m_bIsMLV5Layout = m_bIsMLV5Layout,
                 m_bIsAutoPrint = m_bIsAutoPrint,
                 m_bIsCannotConnectToServer = m_bIsCannotConnectToServer,
-                m_bIsNotSetPrintDestination = m_bIsNotSetPrintDestination
+                m_bIsNotSetPrintDestination = m_bIsNotSetPrintDestination,
+                m_nCloudPrinterDeviceID = m_nCloudPrinterDeviceID,
+                m_bIsEnableGroupFilter = m_bIsEnableGroupFilter,
+                m_oDesignSettings = m_oDesignSettings
             };
         }
 
