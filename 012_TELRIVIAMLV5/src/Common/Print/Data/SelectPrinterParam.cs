@@ -291,8 +291,8 @@ namespace TELRIVIA.MLV5.Common.Print.Data
         /// <returns></returns>
         public override object Clone()
         {
-            // Fields are copied directly, so no notifications are raised. The group ID and
-            // DesignSettings are not copied, which leaves them as an empty string and null in the
+            // Fields are copied directly, so no notifications are raised. DesignSettings is not
+            // copied, which leaves it null in the
             // clone.
             SelectPrinterParam oSelectPrinterParam = new SelectPrinterParam();
             oSelectPrinterParam.m_sPrinterName = m_sPrinterName;
@@ -300,6 +300,7 @@ namespace TELRIVIA.MLV5.Common.Print.Data
             oSelectPrinterParam.m_sCloudPrinterDeviceName = m_sCloudPrinterDeviceName;
             oSelectPrinterParam.m_sCloudPrinterDeviceID = m_sCloudPrinterDeviceID;
             oSelectPrinterParam.m_ePrintDestination = m_ePrintDestination;
+            oSelectPrinterParam.m_sCloudPrinterGroupID = m_sCloudPrinterGroupID;
             oSelectPrinterParam.m_sCloudPrinterGroupFilter = m_sCloudPrinterGroupFilter;
             oSelectPrinterParam.m_sCloudPrinterGroupName = m_sCloudPrinterGroupName;
             oSelectPrinterParam.m_bIsDisableCloudPrint = m_bIsDisableCloudPrint;
