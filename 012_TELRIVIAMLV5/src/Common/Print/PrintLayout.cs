@@ -709,8 +709,8 @@ namespace TELRIVIA.MLV5.Common.Print
 			{
 				// ヘッダ部
 				int nTempLineNum = nLineNum;
-				// nLineNumが0未満、nLineNumが行データ数を超えた時は、強制的に先頭行データを使用する
-				if (nLineNum < 0 || nLineNum > oPageInfo.RowValues.Count())
+				// nLineNumが0未満、nLineNumが行データ数以上の時は、強制的に先頭行データを使用する
+				if (nLineNum < 0 || nLineNum >= oPageInfo.RowValues.Count())
 				{
 					nTempLineNum = 0;
 				}
