@@ -174,6 +174,7 @@ namespace TELRIVIA.MLV5.Common.Print
             m_oArraySortCutRecord = new List<int>();
             m_nEndPageNumer = 0;
             m_nEndRecordNumber = 0;
+            m_oPrintHistoryHandlers.Clear();
 
             try
             {
@@ -386,13 +387,13 @@ namespace TELRIVIA.MLV5.Common.Print
                             // Lookups use the layout path exactly as produced in CreatePrintFile,
                             // so keys must match that form. Local destinations take precedence
                             // over cloud ones.
-                            if (m_oDestination.ContainsKey(m_sLayoutPath))
+                            if (m_oDestination != null && m_oDestination.ContainsKey(m_sLayoutPath))
                             {
                                 // ローカル出力
                                 sPrinterName = m_oDestination[m_sLayoutPath];
                                 ePrintDestination = EnumPrintDestination.LocalPrinter;
                             }
-                            else if (m_oCloudPrintDestination.ContainsKey(m_sLayoutPath))
+                            else if (m_oCloudPrintDestination != null && m_oCloudPrintDestination.ContainsKey(m_sLayoutPath))
                             {
                                 // クラウド出力
                                 if (!string.IsNullOrEmpty(m_oCloudPrintDestination[m_sLayoutPath].AccountName))
@@ -905,6 +906,10 @@ namespace TELRIVIA.MLV5.Common.Print
                             //印刷ダイアログでESCされた場合
                             eResult = EnumResult.Cancel;
                             break;
+                        }
+                        else
+                        {
+                            m_oPrintHistoryHandlers.Add(null);
                         }
                     }
                 }
@@ -1973,8 +1978,8 @@ namespace TELRIVIA.MLV5.Common.Print
                 int position = m_oPrintMultiLayoutDataInfos.IndexOf(oPrintMultiLayoutDataInfo);
                 // The position of the data block in m_oPrintMultiLayoutDataInfos is used as the
                 // index into m_oPrintHistoryHandlers. This works because Run appends exactly one
-                // handler for each block it hands to CreatePrinterCommandProc, in the same loop
-                // order.
+                // handler for each block it hands to CreatePrinterCommandProc and a null for each
+                // skipped block, in the same loop order.
                 var oPrintHistoryHandler = m_oPrintHistoryHandlers[position];
                 // Each call takes the next queued record, so the order of calls for one block must
                 // follow the order of records in that block.
