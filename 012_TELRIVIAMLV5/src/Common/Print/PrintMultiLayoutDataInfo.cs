@@ -88,11 +88,11 @@ namespace TELRIVIA.MLV5.Common.Print
         /// <returns></returns>
         public bool JudgePageLineRange(int nPage, int nLine)
         {
-            // Page and line are checked separately, each against its own bounds, not as one
-            // combined position. With start (1,5) and end (2,3), page 1 line 8 gives false,
-            // because 8 is above the end line 3.
-            if (m_nSPage <= nPage && m_nEPage >= nPage
-                && m_nSLine <= nLine && m_nELine >= nLine)
+            // Page and line are checked together as one combined position, page first, then line.
+            // With start (1,5) and end (2,3), page 1 line 8 gives true,
+            // because it lies between (1,5) and (2,3).
+            if ((m_nSPage < nPage || (m_nSPage == nPage && m_nSLine <= nLine))
+                && (m_nEPage > nPage || (m_nEPage == nPage && m_nELine >= nLine)))
             {
                 return true;
             }
