@@ -500,7 +500,10 @@ namespace TELRIVIA.MLV5.Common.Print
 					}
 				}
 				m_oPresetLayoutDatas.Add(new PresetLayoutData(sLayoutPath, sSortFilePath, presetFieldSettings, printInputRecord));
-				m_oBackSiwakeCutValues = new List<string>();
+				if (bIsPresetLayout)
+				{
+					m_oBackSiwakeCutValues = new List<string>();
+				}
 			}
 			return EnumResult.OK;
 		}
@@ -719,6 +722,7 @@ namespace TELRIVIA.MLV5.Common.Print
 				}
 				if (enumShowPrintPresetResult == EnumShowPrintPresetResult.Skip)
 				{
+					m_oPrintHistoryHandlers.Add(null);
 					continue;
 				}
 				result = DoValidatePrinterName(mLFileInfo.MLFile, sPrinterName, presetLayoutData.MLFileName);
@@ -1186,7 +1190,11 @@ namespace TELRIVIA.MLV5.Common.Print
 					// otherwise on the design.
 					if (((mLFileInfo2 == null) ? mLFileInfo.MLFile : mLFileInfo2.MLFile).InputSettings.PrintOperationSettings.OtherSettings.IsPrintHistory)
 					{
-						PrintHistoryHandler printHistoryHandler = m_oPrintHistoryHandlers[i];
+						PrintHistoryHandler printHistoryHandler = (i < m_oPrintHistoryHandlers.Count) ? m_oPrintHistoryHandlers[i] : null;
+						if (printHistoryHandler == null)
+						{
+							continue;
+						}
 						// History values follow the input order and include only input fields
 						// marked for history saving.
 						List<Input.Data.Input> list = ((mLFileInfo2 == null) ? mLFileInfo.MLFile : mLFileInfo2.MLFile).InputSettings.InputObjects.OrderBy((InputObject oItem) => oItem.InputOrder).Where(delegate(InputObject oItem)
