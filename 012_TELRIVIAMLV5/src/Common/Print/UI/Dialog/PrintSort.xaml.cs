@@ -1361,6 +1361,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Dialog
         /// <param name="e"></param>
         private void drpLocalPrinter_Updated(object sender, EventArgs e)
         {
+            RefresDriverNameAndPortName();
             RefresModelNameAndPortName();
             PrinterSettings oPrinterSettings = MyData.DesignSettings
                 .CreateOutputPrinterSettings(MyData.PrinterName, DriverName);
