@@ -100,12 +100,13 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Dialog
       {
          try
          {
+            txtAPI.UpdateLayout();
             double oTxtApiH = txtAPI.ActualHeight;
             string oContent = string.Empty;
             if (txtAPI.Visibility == Visibility.Visible)
             {
-               // Grows the window by the log height over the base 150 set in XAML; if the box has
-               // not been laid out yet, ActualHeight may still be 0.
+               // Grows the window by the log height over the base 150 set in XAML; layout is
+               // updated first so that ActualHeight reflects the shown box.
                this.Height = 150 + oTxtApiH;
                oContent = GetString("BtnShowDetails.Hide.Content");
             }
