@@ -68,7 +68,7 @@ namespace TELRIVIA.MLV5.Common.Printer.Data
                 PrinterItems = null;
             }
 
-            return PrinterItems;
+            return PrinterItems == null ? null : (ArrayOfPrinterItem)PrinterItems.Clone();
         }
 
         /// <summary>
