@@ -181,8 +181,8 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// <returns></returns>
         public override String ToString()
         {
-            // Name must not be null here. It stays null until it is set or loaded.
-            return Name.ToString();
+            // Name stays null until it is set or loaded; an empty text is returned while it is null.
+            return (Name == null) ? String.Empty : Name.ToString();
         }
 
         #endregion
