@@ -139,9 +139,8 @@ namespace TELRIVIA.MLV5.Common.Transfer
 
                         directoryString.AppendFormat("{0}/", bItem);
 
-                        // When a group's intermediate folder already exists, the group's files are
-                        // handed to that existing node at each step along the path, not only at
-                        // the last segment.
+                        // When a group's intermediate folder already exists, the walk moves into
+                        // that existing node; files are handed over only at the last segment.
                         if (temp.Directories.Any(s => s.FullDirectory == directoryString.ToString()))
                         {
                             // if this folder exists, go to the next folder
@@ -150,11 +149,11 @@ namespace TELRIVIA.MLV5.Common.Transfer
                                 SasFileViewModel tempRet = temp.Directories
                                                                .SingleOrDefault(s => s.FullDirectory == directoryString.ToString());
 
-                                // AddSasFilesToNode is called here for every existing segment;
-                                // with isFromUI false each call adds the whole group again, while
-                                // with isFromUI true only the node whose path equals the file's
-                                // Directory accepts them.
-                                AddSasFilesToNode(tempRet, group, ignoreFlagFiles, isFromUI);
+                                // AddSasFilesToNode is called here only for the deepest segment.
+                                if (i == subFolderArray.Length - 1)
+                                {
+                                    AddSasFilesToNode(tempRet, group, ignoreFlagFiles, isFromUI);
+                                }
                                 temp = tempRet;
                             }
                         }
@@ -265,7 +264,8 @@ namespace TELRIVIA.MLV5.Common.Transfer
                 {
                     // Comparison is exact and ordinal: Directory "/A/B" matches node "/A/B/" but
                     // "A/B" or "/a/b" does not.
-                    isCurrentDirectory = file.Directory == targetNode.FullDirectory.TrimEnd('/');
+                    isCurrentDirectory = file.Directory == targetNode.FullDirectory.TrimEnd('/')
+                                      || (targetNode.FullDirectory == "/" && (string.IsNullOrEmpty(file.Directory) || file.Directory == "/"));
                 }
 
                 if (isCurrentDirectory)
