@@ -50,9 +50,10 @@ namespace TELRIVIA.MLV5.Common.Transfer
 		/// <returns>文字列</returns>
 		private static String GetString(String sKey)
 		{
-			// FindResource is called on the field without a null check, so every getter needs a
-			// successful Load first. A key missing from the dictionary throws rather than
-			// returning null.
+			// Without a successful Load the holder is null and null is returned. A key missing
+			// from the dictionary throws rather than returning null.
+			if (m_oResource == null)
+				return null;
 			String sString = m_oResource.FindResource(sKey) as String;
 
 			return LibString.ConvertEscapeSequence(sString);
