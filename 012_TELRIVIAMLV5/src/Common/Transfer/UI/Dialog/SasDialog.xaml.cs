@@ -412,7 +412,7 @@ namespace TELRIVIA.MLV5.Common.Transfer.UI.Dialog
 				// a node and its parent, then moves two levels up.
 				do
 				{
-				} while (ExpandParentNode(vm, out vm, selectInitialFolder));
+				} while (ExpandParentNode(vm, out vm, selectInitialFolder && vm == vmParent.Parent));
 
 				trvFiles.UpdateLayout();
 				trvFiles.Focus();
