@@ -1195,10 +1195,10 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
             int nAddDay;
             if (this.Type == EnumPassTimeType.Fixed)
             {
-                // Day is used here without the past or future sign that AddPassTimeToDateTime
+                // Day is given the same past or future sign that AddPassTimeToDateTime
                 // applies. Only the day part matters for a weekday, so year, month, hour and
                 // minute are not read.
-                nAddDay = this.Day;
+                nAddDay = (this.PastOrFuture == EnumPastOrFuture.Future) ? this.Day : -this.Day;
             }
             else
             {
