@@ -200,8 +200,7 @@ namespace TELRIVIA.MLV5.Common.Variable.Data {
         /// <summary>
         /// Same checks as DoValidateStartValue, but parsed into a BigInteger and limited by
         /// GetUpperLimitValueExpansion, so values far longer than eight decimal digits are
-        /// accepted. Base 36 is parsed with the decimal parser, so any letter in it makes the parse
-        /// throw and the result false.
+        /// accepted. Base 36 is read digit by digit in base 36.
         /// </summary>
         public static bool DoValidateStartValueExpansion(EnumSequenceBaseType eBaseType, string sStartValue, out BigInteger biValue) {
             biValue = 0;
@@ -236,6 +235,10 @@ namespace TELRIVIA.MLV5.Common.Variable.Data {
                     // hex values would fall below the lower limit and be rejected.
                     sTmpStartValue = "0" + sTmpStartValue;
                     biValue = BigInteger.Parse(sTmpStartValue, System.Globalization.NumberStyles.HexNumber);
+                } else if (eBaseType == EnumSequenceBaseType.Base36) {
+                    foreach (char c in sTmpStartValue) {
+                        biValue = biValue * 36 + "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ".IndexOf(c);
+                    }
                 } else
                 {
                     // Only decimal digits can reach this parse for base 10, because of the
