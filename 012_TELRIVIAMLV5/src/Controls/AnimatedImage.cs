@@ -141,6 +141,7 @@ namespace TELRIVIA.MLV5.Controls
                     // The HBITMAP is a GDI handle owned by the caller, so it is deleted right
                     // after WPF has copied it; without this each frame would leak a handle.
                     DeleteObject(hHBitmapFrame);
+                    oBitmapFrame.Dispose();
 
                     if (m_oDelayTime != null)
                     {
