@@ -37,7 +37,7 @@ namespace TELRIVIA.MLV5.Controls
         /// </remarks>
         private static readonly DependencyProperty SourceValueProperty =
             DependencyProperty.Register("SourceValue", typeof(decimal), typeof(CoordinateSpinEdit),
-                                        new PropertyMetadata(null));
+                                        new PropertyMetadata(default(decimal)));
 
         /// <summary>
         /// Valueプロパティに入力値を格納する直前に入力値に対して特定の判定を行う
