@@ -119,6 +119,8 @@ namespace TELRIVIA.MLV5.Controls
         }
         // 最大値
         private decimal m_iDotMaxValue;
+        // 最大値の設定有無
+        private bool m_bHasDotMaxValue = true;
         [Description("Dot単位の最大値を設定、取得します。\nMaxValueプロパティも単位に応じて変換設定されます。")]
         [Category("dot座標変換")]
         public decimal DotMaxValue
@@ -130,6 +132,7 @@ namespace TELRIVIA.MLV5.Controls
             set
             {
                 m_iDotMaxValue = value;
+                m_bHasDotMaxValue = true;
                 SetMinMaxProperty();
             }
         }
@@ -139,7 +142,7 @@ namespace TELRIVIA.MLV5.Controls
         /// with DotValue before writing.
         /// </summary>
         private static readonly DependencyProperty SourceValueProperty =
-                                DependencyProperty.Register("SourceValue", typeof(decimal), typeof(CoordinateSpinEditGDI), new PropertyMetadata(null));
+                                DependencyProperty.Register("SourceValue", typeof(decimal), typeof(CoordinateSpinEditGDI), new PropertyMetadata(0M));
         private decimal SourceValue
         {
             get { return (decimal)GetValue(SourceValueProperty); }
@@ -291,10 +294,12 @@ namespace TELRIVIA.MLV5.Controls
             if (nDotMaxValue != null)
             {
                 m_iDotMaxValue = (decimal)nDotMaxValue;
+                m_bHasDotMaxValue = true;
             }
             else
             {
                 m_iDotMaxValue = 0;
+                m_bHasDotMaxValue = false;
                 MaxValue = null;
             }
 
@@ -356,7 +361,11 @@ namespace TELRIVIA.MLV5.Controls
                 }
 
                 // 最小値 < 最大値の場合のみ最大値を設定し、それ以外は最小値を最大値とする
-                if (MinValue < nDotMaxValue)
+                if (!m_bHasDotMaxValue)
+                {
+                    MaxValue = null;
+                }
+                else if (MinValue < nDotMaxValue)
                 {
                     MaxValue = nDotMaxValue;
                 }
