@@ -110,7 +110,7 @@ namespace TELRIVIA.MLV5.Controls
                 // ActualSourcePropertyName is written to; if none matches, nothing is updated.
                 foreach (BindingExpression bindingExpression in multiBindingExpression.BindingExpressions)
                 {
-                    if (bindingExpression.ParentBinding.Path.Path != this.ActualSourcePropertyName)
+                    if (bindingExpression.ParentBinding.Path == null || bindingExpression.ParentBinding.Path.Path != this.ActualSourcePropertyName)
                         continue;
 
                     targetExpression = bindingExpression;
