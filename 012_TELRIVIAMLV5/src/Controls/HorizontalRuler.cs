@@ -345,6 +345,7 @@ namespace TELRIVIA.MLV5.Controls
                         nInter = (double)nSmallInterValue * (double)Scale;
                         decimal dot = (decimal)StartPixel;
                         sd = Math.Ceiling(dot / nSmallInterValue) * nSmallInterValue;
+                        nStart = (double)((sd - dot) * Scale);
                         ed = (decimal)nPoints;
                         ed = Math.Floor(ed / nSmallInterValue) * nSmallInterValue;
                         break;
