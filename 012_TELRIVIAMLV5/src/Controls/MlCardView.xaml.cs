@@ -471,12 +471,13 @@ namespace TELRIVIA.MLV5.Controls
         /// <param name="e"></param>
         private void Grid_Unloaded(object sender, RoutedEventArgs e)
         {
-            // The flag is not reset here, so after an unload and reload Loaded will not subscribe
-            // again and focus is no longer initialised on source changes.
+            // The flag is reset here, so after an unload and reload Loaded subscribes again
+            // and focus is still initialised on source changes.
             if (IsRegisterdItemsSourceChangedEvent && Grid != null)
             {
                 Grid.Unloaded -= Grid_Unloaded;
                 Grid.ItemsSourceChanged -= Grid_ItemsSourceChanged;
+                IsRegisterdItemsSourceChangedEvent = false;
             }
         }
 
