@@ -19,7 +19,7 @@ namespace TELRIVIA.MLV5.Controls
             // values rejected; negative group row handles still return true.
             if (RowHandle == DevExpress.Xpf.Grid.GridControl.InvalidRowHandle ||
                RowHandle == DevExpress.Xpf.Grid.GridControl.NewItemRowHandle ||
-               RowHandle == -2147483645)
+               RowHandle == -2147483646)
                 return false;
             return true;
         }
