@@ -1205,8 +1205,8 @@ namespace TELRIVIA.MLV5.Controls
 
                     if (null != RequestSortColumnInputCtrl && true == CanExecuteMlSort)
                     {
-                        // This starts at Ascending, so an Ascending column stays Ascending on the
-                        // next click.
+                        // This starts at Ascending, and the branches below choose the next order
+                        // from the current mark.
                         EnumSortOrderInput eOrder = EnumSortOrderInput.Ascending;
 
                         // SortOrder を取得し、リクエストするオーダーを決める
@@ -1218,9 +1218,9 @@ namespace TELRIVIA.MLV5.Controls
                         {
                             eOrder = EnumSortOrderInput.Ascending;
                         }
-                        else if (EnumSortOrderInput.None == ColInputCtrl.SortInputMark)
+                        else if (EnumSortOrderInput.Ascending == ColInputCtrl.SortInputMark)
                         {
-                            eOrder = EnumSortOrderInput.Ascending;
+                            eOrder = EnumSortOrderInput.Descending;
                         }
 
                         // 昇順降順・ソートなしの順序を変更する
@@ -1555,6 +1555,7 @@ namespace TELRIVIA.MLV5.Controls
                 // calling into this view.
                 Grid.Unloaded -= Grid_Unloaded;
                 Grid.ItemsSourceChanged -= Grid_ItemsSourceChanged;
+                m_bIsRegisterdItemsSourceChangedEvent = false;
             }
         }
 
