@@ -490,8 +490,8 @@ namespace TELRIVIA.MLV5.Controls
 
         private void ShowResizingFrame(Rect oRect, EnumResizeHandle eHandle)
         {
-            // The rectangle and handle are recorded before the layer check and before the
-            // minimum-size clamp. DragCompleted later reads these recorded values.
+            // The rectangle and handle are recorded before the layer check, and the rectangle is
+            // recorded again after the minimum-size clamp. DragCompleted later reads these values.
             m_oResizingRect = oRect;
             m_eResizingHandle = eHandle;
 
@@ -524,6 +524,7 @@ namespace TELRIVIA.MLV5.Controls
             {
                 oRect.Height = this.ResizeMinRect.Height;
             }
+            m_oResizingRect = oRect;
 
             // Show Resizing Frame
             m_oResizingAdorner.Show(oRect, m_nScale);
@@ -593,6 +594,8 @@ namespace TELRIVIA.MLV5.Controls
                 double nTop = Canvas.GetTop(oAdornedElement);
                 double nWidth = oAdornedElement.Width;
                 double nHeight = oAdornedElement.Height;
+                if (Double.IsNaN(nLeft)) nLeft = 0;
+                if (Double.IsNaN(nTop)) nTop = 0;
 
                 // Decision
                 if (Double.IsNaN(nLeft) ||
