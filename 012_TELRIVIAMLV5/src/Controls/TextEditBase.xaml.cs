@@ -191,7 +191,18 @@ namespace TELRIVIA.MLV5.Controls
             this.AddHandler(UIElement.DropEvent, new DragEventHandler(this.TextEditBase_Drop), true);
 
             // アプリケーションから検査
-            Application.Current.Deactivated += this.Current_Deactivated;
+            this.Loaded += (s, e) =>
+            {
+                Application.Current.Deactivated -= this.Current_Deactivated;
+                Application.Current.Deactivated += this.Current_Deactivated;
+            };
+            this.Unloaded += (s, e) =>
+            {
+                if (Application.Current != null)
+                {
+                    Application.Current.Deactivated -= this.Current_Deactivated;
+                }
+            };
         }
 
         /// <summary>
