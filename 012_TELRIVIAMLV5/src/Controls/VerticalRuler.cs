@@ -147,11 +147,8 @@ namespace TELRIVIA.MLV5.Controls
 			// clipped to the dragged band.
 			this.ShowShape(shpBase, Brushes.Black, Brushes.White);
 
-			if (this.IsDesign)
-			{
-				this.ShowShape(shpReverse, Brushes.White, Brushes.Black);
-				shpReverse.Visibility = System.Windows.Visibility.Collapsed;
-			}
+			this.ShowShape(shpReverse, Brushes.White, Brushes.Black);
+			shpReverse.Visibility = System.Windows.Visibility.Collapsed;
 		}
 
 		public override void Show(TELRIVIA.MLV5.Common.Design.EnumCoordinateUnit eUnit, TELRIVIA.MLV5.Common.Design.EnumRotation eRotation, int nZoom, double nDotDensity, int nStartDot)
@@ -314,6 +311,7 @@ namespace TELRIVIA.MLV5.Controls
 						// Position
 						nStartValue = (decimal)this.StartPixel;
 						nStart = Math.Ceiling(nStartValue / nLogicalUnit) * nLogicalUnit;
+						nOffset = (double)((nStart - nStartValue) * this.Scale);
 						// Max
 						nMax = (decimal)nPixelMax;
 						nMax = Math.Floor(nMax / nLogicalUnit) * nLogicalUnit;
