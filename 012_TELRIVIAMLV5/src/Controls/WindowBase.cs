@@ -167,9 +167,10 @@ namespace TELRIVIA.MLV5.Controls
         }
 
         /// <summary>
-        /// The native handle first exists here. This removes the system menu, so there is no icon
-        /// or close box, and adds the modal dialog frame. The context-help button appears in the
-        /// title bar only when the system menu is absent.
+        /// The native handle first exists here. Without the help button this removes the system
+        /// menu, so there is no icon or close box, and it adds the modal dialog frame. The
+        /// context-help button appears in the title bar only with the system menu and without the
+        /// minimize and maximize boxes.
         /// </summary>
         protected override void OnSourceInitialized(EventArgs e)
         {
@@ -184,7 +185,14 @@ namespace TELRIVIA.MLV5.Controls
 
                 // Any failure in this setup is ignored, so the window still opens with its default
                 // frame.
-                new_val &= ~(uint)WindowStyles.WS_SYSMENU;
+                if (this.HelpButton)
+                {
+                    new_val &= ~(uint)(WindowStyles.WS_MINIMIZEBOX | WindowStyles.WS_MAXIMIZEBOX);
+                }
+                else
+                {
+                    new_val &= ~(uint)WindowStyles.WS_SYSMENU;
+                }
                 SetWindowLong(hWnd, GWL_STYLE, new_val);
 
                 new_val = GetWindowLong(hWnd, GWL_EXSTYLE);
