@@ -54,11 +54,11 @@ namespace DalleTro.FontInfo
                             UInt16 endGlyphId = reader.ReadUInt16();
                             UInt16 startCoverageIndex = reader.ReadUInt16();
 
-                            // Each range is expanded inclusively. If endGlyphId is 0xFFFF, the
-                            // UInt16 counter wraps to 0 and the loop never ends.
-                            for (UInt16 temp = startGlyphId; temp <= endGlyphId; temp++)
+                            // Each range is expanded inclusively. The counter is an int so that a
+                            // range ending at 0xFFFF also ends the loop.
+                            for (int temp = startGlyphId; temp <= endGlyphId; temp++)
                             {
-                                mGlyphIds.Add(temp);
+                                mGlyphIds.Add((UInt16)temp);
                             }
                         }
                     }
