@@ -165,9 +165,17 @@ namespace DalleTro.FontInfo
             {
                 if (nameRecord.PlatformId == platformId && nameRecord.NameId == nameId)
                 {
-                    // GetCultureInfo throws for an unknown language ID. Records with the same
-                    // culture keep the last name.
-                    System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.GetCultureInfo(nameRecord.LanguageId);
+                    // GetCultureInfo throws for an unknown language ID; such records are skipped.
+                    // Records with the same culture keep the last name.
+                    System.Globalization.CultureInfo culture;
+                    try
+                    {
+                        culture = System.Globalization.CultureInfo.GetCultureInfo(nameRecord.LanguageId);
+                    }
+                    catch (ArgumentException)
+                    {
+                        continue;
+                    }
                     retVal[culture] = nameRecord.Name;
                 }
             }
