@@ -328,7 +328,7 @@ namespace TELRIVIA.MLV5
         {
             // null인 경우, default(size 10) 폰트로 잡혀서 FontList에 없는 폰트에 대해서도 체크 불가 처리
             if (String.IsNullOrEmpty(oLogFont.lfFaceName)) return IntPtr.Zero;
-            fixed (char* pFontName = (oLogFont.lfFaceName.ToCharArray()))
+            fixed (char* pFontName = ((oLogFont.lfFaceName + "\0").ToCharArray()))
                 return GDI32.CreateFont(oLogFont.lfHeight, oLogFont.lfWidth, oLogFont.lfEscapement, oLogFont.lfOrientation,
                     (int)oLogFont.lfWeight, (uint)(oLogFont.lfItalic ? 1 : 0), (uint)(oLogFont.lfUnderline ? 1 : 0),
                     (uint)(oLogFont.lfStrikeOut ? 1 : 0), (byte)oLogFont.lfCharSet, (byte)oLogFont.lfOutPrecision,
