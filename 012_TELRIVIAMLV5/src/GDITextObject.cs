@@ -33,6 +33,8 @@ namespace TELRIVIA.MLV5
         private IntPtr fontHandle;
         private IntPtr bitmapHandle;
         private IntPtr deviceContext;
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
         /// <summary>
         /// A new instance starts outside any session, with no GDI handles held, so exactly one
         /// BeginDraw or BeginCalc can open a session.
@@ -126,13 +128,53 @@ namespace TELRIVIA.MLV5
                     Win32APIs.GDI32.SetBkColor(this.hdcHandle, 16777215);
                 }
                 // The mode and the flag are set only after every step has succeeded. On an
-                // exception the object stays in ModeNone, but any handles already created are not
-                // released here.
+                // exception the object stays in ModeNone, and the catch below releases any handles
+                // already created.
                 this.mode = Mode.ModeDraw;
                 this.beginFlg = true;
             }
             catch (Exception)
             {
+                if (!bSkipBrushMode)
+                {
+                    if (this.graphics != null)
+                    {
+                        if (this.hdcHandle != IntPtr.Zero)
+                        {
+                            this.graphics.ReleaseHdc(this.hdcHandle);
+                        }
+                        this.graphics.Dispose();
+                    }
+                    if (this.bitmap != null)
+                    {
+                        this.bitmap.Dispose();
+                    }
+                }
+                else
+                {
+                    if (this.hdcHandle != IntPtr.Zero)
+                    {
+                        Win32APIs.GDI32.DeleteDC(this.hdcHandle);
+                    }
+                    if (this.bitmapHandle != IntPtr.Zero)
+                    {
+                        Win32APIs.GDI32.DeleteObject(this.bitmapHandle);
+                    }
+                    if (this.deviceContext != IntPtr.Zero)
+                    {
+                        ReleaseDC(IntPtr.Zero, this.deviceContext);
+                    }
+                }
+                if (this.fontHandle != IntPtr.Zero)
+                {
+                    Win32APIs.GDI32.DeleteObject(this.fontHandle);
+                }
+                this.graphics = null;
+                this.bitmap = null;
+                this.hdcHandle = IntPtr.Zero;
+                this.fontHandle = IntPtr.Zero;
+                this.bitmapHandle = IntPtr.Zero;
+                this.deviceContext = IntPtr.Zero;
                 // When the caller asks for exceptions to be handled (IsHandleException), a failure
                 // becomes a false return. Otherwise the exception reaches the caller.
                 if (!oParam.IsHandleException)
@@ -158,9 +200,13 @@ namespace TELRIVIA.MLV5
             {
                 return false;
             }
-            // An empty string has no element 0, so taking the address of charArrary[0] throws. The
-            // length is given explicitly because TextOut does not need a terminating null.
+            // An empty string has no element 0, so it is treated as drawn without calling TextOut.
+            // The length is given explicitly because TextOut does not need a terminating null.
             char[] charArrary = oText.ToCharArray();
+            if (charArrary.Length == 0)
+            {
+                return true;
+            }
             fixed (char* text = &charArrary[0])
             {
                 return Win32APIs.GDI32.TextOut(this.hdcHandle, x, y, text, charArrary.Length);
@@ -192,7 +238,7 @@ namespace TELRIVIA.MLV5
                 }
                 this.graphics.Dispose();
             }
-            if (this.fontHandle != IntPtr.Zero)
+            if (this.fontHandle != IntPtr.Zero && !bSkipBrushMode)
             {
                 Win32APIs.GDI32.DeleteObject(this.fontHandle);
             }
@@ -212,6 +258,10 @@ namespace TELRIVIA.MLV5
                 // The HBITMAP is copied into a WPF source before the GDI objects that own it are
                 // deleted.
                 oSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(this.bitmapHandle, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                if (this.hdcHandle != IntPtr.Zero)
+                {
+                    Win32APIs.GDI32.DeleteDC(this.hdcHandle);
+                }
                 if (this.bitmapHandle != IntPtr.Zero)
                 {
                     Win32APIs.GDI32.DeleteObject(this.bitmapHandle);
@@ -220,13 +270,9 @@ namespace TELRIVIA.MLV5
                 {
                     Win32APIs.GDI32.DeleteObject(this.fontHandle);
                 }
-                if (this.hdcHandle != IntPtr.Zero)
-                {
-                    Win32APIs.GDI32.DeleteObject(this.hdcHandle);
-                }
                 if (this.deviceContext != IntPtr.Zero)
                 {
-                    Win32APIs.GDI32.DeleteDC(this.deviceContext);
+                    ReleaseDC(IntPtr.Zero, this.deviceContext);
                 }
             }
             if (bitmap != null)
@@ -437,7 +483,7 @@ namespace TELRIVIA.MLV5
                     logFont.lfPitchAndFamily = oParam.GdiLogfont.lfPitchAndFamily;
                     // The face name is pinned only for the CreateFont call. GDI copies the name,
                     // so the returned handle does not depend on the array.
-                    fixed(char* charArray = logFont.lfFaceName.ToCharArray())
+                    fixed(char* charArray = logFont.lfFaceName.PadRight(logFont.lfFaceName.Length + 1, '\0').ToCharArray())
                     {
                         return Win32APIs.GDI32.CreateFont(logFont.lfHeight
                                 , logFont.lfWidth
