@@ -1757,15 +1757,20 @@ namespace LanbeVo.Designer.Drawing
                     try
                     {
                         IntPtr hFont = mFont.ToHfont();
+                        IntPtr hOldFont = IntPtr.Zero;
                         try
                         {
-                            // The previous object of the device context is not restored before the
+                            // The previous object of the device context is restored before the
                             // font handle is deleted.
-                            SelectObject(gChi, hFont);
+                            hOldFont = SelectObject(gChi, hFont);
                             GetTextMetrics(gChi, out textMetrics);
                         }
                         finally
                         {
+                            if (hOldFont != IntPtr.Zero)
+                            {
+                                SelectObject(gChi, hOldFont);
+                            }
                             DeleteObject(hFont);
                         }
                     }
