@@ -48,6 +48,7 @@ namespace TELRIVIA.MLV5.Layout.Input.UI.ViewControls
 		{
 			// Each new edit starts as confirmed; only Escape clears this before the next Close.
 			m_bConfirmed = true;
+			m_bIsEditEndKey = false;
 
 			Text = sText;
 			SelectAll();
@@ -60,6 +61,7 @@ namespace TELRIVIA.MLV5.Layout.Input.UI.ViewControls
 			Panel.SetZIndex(this, int.MaxValue);
 
 			Visibility = Visibility.Visible;
+			Focusable = true;
 			Focus();
 			// Mouse capture lets a click outside the box end the edit through focus loss.
 			CaptureMouse();
