@@ -163,6 +163,7 @@ namespace TELRIVIA.MLV5
             object AddWorkBook = null;
             object AddWorkbooks = null;
             object AddActiveSheet = null;
+            object MainWorkBook = this.ExcelObjectIstance.WorkBook;
             try
             {
                 Worksheets = this.GetAllSheet(TargetWorktBook);
@@ -204,6 +205,7 @@ namespace TELRIVIA.MLV5
                 // The temporary book is closed before it is released, so it does not stay open in
                 // Excel after the copy.
                 if (AddWorkBook != null) { this.CloseBook(AddWorkBook); this.ReleseExcelComObject(AddWorkBook); }
+                this.ExcelObjectIstance.WorkBook = MainWorkBook;
                 if (AddSheet != null) { this.ReleseExcelComObject(AddSheet); }
                 if (Worksheets != null) { this.ReleseExcelComObject(Worksheets); }
             }
@@ -1516,7 +1518,7 @@ namespace TELRIVIA.MLV5
         #endregion Const
         #region Structure
         /// <summary>
-        /// Holds the Application and the most recently created book for later release. The
+        /// Holds the Application and the most recently created main book for later release. The
         /// placeholder object is replaced when CreateExcelObject runs.
         /// </summary>
         private class ExcelObject
