@@ -201,7 +201,7 @@ namespace TELRIVIA.MLV5
                                     {
                                         if (oNumberFormat.IsDateTimeFormat || oNumberFormat.IsTimeSpanFormat)
                                         {
-                                            DateTimeFormatInfo oCurrentDateTimeFormat = CultureInfo.CurrentUICulture.DateTimeFormat;
+                                            DateTimeFormatInfo oCurrentDateTimeFormat = (DateTimeFormatInfo)CultureInfo.CurrentUICulture.DateTimeFormat.Clone();
                                             bool bIsTimeFormat = false;
 
                                             foreach (string s in m_oTimeFormat)
@@ -253,9 +253,9 @@ namespace TELRIVIA.MLV5
                                                 {
                                                     case 14:
                                                     case 22:
-                                                        // This changes the separator on the live
-                                                        // CurrentUICulture format object, or throws if it is
-                                                        // read-only; it is not a local copy.
+                                                        // This changes the separator on a writable local
+                                                        // copy of the CurrentUICulture format object, not
+                                                        // on the live culture.
                                                         oCurrentDateTimeFormat.DateSeparator = "/";
                                                         sFormatString = sFormatString.Replace("MM", "m").Replace("dd", "d");
                                                         break;
@@ -413,8 +413,8 @@ namespace TELRIVIA.MLV5
                     if ((sFieldName.StartsWith("[") && sFieldName.EndsWith("]")) || sFieldName.Contains("]") || sFieldName.Contains(@"\"))
                     {
                         // 處理[客戶\料號]_ 會被識別成 [客戶\料號\]_ 造成篩選欄位名稱不同步
+                        sFieldName = sFieldName.Replace(@"\", @"\\");
                         sFieldName = sFieldName.Replace("]", @"\]");
-                        sFieldName = sFieldName.Replace(@"\\", @"\\\");
                     }
                     // Only names that need it are bracketed; plain alphanumeric non-reserved names
                     // are left bare.
@@ -426,7 +426,7 @@ namespace TELRIVIA.MLV5
                 else
                 {
                     // 不處理
-                    return oStr;
+                    break;
                 }
 
                 // 2. 比較類型
