@@ -1312,13 +1312,14 @@ namespace TELRIVIA.MLV5
 
             bool bQuote = false;
             string sCell = "";
+            char cPrev = '\0';
 
             if (sCsvText != null)
             {
                 foreach (char c in sCsvText)
                 {
                     // A comma inside quotes is kept as data. The quote chars themselves are
-                    // dropped, and a doubled quote toggles twice and leaves nothing.
+                    // dropped, and a doubled quote inside a quoted cell becomes one quote.
                     if (c == ',')
                     {
                         // ダブルクォーテーションで囲われていたら区切り文字だけど、データ文字
@@ -1340,6 +1341,10 @@ namespace TELRIVIA.MLV5
                         }
                         else
                         {
+                            if (cPrev == '"')
+                            {
+                                sCell += c.ToString();
+                            }
                             bQuote = true;
                         }
                     }
@@ -1347,6 +1352,7 @@ namespace TELRIVIA.MLV5
                     {
                         sCell += c.ToString();
                     }
+                    cPrev = c;
                 }
             }
 
@@ -1503,11 +1509,11 @@ namespace TELRIVIA.MLV5
                         oResult.Append(',');
                     }
 
-                    // Only items containing a comma are quoted. Embedded quotes are not doubled,
-                    // so AnalyzeCsvText cannot restore such an item.
-                    if (sItem.Contains(","))
+                    // Items containing a comma or a quote are quoted, and embedded quotes are
+                    // doubled so AnalyzeCsvText can restore such an item.
+                    if (sItem.Contains(",") || sItem.Contains("\""))
                     {
-                        oResult.Append(SurroundDoubleQuatation(sItem));
+                        oResult.Append(SurroundDoubleQuatation(sItem.Replace("\"", "\"\"")));
                     }
                     else
                     {
