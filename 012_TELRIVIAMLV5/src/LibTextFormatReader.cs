@@ -416,7 +416,7 @@ namespace TELRIVIA.MLV5
 			// Input that is empty or made only of tags still gives a single empty plain run.
 			if (_textFormats.Count < 1)
 			{
-				AddTextFormat(null, string.Empty, out nextRawText);
+				_textFormats.Add(new TextFormat(string.Empty, false, false, false));
 			}
 		}
 
