@@ -213,9 +213,9 @@ namespace TELRIVIA.MLV5
             {
                 foreach (PackagePart packagePart in package.GetParts())
                 {
-                    // The part URI is turned into a path relative to the output folder; it stays
-                    // percent-encoded as the URI stores it.
-                    string sFilename = Path.Combine(sOutputFolder, packagePart.Uri.ToString().TrimStart('/').Replace('/', '\\'));
+                    // The part URI is turned into a path relative to the output folder; escaped
+                    // characters are decoded back to their original form.
+                    string sFilename = Path.Combine(sOutputFolder, Uri.UnescapeDataString(packagePart.Uri.ToString()).TrimStart('/').Replace('/', '\\'));
 
                     using (Stream readStream = packagePart.GetStream(FileMode.Open, FileAccess.Read))
                     {
@@ -267,11 +267,12 @@ namespace TELRIVIA.MLV5
         private static string CreateFilenameFromUri(Uri oUri)
         {
             char[] array = Path.GetInvalidFileNameChars();
-            StringBuilder stringBuilder = new StringBuilder(oUri.OriginalString.Length);
-            foreach (char c in oUri.OriginalString)
+            string sLastSegment = Path.GetFileName(oUri.OriginalString);
+            StringBuilder stringBuilder = new StringBuilder(sLastSegment.Length);
+            foreach (char c in sLastSegment)
             {
-                // Characters that are invalid in file names are removed, and then only the last
-                // path segment is kept.
+                // Only the last path segment is kept, and characters that are invalid in file
+                // names are then removed from it.
                 if (Array.IndexOf<char>(array, c) < 0)
                 {
                     stringBuilder.Append(c);
