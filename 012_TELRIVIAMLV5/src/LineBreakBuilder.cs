@@ -318,7 +318,7 @@ namespace TELRIVIA.MLV5
 						string txt = format.DrawingText;
 						// When the run is shorter than the text index, it is taken whole rather
 						// than passed to Substring, which would throw.
-						if (j < _inLineLastFormatIndex || txt.Length <= _inLineLastTextIndex)
+						if (j < _inLineLastFormatIndex || txt == null || txt.Length <= _inLineLastTextIndex)
 						{
 							formats.Add(format);
 						}
@@ -426,7 +426,7 @@ namespace TELRIVIA.MLV5
 					// Only the characters after the cursor stay. If none are left, the whole run
 					// is dropped instead of being kept as an empty run.
 					int start = _inLineLastTextIndex + 1;
-					int length = txt.Length - start;
+					int length = (txt == null ? 0 : txt.Length) - start;
 					if (string.IsNullOrEmpty(txt)|| length < 1)
 					{
 						formats.RemoveAt(0);
