@@ -128,8 +128,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // 印刷枚数または単位行ブロック数を取得
-            int nHeaderMax = oHeadIdxList != null ? (int)oHeadIdxList.Select(oInfo => oInfo.Page).Max() : 1;
-            int nRowMax = oLineIdxList != null ? (int)oLineIdxList.Select(oInfo => oInfo.Page).Max() : 1;
+            int nHeaderMax = oHeadIdxList != null ? (int)oHeadIdxList.Select(oInfo => oInfo.Page).DefaultIfEmpty(1).Max() : 1;
+            int nRowMax = oLineIdxList != null ? (int)oLineIdxList.Select(oInfo => oInfo.Page).DefaultIfEmpty(1).Max() : 1;
             int nMaxPage = Math.Max(nHeaderMax, nRowMax);
 
             // 内部データ情報ファイル作成
