@@ -50,8 +50,8 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
         private Thread m_oPreviewThread;
         private CancellationTokenSource m_oCancelTokenSource = null;
         /// <summary>
-        /// This is set by PreviewManualStart and cleared by the worker when a job ends, so a
-        /// non-null value means a job is waiting or running.
+        /// This is set by PreviewManualStart and cleared by the worker when it takes the job, so a
+        /// non-null value means a job is waiting.
         /// </summary>
         private PreviewArgs m_oPreviewArgs = null;
         private PresetPrintFileResource m_oPreviewPresetFileResource = null;
@@ -566,12 +566,20 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
 
             while (true)
             {
-                Monitor.Enter(this.m_oLockObject);
-                Monitor.Wait(this.m_oLockObject);
-
+                // The lock is held only while waiting for and taking a job, so a new start never
+                // blocks on a running preview.
+                PreviewArgs oPreviewArgs;
                 lock (this.m_oLockObject)
                 {
-                    var oPreviewArgs = this.m_oPreviewArgs;
+                    while (this.m_oPreviewArgs == null)
+                    {
+                        Monitor.Wait(this.m_oLockObject);
+                    }
+                    oPreviewArgs = this.m_oPreviewArgs;
+                    this.m_oPreviewArgs = null;
+                }
+
+                {
                     var oPreviewResult = new PreviewResult();
 
                     try
@@ -605,10 +613,6 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
                         {
                             Application.Current.Dispatcher.BeginInvoke(oPreviewArgs.PreviewThreadCompletedEvent, oPreviewResult);
                         }
-
-                        // Clearing the arguments marks the job as finished before the worker waits
-                        // for the next pulse.
-                        this.m_oPreviewArgs = null;
 
                         // UI elements created on this STA thread are released after each job so
                         // they do not pile up across previews.
