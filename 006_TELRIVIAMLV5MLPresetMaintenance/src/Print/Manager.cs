@@ -797,9 +797,8 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
     /// <summary>
     /// Runs for the life of the process on the one STA thread made by CreatePrintThread. Each pass
     /// waits for a pulse from PrintPresetStart, prints the PrintArgs it finds, and then posts the
-    /// outcome to the UI dispatcher. Monitor.Enter is taken before Wait so that Wait owns the lock.
-    /// The lock statement inside it enters again on the same thread. This is allowed because
-    /// monitors are re-entrant.
+    /// outcome to the UI dispatcher. The lock is held only while waiting for and taking the
+    /// PrintArgs, and is released before printing.
     /// </summary>
     private void DoWork()
     {
@@ -810,18 +809,23 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
 
       while (true)
       {
-        Monitor.Enter(m_oLockObject);
-        // Wait returns only after a PulseAll, so a pulse sent while this thread is busy printing
-        // wakes nothing here. Starting a second job before the first has called
-        // PrintThreadCompleted can therefore leave that job waiting unseen.
-        // UpdatePrintStatus(true) and IsRun exist so callers can hold back new starts until the
-        // current job ends.
-        Monitor.Wait(m_oLockObject);
-
+        // A job started while another is still printing waits in m_oPrintArgs until that one
+        // ends. UpdatePrintStatus(true) and IsRun exist so callers can hold back new starts until
+        // the current job ends.
+        PrintArgs oPrintArgs;
         lock (m_oLockObject)
         {
-          PrintArgs oPrintArgs = m_oPrintArgs;
+          while (m_oPrintArgs == null)
+          {
+            Monitor.Wait(m_oLockObject);
+          }
+          // The args are cleared once taken, so that finished record lists are not held by this
+          // manager while it sits idle.
+          oPrintArgs = m_oPrintArgs;
+          m_oPrintArgs = null;
+        }
 
+        {
           PrintResult oPrintResult = new PrintResult();
 
           try
@@ -859,15 +863,10 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Print
             if (oPrintArgs.PrintThreadCompletedEvent != null)
             {
               // BeginInvoke marshals the result to the UI thread without blocking. The worker
-              // therefore releases the lock and returns to Wait before the message boxes are
-              // shown.
+              // therefore returns to Wait before the message boxes are shown.
               Application.Current.Dispatcher.BeginInvoke(
                 oPrintArgs.PrintThreadCompletedEvent, oPrintResult);
             }
-
-            // The args are cleared so that finished record lists are not held by this manager
-            // while it sits idle.
-            m_oPrintArgs = null;
 
             LibSystemResource.ReleaseUIElementOnBackgroundSTA();
           }
