@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Serialization;
 using Xunit;
 using AppManager = TELRIVIA.MLV5.MLCloudPrintSpooler.App.Manager;
 
@@ -50,6 +51,10 @@ namespace MLCloudPrintSpooler.Tests
         {
             // MLCommon's print manager and the desktop shortcut start "MLCloudPrintSpooler.exe /jw <deviceId> <name>".
             Assert.Equal("True|/jw 12 Label-A|False|True|False", Start("/jw 12 Label-A"));
+            // The shortcut quotes a name with spaces; the instance that opens the window reads it back whole.
+            Assert.Equal("True|/jw 12 Label A|False|True|False", Start("/jw 12 \"Label A\""));
+            var app = (AppManager)FormatterServices.GetUninitializedObject(typeof(AppManager));
+            Assert.Equal("Label A", app.GetDeviceNameArg("/jw 12 Label A"));
         }
 
         [Fact]
