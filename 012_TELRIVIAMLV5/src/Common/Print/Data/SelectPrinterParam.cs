@@ -291,9 +291,8 @@ namespace TELRIVIA.MLV5.Common.Print.Data
         /// <returns></returns>
         public override object Clone()
         {
-            // Fields are copied directly, so no notifications are raised. DesignSettings is not
-            // copied, which leaves it null in the
-            // clone.
+            // Fields are copied directly, so no notifications are raised. DesignSettings is passed
+            // through as the same reference.
             SelectPrinterParam oSelectPrinterParam = new SelectPrinterParam();
             oSelectPrinterParam.m_sPrinterName = m_sPrinterName;
             oSelectPrinterParam.m_sCloudPrinterName = m_sCloudPrinterName;
@@ -305,6 +304,7 @@ namespace TELRIVIA.MLV5.Common.Print.Data
             oSelectPrinterParam.m_sCloudPrinterGroupName = m_sCloudPrinterGroupName;
             oSelectPrinterParam.m_bIsDisableCloudPrint = m_bIsDisableCloudPrint;
             oSelectPrinterParam.m_bIsEnableGroupFilter = m_bIsEnableGroupFilter;
+            oSelectPrinterParam.m_oDesignSettings = m_oDesignSettings;
 
             // Each item list is cloned only when it is present, so a null list stays null in the
             // clone instead of being shared.
