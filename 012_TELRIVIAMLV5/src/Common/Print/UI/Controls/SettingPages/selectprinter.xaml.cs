@@ -47,6 +47,8 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
             get { return DataContext as SelectPrinterParam; }
         }
 
+        private bool m_bFillingList;
+
         /// <summary>
         /// メッセージボックスを表示する
         /// </summary>
@@ -73,6 +75,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
         private void LingualUserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             // 最初に保持されているプリンタを削除する
+            m_bFillingList = true;
             lstPrinter.Items.Clear();
 
             if (MyData != null)
@@ -94,8 +97,8 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
                     iIndex++;
                 }
                 // Setting the index here fires SelectedIndexChanged, but that handler ignores it
-                // while the control is not loaded, so the saved PrinterName is not overwritten
-                // during setup.
+                // while the list is filled, so the saved PrinterName is not overwritten during
+                // setup.
                 lstPrinter.SelectedIndex = iSelectedIndex;
                 // Warning表示対応
                 Dispatcher.BeginInvoke((Action)(() =>
@@ -106,6 +109,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
                     lstPrinter.ScrollIntoView(lstPrinter.SelectedItem);
                 }), System.Windows.Threading.DispatcherPriority.DataBind);
             }
+            m_bFillingList = false;
         }
 
         /// <summary>
@@ -116,7 +120,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Controls.SettingPages
         private void lstPrinter_SelectedIndexChanged(object sender, RoutedEventArgs e)
         {
             // 初期化中の場合は、処理を行わない
-            if (!IsLoaded)
+            if (!IsLoaded || m_bFillingList)
             {
                 // Selection changes made while the list is filled on a DataContext change must not
                 // write back to MyData or raise PrinterSelectedChanged.
