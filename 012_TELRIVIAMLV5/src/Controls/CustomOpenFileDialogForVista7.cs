@@ -224,6 +224,8 @@ namespace TELRIVIA.MLV5.Controls
 		public override EnumResult ShowDialog(Window OwnerWindow)
 		{
 			// プロパティを設定
+			m_FileDialog.Dispose();
+			m_FileDialog = new CommonOpenFileDialog();
 			SetPropertyToFileDialog(m_FileDialog);
 
 			// The dialog is shown again after each invalid selection; it ends only with OK on a
