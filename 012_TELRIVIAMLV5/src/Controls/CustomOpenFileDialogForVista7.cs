@@ -281,7 +281,11 @@ namespace TELRIVIA.MLV5.Controls
 				{
 					// A full path in FileName sets the starting folder; after this only the bare
 					// file name is kept.
-					this.InitialDirectory = Path.GetDirectoryName(FileName);
+					string sDirectory = Path.GetDirectoryName(FileName);
+					if (!string.IsNullOrEmpty(sDirectory))
+					{
+						this.InitialDirectory = sDirectory;
+					}
 				}
 				catch (Exception exp)
 				{
