@@ -31,6 +31,11 @@ namespace TELRIVIA.MLV5.Controls
                 oSourceBinding.RelativeSource = oTargetBindingExpression.ParentBinding.RelativeSource;
             }
 
+            if (!string.IsNullOrEmpty(oTargetBindingExpression.ParentBinding.ElementName))
+            {
+                oSourceBinding.ElementName = oTargetBindingExpression.ParentBinding.ElementName;
+            }
+
             oSourceBinding.Path					= oTargetBindingExpression.ParentBinding.Path;
             oSourceBinding.Mode					= System.Windows.Data.BindingMode.OneTime;
             oSourceBinding.Converter			= oTargetBindingExpression.ParentBinding.Converter;
