@@ -956,7 +956,7 @@ namespace TELRIVIA.MLV5.Controls
             for (int i = nFocusedRowHandle; i < Grid.VisibleRowCount; ++i)
             {
                 object oRow = Grid.GetRow(i);
-                if (false == oRow.Equals(oDeleteItem))
+                if (false == object.Equals(oRow, oDeleteItem))
                 {
                     oFocusedRowAfterDelete = oRow;
                     break;
