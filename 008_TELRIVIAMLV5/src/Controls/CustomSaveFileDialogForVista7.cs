@@ -286,6 +286,8 @@ namespace TELRIVIA.MLV5.Controls
         public override EnumResult ShowDialog(Window OwnerWindow)
         {
             //プロパティを設定してから表示する
+            m_FileDialog.Dispose();
+            m_FileDialog = new CommonSaveFileDialog();
             SetPropertyToFileDialog(m_FileDialog);
 
             //OKの場合
