@@ -329,7 +329,11 @@ namespace TELRIVIA.MLV5.Controls
             {
                 try
                 {
-                    InitialDirectory = Path.GetDirectoryName(FileName);
+                    string sDirectory = Path.GetDirectoryName(FileName);
+                    if (!string.IsNullOrEmpty(sDirectory))
+                    {
+                        InitialDirectory = sDirectory;
+                    }
                 }
                 catch (Exception)
                 {
