@@ -936,7 +936,11 @@ namespace TELRIVIA.MLV5.Controls
                 // in that directory with only the name pre-filled.
                 try
                 {
-                    this.InitialDirectory = Path.GetDirectoryName(this.FileName);
+                    string sDirectory = Path.GetDirectoryName(this.FileName);
+                    if (!string.IsNullOrEmpty(sDirectory))
+                    {
+                        this.InitialDirectory = sDirectory;
+                    }
                 }
                 catch (Exception)
                 {
