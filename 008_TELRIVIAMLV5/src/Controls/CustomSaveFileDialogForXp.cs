@@ -930,8 +930,8 @@ namespace TELRIVIA.MLV5.Controls
                 Marshal.WriteByte((IntPtr)(intPtr + nCnt), buf[nCnt]);
             }
 
-            // nMaxFile is in characters while the buffer holds m_MaxLen bytes.
-            Ofn.nMaxFile = m_MaxLen;
+            // nMaxFile is given here as the size of the buffer in wide characters.
+            Ofn.nMaxFile = m_MaxLen / 2;
             // Padding with spaces gives the marshalled title string a large enough buffer for the
             // dialog to write into.
             Ofn.lpstrFileTitle = Path.GetFileName(FileName) + new string(' ', m_MaxLen);
@@ -1121,7 +1121,7 @@ namespace TELRIVIA.MLV5.Controls
                 stringWorkExt = "";
             }
 
-            return stringWorkExt;
+            return stringWorkExt.Substring(stringWorkExt.LastIndexOf('.') + 1);
         }
         #endregion
     }
