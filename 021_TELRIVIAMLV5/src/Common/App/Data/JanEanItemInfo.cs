@@ -246,11 +246,12 @@ namespace TELRIVIA.MLV5.Common.App.Data
         /// <returns>複製したオブジェクト</returns>
         public override object Clone()
         {
-            // VariableName is copied even though it is not serialized; LocalizeItemName is not
-            // copied.
+            // VariableName is copied even though it is not serialized; LocalizeItemName is copied
+            // by reference.
             JanEanItemInfo oClone = new JanEanItemInfo
             {
                 ItemName = this.ItemName,
+                LocalizeItemName = this.LocalizeItemName,
                 ItemType = this.ItemType,
                 Length = this.Length,
                 VariableName = this.VariableName
