@@ -685,6 +685,7 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
         public bool IsAuthenticated(string threadId)
         {
             SetTransferSettings();
+            SetDeviceInfo();
             if (_sasCplTransfer == null)
             {
                 _sasCplTransfer = new SasClpTransfer(_transferSettings, _transferSettings.ProxyInfoSettings, _deviceInfo);
@@ -701,6 +702,7 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
         public AuthenticateResponse GetAuthenticateResponce(string threadId)
         {
             SetTransferSettings();
+            SetDeviceInfo();
             if (_sasCplTransfer == null)
             {
                 _sasCplTransfer = new SasClpTransfer(_transferSettings, _transferSettings.ProxyInfoSettings, _deviceInfo);
@@ -774,7 +776,7 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
         {
             _transferSettings = null;
             _sasCplTransfer = null;
-            _sasDictNextSessionId.Clear();
+            lock (_sasDictNextSessionId) _sasDictNextSessionId.Clear();
         }
 
         /// <summary>
@@ -865,6 +867,7 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
         private string GetNextSessionIdFromDictionary(string threadId)
         {
             String nextSessionId = String.Empty;
+            lock (_sasDictNextSessionId)
             foreach (KeyValuePair<String, String> pair in _sasDictNextSessionId)
             {
                 if (threadId.Equals(pair.Key))
@@ -884,6 +887,7 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
         /// <param name="nextSessionId">Session ID</param>
         private void SetNextSessionIdToDictionary(string threadId, string nextSessionId)
         {
+            lock (_sasDictNextSessionId)
             if (!_sasDictNextSessionId.ContainsKey(threadId))
             {
                 _sasDictNextSessionId.Add(threadId, nextSessionId);
@@ -913,6 +917,7 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
         /// <param name="threadId">Thread ID</param>
         private void RemoveThredIdFromDictionary(string threadId)
         {
+            lock (_sasDictNextSessionId)
             if (_sasDictNextSessionId.ContainsKey(threadId))
             {
                 _sasDictNextSessionId.Remove(threadId);
