@@ -439,12 +439,12 @@ namespace TELRIVIA.MLV5.Common.App.Data
         }
 
         /// <summary>
-        /// Counts the arguments whose Optional flag is false; for example, three arguments with one
-        /// optional give 2. Throws if ArgumentInfos has been set to null.
+        /// Counts the arguments whose Optional flag is true; for example, three arguments with one
+        /// optional give 1. Throws if ArgumentInfos has been set to null.
         /// </summary>
         public int GetOptionalCount()
         {
-            return ArgumentInfos.Where(oItem => !oItem.Optional).Count();
+            return ArgumentInfos.Where(oItem => oItem.Optional).Count();
         }
 
         #endregion
