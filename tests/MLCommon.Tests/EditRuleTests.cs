@@ -30,6 +30,7 @@ namespace MLCommon.Tests
             Assert.Equal(new DateTime(2024, 2, 2), Pass(new PassTimeSettings { IsPassTime = true, Day = 3, IsAdditionalDayAsOrdinal = true }));
             Assert.Equal(new DateTime(2024, 2, 29), Pass(new PassTimeSettings { IsPassTime = true, Day = 1, IsEndOfMonth = true, TargetEndOfMonth = EnumTargetEndOfMonth.CurrentMonth }));
             Assert.Equal(new DateTime(2024, 1, 31), Pass(new PassTimeSettings { IsPassTime = false, Month = 1 }));
+            Assert.Equal(DayOfWeek.Tuesday, new PassTimeSettings { IsPassTime = true, PastOrFuture = EnumPastOrFuture.Past, Day = 3 }.AddPassTimeToWeek(DayOfWeek.Friday, "", "", "", "", ""));
         }
 
         [Fact]
@@ -61,6 +62,7 @@ namespace MLCommon.Tests
             range.EndRange = 255;
             range.Increments = 1;
             Assert.Equal("10", counter.GetSequenceUpValue("F", ref carry, 0));
+            Assert.True(SequencePrinterSettings.DoValidateStartValueExpansion(EnumSequenceBaseType.Base36, "1Z", out var start36) && start36 == 71);
         }
 
         [Fact]
