@@ -57,6 +57,27 @@ namespace MLCommon.Tests
             Assert.Equal("ABC", loaded[1].FixSettings.FixedData);
         }
 
+        // Importing a global variable as a local one (and exporting it back) switches an RFID tag's UHF EPC and USER areas too.
+        [Fact]
+        public void RfidTagAreasFollowAnImportedOrExportedVariable()
+        {
+            var global = new VariableNumber { Number = 3 };
+            var local = new VariableNumber { Number = 7 };
+            var rfid = new TELRIVIA.MLV5.Common.Design.Data.Rfid();
+            var uhf = (TELRIVIA.MLV5.Common.Design.Data.UHFSettings)rfid.CommunicationBandSettings;
+            uhf.VariableReferenceEPC = uhf.VariableReferenceUSER = EnumVariableReference.Global;
+            uhf.VariableNumberEPC = global;
+            uhf.VariableNumberUSER = new VariableNumber { Number = 3 };
+
+            rfid.ImportVariable(global, local);
+            Assert.Equal(new[] { EnumVariableReference.Local, EnumVariableReference.Local }, new[] { uhf.VariableReferenceEPC, uhf.VariableReferenceUSER });
+            Assert.Equal(new[] { 7, 7 }, new[] { uhf.VariableNumberEPC.Number, uhf.VariableNumberUSER.Number });
+
+            rfid.ExportVariable(local, global);
+            Assert.Equal(new[] { EnumVariableReference.Global, EnumVariableReference.Global }, new[] { uhf.VariableReferenceEPC, uhf.VariableReferenceUSER });
+            Assert.Equal(new[] { 3, 3 }, new[] { uhf.VariableNumberEPC.Number, uhf.VariableNumberUSER.Number });
+        }
+
         [Fact]
         public void PrinterInfoConvertsBetweenBinaryAndXml()
         {
