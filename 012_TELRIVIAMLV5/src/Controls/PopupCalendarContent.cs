@@ -42,10 +42,17 @@ namespace TELRIVIA.MLV5.Controls
                 m_sCodePageName = sCodePageName;
                 DateTimeStirng = sDateTimeString;
 
-                // Parts the text does not hold (or text that does not fit the format) come from
-                // today.
+                // Parts the text does not hold (or text that does not fit the format or whose
+                // month is outside 1 to 12) come from today.
                 InputTime oInputTime = InputTime.GetInputTime(sDateTimeString, sFormat, true);
-                DateTime = (oInputTime == null) ? System.DateTime.Today : oInputTime.GetDateTime(System.DateTime.Today);
+                try
+                {
+                    DateTime = (oInputTime == null) ? System.DateTime.Today : oInputTime.GetDateTime(System.DateTime.Today);
+                }
+                catch (DateTimeEditException)
+                {
+                    DateTime = System.DateTime.Today;
+                }
             }
 
             /// <summary>
