@@ -981,7 +981,7 @@ namespace TELRIVIA.MLV5.Common.Input
                         }
                     }
                     // オペランドの場合は演算子以外エラー
-                    if (bTokenScaned)
+                    if (bTokenScaned || (oItems.Count > 0 && oItems.Last().TokenClass == EnumTokenClass.OPERATOR && oItems.Last().Token == ")"))
                     {
                         sError = "NonOperator";
                         bRet = false;
@@ -1066,7 +1066,7 @@ namespace TELRIVIA.MLV5.Common.Input
                     }
 
                     // オペランドの場合は演算子以外エラー
-                    if (bTokenScaned)
+                    if (bTokenScaned || (oItems.Count > 0 && oItems.Last().TokenClass == EnumTokenClass.OPERATOR && oItems.Last().Token == ")"))
                     {
                         sError = "NonOperator";
                         bRet = false;
