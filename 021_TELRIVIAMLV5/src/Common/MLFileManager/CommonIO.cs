@@ -202,14 +202,15 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
         }
 
         /// <summary>
-        /// Upload and delete are checked through sibling flags, and download through the path's own
-        /// extension. The upload check can throw PathTooLongException.
+        /// Upload, delete and download are checked through sibling flags, and download also through
+        /// the path's own extension. The upload check can throw PathTooLongException.
         /// </summary>
         public static bool IsFileRequireSyncing(string targetFileFullPathWithExtension)
         {
             return CommonIO.IsFileMarkedForUpload(targetFileFullPathWithExtension)
                     || CommonIO.IsFileMarkedForDeletion(targetFileFullPathWithExtension)
-                    || CommonIO.IsFileMarkedForDownload(targetFileFullPathWithExtension);
+                    || CommonIO.IsFileMarkedForDownload(targetFileFullPathWithExtension)
+                    || System.IO.File.Exists(CommonIO.GetPathWithLongPathPrefix(targetFileFullPathWithExtension) + CommonIO.DOWNLOAD_FILE_EXTENSION);
         }
 
         public static bool IsFileRelatedFilesFile(string targetFileFullPathWithExtension)
@@ -297,7 +298,7 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
             destFileName = CommonIO.GetPathWithLongPathPrefix(destFileName);
 
             // The success flag and exception are returned and not thrown, so callers have to check
-            // the tuple themselves.
+            // the tuple themselves; CopyFile throws when it reports failure.
             return ServerFilesIO.TransferFileToDestination(sourceFileName, destFileName);
         }
 
@@ -336,9 +337,12 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
             sourceFileName = CommonIO.GetPathWithLongPathPrefix(sourceFileName);
             destFileName = CommonIO.GetPathWithLongPathPrefix(destFileName);
 
-            // The returned result is ignored, so a failed transfer still leads to the upload mark
-            // below.
-            CommonIO.TransferFileToDestination(sourceFileName, destFileName);
+            // A failed transfer throws, so the upload mark below is set only after a successful one.
+            var transferResult = CommonIO.TransferFileToDestination(sourceFileName, destFileName);
+            if (!transferResult.Item1)
+            {
+                throw new IOException("Transfer failed.", transferResult.Item2);
+            }
 
             if (markFileForUpload)
             {
@@ -358,15 +362,14 @@ namespace TELRIVIA.MLV5.Common.MLFileManager
             sourceFileName = CommonIO.GetPathWithLongPathPrefix(sourceFileName);
             destFileName = CommonIO.GetPathWithLongPathPrefix(destFileName);
 
-            // The backup uses ".bac", not BACKUP_FILE_EXTENSION, so IsFileBackupFile does not
-            // recognize it.
-            string backupFile = sourceFileName + ".bac";
+            // The backup is the destination path plus BACKUP_FILE_EXTENSION.
+            string backupFile = destFileName + CommonIO.BACKUP_FILE_EXTENSION;
             
-            if (createBackup)
+            if (createBackup && System.IO.File.Exists(destFileName))
             {
-                // Passes false so the source is not flagged for deletion, but the backup copy is
-                // flagged for upload through CopyFile.
-                MoveFile(sourceFileName, backupFile, false);
+                // Passes false so the destination is not flagged for deletion, but the backup copy
+                // is flagged for upload through CopyFile.
+                MoveFile(destFileName, backupFile, false);
             }
 
             MoveFile(sourceFileName, destFileName, true);
