@@ -231,7 +231,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
         {
             this.InitializeComponent();
 
-            // Without settings, m_oFunctions stays null and GetFunctionItems fails on load.
+            // Without settings, m_oFunctions stays null and GetFunctionItems returns an empty list.
             if (!System.ComponentModel.DesignerProperties.GetIsInDesignMode(this) &&
                 Manager.App.CommonSettings != null && Manager.App.CommonSettings.FunctionInfos != null)
             {
@@ -285,8 +285,12 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
         {
             List<ComboBoxEditItem> eRets = new List<ComboBoxEditItem>();
 
-            // Throws if FunctionInfos was unavailable at construction, because m_oFunctions then
-            // stays null.
+            // m_oFunctions stays null when FunctionInfos was unavailable at construction.
+            if (m_oFunctions == null)
+            {
+                return eRets;
+            }
+
             foreach (FunctionInfo eFunctionInfo in m_oFunctions)
             {
                 // 関数設定は文字/数値共通の可否
