@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using TELRIVIA.MLV5.Common.File;
+using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
@@ -99,6 +100,26 @@ namespace MLCommon.Tests
             Assert.Equal("SR408", converted.Device.Model);
             Assert.Equal(3, converted.HeaderCommands.Command.Length);
             Assert.Throws<IOException>(() => converted.Save(bin, FileFormat.Binary, false));
+        }
+
+        [Fact]
+        public void ReplaceKeepsTheOldDestinationAndAFailedMoveFlagsNothing()
+        {
+            string source = Path.Combine(folder, "New.mllayx");
+            string dest = Path.Combine(folder, "Old.mllayx");
+            File.WriteAllText(source, "new");
+            File.WriteAllText(dest, "old");
+
+            CommonIO.ReplaceFile(source, dest, true);
+            Assert.Equal("new", File.ReadAllText(dest));
+            Assert.Equal("old", File.ReadAllText(dest + CommonIO.BACKUP_FILE_EXTENSION));
+            Assert.True(CommonIO.IsFileMarkedForDeletion(source));
+
+            // A source that cannot be copied is neither flagged for deletion nor its target for upload.
+            string missing = Path.Combine(folder, "Missing.mllayx");
+            Assert.Throws<IOException>(() => CommonIO.MoveFile(missing, Path.Combine(folder, "Moved.mllayx")));
+            Assert.False(CommonIO.IsFileMarkedForDeletion(missing));
+            Assert.False(CommonIO.IsFileMarkedForUpload(Path.Combine(folder, "Moved.mllayx")));
         }
     }
 }
