@@ -100,7 +100,6 @@ namespace TELRIVIA.MLV5.Common.Print
             // テキスト中の制御コードを　AI Mode文字列に置換する
             SumbolData = Design.AIEdit.RemoveFuctionCode(ReplaceAiIndicator(sDesignObjectData, true));
 
-            if (!bBuildCommadWithPreviousCommand)
             {
                 if (Design.Library.IsGs1DataBarNotExpanded(oBarcode.BarcodeType) && SumbolData.StartsWith("(01)"))
                 {
@@ -122,7 +121,10 @@ namespace TELRIVIA.MLV5.Common.Print
 
                 // check digit を附加する。
                 SumbolData = AddCheckDigitAnnotation(oBarcode.BarcodeType, SumbolData);
+            }
 
+            if (!bBuildCommadWithPreviousCommand)
+            {
                 // 回転計算
                 IntPoint oTransformedBarcodePoint = TransformPoint(oBarcode.Rotation, oBarcodePoint, oBarcodeTopPoint);
 
@@ -269,7 +271,7 @@ namespace TELRIVIA.MLV5.Common.Print
             {
                 //カウントアップ情報をxml用に最後尾のオブジェクトのみをリストに追加する
                 Dictionary<string, SBPLCacheData> diskey = new Dictionary<string, SBPLCacheData>();
-                diskey.Add(sDesignObjectData, this.SBPLCacheDataList.Last());
+                diskey.Add(string.IsNullOrEmpty(sDesignObjectData) ? oBarcode.ObjectType.ToString() : sDesignObjectData, this.SBPLCacheDataList.Last());
                 if (this.PreviousSBPLDictionary_object != null)
                 {
                     this.PreviousSBPLDictionary_object.Add(oBarcode, diskey);
