@@ -43,6 +43,13 @@ namespace MLCommon.Tests
             // 30 x 50 mm at 8 dots/mm; { and } become STX and ETX, ^ becomes ESC.
             Assert.Equal(new[] { "\u0002\u001bA\u001bA102400400", "\u001bCS3" }, builder.HeaderCommand.Select(Encoding.ASCII.GetString));
             Assert.Equal(new[] { "\u001bQ3\u001bZ\u0003" }, builder.FooterCommand.Select(Encoding.ASCII.GetString));
+
+            // With the sorting-mark cut on, a Journal sheet has its sheet cut sent before the quantity, as a Label sheet has.
+            var cut = new PrintOperationSettings();
+            cut.PrintSettings.SortingMarkCutType = TELRIVIA.MLV5.Common.Input.EnumSortingMarkCutType.Page;
+            design.SheetSettings.SensorType = TELRIVIA.MLV5.Common.Printer.EnumSensorTypes.JournalLabel;
+            Assert.True(builder.BuildFooterCommand(EnumBaseCommandType.Standard, 3, 1, 0, design, cut, new string[0], false, false, false));
+            Assert.Equal(new[] { "\u001bCT3", "\u001bQ3\u001bZ\u0003" }, builder.FooterCommand.Select(Encoding.ASCII.GetString));
         }
 
         // A design rotation of 90 degrees turns the object counter-clockwise on the label (y grows downwards).
