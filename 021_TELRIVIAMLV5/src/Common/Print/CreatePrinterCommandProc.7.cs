@@ -236,11 +236,10 @@ else if ((oCompositeSymbol.CompositeType == EnumSymbolTypes.Gs1DataBar_Omnidirec
 { // GS1 DataBar Expanded系以外
 bGs1DataBar_CompositeOther = true;
 }
-// 識別子01がない場合はエラー
 AIEdit oAIEdit;
 oAIEdit = oVariableItem.GetAIEdit();
 // For non-Expanded composite DataBar types, data that contains only AI 01 is required. Otherwise
-// data1 is cleared, and the check below reports the failure as a missing second variable.
+// data1 is cleared and processing goes on with it empty.
 if (bGs1DataBar_CompositeOther && oAIEdit != null && (!oAIEdit.IsOnlyAIContained(sData1, "01")))
 {
 bIsCheckGs1CompositeSymbol = true;
@@ -271,7 +270,7 @@ sData1 = sBarcodeString;
 
 // The nIndex and oVariableItem from the first variable are overwritten here; everything below
 // refers to the second variable.
-if (bIsCheckGs1CompositeSymbol || !GetVariableItem(nLayoutType, oCompositeSymbol.VariableReference2, oCompositeSymbol.VariableNumber2, out nIndex, out oVariableItem))
+if (!GetVariableItem(nLayoutType, oCompositeSymbol.VariableReference2, oCompositeSymbol.VariableNumber2, out nIndex, out oVariableItem))
 {
 ShowError(((oCompositeSymbol.VariableReference2 == EnumVariableReference.Global) ? "Cmp00000321" : "Cmp00000320"));
 return false;
