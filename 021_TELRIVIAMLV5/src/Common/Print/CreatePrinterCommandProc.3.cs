@@ -1117,7 +1117,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         }
 
                         //抽出中の印刷枚数をリストに持つ
-                        if (nPrintQty > 0)
+                        if (nPrintQty > 0 || (totalQtyInfoList.Count > 0 && totalQtyInfoList[totalQtyInfoList.Count - 1].Rec < nRec))
                         {
                             totalQtyInfoList.Add(new TotalQtyInfo(nRec, nPrintQty));
                             nPrintQty = 0;
