@@ -60,6 +60,7 @@ namespace TELRIVIA.MLV5.Controls
         private UnitConverter m_oConverter = new UnitConverter();                   // 変換クラス
         private decimal m_iDotMinValue;                                     // Validate用Dotでの最小値
         private decimal m_iDotMaxValue;                                     // Validate用Dotでの最大値
+        private bool m_bHasDotMaxValue = true;                              // Validate用最大値の設定有無
         private bool m_bIsMinMaxEnabled;                                    // Validate用最小最大値判定
         private Binding m_SourceValueBinding;                               // ソースとなるバインド設定(外部コントロールの可能性があるのでProperty制約に縛らないよう自身のインスタンスを保持)
         private bool m_bAllowNull;                                          // 値が未設定の場合、EditValueの0を設定を回避
@@ -217,6 +218,7 @@ namespace TELRIVIA.MLV5.Controls
             set
             {
                 m_iDotMaxValue = value;
+                m_bHasDotMaxValue = true;
                 SetMinMaxProperty();
             }
         }
@@ -300,7 +302,7 @@ namespace TELRIVIA.MLV5.Controls
             {
                 m_iDotMinValue = 0;
                 // A null limit sets the dot limit to 0 and clears MinValue; SetMinMaxProperty
-                // still computes a bound from the 0, so no limit ends up absent.
+                // still computes a bound from the 0, so the minimum does not end up absent.
                 MinValue = nDotMinValue;
             }
             else
@@ -313,13 +315,15 @@ namespace TELRIVIA.MLV5.Controls
             if (nDotMaxValue == null)
             {
                 m_iDotMaxValue = 0;
-                // As with the minimum, a null sets the dot limit to 0 and MaxValue is first
-                // cleared before SetMinMaxProperty recomputes it.
+                // Unlike the minimum, a null maximum stays cleared: SetMinMaxProperty leaves
+                // MaxValue null.
+                m_bHasDotMaxValue = false;
                 MaxValue = nDotMaxValue;
             }
             else
             {
                 m_iDotMaxValue = nDotMaxValue.Value;
+                m_bHasDotMaxValue = true;
             }
 
             if (IsReIncrement)
@@ -403,7 +407,11 @@ namespace TELRIVIA.MLV5.Controls
                 decimal nMaxValue = (decimal)m_oConverter.Convert(DotMaxValue, typeof(decimal), m_oParameter, System.Globalization.CultureInfo.CurrentCulture);
                 // When the converted maximum is not above MinValue, MaxValue takes the converted
                 // minimum so the range stays ordered.
-                if (MinValue < nMaxValue)
+                if (!m_bHasDotMaxValue)
+                {
+                    MaxValue = null;
+                }
+                else if (MinValue < nMaxValue)
                 {
                     MaxValue = nMaxValue;
                 }
