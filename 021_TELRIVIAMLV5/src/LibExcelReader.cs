@@ -207,7 +207,7 @@ namespace TELRIVIA.MLV5
                                     {
                                         // Date and time patterns come from the current UI culture,
                                         // so the stored format string differs by UI language.
-                                        DateTimeFormatInfo dtFormat = CultureInfo.CurrentUICulture.DateTimeFormat;
+                                        DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)CultureInfo.CurrentUICulture.DateTimeFormat.Clone();
                                         bool bIsTimeFormat = false;
                                         
                                         // check include time format
@@ -429,8 +429,8 @@ namespace TELRIVIA.MLV5
                 else
                 {
                     // A condition with an empty field name stops processing. Whatever has been
-                    // built so far is returned as is, without the trailing-separator trim below.
-                    return oExpression;
+                    // built so far is kept, and the trailing-separator trim below still runs.
+                    break;
                 }
 
                 string sCompareType = string.Empty;
