@@ -453,7 +453,7 @@ namespace TELRIVIA.MLV5
                         var formatDrawingText = format.DrawingText;
 
                         // 現在の要素が、
-                        if ((formatIndex < _inLineLastFormatIndex) ||
+                        if ((formatIndex < _inLineLastFormatIndex) || formatDrawingText == null ||
                             formatDrawingText.Length <= _inLineLastTextIndex)
                         {
                             retList.Add(format);
