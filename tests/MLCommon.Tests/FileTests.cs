@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using TELRIVIA.MLV5.Common.File;
+using TELRIVIA.MLV5.Common.MLFileManager;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
@@ -57,6 +58,27 @@ namespace MLCommon.Tests
             Assert.Equal("ABC", loaded[1].FixSettings.FixedData);
         }
 
+        // Importing a global variable as a local one (and exporting it back) switches an RFID tag's UHF EPC and USER areas too.
+        [Fact]
+        public void RfidTagAreasFollowAnImportedOrExportedVariable()
+        {
+            var global = new VariableNumber { Number = 3 };
+            var local = new VariableNumber { Number = 7 };
+            var rfid = new TELRIVIA.MLV5.Common.Design.Data.Rfid();
+            var uhf = (TELRIVIA.MLV5.Common.Design.Data.UHFSettings)rfid.CommunicationBandSettings;
+            uhf.VariableReferenceEPC = uhf.VariableReferenceUSER = EnumVariableReference.Global;
+            uhf.VariableNumberEPC = global;
+            uhf.VariableNumberUSER = new VariableNumber { Number = 3 };
+
+            rfid.ImportVariable(global, local);
+            Assert.Equal(new[] { EnumVariableReference.Local, EnumVariableReference.Local }, new[] { uhf.VariableReferenceEPC, uhf.VariableReferenceUSER });
+            Assert.Equal(new[] { 7, 7 }, new[] { uhf.VariableNumberEPC.Number, uhf.VariableNumberUSER.Number });
+
+            rfid.ExportVariable(local, global);
+            Assert.Equal(new[] { EnumVariableReference.Global, EnumVariableReference.Global }, new[] { uhf.VariableReferenceEPC, uhf.VariableReferenceUSER });
+            Assert.Equal(new[] { 3, 3 }, new[] { uhf.VariableNumberEPC.Number, uhf.VariableNumberUSER.Number });
+        }
+
         [Fact]
         public void PrinterInfoConvertsBetweenBinaryAndXml()
         {
@@ -78,6 +100,26 @@ namespace MLCommon.Tests
             Assert.Equal("SR408", converted.Device.Model);
             Assert.Equal(3, converted.HeaderCommands.Command.Length);
             Assert.Throws<IOException>(() => converted.Save(bin, FileFormat.Binary, false));
+        }
+
+        [Fact]
+        public void ReplaceKeepsTheOldDestinationAndAFailedMoveFlagsNothing()
+        {
+            string source = Path.Combine(folder, "New.mllayx");
+            string dest = Path.Combine(folder, "Old.mllayx");
+            File.WriteAllText(source, "new");
+            File.WriteAllText(dest, "old");
+
+            CommonIO.ReplaceFile(source, dest, true);
+            Assert.Equal("new", File.ReadAllText(dest));
+            Assert.Equal("old", File.ReadAllText(dest + CommonIO.BACKUP_FILE_EXTENSION));
+            Assert.True(CommonIO.IsFileMarkedForDeletion(source));
+
+            // A source that cannot be copied is neither flagged for deletion nor its target for upload.
+            string missing = Path.Combine(folder, "Missing.mllayx");
+            Assert.Throws<IOException>(() => CommonIO.MoveFile(missing, Path.Combine(folder, "Moved.mllayx")));
+            Assert.False(CommonIO.IsFileMarkedForDeletion(missing));
+            Assert.False(CommonIO.IsFileMarkedForUpload(Path.Combine(folder, "Moved.mllayx")));
         }
     }
 }

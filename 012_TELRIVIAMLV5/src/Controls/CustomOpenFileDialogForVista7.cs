@@ -224,6 +224,8 @@ namespace TELRIVIA.MLV5.Controls
 		public override EnumResult ShowDialog(Window OwnerWindow)
 		{
 			// プロパティを設定
+			m_FileDialog.Dispose();
+			m_FileDialog = new CommonOpenFileDialog();
 			SetPropertyToFileDialog(m_FileDialog);
 
 			// The dialog is shown again after each invalid selection; it ends only with OK on a
@@ -279,7 +281,11 @@ namespace TELRIVIA.MLV5.Controls
 				{
 					// A full path in FileName sets the starting folder; after this only the bare
 					// file name is kept.
-					this.InitialDirectory = Path.GetDirectoryName(FileName);
+					string sDirectory = Path.GetDirectoryName(FileName);
+					if (!string.IsNullOrEmpty(sDirectory))
+					{
+						this.InitialDirectory = sDirectory;
+					}
 				}
 				catch (Exception exp)
 				{

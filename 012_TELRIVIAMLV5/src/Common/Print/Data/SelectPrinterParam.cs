@@ -291,19 +291,20 @@ namespace TELRIVIA.MLV5.Common.Print.Data
         /// <returns></returns>
         public override object Clone()
         {
-            // Fields are copied directly, so no notifications are raised. The group ID and
-            // DesignSettings are not copied, which leaves them as an empty string and null in the
-            // clone.
+            // Fields are copied directly, so no notifications are raised. DesignSettings is passed
+            // through as the same reference.
             SelectPrinterParam oSelectPrinterParam = new SelectPrinterParam();
             oSelectPrinterParam.m_sPrinterName = m_sPrinterName;
             oSelectPrinterParam.m_sCloudPrinterName = m_sCloudPrinterName;
             oSelectPrinterParam.m_sCloudPrinterDeviceName = m_sCloudPrinterDeviceName;
             oSelectPrinterParam.m_sCloudPrinterDeviceID = m_sCloudPrinterDeviceID;
             oSelectPrinterParam.m_ePrintDestination = m_ePrintDestination;
+            oSelectPrinterParam.m_sCloudPrinterGroupID = m_sCloudPrinterGroupID;
             oSelectPrinterParam.m_sCloudPrinterGroupFilter = m_sCloudPrinterGroupFilter;
             oSelectPrinterParam.m_sCloudPrinterGroupName = m_sCloudPrinterGroupName;
             oSelectPrinterParam.m_bIsDisableCloudPrint = m_bIsDisableCloudPrint;
             oSelectPrinterParam.m_bIsEnableGroupFilter = m_bIsEnableGroupFilter;
+            oSelectPrinterParam.m_oDesignSettings = m_oDesignSettings;
 
             // Each item list is cloned only when it is present, so a null list stays null in the
             // clone instead of being shared.
