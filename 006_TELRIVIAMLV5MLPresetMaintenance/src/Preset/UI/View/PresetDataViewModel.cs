@@ -1031,7 +1031,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 				Manager.Preset.CloseEditor();
 				// The rows are copied before they are deleted, because both steps read the current
 				// selection.
-				if (TryCopyPresetRecord() == false)
+				if (CopyPresetRecord() == false)
 				{
 					return;
 				}
@@ -1452,12 +1452,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 			return true;
 		}
 
-		private void CopyPresetRecord()
-		{
-			TryCopyPresetRecord();
-		}
-
-		private bool TryCopyPresetRecord()
+		private bool CopyPresetRecord()
 		{
 			try
 			{

@@ -747,11 +747,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
 
                 // The copy runs before the delete, because the delete changes the focus and the
                 // selection that SelectedRecords reads.
-                try {
-                    Clipboard.SetDataObject(this.GetRowDataObject(), false);
-                } catch (Exception exCopy) {
-                    Manager.App.OutputExceptionLog(exCopy);
-                    MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetSetPresetDataToClipboardError(exCopy.Message));
+                if (!this.CopyReserveRecord()) {
                     return;
                 }
                 this.DeleteReserveRecord(this.SelectedRecords);
@@ -1582,15 +1578,18 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
         /// <summary>
         /// 選択した行のデータをクリップボードにコピーする
         /// </summary>
-        private void CopyReserveRecord()
+        private bool CopyReserveRecord()
         {
             try {
                 // Passing false means the data is not kept on the clipboard after the application
-                // exits. Failures are reported and not rethrown.
+                // exits. Failures are reported and not rethrown; the result tells whether the copy
+                // succeeded.
                 Clipboard.SetDataObject(this.GetRowDataObject(), false);
+                return true;
             } catch (Exception ex) {
                 Manager.App.OutputExceptionLog(ex);
                 MessageBoxBase.ShowWarnningLevelMessage(MessageBoxText.GetSetPresetDataToClipboardError(ex.Message));
+                return false;
             }
         }
 
