@@ -290,8 +290,7 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
                 // TableCell. Otherwise it is the row's ConversionValue.
                 if (this.MyData.IsDirectTable)
                 {
-                    int nCell = (int)this.MyData.TableDisplaySettings.TableCell;
-                    this.InputValue = (oSelectedItem.Values != null && oSelectedItem.Values.Length > nCell) ? oSelectedItem.Values[nCell] : null;
+                    this.InputValue = GetCellValue(oSelectedItem, (int)this.MyData.TableDisplaySettings.TableCell);
                 }
                 else
                 {
@@ -398,12 +397,12 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
 
                     if (bAscending)
                     {
-                        var oTableSortItem = m_oDataRows.OrderBy(oSortItem => (oSortItem.Values != null && oSortItem.Values.Length > nIndex) ? oSortItem.Values[nIndex] : null);
+                        var oTableSortItem = m_oDataRows.OrderBy(oSortItem => GetCellValue(oSortItem, nIndex));
                         bResult = m_oDataRows.Sort(oTableSortItem.ToList(), out sMessage);
                     }
                     else
                     {
-                        var oTableSortItem = m_oDataRows.OrderByDescending(oSortItem => (oSortItem.Values != null && oSortItem.Values.Length > nIndex) ? oSortItem.Values[nIndex] : null);
+                        var oTableSortItem = m_oDataRows.OrderByDescending(oSortItem => GetCellValue(oSortItem, nIndex));
                         bResult = m_oDataRows.Sort(oTableSortItem.ToList(), out sMessage);
                     }
                 }
@@ -574,6 +573,14 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Controls.ListInput
             {
                 this.MyData.NotifyUpdatedPopUpLayoutSettings();
             }
+        }
+
+        /// <summary>
+        /// The row's value in the given table cell, or null when the row has no value there.
+        /// </summary>
+        private static string GetCellValue(TableItem oRow, int nCell)
+        {
+            return (oRow.Values != null && oRow.Values.Length > nCell) ? oRow.Values[nCell] : null;
         }
 
         private enum EnumTableSortKey
