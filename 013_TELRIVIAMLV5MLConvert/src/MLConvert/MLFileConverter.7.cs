@@ -189,9 +189,9 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                 }
                 foreach (Common.Variable.Data.VariableItem oVariable in oMLFile.Variables)
                 {
-                    // IndexOf returns only the first match. If one trigger is linked to several
-                    // counters, the item gets only the first counter in the list.
-                    int iIndex = oChildSequencesNumber.IndexOf(oVariable.Number);
+                    // IndexOf returns only the first match. Each counter appears once in the
+                    // list, so the item gets the trigger recorded for it.
+                    int iIndex = oConvertedSequencesNumber.IndexOf(oVariable.Number);
                     if (iIndex >= 0 &&
                         oVariable.Type == Common.Variable.EnumVariableType.Sequence &&
                         oVariable.SequenceSettings.SequenceDetailSettings.IncrementsCondition == Common.Variable.EnumIncrementsCondition.Link)
@@ -199,7 +199,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         // The link is set only when the item is still a Logic-triggered counter
                         // after conversion. A clone is stored so the link does not share the
                         // instance held in the list.
-                        oVariable.SequenceSettings.SequenceDetailSettings.LinkVariable = oConvertedSequencesNumber[iIndex].Clone() as Common.Variable.Data.VariableNumber;
+                        oVariable.SequenceSettings.SequenceDetailSettings.LinkVariable = oChildSequencesNumber[iIndex].Clone() as Common.Variable.Data.VariableNumber;
                     }
                 }
 
