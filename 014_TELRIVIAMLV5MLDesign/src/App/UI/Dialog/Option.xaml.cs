@@ -171,6 +171,8 @@ namespace TELRIVIA.MLV5.MLDesign.App.UI.Dialog
             // Equality with OldOption decides whether the save action runs at all; if nothing
             // differs, OK just closes with DialogResult true.
             this.IsOptionChanged = !m_oOption.Equals(this.OldOption);
+            var ePbeVisibility = pbeSaveOption.Visibility;
+            var eLblVisibility = lblSaveOption.Visibility;
 
             // The save runs off the UI thread so the progress bar keeps animating; every control
             // access inside goes back through the dispatcher.
@@ -202,7 +204,25 @@ namespace TELRIVIA.MLV5.MLDesign.App.UI.Dialog
                 {
                     // This runs on a worker thread, so the registered action must not touch UI
                     // objects directly. IsOptionChanged is already fixed at this point.
-                    SaveOptionDataAction(m_oOption);
+                    try
+                    {
+                        SaveOptionDataAction(m_oOption);
+                    }
+                    catch (Exception ex)
+                    {
+                        // 保存に失敗した場合は表示と各ボタンを元に戻して、ダイアログを開いたままにする。
+                        this.Dispatcher.Invoke(() =>
+                        {
+                            pbeSaveOption.Visibility = ePbeVisibility;
+                            lblSaveOption.Visibility = eLblVisibility;
+                            grdContent.IsEnabled = true;
+                            btnOK.IsEnabled = true;
+                            btnCancel.IsEnabled = true;
+                            m_bIsOptionUpdating = false;
+                            HandleException(ex, true);
+                        });
+                        return;
+                    }
                 }
 
                 // 保存後のUI処理
