@@ -703,9 +703,8 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
 
             //存在チェック(同じ名称はできない)
             List<string> names = m_oCheckTableList.GetNames();
-            // A pasted name that clashes gets a new name from GetPasteName, and that name is added
-            // to the set. This way two pasted tables with the same name cannot end up with the
-            // same new name.
+            // A pasted name that clashes gets a new name from GetPasteName, and every pasted name
+            // is added to the set. This way no two pasted tables can end up with the same name.
             foreach (Common.CheckTable.Data.CheckTable checkTable in pasteData)
             {
                 if (names.Contains(checkTable.Name))
@@ -721,8 +720,8 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable
                         return EnumResult.Error;
                     }
                     checkTable.Name = newName;
-                    names.Add(newName);
                 }
+                names.Add(checkTable.Name);
             }
 
             //貼り付け先Index（フォーカス項目の次）
