@@ -190,9 +190,9 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.View
 			if ( 0 <= grdCtrl.VisibleRowCount )
 			{
 				int[] nRows = grdView.GetSelectedRowHandles();
-				// When a data row has focus, focus and selection are aligned; with nothing
+				// When no data row has focus, focus and selection are aligned; with nothing
 				// selected, the top visible row is focused and selected.
-				if ( MlGridView.IsDataRowHandle( grdView.FocusedRowHandle ) )
+				if ( !MlGridView.IsDataRowHandle( grdView.FocusedRowHandle ) )
 				{
 					if ( nRows == null || nRows.Length < 1 )
 					{
@@ -212,8 +212,8 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.View
 					// 選択行が無ければ、フォーカス行を選択状態にする
 					if ( nRows == null || nRows.Length < 1 )
 					{
-						// With no data row focused and no selection, the focused handle is
-						// selected as it stands, which may not be a data row.
+						// With a data row focused and no selection, the focused row is
+						// selected as it stands.
 						grdView.SelectRow( grdView.FocusedRowHandle );
 					}
 				}
