@@ -247,19 +247,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 			m_sGlobalCheckTableFilePath = sGlobalCheckTableFilePath;
 
 			// 重複チェック用の名前リスト
-			List<string> oGlobalVariableNames = oGlobalFile.Variables.GetNames();
-			List<string> oGlobalGraphicNames = oGlobalFile.Graphics.GetNames();
+			List<string> oGlobalVariableNames = (oGlobalFile == null) ? new List<string>() : oGlobalFile.Variables.GetNames();
+			List<string> oGlobalGraphicNames = (oGlobalFile == null) ? new List<string>() : oGlobalFile.Graphics.GetNames();
 			// A missing table file yields an empty name list here; the null is only treated as an
 			// error below when tables are actually being exported.
 			List<string> oGlobalTableName = (oGlobalTableFile == null) ? new List<string>() : oGlobalTableFile.Tables.GetNames();
 			List<string> oGlobalCheckTableName = (oGlobalCheckTableFile == null) ? new List<string>() : oGlobalCheckTableFile.CheckTables.GetNames();
 
 			// 変数番号再設定用
-			List<int> oGlobalVariableNumbers = oGlobalFile.Variables.GetVariableParentNumbers();
-			List<int> oGlobalGraphicNumbers = oGlobalFile.Graphics.GetNumbers();
+			List<int> oGlobalVariableNumbers = (oGlobalFile == null) ? new List<int>() : oGlobalFile.Variables.GetVariableParentNumbers();
+			List<int> oGlobalGraphicNumbers = (oGlobalFile == null) ? new List<int>() : oGlobalFile.Graphics.GetNumbers();
 			// Parent numbers are searched from the file's last used number onward, and the new
 			// last number is written back at the end of a successful run.
-			int nLastNumber = oGlobalFile.LastVariableNumber;
+			int nLastNumber = (oGlobalFile == null) ? 0 : oGlobalFile.LastVariableNumber;
 
 			// 準備完了チェック
 			if (!m_bReady)
@@ -535,7 +535,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
 			// Written last so the file only advances its last number once every step before has
 			// succeeded.
-			oGlobalFile.LastVariableNumber = nLastNumber;
+			if (oGlobalFile != null)
+			{
+				oGlobalFile.LastVariableNumber = nLastNumber;
+			}
 
 			return EnumResult.OK;
 		}
