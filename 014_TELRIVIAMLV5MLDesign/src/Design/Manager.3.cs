@@ -281,17 +281,18 @@ namespace TELRIVIA.MLV5.MLDesign.Design
 
 						#region 削除された最大変数テーブル番号を収集
 
-					    // Variable renumbering only runs when the count changed and variables
-					    // remain. If RFID removal emptied the list, nothing is sent.
+					    // Variable renumbering only runs when the count changed, including when
+					    // RFID removal emptied the list.
 					    if (oArrayOfVariableSource != null && oArrayOfVariableCopy != null &&
-					        oArrayOfVariableCopy.Count() != oArrayOfVariableSource.Count() 
-					        && oArrayOfVariableSource.Count() > 0)
+					        oArrayOfVariableCopy.Count() != oArrayOfVariableSource.Count())
 					    {
-					        foreach (VariableItem oVariableItem in oArrayOfVariableSource)
+					        foreach (VariableItem oVariableItem in oArrayOfVariableCopy)
 					        {
-					            // This collects the distinct numbers of the remaining variables.
+					            // This collects the distinct numbers of the removed variables.
 					            // Duplicates are skipped, so each number is reported once.
-					            if (!oArrayOfTargetWork.Contains(oVariableItem.Number))
+					            if (!oArrayOfVariableSource.Cast<VariableItem>().Any(
+					                    o => o.Number.Equals(oVariableItem.Number)) &&
+					                !oArrayOfTargetWork.Contains(oVariableItem.Number))
 					            {
 					                oArrayOfTargetWork.Add(oVariableItem.Number);
 					            }
