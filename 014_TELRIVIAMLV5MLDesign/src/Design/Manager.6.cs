@@ -149,7 +149,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                                 {
                                     hOrgObj.UnderlyingObject = oItem.ObjectList[iKey].UnderlyingObject;
                                     hOrgObj.DistanceFromObject = oItem.ObjectList[iKey].DistanceFromObject;
-                                    break;
+                                    continue;
                                 }
                                 // 元コンテナに要求オブジェクトを挿入
                                 aoOrgObjects.Insert(iKey, oItem.ObjectList[iKey]);
@@ -261,7 +261,6 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                             if (oFindItem != null)
                             {
                                 aoGroups.Remove(oFindItem);
-                                aoGroups.Add(oGroupItem);
                             }
                             aoGroups.Add(oGroupItem);
 
