@@ -1152,6 +1152,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         this.m_oDesignSettings.MultipleSettings = oMultipleSettings;
         this.SetValidationRange();
         this.SetSheetItems();
+        this.SetSelectSheetItem();
       }
       catch (Exception ex)
       {
