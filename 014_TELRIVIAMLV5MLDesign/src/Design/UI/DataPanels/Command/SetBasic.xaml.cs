@@ -645,8 +645,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Command
                     // DesignChanged is raised only when the number or the reference really
                     // differs, but the snapshot is registered even when the same variable is
                     // picked again.
-                    if (!this.MyData.VariableNumber.Equals(oSelectVariable.VariableItem.Number)
-                        || !this.MyData.VariableReference.Equals(oSelectVariable.VariableReference))
+                    if (!object.Equals(this.MyData.VariableNumber, oSelectVariable.VariableItem.Number)
+                        || !object.Equals(this.MyData.VariableReference, oSelectVariable.VariableReference))
                     {
                         this.MyData.VariableNumber = oSelectVariable.VariableItem.Number;
                         this.MyData.VariableReference = oSelectVariable.VariableReference;
