@@ -874,7 +874,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
                     // The variable settings are refreshed and the change is reported only when the
                     // number or the reference actually differs. Picking the same variable again
                     // changes nothing.
-                    if (!this.MyData.VariableNumber.Equals(oSelectVariableItem.VariableItem.Number) || !this.MyData.VariableReference.Equals(oSelectVariableItem.VariableReference))
+                    if (!object.Equals(this.MyData.VariableNumber, oSelectVariableItem.VariableItem.Number) || !this.MyData.VariableReference.Equals(oSelectVariableItem.VariableReference))
                     {
                         this.MyData.VariableNumber = oSelectVariableItem.VariableItem.Number;
                         this.MyData.VariableReference = oSelectVariableItem.VariableReference;
