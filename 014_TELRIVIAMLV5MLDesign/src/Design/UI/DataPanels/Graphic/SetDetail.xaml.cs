@@ -289,7 +289,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
 
             // Set the range information for SpinEdits.
             this.spnSizeHeight.SetDotRange(enumUnit, oPrinterInfo.Device.Dpm, nEdgeMargin, oPrinterInfo.Area.Height);
-            this.spnSizeWidth.SetDotRange(enumUnit, oPrinterInfo.Device.Dpm, nEdgeMargin, oPrinterInfo.Area.Height);
+            this.spnSizeWidth.SetDotRange(enumUnit, oPrinterInfo.Device.Dpm, nEdgeMargin, oPrinterInfo.Area.Width);
         }
 
         private void ShowUpdateUnit()
@@ -392,7 +392,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Graphic
         {
             // Without printer info the previous ratio limits are kept. On first use they are still
             // 0, so the ratio validators would then accept only zero.
-            if (Manager.Design.PrinterInfo == null)
+            if (Manager.Design.PrinterInfo == null || this.MyData == null)
             {
                 return;
             }
