@@ -161,6 +161,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             // Assigning MyData makes each child panel redraw.
             this.Basic.MyData = m_oData;
             this.Detail.MyData = m_oData;
+            this.CreateNextUndoData();
 
             if(bSetFocus)
             {
@@ -195,6 +196,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
             }
 
             Manager.Design.PrinterChanged += Design_PrinterChanged;
+            this.CreateNextUndoData();
             if(bSetFocus)
             {
                 this.Basic.SetFocus();
@@ -283,7 +285,21 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                 // the document; finally clears it even if a child throws.
                 m_bSourceUpdating = true;
 
+                if(m_oData != null)
+                {
+                    m_oData.ColorPrinterSettings.PropertyChanged -= MyData_PropertyChanged;
+                    m_oData.PropertyChanged -= MyData_PropertyChanged;
+                    m_oData.SheetSettings.PropertyChanged -= SheetSettings_PropertyChanged;
+                }
+
                 m_oData = Manager.Design.Settings;
+
+                if(m_oData != null)
+                {
+                    m_oData.ColorPrinterSettings.PropertyChanged += MyData_PropertyChanged;
+                    m_oData.PropertyChanged += MyData_PropertyChanged;
+                    m_oData.SheetSettings.PropertyChanged += SheetSettings_PropertyChanged;
+                }
                 // A fresh baseline copy is needed because the document settings were just
                 // replaced.
                 this.CreateNextUndoData();
