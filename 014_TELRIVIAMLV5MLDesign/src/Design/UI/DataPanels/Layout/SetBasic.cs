@@ -174,8 +174,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
 
                 // 多面付け設定変更時
                 case "MultipleSettings":
-                    this.SetValidationRange();
                     this.SetSheetItems();
+                    this.SetSelectSheetItem();
+                    this.SetValidationRange();
                     break;
 
                 // PaperKind and MyData are used here without a null check, unlike the other cases.
