@@ -247,6 +247,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
         {
             // Snapshot taken from a clone before the dialog; it is registered only on Success, so
             // a cancelled dialog adds no undo step.
+            if(MyData == null)
+            {
+                return;
+            }
+
             DesignUndoBufferInfo oBufferInfo = Manager.Design.UndoBufferLayoutSettings(MyData.Clone());
             EnumResult eRet = Manager.Design.SetPrintDetail(MyData.PrinterModel, MyData.CoordinateUnit, Manager.Design.Settings, null);
 
