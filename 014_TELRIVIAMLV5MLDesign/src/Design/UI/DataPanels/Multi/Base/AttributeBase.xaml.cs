@@ -29,7 +29,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
 
         /// <summary>
         /// Current mouse-lock value that the toggle writes to every selected object. It starts as
-        /// true, so the first click on a panel that is not in the mixed state turns the lock on.
+        /// true and is taken from the selection each time the panel is repainted.
         /// </summary>
         private bool m_bCanMouseOperation = true;
         /// <summary>
@@ -361,14 +361,19 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                     if (lobjList.Exists((DesignObject vm) => { return lobjList[0].CanMouseOperation != vm.CanMouseOperation; }))
                     {
                         this.imgMouseOpe.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(Const.Icon.MouseOpe.Mix, UriKind.Relative));
+                        this.m_bIsMixCanMouseOperation = true;
                     }
                     else if (lobjList[0].CanMouseOperation == true)
                     {
                         this.imgMouseOpe.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(Const.Icon.MouseOpe.OK, UriKind.Relative));
+                        this.m_bIsMixCanMouseOperation = false;
+                        this.m_bCanMouseOperation = true;
                     }
                     else
                     {
                         this.imgMouseOpe.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(Const.Icon.MouseOpe.NG, UriKind.Relative));
+                        this.m_bIsMixCanMouseOperation = false;
+                        this.m_bCanMouseOperation = false;
                     }
                 }
 
@@ -1062,6 +1067,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
             }
 
             this.imgMouseOpe.Source = new System.Windows.Media.Imaging.BitmapImage(oUri);
+            this.m_bIsMixCanMouseOperation = false;
 
             // The same value is written to every selected object, so the selection is never mixed
             // after a click.
