@@ -114,7 +114,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Reverse
 			}
 
 			// 제목 설정
-			Title = m_oData.NameString;
+			Title = ( m_oData != null ) ? m_oData.NameString : string.Empty;
 
 			// 기본 설정 화면에 리버스 설정 객체 할당
 			Basic.MyData = m_oData;
