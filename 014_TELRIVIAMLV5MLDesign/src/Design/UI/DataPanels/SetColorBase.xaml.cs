@@ -211,6 +211,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels {
 
             // A checkbox change marks the design as changed and also registers undo. A colour
             // change through Data_Updated only registers undo.
+            if (m_oUndoBufferReady == null) return;
             TELRIVIA.MLV5.MLDesign.Manager.Input.DesignChanged(m_oUndoBufferReady.BufferItem);
             NotifySourceDataChanged();
         }
