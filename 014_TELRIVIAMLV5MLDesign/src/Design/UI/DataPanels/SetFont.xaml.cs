@@ -684,7 +684,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            MyData.PropertyChanged -= TargetData_PropertyChanged;
+            if (MyData != null)
+            {
+                MyData.PropertyChanged -= TargetData_PropertyChanged;
+            }
 
             if(Manager.Design.Settings != null )
             {
@@ -1811,7 +1814,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 grdFontNameWindowsGDI.Visibility = Visibility.Visible;
                 btnWindowsFontWarn.Visibility = Visibility.Collapsed;
             }
-            else if (MyData.IsPrinterFont && PrinterFontItems.Count > 0)
+            else if (MyData.IsPrinterFont && PrinterFontItems != null && PrinterFontItems.Count > 0)
             {
                 //プリンタフォント
                 grdFontNameWindows.Visibility = Visibility.Collapsed;
@@ -1839,7 +1842,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             }
 
             //Windowsフォントのみ使える
-            if (PrinterFontItems.Count == 0
+            if ((PrinterFontItems == null || PrinterFontItems.Count == 0)
                 && grdFontNameWindows.Visibility == Visibility.Visible)
             {
                 lblFontType.Visibility = Visibility.Collapsed;
