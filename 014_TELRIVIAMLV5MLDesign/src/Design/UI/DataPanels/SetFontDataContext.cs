@@ -437,7 +437,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
 
                 int nHeight = 0;
                 // The value goes through its text form. A whole value such as 24 gives 24.
-                int.TryParse(m_nPrtFontHeight.ToString(), out nHeight);
+                int.TryParse(decimal.Truncate(m_nPrtFontHeight).ToString(), out nHeight);
 
                 TELRIVIA.MLV5.Common.Design.Data.PrinterFontSettings oPrinterFontSettings = TargetData.FontTypeSettings as TELRIVIA.MLV5.Common.Design.Data.PrinterFontSettings;
 
@@ -493,7 +493,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 m_nOutlineFontHeight = value;
 
                 int nHeight = 0;
-                int.TryParse(m_nOutlineFontHeight.ToString(), out nHeight);
+                int.TryParse(decimal.Truncate(m_nOutlineFontHeight).ToString(), out nHeight);
 
 
                 TELRIVIA.MLV5.Common.Design.Data.PrinterFontSettings oPrinterFontSettings = TargetData.FontTypeSettings as TELRIVIA.MLV5.Common.Design.Data.PrinterFontSettings;
