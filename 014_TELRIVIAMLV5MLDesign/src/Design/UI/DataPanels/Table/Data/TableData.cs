@@ -248,7 +248,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table.Data {
                 try {
                     this.SourceData.LowerCombineUpdateBegin();
                     this.SourceData.RightCombineUpdateBegin();
-                    for (int j = 0; j < this.DataColumnCount; j++) {
+                    for (int j = 0; j < this.DataColumnCount * -nChange; j++) {
                         this.SourceData.LowerCombin.RemoveAt(this.SourceData.LowerCombin.Count - 1);
                         this.SourceData.RightCombine.RemoveAt(this.SourceData.RightCombine.Count - 1);
                     }
@@ -283,15 +283,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table.Data {
                         nValue = (int)Math.Round((double)(nMoveStartPos + (product / nChange) * (i + 1)), 0);
                         this.SourceData.HorizontalLocation.Add(nValue);
 
-                        nInsertPos = this.DataColumnCount - 1;
+                        nInsertPos = this.SourceData.ColumnCount + i;
                         // Rows are walked from last to first, so inserting into a later row does
                         // not shift the positions of rows still to be visited.
                         for (int j = this.DataRowCount - 1; j >= 0; j--) {
                             // If the position lies past the end of the list, the flag is appended
                             // instead of inserted.
-                            if (this.SourceData.RightCombine.Count > (j * this.DataColumnCount) + nInsertPos) {
-                                this.SourceData.LowerCombin.Insert(j * this.DataColumnCount + nInsertPos, false);
-                                this.SourceData.RightCombine.Insert(j * this.DataColumnCount + nInsertPos, false);
+                            if (this.SourceData.RightCombine.Count > (j * nInsertPos) + nInsertPos) {
+                                this.SourceData.LowerCombin.Insert(j * nInsertPos + nInsertPos, false);
+                                this.SourceData.RightCombine.Insert(j * nInsertPos + nInsertPos, false);
                             }
                             else {
                                 this.SourceData.LowerCombin.Add(false);
@@ -317,17 +317,18 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table.Data {
                         this.SourceData.HorizontalLocation.RemoveAt(nDelPos);
 
                         //結合情報クリア
-                        int nClearPos = this.SourceData.ColumnCount - 1;
-                        // The stride is the table's old ColumnCount, which is not yet updated.
+                        int nClearPos = this.SourceData.ColumnCount - 1 - (i - nChange);
+                        // The stride is the table's old ColumnCount, which is not yet updated, less
+                        // the columns already removed in earlier passes.
                         // Rows go last to first, so each removal leaves earlier positions in
                         // place.
                         for (int j = this.DataRowCount - 1; j >= 0; j--) {
-                            if (this.SourceData.RightCombine.Count > (j * this.SourceData.ColumnCount) + nClearPos) {
-                                this.SourceData.RightCombine.RemoveAt(j * this.SourceData.ColumnCount + nClearPos);
+                            if (this.SourceData.RightCombine.Count > (j * (nClearPos + 1)) + nClearPos) {
+                                this.SourceData.RightCombine.RemoveAt(j * (nClearPos + 1) + nClearPos);
                             }
 
-                            if (this.SourceData.LowerCombin.Count > (j * this.SourceData.ColumnCount) + nClearPos) {
-                                this.SourceData.LowerCombin.RemoveAt(j * this.SourceData.ColumnCount + nClearPos);
+                            if (this.SourceData.LowerCombin.Count > (j * (nClearPos + 1)) + nClearPos) {
+                                this.SourceData.LowerCombin.RemoveAt(j * (nClearPos + 1) + nClearPos);
                             }
                         }
                     }
