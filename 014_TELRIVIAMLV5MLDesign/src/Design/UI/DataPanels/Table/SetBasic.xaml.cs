@@ -565,7 +565,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 					m_bVerticalLocationChanged = true;
 					// The recomputation is driven by setting flags; each range is rebuilt lazily
 					// on the next focus, key or mouse event of its editor.
-					m_bHorizontalLocationChanged = true;
+					m_bHorizontalLineThicknessChanged = true;
 					m_bRowCountChanged = true;
 					m_bColumnCountChanged = true;
 					m_bWidthChanged = true;
@@ -979,7 +979,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 
 				if (Manager.Design.Settings.DeviceType == EnumDeviceType.TelriviaPrinter)
 				{
-					spnWidth.SetDotRange(Manager.Design.CoordinateUnit, oPrinterInfo.Device.Dpm, MyData.SourceData.WidthMinValue, oPrinterInfo.Area.Height);
+					spnWidth.SetDotRange(Manager.Design.CoordinateUnit, oPrinterInfo.Device.Dpm, MyData.SourceData.WidthMinValue, oPrinterInfo.Area.Width);
 				}
 				else
 				{
