@@ -1203,6 +1203,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 
             //エリア指定
             SetVisibleAreaDefinition(true);
+			// プリンタ情報取得
+			ShowUpdatePrinter();
 			//設定値を更新する
 			var oBindingExpression = this.spnBorderThickness.GetBindingExpression(CoordinateSpinEdit.DotValueProperty);
 			// The thickness spin edit is refreshed from the data so that it shows the current
