@@ -571,7 +571,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable {
         /// <returns></returns>
         public EnumVariableReference GetSelectVariableReferrence(EnumVariableReference eEnumVariableReference, VariableNumber oVariableNumber) {
             // 変数番号が-1かつともかく現在のファイルにGlobal変数が存在する
-            if (oVariableNumber.IsValid == false && MLDesign.Manager.File.HasGlobal == true) {
+            if ((oVariableNumber == null || oVariableNumber.IsValid == false) && MLDesign.Manager.File.HasGlobal == true) {
                 return m_eLastSelectVariableReferrence;
             }
             else {

@@ -737,7 +737,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.TwoDimensionCode
                 {
                     // The design change is marked only when the number or the reference actually
                     // differs, but Regist below runs for any confirmed selection.
-                    if (!(this.MyData.VariableNumber).Equals(oSelected.VariableItem.Number) ||
+                    if (!object.Equals(this.MyData.VariableNumber, oSelected.VariableItem.Number) ||
                         !(this.MyData.VariableReference).Equals(oSelected.VariableReference))
                     {
                         this.MyData.VariableNumber = oSelected.VariableItem.Number;
