@@ -462,6 +462,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             }
             catch (Exception ex)
             {
+                HandleException(ex, true);
             }
         }
 
