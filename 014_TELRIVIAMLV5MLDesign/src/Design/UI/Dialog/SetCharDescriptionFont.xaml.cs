@@ -148,9 +148,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
             // FontType:Printer
             spnPrinterFontHeight.MinValue = FONT_SIZE_MIN;
-            spnPrinterFontHeight.MaxValue = Manager.Design.PrinterInfo.FontCommand.ZoomMax;
             spnPrinterFontWidth.MinValue = FONT_WIDTH_MIN;
-            spnPrinterFontWidth.MaxValue = Manager.Design.PrinterInfo.FontCommand.ZoomMax;
+            if (Manager.Design.PrinterInfo != null)
+            {
+                spnPrinterFontHeight.MaxValue = Manager.Design.PrinterInfo.FontCommand.ZoomMax;
+                spnPrinterFontWidth.MaxValue = Manager.Design.PrinterInfo.FontCommand.ZoomMax;
+            }
 
             // Font Size (Fixed,Scalable)
             string sLabel = GetString("PrinterFontOutline.Header");
