@@ -96,7 +96,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             if (settings != null)
             {
                 // データコンテキストのプロパティにダイアログの設定を代入
-                settings.CharType = this.drpCharType.SelectedModel.ToString();
+                if (this.drpCharType.SelectedModel != null)
+                {
+                    settings.CharType = this.drpCharType.SelectedModel.ToString();
+                }
                 this.DialogResult = true;
             }
         }
