@@ -194,10 +194,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             if (this.chkObjectName.IsChecked.Equals(true) &&
                 (DisplayStringAttributeDesign.GetEnumValue(typeof(EnumDisplayRangeType), this.cmbRange.EditValue as string)).Equals(EnumDisplayRangeType.NumberOfText))
             {
-                var data1 = this.m_oConverter.Convert(1m,
-                    typeof(decimal), this.m_oParameter, System.Globalization.CultureInfo.CurrentCulture);
-                var data2 = this.m_oConverter.Convert(128m,
-                    typeof(decimal), this.m_oParameter, System.Globalization.CultureInfo.CurrentCulture);
+                var data1 = 1m;
+                var data2 = 128m;
 
                 if (LibUI.ValidateNumber(
                     this.dxespnNumber.Value, null, null,
