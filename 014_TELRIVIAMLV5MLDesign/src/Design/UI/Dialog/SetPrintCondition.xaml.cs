@@ -323,7 +323,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                             return true;
                         }
 
-                        var query = from oItem in this.LocalCheckTables where oItem.Name == this.MyData.CheckTableName select oItem;
+                        // LocalCheckTables stays null when the local tables were never loaded.
+                        var query = from oItem in (this.LocalCheckTables ?? new ArrayOfCheckTable()) where oItem.Name == this.MyData.CheckTableName select oItem;
                         // The name must match exactly one table. Zero matches and duplicate names
                         // are both rejected.
                         if ((query == null) || (query.Count() != 1))
