@@ -105,9 +105,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             get
             {
                 // A disabled toggle counts as off even if it is checked; a null IsChecked, which
-                // means mixed, would throw on the cast.
+                // means mixed, also counts as off.
                 if (!tglFontProportinal.IsEnabled) return false;
-                return (bool)tglFontProportinal.IsChecked;
+                return tglFontProportinal.IsChecked == true;
             }
         }
 
@@ -118,9 +118,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
         {
             get
             {
-                // Same rule as IsFontProportinalValid: disabled is off, and null would throw.
+                // Same rule as IsFontProportinalValid: disabled is off, and null is off.
                 if (!tglFontLineFeed.IsEnabled) return false;
-                return (bool)tglFontLineFeed.IsChecked;
+                return tglFontLineFeed.IsChecked == true;
             }
         }
 
@@ -764,6 +764,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
 
                 if (oList != null)
                 {
+                    bool bLineFeedStringMixed = oList.Exists(oItem => oList[0].LineFeedString != oItem.LineFeedString);
                     // オブジェクトリストに入った要素の数繰り返します
                     foreach (PrinterFontSettings oElement in oList)
                     {
@@ -885,8 +886,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                             oElement.LineFeedCharNumber = (int)spnLineFeedCharNumber.Value;
                         }
 
-                        // Written even when the combo is empty, with no mixed-value check.
-                        oElement.LineFeedString = cmbLineFeedString.Text;
+                        // Mixed strings left empty are not written back.
+                        if (!bLineFeedStringMixed || cmbLineFeedString.Text != string.Empty)
+                        {
+                            oElement.LineFeedString = cmbLineFeedString.Text;
+                        }
                     }
                 }
 
@@ -1294,8 +1298,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                             }
                         );
 
-                        // An empty string marks mixed line-feed strings, but the OK handler always
-                        // writes this text, so mixed values are overwritten with empty.
+                        // An empty string marks mixed line-feed strings; the OK handler leaves
+                        // mixed values untouched while this text stays empty.
                         cmbLineFeedString.Text = isSomeValueExist ? string.Empty : oList[0].LineFeedString;
                     }
 
