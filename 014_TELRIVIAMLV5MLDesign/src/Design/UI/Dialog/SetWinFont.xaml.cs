@@ -327,6 +327,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             {
                 // Each control is written to every selected setting only when it has a definite
                 // value. Blank text or a null toggle means "mixed, keep each object's own value".
+                bool bMixedLineFeedSymbol = oList.Exists((oElement) => oList[0].LineFeedSymbol != oElement.LineFeedSymbol);
+                bool bMixedLineFeedableSymbol = oList.Exists((oElement) => oList[0].LineFeedableSymbol != oElement.LineFeedableSymbol);
                 foreach (WindowsFontSettings oItem in oList)
                 {
                     //フォント
@@ -445,9 +447,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                         oItem.LineFeedCharLength = this.spnLineFeedCharLength.DotValue;
                     }
                     //改行文字
-                    oItem.LineFeedSymbol = this.cmbLineFeedSymbol.Text;
+                    if (this.cmbLineFeedSymbol.Text != string.Empty || !bMixedLineFeedSymbol)
+                    {
+                        oItem.LineFeedSymbol = this.cmbLineFeedSymbol.Text;
+                    }
                     //自動改行可能文字列
-                    oItem.LineFeedableSymbol = this.txtLineFeedableSymbol.Text;
+                    if (this.txtLineFeedableSymbol.Text != string.Empty || !bMixedLineFeedableSymbol)
+                    {
+                        oItem.LineFeedableSymbol = this.txtLineFeedableSymbol.Text;
+                    }
                     //回転
                     if (this.spnAngle.Text != string.Empty)
                     {
