@@ -50,8 +50,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
                 this.colTarget.Visible = false;
             }
 
-            // When the order is fixed, the move buttons are hidden. The commands are still bound
-            // and can still be reached from the bar items.
+            // When the order is fixed, the move buttons are hidden. The commands are still bound,
+            // but report that they cannot execute.
             if (oAITemplateInfo.CanChangeOrder)
             {
                 this.grdButton.Visibility = Visibility.Visible;
@@ -192,6 +192,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
         {
             try
             {
+                if (!this.m_oAITemplateInfo.CanChangeOrder) { e.CanExecute = false; return; }
                 // If the selection and focus differ, e.CanExecute is left at its default and not
                 // set.
                 if (!this.grdView.IsEqualSelectedRowFocusedRow()) return;
@@ -242,6 +243,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SymbolWizardPages
         {
             try
             {
+                if (!this.m_oAITemplateInfo.CanChangeOrder) { e.CanExecute = false; return; }
                 if (!this.grdView.IsEqualSelectedRowFocusedRow()) return;
                
                 object oFocusedRow;
