@@ -3130,6 +3130,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 // area. A variable is accepted anywhere.
                 if ((m_eDragDataType == EnumDragDropType.Image) || (m_eDragDataType == EnumDragDropType.Graphic))
                 {
+                    HideDragOverShape();
                     var oMouseDotPoint = GetBaseDotPoint(e.GetPosition(this.cnvArea));
 
                     // 指定エリアがデザイン領域内である場合は、可能なドラッグ＆ドロップの範囲である
