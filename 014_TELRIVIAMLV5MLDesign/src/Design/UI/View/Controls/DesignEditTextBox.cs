@@ -76,6 +76,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
 			Panel.SetZIndex(this, int.MaxValue);
 			this.Visibility = Visibility.Visible;
 
+			this.Focusable = true;
 			this.Focus();
 			// Capturing the mouse keeps clicks on the box until Close releases the capture.
 			this.CaptureMouse();
