@@ -565,6 +565,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             this.MouseOpeMode = EnumMouseOpeMode.None;
             this.m_bMouseDown = false;
             this.m_bMouseMoved = false;
+            this.m_bDragStarted = false;
             Mouse.Capture(null);
         }
 
