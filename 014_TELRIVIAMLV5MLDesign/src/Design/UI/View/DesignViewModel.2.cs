@@ -60,7 +60,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         MLDesign.Design.Manager.DesignUndoBufferInfo oUndoInfo = Manager.Design.UndoBufferInfo(this.IsFrontSheet, EnumOperationMode.UnGroup);
 
         // グループについて、シェイプ配列内のすべてのグループを追加する
-        foreach (SelectGroupItem item in this.SelectedGroupObjects)
+        foreach (SelectGroupItem item in oUnGroupObjects)
         {
           // 選択されたグループに含まれるすべてのグループIDを取り出す
           List<int> oGroupIDs = this.DesignGroup.GetGroupAllIDs(item.GroupId);
@@ -76,7 +76,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
         }
 
         // グループを解除するグループを追加する
-        foreach (SelectGroupItem item in this.SelectedGroupObjects)
+        foreach (SelectGroupItem item in oUnGroupObjects)
         {
           // 選択されたグループIDに対応するグループがあるか検索する
           DesignGroupItem oGroup = this.DesignGroup.FirstOrDefault(grp => grp.GroupID == item.GroupId);
