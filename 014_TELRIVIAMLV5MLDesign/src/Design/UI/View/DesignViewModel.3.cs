@@ -268,7 +268,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 						// The undo layout is recorded only when the global information file went
 						// from one non-empty value to another or to empty, or from empty to a set
 						// value.
-						if (!string.IsNullOrEmpty(tmpDesignSettings.GlobalInformationFile) || string.IsNullOrEmpty(Manager.Design.Settings.GlobalInformationFile))
+						if (!string.IsNullOrEmpty(tmpDesignSettings.GlobalInformationFile) || !string.IsNullOrEmpty(Manager.Design.Settings.GlobalInformationFile))
 						{
 							if (tmpDesignSettings.GlobalInformationFile != null && !tmpDesignSettings.GlobalInformationFile.Equals(Manager.Design.Settings.GlobalInformationFile))
 							{
@@ -357,8 +357,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 					oRefUndoInfo = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.ObjectInsert);
 					DesignObject oNewObject;
 					// A second undo entry is used when the wizard edits an existing item, as
-					// opposed to inserting a new one.
-					MLDesign.Design.Manager.DesignUndoBufferInfo oRefUser = Manager.Design.UndoBufferInfo(IsFrontSheet, EnumOperationMode.EditProperty);
+					// opposed to inserting a new one. An existing RFID is taken from the front
+					// first, then from the back, and its entry is for the sheet that holds it.
+					bool bRfIdOnFront = Manager.Design.DesignFrontView.ViewModel.DesignObjects?.Any(o => o is Rfid) == true;
+					MLDesign.Design.Manager.DesignUndoBufferInfo oRefUser = Manager.Design.UndoBufferInfo(bRfIdOnFront, EnumOperationMode.EditProperty);
 					if (Manager.Design.SetSymbolWizard(out oNewObject, oRefUndoInfo, oRefUser) == EnumResult.OK)
 					{
 						if (oNewObject is Barcode)
@@ -425,7 +427,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 								//----------
 								// 編集
 								//----------
-								oRefUser.Add(this.DesignObjects.IndexOf(oTmpRfId), oTmpRfId);
+								oRefUser.Add((bRfIdOnFront ? Manager.Design.DesignFrontView : Manager.Design.DesignBackView).ViewModel.DesignObjects.IndexOf(oTmpRfId), oTmpRfId);
 								oTmpRfId.CommunicationBand = newRfId.CommunicationBand;
 								oTmpRfId.CommunicationBandSettings = newRfId.CommunicationBandSettings;
 								if (oTmpRfId.DataReferenceType == EnumDataReferenceType.Local ||
