@@ -40,6 +40,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       DesignObject oInsertObject = null;
       foreach (VariableItem oItem in oVariableDrop.VariableItemList)
       {
+        oInsertObject = null;
         switch (eObjectType)
         {
           case EnumObjectType.Text:
