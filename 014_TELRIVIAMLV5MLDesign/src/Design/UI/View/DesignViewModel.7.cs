@@ -436,7 +436,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                                     {
                                         // Walks forward from the slot after the new position and
                                         // takes the first later object that already has an area
-                                        // shape, so the moved shape lands at that shape's index
+                                        // shape, so the moved shape lands just before that shape
                                         // and the off-sheet objects in between are skipped. If
                                         // none of them has an area shape, nNewIdx stays -1 and
                                         // nothing is moved.
@@ -445,6 +445,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                                         {
                                             break;
                                         }
+                                    }
+                                    // When moving forward, removing the source shifts the later
+                                    // shapes back by one.
+                                    if (nNewIdx > nOldIdx)
+                                    {
+                                        nNewIdx--;
                                     }
                                 }
                                 else
