@@ -492,8 +492,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                             var oItem = this.TableViewItems.Where(item => item.SourceDesignObject.EqualsName(sName)).FirstOrDefault();
                             if (oItem != null)
                             {
-                                // GroupedTableItem is a separate list from iGp below, so a group
-                                // already picked here can be added again in the loop over pasted
+                                // The group IDs picked here are carried into iGp below, so a group
+                                // already picked here is not added again in the loop over pasted
                                 // objects.
                                 if (oItem.GroupId > 0 && !GroupedTableItem.Contains(oItem.GroupId))
                                 {
@@ -507,7 +507,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                 if (oarResult.Count > 0)
                 {
-                    List<int> iGp = new List<int>();
+                    List<int> iGp = this.TableViewSelectItems.Where(item => item.GroupId > 0).Select(item => item.GroupId).ToList();
 
                     foreach (DesignObject oObject in oarResult)
                     {
