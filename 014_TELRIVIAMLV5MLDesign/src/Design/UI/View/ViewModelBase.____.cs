@@ -291,6 +291,15 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                     bHasVariable = true;
             }
 
+            if( oPasteGroupObjects != null )
+            {
+                foreach( DesignObject oGroupMember in oPasteGroupObjects )
+                {
+                    if( oGroupMember.GetLocalVariableNumbers().Count > 0 || oGroupMember.GetGlobalVariableNumbers().Count > 0 )
+                        bHasVariable = true;
+                }
+            }
+
             // The group selection is rebuilt from the root ids of the pasted groups only.
             SelectedGroupObjects.Clear();
             List<int> oSelectGroupIds = new List<int>();
