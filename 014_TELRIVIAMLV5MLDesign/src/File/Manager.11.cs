@@ -93,8 +93,8 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // Uses the field saveLocalFileToServer rather than the isSaveLocalFileToServer
                     // parameter, so the two values can differ.
                     await ExecuteSaveAsync(sourcePathFull, destPathFull, isBackupExecuted, this.saveLocalFileToServer);
-                    // eUploadResult is already Success at this point, so this assignment does not
-                    // change the outcome.
+                    // eUploadResult is still Success here unless the save failed, which also
+                    // clears bUploadedMLFile, so this assignment does not change the outcome.
                     if (this.bUploadedMLFile)
                         this.eUploadResult = EnumResult.OK;
                 }
@@ -305,10 +305,15 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         }));
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
                     // 保存に失敗した場合はアップロード未完了とする
                     this.bUploadedMLFile = false;
+                    this.eUploadResult = EnumResult.Error;
+                    await TELRIVIA.MLV5.MLDesign.Manager.App.MainWindow.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        this.manager.HandleException(ex, true);
+                    }));
                 }
             }
             #endregion
