@@ -837,6 +837,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 var fileInfo = GetFileNameServer(m_sFilePath, FileType, isPublishFile);
                 sFileName = fileInfo.Item1;
                 sTempFolder = fileInfo.Item2;
+                if (fileInfo.Item3 != EnumResult.OK)
+                {
+                    return EnumResult.Cancel;
+                }
 
                 String sDataFolder;
                 String eachFileName;
@@ -858,7 +862,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // the server but its cache path is.
                     var isCacheFile = !CommonIO.IsItemInServer(FilePath)
                                       && CommonIO.IsItemInServer(sDataFolder);
-                    SaveFileToServer(MLFile, // 保存ファイルのMLFileを
+                    EnumResult eUploadResult = SaveFileToServer(MLFile, // 保存ファイルのMLFileを
                                      m_sFilePath, // セーブファイルの絶対パスで
                                      sTempFolder, // サーバ上のフォルダパスに
                                      sFileName, // このファイル名で
@@ -870,6 +874,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                      false,
                                      false,
                                      isCacheFile);
+                    if (eUploadResult != EnumResult.OK)
+                    {
+                        return eUploadResult;
+                    }
                 }
 
                 return EnumResult.OK;
