@@ -141,8 +141,15 @@ namespace TELRIVIA.MLV5.MLDesign.File
 					// Rebuilds the server-side exception type locally so HandleException sees the
 					// original type; this needs the type to resolve and to have a parameterless
 					// constructor.
-					Exception exNew = Activator.CreateInstance(Type.GetType(fex.Detail.Type)) as Exception;
-					HandleException(exNew, true);
+					Exception exNew = null;
+					try
+					{
+						exNew = Activator.CreateInstance(Type.GetType(fex.Detail.Type)) as Exception;
+					}
+					catch(Exception)
+					{
+					}
+					HandleException(exNew ?? ex, true);
 				}
 				else
 					HandleException(ex, true);
