@@ -783,7 +783,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             }
 
                             // フォントのリカバリーにより変更が発生していた場合
-                            this.m_bIsEditing = this.m_bIsEditing || oMLFile.WindowsFontRecovery(false, out bIsDesignFontError, out bIsInputFontError, out aDesignObject, out aInputObject) == false;
+                            this.m_bIsEditing = oMLFile.WindowsFontRecovery(false, out bIsDesignFontError, out bIsInputFontError, out aDesignObject, out aInputObject) == false || this.m_bIsEditing;
                         });
 
                     if (eEnumResult != EnumResult.OK)
