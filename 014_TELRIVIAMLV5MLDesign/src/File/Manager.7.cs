@@ -464,7 +464,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     oMLFile.DesignSettings.UpdatePrinterDriver(oPrinterSettings,
                         MLDesign.Manager.Printer.GetDriverName(oPrinterSettings.PrinterName), false);
                 }
-                oMLFile.DesignSettings.MultipleSettings = new MultipleSettings(oPrinter.Device.Dpm);
+                if (oPrinter != null)
+                {
+                    oMLFile.DesignSettings.MultipleSettings = new MultipleSettings(oPrinter.Device.Dpm);
+                }
             }
 
 			// グリッド表示設定
@@ -763,10 +766,17 @@ namespace TELRIVIA.MLV5.MLDesign.File
 								m_oProgressMessage.Show();
 								string remoteFilePath = relativeFilePath.Replace('/', @"\"[0]);
 								bool bRet = oSvcClient.DownloadFile(selectedSasFileViewModel, remoteFilePath);
-								while (!bRet)
+								if (!bRet)
 								{
 									Thread.Sleep((int)TimeSpan.FromSeconds(1.0).TotalMilliseconds);
 									bRet = oSvcClient.DownloadFile(selectedSasFileViewModel, remoteFilePath);
+								}
+								if (!bRet)
+								{
+									MessageBoxBase.ShowWarnningLevelMessage(
+										GetString("MessageBoxText.W_FileDownloadFailed"),
+										MessageBoxButton.OK, null, "#AppName#");
+									return;
 								}
 
 								filePath = Path.Combine(cachePath, remoteFilePath);
