@@ -72,8 +72,8 @@ namespace TELRIVIA.MLV5.MLDesign.File
                             //extra check
                             var backFiles = Directory.GetFiles(sDir, sFileNameWithoutExt + ".bak*");
 
-                            // Scans the directory again and skips the move if a file with this
-                            // same number is already present on disk.
+                            // Scans the directory again and skips the move if another file with
+                            // this same number is already present on disk.
                             for (int i = 0; i < backFiles.Length; i++)
                             {
                                 string sExt = Path.GetExtension(backFiles[i]);
@@ -82,7 +82,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                     sExt = sExt.Replace(".bak", string.Empty);
                                     if (int.TryParse(sExt, out int sResult))
                                     {
-                                        if (sResult == result)
+                                        if (sResult == result && !string.Equals(backFiles[i], sBackupFile, StringComparison.OrdinalIgnoreCase))
                                         {
                                             foundResult = false;
                                             break;
@@ -302,7 +302,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
 
                                         // Collects every pending ".to" file in the directory,
                                         // including ones left by an earlier run.
-                                        var toExts = Directory.GetFiles(bdir).Where(l => Path.GetExtension(l).EndsWith(bakUplodadName)).ToList();
+                                        var toExts = Directory.GetFiles(bdir).Where(l => Path.GetExtension(l).StartsWith(bakUplodadName)).ToList();
 
                                         foreach (string toFile in toExts)
                                         {
@@ -636,9 +636,9 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         oSasFiles = ServerFilesIO.GetFiles(oServerConnection);
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    throw;
+                    exception = ex;
                 }
             }
             finally
