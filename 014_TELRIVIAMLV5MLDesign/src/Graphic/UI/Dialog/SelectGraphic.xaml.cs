@@ -756,12 +756,12 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
 
                     if (MLDesign.Manager.File.HasGlobal == false) {
 
-                        // Deferred so the switch back to Local happens after this change handler
-                        // returns. Setting CallType here directly would re-enter ChangeCallType
-                        // while the Global branch is still running.
+                        // Deferred so the switch back to Local (Preset in a head/tail file) happens
+                        // after this change handler returns. Setting CallType here directly would
+                        // re-enter ChangeCallType while the Global branch is still running.
                         System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                         {
-                            this.MyData.CallType = EnumCallType.Local;
+                            this.MyData.CallType = MLDesign.Manager.File.FileType == EnumFileType.HeadTail ? EnumCallType.Preset : EnumCallType.Local;
 
                         }), DispatcherPriority.Background);
                     }
