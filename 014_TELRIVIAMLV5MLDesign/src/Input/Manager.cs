@@ -322,9 +322,8 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                     {
                         bChanged = true;
                     }
-                    // This check also runs when the current panel is a different type, so the
-                    // current data panel must not be null here.
-                    if (!(oSettings).Equals(MLDesign.Manager.Window.DataPanel.DataContext))
+                    // This check runs only when the current panel is already the canvas panel.
+                    else if (!(oSettings).Equals(MLDesign.Manager.Window.DataPanel.DataContext))
                     {
                         bChanged = true;
                     }
