@@ -781,7 +781,8 @@ namespace TELRIVIA.MLV5.MLDesign.Table
             {
                 if (oNames.Contains(oTable.Name) == false)
                 {
-                    // 重複しなければ、なにもせず次の処理を行う Nothing, if no duplicate
+                    // 重複しなければ、名称を登録して次の処理を行う Register name, if no duplicate
+                    oNames.Add(oTable.Name);
                     continue;
                 }
 
