@@ -179,8 +179,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 				var enc = LibString.GetEncoding(dialog.EncodeType);
 				try
 				{
-					// The rows are written as they are held, including the trailing empty row that
-					// the grid keeps, because it is not removed here.
+					// SaveTextFile skips the trailing empty row that the grid keeps.
 					SaveTextFile(fileName, delimiter, enc, MyData.DataRows);
 				}
 				catch (Exception ex)
