@@ -612,13 +612,13 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                         {
                             // At the limit, the only place left is the placeholder. It is replaced
                             // by the last row that fits, and pasting stops. Its Add entry refers
-                            // to the null item that was there before.
+                            // to the placeholder's index and the pasted row.
                             if ( !this.MyData.DataRows.Contains<TableItem>(null) )
                             {
                                 break;
                             }
                             int nLast = this.MyData.DataRows.IndexOf((TableItem)null);
-                            this.m_oUndoDataRowItemInfos.Add(UndoDataRowItemInfo.Create(EnumObjectEditType.Add, nIndex, this.MyData.DataRows[nLast]));
+                            this.m_oUndoDataRowItemInfos.Add(UndoDataRowItemInfo.Create(EnumObjectEditType.Add, nLast, oInsert));
                             this.MyData.DataRows[nLast] = oInsert;
                             break;
                         }
