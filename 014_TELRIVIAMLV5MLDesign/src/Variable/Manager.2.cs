@@ -524,7 +524,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 					SetVariableType = EnumSetVariableType.Add,
 					VariableAddType = EnumVariableAddType.All,
 					VariableNames = oVariableNames,
-					InsertVariableNumber = oInsertPosVariable.Number.Clone() as VariableNumber,
+					InsertVariableNumber = oInsertPosVariable?.Number.Clone() as VariableNumber,
 					DialogUndoRedoManager = oDialogUndoRedoManager,
 					CreateLimit = iCreateLimit,
 					DataContext = oNewItem,
@@ -546,7 +546,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 					// The new variables take the position of the insert target, pushing the target
 					// and everything after it down.
-					int iIndex = this.m_oVariables.IndexOf(oInsertPosVariable);
+					int iIndex = oInsertPosVariable != null ? this.m_oVariables.IndexOf(oInsertPosVariable) : this.m_oVariables.Count;
 					foreach (VariableItem oAddVariable in oAddVariables)
 					{
 						if (oAddVariable.IsNewChild)
