@@ -154,10 +154,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                         Common.Table.Data.Table oTable = oFileT.Tables.GetTable(oItem.EditParameter.TableConvertSettings.TableName);
                         if (!oImportInfo.ImportTableInfos.HasGlobal(oTable))
                         {
-                            // This path comes from GetLoadSaveFilePath, unlike the import of
-                            // global variables, which uses GetGlobalLoadSaveFilePath. The local
+                            // This path comes from GetGlobalLoadSaveFilePath, like the import of
+                            // global variables. The local
                             // key lookup in EditLocalVariable depends on which form is stored.
-                            oImportInfo.ImportTableInfos.Add(new Design.ImportTableInfo(null, oTable, TELRIVIA.MLV5.MLDesign.Manager.File.GetLoadSaveFilePath(oItem.EditParameter.TableConvertSettings.GlobalTableFile)));
+                            oImportInfo.ImportTableInfos.Add(new Design.ImportTableInfo(null, oTable, TELRIVIA.MLV5.MLDesign.Manager.File.GetGlobalLoadSaveFilePath(oItem.EditParameter.TableConvertSettings.GlobalTableFile)));
                         }
                     }
                     #endregion
@@ -195,9 +195,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
                                 break;
                             case EnumVariableInputType.Graphic:
 
-                                // A graphic input that uses Katakana is switched to Alphabet on
+                                // A Shift-JIS one-byte graphic input is switched to Alphabet on
                                 // import, because one-byte characters cannot be copied.
-                                if (oImportVariable.Local.InputSettings.GraphicType == EnumGraphicType.Katakana)
+                                if (oImportVariable.Local.InputSettings.GraphicType == EnumGraphicType.ShiftJIS1Byte)
                                 {
                                     //1byte文字はコピー不可のため変更
                                     oImportVariable.Local.InputSettings.GraphicType = EnumGraphicType.Alphabet;
