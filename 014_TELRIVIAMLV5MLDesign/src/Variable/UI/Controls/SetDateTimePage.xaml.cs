@@ -58,7 +58,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
         #region Static Dependency Properties
 
-        public static readonly DependencyProperty SetVariableTypeProperty = DependencyProperty.Register("SetVariableType", typeof(EnumSetVariableType), typeof(SetDateTimePage), new PropertyMetadata(null));
+        public static readonly DependencyProperty SetVariableTypeProperty = DependencyProperty.Register("SetVariableType", typeof(EnumSetVariableType), typeof(SetDateTimePage), new PropertyMetadata(default(EnumSetVariableType)));
         public static readonly DependencyProperty ReferencedVariableItemsProperty = DependencyProperty.Register("ReferencedVariableItems", typeof(List<ComboBoxEditItem>), typeof(SetDateTimePage), new PropertyMetadata(null));
         public static readonly DependencyProperty EditVariableNumberProperty = DependencyProperty.Register("EditVariableNumber", typeof(VariableNumber), typeof(SetDateTimePage), new PropertyMetadata(null));
         public static readonly DependencyProperty EditDataPassTimeSettingsProperty = DependencyProperty.Register("EditDataPassTimeSettings", typeof(PassTimeSettings), typeof(SetDateTimePage), new PropertyMetadata(null));
