@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
@@ -76,7 +77,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
         public static readonly DependencyProperty SetVariableTypeProperty
             = DependencyProperty.Register(
               "SetVariableType", typeof(EnumSetVariableType), typeof(SetJoinEdit),
-              new PropertyMetadata(null));
+              new PropertyMetadata(default(EnumSetVariableType)));
 
         /// <summary>
         /// 編集変数番号
@@ -385,7 +386,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 // These steps refresh the grid so the Setting and Detail columns show the
                 // committed values, then re-show the editor with the new summary text before
                 // closing.
-                this.grdCtrl.RefreshRow(nEditParameterIndex);
+                this.grdCtrl.RefreshRow(this.grdCtrl.GetRowHandleByListIndex(this.m_oEditParameterItems.IndexOf(this.m_oEditParameterItems.First(o => o.Number == nEditParameterIndex))));
                 this.grdCtrl.View.ShowEditor();
                 oPopupBase.EditValue = this.GetSetting(nEditParameterIndex);
                 bInvalid = false;
