@@ -417,8 +417,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
             try
             {
                 // The setup runs once; later Loaded events, such as when the control is
-                // re-parented, skip it. The flag is set in finally, so an exception or a null
-                // DataContext on the first load also stops any retry.
+                // re-parented, skip it. The flag is set in finally once a DataContext is present,
+                // so an exception on the first load also stops any retry; with no DataContext
+                // yet, the setup runs when one is assigned.
                 if (!m_bInitialLoad)
                 {
                     // 変数設定情報がから処理を抜ける
@@ -457,7 +458,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
             }
             finally
             {
-                m_bInitialLoad = true;
+                if (MyData != null)
+                {
+                    m_bInitialLoad = true;
+                }
             }
         }
 
@@ -470,6 +474,11 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
         {
             // A new DataContext can come from a file of another format or with another base, so
             // the visibility and the base-N text are rebuilt from it.
+            if (!m_bInitialLoad && this.IsLoaded)
+            {
+                this.LingualUserControl_Loaded(this, new RoutedEventArgs());
+            }
+
             this.SetRangeVisibility();
 
             this.ShowRange();
