@@ -183,7 +183,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                     grdCtrl.ItemsSource = m_oCharacterAscii;
                     // The stored choice is matched by value, because the table entries are not the
                     // stored object; OK saves a clone.
-                    if (MyData.CharacterAscii != null)
+                    if (MyData.CharacterAscii != null && m_oCharacterAscii != null)
                     {
                         foreach (var item in (grdCtrl.ItemsSource as ArrayOfCharacterAscii))
                         {
@@ -213,7 +213,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                     #region ソース
 
                     grdCtrl.ItemsSource = m_oCharacterCode128;
-                    if (MyData.CharacterCode128 != null)
+                    if (MyData.CharacterCode128 != null && m_oCharacterCode128 != null)
                     {
                         foreach (var item in (grdCtrl.ItemsSource as ArrayOfCharacterCode128))
                         {
@@ -244,7 +244,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                     #region ソース
 
                     grdCtrl.ItemsSource = m_oCharacterSymbol;
-                    if (MyData.CharacterSymbol != null)
+                    if (MyData.CharacterSymbol != null && m_oCharacterSymbol != null)
                     {
                         foreach (var item in (grdCtrl.ItemsSource as ArrayOfCharacterSymbol))
                         {
