@@ -456,7 +456,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 			bool bResult = true;
 			//RFID情報取得コマンドを持っているか
 			//						 UHFモデルではないか							シート設定で可変ラベルにチェック
-			if ( ( (Manager.Design != null && ( !Manager.Design.PrinterInfo.RfidCommand.Exist || !Manager.Design.PrinterInfo.RfidCommand.UHFSupport ) ) || Manager.Design.Settings.SheetSettings.IsVariableLabel ) )
+			if ( Manager.Design != null && ( ( !Manager.Design.PrinterInfo.RfidCommand.Exist || !Manager.Design.PrinterInfo.RfidCommand.UHFSupport ) || Manager.Design.Settings.SheetSettings.IsVariableLabel ) )
 			{//RFIDを含めて良くないので、画面側に出して良いかのフラグ自体に false を設定
 				bResult = false;
 			}
