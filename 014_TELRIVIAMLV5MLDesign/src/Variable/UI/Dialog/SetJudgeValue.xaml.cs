@@ -111,7 +111,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
 
         #region 依存関係プロパティ
         public static readonly DependencyProperty SetVariableTypeProperty =
-        DependencyProperty.Register("SetVariableType", typeof(EnumSetVariableType), typeof(SetJudgeValue), new PropertyMetadata(null));
+        DependencyProperty.Register("SetVariableType", typeof(EnumSetVariableType), typeof(SetJudgeValue), new PropertyMetadata(default(EnumSetVariableType)));
 
         //判別値設定変数
         public static readonly DependencyProperty EditVariableNumberProperty =
