@@ -23,7 +23,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
     {
         #region DependencyProperty
 
-        public static readonly DependencyProperty SetVariableTypeProperty = DependencyProperty.Register("SetVariableType", typeof(EnumSetVariableType), typeof(SetTableConvert), new PropertyMetadata(null));
+        public static readonly DependencyProperty SetVariableTypeProperty = DependencyProperty.Register("SetVariableType", typeof(EnumSetVariableType), typeof(SetTableConvert), new PropertyMetadata(default(EnumSetVariableType)));
 
         public static readonly DependencyProperty EditVariableNumberProperty = DependencyProperty.Register("EditVariableNumber", typeof(VariableNumber), typeof(SetTableConvert), new PropertyMetadata(null));
 
