@@ -20,7 +20,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             DependencyProperty.Register("CalculateTypeItems", typeof(List<ComboBoxEditItem>), typeof(SetCalculate), new PropertyMetadata(null));
 
         /// <summary>
-        /// Set in the finally block of the first Loaded, so one-time setup runs once even if it
+        /// Set in the finally block of the first Loaded that has data, so one-time setup runs once even if it
         /// throws, and combo changes before then do not switch tabs.
         /// </summary>
         public bool m_bInitialLoad = false;
@@ -150,8 +150,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                 // list and tab state are built only the first time.
                 if (!m_bInitialLoad)
                 {
-                    // With no data yet the flag is still set in finally, so setup is never retried
-                    // on later loads.
+                    // With no data yet the flag stays unset, so setup runs once the data context
+                    // is assigned or on a later load.
                     if (this.MyData == null)
                         return;
 
@@ -185,7 +185,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             }
             finally
             {
-                m_bInitialLoad = true;
+                if (this.MyData != null)
+                    m_bInitialLoad = true;
             }
         }
 
@@ -216,6 +217,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 
                 if (this.MyData.CalculateSettings.PriceRoundSettings == null)
                     this.MyData.CalculateSettings.PriceRoundSettings = new PriceRoundSettings();
+
+                if (!m_bInitialLoad && this.IsLoaded)
+                    UserControl_Loaded(this, null);
             }
             catch (System.Exception ex)
             {
