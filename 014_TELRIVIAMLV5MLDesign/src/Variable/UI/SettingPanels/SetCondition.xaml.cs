@@ -256,9 +256,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             }
             finally
             {
-                // This is set in finally, so the lists are built at most once per instance. That
-                // holds even when loading returns early because there is no data, or when it
-                // fails.
+                // This is set in finally, so Loaded builds the lists at most once per instance,
+                // even when it fails. When it returns early because there is no data,
+                // DataContextChanged builds them once data is attached.
                 this.m_bInitialLoad = true;
             }
         }
@@ -280,6 +280,13 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     // This guarantees ConditionSettings is never null once data is attached. The
                     // XAML bindings and ShowMessageBox dereference it without checking.
                     this.MyData.ConditionSettings = new ConditionSettings();
+                }
+
+                if (this.m_bInitialLoad && this.ObjectTrueItems == null)
+                {
+                    // 条件値変数コレクション取得
+                    this.ObjectTrueItems = this.GetValueVariableItems();
+                    this.ObjectFalseItems = this.GetValueVariableItems();
                 }
             }
             catch (Exception ex)
