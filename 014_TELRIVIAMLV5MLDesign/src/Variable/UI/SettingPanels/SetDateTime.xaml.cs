@@ -107,8 +107,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
         {
             try
             {
-                // Setup runs only once. The finally block marks the load as done even when MyData
-                // is null or an exception is thrown.
+                // Setup runs only once. The finally block marks the load as done once MyData is
+                // available, even when an exception is thrown.
                 if (!m_bInitialLoad)
                 {
                     if (MyData == null) return;
@@ -124,7 +124,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             }
             finally
             {
-                m_bInitialLoad = true;
+                if (MyData != null) m_bInitialLoad = true;
             }
         }
 
@@ -140,6 +140,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                 // Creating the settings here keeps the child pages' DataContext binding from
                 // resolving to null.
                 if (MyData.DateTimeSettings == null) MyData.DateTimeSettings = new DateTimeSettings();
+
+                // Runs the setup that Loaded skipped when the data arrived after loading.
+                if (!m_bInitialLoad && this.IsLoaded) UserControl_Loaded(this, null);
             }
             catch (Exception ex)
             {
