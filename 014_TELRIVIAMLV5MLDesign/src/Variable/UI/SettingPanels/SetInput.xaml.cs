@@ -278,8 +278,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     // コントロールにバインドしているデータの取得
                     if (this.MyData == null)
                     {
-                        // Because the finally block still runs, a null DataContext on the first
-                        // load sets the flag too, and later loads never build the item list.
+                        // The flag stays unset while the DataContext is null, so the setup runs
+                        // from DataContextChanged once the data is assigned.
                         return;
                     }
 
@@ -320,7 +320,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             finally
             {
                 //初期化が完了した場合
-                m_bInitialLoad = true;
+                if (this.MyData != null)
+                {
+                    m_bInitialLoad = true;
+                }
             }
 
         }
@@ -345,6 +348,12 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                 if (this.MyData.InputSettings == null)
                 {
                     this.MyData.InputSettings = new InputSettings();
+                }
+
+                // Runs the setup that Loaded skipped when the data arrived after loading.
+                if (!m_bInitialLoad && this.IsLoaded)
+                {
+                    UserControl_Loaded(this, null);
                 }
             }
             catch (Exception ex)
