@@ -430,7 +430,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     var item = variable.GetVariable(MyData.RfidSettings.VariableNumberFilterTargetVariable);
                     // The filter source must be exactly one character long, e.g. length 1 passes
                     // and length 2 fails.
-                    if (item.Length != 1)
+                    if (item != null && item.Length != 1)
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.W_FilterValueLength),
                             MessageBoxButton.OK, null, "#AppName#");
@@ -449,7 +449,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     return true;
                 }
                 var item = variable.GetVariable(MyData.RfidSettings.VariableNumberFilterValue);
-                if (item.Length != 1)
+                if (item != null && item.Length != 1)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.W_FilterValueLength),
                         MessageBoxButton.OK, null, "#AppName#");
