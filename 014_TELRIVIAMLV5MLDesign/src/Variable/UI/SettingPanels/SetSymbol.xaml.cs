@@ -161,6 +161,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
 
                     SymbolTypeItems = DisplayStringAttributeVariable.CreateComboBoxEditItemsForEnum(typeof(EnumSymbolType));
                     cmbSymbolType.Visibility = Visibility.Collapsed;
+                    ShowTab();
                 }
             }
             catch (Exception ex)
