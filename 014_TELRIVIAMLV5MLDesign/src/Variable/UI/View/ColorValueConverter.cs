@@ -17,10 +17,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.View
     {
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // Assumes values[0] is always a RowData; any other binding source makes rowData null
-            // and the next line throws.
+            // Expects values[0] to be a RowData; any other binding source makes rowData null
+            // and the row falls back to white.
             RowData rowData = values[0] as RowData;
-            VariableItem rowVar = rowData.Row as VariableItem;
+            VariableItem rowVar = (rowData != null ? rowData.Row : null) as VariableItem;
             if (rowVar != null && rowVar.IsChild)
             {
                 //親を探す
