@@ -1813,8 +1813,8 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 				absolutePath = AppManager.Windows.GetFullPath(path);
 			}
 
-			// Queued on the UI thread and not awaited, so opening continues while the sync runs.
-			DispatcherService.BeginInvoke(async () =>
+			// Started on a worker thread and not awaited, so opening continues while the sync runs.
+			Task.Run(async () =>
 			{
 				await SyncDirectoryAsync(absolutePath, onlySyncSpecifiedRelativePath: true);
 			});
@@ -2324,11 +2324,21 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 
 			// The event source is registered on first use. Event Viewer then opens directly on
 			// that log through "/c:", or on its default view if the log does not exist.
-			if (!EventLog.SourceExists(sourceName))
-				EventLog.CreateEventSource(sourceName, logName);
+			string filteredLogName = null;
+			var logExists = false;
+			try
+			{
+				if (!EventLog.SourceExists(sourceName))
+					EventLog.CreateEventSource(sourceName, logName);
 
-			var filteredLogName = EventLog.LogNameFromSourceName(sourceName, ".");
-			if (EventLog.Exists(filteredLogName))
+				filteredLogName = EventLog.LogNameFromSourceName(sourceName, ".");
+				logExists = EventLog.Exists(filteredLogName);
+			}
+			catch (System.Security.SecurityException)
+			{
+				logExists = false;
+			}
+			if (logExists)
 			{
 				var arguments = $@"/c:""{filteredLogName}""";
 				Process.Start("eventvwr", arguments);
