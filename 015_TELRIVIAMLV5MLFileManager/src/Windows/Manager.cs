@@ -370,7 +370,10 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
             {
                 dialog.Filters.Add(new CommonFileDialogFilter(this.GetString("DefaultDialogFilter.Content"), this.GetString("DefaultDialogFilter.Extension")));
             }
-            dialog.ShowDialog();
+            if (dialog.ShowDialog() != CommonFileDialogResult.Ok)
+            {
+                return new string[0];
+            }
             // The dialog runs synchronously. Task.FromResult only wraps its already chosen names.
             return (await Task.FromResult(dialog.FileNames)).ToArray();
         }
@@ -408,7 +411,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_FileUploadFailed_FileSizeExceeded", file.Name), MessageBoxButton.OK, null, "#AppName#");
                         // The refused name is dropped from fileNames so it is not uploaded later.
-                        fileNames = fileNames.Except(new List<string>() { fileName }).ToArray();
+                        fileNames = fileNames.Except(new List<string>() { uploadFile }).ToArray();
                         continue;
                     }
                     // A name that already exists at the destination, matched without case, is set
@@ -1689,6 +1692,10 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
             // Any content already in the target folder is deleted first, so it ends up an exact
             // copy of the source.
             string destDataFolder = Path.Combine(Path.GetDirectoryName(sourceDataFolder), folderName);
+            if (string.Equals(destDataFolder, sourceDataFolder, StringComparison.InvariantCultureIgnoreCase))
+            {
+                return;
+            }
            
             if (!Directory.Exists(destDataFolder))
             {
