@@ -301,8 +301,8 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
                     DirectoryInfo oTempFolder = new DirectoryInfo(sNewTempFolder);
 
                     // On a retry pass, a fresh sign-in supplies a new access token and session. If
-                    // that sign-in throws, the pass reuses the earlier token and session, and
-                    // bRetryDownload stays true.
+                    // that sign-in throws, the temp folder is removed and the error ends the
+                    // restore through the outer handler.
                     if(bRetryDownload )
                     {
                         try
@@ -314,7 +314,11 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
                         }
                         catch(Exception)
                         {
-
+                            if(oTempFolder.Exists)
+                            {
+                                oTempFolder.Delete(true);
+                            }
+                            throw;
                         }
 
                     }
@@ -394,8 +398,7 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.App
                         }
 
                         // The download phase runs on the first pass, or on a retry pass whose
-                        // sign-in succeeded. If the re-sign-in failed, this pass skips the
-                        // downloads and the loop repeats.
+                        // sign-in succeeded. A failed re-sign-in never reaches this point.
                         if(!(bRetryDownload))
                         {
 
