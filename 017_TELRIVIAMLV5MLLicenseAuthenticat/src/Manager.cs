@@ -123,10 +123,9 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication
             cds.lpData = args;
             // The receiver gets its own window handle back in dwData.
             cds.dwData = handle;
-            // The count is characters plus one for the terminating zero, and lpData is marshalled
-            // as an ANSI string; a character that needs more than one byte in the ANSI code page
-            // makes this count too small.
-            cds.cbData = args.Length + 1;
+            // The count is the ANSI byte length plus one for the terminating zero, since lpData
+            // is marshalled as an ANSI string.
+            cds.cbData = System.Text.Encoding.Default.GetByteCount(args) + 1;
             // SendMessage blocks until the target window has handled WM_COPYDATA, so the
             // marshalled string stays valid for the whole call.
             SendMessage(handle, WM_COPYDATA, IntPtr.Zero, ref cds);
