@@ -635,7 +635,10 @@ namespace TELRIVIA.MLV5.MLLicenseAuthentication.Windows.UI
                     {
                         if(eMLFMScRestartError != null)
                         {
-                            MessageBoxBase.ShowErrorLevelMessage(GetString("MessageBoxText.E_FileManagerServiceRestartFailed", eMLFMScRestartError.Message), MessageBoxButton.OK);
+                            App.MainWindow.Dispatcher.Invoke(() =>
+                            {
+                                MessageBoxBase.ShowErrorLevelMessage(GetString("MessageBoxText.E_FileManagerServiceRestartFailed", eMLFMScRestartError.Message), MessageBoxButton.OK);
+                            });
                         }
                     }
 
