@@ -326,7 +326,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 
                     CommonIO.ClearCacheRootAndCachePendingFolder();
 
-                    if (ServiceManager.IsStopped())
+                    if (App.MaintenanceSettings.ServerSettings.UseFileManager && ServiceManager.IsStopped())
                     {
                         ServiceManager.Start();
                     }
@@ -370,10 +370,10 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
 
                 try
                 {
-                    // Only the second space-separated token is used, so a path containing spaces
-                    // is cut at the first space. A missing token gives an empty file name, and the
+                    // Everything after the first space is used as the file name, so a path may
+                    // contain spaces. A missing token gives an empty file name, and the
                     // import is still attempted.
-                    sFileName = cs.lpData.Split(new char[] { ' ' })[1];
+                    sFileName = cs.lpData.Split(new char[] { ' ' }, 2)[1];
                 }
                 catch
                 {
@@ -564,15 +564,21 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
                 // Close call after the task ends.
                 oProgress.UpdateCloseButtonVisibility(false);
                 oProgress.Show();
-                await Task.Run(() =>
+                try
                 {
-                    // Service control and saving run on a worker thread. The HandleException calls
-                    // inside MFFileManagerServiceStart_Stop therefore run off the UI thread.
-                    MFFileManagerServiceStart_Stop();
-                    // The save counts as successful only if it was not cancelled during the run.
-                    bSaveMaintenanceSettings = App.SaveMaintenanceSettings() && !oCancellationToken.IsCancellationRequested;
-                }, oCancellationToken);
-                oProgress?.Close();
+                    await Task.Run(() =>
+                    {
+                        // Service control and saving run on a worker thread. The HandleException calls
+                        // inside MFFileManagerServiceStart_Stop therefore run off the UI thread.
+                        MFFileManagerServiceStart_Stop();
+                        // The save counts as successful only if it was not cancelled during the run.
+                        bSaveMaintenanceSettings = App.SaveMaintenanceSettings() && !oCancellationToken.IsCancellationRequested;
+                    }, oCancellationToken);
+                }
+                finally
+                {
+                    oProgress?.Close();
+                }
             }
             else
             {
