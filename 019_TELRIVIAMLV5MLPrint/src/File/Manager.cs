@@ -1401,7 +1401,7 @@ namespace TELRIVIA.MLV5.MLPrint.File
             if (bSaving && !MLPrint.Manager.Window.StatusBarViewModel.IsSavingTextVisible)
             {
                 // ステータスバー表示(開始ログと終了ログの間にステータスバーを表示する必要があるため、後で閉じる)
-                m_bOldIsShowStatusBar = MLPrint.Manager.Window.Main.StatusBar.Visibility == Visibility.Visible;
+                m_bOldIsShowStatusBar = Application.Current.Dispatcher.Invoke(() => MLPrint.Manager.Window.Main.StatusBar.Visibility == Visibility.Visible);
 
                 // Invoke is used because this can be called from a save running on a worker
                 // thread.
