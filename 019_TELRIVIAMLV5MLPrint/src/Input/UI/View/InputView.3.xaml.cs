@@ -327,11 +327,12 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             if (this.SearchNextHeaderArea(1, nStartInputOrder, true) && MLPrint.Manager.Input.TotalPageNumber >= 1)
                 return true;
 
-            // Rows before the source row are the last candidates on this page; a hit here still
-            // moves on to the next page and reports success.
+            // Rows before the source row are the last candidates on this page; outside recursion,
+            // a hit here still moves on to the next page, and success is reported either way.
             if (this.SearchNextRowArea(0, nSourceRowVisibleIndex, 1, nStartInputOrder))
             {
-                this.SearchNextPages();
+                if (!bIsRecursivelyChecking)
+                    this.SearchNextPages();
                 return true;
             }
             if (this.SearchNextPages())
