@@ -244,7 +244,8 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                             {
                                 // ԐVsړregVsêꍇAړAvrM͐VsɂÃvrӏՓ˂邽߁A
                                 // ȂāAړꂽŐVsvrӏՓ˂悤AȂԏłAvrーԂɂ
-                                if (nTargetRowVisibleIndex >= 0 && ViewModel.CurrentPageInfo.RowValues[grdCtrlRow.GetListIndexByRowHandle(nTargetRowVisibleIndex)] == null)
+                                int nTargetListIndex = grdCtrlRow.GetListIndexByRowHandle(grdCtrlRow.GetRowHandleByVisibleIndex(nTargetRowVisibleIndex));
+                                if (nTargetRowVisibleIndex >= 0 && (nTargetListIndex < 0 || ViewModel.CurrentPageInfo.RowValues[nTargetListIndex] == null))
                                 {
                                     IsRealtimePreviewForceChangeRow = true;
                                 }
@@ -298,7 +299,8 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                         {
                             // ԐVsړregVsêꍇAړAvrM͐VsɂÃvrӏՓ˂邽߁A
                             // ȂāAړꂽŐVsvrӏՓ˂悤AȂԏłAvrーԂɂ
-                            if (nTargetRowVisibleIndex >= 0 && ViewModel.CurrentPageInfo.RowValues[grdCtrlRow.GetListIndexByRowHandle(nTargetRowVisibleIndex)] == null)
+                            int nTargetListIndex = grdCtrlRow.GetListIndexByRowHandle(grdCtrlRow.GetRowHandleByVisibleIndex(nTargetRowVisibleIndex));
+                            if (nTargetRowVisibleIndex >= 0 && (nTargetListIndex < 0 || ViewModel.CurrentPageInfo.RowValues[nTargetListIndex] == null))
                             {
                                 IsRealtimePreviewForceChangeRow = true;
                             }
