@@ -502,7 +502,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
                 if (m_oCurrentSortInfos != value)
                 {
                     m_oCurrentSortInfos = value;
-                    NotifyPropertyChanged("CurrentSortValues");
+                    NotifyPropertyChanged("CurrentSortInfos");
                 }
             }
         }
@@ -964,6 +964,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
         {
             // Last targets the manager's total page count, not the TotalPageNumber property of
             // this view model.
+            if (Manager.Input == null) return false;
             return PageCommand.CanExecute(Manager.Input.TotalPageNumber);
         }
 
