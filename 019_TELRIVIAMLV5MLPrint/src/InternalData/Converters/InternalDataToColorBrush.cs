@@ -19,7 +19,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.Converters
     public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
     {
       var rowdata = values[0] as RowData;
-      var rData = rowdata.Row as InternalDataItem;
+      var rData = rowdata?.Row as InternalDataItem;
 
       if (rData != null)
       if (rData.IsLastRead == true)
