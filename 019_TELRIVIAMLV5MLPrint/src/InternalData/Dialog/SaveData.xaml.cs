@@ -94,6 +94,12 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.Dialog {
                 // pass after this constructor.
                 property.AddValueChanged(column, this.OnColumnSizeChanged);
             }
+            // 画面クローズ時にイベントを解除
+            this.Closed += (sender, e) => {
+                foreach (GridColumn column in this.grdCtrl.Columns) {
+                    property.RemoveValueChanged(column, this.OnColumnSizeChanged);
+                }
+            };
         }
 
         /// <summary>列幅変更時の変更フラグの処理</summary>
