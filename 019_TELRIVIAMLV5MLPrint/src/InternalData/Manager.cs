@@ -278,8 +278,8 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
                     out sPath,
                     isDetach,
                     MLPrintManager.File.LoginId);
-            // A null list is reported to the user, but execution continues. SortExecute and the
-            // view model then receive the null list, and HasList reports no data.
+            // A null list is reported to the user and replaced with an empty list. SortExecute and
+            // the view model then receive the empty list, and HasList reports no data.
             if (this.m_oInternalDataItems == null)
             {
                 MessageBoxBase.ShowWarnningLevelMessage(
@@ -289,6 +289,7 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData
                     MessageBoxButton.OK,
                     default(MessageBoxResult?),
                     "#AppName#");
+                this.m_oInternalDataItems = new ArrayOfInternalDataItem();
             }
 
             // ソート
