@@ -231,10 +231,9 @@ namespace TELRIVIA.MLV5.MLPrint.InternalData.UI.View
       LayoutSettings savedLayout = Manager.App.OptionData.InternalDataLayoutSettings;
       // The layout is rebuilt from the grid's current columns, so saved entries for columns no
       // longer in the grid are dropped.
-      var newLayout = new LayoutSettings
-      {
-        DidFieldValuesChange = savedLayout.DidFieldValuesChange
-      };
+      var newLayout = new LayoutSettings();
+      if (savedLayout != null)
+        newLayout.DidFieldValuesChange = savedLayout.DidFieldValuesChange;
       foreach (var column in grdCtrl.Columns)
       {
         ColumnProperty newColumn = new ColumnProperty
