@@ -155,7 +155,7 @@ namespace TELRIVIA.MLV5.MLPrint.NumericKey.Input
                             if (oEditor != null)
                             {
                                 // 수치를 처리한다.
-                                MLPrintManager.NumericKey.ExecuteInput(InputManager.Current.PrimaryKeyboardDevice, InputManager.Current, target, oInput.ToString(), TextCompositionManager.TextInputEvent);
+                                MLPrintManager.NumericKey.ExecuteInput(InputManager.Current.PrimaryKeyboardDevice, InputManager.Current, oEditor, oInput.ToString(), TextCompositionManager.TextInputEvent);
                             }
                         }), DispatcherPriority.Background);
                     }
