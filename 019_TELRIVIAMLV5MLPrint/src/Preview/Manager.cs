@@ -640,7 +640,11 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                 //プリンタードライバー名が無い場合の処理
                 if (MLPrint.Manager.File.MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter && MLPrint.Manager.Printer.Printers.PrinterInfo(MLPrint.Manager.File.MLFile.DefaultPrinter) == null)
                 {
-                    if (!MLPrint.Manager.Printer.HasEnablePrinterDriver(MLPrint.Manager.File.MLFile.DesignSettings.ColorPrinterSettings.DriverName)) return false;
+                    if (!MLPrint.Manager.Printer.HasEnablePrinterDriver(MLPrint.Manager.File.MLFile.DesignSettings.ColorPrinterSettings.DriverName))
+                    {
+                        UpdatePrintStatus(false);
+                        return false;
+                    }
                     IntSize szPrintPaper = new IntSize
                     {
                         Width = TELRIVIA.MLV5.Common.Design.Library.MmToDot(MLPrint.Manager.File.MLFile.DesignSettings.PrinterDpm, MLPrint.Manager.File.MLFile.DesignSettings.SheetSettings.SheetWidth),
@@ -1310,11 +1314,11 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                             //プリンタードライバー名が無い場合の処理
                             if (oLayoutArgs.MLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter && MLPrint.Manager.Printer.Printers.PrinterInfo(oLayoutArgs.MLFile.DefaultPrinter) == null)
                             {
-                                // This break leaves the while(true) loop, not just this branch.
-                                // The finally below still posts the completion to the UI thread
-                                // and clears the argument. After that, DoWork returns and the
-                                // preview thread ends.
-                                if (!MLPrint.Manager.Printer.HasEnablePrinterDriver(oLayoutArgs.MLFile.DesignSettings.ColorPrinterSettings.DriverName)) break;
+                                // This continue skips the rest of this job and goes to the next
+                                // turn of the while(true) loop. The finally below still posts the
+                                // completion to the UI thread and clears the argument, and the
+                                // preview thread then waits for the next request.
+                                if (!MLPrint.Manager.Printer.HasEnablePrinterDriver(oLayoutArgs.MLFile.DesignSettings.ColorPrinterSettings.DriverName)) continue;
                                 IntSize szPrintPaper = new IntSize
                                 {
                                     Width = TELRIVIA.MLV5.Common.Design.Library.MmToDot(oLayoutArgs.MLFile.DesignSettings.PrinterDpm, oLayoutArgs.MLFile.DesignSettings.SheetSettings.SheetWidth),
