@@ -553,9 +553,9 @@ namespace TELRIVIA.MLV5.MLPrint.Print.Data
             PrintLayoutParam oCloned = new PrintLayoutParam();
 
             // All fields are copied directly, so the clone raises no PropertyChanged while it is
-            // filled. m_oDesignSettings is not assigned here, so the clone's DesignSettings stays
-            // at its default.
+            // filled. m_oDesignSettings is shared by reference with the source instance.
             oCloned.m_bCanPrinter = this.m_bCanPrinter;
+            oCloned.m_oDesignSettings = this.m_oDesignSettings;
             oCloned.m_sPrinterName = this.m_sPrinterName;
             oCloned.m_ePrintDataType = this.m_ePrintDataType;
             oCloned.m_ePrintDataUnit = this.m_ePrintDataUnit;
