@@ -353,16 +353,15 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
                             {
                                 if (iNoList[i] > 0 && iNoList[i] <= this.MyData.MaxRow)
                                 {
-                                    // Only the first number that lies within 1..MaxRow decides the
-                                    // result. If that row is not in VisibleRowNumbers, or
-                                    // VisibleRowNumbers is null, the loop stops and the range is
-                                    // rejected, even if a later number is visible. For "0,5,7"
-                                    // with MaxRow 10 and visible rows {7}, row 5 decides and the
-                                    // range is rejected.
+                                    // The first number within 1..MaxRow that is in
+                                    // VisibleRowNumbers accepts the range. Numbers that are not
+                                    // visible, or all numbers when VisibleRowNumbers is null, are
+                                    // skipped. For "0,5,7" with MaxRow 10 and visible rows {7},
+                                    // row 5 is skipped and row 7 accepts the range.
                                     if (this.MyData.VisibleRowNumbers == null || 
                                         !this.MyData.VisibleRowNumbers.Contains(iNoList[i]))
                                     {
-                                        break;
+                                        continue;
                                     }
                                     bCheckData = true;
                                     break;
