@@ -152,7 +152,28 @@ namespace TELRIVIA.MLV5.MLSort.App.UI.Dialog
                   {
                       if (SaveOptionDataAction != null)
                       {
-                          SaveOptionDataAction(m_oOption);
+                          try
+                          {
+                              SaveOptionDataAction(m_oOption);
+                          }
+                          catch (Exception oException)
+                          {
+                              this.Dispatcher.Invoke(new Action(() =>
+                                {
+                                    m_bIsOptionUpdating = false;
+
+                                    this.pbeSaveOption.Visibility = Visibility.Collapsed;
+                                    this.lblSaveOption.Visibility = Visibility.Collapsed;
+
+                                    this.grdContent.IsEnabled = true;
+
+                                    this.btnOK.IsEnabled = true;
+                                    this.btnCancel.IsEnabled = true;
+
+                                    this.HandleException(oException, true);
+                                }));
+                              return;
+                          }
                       }
                   }
 
