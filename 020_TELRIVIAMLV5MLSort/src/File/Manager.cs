@@ -2230,7 +2230,10 @@ namespace TELRIVIA.MLV5.MLSort.File
                 oAutoBackupFileStream = null;
 
                 // 開いているファイルのストリームにバックアップファイルの内容を上書きコピー
-                Library.SaveMLFile(oFileStream, oMLFile, out sError);
+                if (Library.SaveMLFile(oFileStream, oMLFile, out sError) != EnumSaveResult.OK)
+                {
+                    return false;
+                }
 
                 return true;
             }
