@@ -1041,7 +1041,7 @@ namespace TELRIVIA.MLV5.MLSort.Input
                                     }
                                     else if (InputSettings.InputObjects.Count <= oUndoObjectInfo.Index)
                                     {
-                                        nIndex = InputSettings.InputObjects.Count - 1;
+                                        nIndex = InputSettings.InputObjects.Count;
                                     }
 
                                     // オブジェクト登録
