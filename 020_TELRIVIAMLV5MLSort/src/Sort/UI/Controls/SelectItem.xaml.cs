@@ -129,8 +129,9 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
 
                 int iSelectItem = -1;
                 // Rows are listed by InputOrder, not by their order in ArrayOfInputObject. Each
-                // load appends to InputObjects, so a second Loaded on the same EditData lists the
-                // fields twice.
+                // load rebuilds InputObjects, so a second Loaded on the same EditData lists the
+                // fields once.
+                oData.InputObjects.Clear();
                 foreach (Common.Input.Data.Input oInput in oData.ArrayOfInputObject.OfType<Common.Input.Data.Input>().OrderBy(oElement => oElement.InputOrder))
                 {
                     EditData.InputObject oItem = new EditData.InputObject
