@@ -1058,13 +1058,14 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
                     }
                 }
 
+                if (oSortInput != null)
                 {
                     // The assignment covers the whole field: for an input length of 8 this gives
                     // StartPos 1 and EndPos 8.
                     AssignmentItem oAssignItem = new AssignmentItem();
                     oAssignItem.ObjectID = oInput.ObjectID;
-                    // If CreateInput could not produce a unique name it returns null, and this
-                    // dereference then fails.
+                    // If CreateInput could not produce a unique name it returns null, and the
+                    // field is then left unassigned.
                     oAssignItem.SortObjectID = oSortInput.ObjectID;
                     oAssignItem.StartPos = 1;
                     oAssignItem.EndPos = oInput.InputLength;
