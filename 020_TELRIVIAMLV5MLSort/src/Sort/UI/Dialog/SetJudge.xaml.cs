@@ -1104,7 +1104,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
             if (e.Key == Key.Delete)
             {
                 // セル編集モードでは親の編集処理を動作させる。
-                if (this.setLayoutJudgeItem.grdView.ActiveEditor != null)
+                if (this.setJudgeItem.dxgTable.ActiveEditor != null)
                 {
                     return;
                 }
