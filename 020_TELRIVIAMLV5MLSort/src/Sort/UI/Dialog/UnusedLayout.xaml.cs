@@ -61,8 +61,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
             InitializeComponent();
 
             // The list is bound here, before Loaded fills it. It does not notify the grid of
-            // additions, so the rows show only because binding and filling both happen before the
-            // first layout pass.
+            // additions, so Loaded binds it again once it has been filled.
             this.dxgGrid.ItemsSource = m_oArrayOfUnUseLayout;
 
             Title = GetString(Const.ResourceKeys.Window.Title);
@@ -123,6 +122,10 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
                     m_oArrayOfUnUseLayout.Add(new LayoutString(sFileName));
                 }
             }
+
+            // The list does not notify the grid of additions, so it is bound again once filled.
+            this.dxgGrid.ItemsSource = null;
+            this.dxgGrid.ItemsSource = m_oArrayOfUnUseLayout;
         }
 
         /// ---------------------------------------------
