@@ -228,7 +228,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.View
 			try
 			{
 				// アンドゥオブジェクトの初期化
-				oUndoObject = UndoObject.Begin(Manager.Input.GetBaseString("UndoOperation.AddObject"), EnumObjectEditType.Remove);
+				oUndoObject = UndoObject.Begin(Manager.Input.GetBaseString("UndoOperation.AddObject"), EnumObjectEditType.Add);
 
 				// 項目追加実行（規定数未満で、続けて追加する場合は繰り返す）
 				do
