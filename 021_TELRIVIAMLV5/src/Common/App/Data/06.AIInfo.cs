@@ -501,7 +501,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
         /// <returns>AITemplateInfoのクローンインスタンス。</returns>
         public override object Clone()
         {
-            // CanCustomize and the localized display name and description are not copied, so the
+            // The localized display name and description are not copied, so the
             // clone keeps their defaults.
             AITemplateInfo oAITemplateInfo = new AITemplateInfo
             {
@@ -510,6 +510,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
                 Description = this.Description,
                 CanChangeSelect = this.CanChangeSelect,
                 CanChangeOrder = this.CanChangeOrder,
+                CanCustomize = this.CanCustomize,
             };
 
             // A null AI list is carried over as null, instead of the empty list set by the
