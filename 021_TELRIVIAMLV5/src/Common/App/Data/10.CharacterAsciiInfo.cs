@@ -162,12 +162,13 @@ namespace TELRIVIA.MLV5.Common.App.Data
         /// <returns>CharacterAsciiのクローンインスタンス。</returns>
         public override object Clone()
         {
-            // The localized note is not copied. The clone keeps its default value for it.
+            // The localized note is copied by reference.
             CharacterAscii oCharacterAscii = new CharacterAscii
             {
                 Char = this.Char,
                 HexCode = this.HexCode,
                 Note = this.Note,
+                LocalizeNote = this.LocalizeNote,
             };
             return oCharacterAscii;
         }
