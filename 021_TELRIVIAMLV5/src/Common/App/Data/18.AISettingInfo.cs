@@ -400,15 +400,17 @@ namespace TELRIVIA.MLV5.Common.App.Data
         /// <returns>AISettingInfoのクローンインスタンス。</returns>
         public override object Clone()
         {
-            // The localized class and description and the derived check values are not copied
-            // directly. The derived values are rebuilt when CheckFormat is assigned.
+            // The derived check values are not copied directly. They are rebuilt when
+            // CheckFormat is assigned.
             AISettingInfo oAISettingInfo = new AISettingInfo
             {
                 AINumber = this.AINumber,
                 AILength = this.AILength,
                 DisplayFormat = this.DisplayFormat,
                 Class = this.Class,
+                LocalizeClass = this.LocalizeClass,
                 Description = this.Description,
+                LocalizeDescription = this.LocalizeDescription,
                 SpacialTypeAI = this.SpacialTypeAI,
                 CheckFormat = this.CheckFormat,
             };
