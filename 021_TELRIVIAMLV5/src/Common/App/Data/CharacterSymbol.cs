@@ -214,14 +214,16 @@ namespace TELRIVIA.MLV5.Common.App.Data
         /// <returns>複製したオブジェクト</returns>
         public override object Clone()
         {
-            // Only the plain fields are copied; LocalizeClass, LocalizeChar and LocalizeNote are
-            // left null in the copy.
+            // LocalizeClass, LocalizeChar and LocalizeNote are shared by reference with the copy.
             CharacterSymbol oClone = new CharacterSymbol
             {
                 Class = this.Class,
+                LocalizeClass = this.LocalizeClass,
                 Char = this.Char,
+                LocalizeChar = this.LocalizeChar,
                 Data = this.Data,
                 Note = this.Note,
+                LocalizeNote = this.LocalizeNote,
                 IsInput = this.IsInput,
                 HexCode = this.HexCode
             };
