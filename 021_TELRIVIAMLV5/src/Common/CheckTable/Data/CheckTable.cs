@@ -212,12 +212,12 @@ namespace TELRIVIA.MLV5.Common.CheckTable.Data
         public EnumSearchResult SearchCheckTable(int nConditionNumber, string sCompareValue, MLEncoding oByteEncoding)
         {
             #region 比較対象の文字列を整形
-            // When IsEndCharWhiteSpaceTrimmable is true, all trailing whitespace is trimmed.
-            // Otherwise only trailing half-width spaces are removed, so a value like "12 \t" keeps
-            // its tab. Null or empty values are not changed.
+            // When IsEndCharWhiteSpaceTrimmable is true, only trailing half-width spaces (0x20)
+            // are removed, so a value like "12 \t" keeps its tab. Otherwise nothing is trimmed.
+            // Null or empty values are not changed.
             if (!string.IsNullOrEmpty(sCompareValue))
             {
-                sCompareValue = this.IsEndCharWhiteSpaceTrimmable ? sCompareValue.TrimEnd() : sCompareValue.TrimEnd(' ');
+                sCompareValue = this.IsEndCharWhiteSpaceTrimmable ? sCompareValue.TrimEnd(' ') : sCompareValue;
             }
             #endregion
 
