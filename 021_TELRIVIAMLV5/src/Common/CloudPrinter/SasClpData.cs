@@ -376,9 +376,9 @@ namespace TELRIVIA.MLV5.Common.CloudPrinter
                     // printer count.
                     for (int j = i + 1; j < _dicPrinters.Count ; j++)
                     {
-                        // A null LoginId on the first printer of a pair throws
-                        // NullReferenceException; nothing here catches it.
-                        if (data1.Value.LoginId.Equals(_dicPrinters.ToList()[j].Value.LoginId))
+                        // A null LoginId on the first printer of a pair is never treated as a
+                        // duplicate.
+                        if (data1.Value.LoginId != null && data1.Value.LoginId.Equals(_dicPrinters.ToList()[j].Value.LoginId))
                         {
                             DateTime loginTime1 = DateTime.MinValue, loginTime2 = DateTime.MinValue;
                             
