@@ -1193,7 +1193,7 @@ namespace TELRIVIA.MLV5.Common.Component
 						size = CommunicationBluetooth.recv(this.m_oSocket, pData, nCurrentSolRecvSize, nFlags);
 						// The error code is read right after recv; recv returns 0 when the peer
 						// has closed the connection, which ends the loop.
-						nReturn = Marshal.GetLastWin32Error();
+						nReturn = (size == SOCKET_ERROR) ? Marshal.GetLastWin32Error() : (int)SocketError.Success;
 					}
 
 					// An error or a closed connection ends the loop, but bytes already received
@@ -1212,7 +1212,7 @@ namespace TELRIVIA.MLV5.Common.Component
 					// 送受信中のサイズと、受信バッファが等しくなるケースが存在し、select待ちとなるため回避処理
 					// ex. 最大送信サイズ：1200　最大受信サイズ：1200 で 1200送受信し
 					//     3回目の受信ループでselect待ちになり、以下判定で抜ける
-					if (size < nCurrentSolRecvSize)
+					if (size < nCurrentSolRecvSize || (nFlags & MSG_PEEK) != 0)
 					{
 						break;
 					}
