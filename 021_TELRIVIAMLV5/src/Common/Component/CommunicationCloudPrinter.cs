@@ -41,7 +41,7 @@ namespace TELRIVIA.MLV5.Common.Component
 
         /// <summary>
         /// This is the page number of the next page. Open sets it to 1 and each successful Output
-        /// adds one. Close sends it to the service as the page count.
+        /// adds one. Close sends it less one to the service as the page count.
         /// </summary>
         private int m_nPageNumber;
 
@@ -106,8 +106,8 @@ namespace TELRIVIA.MLV5.Common.Component
 
         /// <summary>
         /// Completes the print request and retries the file the service names as faulty. Every
-        /// exception is swallowed and reported as true, so a failed completion looks like success
-        /// to the caller. The temporary folder is deleted in all cases after a request exists.
+        /// exception is swallowed and reported as false, so the caller sees a failed completion.
+        /// The temporary folder is deleted in all cases after a request exists.
         /// </summary>
         public override bool Close()
         {
@@ -124,7 +124,7 @@ namespace TELRIVIA.MLV5.Common.Component
 
             try
             {
-                controller.PrintRequestComplete(this.m_sThreadId, this.m_oULCompleteData.PrintReqId, this.m_nPageNumber, false);
+                controller.PrintRequestComplete(this.m_sThreadId, this.m_oULCompleteData.PrintReqId, this.m_nPageNumber - 1, false);
 
                 int status = controller.Data.PrintRequestCompleteResponse.Status;
 
@@ -147,25 +147,26 @@ namespace TELRIVIA.MLV5.Common.Component
                     //When the print requests do not include all files within the print queue, the print requests are canceled and an error response provides the error file name. 
                     //The client needs to resubmit upload complete request for that file with error and print complete request are received.
                     RetryPrintRequestCompleteError(controller.Data.PrintRequestCompleteResponse.error_file_name, status);
+                    bRet = true;
                 }
 
                 string StatusMessage = controller.Data.PrintRequestCompleteResponse == null ? string.Empty : controller.Data.PrintRequestCompleteResponse.Status.ToString();
             }
             catch(TimeoutException)
             {
-                bRet = true;
+                bRet = false;
             }
             catch (SasException)
             {
-                bRet = true;
+                bRet = false;
             }
             catch (SasConnectedException)
             {
-                bRet = true;
+                bRet = false;
             }
             catch (Exception)
             {
-                bRet = true;
+                bRet = false;
             }
             finally
             {
@@ -523,7 +524,7 @@ namespace TELRIVIA.MLV5.Common.Component
                     // has no upper limit on tries.
                     do
                     {
-                        controller.PrintRequestComplete(this.m_sThreadId, this.m_oULCompleteData.PrintReqId, this.m_nPageNumber, false);
+                        controller.PrintRequestComplete(this.m_sThreadId, this.m_oULCompleteData.PrintReqId, this.m_nPageNumber - 1, false);
                          
                         switch(controller.Data.PrintRequestCompleteResponse.Status)
                         {
