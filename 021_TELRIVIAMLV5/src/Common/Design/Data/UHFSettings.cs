@@ -248,6 +248,8 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                 {
                     m_eICChip = value;
                     NotifyPropertyChanged("ICChip");
+                    NotifyPropertyChanged("IsEnableEPC");
+                    NotifyPropertyChanged("IsEnableUSER");
                 }
             }
         }
