@@ -55,9 +55,9 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 {
                     m_bIsEditMode = value;
 
-                    // IsDataError depends on this value but no notification is raised for it, so
-                    // bindings on IsDataError are not refreshed here.
+                    // IsDataError depends on this value, so a notification is raised for it too.
                     NotifyPropertyChanged("IsEditMode");
+                    NotifyPropertyChanged("IsDataError");
                 }
             }
         }
@@ -74,6 +74,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                     m_oToolTip = value;
 
                     NotifyPropertyChanged("ToolTip");
+                    NotifyPropertyChanged("IsDataError");
                 }
             }
         }
