@@ -401,6 +401,15 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
         public override void Dispose()
         {
             // マネージ リソースを解放します。
+            if (this.ViewModel.MyData.TwoDimensionCodeSettings is INotifyPropertyChanged oInfo)
+            {
+                oInfo.PropertyChanged -= this.TwoDimensionCodeSettings_PropertyChanged;
+            }
+            if (this.SymbolBitmap != null)
+            {
+                this.SymbolBitmap.Dispose();
+                this.SymbolBitmap = null;
+            }
             base.Dispose();
         }
 
