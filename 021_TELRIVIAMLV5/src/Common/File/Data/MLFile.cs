@@ -2112,10 +2112,9 @@ namespace TELRIVIA.MLV5.Common.File.Data
         {
             bool bIsWindowsFontError = false;
 
-            // This out value is a deferred LINQ query, not a snapshot. Enumerating it later
-            // re-tests IsWindowsFontError on each object, so after recovery it can yield fewer
-            // items or none.
-            itemsWithFontErrors = designObjectSettings.DesignObjects.Where(oItem => oItem.IsWindowsFontError);
+            // This out value is a snapshot taken before recovery, so it keeps every object that
+            // had IsWindowsFontError set when the check began.
+            itemsWithFontErrors = designObjectSettings.DesignObjects.Where(oItem => oItem.IsWindowsFontError).ToList();
 
             foreach (DesignObject oItem in itemsWithFontErrors)
             {
