@@ -481,10 +481,10 @@ namespace TELRIVIA.MLV5.Common.File
             {
                 try
                 {
-                    // FileMode.Create truncates the destination on every attempt, including
-                    // retries. The real content only arrives later, when the try step copies from
-                    // the validated temporary file.
-                    using (FileStream oFileStream = new FileStream(sFilePath, FileMode.Create, FileAccess.ReadWrite, eFileShare))
+                    // FileMode.OpenOrCreate keeps the existing content on every attempt. The
+                    // destination is cleared only when the try step copies from the validated
+                    // temporary file.
+                    using (FileStream oFileStream = new FileStream(sFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, eFileShare))
                     {
                         SaveFile_TryExecute(oFileStream, oSaveData, out sMainPath, out sTempPath, out Result);
                     }
