@@ -211,13 +211,14 @@ namespace TELRIVIA.MLV5.Common.Input.Data
 					this.Weight = string.Empty;
 					this.IsRepeat = true;
 					break;
-				// IsRepeat is not assigned in this preset, so it keeps its previous value.
+				// IsRepeat is assigned in this preset like in every other preset.
 				case EnumCheckDigitType.CODABAR_NW7_9DSR:
 					this.AddType = EnumCheckDigitAddType.Numeric;
 					this.Modulus = 9;
 					this.IsComplement = true;
 					this.ReplaceType = EnumCheckDigitReplaceType.TenAndElevenToZero;
 					this.Weight = string.Empty;
+					this.IsRepeat = true;
 					break;
 				case EnumCheckDigitType.CODE39_MOD43:
 					this.AddType = EnumCheckDigitAddType.Batch;
