@@ -297,8 +297,8 @@ namespace TELRIVIA.MLV5.Common.Input.Data
         /// <returns>新しく作成された画像オブジェクトのコピー</returns>
         public override object Clone()
         {
-            // Both byte arrays below are read through their getters. In Path mode they return
-            // null, so the copy ends up with no image bytes at all.
+            // Both byte arrays below are read from their fields, so the copy keeps the image
+            // bytes even in Path mode.
             Image retValue = (Image)base.Clone();
 
             retValue.FileName = this.FileName;
@@ -309,19 +309,19 @@ namespace TELRIVIA.MLV5.Common.Input.Data
             // through their setters, so the order has no effect on what gets stored.
             retValue.EntryMethod = this.EntryMethod;
             retValue.IsFinenessRatio = this.IsFinenessRatio;
-            if (ImageByte != null)
+            if (m_oImageByte != null)
             {
                 // Cloning a byte array copies its content, so the copy does not share the array
                 // with the source.
-                retValue.ImageByte = this.ImageByte.Clone() as byte[];
+                retValue.ImageByte = m_oImageByte.Clone() as byte[];
             }
             else
             {
                 retValue.ImageByte = null;
             }
-            if (AnimatedImageByte != null)
+            if (m_oAnimatedImageByte != null)
             {
-                retValue.AnimatedImageByte = this.AnimatedImageByte.Clone() as byte[];
+                retValue.AnimatedImageByte = m_oAnimatedImageByte.Clone() as byte[];
             }
             else
             {
