@@ -1057,7 +1057,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     #region UHF帯
 
                     // Stays null when the band settings are not UHF settings; both data-type
-                    // branches are then skipped, yet the USER check below still reads uhfsetting.
+                    // branches are then skipped, and so is the USER check below.
                     Design.Data.UHFSettings uhfsetting = null;
                     if (oRfid.CommunicationBandSettings is Design.Data.UHFSettings)
                     {
@@ -1494,7 +1494,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     Boolean bIsUSERDataValid = false;
                     // USER data is appended only when USER is enabled and not empty; otherwise
                     // only the EPC goes out.
-                    if (uhfsetting.IsEnableUSER && !String.IsNullOrEmpty(oPasteDataUSER))
+                    if (uhfsetting != null && uhfsetting.IsEnableUSER && !String.IsNullOrEmpty(oPasteDataUSER))
                     {
                         bIsUSERDataValid = true;
                     }
