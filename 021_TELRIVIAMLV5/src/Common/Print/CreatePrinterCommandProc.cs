@@ -505,7 +505,7 @@ namespace TELRIVIA.MLV5.Common.Print
 					}
 				}
 
-				if ( m_oMLComponentPrintInfo.PrintType == EnumPrintType.Normal)
+				if ( m_oMLComponentPrintInfo == null || m_oMLComponentPrintInfo.PrintType == EnumPrintType.Normal)
 				{
 					bool bDetachPrintingInfo;
 					try
