@@ -28,8 +28,8 @@ namespace TELRIVIA.MLV5.Common.Print.Data
         private bool m_bCanJudgeValue;
 
         /// <summary>
-        /// The default arrays have three slots. Clone copies into these fixed arrays, so a source
-        /// array longer than three would fail to copy.
+        /// The default arrays have three slots. Clone copies conditions into the fixed condition
+        /// array, so a condition array longer than three would fail to copy.
         /// </summary>
         private string[] m_sJudgeItemName = new string[3];
 
@@ -253,6 +253,8 @@ namespace TELRIVIA.MLV5.Common.Print.Data
             o.m_bIsGlobal = this.IsGlobal;
 
             o.m_bCanJudgeValue = this.CanJudgeValue;
+
+            o.m_sJudgeItemName = new string[this.JudgeItemName.Length];
 
             for (int i = 0; i < this.JudgeItemName.Length; i++)
             {
