@@ -76,6 +76,11 @@ namespace TELRIVIA.MLV5.Common.Printer
             Command = null;
             BlockCount = 0;
 
+            if (m_arrayCommand == null)
+            {
+                return;
+            }
+
             // コマンド選択
             var Commands = m_arrayCommand.Where((BaseCommand oItem) =>
                     {
@@ -131,7 +136,7 @@ namespace TELRIVIA.MLV5.Common.Printer
                     });
 
             // Where is never null, so the real test is Count; the query runs again for Count,
-            // ToArray and Sum, and m_arrayCommand must not be null or Where throws.
+            // ToArray and Sum.
             if ((Commands != null) && (Commands.Count() > 0) )
             {
                 // Command keeps the selected items in file order, which is the order they are
