@@ -83,8 +83,11 @@ namespace TELRIVIA.MLV5.Common.Printer
         protected void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
         {
             // Binary deserialization sets the field without the Codepage setter, so the encoding
-            // is rebuilt here from the stored code page.
-            this.SetEncoding();
+            // is rebuilt here from the stored code page, if one was stored.
+            if (!string.IsNullOrEmpty(m_sCodepage))
+            {
+                this.SetEncoding();
+            }
         }
 
         /// <summary>
