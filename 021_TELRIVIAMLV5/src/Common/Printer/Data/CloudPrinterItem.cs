@@ -139,12 +139,12 @@ namespace TELRIVIA.MLV5.Common.Printer.Data
         }
 
         /// <summary>
-        /// This hash comes from the base class and not from PrinterName, so items that are equal
-        /// may hash differently in hashed collections.
+        /// This hash comes from PrinterName, as Equals does, so items that are equal hash alike
+        /// in hashed collections.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return PrinterName == null ? 0 : PrinterName.GetHashCode();
         }
     }
 }
