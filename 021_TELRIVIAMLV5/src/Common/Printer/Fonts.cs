@@ -296,7 +296,7 @@ namespace TELRIVIA.MLV5.Common.Printer
             {
                 StringBuilder sbTitle = new StringBuilder();
                 StringBuilder sbParam = new StringBuilder();
-                foreach( Font font in this.m_arrayFont )
+                foreach( Font font in this.m_arrayFont ?? new Font[0] )
                 {
                     // The header row comes from the first font and is written only once; after
                     // that sbTitle is non-empty. An empty font array leaves the file empty.
