@@ -588,7 +588,7 @@ namespace TELRIVIA.MLV5.Common.Printer
 				//----------------------------------------
 				// 全シンボル取得
 				var arrayTemp = ManagerBase.m_oSymbols.Symbol
-                                    .Join( m_arraySupportSymbols,
+                                    .Join( this.SupportSymbols,
 												symbol => symbol.SymbolBasic.Type,
 												supportSymbol => supportSymbol.Type,
 												(symbol, supportSymbol) => new {
