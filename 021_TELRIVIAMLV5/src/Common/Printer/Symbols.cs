@@ -124,6 +124,7 @@ namespace TELRIVIA.MLV5.Common.Printer
                 // Only an enabled entry matches. If several enabled entries share a type, the
                 // first in file order wins. A disabled type returns null, the same as a missing
                 // one.
+                if (m_arraySymbol == null) { return null; }
                 return m_arraySymbol
                     .Where(symbol => symbol.SymbolBasic.Type == eType && symbol.SymbolBasic.Enable)
                     .FirstOrDefault();
@@ -346,7 +347,7 @@ namespace TELRIVIA.MLV5.Common.Printer
             {
                 StringBuilder sbTitle = new StringBuilder();
                 StringBuilder sbParam = new StringBuilder();
-                foreach( Symbol symbol in this.m_arraySymbol )
+                foreach( Symbol symbol in this.m_arraySymbol ?? new Symbol[0] )
                 {
                     // The header row comes from the first symbol and is written only once; after
                     // that sbTitle is non-empty. An empty symbol array leaves the file empty.
