@@ -493,7 +493,7 @@ namespace TELRIVIA.MLV5.Common.Table.Data
 
             //----------
             // フィールド数が足りない場合は取れない
-            if (FileFields.Length < 1 || FileFields.Length < FieldNumber - 1)
+            if (FileFields.Length < 1 || FileFields.Length < FieldNumber)
             {
                 return false;
             }
