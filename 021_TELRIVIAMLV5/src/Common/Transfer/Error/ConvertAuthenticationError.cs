@@ -40,9 +40,12 @@ namespace TELRIVIA.MLV5.Common.Transfer.Error
                 // are exact, so any change in server wording falls through to the code checks or
                 // to Unknown.
                 case 403:
-                    // DetailMessage is dereferenced without a null check, so a 403 with a null
-                    // detail message throws here.
-                    if (sasException.DetailMessage.Equals("error : The account doesn't exist."))
+                    // A 403 with a null detail message maps to Unknown.
+                    if (sasException.DetailMessage == null)
+                    {
+                        sErrorMessage = MLWatchLibrary.String.ConvertAuthenticationErrorString.Unknown;
+                    }
+                    else if (sasException.DetailMessage.Equals("error : The account doesn't exist."))
                     {
                         sErrorMessage = MLWatchLibrary.String.ConvertAuthenticationErrorString.NoAccount;
                     }
