@@ -937,7 +937,7 @@ namespace TELRIVIA.MLV5.Controls {
                     // still overflows, the clip is cut to the target height and mapped back
                     // through the inverse transform.
                     if (bIsTransformApply && (null != oDrawingTransform))
-                        oAfterBound = oDrawingTransform.TransformBounds(oAfterBound);
+                        oAfterBound = oDrawingTransform.TransformBounds(oDrawingGroup.ClipGeometry.Bounds);
 
                     if (oParam.SpecifiedSize.Height < oAfterBound.Height) {
                         oAfterBound.Height = oParam.SpecifiedSize.Height;
