@@ -106,8 +106,8 @@ namespace LanbeVo.Designer.Drawing
 		/// </summary>
 		~Bitmap2()
 		{
-			// Called from the finalizer, this still copies the buffer back and unlocks, because
-			// those act on the bitmap and not on other managed objects.
+			// Called from the finalizer, this neither copies the buffer back nor unlocks, because
+			// the bitmap may already have been finalized.
 			Dispose(false);
 		}
 
@@ -131,7 +131,7 @@ namespace LanbeVo.Designer.Drawing
 		protected virtual void Dispose(bool disposing)
 		{
 			// ビットマップオブジェクトを更新
-			if (!mDisposed && this.mBitmapData != null)
+			if (disposing && !mDisposed && this.mBitmapData != null)
 			{
 				// Edits made through SetPixel and Fill exist only in mBytesData until this
 				// copy-back. Skipping it loses them when the bitmap is unlocked.
