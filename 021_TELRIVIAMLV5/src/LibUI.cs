@@ -1117,13 +1117,11 @@ namespace TELRIVIA.MLV5
                         {
                             // ペーストピッチ変換 (String.Empty*スペースの個数+1文字)の合計値
                             string space_str = new string(' ', (nPitch / nFontWidth));
-                            // The loop indexes characters by byte count. That only holds when
-                            // every trimmed character is one byte in the encoding.
-                            for (int i = 0; i < nStringDataBytes; i++)
+                            for (int i = 0; i < sString.Length; i++)
                             {
                                 // 条件２
                                 sPitchMax += sString[i].ToString();
-                                if (i < (nStringDataBytes - 1))
+                                if (i < (sString.Length - 1))
                                     sPitchMax += space_str;
                             }
                             // The count now includes the inserted spaces, so the pitch is worked
@@ -1206,11 +1204,11 @@ namespace TELRIVIA.MLV5
                         {
                             // ペーストピッチ変換
                             string sSpace = new string(' ', nPitch / nOutlineBaseX);
-                            for (int i = 0; i < nStringDataBytes; i++)
+                            for (int i = 0; i < sString.Length; i++)
                             {
                                 // 条件２
                                 sPitchMax += sString[i].ToString();
-                                if (i < (nStringDataBytes - 1))
+                                if (i < (sString.Length - 1))
                                     sPitchMax += sSpace;
                             }
                             nStringDataBytes = oEncoding.GetByteCount(sPitchMax);
