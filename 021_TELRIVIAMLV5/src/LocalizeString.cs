@@ -91,11 +91,16 @@ namespace TELRIVIA.MLV5
 
         #region オーバーライド操作用のメソッド
         /// <summary>
-        /// Compares only with a string: a non-string argument throws InvalidCastException, and null
-        /// compares equal only when the value is null.
+        /// Compares with a string or another LocalizeString by value: any other argument throws
+        /// InvalidCastException, and null compares equal only when the value is null.
         /// </summary>
         public override bool Equals(object o)
         {
+            LocalizeString other = o as LocalizeString;
+            if (other != null)
+            {
+                return (other.m_sValue == this.m_sValue);
+            }
             return ( (string) o == this.m_sValue);
         }	// end Equal()
 
