@@ -171,8 +171,8 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application
 
             var nowLastWriteTime = Common.File.Library.TryGetLastWriteTime(MLFilePath);
             // A null stored time means the layout file's time could not be read at load; such an
-            // entry is not reloaded by a change on the layout itself.
-            if (MLFileCacheInfo.LastWriteTime != null)
+            // entry is reloaded once the layout's time becomes readable.
+            if (MLFileCacheInfo.LastWriteTime != null || nowLastWriteTime != null)
             {
                 if (nowLastWriteTime != MLFileCacheInfo.LastWriteTime)
                 {
@@ -186,8 +186,8 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application
             if (TryGetGlobalFilePath(MLFilePath, MLFileCacheInfo.MLFile, out dataFilePath))
             {
                 var nowDataFileLastWriteTime = Common.File.Library.TryGetLastWriteTime(dataFilePath);
-                // Likewise, if the shared file's time was null at load, changes to that file never
-                // force a reload.
+                // If the shared file's time was null at load, changes to that file never force a
+                // reload.
                 if (MLFileCacheInfo.GlobalFileLastWriteTime != null)
                 {
                     if (nowDataFileLastWriteTime != MLFileCacheInfo.GlobalFileLastWriteTime)
