@@ -1615,7 +1615,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Monitoring
                     sField = sField.TrimEnd();
                 }
 
-                if (string.IsNullOrEmpty(sField) == false)
+                if (string.IsNullOrEmpty(sField) == false || nFieldIndex == 0)
                 {
                     // A record counts as eject cut only when its first field, with trailing spaces
                     // removed, equals "EjectCut" ignoring case and every other field is blank. For
@@ -2141,7 +2141,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Monitoring
             int nJudgeKeyLength = ReadFileInfo.FolderInfo.DataMLFileSettings.FixedFileEndPosition - nJudgeKeyStart;
             if (ReadLength < nJudgeKeyStart + nJudgeKeyLength)
             {
-                nJudgeKeyLength = ReadLength - nJudgeKeyStart;
+                nJudgeKeyLength = Math.Max(0, ReadLength - nJudgeKeyStart);
             }
 
             // Positions are in bytes, not characters, so a multibyte character cut at either edge
@@ -2180,7 +2180,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Monitoring
                 int nJudgeKeyLength = ReadFileInfo.FolderInfo.DestinationSettings.DataDestinationSettings.FixedFileEndPosition - nJudgeKeyStart;
                 if (ReadLength < nJudgeKeyStart + nJudgeKeyLength)
                 {
-                    nJudgeKeyLength = ReadLength - nJudgeKeyStart;
+                    nJudgeKeyLength = Math.Max(0, ReadLength - nJudgeKeyStart);
                 }
 
                 // The same 1-based inclusive byte rule applies here, for example start 1 and end 3
