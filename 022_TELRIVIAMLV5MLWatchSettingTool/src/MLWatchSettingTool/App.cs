@@ -323,6 +323,7 @@ namespace MLWatchSettingTool
             {
                 // Errors from startup are shown to the user but not rethrown.
                 MessageBoxBase.ShowErrorLevelMessage(ex.Message, MessageBoxButton.OK, null, "#AppName#");
+                this.Shutdown();
             }
             finally
             {
