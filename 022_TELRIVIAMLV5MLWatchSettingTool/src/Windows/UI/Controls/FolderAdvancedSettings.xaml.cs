@@ -376,7 +376,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
                     // 抽出
                     var candidate =
                             from oItem in CancellationRequestItems
-                            where oItem.Content == e.Value
+                            where Object.Equals(oItem.Content, e.Value)
                             select (EnumCancellationRequest)oItem.Tag;
 
                     // The query is deferred and never null; Count() and First() each run it again
