@@ -660,7 +660,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
 
             // Only rules whose destination is the cloud printer caption show a cloud printer name.
             // Every other rule shows an empty cell.
-            if(RowValue.PrinterCaption.Equals(MLV5.MLWatchLibrary.String.DestinationCaption.DestinationCloudPrinter) == false)
+            if(string.Equals(RowValue.PrinterCaption, MLV5.MLWatchLibrary.String.DestinationCaption.DestinationCloudPrinter) == false)
             {
                 return string.Empty;
             }
