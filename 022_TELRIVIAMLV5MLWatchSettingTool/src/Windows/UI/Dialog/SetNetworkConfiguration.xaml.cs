@@ -277,7 +277,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                 // Looks up by display name because e.Value holds the new text before the editor's
                 // own value updates. Two encodings with the same display name would both match,
                 // and First takes the earlier one.
-                IEnumerable<string> enuCodePage = this.EncodingItems.Where(oItem => oItem.Content == e.Value).Select(oItem => oItem.Tag as string);
+                IEnumerable<string> enuCodePage = this.EncodingItems.Where(oItem => object.Equals(oItem.Content, e.Value)).Select(oItem => oItem.Tag as string);
                 // If nothing matches, strCodePage stays empty and the validators decide what an
                 // empty name means.
                 if (enuCodePage != null && 0 < enuCodePage.Count())
