@@ -200,7 +200,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
                 // Matches the displayed name against the item Content, then maps it to the
                 // encoding's Name in Tag; if nothing matches, an empty name goes to validation
                 // instead of the display text.
-                var oResultValue = EncodingItems.Where(oItem => oItem.Content == e.Value).Select(oItem => oItem.Tag as string);
+                var oResultValue = EncodingItems.Where(oItem => object.Equals(oItem, e.Value) || object.Equals(oItem.Content, e.Value)).Select(oItem => oItem.Tag as string);
                 if (oResultValue != null && oResultValue.Count() > 0)
                 {
                     strValue = oResultValue.First();
