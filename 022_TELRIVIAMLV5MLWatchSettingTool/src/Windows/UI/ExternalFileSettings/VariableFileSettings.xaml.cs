@@ -119,13 +119,13 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.ExternalFileSettings
         /// <returns>入力項目をチェックし、バリエーションエラーが起きていたらtrue、起きていなければfalse</returns>
         public bool ShowInvalidMessage()
         {
-            // エンコードタイプをチェック
-            if (this.DrpEncodingType.ShowMessageBox())
+            // 検索対象ファイル指定形式をチェック
+            if (this.DrpFileFormat.ShowMessageBox())
             {
                 // Checks stop at the first editor that fails. That editor takes focus, so the user
                 // sees one message at a time, and the order of these checks decides which one
                 // comes first.
-                this.DrpEncodingType.Focus();
+                this.DrpFileFormat.Focus();
                 return true;
             }
 
