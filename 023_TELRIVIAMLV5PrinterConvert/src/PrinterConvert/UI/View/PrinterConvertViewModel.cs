@@ -1700,19 +1700,25 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 					double nValue1 = 0.0;
 					double nValue2 = 0.0;
 
-					// The comparison happens only when both descriptions parse as double.
-					// Otherwise the first item is reported as smaller.
-					if (double.TryParse(sValue1, out nValue1) && double.TryParse(sValue2, out nValue2))
+					// The numeric comparison happens only when both descriptions parse as double.
+					// Numeric descriptions sort before others, and the rest compare as text.
+					bool bParsed1 = double.TryParse(sValue1, out nValue1);
+					bool bParsed2 = double.TryParse(sValue2, out nValue2);
+					if (bParsed1 && bParsed2)
 					{
 						return nValue1.CompareTo(nValue2);
 					}
+					if (bParsed1 != bParsed2)
+					{
+						return bParsed1 ? -1 : 1;
+					}
+					return string.CompareOrdinal(sValue1, sValue2);
 				}
 				catch
 				{
 					// An exception such as a null description makes the pair compare as equal.
 					return 0; //例外時は同じ扱い
 				}
-				return -1;
 			});
 
 			// The observable list is refilled in sorted order instead of replaced, so bindings to
@@ -1788,12 +1794,16 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			else
 			{
 				// 現在表示中のレイアウトプリンターで作成
-				foreach (Depths oDepth in oPrinters.FirstOrDefault(p => string.Equals(p.PrinterInfo.Device.Model, oTargetPrinter.Model)).PrinterInfo.Depths.ToList())
+				var oPrinter = oPrinters.FirstOrDefault(p => string.Equals(p.PrinterInfo.Device.Model, oTargetPrinter.Model));
+				if (oPrinter != null)
 				{
-					// 同じ値がなければ追加
-					if (!LayoutTargetPrinterDepthsList.ToList().Any(o => string.Equals(o.Depth, oDepth.Depth)))
+					foreach (Depths oDepth in oPrinter.PrinterInfo.Depths.ToList())
 					{
-						LayoutTargetPrinterDepthsList.Add(oDepth);
+						// 同じ値がなければ追加
+						if (!LayoutTargetPrinterDepthsList.ToList().Any(o => string.Equals(o.Depth, oDepth.Depth)))
+						{
+							LayoutTargetPrinterDepthsList.Add(oDepth);
+						}
 					}
 				}
 			}
@@ -1861,12 +1871,16 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 			else
 			{
 				// 現在表示中のレイアウトプリンターで作成
-				foreach (DepthRanges oDepth in oPrinters.FirstOrDefault(p => string.Equals(p.PrinterInfo.Device.Model, oTargetPrinter.Model)).PrinterInfo.DepthRanges.ToList())
+				var oPrinter = oPrinters.FirstOrDefault(p => string.Equals(p.PrinterInfo.Device.Model, oTargetPrinter.Model));
+				if (oPrinter != null)
 				{
-					// 同じ値がなければ追加
-					if (!LayoutTargetPrinterDepthRangesList.ToList().Any(o => string.Equals(o.Range, oDepth.Range)))
+					foreach (DepthRanges oDepth in oPrinter.PrinterInfo.DepthRanges.ToList())
 					{
-						LayoutTargetPrinterDepthRangesList.Add(oDepth);
+						// 同じ値がなければ追加
+						if (!LayoutTargetPrinterDepthRangesList.ToList().Any(o => string.Equals(o.Range, oDepth.Range)))
+						{
+							LayoutTargetPrinterDepthRangesList.Add(oDepth);
+						}
 					}
 				}
 			}
@@ -2407,9 +2421,13 @@ namespace TELRIVIA.MLV5.PrinterConvert.PrinterConvert.UI.View
 		/// </summary>
 		private void UpdateLayoutTargetPrinter()
 		{
-			// This assumes MLFileFormatItem is set, and LayoutTargetPrinter is used without a null
-			// check. With no version selected, the newest is used, as in
+			// This assumes MLFileFormatItem is set, and a null LayoutTargetPrinter leaves nothing
+			// to update. With no version selected, the newest is used, as in
 			// LayoutTelriviaTargetPrinters.
+			if (this.LayoutTargetPrinter == null)
+			{
+				return;
+			}
 			EnumMLFileFormat eMLFileFormat = (EnumMLFileFormat)MLFileFormatItem.Tag;
 			int nMLFileVersion = MLFileVersionItem != null ? (int)(EnumMLFileVersion)MLFileVersionItem.Tag : (int)MLFileVersionItems.Last().Tag;
 			Printer oNewPrinter = TELRIVIA.MLV5.Common.File.Library.ConvertTelriviaPrinter(this.LayoutTargetPrinter.Model, eMLFileFormat, nMLFileVersion);
