@@ -466,7 +466,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 }
 
                 int nWidth = 0;
-                int.TryParse(m_nPrtFontWidth.ToString(), out nWidth);
+                int.TryParse(decimal.Truncate(m_nPrtFontWidth).ToString(), out nWidth);
 
 
                 TELRIVIA.MLV5.Common.Design.Data.PrinterFontSettings oPrinterFontSettings = TargetData.FontTypeSettings as TELRIVIA.MLV5.Common.Design.Data.PrinterFontSettings;
@@ -520,7 +520,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 m_nOutlineFontWidth = value;
 
                 int nWidth = 0;
-                int.TryParse(m_nOutlineFontWidth.ToString(), out nWidth);
+                int.TryParse(decimal.Truncate(m_nOutlineFontWidth).ToString(), out nWidth);
 
 
                 TELRIVIA.MLV5.Common.Design.Data.PrinterFontSettings oPrinterFontSettings = TargetData.FontTypeSettings as TELRIVIA.MLV5.Common.Design.Data.PrinterFontSettings;
