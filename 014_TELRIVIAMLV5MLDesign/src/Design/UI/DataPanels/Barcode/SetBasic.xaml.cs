@@ -1384,7 +1384,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
             if (enmRet == EnumResult.OK && poItem != null)
             {
                 //バインド変数アドレスの変更があった
-                if (!this.MyData.VariableNumber.Equals(poItem.VariableItem.Number) ||
+                if (!object.Equals(this.MyData.VariableNumber, poItem.VariableItem.Number) ||
                     !this.MyData.VariableReference.Equals(poItem.VariableReference))
                 {
                     this.MyData.VariableNumber = poItem.VariableItem.Number;
