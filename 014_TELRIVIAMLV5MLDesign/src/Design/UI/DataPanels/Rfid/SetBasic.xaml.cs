@@ -1160,7 +1160,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
 
                     // コンポーネントを操作する。
                     // UI 側では直接対象バッファを操作しない。
-                    if (!this.MyData.VariableNumber.Equals(item.VariableItem.Number)
+                    if (!object.Equals(this.MyData.VariableNumber, item.VariableItem.Number)
                         || !this.MyData.VariableReference.Equals(item.VariableReference))
                     {
                         this.MyData.VariableNumber = item.VariableItem.Number;
