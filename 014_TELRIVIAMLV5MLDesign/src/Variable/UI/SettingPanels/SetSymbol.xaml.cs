@@ -155,8 +155,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                 // because the finally block has already set the flag.
                 if (!m_bInitialLoad)
                 {
-                    // With no VariableItem yet, the list stays null, but the flag is still set, so
-                    // the list is not built on a later load.
+                    // With no VariableItem yet, the flag stays unset and DataContextChanged runs
+                    // the setup once the item is assigned.
                     if (MyData == null) return;
 
                     SymbolTypeItems = DisplayStringAttributeVariable.CreateComboBoxEditItemsForEnum(typeof(EnumSymbolType));
@@ -170,9 +170,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             }
             finally
             {
-                // Set even when loading fails or returns early, so selection changes are acted on
-                // from here on and the setup never runs twice.
-                m_bInitialLoad = true;
+                // Set even when loading fails, so selection changes are acted on from here on and
+                // the setup never runs twice.
+                if (MyData != null) m_bInitialLoad = true;
             }
         }
 
@@ -185,6 +185,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                 // Gives the combo box binding and ShowMessageBox a settings object to work on when
                 // the item has none.
                 if (MyData.SymbolSettings == null) MyData.SymbolSettings = new SymbolSettings();
+
+                // Runs the setup that Loaded skipped when the data arrived after loading.
+                if (!m_bInitialLoad && this.IsLoaded) UserControl_Loaded(this, null);
             }
             catch (Exception ex)
             {
