@@ -813,10 +813,13 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             }
             finally
             {
-                // This runs in finally, so the flag becomes true even after an exception or the
-                // early return on a null MyData. Any later Loaded event then skips building the
-                // item lists.
-                m_bInitialLoad = true;
+                // This runs in finally, so the flag becomes true even after an exception, but not
+                // on the early return on a null MyData. Any later Loaded event then skips building
+                // the item lists.
+                if (MyData != null)
+                {
+                    m_bInitialLoad = true;
+                }
             }
         }
 
@@ -849,6 +852,11 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                 if (MyData.RfidSettings.GIAISettings == null)
                 {
                     MyData.RfidSettings.GIAISettings = new GIAISettings();
+                }
+                // Runs the setup that Loaded skipped when the data arrived after loading.
+                if (!m_bInitialLoad && this.IsLoaded)
+                {
+                    UserControl_Loaded(this, null);
                 }
             }
             catch (Exception ex)
