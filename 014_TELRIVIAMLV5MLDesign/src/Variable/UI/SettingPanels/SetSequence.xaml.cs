@@ -204,9 +204,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
         {
             try
             {
-                // Setup runs only on the first Loaded. The finally block sets the flag even when
-                // MyData is null or an exception is thrown, so a later Loaded does not repeat
-                // setup.
+                // Setup runs only on the first Loaded with data. The finally block sets the flag
+                // once MyData is set, even when an exception is thrown, so a later Loaded does not
+                // repeat setup.
                 if (!m_bInitialLoad)
                 {
                     if (MyData == null) return;
@@ -243,7 +243,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             }
             finally
             {
-                m_bInitialLoad = true;
+                if (MyData != null) m_bInitialLoad = true;
             }
         }
 
@@ -268,6 +268,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                 // edit made on either page is seen by both.
                 this.SetSequenceLayout.SequenceDetailSettings = MyData.SequenceSettings.SequenceDetailSettings;
                 this.SetSequenceCharacter.SequenceDetailSettings = MyData.SequenceSettings.SequenceDetailSettings;
+
+                // Runs the setup that Loaded skipped when the data arrived after loading.
+                if (!m_bInitialLoad && this.IsLoaded) UserControl_Loaded(this, null);
             }
             catch (Exception ex)
             {
