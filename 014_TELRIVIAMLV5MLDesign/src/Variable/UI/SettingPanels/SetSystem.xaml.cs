@@ -164,8 +164,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
         {
             try
             {
-                // This runs only once. If the DataContext is null, setup is skipped for good,
-                // because the finally block still sets the flag.
+                // This runs only once. If the DataContext is null, the flag stays unset and
+                // DataContextChanged runs the setup once the data is assigned.
                 if (!m_bInitialLoad)
                 {
                     // コントロールにバインドしているデータの取得
@@ -203,7 +203,10 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             finally
             {
                 //初期化が完了した場合
-                m_bInitialLoad = true;
+                if (this.MyData != null)
+                {
+                    m_bInitialLoad = true;
+                }
             }
         }
 
@@ -226,6 +229,12 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                 if (this.MyData.SystemSettings == null)
                 {
                     this.MyData.SystemSettings = new SystemSettings();
+                }
+
+                // Runs the setup that Loaded skipped when the data arrived after loading.
+                if (!m_bInitialLoad && this.IsLoaded)
+                {
+                    UserControl_Loaded(this, null);
                 }
             }
             catch (Exception ex)
