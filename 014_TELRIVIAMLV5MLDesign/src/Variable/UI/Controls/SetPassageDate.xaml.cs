@@ -66,7 +66,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
         #region プロパティ
         // 設定対象の変数の種類
         public static readonly DependencyProperty SetVariableTypeProperty =
-            DependencyProperty.Register("SetVariableType", typeof(EnumSetVariableType), typeof(SetPassageDate), new PropertyMetadata(null));
+            DependencyProperty.Register("SetVariableType", typeof(EnumSetVariableType), typeof(SetPassageDate), new PropertyMetadata(default(EnumSetVariableType)));
         public EnumSetVariableType SetVariableType
         {
             get { return (EnumSetVariableType)GetValue(SetVariableTypeProperty); }
