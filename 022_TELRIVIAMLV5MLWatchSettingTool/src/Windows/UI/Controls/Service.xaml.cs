@@ -1165,7 +1165,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
                 else if (e.Value is String)
                 {
                     // The corresponding Watch-Type is obtained from the value of "ComboboxEditorItem".
-                    IEnumerable<EnumWatchType> oEnumerable = WatchTypeItems.Where(oItem => { return oItem.Content == e.Value; })
+                    IEnumerable<EnumWatchType> oEnumerable = WatchTypeItems.Where(oItem => { return object.Equals(oItem.Content, e.Value); })
                                                                            .Select(oItem => (EnumWatchType)oItem.Tag);
                     if (oEnumerable != null &&
                         oEnumerable.Count() > 0)
@@ -1221,7 +1221,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Controls
                 else if (e.Value is String)
                 {
                     // The corresponding Log-Level is obtained from the value of "ComboboxEditorItem".
-                    IEnumerable<EnumLogLevel> oEnumerable = LogLevelItems.Where(oItem => { return oItem.Content == e.Value; })
+                    IEnumerable<EnumLogLevel> oEnumerable = LogLevelItems.Where(oItem => { return object.Equals(oItem.Content, e.Value); })
                                                                          .Select(oItem => (EnumLogLevel)oItem.Tag);
                     if (oEnumerable != null &&
                         oEnumerable.Count() > 0)
