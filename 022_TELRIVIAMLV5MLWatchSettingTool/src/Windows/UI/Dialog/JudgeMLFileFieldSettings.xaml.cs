@@ -513,7 +513,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
                 // value. If nothing matches, the out-of-range placeholder set just above reaches
                 // DoValidateFileType unchanged.
                 var fileType = this.FileTypeItems
-                    .Where(oItem => oItem.Content == e.Value)
+                    .Where(oItem => object.Equals(oItem.Content, e.Value))
                     .Select(oItem => (EnumExternalFileType)oItem.Tag);
                 if (fileType != null && fileType.Count() > 0)
                 {
