@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -43,11 +44,13 @@ namespace PrinterConvert.Tests
             Directory.CreateDirectory(folder);
             // PrinterConvert.Option.xml lives in the user's application data folder, which under Mono follows XDG_CONFIG_HOME.
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(folder, "config"));
-            Assert.True(new TELRIVIA.MLV5.PrinterConvert.Printer.Manager().Initialize(out string error), error);
+            var printers = new TELRIVIA.MLV5.PrinterConvert.Printer.Manager();
+            Assert.True(printers.Initialize(out string error), error);
             // PrinterConvert's managers build their string dictionaries (WPF) when the singleton is made: the
             // conversion reads only the file manager (no PrinterConvert.LayoutConvertSettings.xml beside the tests).
             var manager = (PrinterConvertManager)FormatterServices.GetUninitializedObject(typeof(PrinterConvertManager));
             typeof(PrinterConvertManager).GetField("m_oFile", Private).SetValue(manager, FormatterServices.GetUninitializedObject(typeof(TELRIVIA.MLV5.PrinterConvert.File.Manager)));
+            typeof(PrinterConvertManager).GetField("m_oPrinter", Private).SetValue(manager, printers);
             typeof(PrinterConvertManager).GetField("m_oInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, manager);
         }
 
@@ -137,6 +140,17 @@ namespace PrinterConvert.Tests
             Assert.Equal(EnumProgressErrorCause.PrinterCheck1, ConvertLayoutData(LayoutConversion("XX999"), ref layout));
             Assert.Equal("SR412", layout.DesignSettings.PrinterModel);
             Assert.Equal(36, layout.DesignSettings.PrintDetailSettings.LabelGapV);
+
+            // The Convert dialog's density and density range lists for such a target are rebuilt empty.
+            var viewModel = LayoutConversion("XX999");
+            viewModel.LayoutTargetPrinterDepthsList = new ObservableCollection<Depths>();
+            viewModel.LayoutTargetPrinterDepthRangesList = new ObservableCollection<DepthRanges>();
+            foreach (string rebuild in new[] { "CreateLayoutPrinterDepths", "CreateLayoutPrinterDepthRanges" })
+            {
+                typeof(PrinterConvertViewModel).GetMethod(rebuild, Private).Invoke(viewModel, new object[] { viewModel.LayoutTargetPrinter });
+            }
+            Assert.Empty(viewModel.LayoutTargetPrinterDepthsList);
+            Assert.Empty(viewModel.LayoutTargetPrinterDepthRangesList);
         }
 
         [Fact]
