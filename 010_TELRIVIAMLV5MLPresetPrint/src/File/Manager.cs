@@ -1154,7 +1154,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.File
             // forced-visible state.
             if (bSaving && !TELRIVIA.MLV5.MLPresetPrint.Manager.Window.StatusBarViewModel.IsSavingTextVisible)
             {
-                m_bOldIsShowStatusBar = ((Main)TELRIVIA.MLV5.MLPresetPrint.Manager.App.MainWindow).StatusBar.Visibility == Visibility.Visible;
+                m_bOldIsShowStatusBar = Application.Current.Dispatcher.Invoke(() => ((Main)TELRIVIA.MLV5.MLPresetPrint.Manager.App.MainWindow).StatusBar.Visibility == Visibility.Visible);
 
                 // Dispatcher.Invoke runs the view-model changes on the UI thread and waits for
                 // them to finish.
