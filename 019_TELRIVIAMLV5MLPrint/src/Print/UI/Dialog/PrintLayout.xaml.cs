@@ -1238,16 +1238,16 @@ namespace TELRIVIA.MLV5.MLPrint.Print.UI.Dialog
                     bIsValid = false;
                     for (int i = 0; i < aRows.Length; i++)
                     {
-                        // Only the first in-range row is examined; the range is accepted only if
-                        // that row is also visible. For "0,5,7" with MaxRow 10, only row 5 is
-                        // checked.
+                        // The first in-range row that is also visible accepts the range. For
+                        // "0,5,7" with MaxRow 10 and visible rows {7}, row 5 is skipped and row 7
+                        // accepts it.
                         if (aRows[i] > 0 && aRows[i] <= MyData.MaxRow)
                         {
                             if (MyData.VisibleRowNumbers != null && MyData.VisibleRowNumbers.Contains(aRows[i]))
                             {
                                 bIsValid = true;
+                                break;
                             }
-                            break;
                         }
                     }
                     if (bIsValid == false)
