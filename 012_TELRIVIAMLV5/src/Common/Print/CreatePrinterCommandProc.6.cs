@@ -1109,9 +1109,9 @@ namespace TELRIVIA.MLV5.Common.Print {
                         }
                     }
 
-                    // oUHF is read here without a null check. In the Paste and Variable branches
-                    // it has already been checked as non-null.
-                    bool bEnableUHF_USER = ((oUHF.IsEnableUSER) && !string.IsNullOrEmpty(sTID));
+                    // oUHF is null when the band settings are not UHF settings; then only the EPC
+                    // goes out.
+                    bool bEnableUHF_USER = ((oUHF != null && oUHF.IsEnableUSER) && !string.IsNullOrEmpty(sTID));
 
                     m_oStringBuilder.Length = 0;
                     m_oStringBuilder.Append(sEPC);
