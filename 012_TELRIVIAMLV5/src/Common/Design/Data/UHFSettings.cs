@@ -289,6 +289,8 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 					this.m_eICChip = value;
 
 					this.NotifyPropertyChanged("ICChip");
+					this.NotifyPropertyChanged("IsEnableEPC");
+					this.NotifyPropertyChanged("IsEnableUSER");
 
 					// The value passed here only has to differ from the current text; the stored
 					// tooltip is rebuilt from ICChip inside the DisableTooltip setter.
