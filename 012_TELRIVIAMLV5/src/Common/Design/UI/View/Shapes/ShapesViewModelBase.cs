@@ -58,6 +58,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 {
                     m_bIsEditMode = value;
                     NotifyPropertyChanged("IsEditMode");
+                    NotifyPropertyChanged("IsDataError");
                 }
             }
         }
@@ -76,6 +77,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 {
                     m_oToolTip = value;
                     NotifyPropertyChanged("ToolTip");
+                    NotifyPropertyChanged("IsDataError");
                 }
             }
         }
