@@ -1855,9 +1855,8 @@ namespace TELRIVIA.MLV5.Common.File.Data
                     IEnumerable<DesignObject> designItemsWithFontErrorsFront;
                     // Windowsフォントのエラーフォームを検出し、復元する。
                     designObjectHasFontError = DesignFontRecoveryProcessor(verifyForFontErrorsOnly, this.DesignSettings.FrontSettings, out designItemsWithFontErrorsFront);
-                    // The sequence from the processor is a deferred Where query. AddRange
-                    // evaluates IsWindowsFontError again at this point, after any repair the
-                    // processor made, so the list reflects the state after repair.
+                    // The processor returns a snapshot taken before any repair, so the list
+                    // keeps every object that had a font error.
                     tempErrorLists.AddRange(designItemsWithFontErrorsFront);
                 }
 
@@ -2424,7 +2423,7 @@ namespace TELRIVIA.MLV5.Common.File.Data
         {
             bool designObjectHasFontError = false;
             //フォントエラーの検証 フォントエラーが検出された場合は送信を停止する。
-            itemsWithFontErrors = designObjectSettings.DesignObjects.Where(oItem => oItem.IsWindowsFontError);
+            itemsWithFontErrors = designObjectSettings.DesignObjects.Where(oItem => oItem.IsWindowsFontError).ToList();
             foreach (var eachDesignObj in itemsWithFontErrors)
             {
                 //フォントエラー検出！推奨フォントをデフォルトで復元する。
