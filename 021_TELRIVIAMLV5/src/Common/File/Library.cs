@@ -1236,9 +1236,9 @@ namespace TELRIVIA.MLV5.Common.File
                         System.IO.Directory.CreateDirectory(sParentDirectory);
                     }
 
-                    // FileMode.Create truncates the settings file as soon as it opens. Its content
-                    // exists again only once SaveFile completes.
-                    oFileStream = new FileStream(sMLFileSettingsPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+                    // FileMode.OpenOrCreate keeps the settings file's content. SaveFile clears it
+                    // only when it copies from the validated temporary file.
+                    oFileStream = new FileStream(sMLFileSettingsPath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read);
                 }
                 catch(Exception oEx)
                 {
