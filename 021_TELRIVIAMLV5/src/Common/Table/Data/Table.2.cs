@@ -407,12 +407,12 @@ namespace TELRIVIA.MLV5.Common.Table.Data
         /// <returns>条件がマッチするかどうか</returns>
         public EnumSearchResult SearchTable(string sTableFileFullPath, EnumTableCell eTableCell, string sCompareValue, MLEncoding oMLEncoding, out string sValue)
         {
-            // Trailing whitespace is removed before any lookup. If IsEndCharWhiteSpaceTrimmable is
-            // set, tabs and other whitespace go too; otherwise only spaces do. For example "AB\t "
-            // becomes "AB" with the flag and "AB\t" without it.
+            // If IsEndCharWhiteSpaceTrimmable is set, trailing half-width spaces are removed before
+            // any lookup; otherwise nothing is trimmed. For example "AB\t " becomes "AB\t" with the
+            // flag and stays "AB\t " without it.
             if (!string.IsNullOrEmpty(sCompareValue))
             {
-                sCompareValue = IsEndCharWhiteSpaceTrimmable ? sCompareValue.TrimEnd() : sCompareValue.TrimEnd(' ');
+                sCompareValue = IsEndCharWhiteSpaceTrimmable ? sCompareValue.TrimEnd(' ') : sCompareValue;
             }
 
             // sValue starts as the trimmed input, so any result other than a match hands the
