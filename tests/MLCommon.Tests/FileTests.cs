@@ -58,6 +58,18 @@ namespace MLCommon.Tests
             Assert.Equal("ABC", loaded[1].FixSettings.FixedData);
         }
 
+        // A save whose temporary file cannot be written on any attempt leaves the file it replaces as it was.
+        [Fact]
+        public void AFailedSaveKeepsTheOldFile()
+        {
+            string path = Path.Combine(folder, "Layout.variables");
+            File.WriteAllText(path, "old");
+            Directory.CreateDirectory(path + "$$");
+
+            Assert.Equal(EnumSaveResult.SaveError, Library.SaveFile(path, new ArrayOfVariable(), out _));
+            Assert.Equal("old", File.ReadAllText(path));
+        }
+
         // Importing a global variable as a local one (and exporting it back) switches an RFID tag's UHF EPC and USER areas too.
         [Fact]
         public void RfidTagAreasFollowAnImportedOrExportedVariable()
