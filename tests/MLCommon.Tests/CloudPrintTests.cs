@@ -109,6 +109,16 @@ namespace MLCommon.Tests
             });
         }
 
+        // A printer that has never been logged in to has no login id; the printer list is set all the same.
+        [Fact]
+        public void APrinterWithoutALoginIdStaysInThePrinterList()
+        {
+            var data = new SasClpData();
+            var devices = new List<PrintersResponseDevice> { new PrintersResponseDevice { clp_device_id = 41 }, new PrintersResponseDevice { clp_device_id = 42, login_id = "user" } };
+            data.SetPrintersResponse(new PrintersResponse { groups = new PrintersResponseGroup { group_name1 = "Group", devices = devices } });
+            Assert.Equal(new[] { 41, 42 }, data.Printers.Select(p => p.DeviceId));
+        }
+
         // MLPrint /o /clp name=P (and a sort line name=P) passes the printer by name with device id -1.
         [Fact]
         public void CloudPrintToAPrinterGivenByNameRequestsItsDeviceId()
