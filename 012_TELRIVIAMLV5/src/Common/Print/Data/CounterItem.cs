@@ -343,8 +343,9 @@ namespace TELRIVIA.MLV5.Common.Print.Data
             objMaster.m_bIsGlobal = this.IsGlobal;
             objMaster.m_bCanJudgeValue = this.CanJudgeValue;
 
-            // The copy keeps its own three-element arrays; source arrays longer than three would
-            // overflow them.
+            // The copy keeps its own three-element condition array; a longer source condition
+            // array would overflow it.
+            objMaster.m_sJudgeItemName = new String[this.JudgeItemName.Length];
             for(int nLoop = 0;nLoop < this.JudgeItemName.Length; nLoop++)
             {
                 objMaster.m_sJudgeItemName[nLoop] = this.JudgeItemName[nLoop];
