@@ -134,7 +134,7 @@ namespace TELRIVIA.MLV5.Common.Printer.Data
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return PrinterName == null ? 0 : PrinterName.GetHashCode();
         }
     }
 }
