@@ -1215,7 +1215,7 @@ namespace TELRIVIA.MLV5.Controls
 					Transform oTestDrawingTransform = oDrawingGroup.Transform;
 					if (bIsExpandHeight && oTestDrawingTransform != null)
 					{
-						oShrinkDrawingBounds = oTestDrawingTransform.TransformBounds(oShrinkDrawingBounds);
+						oShrinkDrawingBounds = oTestDrawingTransform.TransformBounds(oDrawingGroup.ClipGeometry.Bounds);
 					}
 
 					// 指定した領域以上に描画される場合はサイズを拡大しない（クリッピングを行うため）
