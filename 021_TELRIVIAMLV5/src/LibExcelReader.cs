@@ -248,7 +248,7 @@ namespace TELRIVIA.MLV5
                                                 sFormatString = dtFormat.ShortTimePattern;
                                             }
                                         }
-                                        else if (!bIsCustom || iNumberFormatId == 167)
+                                        else if ((!bIsCustom && !m_oTimeFormat.Contains(sFormatString, StringComparer.OrdinalIgnoreCase)) || iNumberFormatId == 167)
                                         {
                                             sFormatString = dtFormat.ShortDatePattern;
 
