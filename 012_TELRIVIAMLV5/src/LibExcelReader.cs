@@ -243,7 +243,7 @@ namespace TELRIVIA.MLV5
                                                     sFormatString = oCurrentDateTimeFormat.ShortTimePattern;
                                                 }
                                             }
-                                            else if (!bIsFormatIndexNotBuiltIn || nFormatIndex == 167)
+                                            else if ((!bIsFormatIndexNotBuiltIn && !m_oTimeFormat.Contains(sFormatString, StringComparer.OrdinalIgnoreCase)) || nFormatIndex == 167)
                                             {
                                                 // Built-in date formats are replaced by the UI
                                                 // culture's short date, then reshaped per index so
