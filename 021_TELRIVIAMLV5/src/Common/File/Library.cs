@@ -481,10 +481,10 @@ namespace TELRIVIA.MLV5.Common.File
             {
                 try
                 {
-                    // FileMode.Create truncates the destination on every attempt, including
-                    // retries. The real content only arrives later, when the try step copies from
-                    // the validated temporary file.
-                    using (FileStream oFileStream = new FileStream(sFilePath, FileMode.Create, FileAccess.ReadWrite, eFileShare))
+                    // FileMode.OpenOrCreate keeps the existing content on every attempt. The
+                    // destination is cleared only when the try step copies from the validated
+                    // temporary file.
+                    using (FileStream oFileStream = new FileStream(sFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, eFileShare))
                     {
                         SaveFile_TryExecute(oFileStream, oSaveData, out sMainPath, out sTempPath, out Result);
                     }
@@ -1236,9 +1236,9 @@ namespace TELRIVIA.MLV5.Common.File
                         System.IO.Directory.CreateDirectory(sParentDirectory);
                     }
 
-                    // FileMode.Create truncates the settings file as soon as it opens. Its content
-                    // exists again only once SaveFile completes.
-                    oFileStream = new FileStream(sMLFileSettingsPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+                    // FileMode.OpenOrCreate keeps the settings file's content. SaveFile clears it
+                    // only when it copies from the validated temporary file.
+                    oFileStream = new FileStream(sMLFileSettingsPath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read);
                 }
                 catch(Exception oEx)
                 {

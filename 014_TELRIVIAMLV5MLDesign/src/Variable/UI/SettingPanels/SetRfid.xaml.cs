@@ -430,7 +430,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     var item = variable.GetVariable(MyData.RfidSettings.VariableNumberFilterTargetVariable);
                     // The filter source must be exactly one character long, e.g. length 1 passes
                     // and length 2 fails.
-                    if (item.Length != 1)
+                    if (item != null && item.Length != 1)
                     {
                         MessageBoxBase.ShowWarnningLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.W_FilterValueLength),
                             MessageBoxButton.OK, null, "#AppName#");
@@ -449,7 +449,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                     return true;
                 }
                 var item = variable.GetVariable(MyData.RfidSettings.VariableNumberFilterValue);
-                if (item.Length != 1)
+                if (item != null && item.Length != 1)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(this.GetString(Const.ResourceKeys.MessageBoxText.W_FilterValueLength),
                         MessageBoxButton.OK, null, "#AppName#");
@@ -813,10 +813,13 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             }
             finally
             {
-                // This runs in finally, so the flag becomes true even after an exception or the
-                // early return on a null MyData. Any later Loaded event then skips building the
-                // item lists.
-                m_bInitialLoad = true;
+                // This runs in finally, so the flag becomes true even after an exception, but not
+                // on the early return on a null MyData. Any later Loaded event then skips building
+                // the item lists.
+                if (MyData != null)
+                {
+                    m_bInitialLoad = true;
+                }
             }
         }
 
@@ -849,6 +852,11 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
                 if (MyData.RfidSettings.GIAISettings == null)
                 {
                     MyData.RfidSettings.GIAISettings = new GIAISettings();
+                }
+                // Runs the setup that Loaded skipped when the data arrived after loading.
+                if (!m_bInitialLoad && this.IsLoaded)
+                {
+                    UserControl_Loaded(this, null);
                 }
             }
             catch (Exception ex)
