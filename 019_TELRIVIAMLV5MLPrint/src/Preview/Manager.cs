@@ -1390,7 +1390,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
                             // PreviewThreadCompleted runs later on the UI thread. Because of that,
                             // the PreviewView and the status bar are never touched from this
                             // thread. The callback is posted on success, on exception and on the
-                            // early break above.
+                            // early continue above.
                             if (oLayoutArgs.PreviewThreadCompletedEvent != null) Application.Current.Dispatcher.BeginInvoke(oLayoutArgs.PreviewThreadCompletedEvent, oResult);
                             m_oPreviewThreadArg = null;
                             // This runs after every layout job, because the job can build WPF
