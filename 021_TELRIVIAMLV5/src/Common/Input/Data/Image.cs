@@ -194,8 +194,8 @@ namespace TELRIVIA.MLV5.Common.Input.Data
         {
             get
             {
-                // In Path mode the bytes are hidden from callers, including serialization and
-                // Clone. The field itself is kept, and ImageData still reads it.
+                // In Path mode the bytes are hidden from callers, including serialization. The
+                // field itself is kept, and ImageData and Clone still read it.
                 if (m_eEntryMethod == EnumEntryMethod.Path)
                 {
                     // ファイルパスの場合はバイト列を返さない
