@@ -53,7 +53,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 , string sourcePathFull, string destPathFull, bool isBackupExecuted)
             {
                 // Starts as Success each call, so a result from an earlier save never carries
-                // over; it changes only when the related-file upload fails.
+                // over; it changes only when the related-file upload fails or the save throws.
                 this.eUploadResult = EnumResult.OK;
 
                 // 確認UIの表示
