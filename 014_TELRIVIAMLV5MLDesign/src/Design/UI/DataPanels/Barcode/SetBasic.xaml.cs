@@ -1873,8 +1873,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
 
             //自動調整
             TELRIVIA.MLV5.Common.Design.Data.Barcode newBarcode = MyData;
-            // SetBarRatio may replace the barcode through the ref parameter. The result becomes
-            // the new DataContext, which in turn resets the initial display flag.
+            // SetBarRatio copies the adjusted widths into this barcode and never replaces it, so
+            // assigning it back changes neither the DataContext nor the initial display flag.
             EnumResult enmRet = Manager.Design.SetBarRatio(this, ref newBarcode);
             if (enmRet != EnumResult.OK)
             {
