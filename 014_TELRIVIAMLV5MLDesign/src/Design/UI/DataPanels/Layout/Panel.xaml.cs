@@ -132,30 +132,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
         /// <param name="bSetFocus"></param>
         public void Show(bool bSetFocus)
         {
-            // Unsubscribe from the old settings before switching, so handlers are never attached
-            // twice or left on a stale object.
-            if(m_oData != null)
-            {
-                m_oData.ColorPrinterSettings.PropertyChanged -= MyData_PropertyChanged;
-                m_oData.PropertyChanged -= MyData_PropertyChanged;
-                // SheetSettingsも変更通知を受けたら表示を更新する
-                m_oData.SheetSettings.PropertyChanged -= SheetSettings_PropertyChanged;
-            }
+            this.ReplaceData();
 
             // Removed before being added again, so repeated Show calls leave one handler on the
             // manager event.
             Manager.Design.PrinterChanged -= Design_PrinterChanged;
-
-            m_oData = Manager.Design.Settings;
-
-            if(m_oData != null)
-            {
-                m_oData.ColorPrinterSettings.PropertyChanged += MyData_PropertyChanged;
-                m_oData.PropertyChanged += MyData_PropertyChanged;
-                // SheetSettingsも変更通知を受けたら表示を更新する
-                m_oData.SheetSettings.PropertyChanged += SheetSettings_PropertyChanged;
-            }
-
             Manager.Design.PrinterChanged += Design_PrinterChanged;
 
             // Assigning MyData makes each child panel redraw.
@@ -177,24 +158,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
         {
             // Same rewiring as Show, but the child panels keep their current MyData and are not
             // redrawn.
-            if(m_oData != null)
-            {
-                m_oData.ColorPrinterSettings.PropertyChanged -= MyData_PropertyChanged;
-                m_oData.PropertyChanged -= MyData_PropertyChanged;
-                m_oData.SheetSettings.PropertyChanged -= SheetSettings_PropertyChanged;
-            }
+            this.ReplaceData();
 
             Manager.Design.PrinterChanged -= Design_PrinterChanged;
-
-            m_oData = Manager.Design.Settings;
-
-            if(m_oData != null)
-            {
-                m_oData.ColorPrinterSettings.PropertyChanged += MyData_PropertyChanged;
-                m_oData.PropertyChanged += MyData_PropertyChanged;
-                m_oData.SheetSettings.PropertyChanged += SheetSettings_PropertyChanged;
-            }
-
             Manager.Design.PrinterChanged += Design_PrinterChanged;
             this.CreateNextUndoData();
             if(bSetFocus)
@@ -285,21 +251,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                 // the document; finally clears it even if a child throws.
                 m_bSourceUpdating = true;
 
-                if(m_oData != null)
-                {
-                    m_oData.ColorPrinterSettings.PropertyChanged -= MyData_PropertyChanged;
-                    m_oData.PropertyChanged -= MyData_PropertyChanged;
-                    m_oData.SheetSettings.PropertyChanged -= SheetSettings_PropertyChanged;
-                }
-
-                m_oData = Manager.Design.Settings;
-
-                if(m_oData != null)
-                {
-                    m_oData.ColorPrinterSettings.PropertyChanged += MyData_PropertyChanged;
-                    m_oData.PropertyChanged += MyData_PropertyChanged;
-                    m_oData.SheetSettings.PropertyChanged += SheetSettings_PropertyChanged;
-                }
+                this.ReplaceData();
                 // A fresh baseline copy is needed because the document settings were just
                 // replaced.
                 this.CreateNextUndoData();
@@ -316,6 +268,31 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
         #endregion
 
         #region プライベートメソッド
+
+        /// <summary>
+        /// 文書のデザイン設定に差し替え、変更通知の登録を移す
+        /// </summary>
+        private void ReplaceData()
+        {
+            // Unsubscribe from the old settings before switching, so handlers are never attached
+            // twice or left on a stale object.
+            if(m_oData != null)
+            {
+                m_oData.ColorPrinterSettings.PropertyChanged -= MyData_PropertyChanged;
+                m_oData.PropertyChanged -= MyData_PropertyChanged;
+                // SheetSettingsも変更通知を受けたら表示を更新する
+                m_oData.SheetSettings.PropertyChanged -= SheetSettings_PropertyChanged;
+            }
+
+            m_oData = Manager.Design.Settings;
+
+            if(m_oData != null)
+            {
+                m_oData.ColorPrinterSettings.PropertyChanged += MyData_PropertyChanged;
+                m_oData.PropertyChanged += MyData_PropertyChanged;
+                m_oData.SheetSettings.PropertyChanged += SheetSettings_PropertyChanged;
+            }
+        }
 
         /// <summary>
         ///
