@@ -281,24 +281,12 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 oUndoInfo.Add( oUndoGroup );
             oUndoInfo.Regist();
 
-            bool bHasVariable = false;
+            // Group members count too, as they do for cut and delete.
+            bool bHasVariable = oAllObjects.Any( o => o.GetLocalVariableNumbers().Count > 0 || o.GetGlobalVariableNumbers().Count > 0 );
             // The pasted items replace the previous selection.
             m_oSelectedObjects.Clear();
             foreach( DesignObject oSelectObj in oPasteObjects )
-            {
                 AddSelectObject( oSelectObj );
-                if( oSelectObj.GetLocalVariableNumbers().Count > 0 || oSelectObj.GetGlobalVariableNumbers().Count > 0 )
-                    bHasVariable = true;
-            }
-
-            if( oPasteGroupObjects != null )
-            {
-                foreach( DesignObject oGroupMember in oPasteGroupObjects )
-                {
-                    if( oGroupMember.GetLocalVariableNumbers().Count > 0 || oGroupMember.GetGlobalVariableNumbers().Count > 0 )
-                        bHasVariable = true;
-                }
-            }
 
             // The group selection is rebuilt from the root ids of the pasted groups only.
             SelectedGroupObjects.Clear();
