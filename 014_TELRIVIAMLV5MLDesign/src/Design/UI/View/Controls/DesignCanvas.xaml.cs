@@ -3126,11 +3126,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
 
             if (!oTopShapes.HasShape)
             {
+                HideDragOverShape();
                 // An image or graphic dropped on empty space is accepted only inside the design
                 // area. A variable is accepted anywhere.
                 if ((m_eDragDataType == EnumDragDropType.Image) || (m_eDragDataType == EnumDragDropType.Graphic))
                 {
-                    HideDragOverShape();
                     var oMouseDotPoint = GetBaseDotPoint(e.GetPosition(this.cnvArea));
 
                     // 指定エリアがデザイン領域内である場合は、可能なドラッグ＆ドロップの範囲である
@@ -3145,7 +3145,6 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
                 }
                 else
                 {
-                    HideDragOverShape();
                     e.Effects = DragDropEffects.Copy;
 
                 }
