@@ -1181,8 +1181,8 @@ namespace TELRIVIA.MLV5.IMConvert.File
 			// entry; no input objects are carried over from the source.
 			ArrayOfInputObject inputObjects = new ArrayOfInputObject();
 
-			string werk = MLV5.IMConvert.Manager.Convert.GetString("InputObject.PrintQuantity");
-			inputObjects.AddPrintQuantityObject(werk);
+			string sPrintQuantityName = MLV5.IMConvert.Manager.Convert.GetString("InputObject.PrintQuantity");
+			inputObjects.AddPrintQuantityObject(sPrintQuantityName);
 
 			this.m_oMLFile.InputSettings.InputObjects = inputObjects;
 		}
