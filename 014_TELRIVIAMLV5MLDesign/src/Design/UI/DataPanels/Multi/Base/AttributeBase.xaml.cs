@@ -771,18 +771,18 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Multi.Base
                 case EnumConditionType.GlobalCheckTable:
                     // These hold the loaded file and its message. The file is only used when the
                     // load returns OK.
-                    MLFile hogeFile;
-                    string hogeMessage;
+                    MLFile oGlobalCheckFile;
+                    string sMessage;
 
                     //チェック表データファイルを読み込む。
-                    if (MLDesignManager.File.LoadGlobalCheckTableFile(oPrintConditionSettings.GlobalCheckFileName, out hogeFile, out hogeMessage) != EnumResult.OK)
+                    if (MLDesignManager.File.LoadGlobalCheckTableFile(oPrintConditionSettings.GlobalCheckFileName, out oGlobalCheckFile, out sMessage) != EnumResult.OK)
                     {
                         return true;
                     }
 
                     // The named check table must exist inside the global check file that was
                     // loaded.
-                    if (hogeFile.CheckTables.GetCheckTable(oPrintConditionSettings.CheckTableName) == null)
+                    if (oGlobalCheckFile.CheckTables.GetCheckTable(oPrintConditionSettings.CheckTableName) == null)
                     {
                         return true;
                     }
