@@ -153,19 +153,19 @@ namespace TELRIVIA.MLV5.Common.Design.Data.Base
         public override object Clone()
         {
             // 戻り値と同じインスタンスを生成
-            BaseDataMatrixSettings oHogehoge = Activator.CreateInstance(GetType()) as BaseDataMatrixSettings;
+            BaseDataMatrixSettings oClone = Activator.CreateInstance(GetType()) as BaseDataMatrixSettings;
 
             // Fields are written directly rather than through the setters, so the copy raises no
             // change notifications.
-            oHogehoge.m_nCellSizeH = CellSizeH;
-            oHogehoge.m_nCellSizeV = CellSizeV;
-            oHogehoge.m_nCellParLine = CellParLine;
-            oHogehoge.m_nLineCount = LineCount;
-            oHogehoge.m_nAutoNullCount = AutoNullCount;
+            oClone.m_nCellSizeH = CellSizeH;
+            oClone.m_nCellSizeV = CellSizeV;
+            oClone.m_nCellParLine = CellParLine;
+            oClone.m_nLineCount = LineCount;
+            oClone.m_nAutoNullCount = AutoNullCount;
 
             // The copy is created with GetType(), so a derived type gets back its own type; only
             // the five fields shown are copied here.
-            return oHogehoge;
+            return oClone;
         }
         #endregion
 
