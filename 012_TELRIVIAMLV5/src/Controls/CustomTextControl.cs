@@ -2990,14 +2990,14 @@ namespace TELRIVIA.MLV5.Controls
             }
 
 			// 描画した Drawing を返します
-			DrawingResult aaa = new DrawingResult
+			DrawingResult oDrawingResult = new DrawingResult
 			{
 				DrawingGroup = oDrawingGroup,
 				StandardBound = oDrawingBounds,
 				ExtendedBound = oDrawingBounds
 			};
 
-			return aaa;
+			return oDrawingResult;
 		}
 
 		/// <summary>
