@@ -3207,7 +3207,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                             return;
                         }
                         PageInfo oPage = oPageInfos[nIndex];
-                        int numbame = nIndex + 1;
+                        int nPageNumber = nIndex + 1;
                         // ヘッダー明細項目のエラーチェック
                         if (oPage.HeaderValues != null && oPage.HeaderValues.Values != null && oPage.HeaderValues.Values.Any())
                         {
@@ -3240,7 +3240,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                             // live CurrentPageInfo, so the grid and header show
                                             // them. Other pages use their loaded copy, which is
                                             // saved later.
-                                            if (numbame == ViewModel.CurrentPageNumber)
+                                            if (nPageNumber == ViewModel.CurrentPageNumber)
                                             {
                                                 oPage = ViewModel.CurrentPageInfo;
                                             }
@@ -3276,7 +3276,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                         return;
                                     }
                                     // エラー情報にページ番号を付加する
-                                    oTarget.ErrorMessage = GetString(Const.ResourceKeys.ErrorText.E_PageNoItemErrorDescription, numbame, oTarget.ErrorMessage);
+                                    oTarget.ErrorMessage = GetString(Const.ResourceKeys.ErrorText.E_PageNoItemErrorDescription, nPageNumber, oTarget.ErrorMessage);
 
                                     if (oTarget.Input != null && oTarget.Input.IsRow == false)
                                     {
@@ -3322,7 +3322,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                                         de.Result = new CheckAndShowDataImportErrorMessageArgs(oPageInfos, oErrorItems);
                                                         return;
                                                     }
-                                                    if (numbame == ViewModel.CurrentPageNumber)
+                                                    if (nPageNumber == ViewModel.CurrentPageNumber)
                                                     {
                                                         oPage = ViewModel.CurrentPageInfo;
                                                     }
@@ -3348,7 +3348,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                                 return;
                                             }
                                             // エラー情報にページ番号を付加する
-                                            oTarget.ErrorMessage = GetString(Const.ResourceKeys.ErrorText.E_PageNoItemErrorDescription, numbame, oTarget.ErrorMessage);
+                                            oTarget.ErrorMessage = GetString(Const.ResourceKeys.ErrorText.E_PageNoItemErrorDescription, nPageNumber, oTarget.ErrorMessage);
 
                                             if (oTarget.Input != null && oTarget.Input.IsRow)
                                             {
