@@ -2714,8 +2714,8 @@ namespace TELRIVIA.MLV5.Common.Design {
 
 				// oFontData carries the face's LOGFONT, used for escapement and precision fields
 				// below.
-				bool bOriented = FontService.IsSupportCharset(strFaceName, (byte)oWindowsFontSettings.GdiCharSet, out GDI32.FontData oFontData);
-				if (bOriented == false) {
+				bool bIsCharsetSupported = FontService.IsSupportCharset(strFaceName, (byte)oWindowsFontSettings.GdiCharSet, out GDI32.FontData oFontData);
+				if (bIsCharsetSupported == false) {
 					// 文字セットが対応していない場合はログを出す
 					var strSetName = DisplayStringAttributeDesign.CreateStringsForEnum(typeof(EnumFontCharSetTypes), oWindowsFontSettings.GdiCharSet);
 
@@ -2735,7 +2735,7 @@ namespace TELRIVIA.MLV5.Common.Design {
 
 				if (oWindowsFontSettings.IsAutoFontWidth == false) {
 					nLFWidth = (int)Math.Round(FontService.ToDotGDI(oWindowsFontSettings.FontWidth, bIgnoreDpiSetting), 0, MidpointRounding.AwayFromZero);
-					if (bOriented) {
+					if (bIsCharsetSupported) {
 						nLFCharSet = (byte)oWindowsFontSettings.GdiCharSet;
 					}
 				}
