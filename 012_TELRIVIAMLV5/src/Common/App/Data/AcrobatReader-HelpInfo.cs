@@ -96,7 +96,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
             // アプリケーションを指定して起動
             string launchFileName = null;
             // Set together with launchFileName, so it is never null once a path has been found.
-            string hitachType = null;
+            string serviceType = null;
 
             // まずReaderから
             if (string.IsNullOrEmpty(launchFileName))
@@ -107,7 +107,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
                 if (!string.IsNullOrEmpty(readerPath))
                 {
                     launchFileName = readerPath;
-                    hitachType = ReaderServiceType;
+                    serviceType = ReaderServiceType;
                 }
             }
 
@@ -118,7 +118,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
                 if (!string.IsNullOrEmpty(acrobatPath))
                 {
                     launchFileName = acrobatPath;
-                    hitachType = AcrobatServiceType;
+                    serviceType = AcrobatServiceType;
                 }
             }
 
@@ -137,10 +137,10 @@ namespace TELRIVIA.MLV5.Common.App.Data
             // From version 10 on, the product letter and major version are appended. Reader 11
             // gives "AcroviewR11" and Acrobat 10 gives "AcroviewA10"; older versions use plain
             // "Acroview".
-            if (!string.IsNullOrEmpty(hitachType) && version >= 10)
+            if (!string.IsNullOrEmpty(serviceType) && version >= 10)
             {
                 // Ver10以降なら起動ファイルを判断してサフィックスを付ける
-                serviceName += hitachType;
+                serviceName += serviceType;
                 serviceName += version.ToString(CultureInfo.InvariantCulture);
             }
             // Process.Start returns null when no new process was started. That case is reported
