@@ -2918,8 +2918,8 @@ namespace TELRIVIA.MLV5.Controls {
                                 aClusterMapLength = new List<int>();
                                 for (int ncount = 0; ncount < aNoTransformadvanceWidths.Count; ncount++) {
                                     if (oFixedFontSize.IsEmpty == false && oFixedFontSize.Width > 0) {
-                                        double dDuber = aNoTransformadvanceWidths[ncount];
-                                        aClusterMapLength.Add((Math.Round(dDuber / oFixedFontSize.Width) > 1) ? 2 : 1);
+                                        double dAdvanceWidth = aNoTransformadvanceWidths[ncount];
+                                        aClusterMapLength.Add((Math.Round(dAdvanceWidth / oFixedFontSize.Width) > 1) ? 2 : 1);
                                     }
                                     else {
                                         aClusterMapLength.Add(1);
