@@ -286,13 +286,13 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                 // also finds the quote that ends the number. A missing closing quote stops the
                 // whole parse with a warning.
                 string s = MyData.SqlCommand.Substring(iEndPos + 3);
-                int iEndDanpingSign = s.IndexOf("'");
-                if (iEndDanpingSign == -1)
+                int iEndQuotePos = s.IndexOf("'");
+                if (iEndQuotePos == -1)
                 {
                     MessageBoxBase.ShowWarnningLevelMessage(GetString(Const.ResourceKeys.MessageBoxText.W_ExtractionError), MessageBoxButton.OK);
                     return false;
                 }
-                s = s.Substring(0, iEndDanpingSign);
+                s = s.Substring(0, iEndQuotePos);
                 int iSelectionNo;
                 // -1 is the fallback value passed to TryParse, so a literal -1 is rejected the
                 // same way as text that cannot be parsed.
@@ -311,11 +311,11 @@ namespace TELRIVIA.MLV5.Common.Input.UI.Dialog
                 // StartPos is the index of the '@' and EndPos is one past the closing quote. For
                 // "WHERE A=@S'12'" with '@' at index 8, the quote search returns 2, so StartPos=8
                 // and EndPos=8+3+2+1=14, which covers all six characters of @S'12'.
-                oExtractionItems.Add(new ExtractionItem() { ObjectID = oEditFieldItem.ObjectID, FieldType = eOdbcFieldType, StartPos = iEndPos, EndPos = iEndPos + 3 + iEndDanpingSign + 1 });
+                oExtractionItems.Add(new ExtractionItem() { ObjectID = oEditFieldItem.ObjectID, FieldType = eOdbcFieldType, StartPos = iEndPos, EndPos = iEndPos + 3 + iEndQuotePos + 1 });
                 // The search resumes after the closing quote, so a placeholder is never matched
                 // twice. The same number may still appear more than once and give several items
                 // with the same ObjectID.
-                StartIndex = iEndPos + 3 + iEndDanpingSign + 1;
+                StartIndex = iEndPos + 3 + iEndQuotePos + 1;
             }
             return true;
         }
