@@ -594,23 +594,23 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                     EnumInputMode eInputMode = EnumInputMode.Auto;
                     // Stays false when the settings type does not match the symbol type. The
                     // length is then only kept at 1 or more.
-                    bool bRowTypick = false;
+                    bool bIsSettingsTypeMatched = false;
                     if (this.ViewModel.MyData.TwoDimensionCodeType == EnumSymbolTypes.QrCode_Model2)
                     {
                         if (this.ViewModel.MyData.TwoDimensionCodeSettings is Data.QRModelTwoSettings oQrCodeModelTwoSettings)
                         {
                             eErrorCorrectionLevel = oQrCodeModelTwoSettings.ErrorCorrectionLevel;
                             eInputMode = oQrCodeModelTwoSettings.InputMode;
-                            bRowTypick = true;
+                            bIsSettingsTypeMatched = true;
                         }
                     }
                     else if (this.ViewModel.MyData.TwoDimensionCodeSettings is Data.SecurityQRSettings oSecurityQrCodeModelTwoSettings)
                     {
                         eErrorCorrectionLevel = oSecurityQrCodeModelTwoSettings.ErrorCorrectionLevel;
                         eInputMode = oSecurityQrCodeModelTwoSettings.InputMode;
-                        bRowTypick = true;
+                        bIsSettingsTypeMatched = true;
                     }
-                    if (bRowTypick == true)
+                    if (bIsSettingsTypeMatched == true)
                     {
                         switch (eErrorCorrectionLevel)
                         {
