@@ -57,13 +57,13 @@ namespace TELRIVIA.MLV5.Common.Print
                             // replaced before encoding.
                             setPositionCommand = setPositionCommand.Replace('^', (char)0x1B);
 
-                            SBPLCacheData oandSBPLCacheData = null;
+                            SBPLCacheData oNoCacheData = null;
                             ReplaceLocateCommand(oSBPLCacheData.Rotation,
                                                oSBPLCacheData.X,
                                                oSBPLCacheData.Y,
                                                oDesignSettings,
                                                ref setPositionCommand,
-                                               ref oandSBPLCacheData);
+                                               ref oNoCacheData);
                         }
                         // When the cached entry carries no position, setPositionCommand stays
                         // empty and byLocateData starts as zero bytes.
