@@ -139,13 +139,13 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Input
             FileStream oFileStream = null;
             // OpenSortedLayout sets this; the stream is closed in finally only when it is true and
             // a stream was opened, otherwise ownership stays with the file manager.
-            bool isChatch = true;
+            bool bAllowDisposeFileStream = true;
             try
             {
                 // ソート済みレイアウトを開く
                 string sMLPath;
                 Common.File.Data.MLFile oMLFile;
-                EnumResult eResult = MLPresetPrint.Manager.File.OpenSortedLayout(out sMLPath, out oFileStream, out isChatch, out oMLFile);
+                EnumResult eResult = MLPresetPrint.Manager.File.OpenSortedLayout(out sMLPath, out oFileStream, out bAllowDisposeFileStream, out oMLFile);
                 if (eResult != EnumResult.OK)
                 {
                     return eResult;
@@ -176,7 +176,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Input
             }
             finally
             {
-                if (oFileStream != null && isChatch)
+                if (oFileStream != null && bAllowDisposeFileStream)
                 {
                     Common.File.Library.CloseMLFile(oFileStream);
                 }
