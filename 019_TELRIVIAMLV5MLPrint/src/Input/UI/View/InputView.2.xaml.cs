@@ -43,7 +43,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             }
 
             // 要被排序的欄位對應的 GridColumn 的索引。預設為未定義
-            int tornColumnIndex = -1;
+            int sortColumnIndex = -1;
             var targetControl = this.grdCtrlRow.Columns.FirstOrDefault(o =>
             {
                 var target = o as ControlColumn;
@@ -53,12 +53,12 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             {
                 // The index counts only ControlColumn columns, so other grid columns do not shift
                 // it. Index 0 is therefore the first control column.
-                tornColumnIndex = this.grdCtrlRow.Columns.Where(o => 
+                sortColumnIndex = this.grdCtrlRow.Columns.Where(o => 
                 {
                     return o is ControlColumn; 
                 }).ToList().IndexOf(targetControl);
             }
-            if (tornColumnIndex < 0)
+            if (sortColumnIndex < 0)
             {
                 return;
             }
@@ -66,7 +66,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
             EnumCaptureDataType sortDataType;
             // The first control column sorts as Numeric regardless of the shared sort data type
             // setting.
-            if (tornColumnIndex == 0)
+            if (sortColumnIndex == 0)
             {
                 // 數量欄需要與其它欄位排序型態分開
                 // 既使使用者設定了共用的「排序資料型態」，這欄也要採用數值型作排序。
@@ -86,7 +86,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 
             // Items is passed by ref and may be replaced. ItemsSource is reassigned once, and only
             // when the sort reports success.
-            if (MLPrint.Manager.Input.SortExecute(sortItem, tornColumnIndex, ref Items))
+            if (MLPrint.Manager.Input.SortExecute(sortItem, sortColumnIndex, ref Items))
             {
                 // 2020.09.25 !!! 投射排除排序較為耗時，因此排去排序操作外，僅作一次重新屬定。
                 this.grdCtrlRow.ItemsSource = Items;
