@@ -226,9 +226,9 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI
 				}
 
 				bool	isRunning	= false;
-				String	dottidir	= System.IO.Path.Combine( System.Environment.GetFolderPath( Environment.SpecialFolder.CommonApplicationData ), "TELRIVIA\\MLV6");		// C:\ProgramData\TELRIVIA\MLV6\
-				String	dotxml		= "MLWatchSettings.xml";
-				String	dottiPath	= System.IO.Path.Combine( dottidir, dotxml );						// C:\ProgramData\TELRIVIA\MLV6\MLWatchSettings.xml
+				String	settingsDir	= System.IO.Path.Combine( System.Environment.GetFolderPath( Environment.SpecialFolder.CommonApplicationData ), "TELRIVIA\\MLV6");		// C:\ProgramData\TELRIVIA\MLV6\
+				String	settingsFileName	= "MLWatchSettings.xml";
+				String	settingsPath	= System.IO.Path.Combine( settingsDir, settingsFileName );						// C:\ProgramData\TELRIVIA\MLV6\MLWatchSettings.xml
 
 				//Cacheのフォルダ名に用いる
 				String	userName	= string.Empty;
@@ -250,7 +250,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI
 				}
 				
 				String	CachePathBase	= System.IO.Path.Combine( System.Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData), "TELRIVIA\\MLV6", "Cache");	// C:\からはじまる
-				String	TransferPath	= System.IO.Path.Combine( CachePathBase, "Config", userName, "Settings", dotxml );	//アップロードファイル名01
+				String	TransferPath	= System.IO.Path.Combine( CachePathBase, "Config", userName, "Settings", settingsFileName );	//アップロードファイル名01
 				
 				// A failure to query the service counts as not running, so only the upload
 				// hand-off is skipped; the save itself still goes ahead.
@@ -273,7 +273,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI
 				if( isRunning == true )
 				{
 					//サービスへ伝える
-					TELRIVIA.MLV5.Common.MLFileManager.CommonIO.TransferFileToDestination( dottiPath, TransferPath );
+					TELRIVIA.MLV5.Common.MLFileManager.CommonIO.TransferFileToDestination( settingsPath, TransferPath );
 
 					//ファイルが存在していて、Uploadファイルが存在しないならばアップロードファイルを作成する
 					if( File.Exists(TransferPath) && (File.Exists(TransferPath + ".upload") == false) )
