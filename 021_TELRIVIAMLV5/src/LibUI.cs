@@ -840,8 +840,8 @@ namespace TELRIVIA.MLV5
                                         ? true : false;
 
             bool isMod16 = eCheckDigitType == TELRIVIA.MLV5.Common.Design.EnumCheckDigitType.CODABAR_NW7_MOD16 ? true : false;
-            string oStr1 = string.Empty;
-            string oStr3 = string.Empty;
+            string sStartChar = string.Empty;
+            string sStopChar = string.Empty;
 
             if (addStopStart)
             {
@@ -851,8 +851,8 @@ namespace TELRIVIA.MLV5
                     return false;
                 }
 
-                oStr1 = oPrinterEncoding.LeftB(sBuffer, 1);
-                oStr3 = oPrinterEncoding.RightB(sBuffer, 1);
+                sStartChar = oPrinterEncoding.LeftB(sBuffer, 1);
+                sStopChar = oPrinterEncoding.RightB(sBuffer, 1);
 
                 // For Mod16 the digit is calculated with the start/stop characters still in place,
                 // and they are stripped only afterwards at 837. The other types strip them first.
@@ -876,10 +876,10 @@ namespace TELRIVIA.MLV5
             // The builder is reused, so it is cleared first. The result is start + data + check
             // digit + stop.
             oStringBuilder.Length = 0;
-            oStringBuilder.Append(oStr1);
+            oStringBuilder.Append(sStartChar);
             oStringBuilder.Append(sBuffer);
             oStringBuilder.Append(oCheckDigit);
-            oStringBuilder.Append(oStr3);
+            oStringBuilder.Append(sStopChar);
 
             // sBuffer is rebuilt even when no digit was produced. Callers must check the return
             // value, not the buffer.
