@@ -122,16 +122,16 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
 				// The first segment, the cache folder name, is replaced by the Home name.
 				// "<CacheFolderName>\Design\x" becomes "<Home>\Design\x".
 				var splitted = newPath.Split('\\');
-				var list2 = new List<string>();
-				list2.Add(AppManager.Windows.HomeFolderName);
+				var pathSegments = new List<string>();
+				pathSegments.Add(AppManager.Windows.HomeFolderName);
 				if (splitted != null && splitted.Length != 0 && string.Equals(splitted[0], AppManager.App.CacheFolderName, StringComparison.InvariantCultureIgnoreCase))
 				{
 					for (int i = 1; i < splitted.Length; i++)
 					{
-						list2.Add(splitted[i]);
+						pathSegments.Add(splitted[i]);
 					}
 				}
-				var processedNewPath = string.Join('\\'.ToString(), list2);
+				var processedNewPath = string.Join('\\'.ToString(), pathSegments);
 				// Compared before SetValue. Afterwards SelectedItemPath already equals the new
 				// value, so the change could no longer be detected.
 				var shouldClearSelectedItem = !string.IsNullOrEmpty(processedNewPath) && !processedNewPath.Equals(SelectedItemPath);
