@@ -371,7 +371,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 double nWidth = 0;          // 幅
                 double nMaxWidth = 0;       // 最大の幅
                 double nHeight = 0;         // 総高さ
-                double nTemp;
+                double nCharHeight;
 
                 if (oFont.FontBasic.Type == EnumFontTypes.Ank
                     || oFont.FontBasic.Type == EnumFontTypes.OcrA
@@ -379,13 +379,13 @@ namespace TELRIVIA.MLV5.Common.Print
                     || oFont.FontBasic.Type == EnumFontTypes.Kanji
                     )
                 {
-                    nTemp = nPrintHeight * nExpandY;
+                    nCharHeight = nPrintHeight * nExpandY;
                 }
                 else
                 {
-                    nTemp = nOutlineHeight;
+                    nCharHeight = nOutlineHeight;
                 }
-                nHeight += nTemp;
+                nHeight += nCharHeight;
 
                 for (int i = 0; i < sData.Length; i++)
                 {
@@ -398,7 +398,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         nWidth = 0;
 
                         nHeight += nLineFeedPitch;
-                        nHeight += nTemp;
+                        nHeight += nCharHeight;
                     }
                     else if (sData[i] == '\n')
                     {
@@ -498,7 +498,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 double nMaxWidth = 0;       // 最大の幅
                 double nHeight = 0;         // 総高さ
 
-                double nTemp;
+                double nCharHeight;
 
                 double nRealHeight2 = 0;    // 実高さ
                 double nPrintHeight2 = 0;   // 印字時の高さ単位 (Ank X and Y)
@@ -513,12 +513,12 @@ namespace TELRIVIA.MLV5.Common.Print
                     // scaled by the vertical expansion for bitmap font types, and the raw pitch
                     // for all others.
                     nPrintHeight2 = nExpandY * nPitch;
-                    nTemp = nPrintHeight * nExpandY;
+                    nCharHeight = nPrintHeight * nExpandY;
                 }
                 else
                 {
                     nPrintHeight2 = nPitch;
-                    nTemp = nOutlineHeight;
+                    nCharHeight = nOutlineHeight;
                 }
                 nRealHeight2 = oSettings.GetVerticalFontRealWidth(oFont);
                 nHeight = nRealHeight2;
@@ -546,7 +546,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         {
                             nWidth += nPrintHeight2;
                         }
-                        nWidth += nTemp;
+                        nWidth += nCharHeight;
                     }
                 }
 
