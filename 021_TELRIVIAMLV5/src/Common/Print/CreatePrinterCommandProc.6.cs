@@ -1114,7 +1114,7 @@ namespace TELRIVIA.MLV5.Common.Print
                             if (oVariableItemEPC is not null && (int)oVariableItemEPC.Type == (int)Variable.EnumVariableType.RFID)
                             {
                                 String sAINumber;
-                                String sOmission;
+                                String sErrorAI;
                                 String sData1;
                                 String sData2;
                                 AIEdit oAIEdit = oVariableItemEPC.GetAIEdit();
@@ -1122,7 +1122,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                 // Judging by the checks below, -2 is reported as its own error, -1
                                 // means no encoding and an empty EPC, and any other value goes to
                                 // the encoder.
-                                Int32 nSatisfaction;
+                                Int32 nFilterValue;
 
                                 switch (oVariableItemEPC.RfidSettings.RFIDConfiguration)
                                 {
@@ -1134,7 +1134,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                         // and the serial number.
                                         sAINumber = oVariableItemEPC.RfidSettings.SGTINSettings.AISettingInfoGTIN.AINumber;
                                         // AIからAIデータのみを取り出す。チェック処理あり
-                                        if (!oAIEdit.MakeRFIDString(m_oMLEncoding, oPasteDataEPC, sAINumber, bEnableAIFormatError, out sData1, out sOmission, out nSatisfaction))
+                                        if (!oAIEdit.MakeRFIDString(m_oMLEncoding, oPasteDataEPC, sAINumber, bEnableAIFormatError, out sData1, out sErrorAI, out nFilterValue))
                                         {
                                             sData1 = String.Empty;
 
@@ -1153,7 +1153,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
                                         sAINumber = oVariableItemEPC.RfidSettings.SGTINSettings.AISettingInfoSN.AINumber;
                                         // AIからAIデータのみを取り出す。チェック処理あり
-                                        if (!oAIEdit.MakeRFIDString(m_oMLEncoding, oPasteDataEPC, sAINumber, bEnableAIFormatError, out sData2, out sOmission, out nSatisfaction))
+                                        if (!oAIEdit.MakeRFIDString(m_oMLEncoding, oPasteDataEPC, sAINumber, bEnableAIFormatError, out sData2, out sErrorAI, out nFilterValue))
                                         {
                                             sData2 = String.Empty;
 
@@ -1198,7 +1198,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                             }
                                         }
 
-                                        if (!String.IsNullOrEmpty(sData1) && !String.IsNullOrEmpty(sData2) && nSatisfaction == -2)
+                                        if (!String.IsNullOrEmpty(sData1) && !String.IsNullOrEmpty(sData2) && nFilterValue == -2)
                                         {
                                             if (uhfsetting.VariableReferenceEPC == Variable.EnumVariableReference.Global)
                                             {
@@ -1211,11 +1211,11 @@ namespace TELRIVIA.MLV5.Common.Print
                                             return false;
                                         }
 
-                                        if (!String.IsNullOrEmpty(sData1) && !String.IsNullOrEmpty(sData2) && nSatisfaction != -1)
+                                        if (!String.IsNullOrEmpty(sData1) && !String.IsNullOrEmpty(sData2) && nFilterValue != -1)
                                         {
                                             // An encoder result that is empty is treated as
                                             // invalid EPC data.
-                                            oPasteDataEPC = RFIDBinaryEncode.Encode_SGTIN96(sData1, sData2, nNumOfCompanyPrefixDigits, nSatisfaction);
+                                            oPasteDataEPC = RFIDBinaryEncode.Encode_SGTIN96(sData1, sData2, nNumOfCompanyPrefixDigits, nFilterValue);
 
                                             if (String.IsNullOrEmpty(oPasteDataEPC))
                                             {
@@ -1246,7 +1246,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                         // separate serial range check.
                                         sAINumber = oVariableItemEPC.RfidSettings.SSCCSettings.AISettingInfo.AINumber;
                                         // AIからAIデータのみを取り出す。チェック処理あり
-                                        if (!oAIEdit.MakeRFIDString(m_oMLEncoding, oPasteDataEPC, sAINumber, bEnableAIFormatError, out sData1, out sOmission, out nSatisfaction))
+                                        if (!oAIEdit.MakeRFIDString(m_oMLEncoding, oPasteDataEPC, sAINumber, bEnableAIFormatError, out sData1, out sErrorAI, out nFilterValue))
                                         {
                                             sData2 = String.Empty;
 
@@ -1261,7 +1261,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                             return false;
                                         }
 
-                                        if (!String.IsNullOrEmpty(sData1) && nSatisfaction == -2)
+                                        if (!String.IsNullOrEmpty(sData1) && nFilterValue == -2)
                                         {
                                             if (uhfsetting.VariableReferenceEPC == Variable.EnumVariableReference.Global)
                                             {
@@ -1274,9 +1274,9 @@ namespace TELRIVIA.MLV5.Common.Print
                                             return false;
                                         }
 
-                                        if (!String.IsNullOrEmpty(sData1) && nSatisfaction != -1)
+                                        if (!String.IsNullOrEmpty(sData1) && nFilterValue != -1)
                                         {
-                                            oPasteDataEPC = RFIDBinaryEncode.Encode_SSCC96(sData1, nNumOfCompanyPrefixDigits, nSatisfaction);
+                                            oPasteDataEPC = RFIDBinaryEncode.Encode_SSCC96(sData1, nNumOfCompanyPrefixDigits, nFilterValue);
 
                                             if (String.IsNullOrEmpty(oPasteDataEPC))
                                             {
@@ -1304,7 +1304,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
                                         sAINumber = oVariableItemEPC.RfidSettings.GRAISettings.AISettingInfo.AINumber;
                                         // AIからAIデータのみを取り出す。チェック処理あり
-                                        if (!oAIEdit.MakeRFIDString(m_oMLEncoding, oPasteDataEPC, sAINumber, bEnableAIFormatError, out String sData3, out sOmission, out nSatisfaction))
+                                        if (!oAIEdit.MakeRFIDString(m_oMLEncoding, oPasteDataEPC, sAINumber, bEnableAIFormatError, out String sData3, out sErrorAI, out nFilterValue))
                                         {
                                             sData3 = String.Empty;
 
@@ -1345,7 +1345,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                             }
                                         }
 
-                                        if (!String.IsNullOrEmpty(sData3) && nSatisfaction == -2)
+                                        if (!String.IsNullOrEmpty(sData3) && nFilterValue == -2)
                                         {
                                             if (uhfsetting.VariableReferenceEPC == Variable.EnumVariableReference.Global)
                                             {
@@ -1358,9 +1358,9 @@ namespace TELRIVIA.MLV5.Common.Print
                                             return false;
                                         }
 
-                                        if (!String.IsNullOrEmpty(sData3) && nSatisfaction != -1)
+                                        if (!String.IsNullOrEmpty(sData3) && nFilterValue != -1)
                                         {
-                                            oPasteDataEPC = RFIDBinaryEncode.Encode_GRAI96(sData3, nNumOfCompanyPrefixDigits, nSatisfaction);
+                                            oPasteDataEPC = RFIDBinaryEncode.Encode_GRAI96(sData3, nNumOfCompanyPrefixDigits, nFilterValue);
 
                                             if (String.IsNullOrEmpty(oPasteDataEPC))
                                             {
@@ -1391,7 +1391,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                         // check.
                                         sAINumber = oVariableItemEPC.RfidSettings.GIAISettings.AISettingInfo.AINumber;
                                         // AIからAIデータのみを取り出す。チェック処理あり
-                                        if (!oAIEdit.MakeRFIDString(m_oMLEncoding, oPasteDataEPC, sAINumber, bEnableAIFormatError, out String sData4, out sOmission, out nSatisfaction))
+                                        if (!oAIEdit.MakeRFIDString(m_oMLEncoding, oPasteDataEPC, sAINumber, bEnableAIFormatError, out String sData4, out sErrorAI, out nFilterValue))
                                         {
                                             sData4 = String.Empty;
 
@@ -1406,7 +1406,7 @@ namespace TELRIVIA.MLV5.Common.Print
                                             return false;
                                         }
 
-                                        if (!String.IsNullOrEmpty(sData4) && nSatisfaction == -2)
+                                        if (!String.IsNullOrEmpty(sData4) && nFilterValue == -2)
                                         {
                                             if (uhfsetting.VariableReferenceEPC == Variable.EnumVariableReference.Global)
                                             {
@@ -1419,9 +1419,9 @@ namespace TELRIVIA.MLV5.Common.Print
                                             return false;
                                         }
 
-                                        if (!String.IsNullOrEmpty(sData4) && nSatisfaction != -1)
+                                        if (!String.IsNullOrEmpty(sData4) && nFilterValue != -1)
                                         {
-                                            oPasteDataEPC = RFIDBinaryEncode.Encode_GIAI96(sData4, nNumOfCompanyPrefixDigits, nSatisfaction);
+                                            oPasteDataEPC = RFIDBinaryEncode.Encode_GIAI96(sData4, nNumOfCompanyPrefixDigits, nFilterValue);
 
                                             if (String.IsNullOrEmpty(oPasteDataEPC))
                                             {
