@@ -156,14 +156,14 @@ namespace TELRIVIA.MLV5.Common.Print
                 if (oTwoDimensionCode.TwoDimensionCodeType == EnumSymbolTypes.SecurityQr)
                 {
                     //セキュリティQRの設定
-                    SecurityQRSettings byBulleysSetting = oTwoDimensionCode.TwoDimensionCodeSettings as SecurityQRSettings;
+                    SecurityQRSettings oSecurityQRSettings = oTwoDimensionCode.TwoDimensionCodeSettings as SecurityQRSettings;
 
                     //暗号化対象データがある場合は暗号化あり判定
-                    if (HasSecurityQRCipheredData(byBulleysSetting, ref sDesignObjectData))
+                    if (HasSecurityQRCipheredData(oSecurityQRSettings, ref sDesignObjectData))
                     {
                         // Character input mode selects the automatic form, and any other mode
                         // selects the manual form.
-                        isAutoCallSQR = byBulleysSetting.InputMode == EnumInputMode.Auto ? true : false;
+                        isAutoCallSQR = oSecurityQRSettings.InputMode == EnumInputMode.Auto ? true : false;
 
                         isCipherSQR = !isAutoCallSQR;
                     }
