@@ -1970,18 +1970,18 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
           sBarCodeSufffix = string.Empty;
           break;
         case DataTypes.Annotation: {
-            bool bBitRemoveStlCharlie = false;
+            bool bRemoveLastChar = false;
             // DataBarのExampであり、かつ、バーコードのデータ内に01が含まれている場合のみ、説明部先頭に①が付かない
             if (Library.IsGs1DataBarNotExpanded(eBCodeType)
                  && inputData.Contains("(01)")) {
               sBarCodePrifix = string.Empty;
-              bBitRemoveStlCharlie = true;
+              bRemoveLastChar = true;
             } else {
               sBarCodePrifix = Library.GetAnnotationPrefix(eBCodeType);
             }
             sBarCodeSufffix = string.Empty;
 
-            if (bBitRemoveStlCharlie && !string.IsNullOrEmpty(inputData)) {
+            if (bRemoveLastChar && !string.IsNullOrEmpty(inputData)) {
               // When the "(01)" case drops the prefix, the last character of the annotation text
               // is also removed. An empty input is left as it is, so Substring never gets a
               // negative length.
