@@ -163,8 +163,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
                         }
                         if (CanEditParameter(oVariable))
                         {
-                            Common.Variable.Data.EditParameter oCadrEditParameter = oNewVariable.EditParameter;
-                            ConvertEditParameter(oVariable, oConvertedVariableNum, ref oCadrEditParameter);
+                            Common.Variable.Data.EditParameter oNewEditParameter = oNewVariable.EditParameter;
+                            ConvertEditParameter(oVariable, oConvertedVariableNum, ref oNewEditParameter);
                         }
                         string[] sVariableNo = oVariable.No.Split('-');
                         // Only "N-0" entries are appended. Any other entry is inserted one place
