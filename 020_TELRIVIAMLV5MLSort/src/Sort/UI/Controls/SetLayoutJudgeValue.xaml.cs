@@ -914,7 +914,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                 if (nFromJudgeNo >= MlSortConfig.JUDGE_NO1 && nFromJudgeNo <= MlSortConfig.JUDGE_NO5)
                 {
                     JudgeItem oJudgeItem = MyData.JudgeItems[nFromJudgeNo - 1];
-                    IsRange(nFromJudgeNo, oJudgeItem.IsRange);
+                    SetEnableRange(nFromJudgeNo, oJudgeItem.IsRange);
                     SetHeaderUpperValue(nFromJudgeNo);
                     SetHeaderLowerValue(nFromJudgeNo, oJudgeItem.RangeString);
                 }
@@ -922,7 +922,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                 if (nToJudgeNo >= MlSortConfig.JUDGE_NO1 && nToJudgeNo <= MlSortConfig.JUDGE_NO5)
                 {
                     JudgeItem oJudgeItem = MyData.JudgeItems[nToJudgeNo - 1];
-                    IsRange(nToJudgeNo, oJudgeItem.IsRange);
+                    SetEnableRange(nToJudgeNo, oJudgeItem.IsRange);
                     SetHeaderUpperValue(nToJudgeNo);
                     SetHeaderLowerValue(nToJudgeNo, oJudgeItem.RangeString);
                 }
@@ -1004,7 +1004,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                     if (item.IsValid)
                     {
                         bIsValid = true;
-                        this.IsRange(nIndex, item.IsRange);
+                        this.SetEnableRange(nIndex, item.IsRange);
                         this.SetHeaderLowerValue(nIndex, item.RangeString);
                         // The text can hold as many characters as the byte range is long. Example:
                         // StartPos 3 and EndPos 7 give a length of 5.
@@ -1305,7 +1305,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
             }
         }
 
-        private void IsRange(int nJudgeItemNo, bool bIsEnable)
+        private void SetEnableRange(int nJudgeItemNo, bool bIsEnable)
         {
             if (nJudgeItemNo == MlSortConfig.JUDGE_NO1)
             {
@@ -2012,7 +2012,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                     if (item.IsValid)
                     {
                         bIsValid = true;
-                        this.IsRange(nIndex, item.IsRange);
+                        this.SetEnableRange(nIndex, item.IsRange);
                         this.SetHeaderLowerValue(nIndex, item.RangeString);
                         this.SetMaxLengthRange(nIndex, item.EndPos - item.StartPos + 1);
                     }
@@ -2078,7 +2078,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                     SetEnableValue(nJudgeNo, oItem.IsValid);
                     if (bVisible)
                     {
-                        IsRange(nJudgeNo, oItem.IsRange);
+                        SetEnableRange(nJudgeNo, oItem.IsRange);
                         SetHeaderUpperValue(nJudgeNo);
                         SetHeaderLowerValue(nJudgeNo, oItem.RangeString);
                         SetMaxLengthRange(nJudgeNo, oItem.EndPos - oItem.StartPos + 1);
@@ -2097,7 +2097,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                     break;
 
                 case "IsRange":
-                    IsRange(nJudgeNo, oItem.IsRange);
+                    SetEnableRange(nJudgeNo, oItem.IsRange);
                     break;
             }
         }
