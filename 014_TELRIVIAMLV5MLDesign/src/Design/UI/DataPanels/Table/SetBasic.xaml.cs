@@ -12,7 +12,6 @@ using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table.Data;
 
 using LibUI = TELRIVIA.MLV5.LibUI;
-using Mathf = System.Math;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 {
@@ -842,7 +841,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 				}
 
 				// Rounded down, because a partial row cannot fit.
-				m_nRowCountMax = (int)Mathf.Floor(dPickUpsMax);
+				m_nRowCountMax = (int)Math.Floor(dPickUpsMax);
 
 				// 最小値と比較する
 				if ((decimal)m_nRowCountMax >= spnRowCount.MinValue)
@@ -1031,7 +1030,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 					dPickLeftsMax = (MyData.SourceData.Width - MyData.SourceData.BorderThickness * 2) / MyData.SourceData.VerticalLineThickness;
 				}
 
-				m_nColumnCountMax = (int)Mathf.Floor(dPickLeftsMax);
+				m_nColumnCountMax = (int)Math.Floor(dPickLeftsMax);
 
 				// 最小値と比較する
 				if ((decimal)m_nColumnCountMax >= spnColumnCount.MinValue)
