@@ -21,7 +21,6 @@ using MLFileSettings = TELRIVIA.MLV5.Common.File.Data.MLFileSettings;
 using SasClpController = TELRIVIA.MLV5.Common.CloudPrinter.SasClpController;
 using ServerConnectionSettings = TELRIVIA.MLV5.Common.App.Data.ServerConnectionSettings;
 using ValidatePrintController = TELRIVIA.MLV5.MLWatchLibrary.Print.Controller;
-using Wait = System.Threading.Thread;
 using WindowsFontTypeFaces = TELRIVIA.MLV5.Common.App.Data.WindowsFontTypeFaces;
 
 namespace TELRIVIA.MLV5.MLWatchLibrary.Application
@@ -1668,7 +1667,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application
 				{
 					for (int i = 0; i < nVGLoopCount; i++)
 					{
-						Wait.Sleep(nVGWaitTimeForSleep);
+						Thread.Sleep(nVGWaitTimeForSleep);
 
 						if (this.m_oPauseWaitHandle != null)
 						{
@@ -1724,7 +1723,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application
 				{
 					for (int i = 0; i < nResourceThreadLoopCount; i++)
 					{
-						Wait.Sleep(nResourceThreadWaitTimeForSleep);
+						Thread.Sleep(nResourceThreadWaitTimeForSleep);
 
 						if (this.m_oPauseWaitHandle != null)
 						{
@@ -1740,7 +1739,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application
 
 					if (nResourceThreadIntervalMilliSeconds > 0)
 					{
-						Wait.Sleep(nResourceThreadIntervalMilliSeconds);
+						Thread.Sleep(nResourceThreadIntervalMilliSeconds);
 					}
 
 					// チェックの遅延がおきる可能性がある処理は処理数の少ない順に並び変えたほうがいい。
