@@ -7,7 +7,7 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Controls;
-using DesignDataX = TELRIVIA.MLV5.Common.Design.Data.Rectangle;
+using DesignRectangle = TELRIVIA.MLV5.Common.Design.Data.Rectangle;
 
 namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
 {
@@ -132,11 +132,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rectangle
         /// </summary>
         /// <returns>DataContextプロパティ</returns>
         /// <param name="value">DataContextプロパティ</param>
-        public DesignDataX MyData
+        public DesignRectangle MyData
         {
             get
             {
-                return this.DataContext as DesignDataX;
+                return this.DataContext as DesignRectangle;
             }
 
             set
