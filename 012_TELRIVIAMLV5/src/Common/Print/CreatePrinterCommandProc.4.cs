@@ -157,26 +157,26 @@ namespace TELRIVIA.MLV5.Common.Print
                                 // on the last. The head layout goes on the first copy and the tail
                                 // layout on the last, so one input record yields one head, one
                                 // tail and one sort or cut.
-                                if (nSortType == 1)
+                                if (nSortType == (int)EnumAdditionalPage.Sorting)
                                 {
                                     if (nPrintCount == 1)
                                     {
-                                        oRecordHead.SortType = 1;
+                                        oRecordHead.SortType = (int)EnumAdditionalPage.Sorting;
                                     }
                                     else
                                     {
-                                        oRecordHead.SortType = 0;
+                                        oRecordHead.SortType = (int)EnumAdditionalPage.No;
                                     }
                                 }
-                                if (nCutType == 1)
+                                if (nCutType == (int)EnumAdditionalPage.Sorting)
                                 {
                                     if (nPrintCount == nPrintNum)
                                     {
-                                        oRecordHead.CutType = 1;
+                                        oRecordHead.CutType = (int)EnumAdditionalPage.Sorting;
                                     }
                                     else
                                     {
-                                        oRecordHead.CutType = 0;
+                                        oRecordHead.CutType = (int)EnumAdditionalPage.No;
                                     }
                                 }
                                 if (nHeadLayout > 0)
@@ -850,28 +850,28 @@ namespace TELRIVIA.MLV5.Common.Print
                             RecordHead oRecordHeadT = new RecordHead(sVariableData);
 
                             //ソート・カットの設定を各設定値に複製
-                            if (oRecordHeadL.SortType == 1)
+                            if (oRecordHeadL.SortType == (int)EnumAdditionalPage.Sorting)
                             {
                                 // When a head layout exists, sort moves to the head record;
                                 // otherwise it stays on the body. The tail never sorts.
                                 if (oRecordHeadL.HeadLayout > 0)
                                 {
-                                    oRecordHeadL.SortType = 0;
+                                    oRecordHeadL.SortType = (int)EnumAdditionalPage.No;
                                 }
 
-                                oRecordHeadT.SortType = 0;
+                                oRecordHeadT.SortType = (int)EnumAdditionalPage.No;
                             }
 
-                            if (oRecordHeadL.CutType == 1)
+                            if (oRecordHeadL.CutType == (int)EnumAdditionalPage.Sorting)
                             {
                                 // When a tail layout exists, cut moves to the tail record;
                                 // otherwise it stays on the body. The head never cuts.
                                 if (oRecordHeadL.TailLayout > 0)
                                 {
-                                    oRecordHeadL.CutType = 0;
+                                    oRecordHeadL.CutType = (int)EnumAdditionalPage.No;
                                 }
 
-                                oRecordHeadH.CutType = 0;
+                                oRecordHeadH.CutType = (int)EnumAdditionalPage.No;
                             }
 
                             oRecordHeadL.HeadLayout = 0;

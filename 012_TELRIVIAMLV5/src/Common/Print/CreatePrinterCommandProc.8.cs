@@ -122,27 +122,27 @@ namespace TELRIVIA.MLV5.Common.Print
                                 // get sort/cut 1/0, 0/0 and 0/1. A mark that was 0 stays 0.
                                 for (var nQty = 1; nQty <= nRecordPrintQty; nQty++)
                                 {
-                                    if (nSortType == 1)
+                                    if (nSortType == (int)EnumAdditionalPage.Sorting)
                                     {
                                         if (nQty == 1)
                                         {
-                                            oRecordHead.SortType = 1;
+                                            oRecordHead.SortType = (int)EnumAdditionalPage.Sorting;
                                         }
                                         else
                                         {
-                                            oRecordHead.SortType = 0;
+                                            oRecordHead.SortType = (int)EnumAdditionalPage.No;
                                         }
                                     }
 
-                                    if (nCutType == 1)
+                                    if (nCutType == (int)EnumAdditionalPage.Sorting)
                                     {
                                         if (nQty == nRecordPrintQty)
                                         {
-                                            oRecordHead.CutType = 1;
+                                            oRecordHead.CutType = (int)EnumAdditionalPage.Sorting;
                                         }
                                         else
                                         {
-                                            oRecordHead.CutType = 0;
+                                            oRecordHead.CutType = (int)EnumAdditionalPage.No;
                                         }
                                     }
                                     
@@ -365,20 +365,20 @@ namespace TELRIVIA.MLV5.Common.Print
 
                                 if (oRecordHead.MultiSheetNumber == 1 || oMultiSheetCutAnalyzer.CutSheets.Contains(oRecordHead.MultiSheetNumber - 1))
                                 {
-                                    oRecordHead.SortType = 1;
+                                    oRecordHead.SortType = (int)EnumAdditionalPage.Sorting;
                                 }
                                 else
                                 {
-                                    oRecordHead.SortType = 0;
+                                    oRecordHead.SortType = (int)EnumAdditionalPage.No;
                                 }
 
                                 if (oMultiSheetCutAnalyzer.CutSheets.Contains(oRecordHead.MultiSheetNumber))
                                 {
-                                    oRecordHead.CutType = 1;
+                                    oRecordHead.CutType = (int)EnumAdditionalPage.Sorting;
                                 }
                                 else
                                 {
-                                    oRecordHead.CutType = 0;
+                                    oRecordHead.CutType = (int)EnumAdditionalPage.No;
                                 }
 
                                 oRecordHead.SetField(oRecord);

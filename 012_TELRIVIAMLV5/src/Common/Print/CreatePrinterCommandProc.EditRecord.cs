@@ -285,17 +285,17 @@ namespace TELRIVIA.MLV5.Common.Print
                                         {
                                             if (!bIsMLComponentSortMark)
                                             {
-                                                oRecordPageNum.SortType = 1;
+                                                oRecordPageNum.SortType = (int)EnumAdditionalPage.Sorting;
                                                 bIsMLComponentSortMark = true;
                                             }
                                             else
                                             {
-                                                oRecordPageNum.SortType = 0;
+                                                oRecordPageNum.SortType = (int)EnumAdditionalPage.No;
                                             }
                                         }
                                         else
                                         {
-                                            oRecordPageNum.SortType = 0;
+                                            oRecordPageNum.SortType = (int)EnumAdditionalPage.No;
                                         }
                                     }
                                     // SetField writes the edited head values back into arrRecords.
@@ -834,17 +834,17 @@ namespace TELRIVIA.MLV5.Common.Print
                                     {
                                         if (!bIsMLComponentSortMark)
                                         {
-                                            oRecord.SortType = 1;
+                                            oRecord.SortType = (int)EnumAdditionalPage.Sorting;
                                             bIsMLComponentSortMark = true;
                                         }
                                         else
                                         {
-                                            oRecord.SortType = 0;
+                                            oRecord.SortType = (int)EnumAdditionalPage.No;
                                         }
                                     }
                                     else
                                     {
-                                        oRecord.SortType = 0;
+                                        oRecord.SortType = (int)EnumAdditionalPage.No;
                                     }
                                 }
                                 oRecord.SetField(arrRecords);
