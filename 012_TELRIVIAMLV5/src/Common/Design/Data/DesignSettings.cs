@@ -1169,11 +1169,11 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 			switch (SheetSettings.SheetTypeID)
 			{
 				// Only sheet type IDs 60 and 61 are fitted. Any other ID returns without change.
-				case 60:	// 可変長ノンセパレートタックラベル
+				case (int)EnumFormType.VariableNonSeparated:	// 可変長ノンセパレートタックラベル
 					minMM = (decimal)oPrinterInfo.Device.Dot2MM(oPrinterInfo.Area.VariableNonSeparateMinHeight);
 					break;
 
-				case 61:	// 可変長ジャーナル
+				case (int)EnumFormType.VariableJournal:	// 可変長ジャーナル
 					minMM = (decimal)oPrinterInfo.Device.Dot2MM(oPrinterInfo.Area.VariableJournalMinHeight);
 					break;
 
