@@ -71,7 +71,7 @@ namespace TELRIVIA.MLV5.Common.File
             }
             else if (eFileFormat == EnumMLFileFormat.MLV6 && nFileVersion < 8)
             {
-                if (nSheetTypeID == 60 || nSheetTypeID == 61)
+                if (nSheetTypeID == (int)EnumFormType.VariableNonSeparated || nSheetTypeID == (int)EnumFormType.VariableJournal)
                 {
                     return false;
                 }
