@@ -335,7 +335,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
             }
             catch
             {
-                Response.SetCode(61);
+                Response.SetCode(ResponseCode.IdNumberCannotPublish);
             }
 
             return false;
@@ -351,7 +351,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
         {
             if (m_oReceivedMessage == null || (m_oReceivedMessage.Length != MessageCount))
             {
-                Response.SetCode(1);
+                Response.SetCode(ResponseCode.RequestInvalidFormat);
                 return false;
             }
 
@@ -374,7 +374,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
 
                 if (string.IsNullOrEmpty(stringValue))
                 {
-                    Response.SetCode(10);
+                    Response.SetCode(ResponseCode.IdNumberNotAssigned);
                     return false;
                 }
 
@@ -384,7 +384,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
                 }
                 catch
                 {
-                    Response.SetCode(11);
+                    Response.SetCode(ResponseCode.IdNumberInvalid);
                     return false;
                 }
 
@@ -398,13 +398,13 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
 
                 if (TransactionLogFiles == null || TransactionLogFiles.Length < 1)
                 {
-                    Response.SetCode(11);
+                    Response.SetCode(ResponseCode.IdNumberInvalid);
                     return false;
                 }
             }
             catch
             {
-                Response.SetCode(1);
+                Response.SetCode(ResponseCode.RequestInvalidFormat);
                 return false;
             }
 
@@ -430,7 +430,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
 
                 if (string.IsNullOrEmpty(stringValue))
                 {
-                    Response.SetCode(20);
+                    Response.SetCode(ResponseCode.RecordNumberNotAssigned);
                     return false;
                 }
 
@@ -440,7 +440,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
                 }
                 catch
                 {
-                    Response.SetCode(21);
+                    Response.SetCode(ResponseCode.RecordNumberInvalid);
                     return false;
                 }
 
@@ -449,14 +449,14 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
                 int iRecordCount = 0;
                 if (!TransactionLog.TryParseFileName(TransactionLogFiles[0], out iUniqueID, out OperateKind, out iRecordCount))
                 {
-                    Response.SetCode(21);
+                    Response.SetCode(ResponseCode.RecordNumberInvalid);
                     return false;
                 }
 
                 // ログファイルに存在するか
                 if (RecordNumber < 0 || iRecordCount < RecordNumber)
                 {
-                    Response.SetCode(21);
+                    Response.SetCode(ResponseCode.RecordNumberInvalid);
                     return false;
                 }
 
@@ -464,7 +464,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
             }
             catch
             {
-                Response.SetCode(1);
+                Response.SetCode(ResponseCode.RequestInvalidFormat);
                 return false;
             }
 
