@@ -161,7 +161,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
 
                 if (string.IsNullOrEmpty(stringValue))
                 {
-                    Response.SetCode(10);
+                    Response.SetCode(ResponseCode.LayoutNotAssigned);
                     return false;
                 }
 
@@ -188,14 +188,14 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
                 // ファイルパス文字数制限
                 if (NetworkWatchSettings.FilePathMaxLength < m_sLayoutPath.Length)
                 {
-                    Response.SetCode(12);
+                    Response.SetCode(ResponseCode.LayoutPathOutOfRange);
                     return false;
                 }
 
                 // ファイルの存在確認
                 if (!System.IO.File.Exists(m_sLayoutPath))
                 {
-                    Response.SetCode(11);
+                    Response.SetCode(ResponseCode.LayoutNotExists);
                     return false;
                 }
 
@@ -206,7 +206,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
             }
             catch
             {
-                Response.SetCode(1);
+                Response.SetCode(ResponseCode.RequestInvalidFormat);
                 return false;
             }
 
@@ -241,7 +241,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
             }
             catch
             {
-                Response.SetCode(40);
+                Response.SetCode(ResponseCode.PrintSettingsInvalidFormat);
             }
 
             return false;
@@ -269,7 +269,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
 
                 if (string.IsNullOrEmpty(stringValue))
                 {
-                    Response.SetCode(30);
+                    Response.SetCode(ResponseCode.DataValueNotAssigned);
                     return false;
                 }
 
@@ -290,7 +290,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
             }
             catch
             {
-                Response.SetCode(1);
+                Response.SetCode(ResponseCode.RequestInvalidFormat);
                 return false;
             }
 
@@ -500,7 +500,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
             }
             catch (Exception e)
             {
-                Response.SetCode(62, new object[] { e });
+                Response.SetCode(ResponseCode.UndefinedError, new object[] { e });
                 return false;
             }
 
@@ -590,7 +590,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
 
                 if (string.IsNullOrEmpty(stringValue))
                 {
-                    Response.SetCode(20);
+                    Response.SetCode(ResponseCode.DataTypeNotAssigned);
                     return false;
                 }
 
@@ -602,13 +602,13 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
                     case EnumDataType.CsvFile:
                         break;
                     default:
-                        Response.SetCode(21);
+                        Response.SetCode(ResponseCode.DataTypeNotDefined);
                         return false;
                 }
             }
             catch
             {
-                Response.SetCode(1);
+                Response.SetCode(ResponseCode.RequestInvalidFormat);
                 return false;
             }
 
@@ -648,14 +648,14 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
                 // ファイルパス文字数制限
                 if (NetworkWatchSettings.FilePathMaxLength < m_sDataFilePath.Length)
                 {
-                    Response.SetCode(34);
+                    Response.SetCode(ResponseCode.DataValueFilePathOutOfRange);
                     return false;
                 }
 
                 // ファイルの存在確認
                 if (!System.IO.File.Exists(m_sDataFilePath))
                 {
-                    Response.SetCode(31);
+                    Response.SetCode(ResponseCode.DataValueFileNotExists);
                     return false;
                 }
 
@@ -663,13 +663,13 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
                 System.IO.FileInfo fileInfo = new System.IO.FileInfo(m_sDataFilePath);
                 if (fileInfo.Length < 1)
                 {
-                    Response.SetCode(32);
+                    Response.SetCode(ResponseCode.DataValueFileEmpty);
                     return false;
                 }
             }
             catch
             {
-                Response.SetCode(1);
+                Response.SetCode(ResponseCode.RequestInvalidFormat);
                 return false;
             }
 
@@ -694,7 +694,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
                 string[] oValueItems;
                 if (!LibString.AnalyzeDelimitedText(DataRecord, ',', '"', true, false, out oValueItems))
                 {
-                    Response.SetCode(33);
+                    Response.SetCode(ResponseCode.DataValueInvalidFormatRequest);
                     return false;
                 }
 
@@ -702,7 +702,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
             }
             catch
             {
-                Response.SetCode(33);
+                Response.SetCode(ResponseCode.DataValueInvalidFormatRequest);
                 return false;
             }
 
@@ -742,7 +742,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
                         }
                         catch (Exception e)
                         {
-                            Response.SetCode(62, new object[] { e });
+                            Response.SetCode(ResponseCode.UndefinedError, new object[] { e });
                             return false;
                         }
 
@@ -757,7 +757,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Function
             }
             catch
             {
-                Response.SetCode(33);
+                Response.SetCode(ResponseCode.DataValueInvalidFormatRequest);
                 return false;
             }
 
