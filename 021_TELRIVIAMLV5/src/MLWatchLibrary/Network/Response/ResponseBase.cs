@@ -126,7 +126,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Response
         {
             get
             {
-                return m_nCode == 0;
+                return m_nCode == ResponseCode.Success;
             }
         }
 
