@@ -100,7 +100,7 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Network.Data
         [XmlIgnore]
         public bool IsSuccess
         {
-            get { return this.ResponseCode == 0; }
+            get { return this.ResponseCode == Response.ResponseCode.Success; }
         }
         #endregion
 
