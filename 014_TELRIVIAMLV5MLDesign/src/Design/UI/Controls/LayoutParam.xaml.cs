@@ -144,7 +144,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       {
         // A variable sheet, 60 or 61, falls back to the printer defaults when the new printer
         // gives no minimum height for that sheet.
-        if (this.m_oDesignSettings.SheetSettings.IsVariableLabel && oPrinterInfo.Area.VariableLabel && (this.m_oDesignSettings.SheetSettings.SheetTypeID == 60 && oPrinterInfo.Area.VariableNonSeparateMinHeight <= 0 || this.m_oDesignSettings.SheetSettings.SheetTypeID == 61 && oPrinterInfo.Area.VariableJournalMinHeight <= 0))
+        if (this.m_oDesignSettings.SheetSettings.IsVariableLabel && oPrinterInfo.Area.VariableLabel && (this.m_oDesignSettings.SheetSettings.SheetTypeID == (int)EnumFormType.VariableNonSeparated && oPrinterInfo.Area.VariableNonSeparateMinHeight <= 0 || this.m_oDesignSettings.SheetSettings.SheetTypeID == (int)EnumFormType.VariableJournal && oPrinterInfo.Area.VariableJournalMinHeight <= 0))
         {
           this.m_oDesignSettings.SheetSettings.SheetTypeID = oPrinterInfo.Design.DefaultTemplate;
           this.m_oDesignSettings.SheetSettings.SensorType = oPrinterInfo.Design.DefaultSensor;
