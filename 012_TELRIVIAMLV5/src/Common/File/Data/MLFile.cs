@@ -38,8 +38,7 @@ namespace TELRIVIA.MLV5.Common.File.Data
         private class Const
         {
             /// <summary>
-            /// The initialisers of m_nFileVersion and m_nMLFileVersion repeat these two values as
-            /// literals, so a change here has to be made there as well. HistoryMax caps
+            /// m_nFileVersion and m_nMLFileVersion start at these two values. HistoryMax caps
             /// UpdateHistory.Logs in SetUpdateHistory.
             /// </summary>
             public const int ApplicationFileVersion = 9999;
@@ -68,13 +67,13 @@ namespace TELRIVIA.MLV5.Common.File.Data
         /// ファイルバージョン。
         /// <para>保存を行うマシーンにインストールされているアプリケーションのファイルバージョン。</para>
         /// </summary>
-        private int m_nFileVersion = 9999;
+        private int m_nFileVersion = Const.ApplicationFileVersion;
 
         /// <summary>
         /// ファイルバージョン。
         /// <para>保存を行うマシーンにインストールされているアプリケーションのファイルバージョン。</para>
         /// </summary>
-        private int m_nMLFileVersion = 10;
+        private int m_nMLFileVersion = Const.ApplicationFileVersionMLV6;
 
         /// <summary>
         /// デフォルトプリンター名。
