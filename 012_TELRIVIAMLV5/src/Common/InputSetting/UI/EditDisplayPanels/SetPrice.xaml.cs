@@ -645,7 +645,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 
 				// The numbers 1, 3, 4 and 5 are the CommaEdit, AlignmentEdit, SpaceFilling and
 				// ZeroFilling indexes. Rows 0 and 2 use popup editors and get no item list here.
-				if (editParameterItem.Number == 1)
+				if (editParameterItem.Number == PublicConst.EditParameterIndex.CommaEdit)
 				{
 					ComboBoxEdit comboBoxEdit = e.Editor as ComboBoxEdit;
 					if (comboBoxEdit != null)
@@ -654,7 +654,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 
 					}
 				}
-				else if (editParameterItem.Number == 3)
+				else if (editParameterItem.Number == PublicConst.EditParameterIndex.AlignmentEdit)
 				{
 					ComboBoxEdit comboBoxEdit = e.Editor as ComboBoxEdit;
 					if (comboBoxEdit != null)
@@ -662,7 +662,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 						comboBoxEdit.ItemsSource = this.AlignmentEditorItems;
 					}
 				}
-				else if (editParameterItem.Number == 4)
+				else if (editParameterItem.Number == PublicConst.EditParameterIndex.SpaceFilling)
 				{
 					ComboBoxEdit comboBoxEdit = e.Editor as ComboBoxEdit;
 					if (comboBoxEdit != null)
@@ -670,7 +670,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 						comboBoxEdit.ItemsSource = this.SpaceFillingEditorItems;
 					}
 				}
-				else if (editParameterItem.Number == 5)
+				else if (editParameterItem.Number == PublicConst.EditParameterIndex.ZeroFilling)
 				{
 					ComboBoxEdit comboBoxEdit = e.Editor as ComboBoxEdit;
 					if (comboBoxEdit != null)
@@ -698,7 +698,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 				return;
 
 			// ゼロ埋め
-			if ((this.grdCtrl.GetRow(e.RowHandle) as EditParameterItem).Number == 5)
+			if ((this.grdCtrl.GetRow(e.RowHandle) as EditParameterItem).Number == PublicConst.EditParameterIndex.ZeroFilling)
 			{
 				bool isZeroFilling;
 				// For the zero-filling row, a changed choice is posted right away instead of
@@ -787,7 +787,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 								this.grdView.CloseEditor();
 
 								// 上付き編集行を再描画する
-								this.grdCtrl.RefreshRow(this.grdCtrl.GetRowHandleByListIndex(3));
+								this.grdCtrl.RefreshRow(this.grdCtrl.GetRowHandleByListIndex(PublicConst.EditParameterIndex.AlignmentEdit));
 								// エディタ入力を開始する
 								this.grdView.ShowEditor();
 							}
