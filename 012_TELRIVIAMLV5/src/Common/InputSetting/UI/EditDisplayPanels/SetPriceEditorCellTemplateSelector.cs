@@ -41,32 +41,32 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
                     var row = gridCell.RowData.Row as SetPrice.EditParameterItem;
 
                     // 消費税
-                    if (row.Number == 0)
+                    if (row.Number == SetPrice.PublicConst.EditParameterIndex.TaxEdit)
                     {
                         return fElement.TryFindResource("TaxEditor") as DataTemplate;
                     }
                     // カンマ区切り
-                    else if (row.Number == 1)
+                    else if (row.Number == SetPrice.PublicConst.EditParameterIndex.CommaEdit)
                     {
                         return fElement.TryFindResource("CommaEditor") as DataTemplate;
                     }
                     // 記号
-                    else if (row.Number == 2)
+                    else if (row.Number == SetPrice.PublicConst.EditParameterIndex.PriceSymbolEdit)
                     {
                         return fElement.TryFindResource("PriceSymbolEditor") as DataTemplate;
                     }
                     // 位置
-                    else if (row.Number == 3)
+                    else if (row.Number == SetPrice.PublicConst.EditParameterIndex.AlignmentEdit)
                     {
                         return fElement.TryFindResource("AlignmentEditor") as DataTemplate;
                     }
                     // スペース埋め
-                    else if (row.Number == 4)
+                    else if (row.Number == SetPrice.PublicConst.EditParameterIndex.SpaceFilling)
                     {
                         return fElement.TryFindResource("SpaceFillingEditor") as DataTemplate;
                     }
                     // ゼロ埋め
-                    else if (row.Number == 5)
+                    else if (row.Number == SetPrice.PublicConst.EditParameterIndex.ZeroFilling)
                     {
                         return fElement.TryFindResource("ZeroFillingEditor") as DataTemplate;
                     }
