@@ -258,26 +258,26 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             // The parameterless constructor sets only the minimum sizes and thicknesses. The
             // counts and lists are left at their defaults so that deserialized values can fill
             // them.
-            m_nHorizontalLineThickness = 1;
-            m_nVerticalLineThickness = 1;
-            m_nBorderThickness = 1;
-            m_nCornerRadius = 0;
-            m_nHeight = 8;
-            m_nWidth = 8;
+            m_nHorizontalLineThickness = Const.HorizontalLineThickness.Min;
+            m_nVerticalLineThickness = Const.VerticalLineThickness.Min;
+            m_nBorderThickness = Const.BorderThickness.Min;
+            m_nCornerRadius = Const.CornerRadius.Min;
+            m_nHeight = Const.Height.Min;
+            m_nWidth = Const.Width.Min;
         }
 
         public Table(string sName, double nDensity, IntRect oRect, EnumRotation eRotation)
             : base(EnumObjectType.Table, sName)
         {
             // The fields and properties here are set to the values also found in Const.
-            m_nRowCount = 3;
+            m_nRowCount = Const.RowCount.Default;
             HasVerticalLocation = false;
-            m_nColumnCount = 2;
+            m_nColumnCount = Const.ColumnCount.Default;
             HasHorizontalLocation = false;
-            HorizontalLineThickness = 2;
-            VerticalLineThickness = 2;
-            BorderThickness = 2;
-            CornerRadius = 0;
+            HorizontalLineThickness = Const.HorizontalLineThickness.Default;
+            VerticalLineThickness = Const.VerticalLineThickness.Default;
+            BorderThickness = Const.BorderThickness.Default;
+            CornerRadius = Const.CornerRadius.Default;
             m_oLineColor = new ObjectColorSettings(Colors.Black, false, EnumDataType.Variable);
             m_oBackGroundColor = new ObjectColorSettings(Colors.Transparent, false, EnumDataType.Variable);
 
@@ -291,13 +291,13 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                     int nCornerHeightDot = Library.MmToDot(Manager.Design.DotDensity, Const.Height.Default);
                     // The requested size is clamped between 8 dots and the printable area.
                     // GetRangeValue receives the default dot size as its last argument.
-                    m_nHeight = LibNumber<int>.GetRangeValue(oRect.Height, 8, Manager.Design.PrinterInfo.Area.Height, nCornerHeightDot);
+                    m_nHeight = LibNumber<int>.GetRangeValue(oRect.Height, Const.Height.Min, Manager.Design.PrinterInfo.Area.Height, nCornerHeightDot);
                     if (oRect.Height != m_nHeight)
                     {
                         bAdjustStartPoint = true;
                     }
                     int nCornerWidthDot = Library.MmToDot(Manager.Design.DotDensity, Const.Width.Default);
-                    m_nWidth = LibNumber<int>.GetRangeValue(oRect.Width, 8, Manager.Design.PrinterInfo.Area.Height, nCornerWidthDot);
+                    m_nWidth = LibNumber<int>.GetRangeValue(oRect.Width, Const.Width.Min, Manager.Design.PrinterInfo.Area.Height, nCornerWidthDot);
                     if (oRect.Width != m_nWidth)
                     {
                         bAdjustStartPoint = true;
@@ -306,13 +306,13 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                 case EnumRotation.Rotation90:
                 case EnumRotation.Rotation270:
                     int nCornerHeightDotR = Library.MmToDot(Manager.Design.DotDensity, Const.Width.Default);
-                    m_nHeight = LibNumber<int>.GetRangeValue(oRect.Height, 8, Manager.Design.PrinterInfo.Area.Height, nCornerHeightDotR);
+                    m_nHeight = LibNumber<int>.GetRangeValue(oRect.Height, Const.Height.Min, Manager.Design.PrinterInfo.Area.Height, nCornerHeightDotR);
                     if (oRect.Height != m_nHeight)
                     {
                         bAdjustStartPoint = true;
                     }
                     int nCornerWidthDotR = Library.MmToDot(Manager.Design.DotDensity, Const.Height.Default);
-                    m_nWidth = LibNumber<int>.GetRangeValue(oRect.Width, 8, Manager.Design.PrinterInfo.Area.Height, nCornerWidthDotR);
+                    m_nWidth = LibNumber<int>.GetRangeValue(oRect.Width, Const.Width.Min, Manager.Design.PrinterInfo.Area.Height, nCornerWidthDotR);
                     if (oRect.Width != m_nWidth)
                     {
                         bAdjustStartPoint = true;
@@ -1849,9 +1849,9 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             int nMaxCorner = GetCornerRadiusMaxDot();
             // A negative radius becomes 0 and no further check is made. Otherwise the radius is
             // lowered to GetCornerRadiusMaxDot. The maximum is read before either change.
-            if (CornerRadius < 0)
+            if (CornerRadius < Const.CornerRadius.Min)
             {
-                CornerRadius = 0;
+                CornerRadius = Const.CornerRadius.Min;
                 return;
             }
             else if (CornerRadius > nMaxCorner)
