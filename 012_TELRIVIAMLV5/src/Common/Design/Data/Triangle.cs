@@ -134,7 +134,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             bool bFixSizeFlag = false;
 
             m_eLineType = EnumLineType.Solid;
-            m_nBorderThickness = 2;
+            m_nBorderThickness = Const.BorderThickness.Default;
             m_bIsBackground = false;
 
             // 変数かどうかは、明示的に定義するまで変数にしない
