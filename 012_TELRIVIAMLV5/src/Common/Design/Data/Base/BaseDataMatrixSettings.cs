@@ -37,14 +37,13 @@ namespace TELRIVIA.MLV5.Common.Design.Data.Base
         /// </summary>
         public BaseDataMatrixSettings()
         {
-            // Cell sizes start at 1, the Min in Const.CellSizeH and Const.CellSizeV, while the
-            // per-line cell count, the line count and the auto count start at 0, matching their
-            // Const.Default values.
-            m_nCellSizeH = 1;
-            m_nCellSizeV = 1;
-            m_nCellParLine = 0;
-            m_nLineCount = 0;
-            m_nAutoNullCount = 0;
+            // Each field starts at its Const.Default value: 1 for the cell sizes (also their Min),
+            // 0 for the per-line cell count, the line count and the auto count.
+            m_nCellSizeH = Const.CellSizeH.Default;
+            m_nCellSizeV = Const.CellSizeV.Default;
+            m_nCellParLine = Const.CellParLine.Default;
+            m_nLineCount = Const.LineCount.Default;
+            m_nAutoNullCount = Const.AutoNullCount.Default;
         }
         #endregion
 
