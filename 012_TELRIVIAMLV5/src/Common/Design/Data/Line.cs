@@ -194,14 +194,14 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             }
 
             // 【線長】と【線太さ】を決定
-            int nAdjustMinLineLength = 2;	// デフォルト8 or 12dot
+            int nAdjustMinLineLength = Const.LineLength.Min_8or12dot;	// デフォルト8 or 12dot
 
             // Exact comparison on a double. Only a density of exactly 24 raises the minimum length
             // to 4 dots.
             if (nDotDensity == 24d)
             {
                 // 24dotの場合は4dotで調整
-                nAdjustMinLineLength = 4;
+                nAdjustMinLineLength = Const.LineLength.Min_24dot;
             }
 
             bool bSizeChanged = false;
@@ -1096,11 +1096,11 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
             // The minimum length is 2 dots, or 4 when the new density is 24. This matches the rule
             // used at creation.
-            int nMin = 2;	// 8Dot
+            int nMin = Const.LineLength.Min_8or12dot;	// 8Dot
 
             if (nNewDpm == 24f)	// 12Dot
             {
-                nMin = 4;		// 4Dot
+                nMin = Const.LineLength.Min_24dot;		// 4Dot
             }
 
             switch (oDeviceType)
