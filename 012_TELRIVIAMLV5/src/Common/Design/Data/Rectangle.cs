@@ -539,16 +539,16 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 
 			// The minimum side is 2 dots, or 4 dots when the design is at 24 dots/mm. This matches
 			// the Min_8or12dot and Min_24dot constants.
-			int nMinSize = 2;
+			int nMinSize = Const.Height.Min_8or12dot;
 
 			if (Manager.Design.DotDensity == 24.0) {
-				nMinSize = 4;
+				nMinSize = Const.Height.Min_24dot;
 			}
 
-			int nMinSizeW = 2;
+			int nMinSizeW = Const.Width.Min_8or12dot;
 
 			if (Manager.Design.DotDensity == 24.0) {
-				nMinSizeW = 4;
+				nMinSizeW = Const.Width.Min_24dot;
 			}
 
 			bool bCheckRectSize = false;
@@ -681,29 +681,29 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 				// Zebra printers cap border thickness at 1 to 99 dots. Other devices cap it at 100
 				// mm converted to dots at the new density.
 				if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
-					nValue = Library.RoundRange(nValue, 1, 99);
+					nValue = Library.RoundRange(nValue, Const.BorderThicknessV.Min, Const.BorderThicknessV.Max);
 				} else {
 					maxValue = Library.MmToDot(nNewDpm, (double)Const.BorderThicknessV.MmMax);
-					nValue = Library.RoundRange(nValue, 1, maxValue);
+					nValue = Library.RoundRange(nValue, Const.BorderThicknessV.Min, maxValue);
 				}
 				UpdateBorderThickness(nValue, EnumUpdateBorderThickness.EnumVertical);
 
 				nValue = Library.ExchangeDpm(this.BorderThicknessH, nOldDpm, nNewDpm);
 				if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
-					nValue = Library.RoundRange(nValue, 1, 99);
+					nValue = Library.RoundRange(nValue, Const.BorderThicknessH.Min, Const.BorderThicknessH.Max);
 				} else {
 					maxValue = Library.MmToDot(nNewDpm, (double)Const.BorderThicknessH.MmMax);
-					nValue = Library.RoundRange(nValue, 1, maxValue);
+					nValue = Library.RoundRange(nValue, Const.BorderThicknessH.Min, maxValue);
 				}
 				UpdateBorderThickness(nValue, EnumUpdateBorderThickness.EnumHorizontal);
 			} else {
 				int nValue = 0;
 				nValue = Library.ExchangeDpm(this.BorderThicknessV, nOldDpm, nNewDpm);
 				if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
-					nValue = Library.RoundRange(nValue, 1, 99);
+					nValue = Library.RoundRange(nValue, Const.BorderThicknessV.Min, Const.BorderThicknessV.Max);
 				} else {
 					int nMaxValue = Library.MmToDot(nNewDpm, (Double)Const.BorderThicknessV.MmMax);
-					nValue = Library.RoundRange(nValue, 1, nMaxValue);
+					nValue = Library.RoundRange(nValue, Const.BorderThicknessV.Min, nMaxValue);
 				}
 				UpdateBorderThickness(nValue, EnumUpdateBorderThickness.EnumBoth);
 			}
