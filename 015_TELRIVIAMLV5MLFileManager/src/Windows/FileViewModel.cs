@@ -652,7 +652,7 @@ public class FileViewModel : BindableBase, IChildSelector, IEquatable<FileViewMo
             }
             MLFileMetadata mLFileMetadata = null;
             // Up to three load attempts, stopping at the first that does not throw.
-            for (int j = 0; j < 3; j++)
+            for (int j = 0; j < FILEREAD_RETRY; j++)
             {
                 try
                 {
