@@ -253,7 +253,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                 // IsAutoFontWidth
                 m_bIsAutoFontWidth = true;
                 // FontWidth
-                m_nFontWidth = 0;
+                m_nFontWidth = Const.FontWidth.Auto;
 
                 // LFHeight
                 this.LFHeight = (int)((FontService.ToDotGDI(
