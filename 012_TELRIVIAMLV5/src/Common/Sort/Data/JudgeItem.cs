@@ -254,10 +254,10 @@ namespace TELRIVIA.MLV5.Common.Sort.Data
 		public void Clear()
 		{
 			// These reset values must stay equal to the defaults in Const.
-			this.EndPos = 1;
+			this.EndPos = Const.EndPos.Default;
 			this.IsRange = false;
 			this.ItemType = EnumItemType.Numeric;
-			this.StartPos = 1;
+			this.StartPos = Const.StartPos.Default;
 			this.SortObjectID = "";
 		}
 
