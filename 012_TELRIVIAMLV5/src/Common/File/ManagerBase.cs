@@ -1798,7 +1798,7 @@ namespace TELRIVIA.MLV5.Common.File
 				} else if (oDesignObject is Common.Design.Data.Barcode) {
 					Common.Design.Data.Barcode oBarcode = oDesignObject as Common.Design.Data.Barcode;
 					string sFontName = string.Empty;
-					if (oBarcode.CharDescriptionFontSettings != null && oBarcode.CharDescriptionFontSettings.FontType == 0) {
+					if (oBarcode.CharDescriptionFontSettings != null && oBarcode.CharDescriptionFontSettings.FontType == Common.Design.EnumFontType.Windows) {
 						if (!oBarcode.CharDescriptionFontSettings.IsWindowsFontGDI) {
 							if (!string.IsNullOrWhiteSpace(oBarcode.CharDescriptionFontSettings.WindowsFontName)) {
 								sFontName = oBarcode.CharDescriptionFontSettings.WindowsFontName;
@@ -1828,7 +1828,7 @@ namespace TELRIVIA.MLV5.Common.File
 				if (oInputObject.InputObjectType == Common.InputSetting.EnumInputObjectType.Text) {
 					Common.Input.Data.Text oText = oInputObject as Common.Input.Data.Text;
 					oList.Add(string.Format(StringResource.MessageBoxText.FontRecoveryTargetInput, oText.InputFontSettings.FontUIName, oText.Name));
-				} else if (oInputObject.InputObjectType == 0) {
+				} else if (oInputObject.InputObjectType == Common.InputSetting.EnumInputObjectType.Input) {
 					Common.Input.Data.Input oInput = oInputObject as Common.Input.Data.Input;
 					if (oInput.IsWindowsFontErrorOnInputFontSettings) {
 						oList.Add(string.Format(StringResource.MessageBoxText.FontRecoveryTargetInput, oInput.InputFontSettings.FontUIName, oInput.Name));
