@@ -627,7 +627,7 @@ namespace TELRIVIA.MLV5.Common.Print
 			List<string> list = new List<string>();
 			foreach (InputObject oSortInputObject in oSortInputObjects)
 			{
-				if (oSortInputObject.InputObjectType != 0)
+				if (oSortInputObject.InputObjectType != Common.InputSetting.EnumInputObjectType.Input)
 				{
 					continue;
 				}
