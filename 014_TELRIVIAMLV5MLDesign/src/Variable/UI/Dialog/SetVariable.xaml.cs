@@ -1367,7 +1367,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                 int nAddlength = 0;
                 // Parameter type 0 counts both the added characters and the price symbol. Type 3
                 // counts only the added characters. Any other type adds nothing.
-                if (MyData.EditParameterType == 0)
+                if (MyData.EditParameterType == EnumEditParameterType.Parameter)
                 {
                     MLEncoding m_Encoding = new MLEncoding(Manager.File.CodePageName);
                     //追加文字列設定が有効
