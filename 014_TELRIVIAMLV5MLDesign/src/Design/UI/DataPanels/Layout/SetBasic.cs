@@ -565,7 +565,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Layout
                     this.drpSheetType.SelectedItem = oFirstRollItem;
                     this.MyData.SheetSettings.SheetTypeID = oFirstRollItem.Id;
                     this.MyData.SheetSettings.AddRFIDObj = false;
-                    this.MyData.SheetSettings.RFIDICChip = 0;
+                    this.MyData.SheetSettings.RFIDICChip = EnumRFIDICChipTypes.None;
                 }
                 else this.drpSheetType.UnselectAllItems();
             }
