@@ -202,7 +202,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Controls
             Rfid oRfid = new Rfid();
             oRfid.Name = Manager.Design.GetCreatedNewName(oRfid.NameString, null, true, "{0}-{1}");
 
-            oRfid.DataType = 0;
+            oRfid.DataType = EnumDataType.Paste;
 
             return oRfid;
         }
