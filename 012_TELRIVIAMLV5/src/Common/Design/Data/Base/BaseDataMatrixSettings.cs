@@ -37,14 +37,13 @@ namespace TELRIVIA.MLV5.Common.Design.Data.Base
         /// </summary>
         public BaseDataMatrixSettings()
         {
-            // Cell sizes start at 1, the Min in Const.CellSizeH and Const.CellSizeV, while the
-            // per-line cell count, the line count and the auto count start at 0, matching their
-            // Const.Default values.
-            m_nCellSizeH = 1;
-            m_nCellSizeV = 1;
-            m_nCellParLine = 0;
-            m_nLineCount = 0;
-            m_nAutoNullCount = 0;
+            // Each field starts at its Const.Default value: 1 for the cell sizes (also their Min),
+            // 0 for the per-line cell count, the line count and the auto count.
+            m_nCellSizeH = Const.CellSizeH.Default;
+            m_nCellSizeV = Const.CellSizeV.Default;
+            m_nCellParLine = Const.CellParLine.Default;
+            m_nLineCount = Const.LineCount.Default;
+            m_nAutoNullCount = Const.AutoNullCount.Default;
         }
         #endregion
 
@@ -153,19 +152,19 @@ namespace TELRIVIA.MLV5.Common.Design.Data.Base
         public override object Clone()
         {
             // 戻り値と同じインスタンスを生成
-            BaseDataMatrixSettings oHogehoge = Activator.CreateInstance(GetType()) as BaseDataMatrixSettings;
+            BaseDataMatrixSettings oClone = Activator.CreateInstance(GetType()) as BaseDataMatrixSettings;
 
             // Fields are written directly rather than through the setters, so the copy raises no
             // change notifications.
-            oHogehoge.m_nCellSizeH = CellSizeH;
-            oHogehoge.m_nCellSizeV = CellSizeV;
-            oHogehoge.m_nCellParLine = CellParLine;
-            oHogehoge.m_nLineCount = LineCount;
-            oHogehoge.m_nAutoNullCount = AutoNullCount;
+            oClone.m_nCellSizeH = CellSizeH;
+            oClone.m_nCellSizeV = CellSizeV;
+            oClone.m_nCellParLine = CellParLine;
+            oClone.m_nLineCount = LineCount;
+            oClone.m_nAutoNullCount = AutoNullCount;
 
             // The copy is created with GetType(), so a derived type gets back its own type; only
             // the five fields shown are copied here.
-            return oHogehoge;
+            return oClone;
         }
         #endregion
 
