@@ -555,11 +555,11 @@ namespace TELRIVIA.MLV5.IMConvert.IMConvert.UI.View
                     EnumResult eUiResult = EnumResult.OK;
 
                     // UI処理ハンドラ呼び出し
-                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         // ダイアログ表示
                         eUiResult = SetOutPutFile(ref oInfo);
-                    }));
+                    });
 
                     // 決定
                     if (eUiResult == EnumResult.OK)
