@@ -118,7 +118,7 @@ namespace MLPresetMaintenance
 
                 // プリセット 初期化（プリセット用設定ファイルを開く）
                 string sPresetError;
-                var bPresetResult = ((CommonManagerBase)Manager.Preset).Initialize(out sPresetError);
+                var bPresetResult = Manager.Preset.Initialize(out sPresetError);
 
                 Task.WaitAll(oAppTask, oPrinterTask, oFileTask, oInputTask, oPreviewTask, oPrintTask, oErrorTask);
 
@@ -185,7 +185,7 @@ namespace MLPresetMaintenance
             }
             catch (Exception oException)
             {
-                ((CommonManagerBase)Manager.App).HandleException(oException, true);
+                Manager.App.HandleException(oException, true);
                 DisposeManagers();
                 this.Shutdown();
             }
@@ -287,7 +287,7 @@ namespace MLPresetMaintenance
         {
             try
             {
-                ((CommonManagerBase)Manager.App).HandleException(e.Exception, true);
+                Manager.App.HandleException(e.Exception, true);
             }
             catch
             {

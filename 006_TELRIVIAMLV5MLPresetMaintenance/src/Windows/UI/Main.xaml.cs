@@ -825,7 +825,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Windows.UI
             Action oAction = delegate
             {
                 // 10個以上のデータに対応するため、DevExpressの処理を一部利用する
-                CustomizedBarItemLinkCollection CustomItems = ((ILinksHolder)this.dxrRibbon.Toolbar).CustomizedItems;
+                CustomizedBarItemLinkCollection CustomItems = this.dxrRibbon.Toolbar.CustomizedItems;
                 if (CustomItems != null && CustomItems.Any())
                 {
                     foreach (var Link in CustomItems)

@@ -27,7 +27,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 				// The row value is read and discarded; no result of it is used below.
 				_ = editGridCellData.RowData.Row;
 				PresetDataEditorSettings columnSetting = PresetDataListView.GetColumnSetting(editGridCellData.Column);
-				Input input = columnSetting?.MLFileInputItem as Input;
+				Input input = columnSetting?.MLFileInputItem;
 				// A column with no editor setting falls back to a plain text box before any
 				// column-name check.
 				if (columnSetting == null)

@@ -750,7 +750,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                     nProcessingCounter++;
                     // The percentage is always 0. The number of processed records is passed as the
                     // user state instead.
-                    oWorker.ReportProgress((int)0, nProcessingCounter);
+                    oWorker.ReportProgress(0, nProcessingCounter);
 
                     // Invoke blocks until the UI thread has applied the flags, so the next record
                     // is not checked while the grid is still being updated.

@@ -407,7 +407,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
             ViewModel.NotifyFocusedRecordStatusChanged();
             ViewModel.NotifyRecordEntryCountChanged();
-            ((MainCmdBase)ViewModel).AllCommandCanExecute();
+            ViewModel.AllCommandCanExecute();
 
             return EnumResult.OK;
         }
@@ -945,7 +945,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
                 }
 
                 RefreshEditor();
-                ((MainCmdBase)ViewModel).AllCommandCanExecute();
+                ViewModel.AllCommandCanExecute();
                 if (Manager.Preview != null)
                 {
                     Manager.Preview.OnMovePresetPage();
@@ -1562,7 +1562,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
 
                 ViewModel.NotifyFocusedRecordStatusChanged();
                 ViewModel.NotifyRecordEntryCountChanged();
-                ((MainCmdBase)ViewModel).AllCommandCanExecute();
+                ViewModel.AllCommandCanExecute();
             }
         }
 
@@ -1855,7 +1855,7 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.Preset.UI.View
             {
                 ViewModel.NotifyFocusedRecordStatusChanged();
                 ViewModel.NotifyRecordEntryCountChanged();
-                ((MainCmdBase)ViewModel).AllCommandCanExecute();
+                ViewModel.AllCommandCanExecute();
             }
         }
 
