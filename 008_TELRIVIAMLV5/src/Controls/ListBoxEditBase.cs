@@ -74,7 +74,7 @@ namespace TELRIVIA.MLV5.Controls
         /// </summary>
         public object SelectedValue
         {
-            get { return (object)this.GetValue(SelectedValueProperty); }
+            get { return this.GetValue(SelectedValueProperty); }
             set { this.SetValue(SelectedValueProperty, value); }
         }
 
@@ -84,7 +84,7 @@ namespace TELRIVIA.MLV5.Controls
         /// </summary>
         public object SourceValue
         {
-            get { return (object)this.GetValue(SourceValueProperty); }
+            get { return this.GetValue(SourceValueProperty); }
             set { this.SetValue(SourceValueProperty, value); }
         }
 
@@ -393,7 +393,7 @@ namespace TELRIVIA.MLV5.Controls
 
             if (senders.ItemsSource is List<ListBoxEditItem>)
             {
-                foreach (ListBoxEditItem oEditItem in senders.ItemsSource as IEnumerable)
+                foreach (ListBoxEditItem oEditItem in senders.ItemsSource)
                 {
                     /* -------------------------------------------------- */
                     // TagにNullが入ってる扱い
