@@ -170,7 +170,7 @@ namespace MLPresetPrint
                 // プリセット 初期化
                 string sPresetError;
                 // Preset is initialized on the UI thread while the other tasks run.
-                var bPresetResult = ((CommonManagerBase)Manager.Preset).Initialize(out sPresetError);
+                var bPresetResult = Manager.Preset.Initialize(out sPresetError);
 
                 // Blocks the UI thread until every task finishes. An exception thrown inside a
                 // task comes out here as an AggregateException and goes to the outer catch.
@@ -183,7 +183,7 @@ namespace MLPresetPrint
                 Manager.NumericKey.InitializeEvents();
 
                 // メインウィンドウ 初期化
-                Manager.App.MainWindow = (Window)Manager.Window.InitializeMain();
+                Manager.App.MainWindow = Manager.Window.InitializeMain();
 
                 // 初期化結果 判定
                 if (!this.CheckInitializeResult(oAppTask.Result)
@@ -276,7 +276,7 @@ namespace MLPresetPrint
                 Manager.Window.MainViewModel.HomeCommand.AllCommandCanExecute();
                 Manager.Window.MainViewModel.EditCommand.AllCommandCanExecute();
                 Manager.Window.MainViewModel.ViewCommand.AllCommandCanExecute();
-                ((MainCmdBase)Manager.Preset.PresetDataViewModel).AllCommandCanExecute();
+                Manager.Preset.PresetDataViewModel.AllCommandCanExecute();
                 Manager.Window.RefreshAllCanExecute();
 
                 // base.OnStartup raises the Startup event. Every early return above skips it.
@@ -287,7 +287,7 @@ namespace MLPresetPrint
             }
             catch (Exception oException)
             {
-                ((CommonManagerBase)Manager.App).HandleException(oException, true);
+                Manager.App.HandleException(oException, true);
                 // An exception here may come before Manager.Create. In that case Manager.App
                 // creates the Manager on demand, and HandleException then runs on fresh managers.
                 DisposeManagers();
@@ -442,7 +442,7 @@ namespace MLPresetPrint
         {
             try
             {
-                ((CommonManagerBase)Manager.App).HandleException(e.Exception, true);
+                Manager.App.HandleException(e.Exception, true);
                 DisposeManagers();
             }
             catch

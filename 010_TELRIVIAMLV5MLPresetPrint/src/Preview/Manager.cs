@@ -327,7 +327,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preview
             
             // A clone is rendered so that RunRealtimePreview cannot change the layout that is
             // loaded in the editor.
-            var oCloneLayout = ((MLDataBase)oLayout).Clone() as MLFile;
+            var oCloneLayout = oLayout.Clone() as MLFile;
             
             string[] sSerif = null;
 

@@ -105,14 +105,14 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.Data
                 // The cast with as gives null if FontNameSettings is not a WindowsFontSettings,
                 // and this line would then throw; both this check and WindowsFontRecovery expect
                 // that type.
-                if (string.IsNullOrEmpty((FontNameSettings as WindowsFontSettings).FontName))
+                if (string.IsNullOrEmpty(FontNameSettings.FontName))
                 {
                     return true;
                 }
 
                 // A font name that is set but fails this check, for example because it is not
                 // installed on this machine, also counts as an error.
-                if (!WindowsFontTypeFaces.GetInstance().IsEnableFont((FontNameSettings as WindowsFontSettings).FontName, (FontNameSettings as WindowsFontSettings).Weight, (FontNameSettings as WindowsFontSettings).Stretch, (FontNameSettings as WindowsFontSettings).Style))
+                if (!WindowsFontTypeFaces.GetInstance().IsEnableFont(FontNameSettings.FontName, FontNameSettings.Weight, FontNameSettings.Stretch, FontNameSettings.Style))
                 {
                     return true;
                 }
@@ -374,13 +374,13 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.Data
             // This first path applies only when a name is stored, its Win32 family is empty, and
             // the name is one of the PUD product-number families. It swaps in the default PUD face
             // that matches the stored bold and italic flags.
-            if (!string.IsNullOrEmpty((FontNameSettings as WindowsFontSettings).FontName) && string.IsNullOrEmpty((FontNameSettings as WindowsFontSettings).Win32FamilyName)
-                && WindowsFontTypeFaces.GetInstance().GetPUDHinbanFamilyName().Contains((FontNameSettings as WindowsFontSettings).FontName))
+            if (!string.IsNullOrEmpty(FontNameSettings.FontName) && string.IsNullOrEmpty(FontNameSettings.Win32FamilyName)
+                && WindowsFontTypeFaces.GetInstance().GetPUDHinbanFamilyName().Contains(FontNameSettings.FontName))
             {
                 TypeFaceItem defaultInputPUDFont = null;
                 if (WindowsFontTypeFaces.GetInstance().GetDefaultPUDHinban(FontNameSettings.IsBold, FontNameSettings.IsItalic, out defaultInputPUDFont))
                 {
-                    (FontNameSettings as WindowsFontSettings).SetFont(defaultInputPUDFont.FontFamilyName, defaultInputPUDFont.FontFamilyNameCulture, defaultInputPUDFont.FontStyle, defaultInputPUDFont.FontWeight, defaultInputPUDFont.FontStretch, defaultInputPUDFont.Win32FamilyName, defaultInputPUDFont.Win32FamilyNameCulture, false);
+                    FontNameSettings.SetFont(defaultInputPUDFont.FontFamilyName, defaultInputPUDFont.FontFamilyNameCulture, defaultInputPUDFont.FontStyle, defaultInputPUDFont.FontWeight, defaultInputPUDFont.FontStretch, defaultInputPUDFont.Win32FamilyName, defaultInputPUDFont.Win32FamilyNameCulture, false);
                     isFontChanged = true;
                 }
             }

@@ -134,7 +134,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI {
             // キーヒントの設定
             this.SetToolBarKeyTip( null );
 
-            ((ObservableCollection<RuntimeCustomization>)this.dxrRibbon.RuntimeCustomizations).CollectionChanged += this.RuntimeCustomizations_CollectionChanged;
+            this.dxrRibbon.RuntimeCustomizations.CollectionChanged += this.RuntimeCustomizations_CollectionChanged;
         }
 
         /// <summary>
@@ -612,7 +612,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Windows.UI {
            this.Dispatcher.BeginInvoke(new Action(() =>
            {
                //クイックアクセスツールバーからカスタム化のバーリンクコレクションを取得する
-               CustomizedBarItemLinkCollection customizedBarItemLinks = ((ILinksHolder)this.dxrRibbon.Toolbar).CustomizedItems;
+               CustomizedBarItemLinkCollection customizedBarItemLinks = this.dxrRibbon.Toolbar.CustomizedItems;
 
                //---　カスタマイズがあれば、それをカスタマイズ前にして格納する
                if (customizedBarItemLinks != null

@@ -285,7 +285,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.Dialog
 
             // The clone is overwritten on the next line, so the value saved is m_Option itself
             // with the page values written into it.
-            Data.Option option = m_Option.Clone() as Data.Option;
+            Data.Option option = m_Option.Clone();
             option = GetOptionData();
 
             // 保存中は再操作・クローズできないようにする
@@ -295,13 +295,13 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.Dialog
 
             // Saving runs on a worker thread so the UI can show the busy indicator. The controls
             // are changed only through Dispatcher.Invoke.
-            Task.Run((Action)(() =>
+            Task.Run(() =>
             {
                 // The busy indicator appears and the pages are disabled only for an online licence.
                 // Otherwise the save runs with only OK and Cancel disabled.
                 if (Manager.App.IsOnlineLicense)
                 {
-                    Dispatcher.Invoke((Action)(() =>
+                    Dispatcher.Invoke(() =>
                     {
                         // ライセンス認証の場合、オンラインのため操作を無効にしてサーバに接続
                         this.pbeSaveOption.Visibility = Visibility.Visible;
@@ -311,7 +311,7 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.Dialog
                         this.btnCancel.IsEnabled = false;
 
                         m_bIsOptionUpdating = true;
-                    }));
+                    });
                 }
 
                 //入力した値で印刷アプリケーション動作オプションを更新
@@ -322,15 +322,15 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.Dialog
                 }
                 catch (Exception ex)
                 {
-                    Dispatcher.Invoke((Action)(() => this.HandleException(ex, true)));
+                    Dispatcher.Invoke(() => this.HandleException(ex, true));
                 }
                 Dispatcher.Invoke(
-                    (Action)(() =>
+                    () =>
                     {
                         // This runs on yet another task so the wait below does not block the UI
                         // thread. Blocking the UI thread there would keep the message box from
                         // ever closing.
-                        Task.Run((Action)(() =>
+                        Task.Run(() =>
                         {
                             // Polls every 100 ms until the cannot-close message box is dismissed.
                             while (m_bIsCannotCloseMessageBoxShowing)
@@ -340,14 +340,14 @@ namespace TELRIVIA.MLV5.MLPresetPrint.App.UI.Dialog
 
                             //ダイアログのダイアログ結果に保存結果をセットし、ダイアログを閉じる
                             m_bIsOptionUpdating = false;
-                            Dispatcher.Invoke((Action)(() =>
+                            Dispatcher.Invoke(() =>
                             {
                                 this.DialogResult = isSaved;
                                 this.Close();
-                            }));
-                        }));
-                    }));
-            }));
+                            });
+                        });
+                    });
+            });
         }
 
         /// <summary>

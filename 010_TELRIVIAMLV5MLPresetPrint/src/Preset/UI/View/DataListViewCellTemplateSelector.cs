@@ -24,27 +24,27 @@ namespace TELRIVIA.MLV5.MLPresetPrint.Preset.UI.View
             if (x != null && element != null)
             {
                 //No
-                if (x.Column != null && (x.Column as BaseColumn).Name == "colRowNumber")
+                if (x.Column != null && x.Column.Name == "colRowNumber")
                 {
                     //文字列
                     return element.TryFindResource("NumberTextEdit") as DataTemplate;
                 }
                 //LayoutFileName
-                else if ((x.Column as BaseColumn).Name == "colLayoutFileName"
-                        || (x.Column as BaseColumn).Name == "colSortFileName"
-                        || (x.Column as BaseColumn).Name == "colCutQuantity")
+                else if (x.Column.Name == "colLayoutFileName"
+                        || x.Column.Name == "colSortFileName"
+                        || x.Column.Name == "colCutQuantity")
                 {
                     //文字列
                     return element.TryFindResource("SimpleTextEdit") as DataTemplate;
                 }
-                else if ((x.Column as BaseColumn).Name == "colCallKey"
-                        || (x.Column as BaseColumn).Name == "colSearchKey")
+                else if (x.Column.Name == "colCallKey"
+                        || x.Column.Name == "colSearchKey")
                 {
                     // Call-key and search-key cells share one search editor.
                     return element.TryFindResource("SearchViewEdit") as DataTemplate;
                 }
                 //PrintQuantity
-                else if ((x.Column as BaseColumn).Name == "colPrintQuantity")
+                else if (x.Column.Name == "colPrintQuantity")
                 {
                     // A row that is not a ReserveRecord has no label file to inspect, so it gets
                     // the plain editor without touching the current file.
