@@ -452,7 +452,7 @@ namespace TELRIVIA.MLV5
                     // The WPF weight goes through its OpenType number (for example, 700 for bold)
                     // and is parsed as a GDI FontWeight. Values that do not parse fall back to
                     // normal.
-                    if(!Enum.TryParse(((System.Windows.FontWeight)oParam.FontWeight).ToOpenTypeWeight().ToString(), out nFontWeight))
+                    if(!Enum.TryParse(oParam.FontWeight.ToOpenTypeWeight().ToString(), out nFontWeight))
                     {
                         nFontWeight = Win32APIs.GDI32.FontWeight.FW_NORMAL;
                     }

@@ -3263,7 +3263,7 @@ namespace TELRIVIA.MLV5
                 return;
             }
 
-            if ((oEditor as System.Windows.UIElement).IsEnabled == false)
+            if (oEditor.IsEnabled == false)
             {
                 return;
             }

@@ -161,7 +161,7 @@ namespace TELRIVIA.MLV5.Controls
             // example, last = MaxValue - 5 and now = MinValue + 3 gives 5 + 3 = 8.
             if ((nTick < 0) && (nLastTick >= 0))
             {
-                return Math.Abs((int)Int32.MaxValue - nLastTick) + Math.Abs((int)Int32.MinValue - nTick);
+                return Math.Abs(Int32.MaxValue - nLastTick) + Math.Abs(Int32.MinValue - nTick);
             }
             else
             {

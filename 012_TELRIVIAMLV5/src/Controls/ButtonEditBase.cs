@@ -20,7 +20,7 @@ namespace TELRIVIA.MLV5.Controls
 
 		public object SourceValue
 		{
-			get { return (object)GetValue(SourceValueProperty); }
+			get { return GetValue(SourceValueProperty); }
 			private set { SetValue(SourceValueProperty, value); }
 		}
 

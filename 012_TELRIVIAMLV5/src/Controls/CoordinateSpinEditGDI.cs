@@ -50,7 +50,7 @@ namespace TELRIVIA.MLV5.Controls
                 {
                     // DotValue must be read before m_oParameter.Unit changes; the converter reads
                     // the unit from the same parameter object.
-                    decimal nDotValue = (decimal)DotValue;
+                    decimal nDotValue = DotValue;
 
                     m_oParameter.Unit = value;
 
@@ -259,7 +259,7 @@ namespace TELRIVIA.MLV5.Controls
             // intermediate states raise no range errors.
             CausesValidation = false;
 
-            decimal nCurrentDotValue = (decimal)DotValue;
+            decimal nCurrentDotValue = DotValue;
             bool bReCalculateMinMax = false;
 
             // オートマスクを一時的に無効にする

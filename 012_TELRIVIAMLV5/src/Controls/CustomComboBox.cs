@@ -216,7 +216,7 @@ namespace TELRIVIA.MLV5.Controls
                 // instead of kept.
                 if (IsRestoreOnValidationError)
                 {
-                    this.UpdateTarget(oTargetBinding as BindingExpression);
+                    this.UpdateTarget(oTargetBinding);
                 }
                 return;
             }
@@ -248,7 +248,7 @@ namespace TELRIVIA.MLV5.Controls
                 return;
             }
             oSourceBinding.UpdateTarget();
-            this.UpdateTarget(oTargetBinding as BindingExpression);
+            this.UpdateTarget(oTargetBinding);
         }
 
         /// <summary>

@@ -2216,8 +2216,8 @@ namespace TELRIVIA.MLV5.Controls
 				bool bRet = FontService.GetTextSizeGDIRefContext(ref refContext, oParam, sText, false, false, out sizeSTR);
 				if (bRet)
 				{
-					nWidth = (double)sizeSTR.cx;
-					nHeight = (double)sizeSTR.cy;
+					nWidth = sizeSTR.cx;
+					nHeight = sizeSTR.cy;
 				}
 			}
 
@@ -2879,7 +2879,7 @@ namespace TELRIVIA.MLV5.Controls
 				// 回転を考慮した描画全体の大きさを出す
 				if (!oParam.PreProcessTextSize)
 				{
-					FontService.GetSizeToAngleGDI((double)oParam.FontAngle, new Size((double)oParam.GdiMaxLineSize.cx, (double)oParam.GdiMaxLineSize.cy), out p, out oSize);
+					FontService.GetSizeToAngleGDI((double)oParam.FontAngle, new Size(oParam.GdiMaxLineSize.cx, oParam.GdiMaxLineSize.cy), out p, out oSize);
 					if (oParam.IsPrint)
 					{
 						oSize = FontService.GetPrintSizeGDI(oSize);
@@ -2907,8 +2907,8 @@ namespace TELRIVIA.MLV5.Controls
 						pp.Y = (int)((double)(lineQuantity) * ry);
 					}
 
-					oSize.Width = (double)(oParam.GdiMaxLineSize.cx);
-					oSize.Height = (double)(oParam.GdiMaxLineSize.cy);
+					oSize.Width = oParam.GdiMaxLineSize.cx;
+					oSize.Height = oParam.GdiMaxLineSize.cy;
 
 					// 回転を考慮した描画開始位置を出す
 					if (!oParam.PreProcessTextSize)
@@ -3961,7 +3961,7 @@ namespace TELRIVIA.MLV5.Controls
 							oGlyphIndices,
 							oGlyphRunOrigin,
 							nGlyphRunAdvanceWidths,
-							(IList<Point>)oGlyphRunPosition,
+							oGlyphRunPosition,
 							oDrawingGlyphRun.Characters,
 							oDrawingGlyphRun.DeviceFontName,
 							oCluterMap,

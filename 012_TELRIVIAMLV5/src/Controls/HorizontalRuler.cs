@@ -299,14 +299,14 @@ namespace TELRIVIA.MLV5.Controls
                         // fractional density when it is converted to pixels, while
                         // nSmallInterValue keeps the full value.
                         nInter = Library.DotToPixel(DotDensity, (int)DotDensity, Dpi) * (double)Scale;
-                        decimal dot = (decimal)StartDot;
+                        decimal dot = StartDot;
                         // The first tick is the next multiple of the step at or above StartDot.
                         // For example, a step of 8 and a start of 13 give sd = 16.
                         sd = Math.Ceiling(dot / nSmallInterValue) * nSmallInterValue;
                         int n = 0;
                         n = (int)((sd - dot) * Scale);
                         nStart = Library.DotToPixel(DotDensity, n, Dpi);
-                        ed = (decimal)Library.PixelToDot(DotDensity, nPoints, Dpi);
+                        ed = Library.PixelToDot(DotDensity, nPoints, Dpi);
                         ed = Math.Floor(ed / nSmallInterValue) * nSmallInterValue;
                         break;
                     default:

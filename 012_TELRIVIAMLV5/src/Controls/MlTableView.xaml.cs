@@ -686,7 +686,7 @@ namespace TELRIVIA.MLV5.Controls
             {
                 if ( typeof(MlGridColumn) == column.GetType())
                 {
-                    ((MlGridColumn)column as MlGridColumn).MlSortOrder = EnumSortOrder.None;
+                    ((MlGridColumn)column).MlSortOrder = EnumSortOrder.None;
                 }
             }
         }

@@ -376,7 +376,7 @@ namespace TELRIVIA.MLV5.Controls
         private void BuildAdornerPrintPos(ref Border oBorder)
         {
             oBorder.BeginInit();
-            oBorder.Width = oBorder.Height = (double)BorderThickness / m_nScale;
+            oBorder.Width = oBorder.Height = BorderThickness / m_nScale;
             oBorder.Background = Brushes.SpringGreen;
             oBorder.EndInit();
         }
@@ -386,10 +386,10 @@ namespace TELRIVIA.MLV5.Controls
             oCornerThumb.BeginInit();
             oCornerThumb.Visibility = eVisibility;
             oCornerThumb.Cursor = oCustomizedCursor;
-            oCornerThumb.Height = oCornerThumb.Width = (double)BorderThickness / m_nScale;
+            oCornerThumb.Height = oCornerThumb.Width = BorderThickness / m_nScale;
             oCornerThumb.Opacity = 1.0;
             oCornerThumb.Border.Background = (bPrintPosition == true) ? Brushes.SpringGreen : Brushes.White;
-            oCornerThumb.Border.BorderThickness = new Thickness((double)HandleThickness / m_nScale);
+            oCornerThumb.Border.BorderThickness = new Thickness(HandleThickness / m_nScale);
             oCornerThumb.Border.BorderBrush = Brushes.Black;
             oCornerThumb.EndInit();
         }

@@ -56,7 +56,7 @@ namespace TELRIVIA.MLV5.Controls
         /// </summary>
         public object SourceValue
         {
-            get { return (object)GetValue(SourceValueProperty); }
+            get { return GetValue(SourceValueProperty); }
             private set { SetValue(SourceValueProperty, value); }
         }
 

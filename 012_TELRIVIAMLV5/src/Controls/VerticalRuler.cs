@@ -263,12 +263,12 @@ namespace TELRIVIA.MLV5.Controls
 						// whole dots.
 						nPixelUnit = Library.DotToPixel(this.DotDensity, (int)this.DotDensity, this.Dpi) * (double)this.Scale;
 						// Position
-						nStartValue = (decimal)this.StartDot;
+						nStartValue = this.StartDot;
 						nStart = Math.Ceiling(nStartValue / nLogicalUnit) * nLogicalUnit;
 						int nOffsetDot = (int)((nStart - nStartValue) * this.Scale);
 						nOffset = Library.DotToPixel(this.DotDensity, nOffsetDot, this.Dpi);
 						// Max
-						nMax = (decimal)Library.PixelToDot(this.DotDensity, nPixelMax, this.Dpi);
+						nMax = Library.PixelToDot(this.DotDensity, nPixelMax, this.Dpi);
 						nMax = Math.Floor(nMax / nLogicalUnit) * nLogicalUnit;
 						break;
 					default:

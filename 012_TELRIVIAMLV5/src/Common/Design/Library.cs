@@ -2756,8 +2756,8 @@ namespace TELRIVIA.MLV5.Common.Design {
 				oDestSettings.LFCharSet = nLFCharSet;
 				// Escapement, Orientation, OutPrecision, ClipPrecision, Quality, PitchAndFamily
 				if (oFontData.LogFont.elfLogFont != null) {
-					oDestSettings.LFEscapement = (int)oFontData.LogFont.elfLogFont.lfEscapement;
-					oDestSettings.LFOrientation = (int)oFontData.LogFont.elfLogFont.lfOrientation;
+					oDestSettings.LFEscapement = oFontData.LogFont.elfLogFont.lfEscapement;
+					oDestSettings.LFOrientation = oFontData.LogFont.elfLogFont.lfOrientation;
 					oDestSettings.LFOutPrecision = (byte)oFontData.LogFont.elfLogFont.lfOutPrecision;
 					oDestSettings.LFClipPrecision = (byte)oFontData.LogFont.elfLogFont.lfClipPrecision;
 					oDestSettings.LFQuality = (byte)oFontData.LogFont.elfLogFont.lfQuality;
@@ -3386,15 +3386,15 @@ namespace TELRIVIA.MLV5.Common.Design {
 			int nItemWidth = oDesignSettings.MultipleSettings.SheetWidth;
 
 			// Integer division, so counts are whole items; the decimal cast adds no fraction.
-			decimal nVerticalCount = (decimal)((nSheetHeight + nGapHeight) / (nItemHeight + nGapHeight));
-			decimal nHorizontalCount = (decimal)((nSheetWidth + nGapWidth) / (nItemWidth + nGapWidth));
+			decimal nVerticalCount = (nSheetHeight + nGapHeight) / (nItemHeight + nGapHeight);
+			decimal nHorizontalCount = (nSheetWidth + nGapWidth) / (nItemWidth + nGapWidth);
 
 			// 横方向
 			while (nHorizontalCount < oDesignSettings.MultipleSettings.HorizontalNumber && nItemWidth > 0) {
 				nItemWidth--;
 				// Guards the division when item plus gap reaches 0.
 				if (nItemWidth + nGapWidth != 0) {
-					nHorizontalCount = (decimal)((nSheetWidth + nGapWidth) / (nItemWidth + nGapWidth));
+					nHorizontalCount = (nSheetWidth + nGapWidth) / (nItemWidth + nGapWidth);
 				}
 			}
 			if (nItemWidth > 0 && nItemWidth != oDesignSettings.MultipleSettings.SheetWidth) {
@@ -3408,7 +3408,7 @@ namespace TELRIVIA.MLV5.Common.Design {
 			while (nVerticalCount < oDesignSettings.MultipleSettings.VerticalNumber && nItemHeight > 0) {
 				nItemHeight--;
 				if (nItemHeight + nGapHeight != 0) {
-					nVerticalCount = (decimal)((nSheetHeight + nGapHeight) / (nItemHeight + nGapHeight));
+					nVerticalCount = (nSheetHeight + nGapHeight) / (nItemHeight + nGapHeight);
 				}
 			}
 			if (nItemHeight > 0 && nItemHeight != oDesignSettings.MultipleSettings.SheetHeight) {

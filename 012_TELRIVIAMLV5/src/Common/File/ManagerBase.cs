@@ -1849,7 +1849,7 @@ namespace TELRIVIA.MLV5.Common.File
 		{
 			// The window title is the application name, and the text is the connecting message.
 			m_oProgressMessage = new Common.App.UI.Dialog.ProgressMessage(Manager.App.Name, GetBaseString("ServerDialogMessage.Connecting"));
-			((Window)m_oProgressMessage).Closed += ConnectingProgressMessage_Closed;
+			m_oProgressMessage.Closed += ConnectingProgressMessage_Closed;
 		}
 		#endregion
 

@@ -154,12 +154,12 @@ namespace TELRIVIA.MLV5.Common.Input
                 }
                 else if (nEPos > nLenB)
                 {
-                    sValue = oMLEncoding.MidB(sTempValue, nSPos, (Int32)(nLenB - nSPos + 1));
+                    sValue = oMLEncoding.MidB(sTempValue, nSPos, nLenB - nSPos + 1);
                     break;
                 }
                 else
                 {
-                    sValue = oMLEncoding.MidB(sTempValue, nSPos, (Int32)(nEPos - nSPos + 1));
+                    sValue = oMLEncoding.MidB(sTempValue, nSPos, nEPos - nSPos + 1);
                     break;
                 }
             }

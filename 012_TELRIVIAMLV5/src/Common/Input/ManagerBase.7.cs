@@ -104,18 +104,18 @@ namespace TELRIVIA.MLV5.Common.Input
                   sCheckTarget = !communicationBandSettings.IsRemoveTrailingSpaces ? sTarget : sTarget.TrimEnd();
                 // An input is checked against the EPC limits only when both its reference (layout
                 // or global) and its variable number match the EPC binding.
-                if (oInput.VariableReference == communicationBandSettings.VariableReferenceEPC && oInput.VariableNumber.Equals((object) communicationBandSettings.VariableNumberEPC))
+                if (oInput.VariableReference == communicationBandSettings.VariableReferenceEPC && oInput.VariableNumber.Equals(communicationBandSettings.VariableNumberEPC))
                 {
                   if (communicationBandSettings.InputFormat == EnumInputFormat.HEX)
                   {
                     EnumValidateResult enumValidateResult = LibUI.ValidateString(sCheckTarget, false, valid_type: EnumValidateType.HexRFID, sparam: oInput.Name, error: out sError);
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDInputFormatHexErrorNoRow"), (object) oInput.Name);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDInputFormatHexErrorNoRow"), oInput.Name);
                     // A positive row number marks a row input, so the message gets the row
                     // prefixed and the code uses the 16 series. Otherwise the 15 series is used.
                     // The same pattern repeats for every error below.
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000046";
                     }
                     else
@@ -128,10 +128,10 @@ namespace TELRIVIA.MLV5.Common.Input
                   else if (communicationBandSettings.InputFormat == EnumInputFormat.BINARY)
                   {
                     EnumValidateResult enumValidateResult = LibUI.ValidateString(sCheckTarget, false, valid_type: EnumValidateType.BinaryRFID, sparam: oInput.Name, error: out sError);
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDInputFormatBinaryErrorNoRow"), (object) oInput.Name);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDInputFormatBinaryErrorNoRow"), oInput.Name);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000052";
                     }
                     else
@@ -146,10 +146,10 @@ namespace TELRIVIA.MLV5.Common.Input
                   // multiple-of-4 rule, while 8 pass.
                   if (length != 0 && length < rfid.MinDataBytesEPC && communicationBandSettings.IsRemoveTrailingSpaces)
                   {
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDMinLengthErrorNoRow"), (object) oInput.Name, (object) rfid.MinDataBytesEPC);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDMinLengthErrorNoRow"), oInput.Name, (object) rfid.MinDataBytesEPC);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000047";
                     }
                     else
@@ -158,10 +158,10 @@ namespace TELRIVIA.MLV5.Common.Input
                   }
                   else if (rfid.MaxDataBytesEPC < length)
                   {
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDMaxLengthErrorNoRow"), (object) oInput.Name, (object) rfid.MaxDataBytesEPC);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDMaxLengthErrorNoRow"), oInput.Name, (object) rfid.MaxDataBytesEPC);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000048";
                     }
                     else
@@ -170,10 +170,10 @@ namespace TELRIVIA.MLV5.Common.Input
                   }
                   else if (length % nMultiple != 0 && communicationBandSettings.IsRemoveTrailingSpaces)
                   {
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDMultipleErrorNoRow"), (object) oInput.Name, (object) nMultiple);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDMultipleErrorNoRow"), oInput.Name, (object) nMultiple);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000049";
                     }
                     else
@@ -183,15 +183,15 @@ namespace TELRIVIA.MLV5.Common.Input
                 }
                 // This is a separate if, not an else. An input bound to both EPC and USER is
                 // checked against both sets of limits.
-                if (oInput.VariableReference == communicationBandSettings.VariableReferenceUSER && oInput.VariableNumber.Equals((object) communicationBandSettings.VariableNumberUSER))
+                if (oInput.VariableReference == communicationBandSettings.VariableReferenceUSER && oInput.VariableNumber.Equals(communicationBandSettings.VariableNumberUSER))
                 {
                   if (communicationBandSettings.InputFormat == EnumInputFormat.HEX)
                   {
                     EnumValidateResult enumValidateResult = LibUI.ValidateString(sCheckTarget, false, valid_type: EnumValidateType.HexRFID, sparam: oInput.Name, error: out sError);
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDInputFormatHexErrorNoRow"), (object) oInput.Name);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDInputFormatHexErrorNoRow"), oInput.Name);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000046";
                     }
                     else
@@ -202,10 +202,10 @@ namespace TELRIVIA.MLV5.Common.Input
                   else if (communicationBandSettings.InputFormat == EnumInputFormat.BINARY)
                   {
                     EnumValidateResult enumValidateResult = LibUI.ValidateString(sCheckTarget, false, valid_type: EnumValidateType.BinaryRFID, sparam: oInput.Name, error: out sError);
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDInputFormatBinaryErrorNoRow"), (object) oInput.Name);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDInputFormatBinaryErrorNoRow"), oInput.Name);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000052";
                     }
                     else
@@ -216,10 +216,10 @@ namespace TELRIVIA.MLV5.Common.Input
                   int length = mlEncoding.LenB(sCheckTarget);
                   if (length != 0 && length < rfid.MinDataBytesUSER && communicationBandSettings.IsRemoveTrailingSpaces)
                   {
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDMinLengthErrorNoRow"), (object) oInput.Name, (object) rfid.MinDataBytesUSER);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDMinLengthErrorNoRow"), oInput.Name, (object) rfid.MinDataBytesUSER);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000047";
                     }
                     else
@@ -228,10 +228,10 @@ namespace TELRIVIA.MLV5.Common.Input
                   }
                   else if (rfid.MaxDataBytesUSER < length)
                   {
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDMaxLengthErrorNoRow"), (object) oInput.Name, (object) rfid.MaxDataBytesUSER);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDMaxLengthErrorNoRow"), oInput.Name, (object) rfid.MaxDataBytesUSER);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000048";
                     }
                     else
@@ -240,10 +240,10 @@ namespace TELRIVIA.MLV5.Common.Input
                   }
                   else if (length % nMultiple != 0 && communicationBandSettings.IsRemoveTrailingSpaces)
                   {
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDMultipleErrorNoRow"), (object) oInput.Name, (object) nMultiple);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDMultipleErrorNoRow"), oInput.Name, (object) nMultiple);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000049";
                     }
                     else
@@ -261,10 +261,10 @@ namespace TELRIVIA.MLV5.Common.Input
               if (rfid.InputFormat == EnumInputFormat.HEX)
               {
                 EnumValidateResult enumValidateResult = LibUI.ValidateString(sCheckTarget, false, valid_type: EnumValidateType.HexRFID, sparam: oInput.Name, error: out sError);
-                sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDInputFormatHexErrorNoRow"), (object) oInput.Name);
+                sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDInputFormatHexErrorNoRow"), oInput.Name);
                 if (nInputCheckRowNumber > 0)
                 {
-                  sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                  sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                   sErrorCode = "Err16000046";
                 }
                 else
@@ -275,10 +275,10 @@ namespace TELRIVIA.MLV5.Common.Input
               else if (rfid.InputFormat == EnumInputFormat.BINARY)
               {
                 EnumValidateResult enumValidateResult = LibUI.ValidateString(sCheckTarget, false, valid_type: EnumValidateType.BinaryRFID, sparam: oInput.Name, error: out sError);
-                sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDInputFormatBinaryErrorNoRow"), (object) oInput.Name);
+                sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckRFIDInputFormatBinaryErrorNoRow"), oInput.Name);
                 if (nInputCheckRowNumber > 0)
                 {
-                  sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                  sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                   sErrorCode = "Err16000052";
                 }
                 else
@@ -322,7 +322,7 @@ namespace TELRIVIA.MLV5.Common.Input
             switch (variableItem.RfidSettings.RFIDConfiguration)
             {
               case EnumRFIDConfiguration.SGTIN:
-                if (oInput.VariableNumber.Equals((object) variableItem.RfidSettings.SGTINSettings.VariableNumberGTIN))
+                if (oInput.VariableNumber.Equals(variableItem.RfidSettings.SGTINSettings.VariableNumberGTIN))
                 {
                   // numberGtin is first set to the AI number. ConvData then overwrites it through
                   // its out parameter, and the error message shows that returned value.
@@ -363,10 +363,10 @@ namespace TELRIVIA.MLV5.Common.Input
                   }
                   if (!variableItem.RfidSettings.SGTINSettings.AISettingInfoGTIN.ConvData(mlEncoding, sTarget, out numberGtin, out error))
                   {
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckAIFormatErrorNoRow"), (object) oInput.Name, (object) numberGtin);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckAIFormatErrorNoRow"), oInput.Name, numberGtin);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000050";
                     }
                     else
@@ -376,15 +376,15 @@ namespace TELRIVIA.MLV5.Common.Input
                 }
                 // The serial-number check is not an else branch, so one input matching both the
                 // GTIN and SN variable numbers is checked twice.
-                if (oInput.VariableNumber.Equals((object) variableItem.RfidSettings.SGTINSettings.VariableNumberSN))
+                if (oInput.VariableNumber.Equals(variableItem.RfidSettings.SGTINSettings.VariableNumberSN))
                 {
                   numberGtin = variableItem.RfidSettings.SGTINSettings.AISettingInfoSN.AINumber.ToString();
                   if (!variableItem.RfidSettings.SGTINSettings.AISettingInfoSN.ConvData(mlEncoding, sTarget, out numberGtin, out error))
                   {
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckAIFormatErrorNoRow"), (object) oInput.Name, (object) numberGtin);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckAIFormatErrorNoRow"), oInput.Name, numberGtin);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000050";
                     }
                     else
@@ -394,15 +394,15 @@ namespace TELRIVIA.MLV5.Common.Input
                 }
                 break;
               case EnumRFIDConfiguration.SSCC:
-                if (oInput.VariableNumber.Equals((object) variableItem.RfidSettings.SSCCSettings.VariableNumber))
+                if (oInput.VariableNumber.Equals(variableItem.RfidSettings.SSCCSettings.VariableNumber))
                 {
                   numberGtin = variableItem.RfidSettings.SSCCSettings.AISettingInfo.AINumber.ToString();
                   if (!variableItem.RfidSettings.SSCCSettings.AISettingInfo.ConvData(mlEncoding, sTarget, out numberGtin, out error))
                   {
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckAIFormatErrorNoRow"), (object) oInput.Name, (object) numberGtin);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckAIFormatErrorNoRow"), oInput.Name, numberGtin);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000050";
                     }
                     else
@@ -412,15 +412,15 @@ namespace TELRIVIA.MLV5.Common.Input
                 }
                 break;
               case EnumRFIDConfiguration.GRAI:
-                if (oInput.VariableNumber.Equals((object) variableItem.RfidSettings.GRAISettings.VariableNumber))
+                if (oInput.VariableNumber.Equals(variableItem.RfidSettings.GRAISettings.VariableNumber))
                 {
                   numberGtin = variableItem.RfidSettings.GRAISettings.AISettingInfo.AINumber.ToString();
                   if (!variableItem.RfidSettings.GRAISettings.AISettingInfo.ConvData(mlEncoding, sTarget, out numberGtin, out error))
                   {
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckAIFormatErrorNoRow"), (object) oInput.Name, (object) numberGtin);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckAIFormatErrorNoRow"), oInput.Name, numberGtin);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000050";
                     }
                     else
@@ -430,15 +430,15 @@ namespace TELRIVIA.MLV5.Common.Input
                 }
                 break;
               case EnumRFIDConfiguration.GIAI:
-                if (oInput.VariableNumber.Equals((object) variableItem.RfidSettings.GIAISettings.VariableNumber))
+                if (oInput.VariableNumber.Equals(variableItem.RfidSettings.GIAISettings.VariableNumber))
                 {
                   numberGtin = variableItem.RfidSettings.GIAISettings.AISettingInfo.AINumber.ToString();
                   if (!variableItem.RfidSettings.GIAISettings.AISettingInfo.ConvData(mlEncoding, sTarget, out numberGtin, out error))
                   {
-                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckAIFormatErrorNoRow"), (object) oInput.Name, (object) numberGtin);
+                    sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckAIFormatErrorNoRow"), oInput.Name, numberGtin);
                     if (nInputCheckRowNumber > 0)
                     {
-                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                      sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                       sErrorCode = "Err16000050";
                     }
                     else
@@ -460,7 +460,7 @@ namespace TELRIVIA.MLV5.Common.Input
           }
           else
             nVariableNumber = variableItem.RfidSettings.VariableNumberFilterValue;
-          if (nVariableNumber != null && oInput.VariableNumber.Equals((object) nVariableNumber))
+          if (nVariableNumber != null && oInput.VariableNumber.Equals(nVariableNumber))
           {
             int result;
             // Non-numeric, empty and overflowing text all map to -1, so any value that does not
@@ -477,10 +477,10 @@ namespace TELRIVIA.MLV5.Common.Input
             // fails.
             if (result < 0 || 7 < result)
             {
-              sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckFilterValueErrorNoRow"), (object) oInput.Name);
+              sError = string.Format(this.GetBaseString("MessageBoxText.W_CheckFilterValueErrorNoRow"), oInput.Name);
               if (nInputCheckRowNumber > 0)
               {
-                sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, (object) sError);
+                sError = this.GetBaseString("MessageBoxText.W_AddCheckRowNumber", (object) nInputCheckRowNumber, sError);
                 sErrorCode = "Err16000051";
               }
               else
@@ -651,7 +651,7 @@ namespace TELRIVIA.MLV5.Common.Input
       EventHandler inputObjectChanged = this.InputObjectChanged;
       if (inputObjectChanged == null)
         return;
-      inputObjectChanged((object) this, EventArgs.Empty);
+      inputObjectChanged(this, EventArgs.Empty);
     }
 
     /// <summary>

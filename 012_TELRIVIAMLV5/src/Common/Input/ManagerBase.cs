@@ -521,7 +521,7 @@
                 DataContext = oPrintOperationSetting
             };
 
-            EnumResult eRet = (EnumResult)oSetPrintAction.ShowDialog();
+            EnumResult eRet = oSetPrintAction.ShowDialog();
 
             if ((eRet == EnumResult.OK) && (oSetPrintAction.DataContext is PrintOperationSettings)) {
                 if (false == this.SetPrintOperationSettings(oSetPrintAction.DataContext as PrintOperationSettings)) {
@@ -543,7 +543,7 @@
                     DataContext = this.GetExternalFileSettings().Clone()
                 };
 
-                eRet = (EnumResult)oSetExData.ShowDialog();
+                eRet = oSetExData.ShowDialog();
 
                 if ((eRet == EnumResult.OK) && (oSetExData.DataContext is ExternalFileSettings)) {
                     if ((Manager.App.ApplicationType == EnumApplicationType.MLDesign) ||
@@ -571,7 +571,7 @@
             SetODBC oSetODBC = new SetODBC(this.InputSettings.OdbcSettings.Clone() as OdbcSettings
                                             , this.InputSettings.InputObjects);
 
-            EnumResult eRet = (EnumResult)oSetODBC.ShowDialog();
+            EnumResult eRet = oSetODBC.ShowDialog();
 
             if (eRet == EnumResult.OK) {
                 if ((Manager.App.ApplicationType == EnumApplicationType.MLDesign) ||
@@ -593,7 +593,7 @@
             var oSetExcel = new SetExcel(this.InputSettings.ExcelSettings.Clone() as ExcelSettings
                                                , this.InputSettings.InputObjects);
 
-            EnumResult eRet = (EnumResult)oSetExcel.ShowDialog();
+            EnumResult eRet = oSetExcel.ShowDialog();
 
             if (eRet == EnumResult.OK) {
                 if ((Manager.App.ApplicationType == EnumApplicationType.MLDesign) ||

@@ -453,7 +453,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     // list. A column that is dropped keeps whatever VisibleIndex it already had.
                     if (!oInputList.ContainsKey(nOrder))
                     {
-                        oInputList.Add(nOrder, (ColumnControlBase)oColumnInput);
+                        oInputList.Add(nOrder, oColumnInput);
                     }
                 }
                 // 入力項目編集列
@@ -463,7 +463,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                     int nOrder = oColumnInput.InputObject.InputOrder * 10 + 1;
                     if (!oInputList.ContainsKey(nOrder))
                     {
-                        oInputList.Add(nOrder, (ColumnControlBase)oColumnInput);
+                        oInputList.Add(nOrder, oColumnInput);
                     }
                 }
                 else

@@ -496,7 +496,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
             {
                 nRow++; //プラス一行下
                 oInput.X = 10;
-                oInput.Y = (int)(nRow * 50 + 5);
+                oInput.Y = nRow * 50 + 5;
                 SetInputObjectSize(oInput);
             }
             else
@@ -504,7 +504,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
                 // Otherwise the field is placed 10 units to the right of the rightmost field in
                 // that band, at the band's top plus 5.
                 oInput.X = (int)(dWidth + 10);
-                oInput.Y = (int)(nRow * 50 + 5);
+                oInput.Y = nRow * 50 + 5;
                 SetInputObjectSize(oInput);
             }
 

@@ -919,13 +919,13 @@ namespace TELRIVIA.MLV5.Common.InputSetting
             {
                 nMaxY++;
                 oInput.X = 10;
-                oInput.Y = (int)(nMaxY * 50 + 5);
+                oInput.Y = nMaxY * 50 + 5;
                 SetInputObjectSize(oInput);
             }
             else
             {
                 oInput.X = (int)(nMaxX + 10);
-                oInput.Y = (int)(nMaxY * 50 + 5);
+                oInput.Y = nMaxY * 50 + 5;
                 SetInputObjectSize(oInput);
             }
 

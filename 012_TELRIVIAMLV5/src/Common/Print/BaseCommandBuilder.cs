@@ -363,17 +363,17 @@ namespace TELRIVIA.MLV5.Common.Print
             // Label sheets the vertical label gap is added, then an optional variable-label
             // correction is applied, and finally the value is capped at the printer's Y maximum.
             decimal nHeight = (nVariableSheetHeight != 0) ? nVariableSheetHeight : DesignSettings.SheetSettings.SheetHeight;
-            decimal nReturnValue = (decimal)Library.MmToDot(m_oPrinter.PrinterInfo.Device.Dpm, nHeight);
+            decimal nReturnValue = Library.MmToDot(m_oPrinter.PrinterInfo.Device.Dpm, nHeight);
             if (DesignSettings.SheetSettings.SheetType == EnumSheetType.Label)
             {
-                nReturnValue += (decimal)DesignSettings.PrintDetailSettings.LabelGapV;
+                nReturnValue += DesignSettings.PrintDetailSettings.LabelGapV;
             }
             // The correction works on an integer copy, so any fractional dot is dropped only when
             // the correction applies.
             int nCorrectVariableHight = (int)nReturnValue;
             if (CorrectVariableLabelSheetHeight(DesignSettings, true, ref nCorrectVariableHight))
             {
-                nReturnValue = (decimal)nCorrectVariableHight;
+                nReturnValue = nCorrectVariableHight;
             }
 
             decimal nMaxYdot = GetMaxYdotParameter(DesignSettings);
@@ -384,7 +384,7 @@ namespace TELRIVIA.MLV5.Common.Print
         }
         private decimal GetMaxXdotParameter(DesignSettings DesignSettings)
         {
-            return (decimal)m_oPrinter.PrinterInfo.Area.GetAreaSizeMax(DesignSettings.PrintDetailSettings.IsPrintAreaExpansion).Width;
+            return m_oPrinter.PrinterInfo.Area.GetAreaSizeMax(DesignSettings.PrintDetailSettings.IsPrintAreaExpansion).Width;
         }
         /// <summary>
         /// Returns the width in dots: the sheet width, plus both label gaps for Label sheets, minus
@@ -394,7 +394,7 @@ namespace TELRIVIA.MLV5.Common.Print
         private decimal GetSizeXdotParameter(DesignSettings DesignSettings)
         {
             decimal nMaxXdot = GetMaxXdotParameter(DesignSettings);
-            decimal nReturnValue = (decimal)Library.MmToDot(m_oPrinter.PrinterInfo.Device.Dpm, DesignSettings.SheetSettings.SheetWidth);
+            decimal nReturnValue = Library.MmToDot(m_oPrinter.PrinterInfo.Device.Dpm, DesignSettings.SheetSettings.SheetWidth);
             if (DesignSettings.SheetSettings.SheetType == EnumSheetType.Label)
             {
                 nReturnValue += (DesignSettings.PrintDetailSettings.LabelGapL + DesignSettings.PrintDetailSettings.LabelGapR);

@@ -67,7 +67,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
                 // Each case casts the settings with "as", so the settings class must match the
                 // symbol type. A mismatch gives null, and the member access then throws.
-                switch ((EnumSymbolTypes)oTwoDimensionCode.TwoDimensionCodeType)
+                switch (oTwoDimensionCode.TwoDimensionCodeType)
                 {
                     case EnumSymbolTypes.MicroPdf:
                         micropdfcodeMode = (oTwoDimensionCode.TwoDimensionCodeSettings as MicroPDFSettings).Mode;
@@ -209,7 +209,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 int nDummyLength = 0;
                 string sBreakCharacter = string.Empty;
                 #region CommandReplace_Body
-                switch ((EnumSymbolTypes)oTwoDimensionCode.TwoDimensionCodeType)
+                switch (oTwoDimensionCode.TwoDimensionCodeType)
                 {
                     //PDF417
                     case EnumSymbolTypes.Pdf417:

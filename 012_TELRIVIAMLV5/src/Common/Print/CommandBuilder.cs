@@ -619,7 +619,7 @@ namespace TELRIVIA.MLV5.Common.Print
         {
             // The maximum depends on whether print-area expansion is on. The Height is widened to
             // decimal for command parameters.
-            return (decimal)this.m_oPrinter.PrinterInfo.Area.GetAreaSizeMax(DesignSettings.PrintDetailSettings.IsPrintAreaExpansion).Height;
+            return this.m_oPrinter.PrinterInfo.Area.GetAreaSizeMax(DesignSettings.PrintDetailSettings.IsPrintAreaExpansion).Height;
         }
         #endregion ユーティリティメソッド
         #region メッセージに関するメソッド

@@ -1062,7 +1062,7 @@ namespace TELRIVIA.MLV5.Common.Print
                     }
 
                     // 編集日時を取得する
-                    DateTime dtEditedDateTime = (DateTime)oInputTime.GetDateTime(m_dtSystemTime);
+                    DateTime dtEditedDateTime = oInputTime.GetDateTime(m_dtSystemTime);
 
                     // パス終了時刻を加算する
                     foreach (VariableItem oTempVariableItem in oVariableList2)

@@ -509,8 +509,7 @@ namespace TELRIVIA.MLV5.Common.Print
 			oData = new string[1];
 			string sData = string.Empty;
 			try {
-				Symbol oSymbol = m_oPrinter.PrinterInfo.Symbols.Where(oItem => oItem.SymbolBasic.Type == oBarcode.BarcodeType).FirstOrDefault()
-				               as Symbol;
+				Symbol oSymbol = m_oPrinter.PrinterInfo.Symbols.Where(oItem => oItem.SymbolBasic.Type == oBarcode.BarcodeType).FirstOrDefault();
 				if(oSymbol == null){
 					ShowError("Err07030101", oBarcode.Name);
 					return false;

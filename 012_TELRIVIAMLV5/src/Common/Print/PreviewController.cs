@@ -425,7 +425,7 @@ namespace TELRIVIA.MLV5.Common.Print
         {
             BitmapImage oImage = new BitmapImage(new Uri("pack://application:,,,/MLCommon;component/Images/Preview/SheetRotation.png"));
             int nAngle = GetAngle(GetSheetRotation());
-            return nAngle == 0 ? (ImageSource)oImage : new TransformedBitmap(oImage, new RotateTransform(nAngle));
+            return nAngle == 0 ? oImage : new TransformedBitmap(oImage, new RotateTransform(nAngle));
         }
 
         /// <summary>

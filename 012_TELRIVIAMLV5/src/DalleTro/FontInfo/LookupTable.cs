@@ -67,7 +67,7 @@ namespace DalleTro.FontInfo
             UInt16 subTableCount = reader.ReadUInt16();
             for (int i = 0; i < subTableCount; i++)
             {
-                Int32 subTableOffset = (Int32)reader.ReadUInt16();
+                Int32 subTableOffset = reader.ReadUInt16();
                 // Each subtable read moves the stream, so the position is restored before the next
                 // offset is read.
                 Int64 nextPosition = reader.BaseStream.Position;

@@ -39,7 +39,7 @@ namespace DalleTro.FontInfo
         {
             get
             {
-                return this.GetDefaultName((UInt16)(ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.FontFamilyName);
+                return this.GetDefaultName((ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.FontFamilyName);
             }
         }
 
@@ -47,7 +47,7 @@ namespace DalleTro.FontInfo
         {
             get
             {
-                return this.GetNames((UInt16)(ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.FontFamilyName);
+                return this.GetNames((ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.FontFamilyName);
             }
         }
 
@@ -55,7 +55,7 @@ namespace DalleTro.FontInfo
         {
             get
             {
-                return this.GetDefaultName((UInt16)(ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.FontSubFamilyName);
+                return this.GetDefaultName((ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.FontSubFamilyName);
             }
         }
 
@@ -63,7 +63,7 @@ namespace DalleTro.FontInfo
         {
             get
             {
-                return this.GetNames((UInt16)(ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.FontSubFamilyName);
+                return this.GetNames((ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.FontSubFamilyName);
             }
         }
 
@@ -71,7 +71,7 @@ namespace DalleTro.FontInfo
         {
             get
             {
-                return this.GetDefaultName((UInt16)(ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.UniqueFontIdentifier);
+                return this.GetDefaultName((ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.UniqueFontIdentifier);
             }
         }
 
@@ -79,7 +79,7 @@ namespace DalleTro.FontInfo
         {
             get
             {
-                return this.GetNames((UInt16)(ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.UniqueFontIdentifier);
+                return this.GetNames((ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.UniqueFontIdentifier);
             }
         }
 
@@ -87,7 +87,7 @@ namespace DalleTro.FontInfo
         {
             get
             {
-                return this.GetDefaultName((UInt16)(ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.FullFamilyName);
+                return this.GetDefaultName((ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.FullFamilyName);
             }
         }
 
@@ -95,7 +95,7 @@ namespace DalleTro.FontInfo
         {
             get
             {
-                return this.GetNames((UInt16)(ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.FullFamilyName);
+                return this.GetNames((ushort)DalleTro.PlatformId.Windows, (ushort)DalleTro.NameId.FullFamilyName);
             }
         }
 

@@ -72,14 +72,14 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 					// The size is clamped between the minimum dot count and the printer area
 					// height; the mm default is converted to dots at the current density for use
 					// with out-of-range input.
-					this.m_nHeight = LibNumber<int>.GetRangeValue(oRect.Height, Const.Height.Min, Manager.Design.PrinterInfo.Area.Height, Library.MmToDot(Manager.Design.DotDensity, (double)Const.Height.Default));
+					this.m_nHeight = LibNumber<int>.GetRangeValue(oRect.Height, Const.Height.Min, Manager.Design.PrinterInfo.Area.Height, Library.MmToDot(Manager.Design.DotDensity, Const.Height.Default));
 					if (oRect.Height != this.m_nHeight)
 					{
 						bRotate = true;
 					}
 					// Width is also capped by the printer area height, not its width, so both
 					// sides share the same limit.
-					this.m_nWidth = LibNumber<int>.GetRangeValue(oRect.Width, Const.Width.Min, Manager.Design.PrinterInfo.Area.Height, Library.MmToDot(Manager.Design.DotDensity, (double)Const.Width.Default));
+					this.m_nWidth = LibNumber<int>.GetRangeValue(oRect.Width, Const.Width.Min, Manager.Design.PrinterInfo.Area.Height, Library.MmToDot(Manager.Design.DotDensity, Const.Width.Default));
 					if (oRect.Width != this.m_nWidth)
 					{
 						bRotate = true;
@@ -87,12 +87,12 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 					break;
 				case EnumRotation.Rotation90:
 				case EnumRotation.Rotation270:
-					this.m_nHeight = LibNumber<int>.GetRangeValue(oRect.Height, Const.Height.Min, Manager.Design.PrinterInfo.Area.Height, Library.MmToDot(Manager.Design.DotDensity, (double)Const.Height.Default));
+					this.m_nHeight = LibNumber<int>.GetRangeValue(oRect.Height, Const.Height.Min, Manager.Design.PrinterInfo.Area.Height, Library.MmToDot(Manager.Design.DotDensity, Const.Height.Default));
 					if (oRect.Height != this.m_nHeight)
 					{
 						bRotate = true;
 					}
-					this.m_nWidth = LibNumber<int>.GetRangeValue(oRect.Width, Const.Width.Min, Manager.Design.PrinterInfo.Area.Height, Library.MmToDot(Manager.Design.DotDensity, (double)Const.Width.Default));
+					this.m_nWidth = LibNumber<int>.GetRangeValue(oRect.Width, Const.Width.Min, Manager.Design.PrinterInfo.Area.Height, Library.MmToDot(Manager.Design.DotDensity, Const.Width.Default));
 					if (oRect.Width != this.m_nWidth)
 					{
 						bRotate = true;

@@ -934,8 +934,8 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 				return;
 			}
 			//原紙サイズも変更されている為原紙が変更されていたら計算しなおす
-			decimal nMaxHeight = (decimal)Library.MmToDot(this.PrinterDpm, this.SheetSettings.SheetHeight);
-			decimal nMaxWidth = (decimal)Library.MmToDot(this.PrinterDpm, this.SheetSettings.SheetWidth);
+			decimal nMaxHeight = Library.MmToDot(this.PrinterDpm, this.SheetSettings.SheetHeight);
+			decimal nMaxWidth = Library.MmToDot(this.PrinterDpm, this.SheetSettings.SheetWidth);
 
 			//これが0ならキャンセル
 			if (nMaxHeight == 0)
@@ -1018,7 +1018,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 				{
 					// The total is n cells plus n-1 gaps, e.g. 3 × (80 + 8) - 8 = 256 dots, which
 					// is 32 mm at 8 dpm.
-					decimal nWidthDot = (decimal)(this.MultipleSettings.HorizontalNumber * (this.MultipleSettings.SheetWidth + this.MultipleSettings.GapWidth) - this.MultipleSettings.GapWidth);
+					decimal nWidthDot = this.MultipleSettings.HorizontalNumber * (this.MultipleSettings.SheetWidth + this.MultipleSettings.GapWidth) - this.MultipleSettings.GapWidth;
 					minSize = Library.DotToMm(PrinterDpm, nWidthDot);
 					if (bContainColorMargin && this.DeviceType == EnumDeviceType.ColorPrinter)
 					{

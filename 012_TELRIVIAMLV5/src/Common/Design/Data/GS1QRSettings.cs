@@ -28,13 +28,13 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 		/// </summary>
 		public GS1QRSettings()
 		{
-			this.m_eVersion = (EnumVersion)ConstGS1QR.Version.Default;
+			this.m_eVersion = ConstGS1QR.Version.Default;
 		}
 
 		public GS1QRSettings(int nDensity)
 			: base(nDensity)
 		{
-			this.m_eVersion = (EnumVersion)ConstGS1QR.Version.Default;
+			this.m_eVersion = ConstGS1QR.Version.Default;
 		}
 
 		public EnumVersion Version

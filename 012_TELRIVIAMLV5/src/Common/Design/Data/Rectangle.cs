@@ -683,7 +683,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 				if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
 					nValue = Library.RoundRange(nValue, 1, 99);
 				} else {
-					maxValue = Library.MmToDot(nNewDpm, (double)Const.BorderThicknessV.MmMax);
+					maxValue = Library.MmToDot(nNewDpm, Const.BorderThicknessV.MmMax);
 					nValue = Library.RoundRange(nValue, 1, maxValue);
 				}
 				UpdateBorderThickness(nValue, EnumUpdateBorderThickness.EnumVertical);
@@ -692,7 +692,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 				if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
 					nValue = Library.RoundRange(nValue, 1, 99);
 				} else {
-					maxValue = Library.MmToDot(nNewDpm, (double)Const.BorderThicknessH.MmMax);
+					maxValue = Library.MmToDot(nNewDpm, Const.BorderThicknessH.MmMax);
 					nValue = Library.RoundRange(nValue, 1, maxValue);
 				}
 				UpdateBorderThickness(nValue, EnumUpdateBorderThickness.EnumHorizontal);
@@ -702,7 +702,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 				if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
 					nValue = Library.RoundRange(nValue, 1, 99);
 				} else {
-					int nMaxValue = Library.MmToDot(nNewDpm, (Double)Const.BorderThicknessV.MmMax);
+					int nMaxValue = Library.MmToDot(nNewDpm, Const.BorderThicknessV.MmMax);
 					nValue = Library.RoundRange(nValue, 1, nMaxValue);
 				}
 				UpdateBorderThickness(nValue, EnumUpdateBorderThickness.EnumBoth);

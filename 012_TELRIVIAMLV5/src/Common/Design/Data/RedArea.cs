@@ -760,9 +760,9 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             this.Location = oRect.Location;
             // The height is never made smaller than 10 mm at the given dot density. A larger
             // requested rectangle height is kept.
-            this.Height = Math.Max(Library.MmToDot((double)nDotDensity, Const.Height.Default), oRect.Height);
+            this.Height = Math.Max(Library.MmToDot(nDotDensity, Const.Height.Default), oRect.Height);
             // The width likewise has a 10 mm minimum, converted with nDotDensity.
-            this.Width = Math.Max(Library.MmToDot((double)nDotDensity, Const.Width.Default), oRect.Width);
+            this.Width = Math.Max(Library.MmToDot(nDotDensity, Const.Width.Default), oRect.Width);
             this.Rotation = eRotation;
         }
 

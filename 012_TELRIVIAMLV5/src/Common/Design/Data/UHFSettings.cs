@@ -85,7 +85,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 			m_eICChip = EnumICChip.None;
 			
 			// The field is typed bool already; the cast leaves the value unchanged.
-			m_bIsRemoveTrailingSpaces = (bool)Const.IsRemoveTrailingSpaces.Default;
+			m_bIsRemoveTrailingSpaces = Const.IsRemoveTrailingSpaces.Default;
 			m_eInputFormat = EnumInputFormat.ASCII;
 			m_nUserStartBlock = 0;
 			m_bICTagDataProtection = false;

@@ -185,7 +185,7 @@ namespace TELRIVIA.MLV5.Common.Variable.Data {
             try {
                 // A conversion that throws, for example because the value does not fit in an int,
                 // counts as invalid rather than escaping to the caller.
-                nValue = LibString.NToInt(sTmpStartValue, (int)GetBase(eBaseType));
+                nValue = LibString.NToInt(sTmpStartValue, GetBase(eBaseType));
             } catch {
                 return false;
             }

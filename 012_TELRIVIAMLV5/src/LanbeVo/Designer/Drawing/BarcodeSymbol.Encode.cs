@@ -70,7 +70,7 @@ namespace LanbeVo.Designer.Drawing
             int start = 0;
             for (int i = 0; i < annotations.Length; i++)
             {
-                int count = Math.Max(0, Math.Min((int)bitd.ktcnt[i], annotationText.Length - start));
+                int count = Math.Max(0, Math.Min(bitd.ktcnt[i], annotationText.Length - start));
                 annotations[i] = annotationText.Substring(start, count);
                 start += count;
             }

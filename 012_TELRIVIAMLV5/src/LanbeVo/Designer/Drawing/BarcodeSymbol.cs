@@ -1419,7 +1419,7 @@ namespace LanbeVo.Designer.Drawing
                         int firstAnnotationPositionStart = 4 * mBarWidth + marginLeft;
                         // The second part ends, and the third starts, three bar widths past the
                         // bitmap's midpoint, around the centre guard.
-                        int firstAnnotationPositionEnd = (int)(mSymbolBitmap.Width / 2 + 3 * mBarWidth + marginLeft);
+                        int firstAnnotationPositionEnd = mSymbolBitmap.Width / 2 + 3 * mBarWidth + marginLeft;
 
                         int secondAnnotationPositionStart = mSymbolBitmap.Width + marginLeft;
 

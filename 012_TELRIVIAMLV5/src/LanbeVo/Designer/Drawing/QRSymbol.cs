@@ -778,8 +778,8 @@ namespace LanbeVo.Designer.Drawing
 					// callers treat as failure.
 					if (result == 0)							//正常
 					{
-						res.Width = (Int32)rs.width;
-						res.Height = (Int32)rs.height;
+						res.Width = rs.width;
+						res.Height = rs.height;
 					}
 				}	// 释放内存块区
 			}

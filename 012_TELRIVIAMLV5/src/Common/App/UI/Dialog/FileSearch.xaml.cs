@@ -74,7 +74,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             // EnumDateDesignation adds an entry here.
             DateDesignationItems = DisplayStringAttributeApp.CreateComboBoxEditItemsForEnum(typeof(EnumDateDesignation));
 
-            ((DevExpress.Xpf.Bars.BarItem)this.beditNum).Content = GetString("beditFileCount.Content", SearchModel.SearchList.Count);
+            this.beditNum.Content = GetString("beditFileCount.Content", SearchModel.SearchList.Count);
             ((INotifyCollectionChanged)SearchModel.SearchList).CollectionChanged += SearchList_CollectionChanged;
 
             // These hooks let the model ask the dialog to validate input and lock the UI before a
@@ -387,7 +387,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
         }
         private void SearchList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            ((DevExpress.Xpf.Bars.BarItem)this.beditNum).Content = GetString("beditFileCount.Content", SearchModel.SearchList.Count);
+            this.beditNum.Content = GetString("beditFileCount.Content", SearchModel.SearchList.Count);
         }
 
         private void bteSerchFolder_DefaultButtonClick(object sender, RoutedEventArgs e)
@@ -398,7 +398,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
             EnumResult result = dialog.ShowDialog(Window.GetWindow(this));
             if (result == EnumResult.OK)
             {
-                string dirPath = ((TELRIVIA.MLV5.Controls.CustomOpenFolderDialog)(dialog)).FilePath;
+                string dirPath = dialog.FilePath;
                 this.SearchModel.SearchFolder = dirPath;
             }
         }
@@ -488,7 +488,7 @@ namespace TELRIVIA.MLV5.Common.App.UI.Dialog
                     }
                     // Encoding.Unicode writes UTF-16 little-endian with a byte order mark. Any
                     // reader of the report must accept that encoding.
-                    System.IO.File.WriteAllText(((CustomSaveFileDialog)dialog).FileName, informationSb.ToString(), System.Text.Encoding.Unicode);
+                    System.IO.File.WriteAllText(dialog.FileName, informationSb.ToString(), System.Text.Encoding.Unicode);
                 }
             }
             catch (Exception ex)

@@ -350,14 +350,14 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
                         {
                             // 調整大小
                             spnWidth.Value = (int)Math.Round(HeightReal * ((double)MyData.OriginalImageWidth / (double)MyData.OriginalImageHeight));
-                            ((BaseEdit)spnWidth).DoValidate();
+                            spnWidth.DoValidate();
                             spnWidth.UpdateSource();
                         }
                         else
                         {
                             // 調整大小
                             spnHeight.Value = (int)Math.Round(WidthReal * ((double)MyData.OriginalImageHeight / (double)MyData.OriginalImageWidth));
-                            ((BaseEdit)spnHeight).DoValidate();
+                            spnHeight.DoValidate();
                             spnHeight.UpdateSource();
                         }
                     }
@@ -435,10 +435,10 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             // Both dimensions are restored to the original image size. Each one is validated and
             // pushed to the source in turn, with height first.
             spnHeight.Value = MyData.OriginalImageHeight;
-            ((BaseEdit)spnHeight).DoValidate();
+            spnHeight.DoValidate();
             spnHeight.UpdateSource();
             spnWidth.Value = MyData.OriginalImageWidth;
-            ((BaseEdit)spnWidth).DoValidate();
+            spnWidth.DoValidate();
             spnWidth.UpdateSource();
         }
 

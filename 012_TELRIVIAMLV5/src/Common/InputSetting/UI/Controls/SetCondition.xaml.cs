@@ -186,7 +186,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             }
             private set
             {
-                this.SetValue(ObjectItemsProperty, (object)value); ;
+                this.SetValue(ObjectItemsProperty, value); ;
             }
         }
 
@@ -201,7 +201,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             }
             private set
             {
-                this.SetValue(FunctionItemsProperty, (object)value);
+                this.SetValue(FunctionItemsProperty, value);
             }
         }
 

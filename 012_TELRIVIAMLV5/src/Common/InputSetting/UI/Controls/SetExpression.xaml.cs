@@ -442,7 +442,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
                 }
 
                 Input.Data.Input oInput;
-                MLCalculateInput oInputAnalyze = MyData.CreateMLCalculate(oInputItems, Manager.File.CodePageName, isFileVersionAtLeast6) as MLCalculateInput;
+                MLCalculateInput oInputAnalyze = MyData.CreateMLCalculate(oInputItems, Manager.File.CodePageName, isFileVersionAtLeast6);
 
                 // プリント数を取得できるか
                 if (Manager.Input.GetInputItem(EditObjectID, out oInput) && oInput != null && oInput.IsPrintNumber)
@@ -609,7 +609,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
 
             if (EditObjectType == EnumEditObjectType.Variable)
             {
-                MLCalculateVariable oVariableAnalyze = MyData.CreateMLCalculate(Manager.Variable.GetExpressionVariable(Manager.Variable.GetSetVariableType(this), Manager.Variable.GetVariableNumber(this)), Manager.File.CodePageName, isFileVersionAtLeast6) as MLCalculateVariable;
+                MLCalculateVariable oVariableAnalyze = MyData.CreateMLCalculate(Manager.Variable.GetExpressionVariable(Manager.Variable.GetSetVariableType(this), Manager.Variable.GetVariableNumber(this)), Manager.File.CodePageName, isFileVersionAtLeast6);
 
                 string sMessage;
                 if (!oVariableAnalyze.Analyze(out sMessage))
@@ -629,7 +629,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.Controls
             }
             else if (EditObjectType == EnumEditObjectType.Input || EditObjectType == EnumEditObjectType.PrintNumber)
             {
-                MLCalculateInput oInputAnalyze = MyData.CreateMLCalculate(Manager.Input.GetInputItems(EnumGetInputItemsMask.All), Manager.File.CodePageName, isFileVersionAtLeast6) as MLCalculateInput;
+                MLCalculateInput oInputAnalyze = MyData.CreateMLCalculate(Manager.Input.GetInputItems(EnumGetInputItemsMask.All), Manager.File.CodePageName, isFileVersionAtLeast6);
                 string sMessage;
                 if (!oInputAnalyze.Analyze(out sMessage))
                 {

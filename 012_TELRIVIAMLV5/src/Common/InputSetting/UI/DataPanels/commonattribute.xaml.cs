@@ -919,28 +919,28 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels
                     // RotatedHeight is used instead of the plain height, so a rotated object's
                     // bounding box is what gets kept inside the canvas.
                     case EnumInputObjectType.Input:
-                        dMax = (decimal)this.MyInputData.RotatedHeight;
+                        dMax = this.MyInputData.RotatedHeight;
                         break;
                     case EnumInputObjectType.Text:
-                        dMax = (decimal)this.MyTextData.RotatedHeight;
+                        dMax = this.MyTextData.RotatedHeight;
                         break;
                     case EnumInputObjectType.Image:
-                        dMax = (decimal)this.MyImageData.RotatedHeight;
+                        dMax = this.MyImageData.RotatedHeight;
                         break;
                     case EnumInputObjectType.Button:
-                        dMax = (decimal)this.MyButtonData.RotatedHeight;
+                        dMax = this.MyButtonData.RotatedHeight;
                         break;
                     case EnumInputObjectType.Line:
-                        dMax = (decimal)this.MyLineData.RotatedHeight;
+                        dMax = this.MyLineData.RotatedHeight;
                         break;
                     case EnumInputObjectType.Triangle:
-                        dMax = (decimal)this.MyTriangleData.RotatedHeight;
+                        dMax = this.MyTriangleData.RotatedHeight;
                         break;
                     case EnumInputObjectType.Rectangle:
-                        dMax = (decimal)this.MyRectangleData.RotatedHeight;
+                        dMax = this.MyRectangleData.RotatedHeight;
                         break;
                     case EnumInputObjectType.Circle:
-                        dMax = (decimal)this.MyCircleData.RotatedHeight;
+                        dMax = this.MyCircleData.RotatedHeight;
                         break;
 
                     default:
@@ -994,28 +994,28 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels
                 switch (this.MyObjectType)
                 {
                     case EnumInputObjectType.Input:
-                        dMax = (decimal)this.MyInputData.RotatedWidth;
+                        dMax = this.MyInputData.RotatedWidth;
                         break;
                     case EnumInputObjectType.Text:
-                        dMax = (decimal)this.MyTextData.RotatedWidth;
+                        dMax = this.MyTextData.RotatedWidth;
                         break;
                     case EnumInputObjectType.Image:
-                        dMax = (decimal)this.MyImageData.RotatedWidth;
+                        dMax = this.MyImageData.RotatedWidth;
                         break;
                     case EnumInputObjectType.Button:
-                        dMax = (decimal)this.MyButtonData.RotatedWidth;
+                        dMax = this.MyButtonData.RotatedWidth;
                         break;
                     case EnumInputObjectType.Line:
-                        dMax = (decimal)this.MyLineData.RotatedWidth;
+                        dMax = this.MyLineData.RotatedWidth;
                         break;
                     case EnumInputObjectType.Triangle:
-                        dMax = (decimal)this.MyTriangleData.RotatedWidth;
+                        dMax = this.MyTriangleData.RotatedWidth;
                         break;
                     case EnumInputObjectType.Rectangle:
-                        dMax = (decimal)this.MyRectangleData.RotatedWidth;
+                        dMax = this.MyRectangleData.RotatedWidth;
                         break;
                     case EnumInputObjectType.Circle:
-                        dMax = (decimal)this.MyCircleData.RotatedWidth;
+                        dMax = this.MyCircleData.RotatedWidth;
                         break;
 
                     default:

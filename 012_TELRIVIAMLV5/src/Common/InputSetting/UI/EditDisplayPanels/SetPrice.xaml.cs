@@ -367,12 +367,12 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 			// The items must be added in EditParameterIndex order. The Is… properties index by
 			// position, and each item's Number equals its index. Reordering these lines would make
 			// the properties toggle the wrong rows.
-			this.m_oEditParameterItems.Add(new EditParameterItem((int)PublicConst.EditParameterIndex.TaxEdit, this.GetString(Const.ResourceKeys.EditParameterName.TaxEdit)));
-			this.m_oEditParameterItems.Add(new EditParameterItem((int)PublicConst.EditParameterIndex.CommaEdit, this.GetString(Const.ResourceKeys.EditParameterName.CommaEdit)));
-			this.m_oEditParameterItems.Add(new EditParameterItem((int)PublicConst.EditParameterIndex.PriceSymbolEdit, this.GetString(Const.ResourceKeys.EditParameterName.PriceSymbolEdit)));
-			this.m_oEditParameterItems.Add(new EditParameterItem((int)PublicConst.EditParameterIndex.AlignmentEdit, this.GetString(Const.ResourceKeys.EditParameterName.AlignmentEdit)));
-			this.m_oEditParameterItems.Add(new EditParameterItem((int)PublicConst.EditParameterIndex.SpaceFilling, this.GetString(Const.ResourceKeys.EditParameterName.SpaceFilling)));
-			this.m_oEditParameterItems.Add(new EditParameterItem((int)PublicConst.EditParameterIndex.ZeroFilling, this.GetString(Const.ResourceKeys.EditParameterName.ZeroFilling)));
+			this.m_oEditParameterItems.Add(new EditParameterItem(PublicConst.EditParameterIndex.TaxEdit, this.GetString(Const.ResourceKeys.EditParameterName.TaxEdit)));
+			this.m_oEditParameterItems.Add(new EditParameterItem(PublicConst.EditParameterIndex.CommaEdit, this.GetString(Const.ResourceKeys.EditParameterName.CommaEdit)));
+			this.m_oEditParameterItems.Add(new EditParameterItem(PublicConst.EditParameterIndex.PriceSymbolEdit, this.GetString(Const.ResourceKeys.EditParameterName.PriceSymbolEdit)));
+			this.m_oEditParameterItems.Add(new EditParameterItem(PublicConst.EditParameterIndex.AlignmentEdit, this.GetString(Const.ResourceKeys.EditParameterName.AlignmentEdit)));
+			this.m_oEditParameterItems.Add(new EditParameterItem(PublicConst.EditParameterIndex.SpaceFilling, this.GetString(Const.ResourceKeys.EditParameterName.SpaceFilling)));
+			this.m_oEditParameterItems.Add(new EditParameterItem(PublicConst.EditParameterIndex.ZeroFilling, this.GetString(Const.ResourceKeys.EditParameterName.ZeroFilling)));
 		}
 		#endregion
 
@@ -428,29 +428,29 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 			string result = string.Empty;
 			switch (nIndex)
 			{
-				case (int)PublicConst.EditParameterIndex.TaxEdit:
+				case PublicConst.EditParameterIndex.TaxEdit:
 					// The tax and price-symbol rows show only on/off here. Their details go to the
 					// Detail column.
 					result = LibUI.GetStringBoolResource(this, this.MyData.TaxEditSettings.IsEnabled, "TaxEditorTrue.Content", "TaxEditorFalse.Content");
 					break;
 
-				case (int)PublicConst.EditParameterIndex.CommaEdit:
+				case PublicConst.EditParameterIndex.CommaEdit:
 					result = DisplayStringAttributeInput.GetEnumDisplayString(typeof(EnumCommaEdit), this.MyData.CommaEdit);
 					break;
 
-				case (int)PublicConst.EditParameterIndex.PriceSymbolEdit:
+				case PublicConst.EditParameterIndex.PriceSymbolEdit:
 					result = LibUI.GetStringBoolResource(this, this.MyData.PriceSymbolSettings.IsEnabled, "PriceSymbolEditorTrue.Content", "PriceSymbolEditorFalse.Content");
 					break;
 
-				case (int)PublicConst.EditParameterIndex.AlignmentEdit:
+				case PublicConst.EditParameterIndex.AlignmentEdit:
 					result = DisplayStringAttributeInput.GetEnumDisplayString(typeof(EnumAlignmentEdit), this.MyData.Alignment);
 					break;
 
-				case (int)PublicConst.EditParameterIndex.SpaceFilling:
+				case PublicConst.EditParameterIndex.SpaceFilling:
 					result = LibUI.GetStringBoolResource(this, this.MyData.SpaceFilling, "SpaceFillingEditorTrue.Content", "SpaceFillingEditorFalse.Content");
 					break;
 
-				case (int)PublicConst.EditParameterIndex.ZeroFilling:
+				case PublicConst.EditParameterIndex.ZeroFilling:
 					result = LibUI.GetStringBoolResource(this, this.MyData.ZeroFilling, "ZeroFillingEditorTrue.Content", "ZeroFillingEditorFalse.Content");
 					break;
 
@@ -474,7 +474,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 			switch (nNumber)
 			{
 				//税編集
-				case (int)PublicConst.EditParameterIndex.TaxEdit:
+				case PublicConst.EditParameterIndex.TaxEdit:
 					if (this.MyData.TaxEditSettings.IsEnabled)
 					{
 						string showRateInfo;
@@ -550,7 +550,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 					}
 					break;
 
-				case (int)PublicConst.EditParameterIndex.PriceSymbolEdit:
+				case PublicConst.EditParameterIndex.PriceSymbolEdit:
 					if (this.MyData.PriceSymbolSettings.IsEnabled)
 					{
 						result = GetString(Const.ResourceKeys.Detail.PriceSymbolFormat,
@@ -704,7 +704,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 				// For the zero-filling row, a changed choice is posted right away instead of
 				// waiting for the editor to close. That runs the SetData branch of the
 				// unbound-column handler immediately, where the alignment side effect is applied.
-				if (LibUI.GetValueFromComboBoxEditItemBool((e.Value as object).ToString(), this.GetString("ZeroFillingEditorTrue.Content"), this.GetString("ZeroFillingEditorFalse.Content"), out isZeroFilling))
+				if (LibUI.GetValueFromComboBoxEditItemBool(e.Value.ToString(), this.GetString("ZeroFillingEditorTrue.Content"), this.GetString("ZeroFillingEditorFalse.Content"), out isZeroFilling))
 				{
 					// 値が変更された場合は、エディタの値を確定する
 					if (this.MyData.ZeroFilling != isZeroFilling)
@@ -747,24 +747,24 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 				switch (item.Number)
 				{
 					// カンマ編集
-					case (int)PublicConst.EditParameterIndex.CommaEdit:
+					case PublicConst.EditParameterIndex.CommaEdit:
 						// The displayed text is mapped back to the enum value, so the combo items
 						// must come from the same enum display strings.
-						this.MyData.CommaEdit = (EnumCommaEdit)DisplayStringAttributeInput.GetEnumValue(typeof(EnumCommaEdit), (e.Value as object).ToString());
+						this.MyData.CommaEdit = (EnumCommaEdit)DisplayStringAttributeInput.GetEnumValue(typeof(EnumCommaEdit), e.Value.ToString());
 						break;
 
 					// 上付き編集
-					case (int)PublicConst.EditParameterIndex.AlignmentEdit:
-						this.MyData.Alignment = (EnumAlignmentEdit)DisplayStringAttributeInput.GetEnumValue(typeof(EnumAlignmentEdit), (e.Value as object).ToString());
+					case PublicConst.EditParameterIndex.AlignmentEdit:
+						this.MyData.Alignment = (EnumAlignmentEdit)DisplayStringAttributeInput.GetEnumValue(typeof(EnumAlignmentEdit), e.Value.ToString());
 						break;
 
 					// 空き埋め
-					case (int)PublicConst.EditParameterIndex.SpaceFilling:
+					case PublicConst.EditParameterIndex.SpaceFilling:
 						{
 							bool isSpaceFilling;
 							// When the text matches neither resource string, MyData is left
 							// unchanged.
-							if (LibUI.GetValueFromComboBoxEditItemBool((e.Value as object).ToString(), this.GetString("SpaceFillingEditorTrue.Content"), this.GetString("SpaceFillingEditorFalse.Content"), out isSpaceFilling))
+							if (LibUI.GetValueFromComboBoxEditItemBool(e.Value.ToString(), this.GetString("SpaceFillingEditorTrue.Content"), this.GetString("SpaceFillingEditorFalse.Content"), out isSpaceFilling))
 							{
 								this.MyData.SpaceFilling = isSpaceFilling;
 							}
@@ -772,10 +772,10 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 						break;
 
 					// ゼロ埋め
-					case (int)PublicConst.EditParameterIndex.ZeroFilling:
+					case PublicConst.EditParameterIndex.ZeroFilling:
 						{
 							bool isZeroFilling;
-							if (LibUI.GetValueFromComboBoxEditItemBool((e.Value as object).ToString(), this.GetString("ZeroFillingEditorTrue.Content"), this.GetString("ZeroFillingEditorFalse.Content"), out isZeroFilling))
+							if (LibUI.GetValueFromComboBoxEditItemBool(e.Value.ToString(), this.GetString("ZeroFillingEditorTrue.Content"), this.GetString("ZeroFillingEditorFalse.Content"), out isZeroFilling))
 							{
 								this.MyData.ZeroFilling = isZeroFilling;
 
@@ -833,7 +833,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 				popup.PopupContentData = this.MyData.TaxEditSettings.Clone();
 
 				// 設定一覧の編集候補づけ
-				popup.EditValue = this.GetSetting((int)PublicConst.EditParameterIndex.TaxEdit);
+				popup.EditValue = this.GetSetting(PublicConst.EditParameterIndex.TaxEdit);
 			}
 			this.IsPopupDataInvalid = false;
 		}
@@ -873,7 +873,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 				this.grdCtrl.RefreshRow(0);
 				// 設定一覧の編集候補表示更新
 				this.grdCtrl.View.ShowEditor();
-				popup.EditValue = this.GetSetting((int)PublicConst.EditParameterIndex.TaxEdit);
+				popup.EditValue = this.GetSetting(PublicConst.EditParameterIndex.TaxEdit);
 			}
 			this.IsPopupDataInvalid = false;
 			popup.ClosePopup();
@@ -903,7 +903,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 				popup.PopupContentData = this.MyData.PriceSymbolSettings.Clone();
 
 				// 設定一覧の編集候補づけ
-				popup.EditValue = this.GetSetting((int)PublicConst.EditParameterIndex.PriceSymbolEdit);
+				popup.EditValue = this.GetSetting(PublicConst.EditParameterIndex.PriceSymbolEdit);
 			}
 			this.IsPopupDataInvalid = false;
 		}
@@ -945,7 +945,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.EditDisplayPanels
 				this.grdCtrl.RefreshRow(2);
 				// 設定一覧の編集候補表示更新
 				this.grdCtrl.View.ShowEditor();
-				popup.EditValue = this.GetSetting((int)PublicConst.EditParameterIndex.PriceSymbolEdit);
+				popup.EditValue = this.GetSetting(PublicConst.EditParameterIndex.PriceSymbolEdit);
 			}
 			this.IsPopupDataInvalid = false;
 			popup.ClosePopup();

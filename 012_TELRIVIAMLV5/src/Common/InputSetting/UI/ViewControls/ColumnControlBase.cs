@@ -19,7 +19,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
         /// <summary>
         /// Defaults to black text in the header.
         /// </summary>
-        public static readonly DependencyProperty HeaderForegroundProperty = DependencyProperty.Register("HeaderForeground", typeof(Brush), typeof(ColumnControlBase), new PropertyMetadata(new SolidColorBrush(Colors.Black) as object));
+        public static readonly DependencyProperty HeaderForegroundProperty = DependencyProperty.Register("HeaderForeground", typeof(Brush), typeof(ColumnControlBase), new PropertyMetadata(new SolidColorBrush(Colors.Black)));
 
         /// <summary>
         /// Not readonly, unlike the other registered properties.
@@ -30,9 +30,9 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
         /// The metadata default is a single InputFontSettings instance, shared by every column that
         /// does not set its own value.
         /// </summary>
-        public static readonly DependencyProperty InputFontSettingsProperty = DependencyProperty.Register("InputFontSettings", typeof(InputFontSettings), typeof(ColumnControlBase), new PropertyMetadata(new InputFontSettings() as object));
+        public static readonly DependencyProperty InputFontSettingsProperty = DependencyProperty.Register("InputFontSettings", typeof(InputFontSettings), typeof(ColumnControlBase), new PropertyMetadata(new InputFontSettings()));
 
-        public static readonly DependencyProperty HeaderTitleProperty = DependencyProperty.Register("HeaderTitle", typeof(string), typeof(ColumnControlBase), new PropertyMetadata(string.Empty as object));
+        public static readonly DependencyProperty HeaderTitleProperty = DependencyProperty.Register("HeaderTitle", typeof(string), typeof(ColumnControlBase), new PropertyMetadata(string.Empty));
 
         public static readonly DependencyProperty IsFilterMarkProperty = DependencyProperty.Register("IsFilterMark", typeof(bool), typeof(ColumnControlBase), new PropertyMetadata(false as object));
 

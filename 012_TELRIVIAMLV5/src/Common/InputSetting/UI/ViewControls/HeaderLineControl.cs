@@ -348,7 +348,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.ViewControls
                 Opacity = (double)m_oInputObject.LineColor.A / 255.0;
 
                 System.Windows.Media.Color oColor = m_oInputObject.LineColor;
-                oColor.A = (byte)255;
+                oColor.A = 255;
 
                 m_oLine.Stroke = new SolidColorBrush(oColor);
                 m_oTriangleStart.Fill = new SolidColorBrush(oColor);

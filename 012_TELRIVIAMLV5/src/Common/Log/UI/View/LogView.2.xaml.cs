@@ -40,7 +40,7 @@ namespace TELRIVIA.MLV5.Common.Log.UI.View
         /// </summary>
         public void MoveSeachFocus()
         {
-            (((BarItem)BarItemSearch).Links[0] as BarEditItemLink).Editor.Focus();
+            (BarItemSearch.Links[0] as BarEditItemLink).Editor.Focus();
         } 
         #endregion
         #region SearchPrev

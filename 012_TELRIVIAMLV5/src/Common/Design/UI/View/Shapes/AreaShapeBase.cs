@@ -2831,7 +2831,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                         }
                         else
                         {
-                            oRedErorrShapeGeo = (PathGeometry)Geometry.Combine(oRedErorrShapeGeo, oErrorRectangleGeometry, GeometryCombineMode.Union, null);
+                            oRedErorrShapeGeo = Geometry.Combine(oRedErorrShapeGeo, oErrorRectangleGeometry, GeometryCombineMode.Union, null);
                         }
                     }
                     else
@@ -2845,7 +2845,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                         }
                         else
                         {
-                            oRedShapeGeo = (PathGeometry)Geometry.Combine(oRedShapeGeo, oRedRectangleGeometry, GeometryCombineMode.Union, null);
+                            oRedShapeGeo = Geometry.Combine(oRedShapeGeo, oRedRectangleGeometry, GeometryCombineMode.Union, null);
                         }
                     }
                 }
@@ -2894,13 +2894,13 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
         /// <summary>1ドット単位の幅(X方向)を更新する</summary>
         private void UpdateDotWidth()
         {
-            m_oViewModel.SetDotWidth(this, (int)ObjectData.AreaShapeWidth);
+            m_oViewModel.SetDotWidth(this, ObjectData.AreaShapeWidth);
         }
 
         /// <summary>1ドット単位の高さ(Y方向)を更新する</summary>
         private void UpdateDotHeight()
         {
-            m_oViewModel.SetDotHeight(this, (int)ObjectData.AreaShapeHeight);
+            m_oViewModel.SetDotHeight(this, ObjectData.AreaShapeHeight);
         }
 
         /// <summary>印字原点が印刷領域内に収まるかチェックする</summary>

@@ -866,7 +866,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 
                 // The back overlay is redrawn if the line is reversed now or was reversed before,
                 // so a switch away from reversal also clears the old overlay.
-                ShowOverlay(((bool)(bReverse) | m_bReverse), true);
+                ShowOverlay((bReverse | m_bReverse), true);
                 m_bReverse = bReverse;
 
                 //印刷を綺麗に印刷するために

@@ -470,7 +470,7 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
         public DrawingGroup GetTextDrawingWithoutBorder(out DrawingGroup oDrawingBorder)
         {
             // 枠罫線のDrawingを取り出しておく。
-            oDrawingBorder = (DrawingGroup)VisualTreeHelper.GetDrawing(border1);
+            oDrawingBorder = VisualTreeHelper.GetDrawing(border1);
 
             // 内部の文字のDrawingGroupを取り出して、枠罫線のDrawingを削除する。
             DrawingBrush oVisualBrush = this.GetAreaShapeBrush() as DrawingBrush;

@@ -219,7 +219,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Line
 
             if (MyData != null)
             {
-                decimal max = (decimal)Manager.InputSetting.MaxCanvasHeight;
+                decimal max = Manager.InputSetting.MaxCanvasHeight;
                 // Skipping an unchanged maximum avoids reassigning MaxValue on every focus and
                 // validate pass.
                 if (spnStartPointY.MaxValue == max)
@@ -249,7 +249,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Line
 
             if (MyData != null)
             {
-                decimal max = (decimal)Manager.InputSetting.MaxCanvasWidth;
+                decimal max = Manager.InputSetting.MaxCanvasWidth;
                 if (spnStartPointX.MaxValue == max)
                 {
                     return;
@@ -277,7 +277,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Line
 
             if (MyData != null)
             {
-                decimal max = (decimal)Manager.InputSetting.MaxCanvasHeight;
+                decimal max = Manager.InputSetting.MaxCanvasHeight;
                 if (spnEndPointY.MaxValue == max)
                 {
                     return;
@@ -305,7 +305,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Line
 
             if (MyData != null)
             {
-                decimal max = (decimal)Manager.InputSetting.MaxCanvasWidth;
+                decimal max = Manager.InputSetting.MaxCanvasWidth;
                 if (spnEndPointX.MaxValue == max)
                 {
                     return;
