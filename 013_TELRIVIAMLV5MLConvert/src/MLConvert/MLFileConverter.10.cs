@@ -385,8 +385,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
 				default:
 					throw new MLConverterErrorException("MLConverterErrorException.ConvertSheetSettings");
 			}
-			oSettings.SheetWidth = (decimal)oFileData.LayoutMain.SheetSize.Width;		//	用紙(幅)
-			oSettings.SheetHeight = (decimal)oFileData.LayoutMain.SheetSize.Height;		//	用紙(高さ)
+			oSettings.SheetWidth = oFileData.LayoutMain.SheetSize.Width;		//	用紙(幅)
+			oSettings.SheetHeight = oFileData.LayoutMain.SheetSize.Height;		//	用紙(高さ)
 		}
 
 		/// <summary>

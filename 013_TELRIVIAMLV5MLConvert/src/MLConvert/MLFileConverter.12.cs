@@ -877,7 +877,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // glyph height. It is disposed once the metrics are read.
             using (System.Drawing.Font _Font = FontService.GetDrawingFont(
                 oParam.FontFamilySource, (float)oParam.FontSize, System.Drawing.GraphicsUnit.Pixel, oParam.FontStyle,
-                oParam.FontWeight, oParam.UnderlineSpecified, oParam.StrikeThroughSpecified, ((GDI32.LogFontCharSet)(oParam.GdiCharSet))))
+                oParam.FontWeight, oParam.UnderlineSpecified, oParam.StrikeThroughSpecified, oParam.GdiCharSet))
             {
                 _TxtMetrics = FontService.GetTextMetrics(_Font, false);
             }

@@ -662,7 +662,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert {
                 // encoding.
                 if (oInput.EditDisplayType == EnumEditDisplayType.EditDisplay && oInput.EditDisplaySettings.EditType == EnumEditType.Expression) {
                     string sExpression;
-                    ((ExpressionSettings)(object)oInput.EditDisplaySettings.EditTypeSettings).CreateOperators(oInputList, "shift_jis", true, out sExpression);
+                    ((ExpressionSettings)oInput.EditDisplaySettings.EditTypeSettings).CreateOperators(oInputList, "shift_jis", true, out sExpression);
                 }
                 else if (oInput.IsPrintNumber && oInput.IsUsingPrintNumberSettings) {
                     string sExpression;

@@ -406,7 +406,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
             // オブジェクト固有の要素
             // 文字列は CP932 でしか取得できないので、再度エンコードしてからセットする。
-            oInputObject.Content = ConvertEncodingText(oInputFont.ByteText, (int)oInputFont.Font.LogFontCharSet);
+            oInputObject.Content = ConvertEncodingText(oInputFont.ByteText, oInputFont.Font.LogFontCharSet);
 
             oInputObject.ForeColor = ConvertColor(oInputFont.ForeColor);
 
@@ -557,7 +557,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             // オブジェクト固有の要素
             oInputObject.Operation = ConvertOperation(oInputCommand.No, bMulitLayout);
             // 文字列は CP932 でしか取得できないので、再度エンコードしてからセットする。
-            oInputObject.Content = ConvertEncodingText(oInputCommand.ByteText, (int)oInputCommand.Font.LogFontCharSet);
+            oInputObject.Content = ConvertEncodingText(oInputCommand.ByteText, oInputCommand.Font.LogFontCharSet);
             oInputObject.ForeColor = System.Windows.Media.Colors.Black;
             oInputObject.ApplicationName = string.Empty;
             oInputObject.StartMethod = EnumStartMethod.Relative;

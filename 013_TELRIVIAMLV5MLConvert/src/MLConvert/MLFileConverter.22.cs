@@ -128,8 +128,8 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
             }
 
             // 印刷枚数または単位行ブロック数を取得
-            int nHeaderMax = oHeadIdxList != null ? (int)oHeadIdxList.Select(oInfo => oInfo.Page).DefaultIfEmpty(1).Max() : 1;
-            int nRowMax = oLineIdxList != null ? (int)oLineIdxList.Select(oInfo => oInfo.Page).DefaultIfEmpty(1).Max() : 1;
+            int nHeaderMax = oHeadIdxList != null ? oHeadIdxList.Select(oInfo => oInfo.Page).DefaultIfEmpty(1).Max() : 1;
+            int nRowMax = oLineIdxList != null ? oLineIdxList.Select(oInfo => oInfo.Page).DefaultIfEmpty(1).Max() : 1;
             int nMaxPage = Math.Max(nHeaderMax, nRowMax);
 
             // 内部データ情報ファイル作成
@@ -201,7 +201,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
 
                     // DefaultIfEmpty(0) makes a page with no line entries give 0, so no rows are
                     // built and RowValues keeps whatever CreatePageInfo put there.
-                    int nMaxLine = (int)oLineIdxList.Where(oInfo => oInfo.Page == nPage).Select(oInfo => oInfo.Line).DefaultIfEmpty(0).Max();
+                    int nMaxLine = oLineIdxList.Where(oInfo => oInfo.Page == nPage).Select(oInfo => oInfo.Line).DefaultIfEmpty(0).Max();
                     if (nMaxLine > 0)
                     {
                         int nIndex = 0;

@@ -349,7 +349,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert
         {
             // The base settings are converted in place through a cast reference to the same
             // object.
-            Common.Input.Data.CheckDigitSettingsBase settins_base = (Common.Input.Data.CheckDigitSettingsBase)oSettings;
+            Common.Input.Data.CheckDigitSettingsBase settins_base = oSettings;
             ConvertCheckDigitSettingsBase(oVariable.CheckDigitEditSettings, ref settins_base);
 
             if (!string.IsNullOrEmpty(oVariable.CheckDigitEditText))

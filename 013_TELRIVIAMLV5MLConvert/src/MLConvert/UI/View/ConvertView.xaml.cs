@@ -65,7 +65,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
             // The output type choices are built from the EnumOutputType values, so adding an enum
             // value adds a combo box item.
             this.OutPutFolderItems = DisplayStringAttributeMLConvert.CreateComboBoxEditItemsForEnum(typeof(EnumOutputType));
-            (beditNum as BarItem).Content = GetString("beditFileCount.Content", this.ViewModel.ConvertList.Count);
+            beditNum.Content = GetString("beditFileCount.Content", this.ViewModel.ConvertList.Count);
         }
 
         /// <summary>
@@ -396,7 +396,7 @@ namespace TELRIVIA.MLV5.MLConvert.MLConvert.UI.View
         /// <param name="e"></param>
         void ConvertList_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            (beditNum as BarItem).Content = GetString("beditFileCount.Content", this.ViewModel.ConvertList.Count);
+            beditNum.Content = GetString("beditFileCount.Content", this.ViewModel.ConvertList.Count);
         }
 
         /// <summary>
