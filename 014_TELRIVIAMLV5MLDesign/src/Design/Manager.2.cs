@@ -39,7 +39,7 @@ public partial class Manager : ManagerBase
     if (this.m_oDesignFrontView.ViewModel.DesignGroup.ContainsGroup(sObjectName, out oItem))
     {
       oItem.Items.Remove(sObjectName);
-      SelectGroupItem selectGroupItem1 = this.m_oDesignFrontView.ViewModel.SelectedGroupObjects.FirstOrDefault<SelectGroupItem>((Func<SelectGroupItem, bool>) (grp => grp.GroupId == oItem.GroupID));
+      SelectGroupItem selectGroupItem1 = this.m_oDesignFrontView.ViewModel.SelectedGroupObjects.FirstOrDefault<SelectGroupItem>(grp => grp.GroupId == oItem.GroupID);
       if (selectGroupItem1 != null)
       {
         // The selection entry is replaced by a clone instead of being edited where it sits. The
@@ -47,7 +47,7 @@ public partial class Manager : ManagerBase
         // and an add.
         SelectGroupItem selectGroupItem2 = selectGroupItem1.Clone() as SelectGroupItem;
         this.m_oDesignFrontView.ViewModel.SelectedGroupObjects.Remove(selectGroupItem1);
-        DesignObject designObject1 = selectGroupItem2.DesignObjects.FirstOrDefault<DesignObject>((Func<DesignObject, bool>) (obj => obj.Name == sObjectName));
+        DesignObject designObject1 = selectGroupItem2.DesignObjects.FirstOrDefault<DesignObject>(obj => obj.Name == sObjectName);
         if (designObject1 != null)
         {
           selectGroupItem2.DesignObjects.Remove(designObject1);
@@ -71,12 +71,12 @@ public partial class Manager : ManagerBase
       if (!this.m_oDesignBackView.ViewModel.DesignGroup.ContainsGroup(sObjectName, out oItem))
         return;
       oItem.Items.Remove(sObjectName);
-      SelectGroupItem selectGroupItem3 = this.m_oDesignBackView.ViewModel.SelectedGroupObjects.FirstOrDefault<SelectGroupItem>((Func<SelectGroupItem, bool>) (grp => grp.GroupId == oItem.GroupID));
+      SelectGroupItem selectGroupItem3 = this.m_oDesignBackView.ViewModel.SelectedGroupObjects.FirstOrDefault<SelectGroupItem>(grp => grp.GroupId == oItem.GroupID);
       if (selectGroupItem3 == null)
         return;
       SelectGroupItem selectGroupItem4 = selectGroupItem3.Clone() as SelectGroupItem;
       this.m_oDesignBackView.ViewModel.SelectedGroupObjects.Remove(selectGroupItem3);
-      DesignObject designObject2 = selectGroupItem4.DesignObjects.FirstOrDefault<DesignObject>((Func<DesignObject, bool>) (obj => obj.Name == sObjectName));
+      DesignObject designObject2 = selectGroupItem4.DesignObjects.FirstOrDefault<DesignObject>(obj => obj.Name == sObjectName);
       if (designObject2 != null)
       {
         selectGroupItem4.DesignObjects.Remove(designObject2);
@@ -121,7 +121,7 @@ public partial class Manager : ManagerBase
   {
     Manager.EditingObjectsEventHandler editingObjectsStarted = this.EditingObjectsStarted;
     if (editingObjectsStarted != null)
-      editingObjectsStarted((object) this, new Manager.EditObjectsEventArgs(bIsFrontSheet));
+      editingObjectsStarted(this, new Manager.EditObjectsEventArgs(bIsFrontSheet));
     if (bIsFrontSheet)
       this.m_oDesignFrontView.ViewModel.EditingObjects = true;
     else
@@ -139,7 +139,7 @@ public partial class Manager : ManagerBase
     {
       Manager.EditObjectsEventArgs e = new Manager.EditObjectsEventArgs(bIsFrontSheet);
       e.IsChangedSelectObject = bIsChangedSelectObject;
-      editingObjectsCompleted((object) this, e);
+      editingObjectsCompleted(this, e);
     }
     if (bIsFrontSheet)
       this.m_oDesignFrontView.ViewModel.EditingObjects = false;
@@ -165,7 +165,7 @@ public partial class Manager : ManagerBase
   public bool CanAddObject(bool bIsBackSheet, DesignObject oAddObject)
   {
     ArrayOfDesignObject oAddObjects = new ArrayOfDesignObject();
-    ((Collection<DesignObject>) oAddObjects).Add(oAddObject);
+    oAddObjects.Add(oAddObject);
     return this.CanAddObjects(bIsBackSheet, oAddObjects);
   }
 
@@ -212,7 +212,7 @@ public partial class Manager : ManagerBase
   public bool CanAddRFIDObject(bool bIsBackSheet, DesignObject oAddObject)
   {
     ArrayOfDesignObject oAddObjects = new ArrayOfDesignObject();
-    ((Collection<DesignObject>) oAddObjects).Add(oAddObject);
+    oAddObjects.Add(oAddObject);
     return this.CanAddRFIDObjects(bIsBackSheet, oAddObjects);
   }
 
@@ -233,7 +233,7 @@ public partial class Manager : ManagerBase
   public bool CanAddRFIDVariableObject(bool bIsBackSheet, DesignObject oAddObject)
   {
     ArrayOfDesignObject oAddObjects = new ArrayOfDesignObject();
-    ((Collection<DesignObject>) oAddObjects).Add(oAddObject);
+    oAddObjects.Add(oAddObject);
     return this.CanAddRFIDVariableObjects(bIsBackSheet, oAddObjects);
   }
 
@@ -580,7 +580,7 @@ public partial class Manager : ManagerBase
       // model can convert them.
       DesignClipboard data = new DesignClipboard(this.Settings.PrinterModel, oObjects, oGroups, oGroupDesingObjects);
       // Passing true keeps the data on the clipboard after the application exits.
-      Clipboard.SetDataObject((object) data, true);
+      Clipboard.SetDataObject(data, true);
     }
     catch (Exception ex)
     {
@@ -597,9 +597,9 @@ public partial class Manager : ManagerBase
     out ArrayOfDesignGroup oGroups,
     out ArrayOfDesignObject oGroupDesignObjects)
   {
-    oDesignObjects = (ArrayOfDesignObject) null;
-    oGroups = (ArrayOfDesignGroup) null;
-    oGroupDesignObjects = (ArrayOfDesignObject) null;
+    oDesignObjects = null;
+    oGroups = null;
+    oGroupDesignObjects = null;
     try
     {
       System.Windows.IDataObject dataObject = Clipboard.GetDataObject();
@@ -619,10 +619,10 @@ public partial class Manager : ManagerBase
         TELRIVIA.MLV5.Common.Printer.Printer printer = MLDesign.Manager.Printer.Printers[printerModel];
         if (printer == null)
         {
-          MessageBoxBase.ShowWarnningLevelMessage(this.GetString("Message.W_PasteUnknownPrinter", (object) printerModel), MessageBoxButton.OK, new MessageBoxResult?(), "#AppName#");
+          MessageBoxBase.ShowWarnningLevelMessage(this.GetString("Message.W_PasteUnknownPrinter", printerModel), MessageBoxButton.OK, new MessageBoxResult?(), "#AppName#");
           return false;
         }
-        if (MessageBoxBase.ShowQuestionLevelMessage(this.GetString("Message.Q_PasteDifferentPrinter", (object) printer.BasicInfo.Name.ToString(), (object) this.Printer.BasicInfo.Name.ToString()), MessageBoxButton.OKCancel, new MessageBoxResult?(), "#AppName#") != MessageBoxResult.OK)
+        if (MessageBoxBase.ShowQuestionLevelMessage(this.GetString("Message.Q_PasteDifferentPrinter", printer.BasicInfo.Name.ToString(), this.Printer.BasicInfo.Name.ToString()), MessageBoxButton.OKCancel, new MessageBoxResult?(), "#AppName#") != MessageBoxResult.OK)
           return false;
         bool bIsStupid1 = false;
         bool bIsStupid2 = false;

@@ -118,7 +118,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design
         {
             try
             {
-                BaseDataMatrixSettings oClone = (BaseDataMatrixSettings)((BaseDataMatrixSettings)oBaseDataMatrixSettings).Clone();
+                BaseDataMatrixSettings oClone = (BaseDataMatrixSettings)oBaseDataMatrixSettings.Clone();
 
                 Exception oException;
                 SetDataMatrixSpecify oDialog = new SetDataMatrixSpecify(sTwoDimensionCodeType) { Owner = Window.GetWindow(oOwner), DataContext = oClone };

@@ -100,13 +100,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                     // データ処理対象となる表裏面を取得
                     if (oItem.IsFrontSheet == true)
                     {
-                        aoOrgObjects = (this.DesignFrontView.ViewModel.DesignObjects as ArrayOfDesignObject);
-                        aoGroups = (this.DesignFrontView.ViewModel.DesignGroup as ArrayOfDesignGroup);
+                        aoOrgObjects = this.DesignFrontView.ViewModel.DesignObjects;
+                        aoGroups = this.DesignFrontView.ViewModel.DesignGroup;
                     }
                     else
                     {
-                        aoOrgObjects = (this.DesignBackView.ViewModel.DesignObjects as ArrayOfDesignObject);
-                        aoGroups = (this.DesignBackView.ViewModel.DesignGroup as ArrayOfDesignGroup);
+                        aoOrgObjects = this.DesignBackView.ViewModel.DesignObjects;
+                        aoGroups = this.DesignBackView.ViewModel.DesignGroup;
                     }
 
                     // ---------------------------------------------------------

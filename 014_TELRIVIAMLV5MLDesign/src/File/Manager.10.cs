@@ -338,7 +338,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
             // cancel, error, or dialog. Any message box then appears without it.
             try
             {
-                ((System.Windows.Window)m_oProgressMessage).Close();
+                m_oProgressMessage.Close();
 
                 // On cancel the window is closed and nothing else is shown or saved.
                 if (e.Cancelled)

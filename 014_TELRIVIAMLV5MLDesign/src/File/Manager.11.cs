@@ -235,7 +235,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                         // sync steps below are swallowed and do not clear this flag.
                         this.bUploadedMLFile = true;
 
-                        await Task.Run((Action)(() =>
+                        await Task.Run(() =>
                         {
                             var client = FileManagerServiceClient.Create();
                             try
@@ -258,7 +258,7 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                 if (client != null && client.State != System.ServiceModel.CommunicationState.Faulted)
                                     client.Close();
                             }
-                        })).ConfigureAwait(false);
+                        }).ConfigureAwait(false);
 
                         // MLIFをバックアップする
                         await Task.Run(() =>

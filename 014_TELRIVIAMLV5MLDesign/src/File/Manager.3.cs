@@ -209,10 +209,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 var currentFilePath = this.FilePath;
                 // Close touches the UI, so it is marshalled to the main window's dispatcher. The
                 // rest of this method may run on another thread.
-                MLDesign.Manager.App.MainWindow.Dispatcher.Invoke((Action)(() =>
+                MLDesign.Manager.App.MainWindow.Dispatcher.Invoke(() =>
                 { 
                     Close();
-                }));
+                });
                 // IsRestoring is cleared before the main file is reopened. The finally block
                 // clears it again on every path.
                 IsRestoring = false;
@@ -262,10 +262,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
             }
             catch (Exception ex)
             {
-                MLDesign.Manager.App.MainWindow.Dispatcher.Invoke((Action)(() => 
+                MLDesign.Manager.App.MainWindow.Dispatcher.Invoke(() => 
                 {
                     HandleException(ex);
-                }));
+                });
             }
             finally
             {
@@ -411,10 +411,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                 break;
                             }
 
-                            MLDesign.Manager.App.MainWindow.Dispatcher.Invoke((Action)(() =>
+                            MLDesign.Manager.App.MainWindow.Dispatcher.Invoke(() =>
                             {
                                 eEnumResult = oDialog.ShowDialog(Application.Current.MainWindow);
-                            }));
+                            });
                             if (eEnumResult == EnumResult.Cancel)
                             {
                                 return EnumResult.Cancel;
@@ -569,10 +569,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // performs it itself.
                     if (bSaveSettingInfoExist && !bCompleteUploadRelatedFile)
                     {
-                        MLDesign.Manager.App.MainWindow.Dispatcher.Invoke((Action)(() =>
+                        MLDesign.Manager.App.MainWindow.Dispatcher.Invoke(() =>
                         {
                             this.UploadRelatedFiles(oSaveFile, sSaveTargetDirectory, bIsSaveLocalFileToServer);
-                        }));
+                        });
                     }
 
                     #endregion
@@ -635,10 +635,10 @@ namespace TELRIVIA.MLV5.MLDesign.File
             }
             catch (Exception ex)
             {
-                MLDesign.Manager.App.MainWindow.Dispatcher.Invoke((Action)(() =>
+                MLDesign.Manager.App.MainWindow.Dispatcher.Invoke(() =>
                 {
                     HandleException(ex);
-                }));
+                });
                 
                 return EnumResult.Cancel;
             }

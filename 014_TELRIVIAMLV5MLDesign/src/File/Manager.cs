@@ -225,11 +225,11 @@ namespace TELRIVIA.MLV5.MLDesign.File
                     // Invoke runs synchronously on the main window's dispatcher, so handlers
                     // always run on the UI thread even when the setter is called elsewhere. The
                     // event fires only when the value actually changes.
-                    MLDesign.Manager.App.MainWindow.Dispatcher.Invoke((Action)(() =>
+                    MLDesign.Manager.App.MainWindow.Dispatcher.Invoke(() =>
                     {
                         // EditStatusChangedイベントを発生させる
                         EditStatusChanged?.Invoke(this, EventArgs.Empty);
-                    }));
+                    });
                 }
             }
         }

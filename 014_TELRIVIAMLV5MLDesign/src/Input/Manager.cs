@@ -838,7 +838,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                         if (bUseVariable)
                         {
                             //複製
-                            oInput = ((InputObject)oInput).Clone() as TELRIVIA.MLV5.Common.Input.Data.Input;
+                            oInput = oInput.Clone() as TELRIVIA.MLV5.Common.Input.Data.Input;
                         }
                         //変数を変更
                         string sName = oImportInfo.ImportVariableInfos.GetLocalName(oInput.VariableNumber);
@@ -1071,7 +1071,7 @@ namespace TELRIVIA.MLV5.MLDesign.Input
                         if (bUseVariable)
                         {
                             //複製
-                            oInput = ((InputObject)oInput).Clone() as TELRIVIA.MLV5.Common.Input.Data.Input;
+                            oInput = oInput.Clone() as TELRIVIA.MLV5.Common.Input.Data.Input;
                         }
                         //変数を変更
                         string sName = oExportInfo.ExportVariableInfos.GetGlobalName(oInput.VariableNumber);

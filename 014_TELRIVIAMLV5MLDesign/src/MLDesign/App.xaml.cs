@@ -127,9 +127,9 @@ namespace MLDesign
                 InitializeResult oDesignResult = new InitializeResult();
                 // Design and Input are initialised here on the UI thread, in parallel with the
                 // background tasks, rather than through StartInitialize.
-                oDesignResult.Result = ((CommonManagerBase)Manager.Design).Initialize(out oDesignResult.Error);
+                oDesignResult.Result = Manager.Design.Initialize(out oDesignResult.Error);
                 InitializeResult oInputResult = new InitializeResult();
-                oInputResult.Result = ((CommonManagerBase)Manager.Input).Initialize(out oInputResult.Error);
+                oInputResult.Result = Manager.Input.Initialize(out oInputResult.Error);
 
                 // Blocks the UI thread until every background manager has finished, so the results
                 // read below are complete. A failure is carried in its result rather than thrown,
@@ -249,7 +249,7 @@ namespace MLDesign
             }
             catch (Exception ex)
             {
-                ((CommonManagerBase)Manager.App).HandleException(ex, true);
+                Manager.App.HandleException(ex, true);
             }
             finally
             {
@@ -334,7 +334,7 @@ namespace MLDesign
                     return;
                 }
 
-                ((CommonManagerBase)Manager.App).HandleException(e.Exception, true);
+                Manager.App.HandleException(e.Exception, true);
             }
             catch
             {

@@ -780,7 +780,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 							case EnumRFIDConfiguration.SSCC:
 								// The settings are cast to BaseRfidSettings to read VariableNumber
 								// through the base type.
-								VariableItem targetSSCCCopyVariable = oVariables.GetVariable(((BaseRfidSettings)oItem.RfidSettings.SSCCSettings).VariableNumber );
+								VariableItem targetSSCCCopyVariable = oVariables.GetVariable(oItem.RfidSettings.SSCCSettings.VariableNumber );
 								if(targetSSCCCopyVariable == null)
 								{
 									sError = this.GetString("MessageBoxText.W_LinkTargetVariableNotFound");
@@ -798,7 +798,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								}
 								break;
 							case EnumRFIDConfiguration.GRAI:
-								VariableItem targetGRAICopyVariable = oVariables.GetVariable(((BaseRfidSettings)oItem.RfidSettings.GRAISettings).VariableNumber);
+								VariableItem targetGRAICopyVariable = oVariables.GetVariable(oItem.RfidSettings.GRAISettings.VariableNumber);
 								if(targetGRAICopyVariable == null)
 								{
 									sError = this.GetString("MessageBoxText.W_LinkTargetVariableNotFound");
@@ -817,7 +817,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 
 								break;
 							case EnumRFIDConfiguration.GIAI:
-								VariableItem targetGIAICopyVariable = oVariables.GetVariable(((BaseRfidSettings)oItem.RfidSettings.GIAISettings).VariableNumber);
+								VariableItem targetGIAICopyVariable = oVariables.GetVariable(oItem.RfidSettings.GIAISettings.VariableNumber);
 								if(targetGIAICopyVariable == null)
 								{
 									sError = this.GetString("MessageBoxText.W_LinkTargetVariableNotFound");

@@ -208,18 +208,18 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 								break;
 
 							case EnumRFIDConfiguration.SSCC: // SSCC
-								var oVariableNumber3 = oExportInfo.ExportVariableInfos.GetGlobalNumber(((BaseRfidSettings)oExportVariableInfo.Global.RfidSettings.SSCCSettings).VariableNumber);
-								((BaseRfidSettings)oExportVariableInfo.Global.RfidSettings.SSCCSettings).VariableNumber = oVariableNumber3.Clone() as VariableNumber;
+								var oVariableNumber3 = oExportInfo.ExportVariableInfos.GetGlobalNumber(oExportVariableInfo.Global.RfidSettings.SSCCSettings.VariableNumber);
+								oExportVariableInfo.Global.RfidSettings.SSCCSettings.VariableNumber = oVariableNumber3.Clone() as VariableNumber;
 								break;
 
 							case EnumRFIDConfiguration.GRAI: // GRAI
-								var oVariableNumber4 = oExportInfo.ExportVariableInfos.GetGlobalNumber(((BaseRfidSettings)oExportVariableInfo.Global.RfidSettings.GRAISettings).VariableNumber);
-								((BaseRfidSettings)oExportVariableInfo.Global.RfidSettings.GRAISettings).VariableNumber = oVariableNumber4.Clone() as VariableNumber;
+								var oVariableNumber4 = oExportInfo.ExportVariableInfos.GetGlobalNumber(oExportVariableInfo.Global.RfidSettings.GRAISettings.VariableNumber);
+								oExportVariableInfo.Global.RfidSettings.GRAISettings.VariableNumber = oVariableNumber4.Clone() as VariableNumber;
 								break;
 
 							case EnumRFIDConfiguration.GIAI: // GIAI
-								var oVariableNumber5 = oExportInfo.ExportVariableInfos.GetGlobalNumber(((BaseRfidSettings)oExportVariableInfo.Global.RfidSettings.GIAISettings).VariableNumber);
-								((BaseRfidSettings)oExportVariableInfo.Global.RfidSettings.GIAISettings).VariableNumber = oVariableNumber5.Clone() as VariableNumber;
+								var oVariableNumber5 = oExportInfo.ExportVariableInfos.GetGlobalNumber(oExportVariableInfo.Global.RfidSettings.GIAISettings.VariableNumber);
+								oExportVariableInfo.Global.RfidSettings.GIAISettings.VariableNumber = oVariableNumber5.Clone() as VariableNumber;
 								break;
 						}
 						if (MLDesign.Manager.File.IsMLFileVersionAtLeast(3, EnumMLFileFormat.MLV6) && oExportVariableInfo.Global.RfidSettings.IsUseFilterTargetVariable) {

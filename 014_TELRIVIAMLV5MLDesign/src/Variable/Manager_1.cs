@@ -55,7 +55,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				// The number is boxed to object, so this uses Equals on the runtime type; a null
 				// bSelfNumber never matches, so nothing is excluded when it is left out. Only the
 				// OnlyEdit case drops the variable being edited.
-				if (eSetVariableType == EnumSetVariableType.Edit && ((object)oItem.Number).Equals(bSelfNumber)) { continue; }
+				if (eSetVariableType == EnumSetVariableType.Edit && oItem.Number.Equals(bSelfNumber)) { continue; }
 
 				// Numeric items qualify only with keyboard input, date-time items only when set as
 				// input; other types are never returned even if they are input items.
@@ -87,7 +87,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable
 				if (oItem.Type != EnumVariableType.DateTime || !oItem.DateTimeSettings.IsInput || oItem.DateTimeSettings.DateTimeFormatSettings.MinLevel != nLevel) { continue; }
 
 				//非靜態變數與其本身號碼，不予比對
-				if (eSetVariableType == EnumSetVariableType.Edit && ((object)oItem.Number).Equals(bSelfNumber)) { continue; }
+				if (eSetVariableType == EnumSetVariableType.Edit && oItem.Number.Equals(bSelfNumber)) { continue; }
 
 				arrList.Add(oItem);
 			}

@@ -218,11 +218,11 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI
                                     // Invoke blocks the worker until the overwrite prompt on the
                                     // UI thread returns, so the child waits for its reply while
                                     // the user decides.
-                                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                                    Application.Current.Dispatcher.Invoke(() =>
                                     {
                                         // メインラインで確認メッセージを表示する。
                                         eResult = Manager.File.SetOutPutFile(ref oOutPutFile);
-                                    })
+                                    }
                                     );
 
                                     // 結果を送信
@@ -400,11 +400,11 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI
                     };
 
                     EnumResult eResult = EnumResult.OK;
-                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         // メインラインで確認メッセージを表示する。
                         eResult = Manager.File.SetOutPutFile(ref oOutPutFile);
-                    })
+                    }
                     );
 
                     if (eResult == EnumResult.OK)

@@ -342,7 +342,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.Dialog
                 }
 
                 //バッファに変更前を格納する
-                BackupDataRowItem(EnumObjectEditType.Edit, grdCtrl.GetListIndexByRowHandle(e.RowHandle), m_oEditObject as Common.CheckTable.Data.ArrayOfCheckTableDataItem);
+                BackupDataRowItem(EnumObjectEditType.Edit, grdCtrl.GetListIndexByRowHandle(e.RowHandle), m_oEditObject);
 
                 Commit(EnumBufferType.DataRowItem);
 

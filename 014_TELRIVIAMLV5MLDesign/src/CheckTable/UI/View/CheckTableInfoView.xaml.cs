@@ -561,7 +561,7 @@ namespace TELRIVIA.MLV5.MLDesign.CheckTable.UI.View
 				if ( 0 < dataObject.CheckTableItemList.Count )
 				{
 					// ドラッグ開始
-					DragDrop.DoDragDrop( ( System.Windows.DependencyObject )grdView, dataObject, DragDropEffects.Copy | DragDropEffects.Move );
+					DragDrop.DoDragDrop( grdView, dataObject, DragDropEffects.Copy | DragDropEffects.Move );
 				}
 				// Clearing the flag here keeps one press from starting a second drag on the next
 				// mouse move, even when nothing was selected to drag.

@@ -47,7 +47,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
     public List<ComboBoxEditItem> UnitTypeItems
     {
       get => this.GetValue(LayoutParam.UnitTypeItemsProperty) as List<ComboBoxEditItem>;
-      private set => this.SetValue(LayoutParam.UnitTypeItemsProperty, (object) value);
+      private set => this.SetValue(LayoutParam.UnitTypeItemsProperty, value);
     }
 
     public bool IsDefault
@@ -214,13 +214,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
           // width. For example, a 1000-dot width with gaps of 20 and 30 leaves 950 dots.
           if ((this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter) && selectedItem.SheetType == EnumSheetType.Label)
           {
-            num1 = (decimal) sheetSizeMax.Height;
-            num2 = (decimal) (sheetSizeMax.Width - this.m_oDesignSettings.PrintDetailSettings.LabelGapL - this.m_oDesignSettings.PrintDetailSettings.LabelGapR);
+            num1 = sheetSizeMax.Height;
+            num2 = sheetSizeMax.Width - this.m_oDesignSettings.PrintDetailSettings.LabelGapL - this.m_oDesignSettings.PrintDetailSettings.LabelGapR;
           }
           else
           {
-            num1 = (decimal) sheetSizeMax.Height;
-            num2 = (decimal) sheetSizeMax.Width;
+            num1 = sheetSizeMax.Height;
+            num2 = sheetSizeMax.Width;
           }
         }
         this.spnSizeH.MaxValue = new decimal?(oPrinter.PrinterInfo.Device.Dot2MM(num1));
@@ -307,24 +307,24 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
     {
       System.Windows.Data.Binding binding1 = new System.Windows.Data.Binding("SheetSettings.SheetHeight");
       binding1.Mode = BindingMode.OneWay;
-      binding1.Converter = (IValueConverter) new UnitConverter();
+      binding1.Converter = new UnitConverter();
       UnitConverter.ConvertParam convertParam1 = new UnitConverter.ConvertParam();
       convertParam1.BaseUnit = EnumCoordinateUnit.Mm;
       convertParam1.Unit = EnumCoordinateUnit.Inch;
       convertParam1.StringFormat = this.GetString("SizeHinch.Content");
       convertParam1.Density = Manager.Design.DotDensity;
-      binding1.ConverterParameter = (object) convertParam1;
-      this.lblSizeHinch.SetBinding(ContentControl.ContentProperty, (BindingBase) binding1);
+      binding1.ConverterParameter = convertParam1;
+      this.lblSizeHinch.SetBinding(ContentControl.ContentProperty, binding1);
       System.Windows.Data.Binding binding2 = new System.Windows.Data.Binding("SheetSettings.SheetWidth");
       binding2.Mode = BindingMode.OneWay;
-      binding2.Converter = (IValueConverter) new UnitConverter();
+      binding2.Converter = new UnitConverter();
       UnitConverter.ConvertParam convertParam2 = new UnitConverter.ConvertParam();
       convertParam2.BaseUnit = EnumCoordinateUnit.Mm;
       convertParam2.Unit = EnumCoordinateUnit.Inch;
       convertParam2.StringFormat = this.GetString("SizeWinch.Content");
       convertParam2.Density = Manager.Design.DotDensity;
-      binding2.ConverterParameter = (object) convertParam2;
-      this.lblSizeWinch.SetBinding(ContentControl.ContentProperty, (BindingBase) binding2);
+      binding2.ConverterParameter = convertParam2;
+      this.lblSizeWinch.SetBinding(ContentControl.ContentProperty, binding2);
     }
 
     /// <summary>
@@ -368,7 +368,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
                 this.m_oSheetItems.Add(new SheetItem(EnumSensorTypes.JournalLabel, (Templates) null, this.IsEditOptionMode, 61));
             }
             if (oPrinter.PrinterInfo.Templates != null)
-              this.m_oSheetItems.AddRange(oPrinter.PrinterInfo.Templates.Where<Templates>((Func<Templates, bool>) (oElement =>
+              this.m_oSheetItems.AddRange(oPrinter.PrinterInfo.Templates.Where<Templates>(oElement =>
               {
                 bool flag1 = false;
                 if (oElement.Type == EnumSensorTypes.CenterHoleTag && oPrinter.PrinterInfo.Sensor.CenterHoleTag)
@@ -406,7 +406,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
                 if (!MLV5.Common.File.Library.IsAvailableSheet(fileFormat, (int) mlFileVersion, oElement.Id))
                   flag1 = false;
                 return flag1;
-              })).Select<Templates, SheetItem>((Func<Templates, SheetItem>) (oElement => new SheetItem(oElement.Type, oElement, this.IsEditOptionMode))));
+              }).Select<Templates, SheetItem>(oElement => new SheetItem(oElement.Type, oElement, this.IsEditOptionMode)));
           }
           else
           {
@@ -424,8 +424,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       }
       // Setting the source to null first makes the combo reload, because the same list instance is
       // reused after Clear and Add.
-      this.drpSheetType.ItemsSource = (object) null;
-      this.drpSheetType.ItemsSource = (object) this.m_oSheetItems;
+      this.drpSheetType.ItemsSource = null;
+      this.drpSheetType.ItemsSource = this.m_oSheetItems;
     }
 
     /// <summary>
@@ -436,14 +436,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
     private void SetSelectSheetItem()
     {
       this.drpSheetType.SelectedIndex = -1;
-      SheetItem sheetItem1 = (SheetItem) null;
+      SheetItem sheetItem1 = null;
       if (this.IsEditOptionMode || this.m_oDesignSettings.DeviceType == EnumDeviceType.TelriviaPrinter)
       {
         foreach (SheetItem sheetItem2 in this.m_oSheetItems)
         {
           if (sheetItem2.Id == this.m_oDesignSettings.SheetSettings.SheetTypeID && sheetItem2.SheetType == this.m_oDesignSettings.SheetSettings.SheetType)
           {
-            this.drpSheetType.SelectedItem = (object) sheetItem2;
+            this.drpSheetType.SelectedItem = sheetItem2;
             break;
           }
           // The fallback keeps the last id-0 entry of the matching type. An earlier weighing
@@ -474,7 +474,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (sheetItem3.PaperKindForDriver == this.m_oDesignSettings.ColorPrinterSettings.PaperKind)
           {
-            this.drpSheetType.SelectedItem = (object) sheetItem3;
+            this.drpSheetType.SelectedItem = sheetItem3;
             break;
           }
         }
@@ -483,7 +483,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         return;
       if (sheetItem1 != null)
       {
-        this.drpSheetType.SelectedItem = (object) sheetItem1;
+        this.drpSheetType.SelectedItem = sheetItem1;
         this.m_oDesignSettings.SheetSettings.SheetTypeID = sheetItem1.Id;
         this.m_oDesignSettings.SheetSettings.AddRFIDObj = false;
         this.m_oDesignSettings.SheetSettings.RFIDICChip = EnumRFIDICChipTypes.None;
@@ -507,7 +507,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
           // This reads the current sheet selection, so it has to run after the sheet combo has
           // been filled and selected.
           if (!(this.drpSheetType.SelectedItem is SheetItem selectedItem))
-            selectedItem = (SheetItem) null;
+            selectedItem = null;
           if (printer.PrinterInfo.Sensor.JournalLabel && selectedItem != null && SheetSettings.IsVariableLabelId(selectedItem.Id))
           {
             this.m_oSensorItems.Add(new SensorItem(EnumSensorTypes.JournalLabel));
@@ -549,8 +549,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
           }
         }
       }
-      this.drpSensorType.ItemsSource = (object) null;
-      this.drpSensorType.ItemsSource = (object) this.m_oSensorItems;
+      this.drpSensorType.ItemsSource = null;
+      this.drpSensorType.ItemsSource = this.m_oSensorItems;
     }
 
     /// <summary>
@@ -588,7 +588,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       {
         if (mOSensorItem.Type == this.m_oDesignSettings.SheetSettings.SensorType)
         {
-          this.drpSensorType.SelectedItem = (object) mOSensorItem;
+          this.drpSensorType.SelectedItem = mOSensorItem;
           break;
         }
       }
@@ -614,8 +614,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         else
           this.m_oPaperSourceItems.Clear();
       }
-      this.drpSourceType.ItemsSource = (object) null;
-      this.drpSourceType.ItemsSource = (object) this.m_oPaperSourceItems;
+      this.drpSourceType.ItemsSource = null;
+      this.drpSourceType.ItemsSource = this.m_oPaperSourceItems;
     }
 
     private void SetSelectPaperSourceItem()
@@ -625,7 +625,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       {
         if (paperSourceItem.SourceKind == this.m_oDesignSettings.ColorPrinterSettings.PaperSourceKind)
         {
-          this.drpSourceType.SelectedItem = (object) paperSourceItem;
+          this.drpSourceType.SelectedItem = paperSourceItem;
           break;
         }
       }
@@ -648,7 +648,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSensorItem.SheetType == EnumSheetType.Label)
           {
-            this.drpSensorType.SelectedItem = (object) mOSensorItem;
+            this.drpSensorType.SelectedItem = mOSensorItem;
             break;
           }
         }
@@ -659,7 +659,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSensorItem.SheetType == EnumSheetType.Tag)
           {
-            this.drpSensorType.SelectedItem = (object) mOSensorItem;
+            this.drpSensorType.SelectedItem = mOSensorItem;
             break;
           }
         }
@@ -670,7 +670,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSensorItem.Type == EnumSensorTypes.JournalLabel)
           {
-            this.drpSensorType.SelectedItem = (object) mOSensorItem;
+            this.drpSensorType.SelectedItem = mOSensorItem;
             break;
           }
         }
@@ -681,7 +681,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSensorItem.Type == EnumSensorTypes.IMarkLabel)
           {
-            this.drpSensorType.SelectedItem = (object) mOSensorItem;
+            this.drpSensorType.SelectedItem = mOSensorItem;
             break;
           }
         }
@@ -692,7 +692,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSensorItem.Type == EnumSensorTypes.GapLabel)
           {
-            this.drpSensorType.SelectedItem = (object) mOSensorItem;
+            this.drpSensorType.SelectedItem = mOSensorItem;
             break;
           }
         }
@@ -703,7 +703,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSensorItem.Type == EnumSensorTypes.CenterHoleTag)
           {
-            this.drpSensorType.SelectedItem = (object) mOSensorItem;
+            this.drpSensorType.SelectedItem = mOSensorItem;
             break;
           }
         }
@@ -714,7 +714,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSensorItem.Type == EnumSensorTypes.SideHoleTag)
           {
-            this.drpSensorType.SelectedItem = (object) mOSensorItem;
+            this.drpSensorType.SelectedItem = mOSensorItem;
             break;
           }
         }
@@ -725,7 +725,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSensorItem.Type == EnumSensorTypes.IMarkTag)
           {
-            this.drpSensorType.SelectedItem = (object) mOSensorItem;
+            this.drpSensorType.SelectedItem = mOSensorItem;
             break;
           }
         }
@@ -736,7 +736,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSensorItem.Type == EnumSensorTypes.RoundRectTag)
           {
-            this.drpSensorType.SelectedItem = (object) mOSensorItem;
+            this.drpSensorType.SelectedItem = mOSensorItem;
             break;
           }
         }
@@ -747,7 +747,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSensorItem.Type == EnumSensorTypes.GapLabel2)
           {
-            this.drpSensorType.SelectedItem = (object) mOSensorItem;
+            this.drpSensorType.SelectedItem = mOSensorItem;
             break;
           }
         }
@@ -758,7 +758,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSensorItem.Type == EnumSensorTypes.GapLabel3)
           {
-            this.drpSensorType.SelectedItem = (object) mOSensorItem;
+            this.drpSensorType.SelectedItem = mOSensorItem;
             break;
           }
         }
@@ -771,7 +771,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSensorItem.Type == EnumSensorTypes.GapLabel4)
           {
-            this.drpSensorType.SelectedItem = (object) mOSensorItem;
+            this.drpSensorType.SelectedItem = mOSensorItem;
             break;
           }
         }
@@ -793,7 +793,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSheetItem.Id == 0 && mOSheetItem.SheetType == EnumSheetType.Label)
           {
-            this.drpSheetType.SelectedItem = (object) mOSheetItem;
+            this.drpSheetType.SelectedItem = mOSheetItem;
             this.SetValidationRange();
             this.m_oDesignSettings.SheetSettings.SheetTypeID = mOSheetItem.Id;
             this.m_oDesignSettings.SheetSettings.AddRFIDObj = false;
@@ -810,7 +810,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         {
           if (mOSheetItem.Id == 0 && mOSheetItem.SheetType == EnumSheetType.Tag)
           {
-            this.drpSheetType.SelectedItem = (object) mOSheetItem;
+            this.drpSheetType.SelectedItem = mOSheetItem;
             this.SetValidationRange();
             this.m_oDesignSettings.SheetSettings.SheetTypeID = mOSheetItem.Id;
             this.m_oDesignSettings.SheetSettings.AddRFIDObj = false;
@@ -824,9 +824,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
     private void SetLandScape()
     {
       if (this.m_oDesignSettings.ColorPrinterSettings.LandScape)
-        this.imgLandscape.Source = (ImageSource) new BitmapImage(new Uri("/MLDesign;component/Images/Design/Portrait_24.png", UriKind.Relative));
+        this.imgLandscape.Source = new BitmapImage(new Uri("/MLDesign;component/Images/Design/Portrait_24.png", UriKind.Relative));
       else
-        this.imgLandscape.Source = (ImageSource) new BitmapImage(new Uri("/MLDesign;component/Images/Design/Landscape_24.png", UriKind.Relative));
+        this.imgLandscape.Source = new BitmapImage(new Uri("/MLDesign;component/Images/Design/Landscape_24.png", UriKind.Relative));
     }
 
     /// <summary>
@@ -836,7 +836,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
     /// </summary>
     private void ConvertPrinter(PrinterInfo oNewPrinter, double nOldDpm)
     {
-      ArrayOfVariable aoVariables = (ArrayOfVariable) null;
+      ArrayOfVariable aoVariables = null;
       if (this.m_oDesignSettings.PrinterModel != oNewPrinter.Device.Model)
       {
         PrinterInfo printerInfo = Manager.Printer.Printers[oNewPrinter.Device.Model].PrinterInfo;
@@ -932,17 +932,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
               if (selectedItem.Template.Height > this.spnSizeH.MaxValue || selectedItem.Template.Width > this.spnSizeW.MaxValue)
               {
                 MessageBoxBase.ShowWarnningLevelMessage(this.GetString("MessageBoxText.W_CannotSelectSheet"), MessageBoxButton.OK, new MessageBoxResult?(), "#AppName#");
-                e.Source.DelayedExecute((Action) (() =>
+                e.Source.DelayedExecute(() =>
                 {
                   foreach (SheetItem mOSheetItem in this.m_oSheetItems)
                   {
                     if (mOSheetItem.Id == 0 && mOSheetItem.SheetType == EnumSheetType.Label)
                     {
-                      this.drpSheetType.SelectedItem = (object) mOSheetItem;
+                      this.drpSheetType.SelectedItem = mOSheetItem;
                       break;
                     }
                   }
-                }));
+                });
                 return;
               }
               this.m_oDesignSettings.SheetSettings.SheetHeight = selectedItem.Template.Height;
@@ -1047,9 +1047,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
       {
         string strFilePath = this.bteGlobalInfoFile.EditValue as string;
         string strInitialDirectoryPath;
-        if (Manager.File.SelectGlobalInfoFileName(Window.GetWindow((DependencyObject) this), ref strFilePath, out strInitialDirectoryPath) != EnumResult.OK)
+        if (Manager.File.SelectGlobalInfoFileName(Window.GetWindow(this), ref strFilePath, out strInitialDirectoryPath) != EnumResult.OK)
           return;
-        this.bteGlobalInfoFile.EditValue = (object) strFilePath;
+        this.bteGlobalInfoFile.EditValue = strFilePath;
         this.bteGlobalInfoFile.UpdateSource(false, false);
       }
       catch (Exception ex)
@@ -1076,7 +1076,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         if (this.bteGlobalInfoFile.Visibility != Visibility.Visible)
           return;
         string Explanation;
-        EnumValidateResult enumValidateResult = LibUI.ValidateString((object) path, false, new int?(0), new int?(this.bteGlobalInfoFile.MaxLength), EnumValidateType.FileName, this.GetString("ItemName.FileName"), out Explanation);
+        EnumValidateResult enumValidateResult = LibUI.ValidateString(path, false, new int?(0), new int?(this.bteGlobalInfoFile.MaxLength), EnumValidateType.FileName, this.GetString("ItemName.FileName"), out Explanation);
         if (enumValidateResult == EnumValidateResult.OK)
         {
           if (flag)
@@ -1088,7 +1088,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
             else
             {
               e.IsValid = false;
-              e.SetError((object) this.m_sOldGlobalFilePathValidationError, ErrorType.Warning);
+              e.SetError(this.m_sOldGlobalFilePathValidationError, ErrorType.Warning);
             }
           }
           else
@@ -1099,14 +1099,14 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
             if (mlFile == null)
             {
               e.IsValid = false;
-              this.m_sOldGlobalFilePathValidationError = this.GetString("Validate.W_GlobalInfoReadFailed", (object) errorMessage);
-              e.SetError((object) this.m_sOldGlobalFilePathValidationError, ErrorType.Warning);
+              this.m_sOldGlobalFilePathValidationError = this.GetString("Validate.W_GlobalInfoReadFailed", errorMessage);
+              e.SetError(this.m_sOldGlobalFilePathValidationError, ErrorType.Warning);
             }
             else if (mlFile.FileType != EnumFileType.Global)
             {
               e.IsValid = false;
               this.m_sOldGlobalFilePathValidationError = this.GetString("Validate.W_GlobalInfoFileType");
-              e.SetError((object) this.m_sOldGlobalFilePathValidationError, ErrorType.Warning);
+              e.SetError(this.m_sOldGlobalFilePathValidationError, ErrorType.Warning);
             }
             else
               e.IsValid = true;
@@ -1119,7 +1119,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
           {
             e.IsValid = false;
             this.m_sOldGlobalFilePathValidationError = Explanation;
-            e.SetError((object) this.m_sOldGlobalFilePathValidationError, ErrorType.Warning);
+            e.SetError(this.m_sOldGlobalFilePathValidationError, ErrorType.Warning);
             return;
           }
           e.IsValid = true;
@@ -1131,7 +1131,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         // An exception makes the field invalid and shows the exception message as a warning.
         this.HandleException(ex, false);
         e.IsValid = false;
-        e.SetError((object) ex.Message, ErrorType.Warning);
+        e.SetError(ex.Message, ErrorType.Warning);
       }
     }
 
@@ -1177,7 +1177,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
         oDesignSettings.PrintDetailSettings = this.m_oDesignSettings.PrintDetailSettings;
         oDesignSettings.BackPrintDetailSettings = this.m_oDesignSettings.BackPrintDetailSettings;
         oDesignSettings.ColorPrinterSettings = this.m_oDesignSettings.ColorPrinterSettings;
-        FormatFileVersionData oFormatFileVersionData = (FormatFileVersionData) null;
+        FormatFileVersionData oFormatFileVersionData = null;
         if (this.IsEditOptionMode)
           oFormatFileVersionData = this.FormatFileVersionData;
         if (Manager.Design.SetPrintDetail(this.m_oDesignSettings.PrinterModel, this.m_oDesignSettings.CoordinateUnit, oDesignSettings, oFormatFileVersionData) != EnumResult.OK)
@@ -1191,7 +1191,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Controls
           {
             if (mOSheetItem.Id == this.m_oDesignSettings.SheetSettings.SheetTypeID && mOSheetItem.SheetType == this.m_oDesignSettings.SheetSettings.SheetType)
             {
-              this.drpSheetType.SelectedItem = (object) mOSheetItem;
+              this.drpSheetType.SelectedItem = mOSheetItem;
               break;
             }
           }

@@ -1008,7 +1008,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
             switch (MLDesign.Manager.Design.CoordinateUnit)
             {
                 case EnumCoordinateUnit.Mm:
-                    nDot = (decimal)MLDesign.Manager.Design.PrinterInfo.Device.MM2Dot(nValue);
+                    nDot = MLDesign.Manager.Design.PrinterInfo.Device.MM2Dot(nValue);
                     break;
 
                 case EnumCoordinateUnit.Inch:

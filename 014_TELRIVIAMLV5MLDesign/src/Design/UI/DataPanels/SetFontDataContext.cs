@@ -1530,7 +1530,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 }
                 else
                 {
-                    m_nOutlineFontHeight = (decimal)oPrtFontList[0].FontOutlineHeight;
+                    m_nOutlineFontHeight = oPrtFontList[0].FontOutlineHeight;
                 }
                 NotifyPropertyChanged("FontOutlineHeight");
 
@@ -1540,7 +1540,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 }
                 else
                 {
-                    m_nOutlineFontWidth = (decimal)oPrtFontList[0].FontOutlineWidth;
+                    m_nOutlineFontWidth = oPrtFontList[0].FontOutlineWidth;
                 }
                 NotifyPropertyChanged("FontOutlineWidth");
             }
@@ -1552,7 +1552,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 }
                 else
                 {
-                    m_nPrtFontHeight = (decimal)oPrtFontList[0].FontHeight;
+                    m_nPrtFontHeight = oPrtFontList[0].FontHeight;
                 }
                 NotifyPropertyChanged("PrtFontHeight");
 
@@ -1562,7 +1562,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 }
                 else
                 {
-                    m_nPrtFontWidth = (decimal)oPrtFontList[0].FontWidth;
+                    m_nPrtFontWidth = oPrtFontList[0].FontWidth;
                 }
                 NotifyPropertyChanged("PrtFontWidth");
             }
@@ -1575,7 +1575,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 }
                 else
                 {
-                    m_nOutlineFontHeight = (decimal)oPrtFontList[0].FontOutlineHeight;
+                    m_nOutlineFontHeight = oPrtFontList[0].FontOutlineHeight;
                 }
                 NotifyPropertyChanged("FontOutlineHeight");
 
@@ -1585,7 +1585,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels
                 }
                 else
                 {
-                    m_nOutlineFontWidth = (decimal)oPrtFontList[0].FontOutlineWidth;
+                    m_nOutlineFontWidth = oPrtFontList[0].FontOutlineWidth;
                 }
                 NotifyPropertyChanged("FontOutlineWidth");
             }

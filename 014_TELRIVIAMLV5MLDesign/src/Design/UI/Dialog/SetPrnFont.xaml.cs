@@ -692,7 +692,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                     // this dialog.
                     var texts = TargetTexts.Where(n => {
                         if (n != null){
-                            Text text = n as Text;
+                            Text text = n;
                             PrinterFontSettings setting = text.FontTypeSettings as PrinterFontSettings;
                             if (setting != null){
                                 return oList.Contains(setting);

@@ -257,7 +257,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                     }
 
                     //DesignObject子供が存在するTextのみ
-                    var oTexts = TargetTexts.Where(n => { var t = n as Text; var f = (t == null) ? null : (t.FontTypeSettings as WindowsFontSettings); return (!(f == null)) && (oList.Contains(f)); });
+                    var oTexts = TargetTexts.Where(n => { var t = n; var f = (t == null) ? null : (t.FontTypeSettings as WindowsFontSettings); return (!(f == null)) && (oList.Contains(f)); });
                     var oChildTexts = new List<DesignObject>();
                     foreach (var oText in oTexts)
                     {

@@ -96,18 +96,18 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
             this.spnGDILineFeedPitch.IsDotMinMaxEnabled = true;
             // Pitch is limited to plus or minus 100 units times the dot density; for example,
             // density 8 gives -800 to 800 dots.
-            this.spnGDILineFeedPitch.DotMinValue = (decimal)(int)(-100 * zDensity);
-            this.spnGDILineFeedPitch.DotMaxValue = (decimal)(int)(100 * zDensity);
+            this.spnGDILineFeedPitch.DotMinValue = (int)(-100 * zDensity);
+            this.spnGDILineFeedPitch.DotMaxValue = (int)(100 * zDensity);
             string zSettingText = base.GetString(@"LineFeedPitchUnit.Content");
             this.lblGDILineFeedPitchUnit.Content = string.Format(zSettingText, zUnitName);
 
             this.spnGDILineFeedCharLength.CoordinateUnit = zCoordinateUnit;
             this.spnGDILineFeedCharLength.Density = zDensity;
             this.spnGDILineFeedCharLength.IsDotMinMaxEnabled = true;
-            this.spnGDILineFeedCharLength.DotMinValue = (decimal)(int)(0 * zDensity);
+            this.spnGDILineFeedCharLength.DotMinValue = (int)(0 * zDensity);
             // Character length runs from 0 to 1000 units times density minus one; for example,
             // density 8 gives 0 to 7999 dots.
-            this.spnGDILineFeedCharLength.DotMaxValue = (decimal)(int)((1000 * zDensity) - 1);
+            this.spnGDILineFeedCharLength.DotMaxValue = (int)((1000 * zDensity) - 1);
             zSettingText = base.GetString(@"LineFeedCharLengthUnit.Content");
             this.lblGDILineFeedCharLengthUnit.Content = string.Format(zSettingText, zUnitName);
         }
@@ -759,7 +759,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.Dialog
                         // The point size is rounded to a whole number and capped at 1638, the same
                         // upper bound Validate enforces, so the box never shows a value OK would
                         // reject.
-                        double fontHeight = Math.Round(FontService.ToPointGDI((double)retFont.lfHeight, false));
+                        double fontHeight = Math.Round(FontService.ToPointGDI(retFont.lfHeight, false));
                         if (fontHeight > 1638d)
                         {
                             fontHeight = 1638d;

@@ -367,11 +367,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
                 // Feed length limit = printable height (expanded if enabled and nonzero) - sheet
                 // height in dots + current feed. For example, 1000 - 800 + 50 gives 250 dots.
                 if (oDesignSettings.PrintDetailSettings.IsPrintAreaExpansion && oPrinterInfo.Area.ExpandHeight != 0) {
-                    dMaxValue = (decimal)(oPrinterInfo.Area.ExpandHeight - DesignLibrary.MmToDot(dDevicePpm, oDesignSettings.SheetSettings.SheetHeight));
+                    dMaxValue = oPrinterInfo.Area.ExpandHeight - DesignLibrary.MmToDot(dDevicePpm, oDesignSettings.SheetSettings.SheetHeight);
                 } else {
-                    dMaxValue = (decimal)(oPrinterInfo.Area.Height - DesignLibrary.MmToDot(dDevicePpm, oDesignSettings.SheetSettings.SheetHeight));
+                    dMaxValue = oPrinterInfo.Area.Height - DesignLibrary.MmToDot(dDevicePpm, oDesignSettings.SheetSettings.SheetHeight);
                 }
-                dMaxValue += (decimal)oDesignSettings.PrintDetailSettings.PaperFeedV;
+                dMaxValue += oDesignSettings.PrintDetailSettings.PaperFeedV;
 
                 spnPaperFeedV.IsDotMinMaxEnabled = true;
                 spnPaperFeedV.DotMinValue = 0;

@@ -127,13 +127,13 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 if (oGroups != null && 1 == oGroups.Count())
                 {
                     var oGroup = oGroups.First();
-                    if (oGroup != null && (oGroup as UIElement).InputHitTest(Mouse.GetPosition(oGroup)) != null)
+                    if (oGroup != null && oGroup.InputHitTest(Mouse.GetPosition(oGroup)) != null)
                         return true;
                 }
             }
 
             // Non-null hit means the pointer is over some visible element of the palette panel.
-            return (this.dxdOutsidePanel as UIElement).InputHitTest(Mouse.GetPosition(this.dxdOutsidePanel)) != null;
+            return this.dxdOutsidePanel.InputHitTest(Mouse.GetPosition(this.dxdOutsidePanel)) != null;
         }
 
         /// <summary>

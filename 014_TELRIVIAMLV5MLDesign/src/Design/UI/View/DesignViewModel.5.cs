@@ -349,7 +349,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
       }
       oUndoInfo.Regist();
 
-      if (Manager.Design.CheckLargeImage((DesignObject)oGraphic))
+      if (Manager.Design.CheckLargeImage(oGraphic))
       {
         MessageBoxBase.ShowWarnningLevelMessage(Manager.Design.GetString("Message.InsertLargeColorGraphic"), MessageBoxButton.OK, null, "#AppName#");
       }

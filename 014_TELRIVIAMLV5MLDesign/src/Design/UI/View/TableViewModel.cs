@@ -2060,7 +2060,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
 
                     if (oResult.Count() > 0)
                     {
-                        sVariableName = (oResult.First() as VariableItem).Name;
+                        sVariableName = oResult.First().Name;
 
                         string sPrefix = string.Empty;
                         string sSuffix = string.Empty;

@@ -469,7 +469,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
         private List<string> GroupItems
         {
             get { return base.GetValue(GroupItemsProperty) as List<string>; }
-            set { base.SetValue(GroupItemsProperty, (object)value); }
+            set { base.SetValue(GroupItemsProperty, value); }
         }
 
         /// <summary>

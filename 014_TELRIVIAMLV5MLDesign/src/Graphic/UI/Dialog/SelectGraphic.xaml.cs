@@ -621,22 +621,22 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
                             // Invoke at Background priority blocks until pending layout and
                             // binding work has run, so the new view is in place before the filter
                             // and selection are put back in the finally block.
-                            base.Dispatcher.Invoke((Action)(() =>
+                            base.Dispatcher.Invoke(() =>
                             {
                                 this.grdCtrl.View = this.grdCtrl.FindResource("TableView") as MlTableView;
 
                                 this.ExecuteInitialBestFit(true);
-                            }), DispatcherPriority.Background);
+                            }, DispatcherPriority.Background);
                         }
                         break;
 
                     case EnumDisplayType.Icon: {
 
-                            base.Dispatcher.Invoke((Action)(() =>
+                            base.Dispatcher.Invoke(() =>
                             {
                                 this.grdCtrl.View = this.grdCtrl.FindResource("CardView") as MlCardView;
 
-                            }), DispatcherPriority.Background);
+                            }, DispatcherPriority.Background);
                         }
                         break;
                 }
@@ -906,7 +906,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
                     }
                     else {
 
-                        base.Dispatcher.Invoke((Action)(() => {
+                        base.Dispatcher.Invoke(() => {
 
                             if (this.grdCtrl.View is MlTableView == false) return;
 
@@ -914,7 +914,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
 
                             this.IsExecuteBestFitPresetNumber = true;
 
-                        }), DispatcherPriority.ContextIdle);
+                        }, DispatcherPriority.ContextIdle);
                     }
 
                     break;
@@ -938,7 +938,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
                     }
                     else {
 
-                        base.Dispatcher.Invoke((Action)(() => {
+                        base.Dispatcher.Invoke(() => {
 
                             if (this.grdCtrl.View is MlTableView == false) return;
 
@@ -946,7 +946,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog {
 
                             this.IsExecuteBestFitGraphicNumber = true;
 
-                        }), DispatcherPriority.ContextIdle);
+                        }, DispatcherPriority.ContextIdle);
                     }
 
                     break;

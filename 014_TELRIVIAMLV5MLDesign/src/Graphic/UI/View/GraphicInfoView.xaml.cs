@@ -1059,7 +1059,7 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.View
             // The focus is moved into the search text box in the toolbar. The CanExecute handler
             // checks that the first link is a BarEditItemLink.
             BarEditItemLink link = BarItemSearch.Links[0] as BarEditItemLink;
-            ((System.Windows.UIElement)link.Editor).Focus();
+            link.Editor.Focus();
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace TELRIVIA.MLV5.MLDesign.Print.UI.Dialog
 
         protected override UIElement Parent
         {
-            get { return this.m_oTestPrint as UIElement; }
+            get { return this.m_oTestPrint; }
         }
         protected override ScrollViewer ScrollViewerCanvas
         {

@@ -330,7 +330,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
                     {
                         // The cell holds the display string of the enum, not the enum value; the
                         // setter below maps the text back through the same display-string table.
-                        e.Value = DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableCondition), (EnumTableCondition)item.Condition);
+                        e.Value = DisplayStringAttributeTable.GetEnumDisplayString(typeof(EnumTableCondition), item.Condition);
                     }
                     else
                     {

@@ -229,7 +229,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 						this.grdView.CloseEditor();
 					}
 
-					((this.BarItemSearchEdit.Links[0] as BarEditItemLink).Editor as Control).Focus();
+					(this.BarItemSearchEdit.Links[0] as BarEditItemLink).Editor.Focus();
 				}
 			}
 		}

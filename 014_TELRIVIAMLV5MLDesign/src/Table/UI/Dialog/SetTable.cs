@@ -150,7 +150,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             // recorded as an Add rather than an Edit.
             if ( this.m_oEditObject == null && e.Value != null && e.Value != e.OldValue )
             {
-                this.BackupDataRowItem(EnumObjectEditType.Add, this.grdCtrl.GetListIndexByRowHandle(e.RowHandle), (TableItem)this.m_oEditObject);
+                this.BackupDataRowItem(EnumObjectEditType.Add, this.grdCtrl.GetListIndexByRowHandle(e.RowHandle), this.m_oEditObject);
                 this.Commit(EnumBufferType.DataRowItem);
 
                 // A clone of the row is taken only for the focused cell. Later edits of this cell
@@ -184,7 +184,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
 
                 // An Edit entry stores the snapshot taken before the change, so undo can restore
                 // the earlier values.
-                this.BackupDataRowItem(EnumObjectEditType.Edit, this.grdCtrl.GetListIndexByRowHandle(e.RowHandle), (TableItem)this.m_oEditObject);
+                this.BackupDataRowItem(EnumObjectEditType.Edit, this.grdCtrl.GetListIndexByRowHandle(e.RowHandle), this.m_oEditObject);
                 this.Commit(EnumBufferType.DataRowItem);
             }
         }
@@ -314,7 +314,7 @@ namespace TELRIVIA.MLV5.MLDesign.Table.UI.Dialog
             
             // The backup is taken before the row is added, using the focused row's list index as
             // the position.
-            this.BackupDataRowItem(EnumObjectEditType.Add, nFocusedRowIndex, (TableItem)this.MyData.DataRows[nFocusedRowIndex]);
+            this.BackupDataRowItem(EnumObjectEditType.Add, nFocusedRowIndex, this.MyData.DataRows[nFocusedRowIndex]);
             
             // The VisibleRowCount check here works the same way as in the typing path. At the
             // limit, the placeholder is turned into a real row instead of adding one.

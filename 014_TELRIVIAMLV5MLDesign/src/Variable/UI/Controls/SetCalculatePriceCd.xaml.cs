@@ -534,7 +534,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 				// 入力チェック
 				string sMessage;
 				EnumValidateResult nResult = LibUI.ValidateString(
-					(object)e.Value,
+					e.Value,
 					true,
 					1,
 					1,

@@ -498,7 +498,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 												{
 													try
 													{
-														List<TELRIVIA.MLV5.Common.Input.Data.Input> add = ((TELRIVIA.MLV5.Common.Input.ManagerBase)Manager.Input).GetInputItems(EnumGetInputItemsMask.All);
+														List<TELRIVIA.MLV5.Common.Input.Data.Input> add = Manager.Input.GetInputItems(EnumGetInputItemsMask.All);
 														TELRIVIA.MLV5.Common.Input.Data.Input oInput = ThisItem[1] as TELRIVIA.MLV5.Common.Input.Data.Input;
 														selectionTaxName = add.First(o => o.VariableNumber.Number == oInput.VariableNumber.Number).Name;
 													}

@@ -342,7 +342,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                 SetVariableType = TELRIVIA.MLV5.MLDesign.Manager.Variable.GetSetVariableType(this),
                 EditVariableNumber = TELRIVIA.MLV5.MLDesign.Manager.Variable.GetVariableNumber(this),
                 // Revert対応のためデータ生成元のクローンを外側のデータのもとへ反映
-                DataContext = ((MLDataBase)this.MyData.JudgeValueSettings).Clone(),
+                DataContext = this.MyData.JudgeValueSettings.Clone(),
             };
 
             String result;

@@ -21,7 +21,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
             // template, so the grid falls back to its default editor.
             if (item is not EditGridCellData cellData || container is not FrameworkElement element) return null;
             //Editor表示状態変更
-            var columnName = ((GridColumnData)cellData).Column.Name;
+            var columnName = cellData.Column.Name;
             // Only number, name and length have dedicated editors; every other column is shown
             // read-only and left-aligned.
             return columnName switch

@@ -1351,7 +1351,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                     return;
                 }
                 //長さ
-                MyData.Length = (int)(decimal)spnLength.Value;
+                MyData.Length = (int)spnLength.Value;
 
                 //長さチェック
                 if (MyData.Length <= 0 || MyData.Length > Const.MaxVariableLength)

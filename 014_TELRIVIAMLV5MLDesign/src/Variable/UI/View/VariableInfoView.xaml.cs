@@ -145,7 +145,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.View
                 // After a refresh the focus and the selection are brought back into agreement: a
                 // missing focus takes the first selected row, or row 0 when nothing is selected,
                 // and a focused row with no selection becomes selected.
-                if ((object)this.grdView.FocusedRow == null)
+                if (this.grdView.FocusedRow == null)
                 {
                     if (this.grdView.SelectedRows.Count == 0)
                     {
@@ -666,7 +666,7 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.View
         {
             CloseContextMenu();
 
-            ((beiSearchEdit.Links[0] as BarEditItemLink).Editor as UIElement).Focus();
+            (beiSearchEdit.Links[0] as BarEditItemLink).Editor.Focus();
         }
 
         /// <summary>搜索命令</summary>

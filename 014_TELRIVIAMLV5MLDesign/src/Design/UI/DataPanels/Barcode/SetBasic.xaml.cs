@@ -617,7 +617,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Barcode
             int iMagnificationMax = (int)this.spnMagnify.MaxValue.Value;
             if (this.MyData.Magnification > iMagnificationMax)
             {
-                this.MyData.Magnification = (int)iMagnificationMax;
+                this.MyData.Magnification = iMagnificationMax;
             }
 
             //バーレシオ選択アイテムの表示設定

@@ -144,7 +144,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.RedArea
 			// as it is.
 			if( oDesignSettings != null && oPrinterInfo != null )
 			{
-				decMaxValue = ( decimal )oPrinterInfo.Device.MM2Dot( oDesignSettings.SheetSettings.SheetHeight );
+				decMaxValue = oPrinterInfo.Device.MM2Dot( oDesignSettings.SheetSettings.SheetHeight );
 				spnHeight.SetDotRange(
 					TELRIVIA.MLV5.MLDesign.Manager.Design.CoordinateUnit,
 					dDpm,

@@ -135,8 +135,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Rfid
             // change event CommunicationBandSettings IC-Chip.
             if (this.m_oParentPanel.Data.CommunicationBandSettings is UHFSettings)
             {
-                ((this.m_oParentPanel.Data.CommunicationBandSettings as UHFSettings) as TELRIVIA.MLV5.Common.MLDataBase).PropertyChanged -= new PropertyChangedEventHandler(CommunicationBandSettings_PropertyChanged);
-                ((this.m_oParentPanel.Data.CommunicationBandSettings as UHFSettings) as TELRIVIA.MLV5.Common.MLDataBase).PropertyChanged += new PropertyChangedEventHandler(CommunicationBandSettings_PropertyChanged);
+                (this.m_oParentPanel.Data.CommunicationBandSettings as UHFSettings).PropertyChanged -= new PropertyChangedEventHandler(CommunicationBandSettings_PropertyChanged);
+                (this.m_oParentPanel.Data.CommunicationBandSettings as UHFSettings).PropertyChanged += new PropertyChangedEventHandler(CommunicationBandSettings_PropertyChanged);
             }
         }
 

@@ -16,7 +16,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 		/// Colours a table cannot take; reverse is enabled or disabled in SetReversePrintColor,
 		/// depending on the corner radius.
 		/// </summary>
-		public SetAttribute(Panel oParentPanel) : base((DesignObject)oParentPanel.Data, new List<EnumPrintColor>
+		public SetAttribute(Panel oParentPanel) : base(oParentPanel.Data, new List<EnumPrintColor>
 		{
 			EnumPrintColor.Black
 		})
@@ -28,11 +28,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 		{
 			get
 			{
-				return ((DesignObject)m_oParentPanel.Data).PrintMode;
+				return m_oParentPanel.Data.PrintMode;
 			}
 			set
 			{
-				((DesignObject)m_oParentPanel.Data).PrintMode = value;
+				m_oParentPanel.Data.PrintMode = value;
 			}
 		}
 
@@ -40,11 +40,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 		{
 			get
 			{
-				return ((DesignObject)m_oParentPanel.Data).CanMouseOperation;
+				return m_oParentPanel.Data.CanMouseOperation;
 			}
 			set
 			{
-				((DesignObject)m_oParentPanel.Data).CanMouseOperation = value;
+				m_oParentPanel.Data.CanMouseOperation = value;
 			}
 		}
 
@@ -52,11 +52,11 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
 		{
 			get
 			{
-				return ((DesignObject)m_oParentPanel.Data).PrintConditionSettings;
+				return m_oParentPanel.Data.PrintConditionSettings;
 			}
 			set
 			{
-				((DesignObject)m_oParentPanel.Data).PrintConditionSettings = value;
+				m_oParentPanel.Data.PrintConditionSettings = value;
 			}
 		}
 

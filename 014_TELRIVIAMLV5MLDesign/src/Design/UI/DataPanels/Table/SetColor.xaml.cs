@@ -72,7 +72,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
             // missing variable.
             if(variableItem == null)
             {
-               Common.Variable.Data.VariableNumber variableNumber = ((MLDataBase)MyData.SourceData.LineColor.VariableNumber).Clone() as Common.Variable.Data.VariableNumber;
+               Common.Variable.Data.VariableNumber variableNumber = MyData.SourceData.LineColor.VariableNumber.Clone() as Common.Variable.Data.VariableNumber;
                variableNumber.Number = 0;
                MyData.SourceData.LineColor.VariableNumber =  variableNumber;
             }
@@ -84,7 +84,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Table
             variableItem = Manager.Variable.GetVariableItem(MyData.SourceData.BackGroundColor.VariableReference, MyData.SourceData.BackGroundColor.VariableNumber);
             if(variableItem == null)
             {
-               Common.Variable.Data.VariableNumber variableNumber = ((MLDataBase)MyData.SourceData.BackGroundColor.VariableNumber).Clone() as Common.Variable.Data.VariableNumber;
+               Common.Variable.Data.VariableNumber variableNumber = MyData.SourceData.BackGroundColor.VariableNumber.Clone() as Common.Variable.Data.VariableNumber;
                variableNumber.Number = 0;
                MyData.SourceData.BackGroundColor.VariableNumber = variableNumber;
             }   

@@ -608,17 +608,17 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.DataPanels.Text
 					case EnumRotation.Rotation90:
 					case EnumRotation.Rotation270:
 						// 最大値Height＝プリンタ設定値Width
-						maxHeight = (decimal)oPrinterInfo.Area.Width;
+						maxHeight = oPrinterInfo.Area.Width;
 						// 最大値Width＝プリンタ設定値Height
-						maxWidth = (decimal)oPrinterInfo.Area.Height;
+						maxWidth = oPrinterInfo.Area.Height;
 						break;
 					// 0°、180°回転時
 					case EnumRotation.Rotation0:
 					default:
 						// 最大値Height＝プリンタ設定値Height
-						maxHeight = (decimal)oPrinterInfo.Area.Height;
+						maxHeight = oPrinterInfo.Area.Height;
 						// 最大値Width＝プリンタ設定値Width
-						maxWidth = (decimal)oPrinterInfo.Area.Width;
+						maxWidth = oPrinterInfo.Area.Width;
 						break;
 				}
 

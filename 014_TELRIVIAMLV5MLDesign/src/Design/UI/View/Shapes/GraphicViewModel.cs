@@ -326,7 +326,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                         pixels = LibImage.Get32bppPixelsFromBitmapSource(result, true);
                         break;
                     case EnumConvertMethod.Simple:
-                        pixels = LibImage.Get1bppPixelsFromBitmapSource(result, ((DesignObject)this.MyData).SimpleGraphicAdjust);
+                        pixels = LibImage.Get1bppPixelsFromBitmapSource(result, this.MyData.SimpleGraphicAdjust);
                         break;
                     case EnumConvertMethod.HalfTone:
                         pixels = LibImage.Get1bppPixelsFromHalftonBitmapSource(result);
