@@ -927,7 +927,7 @@ namespace TELRIVIA.MLV5.MLFileManager.Windows
             
             // Exited is raised off the UI thread, so the check runs through the application
             // dispatcher.
-            Application.Current.Dispatcher.Invoke((Action) delegate
+            Application.Current.Dispatcher.Invoke(delegate
             {
                 try
                 {
