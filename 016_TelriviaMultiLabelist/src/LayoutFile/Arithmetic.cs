@@ -16,7 +16,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			{
 				// The null check runs on every read, so a wrapper whose native pointer is null
 				// throws instead of reading from address zero.
-				UnsafeNative.CCalculate* ptr = (UnsafeNative.CCalculate*)Pointer;
+				UnsafeNative.CCalculate* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -29,7 +29,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCalculate* ptr = (UnsafeNative.CCalculate*)Pointer;
+				UnsafeNative.CCalculate* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -42,7 +42,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCalculate* ptr = (UnsafeNative.CCalculate*)Pointer;
+				UnsafeNative.CCalculate* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -55,7 +55,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCalculate* ptr = (UnsafeNative.CCalculate*)Pointer;
+				UnsafeNative.CCalculate* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();

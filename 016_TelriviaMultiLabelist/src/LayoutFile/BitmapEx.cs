@@ -14,7 +14,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CBitmapEx* ptr = (UnsafeNative.CBitmapEx*)Pointer;
+				UnsafeNative.CBitmapEx* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();

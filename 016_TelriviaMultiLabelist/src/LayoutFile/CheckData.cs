@@ -17,7 +17,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckRecObject* ptr = (UnsafeNative.CCheckRecObject*)Pointer;
+				UnsafeNative.CCheckRecObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -35,7 +35,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckRecObject* ptr = (UnsafeNative.CCheckRecObject*)Pointer;
+				UnsafeNative.CCheckRecObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -50,7 +50,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckRecObject* ptr = (UnsafeNative.CCheckRecObject*)Pointer;
+				UnsafeNative.CCheckRecObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -65,7 +65,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckRecObject* ptr = (UnsafeNative.CCheckRecObject*)Pointer;
+				UnsafeNative.CCheckRecObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -80,7 +80,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckRecObject* ptr = (UnsafeNative.CCheckRecObject*)Pointer;
+				UnsafeNative.CCheckRecObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -95,7 +95,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckRecObject* ptr = (UnsafeNative.CCheckRecObject*)Pointer;
+				UnsafeNative.CCheckRecObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -110,7 +110,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckRecObject* ptr = (UnsafeNative.CCheckRecObject*)Pointer;
+				UnsafeNative.CCheckRecObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -125,7 +125,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckRecObject* ptr = (UnsafeNative.CCheckRecObject*)Pointer;
+				UnsafeNative.CCheckRecObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -140,7 +140,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckRecObject* ptr = (UnsafeNative.CCheckRecObject*)Pointer;
+				UnsafeNative.CCheckRecObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -155,7 +155,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckRecObject* ptr = (UnsafeNative.CCheckRecObject*)Pointer;
+				UnsafeNative.CCheckRecObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -188,7 +188,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckObject* ptr = (UnsafeNative.CCheckObject*)Pointer;
+				UnsafeNative.CCheckObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -203,7 +203,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckObject* ptr = (UnsafeNative.CCheckObject*)Pointer;
+				UnsafeNative.CCheckObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -218,7 +218,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckObject* ptr = (UnsafeNative.CCheckObject*)Pointer;
+				UnsafeNative.CCheckObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -232,7 +232,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				UnsafeNative.CCheckObject* ptr = (UnsafeNative.CCheckObject*)Pointer;
+				UnsafeNative.CCheckObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -247,7 +247,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				UnsafeNative.CCheckObject* ptr = (UnsafeNative.CCheckObject*)Pointer;
+				UnsafeNative.CCheckObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -261,7 +261,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				UnsafeNative.CCheckObject* ptr = (UnsafeNative.CCheckObject*)Pointer;
+				UnsafeNative.CCheckObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -275,7 +275,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				UnsafeNative.CCheckObject* ptr = (UnsafeNative.CCheckObject*)Pointer;
+				UnsafeNative.CCheckObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -289,7 +289,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				UnsafeNative.CCheckObject* ptr = (UnsafeNative.CCheckObject*)Pointer;
+				UnsafeNative.CCheckObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -303,7 +303,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				UnsafeNative.CCheckObject* ptr = (UnsafeNative.CCheckObject*)Pointer;
+				UnsafeNative.CCheckObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -317,7 +317,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				UnsafeNative.CCheckObject* ptr = (UnsafeNative.CCheckObject*)Pointer;
+				UnsafeNative.CCheckObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -331,7 +331,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				UnsafeNative.CCheckObject* ptr = (UnsafeNative.CCheckObject*)Pointer;
+				UnsafeNative.CCheckObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -345,7 +345,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				UnsafeNative.CCheckObject* ptr = (UnsafeNative.CCheckObject*)Pointer;
+				UnsafeNative.CCheckObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -362,7 +362,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckObject* ptr = (UnsafeNative.CCheckObject*)Pointer;
+				UnsafeNative.CCheckObject* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -513,7 +513,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckData* ptr = (UnsafeNative.CCheckData*)Pointer;
+				UnsafeNative.CCheckData* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();

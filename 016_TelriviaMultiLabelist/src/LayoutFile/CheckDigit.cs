@@ -12,7 +12,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckDigit* ptr = (UnsafeNative.CCheckDigit*)Pointer;
+				UnsafeNative.CCheckDigit* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -25,7 +25,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckDigit* ptr = (UnsafeNative.CCheckDigit*)Pointer;
+				UnsafeNative.CCheckDigit* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -41,7 +41,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckDigit* ptr = (UnsafeNative.CCheckDigit*)Pointer;
+				UnsafeNative.CCheckDigit* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -54,7 +54,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckDigit* ptr = (UnsafeNative.CCheckDigit*)Pointer;
+				UnsafeNative.CCheckDigit* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -67,7 +67,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckDigit* ptr = (UnsafeNative.CCheckDigit*)Pointer;
+				UnsafeNative.CCheckDigit* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -83,7 +83,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CCheckDigit* ptr = (UnsafeNative.CCheckDigit*)Pointer;
+				UnsafeNative.CCheckDigit* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();

@@ -12,7 +12,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDateTime* ptr = (UnsafeNative.CDateTime*)Pointer;
+				UnsafeNative.CDateTime* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -25,7 +25,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDateTime* ptr = (UnsafeNative.CDateTime*)Pointer;
+				UnsafeNative.CDateTime* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -38,7 +38,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDateTime* ptr = (UnsafeNative.CDateTime*)Pointer;
+				UnsafeNative.CDateTime* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -57,7 +57,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDateTime* ptr = (UnsafeNative.CDateTime*)Pointer;
+				UnsafeNative.CDateTime* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();

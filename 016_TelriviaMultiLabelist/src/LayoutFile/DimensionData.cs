@@ -11,7 +11,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDimensionDATA* ptr = (UnsafeNative.CDimensionDATA*)Pointer;
+				UnsafeNative.CDimensionDATA* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -25,7 +25,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDimensionDATA* ptr = (UnsafeNative.CDimensionDATA*)Pointer;
+				UnsafeNative.CDimensionDATA* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -38,7 +38,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDimensionDATA* ptr = (UnsafeNative.CDimensionDATA*)Pointer;
+				UnsafeNative.CDimensionDATA* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -51,7 +51,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDimensionDATA* ptr = (UnsafeNative.CDimensionDATA*)Pointer;
+				UnsafeNative.CDimensionDATA* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -64,7 +64,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDimensionDATA* ptr = (UnsafeNative.CDimensionDATA*)Pointer;
+				UnsafeNative.CDimensionDATA* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();

@@ -12,7 +12,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDimensionMAXI* ptr = (UnsafeNative.CDimensionMAXI*)Pointer;
+				UnsafeNative.CDimensionMAXI* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -27,7 +27,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDimensionMAXI* ptr = (UnsafeNative.CDimensionMAXI*)Pointer;
+				UnsafeNative.CDimensionMAXI* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -40,7 +40,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDimensionMAXI* ptr = (UnsafeNative.CDimensionMAXI*)Pointer;
+				UnsafeNative.CDimensionMAXI* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -53,7 +53,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDimensionMAXI* ptr = (UnsafeNative.CDimensionMAXI*)Pointer;
+				UnsafeNative.CDimensionMAXI* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -69,7 +69,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDimensionMAXI* ptr = (UnsafeNative.CDimensionMAXI*)Pointer;
+				UnsafeNative.CDimensionMAXI* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();
@@ -84,7 +84,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				UnsafeNative.CDimensionMAXI* ptr = (UnsafeNative.CDimensionMAXI*)Pointer;
+				UnsafeNative.CDimensionMAXI* ptr = Pointer;
 				if (ptr == null)
 				{
 					throw new global::System.NullReferenceException();

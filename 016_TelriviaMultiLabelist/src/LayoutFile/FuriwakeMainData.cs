@@ -46,7 +46,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 // Every getter throws NullReferenceException once the native pointer is gone, for
                 // example after Dispose, rather than reading through a null pointer.
                 if (pObject == null) throw new NullReferenceException();
@@ -63,7 +63,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 var __result_value = Convert.ToDateTime(pObject->m_CreateDate);//()
                 GC.KeepAlive(this);
@@ -76,7 +76,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 var __result_value = Convert.ToDateTime(pObject->m_UpdateDate);//()
                 GC.KeepAlive(this);
@@ -89,7 +89,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 var __result_value = Convert.ToString(CFuriwakeMainData.getExeVersion(&(pObject->m_ExeVersion)));//() 
                 GC.KeepAlive(this);
@@ -102,7 +102,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 // Reads the flag without GC.KeepAlive, unlike the string getters; the value is
                 // copied out in a single read.
@@ -115,7 +115,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 return Convert.ToBoolean(pObject->m_bFullPath);//()
             } 
@@ -126,7 +126,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 // The native field is cast straight to uint with no range check.
                 return (uint)(pObject->m_AutoSavecycle);//()
@@ -138,7 +138,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 // The raw native value is cast to the enum as is, so values not defined in
                 // InputGridIntervals pass through unchanged.
@@ -151,7 +151,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 // The field's storage is reinterpreted as a TCHAR pointer and passed to the native
                 // accessor.
@@ -166,7 +166,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 // The native text is parsed for its leading integer and that number is cast to the
                 // enum. Text with no leading digits gives 0.
@@ -181,7 +181,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 // This is parsed the same way as ComparisonOperator: for example, " 2abc" gives 2,
                 // and null gives 0.
@@ -196,7 +196,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 var __result_value = Convert.ToString(CFuriwakeMainData.getOdbcTable(*(TCHAR**)&(pObject->m_DataSourceTable)));//() 
                 GC.KeepAlive(this);
@@ -209,7 +209,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 var __result_value = Convert.ToString(CFuriwakeMainData.getODBCSql(*(TCHAR**)&(pObject->m_OdbcSql)));//() 
                 GC.KeepAlive(this);
@@ -225,7 +225,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             // return the same instances.
             get
             {
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
 
                 if (_inputObjects == null) _inputObjects = new System.Collections.Generic.List<InputObject>();
@@ -239,7 +239,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                         {
                             // Advance pos before using the node, so the loop ends once the tail's
                             // pNext is null.
-                            var pNode = (CObList.CNode*)pos;
+                            var pNode = pos;
                             pos = pNode->pNext;
                             var pElement = (CInputObject*)pNode->data;                            
                             InputObject __element = null;
@@ -292,7 +292,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             // always constructs FuriwakeLayoutData directly, so every non-null node is cached.
             get
             {
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
 
                 if (_furiwakeLayoutMain == null) _furiwakeLayoutMain = new System.Collections.Generic.List<FuriwakeLayoutData>();
@@ -304,7 +304,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     {
                         do
                         {
-                            var pNode = (CObList.CNode*)pos;
+                            var pNode = pos;
                             pos = pNode->pNext;
                             var pElement = (CFuriwakeLayoutData*)pNode->data;                            
                             FuriwakeLayoutData __element = null;
@@ -344,7 +344,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 // The judging data is embedded in the native record, so its address is taken
                 // instead of following a pointer.
@@ -371,7 +371,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeMainData* pObject = (CFuriwakeMainData*)this.Pointer;
+                CFuriwakeMainData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 // Print settings are embedded the same way as JudgeMain and are cached and
                 // revalidated by address in the same way.

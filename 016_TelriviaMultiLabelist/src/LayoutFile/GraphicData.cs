@@ -42,7 +42,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             // disposed.
             get
             {
-                CGraphicData* pObject = (CGraphicData*)this.Pointer;
+                CGraphicData* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
 
                 if (_graphicDatas == null) _graphicDatas = new System.Collections.Generic.List<GraphicObject>();
@@ -54,7 +54,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     {
                         do
                         {
-                            var pNode = (CObList.CNode*)pos;
+                            var pNode = pos;
                             pos = pNode->pNext;
                             var pElement = (CGraphicObject*)pNode->data;                            
                             GraphicObject __element = null;

@@ -41,7 +41,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CGraphicObject* pObject = (CGraphicObject*)this.Pointer;
+                CGraphicObject* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 // The native string is converted while this object is kept alive, so finalization
                 // cannot release the pointer in the middle of the read.
@@ -56,7 +56,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CGraphicObject* pObject = (CGraphicObject*)this.Pointer;
+                CGraphicObject* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 var __result_value = Convert.ToString(CGraphicObject.getClstrName(&(pObject->m_strName)));//() 
                 GC.KeepAlive(this);
@@ -69,10 +69,10 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CGraphicObject* pObject = (CGraphicObject*)this.Pointer;
+                CGraphicObject* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 // The native dimensions are widened to double without any unit conversion.
-                return (double)(pObject->m_Height);//()
+                return pObject->m_Height;//()
             }
         }
 
@@ -81,9 +81,9 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CGraphicObject* pObject = (CGraphicObject*)this.Pointer;
+                CGraphicObject* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
-                return (double)(pObject->m_Width);//()
+                return pObject->m_Width;//()
             }
         }
 
@@ -92,12 +92,12 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CGraphicObject* pObject = (CGraphicObject*)this.Pointer;
+                CGraphicObject* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 // The bitmap is embedded in the native object, and its wrapper is built once and
                 // returned again on later reads. It is never rechecked against the current
                 // address, because the embedded address is fixed for the life of pObject.
-                if (_bitmapData == null) _bitmapData = new BitmapEx((CBitmapEx*)&(pObject->m_Bmp));
+                if (_bitmapData == null) _bitmapData = new BitmapEx(&(pObject->m_Bmp));
                 return _bitmapData;
             }
         }
@@ -107,7 +107,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CGraphicObject* pObject = (CGraphicObject*)this.Pointer;
+                CGraphicObject* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 return Convert.ToBoolean(pObject->m_bMemoryCardUse);//()
             } 
@@ -118,7 +118,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CGraphicObject* pObject = (CGraphicObject*)this.Pointer;
+                CGraphicObject* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 // The native slot and memory numbers are cast to uint with no range check.
                 return (uint)(pObject->m_lMemoryCardSlotNo);//()
@@ -130,7 +130,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CGraphicObject* pObject = (CGraphicObject*)this.Pointer;
+                CGraphicObject* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 return (uint)(pObject->m_lMemoryNo);//()
             } 

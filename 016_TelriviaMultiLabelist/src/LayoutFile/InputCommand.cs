@@ -42,7 +42,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CInputCommand* pObject = (CInputCommand*)this.Pointer;
+                CInputCommand* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 return (uint)(pObject->m_No);//()
             } 
@@ -53,7 +53,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CInputCommand* pObject = (CInputCommand*)this.Pointer;
+                CInputCommand* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 // The raw value is cast to the enum with no validation.
                 return (CommandTypes)(pObject->m_CommandType);//()
@@ -65,7 +65,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CInputCommand* pObject = (CInputCommand*)this.Pointer;
+                CInputCommand* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 var __result_value = Convert.ToString(CInputCommand.getClstrText(&(pObject->m_Text)));//() 
                 GC.KeepAlive(this);
@@ -78,7 +78,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CInputCommand* pObject = (CInputCommand*)this.Pointer;
+                CInputCommand* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 // Reads the same native text as Text, but returns it as a byte array instead of a
                 // string.
@@ -93,11 +93,11 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CInputCommand* pObject = (CInputCommand*)this.Pointer;
+                CInputCommand* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 // The font is embedded in the native command, so its wrapper is created once and
                 // shares the command's lifetime.
-                if (_font == null) _font = new FontEx((CFontEx*)&(pObject->m_Font));
+                if (_font == null) _font = new FontEx(&(pObject->m_Font));
                 return _font;
             }
         }
@@ -107,7 +107,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CInputCommand* pObject = (CInputCommand*)this.Pointer;
+                CInputCommand* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 return (InputGraphicTypes)(pObject->m_InputGraphicType);//()
             } 
@@ -118,7 +118,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CInputCommand* pObject = (CInputCommand*)this.Pointer;
+                CInputCommand* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 var __result_value = Convert.ToString(CInputCommand.getClstrGraphicFile(&(pObject->m_GraphicFile)));//() 
                 GC.KeepAlive(this);
@@ -131,11 +131,11 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CInputCommand* pObject = (CInputCommand*)this.Pointer;
+                CInputCommand* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 // Like the font, the bitmap wrapper is cached and is released only when the
                 // command is disposed.
-                if (_bitmapData == null) _bitmapData = new BitmapEx((CBitmapEx*)&(pObject->m_BMP));
+                if (_bitmapData == null) _bitmapData = new BitmapEx(&(pObject->m_BMP));
                 return _bitmapData;
             }
         }
@@ -147,7 +147,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CInputCommand* pObject = (CInputCommand*)this.Pointer;
+                CInputCommand* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 return Convert.ToSize(&(pObject->m_CommandSize));
             }

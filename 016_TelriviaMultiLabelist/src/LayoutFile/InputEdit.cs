@@ -197,7 +197,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 				// KeepAlive holds this object until the string has been copied out of native
 				// memory. Otherwise a finalizer could release that memory during the conversion.
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 28)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -215,7 +215,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 					throw new NullReferenceException();
 				}
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 32)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -566,7 +566,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 					throw new NullReferenceException();
 				}
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 112)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -632,7 +632,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 					throw new NullReferenceException();
 				}
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 136)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -833,7 +833,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 				// Offset 156 sits between the settings pointer at 152 and the object table
 				// starting at 160.
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 156)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -867,7 +867,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 					throw new NullReferenceException();
 				}
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 184)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -885,7 +885,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 					throw new NullReferenceException();
 				}
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 188)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -935,7 +935,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 					throw new NullReferenceException();
 				}
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 200)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -985,7 +985,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 					throw new NullReferenceException();
 				}
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 212)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -1003,7 +1003,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 					throw new NullReferenceException();
 				}
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 216)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -1053,7 +1053,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 					throw new NullReferenceException();
 				}
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 228)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -1383,7 +1383,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 				// Offset 288 sits between the edit settings pointer at 284 and the object table
 				// starting at 292.
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 288)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -1401,7 +1401,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 					throw new NullReferenceException();
 				}
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 312)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -1516,7 +1516,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 					throw new NullReferenceException();
 				}
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 332)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}
@@ -1550,7 +1550,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 					throw new NullReferenceException();
 				}
 				string @string = Convert.ToString(Module1.ajx((at*)((byte*)pointer + 340)));
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return @string;
 			}
 		}

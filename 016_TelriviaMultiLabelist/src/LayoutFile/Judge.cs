@@ -19,7 +19,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				string value = Convert.ToString(AfxString(&p->layoutPath));
@@ -34,7 +34,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				string value = Convert.ToString(AfxString(&p->judgeValueA));
@@ -47,7 +47,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				string value = Convert.ToString(AfxString(&p->judgeRangeA));
@@ -63,7 +63,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				JudgeTypes value = p->judgeTypeA;
@@ -75,7 +75,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				string value = Convert.ToString(AfxString(&p->judgeValueB));
@@ -88,7 +88,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				string value = Convert.ToString(AfxString(&p->judgeRangeB));
@@ -101,7 +101,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				JudgeTypes value = p->judgeTypeB;
@@ -113,7 +113,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				string value = Convert.ToString(AfxString(&p->judgeValueC));
@@ -126,7 +126,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				string value = Convert.ToString(AfxString(&p->judgeRangeC));
@@ -139,7 +139,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				JudgeTypes value = p->judgeTypeC;
@@ -151,7 +151,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				string value = Convert.ToString(AfxString(&p->judgeValueD));
@@ -164,7 +164,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				string value = Convert.ToString(AfxString(&p->judgeRangeD));
@@ -177,7 +177,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				JudgeTypes value = p->judgeTypeD;
@@ -189,7 +189,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				string value = Convert.ToString(AfxString(&p->judgeValueE));
@@ -202,7 +202,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				string value = Convert.ToString(AfxString(&p->judgeRangeE));
@@ -215,7 +215,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CFuriwakeJudgeObject* p = (CFuriwakeJudgeObject*)this.Pointer;
+				CFuriwakeJudgeObject* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				JudgeTypes value = p->judgeTypeE;
@@ -313,7 +313,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				CJudgeData* p = (CJudgeData*)this.Pointer;
+				CJudgeData* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				bool value = Convert.ToBoolean(p->judgeRange1);
@@ -326,7 +326,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				CJudgeData* p = (CJudgeData*)this.Pointer;
+				CJudgeData* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				bool value = Convert.ToBoolean(p->judgeRange2);
@@ -339,7 +339,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				CJudgeData* p = (CJudgeData*)this.Pointer;
+				CJudgeData* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				bool value = Convert.ToBoolean(p->judgeRange3);
@@ -352,7 +352,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				CJudgeData* p = (CJudgeData*)this.Pointer;
+				CJudgeData* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				bool value = Convert.ToBoolean(p->judgeRange4);
@@ -365,7 +365,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				CJudgeData* p = (CJudgeData*)this.Pointer;
+				CJudgeData* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				bool value = Convert.ToBoolean(p->judgeRange5);
@@ -381,7 +381,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CJudgeData* p = (CJudgeData*)this.Pointer;
+				CJudgeData* p = this.Pointer;
 				if (p == null) throw new NullReferenceException();
 
 				if (_judgeItems == null) _judgeItems = new List<JudgeItem>();
@@ -457,7 +457,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 		{
 			get
 			{
-				CJudgeData* p = (CJudgeData*)this.Pointer;
+				CJudgeData* p = this.Pointer;
 				if (p == null) throw new NullReferenceException(); if (_judgeObjects == null) _judgeObjects = new List<JudgeObject>();
 
 				List<JudgeObject> judgeObjects = new List<JudgeObject>();

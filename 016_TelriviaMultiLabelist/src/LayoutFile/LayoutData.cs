@@ -88,7 +88,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
                 unsafe {
                     // Every getter throws NullReferenceException once the base pointer is cleared,
                     // e.g. after Dispose.
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return (uint)__self->m_nPrinterNo;
                 }
@@ -100,7 +100,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public SheetTypes SheetType {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return (SheetTypes)__self->m_nSheetType;
                 }
@@ -112,7 +112,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public SheetPurposes SheetPurpose {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return (SheetPurposes)__self->m_nSheetPurpose;
                 }
@@ -124,7 +124,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public bool AreaExpanded {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return Convert.ToBoolean(__self->m_bAreaExpanded);
                 }
@@ -136,9 +136,9 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public double LabelGapY {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
-                    return (double)__self->m_fLabelGapY;
+                    return __self->m_fLabelGapY;
                 }
             }
         }
@@ -148,9 +148,9 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public double LabelGapXR {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
-                    return (double)__self->m_fLabelGapXR;
+                    return __self->m_fLabelGapXR;
                 }
             }
         }
@@ -160,9 +160,9 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public double LabelGapXL {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
-                    return (double)__self->m_fLabelGapXL;
+                    return __self->m_fLabelGapXL;
                 }
             }
         }
@@ -172,9 +172,9 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public double CutPosition {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
-                    return (double)__self->m_fCutPosition;
+                    return __self->m_fCutPosition;
                 }
             }
         }
@@ -184,7 +184,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public PrintDirections PrintDirection {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return (PrintDirections)__self->m_nPrintDirection;
                 }
@@ -196,9 +196,9 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public double OffsetY {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
-                    return (double)__self->m_fOffsetY;
+                    return __self->m_fOffsetY;
                 }
             }
         }
@@ -208,9 +208,9 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public double OffsetX {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
-                    return (double)__self->m_fOffsetX;
+                    return __self->m_fOffsetX;
                 }
             }
         }
@@ -220,7 +220,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public bool IsSmallLabel {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return Convert.ToBoolean(__self->m_bIsSmallLabel);
                 }
@@ -232,7 +232,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public SmallLabel SmallLabelSettings {
             get {
                 unsafe {
-                    CLayoutData* lpthis = (CLayoutData*)this.Pointer;
+                    CLayoutData* lpthis = this.Pointer;
                     if (lpthis == null) { throw new NullReferenceException(); }
 
                     CSmallLabel* p = lpthis->m_lpSmallLabel;
@@ -261,7 +261,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public bool HeadSheetPrint {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return Convert.ToBoolean(__self->m_bHeadSheetPrint);
                 }
@@ -273,7 +273,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public string HeadSheetLayoutName {
             get {
                 unsafe {
-                    CLayoutData* lpthis = (CLayoutData*)this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
+                    CLayoutData* lpthis = this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
 
                     string result = Convert.ToString(NativeMethods.MarshalClassTCStringFrom(&lpthis->m_sHeadSheetLayoutName));
                     // Keeps this wrapper reachable until the string has been copied out, so
@@ -290,7 +290,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public bool TailSheetPrint {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return Convert.ToBoolean(__self->m_bTailSheetPrint);
                 }
@@ -302,7 +302,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public string TailSheetLayoutName {
             get {
                 unsafe {
-                    CLayoutData* lpthis = (CLayoutData*)this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
+                    CLayoutData* lpthis = this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
 
                     string result = Convert.ToString(NativeMethods.MarshalClassTCStringFrom(&lpthis->m_sTailSheetLayoutName));
                     GC.KeepAlive(this);
@@ -316,7 +316,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public bool IsRelatedLayout {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return Convert.ToBoolean(__self->m_bIsRelatedLayout);
                 }
@@ -328,9 +328,9 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public int RelatedLayoutCount {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
-                    return (int)__self->m_nRelatedLayoutCount;
+                    return __self->m_nRelatedLayoutCount;
                 }
             }
         }
@@ -340,14 +340,14 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public IList<string> RelatedLayoutNames {
             get {
                 unsafe {
-                    CLayoutData* lpthis = (CLayoutData*)this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
+                    CLayoutData* lpthis = this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
 
                     List<string> list = new List<string>();
 
                     // Count comes from the native array size; each index is checked against len
                     // before pl[i] is read, and an out-of-range index raises the MFC
                     // invalid-argument exception instead of reading past the array.
-                    int n = (int)lpthis->m_sRelatedLayoutNames.size();
+                    int n = lpthis->m_sRelatedLayoutNames.size();
                     for (int i = 0; i < n; i++) {
                         if (i < 0 || i >= lpthis->m_sRelatedLayoutNames.len) {
                             NativeMethods.AfxThrowInvalidArgException();
@@ -367,7 +367,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public bool NotA1 {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return Convert.ToBoolean(__self->m_bNotA1);
                 }
@@ -379,7 +379,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public string Special {
             get {
                 unsafe {
-                    CLayoutData* lpthis = (CLayoutData*)this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
+                    CLayoutData* lpthis = this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
 
                     string result = Convert.ToString(NativeMethods.MarshalClassTCStringFrom(&lpthis->m_sSpecial));
                     GC.KeepAlive(this);
@@ -393,7 +393,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public RotationTypes ViewRotation {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return (RotationTypes)__self->m_nViewRotation;
                 }
@@ -405,7 +405,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public bool DirectionReverse {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return Convert.ToBoolean(__self->m_bDirectionReverse);
                 }
@@ -417,7 +417,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public ZoomModes ZoomMode {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return (ZoomModes)__self->m_nZoomMode;
                 }
@@ -429,7 +429,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public uint ZoomPoint {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return (uint)__self->m_nZoomPoint;
                 }
@@ -441,7 +441,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public bool GridVisible {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return Convert.ToBoolean(__self->m_bGridVisible);
                 }
@@ -453,9 +453,9 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public double GridIntervalX {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
-                    return (double)__self->m_fGridIntervalX;
+                    return __self->m_fGridIntervalX;
                 }
             }
         }
@@ -465,9 +465,9 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public double GridIntervalY {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
-                    return (double)__self->m_fGridIntervalY;
+                    return __self->m_fGridIntervalY;
                 }
             }
         }
@@ -477,7 +477,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public InputGridIntervals InputGridInterval {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return (InputGridIntervals)__self->m_nInputGridInterval;
                 }
@@ -489,9 +489,9 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public int HatchingHeight {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
-                    return (int)__self->m_nHatchingHeight;
+                    return __self->m_nHatchingHeight;
                 }
             }
         }
@@ -501,9 +501,9 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public int PerforationLocation {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
-                    return (int)__self->m_nPerforationLocation;
+                    return __self->m_nPerforationLocation;
                 }
             }
         }
@@ -513,7 +513,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public string DataSourceName {
             get {
                 unsafe {
-                    CLayoutData* lpthis = (CLayoutData*)this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
+                    CLayoutData* lpthis = this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
 
                     string result = Convert.ToString(NativeMethods.MarshalClassTCStringFrom(&lpthis->m_sDataSourceName));
                     GC.KeepAlive(this);
@@ -527,7 +527,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public ComparisonOperators ComparisonOperator {
             get {
                 unsafe {
-                    CLayoutData* lpthis = (CLayoutData*)this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
+                    CLayoutData* lpthis = this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
 
                     // The operator is stored natively as decimal text and parsed with atoi;
                     // non-numeric or empty text parses to 0, giving the enum member with value 0.
@@ -543,7 +543,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public LogicalOperators LogicalOperator {
             get {
                 unsafe {
-                    CLayoutData* lpthis = (CLayoutData*)this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
+                    CLayoutData* lpthis = this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
 
                     // Parsed the same way as ComparisonOperator, so unparsable text also maps to
                     // enum value 0.
@@ -559,7 +559,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public string OdbcTableName {
             get {
                 unsafe {
-                    CLayoutData* lpthis = (CLayoutData*)this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
+                    CLayoutData* lpthis = this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
 
                     string result = Convert.ToString(NativeMethods.MarshalClassTCStringFrom(&lpthis->m_sOdbcTableName));
                     GC.KeepAlive(this);
@@ -573,7 +573,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public string OdbcSqlText {
             get {
                 unsafe {
-                    CLayoutData* lpthis = (CLayoutData*)this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
+                    CLayoutData* lpthis = this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
 
                     string result = Convert.ToString(NativeMethods.MarshalClassTCStringFrom(&lpthis->m_sOdbcSqlText));
                     GC.KeepAlive(this);
@@ -587,7 +587,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public bool MemoryCardUse {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return Convert.ToBoolean(__self->m_bMemoryCardUse);
                 }
@@ -599,7 +599,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public uint MemoryCardSlotNo {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return (uint)__self->m_nMemoryCardSlotNo;
                 }
@@ -611,7 +611,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public uint MemoryNo {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return (uint)__self->m_nMemoryNo;
                 }
@@ -623,7 +623,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public IList<LayoutObject>[] LayoutObjects {
             get {
                 unsafe {
-                    CLayoutData* lpthis = (CLayoutData*)this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
+                    CLayoutData* lpthis = this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
 
                     if (this._layoutObjects == null) {
                         this._layoutObjects = new List<LayoutObject>();
@@ -639,7 +639,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
                     while (true) {
                         List<LayoutObject> layoutObjectList = new List<LayoutObject>();
 
-                        CObList.CNode* pPos = (CObList.CNode*)m_pLayoutObjects->m_pNodeHead;
+                        CObList.CNode* pPos = m_pLayoutObjects->m_pNodeHead;
                         if (pPos != null) {
                             do {
                                 CObList.CNode* pTmpPos = pPos;
@@ -653,11 +653,11 @@ namespace Telrivia.MultiLabelist.LayoutFile {
                                 }
                                 // The next node is read before the current node's data is used, so
                                 // the walk does not depend on the current node after this point.
-                                pPos = (CObList.CNode*)pPos->pNext;
+                                pPos = pPos->pNext;
 
                                 LayoutObject layoutObject;
 
-                                CObject* pObject = (CObject*)pTmpPos->data;
+                                CObject* pObject = pTmpPos->data;
                                 if (pObject != null) {
                                     layoutObject = null;
                                     // Reuses an existing wrapper when one already points at the
@@ -744,14 +744,14 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public IList<InputObject> InputObjects {
             get {
                 unsafe {
-                    CLayoutData* lpthis = (CLayoutData*)this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
+                    CLayoutData* lpthis = this.Pointer; if (lpthis == null) { throw new NullReferenceException(); }
 
                     if (this._inputObjects == null) {
                         this._inputObjects = new List<InputObject>();
                     }
 
                     List<InputObject> result = new List<InputObject>();
-                    CObList.CNode* pPos = (CObList.CNode*)lpthis->m_pInputObject.m_pNodeHead;
+                    CObList.CNode* pPos = lpthis->m_pInputObject.m_pNodeHead;
                     if (pPos != null) {
                         do {
                             CObList.CNode* pTmpPos = pPos;
@@ -760,11 +760,11 @@ namespace Telrivia.MultiLabelist.LayoutFile {
                                 NativeMethods.AfxThrowInvalidArgException();
                                 break;
                             }
-                            pPos = (CObList.CNode*)pPos->pNext;
+                            pPos = pPos->pNext;
 
                             InputObject inputObject;
 
-                            CObject* pObject = (CObject*)pTmpPos->data;
+                            CObject* pObject = pTmpPos->data;
                             if (pObject != null) {
                                 inputObject = null;
                                 // Same caching rule as for layout objects: a wrapper is reused
@@ -826,7 +826,7 @@ namespace Telrivia.MultiLabelist.LayoutFile {
         public System.Drawing.Size SheetSize {
             get {
                 unsafe {
-                    CLayoutData* __self = (CLayoutData*)this.Pointer; if (__self == null) { throw new NullReferenceException(); }
+                    CLayoutData* __self = this.Pointer; if (__self == null) { throw new NullReferenceException(); }
 
                     return Convert.ToSize(&__self->m_SheetSize);
                 }

@@ -70,7 +70,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CItemData*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 if (_variableDatas == null)
@@ -95,7 +95,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                             Module1.AfxThrowInvalidArgException();
                             break;
                         }
-                        node0 = (__POSITION*) node1->_Next;
+                        node0 = node1->_Next;
                         var obj = (VariableObject) null;
                         {
                             // A node with a null data pointer adds a null entry to the returned
@@ -162,7 +162,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CItemData*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 // Every counter getter returns the native field as it is at the time of the call,
@@ -175,7 +175,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CItemData*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 return _->m_nSheetCounterCount;
@@ -186,7 +186,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CItemData*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 return _->m_nItemCounterCount;
@@ -197,7 +197,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CItemData*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 return _->m_nSaveCounterCount;
@@ -208,7 +208,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CItemData*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 return _->m_nDistributionCounterCount;
@@ -219,7 +219,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CItemData*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 return _->m_nGlobalGraphicCount;
@@ -230,7 +230,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CItemData*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 return _->m_nGlobalEudcCount;
@@ -302,7 +302,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableRecObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 // The native string field is converted by address, so each call returns a new
@@ -317,7 +317,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableRecObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 var __returnValue = Convert.ToString(Module1.CStringConverter.ConvertToManaged(&_->m_strKeyRange));
@@ -330,7 +330,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableRecObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 var __returnValue = Convert.ToString(Module1.CStringConverter.ConvertToManaged(&_->m_strDataA));
@@ -343,7 +343,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableRecObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 var __returnValue = Convert.ToString(Module1.CStringConverter.ConvertToManaged(&_->m_strDataB));
@@ -356,7 +356,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableRecObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 var __returnValue = Convert.ToString(Module1.CStringConverter.ConvertToManaged(&_->m_strDataC));
@@ -369,7 +369,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableRecObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 var __returnValue = Convert.ToString(Module1.CStringConverter.ConvertToManaged(&_->m_strDataD));
@@ -382,7 +382,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableRecObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 var __returnValue = Convert.ToString(Module1.CStringConverter.ConvertToManaged(&_->m_strDataE));
@@ -469,7 +469,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 var __returnValue = Convert.ToString(Module1.CStringConverter.ConvertToManaged(&_->m_strTableNo));
@@ -482,7 +482,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 var __returnValue = Convert.ToString(Module1.CStringConverter.ConvertToManaged(&_->m_strTableName));
@@ -495,7 +495,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 // The raw native integer is cast without a range check, so a value that is not
@@ -509,7 +509,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 // Any nonzero native value reads as true.
@@ -522,7 +522,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 return Convert.ToBoolean(_->m_bCompatibility);
@@ -534,7 +534,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 return Convert.ToBoolean(_->m_bODBCAvailable);
@@ -545,7 +545,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 var __returnValue = Convert.ToString(Module1.CStringConverter.ConvertToManaged(&_->m_strDSN));
@@ -558,7 +558,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 var __returnValue = Convert.ToString(Module1.CStringConverter.ConvertToManaged(&_->m_strUID));
@@ -571,7 +571,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 var __returnValue = Convert.ToString(Module1.CStringConverter.ConvertToManaged(&_->m_strPW));
@@ -584,7 +584,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 var __returnValue = Convert.ToString(Module1.CStringConverter.ConvertToManaged(&_->m_strOdbcTableName));
@@ -597,7 +597,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 var __returnValue = Convert.ToString(Module1.CStringConverter.ConvertToManaged(&_->m_strOdbcSQLText));
@@ -615,7 +615,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 return Convert.ToBoolean(_->m_bKeyRangeAvailable);
@@ -631,7 +631,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 return Convert.ToBoolean(_->m_bDataBAvailable);
@@ -643,7 +643,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 return Convert.ToBoolean(_->m_bDataCAvailable);
@@ -655,7 +655,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 return Convert.ToBoolean(_->m_bDataDAvailable);
@@ -667,7 +667,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 return Convert.ToBoolean(_->m_bDataEAvailable);
@@ -678,7 +678,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 if (_records == null)
@@ -698,7 +698,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                             Module1.AfxThrowInvalidArgException();
                             break;
                         }
-                        node0 = (__POSITION*) node1->_Next;
+                        node0 = node1->_Next;
                         var obj = (TableRecord) null;
                         {
                             // A null record pointer adds a null entry to the returned list but
@@ -761,7 +761,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableObject*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 if (_odbcFields == null)
@@ -863,7 +863,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                var _ = (CTableData*) (this.Pointer);
+                var _ = this.Pointer;
                 if (_ == null)
                     throw new NullReferenceException();
                 if (_tableDatas == null)
@@ -882,7 +882,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                             Module1.AfxThrowInvalidArgException();
                             break;
                         }
-                        node0 = (__POSITION*) node1->_Next;
+                        node0 = node1->_Next;
                         var obj = (TableObject) null;
                         {
                             // A null table pointer adds a null entry to the returned list and

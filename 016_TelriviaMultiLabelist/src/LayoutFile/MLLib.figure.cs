@@ -82,7 +82,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->Height);
+                return pNativeInstance->Height;
             }
         }
 
@@ -103,7 +103,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->Width);
+                return pNativeInstance->Width;
             }
         }
 
@@ -124,7 +124,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->LineWidth);
+                return pNativeInstance->LineWidth;
             }
         }
 

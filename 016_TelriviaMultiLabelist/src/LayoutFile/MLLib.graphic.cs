@@ -97,7 +97,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->Height);
+                return pNativeInstance->Height;
             }
         }
 
@@ -118,7 +118,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->Width);
+                return pNativeInstance->Width;
             }
         }
 
@@ -167,7 +167,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                 {
                     // The bitmap is stored inline, so its address inside the native object is
                     // used. This address is never null while pNativeInstance is non-null.
-                    _bitmapData = new BitmapEx((CBitmapEx*)(&pNativeInstance->BitmapData));
+                    _bitmapData = new BitmapEx(&pNativeInstance->BitmapData);
                 }
 
                 return _bitmapData;

@@ -106,7 +106,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->Height);
+                return pNativeInstance->Height;
             }
         }
 
@@ -127,7 +127,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->Width);
+                return pNativeInstance->Width;
             }
         }
 
@@ -148,7 +148,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->VerticalLineWidth);
+                return pNativeInstance->VerticalLineWidth;
             }
         }
 
@@ -169,7 +169,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->HorizontalLineWidth);
+                return pNativeInstance->HorizontalLineWidth;
             }
         }
 
@@ -238,7 +238,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
 
                 // Numeric fields are cast straight to int. No range checks are done here, so
                 // values arrive exactly as the native engine stores them.
-                return (int)(pNativeInstance->Brightness);
+                return pNativeInstance->Brightness;
             }
         }
 
@@ -259,7 +259,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (int)(pNativeInstance->DPI);
+                return pNativeInstance->DPI;
             }
         }
 
@@ -280,7 +280,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (int)(pNativeInstance->Strength);
+                return pNativeInstance->Strength;
             }
         }
 
@@ -301,7 +301,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (int)(pNativeInstance->WPI);
+                return pNativeInstance->WPI;
             }
         }
 
@@ -322,7 +322,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (int)(pNativeInstance->Threshold);
+                return pNativeInstance->Threshold;
             }
         }
 
@@ -343,7 +343,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (int)(pNativeInstance->Mode);
+                return pNativeInstance->Mode;
             }
         }
 
@@ -387,7 +387,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (int)(pNativeInstance->Key);
+                return pNativeInstance->Key;
             }
         }
 
@@ -408,7 +408,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (int)(pNativeInstance->UserID);
+                return pNativeInstance->UserID;
             }
         }
 

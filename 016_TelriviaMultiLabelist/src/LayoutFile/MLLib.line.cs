@@ -40,7 +40,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->Length);
+                return pNativeInstance->Length;
             }
         }
 
@@ -61,7 +61,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->Width);
+                return pNativeInstance->Width;
             }
         }
 

@@ -38,7 +38,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->Height);
+                return pNativeInstance->Height;
             }
         }
 

@@ -123,7 +123,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (int)(pNativeInstance->FontKind);
+                return pNativeInstance->FontKind;
             }
         }
 
@@ -216,7 +216,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->Pitch);
+                return pNativeInstance->Pitch;
             }
         }
 
@@ -237,7 +237,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (int)(pNativeInstance->ScaleFactorY);
+                return pNativeInstance->ScaleFactorY;
             }
         }
 
@@ -258,7 +258,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (int)(pNativeInstance->ScaleFactorX);
+                return pNativeInstance->ScaleFactorX;
             }
         }
 
@@ -279,7 +279,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (int)(pNativeInstance->Rotation2);
+                return pNativeInstance->Rotation2;
             }
         }
 
@@ -448,7 +448,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->LineWidth);
+                return pNativeInstance->LineWidth;
             }
         }
 
@@ -469,7 +469,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->LineFeedPitch);
+                return pNativeInstance->LineFeedPitch;
             }
         }
 
@@ -511,7 +511,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->OutlineFontHeight);
+                return pNativeInstance->OutlineFontHeight;
             }
         }
 
@@ -532,7 +532,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                     throw new NullReferenceException();
                 }
 
-                return (double)(pNativeInstance->OutlineFontWidth);
+                return pNativeInstance->OutlineFontWidth;
             }
         }
 
@@ -600,7 +600,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
                 // The font is stored inline in the native string object, so its address comes from
                 // the field itself. That address moves only if the native object behind this
                 // wrapper changes.
-                ptr		= (CFontEx*)(&pNativeInstance->WindowsFont)	;
+                ptr		= &pNativeInstance->WindowsFont	;
                 current	= _winFont						;
                 // If the cached wrapper points at a different native font than the current one, it
                 // is stale. It is disposed and dropped before a new one is built.

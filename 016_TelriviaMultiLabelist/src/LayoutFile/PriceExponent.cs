@@ -26,7 +26,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CPriceMarume* pObject = (CPriceMarume*)this.Pointer;
+                CPriceMarume* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 // The native length is cast to uint as is.
                 return (uint)(pObject->m_lLength);//()
@@ -38,7 +38,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CPriceMarume* pObject = (CPriceMarume*)this.Pointer;
+                CPriceMarume* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 return Convert.ToBoolean(pObject->m_bReverse);//()
             } 
@@ -49,7 +49,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CPriceMarume* pObject = (CPriceMarume*)this.Pointer;
+                CPriceMarume* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 // The native value is cast to ExponentPositions without checking that it is a
                 // defined value.
@@ -62,7 +62,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CPriceMarume* pObject = (CPriceMarume*)this.Pointer;
+                CPriceMarume* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();
                 // The converted string is taken while this object is kept alive, so the native
                 // text stays valid during the copy.
@@ -77,7 +77,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         { 
             get 
             {  
-                CPriceMarume* pObject = (CPriceMarume*)this.Pointer;
+                CPriceMarume* pObject = this.Pointer;
                 if (pObject == null) throw new NullReferenceException();                                
                 // The raw native value is cast to the enum, so values not defined in
                 // ExponentRoundingPriorityTypes pass through unchanged.

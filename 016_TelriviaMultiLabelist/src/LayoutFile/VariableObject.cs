@@ -64,7 +64,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->No);
@@ -79,7 +79,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->Name);
@@ -95,7 +95,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToArray( p->Name);
@@ -112,7 +112,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return p->Length;
@@ -123,7 +123,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (VariableTypes)p->VariableType;
@@ -134,7 +134,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return Convert.ToBoolean( p->PadLeftWithZero);
@@ -145,7 +145,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return Convert.ToBoolean( p->TrimCrLf);
@@ -156,7 +156,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return Convert.ToBoolean( p->TrimSpecifiedCharacter);
@@ -167,7 +167,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->TrimmedCharacter);
@@ -180,7 +180,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (TaxCalculationTypes)p->TaxCalculationType;
@@ -191,7 +191,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (TaxRateTypes)p->TaxRateType;
@@ -202,7 +202,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (TaxRoundingTypes)p->TaxRoundingType;
@@ -213,7 +213,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (TaxRoundingPointTypes)p->TaxRoundingPointType;
@@ -224,7 +224,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (AlignmentTypes)p->AlignmentType;
@@ -235,7 +235,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return Convert.ToBoolean( p->YenEdit);
@@ -246,7 +246,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (CharacterTypes)p->YenCharacterType;
@@ -257,7 +257,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return Convert.ToBoolean( p->CommaEdit);
@@ -268,7 +268,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (CharacterTypes)p->CommaCharacterType;
@@ -279,7 +279,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (CharacterAdditionTypes)p->CharacterAdditionType;
@@ -290,7 +290,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->AdditionalCharacter);
@@ -303,7 +303,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return Convert.ToBoolean( p->TableConversion);
@@ -314,7 +314,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (ReferenceLocationTypes)p->TableType;
@@ -325,7 +325,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->TableFileName);
@@ -338,7 +338,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->TableNo);
@@ -351,7 +351,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (TableCells)p->TableCell;
@@ -362,7 +362,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->TableSourceVariableNo);
@@ -375,7 +375,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return Convert.ToBoolean( p->ReplaceAvailable);
@@ -386,7 +386,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 
@@ -472,7 +472,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->SpecialEditDllName);
@@ -485,7 +485,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->SpecialEditFunctionName);
@@ -498,7 +498,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->SpecialEditParameter);
@@ -511,7 +511,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (VariableInputTypes)p->InputType;
@@ -522,7 +522,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (VariableDateTimeParts)p->InputDateTimePart;
@@ -533,7 +533,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (DateTimeErapseTypes)p->InputDateTimeErapseType;
@@ -544,7 +544,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->InputDateTimeErapseValue);
@@ -557,7 +557,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->InputDateTimeErapseVariableNo);
@@ -570,7 +570,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (VariableGraphicTypes)p->InputGraphicType;
@@ -581,7 +581,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (ReferenceLocationTypes)p->InputGraphicTableType;
@@ -592,7 +592,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (ReferenceLocationTypes)p->InputEudcTableType;
@@ -603,7 +603,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (InputDataFormats)p->InputDataFormat;
@@ -614,7 +614,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (DataFormatTypes)p->FixedDataFormat;
@@ -625,7 +625,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->FixedString);
@@ -638,7 +638,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (ReferenceLocationTypes)p->EudcTableType;
@@ -649,7 +649,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 
@@ -670,7 +670,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->CopyVariableNo);
@@ -683,7 +683,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (VariableCopyTypes)p->CopyType;
@@ -694,7 +694,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return p->CopyStart;
@@ -705,7 +705,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return p->CopyEnd;
@@ -716,7 +716,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return p->CopyLength;
@@ -727,7 +727,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (VariableCalculationTypes)p->CalculationType;
@@ -743,7 +743,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 
@@ -775,7 +775,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 
@@ -849,7 +849,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->CheckDigitEditText);
@@ -862,7 +862,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return Convert.ToBoolean( p->PriceCheckAfterTaxCalculation);
@@ -873,7 +873,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->PriceCheckErrorCharacter);
@@ -886,7 +886,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return Convert.ToBoolean( p->ExponentAfterTaxCalculation);
@@ -901,7 +901,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 
@@ -926,7 +926,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (VariableArithmeticDataTypes)p->ArithmeticData1Type;
@@ -937,7 +937,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->ArithmeticData1);
@@ -950,7 +950,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (VariableArithmeticDataTypes)p->ArithmeticData2Type;
@@ -961,7 +961,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->ArithmeticData2);
@@ -978,7 +978,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 
@@ -1003,7 +1003,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->SpecialCalculation);
@@ -1016,7 +1016,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (VariableDivideTypes)p->DivideType;
@@ -1027,7 +1027,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->DivideTrimmedCharacter);
@@ -1040,7 +1040,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (AlignmentTypes)p->DivideAlignmentType;
@@ -1051,7 +1051,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return Convert.ToBoolean( p->DivideAlignmentTrimSpace);
@@ -1062,7 +1062,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return p->DivideCrossCheckPosition;
@@ -1073,7 +1073,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 // Converts the native character through Convert.ToWChar; the result is kept alive
@@ -1088,7 +1088,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->DivideCrossCheckVariableNo);
@@ -1101,7 +1101,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 // This reads the native DivideType field and casts it to GS1FormatTypes, so its
@@ -1119,7 +1119,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 
@@ -1144,7 +1144,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (DateTimeErapseTypes)p->DateTimeErapseType;
@@ -1155,7 +1155,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->DateTimeErapseValue);
@@ -1168,7 +1168,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (DateTimeErapseParts)p->DateTimeErapsePart;
@@ -1179,7 +1179,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->DateTimeErapseVariableNo);
@@ -1192,7 +1192,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (CounterTypes)p->CounterType;
@@ -1203,7 +1203,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->CounterStart);
@@ -1216,7 +1216,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->CounterEnd);
@@ -1229,7 +1229,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->CounterAdditionalValue);
@@ -1242,7 +1242,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (CounterModes)p->CounterMode;
@@ -1253,7 +1253,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->CounterInterlockedVariableNo);
@@ -1266,7 +1266,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return Convert.ToBoolean( p->CounterDivide);
@@ -1277,7 +1277,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (CounterSaveTypes)p->CounterSaveType;
@@ -1288,7 +1288,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->CounterSaveValue);
@@ -1301,7 +1301,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return p->CounterCommandCopyCount;
@@ -1312,7 +1312,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return (CounterNotationSystemTypes)p->CounterNotationSystemType;
@@ -1323,7 +1323,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return p->CounterNotationSystemBase;
@@ -1334,7 +1334,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 return Convert.ToBoolean( p->CounterLoopBack);
@@ -1345,7 +1345,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 var value = Convert.ToString( p->CounterAnyString );
@@ -1362,7 +1362,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 
@@ -1391,7 +1391,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CItemObject* p = (CItemObject*)Pointer;
+                CItemObject* p = Pointer;
                 if( null == p )
                     throw new NullReferenceException();
                 

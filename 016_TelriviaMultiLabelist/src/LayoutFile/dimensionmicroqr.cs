@@ -33,7 +33,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             {
                 // Pointer is read fresh on each call, so a wrapper whose base pointer is null
                 // throws here instead of reading through null.
-                CDimensionMicroQR* self = (CDimensionMicroQR*)this.Pointer;
+                CDimensionMicroQR* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // The native value is cast straight to the enum with no range check, so an unknown
                 // stored value comes back as an undefined enum member.
@@ -51,7 +51,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             {
                 // Same null guard as the other getters; a plain uint field is returned by value,
                 // so no keep-alive is needed after the read.
-                CDimensionMicroQR* self = (CDimensionMicroQR*)this.Pointer;
+                CDimensionMicroQR* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csCellSize;
             }

@@ -33,7 +33,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             {
                 // Each getter re-reads the pointer so that a null base pointer raises
                 // NullReferenceException rather than an access violation.
-                CDimensionPDF* self = (CDimensionPDF*)this.Pointer;
+                CDimensionPDF* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csWidth;
             }
@@ -47,7 +47,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionPDF* self = (CDimensionPDF*)this.Pointer;
+                CDimensionPDF* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csPitch;
             }
@@ -61,7 +61,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionPDF* self = (CDimensionPDF*)this.Pointer;
+                CDimensionPDF* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Returned as a raw uint with no mapping to an enum, so callers get the stored
                 // level number unchanged.
@@ -77,7 +77,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionPDF* self = (CDimensionPDF*)this.Pointer;
+                CDimensionPDF* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csRowDataCodeWord;
             }
@@ -91,7 +91,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionPDF* self = (CDimensionPDF*)this.Pointer;
+                CDimensionPDF* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csSymbolRowCount;
             }
@@ -108,7 +108,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                CDimensionPDF* self = (CDimensionPDF*)this.Pointer;
+                CDimensionPDF* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Any nonzero native value reads as true; only zero reads as false.
                 return Convert.ToBoolean(self->csCut);

@@ -30,7 +30,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionQR1* self = (CDimensionQR1*)this.Pointer;
+                CDimensionQR1* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Cast to the enum without validation, so an out-of-range stored value passes
                 // through unchanged.
@@ -46,7 +46,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionQR1* self = (CDimensionQR1*)this.Pointer;
+                CDimensionQR1* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // A plain uint copy; no keep-alive is needed because nothing native is referenced
                 // after the read.

@@ -30,7 +30,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionQR2* self = (CDimensionQR2*)this.Pointer;
+                CDimensionQR2* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Enum casts here and in ConnectionMode do no range check on the stored value.
                 return (QRErrorCorrectionLevels)self->csErrorCorrectionLevel;
@@ -45,7 +45,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionQR2* self = (CDimensionQR2*)this.Pointer;
+                CDimensionQR2* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return (QRConnectionModes)self->csConnectionMode;
             }
@@ -59,7 +59,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionQR2* self = (CDimensionQR2*)this.Pointer;
+                CDimensionQR2* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csCellSize;
             }
@@ -73,7 +73,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionQR2* self = (CDimensionQR2*)this.Pointer;
+                CDimensionQR2* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csDivideCount;
             }
@@ -87,7 +87,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionQR2* self = (CDimensionQR2*)this.Pointer;
+                CDimensionQR2* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csDivideNo;
             }
@@ -101,7 +101,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionQR2* self = (CDimensionQR2*)this.Pointer;
+                CDimensionQR2* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // The string is built from the address of the native field, so this object must
                 // stay reachable until the copy is made.
@@ -121,7 +121,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionQR2* self = (CDimensionQR2*)this.Pointer;
+                CDimensionQR2* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Same rule as Key: the native field is read by address, so the keep-alive below
                 // must stay after this line.

@@ -30,7 +30,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionVERY* self = (CDimensionVERY*)this.Pointer;
+                CDimensionVERY* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csMatrix;
             }
@@ -44,7 +44,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionVERY* self = (CDimensionVERY*)this.Pointer;
+                CDimensionVERY* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Unlike the QR classes this level is a signed int with no enum mapping, so
                 // negative stored values come back as they are.
@@ -60,7 +60,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CDimensionVERY* self = (CDimensionVERY*)this.Pointer;
+                CDimensionVERY* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csCellSize;
             }

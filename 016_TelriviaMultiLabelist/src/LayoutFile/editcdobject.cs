@@ -31,7 +31,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CEditCDObject* self = (CEditCDObject*)this.Pointer;
+                CEditCDObject* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // The string is copied from the native field by address, so the keep-alive below
                 // must follow the copy.
@@ -49,7 +49,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CEditCDObject* self = (CEditCDObject*)this.Pointer;
+                CEditCDObject* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Start and End are returned raw; nothing here checks that Start is not past End.
                 return self->csStart;
@@ -64,7 +64,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CEditCDObject* self = (CEditCDObject*)this.Pointer;
+                CEditCDObject* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csEnd;
             }

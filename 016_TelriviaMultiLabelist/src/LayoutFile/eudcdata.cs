@@ -81,7 +81,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CGaijiData* self = (CGaijiData*)this.Pointer;
+                CGaijiData* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Created lazily so the cache exists before matching begins.
                 if (_eudcDatas == null) { _eudcDatas = new List<EudcObject>(); }

@@ -30,7 +30,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CGaijiObject* self = (CGaijiObject*)this.Pointer;
+                CGaijiObject* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Number is read as a string, not an integer, so leading zeros or non-digits
                 // survive as stored.
@@ -49,7 +49,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CGaijiObject* self = (CGaijiObject*)this.Pointer;
+                CGaijiObject* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 string returnValue = Convert.ToString(&self->csName);
                 GC.KeepAlive(this);

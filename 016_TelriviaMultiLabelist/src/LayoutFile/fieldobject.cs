@@ -30,7 +30,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFieldObject* self = (CFieldObject*)this.Pointer;
+                CFieldObject* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Copied from the native field by address; the keep-alive below must stay after
                 // it.
@@ -48,7 +48,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFieldObject* self = (CFieldObject*)this.Pointer;
+                CFieldObject* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csPrecision;
             }
@@ -62,7 +62,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFieldObject* self = (CFieldObject*)this.Pointer;
+                CFieldObject* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Returned as a raw int code with no enum mapping.
                 return self->csSqlType;

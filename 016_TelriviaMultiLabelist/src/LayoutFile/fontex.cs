@@ -31,10 +31,10 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // The handle may be null; in that case Font returns null instead of throwing.
-                HFONT__* hFont = (HFONT__*)self->csFont;
+                HFONT__* hFont = self->csFont;
                 global::System.Drawing.Font returnValue = null;
                 // A new Font is built on each call, so the caller owns and should dispose each
                 // returned instance.
@@ -52,11 +52,11 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // The face name is read as a narrow byte string; unlike the other string getters
                 // there is no keep-alive after the read.
-                string returnValue = Convert.ToString((sbyte*)self->csLogFontEx.lfFaceName);
+                string returnValue = Convert.ToString(self->csLogFontEx.lfFaceName);
                 return returnValue;
             }
         }
@@ -68,7 +68,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Height and width are in 0.1 mm units as stored in the layout, not device pixels.
                 return self->csLogFontEx.lfHeight;
@@ -82,7 +82,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csLogFontEx.lfWidth;
             }
@@ -95,7 +95,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csLogFontEx.lfWeight;
             }
@@ -108,7 +108,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Italic, underline and strike-out are returned as ints; any nonzero value means
                 // the style is on.
@@ -123,7 +123,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csLogFontEx.lfUnderLine;
             }
@@ -136,7 +136,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csLogFontEx.lfStrikeOut;
             }
@@ -149,7 +149,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Two character sets are kept: this one for the font, and a separate one for the
                 // data it prints.
@@ -164,7 +164,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csLogFontEx.lfDataCharSet;
             }
@@ -177,7 +177,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Escapement and orientation are returned exactly as stored, with no conversion of
                 // units or direction.
@@ -192,7 +192,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csLogFontEx.lfOrientation;
             }
@@ -205,7 +205,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csLogFontEx.lfOutPrecision;
             }
@@ -218,7 +218,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csLogFontEx.lfClipPrecision;
             }
@@ -231,7 +231,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csLogFontEx.lfQuality;
             }
@@ -244,7 +244,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFontEx* self = (CFontEx*)this.Pointer;
+                CFontEx* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csLogFontEx.lfPitchAndFamily;
             }

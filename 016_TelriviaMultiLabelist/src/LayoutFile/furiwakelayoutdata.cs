@@ -76,7 +76,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeLayoutData* self = (CFuriwakeLayoutData*)this.Pointer;
+                CFuriwakeLayoutData* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Copied from the native field by address; the keep-alive below must follow the
                 // copy.
@@ -94,7 +94,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeLayoutData* self = (CFuriwakeLayoutData*)this.Pointer;
+                CFuriwakeLayoutData* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 if (_items == null) { _items = new List<FuriwakeLayoutItem>(); }
                 List<FuriwakeLayoutItem> newFields = new List<FuriwakeLayoutItem>();

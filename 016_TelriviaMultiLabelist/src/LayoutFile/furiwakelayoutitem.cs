@@ -31,7 +31,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeLayoutItem* self = (CFuriwakeLayoutItem*)this.Pointer;
+                CFuriwakeLayoutItem* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Cast to the enum with no range check.
                 return (ReferenceLocationTypes)self->csVariableType;
@@ -46,7 +46,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeLayoutItem* self = (CFuriwakeLayoutItem*)this.Pointer;
+                CFuriwakeLayoutItem* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Copied from the native field by address; the keep-alive below must follow the
                 // copy.
@@ -64,7 +64,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeLayoutItem* self = (CFuriwakeLayoutItem*)this.Pointer;
+                CFuriwakeLayoutItem* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 string returnValue = Convert.ToString(&self->csVariableName);
                 GC.KeepAlive(this);
@@ -80,7 +80,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeLayoutItem* self = (CFuriwakeLayoutItem*)this.Pointer;
+                CFuriwakeLayoutItem* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csVariableLength;
             }
@@ -95,7 +95,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
             // Although its summary repeats VariableNo's, this reads a separate native field.
             get
             {
-                CFuriwakeLayoutItem* self = (CFuriwakeLayoutItem*)this.Pointer;
+                CFuriwakeLayoutItem* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 string returnValue = Convert.ToString(&self->csFuriwakeNo);
                 GC.KeepAlive(this);
@@ -111,7 +111,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeLayoutItem* self = (CFuriwakeLayoutItem*)this.Pointer;
+                CFuriwakeLayoutItem* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Start and end are returned raw; nothing here checks their order or that they fit
                 // within VariableLength.
@@ -127,7 +127,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeLayoutItem* self = (CFuriwakeLayoutItem*)this.Pointer;
+                CFuriwakeLayoutItem* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csFuriwakeEnd;
             }

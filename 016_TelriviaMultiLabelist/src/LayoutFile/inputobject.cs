@@ -31,7 +31,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CInputObject* self = (CInputObject*)this.Pointer;
+                CInputObject* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Object and location types are cast to enums without validation.
                 return (InputObjectTypes)self->csObjectType;
@@ -46,7 +46,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CInputObject* self = (CInputObject*)this.Pointer;
+                CInputObject* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return (InputLocationTypes)self->csLocationType;
             }
@@ -60,7 +60,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CInputObject* self = (CInputObject*)this.Pointer;
+                CInputObject* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Coordinates are unsigned, so a position can never read as negative.
                 return self->csPositionY;
@@ -75,7 +75,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CInputObject* self = (CInputObject*)this.Pointer;
+                CInputObject* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csPositionX;
             }

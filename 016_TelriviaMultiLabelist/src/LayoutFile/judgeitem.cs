@@ -31,7 +31,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeJudgeItem* self = (CFuriwakeJudgeItem*)this.Pointer;
+                CFuriwakeJudgeItem* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Although the summary calls it a priority, the value is the stored string, copied
                 // by address; the keep-alive below must follow.
@@ -49,7 +49,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeJudgeItem* self = (CFuriwakeJudgeItem*)this.Pointer;
+                CFuriwakeJudgeItem* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Start and end are returned raw; nothing here checks that start is not past end.
                 return self->csJudgeStart;
@@ -64,7 +64,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeJudgeItem* self = (CFuriwakeJudgeItem*)this.Pointer;
+                CFuriwakeJudgeItem* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 return self->csJudgeEnd;
             }
@@ -78,7 +78,7 @@ namespace Telrivia.MultiLabelist.LayoutFile
         {
             get
             {
-                CFuriwakeJudgeItem* self = (CFuriwakeJudgeItem*)this.Pointer;
+                CFuriwakeJudgeItem* self = this.Pointer;
                 if (self == null) { throw new NullReferenceException(); }
                 // Cast to the enum with no range check.
                 return (TableKeyTypes)self->csJudgeType;

@@ -186,7 +186,7 @@ namespace Telrivia.MultiLabelist.PrinterFile
                 
                 // The Int32 cast keeps the native value as is; these maximums are not checked
                 // against their minimums or each other here.
-                return (Int32)pPrinterBarcode->NarrowSpaceMaximum;
+                return pPrinterBarcode->NarrowSpaceMaximum;
             }
         }
 
@@ -202,7 +202,7 @@ namespace Telrivia.MultiLabelist.PrinterFile
                     throw new NullReferenceException();
                 }
                 
-                return (Int32)pPrinterBarcode->WideSpaceMaximum;
+                return pPrinterBarcode->WideSpaceMaximum;
             }
         }
 
@@ -218,7 +218,7 @@ namespace Telrivia.MultiLabelist.PrinterFile
                     throw new NullReferenceException();
                 }
                 
-                return (Int32)pPrinterBarcode->NarrowBarMaximum;
+                return pPrinterBarcode->NarrowBarMaximum;
             }
         }
 
@@ -234,7 +234,7 @@ namespace Telrivia.MultiLabelist.PrinterFile
                     throw new NullReferenceException();
                 }
                 
-                return (Int32)pPrinterBarcode->WideBarMaximum;
+                return pPrinterBarcode->WideBarMaximum;
             }
         }
 
@@ -250,7 +250,7 @@ namespace Telrivia.MultiLabelist.PrinterFile
                     throw new NullReferenceException();
                 }
                 
-                return (Int32)pPrinterBarcode->HeightMaximum;
+                return pPrinterBarcode->HeightMaximum;
             }
         }
 
@@ -267,7 +267,7 @@ namespace Telrivia.MultiLabelist.PrinterFile
                 }
                 
                 // The value is returned as read from native memory, with no bounds check here.
-                return (Int32)pPrinterBarcode->ScaleFactorMaximum;
+                return pPrinterBarcode->ScaleFactorMaximum;
             }
         }
 
@@ -328,7 +328,7 @@ namespace Telrivia.MultiLabelist.PrinterFile
                 }
                 
                 // The raw native number is returned unchanged as an Int32.
-                return (Int32)pPrinterBarcode->MLProBarcodeNo;
+                return pPrinterBarcode->MLProBarcodeNo;
             }
         }
 

@@ -399,7 +399,7 @@ namespace Telrivia.MultiLabelist.PrinterFile
                 }
                 
                 // The raw native number is returned unchanged.
-                return (Int32)pPrinterFont->MLProFontNo;
+                return pPrinterFont->MLProFontNo;
             }
         }
 
