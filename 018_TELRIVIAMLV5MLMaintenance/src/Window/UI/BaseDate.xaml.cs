@@ -103,7 +103,7 @@ namespace TELRIVIA.MLV5.MLMaintenance.Window.UI
           BaseDatePassword window = new BaseDatePassword();
           // The dialog edits a clone, so cancelling or an error leaves the bound settings
           // untouched. Only the password is copied back, and only after OK.
-          window.MyData = ((MLDataBase)this.MyData).Clone() as MLV5.Common.App.Data.BaseDateSetting;
+          window.MyData = this.MyData.Clone() as MLV5.Common.App.Data.BaseDateSetting;
           Exception exception;
           switch(window.ShowDialog(out exception)) {
             case EnumResult.OK:
