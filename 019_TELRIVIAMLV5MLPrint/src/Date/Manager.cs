@@ -47,7 +47,7 @@ namespace TELRIVIA.MLV5.MLPrint.Date
 				//-----
 				// View Model Event Handler 追加
 				//-----
-				((InfoWindowViewModelBase)this.DateView.ViewModel).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.ViewModel_PropertyChanged);
+				this.DateView.ViewModel.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.ViewModel_PropertyChanged);
 				//-----
 			}
 			//-----

@@ -216,7 +216,7 @@ namespace MLPrint
                 string sAppError = string.Empty;
 
                 taskAppInitializer = Task.Factory.StartNew(
-                (Action)(
+                
                 () =>
                 {
                     //条件の引き継ぎ
@@ -225,7 +225,7 @@ namespace MLPrint
 
                     bAppResult = Manager.App.Initialize(out sAppError);
 
-                }));
+                });
 
                 //【プリンタ】
                 Task taskPrinterInitializer = null;
@@ -233,7 +233,7 @@ namespace MLPrint
                 string sPrinterError = string.Empty;
 
                 taskPrinterInitializer = Task.Factory.StartNew(
-                                (Action)(
+                                
                 () =>
                 {
                     //条件の引き継ぎ
@@ -242,7 +242,7 @@ namespace MLPrint
 
                     bPrinterResult = Manager.Printer.Initialize(out sPrinterError);
 
-                }));
+                });
 
                 //【ファイルの入力】
                 Task taskFileInitializer = null;
@@ -250,7 +250,7 @@ namespace MLPrint
                 string sFileError = string.Empty;
 
                 taskFileInitializer = Task.Factory.StartNew(
-                                (Action)(
+                                
                 () =>
                 {
                     //条件の引き継ぎ
@@ -259,7 +259,7 @@ namespace MLPrint
 
                     bFileResult = Manager.File.Initialize(out sFileError);
 
-                }));
+                });
 
                 //【印刷の入力】
                 Task taskPrintInitializer = null;
@@ -267,7 +267,7 @@ namespace MLPrint
                 string sPrintError = string.Empty;
 
                 taskPrintInitializer = Task.Factory.StartNew(
-                                (Action)(
+                                
                 () =>
                 {
                     //条件の引き継ぎ
@@ -275,7 +275,7 @@ namespace MLPrint
                     Thread.CurrentThread.CurrentUICulture = Current.Dispatcher.Thread.CurrentUICulture;
 
                     bPrintResult = Manager.Print.Initialize(out sPrintError);
-                }));
+                });
 
                 //【基準日設定の入力】
                 Task taskDateInitializer = null;
@@ -283,7 +283,7 @@ namespace MLPrint
                 string sDateError = string.Empty;
 
                 taskDateInitializer = Task.Factory.StartNew(
-                                (Action)(
+                                
                 () =>
                 {
                     //条件の引き継ぎ
@@ -292,7 +292,7 @@ namespace MLPrint
 
                     bDateResult = Manager.Date.Initialize(out sDateError);
 
-                }));
+                });
 
                 //【プレビュー】
                 Task taskPreviewInitializer = null;
@@ -300,7 +300,7 @@ namespace MLPrint
                 string sPreviewError = string.Empty;
 
                 taskPreviewInitializer = Task.Factory.StartNew(
-                                (Action)(
+                                
                 () =>
                 {
                     //条件の引き継ぎ
@@ -309,7 +309,7 @@ namespace MLPrint
 
                     bPreviewResult = Manager.Preview.Initialize(out sPreviewError);
 
-                }));
+                });
 
                 //【入力データ】
                 Task taskInDataInitializer = null;
@@ -317,7 +317,7 @@ namespace MLPrint
                 string sInDataError = string.Empty;
 
                 taskInDataInitializer = Task.Factory.StartNew(
-                                (Action)(
+                                
                 () =>
                 {
                     //条件の引き継ぎ
@@ -326,7 +326,7 @@ namespace MLPrint
 
                     bInDataResult = Manager.InternalData.Initialize(out sInDataError);
 
-                }));
+                });
 
                 //【レイアウトの選択】
                 Task taskLayListInitializer = null;
@@ -334,7 +334,7 @@ namespace MLPrint
                 string sLayListError = string.Empty;
 
                 taskLayListInitializer = Task.Factory.StartNew(
-                                (Action)(
+                                
                 () =>
                 {
                     //条件の引き継ぎ
@@ -343,7 +343,7 @@ namespace MLPrint
 
                     bLayListResult = Manager.LayoutList.Initialize(out sLayListError);
 
-                }));
+                });
 
                 //【エラー情報の取得】
                 Task taskErrorInitializer = null;
@@ -351,7 +351,7 @@ namespace MLPrint
                 string sErrorError = string.Empty;
 
                 taskErrorInitializer = Task.Factory.StartNew(
-                                (Action)(
+                                
                 () =>
                 {
                     //条件の引き継ぎ
@@ -360,7 +360,7 @@ namespace MLPrint
 
                     bErrorResult = Manager.Error.Initialize(out sErrorError);
 
-                }));
+                });
 
                 //【ログ情報の取得】
                 Task taskLogInitializer = null;
@@ -368,7 +368,7 @@ namespace MLPrint
                 string sLogError = string.Empty;
 
                 taskLogInitializer = Task.Factory.StartNew(
-                                (Action)(
+                                
                 () =>
                 {
                     //条件の引き継ぎ
@@ -377,7 +377,7 @@ namespace MLPrint
 
                     bLogResult = Manager.Log.Initialize(out sLogError);
 
-                }));
+                });
 
                 //【テンキー】
                 Task taskNumericKeyInitializer = null;
@@ -385,7 +385,7 @@ namespace MLPrint
                 string sNumericKeyError = string.Empty;
 
                 taskNumericKeyInitializer = Task.Factory.StartNew(
-                                (Action)(
+                                
                 () =>
                 {
                     //条件の引き継ぎ
@@ -393,7 +393,7 @@ namespace MLPrint
                     Thread.CurrentThread.CurrentUICulture = Current.Dispatcher.Thread.CurrentUICulture;
 
                     bNumericKeyResult = Manager.NumericKey.Initialize(out sNumericKeyError);
-                }));
+                });
 
                 bool bInputResult = false;
                 string sInputError = string.Empty;

@@ -1232,7 +1232,7 @@ namespace TELRIVIA.MLV5.MLPrint.Preview
             oPage.UpdateLayout();
 
             PageContent oContent = new PageContent();
-            ((System.Windows.Markup.IAddChild)oContent).AddChild(((System.Windows.FrameworkElement)oPage));
+            ((System.Windows.Markup.IAddChild)oContent).AddChild(oPage);
 
             oDocument.DocumentPaginator.PageSize = new Size(nPrintableAreaWidth, nPrintableAreaHeight);
             oDocument.Pages.Add(oContent);

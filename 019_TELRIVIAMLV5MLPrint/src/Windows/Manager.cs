@@ -427,7 +427,7 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
 
             if (TELRIVIA.MLV5.MLPrint.Manager.App.IsCreateUIElement)
             {
-                ((this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MLPrint.Input.UI.View.InputViewModel) as TELRIVIA.MLV5.MainCmdBase).AllCommandCanInvalid();
+                (this.MainViewModel.WorkWindowCommand as TELRIVIA.MLV5.MLPrint.Input.UI.View.InputViewModel).AllCommandCanInvalid();
             }
 
             if (TELRIVIA.MLV5.MLPrint.Manager.App.IsCreateUIElement)

@@ -228,7 +228,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.Data
 			// Print operation settings are cloned from either source so changes here never reach
 			// the layout or saved settings until SetMLFile writes them back.
 			Common.Input.Data.PrintOperationSettings oPrintOperationSettings = ((oMLFileSettings != null) ? oMLFileSettings.PrintOperationSettings.Clone() : oLayout.InputSettings.PrintOperationSettings.Clone()) as Common.Input.Data.PrintOperationSettings;
-			oResult.m_oPrintOperationSettings = oPrintOperationSettings as Common.Input.Data.PrintOperationSettings;
+			oResult.m_oPrintOperationSettings = oPrintOperationSettings;
 			// The multiple-print flag always follows the layout's design, even when the rest comes
 			// from saved settings.
 			oResult.m_oPrintOperationSettings.IsMultiple = oLayout.DesignSettings.MultipleSettings.IsMultiple;

@@ -79,7 +79,7 @@ namespace TELRIVIA.MLV5.MLPrint.Input.UI.View
 
             if (oTargetObject is HeaderInputControl)
             {
-                oEdit = (oTargetObject as HeaderInputControl).InputField as CustomPopupBase;
+                oEdit = (oTargetObject as HeaderInputControl).InputField;
             }
             else if (oTargetObject is ColumnInputControl)
             {

@@ -349,7 +349,7 @@ namespace TELRIVIA.MLV5.MLPrint.LayoutList.UI.View
 			// フォーカス取得時に対象の Control を記憶
 			// (コントロールを再生成するのでこの処理が必要)
 			//--------------------------------------------------
-			( (CommonManagerBase)Manager.App ).LastFocusedElement = (FrameworkElement)( sender as DevExpress.Xpf.Editors.ButtonEdit );
+			Manager.App.LastFocusedElement = sender as DevExpress.Xpf.Editors.ButtonEdit;
 		}
 	}
 
