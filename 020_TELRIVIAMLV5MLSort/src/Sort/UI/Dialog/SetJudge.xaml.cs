@@ -1660,7 +1660,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
                 //setLayoutJudgeItem.ListSourceDataを直接書き換えるようにする
                 setLayoutJudgeItem.DeleteNullRowFromJudgeValueData();
 
-                List<object> oObjs = oUndoItem.GetFunctionItems(this.TypeName) as List<object>;
+                List<object> oObjs = oUndoItem.GetFunctionItems(this.TypeName);
                 // Each entry was built by MyUndoRedoItem.CreateBufferItem, so a delete of a
                 // judgement item holds two entries, judgement items then result rows, and both are
                 // undone in that order.
@@ -1717,7 +1717,7 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Dialog
                 //setLayoutJudgeItem.ListSourceDataを直接書き換えるようにする
                 setLayoutJudgeItem.DeleteNullRowFromJudgeValueData();
 
-                List<object> oObjs = oBufferItem.GetFunctionItems(this.TypeName) as List<object>;
+                List<object> oObjs = oBufferItem.GetFunctionItems(this.TypeName);
                 foreach (MyUndoRedoItem oFxItem in oObjs)
                 {
                     switch (oFxItem.Type)
