@@ -296,7 +296,7 @@ namespace TELRIVIA.MLV5
             List<bool> oBits = new List<bool>(32);
             for (int i = 0; i < 32; i++)
             {
-                if ((nValue & (int)1) != 0)
+                if ((nValue & 1) != 0)
                 {
                     oBits.Add(true);
                 }
@@ -304,7 +304,7 @@ namespace TELRIVIA.MLV5
                 {
                     oBits.Add(false);
                 }
-                nValue = (int)(nValue >> 1);
+                nValue = nValue >> 1;
             }
             return oBits;
         }
@@ -324,7 +324,7 @@ namespace TELRIVIA.MLV5
                 {
                     oBits.Add(false);
                 }
-                nValue = (long)(nValue >> 1);
+                nValue = nValue >> 1;
             }
             return oBits;
         }

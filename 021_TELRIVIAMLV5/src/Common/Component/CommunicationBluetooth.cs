@@ -546,7 +546,7 @@ namespace TELRIVIA.MLV5.Common.Component
 				BLUETOOTH_DEVICE_INFO info = deviceInfos[0];
 				// デバイス認証実行
 				// 戻り値定数:ERROR_SUCCESS
-				int nAuthError = (int)CommunicationBluetooth.BluetoothAuthenticateDevice(
+				int nAuthError = CommunicationBluetooth.BluetoothAuthenticateDevice(
 					IntPtr.Zero,				//親ウィンドウハンドル
 					IntPtr.Zero,				//デバイス端末ハンドル
 					ref info,					//デバイス情報
@@ -628,7 +628,7 @@ namespace TELRIVIA.MLV5.Common.Component
 				// Connects by the SPP service class with port 0, so the stack resolves the RFCOMM
 				// channel from the service.
 				SOCKADDR_BTH sockAddr = new SOCKADDR_BTH();
-				sockAddr.addressFamily = (short)32; // AF_BTH (System.Net.Sockets.AddressFamily has no Bluetooth member)
+				sockAddr.addressFamily = 32; // AF_BTH (System.Net.Sockets.AddressFamily has no Bluetooth member)
 				sockAddr.btAddr = nAddress;
 				sockAddr.serviceClassId = new Guid(UUID_SPP);
 				sockAddr.port = 0;

@@ -100,7 +100,7 @@ namespace TELRIVIA.MLV5.Common.Component
 				// プリンタの形式はRAW形式
 				doc_inf.pDataType = "RAW";
 
-				if (!WinSpool.StartDocPrinter(m_hPrinter, (int)WinSpool.DOC_INFO_LEVEL_1, doc_inf))
+				if (!WinSpool.StartDocPrinter(m_hPrinter, WinSpool.DOC_INFO_LEVEL_1, doc_inf))
 				{
 					// プリンタへスプール開始に失敗した
 					Int32 nError = Marshal.GetLastWin32Error();
@@ -205,7 +205,7 @@ namespace TELRIVIA.MLV5.Common.Component
 					while (index < nbitLength)
 					{
 						Int32 nWrite = 0;
-						IntPtr ipTmp = new IntPtr((void*)(pTmp + index));
+						IntPtr ipTmp = new IntPtr(pTmp + index);
 
 						// プリンタにデータを送信
 						// プリンタへデータ送信に失敗

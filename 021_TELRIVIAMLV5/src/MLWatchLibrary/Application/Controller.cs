@@ -527,8 +527,8 @@ namespace TELRIVIA.MLV5.MLWatchLibrary.Application
 					this.m_oAppendixSettings = new Common.App.Data.AppendixSettings();
 				}
 
-				LibSystemResource.SetGcCollectForcedThreshold((bool)this.m_oAppendixSettings.IsEnableGcCollectForced, (int)this.m_oAppendixSettings.GcCollectForcedThreshold);
-				LibSystemResource.SetOnlyOnceGcCollect((bool)this.m_oAppendixSettings.IsEnableOnlyOnceGcCollect);
+				LibSystemResource.SetGcCollectForcedThreshold(this.m_oAppendixSettings.IsEnableGcCollectForced, this.m_oAppendixSettings.GcCollectForcedThreshold);
+				LibSystemResource.SetOnlyOnceGcCollect(this.m_oAppendixSettings.IsEnableOnlyOnceGcCollect);
 			}
 
 			// 共通設定管理情報の設定

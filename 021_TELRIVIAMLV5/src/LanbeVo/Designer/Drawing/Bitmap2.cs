@@ -316,14 +316,14 @@ namespace LanbeVo.Designer.Drawing
 			// This is the HSL lightness, (max+min)/2. For (255,0,0) it gives 127, which counts as
 			// black.
 			int a = 0;
-			a = Math.Max(a, (int)color.B);
-			a = Math.Max(a, (int)color.G);
-			a = Math.Max(a, (int)color.R);
+			a = Math.Max(a, color.B);
+			a = Math.Max(a, color.G);
+			a = Math.Max(a, color.R);
 
 			int b = 0xFF;
-			b = Math.Min(b, (int)color.B);
-			b = Math.Min(b, (int)color.G);
-			b = Math.Min(b, (int)color.R);
+			b = Math.Min(b, color.B);
+			b = Math.Min(b, color.G);
+			b = Math.Min(b, color.R);
 
 			return (a + b) / 2;
 		}
@@ -609,9 +609,9 @@ namespace LanbeVo.Designer.Drawing
 			// 24bpp pixels are stored in B, G, R order, hence the reversed indexes below.
 			offset += (x * 3);
 
-			return Color.FromArgb((int)bytesData[offset + 2],
-								  (int)bytesData[offset + 1],
-								  (int)bytesData[offset]);
+			return Color.FromArgb(bytesData[offset + 2],
+								  bytesData[offset + 1],
+								  bytesData[offset]);
 		}
 
 
