@@ -250,7 +250,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
             // 判別MLファイル項目のレイアウトの可変長項目数の最小値
             this.SpnLayoutVariableItemNumber.MinValue = (decimal)DataMLFileSettings.VariableFileFieldMinValue;
             // 判別MLファイル項目のレイアウトの可変長項目数の最大値
-            this.SpnLayoutVariableItemNumber.MaxValue = (decimal)DataMLFileSettings.GetFileFieldNumberMaxValue();
+            this.SpnLayoutVariableItemNumber.MaxValue = DataMLFileSettings.GetFileFieldNumberMaxValue();
 
             // 判別MLファイル項目のレイアウトの固定長開始位置の最小値
             this.SpnLayoutFixedStartPosition.MinValue = (decimal)DataMLFileSettings.FixedFileStartPositionMinValue;
@@ -266,7 +266,7 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
             // 判別実送信ファイル項目のレイアウトの可変長項目数の最小値
             this.SpnDestinationVariableItemNumber.MinValue = (decimal)DataDestinationSettings.VariableFileFieldMinValue;
             // 判別実送信ファイル項目のレイアウトの可変長項目数の最大値
-            this.SpnDestinationVariableItemNumber.MaxValue = (decimal)DataDestinationSettings.GetFileFieldNumberMaxValue(EnumMLFileSettingType.Fixed, this.MyData.DataMLFileSettings.VariableFileSettings);
+            this.SpnDestinationVariableItemNumber.MaxValue = DataDestinationSettings.GetFileFieldNumberMaxValue(EnumMLFileSettingType.Fixed, this.MyData.DataMLFileSettings.VariableFileSettings);
 
             // 判別実送信ファイル項目のレイアウトの固定長開始位置の最小値
             this.SpnDestinationFixedStartPosition.MinValue = (decimal)DataDestinationSettings.FixedFileStartPositionMinValue;

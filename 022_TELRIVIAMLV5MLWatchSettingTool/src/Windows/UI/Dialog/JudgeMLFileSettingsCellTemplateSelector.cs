@@ -34,12 +34,12 @@ namespace TELRIVIA.MLV5.MLWatchSettingTool.Windows.UI.Dialog
             {
                 // Columns are matched by their x:Name, so renaming colNumber or colMLFilePath in
                 // XAML silently falls through to SimpleEditor.
-                if (((GridColumnData) cellData).Column.Name == "colNumber")
+                if (cellData.Column.Name == "colNumber")
                 {
                     // 通番カラムにラベルテンプレートを適用
                     return element.TryFindResource("NumberLabel") as DataTemplate;
                 }
-                else if (((GridColumnData)cellData).Column.Name == "colMLFilePath")
+                else if (cellData.Column.Name == "colMLFilePath")
                 {
                     // 判定対象MLファイルパスカラムにファイルパス編集テンプレートを適用
                     return element.TryFindResource("MLFilePathEdit") as DataTemplate;
