@@ -1042,8 +1042,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             // would actually receive. Characters the code page cannot represent come back as the
             // encoding's replacement characters.
             byte[] data = CommandBuilder.GetByteData(value, mlEncoding.Encoding, false);
-            string str = mlEncoding.Encoding.GetString(data);
-            return str;
+            return mlEncoding.Encoding.GetString(data);
         }
 
         /// <summary>
@@ -1252,8 +1251,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
                 pastData1 = LibString.Left(pastData1, 64);
                 string pastData2 = LibString.TrimNewLine(this.PasteData2);
                 pastData2 = LibString.Left(pastData2, 64);
-                string data = Manager.Design.GetBaseString("ObjectData.Pastes",pastData1,pastData2);
-                return data;
+                return Manager.Design.GetBaseString("ObjectData.Pastes",pastData1,pastData2);
             }
             catch
             {

@@ -464,8 +464,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         {
             get
             {
-                string sNameString = Manager.Design.GetBaseString("ObjectName.Line");
-                return sNameString;
+                return Manager.Design.GetBaseString("ObjectName.Line");
             }
         }
 

@@ -1601,8 +1601,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             // actually print, with characters the encoding cannot hold replaced as the command
             // builder does.
             byte[] btCommnandBuffer = CommandBuilder.GetByteData(value, mlEncoding.Encoding, false);
-            string branch = mlEncoding.Encoding.GetString(btCommnandBuffer);
-            return branch;
+            return mlEncoding.Encoding.GetString(btCommnandBuffer);
         }
 
         #endregion
