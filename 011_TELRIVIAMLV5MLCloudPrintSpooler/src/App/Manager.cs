@@ -468,8 +468,7 @@ namespace TELRIVIA.MLV5.MLCloudPrintSpooler.App
         /// <returns></returns>
         public string GetDeviceNameArg(string sArgments)
         {
-            string sParm = this.GetPrinterParm(sArgments, 2);
-            return sParm;
+            return this.GetPrinterParm(sArgments, 2);
         }
 
         public TasktrayPrintData GetTasktrayArg(string sArgments)
