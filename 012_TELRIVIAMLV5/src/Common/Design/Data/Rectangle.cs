@@ -683,7 +683,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 				if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
 					nValue = Library.RoundRange(nValue, Const.BorderThicknessV.Min, Const.BorderThicknessV.Max);
 				} else {
-					maxValue = Library.MmToDot(nNewDpm, (double)Const.BorderThicknessV.MmMax);
+					maxValue = Library.MmToDot(nNewDpm, Const.BorderThicknessV.MmMax);
 					nValue = Library.RoundRange(nValue, Const.BorderThicknessV.Min, maxValue);
 				}
 				UpdateBorderThickness(nValue, EnumUpdateBorderThickness.EnumVertical);
@@ -692,7 +692,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 				if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
 					nValue = Library.RoundRange(nValue, Const.BorderThicknessH.Min, Const.BorderThicknessH.Max);
 				} else {
-					maxValue = Library.MmToDot(nNewDpm, (double)Const.BorderThicknessH.MmMax);
+					maxValue = Library.MmToDot(nNewDpm, Const.BorderThicknessH.MmMax);
 					nValue = Library.RoundRange(nValue, Const.BorderThicknessH.Min, maxValue);
 				}
 				UpdateBorderThickness(nValue, EnumUpdateBorderThickness.EnumHorizontal);
@@ -702,7 +702,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data {
 				if (oDeviceType == EnumDeviceType.TelriviaPrinter) {
 					nValue = Library.RoundRange(nValue, Const.BorderThicknessV.Min, Const.BorderThicknessV.Max);
 				} else {
-					int nMaxValue = Library.MmToDot(nNewDpm, (Double)Const.BorderThicknessV.MmMax);
+					int nMaxValue = Library.MmToDot(nNewDpm, Const.BorderThicknessV.MmMax);
 					nValue = Library.RoundRange(nValue, Const.BorderThicknessV.Min, nMaxValue);
 				}
 				UpdateBorderThickness(nValue, EnumUpdateBorderThickness.EnumBoth);
