@@ -488,9 +488,13 @@ namespace TELRIVIA.MLV5.MLPresetMaintenance.App.Data
             {
                 // ■オプションファイルに保存
                 string sError = string.Empty;
-                // This writes only the print settings object to the same path Option uses,
-                // replacing the whole option file with this object's serialized form.
-                if (Common.File.Library.SaveFile(Option.FilePath, this, out sError, FileShare.Read) != EnumSaveResult.OK)
+                // The option file is read, these print settings are put into it and the whole
+                // options are written back, so the other settings stay. A file that cannot be
+                // read is not overwritten.
+                bool bIsSuccess;
+                Option oOption = Option.Load(out sError, out bIsSuccess);
+                oOption.PrintSettings = this;
+                if (!bIsSuccess || Common.File.Library.SaveFile(Option.FilePath, oOption, out sError, FileShare.Read) != EnumSaveResult.OK)
                 {
                     // Unlike Option.Save, failure is thrown as IOException rather than returned,
                     // so callers must catch it.
