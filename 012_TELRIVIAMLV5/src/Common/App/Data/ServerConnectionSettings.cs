@@ -205,9 +205,7 @@ namespace TELRIVIA.MLV5.Common.App.Data
 
             oReturn.FileVersion = this.FileVersion;
             oReturn.ServerType = this.ServerType;
-            // The proxy settings object is shared by reference, not copied, so changing it through
-            // the clone also changes this instance.
-            oReturn.ProxyInfoSettings = this.ProxyInfoSettings;
+            oReturn.ProxyInfoSettings = this.ProxyInfoSettings != null ? this.ProxyInfoSettings.Clone() as ProxyInfoSettings : null;
             // Only SAS settings are copied. Any other type or null leaves the new default
             // SASConnectionSettings from the constructor.
             if (this.ConnectionSettings is SASConnectionSettings)
