@@ -63,9 +63,8 @@ namespace TELRIVIA.MLV5.Common.App
                     int iVersion = int.Parse(arrayVersion[i, 0]);
 
                     // With support, the versions up to and including the file's are listed.
-                    // Without it, the versions from the file's upward are listed, the file's own
-                    // version included. For example, with version 3 and the ten-row table, support
-                    // lists 1–3 and non-support lists 3–10.
+                    // Without it, the versions above the file's are listed. For example, with
+                    // version 3 and the ten-row table, support lists 1–3 and non-support lists 4–10.
                     if (bSupport)
                     {
                         if (versionMax >= iVersion)
@@ -75,7 +74,7 @@ namespace TELRIVIA.MLV5.Common.App
                     }
                     else
                     {
-                        if (versionMax <= iVersion)
+                        if (versionMax < iVersion)
                         {
                             sFunctions.Add(Manager.App.GetBaseString(arrayVersion[i, 1]));
                         }
