@@ -1,5 +1,6 @@
 using TELRIVIA.MLV5.Common.App.Data;
 using Xunit;
+using ExCharData = TELRIVIA.MLV5.Common.ExChar.Data.ExChar;
 
 namespace MLCommon.Tests
 {
@@ -15,6 +16,18 @@ namespace MLCommon.Tests
             ((ServerConnectionSettings)original.Clone()).ProxyInfoSettings.ProxyAddress = "proxy.example";
 
             Assert.Equal(string.Empty, original.ProxyInfoSettings.ProxyAddress);
+        }
+
+        [Fact]
+        public void EditingADotOfTheCopyLeavesTheOriginal()
+        {
+            var original = new ExCharData();
+            var copy = (ExCharData)original.Clone();
+            copy.Dot16[0][0] = 0xFF;
+            copy.Dot24[0][0] = 0xFF;
+
+            Assert.Equal(0, original.Dot16[0][0]);
+            Assert.Equal(0, original.Dot24[0][0]);
         }
     }
 }

@@ -185,9 +185,8 @@ namespace TELRIVIA.MLV5.Common.ExChar.Data
 
             if (this.Dot16 != null)
             {
-                // Array.Clone copies only the outer array of rows. The row arrays themselves are
-                // shared, so writing a dot in one row of the copy also changes the original.
-                extChar.Dot16 = (byte[][])this.Dot16.Clone();
+                // Each row array is copied too, so writing a dot in the copy leaves the original as it is.
+                extChar.Dot16 = Array.ConvertAll(this.Dot16, oRow => oRow?.Clone() as byte[]);
             }
             else
             {
@@ -198,8 +197,8 @@ namespace TELRIVIA.MLV5.Common.ExChar.Data
 
             if (this.Dot24 != null)
             {
-                // The 24-dot rows are shared with the original in the same way as the 16-dot rows.
-                extChar.Dot24 = (byte[][])this.Dot24.Clone();
+                // The 24-dot rows are copied in the same way as the 16-dot rows.
+                extChar.Dot24 = Array.ConvertAll(this.Dot24, oRow => oRow?.Clone() as byte[]);
             }
             else
             {
