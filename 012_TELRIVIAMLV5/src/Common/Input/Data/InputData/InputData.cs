@@ -174,9 +174,9 @@ namespace TELRIVIA.MLV5.Common.Input.Data.InputData
             {
                 foreach (PageInfo page in this.Pages)
                 {
-                    // The pages are shared by reference, unlike PageInfo.Clone, so edits made
-                    // through the clone change the source's pages.
-                    instance.Pages.Add(page);
+                    // Each page is cloned, so edits made through the clone leave the source's
+                    // pages unchanged.
+                    instance.Pages.Add(page.Clone() as PageInfo);
                 }
             }
             else
