@@ -22,5 +22,18 @@ namespace MLCommon.Tests
 
             Assert.Equal("old", source.GetHeaderValue(0, "H"));
         }
+
+        [Fact]
+        public void EditingTheSortItemsOfACloneOfOdbcSettingsLeavesTheSourceAlone()
+        {
+            var source = new OdbcSettings();
+            source.OdbcSortItems.Add(new OdbcSortItem { FieldName = "CODE" });
+
+            var copy = (OdbcSettings)source.Clone();
+            copy.OdbcSortItems[0].FieldName = "NAME";
+            copy.OdbcSortItems.Add(new OdbcSortItem());
+
+            Assert.Equal("CODE", Assert.Single(source.OdbcSortItems).FieldName);
+        }
     }
 }

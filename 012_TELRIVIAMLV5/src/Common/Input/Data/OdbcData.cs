@@ -664,7 +664,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data
             }
             if (this.m_oOdbcSortItems != null)
             {
-                oOdbcSettings.m_oOdbcSortItems = this.m_oOdbcSortItems;
+                oOdbcSettings.m_oOdbcSortItems = this.m_oOdbcSortItems.Clone() as ArrayOfOdbcSortItem;
             }
             else
             {
