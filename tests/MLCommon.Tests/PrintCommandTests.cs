@@ -101,5 +101,15 @@ namespace MLCommon.Tests
             Assert.Equal("(01)04912345678904", Encoding.ASCII.GetString(CommandBuilder.GetByteData("\u000701\u000804912345678904", shiftJis, true)));
             Assert.Equal("0104912345678904", Encoding.ASCII.GetString(CommandBuilder.GetByteData("\u000701\u000804912345678904", shiftJis)));
         }
+
+        // The one character after the RFID filter marker is the filter value; with none after it there is no value (-1).
+        [Theory]
+        [InlineData("<-RFID_Filter->3", 3)]
+        [InlineData("<-RFID_Filter->", -1)]
+        public void RfidFilterValueIsTheCharacterAfterTheMarker(string data, int filter)
+        {
+            Assert.True(new AIEdit().MakeTextStringRFID(null, data, out string text, out string errorAI, out int value));
+            Assert.Equal(filter, value);
+        }
     }
 }

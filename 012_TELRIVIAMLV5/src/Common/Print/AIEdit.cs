@@ -748,9 +748,9 @@ namespace TELRIVIA.MLV5.Common.Print
                     {
                         // An empty tail makes Substring(…, 1) throw ArgumentOutOfRangeException,
                         // which the catch turns into -1.
-                        string filterValue = sData.Substring(pos_RFIDFilter + "<-RFID_Filter->".Length, 1);
                         try
                         {
+                            string filterValue = sData.Substring(pos_RFIDFilter + "<-RFID_Filter->".Length, 1);
                             nFilterValue = int.Parse(filterValue);
                         }
                         catch
