@@ -199,7 +199,7 @@ namespace TELRIVIA.MLV5.Common.Print.UI.Dialog
                 //TestPrint 진입시 -> m_oSelectCloudPrinterPage.RefreshPrinters(true) 를 갱신해도 Focus 가 Local 에 머무르는 현상을 해결
                 m_oSelectCloudPrinterPage.RefreshPrinters(this.m_sSasThreadId, this.m_sSasDialogThreadId, false); 
             }
-            else
+            else if (!bIsShowPrintDestination)
             {
                 // When cloud printing is not allowed, the destination is forced to Local, Cloud is
                 // taken out of the combo, and the whole destination selector is hidden.
