@@ -589,17 +589,18 @@ namespace TELRIVIA.MLV5.Common.InputSetting.UI.DataPanels.Shape
         {
             m_bDataContextChanged = false;
 
-            if (!IsValidateDataContext())
-            {
-                return;
-            }
-
             // The object type is re-read because the panel may be handed a different kind of
             // shape, and every switch in this class depends on it.
             if (this.DataContext is InputObject)
             {
                 m_eMyObjectType = (this.DataContext as InputObject).InputObjectType;
             }
+
+            if (!IsValidateDataContext())
+            {
+                return;
+            }
+
             // Both ranges are recomputed for the new shape's position; they do nothing until the
             // control is loaded.
             SetHeightRange();
