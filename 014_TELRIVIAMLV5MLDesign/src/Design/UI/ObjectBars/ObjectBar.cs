@@ -377,6 +377,10 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.ObjectBars
             {
                 Manager.Design.MouseClickMode = EnumMouseClickMode.InsertGraphicPaste;
             }
+            else if (oListBoxEditItem == this.lstShape)
+            {
+                Manager.Design.MouseClickMode = EnumMouseClickMode.InsertLine;
+            }
             else if (oListBoxEditItem == this.lstTable)
             {
                 Manager.Design.MouseClickMode = EnumMouseClickMode.InsertTable;
