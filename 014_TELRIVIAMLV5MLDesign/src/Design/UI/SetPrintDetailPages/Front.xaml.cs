@@ -687,9 +687,9 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
                     bAvailable = (m_oFormatFileVersionData.FileFormat == EnumMLFileFormat.MLV6
                         && (int)m_oFormatFileVersionData.MLFileVersion >= 8);   
                 }else {
-                    // With no version data this reads Manager.File.MLFile directly and expects a
-                    // file to be open.
-                    bAvailable = Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.MLV6);
+                    // With no version data this reads Manager.File.MLFile directly. With no file
+                    // open, as for a new layout, it counts as available.
+                    bAvailable = (Manager.File == null || Manager.File.MLFile == null || Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.MLV6));
                 }
 
                 btnSheetDirectionWarn.Visibility = bAvailable ? Visibility.Collapsed : Visibility.Visible;
@@ -729,7 +729,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.SetPrintDetailPages {
                 bAvailable = (m_oFormatFileVersionData.FileFormat == EnumMLFileFormat.MLV6
                      && (int)m_oFormatFileVersionData.MLFileVersion >= 8);
             } else {
-                bAvailable = Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.MLV6);
+                bAvailable = (Manager.File == null || Manager.File.MLFile == null || Manager.File.MLFile.IsFileVersionAtLeast(8, EnumMLFileFormat.MLV6));
             }
 
             Manager.App.SetUIComponentEnabled(chkClearingHorizontalAlignment, 8, EnumMLFileFormat.MLV6, bAvailable);
