@@ -95,14 +95,24 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View.Shapes
                         else
                         {
                             // Pasted pixel data is 32bpp when the convert method is None,
-                            // otherwise 1bpp, so it must be decoded in the same format.
-                            if (this.MyData.ActualConvertMethod == EnumConvertMethod.None)
+                            // otherwise 1bpp, so it must be decoded in the same format. Data that
+                            // does not match the stored width and height is logged and handled as
+                            // invalid data.
+                            try
                             {
-                                oBitmap = LibImage.GetBitmapSourceFrom32bppPixels(this.MyData.PastePixelWidth, this.MyData.PastePixelHeight, this.MyData.GraphicData, true);
+                                if (this.MyData.ActualConvertMethod == EnumConvertMethod.None)
+                                {
+                                    oBitmap = LibImage.GetBitmapSourceFrom32bppPixels(this.MyData.PastePixelWidth, this.MyData.PastePixelHeight, this.MyData.GraphicData, true);
+                                }
+                                else
+                                {
+                                    oBitmap = LibImage.GetBitmapSourceFrom1bppPixels(this.MyData.PastePixelWidth, this.MyData.PastePixelHeight, this.MyData.GraphicData);
+                                }
                             }
-                            else
+                            catch (Exception ex)
                             {
-                                oBitmap = LibImage.GetBitmapSourceFrom1bppPixels(this.MyData.PastePixelWidth, this.MyData.PastePixelHeight, this.MyData.GraphicData);
+                                Manager.App.OutputExceptionLog(ex);
+                                oBitmap = null;
                             }
                         }
 
