@@ -208,7 +208,9 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.CreateHeadTailPages
 
 			switch (eValidateResult)
 			{
-				case EnumValidateResult.OK:
+				// ValidateString answers OK for any well-formed path. A path with no file behind it
+				// is accepted here; an existing file is loaded and checked further down.
+				case EnumValidateResult.OK when !System.IO.File.Exists(sAbsoluteFilePath):
 					m_sOldFilePathValidationError = string.Empty;
 					e.IsValid = true;
 					break;
@@ -216,9 +218,9 @@ namespace TELRIVIA.MLV5.MLDesign.File.UI.CreateHeadTailPages
 					m_sOldFilePathValidationError = string.Empty;
 					e.IsValid = true;
 					break;
-				// OK_EmptyText is the branch where the file itself is loaded; when the path has
-				// not changed, the cached error is reused so the file is not reloaded on every
-				// validation pass.
+				// An existing file is loaded here; when the path has not changed, the cached error
+				// is reused so the file is not reloaded on every validation pass.
+				case EnumValidateResult.OK:
 				case EnumValidateResult.OK_EmptyText:
 					if (isEqualsFilePath == true)
 					{
