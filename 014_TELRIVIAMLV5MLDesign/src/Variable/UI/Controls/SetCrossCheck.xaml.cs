@@ -219,30 +219,39 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
         {
             InitializeComponent();
 
-            // Each SetBinding routes a child editor's HasValidationError into
-            // NotifyHasValidationError, whose change callback refreshes the popup error text and
-            // CanOkButton; this relies on the named elements existing, so it must stay after
-            // InitializeComponent.
-            SetBinding( NotifyHasValidationErrorProperty,
+            // One multi binding routes the three child editors' HasValidationError into
+            // NotifyHasValidationError (true while any of them has an error), whose change
+            // callback refreshes the popup error text and CanOkButton; this relies on the named
+            // elements existing, so it must stay after InitializeComponent.
+            var oBinding = new MultiBinding()
+                           {
+                               Converter = new TELRIVIA.MLV5.Common.Converters.MultiBooleanToInverseBoolean(),
+                               ConverterParameter = "False;False;False",
+                               Mode = BindingMode.OneWay
+                           };
+
+            oBinding.Bindings.Add(
                         new Binding( "HasValidationError" )
                         {
                             ElementName = spnConvertPos.Name,
                             Mode = BindingMode.OneWay
                         } );
 
-            SetBinding( NotifyHasValidationErrorProperty,
+            oBinding.Bindings.Add(
                         new Binding( "HasValidationError" )
                         {
                             ElementName = spnConvertChar.Name,
                             Mode = BindingMode.OneWay
                         } );
 
-            SetBinding( NotifyHasValidationErrorProperty,
+            oBinding.Bindings.Add(
                         new Binding( "HasValidationError" )
                         {
                             ElementName = cmbCompareVariable.Name,
                             Mode = BindingMode.OneWay
                         } );
+
+            SetBinding( NotifyHasValidationErrorProperty, oBinding );
         }
 
         #endregion
