@@ -50,6 +50,14 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
             InitializeComponent();
 
             // 各スピンのエラー状態を通知に結び付ける
+            // One multi binding routes the five spins' HasValidationError into
+            // NotifyHasValidationError (true while any of them has an error).
+            var oMultiBinding = new MultiBinding()
+            {
+                Converter = new TELRIVIA.MLV5.Common.Converters.MultiBooleanToInverseBoolean(),
+                ConverterParameter = "False;False;False;False;False",
+                Mode = BindingMode.OneWay,
+            };
             foreach (var sElementName in new[] { "spnYear", "spnMonth", "spnDay", "spnHour", "spnMinute" })
             {
                 // OneWay: each spin's error flag feeds this control and is never written back. A
@@ -59,8 +67,9 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                     ElementName = sElementName,
                     Mode = BindingMode.OneWay,
                 };
-                this.SetBinding(NotifyHasValidationErrorProperty, oBinding);
+                oMultiBinding.Bindings.Add(oBinding);
             }
+            this.SetBinding(NotifyHasValidationErrorProperty, oMultiBinding);
         }
 
         #region プロパティ
