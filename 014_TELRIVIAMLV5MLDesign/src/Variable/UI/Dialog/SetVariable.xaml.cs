@@ -1170,17 +1170,18 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Dialog
                         {
                             return;
                         }
-                        // A Char sequence saved per condition item is always stopped here after
-                        // the warning. This is an OK-only warning, so the user cannot continue
-                        // past it.
+                        // A Char sequence saved per condition item is warned about here. OK
+                        // continues the save; Cancel stops it and the dialog stays open.
                         if (MyData.SequenceSettings.SequenceType == EnumSequenceType.Char &&
                             MyData.SequenceSettings.SequenceDetailSettings.SaveMethod == EnumSequenceSaveMethod.CondtionItem)
                         {
                            //警告ダイアログ表示
-                            MessageBoxBase.ShowWarnningLevelMessage(
+                            if (MessageBoxResult.Cancel == MessageBoxBase.ShowWarnningLevelMessage(
                                 GetString(Const.ResourceKeys.MessageBoxText.W_SequenceCharCondtionItem),
-                                MessageBoxButton.OK);
-                            return;
+                                MessageBoxButton.OKCancel))
+                            {
+                                return;
+                            }
                         }
                         break;
                     //日付/時刻画面
