@@ -114,11 +114,10 @@ namespace Telrivia.MultiLabelist
 
 		public unsafe static CBitmap* ToCBitmap(Bitmap bitmap)
 		{
-			// GDI+ hands back a new handle that the caller owns; it is deleted right after being
-			// wrapped.
+			// GDI+ hands back a new handle that the caller owns; it is passed on with the wrapper
+			// and is not deleted here.
 			IntPtr hbitmap = bitmap.GetHbitmap();
 			UnsafeNative.CGdiObject* s = Module1.GdiObjectFromHandle(hbitmap.ToPointer());
-			DeleteObject(hbitmap);
 			return (CBitmap*)s;
 		}
 
