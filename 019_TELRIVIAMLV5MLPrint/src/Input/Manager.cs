@@ -1316,9 +1316,9 @@ namespace TELRIVIA.MLV5.MLPrint.Input
             // 外部データファイルのパスの存在確認
             bool bWriteFile = true;
             string sFilePath = TELRIVIA.MLV5.MLPrint.Manager.File.GetLoadSaveFilePath(InputSettings.ExternalFileSettings.FileName);
-            // An existing file is not overwritten without confirmation. Answering Cancel skips the
-            // save dialog, and the file is then written to the stored path, so the dialog is only
-            // offered after the user agrees to overwrite.
+            // An existing file is not overwritten without confirmation. Answering OK writes the
+            // file to the stored path without the save dialog; answering Cancel offers the save
+            // dialog, so the user can choose another file.
             if (!string.IsNullOrEmpty(sFilePath) && System.IO.File.Exists(sFilePath))
             {
                 bWriteFile = true;
@@ -1326,11 +1326,11 @@ namespace TELRIVIA.MLV5.MLPrint.Input
                                    MessageBoxButton.OKCancel, MessageBoxResult.Cancel, "#AppName#")
                                    == MessageBoxResult.OK)
                 {
-                    bWriteFile = true;
+                    bWriteFile = false;
                 }
                 else
                 {
-                    bWriteFile = false;
+                    bWriteFile = true;
                 }
             }
             // 外部データファイルを書き込む？
