@@ -701,6 +701,10 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
 
             try
             {
+                // The mutex is taken first, so the finally block releases only a mutex this thread
+                // owns, also when an unsupported mode throws below.
+                m_oMutexObject.WaitOne();
+
                 string sWindowDesignPath = string.Empty;
                 // Only print-layout and print-sort have their own layout files. Any other mode,
                 // including Closed, throws and is reported as a save failure.
@@ -715,10 +719,6 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                     default:
                         throw new InvalidOperationException();
                 }
-
-                // The path is chosen before taking the mutex. An unsupported mode throws before
-                // the wait.
-                m_oMutexObject.WaitOne();
 
                 string sFolderPath = Path.GetDirectoryName(sWindowDesignPath);
                 if (!Directory.Exists(sFolderPath))
@@ -754,6 +754,8 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
             
             try
             {
+                m_oMutexObject.WaitOne();
+
                 string sWindowDesignPath = string.Empty;
                 switch (MLPrint.Manager.App.OperationMode)
                 {
@@ -766,8 +768,6 @@ namespace TELRIVIA.MLV5.MLPrint.Windows
                     default:
                         throw new InvalidOperationException();
                 }
-
-                m_oMutexObject.WaitOne();
 
                 if (System.IO.File.Exists(sWindowDesignPath))
                 {
