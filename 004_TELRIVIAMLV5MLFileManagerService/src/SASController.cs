@@ -1669,7 +1669,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
 
             var files = GetFilesFromServer_Sas(file);
             RefreshSasSessionId();
-            if (!files.TryGetValue(file, out var sasFileViewModel))
+            if (files == null || !files.TryGetValue(file, out var sasFileViewModel))
             {
                 return false;
             }
@@ -2083,7 +2083,8 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
         #region データ取得メソッド
 
         /// <summary>
-        /// Returns null when sign-in cannot be obtained, so callers must allow for null.
+        /// Returns null when sign-in cannot be obtained or every attempt to list fails, so callers
+        /// must allow for null.
         /// </summary>
         private Dictionary<string, SasFileViewModel> GetAllFilesFromServer_Sas([CallerMemberName] string callerMemberName = "")
         {
@@ -2099,7 +2100,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
             }
             LogDebug($"SASからファイルを取得前, _sasNextSessionId: {SasNextSessionId}");
 
-            Dictionary<string, SasFileViewModel> files = new Dictionary<string, SasFileViewModel>();
+            Dictionary<string, SasFileViewModel> files = null;
 
             // 例外発生した場合、リトライ回数分リトライする
             try
@@ -2333,12 +2334,12 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
         }
 
         /// <summary>
-        /// Lists one server path with up to three attempts. Failures are logged, and an empty
-        /// dictionary is returned if every attempt fails.
+        /// Lists one server path with up to three attempts. Failures are logged, and null is
+        /// returned if every attempt fails.
         /// </summary>
         private Dictionary<string, SasFileViewModel> GetFilesFromServer_Sas(string path)
         {
-            Dictionary<string, SasFileViewModel> files = new Dictionary<string, SasFileViewModel>();
+            Dictionary<string, SasFileViewModel> files = null;
             try
             {
                 for (int i = 0; i < 3; i++)
@@ -3609,7 +3610,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
             string sasItemKey = cacheFilePath.Replace(LocalPath, string.Empty).TrimStart('\\');
             // SingleOrDefault throws when two keys match exactly. The dictionary's
             // case-insensitive keys keep this from happening.
-            string fileKey = serversFiles.Keys.SingleOrDefault(s => string.Equals(s, sasItemKey));
+            string fileKey = serversFiles?.Keys.SingleOrDefault(s => string.Equals(s, sasItemKey));
             if (string.IsNullOrWhiteSpace(fileKey))
             {
                 return null;

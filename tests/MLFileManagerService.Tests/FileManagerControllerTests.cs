@@ -91,5 +91,17 @@ namespace MLFileManagerService.Tests
             Assert.Equal("The file manager needs an online licence.", refusal.Message);
             Assert.False(Directory.Exists(Path.Combine(folder, "CachePending")));
         }
+
+        [Fact]
+        public void ServerListThatFailsEveryAttemptIsNullNotEmpty()
+        {
+            // Signed in, but every listing attempt fails: an empty list would have the sync delete the cached files.
+            var controller = Controller.Create(folder, LicenseAuthenticationType.Online);
+            typeof(SASController).GetField("_isSasAuthenticated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+            typeof(SASController).GetField("_sasNextSessionIdValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "s1");
+
+            Assert.Null(controller.GetAllFilesFromServer());
+            Assert.Null(controller.GetFilesFromServer("Design"));
+        }
     }
 }
