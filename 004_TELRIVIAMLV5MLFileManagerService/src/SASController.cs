@@ -1621,7 +1621,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
 
         /// <summary>
         /// Pulls a file by its view model, tries up to three times, and writes metadata from the
-        /// server entry after each successful download.
+        /// server entry after each successful download. The third failure is thrown.
         /// </summary>
         private void DownloadFile_Sas(SasFileViewModel viewModel, string file)
         {
@@ -1652,6 +1652,10 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                     {
                         LogDebug($"SAS ErrorResponse：" + JsonConvert.SerializeObject(sasException.ErrorResponse));
                         SasNextSessionId = sasException.ErrorResponse.NextSessionId;
+                    }
+                    if (i == 2)
+                    {
+                        throw;
                     }
                     continue;
                 }

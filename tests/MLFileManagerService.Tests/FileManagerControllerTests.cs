@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using TELRIVIA.MLV5.Common.App.Data;
+using TELRIVIA.MLV5.Common.Transfer.Sas;
+using TELRIVIA.MLV5.Common.Transfer.UI.ViewModel;
 using TELRIVIA.MLV5.MLFileManagerService.Controllers;
 using Xunit;
 
@@ -102,6 +104,15 @@ namespace MLFileManagerService.Tests
 
             Assert.Null(controller.GetAllFilesFromServer());
             Assert.Null(controller.GetFilesFromServer("Design"));
+        }
+
+        [Fact]
+        public void DownloadThatFailsEveryAttemptReportsFailure()
+        {
+            var controller = Controller.Create(folder, LicenseAuthenticationType.Online);
+            var file = new SasFileViewModel { SasFile = new SasFile { Id = "7" } };
+
+            Assert.False(controller.DownloadFile(file, Path.Combine("Design", "a.mlfx")));
         }
     }
 }
