@@ -70,6 +70,20 @@ namespace MLCommon.Tests
             Assert.Equal("old", File.ReadAllText(path));
         }
 
+        // A backup whose save fails (the file is no layout) still lets go of the backup file.
+        [Fact]
+        public void ABackupLetsGoOfItsFile()
+        {
+            string path = Path.Combine(folder, "Label.mllayx");
+            File.WriteAllText(path, "<x/>");
+            var file = new TELRIVIA.MLV5.Common.File.Data.MLFile();
+            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                Assert.Equal(TELRIVIA.MLV5.EnumResult.Error, MLFileBackupUtility.CreateBackup(path, "ALL", 5, stream, file, stream, file, out string backup, out _));
+                using (new FileStream(backup, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+            }
+        }
+
         // Importing a global variable as a local one (and exporting it back) switches an RFID tag's UHF EPC and USER areas too.
         [Fact]
         public void RfidTagAreasFollowAnImportedOrExportedVariable()

@@ -137,7 +137,7 @@ namespace TELRIVIA.MLV5.Common.File
             sMLFileName_WithoutExtName += string.Format(".{0}{1}{2}", sExtName, ".bak", oSaveFile.BackupSettings.CurrentNo);
             sNewBackupFilePath = System.IO.Path.Combine(sBackupFolderPath, sMLFileName_WithoutExtName);
             //建立到備份檔案的FileStream
-            FileStream oBackupFileStream = new FileStream(sNewBackupFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+            using FileStream oBackupFileStream = new FileStream(sNewBackupFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
 
             //把要存檔的資料複製到備份檔案裏
             oSaveFileStream.CopyTo(oBackupFileStream);
