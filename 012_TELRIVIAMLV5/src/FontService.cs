@@ -382,7 +382,7 @@ namespace TELRIVIA.MLV5
 
         /// <summary>
         /// Returns false and a 0x0 size when the font cannot be created or measuring fails. An
-        /// exception is rethrown only when IsHandleException is set.
+        /// exception is rethrown only when IsHandleException is not set.
         /// </summary>
         public static Boolean GetTextSizeGDI(TextDrawingParam oParam, String text, Boolean bIsSetEscapement, Boolean bIsItalic, out GDI32.tagSIZE oSize)
         {
@@ -444,7 +444,7 @@ namespace TELRIVIA.MLV5
             }
             catch (Exception ex)
             {
-                if (oParam.IsHandleException)
+                if (!oParam.IsHandleException)
                 {
                     throw;
                 }
@@ -522,7 +522,7 @@ namespace TELRIVIA.MLV5
             }
             catch (Exception ex)
             {
-                if (oParam.IsHandleException)
+                if (!oParam.IsHandleException)
                 {
                     throw;
                 }

@@ -340,9 +340,8 @@ namespace TELRIVIA.MLV5
             }
             catch (Exception)
             {
-                // This test is the reverse of the one in BeginDraw. Here the exception is rethrown
-                // when IsHandleException is true and swallowed when it is false.
-                if (oParam.IsHandleException)
+                // As in BeginDraw, the exception is rethrown only when IsHandleException is false.
+                if (!oParam.IsHandleException)
                 {
                     throw;
                 }

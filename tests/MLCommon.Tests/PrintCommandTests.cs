@@ -111,5 +111,14 @@ namespace MLCommon.Tests
             Assert.True(new AIEdit().MakeTextStringRFID(null, data, out string text, out string errorAI, out int value));
             Assert.Equal(filter, value);
         }
+
+        // A text measuring session that cannot open (here no screen DC can be had) gives false, as BeginDraw does,
+        // when the caller asks for exceptions to be handled (the default).
+        [Fact]
+        public void TextMeasuringThatCannotStartDoesNotThrowWhenExceptionsAreHandled()
+        {
+            var param = new TELRIVIA.MLV5.Controls.TextDrawingParam();
+            Assert.Null(Record.Exception(() => new GDITextObject().BeginCalc(param, false, false)));
+        }
     }
 }
