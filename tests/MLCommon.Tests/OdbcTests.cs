@@ -26,5 +26,13 @@ namespace MLCommon.Tests
 
             Assert.Equal(expected, Library.CreateInputDataSQL(sql, items, values));
         }
+
+        // A field whose object ID was never set (null) is passed over, not dereferenced.
+        [Fact]
+        public void FieldNameLookupSkipsAFieldWithoutObjectID()
+        {
+            var fields = new ArrayOfOdbcField { new OdbcField(), OdbcField.Create("Q", "QTY") };
+            Assert.Equal("QTY", fields.GetFieldName("Q"));
+        }
     }
 }

@@ -27,9 +27,8 @@ namespace TELRIVIA.MLV5.Common.Input.Data
         public string GetFieldName(string sObjectID)
         {
             // Returns the name of the first field whose ObjectID matches, or null when none
-            // matches; duplicate IDs resolve to the earliest entry. A field with a null ObjectID
-            // would throw here.
-            return this.Where(oItem => oItem.ObjectID.Equals(sObjectID))
+            // matches; duplicate IDs resolve to the earliest entry.
+            return this.Where(oItem => string.Equals(oItem.ObjectID, sObjectID))
                 .Select(oItem => oItem.FieldName).FirstOrDefault();
         }
     }

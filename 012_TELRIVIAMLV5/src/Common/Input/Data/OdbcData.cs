@@ -68,7 +68,7 @@ namespace TELRIVIA.MLV5.Common.Input.Data
         {
             // Returns the first field whose ObjectID matches, or null when none does. Duplicate
             // ObjectIDs after the first are never returned.
-            return this.Where(oItem => oItem.ObjectID.Equals(sObjectID))
+            return this.Where(oItem => string.Equals(oItem.ObjectID, sObjectID))
                        .Select(oItem => oItem.FieldName)
                        .FirstOrDefault();
         }
