@@ -693,11 +693,11 @@ namespace TELRIVIA.MLV5.Common.Print
                     var oSb_MEM = new System.Text.StringBuilder();
                     var sData_MEM = string.Empty;
 					//LockType
-					if (oUHFSettings.ICChip == EnumICChip.MonzaR6 || oUHFSettings.ICChip == EnumICChip.M730 || oUHFSettings.ICChip == EnumICChip.M750) {
+					if (oUHFSettings.ICChip == EnumICChip.None || oUHFSettings.ICChip == EnumICChip.M730 || oUHFSettings.ICChip == EnumICChip.M750) {
 						//	USERが有効であり、かつ、ICタグデータ破壊防止機能を使う
 						var IsUSRLock = oUHFSettings.IsEnableUSER;
-						// IsLock is true only for chip None, which this branch never covers, so
-						// the kill password field is always "XX" here.
+						// IsLock is true only for chip None, the one chip with a kill password, so
+						// the kill password field is always "XX" for M730 and M750.
 						var IsLock = oUHFSettings.ICChip == EnumICChip.None;
 						if (IsUSRLock == true && oUHFSettings.ICTagDataProtection) {
 							switch (oUHFSettings.DataProtectionLockUSER) {
