@@ -609,8 +609,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                             return EnumResult.Error;
                         }
                         oInfo.Local.Name = sPasteName;
-                        oTableNames.Add(oInfo.Local.Name);
                     }
+                    oTableNames.Add(oInfo.Local.Name);
                 }
             }
             #endregion
@@ -630,8 +630,8 @@ namespace TELRIVIA.MLV5.MLDesign.Design
                             return EnumResult.Error;
                         }
                         oInfo.Local.Name = sPasteName;
-                        oCheckTableNames.Add(oInfo.Local.Name);
                     }
+                    oCheckTableNames.Add(oInfo.Local.Name);
                 }
             }
             #endregion
