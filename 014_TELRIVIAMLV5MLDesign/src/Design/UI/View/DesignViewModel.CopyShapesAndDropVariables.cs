@@ -133,7 +133,7 @@ namespace TELRIVIA.MLV5.MLDesign.Design.UI.View
                 // If the copy received a new name, the copied group's membership is switched from
                 // the source name to the copy name. This keeps the pasted group pointing at the
                 // pasted objects.
-                if (oShape.ObjectData.Name != oAreaObject.Name && oNewDesignGroups.ContainsGroup(oShape.ObjectData.Name, out groupItem))
+                if (oAreaObject != null && oShape.ObjectData.Name != oAreaObject.Name && oNewDesignGroups.ContainsGroup(oShape.ObjectData.Name, out groupItem))
                 {
                     groupItem.Items.Remove(oShape.ObjectData.Name);
                     groupItem.Items.Add(oAreaObject.Name);
