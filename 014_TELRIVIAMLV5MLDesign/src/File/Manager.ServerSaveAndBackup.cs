@@ -495,9 +495,6 @@ namespace TELRIVIA.MLV5.MLDesign.File
                                 FileStream tempFileStream = FMLibrary.OpenMLFile(tempFilePath, EnumOpenMode.Edit, out sTempOpenMessage);
                                 saveResult = FMLibrary.SaveFile(tempFileStream, MLFile, out sSaveErrorMessage);
                                 FMLibrary.CloseMLFile(tempFileStream);
-
-                                // The result is set to Success whatever SaveFile returned.
-                                saveResult = EnumSaveResult.OK;
                                 savedLocalFilePath = tempFilePath;
                             }
                         }
