@@ -1247,15 +1247,17 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                 iEmptyNumberOfGroup1 = MLDesign.Manager.Graphic.GetGraphics().GetNonUsedShortNumbersOfGroup1();
                 iEmptyNumberOfGroup2 = MLDesign.Manager.Graphic.GetGraphics().GetNonUsedShortNumbersOfGroup2();
 
-                // Every row gets a fresh clone here, selected or not. Only selected rows are later
-                // handed to ImportProgressChanged by the worker.
+                // Only selected rows get a fresh clone here, so unselected rows use up no free
+                // number. Only selected rows are later handed to ImportProgressChanged by the worker.
                 foreach (ImportItem oImportItem in this.ImportList)
                 {
                     oImportItem.ImportObject = null;
+                    if (!oImportItem.IsSelect)
+                        continue;
                     switch (this.ImportObject)
                     {
                         case EnumImportObject.Table:
-                            // Each row gets a clone of its source object, so renaming and
+                            // Each selected row gets a clone of its source object, so renaming and
                             // renumbering never change the loaded source file.
                             Table oImportTable = this.ImportSourceFile.Tables.GetTable(oImportItem.SourceName).Clone() as Table;
                             oImportTable.Name = oImportItem.TargetName;
