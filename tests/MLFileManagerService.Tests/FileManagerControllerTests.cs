@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using TELRIVIA.MLV5.Common.App.Data;
+using TELRIVIA.MLV5.Common.Transfer.Sas;
+using TELRIVIA.MLV5.Common.Transfer.UI.ViewModel;
 using TELRIVIA.MLV5.MLFileManagerService.Controllers;
 using Xunit;
 
@@ -90,6 +92,27 @@ namespace MLFileManagerService.Tests
             var refusal = Assert.Throws<InvalidOperationException>(() => controller.InitializeCachePendingFolderCheck());
             Assert.Equal("The file manager needs an online licence.", refusal.Message);
             Assert.False(Directory.Exists(Path.Combine(folder, "CachePending")));
+        }
+
+        [Fact]
+        public void ServerListThatFailsEveryAttemptIsNullNotEmpty()
+        {
+            // Signed in, but every listing attempt fails: an empty list would have the sync delete the cached files.
+            var controller = Controller.Create(folder, LicenseAuthenticationType.Online);
+            typeof(SASController).GetField("_isSasAuthenticated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+            typeof(SASController).GetField("_sasNextSessionIdValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "s1");
+
+            Assert.Null(controller.GetAllFilesFromServer());
+            Assert.Null(controller.GetFilesFromServer("Design"));
+        }
+
+        [Fact]
+        public void DownloadThatFailsEveryAttemptReportsFailure()
+        {
+            var controller = Controller.Create(folder, LicenseAuthenticationType.Online);
+            var file = new SasFileViewModel { SasFile = new SasFile { Id = "7" } };
+
+            Assert.False(controller.DownloadFile(file, Path.Combine("Design", "a.mlfx")));
         }
     }
 }
