@@ -1253,7 +1253,9 @@ namespace TELRIVIA.MLV5.MLDesign.Graphic.UI.Dialog
                 {
                     oImportItem.ImportObject = null;
                     if (!oImportItem.IsSelect)
+                    {
                         continue;
+                    }
                     switch (this.ImportObject)
                     {
                         case EnumImportObject.Table:
