@@ -2012,7 +2012,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
 
                     if (string.Equals(targetFileExtentin, ".download", StringComparison.OrdinalIgnoreCase))
                     {
-                        if (!currentAllSasFileLists.ContainsKey(fileName) && File.Exists(targetFilePath))
+                        if (!currentAllSasFileLists.ContainsKey(Path.ChangeExtension(item, null)) && File.Exists(targetFilePath))
                         {
                             File.Delete(targetFilePath);
                         }
