@@ -1688,7 +1688,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                     }
                     var currentFile = Path.Combine(LocalPath, file);
                     SasNextSessionId = DownloadFromSasCore(sasFileViewModel.SasFile.Id, currentFile, SasNextSessionId, false).NextSessionId;
-                    new MLFileMetadata(currentFile).Save();
+                    new MLFileMetadata(sasFileViewModel.SasFile, currentFile).Save();
                     downloadFileSuccess = true;
                 }
                 catch (Exception ex)
