@@ -1688,7 +1688,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                     }
                     var currentFile = Path.Combine(LocalPath, file);
                     SasNextSessionId = DownloadFromSasCore(sasFileViewModel.SasFile.Id, currentFile, SasNextSessionId, false).NextSessionId;
-                    new MLFileMetadata(currentFile).Save();
+                    new MLFileMetadata(sasFileViewModel.SasFile, currentFile).Save();
                     downloadFileSuccess = true;
                 }
                 catch (Exception ex)
@@ -2012,7 +2012,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
 
                     if (string.Equals(targetFileExtentin, ".download", StringComparison.OrdinalIgnoreCase))
                     {
-                        if (!currentAllSasFileLists.ContainsKey(fileName) && File.Exists(targetFilePath))
+                        if (!currentAllSasFileLists.ContainsKey(Path.ChangeExtension(item, null)) && File.Exists(targetFilePath))
                         {
                             File.Delete(targetFilePath);
                         }
