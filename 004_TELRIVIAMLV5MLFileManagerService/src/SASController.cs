@@ -1556,6 +1556,9 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                                     if (!_sasQueuedSyncItems.Any())
                                     {
                                         LogDebug("!_sasQueuedSyncItems.Any() == true");
+                                        while (Interlocked.Exchange(ref _isAllSyncing, 1) != 0)
+                                        {
+                                        }
                                         try
                                         {
                                             CreateSyncLock();
@@ -1565,6 +1568,7 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                                         {
                                             LogSync();
                                             DisposeSyncLock();
+                                            Interlocked.Exchange(ref _isAllSyncing, 0);
                                         }
                                     }
                                     _sasQueuedSyncItems.Enqueue(filePath);
