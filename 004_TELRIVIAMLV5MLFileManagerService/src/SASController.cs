@@ -1455,7 +1455,8 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
 
         /// <summary>
         /// Long-running listener. It opens one IoT Hub device client over MQTT on WebSockets, using
-        /// the web client's proxy, and handles messages until an exception ends the outer try.
+        /// the web client's proxy, and handles messages until an exception ends the outer try. An
+        /// error in the loop ends it, and the listener starts again a minute later.
         /// </summary>
         private async Task ExecuteReceiveSasPushNotificationsAsync()
         {
@@ -1475,8 +1476,8 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                     return;
                 }
 
-                // This flag stops a second listener from starting, but it is never reset once the
-                // loop runs.
+                // This flag stops a second listener from starting; it is reset when the loop ends on
+                // an error.
                 if (_isSasPushNotificationsMonitorEnabled)
                 {
                     LogDebug($"SASのPUSH通知配信の受信監視機能はすでに有効のため、初期化をスキップする。");
@@ -1604,13 +1605,18 @@ namespace TELRIVIA.MLV5.MLFileManagerService.Controllers
                             }
                         }
                         // Completes the message even when processing failed, so it is not
-                        // delivered again. An exception here skips completion and the loop goes
-                        // on.
+                        // delivered again. An exception here skips completion and ends the loop
+                        // (see the catch below).
                         await _sasDeviceClient.CompleteAsync(message);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-
+                        // The listener ends and starts again after a minute, with a new client.
+                        LogDebug($"PUSH配信の受信監視でエラーが発生しました。1分後に再開します。エラー：{ex}");
+                        _isSasPushNotificationsMonitorEnabled = false;
+                        await Task.Delay(TimeSpan.FromMinutes(1));
+                        _ = Task.Run(new Func<Task>(ExecuteReceiveSasPushNotificationsAsync));
+                        return;
                     }
                 }
             }
