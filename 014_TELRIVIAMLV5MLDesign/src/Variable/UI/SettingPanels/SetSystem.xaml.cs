@@ -92,9 +92,14 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.SettingPanels
             {
                 // プリント枚数カウント値
                 case EnumSystemType.PrintNumber:
+                    if (SetEditParameterPrintCnt.ShowMessageBox() == true)
+                    {
+                        return true;
+                    }
+                    break;
                 // プリント刻み枚数カウント値
                 case EnumSystemType.TotalPrintNumber:
-                    if (SetEditParameterPrintCnt.ShowMessageBox() == true)
+                    if (SetEditParameterPrintNum.ShowMessageBox() == true)
                     {
                         return true;
                     }
