@@ -531,7 +531,6 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
                     this.TargetEndOfMonthItems = DisplayStringAttributeVariable.CreateComboBoxEditItemsForEnum(typeof(EnumTargetEndOfMonth));
 
                     this.ShowGroupBox();
-                    this.SetPopupError();
 
                     // Snapshot of the settings as first shown. UpdateCanPassDate reads the Can*
                     // flags from it, so it must be taken before UpdateCanPassDate runs below.
@@ -549,6 +548,8 @@ namespace TELRIVIA.MLV5.MLDesign.Variable.UI.Controls
 
                 this.UpdateViewPassTimeType();
                 this.UpdateCanPassDate();
+                // Checked only once the variable lists above exist, so valid selections are found.
+                this.SetPopupError();
 
                 // ファイル結合互換(#51368)
                 if (!Manager.File.IsMLFileVersionAtLeast(7, EnumMLFileFormat.MLV6))
