@@ -776,10 +776,11 @@ namespace TELRIVIA.MLV5.MLDesign.File
                 System.IO.File.Copy(sMainMLFilePath, sBackupFileName, true);
                 System.IO.File.SetLastWriteTime(sBackupFileName, sOriginalLastChanged); // take preceding modified date
                
-                // OpenOrCreate does not truncate, so a shorter save stream leaves old trailing
-                // bytes in the main file.
-                FileStream sNewFileStream = new FileStream(sMainMLFilePath, FileMode.OpenOrCreate);
+                // The main file is truncated and takes the whole save stream, read from its start
+                // whatever position the load left.
+                FileStream sNewFileStream = new FileStream(sMainMLFilePath, FileMode.Create);
                 // Overwrite the original file with the changes - Restoration of database not yet completed though, so no need to update backup file
+                oSaveFileStream.Seek(0, SeekOrigin.Begin);
                 oSaveFileStream.CopyTo(sNewFileStream);
 
                 // Replace old with new file stream
