@@ -315,12 +315,6 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                     return;
                 }
 
-                // The row at the insert position is backed up as an Add with its list index,
-                // before the list changes.
-                int nIndex = dxgGrid.GetListIndexByRowHandle(grdView.FocusedRowHandle);
-                ParentWindow.BackupDataRowItem(SetJudge.EnumObjectEditType.Add
-                                                , nIndex, MyData.JudgeValues[nIndex]);
-
                 int nFocusedRowIndex;
                 object oFocusedRow;
                 LayoutJudgeValue oSelectRow = null;
@@ -334,6 +328,11 @@ namespace TELRIVIA.MLV5.MLSort.Sort.UI.Controls
                         nFocusedRowIndex = 0;
 
                     oSelectRow = new LayoutJudgeValue(true);
+
+                    // The new row is backed up as an Add with the index it is about to take,
+                    // before the list changes.
+                    ParentWindow.BackupDataRowItem(SetJudge.EnumObjectEditType.Add
+                                                    , nFocusedRowIndex, oSelectRow);
 
                     // Insert puts the blank row before the focused row, so the focused row moves
                     // down one place.
