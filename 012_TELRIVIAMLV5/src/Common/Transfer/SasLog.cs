@@ -472,14 +472,14 @@ namespace TELRIVIA.MLV5.Common.Transfer
         /// <summary>ファイルチェンジ 次回分のファイルを起動・空にして、カレントファイルを切り替える</summary>
         private static void DoChangeFile(int nNextFileNo)
         {
+            // ファイルクローズ (with a maximum of one file the next file is the open one)
+            DoCloseFile();
+
             // 次回ファイル削除
             FileInfo oFileInfo = new FileInfo(DoGetLogFilePath(LogFolder, nNextFileNo));
             // The next file is deleted before switching to it, so a wrapped-around number starts
             // empty instead of appending to old content.
             oFileInfo.Delete();
-
-            // ファイルクローズ
-            DoCloseFile();
 
             // cacheしたcurrent IDも変更しないとiniファイルの持っているidが更新されない
             WriteIniCurrentFileNo(nNextFileNo);

@@ -446,10 +446,11 @@ namespace TELRIVIA.MLV5.Common.Transfer
         {
             FileInfo oFileInfo;
 
+            // Closed before the delete: with a maximum of one file the target is the open file.
+            DoCloseFile();
             oFileInfo = new FileInfo(DoGetLogFilePath(LogFolder, nNextFileNo));
             oFileInfo.Delete();
 
-            DoCloseFile();
             // Saves the new number to the ini so the next writer, in any process, continues in the
             // same file.
             WriteIniCurrentFileNo(nNextFileNo);
