@@ -180,6 +180,13 @@ namespace TELRIVIA.MLV5
                                     sFieldName = Guid.NewGuid().ToString();
                                 }
 
+                                // A header name already taken gets a number, as "Name_1", so the
+                                // column keeps its own cells.
+                                for (int n = 1; oAddFieldNames.Contains(sFieldName); n++)
+                                {
+                                    sFieldName = string.Format("{0}_{1}", oValue, n);
+                                }
+
                                 oAddFieldNames.Add(sFieldName);
                             }
                             else
@@ -316,9 +323,8 @@ namespace TELRIVIA.MLV5
                                     DataType = typeof(string)
                                 };
 
-                                // Adding a column whose name already exists throws; the duplicate
-                                // header and its format column are then skipped, and later rows
-                                // write their cells into the first column of that name.
+                                // Header names are made distinct above; an add that still throws
+                                // (a header named as another's format column) skips that pair.
                                 try
                                 {
                                     oDataTable.Columns.Add(column);

@@ -175,6 +175,12 @@ namespace TELRIVIA.MLV5
                                 // A header cell with no value gets a new GUID as its name, so
                                 // every column still has a non-empty, distinct name.
                                 string sFieldName = (oFieldValue != null) ? oFieldValue.ToString() : Guid.NewGuid().ToString();
+                                // A header name already taken gets a number, as "Name_1", so the
+                                // column keeps its own cells.
+                                for (int n = 1; lsHeaderNames.Contains(sFieldName); n++)
+                                {
+                                    sFieldName = string.Format("{0}_{1}", oFieldValue, n);
+                                }
                                 lsHeaderNames.Add(sFieldName);
                             }
                             else
@@ -315,10 +321,9 @@ namespace TELRIVIA.MLV5
                                     DataType = typeof(string),
                                 };
 
-                                // Adding a column whose name already exists throws, and the catch
-                                // ignores it. A repeated header name therefore ends up with one
-                                // column pair, and the cells of every column with that name are
-                                // written to it.
+                                // Header names are made distinct above; an add that still throws
+                                // (a header named as another's format column) is ignored and
+                                // skips that pair.
                                 try
                                 {
                                     oDataTable.Columns.Add(oFieldInfo);
