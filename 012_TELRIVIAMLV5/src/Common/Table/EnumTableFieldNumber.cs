@@ -30,9 +30,6 @@ namespace TELRIVIA.MLV5.Common.Table
         [DisplayStringAttribute(ResourceKey="EnumTableFieldNumber.ValueI")]
         ValueI,
         [DisplayStringAttribute(ResourceKey="EnumTableFieldNumber.ValueJ")]
-        ValueJ,
-        /// <summary>未設定(取得先のフィールドが割り当てられていない)</summary>
-        [DisplayStringAttribute(ResourceKey="EnumTableFieldNumber.NoSet")]
-        NoSet,
+        ValueJ
     }
 }

@@ -29,12 +29,12 @@ namespace TELRIVIA.MLV5.Common.Table
         {
             // Initialize.
             StringBuilder oQueryString = new StringBuilder();
-            // The selected columns are every named field except unset ones and the range-end
-            // field.
+            // The selected columns are the named value fields: every named field except the
+            // conversion-value key and the range-end field.
             oQueryString.Append("SELECT ");
 
             // Set field name.
-            List<string> listInputValuePrintFieldNames = oFieldSetting.Where(oItem => (!string.IsNullOrEmpty(oItem.FieldName)) && (oItem.Number != EnumTableFieldNumber.NoSet) && (oItem.Number != EnumTableFieldNumber.ConversionRange)).Select(oItem => oItem.FieldName).ToList();
+            List<string> listInputValuePrintFieldNames = oFieldSetting.Where(oItem => (!string.IsNullOrEmpty(oItem.FieldName)) && (oItem.Number != EnumTableFieldNumber.ConversionValue) && (oItem.Number != EnumTableFieldNumber.ConversionRange)).Select(oItem => oItem.FieldName).ToList();
             for (int nListIndex = 0; nListIndex < listInputValuePrintFieldNames.Count; nListIndex++)
             {
                 if (nListIndex != 0)
